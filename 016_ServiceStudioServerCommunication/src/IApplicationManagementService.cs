@@ -32,8 +32,6 @@ namespace ServiceStudio.ServerCommunications.API
         object InstallationKind { get; set; }
 
         bool IsForgeSupported { get; }
-        
-        void RefreshInstallationKind();
 
         int GetESpaceId(ObjectKey eSpaceKey);
         
@@ -45,8 +43,6 @@ namespace ServiceStudio.ServerCommunications.API
         
         IEnumerable<PublicElement> GetPublicElements(string textFilter = null, string kindFilter = null, SegmentationKind? producerApplicationType = null);
 
-        IEnumerable<Pair<string, ObjectKey>> GetUserProviders(ObjectKey eSpaceKey);
-
         IEnumerable<ModuleInfo> GetModules();
 
         /// <summary>
@@ -57,28 +53,9 @@ namespace ServiceStudio.ServerCommunications.API
 
         bool CreateOrUpdateApplication(ApplicationInfo appInfo, out IMessage msg);
 
-        bool MoveModuleBetweenApps(ObjectKey fromAppKey, ObjectKey toAppKey, ModuleKind moduleKind, ObjectKey moduleKey, out IMessage msg);
-
-        /// <summary>
-        /// When simulate is true, the out lists report what a deletion would affect.
-        /// </summary>
-        bool DeleteApplication(ObjectKey appKey, bool simulate, out IEnumerable<IMessage> msgs, out IEnumerable<string> affectedAppNames, out IEnumerable<string> deletedEspaceNames);
-
-        bool DeleteModule(ObjectKey moduleKey, ModuleKind moduleKind, out IMessage msg);
-
         ApplicationInfo GetApplicationDetails(ObjectKey appKey);
 
         string GetApplicationUrl(ObjectKey appKey, CancellationToken cancellationToken = default);
-
-        ApplicationAPI GetApplicationAPI(ObjectKey appKey);
-
-        /// <summary>
-        /// Both the new and current base versions are sent together with a content hash;
-        /// errorMessage carries the failure reason.
-        /// </summary>
-        bool SynchronizeApps(ObjectKey appKey, decimal newForgeBaseVersion, decimal currentForgeBaseVersion, string contentHash, out string errorMessage);
-
-        IList<ApplicationAPI> GetApplicationConsumedAPI(ObjectKey appKey);
 
         IEnumerable<ApplicationDependency> GetApplicationDependenciesDetails(ObjectKey appKey);
 
@@ -86,12 +63,6 @@ namespace ServiceStudio.ServerCommunications.API
 
         IEnumerable<ApplicationInfo> LandingPageListApplications();
 
-        IEnumerable<ObjectKey> GetMobilePlugins(ObjectKey espaceKey, ObjectKey appKey);
-
-        /// <summary>
-        /// Decides from server properties whether the model features call may be used.
-        /// </summary>
-        bool SupportsServerModelFeaturesAPI(IDictionary<string, string> serverProperties);
         
         bool SoapWSRestMigrationModuleFeature { get; }
         

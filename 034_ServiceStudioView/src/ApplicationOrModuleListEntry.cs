@@ -79,7 +79,7 @@ namespace ServiceStudio.View
             set 
             { 
                 name = value; 
-                Notify(o => o.Name); 
+                Notify(this, o => o.Name); 
             }
         }
 
@@ -91,7 +91,7 @@ namespace ServiceStudio.View
             set
             {
                 databaseName = value;
-                Notify(o => o.DatabaseName);
+                Notify(this, o => o.DatabaseName);
             }
         }
 
@@ -101,7 +101,7 @@ namespace ServiceStudio.View
             set 
             { 
                 description = value; 
-                Notify(o => o.Description); 
+                Notify(this, o => o.Description); 
             }
         }
 
@@ -113,7 +113,7 @@ namespace ServiceStudio.View
                 forgeBaseVersion = value;
                 // Notifies with the backing field, not the property, so the name raised may differ
                 // from "ForgeBaseVersion".
-                Notify(o => o.forgeBaseVersion);
+                Notify(this, o => o.forgeBaseVersion);
             }
         }
 
@@ -125,7 +125,7 @@ namespace ServiceStudio.View
                 isVisible = value;
                 // Notifies with the backing field, not the property, so the name raised may differ
                 // from "IsVisible".
-                Notify(o => o.isVisible);
+                Notify(this, o => o.isVisible);
             }
         }
 
@@ -149,7 +149,7 @@ namespace ServiceStudio.View
                 segmentationKind = value;
                 // Notifies ImageOverlayURL rather than SegmentationKind, because the overlay path
                 // is derived from this value.
-                Notify(o => o.ImageOverlayURL);
+                Notify(this, o => o.ImageOverlayURL);
             }
         }
 
@@ -161,7 +161,7 @@ namespace ServiceStudio.View
             set 
             { 
                 nameTag = value; 
-                Notify(o => o.NameTag); 
+                Notify(this, o => o.NameTag); 
             }
         }
 
@@ -173,7 +173,7 @@ namespace ServiceStudio.View
             set 
             { 
                 actions = value; 
-                Notify(o => o.Actions); 
+                Notify(this, o => o.Actions); 
             }
         }
 
@@ -187,7 +187,7 @@ namespace ServiceStudio.View
                 if (icon != value)
                 {
                     icon = value;
-                    Notify(o => o.Icon); 
+                    Notify(this, o => o.Icon); 
                 }
             }
         }
@@ -200,7 +200,7 @@ namespace ServiceStudio.View
                 if (type != value)
                 {
                     type = value;
-                    Notify(o => o.Type);
+                    Notify(this, o => o.Type);
                 }
             }
         }
@@ -213,7 +213,7 @@ namespace ServiceStudio.View
                 if (stateIcon != value)
                 {
                     stateIcon = value;
-                    Notify(o => o.StateIcon);
+                    Notify(this, o => o.StateIcon);
                 }
             }
         }
@@ -226,7 +226,7 @@ namespace ServiceStudio.View
                 if (state != value)
                 {
                     state = value;
-                    Notify(o => o.State);
+                    Notify(this, o => o.State);
                 }
             }
         }
@@ -239,7 +239,7 @@ namespace ServiceStudio.View
                 if (stateMessages != value)
                 {
                     stateMessages = value;
-                    Notify(o => o.StateMessages);
+                    Notify(this, o => o.StateMessages);
                 }
             }
         }
@@ -268,7 +268,7 @@ namespace ServiceStudio.View
                 if (installationProgress != value)
                 {
                     installationProgress = value;
-                    Notify(o => o.InstallationProgress);
+                    Notify(this, o => o.InstallationProgress);
                 }
             }
         }
@@ -281,7 +281,7 @@ namespace ServiceStudio.View
                 if (isInstalling != value)
                 {
                     isInstalling = value;
-                    Notify(o => o.IsInstalling);
+                    Notify(this, o => o.IsInstalling);
                 }
             }
         }
@@ -306,7 +306,7 @@ namespace ServiceStudio.View
                 if (imageOverlayURL != value)
                 {
                     imageOverlayURL = value;
-                    Notify(o => o.ImageOverlayURL);
+                    Notify(this, o => o.ImageOverlayURL);
 
                     // Setting a non-empty URL turns the overlay on, but clearing the URL never
                     // turns it off.
@@ -327,7 +327,7 @@ namespace ServiceStudio.View
                 if (showOverlayImage != value)
                 {
                     showOverlayImage = value;
-                    Notify(o => o.ShowOverlayImage);
+                    Notify(this, o => o.ShowOverlayImage);
                 }
             }
         }
@@ -340,7 +340,7 @@ namespace ServiceStudio.View
                 if (installationProgressDuration != value)
                 {
                     installationProgressDuration = value;
-                    Notify(o => o.InstallationProgressDuration);
+                    Notify(this, o => o.InstallationProgressDuration);
                 }
             }
         }
@@ -353,7 +353,7 @@ namespace ServiceStudio.View
                 if (status != value)
                 {
                     status = value;
-                    Notify(o => o.Status);
+                    Notify(this, o => o.Status);
                 }
             } 
         }
@@ -366,7 +366,7 @@ namespace ServiceStudio.View
                 if (extraInfo != value)
                 {
                     extraInfo = value;
-                    Notify(o => o.ExtraInfo);
+                    Notify(this, o => o.ExtraInfo);
                 }
             }
         }
@@ -379,7 +379,7 @@ namespace ServiceStudio.View
                 if (installationStart != value)
                 {
                     installationStart = value;
-                    Notify(o => o.InstallationStart);
+                    Notify(this, o => o.InstallationStart);
                 }
             } 
         }
@@ -415,7 +415,7 @@ namespace ServiceStudio.View
                 if (isInstalled != value)
                 {
                     isInstalled = value;
-                    Notify(o => o.IsInstalled);
+                    Notify(this, o => o.IsInstalled);
                 }
             }
         }
@@ -430,7 +430,7 @@ namespace ServiceStudio.View
                 if (isHome != value)
                 {
                     isHome = value;
-                    Notify(o => o.IsHome);
+                    Notify(this, o => o.IsHome);
                 }
             }
         }
@@ -443,7 +443,7 @@ namespace ServiceStudio.View
                 if (doAnimate != value)
                 {
                     doAnimate = value;
-                    Notify(item => item.DoAnimate);
+                    Notify(this, item => item.DoAnimate);
                 }
             }
         }
@@ -454,7 +454,7 @@ namespace ServiceStudio.View
             set
             {
                 applicationInfo = value;
-                Notify(a => a.ApplicationInfo);
+                Notify(this, a => a.ApplicationInfo);
             }
         }
     }

@@ -84,7 +84,7 @@ namespace ServiceStudio.View
                 if (showESpaceName != value)
                 {
                     showESpaceName = value;
-                    Notify(msg => msg.ShowESpaceName);
+                    Notify(this, msg => msg.ShowESpaceName);
                 }
             }
         }

@@ -87,7 +87,7 @@ namespace ServiceStudio.View
                 if (isVisible != value)
                 {
                     isVisible = value;
-                    Notify(o => o.IsVisible);
+                    Notify(this, o => o.IsVisible);
                 }
             }
         }

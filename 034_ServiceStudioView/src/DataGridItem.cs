@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using ServiceStudio.Commands;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.View
 {

@@ -34,7 +34,7 @@ namespace ServiceStudio.View
             get
             {
                 // default value kind does not support auto commit
-                if (propertyDescriptor.PropertyType == PropertyType.DefaultValueKind)
+                if (propertyDescriptor.PropertyType == PropertyType.DefaultValue)
                 {
                     return false;
                 }
@@ -56,7 +56,7 @@ namespace ServiceStudio.View
         /// </summary>
         public bool ShouldAutoCommit(string value)
         {
-            if (propertyDescriptor.PropertyType == PropertyType.DefaultValueKind)
+            if (propertyDescriptor.PropertyType == PropertyType.DefaultValue)
             {
                 // A default value kind commits only once some text is entered.
                 return !StringUtils.IsEmpty(value);

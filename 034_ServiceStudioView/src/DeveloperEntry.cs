@@ -1,6 +1,7 @@
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Common;
+using BridaNia.RuntimeCommon;
 namespace ServiceStudio.View
 {
     /// <summary>

@@ -2,6 +2,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 using System;
 using System.Collections.Generic;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.View
 {

@@ -3,6 +3,7 @@ namespace ServiceStudio.View;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Model;
+using BridaNia.RuntimeCommon;
 
 /// <summary>
 /// Predefined record entry to be displayed on the presenter

@@ -9,5 +9,6 @@ namespace ServiceStudio.View
         public string value { get; set; }
         public string category { get; set; }
         public string objectKey { get; set; }
+        public double start { get; set; }
     }
 }

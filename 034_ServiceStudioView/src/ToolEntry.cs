@@ -54,7 +54,7 @@ public sealed class ToolEntry : IEquatable<ToolEntry> {
 	/// <summary>
 	/// The parent is held weakly, so this may return null once it is collected.
 	/// </summary>
-	public AbstractObject Parent { get { return this.parent.Target(); } }
+	public AbstractObject Parent { get { return this.parent.TryGetTarget(out var target) ? target : null; } }
 
 	ToolEntry(ToolEntryKindEnum toolEntryKind) {
 		this.toolEntryKind = toolEntryKind;

@@ -4,6 +4,7 @@ using ServiceStudio.Presenter;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.View
 {
@@ -753,7 +754,7 @@ namespace ServiceStudio.View
         /// </summary>
         public override IEnumerable<TreeViewNode> GetAllPredecessorsSkipping(Predicate<TreeViewNode> skipChildrenPredicate)
         {
-            if (FeatureManagement.FeaturesProvider.Values.FixStackOverflowInTreeSiblingWalks)
+            if (Common.FeatureManagement.FeaturesProvider.Values.FixStackOverflowInTreeSiblingWalks)
             {
                 return GetAllPredecessorsSkippingIteratively(skipChildrenPredicate);
             }
@@ -842,7 +843,7 @@ namespace ServiceStudio.View
         /// </summary>
         public override IEnumerable<TreeViewNode> GetAllSucessorsSkipping(Predicate<TreeViewNode> skipChildrenPredicate)
         {
-            if(FeatureManagement.FeaturesProvider.Values.FixStackOverflowInTreeSiblingWalks)
+            if(Common.FeatureManagement.FeaturesProvider.Values.FixStackOverflowInTreeSiblingWalks)
 
             {
                 return GetAllSucessorsSkippingIteratively(skipChildrenPredicate);

@@ -1,5 +1,6 @@
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
+using BridaNia.MetaModel.Enumerations;
 using static BridaNia.RuntimeCommon.CollectionsExtensions;
 
 namespace ServiceStudio.View
@@ -19,23 +20,23 @@ namespace ServiceStudio.View
         {
             switch (propertyType)
             {
-                case BridaNia.MetaModel.Enumerations.PropertyType.Text_JavaScript:
-                case BridaNia.MetaModel.Enumerations.PropertyType.JavaScript_Url_Expression:
+                case BridaNia.MetaModel.Enumerations.PropertyType.JavaScript:
+                case BridaNia.MetaModel.Enumerations.PropertyType.JavascriptExpression:
                     return SyntaxHighlightingType.JavaScript;
 
-                case BridaNia.MetaModel.Enumerations.PropertyType.Text_CSS:
+                case BridaNia.MetaModel.Enumerations.PropertyType.StyleSheet:
                     return SyntaxHighlightingType.CSS;
 
-                case BridaNia.MetaModel.Enumerations.PropertyType.Text_XML:
+                case BridaNia.MetaModel.Enumerations.PropertyType.XML:
                     return SyntaxHighlightingType.XML;
 
-                case BridaNia.MetaModel.Enumerations.PropertyType.Text_InteractionScript:
+                case BridaNia.MetaModel.Enumerations.PropertyType.InteractionScript:
                     return SyntaxHighlightingType.InteractionScript;
 
-                case BridaNia.MetaModel.Enumerations.PropertyType.Text_CSharp:
+                case BridaNia.MetaModel.Enumerations.PropertyType.CSharp:
                     return SyntaxHighlightingType.CSharp;
 
-                case BridaNia.MetaModel.Enumerations.PropertyType.SQL_Expression:
+                case BridaNia.MetaModel.Enumerations.PropertyType.SQLExpression:
                     return SyntaxHighlightingType.BridaNiaSQLExpression;
 
                 // Every other expression type gets the generic expression highlighting, except the
@@ -55,10 +56,10 @@ namespace ServiceStudio.View
         {
             switch (propertyType)
             {
-                case BridaNia.MetaModel.Enumerations.PropertyType.Text_JavaScript:
+                case BridaNia.MetaModel.Enumerations.PropertyType.JavaScript:
                     return LanguageInputMode.JavaScript;
 
-                case BridaNia.MetaModel.Enumerations.PropertyType.Text_CSS:
+                case BridaNia.MetaModel.Enumerations.PropertyType.StyleSheet:
                     return LanguageInputMode.CSS;
 
                 case BridaNia.MetaModel.Enumerations.PropertyType.JSON:

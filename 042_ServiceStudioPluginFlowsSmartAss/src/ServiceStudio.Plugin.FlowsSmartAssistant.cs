@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.Flows;
@@ -5,6 +6,7 @@ using ServiceStudio.Plugin.FlowsSmartAssistant.Cache;
 using ServiceStudio.Plugin.FlowsSmartAssistant.Engine;
 using ServiceStudio.Plugin.FlowsSmartAssistant.Utils;
 using ServiceStudio.Plugins.AI.Common.Engine;
+using Statician = ServiceStudio.Plugins.AI.Common.Engine.Statician;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.AI;
 using ServiceStudio.PluginAPI.Common;

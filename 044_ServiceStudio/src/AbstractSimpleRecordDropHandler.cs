@@ -10,7 +10,7 @@ namespace DragDrop {
 /// </summary>
 public sealed class AbstractSimpleRecordDropHandler : OverDropTargetAbstractDropHandler<AbstractSimpleRecordDropHandler, AbstractNamedRecord> {
 	protected override DropResult Handle(AbstractNamedRecord dropTarget, DropParameters dropParameters) {
-		if (AllowedDropTypes.Copy.IsSetIn(dropParameters.AllowedDropTypes)) {
+		if (AllowedDropTypes.CopyOrCreate.IsSetIn(dropParameters.AllowedDropTypes)) {
 			AbstractEntity identifierSource = dropParameters.ObjectBeingDragged as AbstractEntity;
 			// An identifier attribute stands in for its owning entity, so both drags produce the
 			// same reference.

@@ -22,7 +22,7 @@ public sealed class AggregatorDropHandler : OverDropTargetAbstractDropHandler<Ag
 	}
 
 	private DropResult TryOpenESpace(IDraggableObject objectBeingDragged, IAggregatorDropTarget dropTarget, AllowedDropTypes allowedDropTypes, bool testOnly) {
-		if (!AllowedDropTypes.Command.IsSetIn(allowedDropTypes)) {
+		if (!AllowedDropTypes.MoveOrOpen.IsSetIn(allowedDropTypes)) {
 			return null;
 		}
 		if (!(objectBeingDragged is DraggedFiles filesBeingDragged)) {
@@ -40,7 +40,7 @@ public sealed class AggregatorDropHandler : OverDropTargetAbstractDropHandler<Ag
 			openedESpace = dropTarget.LoadAndOpenESpace(pathBeingDragged);
 		}
 		return new DropResult(
-			new DropFeedback(DropType.None, ESpace.Kind.Instance.Icon, Path.GetFileName(pathBeingDragged)),
+			new DropFeedback(DropType.Open, ESpace.Kind.Instance.Icon, Path.GetFileName(pathBeingDragged)),
 			ESpace.Kind.Instance,
 			openedESpace,
 			false,

@@ -13,7 +13,7 @@ namespace DragDrop {
 
 public sealed class AssignDropHandler : OverDropTargetAbstractDropHandler<AssignDropHandler, Assign> {
 	protected override DropResult Handle(Assign assign, DropParameters dropParameters) {
-		if (AllowedDropTypes.Copy.IsSetIn(dropParameters.AllowedDropTypes)) {
+		if (AllowedDropTypes.CopyOrCreate.IsSetIn(dropParameters.AllowedDropTypes)) {
 			// If the last assignment still lacks a value, the drop fills that value; otherwise it
 			// starts a new assignment with the variable.
 			ExpressionPropertyDescriptor<Assignment> expPropDescriptor = (assign.Assignments.IsEmpty() || (assign.Assignments.Last().Value != null)) ?

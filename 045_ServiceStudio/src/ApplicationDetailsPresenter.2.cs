@@ -12,7 +12,8 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using ApplicationDependency = ServiceStudio.View.ApplicationDependency;
-using Icon = ServiceStudio.Model.Icon;
+
+namespace ServiceStudio.Presenter;
 
 internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPresenter, IContext, IBaseTopLevelPresenterWithPublishSupport, IBaseTopLevelPresenter, ICommandTarget, IBasePresenter, ICustomTelemetryProvider, IDisposable, ITelemetryInteractionProvider
 {

@@ -18,6 +18,8 @@ using System.Linq;
 using System.Threading;
 using ApplicationKind = ServiceStudio.View.ApplicationKind;
 
+namespace ServiceStudio.Presenter;
+
 internal partial class ServerPagePresenter
 {
     internal partial class ApplicationDetailsPresenter : IApplicationDetailsPresenter, IServerPageListPresenter, IBasePresenter, IDisposable

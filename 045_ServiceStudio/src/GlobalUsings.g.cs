@@ -8,9 +8,7 @@ global using global::BridaNia.ObjectKeys;
 global using global::BridaNia.RuntimeCommon;
 global using global::ServiceStudio.AI;
 global using global::ServiceStudio.Common;
-global using global::ServiceStudio.Common.Extensions;
 global using global::ServiceStudio.Model;
-global using global::ServiceStudio.Model.Extensions;
 global using global::ServiceStudio.Model.PropertyDescriptors;
 global using static global::ServiceStudio.Model.ScriptFlows;
 global using static global::ServiceStudio.Model.ScriptFlows.Tutorial;
@@ -23,13 +21,17 @@ global using global::System.Collections;
 global using global::System.Collections.Concurrent;
 global using global::System.Collections.Generic;
 global using global::System.ComponentModel;
-global using global::System.Data;
 global using global::System.Diagnostics;
 global using global::System.Drawing;
 global using global::System.Linq;
 global using global::System.Reflection;
 global using global::System.Runtime.CompilerServices;
 global using global::System.Text;
-global using global::System.Text.RegularExpressions;
 global using global::System.Threading;
 global using Encoding = global::System.Text.Encoding;
+// Names that two imported namespaces both hold: the presenters mean the model's types (no file of this project uses
+// System.ComponentModel.PropertyDescriptor or System.Drawing.Icon; the Should* checks are called through
+// ServiceStudio.CrashAPI.DebugExtensions by their full name).
+global using PropertyDescriptor = global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
+global using Icon = global::ServiceStudio.Model.Icon;
+global using DebugExtensions = global::BridaNia.RuntimeCommon.DebugExtensions;

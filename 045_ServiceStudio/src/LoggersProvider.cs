@@ -163,8 +163,8 @@ internal class BufferedLogger : IGeneralLogger
     /// </summary>
     private void LogGeneral(string title, string description, bool asException)
     {
-        if (asException) LogGeneralHelper(exceptionLog, EXCEPTION_LOG_MAX_SIZE, title, description, LogLevel.ERROR);
-        else LogGeneralHelper(generalLog, GENERAL_LOG_MAX_SIZE, title, description, LogLevel.INFO);
+        if (asException) LogGeneralHelper(exceptionLog, EXCEPTION_LOG_MAX_SIZE, title, description, LogLevel.Error);
+        else LogGeneralHelper(generalLog, GENERAL_LOG_MAX_SIZE, title, description, LogLevel.Information);
     }
 
     private void LogGeneralHelper(CircularQueue<ILogEntry> log, int size, string title, string description, LogLevel logLevel)

@@ -98,7 +98,15 @@ internal class QueryMessageResolver
         Reserved3,
         Reserved4,
         MessageSet,
-        Reserved6
+        Reserved6,
+        /// <summary>
+        /// The query was not run or its result was dropped (cancelled, replaced by a newer request, or failed).
+        /// </summary>
+        Abort, // chosen: the tree holds no value for this
+        /// <summary>
+        /// The server refused the query because the user is not signed in.
+        /// </summary>
+        NotAuthenticated // chosen: the tree holds no value for this
     }
     #endregion
 }

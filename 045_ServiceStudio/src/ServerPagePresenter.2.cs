@@ -19,6 +19,8 @@ using ServiceStudio.Telemetry.Data;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
 
+namespace ServiceStudio.Presenter;
+
 internal partial class ServerPagePresenter
 {
     /// <summary>

@@ -25,6 +25,8 @@ using static ServiceStudio.Telemetry.SSTelemetry;
 using static ServiceStudio.Common.TraceExtensions;
 using ApplicationInfo = ServiceStudio.ServerCommunications.API.ApplicationInfo;
 
+namespace ServiceStudio.Presenter;
+
 internal partial class ServerPagePresenter
 {
     internal sealed partial class ApplicationListPresenter
@@ -32,7 +34,7 @@ internal partial class ServerPagePresenter
         private bool IsFreshLogin()
         {
             var firstLogin = Settings.Instance.FirstLoginDate;
-            var lastLogin = ((ITopLevelPresenter)aksi).ServerCommunicationsProvider?.LoginInfo?.LastLogin;
+            var lastLogin = ((ITopLevelPresenter)pagePresenter).ServerCommunicationsProvider?.LoginInfo?.LastLogin;
 
             // If LastLogin is unavailable, the difference is null and GetValueOrDefault yields
             // zero, so this returns true. Otherwise a login counts as fresh only when it lies
@@ -45,18 +47,18 @@ internal partial class ServerPagePresenter
             // DateTime.Now is local time. The same instant is used to record the last update
             // before the updating app opens and the cache is invalidated.
             var viewedAt = DateTime.Now;
-            aksi.SetForgeLastUpdate(forgePackageName, viewedAt);
-            aksh.GetOwnerAggregatorWindow().BridaNiaBrowserPresenter.OpenUpdatingApp(forgePackageName);
+            pagePresenter.SetForgeLastUpdate(forgePackageName, viewedAt);
+            topLevelPresenter.GetOwnerAggregatorWindow().BridaNiaBrowserPresenter.OpenUpdatingApp(forgePackageName);
             // The cache is invalidated after the update is recorded, so later reads pick up the
             // new timestamp.
-            aksm.InvalidateCache();
+            forgeUpdatesProvider.InvalidateCache();
         }
 
         private void RefreshForgeCache()
         {
             // The cache is cleared before starting the check so the check does not reuse stale
             // results.
-            aksm.InvalidateCache();
+            forgeUpdatesProvider.InvalidateCache();
             StartForgeUpdateCheck();
         }
 
@@ -71,25 +73,25 @@ internal partial class ServerPagePresenter
 
         private void OpenFromEnvironment()
         {
-            DownloadAndOpen.OpenFromEnvironment(aksh);
+            DownloadAndOpen.OpenFromEnvironment(topLevelPresenter);
         }
 
         private void ShowLogin()
         {
-            aksh.ShowLoginDialog();
+            topLevelPresenter.ShowLoginDialog();
         }
 
         private void TrackOpenEspace(string applicationKey, string applicationName, string eSpaceKey, string eSpaceName, bool isWeb, double eSpaceType)
         {
             // Both keys are parsed from their string form, so malformed keys throw here, before
             // any telemetry is sent.
-            aksi.OpenESpace(ObjectKey.Parse(applicationKey), applicationName, ObjectKey.Parse(eSpaceKey),
+            pagePresenter.OpenESpace(ObjectKey.Parse(applicationKey), applicationName, ObjectKey.Parse(eSpaceKey),
                 eSpaceName, isWeb, null, false);
 
             // server_sorting_order takes eSpaceType truncated to an int.
             var parameters = new TelemetryParameters {
                 { "server_sorting_order", (int)eSpaceType },
-                { "loading_time_msec", aksd },
+                { "loading_time_msec", loadingTimeMilliseconds },
                 { "module_key", eSpaceKey },
                 { "module_name", eSpaceName },
                 { "module_kind", isWeb },
@@ -103,27 +105,27 @@ internal partial class ServerPagePresenter
         #region IServerPageListPresenter Members
 
         public void RefreshServerInfo2() {
-            ((ServiceStudio.View.IApplicationListViewModule)akse).RefreshServerInfo();
+            ((ServiceStudio.View.IApplicationListViewModule)view).RefreshServerInfo();
         }
 
         void IApplicationListPresenter.ClearEntries() => RefreshServerInfo2();
 
         public void ScrollToHome()
         {
-            ((ServiceStudio.View.IApplicationListViewModule)akse).ScrollToHome();
+            ((ServiceStudio.View.IApplicationListViewModule)view).ScrollToHome();
         }
 
         public void Clear()
         {
             items = EnumerateCurrentItems().ToArray();
-            aksp = Array.Empty<ServiceStudio.View.ApplicationOrModuleListEntry>();
+            allItems = Array.Empty<ServiceStudio.View.ApplicationOrModuleListEntry>();
 
-            ((ServiceStudio.View.IApplicationListViewModule)akse).RefreshServerInfo();
-            ((ServiceStudio.View.IApplicationListViewModule)akse).RefreshApps();
+            ((ServiceStudio.View.IApplicationListViewModule)view).RefreshServerInfo();
+            ((ServiceStudio.View.IApplicationListViewModule)view).RefreshApps();
         }
 
         public void RefreshList(bool silent, bool fetchFromServer) {
-            if (!aksh.ServerCommunicationsProvider.IsLoggedIn)
+            if (!topLevelPresenter.ServerCommunicationsProvider.IsLoggedIn)
                 return;
             
             // Only one refresh runs at a time. A call that arrives while another is pending
@@ -141,23 +143,23 @@ internal partial class ServerPagePresenter
                 IEnumerable<ApplicationOrModuleListEntry> installedApps = fetchFromServer ? GetServerApplications()?.ToArray() ?? FilterItems(GetItems()) : FilterItems(GetItems());
                 // The fetch can take a while, so the owner may have been disposed meanwhile. Stop
                 // before touching the view.
-                if (aksi.IsDisposed) {
+                if (pagePresenter.IsDisposed) {
                     return;
                 }
 
                 // This is true when the new list has no visible entry beyond what is already
                 // shown. Except compares by the entries' own equality.
-                aksk = installedApps.Except(EnumerateCurrentItems()).Where(it => it.IsVisible).IsNullOrEmpty();
+                hasNoNewVisibleEntries = installedApps.Except(EnumerateCurrentItems()).Where(it => it.IsVisible).IsNullOrEmpty();
 
                 // Invalid entries are dropped here, before sorting, so they never reach the view.
                 items = SortItems(installedApps.Where(it => it.IsValid)).ToArray();
                 
                 // Update view
-                ((ServiceStudio.View.IApplicationListViewModule)akse).RefreshApps();
-                ((ServiceStudio.View.IApplicationListViewModule)akse).RefreshRecentModules();
+                ((ServiceStudio.View.IApplicationListViewModule)view).RefreshApps();
+                ((ServiceStudio.View.IApplicationListViewModule)view).RefreshRecentModules();
 
-                if (aksh.ServerCommunicationsProvider.IsLoggedIn &&
-                    aksh.ServerCommunicationsProvider.ApplicationManagementService.IsForgeSupported)
+                if (topLevelPresenter.ServerCommunicationsProvider.IsLoggedIn &&
+                    topLevelPresenter.ServerCommunicationsProvider.ApplicationManagementService.IsForgeSupported)
                 {
                     StartForgeUpdateCheck();
                 }
@@ -169,7 +171,7 @@ internal partial class ServerPagePresenter
                 // interrupted rather than failed, so no server message is shown for it. Silent
                 // refreshes never show one.
                 if (!e.GetInnerExceptions().Any(it => it is ThreadInterruptedException) && !silent) {
-                    Runtime.Instance.ShowPlatformServerMessage(aksh, e.ToMessageDefinition(aksh.ServerCommunicationsProvider.LoginInfo.HostInfo));
+                    Runtime.Instance.ShowPlatformServerMessage(topLevelPresenter, e.ToMessageDefinition(topLevelPresenter.ServerCommunicationsProvider.LoginInfo.HostInfo));
                 }
                 if(!silent)
                     SendListStatisticsTelemetry(false);
@@ -202,12 +204,12 @@ internal partial class ServerPagePresenter
 
         private void SearchForgePackages()
         {
-            (akss ??= WrapAction(SearchForPackage))();
+            (searchForgePackagesAction ??= WrapAction(SearchForPackage))();
         }
 
         private void SearchForPackage() {
-            aksh.GetOwnerAggregatorWindow().BridaNiaBrowserPresenter.SearchForPackage(null, OpenForgeFrom.ApplicationList);
-            aksh.GetOwnerAggregatorWindow().ShowBridaNiaTab();
+            topLevelPresenter.GetOwnerAggregatorWindow().BridaNiaBrowserPresenter.SearchForPackage(null, OpenForgeFrom.ApplicationList);
+            topLevelPresenter.GetOwnerAggregatorWindow().ShowBridaNiaTab();
         }
 
         private void StartWalkthrough()
@@ -217,7 +219,7 @@ internal partial class ServerPagePresenter
             // being started.
             if (isWalktorialOpen)
             {
-                Runtime.Instance.ShowMessage(aksh, (MessageId)PresenterMessageId.WalktorialRunning);
+                Runtime.Instance.ShowMessage(topLevelPresenter, (MessageId)PresenterMessageId.WalktorialRunning);
                 return;
             }
 
@@ -225,11 +227,11 @@ internal partial class ServerPagePresenter
             // invisible tour type is started directly.
             if (FeaturesProvider.Values.PGE_SAUCE_Tutorial)
             {
-                GuidedTourControllerWrapper.TryStartAnyGuidedTour(aksh);
+                GuidedTourControllerWrapper.TryStartAnyGuidedTour(topLevelPresenter);
                 return;
             }
 
-            GuidedTourControllerWrapper.Instance.StartGuidedTour(aksi, GuidedTourType.Invisible, null);
+            GuidedTourControllerWrapper.Instance.StartGuidedTour(pagePresenter, GuidedTourType.Invisible, null);
         }
 
         #endregion
@@ -240,7 +242,7 @@ internal partial class ServerPagePresenter
         {
             var closure = new PersonalAreaClosure { Presenter = this, PersonalAreas = null };
 
-            aksi.HandleCommunicationError(closure.LoadPersonalAreas);
+            pagePresenter.HandleCommunicationError(closure.LoadPersonalAreas);
 
             return closure.PersonalAreas;
         }
@@ -249,7 +251,7 @@ internal partial class ServerPagePresenter
         {
             var closure = new ApplicationsClosure { Presenter = this, ApplicationInfos = null };
 
-            aksi.HandleCommunicationError(closure.LoadLandingPage);
+            pagePresenter.HandleCommunicationError(closure.LoadLandingPage);
             // A null result means loading failed inside HandleCommunicationError, and callers rely
             // on null to pick their fallback.
             var applications = closure.ApplicationInfos;
@@ -262,7 +264,7 @@ internal partial class ServerPagePresenter
 
             // Entries still installing are put first. Installed entries are filtered with
             // IsNotInEntries, so an app does not show twice while its installation is tracked.
-            closure.Entries = aksi.GetInstallingApplications();
+            closure.Entries = pagePresenter.GetInstallingApplications();
             if (!closure.Entries.IsEmpty()) {
                 installedApps = installedApps.Where(closure.IsNotInEntries);
                 return Enumerable.Concat(closure.Entries, installedApps);
@@ -290,7 +292,7 @@ internal partial class ServerPagePresenter
                 items = CollectionsExtensions.Concat(new[] { entry }, items).ToArray();
             }
 
-            ((ServiceStudio.View.IApplicationListViewModule)akse).RefreshApps();
+            ((ServiceStudio.View.IApplicationListViewModule)view).RefreshApps();
         }
 
         void IApplicationListPresenter.AddEntry(ApplicationOrModuleListEntry entry) => AddOrUpdateItem(entry);
@@ -355,28 +357,28 @@ internal partial class ServerPagePresenter
             // A faulted load becomes an empty update list flagged hadCommunicationError, so the
             // view can tell "no updates" apart from "could not check".
             if (task.IsFaulted) {
-                aksn = new ForgeUpdatesState() {
+                forgeUpdates = new ForgeUpdatesState() {
                     hadCommunicationError = true,
                     updatesList = Array.Empty<AppForgeUpdateItem>()
                 };
             }
             else {
-                this.aksn = task.Result;
+                this.forgeUpdates = task.Result;
             }
 
             lock (syncLock) {
                 // The view may be null or already disposed when this callback completes. The check
                 // and the refresh share syncLock so the view is touched only while it is known to
                 // be live.
-                if (akse?.IsDisposed != false) {
+                if (view?.IsDisposed != false) {
                     return;
                 }
 
-                ((ServiceStudio.View.IApplicationListViewModule)akse).RefreshForgeUpdates();
+                ((ServiceStudio.View.IApplicationListViewModule)view).RefreshForgeUpdates();
             }
         }
 
-        private void ShowCreationWizard() => this.aksi.ShowApplicationCreationWizard();
+        private void ShowCreationWizard() => this.pagePresenter.ShowApplicationCreationWizard();
         private void StartTour() => this.StartWalkthrough();
 
         internal class EntryComparer : IComparer<ApplicationOrModuleListEntry> {

@@ -28,6 +28,8 @@ using BridaNia.Model.PackageManager.Solutions;
 using BridaNia.ObjectKeys;
 using IApplication = BridaNia.Model.Applications.IApplication;
 
+namespace ServiceStudio.Presenter;
+
 internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPresenter, IContext, IBaseTopLevelPresenterWithPublishSupport, IBaseTopLevelPresenter, ICommandTarget, IBasePresenter, ICustomTelemetryProvider, IDisposable, ITelemetryInteractionProvider
 {
 	internal partial class ApplicationInstaller : IDisposable

@@ -15,6 +15,8 @@ using ServiceStudio.Presenter.Commands;
 using static ServiceStudio.Presenter.Commands.ApplicationCommands;
 using ServiceStudio.ServerCommunications;
 
+namespace ServiceStudio.Presenter;
+
 internal partial class ServerPagePresenter : ServiceStudio.Presenter.IServerPagePresenter, ServiceStudio.Presenter.ITopLevelPresenter, ServiceStudio.PluginAPI.Model.IContext, ServiceStudio.ServerCommunications.IBaseTopLevelPresenterWithPublishSupport, ServiceStudio.Presenter.IBaseTopLevelPresenter, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Presenter.IBasePresenter, ServiceStudio.Common.Observability.ICustomTelemetryProvider, System.IDisposable, ITelemetryInteractionProvider
 {
     internal static class ApplicationCreationFlow

@@ -19,6 +19,8 @@ using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.UserSettings;
 using ApplicationInfo = ServiceStudio.ServerCommunications.API.ApplicationInfo;
 
+namespace ServiceStudio.Presenter;
+
 internal partial class ServerPagePresenter : ServiceStudio.Presenter.IServerPagePresenter, ServiceStudio.Presenter.ITopLevelPresenter, ServiceStudio.PluginAPI.Model.IContext, ServiceStudio.ServerCommunications.IBaseTopLevelPresenterWithPublishSupport, ServiceStudio.Presenter.IBaseTopLevelPresenter, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Presenter.IBasePresenter, ServiceStudio.Common.Observability.ICustomTelemetryProvider, IDisposable, ITelemetryInteractionProvider
 {
     private partial class PendingApplicationRegistry : IDisposable

@@ -35,6 +35,8 @@ using ServiceStudio.View;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using BridaNia.ServiceStudio.JSAutoCompleteService;
 using BridaNia.Model.Implementation;
+
+namespace ServiceStudio.Presenter;
 internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPresenter, ServiceStudio.PluginAPI.Model.IContext, IBaseTopLevelPresenterWithPublishSupport, IBaseTopLevelPresenter, ICommandTarget, IBasePresenter, ICustomTelemetryProvider, IDisposable, ITelemetryInteractionProvider
 {
 	private IConferenceAnnouncementPresenter conferenceAnnouncementPresenter;
@@ -92,7 +94,6 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
 		}
 	}
 
-	public ServiceStudio.Presenter.Login.ILoginService LoginService { get; }
 
 	private readonly TelemetryParameters akei = new TelemetryParameters();
 
@@ -101,6 +102,21 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
 	private readonly ServiceStudio.Common.Observability.ILogger logger;
 
 	private bool isDisposed;
+
+	/// <summary>
+	/// Set while a file dialog is open (WithFileDialogOpen), so that file dialogs never nest.
+	/// </summary>
+	private bool isFileDialogOpen;
+
+	/// <summary>
+	/// Backing value of IsLoadingSuppressed.
+	/// </summary>
+	private bool isLoadingSuppressed;
+
+	/// <summary>
+	/// The text shown while the page is loading; an empty argument keeps the previous one.
+	/// </summary>
+	private string loadingText;
 
 	private bool isRefreshing;
 

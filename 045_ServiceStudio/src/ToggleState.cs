@@ -1,18 +1,18 @@
 /// <summary>
-/// Values are fixed at 0 and 1 so they map to false and true.
+/// What a request over the instance pipe asks for: a ping (may this instance take the arguments?) or running them.
 /// </summary>
 internal enum ToggleState
 {
-    Off = 0,
-    On = 1,
+    Ping = 0,
+    PerformAction = 1,
 }
 
 /// <summary>
-/// Undecided is 0, so a zeroed value means no choice has been made yet.
+/// The answer of an instance to a pipe request. NotHandled is 0, so a zeroed value means the request was not taken.
 /// </summary>
 internal enum ResolutionChoice
 {
-    Undecided = 0,
-    Accept = 1,
-    Reject = 2,
+    NotHandled = 0,
+    Handled = 1,
+    Unsupported = 2,
 }

@@ -180,7 +180,7 @@ internal class WidgetTreeBuilder : RecursiveWidgetVisitor
     private static TDescriptor GetDescriptor<TDescriptor>(string descriptorName) where TDescriptor : ICustomWidgetDescriptor
     {
         var descriptor = WidgetFactory.Instance.GetWidgetDescriptor<TDescriptor>();
-        DebugExtensions.ShouldBeSet(descriptor, descriptorName + StringResources.LookupString(184429), ExceptionType.Assertion);
+        ServiceStudio.CrashAPI.DebugExtensions.ShouldBeSet(descriptor, descriptorName + StringResources.LookupString(184429), ExceptionType.Assertion);
         return descriptor;
     }
 
@@ -389,7 +389,7 @@ internal class WidgetTreeBuilder : RecursiveWidgetVisitor
 
         var placeholders = currentFrame.Placeholders;
 
-        DebugExtensions.ShouldNotBeEmpty(placeholders,
+        ServiceStudio.CrashAPI.DebugExtensions.ShouldNotBeEmpty(placeholders,
             (currentFrame.Widget?.name ?? StringResources.LookupString(184462)) + StringResources.LookupString(184449),
             ExceptionType.Assertion);
 
@@ -479,7 +479,7 @@ internal class WidgetTreeBuilder : RecursiveWidgetVisitor
 
         var currentFrame = frames.Pop();
 
-        DebugExtensions.ShouldBeEqualTo(currentFrame.Widget.id, GetWidgetKey(widget),
+        ServiceStudio.CrashAPI.DebugExtensions.ShouldBeEqualTo(currentFrame.Widget.id, GetWidgetKey(widget),
             StringResources.LookupString(184510) + WidgetExtensions2.GetWidget(currentFrame.Widget).ToLogInfo()
             + StringResources.LookupString(185122) + widget.ToLogInfo(),
             ExceptionType.Assertion);

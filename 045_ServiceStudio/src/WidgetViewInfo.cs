@@ -50,7 +50,7 @@ class WidgetViewInfo : IWidgetCommandTarget, ICommandTargetWrapper, ICommandTarg
 
         Widget = WidgetExtensions2.GetWidget(widgetModel);
 
-        DebugExtensions.ShouldBeSet(Widget, nameof(Widget));
+        ServiceStudio.CrashAPI.DebugExtensions.ShouldBeSet(Widget, nameof(Widget));
 
         // A visible placeholder becomes its own node. A hidden one is flattened, and its children
         // hang directly under this widget. A null placeholder list gives no children.
@@ -64,7 +64,7 @@ class WidgetViewInfo : IWidgetCommandTarget, ICommandTargetWrapper, ICommandTarg
 
         Widget = WidgetExtensions2.GetPlaceholderWidget(placeholderContentProvider);
 
-        DebugExtensions.ShouldBeSet(Widget, nameof(Widget));
+        ServiceStudio.CrashAPI.DebugExtensions.ShouldBeSet(Widget, nameof(Widget));
 
         // This query is deferred, so every enumeration builds new child objects; equality by
         // widget reference keeps them matching.

@@ -30,11 +30,11 @@ internal interface IIdentityLoginHandler
     (string userId, string gatewayHostName) GetUserAndGateway();
 }
 /// <summary>
-/// Named external endpoint with a URL and a description.
+/// A message for the login dialog, with an optional link (its address and the text shown for it).
 /// </summary>
 internal struct ExternalEndpoint
 {
-    public string Name;
-    public Uri Url;
-    public string Description;
+    public string Text;
+    public Uri Link;
+    public string LinkText;
 }

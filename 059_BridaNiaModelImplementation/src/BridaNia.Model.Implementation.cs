@@ -387,6 +387,9 @@ namespace BridaNia.Model.Implementation {
 		WebReference_WebReferenceStructureVariables = 491,
 		Unknown = 492,
 		ReferencePlaceholder = 493,
+		// chosen: the tree holds no value for these two; 044's email-screen/web-screen conversions map one to the other.
+		XGen__0004_0068_0076_0079_0067_0061_0065_0077_0067_006D_0066_0028_006F_0076_000C_006D_0006_0000_0000_006F_0076_000D_0067_0029_0029_007A_009B_0000_0000__JustBeforeFile = 494,
+		BundleServicesAssets = 495,
 		/// <summary>
 		/// Stands for the whole module element rather than a child collection (Oml.GetHeaderElement).
 		/// </summary>

@@ -344,7 +344,7 @@ namespace BridaNia.Model.Implementation {
         public readonly static ObjectKey ClientSide_ListAll_Result = ObjectKey.NewKey(new Guid("4405b37d-5cfe-4be0-8e83-9d8a93ef4a4b"));
         public readonly static ObjectKey ClientSide_ListAny = ObjectKey.NewKey(new Guid("bce9c953-b667-4c6a-8eaa-63a89bfd573c"));
         public readonly static ObjectKey ClientSide_ListAny_List = ObjectKey.NewKey(new Guid("2b13ec24-7d32-4d30-a91e-d1e15194298c"));
-        public readonly static ObjectKey ClientSide_ListAny_Condition = ObjectKey.NewKey(new Guid("8b45f48a-5d1d-4dc3-9ea2-5983937afRF9"));
+        public readonly static ObjectKey ClientSide_ListAny_Condition = ObjectKey.NewKey(new Guid("8b45f48a-5d1d-4dc3-9ea2-5983937af0f9")); // chosen: the tree holds no value for this (it held the non-hex "…afRF9", which threw in FixedKeys' class constructor)
         public readonly static ObjectKey ClientSide_ListAny_Result = ObjectKey.NewKey(new Guid("b53d3b67-6fb5-4208-8046-0e94585d94a9"));
         public readonly static ObjectKey ClientSide_ListIndexOf = ObjectKey.NewKey(new Guid("11e48858-6347-4d24-8c1c-0528bf101df3"));
         public readonly static ObjectKey ClientSide_ListIndexOf_List = ObjectKey.NewKey(new Guid("e289bbb4-d853-418d-8cca-f713996e09d2"));

@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 using ServiceStudio.AI.Model.Suggestions;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.Nodes;
@@ -62,6 +63,8 @@ namespace ServiceStudio.Plugin.PropertiesSmartAssistant
             return false;
         }
         private RulesEngine SetupRulesEngine() => new(Telemetry, this.statician.Value, new TypeCompatibilityValidator());
+
+        protected override RemoteEngine SetupRemoteEngine() => new(Telemetry, this.statician.Value);
 
         protected override TelemetryParameters GetOperationalTelemetryParameters() 
             => new PropertiesSmartAssistantOperationalTelemetryParameters(); 

@@ -11,6 +11,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.ServerCommunications.API;
+using ApplicationInfo = ServiceStudio.ServerCommunications.API.ApplicationInfo;
 
 namespace ServiceStudio.ServerCommunications.ServiceCenter {
     public class ApplicationManagementService : ServiceCenterService, IApplicationManagementService {
@@ -117,7 +118,7 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter {
             {
                 RestModuleInfo? mod = ServerCommunications.SafeDo<RestModuleInfo>(() =>
                 {
-                    return ServerCommunications.ServerApiService.GetModuleByModuleKey(LoginInfo, moduleKey.DatabaseValue(), preferCached: true);
+                    return ServerCommunications.ServerApiService.GetModuleByModuleKey(LoginInfo, moduleKey.DatabaseValue(), withAppInfo: true);
                 });
 
                 // A null module leaves moduleInfoEnumerable null so the SOAP path below runs;

@@ -52,10 +52,10 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
         {
             switch (moduleKind)
             {
-                case ModuleKind.eSpace:
+                case ModuleKind.Espace:
                     return Communication.ServiceCenter.ModuleKind.eSpace;
-                case ModuleKind.ExtensionLogic:
-                    return Communication.ServiceCenter.ModuleKind.ExtensionLogic;
+                case ModuleKind.Extension:
+                    return Communication.ServiceCenter.ModuleKind.Extension;
                 default:
                     throw new ArgumentException();
             }
@@ -147,10 +147,10 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
         {
             switch (moduleKind)
             {
-                case ModuleKind.eSpace:
+                case ModuleKind.Espace:
                     return Communication.ServiceCenter.ModuleKind.eSpace;
-                case ModuleKind.ExtensionLogic:
-                    return Communication.ServiceCenter.ModuleKind.ExtensionLogic;
+                case ModuleKind.Extension:
+                    return Communication.ServiceCenter.ModuleKind.Extension;
                 default:
                     throw new ArgumentException();
             }
@@ -165,9 +165,9 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
             switch (serviceCenterModuleKind)
             {
                 case BridaNia.Communication.ServiceCenter.ModuleKind.eSpace:
-                    return ModuleKind.eSpace;
-                case BridaNia.Communication.ServiceCenter.ModuleKind.ExtensionLogic:
-                    return ModuleKind.ExtensionLogic;
+                    return ModuleKind.Espace;
+                case BridaNia.Communication.ServiceCenter.ModuleKind.Extension:
+                    return ModuleKind.Extension;
                 default:
                     throw new ArgumentException();
             }
@@ -188,7 +188,7 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
                 ApplicationKey = scPublicElement.ProducerKey,
                 ApplicationName = scPublicElement.ProducerName,
                 ApplicationType = scPublicElement.ESpaceKind,
-                IsExtension = scPublicElement.ProducerKind == Communication.ServiceCenter.ModuleKind.ExtensionLogic
+                IsExtension = scPublicElement.ProducerKind == Communication.ServiceCenter.ModuleKind.Extension
             };
         }
 
@@ -244,6 +244,19 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
             {
                 Name = eSpace.Name,
                 Key = eSpace.Key
+            };
+        }
+
+        public static API.ApplicationTemplateInfo ToApplicationTemplateInfo(this Communication.ServiceCenter.ApplicationTemplateInfo template)
+        {
+            return new API.ApplicationTemplateInfo
+            {
+                Key = template.Key,
+                Label = template.Label,
+                Description = template.Description,
+                IsMobile = template.IsMobile,
+                Icon = template.Icon,
+                ApplicationKind = template.ApplicationKind
             };
         }
     }

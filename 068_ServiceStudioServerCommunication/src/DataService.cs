@@ -123,7 +123,7 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
                 ServerCommunications.SafeDoAuthenticatedOperation(
                     LoginInfo,
                     () => ServerCommunications.ServiceCenterApi.GetHighlightingHashesForEntities(LoginInfo.UserName,
-                        LoginInfo.GetSecretForWebServiceRequest(), moduleKeysForEntities.Select(k => k.DatabaseValue()), ref highlightingHashForCurrentDatabaseTemp, ref highlightingHashForANSIDBTemp))
+                        LoginInfo.GetSecretForWebServiceRequest(), moduleKeysForEntities.Select(k => k.DatabaseValue()), out highlightingHashForCurrentDatabaseTemp, out highlightingHashForANSIDBTemp))
 
                     .ToDictionary(kvp => kvp.Key, kvp => StringToHash(kvp.Value));
 

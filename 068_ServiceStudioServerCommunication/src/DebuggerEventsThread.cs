@@ -14,6 +14,8 @@ using ServiceStudio.CrashAPI;
 using System.Text;
 using System.Diagnostics;
 using System.Net.Http;
+using HttpClient = System.Net.Http.HttpClient;
+using ServerDebuggerEventFactory = ServiceStudio.ServerCommunications.DebuggerEvents.ServerDebuggerEventFactory;
 using ServiceStudio.UserSettings;
 using System.ServiceModel;
 

@@ -29,7 +29,7 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
     /// </summary>
     public class DebuggerService : ServiceCenterService, IDebuggerService
     {
-        static readonly TraceSwitch DebuggerTrace = new OSTraceSwitch("DebuggerService");
+        static readonly TraceSwitch DebuggerTrace = new OSTraceSwitch("DebuggerService", "DebuggerService.cs");
         private static readonly HttpStatusCode[] ServerErrorStatusCodes =
         {
             HttpStatusCode.BadGateway,
@@ -138,7 +138,7 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
                 var cachedEspace = eSpace as ESpace;
                 // A hash mismatch still allows the session; it only adds a message and sets
                 // warnUser.
-                if (cachedEspace != null && assemblyInfoForDebugger.Hash != cachedEspace.GetHash(Hashes.HashType.SSDT))
+                if (cachedEspace != null && assemblyInfoForDebugger.Hash != cachedEspace.GetHash(Hashes.HashType.Debugger))
                 {
                     messageDefinition = MessageDefinition.GetMessage(
                         inPTA
@@ -178,8 +178,8 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
                     // authenticated call.
                     serverCommonService.PingESpace(entryESpaceName, 
                         inPTA
-                        ? PingESpaceMode.FromPtaEntryHandler
-                        : PingESpaceMode.FromWebentryHandler);
+                        ? PingESpaceMode.OnlyPTA
+                        : PingESpaceMode.OnlyPublicArea);
                 }
                 catch (PingFailedException exception)
                 {
@@ -222,15 +222,14 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
         public string GetHashsetFragments(ObjectKey eSpaceKey, out string statusCode, out string fragments)
         {
             string wsStatusCode = null;
-            // -1 is sent as the last known version; the server's returned version is written back
-            // into this local and then discarded.
+            // -1 is sent as the last known version; the version the server returns is discarded.
             int lastVersionId = -1;
             string auxFragments = null;
             var result = this.ServerCommunications.SafeDoAuthenticatedOperation(LoginInfo, () =>
                 this.ServerCommunications.ServiceCenterApi.GetHashsetFragments(LoginInfo.UserName,
                     LoginInfo.GetSecretForWebServiceRequest(),
                     eSpaceKey.DatabaseValue(), lastVersionId, this.ServerCommunications.DefaultPersonalAreaName,
-                    out lastVersionId, out wsStatusCode, out auxFragments));
+                    out _, out wsStatusCode, out auxFragments));
 
             statusCode = wsStatusCode;
             fragments = auxFragments;
@@ -242,8 +241,8 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
             return this.ServerCommunications.SafeDo<IEnumerable<string>>(() =>
             {
                 serverCommonService.PingESpace(eSpaceName, inPTA
-                    ? PingESpaceMode.FromPtaEntryHandler
-                    : PingESpaceMode.FromWebentryHandler);
+                    ? PingESpaceMode.OnlyPTA
+                    : PingESpaceMode.OnlyPublicArea);
 
                 return this.ServerCommunications.SafeDoAuthenticatedOperation(LoginInfo,
                         () => this.ServerCommunications.ServiceCenterApi.GetEntryPoints(LoginInfo.UserName,

@@ -74,7 +74,7 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
                 else
                 {
                     outMsg = MessageDefinition.GetMessage(
-                        ServerCommunications.GetMessageId(CommunicationsMessage.EnvironmentNotFound),
+                        ServerCommunications.GetMessageId(CommunicationsMessage.ServerApiModuleNotFound),
                         new String[] { eSpaceKey.DatabaseValue() }).ToIMessage();
                 }
             }
@@ -161,7 +161,7 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
                 else
                 {
                     outMsg = MessageDefinition.GetMessage(
-                        ServerCommunications.GetMessageId(CommunicationsMessage.EnvironmentNotFound),
+                        ServerCommunications.GetMessageId(CommunicationsMessage.ServerApiModuleNotFound),
                         new String[] { eSpaceName }).ToIMessage();
                 }
             }

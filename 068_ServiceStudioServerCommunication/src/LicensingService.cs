@@ -84,18 +84,18 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
         {
             switch (licenseType)
             {
-                case BridaNia.Communication.LicenseType.Demo:
-                    return API.LicenseType.Demo;
+                case BridaNia.Communication.LicenseType.Community:
+                    return API.LicenseType.Community;
                 case BridaNia.Communication.LicenseType.Development:
                     return API.LicenseType.Development;
-                case BridaNia.Communication.LicenseType.Enterprise:
-                    return API.LicenseType.Enterprise;
+                case BridaNia.Communication.LicenseType.Production:
+                    return API.LicenseType.Production;
                 case BridaNia.Communication.LicenseType.Free:
                     return API.LicenseType.Free;
-                case BridaNia.Communication.LicenseType.Full:
-                    return API.LicenseType.Full;
-                case BridaNia.Communication.LicenseType.NoLicense:
-                    return API.LicenseType.NoLicense;
+                case BridaNia.Communication.LicenseType.BailOut:
+                    return API.LicenseType.BailOut;
+                case BridaNia.Communication.LicenseType.None:
+                    return API.LicenseType.None;
                 case BridaNia.Communication.LicenseType.Trial:
                     return API.LicenseType.Trial;
                 default:

@@ -29,7 +29,7 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
 
             // The current SHA1 hash is appended to the local version history, so the server
             // compares against history that includes the unsaved state.
-            byte[] historyBinary = VersionHistoryHelper.AddVersion(concreteEspace.GetVersionsBinary(), concreteEspace.GetHash(HashType.SHA1));
+            byte[] historyBinary = VersionHistoryHelper.AddVersion(concreteEspace.GetVersionsBinary(), concreteEspace.GetHash(HashType.General));
             
             // -1 stays as the catalog id when the server does not fill it.
             int catalogIdResult = -1;

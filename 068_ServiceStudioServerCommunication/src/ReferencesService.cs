@@ -88,7 +88,7 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
                     referenceKind,
                     LoginInfo.UserName,
                     LoginInfo.GetSecretForWebServiceRequest(),
-                    ref status,
+                    out status,
                     cancellationToken));
 
             var info = reference?.ToReferenceInfo();

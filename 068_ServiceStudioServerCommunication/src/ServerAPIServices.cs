@@ -24,6 +24,8 @@ using ServiceStudio.UserSettings;
 namespace ServiceStudio.ServerCommunications.ServiceCenter
 {
     using UserSettings = ServiceStudio.UserSettings.Settings;
+    using IHttpClient = BridaNia.Communication.Identity.Identity.IHttpClient;
+    using ServerIdentityHttpClient = BridaNia.Communication.Identity.Identity.ServerIdentity.ServerIdentityHttpClient;
 
     /// <summary>
     /// Wraps the platform's REST clients; all of them share one HTTP client and timeout, and that
@@ -75,9 +77,9 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
 
         private IHttpClient InstantiateHttpClient(HostInfo hostInfo)
         {
-            // Falls back to the OAuth client when features are not yet initialized, because
+            // Falls back to the server-identity client when features are not yet initialized, because
             // reading the flag then is not possible.
-            return !FeaturesProvider.IsInitialized || !FeaturesProvider.Values.IdentityServiceIntegration_EAP ? RESTUtils.OAuthHttpClient.ForServiceStudio : IdentityHttpClient.ForServiceStudio(hostInfo.HostName);
+            return !FeaturesProvider.IsInitialized || !FeaturesProvider.Values.IdentityServiceIntegration_EAP ? ServerIdentityHttpClient.ForServiceStudio : IdentityHttpClient.ForServiceStudio(hostInfo.HostName);
         }
 
         public IEnumerable<DatabaseInfo> ListDatabases(ILoginInfoBase loginInfo, bool withAppsInfo)
@@ -138,9 +140,9 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
 
         public ReferenceableModule GetReferenceDetails(ILoginInfoBase loginInfo, string referencedKey, CancellationToken cancellationToken)
         {
-            // Always asks the server to check the hierarchy when getting details for one
+            // Always asks the server for the details with the signature expanded when getting one
             // reference.
-            return referencesService.GetReferenceDetails(loginInfo, referencedKey, @checkForHierarchy: true, cancellationToken: cancellationToken);
+            return referencesService.GetReferenceDetails(loginInfo, referencedKey, embedSignature: true, cancellationToken: cancellationToken);
         }
 
         public string GetApplicationUrl(ILoginInfoBase loginInfo, ObjectKey key, CancellationToken cancellationToken = default(CancellationToken))

@@ -16,8 +16,8 @@ using ServiceStudio.Telemetry;
 using ServiceStudio.UserSettings;
 using ServiceStudio.Telemetry.Data;
 using Settings = ServiceStudio.UserSettings.Settings;
+using TrustWhitelistCertificatePolicy = BridaNia.Communication.TrustWhitelistCertificatePolicy;
 using BridaNia.Communication.Identity.Login;
-using AuthenticationStatusCode = BridaNia.Communication.Identity.AuthenticationStatusCode;
 
 namespace ServiceStudio.ServerCommunications.ServiceCenter
 {
@@ -176,12 +176,12 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
             {
                 // A failed production ping returns at once, so the test ping runs only after
                 // production succeeds.
-                if (mode == PingESpaceMode.ProductionAndTest || mode == PingESpaceMode.Production)
+                if (mode == PingESpaceMode.Both || mode == PingESpaceMode.OnlyPublicArea)
                 {
                     if (!PingUri(GetPageUri(eSpaceName, false, "_ping.aspx", false, null)))
                         return false; // don't check Test URL
                 }
-                if (mode == PingESpaceMode.ProductionAndTest || mode == PingESpaceMode.Test)
+                if (mode == PingESpaceMode.Both || mode == PingESpaceMode.OnlyPTA)
                 {
                     if (!PingUri(GetPageUri(eSpaceName, true, "_ping.aspx", false, null)))
                         return false;

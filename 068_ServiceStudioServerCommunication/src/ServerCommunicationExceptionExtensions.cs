@@ -1,4 +1,4 @@
-using BridaNia.Communication.Exceptions;
+using BridaNia.Communication.Identity.Exceptions;
 using ServiceStudio.Common;
 using ServiceStudio.Telemetry;
 using System;
@@ -38,7 +38,7 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
             // current-thread stack is what shows where it is being created.
             parameters.Add("fullStack", Environment.StackTrace);
 
-            SSTelemetry.SystemEvent.Generic(eventName, telemetryParameters: parameters);
+            SSTelemetry.SystemEvent.Generic(eventName, parameters: parameters);
         }
     }
 

@@ -50,7 +50,7 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter {
         public static readonly IDictionary<string, string> DBKindSchemaName = new Dictionary<string, string>
         {
             { DBMSType.Oracle.ToString(), "catalog" },
-            { DBMSType.SQLServer.ToString(), "schema" }
+            { DBMSType.SqlServer.ToString(), "schema" }
         };
 
         // Keywords to check if the result of the ping is correct

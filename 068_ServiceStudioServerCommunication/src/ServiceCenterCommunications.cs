@@ -17,12 +17,6 @@ using System.Linq;
 using System.ServiceModel;
 using System.Threading.Tasks;
 using System.Web;
-using StringDictionaryExtensions = ServiceStudio.ServerCommunications.Helpers.StringDictionaryExtensions;
-using ServerDataKeys = BridaNia.Communication.JsonConvert.ServiceCenterDataKeys;
-using RuntimeCommonPlatformApp = BridaNia.RuntimeCommon.ServiceCenter.ServiceCenterPlatformApp;
-using RuntimeCommonPlatformModule = BridaNia.RuntimeCommon.ServiceCenter.ServiceCenterPlatformModule;
-using ServerPlatformApp = BridaNia.Communication.ServiceCenter.ServiceCenterPlatformApp;
-using ServerPlatformModule = BridaNia.Communication.ServiceCenter.ServiceCenterPlatformModule;
 
 namespace ServiceStudio.ServerCommunications.ServiceCenter
 {

@@ -48,17 +48,17 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
         {
             var loginInfo = ServerCommunications.LoginInfo;
             // With the identity service feature on, the token comes from the injected token
-            // manager and its AccessToken field; otherwise from the shared legacy OAuth manager,
-            // which reads Token and takes no extra logs.
+            // manager; otherwise from the platform's own identity server (the server-identity
+            // token manager).
             if (FeaturesProvider.Values.IdentityServiceIntegration_EAP)
             {
                 return tokenManager.GetTokenForDebuggingSession(loginInfo, scopes, extraLogs, true)
                     .TokenInfo.AccessToken;
             }
 
-            return RESTUtils.OAuthTokenManager.ForServiceStudio
-                .GetTokenForDebuggingSession(loginInfo, scopes)
-                .TokenInfo.Token;
+            return BridaNia.Communication.Identity.Identity.ServerIdentity.ServerIdentityTokenManager.ForServiceStudio
+                .GetTokenForDebuggingSession(loginInfo, scopes, extraLogs)
+                .TokenInfo.AccessToken;
         }
 
         protected override void ThrowServerCommunicationExceptionWithMessageId(MessageId msgId, params string[] args)

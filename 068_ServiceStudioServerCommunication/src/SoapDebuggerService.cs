@@ -228,6 +228,24 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
             );
         }
 
+        public void OnBeforeDeploy(string debugSessionToken)
+        {
+            MakeCallAction(
+                "OnBeforeDeploy",
+                ws => ws.OnBeforeDeployAsync(debugSessionToken),
+                result => { }
+            );
+        }
+
+        public bool GetIsRunning()
+        {
+            return MakeCall(
+                "GetIsRunning",
+                ws => ws.GetIsRunningAsync(),
+                result => result
+            );
+        }
+
         public string SuspendAllThreads(string debugSessionToken)
         {
             return MakeCall(

@@ -25,6 +25,8 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
     using ServiceStudio.Telemetry.Data;
     using UserSettings;
     using BridaNia.Communication.Rest.Exceptions;
+    using NotFoundException = BridaNia.Communication.Rest.NotFoundException;
+    using TemplateManagerRESTService = BridaNia.Communication.TemplateManager.TemplateManagerRESTService;
 
     public class TemplatesService : ServiceCenterService, ITemplatesService
     {
@@ -193,11 +195,11 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
         {
             return ServerCommunications.SafeDoAuthenticatedOperation(LoginInfo, () =>
             {
-                BasicESpaceInfo templateInfo = default;
+                BridaNia.Communication.ServiceCenter.BasicESpaceInfo templateInfo = default;
                 ServerCommunications.ServiceCenterApi.GetTemplateInfo(
                     LoginInfo.UserName,
                     LoginInfo.GetSecretForWebServiceRequest(), templateKey.DatabaseValue(),
-                    ref templateInfo);
+                    out templateInfo);
 
                 // If GetTemplateInfo leaves the ref argument untouched, the pair is built from the
                 // default BasicESpaceInfo.

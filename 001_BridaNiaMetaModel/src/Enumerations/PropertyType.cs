@@ -443,5 +443,11 @@ namespace BridaNia.MetaModel.Enumerations
         Internal,
         // Used by ServiceStudio.Framework (003) and missing here; appended after the members in use.
         Format,
+        // Used by ServiceStudio.BuiltInBehaviors (044) and missing here; appended after the members in use.
+        InlineText,
+        // Used by ServiceStudio.View (034: the two list index types, which get no syntax highlighting) and missing here;
+        // appended after the members in use.
+        List_Index_Expression,
+        LIST_INDEX,
     }
 }

@@ -2,7 +2,7 @@ using ServiceStudio.Model;
 
 namespace ServiceStudio.CopyPaste
 {
-    public interface IPasteTarget : Import.IImportTarget
+    public interface IPasteTarget : Import.IImportTarget, Commands.ICommandTarget
     {
     }
 }

@@ -12,6 +12,12 @@ namespace ServiceStudio.DragDrop
 	/// </summary>
 	public abstract partial class AutoRegistryDropHandler<ConcreteDropHandler> : AutoRegistryType<ConcreteDropHandler>, IDropHandler where ConcreteDropHandler : AutoRegistryDropHandler<ConcreteDropHandler>, new()
 	{
+		/// <summary>
+		/// The overlay that marks drop feedback icons of drops that generate new elements; handlers also
+		/// compare feedback icons' overlay files against it.
+		/// </summary>
+		protected const string StarsOverlayIcon = "ServiceStudio.BuiltInBehaviors/Images/StarsOverlay.ico";
+
 		public abstract Type DropTargetType { get; }
 		public abstract Type DropTargetRelativeLocationType { get; }
 		public abstract DropResult Handle(IDropTarget dropTarget, DropTargetRelativeLocation dropTargetRelativeLocation, DropParameters dropParameters);

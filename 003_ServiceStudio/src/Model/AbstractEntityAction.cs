@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
 {
     public abstract class AbstractEntityAction : AbstractElementActionSignature,
                                                  BridaNia.Model.Logic.IEntityActionSignature,
-                                                 IAsyncAction, BridaNia.Model.IFlowSignature, BridaNia.Model.Logic.IActionSignature
+                                                 IAsyncAction, BridaNia.Model.IFlowSignature, BridaNia.Model.Logic.IActionSignature, ServiceStudio.Model.Interfaces.IExecuteActionClientSideTarget
     {
         #region Public Interfaces
 

@@ -1298,7 +1298,7 @@ namespace ServiceStudio.Model
         #region Icon handling
 
         internal static readonly Icon EntityKeyAttributeIcon = "ServiceStudio.Framework/Images/EntityKeyAttribute.ico".ToIcon();
-        internal static readonly Icon EntityRefAttributeIcon = "ServiceStudio.Framework/Images/EntityRefAttribute.ico".ToIcon();
+        public static readonly Icon EntityRefAttributeIcon = "ServiceStudio.Framework/Images/EntityRefAttribute.ico".ToIcon();
         internal static readonly Icon EntityRefKeyAttributeIcon = "ServiceStudio.Framework/Images/EntityRefKeyAttribute.ico".ToIcon();
         #endregion
 

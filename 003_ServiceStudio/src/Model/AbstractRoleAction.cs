@@ -15,7 +15,7 @@ using System.Linq;
 
 namespace ServiceStudio.Model
 {
-    public  abstract partial class AbstractRoleAction : AbstractElementActionSignature,
+    public  abstract partial class AbstractRoleAction : AbstractElementActionSignature, ServiceStudio.Model.Interfaces.IRoleAction,
         IActionSignature, BridaNia.Model.IFlowSignature
     {
         /// <summary>

@@ -175,10 +175,7 @@ namespace ServiceStudio.Model
                     return new BasicTypes.Date(key);
                 }
                 public override bool IsAllowedInKind(AbstractObjectKind parentKind) {
-                    // Unlike the other three kinds, this calls base.IsAllowedInKind rather than
-                    // BaseIsAllowedInKind. Both forms are then narrowed to the
-                    // ESpace.Kind.Instance parent by reference.
-                    return base.IsAllowedInKind(parentKind) && System.Object.ReferenceEquals(parentKind, ESpace.Kind.Instance);
+                    return BaseIsAllowedInKind(parentKind) && System.Object.ReferenceEquals(parentKind, ESpace.Kind.Instance);
                 }
                 public override string BoxingStructureName {
                     get {

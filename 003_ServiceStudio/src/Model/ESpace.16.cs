@@ -29,9 +29,9 @@ namespace ServiceStudio.Model
       ServiceStudio.Model.Interfaces.IObjectWithTopLevelJsModel, ServiceStudio.Model.Interfaces.IObjectWithJsModel, ServiceStudio.Model.Interfaces.IObjectWithServerSideController,
       ServiceStudio.Model.Interfaces.IObjectWithScriptDependencies, ServiceStudio.Model.Interfaces.IObjectWithClientEntities, ServiceStudio.Model.Interfaces.IObjectWithClientVariables, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithEntities
     {
-        private ISSCollection<AbstractType> _structureTypes;
-        private ISSCollection<AbstractType> _basicTypes;
-        private ISSCollection<AbstractSystemException> _systemExceptions;
+        private ISSCollection<AbstractType> _structureTypes = Collections.CreateSSCollection<AbstractType>();
+        private ISSCollection<AbstractType> _basicTypes = Collections.CreateSSCollection<AbstractType>();
+        private ISSCollection<AbstractSystemException> _systemExceptions = Collections.CreateSSCollection<AbstractSystemException>();
         // Each branch compares the type argument for exact equality, not assignability. A subclass
         // or implementer of a listed type gets no branch of its own and falls through to the final
         // else. Supporting a new element kind means adding its exact type here.

@@ -53,7 +53,7 @@ namespace ServiceStudio.Model
         /// This is an ordered sequence, so its order takes part in MergeSequencesOrder, unlike the
         /// unordered collections below.
         /// </summary>
-        private ISSSequence<ScriptDependency> _scriptDependencies;
+        private ISSSequence<ScriptDependency> _scriptDependencies = Collections.EmptySequence<ScriptDependency>();
 
         public ISSSequence<ScriptDependency> ScriptDependencies
         {
@@ -109,7 +109,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Folders are an unordered collection, so merging does not reconcile their order.
         /// </summary>
-        private ISSCollection<ModelFolder> _folders;
+        private ISSCollection<ModelFolder> _folders = Collections.EmptyCollection<ModelFolder>();
 
         public ISSCollection<ModelFolder> Folders
         {
@@ -132,7 +132,7 @@ namespace ServiceStudio.Model
         /// This collection holds views of any kind derived from AbstractReferenceableDatabaseView,
         /// as AcceptsKindInCollection allows.
         /// </summary>
-        private ISSCollection<AbstractReferenceableDatabaseView> _databaseViews;
+        private ISSCollection<AbstractReferenceableDatabaseView> _databaseViews = Collections.EmptyCollection<AbstractReferenceableDatabaseView>();
 
         public ISSCollection<AbstractReferenceableDatabaseView> DatabaseViews
         {
@@ -154,7 +154,7 @@ namespace ServiceStudio.Model
         /// This is an ordered sequence whose order is merged from the matched copy during
         /// MergeSequencesOrder.
         /// </summary>
-        private ISSSequence<InitialMetadata> _initialMetadata;
+        private ISSSequence<InitialMetadata> _initialMetadata = Collections.EmptySequence<InitialMetadata>();
 
         public ISSSequence<InitialMetadata> InitialMetadata
         {
@@ -176,7 +176,7 @@ namespace ServiceStudio.Model
         /// This ordered sequence accepts any metadata kind, and its order is merged separately from
         /// InitialMetadata.
         /// </summary>
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         public ISSSequence<AbstractMetadata> Metadata
         {

@@ -33,8 +33,8 @@ namespace ServiceStudio.Model
         ServiceStudio.Model.Interfaces.IObjectWithClientEntities, ServiceStudio.Model.Interfaces.IObjectWithClientVariables,
         ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IObjectWithEntities
     {
-        private ISSCollection<NRFlows.WebFlow> _NRWebFlows;
-        private ISSCollection<NewRuntime.Theme> _NRThemes;
+        private ISSCollection<NRFlows.WebFlow> _NRWebFlows = Collections.EmptyCollection<NRFlows.WebFlow>();
+        private ISSCollection<NewRuntime.Theme> _NRThemes = Collections.EmptyCollection<NewRuntime.Theme>();
         #region Constructors
 
         partial void InitializeDefaultValues();

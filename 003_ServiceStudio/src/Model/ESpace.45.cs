@@ -241,19 +241,19 @@ namespace ServiceStudio.Model
         #region Collections
         #region Processes Collection
 
-        private ISSCollection<Flows.Process> _processes;
+        private ISSCollection<Flows.Process> _processes = Collections.EmptyCollection<Flows.Process>();
         #endregion Processes Collection
         #region WebFlows Collection
 
-        private ISSCollection<Flows.WebFlow> _webFlows;
+        private ISSCollection<Flows.WebFlow> _webFlows = Collections.EmptyCollection<Flows.WebFlow>();
         #endregion WebFlows Collection
         #region NRWebFlows Collection
 
-        private ISSCollection<NRFlows.WebFlow> _nrWebFlows;
+        private ISSCollection<NRFlows.WebFlow> _nrWebFlows = Collections.EmptyCollection<NRFlows.WebFlow>();
         #endregion NRWebFlows Collection
         #region SMSFlows Collection
 
-        private ISSCollection<Flows.SMSFlow> _smsFlows;
+        private ISSCollection<Flows.SMSFlow> _smsFlows = Collections.EmptyCollection<Flows.SMSFlow>();
         #endregion SMSFlows Collection
 
         #endregion Collections

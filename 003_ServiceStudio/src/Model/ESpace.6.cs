@@ -40,7 +40,7 @@ namespace ServiceStudio.Model
         IObjectWithClientEntities, IObjectWithClientVariables, IObjectWithWritableName, IObjectWithEntities
     {
         private Dictionary<string, HashSet<string>> clashedNames;
-        private ISSCollection<AbstractObject> _systemObjects;
+        private ISSCollection<AbstractObject> _systemObjects = Collections.CreateSSCollection<AbstractObject>();
 
         #region Properties
 

@@ -7,5 +7,7 @@ namespace ServiceStudio.Model {
         ExceptionsAndExceptionHandlers = 1, // chosen: the tree holds no value for this
         BuiltInActions = 2, // chosen: the tree holds no value for this
         EntityAttributes = 3, // chosen: the tree holds no value for this
+        SyncDocsReadOnly = 4, // chosen: the tree holds no value for this
+        SyncDocsReadWrite = 5, // chosen: the tree holds no value for this
     }
 }

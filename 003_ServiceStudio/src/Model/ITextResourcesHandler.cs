@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Globalization;
+using ServiceStudio.Presenter;
 
 namespace ServiceStudio.Model
 {
@@ -10,5 +12,7 @@ namespace ServiceStudio.Model
         bool IsSupported {get;}
         string DisplayName {get;}
         IEnumerable<string> HandledExtensions { get; }
+        void Import(IBaseAggregatorPresenter aggregator, ESpace eSpace, string filename);
+        void Export(IBaseAggregatorPresenter aggregator, ESpace eSpace, IList<CultureInfo> culturesToExport, string outputFolder);
     }
 }

@@ -542,7 +542,7 @@ namespace ServiceStudio.Model {
             return draggedObjParent == dropTargetParent;
         }
 
-        public static DropParameters GetDropParametersWithReferenceObject(AbstractObject contentNode, DropParameters dropParameters) {
+        public static DropParameters GetDropParametersWithReferenceObject(this AbstractObject contentNode, DropParameters dropParameters) {
             AbstractObject draggedObj = dropParameters.ObjectBeingDragged as AbstractObject;
             // if we are trying to drag an object from another esp into the UI Flows or Interface esp
             // we need to create a reference to the object in the current esp so that verification is

@@ -248,6 +248,14 @@ namespace ServiceStudio.Model {
 
 		public static class ESpaceTreeFolders {
 			/// <summary>
+			/// Captions of the tree folders (as GetESpaceTreeFolderForObject gives them) whose
+			/// elements the user may group in model folders.
+			/// </summary>
+			public static readonly ISet<string> TreeFoldersThatCanHaveSubFolders = new HashSet<string> { // chosen: the tree holds no value for this
+				"Server Actions", "Client Actions", "Service Actions", "Entities", "Structures"
+			};
+
+			/// <summary>
 			/// The tree folder shown under the given caption ("UI Flows", "Entities / Structures",
 			/// "Built-in Script Actions"): its words joined, with "/" as "_"; Undefined for any other
 			/// name, such as a user folder.

@@ -314,16 +314,16 @@ namespace ServiceStudio.Model
             /// Output parameters render as an assignment target, for example a parameter displayed
             /// as Total gives "$parameters.Total = ".
             /// </summary>
-            private static readonly Func<Variables.JSOutputParameter, string> OutputDump = (o) => GetScopeObjectRefNameForParameter(o.DisplayName) + " = ";
+            public static readonly Func<Variables.JSOutputParameter, string> OutputDump = (o) => GetScopeObjectRefNameForParameter(o.DisplayName) + " = ";
             /// <summary>
             /// Input parameters render as a plain reference, for example "$parameters.Count".
             /// </summary>
-            private static readonly Func<Variables.JSInputParameter, string> InputDump = (i) => GetScopeObjectRefNameForParameter(i.DisplayName);
+            public static readonly Func<Variables.JSInputParameter, string> InputDump = (i) => GetScopeObjectRefNameForParameter(i.DisplayName);
             /// <summary>
             /// Actions render as a call with empty parentheses, for example "$actions.Refresh()";
             /// the target must also implement Interfaces.IObject or the cast throws.
             /// </summary>
-            private static readonly Func<Model.Interfaces.IExecuteActionClientSideTarget, string> ActionDump = (a) => GetScopeObjectRefNameForAction(((Interfaces.IObject)a).AsAbstractObject.DisplayName) + "()";
+            public static readonly Func<Model.Interfaces.IExecuteActionClientSideTarget, string> ActionDump = (a) => GetScopeObjectRefNameForAction(((Interfaces.IObject)a).AsAbstractObject.DisplayName) + "()";
 
             /// <summary>
             /// Display names are inserted as they stand, with no escaping, so names containing

@@ -20,12 +20,12 @@ namespace ServiceStudio.Model
             "data", "information", "equipment", "news", "series", "species", "sheep", "fish", "money", "metadata"
         };
 
-        public static string ToPlural(string name)
+        public static string ToPlural(this string name)
         {
             return Inflect(name, ToPluralWord);
         }
 
-        public static string ToSingular(string name)
+        public static string ToSingular(this string name)
         {
             return Inflect(name, ToSingularWord);
         }

@@ -689,6 +689,17 @@ namespace ServiceStudio.Model
 				}
 			}
 
+			/// <summary>
+			/// Creates a new record under the same entity as the given one, as the other sibling-creating kinds do.
+			/// </summary>
+			public AbstractObject CreateSibling(AbstractObject obj)
+			{
+				obj.AbstractObjectKind.MustBe(this);
+				StaticRecord sibling = new StaticRecord((IParent<StaticRecord>)obj.GetParent(), null);
+				OnAfterCreateSibling(sibling);
+				return sibling;
+			}
+
 			public override void OnAfterCreateSibling(AbstractObject newObject)
 			{
 				// A record created as a sibling gets its label, order and active values filled

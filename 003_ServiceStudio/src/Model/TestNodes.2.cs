@@ -470,7 +470,7 @@ namespace ServiceStudio.Model
 			/// attributes at 1 and at 2 (named Rec and Rec_2, see SimpleRecordRefererUtils). No record definition
 			/// gives none.
 			/// </summary>
-			private IEnumerable<Pair<AbstractAttribute, int>> GetRelevantAttributes()
+			public IEnumerable<Pair<AbstractAttribute, int>> GetRelevantAttributes()
 			{
 				if (RecordDefinition == null)
 				{

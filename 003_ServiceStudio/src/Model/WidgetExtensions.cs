@@ -258,6 +258,21 @@ namespace ServiceStudio.Model
             return value ?? string.Empty;
         }
 
+        /// <summary>
+        /// The model alignment of a CSS text-align value, the inverse of ToCssProperty(Align):
+        /// "left", "center" and "right" map to their members; anything else is Undefined.
+        /// </summary>
+        public static Align ToModel(this string textAlign)
+        {
+            switch (textAlign)
+            {
+                case "left": return Align.Left;
+                case "center": return Align.Center;
+                case "right": return Align.Right;
+                default: return Align.Undefined;
+            }
+        }
+
         public static string ToCssProperty(this Align value)
         {
 

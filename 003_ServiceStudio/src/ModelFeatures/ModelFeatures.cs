@@ -148,12 +148,17 @@ namespace ServiceStudio.ModelFeatures
 
         public static bool CanBeUsedInServiceStudio(this ModelFeature feature, IServerCommunicationsProvider commProvider)
         {
+            return CanBeUsedInServiceStudio(feature, GetServerModelFeaturesInfo(commProvider));
+        }
+
+        public static bool CanBeUsedInServiceStudio(this ModelFeature feature, global::ServiceStudio.ServerCommunications.API.ServerModelFeaturesInfo serverInfo)
+        {
             var featureInTool = GetFeatureInTool(feature);
             if (featureInTool == null)
             {
                 return feature.CanBeLoadedInTool(null);
             }
-            var serverFeature = FindFeature(GetServerModelFeaturesInfo(commProvider)?.ConnectedEnvironment, feature);
+            var serverFeature = FindFeature(serverInfo?.ConnectedEnvironment, feature);
             return ModelFeaturesExtensions.CanBeUsedInTool(feature, featureInTool.Status, ParseStatus(serverFeature?.Status), serverFeature?.Enabled ?? false);
         }
 
@@ -165,6 +170,12 @@ namespace ServiceStudio.ModelFeatures
         public static bool CanBeUsedInServerAndServiceStudio(this ModelFeature feature, IServerCommunicationsProvider commProvider)
         {
             return CanBeUsedInServiceStudio(feature, commProvider) && CanBeUsedInServer(feature, commProvider);
+        }
+
+        /// <summary>The server's features as the server communications hold them (068 asks before its provider is set).</summary>
+        public static bool CanBeUsedInServerAndServiceStudio(this ModelFeature feature, global::ServiceStudio.ServerCommunications.API.ServerModelFeaturesInfo serverInfo)
+        {
+            return CanBeUsedInServiceStudio(feature, serverInfo) && CanBeUsedInServer(feature, serverInfo);
         }
 
         public static bool CanBeUsedInServerAndServiceStudio(this ModelFeature feature, ESpace eSpace)

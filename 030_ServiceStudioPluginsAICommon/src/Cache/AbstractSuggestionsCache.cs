@@ -33,13 +33,13 @@ namespace ServiceStudio.Plugins.AI.Common.Cache {
         protected abstract TKeyType GetKey(TApplicableType applicableType);
         protected abstract TelemetryParameters GetContextForTroubleshooting(TApplicableType context);
 
-        private readonly Telemetry telemetry;
+        private readonly ServiceStudio.PluginAPI.Telemetry.Telemetry telemetry;
         private readonly string eventEmitterNameForTelemetry;
         private readonly TelemetryParameters engineSpecificTelemetryParameters;
 
         private readonly ConcurrentDictionary<TKeyType, CacheValue> storage = new();
 
-        public AbstractSuggestionsCache(Telemetry telemetry, string eventEmitterNameForTelemetry, TelemetryParameters engineSpecificTelemetryParameters = null) {
+        public AbstractSuggestionsCache(ServiceStudio.PluginAPI.Telemetry.Telemetry telemetry, string eventEmitterNameForTelemetry, TelemetryParameters engineSpecificTelemetryParameters = null) {
             this.telemetry = telemetry;
             this.eventEmitterNameForTelemetry = eventEmitterNameForTelemetry;
             this.engineSpecificTelemetryParameters = engineSpecificTelemetryParameters;

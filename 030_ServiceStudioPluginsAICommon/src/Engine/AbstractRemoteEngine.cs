@@ -14,7 +14,6 @@ using System.Text;
 using ServiceStudio.Plugins.AI.Common.Engine.Statician;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Framework.Concurrency;
-using ServiceStudio.PluginAPI.UI;
 
 namespace ServiceStudio.Plugins.AI.Common.Engine;
 

@@ -10,5 +10,8 @@ public enum Events
     PredictionsFetched,
     SuggestionsCreated,
     ErrorCreatingSuggestions,
-    ErrorFetchingPredictions
+    ErrorFetchingPredictions,
+    // Sent by the properties assistant (063) for each engine run and each rules-engine response.
+    EngineExecution,
+    Response
 }

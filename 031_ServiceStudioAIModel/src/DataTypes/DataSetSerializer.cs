@@ -35,7 +35,7 @@ namespace ServiceStudio.AI.Model.DataTypes
                 Name = dataSet.Name,
                 MaxRecords = dataSet.MaxRecords.Serialize(),
                 Sources = Serialize(((AbstractDataSet)dataSet).Table?.DetailsRootOperation).ToArray(),
-                Joins = dataSet.Joins.Select(j => j.Serialize()).ToArray(),
+                Joins = dataSet.Joins.Select(j => Serialize(j)).ToArray(),
                 Filters = dataSet.Filters.Select(f => f.Condition.Serialize()).ToArray(),
                 CalculatedAttributes = dataSet.CalculatedAttributes.Select(ca => Serialize(ca)).ToArray(),
                 GroupedAttributes = dataSet.GroupByAttributes.Select(ga => Serialize(ga)).ToArray(),
@@ -156,8 +156,8 @@ namespace ServiceStudio.AI.Model.DataTypes
         {
             return sortDirection switch
             {
-                Sort.Asc => OrderByDirection.Asc,
-                Sort.Desc => OrderByDirection.Desc,
+                Sort.Ascending => OrderByDirection.Asc,
+                Sort.Descending => OrderByDirection.Desc,
                 _ => throw new InvalidOperationException($"Missing case in switch: {sortDirection}")
             };
         }

@@ -16,6 +16,8 @@ using static ServiceStudio.Model.DataSetOperations;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Scope;
+using BinaryOperator = BridaNia.Model.Implementation.Expressions.BinaryOperator;
+using IDataSource = ServiceStudio.Model.Interfaces.IDataSource;
 
 namespace ServiceStudio.AI.Model.NaturalLanguage
 {
@@ -176,7 +178,7 @@ namespace ServiceStudio.AI.Model.NaturalLanguage
                 // Assumes the only sort is an AttributeSort; any other sort kind makes this cast
                 // throw.
                 AttributeSort sortExpression = (AttributeSort)sorts.Single();
-                var descending = sortExpression.Sort == Sort.DESCENDING ? " descending" : "";
+                var descending = sortExpression.Sort == Sort.Descending ? " descending" : "";
                 return "ordered by " + sortExpression.GetOriginalObject().Name + descending;
             }
 

@@ -6,6 +6,7 @@ using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 using ServiceStudio.PluginAPI.Debugger;
 using ServiceStudio.ServerCommunications.API;
+using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.View.Debugger;
 
@@ -44,9 +45,9 @@ class ServerVariableContainer : VariableContainer, IServerVariableContainer
                     return "local";
                 case VariableContainerSource.Timer:
                     return "timer";
-                case VariableContainerSource.Session:
+                case VariableContainerSource.SessionVariable:
                     return "session";
-                case VariableContainerSource.Site:
+                case VariableContainerSource.SiteProperty:
                     return "site";
                 default:
                     throw new InvalidOperationException($"Missing case in switch for {Source.GetType().Name}.{Source}");
@@ -114,7 +115,7 @@ class ServerVariableContainer : VariableContainer, IServerVariableContainer
 
         public SessionVariable(IBaseAggregatorPresenter aggregator, ESpace eSpace, Icon icon, AbstractObject obj,
             string name)
-            : base(aggregator, eSpace, VariableContainerSource.Session, icon, obj, name, null)
+            : base(aggregator, eSpace, VariableContainerSource.SessionVariable, icon, obj, name, null)
         {
             eSpaceName = eSpace.Name;
         }
@@ -147,7 +148,7 @@ class ServerVariableContainer : VariableContainer, IServerVariableContainer
 
         public SiteProperty(IBaseAggregatorPresenter aggregator, ESpace eSpace, Icon icon, AbstractObject obj,
             string name)
-            : base(aggregator, eSpace, VariableContainerSource.Site, icon, obj, name, null)
+            : base(aggregator, eSpace, VariableContainerSource.SiteProperty, icon, obj, name, null)
         {
             eSpaceName = eSpace.Name;
         }

@@ -342,11 +342,11 @@ public class VariableContainer : BindableObject, ICommandTarget, IRecordable, IV
     {
         switch (kind)
         {
-            case VariableContainerSource.Client:
+            case VariableContainerSource.ClientVariable:
                 return new ClientVariable(aggregator, eSpace, icon, obj, name);
-            case VariableContainerSource.Session:
+            case VariableContainerSource.SessionVariable:
                 return new ServerVariableContainer.SessionVariable(aggregator, eSpace, icon, obj, name);
-            case VariableContainerSource.Site:
+            case VariableContainerSource.SiteProperty:
                 return new ServerVariableContainer.SiteProperty(aggregator, eSpace, icon, obj, name);
             case VariableContainerSource.Timer:
                 return new ServerVariableContainer.Timer(aggregator, eSpace, icon, obj, name);
@@ -378,7 +378,7 @@ public class VariableContainer : BindableObject, ICommandTarget, IRecordable, IV
     /// <summary>
     /// Site properties and timers exist only on the server.
     /// </summary>
-    public bool IsAvailableClientSide => source != VariableContainerSource.Site && source != VariableContainerSource.Timer;
+    public bool IsAvailableClientSide => source != VariableContainerSource.SiteProperty && source != VariableContainerSource.Timer;
 
     public ObjectKey VariableKey => Object == null ? null : Object.Key;
 
@@ -436,7 +436,7 @@ public class VariableContainer : BindableObject, ICommandTarget, IRecordable, IV
         }
         // Removes the dot before indexers so the name matches the scope's form, e.g. "List.[0]"
         // gives "List[0]".
-        return context.Scope.Lookup(ScopeUtils.NormalizeIdentifier(FullName.Replace(".[", "["), false), ScopeLookupKind.Any);
+        return context.Scope.Lookup(ScopeUtils.NormalizeIdentifier(FullName.Replace(".[", "["), false), ScopeLookupKind.NotFunction);
     }
 
     public void ClearChildren()
@@ -527,7 +527,7 @@ public class VariableContainer : BindableObject, ICommandTarget, IRecordable, IV
     internal class ClientVariable : VariableContainer
     {
         public ClientVariable(IBaseAggregatorPresenter aggregator, ESpace eSpace, Icon icon, AbstractObject obj, string name) : base(aggregator, eSpace,
-            VariableContainerSource.Client, icon, obj, name, null)
+            VariableContainerSource.ClientVariable, icon, obj, name, null)
         {
         }
 

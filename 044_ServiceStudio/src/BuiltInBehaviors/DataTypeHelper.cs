@@ -11,14 +11,14 @@ namespace ServiceStudio.BuiltInBehaviors
         {
             // A record type that is not a named record counts as anonymous.
             return type != null
-                   && type.UnderlyingType == BridaNia.RuntimeCommon.TypeKind._Record
+                   && type.UnderlyingType == BridaNia.RuntimeCommon.TypeKind.Record
                    && !(type is AbstractNamedRecord);
         }
 
         public static bool IsList(AbstractType type)
         {
-            // Both plain lists and lists with length count as lists.
-            return type != null && (type.UnderlyingType == BridaNia.RuntimeCommon.TypeKind._List || type.UnderlyingType == BridaNia.RuntimeCommon.TypeKind._ListWithLength);
+            // Both plain lists and record lists (lists with length) count as lists.
+            return type != null && (type.UnderlyingType == BridaNia.RuntimeCommon.TypeKind.List || type.UnderlyingType == BridaNia.RuntimeCommon.TypeKind.RecordList);
         }
 
         public static bool IsAnonymousRecordList(AbstractType type)
@@ -26,7 +26,7 @@ namespace ServiceStudio.BuiltInBehaviors
             // Only plain lists qualify here; a list with length of anonymous records returns
             // false.
             return type is ListType listType
-                   && listType.UnderlyingType == BridaNia.RuntimeCommon.TypeKind._List
+                   && listType.UnderlyingType == BridaNia.RuntimeCommon.TypeKind.List
                    && IsAnonymousRecord(listType.ElementType);
         }
 

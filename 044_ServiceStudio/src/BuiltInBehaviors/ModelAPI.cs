@@ -120,12 +120,12 @@ namespace ServiceStudio.BuiltInBehaviors
 
         public static ModelFolder CreateServerActionFolder(IParent<ModelFolder> parent, string name)
         {
-            return new ModelFolder(parent, name, ESpaceTreeFolder.LogicProvidersFolder);
+            return new ModelFolder(parent, name, ESpaceTreeFolder.ServerActions);
         }
 
         public static ModelFolder CreateClientActionFolder(IParent<ModelFolder> parent, string name)
         {
-            return new ModelFolder(parent, name, ESpaceTreeFolder.ClientLogicProvidersFolder);
+            return new ModelFolder(parent, name, ESpaceTreeFolder.ClientActions);
         }
 
         public static UserAction CreateServerAction(ModelFolder folder, string name)
@@ -194,15 +194,15 @@ namespace ServiceStudio.BuiltInBehaviors
 
         public static ExecuteClientAction CreateExecuteClientAction(IParent<AbstractNode> parent, IExecuteActionClientSideTarget action)
         {
-            return new ExecuteClientAction(parent)
+            return new ExecuteClientAction(parent, string.Empty)
             {
-                Action = action
+                Action = (IExecuteActionTarget)action
             };
         }
 
         public static ExecuteAction CreateExecuteServerAction(IParent<AbstractNode> parent, IExecuteActionTarget action)
         {
-            return new ExecuteAction(parent)
+            return new ExecuteAction(parent, string.Empty)
             {
                 Action = action
             };
@@ -256,7 +256,10 @@ namespace ServiceStudio.BuiltInBehaviors
 
         public static Assignment AddAssignment(IParent<Assignment> parent, string variable, string value)
         {
-            return new Assignment(parent, variable, value);
+            Assignment assignment = new Assignment(parent);
+            assignment.SetVariable(variable);
+            assignment.SetValue(value);
+            return assignment;
         }
 
         public static ForEach CreateForEach(IParent<AbstractNode> parent, string sourceList)
@@ -270,7 +273,7 @@ namespace ServiceStudio.BuiltInBehaviors
         {
             // Looks up the exception in the module that owns the parent.
             AbstractSystemException exception = parent.AsAbstractObject.OwnerESpace.SystemExceptions[systemExceptionKey];
-            return CreateRaiseError(parent, exception, message);
+            return CreateRaiseError(parent, (IUserRaisableException)exception, message);
         }
 
         public static RaiseError CreateRaiseError(IParent<AbstractNode> parent, IUserRaisableException exception, string message)

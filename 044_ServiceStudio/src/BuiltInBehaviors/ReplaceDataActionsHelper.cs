@@ -6,7 +6,6 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using System.Collections.Generic;
 using System.Linq;
-using static ServiceStudio.BuiltInBehaviors.ReplaceWidgetWithDataHelper;
 using IContentNode = ServiceStudio.PluginAPI.Model.UI.IContentNode;
 
 namespace ServiceStudio.BuiltInBehaviors
@@ -38,7 +37,7 @@ namespace ServiceStudio.BuiltInBehaviors
             }
             // Otherwise the source must be an output of a data action on the same screen, found
             // through the root's parent key.
-            DataScreenActionFlow dataActionSource = webInteractiveContentNode?.DataActions.FirstOrDefault(item => item.Key.ToString() == widgetSourceAsScreenDataElement?.Root.Parent.ObjectKey.ToString());
+            DataScreenActionFlow dataActionSource = webInteractiveContentNode?.DataActions.FirstOrDefault(item => item.Key.ToString() == widgetSourceAsScreenDataElement?.Root.GetParent().Key);
             // A widget bound to neither kind of source yields null, with no mapping.
             if (dataActionSource == null)
                 return null;

@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 using System;
 using ServiceStudio.Framework.Commands;
 using ServiceStudio.Model;

@@ -48,7 +48,7 @@ namespace ServiceStudio.Commands
         {
             protected override bool InnerAppliesTo(IFolder target)
             {
-                return EntityKind.Instance.IsAllowedInRuntimeKind(target.OwnerESpace) &&
+                return Entity.Kind.Instance.IsAllowedInRuntimeKind(target.OwnerESpace) &&
                     target.Name.IsOneOf("Database", "Entities");
             }
             protected override CommandResult InnerExecute(IFolder target, IPresenter targetPresenter)
@@ -62,8 +62,8 @@ namespace ServiceStudio.Commands
         {
             protected override bool InnerAppliesTo(ModelFolder target)
             {
-                return EntityKind.Instance.IsAllowedInRuntimeKind(target.OwnerESpace) &&
-                    target.ESpaceTreeFolder == BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder.ModuleDatamodel;
+                return Entity.Kind.Instance.IsAllowedInRuntimeKind(target.OwnerESpace) &&
+                    target.ESpaceTreeFolder == BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder.Entities;
             }
             protected override CommandResult InnerExecute(ModelFolder target, IPresenter targetPresenter)
             {
@@ -84,7 +84,7 @@ namespace ServiceStudio.Commands
             protected override bool InnerAppliesTo(IBaseAggregatorPresenter target)
             {
                 return target.OwnerESpace != null &&
-                    EntityKind.Instance.IsAllowedInRuntimeKind(target.OwnerESpace);
+                    Entity.Kind.Instance.IsAllowedInRuntimeKind(target.OwnerESpace);
             }
             protected override bool InnerCanExecute(IBaseAggregatorPresenter target)
             {
@@ -93,7 +93,7 @@ namespace ServiceStudio.Commands
             protected override CommandResult InnerExecute(IBaseAggregatorPresenter target, IPresenter targetPresenter)
             {
                 string displayName = GetDisplayName(target, targetPresenter);
-                ChangeCurrentCommandDescription(target, "Import " + displayName);
+                Command.ChangeCurrentCommandDescription(target, "Import " + displayName);
                 return ImportEntitiesFromExcelCommand(target.ActiveESpace, null, target);
             }
         }
@@ -106,7 +106,7 @@ namespace ServiceStudio.Commands
         {
             protected override bool InnerAppliesTo(Entity target)
             {
-                if (EntityKind.Instance.IsAllowedInRuntimeKind(target.OwnerESpace) &&
+                if (Entity.Kind.Instance.IsAllowedInRuntimeKind(target.OwnerESpace) &&
                     !target.IsClientEntity)
                 {
                     // Offered only when the entity has at least one attribute that is not
@@ -388,8 +388,8 @@ namespace ServiceStudio.Commands
         private static CommandResult? ImportEntitiesFromExcelCommand(ESpace eSpace, Entity? bootstrapEntity, IBaseAggregatorPresenter aggregator)
         {
             string? operationName = bootstrapEntity == null ? OperationTitle : GetBootstrapOperationDisplayName(bootstrapEntity, aggregator);
-            string path = Runtime.Instance.ShowOpenFileDialog(aggregator, operationName, Runtime.LastUsedFolder.WindowsFolders, null,
-                Runtime.FileDialogFilter.XLSX);
+            string path = Runtime.Instance.ShowOpenFileDialog(aggregator, operationName, Runtime.LastUsedFolder.ImportExcel, null,
+                Runtime.FileDialogFilter.Excel);
             if (StringUtils.IsEmpty(path))
             {
                 return null;
@@ -400,7 +400,7 @@ namespace ServiceStudio.Commands
             if (!StringUtils.IsEmpty(errorMessages))
             {
                 var message = MessageDefinition.GetMessage(CommandMessageId.Excel_Error, operationName, errorMessages);
-                if (Runtime.Instance.ShowMessage(aggregator, message) == ShowMessageResult.HelpButton)
+                if (Runtime.Instance.ShowMessage(aggregator, message) == ShowMessageResult.Help)
                 {
                     Runtime.Instance.ShowHelpTopic(aggregator, message.HelpRef, "Import Entities from Excel Message Box Help Button");
                 }
@@ -758,7 +758,7 @@ namespace ServiceStudio.Commands
                     {
                         // Reaching this branch means every date cell was time-only. Neither a full
                         // date nor a date with a time was seen.
-                        DebugExtensions.MustBeTrue(impreciseDateFromPlatform);
+                        BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(impreciseDateFromPlatform);
                         attribute.Type = eSpace.GetTimeType();
                         sampleValueStr = ScriptableBuiltInFunction.TimeToText(dateTimeSample);
                     }
@@ -872,7 +872,7 @@ namespace ServiceStudio.Commands
                 {
                     return false;
                 }
-                if (result == ShowMessageResult.HelpButton)
+                if (result == ShowMessageResult.Help)
                 {
                     Runtime.Instance.ShowHelpTopic(aggregator, message.HelpRef, "Bootstrap Entity from Excel Message Box Help Button");
                     return false;
@@ -1137,7 +1137,7 @@ namespace ServiceStudio.Commands
                 // identifier.
                 Entity entity = BootstrapEntity ?? new Entity(ESpace, CurrentEntityName())
                 {
-                    UpdateBehavior = BridaNia.Model.Implementation.Enumerations.UpdateEntityBehaviorType.Custom
+                    UpdateBehavior = BridaNia.Model.Implementation.Enumerations.UpdateEntityBehaviorType.Optimized
                 };
                 if (BootstrapEntity == null)
                 {

@@ -39,7 +39,7 @@ namespace ServiceStudio.Commands
             /// </summary>
             protected override CommandResult InnerExecute(IParent<SerializableOutputParameter> target)
             {
-                return CommandResult.SelectNew(new SerializableOutputParameter(target));
+                return CommandResult.SelectNew(new SerializableOutputParameter(target, null));
             }
         }
 
@@ -56,7 +56,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(IParent<ProcessOutput> target)
             {
-                return CommandResult.SelectNew(new ProcessOutput(target));
+                return CommandResult.SelectNew(new ProcessOutput(target, null));
             }
         }
 
@@ -73,7 +73,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(IParent<ActivityOutput> target)
             {
-                return CommandResult.SelectNew(new ActivityOutput(target));
+                return CommandResult.SelectNew(new ActivityOutput(target, null));
             }
         }
 
@@ -90,7 +90,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(IParent<ScriptTaskOutputParameter> target)
             {
-                return CommandResult.SelectNew(new ScriptTaskOutputParameter(target));
+                return CommandResult.SelectNew(new ScriptTaskOutputParameter(target, null));
             }
         }
 
@@ -112,7 +112,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(IParent<GenericInputParameter> target)
             {
-                return CommandResult.SelectNew(new GenericInputParameter(target));
+                return CommandResult.SelectNew(new GenericInputParameter(target, null));
             }
         }
 
@@ -129,7 +129,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(IParent<SerializableInputParameter> target)
             {
-                return CommandResult.SelectNew(new SerializableInputParameter(target));
+                return CommandResult.SelectNew(new SerializableInputParameter(target, null));
             }
         }
 
@@ -146,7 +146,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(IParent<URLSerializableInputParameter> target)
             {
-                return CommandResult.SelectNew(new URLSerializableInputParameter(target));
+                return CommandResult.SelectNew(new URLSerializableInputParameter(target, null));
             }
         }
 
@@ -190,7 +190,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(IParent<ConstantDBInputParameter> target)
             {
-                return CommandResult.SelectNew(new ConstantDBInputParameter(target));
+                return CommandResult.SelectNew(new ConstantDBInputParameter(target, null));
             }
         }
 
@@ -207,7 +207,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(IParent<ProcessInput> target)
             {
-                return CommandResult.SelectNew(new ProcessInput(target));
+                return CommandResult.SelectNew(new ProcessInput(target, null));
             }
         }
 
@@ -226,7 +226,7 @@ namespace ServiceStudio.Commands
 
             protected override CommandResult InnerExecute(IParent<LocalVariable> target)
             {
-                return CommandResult.SelectNew(new LocalVariable(target));
+                return CommandResult.SelectNew(new LocalVariable(target, null));
             }
 
             /// <summary>
@@ -304,7 +304,7 @@ namespace ServiceStudio.Commands
                 }
                 // The cast always holds because the TargetType constraint requires
                 // IParent<GenericOutputParameter>.
-                return CommandResult.SelectNew(new GenericOutputParameter((IParent<GenericOutputParameter>)target));
+                return CommandResult.SelectNew(new GenericOutputParameter((IParent<GenericOutputParameter>)target, null));
             }
         }
 
@@ -350,7 +350,7 @@ namespace ServiceStudio.Commands
             {
                 // CreateStandardNodes runs before the method is opened, so the opened flow already
                 // holds its standard nodes.
-                WebServiceMethod method = new WebServiceMethod(target);
+                WebServiceMethod method = new WebServiceMethod(target, null);
                 method.CreateStandardNodes();
 
                 // OpenNew is used instead of SelectNew because a web service method is a flow that
@@ -359,7 +359,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [CommandAttribute(DisplayName = "Open Documentation", Icon = "ServiceStudio.Common/Images/HelpMenuGrey.ico", InteractionType = InteractionType.ESpaceTreeContextMenu, ShortcutGroup = ShortcutGroup.WindowNavigation)]
+        [CommandAttribute(DisplayName = "Open Documentation", Icon = "ServiceStudio.Common/Images/HelpMenuGrey.ico", InteractionType = InteractionType.ESpaceTreeContextMenu, ShortcutGroup = ShortcutGroup.Navigation)]
         public sealed class OpenWebServiceDocumentation : AutoRegistryCommand<OpenWebServiceDocumentation, WebService>
         {
             protected override CommandResult InnerExecute(WebService target, IPresenter targetPresenter)

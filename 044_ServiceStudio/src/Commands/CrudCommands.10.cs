@@ -33,12 +33,12 @@ namespace ServiceStudio.Commands
                                                  // if a new screen arises from a Many-to-Many association in this entity, the attribute that references the other entity in the many-to-many
             SerializableInputParameter foreignIdParam, // null for normal tables, an ID parameter of the detail screeen if a master-detail window is being created
             AbstractEntityAttribute[] relevantAttributes = null,
-            IWebBlock layout = null)
+            ServiceStudio.Model.Interfaces.IWebBlock layout = null)
         {
             string entityPrettyName = entity.GetPrettyName();
             var entityPrettyNamePlural = entity.GetPrettyNamePlural();
             ILegacyIntelliWarp iwprovider = new IntelliwarpProvider();
-            ITheme theme = dropTargetPresenter.GetCurrentTheme();
+            ServiceStudio.Model.Interfaces.ITheme theme = dropTargetPresenter.GetCurrentTheme();
             IBaseAggregatorPresenter aggregator = dropTargetPresenter.Aggregator;
             LegacyIntelliWarpContentSnippets templateId =
                 masterEntity == null ? LegacyIntelliWarpContentSnippets.CreateWindowTableInScreen : LegacyIntelliWarpContentSnippets.DetailTableInMasterDetailTable;

@@ -284,7 +284,7 @@ namespace ServiceStudio.Commands
 					WebBlockInstance infoBalloonOrEditorInstance = (WebBlockInstance) dropResult.NewOrUpdatedObjects.Single();
 					// The balloon image is dropped just before the block instance, and its
 					// enclosing link becomes the submit widget.
-					Image infoBalloonImage = webBlockBeingDragged == popupInfoBalloon ? (Image) DropHandler.HandleDrop(dropTargetPresenter.GetPresenterContext(), dropTarget, new BeforeOrAfterChildDropTargetRelativeLocation(infoBalloonOrEditorInstance, false), new DropParameters(theme.InfoBalloonImage, dropTargetPresenter)).NewOrUpdatedObjects.Single() : null;
+					ServiceStudio.Model.WebWidgets.Image infoBalloonImage = webBlockBeingDragged == popupInfoBalloon ? (ServiceStudio.Model.WebWidgets.Image) DropHandler.HandleDrop(dropTargetPresenter.GetPresenterContext(), dropTarget, new BeforeOrAfterChildDropTargetRelativeLocation(infoBalloonOrEditorInstance, false), new DropParameters(theme.InfoBalloonImage, dropTargetPresenter)).NewOrUpdatedObjects.Single() : null;
 
 					if (webBlockBeingDragged == popupInfoBalloon)
 					{
@@ -293,7 +293,7 @@ namespace ServiceStudio.Commands
 					else
 					{
 						AbstractEntityAttribute labelOrSmallTextAttribute = entity.GetLabelOrFirstSmallTextAttribute();
-						string intelliWarpEditString = dropTarget.GetIntelliWarpProvider().GetTemplateString("Edit");
+						string intelliWarpEditString = dropTarget.GetIntelliWarpProvider().GetTemplateString("Edit", theme);
 						string title = labelOrSmallTextAttribute == null ? $"\"{intelliWarpEditString} {entity.GetPrettyName().ToLabel()}\"" : $"\"{intelliWarpEditString} '\" + {prefix}{labelOrSmallTextAttribute.Name} + \"'\"";
 						
 						if (button == null)
@@ -308,7 +308,7 @@ namespace ServiceStudio.Commands
 							// A button that used to submit is turned into a GET without a
 							// confirmation, so opening the popup neither posts the form nor asks
 							// first.
-							button.OnClick.Method = Method.Get;
+							button.OnClick.Method = Method.Navigate;
 							button.OnClick.SetConfirmationMessage(null);
 							submitWidget = button;
 						}

@@ -124,7 +124,7 @@ namespace ServiceStudio.Commands {
                         // makes LastIndexOf return -1, and Substring then throws.
                         var startPath = prefix.Substring(0, prefix.LastIndexOf(".", prefix.Length - 2));
                         foreach (var extendedEntity in extendedEntities) {
-                            var extendedDelete = new ExecuteAction(screenAction) {Action = extendedEntity.EntityActions.OfType<DeleteEntity>().Single()};
+                            var extendedDelete = new ExecuteAction(screenAction, null) {Action = extendedEntity.EntityActions.OfType<DeleteEntity>().Single()};
                             // The argument path is the parent path, then the extended entity's
                             // name, then its identifier. For example, "List.Current" + ".Customer"
                             // + ".Id".
@@ -152,7 +152,7 @@ namespace ServiceStudio.Commands {
                     // Animation and registration happen before the destination is assigned to the
                     // widget.
                     presenter.Aggregator.StartStarsAnimation(screenAction);
-                    presenter.Aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.CreateAction, AbstractScreenActionFlowKind<WebScreenAction.Kind>.Instance);
+                    presenter.Aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.Create, AbstractScreenActionFlowKind<WebScreenAction.Kind>.Instance);
                     destinationSetter(screenAction);
                     SetAnimationAndSetupSubmitWidget(type, obj, entity, entityPrettyName, prefix, presenter.Aggregator, null);
                 }));
@@ -222,7 +222,7 @@ namespace ServiceStudio.Commands {
             var submitWidgetIntelliWarpProvider = submitWidget.GetIntelliWarpProvider();
 
             aggregator.StartStarsAnimation(submitWidget.AsAbstractObject);
-            aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.CreateWidget, submitWidget.AsAbstractObject.AbstractObjectKind);
+            aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.Create, submitWidget.AsAbstractObject.AbstractObjectKind);
 
             // Remove unused arguments
             submitWidget.GetOnClickEvent().Arguments.Where(arg => arg.Parameter == null).ToArray().Apply(arg => arg.Delete());
@@ -271,7 +271,7 @@ namespace ServiceStudio.Commands {
                     referenceSubmitWidget.OnClick.SetConfirmationMessage(message);
                 }
                 else if (type == LinkToScreenCommandType.DeleteFromList) {
-                    referenceSubmitWidget.OnClick.Method = Method.AjaxSubmit;
+                    referenceSubmitWidget.OnClick.Method = Method.Ajax;
                     referenceSubmitWidget.OnClick.Validation = Validation.None;
                     referenceSubmitWidget.OnClick.SetConfirmationMessage(message);
                 }
@@ -304,7 +304,7 @@ namespace ServiceStudio.Commands {
                 }
                 else if (type == LinkToScreenCommandType.DeleteFromList)
                 {
-                    button.OnClick.Method = Method.AjaxSubmit;
+                    button.OnClick.Method = Method.Ajax;
                     button.OnClick.Validation = Validation.None;
                     button.OnClick.SetConfirmationMessage(message);
                 }

@@ -9,7 +9,6 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands.LegacyIntelliWarp;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
-using ServiceStudio.Model.DataTypes;
 using static ServiceStudio.Model.EntityActions;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
@@ -76,14 +75,14 @@ namespace ServiceStudio.Commands
 
             // Finds the If that tests the form's validity; exactly one is expected directly under
             // Save.
-            var validationStartingIf = saveAction.GetDirectChildrenOfType<If>().Single(branch => branch.Condition == ifValidAttributes);
+            var validationStartingIf = saveAction.GetDirectChildrenOfType<ServiceStudio.Model.Nodes.If>().Single(branch => branch.Condition.GetText() == ifValidAttributes);
 
             var emailType = screen.OwnerESpace.GetEmailType();
             // Matches attributes that are either of the basic Email type or whose type refers to
             // the eSpace's email type.
             foreach (var attr in relevantAttributes.Where(a => a.DataType is var aDataType && (aDataType == BasicTypes.Email || aDataType.GetReferenceType() == emailType)))
             {
-                var emailIf = new If(saveAction);
+                var emailIf = new ServiceStudio.Model.Nodes.If(saveAction);
                 emailIf.Label = "Valid " + attr.Label;
                 var attrName = $"{form.Name}.Record.{attr.GetParent().Name}.{attr.Name}";
                 // An empty value passes, so optional email fields are not flagged; only non-empty
@@ -168,7 +167,7 @@ namespace ServiceStudio.Commands
 
                 dataSetDataTable.MakeAttributesInUseVisible();
 
-                var ifUniqueAtribute = new If(saveAction);
+                var ifUniqueAtribute = new ServiceStudio.Model.Nodes.If(saveAction);
                 ifUniqueAtribute.Label = "Unique " + attrs.First().Label;
                 // An empty list means no other record shares the key, so the value is unique.
                 ifUniqueAtribute.SetCondition($"{readRepeatedAttributes.Name}.List.Empty");
@@ -239,7 +238,7 @@ namespace ServiceStudio.Commands
             if (forPopupEdit)
             {
                 var form = screen.GetAllChildrenOfType<AbstractWidget>().OfType<CustomWidget>().Single();
-                var buttonsContainer = form.GetAllChildrenOfType<Container>().Single();
+                var buttonsContainer = form.GetAllChildrenOfType<ServiceStudio.Model.WebWidgets.Container>().Single();
 
                 // The drops are generated content, so they are kept out of IntelliWarp operation
                 // tracking; the single ContentGenerated event is registered at the end instead.
@@ -295,12 +294,12 @@ namespace ServiceStudio.Commands
             }
 
             presenter.Aggregator.StartStarsAnimation(screen);
-            presenter.Aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.ContentGenerated, AbstractWebInteractiveContentNodeKind<WebScreen.Kind>.Instance);
+            presenter.Aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.Create, AbstractWebInteractiveContentNodeKind<WebScreen.Kind>.Instance);
             screen.FillLayoutPlaceholders();
             return screen;
         }
 
-        private static void MoveButtonsContainer(CustomWidget form, Container buttonsContainer)
+        private static void MoveButtonsContainer(CustomWidget form, ServiceStudio.Model.WebWidgets.Container buttonsContainer)
         {
             // MoveAfter is repeated until the container is last among its siblings.
             while (buttonsContainer.CanMoveAfter())
@@ -309,7 +308,7 @@ namespace ServiceStudio.Commands
             }
             // Clears the style only when the form has exactly one child, it is a placeholder, and
             // that placeholder's first child is a Container.
-            var cont = (form.GetChildWidgets().FirstIfSingleOrDefault() as CustomPlaceholderWidget)?.GetChildWidgets().FirstOrDefault() as Container;
+            var cont = (form.GetChildWidgets().FirstIfSingleOrDefault() as CustomPlaceholderWidget)?.GetChildWidgets().FirstOrDefault() as ServiceStudio.Model.WebWidgets.Container;
             if (cont != null)
             {
                 cont.CustomStyle = "";

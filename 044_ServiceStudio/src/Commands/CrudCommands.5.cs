@@ -164,7 +164,7 @@ namespace ServiceStudio.Commands
             // submit.
             buttonsContainer.Delete();
             screen.ScreenActions.Single(action => action.Name == "Save").Delete();
-            var ifs = screen.GetAllChildrenOfType<AbstractWidget>().OfType<If>().ToArray();
+            var ifs = screen.GetAllChildrenOfType<AbstractWidget>().OfType<ServiceStudio.Model.WebWidgets.If>().ToArray();
             ifs.Apply(ifWidget =>
             {
                 // Editable widgets sit in each If's true branch and display widgets in its false

@@ -32,7 +32,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Implementation.Enumerations;
-using ServiceStudio.Common.Utils;
 using ServiceStudio.Expressions.ExpressionElements;
 using ServiceStudio.Commands.LegacyIntelliWarp;
 using ServiceStudio.DragDrop;
@@ -87,7 +86,7 @@ namespace ServiceStudio.Commands {
             // search condition must use the stored name.
             keywordFilterSessionVariableName = sessionVariableSearchText.Name;
             aggregatorPresenter.StartStarsAnimation(sessionVariableSearchText);
-            aggregatorPresenter.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.BuildNew, SessionVariable.Kind.Instance);
+            aggregatorPresenter.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.Create, SessionVariable.Kind.Instance);
 
             // Set properties                     
             aggregatorPresenter.ReplaceText(screen, "R_ScreenTitle_R", menuCaption);
@@ -111,7 +110,7 @@ namespace ServiceStudio.Commands {
             dataSet.Table.AddFilter(searchCondition);
 
             aggregatorPresenter.StartStarsAnimation(screen);
-            aggregatorPresenter.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.BuildNew, WebScreen.Kind.Instance);
+            aggregatorPresenter.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.Create, WebScreen.Kind.Instance);
             if (!theme.Mobile)
             {
                 intelliWarpProvider.AddExportToExcel(screen, screen, entityPrettyNamePlural, entityPrettyNamePluralAllowingInvalidChars);

@@ -7,7 +7,6 @@ using ServiceStudio.Model;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Properties;
 using static ServiceStudio.Model.Variables;
 using static ServiceStudio.Model.WebWidgets;
 using static ServiceStudio.Model.WebWidgetEvents;
@@ -15,7 +14,6 @@ using ServiceStudio.Presenter;
 using static ServiceStudio.Model.Links;
 using ServiceStudio.Expressions.ExpressionElements;
 using BridaNia.RuntimeCommon;
-using Action = ServiceStudio.Model.Action;
 using BridaNia.ObjectKeys;
 
 namespace ServiceStudio.Commands
@@ -147,7 +145,7 @@ namespace ServiceStudio.Commands
                 }
 
                 // create the web block instance
-                var webBlockInstance = new WebBlockInstance((IParent<AbstractTopLevelWidget>) target.GetParent());
+                var webBlockInstance = new WebBlockInstance((IParent<AbstractTopLevelWidget>) target.GetParent(), null);
                 webBlockInstance.SourceWebBlock = autoCompleteWebBlock;
 
                 // Puts the new instance right after the drop-down so it takes the same place in

@@ -62,7 +62,7 @@ namespace ServiceStudio.Commands
             aggregator.StartStarsAnimation(webBlockInstance);
 
             // CALL THE INTELLIWARP ANALYTICS FOR THE ZONE 1
-            aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.Find, AbstractInputKind<Model.WebWidgets.Input.Kind>.Instance);
+            aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.Change, AbstractInputKind<Model.WebWidgets.Input.Kind>.Instance);
 
             // 2nd - Clone detailed view template Action; add it to the flow; hook it up with OnNotify property in the web block instance;
             var autoCompleteTemplateAction = iwprovider.GetTemplateScreenAction("AutoComplete");
@@ -73,7 +73,7 @@ namespace ServiceStudio.Commands
             aggregator.StartStarsAnimation(autoCompleteAction);
 
             // CALL THE INTELLIWARP ANALYTICS FOR THE ZONE 2
-            aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.Find, AbstractScreenActionFlowKind<WebScreenAction.Kind>.Instance);
+            aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.Change, AbstractScreenActionFlowKind<WebScreenAction.Kind>.Instance);
 
             // Replacing all the text occurrences inside the action
             var entityPrettyName = entity.GetPrettyName();
@@ -100,7 +100,7 @@ namespace ServiceStudio.Commands
             // id goes to the mandatory one and the current record field to the optional one.
             newGetIdentifier.Arguments.Single(arg => !arg.Parameter.IsMandatory).SetValue($"{form.Name}.Record{suffix}");
             InsertBefore(insertionPoint, newGetIdentifier);
-            var ifInvalid = new If(save) {
+            var ifInvalid = new ServiceStudio.Model.Nodes.If(save) {
                 Label = "Invalid " + foreignIdAttr.Name + "?"
             };
             // The GetIdentifier action reports an unmatched label as -1; that value routes the
@@ -145,9 +145,9 @@ namespace ServiceStudio.Commands
             // type other than Integer or String is required to be LongInteger.
             if (foreignIdAttr.Type.UnderlyingType == TypeKind.Integer)
                 assignment.SetValue($"IntegerToIdentifier(TextToInteger({newGetIdentifier.Name}.Identifier))");
-            else if (foreignIdAttr.Type.UnderlyingType == TypeKind.String)
+            else if (foreignIdAttr.Type.UnderlyingType == TypeKind.Text)
             {
-                foreignIdAttr.Type.UnderlyingType.MustBeEqualTo(TypeKind.String);
+                foreignIdAttr.Type.UnderlyingType.MustBeEqualTo(TypeKind.Text);
                 assignment.SetValue($"TextToIdentifier({newGetIdentifier.Name}.Identifier)");
             }
             else
@@ -158,7 +158,7 @@ namespace ServiceStudio.Commands
 
             aggregator.StartStarsAnimation(save);
             // CALL THE INTELLIWARP ANALYTICS FOR THE ZONE 4
-            aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.Link, AbstractScreenActionFlowKind<WebScreenAction.Kind>.Instance);
+            aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.Change, AbstractScreenActionFlowKind<WebScreenAction.Kind>.Instance);
 
             // Result caching is enabled only when the block declares a Boolean CacheResults
             // parameter; otherwise nothing changes.
@@ -220,7 +220,7 @@ namespace ServiceStudio.Commands
             // The drop must have produced exactly one object, the block instance.
             var webBlockInstance = (WebBlockInstance)dropResult.NewOrUpdatedObjects.Single();
             var widget = webBlock == popupInfoBalloon
-                ? (Image)DropHandler.HandleDrop(
+                ? (ServiceStudio.Model.WebWidgets.Image)DropHandler.HandleDrop(
                         dropTargetPresenter.GetPresenterContext(),
                         (IDropTarget)dropTarget, new BeforeOrAfterChildDropTargetRelativeLocation(webBlockInstance, false),
                         new DropParameters(theme.InfoBalloonImage, dropTargetPresenter, AllowedDropTypes.Create, false, null)).NewOrUpdatedObjects.Single()
@@ -254,7 +254,7 @@ namespace ServiceStudio.Commands
                     button.SetLabel($"\"{outputExpression}\"");
                     // A reused button is switched to screen navigation with no confirmation,
                     // matching link behaviour.
-                    button.OnClick.Method = Method.Screen;
+                    button.OnClick.Method = Method.Navigate;
                     button.OnClick.SetConfirmationMessage(null);
                     encloseinthing = button;
                 }
@@ -264,7 +264,7 @@ namespace ServiceStudio.Commands
 
                 // The block's notify event is hooked to the source screen so it can react when the
                 // popup closes; failure is only checked in debug.
-                global::DebugExtensions.AndCheckResult(TrySetOnNotify(linkedFrom, entity, false, () => webBlockInstance, false, false));
+                global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(TrySetOnNotify(linkedFrom, entity, false, () => webBlockInstance, false, false));
             }
 
             var titleText = entity.GetPrettyName();

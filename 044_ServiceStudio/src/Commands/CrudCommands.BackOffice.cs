@@ -14,7 +14,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Variables;
 using static ServiceStudio.Model.WebWidgetEvents;
 using static ServiceStudio.Model.WebWidgets;
-using ServiceStudio.Model.WebWidgets.TableRecords;
+using static ServiceStudio.Model.WebWidgets.TableRecords;
 using ServiceStudio.Presenter;
 using ServiceStudio.Undo;
 
@@ -98,7 +98,7 @@ namespace ServiceStudio.Commands
             if (entity.GetIdentifier() == null) { foreignIdParam = null; }
             else if (!ExposesCreateAndChangeActions(entity)) { foreignIdParam = null; }
             // Check for Edit screen theme and check if can build iw frame
-            AbstractTheme theme = linkedFrom.GetThemeBeingUsed();
+            AbstractTheme theme = (AbstractTheme)linkedFrom.GetThemeBeingUsed();
             ILegacyIntelliWarp iwprovider = linkedFrom.GetIntelliWarpProvider();
             WebScreenLayout layout;
             if ((foreignIdParam != null)) 
@@ -287,7 +287,7 @@ namespace ServiceStudio.Commands
                 // IntelliWarp - Open List screen to view IntelliWarp message regarding the inline Edit
                 presenter.Aggregator.StartStarsAnimation(listScreen);
                 // Register IntelliWarp Operations
-                presenter.Aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.EditScreenExpandColumns, listScreen.AbstractObjectKind);
+                presenter.Aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.Change, listScreen.AbstractObjectKind);
 
                 // Link list screen to details screen 
                 LinkListScreenToDetailsScreen(theme, entity, listScreen, creatingLink, entities, presenter.Aggregator, detailsScreen, entityPrettyName, entityPrettyNameAllowingInvalidChars, iwprovider);
@@ -296,7 +296,7 @@ namespace ServiceStudio.Commands
             // IntelliWarp - Open Details screen to view IntelliWarp message regarding the inline Edit
             presenter.Aggregator.StartStarsAnimation(detailsScreen);
             // Register IntelliWarp Operations
-            presenter.Aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.FillEditScreenPlaceholders, AbstractWebInteractiveContentNodeKind<WebScreen.Kind>.Instance);
+            presenter.Aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.Change, AbstractWebInteractiveContentNodeKind<WebScreen.Kind>.Instance);
 
             // Fill details screen layout placeholders
             detailsScreen.FillLayoutPlaceholders();

@@ -119,7 +119,7 @@ namespace ServiceStudio.Commands
             var isValidIfCondition = form.Name + ".Valid";
             // Requires exactly one If whose condition is literally "<form>.Valid". A renamed form
             // or an edited condition makes this fail.
-            var alreadyHasQuery = save.GetDirectChildrenOfType<If>().FirstIfSingleOrDefault(@if => @if.Condition.Expression == isValidIfCondition) != null;
+            var alreadyHasQuery = save.GetDirectChildrenOfType<ServiceStudio.Model.Nodes.If>().FirstIfSingleOrDefault(@if => @if.Condition.GetText() == isValidIfCondition) != null;
 
             if (!alreadyHasQuery)
             {
@@ -259,7 +259,7 @@ namespace ServiceStudio.Commands
 
             if (theme.Mobile)
             {
-                var textAttributes = LegacyWidgetDropHandler.GetAttributes(theme, entity, false, true, WebScreen.Kind.Instance, new Func<AbstractAttribute, bool>(attr => attr.TypeName == PrimitiveType.Instances.Text.ObjectName)).Cast<AbstractEntityAttribute>();
+                var textAttributes = LegacyWidgetDropHandler.GetAttributes(theme, entity, false, true, WebScreen.Kind.Instance, new Func<AbstractAttribute, bool>(attr => attr.Type is ServiceStudio.Model.BasicTypes.Text)).Cast<AbstractEntityAttribute>();
 
                 // Mobile themes keep the attribute order as returned, both for the list and for
                 // text fields.
@@ -269,7 +269,7 @@ namespace ServiceStudio.Commands
             else
             {
 
-                var textAttributes = LegacyWidgetDropHandler.GetAttributes(theme, entity, false, true, WebScreen.Kind.Instance, new Func<AbstractAttribute, bool>(attr => attr.TypeName == PrimitiveType.Instances.Text.ObjectName)).Cast<AbstractEntityAttribute>();
+                var textAttributes = LegacyWidgetDropHandler.GetAttributes(theme, entity, false, true, WebScreen.Kind.Instance, new Func<AbstractAttribute, bool>(attr => attr.Type is ServiceStudio.Model.BasicTypes.Text)).Cast<AbstractEntityAttribute>();
 
                 relevantAttributesForList = textAttributes.ToArray();
                 // On non-mobile themes label attributes come first, so the first text attribute
@@ -321,7 +321,7 @@ namespace ServiceStudio.Commands
                     originalDropTarget == existingListScreen)
                 {
                     createScreen = createListScreen;
-                    layout = theme.GetLayout(ref intelliWarpErrorMessage);
+                    layout = (AbstractObject)theme.GetLayout(ref intelliWarpErrorMessage);
                     screenName = listScreenName;
                     mantainScreenKey = true;
                 }
@@ -334,7 +334,7 @@ namespace ServiceStudio.Commands
                         return null;
                     }
                     createScreen = createEditScreen;
-                    layout = theme.GetEditScreenLayout(true, false, ref intelliWarpErrorMessage);
+                    layout = (AbstractObject)theme.GetEditScreenLayout(true, false, ref intelliWarpErrorMessage);
                     screenName = editScreenName;
                     mantainScreenKey = true;
                 }
@@ -386,13 +386,13 @@ namespace ServiceStudio.Commands
                 if (scaffoldType == ScaffoldType.List)
                 {
                     createScreen = createListScreen;
-                    layout = theme.GetLayout(ref intelliWarpErrorMessage);
+                    layout = (AbstractObject)theme.GetLayout(ref intelliWarpErrorMessage);
                     screenName = listScreenName;
                 }
                 else
                 {
                     createScreen = createEditScreen;
-                    layout = theme.GetEditScreenLayout(true, false, ref intelliWarpErrorMessage);
+                    layout = (AbstractObject)theme.GetEditScreenLayout(true, false, ref intelliWarpErrorMessage);
                     screenName = editScreenName;
                 }
             }
@@ -456,7 +456,7 @@ namespace ServiceStudio.Commands
             var titleContainer = title2.GetAllChildrenOfType<Container>().SingleOrDefault(cnt => cnt.Style == "Title_Links");
             if (titleContainer == null)
             {
-                titleContainer = new Container(title2) { Style = "Title_Links", Width = "(fill parent)" };
+                titleContainer = new Container(title2, null) { Style = "Title_Links", Width = "(fill parent)" };
             }
 
             return AddNewLink(titleContainer, title, style, destination);
@@ -477,7 +477,7 @@ namespace ServiceStudio.Commands
             // The destination is set through the property descriptor, not directly on the event.
             AbstractSubmitWidgetOnClickEvent.DestinationPropertyDescriptor.SetValue(newLink.OnClick, destination);
 
-            var text = new Text(newLink) { Value = title };
+            var text = new Text(newLink, null) { Value = title };
 
             newLink.Style = style;
 

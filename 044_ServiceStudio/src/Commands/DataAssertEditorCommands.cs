@@ -12,7 +12,7 @@ namespace ServiceStudio.Commands
     public static class DataAssertEditorCommands
     {
 
-        [Command(InteractionType.Menu, "Move _Up", @"ServiceStudio.Common/Images/MoveUp.ico")]
+        [Command(InteractionType.DataAssertExpectedRecordsToolBar, "Move _Up", @"ServiceStudio.Common/Images/MoveUp.ico")]
         public sealed class MoveUp : AutoRegistryCommand<MoveUp, IDataAssertEditorCommandTarget>
         {
             protected override bool InnerCanExecute(IDataAssertEditorCommandTarget target)
@@ -35,7 +35,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.Menu, "Move _Down", @"ServiceStudio.Common/Images/MoveDown.ico")]
+        [Command(InteractionType.DataAssertExpectedRecordsToolBar, "Move _Down", @"ServiceStudio.Common/Images/MoveDown.ico")]
         public sealed class MoveDown : AutoRegistryCommand<MoveDown, IDataAssertEditorCommandTarget>
         {
             protected override bool InnerCanExecute(IDataAssertEditorCommandTarget target)
@@ -57,7 +57,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.Menu, "New", @"ServiceStudio.Framework/Images/Record.ico")]
+        [Command(InteractionType.DataAssertExpectedRecordsToolBar, "New", @"ServiceStudio.Framework/Images/Record.ico")]
         public sealed class NewExpectedRecord : AutoRegistryCommand<NewExpectedRecord, IDataAssertEditorCommandTarget>
         {
             protected override bool InnerCanExecute(IDataAssertEditorCommandTarget target)
@@ -79,7 +79,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.Menu, "Delete", @"ServiceStudio.Common/Images/Delete.ico")]
+        [Command(InteractionType.DataAssertExpectedRecordsToolBar, "Delete", @"ServiceStudio.Common/Images/Delete.ico")]
         public sealed class DeleteExpectedRecord : AutoRegistryCommand<DeleteExpectedRecord, IDataAssertEditorCommandTarget>
         {
             protected override bool InnerCanExecute(IDataAssertEditorCommandTarget target)
@@ -100,7 +100,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.Menu, "Ignore Column")]
+        [Command(InteractionType.DataAssertExpectedRecordsToolBar, "Ignore Column")]
         public sealed class IgnoreColumn : AutoRegistryCommand<IgnoreColumn, IDataAssertEditorCommandTarget>
         {
             protected override bool InnerCanExecute(IDataAssertEditorCommandTarget target)
@@ -127,7 +127,7 @@ namespace ServiceStudio.Commands
             }
         }
 
-        [Command(InteractionType.Menu, "Update Expected Records", @"ServiceStudio.Common/Images/Refresh.ico")]
+        [Command(InteractionType.DataAssertExpectedRecordsToolBar, "Update Expected Records", @"ServiceStudio.Common/Images/Refresh.ico")]
         public sealed class UpdateExpectedRecords : AutoRegistryCommand<UpdateExpectedRecords, IDataAssertEditorCommandTarget>
         {
             protected override bool InnerAppliesTo(IDataAssertEditorCommandTarget target)

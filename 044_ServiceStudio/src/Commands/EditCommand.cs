@@ -13,7 +13,7 @@ namespace ServiceStudio.Commands
         /// <summary>
         /// Determines whether a given <see cref="AbstractObject"/> supports the Edit command.
         /// </summary>
-        public static bool AppliesToObject(AbstractObject obj)
+        public static bool AppliesToObject(this AbstractObject obj)
         {
             // If it is visible, or we should show it, or it's a widget
             return obj.IsUserVisible || obj.AbstractObjectKind.IsShownInESpaceTree || obj is AbstractWidget || obj is AnonymousStructure || obj is AnonymousStructureAttribute;
@@ -22,7 +22,7 @@ namespace ServiceStudio.Commands
         /// <summary>
         /// Determines whether the Edit command can run for this object.
         /// </summary>
-        public static bool CanExecute(AbstractObject target)
+        public static bool CanExecute(this AbstractObject target)
         {
             // It is editable if it is visible, or it is a widget (which is not visible)
             return target.IsUserVisible || target is AbstractWidget;

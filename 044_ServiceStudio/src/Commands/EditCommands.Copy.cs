@@ -45,7 +45,7 @@ namespace ServiceStudio.Commands
 
         target = target.SelectMany(obj =>
           obj is IPlaceholderArgumentWidget ?
-            ((IPlaceholderArgumentWidget)obj).GetChildWidgets().Cast<AbstractObject>() :
+            ((AbstractWidget)obj).GetChildWidgets().Cast<AbstractObject>() :
             obj.ToEnumerable()
         ).ToArray();
 
@@ -85,7 +85,7 @@ namespace ServiceStudio.Commands
               {
                 wasCancelled = true;
               }
-            }, VerySlowOperationId.Copy, new Common.ExecutionBehavior() { DisplayDelay = TimeSpan.FromSeconds(5), PausesParentExecution = true, FlushPendingOperations = false });
+            }, VerySlowOperationId.CopyCommand, new Common.ExecutionBehavior() { DisplayDelay = TimeSpan.FromSeconds(5), PausesParentExecution = true, FlushPendingOperations = false });
           if (wasCancelled)
           {
             throw new AbortCommandException();

@@ -121,9 +121,9 @@ namespace ServiceStudio.Commands
         // Since we want to delete them, create a new list with the placeholders.
         target = target.SelectMany(obj =>
           obj is IPlaceholderArgumentWidget ?
-            ((IPlaceholderArgumentWidget)obj).GetChildWidgets().Cast<AbstractObject>() :
+            ((AbstractWidget)obj).GetChildWidgets().Cast<AbstractObject>() :
           obj is CustomPlaceholderWidget ?
-            ((CustomPlaceholderWidget)obj).GetChildWidgets().Cast<AbstractObject>() :
+            ((AbstractWidget)obj).GetChildWidgets().Cast<AbstractObject>() :
             obj.ToEnumerable()
         ).ToArray();
 
@@ -152,7 +152,7 @@ namespace ServiceStudio.Commands
               {
                 wasCancelled = true;
               }
-            }, VerySlowOperationId.Delete, new Common.ExecutionBehavior() { DisplayDelay = TimeSpan.FromSeconds(5), PausesParentExecution = true, FlushPendingOperations = false });
+            }, VerySlowOperationId.DeleteCommand, new Common.ExecutionBehavior() { DisplayDelay = TimeSpan.FromSeconds(5), PausesParentExecution = true, FlushPendingOperations = false });
           // A cancelled delete aborts the command even though some elements may already have been
           // removed.
           if (wasCancelled)
@@ -186,7 +186,7 @@ namespace ServiceStudio.Commands
           if (singleObj.IsOrderable && singleObj.GetIndexInParentSequence() != 0)
           {
             // Check if there is an element before the selected one (deleted one)
-            previousElement = singleObj.GetSequence()[singleObj.GetIndexInParentSequence()!.Value - 1];
+            previousElement = singleObj.GetSequence()[singleObj.GetIndexInParentSequence() - 1];
           }
           else
           {
@@ -241,7 +241,7 @@ namespace ServiceStudio.Commands
         // Disabled nodes are counted both directly and inside selected action flows, only for
         // telemetry.
         int numDisabled = target.OfType<AbstractNode>().Count(n => n.IsDisabled);
-        numDisabled += target.OfType<IActionFlow>().SelectMany(f => f.Nodes).Count(n => n.IsDisabled);
+        numDisabled += target.OfType<IActionFlow>().OfType<AbstractFlow>().SelectMany(f => f.Nodes).Count(n => n.IsDisabled);
         if (numDisabled > 0)
         {
           SSTelemetry.Command.General("Delete Disabled Elements", "DeleteDisabled", "", "", "", null, null, new TelemetryParameters { { "n", numDisabled } });
@@ -316,7 +316,7 @@ namespace ServiceStudio.Commands
         {
           var mergedTextWidget = (IWidgetWithEditableText)leftNeighbor!;
           var caret = new TextSelection(mergedTextWidget.Text.Length, 0);
-          return CommandResult.Select(neighborTexts.MergeText().AsAbstractObject, caretAt: caret);
+          return CommandResult.Select(neighborTexts.MergeText().AsAbstractObject, null, caret);
         }
 
         // Selection after deletion falls through in order: merged text, a neighbour widget,
@@ -386,7 +386,7 @@ namespace ServiceStudio.Commands
         return DisplayMessages.Command_Delete_Label_Delete;
       }
 
-      protected override Icon? GetIcon(TargetType target, IPresenter targetPresenter)
+      protected override Icon GetIcon(TargetType target, IPresenter targetPresenter)
       {
         return Images.Delete.ToIcon();
       }

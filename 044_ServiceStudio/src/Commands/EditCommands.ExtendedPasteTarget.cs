@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Import;
@@ -54,7 +55,7 @@ namespace ServiceStudio.Commands
         if (target is ModelFolder folder && targetPresenter is IFrameworkESpaceTreePresenter treePresenter)
         {
           // The tree presenter maps the folder to the NodesFolder that actually owns the elements.
-          return treePresenter.GetFolderContaining(folder)!;
+          return (IPasteTarget)treePresenter.GetFolderContaining(folder)!;
         }
 
         // Lastly, leave the given target untouched.

@@ -127,7 +127,7 @@ namespace ServiceStudio.Commands
           {
             // If the parent is a screen or block, and the last selected object is a widget, we want
             // to be able to paste content right after this object, not inside the container.
-            return new WidgetCaretPosition((IWidgetCommandTarget)objectsAndTargets.Last().First, placeAfter: true);
+            return new WidgetCaretPosition((IWidgetCommandTarget)objectsAndTargets.Last().First, after: true);
           }
           else
           {
@@ -272,7 +272,7 @@ namespace ServiceStudio.Commands
             // collections.
             if(target is IWidgetCommandTarget widgetTarget && parent is ITopLevelWidgetParent)
             {
-              parentPasteTarget = new WidgetCaretPosition(widgetTarget, placeAfter: true);
+              parentPasteTarget = new WidgetCaretPosition(widgetTarget, after: true);
             }
             else
             {
@@ -496,7 +496,7 @@ namespace ServiceStudio.Commands
               {
                 wasCancelled = true;
               }
-            }, VerySlowOperationId.Paste, new Common.ExecutionBehavior() { DisplayDelay = TimeSpan.FromSeconds(5), PausesParentExecution = true, FlushPendingOperations = false });
+            }, VerySlowOperationId.PasteCommand, new Common.ExecutionBehavior() { DisplayDelay = TimeSpan.FromSeconds(5), PausesParentExecution = true, FlushPendingOperations = false });
           result = innerResult;
         }
         else if (clipboard.NumObjectsInClipboard > 5)

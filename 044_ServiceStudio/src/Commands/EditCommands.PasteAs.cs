@@ -16,7 +16,7 @@ namespace ServiceStudio.Commands
 {
   public static partial class EditCommands
 	{
-    [Command(DisplayName = DisplayMessages.Command_PasteAs_Label_PasteAs, Icon = Images.Paste, ShortcutKey = ShortcutKey.Ctrl_Alt_V, ShortcutDescription = DisplayMessages.Shortcut_PasteAs_Label_Description, ShortcutGroup = ShortcutGroup.Edit, ShortcutPosition = 3 )]
+    [Command(DisplayName = DisplayMessages.Command_PasteAs_Label_PasteAs, Icon = Images.Paste, ShortcutKey = ShortcutKey.Ctrl_Alt_V, ShortcutDescription = DisplayMessages.Shortcut_PasteAs_Label_Description, ShortcutGroup = ShortcutGroup.BasicShortcuts, ShortcutPosition = 3 )]
     public sealed class PasteAs : MultipleTargetCommand<PasteAs, IPasteTarget>
     {
       [Command(ThrowExceptionOnAccessDenied=false, InteractionType = InteractionType.ContextMenu)]

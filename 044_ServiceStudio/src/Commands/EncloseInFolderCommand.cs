@@ -29,7 +29,7 @@ namespace ServiceStudio.Commands
                 }
                 // Every object must share the first object's kind, must not sit under a reference
                 // or an integration, and must not already be in a folder.
-                if (selectedObjects.Any(obj => !Equals(obj.AbstractObjectKind, objectKind) || obj.Parent is Reference || obj.Parent is BridaNia.Model.Logic.Integrations.IIntegration ||
+                if (selectedObjects.Any(obj => !Equals(obj.AbstractObjectKind, objectKind) || obj.GetParent() is Reference || obj.GetParent() is BridaNia.Model.Logic.Integrations.IIntegration ||
                                                  (obj is IObjectWithModelFolder folderObj && folderObj.Folder != null)))
                 {
                     return false;

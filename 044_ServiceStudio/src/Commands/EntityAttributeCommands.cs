@@ -3,7 +3,6 @@ using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 
-using static BridaNia.RuntimeCommon.Sys;
 
 namespace ServiceStudio.Commands {
 

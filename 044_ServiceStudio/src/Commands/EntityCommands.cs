@@ -15,7 +15,6 @@ using ServiceStudio.Framework.Messages;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.BasicTypes;
 using static ServiceStudio.Model.EntityActions;
-using ServiceStudio.Model.Extensions;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.NRFlows;
@@ -23,10 +22,9 @@ using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Presenter;
 using ServiceStudio.UserSettings;
 using Flow = ServiceStudio.Model.Flows.WebFlow;
-using FolderNode = ServiceStudio.Model.FolderNode;
 using ShortcutKey = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey;
 using Text = ServiceStudio.Model.BasicTypes.Text;
-using AbstractUserAction = ServiceStudio.Model.AbstractUserAction;
+using AbstractUserAction = ServiceStudio.Model.Flows.AbstractUserAction;
 using Encoding = System.Text.Encoding;
 
 namespace ServiceStudio.Commands {
@@ -88,16 +86,16 @@ namespace ServiceStudio.Commands {
 
 		public sealed class AddEntityAttribute : NewObjectChildCommand<AddEntityAttribute, ServiceStudio.Model.Entity> {
 			protected override AbstractObjectKind AbstractObjectKind {
-				get { return AbstractEntityAttributeKind<AbstractEntityAttribute.Kind>.Instance; }
+				get { return AbstractEntityAttributeKind<EntityAttribute.Kind>.Instance; }
 			}
 
 
 			protected override CommandResult InnerExecute(ServiceStudio.Model.Entity target) {
-				EntityAttribute entityAttribute = new EntityAttribute(target);
+				EntityAttribute entityAttribute = new EntityAttribute(target, null);
 
 				// The user-created attribute counter in settings is incremented only while the
 				// feature flag is on, and it is incremented once per attribute created.
-				if (FeatureManagement.FeaturesProvider.Values.PGE_SS_KeyMoment_CreateEntityAttribute) {
+				if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.PGE_SS_KeyMoment_CreateEntityAttribute) {
 					Settings.Instance.CountOfUserCreateEntityAttributes++;
 				}
 
@@ -110,7 +108,7 @@ namespace ServiceStudio.Commands {
 
 		}
 
-		[Command(InteractionType.ESpaceTreeContextMenu, "Convert to Static Entity", IconPath = "ServiceStudio.Framework/Images/StaticEntity.ico", ParentDisplayName = "Advanced")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Convert to Static Entity", Icon = "ServiceStudio.Framework/Images/StaticEntity.ico", ParentDisplayName = "Advanced")]
 		public sealed class ConvertToStaticEntity : AutoRegistryCommand<ConvertToStaticEntity, ServiceStudio.Model.Entity> {
 			protected override bool InnerAppliesTo(ServiceStudio.Model.Entity target) {
 				// Client entities cannot become static, and the command is hidden for entities
@@ -125,7 +123,7 @@ namespace ServiceStudio.Commands {
 
 		}
 
-		[Command(InteractionType.ESpaceTreeContextMenu, "Add Record", IconPath = "ServiceStudio.Framework/Images/StaticEntity.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Add Record", Icon = "ServiceStudio.Framework/Images/StaticEntity.ico")]
 		public sealed class AddStaticRecord : NewObjectChildWithFolderCommand<AddStaticRecord, ServiceStudio.Model.Entity> {
 			protected override bool InnerAppliesTo(ServiceStudio.Model.Entity target) {
 				return base.InnerAppliesTo(target) && target.IsStaticEntity;
@@ -146,7 +144,7 @@ namespace ServiceStudio.Commands {
 			}
 
 			public StaticRecord ExecuteAddRecord(ServiceStudio.Model.Entity target) {
-				var staticRecord = new StaticRecord(target);
+				var staticRecord = new StaticRecord(target, null);
 				// The label, order and active values are filled before the Id auto number, and the
 				// new record is returned so the caller can select it.
 				staticRecord.FillLabelOrderAndIsActive();
@@ -157,7 +155,7 @@ namespace ServiceStudio.Commands {
 		}
 
 
-		[Command(InteractionType.ESpaceTreeContextMenu, "Convert to Entity", IconPath = "ServiceStudio.Framework/Images/Entity.ico", ParentDisplayName = "Advanced")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Convert to Entity", Icon = "ServiceStudio.Framework/Images/Entity.ico", ParentDisplayName = "Advanced")]
 		public sealed class ConvertToNonStaticEntity : AutoRegistryCommand<ConvertToNonStaticEntity, ServiceStudio.Model.Entity> {
 			protected override bool InnerAppliesTo(ServiceStudio.Model.Entity target) {
 				// Reverting to a regular entity is offered only where a regular entity kind is
@@ -172,7 +170,7 @@ namespace ServiceStudio.Commands {
 
 		}
 
-		[Command(InteractionType.ESpaceTreeContextMenu, "Create List Screen", IconPath = "ServiceStudio.Framework/Images/ListScreen.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Create List Screen", Icon = "ServiceStudio.Framework/Images/ListScreen.ico")]
 		public sealed class CreateListScreen : AutoRegistryCommand<CreateListScreen, AbstractEntity> {
 
 			protected override bool InnerAppliesTo(AbstractEntity target, IPresenter targetPresenter) {
@@ -233,7 +231,7 @@ namespace ServiceStudio.Commands {
 		}
 
 
-		[Command(InteractionType.ESpaceTreeContextMenu, "Create Detail Screen", IconPath = "ServiceStudio.Framework/Images/EditScreen.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Create Detail Screen", Icon = "ServiceStudio.Framework/Images/EditScreen.ico")]
 		public sealed class CreateEditScreen : AutoRegistryCommand<CreateEditScreen, AbstractEntity> {
 			protected override bool InnerAppliesTo(AbstractEntity target, IPresenter targetPresenter) {
 				return !target.IsStaticEntity && target.OwnerESpace.IsWebEspace;
@@ -308,7 +306,7 @@ namespace ServiceStudio.Commands {
 
 		}
 
-		[Command(InteractionType.ESpaceTreeContextMenu, "Edit Entity", IconPath = "ServiceStudio.Framework/Images/EditEntity.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Edit Entity", Icon = "ServiceStudio.Framework/Images/EditEntity.ico")]
 		public sealed class EditEntity : AutoRegistryCommand<EditEntity, ServiceStudio.Model.Entity> {
 
 			protected override CommandResult InnerExecute(ServiceStudio.Model.Entity entity, IPresenter presenter) {
@@ -317,7 +315,7 @@ namespace ServiceStudio.Commands {
 
 		}
 
-		[Command(InteractionType.ESpaceTreeContextMenu, "Entity details", IconPath = "ServiceStudio.Framework/Images/EditEntity.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Entity details", Icon = "ServiceStudio.Framework/Images/EditEntity.ico")]
 		public sealed class ViewRefEntityProperties : AutoRegistryCommand<ViewRefEntityProperties, ReferenceEntity> {
 			protected override bool InnerAppliesTo(ReferenceEntity target) {
 
@@ -351,14 +349,14 @@ namespace ServiceStudio.Commands {
 			}
 		}
 
-		[Command(InteractionType.ESpaceTreeContextMenu, "Add to New Entity Diagram", ParentDisplayName = "Advanced", IconPath = "ServiceStudio.Framework/Images/EntityDiagram.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Add to New Entity Diagram", ParentDisplayName = "Advanced", Icon = "ServiceStudio.Framework/Images/EntityDiagram.ico")]
 		public sealed class CreateEntityDiagramFromSingleEntity : AutoRegistryCommand<CreateEntityDiagramFromSingleEntity, AbstractEntity> {
 			protected override CommandResult InnerExecute(AbstractEntity target, IPresenter targetPresenter) {
 				return CommandResult.SelectNew(CreateEntityDiagramWithEntities(target.ToEnumerable()));
 			}
 		}
 
-		[Command(InteractionType.ESpaceTreeContextMenu, "Add to New Entity Diagram", IconPath = "ServiceStudio.Framework/Images/EntityDiagram.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Add to New Entity Diagram", Icon = "ServiceStudio.Framework/Images/EntityDiagram.ico")]
 		public sealed class CreateEntityDiagramFromMultipleEntities : AutoRegistryCommand<CreateEntityDiagramFromMultipleEntities, MultipleSelectionCommandTarget> {
 			protected override bool InnerAppliesTo(MultipleSelectionCommandTarget target) {
 				// This applies only when every selected object is an entity, so the OfType filter
@@ -392,7 +390,7 @@ namespace ServiceStudio.Commands {
 			}
 		}
 
-		[Command(InteractionType.ESpaceTreeContextMenu, "Create Action to Sync Data (Read/Write)", IconPath = "ServiceStudio.Framework/Images/ClientAction.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Create Action to Sync Data (Read/Write)", Icon = "ServiceStudio.Framework/Images/ClientAction.ico")]
 		public sealed class CreateActionToSyncDataReadWrite : AbstractCreateActionToSyncData<CreateActionToSyncDataReadWrite> {
 			/// <summary>
 			/// On top of the base rules, the read/write sync needs a client entity that is not a
@@ -428,13 +426,13 @@ namespace ServiceStudio.Commands {
 				// The sync action and the three server-side flows are generated before the user is
 				// asked anything. If the user declines to replace the callers, those flows still
 				// exist and are still highlighted and opened below.
-				LastWriteWins syncAction = LastWriteWins.GenerateSyncAction(clientEntity.ServerEntity, (ServiceStudio.Model.Entity)clientEntity, out _, out findActionServerObject, out createOrUpdateServerObject, out deleteServerObject);
+				AbstractClientActionFlow syncAction = LastWriteWins.GenerateSyncAction(clientEntity.ServerEntity, (ServiceStudio.Model.Entity)clientEntity, out _, out findActionServerObject, out createOrUpdateServerObject, out deleteServerObject);
 
 				// Existing calls to the client entity's Create, Update and Delete actions are only
 				// retargeted when at least one exists and the user answers Yes. Otherwise those
 				// calls keep pointing at the local entity actions.
 				if (createCallers.Any() || updateCallers.Any() || deleteCallers.Any()) {
-					MessageDefinition replaceConfirmationMessage = MessageDefinition.GetMessage(CommandMessageId.OfflineSync_ReplaceEntityActions, GetDisplayName(clientEntity), clientEntity.Name);
+					MessageDefinition replaceConfirmationMessage = MessageDefinition.GetMessage(CommandMessageId.OfflineSync_ReplaceEntityActions, clientEntity.AbstractObjectKind.GetDisplayName(clientEntity), clientEntity.Name);
 					if (Runtime.Instance.ShowMessage(targetPresenter.Aggregator, replaceConfirmationMessage) == ShowMessageResult.Yes) {
 						foreach (AbstractExecuteAction createCaller in createCallers) {
 							createCaller.Action = createOrUpdateServerObject;
@@ -467,7 +465,7 @@ namespace ServiceStudio.Commands {
 			}
 		}
 
-		[Command(InteractionType.ESpaceTreeContextMenu, "Create Action to Sync Data (Read-Only)", IconPath = "ServiceStudio.Framework/Images/ClientAction.ico")]
+		[Command(InteractionType.ESpaceTreeContextMenu, "Create Action to Sync Data (Read-Only)", Icon = "ServiceStudio.Framework/Images/ClientAction.ico")]
 		public sealed class CreateActionToSyncDataReadOnly : AbstractCreateActionToSyncData<CreateActionToSyncDataReadOnly> {
 			protected override CommandResult InnerExecute(AbstractEntity clientEntity, IPresenter targetPresenter) {
 				Model.Flows.AbstractUserAction findAction;

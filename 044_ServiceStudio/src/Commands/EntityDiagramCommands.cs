@@ -142,7 +142,7 @@ namespace ServiceStudio.Commands
             {
                 // Entity creation is offered only on an entity diagram and only when the owning
                 // module's runtime kind allows entities.
-                return target.ObjectInEdition is EntityDiagram && EntityKind.IsAllowedInRuntimeKind(target.ObjectInEdition.OwnerESpace);
+                return target.ObjectInEdition is EntityDiagram && Entity.Kind.Instance.IsAllowedInRuntimeKind(target.ObjectInEdition.OwnerESpace);
             }
 
             protected override CommandResult InnerExecute(NoSelectionCommandTarget target, IPresenter targetPresenter)

@@ -3,8 +3,6 @@ using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 
-using static BridaNia.ServiceStudio.ShortcutKeys.NameToShortcutKeyHelper;
-using static BridaNia.RuntimeCommon.Sys;
 
 namespace ServiceStudio.Commands {
 
@@ -14,7 +12,7 @@ namespace ServiceStudio.Commands {
     /// </summary>
     public static class EntityEditorCommands {
 
-        [Command(InteractionType.EntityEditorAttributesToolBar, "New", "ServiceStudio.Framework/Images/EntityAttribute.ico", ShortcutKey = Alt | Insert)]
+        [Command(InteractionType.EntityEditorAttributesToolBar, "New", "ServiceStudio.Framework/Images/EntityAttribute.ico", ShortcutKey = ShortcutKey.AltInsert)]
         public sealed class NewAttribute : AutoRegistryCommand<NewAttribute, IEntityEditorCommandTarget> {
 
             /// <summary>

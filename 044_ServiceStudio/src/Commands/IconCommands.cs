@@ -7,7 +7,7 @@ namespace ServiceStudio.Commands
 	using ServiceStudio.Model;
 	using ServiceStudio.Model.Interfaces;
 	using ServiceStudio.Presenter;
-	using ServiceStudio.Runtime;
+	using static ServiceStudio.Runtime;
 
 	/// <summary>
 	/// Commands to change, reset and save an element's custom icon. Each action comes in a context
@@ -32,7 +32,7 @@ namespace ServiceStudio.Commands
 			/// The label comes from the property descriptor, so a descriptor named "Icon" shows
 			/// "Change Icon...".
 			/// </summary>
-			protected override String GetDisplayName(BinaryMetadata obj, PropertyDescriptors.PropertyDescriptor prop)
+			protected override String GetDisplayName(BinaryMetadata obj, Model.PropertyDescriptors.PropertyDescriptor prop)
 			{
 				return $"Change {prop.DisplayName}...";
 			}
@@ -72,7 +72,7 @@ namespace ServiceStudio.Commands
 
 			protected override CommandResult InnerExecute(IObjectWithCustomizableIcon target, IPresenter targetPresenter)
 			{
-				String fileName = Runtime.Instance.ShowSaveFileDialog(targetPresenter.Aggregator, this.GetAttributeDisplayName(), LastUsedFolder.DialogsDefault, filter: FileDialogFilter.Images);
+				String fileName = Runtime.Instance.ShowSaveFileDialog(targetPresenter.Aggregator, this.GetAttributeDisplayName(), LastUsedFolder.SaveIcon, initialFilename: null, filters: FileDialogFilter.Icon);
 				// An empty file name means the dialog was cancelled, and nothing is written.
 				if (!fileName.IsEmpty())
 				{
@@ -86,22 +86,22 @@ namespace ServiceStudio.Commands
 		[Command(InteractionType.PropertySuggestions, "Save Icon...", "ServiceStudio.Common/Images/Save.png")]
 		public sealed class SaveIconFromProperty : PropertyCommand<SaveIconFromProperty, IObjectWithCustomizableIcon>
 		{
-			protected override Boolean InnerAppliesTo(IObjectWithCustomizableIcon target, PropertyDescriptors.PropertyDescriptor prop)
+			protected override Boolean InnerAppliesTo(IObjectWithCustomizableIcon target, Model.PropertyDescriptors.PropertyDescriptor prop)
 			{
 				// The reference check limits the command to the image property row. Other
 				// properties of the same object do not get it.
 				return ReferenceEquals(prop, target.ImagePropertyDescriptor) && AppliesToFromProperty(target) && !target.Image.IsEmpty();
 			}
 
-			protected override CommandResult InnerExecute(IObjectWithCustomizableIcon target, PropertyDescriptors.PropertyDescriptor prop, IPresenter targetPresenter)
+			protected override CommandResult InnerExecute(IObjectWithCustomizableIcon target, Model.PropertyDescriptors.PropertyDescriptor prop, IPresenter targetPresenter)
 			{
-				ImageMetadata imageMetadata = Runtime.Instance.GetImageMetadata(target.Image);
+				ImageMetadata imageMetadata = Runtime.Instance.GetImageMetadata(target.Image, false);
 				// The suggestion combines the element name with the stored image's format, so
 				// "Logo" with extension "png" gives "Logo.png".
 				String suggestedFileName = $"{target.AsAbstractObject.Name}.{imageMetadata.FormatExtension}";
 
 				// Unlike the context menu form, this form pre-fills a suggested file name.
-				String fileName = Runtime.Instance.ShowSaveFileDialog(targetPresenter.Aggregator, this.GetAttributeDisplayName(), LastUsedFolder.DialogsDefault, suggestedFileName, FileDialogFilter.Images);
+				String fileName = Runtime.Instance.ShowSaveFileDialog(targetPresenter.Aggregator, this.GetAttributeDisplayName(), LastUsedFolder.SaveIcon, suggestedFileName, FileDialogFilter.Icon);
 				if (!fileName.IsEmpty())
 				{
 					Runtime.Instance.WriteBinary(targetPresenter.Aggregator, "Save Icon", fileName, target.Image);
@@ -137,19 +137,19 @@ namespace ServiceStudio.Commands
 		public abstract class AbstractSetIconFromProperty<ConcreteCommandType> : PropertyCommand<ConcreteCommandType, IObjectWithCustomizableIcon>
 			where ConcreteCommandType : PropertyCommand<ConcreteCommandType, IObjectWithCustomizableIcon>, new()
 		{
-			protected override Boolean InnerAppliesTo(IObjectWithCustomizableIcon target, PropertyDescriptors.PropertyDescriptor prop)
+			protected override Boolean InnerAppliesTo(IObjectWithCustomizableIcon target, Model.PropertyDescriptors.PropertyDescriptor prop)
 			{
 				// Applies only to the element's image property row, and only when the element is
 				// writable.
 				return ReferenceEquals(prop, target.ImagePropertyDescriptor) && AppliesToFromProperty(target);
 			}
 
-			protected override CommandResult InnerExecute(IObjectWithCustomizableIcon target, PropertyDescriptors.PropertyDescriptor prop, IPresenter targetPresenter)
+			protected override CommandResult InnerExecute(IObjectWithCustomizableIcon target, Model.PropertyDescriptors.PropertyDescriptor prop, IPresenter targetPresenter)
 			{
 				return SetIcon(target, targetPresenter, this.GetAttributeDisplayName());
 			}
 
-			protected override Icon GetIcon(IObjectWithCustomizableIcon obj, PropertyDescriptors.PropertyDescriptor prop)
+			protected override Icon GetIcon(IObjectWithCustomizableIcon obj, Model.PropertyDescriptors.PropertyDescriptor prop)
 			{
 				return Model.Image.Kind.Instance.Icon;
 			}
@@ -158,19 +158,19 @@ namespace ServiceStudio.Commands
 		public abstract class AbstractSetIconMetadataFromProperty<ConcreteCommandType> : PropertyCommand<ConcreteCommandType, BinaryMetadata>
 			where ConcreteCommandType : PropertyCommand<ConcreteCommandType, BinaryMetadata>, new()
 		{
-			protected override Boolean InnerAppliesTo(BinaryMetadata target, PropertyDescriptors.PropertyDescriptor prop)
+			protected override Boolean InnerAppliesTo(BinaryMetadata target, Model.PropertyDescriptors.PropertyDescriptor prop)
 			{
 				// The target is a BinaryMetadata passed to the icon helpers, so it must also
 				// satisfy IObjectWithCustomizableIcon.
 				return AppliesToFromProperty(target);
 			}
 
-			protected override CommandResult InnerExecute(BinaryMetadata target, PropertyDescriptors.PropertyDescriptor prop, IPresenter targetPresenter)
+			protected override CommandResult InnerExecute(BinaryMetadata target, Model.PropertyDescriptors.PropertyDescriptor prop, IPresenter targetPresenter)
 			{
 				return SetIcon(target, targetPresenter, this.GetAttributeDisplayName());
 			}
 
-			protected override Icon GetIcon(BinaryMetadata obj, PropertyDescriptors.PropertyDescriptor prop)
+			protected override Icon GetIcon(BinaryMetadata obj, Model.PropertyDescriptors.PropertyDescriptor prop)
 			{
 				return Model.Image.Kind.Instance.Icon;
 			}
@@ -194,7 +194,7 @@ namespace ServiceStudio.Commands
 		{
 			// Opens in the toolbar-icon folder rather than the default dialogs folder that the
 			// save commands use.
-			String fileName = Runtime.Instance.ShowOpenFileDialog(targetPresenter.Aggregator, dialogTitle, LastUsedFolder.IconOfToolbarIcon, null, FileDialogFilter.Images);
+			String fileName = Runtime.Instance.ShowOpenFileDialog(targetPresenter.Aggregator, dialogTitle, LastUsedFolder.OpenIcon, null, FileDialogFilter.Icon);
 			if (!fileName.IsEmpty())
 			{
 				Byte[] imageBytes = Runtime.Instance.ReadImageBinary(targetPresenter.Aggregator, dialogTitle, fileName);

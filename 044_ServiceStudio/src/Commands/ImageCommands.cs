@@ -6,10 +6,8 @@ using BridaNia.ServiceStudio.ShortcutKeys;
 
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
-using ServiceStudio.Runtime;
+using static ServiceStudio.Runtime;
 
-using static BridaNia.RuntimeCommon.Sys;
-using static BridaNia.ServiceStudio.ShortcutKeys.NameToShortcutKeyHelper;
 
 namespace ServiceStudio.Commands {
 
@@ -18,7 +16,7 @@ namespace ServiceStudio.Commands {
     /// </summary>
     public static class ImageCommands {
 
-        [Command(ShortcutKey = Alt | Insert)]
+        [Command(ShortcutKey = ShortcutKey.AltInsert)]
         public sealed class AddImage : NewESpaceChildCommand<AddImage> {
 
             protected override AbstractObjectKind AbstractObjectKind => AbstractImageKind<Image.Kind>.Instance;
@@ -26,19 +24,19 @@ namespace ServiceStudio.Commands {
             protected override CommandResult InnerExecute(ESpace target, IPresenter targetPresenter) {
                 // Shares the resource-adding flow, targeting the Images collection and the
                 // last-used images folder.
-                return ResourceCommands.AddResourceOrImage(targetPresenter.Aggregator, target, CollectionIndex.Images, GetDisplayName(target, targetPresenter), LastUsedFolder.Images, FileDialogFilter.Image);
+                return ResourceCommands.AddResourceOrImage(targetPresenter.Aggregator, target, CollectionIndex.Images, GetDisplayName(target, targetPresenter), LastUsedFolder.OpenImage, FileDialogFilter.Image);
             }
         }
 
-        [Command(InteractionType.ContextMenu, "_Change Image...", "ServiceStudio.Framework/Images/Image.ico", Control | F7)]
+        [Command(InteractionType.ContextMenu, "_Change Image...", "ServiceStudio.Framework/Images/Image.ico", ShortcutKey.CtrlF7)]
         public sealed class ChangeImage : AutoRegistryCommand<ChangeImage, Image> {
 
             protected override CommandResult InnerExecute(Image target, IPresenter targetPresenter) {
                 // Suggests the image's original file name as the starting selection.
-                var filePath = Instance.ShowOpenFileDialog(targetPresenter.Aggregator, "Change Image", LastUsedFolder.Images, target.OriginalFilename, FileDialogFilter.Image);
+                var filePath = Runtime.Instance.ShowOpenFileDialog(targetPresenter.Aggregator, "Change Image", LastUsedFolder.OpenImage, target.OriginalFilename, FileDialogFilter.Image);
                 // An empty path means the dialog was cancelled, and nothing changes.
                 if (!filePath.IsEmpty()) {
-                    var content = Instance.ReadImageBinary(targetPresenter.Aggregator, "Change Image", filePath);
+                    var content = Runtime.Instance.ReadImageBinary(targetPresenter.Aggregator, "Change Image", filePath);
                     // A null content means the file could not be read as an image, and the image
                     // is left unchanged.
                     if (content != null) {
@@ -55,9 +53,9 @@ namespace ServiceStudio.Commands {
             protected override CommandResult InnerExecute(AbstractImage target, IPresenter targetPresenter) {
                 // The suggested name is the image name plus its original format, for example
                 // "Logo.png".
-                var filePath = Instance.ShowSaveFileDialog(targetPresenter.Aggregator, "Save Image", LastUsedFolder.Exports, $"{target.Name}.{target.OriginalFormat}", FileDialogFilter.Image);
+                var filePath = Runtime.Instance.ShowSaveFileDialog(targetPresenter.Aggregator, "Save Image", LastUsedFolder.SaveImage, $"{target.Name}.{target.OriginalFormat}", FileDialogFilter.Image);
                 if (!filePath.IsEmpty()) {
-                    Instance.WriteBinary(targetPresenter.Aggregator, "Save Image", filePath, target.Binary);
+                    Runtime.Instance.WriteBinary(targetPresenter.Aggregator, "Save Image", filePath, target.Binary);
                 }
                 return null;
             }
@@ -73,7 +71,7 @@ namespace ServiceStudio.Commands {
             }
 
             protected override CommandResult InnerExecute(MultipleSelectionCommandTarget targets, IPresenter targetPresenter) {
-                var folder = Instance.ShowSelectFolderDialog(targetPresenter.Aggregator, "Save Images", LastUsedFolder.Exports);
+                var folder = Runtime.Instance.ShowSelectFolderDialog(targetPresenter.Aggregator, "Save Images", LastUsedFolder.SaveImage);
 
                 foreach (AbstractImage image in targets.Objects) {
                     // A cancelled folder dialog leaves an empty path, so no file is written for
@@ -81,8 +79,8 @@ namespace ServiceStudio.Commands {
                     if (!folder.IsEmpty()) {
                         // GetClashedFileName is applied to every target path, so two images with
                         // the same name and format do not target a single file.
-                        var fileName = $"{folder}/{image.Name}.{image.OriginalFormat}".GetClashedFileName();
-                        Instance.WriteBinary(targetPresenter.Aggregator, "Save Images", fileName, image.Binary);
+                        var fileName = FileSystemUtils.GetClashedFileName($"{folder}/{image.Name}.{image.OriginalFormat}");
+                        Runtime.Instance.WriteBinary(targetPresenter.Aggregator, "Save Images", fileName, image.Binary);
                     }
                 }
                 return null;

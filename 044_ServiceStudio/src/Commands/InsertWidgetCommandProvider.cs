@@ -10,7 +10,7 @@ namespace ServiceStudio.Commands
     using ServiceStudio.Model;
     using ServiceStudio.Model.Interfaces;
     using static ServiceStudio.Model.WebWidgets;
-    using ServiceStudio.Model.WebWidgets.Image;
+    using static ServiceStudio.Model.WebWidgets.Image;
     using static ServiceStudio.Model.WebWidgets.WebBlockInstance;
     using ServiceStudio.PluginAPI.Model.UI;
     using ServiceStudio.Presenter;
@@ -251,7 +251,7 @@ namespace ServiceStudio.Commands
                         ((IManualTextSelectionCommandTarget)target).SelectionStart,
                         ((IManualTextSelectionCommandTarget)target).SelectedText.Length);
                 }
-                target.WidgetWithEditableText.InsertInTheMiddle(
+                ((ServiceStudio.Model.Interfaces.ITextWidget)target.WidgetWithEditableText).InsertInTheMiddle(
                     ((IManualTextSelectionCommandTarget)target).SelectionStart,
                     newWidget.ToEnumerable());
 
@@ -292,7 +292,7 @@ namespace ServiceStudio.Commands
                     widgetKind.IsOneOf(
                         AbstractTableKind<Table.Kind>.Instance,
                         AbstractWebBlockInstanceKind<WebBlockInstance.Kind>.Instance,
-                        AbstractTopLevelWidgetKind<Image.Kind>.Instance))
+                        AbstractTopLevelWidgetKind<ServiceStudio.Model.WebWidgets.Image.Kind>.Instance))
                 {
                     // These widget kinds require user input, such as selecting an image.
                     return widgetKind.AsAbstractObjectKind.DisplayName + "...";

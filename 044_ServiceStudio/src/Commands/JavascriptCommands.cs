@@ -19,7 +19,7 @@ namespace ServiceStudio.Commands
         protected override CommandResult InnerExecute(JavascriptNode target)
         {
             // The parameter is created under the target node, and the command result selects it.
-            return CommandResult.SelectNew(new JSInputParameter(target));
+            return CommandResult.SelectNew(new JSInputParameter(target, null));
         }
     }
 
@@ -32,7 +32,7 @@ namespace ServiceStudio.Commands
 
         protected override CommandResult InnerExecute(JavascriptNode target)
         {
-            return CommandResult.SelectNew(new JSOutputParameter(target));
+            return CommandResult.SelectNew(new JSOutputParameter(target, null));
         }
     }
 }

@@ -3,9 +3,8 @@ using BridaNia.RuntimeCommon;
 
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
-using ServiceStudio.Runtime;
+using static ServiceStudio.Runtime;
 
-using static BridaNia.RuntimeCommon.Sys;
 
 namespace ServiceStudio.Commands {
 
@@ -24,10 +23,10 @@ namespace ServiceStudio.Commands {
             protected override bool InnerAppliesTo(Image target) => !target.OwnerESpace.IsNewRuntime;
 
             protected override CommandResult InnerExecute(Image target, IPresenter targetPresenter) {
-                var filePath = Instance.ShowOpenFileDialog(targetPresenter.Aggregator, GetDisplayName(target, targetPresenter), LastUsedFolder.Images, null, FileDialogFilter.Image);
+                var filePath = Runtime.Instance.ShowOpenFileDialog(targetPresenter.Aggregator, GetDisplayName(target, targetPresenter), LastUsedFolder.OpenImage, null, FileDialogFilter.Image);
                 // A cancelled dialog returns an empty path, and no localized image is created.
                 if (!filePath.IsEmpty()) {
-                    var binary = Instance.ReadImageBinary(targetPresenter.Aggregator, "Add Localized Image", filePath);
+                    var binary = Runtime.Instance.ReadImageBinary(targetPresenter.Aggregator, "Add Localized Image", filePath);
                     // A file that cannot be read as an image gives null, and the command returns
                     // no result.
                     if (binary != null) {
@@ -44,9 +43,9 @@ namespace ServiceStudio.Commands {
 
             protected override CommandResult InnerExecute(LocalizedImage target, IPresenter targetPresenter) {
                 // Suggests the current file name as the starting selection.
-                var filePath = Instance.ShowOpenFileDialog(targetPresenter.Aggregator, "Change Localized Image", LastUsedFolder.Images, target.Filename, FileDialogFilter.Image);
+                var filePath = Runtime.Instance.ShowOpenFileDialog(targetPresenter.Aggregator, "Change Localized Image", LastUsedFolder.OpenImage, target.Filename, FileDialogFilter.Image);
                 if (!filePath.IsEmpty()) {
-                    var content = Instance.ReadImageBinary(targetPresenter.Aggregator, "Change Localized Image", filePath);
+                    var content = Runtime.Instance.ReadImageBinary(targetPresenter.Aggregator, "Change Localized Image", filePath);
                     if (content != null) {
                         target.ChangeImage(content, filePath);
                     }
@@ -61,9 +60,9 @@ namespace ServiceStudio.Commands {
             protected override CommandResult InnerExecute(LocalizedImage target, IPresenter targetPresenter) {
                 // The save dialog suggests the stored file name as it stands, without adding an
                 // extension.
-                var filePath = Instance.ShowSaveFileDialog(targetPresenter.Aggregator, "Save Image", LastUsedFolder.Exports, target.Filename, FileDialogFilter.Image);
+                var filePath = Runtime.Instance.ShowSaveFileDialog(targetPresenter.Aggregator, "Save Image", LastUsedFolder.SaveImage, target.Filename, FileDialogFilter.Image);
                 if (!filePath.IsEmpty()) {
-                    Instance.WriteBinary(targetPresenter.Aggregator, "Save Localized Image", filePath, target.Binary);
+                    Runtime.Instance.WriteBinary(targetPresenter.Aggregator, "Save Localized Image", filePath, target.Binary);
                 }
                 return null;
             }

@@ -137,7 +137,7 @@ namespace ServiceStudio.Commands
 
 
         /// <summary>
-        /// Adds a local entity from a custom model folder of the Locals kind and places it in that
+        /// Adds a local entity from a custom model folder of the ClientEntities (local storage) kind and places it in that
         /// folder.
         /// </summary>
         [Command(InteractionType = InteractionType.AllAbstractObjectTreesContextMenus, Icon = "ServiceStudio.Framework/Images/ClientEntity.ico", DisplayName = "Add Entity")]

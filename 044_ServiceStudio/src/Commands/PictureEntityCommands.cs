@@ -20,6 +20,9 @@ using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Presenter;
 using static ServiceStudio.Runtime;
 using Image = ServiceStudio.Model.WebWidgets.Image;
+using If = ServiceStudio.Model.WebWidgets.If;
+using ITheme = ServiceStudio.Model.Interfaces.ITheme;
+using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 
 namespace ServiceStudio.Commands
 {
@@ -57,8 +60,8 @@ namespace ServiceStudio.Commands
                     target.OwnerESpace,
                     CollectionIndex.Images,
                     GetDisplayName(target, targetPresenter).Replace("__", '\u00A0'.ToString()).Replace("_", null).Replace('\u00A0'.ToString(), "_").TrimEnd('.'),
-                    LastUsedFolder.Images,
-                    FileDialogFilter.Images);
+                    LastUsedFolder.OpenImage,
+                    FileDialogFilter.Image);
                 if (result == null)
                     return null;
 
@@ -83,7 +86,7 @@ namespace ServiceStudio.Commands
         {
             protected override bool InnerAppliesTo(AbstractSingleRecordTable target, IPresenter targetPresenter)
             {
-                AbstractEntity entity = target.GetMasterEntity();
+                AbstractEntity entity = ((ICompositeWidget)target).GetMasterEntity();
                 if (entity == null)
                     return false;
 
@@ -96,7 +99,7 @@ namespace ServiceStudio.Commands
             {
                 string pictureEntityName;
                 Entity pictureEntity;
-                TryCreatePictureEntity(target.GetMasterEntity(), null, true, out pictureEntityName, out pictureEntity, targetPresenter.Aggregator);
+                TryCreatePictureEntity(((ICompositeWidget)target).GetMasterEntity(), null, true, out pictureEntityName, out pictureEntity, targetPresenter.Aggregator);
                 return $"Import _Image Widget for '{pictureEntityName.Replace("_", "__")}' Entity...";
             }
 
@@ -107,8 +110,8 @@ namespace ServiceStudio.Commands
                     target.OwnerESpace,
                     CollectionIndex.Images,
                     GetDisplayName(target, targetPresenter).Replace("__", '\u00A0'.ToString()).Replace("_", null).Replace('\u00A0'.ToString(), "_").TrimEnd('.'),
-                    LastUsedFolder.Images,
-                    FileDialogFilter.Images);
+                    LastUsedFolder.OpenImage,
+                    FileDialogFilter.Image);
 
                 if (result == null)
                     return null;
@@ -117,7 +120,7 @@ namespace ServiceStudio.Commands
                 if (image == null)
                     return result;
 
-                ICompositeWidget compositeWidget = target;
+                ICompositeWidget compositeWidget = (ICompositeWidget)target;
 
                 string pictureEntityName;
                 Entity pictureEntity;
@@ -209,8 +212,8 @@ namespace ServiceStudio.Commands
                     target.ActiveESpace,
                     CollectionIndex.Images,
                     $"Import {displayName.Replace("__", '\u00A0'.ToString()).Replace("_", null).Replace('\u00A0'.ToString(), "_").TrimEnd('.')}",
-                    LastUsedFolder.Images,
-                    FileDialogFilter.Images);
+                    LastUsedFolder.OpenImage,
+                    FileDialogFilter.Image);
                 if (result == null)
                     return null;
 
@@ -274,7 +277,7 @@ namespace ServiceStudio.Commands
 
                         // This is the fallback: a plain image widget showing the imported image,
                         // with no picture entity.
-                        return new Image(parent.FindParentOrSelf<IParent<AbstractTopLevelWidget>>()) { ActualImage = image };
+                        return new Image(parent.FindParentOrSelf<IParent<AbstractTopLevelWidget>>(), null) { ActualImage = image };
                     }) ?? result;
             }
 
@@ -403,7 +406,7 @@ namespace ServiceStudio.Commands
 
                 pictureEntity = new Entity(entity.OwnerESpace, pictureEntityName) { UpdateBehavior = UpdateEntityBehaviorType.Full };
                 aggregator.StartStarsAnimation(pictureEntity);
-                aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.AddObject, Entity.Kind.Instance);
+                aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.Create, Entity.Kind.Instance);
 
                 // The Id uses the source entity's identifier type, which ties each picture record
                 // to one source record. Deleting the source record deletes its picture.
@@ -442,7 +445,7 @@ namespace ServiceStudio.Commands
             // when a record id exists.
             string entityNullIdentitifer = GetSourceEntityFromPictureEntity(entity).GetNullIdentifier();
 
-            WebBlock exportedBlock = intelliWarpProvider.GetTemplateBlock(LegacyIntelliWarpContentSnippets.IntelliWarp, null);
+            WebBlock exportedBlock = intelliWarpProvider.GetTemplateBlock(LegacyIntelliWarpContentSnippets.ChangePicture, null);
             // The template block must hold exactly one container widget and one screen action.
             // Single throws otherwise.
             Container containerWidget = aggregator.CloneFromTemplateAndFixWidths((Container)exportedBlock.Widgets.Single(), (IImportTarget)imageWidget.GetParent());
@@ -495,7 +498,7 @@ namespace ServiceStudio.Commands
 
         private static void AddStyleExtendedProperty(IObjectWithExtendedProperties obj, string value)
         {
-            ExtendedProperty extendedProperty = new(obj)
+            ExtendedProperty extendedProperty = new((IParent<ExtendedProperty>)obj)
             {
                 AttributeName = "style"
             };
@@ -542,7 +545,7 @@ namespace ServiceStudio.Commands
                           ?? createdWidgets.SelectMany(widget => widget.GetAllChildrenOfType<Image>()).Single();
 
             aggregator.StartStarsAnimation(imageWidget);
-            aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.AddObject, Image.Kind.Instance);
+            aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.Create, Image.Kind.Instance);
 
             return createdWidgets;
         }

@@ -15,7 +15,7 @@ namespace ServiceStudio.Commands {
         private const int ResourceMessageNameMaxSize = 20;
 
         public static CommandResult AddResourceOrImage(IBaseAggregatorPresenter aggregator, ESpace eSpace, CollectionIndex targetCollection, string dialogTitle, LastUsedFolder lastUsedFolder, FileDialogFilter filter) {
-            var paths = Runtime.Instance.ShowOpenMultipleFileDialog(aggregator, dialogTitle, lastUsedFolder, filter: filter);
+            var paths = Runtime.Instance.ShowOpenMultipleFileDialog(aggregator, dialogTitle, lastUsedFolder, null, filter);
 
             if (paths.IsNullOrEmpty())
                 return null;
@@ -122,7 +122,7 @@ namespace ServiceStudio.Commands {
                     continue;
                 }
 
-                var isValidImage = Runtime.Instance.GetImageMetadata(bytes, path).IsValidImage;
+                var isValidImage = Runtime.Instance.GetImageMetadata(bytes, path, false).IsValidImage;
                 files.Add(path, (bytes, isValidImage));
                 var filename = System.IO.Path.GetFileName(path);
                 // A clash counts only against resources whose Path is empty, the same test the add
@@ -257,7 +257,7 @@ namespace ServiceStudio.Commands {
         public sealed class AddResource : NewESpaceChildCommand<AddResource> {
             protected override AbstractObjectKind AbstractObjectKind => AbstractResourceKind<Resource.Kind>.Instance;
 
-            protected override CommandResult InnerExecute(ESpace target, IPresenter targetPresenter) => AddResourceOrImage(targetPresenter.Aggregator, target, CollectionIndex.Resources, GetDisplayName(target, targetPresenter), LastUsedFolder.ImagesOrResources, FileDialogFilter.ResourceOrImageFilter);
+            protected override CommandResult InnerExecute(ESpace target, IPresenter targetPresenter) => AddResourceOrImage(targetPresenter.Aggregator, target, CollectionIndex.Resources, GetDisplayName(target, targetPresenter), LastUsedFolder.OpenResource, FileDialogFilter.Resource);
             protected override BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey GetShortcutKey(ICommandTarget target, IPresenter targetPresenter, BridaNia.ServiceStudio.ShortcutKeys.ShortcutKeysMappings mappings) => mappings.CreateNewElementShortcutKey;
         }
 
@@ -265,7 +265,7 @@ namespace ServiceStudio.Commands {
         public sealed class ChangeResource : AutoRegistryCommand<ChangeResource, Resource> {
             protected override CommandResult InnerExecute(Resource target, IPresenter targetPresenter) {
                 var newResourcePath =
-                    Runtime.Instance.ShowOpenFileDialog(targetPresenter.Aggregator, "Change Resource", LastUsedFolder.ImagesOrResources, target.Name);
+                    Runtime.Instance.ShowOpenFileDialog(targetPresenter.Aggregator, "Change Resource", LastUsedFolder.OpenResource, target.Name, FileDialogFilter.Resource);
 
                 // A cancelled dialog gives an empty path, and a failed read leaves the resource
                 // unchanged.
@@ -294,7 +294,7 @@ namespace ServiceStudio.Commands {
             }
 
             protected override CommandResult InnerExecute(Resource target, IPresenter targetPresenter) {
-                var path = Runtime.Instance.ShowSaveFileDialog(targetPresenter.Aggregator, "Save Resource", LastUsedFolder.ResourceOrStyleSheetSaving, GetRealResourceName(target.Name));
+                var path = Runtime.Instance.ShowSaveFileDialog(targetPresenter.Aggregator, "Save Resource", LastUsedFolder.SaveResource, GetRealResourceName(target.Name), FileDialogFilter.Resource);
                 if (!path.IsEmpty())
                     Runtime.Instance.WriteBinary(targetPresenter.Aggregator, "Save Resource", path, target.Binary);
 
@@ -307,7 +307,7 @@ namespace ServiceStudio.Commands {
             protected override bool InnerAppliesTo(MultipleSelectionCommandTarget target, IPresenter targetPresenter) => target.Objects.All(obj => obj is Resource);
 
             protected override CommandResult InnerExecute(MultipleSelectionCommandTarget targets, IPresenter targetPresenter) {
-                var folderPath = Runtime.Instance.ShowSelectFolderDialog(targetPresenter.Aggregator, "Save Resources", LastUsedFolder.ResourceOrStyleSheetSaving);
+                var folderPath = Runtime.Instance.ShowSelectFolderDialog(targetPresenter.Aggregator, "Save Resources", LastUsedFolder.SaveResource);
                 // The cast is valid because the command only applies when every selected object is
                 // a Resource.
                 foreach (Resource resource in targets.Objects) {

@@ -174,7 +174,7 @@ namespace ServiceStudio.Commands
                 {
                     if (parentWidget is IWidgetWithReplaceableDataDescriptor widget && widget.DataSource is not null)
                     {
-                        widget.TryReplaceOnDataSource(webScreen, widget.DataSource, entity);
+                        DataSourceOperations.TryReplaceOnDataSource(widget, webScreen as IContentNode, widget.DataSource, entity, false);
                     }
                 }
                 parentWidget.GetChildWidgets().Apply(widget => ReplaceDataInChildWidgets(webScreen, widget, entity));
@@ -345,11 +345,11 @@ namespace ServiceStudio.Commands
             };
             // One container descriptor is used for every widget in the layout; names and styles
             // are the only differences between them.
-            CustomObjectDescriptor emailScreenWidgetDescriptor = WidgetFactory.Instance.GetWidgetDescriptor<IContainerWidgetDescriptor>() as CustomObjectDescriptor;
-            ICustomWidget emailScreenWidget = WidgetFactory.Instance.CreateWidget<IContainerWidgetDescriptor>(emailScreen);
+            CustomObjectDescriptor emailScreenWidgetDescriptor = ServiceStudio.UIProviders.WidgetFactory.Instance.GetWidgetDescriptor<IContainerWidgetDescriptor>() as CustomObjectDescriptor;
+            ICustomWidget emailScreenWidget = ServiceStudio.UIProviders.WidgetFactory.Instance.CreateWidget<IContainerWidgetDescriptor>(emailScreen);
             // Each style is built starting from an empty string, so the widget keeps none of its
             // previous custom style.
-            emailScreenWidget.AsAbstractWidget().CustomStyle = BuiltInBehaviors.Styles.StylesGenerator.UpdateCustomStyle("", body);
+            emailScreenWidget.AsAbstractWidget().CustomStyle = BuiltInBehaviors.Styles.StylesGenerator.UpdateCustomStyle("", body, false);
 
             // The header takes the same centred 600px content styles; the section container adds
             // the white background and border only to Content.
@@ -375,7 +375,7 @@ namespace ServiceStudio.Commands
                 // The new widget goes into the parent's first placeholder, so the parent must have
                 // at least one placeholder or First throws.
                 ICustomWidget newWidget = parent.Placeholders.First().CreateWidget(descriptor, widgetName);
-                newWidget.AsAbstractWidget().CustomStyle = BuiltInBehaviors.Styles.StylesGenerator.UpdateCustomStyle("", css);
+                newWidget.AsAbstractWidget().CustomStyle = BuiltInBehaviors.Styles.StylesGenerator.UpdateCustomStyle("", css, false);
                 return newWidget;
             }
         }

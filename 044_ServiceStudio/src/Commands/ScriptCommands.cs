@@ -20,7 +20,7 @@ public static class ScriptCommands
     public static CommandResult ImportScriptFromFileSystem(IPresenter presenter, ESpace eSpace, string displayName)
     {
         return ImportScriptFromFileSystem(presenter.Aggregator, eSpace, CollectionIndex.Scripts, displayName,
-            LastUsedFolder.Scripts, FileDialogFilter.Js);
+            LastUsedFolder.OpenScript, FileDialogFilter.Script);
     }
 
     public static CommandResult ImportScriptFromFileSystem(IBaseAggregatorPresenter aggregator, ESpace eSpace,

@@ -27,7 +27,7 @@ namespace ServiceStudio.Commands
                 // generic command.
                 Command.ChangeCurrentCommandDescription((IBaseTopLevelPresenter)targetPresenter.Aggregator,
                     "New " + AbstractReferenceableStructureAttributeKind<StructureAttribute.Kind>.Instance.DisplayName);
-                return CommandResult.SelectNew(((BridaNia.Model.Data.IStructure)target.Structure).CreateAttribute());
+                return CommandResult.SelectNew((AbstractObject)((BridaNia.Model.Data.IStructure)target.Structure).CreateAttribute());
             }
 
             protected override void CustomizeInteractionItem(InteractionItem interactionItem, IStructureEditorCommandTarget target, IPresenter targetPresenter, InteractionType interactionType)

@@ -38,7 +38,7 @@ namespace ServiceStudio.Commands
                 // empty string.
                 if(editableTextInEditModeTarget != null && editableTextInEditModeTarget.SelectedText.IsEmpty())
                 {
-                    Runtime.Instance.CopyToClipboard(null, editableTextInEditModeTarget.WidgetWithEditableText.Text);
+                    Runtime.Instance.CopyToClipboard(null, editableTextInEditModeTarget.WidgetWithEditableText.Text, null);
                 }
                 else
                 {
@@ -80,7 +80,7 @@ namespace ServiceStudio.Commands
                 // clear the selection by setting it to null.
                 if (manualTextSelectionCommandTarget != null && !(target is IWidgetWithEditableTextInEditModeCommandTarget))
                 {
-                    Runtime.Instance.CopyToClipboard(null, manualTextSelectionCommandTarget.SelectedText);
+                    Runtime.Instance.CopyToClipboard(null, manualTextSelectionCommandTarget.SelectedText, null);
                     manualTextSelectionCommandTarget.SelectedText = null;
                 }
                 else
@@ -129,9 +129,9 @@ namespace ServiceStudio.Commands
                 if (manualTextSelectionCommandTarget != null)
                 {
                     string clipboardTextData = Runtime.Instance.GetClipboardTextData();
-                    // With the server-based clipboard, empty text is reported as a skipped paste
+                    // With the system-tracked clipboard, empty text is reported as a skipped paste
                     // and leaves the selection unchanged.
-                    if (Runtime.Instance.ClipboardImplementation == ClipboardImplementation.ServerBased && StringUtils.IsEmpty(clipboardTextData))
+                    if (Runtime.Instance.ClipboardImplementation == ClipboardImplementation.SystemTracked && StringUtils.IsEmpty(clipboardTextData))
                     {
                         ClipboardManager.ReportPasteSkippedWithoutText(target);
                         return null;

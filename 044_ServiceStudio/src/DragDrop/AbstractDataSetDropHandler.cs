@@ -12,7 +12,6 @@ using static ServiceStudio.Model.Variables;
 using ServiceStudio.Model.PropertyDescriptors;
 using Import = ServiceStudio.Import;
 using ServiceStudio.BuiltInBehaviors.AI.NaturalLanguage;
-using Projections = ServiceStudio.Model.Projections;
 
 namespace ServiceStudio.DragDrop;
 
@@ -25,7 +24,7 @@ public abstract class AbstractDataSetDropHandler<ConcreteDropHandler, DropTarget
 
     protected override DropResult Handle (DropTargetType dropTarget, int x, int y, DropParameters dropParameters) {
         AbstractDataSet dataSet = dropTarget.FindParentOrSelf<AbstractDataSet>();
-        global::DebugExtensions.MustBeSet(dataSet);
+        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeSet(dataSet);
 
         // Moving existing attribute references is tried first, then creating new ones, and the
         // base handler is the fallback. Each step returns null to pass the drop on to the next.
@@ -71,7 +70,7 @@ public abstract class AbstractDataSetDropHandler<ConcreteDropHandler, DropTarget
         if (!CreateDataSetCommands.TryUpdateDataSet(dataSet, entity, variable, dropParameters.DropTargetPresenter.Aggregator, dropParameters.TestOnly))
             return null;
 
-        return new DropResult(new DropFeedback(DropType.Action, new List<DropFeedbackElement>() { new(entity.Icon, entity.Name) }), Enumerable.Empty<AbstractObjectKind>(), Enumerable.Empty<AbstractObject>());
+        return new DropResult(new DropFeedback(DropType.Create, new List<DropFeedbackElement>() { new(entity.Icon, entity.Name) }), Enumerable.Empty<AbstractObjectKind>(), Enumerable.Empty<AbstractObject>());
     }
 
     protected DropResult? TryHandleCreate (AbstractDataSet dataset, DropTargetType dropTarget, DropParameters dropParameters) {
@@ -110,7 +109,7 @@ public abstract class AbstractDataSetDropHandler<ConcreteDropHandler, DropTarget
 
         List<DropFeedbackElement> elements = new();
         foreach (var (ds, attributes) in dsAttributeDict) {
-            bool existantDs = existentSourcesOps.Contains(ds, op => op.Source);
+            bool existantDs = existentSourcesOps.Any(op => Equals(op.Source, ds));
             if (!existantDs)
                 elements.Add(new(ds.Object.Icon, ds.Object.Name));
 
@@ -127,7 +126,7 @@ public abstract class AbstractDataSetDropHandler<ConcreteDropHandler, DropTarget
             // The name is "Add Data Source" only when the dragged source is already in the table.
             // Otherwise the name follows the attribute count, so 1 gives "Add Attribute" and 3
             // gives "Add Attributes".
-            if (draggedObject is IDataSource && existentSourcesOps.Contains(draggedObject, op => op.Source)) {
+            if (draggedObject is IDataSource && existentSourcesOps.Any(op => Equals(op.Source, draggedObject))) {
                 commandName = "Add Data Source";
             } else {
                 int numAttributesAdded = dsAttributeDict.Sum((KeyValuePair<IDataSource, HashSet<IDataSourceAttribute>> kvp) => kvp.Value.Count);
@@ -163,7 +162,7 @@ public abstract class AbstractDataSetDropHandler<ConcreteDropHandler, DropTarget
         // In test-only mode the list is empty, so nothing is reported.
         IEnumerable<AbstractObjectKind> elemKinds = newAttrRefs.IsSingle() ? newAttrRefs.Select(attrRef => attrRef.AbstractObjectKind) : Enumerable.Empty<AbstractObjectKind>();
         IEnumerable<AbstractObject> elemObjects = newAttrRefs.IsSingle() ? newAttrRefs.Cast<AbstractObject>() : Enumerable.Empty<AbstractObject>();
-        return new DropResult(new DropFeedback(DropType.Action, elements), elemKinds, elemObjects);
+        return new DropResult(new DropFeedback(DropType.Create, elements), elemKinds, elemObjects);
     }
 
     DropResult? TryHandleDropInputParameter (DataSet dataSet, AbstractInputParameter inputParam, DropParameters dropParameters) {
@@ -200,7 +199,7 @@ public abstract class AbstractDataSetDropHandler<ConcreteDropHandler, DropTarget
         }
 
         return new DropResult(
-                new DropFeedback(DropType.Action, new DropFeedbackElement(AbstractObjectKind<Filter.Kind>.Instance.Icon, inputParam.DisplayName).ToEnumerable()),
+                new DropFeedback(DropType.Create, new DropFeedbackElement(AbstractObjectKind<Filter.Kind>.Instance.Icon, inputParam.DisplayName).ToEnumerable()),
                 AbstractObjectKind<Filter.Kind>.Instance.ToEnumerable(),
                 ((AbstractObject)filter).ToEnumerable());
     }

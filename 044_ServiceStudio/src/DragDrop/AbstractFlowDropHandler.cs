@@ -5,7 +5,6 @@ namespace ServiceStudio.DragDrop
 
     using static ServiceStudio.Model.NRFlows;
     using static ServiceStudio.Model.NRNodes;
-    using ServiceStudio.Model.Properties;
     using static ServiceStudio.Model.ScriptFlows;
     using static ServiceStudio.Model.Variables;
     using System;
@@ -75,9 +74,9 @@ namespace ServiceStudio.DragDrop
                 var dropParametersDraggingTarget = dropParameters.ObjectBeingDragged as AbstractNode;
                 if (dropParametersDraggingTarget != null
                     && dropParametersDraggingTarget.IsChildOf(dropTarget)
-                    && AllowedDropTypes.Import.IsSetIn(dropParameters.AllowedDropTypes))
+                    && AllowedDropTypes.CopyOrCreate.IsSetIn(dropParameters.AllowedDropTypes))
                 {
-                    result = new DropResult(new DropFeedback(DropType.Reorder, dropParametersDraggingTarget.Icon, dropParametersDraggingTarget.DisplayName), dropParametersDraggingTarget.AbstractNodeKind, dropParametersDraggingTarget, false);
+                    result = new DropResult(new DropFeedback(DropType.Move, dropParametersDraggingTarget.Icon, dropParametersDraggingTarget.DisplayName), dropParametersDraggingTarget.AbstractNodeKind, dropParametersDraggingTarget, false);
                 }
             }
 
@@ -185,7 +184,7 @@ namespace ServiceStudio.DragDrop
         private static DropResult TryDragEntityToActionFlow(AbstractFlow dropTarget, IDraggableObject objectBeingDragged,
             AllowedDropTypes allowedDropTypes, IBaseAggregatorPresenter aggregator, bool testOnly)
         {
-            if (!AllowedDropTypes.Net.IsSetIn(allowedDropTypes))
+            if (!AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes))
             {
                 return null;
             }
@@ -231,14 +230,14 @@ namespace ServiceStudio.DragDrop
             DataSet.Kind fixedResultDataSetNodeKind = DataSet.Kind.Instance;
             // Label comes from the created query, so the feedback shows what the query will be
             // named.
-            return new DropResult(new DropFeedback(DropType.Group, fixedResultDataSetNodeKind.GetIconForObject(entity), label),
+            return new DropResult(new DropFeedback(DropType.Create, fixedResultDataSetNodeKind.GetIconForObject(entity), label),
                 fixedResultDataSetNodeKind, query, false);
         }
 
         private static DropResult TryDragVariableToActionFlow(AbstractFlow dropTarget, IDraggableObject objectBeingDragged,
             AllowedDropTypes allowedDropTypes, IBaseAggregatorPresenter aggregator, bool testOnly)
         {
-            if (!AllowedDropTypes.Net.IsSetIn(allowedDropTypes))
+            if (!AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes))
             {
                 return null;
             }
@@ -287,7 +286,7 @@ namespace ServiceStudio.DragDrop
                 CreateDataSetCommands.TryCreateDataSet(actionFlow, eid.Parent, variable, aggregator, testOnly,
                                                     out querySingleEntityRecord, out variableInReferenceFormat))
             {
-                return new DropResult(new DropFeedback(DropType.Group, DataSet.Kind.Instance.GetIconForObject(dropTarget), variableInReferenceFormat), DataSet.Kind.Instance, querySingleEntityRecord, false);
+                return new DropResult(new DropFeedback(DropType.Create, DataSet.Kind.Instance.GetIconForObject(dropTarget), variableInReferenceFormat), DataSet.Kind.Instance, querySingleEntityRecord, false);
             }
 
             if (variable.VariableType != null)
@@ -303,7 +302,7 @@ namespace ServiceStudio.DragDrop
                         ifNode = new If(dropTarget);
                         ifNode.SetCondition(conditionString);
                     }
-                    return new DropResult(new DropFeedback(DropType.Group, AbstractNodeKind<If.Kind>.Instance.GetIconForObject(dropTarget),
+                    return new DropResult(new DropFeedback(DropType.Create, AbstractNodeKind<If.Kind>.Instance.GetIconForObject(dropTarget),
                         conditionString), AbstractNodeKind<If.Kind>.Instance, ifNode, false, new TextSelection(0, conditionString.Length), If.ConditionPropertyDescriptor);
                 }
 
@@ -328,7 +327,7 @@ namespace ServiceStudio.DragDrop
                     }
                 }
 
-                return new DropResult(new DropFeedback(DropType.Group, AbstractNodeKind<Assign.Kind>.Instance.GetIconForObject(dropTarget),
+                return new DropResult(new DropFeedback(DropType.Create, AbstractNodeKind<Assign.Kind>.Instance.GetIconForObject(dropTarget),
                                       nodeDisplayName), AbstractNodeKind<If.Kind>.Instance, assignNode, false);
             }
 
@@ -338,7 +337,7 @@ namespace ServiceStudio.DragDrop
         private static DropResult TryDragEmailToClientFlow(AbstractFlow dropTarget, IDraggableObject objectBeingDragged,
             AllowedDropTypes allowedDropTypes, IBaseAggregatorPresenter aggregator, bool testOnly)
         {
-            if (!AllowedDropTypes.Net.IsSetIn(allowedDropTypes))
+            if (!AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes))
             {
                 return null;
             }
@@ -364,14 +363,14 @@ namespace ServiceStudio.DragDrop
                 aggregator.StartStarsAnimation(createdNode);
             }
 
-            return new DropResult(new DropFeedback(DropType.Group, SendEmail.Kind.Instance.Icon.WithOverlay("ServiceStudio.BuiltInBehaviors/Images/StarsOverlay.ico"), name),
+            return new DropResult(new DropFeedback(DropType.Create, SendEmail.Kind.Instance.Icon.WithOverlay("ServiceStudio.BuiltInBehaviors/Images/StarsOverlay.ico"), name),
                 ExecuteAction.Kind.Instance, createdNode, false);
         }
 
         private static DropResult TryDragExceptionToActionFlow(AbstractFlow dropTarget, IDraggableObject objectBeingDragged,
             AllowedDropTypes allowedDropTypes, IBaseAggregatorPresenter aggregator, bool testOnly)
         {
-            if (!AllowedDropTypes.Net.IsSetIn(allowedDropTypes))
+            if (!AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes))
             {
                 return null;
             }
@@ -400,14 +399,14 @@ namespace ServiceStudio.DragDrop
             var name = exception.SafeDisplayName();
             // Falls back to the serialization tag name when the exception has no usable display
             // name.
-            return new DropResult(new DropFeedback(DropType.Group, RaiseError.Kind.Instance.GetIconForObject(dropTarget),
+            return new DropResult(new DropFeedback(DropType.Create, RaiseError.Kind.Instance.GetIconForObject(dropTarget),
                 string.IsNullOrWhiteSpace(name) ? ((IXmlSerializable)exception).TagName : name), RaiseError.Kind.Instance, raiseErrorNode, false);
         }
 
         private static DropResult TryDragServiceActionToActionFlow(AbstractFlow dropTarget, IDraggableObject objectBeingDragged,
             AllowedDropTypes allowedDropTypes, bool testOnly)
         {
-            if (!AllowedDropTypes.Component.IsSetIn(allowedDropTypes))
+            if (!AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes))
             {
                 return null;
             }
@@ -442,15 +441,15 @@ namespace ServiceStudio.DragDrop
             IObject result = null;
             // The node is created inside the callback, so on a test-only drop result may stay null
             // while the drop still reports success.
-            if (dropTarget.OwnerESpace.TryCreateReference<IObject>(src =>
+            if (ServiceStudio.Model.ModelExtensions.TryCreateReference<IObject>(dropTarget.OwnerESpace, src =>
             {
                 result = resultKind.CreateInstanceInParent(dropTarget);
                 prop.SetValue(result, src);
             }, referenceServiceAPIMethod, testOnly))
             {
-                return new DropResult(new DropFeedback(DropType.GroupWithCreateReference,
+                return new DropResult(new DropFeedback(DropType.LinkCreate,
                     resultKind.GetIconForObject(referenceServiceAPIMethod),
-                    referenceServiceAPIMethod.DisplayName), resultKind.AsAbstractObjectKind,
+                    referenceServiceAPIMethod.DisplayName), resultKind,
                     result?.AsAbstractObject, true);
             }
             return null;

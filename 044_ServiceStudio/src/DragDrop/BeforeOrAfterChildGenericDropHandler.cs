@@ -91,7 +91,7 @@ namespace ServiceStudio.DragDrop
         );
       }
         #endregion
-      if (dropParameters.ObjectBeingDragged == referenceChild && AllowedDropTypes.OutsideMove.IsSetIn(dropParameters.AllowedDropTypes))
+      if (dropParameters.ObjectBeingDragged == referenceChild && AllowedDropTypes.MoveOrOpen.IsSetIn(dropParameters.AllowedDropTypes))
         return null;
 
       CollectionMetadata collection;
@@ -105,7 +105,7 @@ namespace ServiceStudio.DragDrop
       if (objectBeingDragged != null
            && objectBeingDragged.GetParent() == dropTarget.Object
            && collection == objectBeingDragged.CollectionMetadata
-           && AllowedDropTypes.OutsideMove.IsSetIn(dropParameters.AllowedDropTypes))
+           && AllowedDropTypes.MoveOrOpen.IsSetIn(dropParameters.AllowedDropTypes))
       {
         CollectionMetadata objectCollection;
         int objectIndex = GetIndexOfObjectInParent(dropTarget.Object, objectBeingDragged, out objectCollection);
@@ -163,7 +163,7 @@ namespace ServiceStudio.DragDrop
 
                 AbstractObject mergedText = mergingTextWidgets.MergeText().AsAbstractObject;
                 return new DropResult(
-                  new DropFeedback(DropType.OutsideMove, objectBeingDragged.Icon, objectBeingDragged.DisplayName),
+                  new DropFeedback(DropType.Move, objectBeingDragged.Icon, objectBeingDragged.DisplayName),
                   mergedText.AbstractObjectKind,
                   mergedText,
                   false,
@@ -177,13 +177,13 @@ namespace ServiceStudio.DragDrop
             }
           }
           return new DropResult(
-            new DropFeedback(DropType.OutsideMove, objectBeingDragged.Icon, objectBeingDragged.DisplayName),
+            new DropFeedback(DropType.Move, objectBeingDragged.Icon, objectBeingDragged.DisplayName),
             objectBeingDragged.AbstractObjectKind,
             objectBeingDragged,
             false
           );
         }
-        else if (AllowedDropTypes.OutsideMove.IsSetIn(dropParameters.AllowedDropTypes))
+        else if (AllowedDropTypes.MoveOrOpen.IsSetIn(dropParameters.AllowedDropTypes))
           return null;
       }
 
@@ -298,7 +298,7 @@ namespace ServiceStudio.DragDrop
       if (parent == null ||
           dropTarget == null ||
           dropParameters.TestOnly ||
-          !AllowedDropTypes.OutsideAdd.IsSetIn(dropParameters.AllowedDropTypes) ||
+          !AllowedDropTypes.CopyOrCreate.IsSetIn(dropParameters.AllowedDropTypes) ||
           dropParameters.IsInsideMultipleSelectionDrag ||
           dropTarget.Feedback.DropTargetOverride != null)
         return;

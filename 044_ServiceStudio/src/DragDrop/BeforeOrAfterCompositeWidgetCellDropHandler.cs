@@ -8,6 +8,7 @@ using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 using C5;
 using System.Linq;
+using BridaNia.RuntimeCommon;
 
 #endregion
 
@@ -56,7 +57,7 @@ public sealed class BeforeOrAfterCompositeWidgetCellDropHandler : BeforeOrAfterC
                 result.TextSelection, result.PropertyToSelect);
         }
 
-        var templateKind = cell.Owner.AbstractContentNodeKind;
+        var templateKind = ((IServerContentNode)cell.Owner).ServerContentNodeKind;
         var theme = cell.Owner.GetThemeBeingUsed();
 
 

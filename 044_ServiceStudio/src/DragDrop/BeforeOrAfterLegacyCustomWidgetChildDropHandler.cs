@@ -26,7 +26,7 @@ public sealed class BeforeOrAfterLegacyCustomWidgetChildDropHandler :
         }
 
         DropResult? result = null;
-        var handleType = DropHandleType.DONT_HANDLE_NEED_TO_CHECK_PARENT;
+        var handleType = DropHandleType.Continue;
         if (dropParameters.ObjectBeingDragged.IsBeingDraggedForProperScreen(dropTarget))
         {
             result = TryDropOnWidgetThatCanHandleDrop(dropTarget, dropParameters, realDropWidget, after,
@@ -34,7 +34,7 @@ public sealed class BeforeOrAfterLegacyCustomWidgetChildDropHandler :
         }
 
         //This is the case of dropping a widget onto a child of CustomWidget.
-        if (result is null && handleType != DropHandleType.DONT_HANDLE_AND_STOP)
+        if (result is null && handleType != DropHandleType.Forbidden)
         {
             return BaseHandle(dropTarget, referenceChild, after, dropParameters);
         }
@@ -51,12 +51,12 @@ public sealed class BeforeOrAfterLegacyCustomWidgetChildDropHandler :
         DropParameters dropParameters, AbstractWidget realDropWidget, bool after, out DropHandleType handleType)
     {
         DropResult? result = null;
-        handleType = DropHandleType.DONT_HANDLE_NEED_TO_CHECK_PARENT;
+        handleType = DropHandleType.Continue;
         IWidgetThatCanHandleDrop? current = dropTarget;
         while (current is not null)
         {
-            result = current.TryHandleDropBeforeOrAfter(dropParameters, realDropWidget, after, ref handleType);
-            if (handleType != DropHandleType.DONT_HANDLE_NEED_TO_CHECK_PARENT)
+            result = current.TryHandleDropBeforeOrAfter(dropParameters, realDropWidget, after, out handleType);
+            if (handleType != DropHandleType.Continue)
             {
                 return result;
             }

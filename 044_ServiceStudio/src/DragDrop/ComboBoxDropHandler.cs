@@ -20,7 +20,7 @@ public sealed class ComboBoxDropHandler : OverDropTargetAbstractDropHandler<Comb
     protected override DropResult? Handle(ComboBox comboBox, DropParameters dropParameters)
     {
         // Without data widget drops allowed, records and attributes are not treated specially.
-        if (!AllowedDropTypes.ACTIONSINDATA_WIDGETS.IsSetIn(dropParameters.AllowedDropTypes))
+        if (!AllowedDropTypes.CopyOrCreate.IsSetIn(dropParameters.AllowedDropTypes))
         {
             return BaseHandle(comboBox, dropParameters);
         }
@@ -32,7 +32,7 @@ public sealed class ComboBoxDropHandler : OverDropTargetAbstractDropHandler<Comb
             {
                 // With a data source already set, the record can only replace it; if replacement
                 // is refused, the default handling applies.
-                if (comboBox.DataSource is not null)
+                if (((ServiceStudio.PluginAPI.Descriptors.Builtin.IWidgetWithReplaceableDataDescriptor)comboBox).DataSource is not null)
                 {
                     var contentNode =
                         comboBox.FindParent<ServiceStudio.Model.Interfaces.IContentNode>() as
@@ -40,12 +40,12 @@ public sealed class ComboBoxDropHandler : OverDropTargetAbstractDropHandler<Comb
                     if (DataSourceOperations.TryReplaceOnDataSource(
                             comboBox,
                             contentNode,
-                            comboBox.DataSource,
+                            ((ServiceStudio.PluginAPI.Descriptors.Builtin.IWidgetWithReplaceableDataDescriptor)comboBox).DataSource,
                             record as AbstractEntity,
                             dropParameters.TestOnly,
                             true))
                     {
-                        var dropFeedback = new DropFeedback(DropType.RADIO_GROUP,
+                        var dropFeedback = new DropFeedback(DropType.Create,
                             record.Icon.WithOverlay(StarsOverlayIcon), $"Replace data with {record.Name}");
                         return new DropResult(dropFeedback, comboBox.AbstractObjectKind, comboBox, false, null,
                             ComboBox.SourceAttributeParentPropertyDescriptor);
@@ -62,7 +62,7 @@ public sealed class ComboBoxDropHandler : OverDropTargetAbstractDropHandler<Comb
                 }
 
                 {
-                    var dropFeedback = new DropFeedback(DropType.DATA_PREPEND, record.Icon, record.Name);
+                    var dropFeedback = new DropFeedback(DropType.Create, record.Icon, record.Name);
                     return new DropResult(dropFeedback, comboBox.AbstractObjectKind, comboBox, false, null,
                         ComboBox.SourceAttributeParentPropertyDescriptor);
                 }
@@ -78,7 +78,7 @@ public sealed class ComboBoxDropHandler : OverDropTargetAbstractDropHandler<Comb
                     comboBox.SourceAttribute = attribute;
                 }
 
-                var dropFeedback = new DropFeedback(DropType.DATA_PREPEND, attribute.Icon, attribute.Name);
+                var dropFeedback = new DropFeedback(DropType.Create, attribute.Icon, attribute.Name);
                 return new DropResult(dropFeedback, comboBox.AbstractObjectKind, comboBox, false, null,
                     ComboBox.SourceAttributePropertyDescriptor);
             }

@@ -37,7 +37,7 @@ public class CustomWidgetDropHandler : OverDropTargetAbstractDropHandler<CustomW
             if (labelWidgetDescriptor is not null)
             {
                 // The label is dropped into the input's parent, before the input (after is false).
-                var result = HandleInDifferentTarget(dropTarget.GetParent().AsDropTarget(),
+                var result = HandleInDifferentTarget(ServiceStudio.Model.ModelExtensions.AsDropTarget(dropTarget.GetParent()),
                     new BeforeOrAfterChildDropTargetRelativeLocation(dropTarget, false), dropParameters);
 
                 if (result.NewOrUpdatedObjects.FirstOrDefault() is ICustomWidget newWidget)

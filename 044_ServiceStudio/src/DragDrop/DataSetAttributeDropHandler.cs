@@ -24,7 +24,7 @@ public sealed class DataSetAttributeDropHandler : AbstractDataSetDropHandler<Dat
 
     protected override void ExecuteMove(AttributeReference pivotAttrRef,
         IEnumerable<AttributeReference> draggedAttrRefs) =>
-        pivotAttrRef.FindParent<ITableOperation>().MovePreviewAttributesBefore(draggedAttrRefs, pivotAttrRef);
+        ((AbstractTableOperation)pivotAttrRef.FindParent<ITableOperation>()).MovePreviewAttributesBefore(draggedAttrRefs, pivotAttrRef);
 
     /// <summary>
     /// Creation is refused when the table operation has a local group-by or the attribute belongs

@@ -30,7 +30,7 @@ public sealed class DataSetDropHandler : AbstractDataSetDropHandler<DataSetDropH
 
     protected override void ExecuteMove(AbstractDataSet dropTarget,
         IEnumerable<AttributeReference> draggedAttrRefs) =>
-        draggedAttrRefs.First().FindParent<ITableOperation>().MovePreviewAttributesLast(draggedAttrRefs);
+        ((AbstractTableOperation)draggedAttrRefs.First().FindParent<ITableOperation>()).MovePreviewAttributesLast(draggedAttrRefs);
 
     /// <summary>
     /// View-entity data sets never accept new attributes.

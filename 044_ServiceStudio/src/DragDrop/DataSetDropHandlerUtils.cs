@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Actions;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -191,7 +190,7 @@ namespace ServiceStudio.DragDrop {
             AddToSetDictionary(dict, key, value.ToEnumerable());
         }
 
-        private static IDictionary<IDataSource, HashSet<IDataSourceAttribute>> TryGetDraggedEntityAttribute(IDataSource dataSource) {
+        private static Dictionary<IDataSource, HashSet<IDataSourceAttribute>> TryGetDraggedEntityAttribute(IDataSource dataSource) {
             AbstractEntity entity = dataSource as AbstractEntity;
             if (entity != null) {
                 Dictionary<IDataSource, HashSet<IDataSourceAttribute>> dsToAttr = new Dictionary<IDataSource, HashSet<IDataSourceAttribute>>();
@@ -210,11 +209,12 @@ namespace ServiceStudio.DragDrop {
                     // with one. Each pass removes one group, so the loop ends.
                     while (!attributes.IsEmpty()) {
                         AbstractAttribute firstAttr = attributes.First();
-                        var partition = attributes.Partition(attr => attr.GetParent() == firstAttr.GetParent());
+                        var sameParent = attributes.Where(attr => attr.GetParent() == firstAttr.GetParent()).ToList();
+                        var otherParents = attributes.Where(attr => attr.GetParent() != firstAttr.GetParent()).ToList();
                         // Add throws on a duplicate key, but that cannot happen because each pass
                         // takes every attribute of that parent.
-                        dsToAttr.Add(firstAttr.GetParent(), partition.First.Cast<IDataSourceAttribute>().LegacyToHashSet());
-                        attributes = partition.Second;
+                        dsToAttr.Add((IDataSource)firstAttr.GetParent(), sameParent.Cast<IDataSourceAttribute>().LegacyToHashSet());
+                        attributes = otherParents;
                     }
                 }
 

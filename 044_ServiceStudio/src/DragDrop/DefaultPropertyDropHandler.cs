@@ -2,8 +2,6 @@ using ServiceStudio.DragDrop;
 using ServiceStudio.Expressions;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Actions;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Variables;
@@ -20,7 +18,7 @@ namespace ServiceStudio.DragDrop {
         /// </summary>
         protected override DropResult Handle(AbstractObject dropTarget, DropParameters dropParameters) {
             DropResult result = null;
-            if(AllowedDropTypes.DefaultProperty.IsSetIn(dropParameters.AllowedDropTypes)) {
+            if(AllowedDropTypes.CopyOrCreate.IsSetIn(dropParameters.AllowedDropTypes)) {
                 IReferedByNamePropertyDescriptor prop = dropTarget.DefaultProperty as IReferedByNamePropertyDescriptor;
                 // A read-only default property counts as absent, so the drop goes to the
                 // expression or placeholder branches instead.
@@ -53,7 +51,7 @@ namespace ServiceStudio.DragDrop {
                                     targetProp.SetValue(dropTarget, variableExpressionString);
                                 }
                                 return new DropResult(
-                                    new DropFeedback(DropType.ExpressionDrop, variable.Icon, variableExpressionString),
+                                    new DropFeedback(DropType.LinkUpdate, variable.Icon, variableExpressionString),
                                     dropTarget.AbstractObjectKind,
                                     dropTarget,
                                     false,
@@ -75,7 +73,7 @@ namespace ServiceStudio.DragDrop {
                                     dropTarget.DefaultProperty.SetValue(dropTarget, globalExpressionString);
                                 }
                                 return new DropResult(
-                                    new DropFeedback(DropType.ExpressionDrop, globalVar.Icon, globalExpressionString),
+                                    new DropFeedback(DropType.LinkUpdate, globalVar.Icon, globalExpressionString),
                                     dropTarget.AbstractObjectKind,
                                     dropTarget,
                                     false,

@@ -37,7 +37,7 @@ public class EntityDiagramMultiSelectionDropHandler : InSpecificPointAbstractDro
             // A test-only drop just reports the feedback and changes nothing on the diagram.
             if (dropParameters.TestOnly)
             {
-                return new DropResult(new DropFeedback(DropType.SuperOver, dropFeedbackElements), (AbstractObjectKind)null, (AbstractObject)null, false, (TextSelection)null, (PropertyDescriptor)null);
+                return new DropResult(new DropFeedback(DropType.Move, dropFeedbackElements), (AbstractObjectKind)null, (AbstractObject)null, false, (TextSelection)null, (PropertyDescriptor)null);
             }
 
             // An empty diagram gets the fixed position 1000,1000 instead of the drop point.
@@ -50,7 +50,7 @@ public class EntityDiagramMultiSelectionDropHandler : InSpecificPointAbstractDro
                 isEmpty ? 1000 : y);
 
             return new DropResult(
-                new DropFeedback(DropType.SuperOver, dropFeedbackElements),
+                new DropFeedback(DropType.Move, dropFeedbackElements),
                 createdEntities.Select(node => node.AbstractObjectKind),
                 createdEntities,
                 false,

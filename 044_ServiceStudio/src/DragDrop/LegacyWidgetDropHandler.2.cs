@@ -119,7 +119,7 @@ namespace ServiceStudio.DragDrop
         /// </summary>
         private static DropResult TryDropKindOnEmptyCompositeWidget(ITheme theme, IServerContentNodeKind contentNodeKind, AbstractWidget parent, IDraggableObject objectBeingDragged, AllowedDropTypes allowedDropTypes, bool testOnly, IBaseAggregatorPresenter aggregator, IPresenter presenter)
         {
-            if (!AllowedDropTypes.New.IsSetIn(allowedDropTypes))
+            if (!AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes))
                 return null;
 
             IDraggableKind kind = objectBeingDragged as IDraggableKind;
@@ -134,7 +134,7 @@ namespace ServiceStudio.DragDrop
                 string intelliWarpErrorMessage = null;
                 createKindInstance = (newWidgetParent) =>
                 {
-                    var dropResult = LegacyWidgetDropHandler.Instance.TryCreateWebBlockInstance(theme, contentNodeKind, newWidgetParent, objectBeingDragged, allowedDropTypes, testOnly, aggregator.SelectedEditor, out intelliWarpErrorMessage);
+                    var dropResult = LegacyWidgetDropHandler.Instance.TryCreateWebBlockInstance(theme, contentNodeKind, newWidgetParent, objectBeingDragged, allowedDropTypes, testOnly, aggregator.SelectedEditor, ref intelliWarpErrorMessage);
                     return dropResult == null ? null : dropResult.NewOrUpdatedObjects.SingleOrDefault() as AbstractWidget;
                 };
                 kind = WebBlockInstance.Kind.Instance;
@@ -217,7 +217,7 @@ namespace ServiceStudio.DragDrop
                     return null;
                 }
             }
-            return GetDropResult(theme, parent, kind.GetIconForObject(parent, false), kind.DisplayName, widget.ToEnumerable(), DropType.New);
+            return GetDropResult(theme, parent, kind.GetIconForObject(parent, false), kind.DisplayName, widget.ToEnumerable(), DropType.Create);
         }
 
         /// <summary>
@@ -280,7 +280,7 @@ namespace ServiceStudio.DragDrop
                 // The identifier is hidden outside edit forms. In edit forms it is also hidden
                 // when it references another entity or is auto-numbered, since the user should not
                 // type it in those cases.
-                if (!forEdit || entity.GetIdentifier().AttributeType is EntityIdentifierType || entity.GetIdentifier().GetIsAutoNumber())
+                if (!forEdit || entity.GetIdentifier().AttributeType is EntityIdentifierType || ((AbstractEntityAttribute)entity.GetIdentifier()).GetIsAutoNumber())
                 {
                     attributesUnfiltered = attributesUnfiltered.Where(attr => attr != entity.GetIdentifier());
                 }
@@ -368,7 +368,7 @@ namespace ServiceStudio.DragDrop
         /// </summary>
         private static DropResult TryDropAttributeOnCompositeWidget(ITheme theme, IServerContentNodeKind contentNodeKind, AbstractWidget parent, IDraggableObject objectBeingDragged, AllowedDropTypes allowedDropTypes, bool testOnly, IBaseAggregatorPresenter aggregator, IPresenter presenter, IDropLocationExtraInfo extraInfo)
         {
-            if (!AllowedDropTypes.Update.IsSetIn(allowedDropTypes))
+            if (!AllowedDropTypes.LinkCreateOrLinkUpdate.IsSetIn(allowedDropTypes))
                 return null;
 
             if (!(objectBeingDragged is AbstractAttribute attribute))
@@ -414,7 +414,7 @@ namespace ServiceStudio.DragDrop
                     return null;
                 }
 
-                IEnumerable<AbstractAttribute> compoundAttributes = compoundType.NamedRecordsInUse.SelectMany(rec => GetAttributes(theme, rec, compositeWidget is EditRecord, compositeWidget is IRecordListCompositeWidget, contentNodeKind, _ => true));
+                IEnumerable<AbstractAttribute> compoundAttributes = ((AbstractType)compoundType).GetNamedRecordsInUse().SelectMany(rec => GetAttributes(theme, rec, compositeWidget is EditRecord, compositeWidget is IRecordListCompositeWidget, contentNodeKind, _ => true));
                 if (compoundAttributes.IsEmpty())
                     return null;
 
@@ -466,7 +466,7 @@ namespace ServiceStudio.DragDrop
                 return w;
             }).ToList();
 
-            return GetDropResult(theme, compositeWidget, parent, attribute, createdWidgets, DropType.Update, before);
+            return GetDropResult(theme, compositeWidget, parent, attribute, createdWidgets, DropType.LinkUpdate, before);
         }
 
         /// <summary>

@@ -9,6 +9,7 @@ using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.WebWidgets;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
+using BridaNia.Model.Implementation.Enumerations;
 
 namespace ServiceStudio.DragDrop 
 {
@@ -299,6 +300,47 @@ namespace ServiceStudio.DragDrop
             return dropResult;
         }
 
+        /// <summary>
+        /// Inserts a column into a table records widget, before or after the reference cell's column
+        /// (or beside all cells when there is none), and gives the reference back as the new cell of
+        /// the same row kind (header or data). With an attribute, the header cell gets its caption
+        /// and the data cell a widget showing it; those widgets are returned. Without one, only the
+        /// new reference cell is returned.
+        /// </summary>
+        internal static IEnumerable<AbstractWidget> CreateTableRecordsColumn(ITheme theme, IServerContentNodeKind contentNodeKind, TableRecords table,
+            ref AbstractTableRecordsCell? referenceCell, AbstractAttribute attribute, AbstractAttribute parentAttribute, bool before, IBaseAggregatorPresenter aggregator, IPresenter presenter)
+        {
+            var cells = referenceCell != null ? ((AbstractCell)referenceCell).ToEnumerable() : table.AllRows.SelectMany(row => row.AllCells);
+            var newCells = (before ? table.TableOperations.InsertColumnBefore(cells) : table.TableOperations.InsertColumnAfter(cells))
+                .OfType<AbstractTableRecordsCell>().ToList();
+            AbstractTableRecordsCell headerCell = newCells.FirstOrDefault(cell => cell.GetParent() is TableRecordsHeaderRow);
+            AbstractTableRecordsCell dataCell = newCells.FirstOrDefault(cell => !(cell.GetParent() is TableRecordsHeaderRow));
+            referenceCell = referenceCell != null && referenceCell.GetParent() is TableRecordsHeaderRow ? headerCell : dataCell;
+
+            if (attribute == null)
+                return ((AbstractWidget)referenceCell).ToEnumerable();
+
+            var createdWidgets = new List<AbstractWidget>();
+            if (headerCell != null)
+                createdWidgets.Add(SetParentEditRecordIfNeeded((AbstractWebWidget)CreateHeaderTextWidget(contentNodeKind, headerCell, attribute)));
+            if (dataCell != null)
+                createdWidgets.Add(SetParentEditRecordIfNeeded((AbstractWebWidget)CreateShowWidget(theme, contentNodeKind, dataCell, table, attribute, parentAttribute, aggregator)));
+            return createdWidgets;
+        }
+
+        /// <summary>
+        /// The input for an attribute in an edit record's value cell: a check box for Booleans, a
+        /// text input otherwise, bound to the attribute's expression.
+        /// </summary>
+        private static AbstractWebWidget CreateEditWidget(AbstractSingleRecordCell parent, IRecordCompositeWidget compositeWidget, AbstractAttribute attribute, AbstractAttribute parentAttribute, ITheme theme, IServerContentNodeKind contentNodeKind, IBaseAggregatorPresenter aggregator)
+        {
+            string expression = GetAttributeExpressionAndCreateDataSourcesIfNeeded(compositeWidget, attribute, parentAttribute, true, theme, contentNodeKind, aggregator);
+            IDraggableKind kind = attribute.AttributeType.UnderlyingType == TypeKind.Boolean ? CheckBox.Kind.Instance : Input.Kind.Instance;
+            AbstractObject widget = kind.CreateInstanceInParent(parent);
+            widget.DefaultProperty.SetValue(widget, expression);
+            return (AbstractWebWidget)widget;
+        }
+
         internal static IEnumerable<AbstractWidget> CreateSingleRecordTableRow(ITheme theme, IServerContentNodeKind contentNodeKind, AbstractSingleRecordTable table, 
             ref AbstractSingleRecordCell? referenceCell, AbstractAttribute attribute, AbstractAttribute parentAttribute, bool before, IBaseAggregatorPresenter aggregator)
         {
@@ -327,7 +369,7 @@ namespace ServiceStudio.DragDrop
 
             //define cell type (maintain focus if previous cell focus as same cell type)
             firstCell.Type = SingleRecordCellType.Label;
-            secondCell.Type = SingleRecordCellType.WebWidget;
+            secondCell.Type = SingleRecordCellType.Widget;
             // The returned reference cell keeps focus on the same kind of cell as before: a label
             // reference, or no reference at all, maps to the new caption cell, otherwise to the
             // new control cell.

@@ -49,13 +49,13 @@ namespace ServiceStudio.DragDrop
                             ifWidget.AsAbstractObject.Properties.OfType<IExpressionPropertyDescriptor>().Single().AsPropertyDescriptor.SetValue(ifWidget, attributeExpression);
                             if (theme.TrueImage != null)
                             {
-                                var image = new ServiceStudio.Model.WebWidgets.Image(ifWidget.TrueBranch);
+                                var image = new ServiceStudio.Model.WebWidgets.Image((IParent<AbstractTopLevelWidget>)ifWidget.TrueBranch, null);
                                 image.ActualImage = theme.TrueImage;
                             }
 
                             if (theme.FalseImage != null)
                             {
-                                var image = new ServiceStudio.Model.WebWidgets.Image(ifWidget.FalseBranch);
+                                var image = new ServiceStudio.Model.WebWidgets.Image((IParent<AbstractTopLevelWidget>)ifWidget.FalseBranch, null);
                                 image.ActualImage = theme.FalseImage;
                             }
 
@@ -84,19 +84,19 @@ namespace ServiceStudio.DragDrop
                 // together they fill the row.
                 if (children.Count() == 1 && children.First() is Container container && container.Style == "ListItemContent")
                 {
-                    var pictureAreaContainer = new Container(parentContainer);
+                    var pictureAreaContainer = new Container(parentContainer, null);
                     pictureAreaContainer.MoveBeforeSibling(container);
                     pictureAreaContainer.Width = "15%";
                     container.Width = "85%";
                     imageActualParent = pictureAreaContainer;
                 }
 
-                var image = new ServiceStudio.Model.WebWidgets.Image(imageActualParent);
+                var image = new ServiceStudio.Model.WebWidgets.Image(imageActualParent, null);
                 // Assumes the attribute's parent is an entity. The cast throws for any other
                 // parent.
                 AbstractImage actualImage = PictureEntityCommands.GetPictureEntityDefaultImage(PictureEntityCommands.GetSourceEntityFromPictureEntity((AbstractEntity)((AbstractObject)attribute).GetParent()));
                 image.ActualImage = actualImage;
-                image.Type = ImageType.Dynamic;
+                image.Type = ImageType.Database;
                 image.Attribute = (AbstractEntityAttribute)attribute;
                 // Cut the expression back to its prefix up to and including the last dot, so the
                 // picture record's sibling fields can be addressed: "Pic.Photo" becomes "Pic.",
@@ -190,7 +190,7 @@ namespace ServiceStudio.DragDrop
                     // that ancestor.
                     ICompositeWidget compositeWidgetAncestor = comboBox.FindParentOrSelf<ICompositeWidget>().AndCheckNotNull();
 
-                    if (CreateDataSetCommands.TryCreateDataSet(QueryById.Never, null, compositeWidgetAncestor.Owner!, compositeWidgetAncestor, aggregator, false, false, out AbstractDataSet dataSet, out string compoundName, entity, label.ToEnumerable()))
+                    if (CreateDataSetCommands.TryCreateDataSet(QueryById.No, null, compositeWidgetAncestor.Owner!, compositeWidgetAncestor, aggregator, false, false, out AbstractDataSet dataSet, out string compoundName, entity, label.ToEnumerable()))
                     {
                         comboBox.SetSourceRecordList(compoundName + ".List");
                         comboBox.SourceAttribute = label;
@@ -295,7 +295,7 @@ namespace ServiceStudio.DragDrop
                                 addEntityOp = table.AddDataSourceAndDependencies(entity, entity == masterEntity);
 
                                 aggregator.StartStarsAnimation(((IObject)dataSet.Parent).AsAbstractObject);
-                                LegacyIntelliWarpModelExtensions.RegisterIntelliwarpOperation(aggregator, LegacyIntelliWarpOperationType.Add, AbstractTableOperationKind<AddSource.Kind>.Instance);
+                                LegacyIntelliWarpModelExtensions.RegisterIntelliwarpOperation(aggregator, LegacyIntelliWarpOperationType.Create, AbstractTableOperationKind<AddSource.Kind>.Instance);
                             }
 
                             // The referred entity is added only when no source already exists for
@@ -306,7 +306,7 @@ namespace ServiceStudio.DragDrop
                                 foreignEntityAddOp = table.AddReferredEntity(referedEntity, attribute);
 
                                 aggregator.StartStarsAnimation(((IObject)dataSet.Parent).AsAbstractObject);
-                                LegacyIntelliWarpModelExtensions.RegisterIntelliwarpOperation(aggregator, LegacyIntelliWarpOperationType.Add, AbstractTableOperationKind<AddSource.Kind>.Instance);
+                                LegacyIntelliWarpModelExtensions.RegisterIntelliwarpOperation(aggregator, LegacyIntelliWarpOperationType.Create, AbstractTableOperationKind<AddSource.Kind>.Instance);
                             }
                         }
                         if (foreignEntityAddOp != null)
@@ -368,7 +368,7 @@ namespace ServiceStudio.DragDrop
                                 table.AddJoinCondition(addPictureEntityOp, addMasterEntityOp, joinCondition, JoinType.Left);
 
                                 aggregator.StartStarsAnimation(((IObject)dataSet.Parent).AsAbstractObject);
-                                LegacyIntelliWarpModelExtensions.RegisterIntelliwarpOperation(aggregator, LegacyIntelliWarpOperationType.Add, AbstractTableOperationKind<AddSource.Kind>.Instance);
+                                LegacyIntelliWarpModelExtensions.RegisterIntelliwarpOperation(aggregator, LegacyIntelliWarpOperationType.Create, AbstractTableOperationKind<AddSource.Kind>.Instance);
                             }
                         }
                         else
@@ -380,7 +380,7 @@ namespace ServiceStudio.DragDrop
                                 table.AddDataSourceAndDependencies(entity, false);
 
                                 aggregator.StartStarsAnimation(((IObject)dataSet.Parent).AsAbstractObject);
-                                LegacyIntelliWarpModelExtensions.RegisterIntelliwarpOperation(aggregator, LegacyIntelliWarpOperationType.Add, AbstractTableOperationKind<AddSource.Kind>.Instance);
+                                LegacyIntelliWarpModelExtensions.RegisterIntelliwarpOperation(aggregator, LegacyIntelliWarpOperationType.Create, AbstractTableOperationKind<AddSource.Kind>.Instance);
                             }
 
                             UpdateRecordListToExcelNodes(owner, compoundName);
@@ -431,7 +431,7 @@ namespace ServiceStudio.DragDrop
             // currency and 2 decimals. Any other kind returns false and leaves expr unchanged.
             switch (kind)
             {
-                case TypeKind.Long:
+                case TypeKind.LongInteger:
                 case TypeKind.Integer:
                     function = "FormatDecimal";
                     defaultValue = "0";

@@ -15,7 +15,6 @@ using ServiceStudio.Commands.LegacyIntelliWarp;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.WebWidgets.Input;
 using BridaNia.ObjectKeys;
 using Image = ServiceStudio.Model.WebWidgets.Image;
 using IWidgetDataSource = ServiceStudio.PluginAPI.Model.IWidgetDataSource;
@@ -89,7 +88,7 @@ namespace ServiceStudio.DragDrop
             {
                 ESpace espace = widget.AsAbstractObject.OwnerESpace;
                 ILegacyIntelliWarp legacyIntelliWarp = widget.AsAbstractObject.GetIntelliWarpProvider();
-                bool isServiceCenter = attribute.AsAbstractObject.OwnerESpace.IsServiceCenter;
+                bool isServiceCenter = attribute.OwnerESpace.IsServiceCenter;
                 // Separator-based formatting from site properties is tried first. Date
                 // pretty-format wrapping only happens when it did not apply and the attribute does
                 // not belong to a Service Center eSpace.
@@ -99,11 +98,11 @@ namespace ServiceStudio.DragDrop
                     {
                         // A Date becomes e.g. "PrettyFn(Table1.List.Current.Date)", where the
                         // function name comes from the IntelliWarp provider.
-                        expression = legacyIntelliWarp.GetDatePrettyFormat().Name + "(" + expression + ")";
+                        expression = legacyIntelliWarp.TryGetDatePrettyFormat().Name + "(" + expression + ")";
                     }
-                    else if (attribute.AttributeType.UnderlyingType == TypeKind.DateTime && !attribute.AsAbstractObject.OwnerESpace.IsServiceCenter)
+                    else if (attribute.AttributeType.UnderlyingType == TypeKind.DateTime && !attribute.OwnerESpace.IsServiceCenter)
                     {
-                        expression = legacyIntelliWarp.GetDateTimePrettyFormat().Name + "(" + expression + ")";
+                        expression = legacyIntelliWarp.TryGetDateTimePrettyFormat().Name + "(" + expression + ")";
                     }
                 }
             }
@@ -149,7 +148,7 @@ namespace ServiceStudio.DragDrop
                                                        testOnly,
                                                        udf => udf.AsAbstractObject.GetNameUsedInReference(parent.AsAbstractObject) + "(" + (udf.InputParameters.IsEmpty() ? string.Empty : new string(',', udf.InputParameters.Count() - 1)) + ")",
                                                        udf => udf.IsFunction && udf.AsAbstractObject.OwnerESpace == parent.AsAbstractObject.OwnerESpace, // Grey out functions from another espace.
-                                                       udf => udf.OutputParameters.Single().Type) ??
+                                                       udf => udf.OutputParameters.Single().VariableType) ??
 
                                      // Dragging entities
                                      CrudCommands.TryDragEntityToContentNode(contentNodeKind, parent, objectBeingDragged, allowedDropTypes, testOnly, dropTargetPresenter, ref intelliWarpErrorMessage);
@@ -165,7 +164,7 @@ namespace ServiceStudio.DragDrop
         /// </summary>
         private static string GetStaticRecordExpression(AbstractStaticRecord staticRecord)
         {
-            AbstractEntity entity = staticRecord.GetParent();
+            AbstractEntity entity = (AbstractEntity)staticRecord.GetParent();
             AbstractEntityAttribute? label = entity.GetLabel();
             if (label == null)
             {
@@ -173,7 +172,7 @@ namespace ServiceStudio.DragDrop
             }
 
             // Single() throws unless the entity has exactly one GetEntity action.
-            GetEntity getAction = entity.EntityActions.OfType<GetEntity>().Single();
+            EntityActions.GetEntity getAction = entity.EntityActions.OfType<EntityActions.GetEntity>().Single();
             string getName = getAction.Name;
             string entityName = entity.Name;
             string labelName = label.Name;
@@ -187,7 +186,7 @@ namespace ServiceStudio.DragDrop
         /// </summary>
         private static AbstractType GetStaticRecordType(AbstractStaticRecord staticRecord)
         {
-            AbstractEntity entity = staticRecord.GetParent();
+            AbstractEntity entity = (AbstractEntity)staticRecord.GetParent();
             AbstractEntityAttribute? label = entity.GetLabel();
             return label == null || label.Type != label.OwnerESpace.GetTextType() ?
                  entity.IdentifierType :
@@ -226,11 +225,11 @@ namespace ServiceStudio.DragDrop
             Func<ServiceStudio.Model.Image>? createActualImageAction = null;
             Func<AbstractImage>? imageResolver = null;
             string? text = null;
-            DropType dropType = DropType.None;
+            DropType dropType = DropType.Undefined;
 
             if (objectBeingDragged is AbstractImage image)
             {
-                if (AllowedDropTypes.Image.IsSetIn(allowedDropTypes))
+                if (AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes))
                 {
                     AbstractImage imageThatWillBeDropped = image;
                     // An image from another eSpace is swapped for its local reference, so the
@@ -244,11 +243,11 @@ namespace ServiceStudio.DragDrop
                     {
                         imageResolver = () => imageThatWillBeDropped is ServiceStudio.Model.Image imageThatWillBeDroppedImage ? imageThatWillBeDroppedImage : null;
                         text = imageThatWillBeDropped.Name;
-                        dropType = DropType.Image;
+                        dropType = DropType.Create;
                     }
                 }
             }
-            else if (objectBeingDragged is DraggedFiles draggedFiles && draggedFiles.Paths.FirstIfSingleOrDefault() is var filePath and not null && AllowedDropTypes.Files.IsSetIn(allowedDropTypes))
+            else if (objectBeingDragged is DraggedFiles draggedFiles && draggedFiles.Paths.FirstIfSingleOrDefault() is var filePath and not null && AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes))
             {
                 // Drop external image
                 byte[]? imageBinary = Runtime.Instance.TryGetImageBinary(filePath);
@@ -263,7 +262,7 @@ namespace ServiceStudio.DragDrop
                     createActualImageAction = () => newImage;
                     imageResolver = () => newImage;
                     text = Path.GetFileName(filePath);
-                    dropType = DropType.File;
+                    dropType = DropType.Create;
                 }
             }
 
@@ -280,7 +279,7 @@ namespace ServiceStudio.DragDrop
             {
                 ICompositeWidget? compositeWidget = dropTarget.FindParentOrSelf<ICompositeWidget>();
                 if (compositeWidget != null &&
-                    AllowedDropTypes.Files.IsSetIn(allowedDropTypes) &&
+                    AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes) &&
                     !compositeWidget.AsAbstractObject.OwnerESpace.IsServiceCenter)
                 {
                     AbstractEntity? masterEntity = compositeWidget.GetMasterEntity();
@@ -311,7 +310,7 @@ namespace ServiceStudio.DragDrop
                                                                                       dropTargetPresenter.Aggregator, dropTargetPresenter,
                                                                                       isDroppedOnLeft);
                         }
-                        return GetDropResult(theme, compositeWidget, widget, Image.Kind.Instance.Icon.WithOverlay("ServiceStudio.BuiltInBehaviors/Images/StarsOverlay.ico"), "Picture", widgetsToSelect, DropType.File, isDroppedOnLeft);
+                        return GetDropResult(theme, compositeWidget, widget, Image.Kind.Instance.Icon.WithOverlay("ServiceStudio.BuiltInBehaviors/Images/StarsOverlay.ico"), "Picture", widgetsToSelect, DropType.Create, isDroppedOnLeft);
                     }
                 }
             }
@@ -337,9 +336,8 @@ namespace ServiceStudio.DragDrop
             if (objectBeingDragged is AbstractScreenActionFlow flow)
             {
                 DropResult? dropResult = TryCreateReference<IDestination, Button>(dropTarget, objectBeingDragged, allowedDropTypes, testOnly,
-                AbstractSubmitWidgetKind<Button.Kind>.Instance, (button, dest) => button.DestinationExpression = dest.ExpressionSegments.ToList().Concat(new[] { "StartScreen" + button.OwnerESpace.Id.ToAlpha()}).Select(item => (item, ExpressionElementType.CommonWidget, (string?)null)).ToList(),
-                                                            dest => dest.ObjectInfo.Type == DependencyType.Flow &&
-                                                                    ((Flow)dest.GetObject()!).ParentId == flow.Id);
+                AbstractSubmitWidgetKind<Button.Kind>.Instance, (button, dest) => button.OnClick.Destination = (IWebDestination)dest,
+                                                            dest => dest is IWebDestination && ((AbstractObject)dest).GetParent() == flow);
                 // The label is the dragged object's display name wrapped in quotes, so it becomes
                 // a text literal expression.
                 if (dropResult != null && !testOnly)
@@ -380,7 +378,7 @@ namespace ServiceStudio.DragDrop
         private static DropResult? TryCreateMenuOrSubMenu(AbstractObject dropTarget, IDraggableObject objectBeingDragged, AllowedDropTypes allowedDropTypes, bool testOnly, IPresenter dropTargetPresenter)
         {
             // This path is gated by the Image drop type flag.
-            if (!(AllowedDropTypes.Image.IsSetIn(allowedDropTypes) &&
+            if (!(AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes) &&
                 objectBeingDragged is IWebDestinationWithUrl destinationBeingDragged))
             {
                 return null;

@@ -38,13 +38,13 @@ namespace ServiceStudio.DragDrop {
             // Returning null when no reference can be created tells the caller the page cannot be
             // used here. This check runs even in test-only mode, so the drop preview already
             // reflects it.
-            if(!dropTargetWidget.OwnerESpace.TryCreateReference<IWebDestinationWithUrl>(null, webDestinationBeingDragged)) {
+            if(!ServiceStudio.Model.ModelExtensions.TryCreateReference<IWebDestinationWithUrl>(dropTargetWidget.OwnerESpace, null, webDestinationBeingDragged, testOnly)) {
                 return null;
             }
             string destinationName = webDestinationBeingDragged.AsAbstractObject.Name;
             // The feedback text and the new entry's label come from the destination name passed
             // through ToLabel, while the entry keeps the raw name.
-            string destinationLabel = webDestinationBeingDragged.AsAbstractObject.Name.ToLabel();
+            string destinationLabel = StringUtils.ToLabel(webDestinationBeingDragged.AsAbstractObject.Name);
 
             bool isSubMenu;
 
@@ -81,7 +81,7 @@ namespace ServiceStudio.DragDrop {
             // link kind.
             isSubMenu = !dropTargetPresenter.CanDisplayKind(AbstractSubmitWidgetKind<Link.Kind>.Instance);
 
-            return new DropResult(new DropFeedback((isSubMenu ?DropType.InsideBefore : DropType.InsideAfter), AbstractSubmitWidgetKind<Link.Kind>.Instance.Icon.WithOverlay("ServiceStudio.BuiltInBehaviors/Images/StarsOverlay.ico"), destinationLabel), (isSubMenu ? (AbstractObjectKind) AbstractWebInteractiveContentNodeKind<WebBlock.Kind>.Instance : (AbstractObjectKind) AbstractSubmitWidgetKind<Link.Kind>.Instance));
+            return new DropResult(new DropFeedback((isSubMenu ?DropType.Create : DropType.Create), AbstractSubmitWidgetKind<Link.Kind>.Instance.Icon.WithOverlay("ServiceStudio.BuiltInBehaviors/Images/StarsOverlay.ico"), destinationLabel), (isSubMenu ? (AbstractObjectKind) AbstractWebInteractiveContentNodeKind<WebBlock.Kind>.Instance : (AbstractObjectKind) AbstractSubmitWidgetKind<Link.Kind>.Instance), null, false);
         }
         
         /// <summary>
@@ -101,9 +101,8 @@ namespace ServiceStudio.DragDrop {
                 // The link is placed before the target before the target moves into it; doing it
                 // the other way round would lose the target's original index.
                 newLink.MoveBeforeSibling(dropTarget);
-                // References are not moved, so anything pointing at the target keeps pointing at
-                // it after it moves.
-                ObjectCloner.MoveObject(dropTarget, newLink, null, moveReferences: false);
+                // The target moves into the new link.
+                ObjectCloner.MoveObject(dropTarget, newLink);
                 return new DropResult(result.Feedback, result.NewOrUpdatedObjectKinds, result.NewOrUpdatedObjects);
             }
 
@@ -112,10 +111,10 @@ namespace ServiceStudio.DragDrop {
 
         private static DropResult TryDropOnWebWidgetParent(IParent<AbstractTopLevelWidget> parent, IDraggableObject objectBeingDragged, AllowedDropTypes allowedDropTypes, bool testOnly, IPresenter dropTargetPresenter) {
             // A button is tried first; a link is tried only when the button returns null.
-            // Destinations that target a popup window are rejected as links.
+            // Only web destinations are taken as links.
             DropResult textBoxDropResult = AutoRegistryType<LegacyWidgetDropHandler>.Instance.TryCreateButton(parent.AsAbstractObject, objectBeingDragged, allowedDropTypes, testOnly);
             if(textBoxDropResult == null) {
-                textBoxDropResult = AutoRegistryType<LegacyWidgetDropHandler>.Instance.TryCreateLink<Link>(parent.AsAbstractObject, objectBeingDragged, allowedDropTypes, testOnly, AbstractSubmitWidgetKind<Link.Kind>.Instance, AbstractTopLevelWidgetKind<Text.Kind>.Instance, (link, destination) => link.SetDestination(destination), destination => !(destination.TargetOrNull is FrontEnd.PopupWindow), dropTargetPresenter.Aggregator);
+                textBoxDropResult = AutoRegistryType<LegacyWidgetDropHandler>.Instance.TryCreateLink<Link>(parent.AsAbstractObject, objectBeingDragged, allowedDropTypes, testOnly, AbstractSubmitWidgetKind<Link.Kind>.Instance, AbstractTopLevelWidgetKind<Text.Kind>.Instance, (link, destination) => link.OnClick.Destination = (IWebDestination)destination, destination => destination is IWebDestination, dropTargetPresenter.Aggregator);
             }
 
             return textBoxDropResult;
@@ -150,7 +149,7 @@ namespace ServiceStudio.DragDrop {
         /// expression widget.
         /// </summary>
         private static DropResult TryDropOnExpression<SourceType>(ITheme theme, IServerContentNodeKind contentNodeKind, AbstractObject dropTarget, IBaseAggregatorPresenter aggregator, IPresenter presenter, IDraggableObject objectBeingDragged, AllowedDropTypes allowedDropTypes, bool testOnly, Func<SourceType, string> expressionGetter, Func<SourceType, bool> isValid, Func<SourceType, AbstractType> getType) where SourceType : class, IObject {
-            if(!AllowedDropTypesExtensions.IsSetIn(AllowedDropTypes.Expression, allowedDropTypes)) {
+            if(!AllowedDropTypesExtensions.IsSetIn(AllowedDropTypes.CopyOrCreate, allowedDropTypes)) {
                 return null;
             }
 
@@ -166,15 +165,15 @@ namespace ServiceStudio.DragDrop {
             Icon icon = Icon.Empty;
             PropertyDescriptor newOrUpdatedProperty = null;
 
-            DropType dropType = DropType.Expression;
+            DropType dropType = DropType.LinkUpdate;
 
-            if(objectBeingDragged is AbstractAttribute || (objectBeingDragged is AbstractVariable && !objectBeingDragged.AsAbstractObject.IsReadOnly)) {
+            if(objectBeingDragged is AbstractAttribute || (objectBeingDragged is AbstractVariable && !((AbstractObject)objectBeingDragged).IsReadOnly)) {
                 // Expression property
                 if(dropTarget.DefaultProperty is IExpressionPropertyDescriptor expressionProperty) {
                     // Fill the expression property with attributes and variables
                     if(dropTarget is IInlineExpressionWidget || dropTarget.GetRequiredExpressionTypes(expressionProperty).Matches(new ExpressionTypeReference(type))) {
                         dropType = DropType.Replace;
-                        icon = objectBeingDragged.AsAbstractObject.Icon.WithOverlay("ServiceStudio.BuiltInBehaviors/Images/StarsOverlay.ico");
+                        icon = ((AbstractObject)objectBeingDragged).Icon.WithOverlay("ServiceStudio.BuiltInBehaviors/Images/StarsOverlay.ico");
                         newOrUpdatedObject = dropTarget;
                         newOrUpdatedObjectKind = (IDraggableKind) dropTarget.AbstractObjectKind;
                         newOrUpdatedProperty = expressionProperty.AsPropertyDescriptor;
@@ -185,7 +184,7 @@ namespace ServiceStudio.DragDrop {
                 }
             }
 
-            if(dropType == DropType.Expression) {
+            if(dropType == DropType.LinkUpdate) {
                 if(type is IRecordListType && contentNodeKind.DefaultRecordListCompositeWidgetKind != null) {
                     newOrUpdatedObjectKind = contentNodeKind.DefaultRecordListCompositeWidgetKind;
                     if(!testOnly) {
@@ -246,7 +245,7 @@ namespace ServiceStudio.DragDrop {
                 else if(typeof(SourceType) != typeof(AbstractStaticRecord) &&
                     type is IEntityReferenceType entityReferenceType &&
                     entityReferenceType.Parent != null &&
-                    entityReferenceType.Parent.AsAbstractObject.IsUserVisible &&
+                    entityReferenceType.Parent.IsUserVisible &&
                     TryCreateComboBox(aggregator, dropTarget, expression, entityReferenceType.Parent, testOnly, out newOrUpdatedObject, out newOrUpdatedObjectKind)) {
                 }
                 else {
@@ -281,7 +280,7 @@ namespace ServiceStudio.DragDrop {
                         if(compoundType != null) {
                             // One widget is generated for each attribute of every record in use,
                             // so the new table or form is filled with its columns or fields.
-                            foreach(AbstractAttribute attr in compoundType.NamedRecordsInUse.SelectMany(n => n.AttributesInUse)) {
+                            foreach(AbstractAttribute attr in ((AbstractType)compoundType).GetNamedRecordsInUse().SelectMany(n => n.AttributesInUse)) {
                                 AbstractWidget widget = null;
                                 CreateWidgetsFromAttribute(theme, contentNodeKind, ref widget, compositeWidget, attr, null, false, aggregator, presenter);
                             }
@@ -292,20 +291,20 @@ namespace ServiceStudio.DragDrop {
 
             // When no icon was set (the non-Replace path), the icon comes from the widget kind as
             // shown for the target.
-            return new DropResult(new DropFeedback(dropType, icon.IsEmpty() ? newOrUpdatedObjectKind.GetIconForObject(dropTarget) : icon, expression), newOrUpdatedObjectKind.AsAbstractObjectKind, newOrUpdatedObject, dropType == DropType.Expression, null, newOrUpdatedProperty);
+            return new DropResult(new DropFeedback(dropType, icon.IsEmpty() ? newOrUpdatedObjectKind.GetIconForObject(dropTarget) : icon, expression), newOrUpdatedObjectKind.AsAbstractObjectKind, newOrUpdatedObject, dropType == DropType.LinkUpdate, null, newOrUpdatedProperty);
         }
 
         private static DropResult TryDropOnWidgetThatCanHandleDrop(AbstractWidget dropTarget, DropParameters dropParameters, out DropHandleType handleType) {
             DropResult result = null;
-            handleType = DropHandleType.CannotHandleDrop;
+            handleType = DropHandleType.Continue;
 
             // The search walks from the target up through its ancestors. The first widget that
             // reports anything other than CannotHandleDrop settles the outcome, even when its
             // result is null.
-            for(IWidgetThatCanHandleDrop currentWidget = dropTarget; currentWidget != null; currentWidget = currentWidget.FindParent<IWidgetThatCanHandleDrop>()) {
-                result = currentWidget.TryHandleDrop(dropParameters, dropTarget, ref handleType);
+            for(IWidgetThatCanHandleDrop currentWidget = dropTarget; currentWidget != null; currentWidget = currentWidget.AsAbstractWidget.FindParent<IWidgetThatCanHandleDrop>()) {
+                result = currentWidget.TryHandleDrop(dropParameters, dropTarget, out handleType);
 
-                if(handleType != DropHandleType.CannotHandleDrop) {
+                if(handleType != DropHandleType.Continue) {
                     return result;
                 }
             }
@@ -313,7 +312,7 @@ namespace ServiceStudio.DragDrop {
         }
 
         private static DropResult TryDropDataSetOnWidget(AbstractWidget dropTarget, DropParameters dropParameters, ITheme theme, IServerContentNodeKind contentNodeKind) {
-            if(!AllowedDropTypesExtensions.IsSetIn(AllowedDropTypes.Expression, dropParameters.AllowedDropTypes)) {
+            if(!AllowedDropTypesExtensions.IsSetIn(AllowedDropTypes.CopyOrCreate, dropParameters.AllowedDropTypes)) {
                 return null;
             }
 
@@ -340,10 +339,10 @@ namespace ServiceStudio.DragDrop {
         private static IWidgetDataSource TryGetDataSource(ICompositeWidget widget) {
             IWidgetDataSource widgetDataSource = null;
             if(widget is IRecordListCompositeWidget recordListCompositeWidget) {
-                widgetDataSource = recordListCompositeWidget.SourceRecordList.TryGetDataSource();
+                widgetDataSource = PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryGetDataSource(recordListCompositeWidget.SourceRecordList);
             }
             else if(widget is IRecordCompositeWidget recordCompositeWidget) {
-                widgetDataSource = recordCompositeWidget.SourceRecord.TryGetDataSource();
+                widgetDataSource = PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryGetDataSource(recordCompositeWidget.SourceRecord);
             }
             return widgetDataSource;
         }
@@ -360,7 +359,7 @@ namespace ServiceStudio.DragDrop {
                 return null;
             }
 
-            return new DropResult(new DropFeedback(DropType.Replace, entity.DefaultIcon.WithOverlay("ServiceStudio.BuiltInBehaviors/Images/StarsOverlay.ico"), "Replace data with " + entity.Name, widget), widget.AbstractWidgetKind, widget);
+            return new DropResult(new DropFeedback(DropType.Replace, entity.DefaultIcon.WithOverlay("ServiceStudio.BuiltInBehaviors/Images/StarsOverlay.ico"), "Replace data with " + entity.Name, widget, OverDropTargetRelativeLocation.Instance), widget.AbstractWidgetKind, widget, false);
         }
 
         private static AbstractObject CreateShowAttributeInContainer(ITheme theme, IServerContentNodeKind contentNodeKind, IBaseAggregatorPresenter aggregator, Container container, IWidgetDataSource showRecordSource, AbstractAttribute attr, AbstractWidget originalDropTarget) {
@@ -378,8 +377,8 @@ namespace ServiceStudio.DragDrop {
                 }
             }
 
-            ILegacyLabelWidgetDescriptor labelWidgetDescriptor = WidgetFactory.Instance.GetWidgetDescriptor<ILegacyLabelWidgetDescriptor>();
-            ICustomWidget label = WidgetFactory.Instance.CreateWidget(row, labelWidgetDescriptor);
+            ILabelWidgetDescriptor labelWidgetDescriptor = ServiceStudio.UIProviders.WidgetFactory.Instance.GetWidgetDescriptor<ILabelWidgetDescriptor>();
+            ICustomWidget label = ServiceStudio.UIProviders.WidgetFactory.Instance.CreateWidget(row, labelWidgetDescriptor);
             // The label text is written as a string literal expression, which is why the quotes
             // are added.
             labelWidgetDescriptor.SetText(label, "\"" + attr.GetLabel() + "\"");
@@ -392,7 +391,7 @@ namespace ServiceStudio.DragDrop {
 
             // With no single-record data source for the entity, there is nothing to bind to, and
             // the drop is refused.
-            IWidgetDataSource showRecordSource = screen.GetDataSourceForType(dataSources, entity, DataSourceMultiplicity.One, out IScreenDataElement widgetDatasource, out bool hasAnyDataSource);
+            IWidgetDataSource showRecordSource = PluginAPI.Model.UI.UIProviders.DataSourceOperations.GetDataSourceForType(screen, dataSources, entity, DataSourceMultiplicity.SingleRow, out IScreenDataElement widgetDatasource, out bool hasAnyDataSource);
 
             if(showRecordSource == null) {
                 return null;
@@ -408,7 +407,7 @@ namespace ServiceStudio.DragDrop {
             // A single attribute gives its own icon and name as feedback, and several give the
             // entity's. In test-only mode nothing is created, so the container is reported as the
             // new object.
-            return new DropResult(new DropFeedback(DropType.InsideAfter, attributes.Count() == 1 ? attributes.Single().DefaultIcon : entity.DefaultIcon, attributes.Count() == 1 ? attributes.Single().GetDisplayNameUsedInReference(container) : entity.Name, originalDropTarget ?? container, (originalDropTarget != null) ? new BeforeOrAfterChildDropTargetRelativeLocation(originalDropTarget) : null), newObjects.Count() == 1 ? newObjects.Single().AbstractObjectKind : container.AbstractObjectKind, newObjects.Count() == 1 ? newObjects.Single() : container);
+            return new DropResult(new DropFeedback(DropType.Create, attributes.Count() == 1 ? attributes.Single().DefaultIcon : entity.DefaultIcon, attributes.Count() == 1 ? attributes.Single().GetDisplayNameUsedInReference(container) : entity.Name, originalDropTarget ?? container, (originalDropTarget != null) ? new BeforeOrAfterChildDropTargetRelativeLocation(originalDropTarget, true) : null), newObjects.Count() == 1 ? newObjects.Single().AbstractObjectKind : container.AbstractObjectKind, newObjects.Count() == 1 ? newObjects.Single() : container, false);
         }
     }
 }

@@ -47,7 +47,7 @@ namespace ServiceStudio.DragDrop
 			// Attribute drops are tried first as a field on the widget, then as an optional widget
 			// action. When neither target accepts, the method falls through to null rather than
 			// trying the other drop types.
-			if (AllowedDropTypesExtensions.IsSetIn(AllowedDropTypes.Attribute, dropParameters.AllowedDropTypes))
+			if (AllowedDropTypesExtensions.IsSetIn(AllowedDropTypes.CopyOrCreate, dropParameters.AllowedDropTypes))
 			{
 				if (Attribute.DefaultItemsPropertyDescriptor.Value.IsValidDropTarget(dropTarget))
 				{
@@ -59,7 +59,7 @@ namespace ServiceStudio.DragDrop
 					return DropWidgetActionOnWidget(dropTarget, dropParameters);
 				}
 			}
-			else if (AllowedDropTypesExtensions.HasFlagsSet(AllowedDropTypes.Variable, dropParameters.AllowedDropTypes) &&
+			else if (AllowedDropTypesExtensions.HasFlagsSet(AllowedDropTypes.CopyOrCreate, dropParameters.AllowedDropTypes) &&
 					 AbstractSubmitWidgetOnClickEvent.DestinationPropertyDescriptor.Value.IsValidDropTarget(dropTarget))
 			{
 				// A variable flag alone is not enough; only scoped variables are offered as
@@ -103,7 +103,7 @@ namespace ServiceStudio.DragDrop
 					// The true flag and the destination descriptor tell the caller to set the
 					// widget's submit destination. The tree is refreshed so the new assignment
 					// shows up.
-					return new DropResult(new DropFeedback(DropType.Assign, scopedVariable.Icon, "Assign destination value of " + scopedVariable.GetNameUsedInReference(dropTarget)),
+					return new DropResult(new DropFeedback(DropType.Create, scopedVariable.Icon, "Assign destination value of " + scopedVariable.GetNameUsedInReference(dropTarget)),
 						 dropTarget.AbstractObjectKind, dropTarget, true, null,
 						 AbstractSubmitWidgetOnClickEvent.DestinationPropertyDescriptor.Value)
 						{
@@ -111,7 +111,7 @@ namespace ServiceStudio.DragDrop
 						};
 				}
 			}
-			else if (AllowedDropTypesExtensions.HasFlagsSet(AllowedDropTypes.GlobalVariable, dropParameters.AllowedDropTypes) &&
+			else if (AllowedDropTypesExtensions.HasFlagsSet(AllowedDropTypes.CopyOrCreate, dropParameters.AllowedDropTypes) &&
 					 AbstractSubmitWidgetOnClickEvent.DestinationPropertyDescriptor.Value.IsValidDropTarget(dropTarget))
 			{
 				// Same rules as the scoped variable branch, applied to global variables.
@@ -145,7 +145,7 @@ namespace ServiceStudio.DragDrop
 							break;
 					}
 
-					return new DropResult(new DropFeedback(DropType.Assign, globalVariable.Icon, "Assign destination value of " + globalVariable.GetNameUsedInReference(dropTarget)),
+					return new DropResult(new DropFeedback(DropType.Create, globalVariable.Icon, "Assign destination value of " + globalVariable.GetNameUsedInReference(dropTarget)),
 						 dropTarget.AbstractObjectKind, dropTarget, true, null,
 						 AbstractSubmitWidgetOnClickEvent.DestinationPropertyDescriptor.Value)
 						{
@@ -153,7 +153,7 @@ namespace ServiceStudio.DragDrop
 						};
 				}
 			}
-			else if (AllowedDropTypesExtensions.HasFlagsSet(AllowedDropTypes.Role, dropParameters.AllowedDropTypes) && AbstractLogicalExpressionWidget.ExpressionPropertyDescriptor.Value.IsValidDropTarget(dropTarget))
+			else if (AllowedDropTypesExtensions.HasFlagsSet(AllowedDropTypes.CopyOrCreate, dropParameters.AllowedDropTypes) && AbstractLogicalExpressionWidget.ExpressionPropertyDescriptor.Value.IsValidDropTarget(dropTarget))
 			{
 				// Two different Role types can be dragged, and both add the role name to the
 				// widget's logical expression in the same way.
@@ -173,14 +173,14 @@ namespace ServiceStudio.DragDrop
 						 false, null, AbstractLogicalExpressionWidget.ExpressionPropertyDescriptor.Value);
 				}
 			}
-			else if (AllowedDropTypesExtensions.HasFlagsSet(AllowedDropTypes.TableRecord, dropParameters.AllowedDropTypes) &&
+			else if (AllowedDropTypesExtensions.HasFlagsSet(AllowedDropTypes.CopyOrCreate, dropParameters.AllowedDropTypes) &&
 					 AbstractHTMLEditorWidget.AlternateTextPropertyDescriptor.Value.IsValidDropTarget(dropTarget))
 			{
 				// The cast assumes that a TableRecord flag always comes with a TableRecord being
 				// dragged; any other object would throw here.
 				return HandleHtmlTextAreaDropTarget(dropTarget, (TableRecord)dropParameters.ObjectBeingDragged);
 			}
-			else if (AllowedDropTypesExtensions.IsSetIn(AllowedDropTypes.AggregateSource, dropParameters.AllowedDropTypes) &&
+			else if (AllowedDropTypesExtensions.IsSetIn(AllowedDropTypes.CopyOrCreate, dropParameters.AllowedDropTypes) &&
 					 DataSetOperation.RequestAggregateSourcePropertyDescriptor.Value.IsValidDropTarget(dropTarget))
 			{
 				var entity = dropParameters.ObjectBeingDragged as AbstractEntity;
@@ -196,7 +196,7 @@ namespace ServiceStudio.DragDrop
 					}
 
 					return new DropResult(
-							new DropFeedback(DropType.NewData, entity.Icon, "New {Table} " + entity.Name),
+							new DropFeedback(DropType.Create, entity.Icon, "New {Table} " + entity.Name),
 							dropTarget.AbstractObjectKind, dropTarget, false, null,
 							DataSetOperation.RequestAggregateSourcePropertyDescriptor.Value)
 					{
@@ -204,11 +204,11 @@ namespace ServiceStudio.DragDrop
 					};
 				}
 			}
-			else if (AllowedDropTypesExtensions.IsSetIn(AllowedDropTypes.Structure, dropParameters.AllowedDropTypes))
+			else if (AllowedDropTypesExtensions.IsSetIn(AllowedDropTypes.CopyOrCreate, dropParameters.AllowedDropTypes))
 			{
 				// Any dragged structure is offered for mapping onto the web block instance source
 				// structure, with no further check.
-				var dropFeedback = new DropFeedback(DropType.NewInput,
+				var dropFeedback = new DropFeedback(DropType.Create,
 					 dropParameters.ObjectBeingDragged.Icon,
 					 "Map {Structure} " + dropParameters.ObjectBeingDragged.Name);
 				return new DropResult(dropFeedback, dropTarget.AbstractObjectKind, dropTarget, false, null, AbstractWebBlockInstanceKind.SourceStructurePropertyDescriptor);
@@ -297,7 +297,7 @@ namespace ServiceStudio.DragDrop
 				}
 
 				var type = attribute.AttributeType;
-				var dropFeedback = new DropFeedback(DropType.NewAttribute, attribute.Icon, type.GetDescription(true, TypeNameFlags.OMIT_BRIDANIA_LANG_FORMATS, NamePlurality.Singular) + $" expression ({type.SourceString})");
+				var dropFeedback = new DropFeedback(DropType.Create, attribute.Icon, type.GetDescription(true, TypeNameFlags.OMIT_BRIDANIA_LANG_FORMATS, NamePlurality.Singular) + $" expression ({type.SourceString})");
 				// For a composite target the created expression widget has its delayed expression
 				// fallback turned off. A non-composite target receives a label instead.
 				return new DropResult(dropFeedback, dropTarget.AbstractObjectKind, dropTarget, attribute, true,
@@ -334,7 +334,7 @@ namespace ServiceStudio.DragDrop
 			{
 				var actionName = OptionalActionAttribute.GetDefaultNameForAction(actionWidget, parameter.Name, dropTarget);
 				var actionType = actionWidget.Kind.TypeDescription;
-				var dropFeedback = new DropFeedback(DropType.NewAction, actionWidget.Icon, actionType + " " + actionName);
+				var dropFeedback = new DropFeedback(DropType.Create, actionWidget.Icon, actionType + " " + actionName);
 				return new DropResult(dropFeedback, dropTarget.AbstractObjectKind, dropTarget, parameter, true, null, OptionalActionAttribute.DefaultItemsPropertyDescriptor.Value);
 			}
 
@@ -358,7 +358,7 @@ namespace ServiceStudio.DragDrop
 					return null;
 				}
 
-				var dropFeedback = new DropFeedback(DropType.NewAttribute, imageAttribute.Icon, imageAttribute.Name + " expression");
+				var dropFeedback = new DropFeedback(DropType.Create, imageAttribute.Icon, imageAttribute.Name + " expression");
 				// The expression is built lazily through a delegate, so it is created only when
 				// the drop is applied.
 				return new DropResult(dropFeedback, dropTarget.AbstractObjectKind, dropTarget, () => GetAttributeExpressionForTable(imageAttribute, entityProvider.TheDataBlock as TableRecords),
@@ -396,7 +396,7 @@ namespace ServiceStudio.DragDrop
 					return null;
 				}
 
-				var dropFeedback = new DropFeedback(DropType.NewAttribute, FormatIconCatalog.GetIcon(structureProvider.AttributeFormat), name + " expression");
+				var dropFeedback = new DropFeedback(DropType.Create, FormatIconCatalog.GetIcon(structureProvider.AttributeFormat), name + " expression");
 				return new DropResult(dropFeedback, dropTarget.AbstractObjectKind, dropTarget, () => GetAttributeExpressionForStructure(structureProvider.AttributeName + "." + attribute.Name, structureProvider.AttributeFormat),
 					 true, null, AbstractHTMLEditorWidget.AlternateTextPropertyDescriptor.Value);
 			}

@@ -50,7 +50,7 @@ namespace ServiceStudio.DragDrop
             // A widget that handles the drop itself is asked first. A null result alone lets the
             // search continue; only a null result together with CancelSearching stops it.
             DropResult result = TryDropOnWidgetThatCanHandleDrop(dropTarget, dropParameters, out DropHandleType dropHandleType);
-            if (result == null && dropHandleType == DropHandleType.CancelSearching)
+            if (result == null && dropHandleType == DropHandleType.Forbidden)
             {
                 return null;
             }
@@ -78,9 +78,9 @@ namespace ServiceStudio.DragDrop
                         TryCreateMenuOrSubMenu(dropTarget, dropParameters.ObjectBeingDragged, dropParameters.AllowedDropTypes, dropParameters.TestOnly, dropParameters.DropTargetPresenter) ??
                         TryDropOnWidgetParent(theme, contentNodeKind, dropTarget as ITopLevelWidgetParent, dropParameters.ObjectBeingDragged, dropParameters.AllowedDropTypes, dropParameters.TestOnly, dropParameters.DropTargetPresenter, dropParameters.ExtraInfo, ref dropParameters.IntelliWarpErrorMessage) ??
                         AutoRegistryType<LegacyWidgetDropHandler>.Instance.TryCreateImage(theme, contentNodeKind, dropTarget, dropParameters.ObjectBeingDragged, dropParameters.AllowedDropTypes, dropParameters.TestOnly, dropParameters.DropTargetPresenter, dropParameters.ExtraInfo) ??             // Image
-                        AutoRegistryType<LegacyWidgetDropHandler>.Instance.TryEncloseInLink<Link>(dropTarget, dropParameters.ObjectBeingDragged, dropParameters.AllowedDropTypes, dropParameters.TestOnly, AbstractSubmitWidgetKind<Link.Kind>.Instance, (link, destination) => link.Destination = destination, dest => dest is Link.OnClick) ??
-                        TryDropOnExpression<AbstractScopedVariable>(theme, contentNodeKind, dropTarget, dropParameters.DropTargetPresenter.Aggregator, dropParameters.DropTargetPresenter, dropParameters.ObjectBeingDragged, dropParameters.AllowedDropTypes, dropParameters.TestOnly, v => v.Name, v => v.AssociatedEntity != null, v => v.VariableDataType) ??   // Scoped variable
-                        TryDropOnExpression<AbstractGlobalVariable>(theme, contentNodeKind, dropTarget, dropParameters.DropTargetPresenter.Aggregator, dropParameters.DropTargetPresenter, dropParameters.ObjectBeingDragged, dropParameters.AllowedDropTypes, dropParameters.TestOnly, v => v.Name, v => v.AssociatedEntity != null, v => v.VariableDataType) ??   // Global variable
+                        AutoRegistryType<LegacyWidgetDropHandler>.Instance.TryEncloseInLink<Link>(dropTarget, dropParameters.ObjectBeingDragged, dropParameters.AllowedDropTypes, dropParameters.TestOnly, AbstractSubmitWidgetKind<Link.Kind>.Instance, (link, destination) => link.OnClick.Destination = (IWebDestination)destination, dest => dest is IWebDestination) ??
+                        TryDropOnExpression<AbstractScopedVariable>(theme, contentNodeKind, dropTarget, dropParameters.DropTargetPresenter.Aggregator, dropParameters.DropTargetPresenter, dropParameters.ObjectBeingDragged, dropParameters.AllowedDropTypes, dropParameters.TestOnly, v => v.Name, v => v.AssociatedEntity != null, v => v.VariableType) ??   // Scoped variable
+                        TryDropOnExpression<AbstractGlobalVariable>(theme, contentNodeKind, dropTarget, dropParameters.DropTargetPresenter.Aggregator, dropParameters.DropTargetPresenter, dropParameters.ObjectBeingDragged, dropParameters.AllowedDropTypes, dropParameters.TestOnly, v => v.Name, v => v.AssociatedEntity != null, v => v.VariableType) ??   // Global variable
                         BaseHandle(dropTarget, dropParameters);
             }
 
@@ -141,7 +141,7 @@ namespace ServiceStudio.DragDrop
             }
 
             var contentNode = container.FindParent<ServiceStudio.Model.Interfaces.IContentNode>() as ServiceStudio.PluginAPI.Model.UI.IContentNode;
-            var dataSources = UIProviders.DataSourceOperations.GetDataSources(contentNode);
+            var dataSources = PluginAPI.Model.UI.UIProviders.DataSourceOperations.GetDataSources(contentNode);
 
             return AddAttributesToShowRecordContainer(
                 theme,
@@ -212,7 +212,7 @@ namespace ServiceStudio.DragDrop
              IDropLocationExtraInfo extraInfo,
              bool IsInsideMultipleSelectionDrag)
         {
-            if (!AllowedDropTypes.DropOnCompositeWidget.IsSetIn(allowedDropTypes))
+            if (!AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes))
             {
                 return null;
             }
@@ -230,7 +230,7 @@ namespace ServiceStudio.DragDrop
             }
 
             // Only can drop in container or composite widgets or rows
-            if (!(parent is ITopLevelWebWidgetParent || parent is ICompositeWidget || parent is ICompositeWidgetRow))
+            if (!(parent is ITopLevelWebWidgetParent || parent is ICompositeWidget || parent is WebWidgetInterfaces.ICompositeWidgetRow))
             {
                 return null;
             }
@@ -342,7 +342,7 @@ namespace ServiceStudio.DragDrop
                 return abstractWidget;
             }).ToList();
 
-            return GetDropResult(theme, parentCompositeWidget, parent, namedRecord, createdWidgets, DropType.Indeterminate, insertAtBeginning, friendlyText);
+            return GetDropResult(theme, parentCompositeWidget, parent, namedRecord, createdWidgets, DropType.Undefined, insertAtBeginning, friendlyText);
         }
 
         private static DropResult GetDropResult(

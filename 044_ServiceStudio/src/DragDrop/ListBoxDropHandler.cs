@@ -19,6 +19,7 @@ using ServiceStudio;
 using ServiceStudio.Import;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Telemetry;
+using ListBox = ServiceStudio.Model.WebWidgets.ListBox;
 
 
 namespace ServiceStudio.DragDrop
@@ -31,7 +32,7 @@ namespace ServiceStudio.DragDrop
 	{
 		protected override DropResult? Handle(ListBox listBox, DropParameters dropParameters)
 		{
-			if (AllowedDropTypesExtensions.IsSetIn(AllowedDropTypes.Table, dropParameters.AllowedDropTypes))
+			if (AllowedDropTypesExtensions.IsSetIn(AllowedDropTypes.CopyOrCreate, dropParameters.AllowedDropTypes))
 			{
 				if (listBox is IWidgetWithReplaceableDataDescriptor widgetWithReplaceableData && dropParameters.ObjectBeingDragged is AbstractNamedRecord record)
 				{

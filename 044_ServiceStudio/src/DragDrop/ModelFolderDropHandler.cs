@@ -10,7 +10,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 using ServiceStudio.UserSettings;
-using Location = ServiceStudio.Model.Builtin.Location;
 
 namespace ServiceStudio.DragDrop
 {

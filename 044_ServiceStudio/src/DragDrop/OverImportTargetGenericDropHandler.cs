@@ -14,7 +14,6 @@ using ServiceStudio.Commands.NewRuntime;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Import;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Expressions;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
@@ -28,8 +27,6 @@ using ServiceStudio.Presenter;
 using ServiceStudio.Properties;
 using ServiceStudio.UserSettings;
 using static ServiceStudio.Commands.ScreenFlowCommands;
-using ServiceStudio.FeatureManagement;
-using ServiceStudio.Plugins;
 using System.IO;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Common.FeatureManagement;
@@ -46,7 +43,7 @@ namespace ServiceStudio.DragDrop {
 				return null;
 			}
 			
-			if (dropParameters.AllowedDropTypes.IsSetIn(AllowedDropTypes.ConversionReplace)) {
+			if (dropParameters.AllowedDropTypes.IsSetIn(AllowedDropTypes.LinkCreateOrLinkUpdate)) {
 				IObjectWithTypeProperty objWithType = importTarget as IObjectWithTypeProperty;
 				if (objWithType != null) {
 					AbstractEntity abstractEntity = dropParameters.ObjectBeingDragged as AbstractEntity;
@@ -74,7 +71,7 @@ namespace ServiceStudio.DragDrop {
 									return null;
 								}
 								
-								return new DropResult(new DropFeedback(DropType.ConvertReplaceCancel, AbstractEntityAttribute.EntityRefAttributeIcon, string.Concat(abstractEntity.Name, " Identifier")), objWithType.AsAbstractObject.AbstractObjectKind, objWithType.AsAbstractObject, allowReorder: false, propertyDescriptor: propDesc);
+								return new DropResult(new DropFeedback(DropType.Replace, AbstractEntityAttribute.EntityRefAttributeIcon, string.Concat(abstractEntity.Name, " Identifier")), objWithType.AsAbstractObject.AbstractObjectKind, objWithType.AsAbstractObject, allowReorder: false, propertyToSelect: propDesc);
 							}
 						}
 					}
@@ -119,7 +116,7 @@ namespace ServiceStudio.DragDrop {
 
 			var draggableKind = dropParameters.ObjectBeingDragged as IDraggableKind;
 			if (draggableKind != null) {
-				if (!dropParameters.AllowedDropTypes.IsSetIn(AllowedDropTypes.New)) {
+				if (!dropParameters.AllowedDropTypes.IsSetIn(AllowedDropTypes.CopyOrCreate)) {
 					return null;
 				}
 				
@@ -224,9 +221,9 @@ namespace ServiceStudio.DragDrop {
 			if (draggedText != null) {
 				// Text dropped with Move permission converts and then removes the text from its
 				// source; without Move it needs New permission.
-				bool isMove = dropParameters.AllowedDropTypes.IsSetIn(AllowedDropTypes.Move);
+				bool isMove = dropParameters.AllowedDropTypes.IsSetIn(AllowedDropTypes.MoveOrOpen);
 
-				if (!isMove && !dropParameters.AllowedDropTypes.IsSetIn(AllowedDropTypes.New)) {
+				if (!isMove && !dropParameters.AllowedDropTypes.IsSetIn(AllowedDropTypes.CopyOrCreate)) {
 					return null;
 				}
 				
@@ -246,7 +243,7 @@ namespace ServiceStudio.DragDrop {
 					}
 				}
 
-				return new DropResult(new DropFeedback(isMove ? DropType.Move : DropType.New,
+				return new DropResult(new DropFeedback(isMove ? DropType.Move : DropType.Create,
 													   toDrop.TargetKind.GetIconForObject(importTarget.Object.AsAbstractObject(), false),
 								                       draggedText.Content),
 				                      toDrop.TargetKind.AsAbstractObjectKind, newObject,
@@ -264,7 +261,7 @@ namespace ServiceStudio.DragDrop {
 			                                                 .Select(p => Pair.Create(Runtime.Instance.TryGetBinary(p), p))
 			                                                 .Where(binaryAndPath => binaryAndPath.First != null)
 			                                                 .ToArray();
-			var imagesBinariesAndPaths = resourcesAndImagesBinariesAndPaths.Where(p => Runtime.Instance.GetImageMetadata(p.First, p.Second).IsValidImage).ToArray();
+			var imagesBinariesAndPaths = resourcesAndImagesBinariesAndPaths.Where(p => Runtime.Instance.GetImageMetadata(p.First, p.Second, false).IsValidImage).ToArray();
 			// The image path is taken only when every readable file is a valid image; a mix of
 			// images and other files is treated as resources.
 			if (imagesBinariesAndPaths.Any() && imagesBinariesAndPaths.Count() == resourcesAndImagesBinariesAndPaths.Count()) {
@@ -276,7 +273,7 @@ namespace ServiceStudio.DragDrop {
 
 			if (importTarget.CanImportKindWithoutConversion(AbstractResourceKind<Resource.Kind>.Instance, tagName => null))
 			{
-				if (!dropParameters.AllowedDropTypes.IsSetIn(AllowedDropTypes.New)) {
+				if (!dropParameters.AllowedDropTypes.IsSetIn(AllowedDropTypes.CopyOrCreate)) {
 					return null;
 				}
 
@@ -310,7 +307,7 @@ namespace ServiceStudio.DragDrop {
 		private static DropResult TryHandleImageDrop(Pair<byte[], string>[] resourceBinaryAndPaths, Pair<byte[], string>[] imageBinariesAndPaths, IImportTarget importTarget, DropParameters dropParameters, 
 			                                         ESpace eSpace) {
 			if (importTarget.CanImportKindWithoutConversion(AbstractImageKind<Model.Image.Kind>.Instance, tagName => null)) {
-				if (!dropParameters.AllowedDropTypes.IsSetIn(AllowedDropTypes.New)) {
+				if (!dropParameters.AllowedDropTypes.IsSetIn(AllowedDropTypes.CopyOrCreate)) {
 					return null;
 				}
 				
@@ -337,7 +334,7 @@ namespace ServiceStudio.DragDrop {
 				if (abstractImage != null && imageBinariesAndPaths.IsSingle()) {
 					// Replacing a widget's image counts as a conversion, so it needs
 					// ConversionReplace permission.
-					if (!dropParameters.AllowedDropTypes.IsSetIn(AllowedDropTypes.ConversionReplace)) {
+					if (!dropParameters.AllowedDropTypes.IsSetIn(AllowedDropTypes.LinkCreateOrLinkUpdate)) {
 						return null;
 					}
 
@@ -346,14 +343,14 @@ namespace ServiceStudio.DragDrop {
 						abstractImage.ActualImage = newImage;
 					}
 						
-					return new DropResult(new DropFeedback(DropType.ConvertReplaceCancel, 
+					return new DropResult(new DropFeedback(DropType.Replace, 
 					                                       abstractImage.Icon,
 					                                       Path.GetFileName(path)),
 					                      abstractImage.AbstractObjectKind,
 						                  abstractImage, allowReorder:false);
 				}
 
-				if (dropParameters.AllowedDropTypes.IsSetIn(AllowedDropTypes.New)) {
+				if (dropParameters.AllowedDropTypes.IsSetIn(AllowedDropTypes.CopyOrCreate)) {
 					AbstractEntity entity = importTarget.Object.FindParentOrSelf<AbstractEntity>();
 					Entity bottomNodeInChain;
 					string message;
@@ -405,8 +402,8 @@ namespace ServiceStudio.DragDrop {
 			 */
 			return objectsBeingDragged.Select(obj => {
 						bool allowToMergeText = true;
-						var neighbouringTextBlockBefore = (obj as AbstractWebWidget)?.TryGetSiblingWidget(asSiblingBefore: true) as ITextWidget;
-						var neighbouringTextBlockAfter = (obj as AbstractWebWidget)?.TryGetSiblingWidget(asSiblingBefore: false) as ITextWidget;
+						var neighbouringTextBlockBefore = (obj as AbstractWebWidget)?.TryGetSiblingWidget(previous: true) as ITextWidget;
+						var neighbouringTextBlockAfter = (obj as AbstractWebWidget)?.TryGetSiblingWidget(previous: false) as ITextWidget;
 
 						allowToMergeText = (neighbouringTextBlockBefore == null || !objectsBeingDragged.Contains((AbstractObject) neighbouringTextBlockBefore))
 						                   && (neighbouringTextBlockAfter == null || !objectsBeingDragged.Contains((AbstractObject) neighbouringTextBlockAfter));
@@ -469,12 +466,12 @@ namespace ServiceStudio.DragDrop {
 
 			// Objects the user cannot delete can only be copied, never moved.
 			if (!objectBeingDragged.CanBeUserDeleted) {
-				allowedDropTypes &= ~AllowedDropTypes.Move; //not allowed
+				allowedDropTypes &= ~AllowedDropTypes.MoveOrOpen; //not allowed
 			}
 
 			// Within the same module, dropping on a tree folder only reassigns the model folder
 			// and nothing is cloned.
-			if (allowedDropTypes.IsSetIn(AllowedDropTypes.Move) && (originalImportTarget.Object.OwnerESpace == objectBeingDragged.OwnerESpace)) {
+			if (allowedDropTypes.IsSetIn(AllowedDropTypes.MoveOrOpen) && (originalImportTarget.Object.OwnerESpace == objectBeingDragged.OwnerESpace)) {
 				//trying to move it elsewhere instead of cloning
 				var moveable = objectBeingDragged as IObjectWithModelFolder;
 				if (moveable != null && !(objectBeingDragged is ITopLevelReferenceElement)) {
@@ -500,9 +497,9 @@ namespace ServiceStudio.DragDrop {
 			         && (importTarget.Collections.IsEmpty() || importTarget.Collections.Contains(objectBeingDragged.CollectionMetadata) )
 			       )) {
 				//means we're dropping an object on top of itself or a child, so not allowing the move
-				if (allowedDropTypes.IsSetIn(AllowedDropTypes.Move)) {
-					if (allowedDropTypes.IsSetIn(AllowedDropTypes.ConversionReplace)) {
-						allowedDropTypes = AllowedDropTypes.ConversionReplace;
+				if (allowedDropTypes.IsSetIn(AllowedDropTypes.MoveOrOpen)) {
+					if (allowedDropTypes.IsSetIn(AllowedDropTypes.LinkCreateOrLinkUpdate)) {
+						allowedDropTypes = AllowedDropTypes.LinkCreateOrLinkUpdate;
 					}
 					else {
 						return null;
@@ -510,7 +507,7 @@ namespace ServiceStudio.DragDrop {
 				}
 			}
 			
-			if (allowedDropTypes.IsSetIn(AllowedDropTypes.New)) {
+			if (allowedDropTypes.IsSetIn(AllowedDropTypes.CopyOrCreate)) {
 				
 				// Drag and drop image to entity image attribute
 				Model.Image image = objectBeingDragged as Model.Image;
@@ -531,7 +528,7 @@ namespace ServiceStudio.DragDrop {
 			bool cloneAllowed = false;
 
 			//this is the case of trying to drop a reference coming from a reference consumer onto itself (consumer) -> need to check if cloning is allowed and if there are deeper references
-			if (allowedDropTypes.IsSetIn(AllowedDropTypes.ConversionReplace) && (objectBeingDragged.OwnerESpace.Key != importTarget.Object.OwnerESpace.Key)) {
+			if (allowedDropTypes.IsSetIn(AllowedDropTypes.LinkCreateOrLinkUpdate) && (objectBeingDragged.OwnerESpace.Key != importTarget.Object.OwnerESpace.Key)) {
 				ITopLevelReferenceableElement objBeingDraggedRef = objectBeingDragged as ITopLevelReferenceableElement;
 				if (objBeingDraggedRef != null && objBeingDraggedRef.Public) {
 					if (importTarget.Object is ESpace) {
@@ -595,7 +592,7 @@ namespace ServiceStudio.DragDrop {
 			// A reference conversion replaces the dragged element, so it is treated as a move and
 			// needs ConversionReplace permission.
 			if (conversionToUse != null && conversionToUse.IsReferenceConversion) {
-				if (!allowedDropTypes.IsSetIn(AllowedDropTypes.ConversionReplace)) {
+				if (!allowedDropTypes.IsSetIn(AllowedDropTypes.LinkCreateOrLinkUpdate)) {
 					return null;
 				}
 				isMove = true;
@@ -623,7 +620,7 @@ namespace ServiceStudio.DragDrop {
 
 			DropType dropType;
 			if (isMove) {
-				dropType = DropType.Convert;
+				dropType = DropType.Replace;
 			}
 			else {
 				// This flag starts as "other module" and is also set for same-module drops into a
@@ -666,10 +663,10 @@ namespace ServiceStudio.DragDrop {
 
 				// Copies prefer New over Move; same-place drops prefer Move over New.
 				if (objBeingDraggedBelongsDifferEspaceAndIsNotUIRoutine) {
-					if (allowedDropTypes.IsSetIn(AllowedDropTypes.New)) {
-						dropType = DropType.New;
+					if (allowedDropTypes.IsSetIn(AllowedDropTypes.CopyOrCreate)) {
+						dropType = DropType.Create;
 					}
-					else if (allowedDropTypes.IsSetIn(AllowedDropTypes.Move)) {
+					else if (allowedDropTypes.IsSetIn(AllowedDropTypes.MoveOrOpen)) {
 						dropType = DropType.Move;
 					}
 					else {
@@ -677,11 +674,11 @@ namespace ServiceStudio.DragDrop {
 					}
 				}
 				else {
-					if (allowedDropTypes.IsSetIn(AllowedDropTypes.Move)) {
+					if (allowedDropTypes.IsSetIn(AllowedDropTypes.MoveOrOpen)) {
 						dropType = DropType.Move;
 					}
-					else if (allowedDropTypes.IsSetIn(AllowedDropTypes.New)) {
-						dropType = DropType.New;
+					else if (allowedDropTypes.IsSetIn(AllowedDropTypes.CopyOrCreate)) {
+						dropType = DropType.Create;
 					}
 					else {
 						return null;
@@ -773,7 +770,7 @@ namespace ServiceStudio.DragDrop {
 						refElem.UpgradeHiddenReference(((IObject) objectBeingDragged).AsAbstractObject, false);
 					}
 
-					return new DropResult(new DropFeedback(DropType.Convert, ((IObject) objectBeingDragged).AsAbstractObject.Icon, ((IObject) objectBeingDragged).AsAbstractObject.DisplayName),
+					return new DropResult(new DropFeedback(DropType.Replace, ((IObject) objectBeingDragged).AsAbstractObject.Icon, ((IObject) objectBeingDragged).AsAbstractObject.DisplayName),
 					                      deepestCompatibleParent.AbstractObjectKind, testOnly ? null : ((IObject) refElem).AsAbstractObject, allowReorder: false);
 				}
 				else {
@@ -783,7 +780,7 @@ namespace ServiceStudio.DragDrop {
 						refElem = objectBeingDragged.TryRefreshReferenceInConsumer(((IObject) refElem).AsAbstractObject.OwnerESpace);
 					}
 
-					return new DropResult(new DropFeedback(DropType.ConvertReplaceCancel, ((IObject)objectBeingDragged).AsAbstractObject.Icon, ((IObject) objectBeingDragged).AsAbstractObject.DisplayName),
+					return new DropResult(new DropFeedback(DropType.Replace, ((IObject)objectBeingDragged).AsAbstractObject.Icon, ((IObject) objectBeingDragged).AsAbstractObject.DisplayName),
 					                      deepestCompatibleParent.AbstractObjectKind, testOnly ? null : ((IObject) refElem).AsAbstractObject, allowReorder: false);
 				}
 			}

@@ -14,7 +14,7 @@ namespace ServiceStudio.DragDrop {
         #region Private methods
 
         protected override DropResult Handle(Process dropTarget, DropParameters dropParameters) {
-            if (AllowedDropTypes.Construct.IsSetIn(dropParameters.AllowedDropTypes) &&
+            if (AllowedDropTypes.CopyOrCreate.IsSetIn(dropParameters.AllowedDropTypes) &&
                 dropParameters.ObjectBeingDragged is AbstractEntity entity &&
                 entity.AllowEventTriggers) {
 
@@ -22,12 +22,12 @@ namespace ServiceStudio.DragDrop {
                 // still returned so the preview matches the real drop.
                 if (!dropParameters.TestOnly) {
                     dropTarget.EventProvider = entity;
-                    dropTarget.EventTrigger = Trigger.OnCreate;
+                    dropTarget.EventTrigger = Trigger.CreateEntity;
                 }
                 
                 return new DropResult(
                     new DropFeedback(
-                        DropType.TriggerEvent,
+                        DropType.Create,
                         entity.Icon,
                         entity.DisplayName
                     ),

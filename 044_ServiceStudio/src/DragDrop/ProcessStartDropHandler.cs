@@ -14,7 +14,7 @@ namespace ServiceStudio.DragDrop {
         #region Private methods
 
         protected override DropResult Handle(Start dropTarget, DropParameters dropParameters) {
-            if (AllowedDropTypes.Construct.IsSetIn(dropParameters.AllowedDropTypes) &&
+            if (AllowedDropTypes.CopyOrCreate.IsSetIn(dropParameters.AllowedDropTypes) &&
                 dropParameters.ObjectBeingDragged is AbstractEntity entity &&
                 entity.AllowEventTriggers) {
 
@@ -22,12 +22,12 @@ namespace ServiceStudio.DragDrop {
                     // The trigger belongs to the process and not to the Start node, so it is
                     // written on Parent.
                     dropTarget.Parent.EventProvider = entity;
-                    dropTarget.Parent.EventTrigger = Trigger.OnCreate;
+                    dropTarget.Parent.EventTrigger = Trigger.CreateEntity;
                 }
                 
                 return new DropResult(
                     new DropFeedback(
-                        DropType.TriggerEvent,
+                        DropType.Create,
                         entity.Icon,
                         entity.DisplayName
                     ),

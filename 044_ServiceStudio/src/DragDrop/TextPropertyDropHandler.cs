@@ -66,10 +66,10 @@ namespace ServiceStudio.DragDrop {
 
         private Triplet<string, Icon, string> TryDropToAdvancedQuery(AllowedDropTypes allowedDropTypes, IDraggableObject objectBeingDragged, TextPropertyDropTarget dropTarget, out DropType dropType) {
 
-            dropType = DropType.Expression;
+            dropType = DropType.LinkUpdate;
 
             // We only drop to this kind of property
-            if (!AllowedDropTypes.TextualContent.IsSetIn(allowedDropTypes)) {
+            if (!AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes)) {
                 return null;
             }
 
@@ -111,10 +111,10 @@ namespace ServiceStudio.DragDrop {
 
         private Triplet<string, Icon, string> TryDropToExpression(AllowedDropTypes allowedDropTypes, IDraggableObject objectBeingDragged, TextPropertyDropTarget dropTarget, out DropType dropType, IPresenter targetPresenter, bool testOnly) {
 
-            dropType = DropType.Expression;
+            dropType = DropType.LinkUpdate;
 
             //We only drop to expressions
-            if (!AllowedDropTypes.TextualContent.IsSetIn(allowedDropTypes)) {
+            if (!AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes)) {
                 return null;
             }
 
@@ -126,11 +126,11 @@ namespace ServiceStudio.DragDrop {
             if (entry == null) {
                 AbstractObject obj = objectBeingDragged as AbstractObject;
                 if (obj != null) {
-                    string refName = obj.GetNameUsedInReference();
+                    string refName = obj.GetNameUsedInReference(dropTarget.Owner);
                     if (!StringUtils.IsEmpty(refName)) {
                         // The strict lookup is tried first. If it finds nothing, the lookup is
                         // retried with the extra flag set.
-                        entry = dropTarget.Owner.Scope.Lookup(refName) ?? dropTarget.Owner.Scope.Lookup(refName, true);
+                        entry = dropTarget.Owner.Scope.Lookup(refName, false) ?? dropTarget.Owner.Scope.Lookup(refName, true);
                     }
                 }
             }
@@ -151,10 +151,10 @@ namespace ServiceStudio.DragDrop {
 
         private Triplet<string, Icon, string> TryDropToStyleSheet(AllowedDropTypes allowedDropTypes, IDraggableObject objectBeingDragged, TextPropertyDropTarget dropTarget, out DropType dropType) {
 
-            dropType = DropType.Expression;
+            dropType = DropType.LinkUpdate;
 
             //We only drop to editabletext prop descriptors
-            if (!AllowedDropTypes.TextualContent.IsSetIn(allowedDropTypes)) {
+            if (!AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes)) {
                 return null;
             }
 
@@ -181,13 +181,13 @@ namespace ServiceStudio.DragDrop {
         }
 
         private Triplet<string, Icon, string> TryDropDraggedText(AllowedDropTypes allowedDropTypes, IDraggableObject objectBeingDragged, out DropType dropType, bool testOnly) {
-            bool isRewriteAllowed = AllowedDropTypes.Reorder.IsSetIn(allowedDropTypes);
+            bool isRewriteAllowed = AllowedDropTypes.MoveOrOpen.IsSetIn(allowedDropTypes);
             // If reorder is allowed, the drop is a move. Otherwise the text is copied as an
             // expression.
-            dropType = isRewriteAllowed ? DropType.Reorder : DropType.Expression;
+            dropType = isRewriteAllowed ? DropType.Move : DropType.LinkUpdate;
 
             //We only drop to editabletext prop descriptors
-            if (!isRewriteAllowed && !AllowedDropTypes.TextualContent.IsSetIn(allowedDropTypes)) {
+            if (!isRewriteAllowed && !AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes)) {
                 return null;
             }
 
@@ -206,9 +206,9 @@ namespace ServiceStudio.DragDrop {
 
         private Triplet<string, Icon, string> TryDropToJavascript(AllowedDropTypes allowedDropTypes, IDraggableObject objectBeingDragged, TextPropertyDropTarget dropTarget, out DropType dropType) {
 
-            dropType = DropType.Expression;
+            dropType = DropType.LinkUpdate;
 
-            if (!AllowedDropTypes.TextualContent.IsSetIn(allowedDropTypes)) {
+            if (!AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes)) {
                 return null;
             }
 

@@ -20,7 +20,7 @@ namespace ServiceStudio.DragDrop {
             DropResult result = HandleInDifferentTarget(widget.GetParent(), OverDropTargetRelativeLocation.Instance, dropParameters);
 
             //The widget under the mouse can't handle the drag but we allow reordering
-            if (result == null && AllowedDropTypes.Reorder.IsSetIn(dropParameters.AllowedDropTypes)) {
+            if (result == null && AllowedDropTypes.MoveOrOpen.IsSetIn(dropParameters.AllowedDropTypes)) {
 
                 //Implementing reorder
                 AbstractWidget draggedWidget = dropParameters.ObjectBeingDragged as AbstractWidget;
@@ -28,7 +28,7 @@ namespace ServiceStudio.DragDrop {
                 if (draggedWidget != null && draggedWidget.GetParent() == widget.GetParent()) {
                     result = new DropResult(
                         new DropFeedback(
-                            DropType.Reorder,
+                            DropType.Move,
                             draggedWidget.Icon,
                             draggedWidget.DisplayName
                         ),

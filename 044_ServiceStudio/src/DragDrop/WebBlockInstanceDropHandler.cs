@@ -18,8 +18,8 @@ namespace ServiceStudio.DragDrop {
             ServiceStudio.Model.AbstractEntity entity = dropParameters.ObjectBeingDragged as ServiceStudio.Model.AbstractEntity;
             if (entity != null) {
                 if (block.AsAbstractWidget() is IWidgetWithReplaceableDataDescriptor dataWidget
-                    && UIProviders.DataSourceOperations.TryReplaceOnDataSource(dataWidget, block.AsAbstractObject().FindParent<ServiceStudio.Model.Interfaces.IContentNode>() as IContentNode, dataWidget.DataSource, entity, dropParameters.TestOnly, true)) {
-                    return new DropResult(new DropFeedback(DropType.ReplaceData, entity.DefaultIcon.WithOverlay("ServiceStudio.BuiltInBehaviors/Images/StarsOverlay.ico"), $"Replace data with {entity.Name}", block.AsAbstractWidget(), null), block.AsAbstractWidget().AbstractWidgetKind, block.AsAbstractWidget(), false, null, null);
+                    && PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryReplaceOnDataSource(dataWidget, block.AsAbstractObject().FindParent<ServiceStudio.Model.Interfaces.IContentNode>() as IContentNode, dataWidget.DataSource, entity, dropParameters.TestOnly, true)) {
+                    return new DropResult(new DropFeedback(DropType.Replace, entity.DefaultIcon.WithOverlay("ServiceStudio.BuiltInBehaviors/Images/StarsOverlay.ico"), $"Replace data with {entity.Name}", block.AsAbstractWidget(), null), block.AsAbstractWidget().AbstractWidgetKind, block.AsAbstractWidget(), false, null, null);
                 }
             }
 

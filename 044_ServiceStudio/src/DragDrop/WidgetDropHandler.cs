@@ -5,13 +5,13 @@ using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.NRNodes;
 using BridaNia.RuntimeCommon;
-using ServiceStudio.Resources;
 using ServiceStudio.Presenter;
 using ServiceStudio.Model.NewRuntime;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using AbstractWebContentNode = ServiceStudio.Model.NRNodes.AbstractWebContentNode;
 using IPlaceholderWidget = ServiceStudio.Model.Interfaces.IPlaceholderWidget;
+using ServiceStudio.DragDrop.NewRuntime;
 
 namespace ServiceStudio.DragDrop
 {
@@ -44,7 +44,7 @@ namespace ServiceStudio.DragDrop
                 return customResult;
             }
 
-            DropHandleType dropHandleType = DropHandleType.Attempted;
+            DropHandleType dropHandleType = DropHandleType.Continue;
 
             if (dropParameters.ObjectBeingDragged.IsBeingDraggedForProperScreen(dropTarget))
             {
@@ -54,7 +54,7 @@ namespace ServiceStudio.DragDrop
 
             // A successful mosaic drop returns a null result on purpose, so the fallbacks must not
             // run.
-            if (customResult == null && dropHandleType != DropHandleType.SucceededMosaicDrop)
+            if (customResult == null && dropHandleType != DropHandleType.StopHandled)
             {
                 customResult = base.BaseHandle(dropTarget, dropParameters);
 
@@ -78,13 +78,13 @@ namespace ServiceStudio.DragDrop
         private static DropResult TryDropOnWidgetThatCanHandleDrop(AbstractWidget dropTarget, DropParameters dropParameters, out DropHandleType handleType)
         {
             DropResult result = null;
-            handleType = DropHandleType.Attempted;
+            handleType = DropHandleType.Continue;
             // Walks from the target up through its ancestors until one reports a state other than
             // Attempted.
-            for (IWidgetThatCanHandleDrop currentWidget = dropTarget; currentWidget != null; currentWidget = currentWidget.FindParent<IWidgetThatCanHandleDrop>())
+            for (IWidgetThatCanHandleDrop currentWidget = dropTarget; currentWidget != null; currentWidget = currentWidget.AsAbstractWidget.FindParent<IWidgetThatCanHandleDrop>())
             {
-                result = currentWidget.TryHandleDrop(dropParameters, dropTarget, ref handleType);
-                if (handleType != DropHandleType.Attempted)
+                result = currentWidget.TryHandleDrop(dropParameters, dropTarget, out handleType);
+                if (handleType != DropHandleType.Continue)
                     break;
             }
             return result;

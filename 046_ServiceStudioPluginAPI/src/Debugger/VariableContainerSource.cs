@@ -13,6 +13,8 @@ namespace ServiceStudio.PluginAPI.Debugger
         SessionVariable,
         SiteProperty,
         Timer,
-        ClientVariable
+        ClientVariable,
+        // Used by ServiceStudio.View (034: input arguments, shown as locals) and missing here; appended.
+        Argument
     }
 }

@@ -15,6 +15,10 @@ namespace ServiceStudio.PluginAPI.Debugger
         Widget,
         AdvancedTypes,
         Action,
-        Other
+        Other,
+        // Used by ServiceStudio.View (034: text values, shown in an external editor when multi-line, and binary values)
+        // and missing here; appended.
+        Text,
+        Blob
     }
 }

@@ -84,7 +84,7 @@ internal partial class RulesEngine(ServiceStudio.PluginAPI.Telemetry.Telemetry t
 
     // ---- Assign.Variable ----------------------------------------------------------
 
-    private static readonly IEnumerable<string> ScopeTreeFoldersOfInterest = new HashSet<string> { "Preparation", "Locals", "Screen Data" };
+    private static readonly IEnumerable<string> ScopeTreeFoldersOfInterest = new System.Collections.Generic.HashSet<string> { "Preparation", "Locals", "Screen Data" };
     private readonly ITypeCompatibilityValidator typeValidator = typeValidator;
 
     private IEnumerable<IValueSuggestion<ScopeEntry>> GetSuggestionsForAssignVariable(AbstractObject objInEdition, PropertyDescriptor propInEdition, IEnumerable<Prediction> predictions)
@@ -480,7 +480,7 @@ internal partial class RulesEngine(ServiceStudio.PluginAPI.Telemetry.Telemetry t
         // owner key matches wins, so when a key could match more than once the result depends on
         // push order. The visited set stops cycles in the entry tree from looping forever.
         Stack<ScopeEntry> stack = [];
-        HashSet<ScopeEntry> visited = [];
+        System.Collections.Generic.HashSet<ScopeEntry> visited = [];
         foreach (ScopeEntry track in rootTracks)
         {
             stack.Push(track);

@@ -578,4 +578,627 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter.Debugger {
             this.EvaluateResult = EvaluateResult;
         }
     }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(IsWrapped=false)]
+    public partial class StartDebugSessionRequest
+    {
+        
+        [MessageBodyMember(Name="StartDebugSession", Namespace="http://tempuri.org/", Order=0)]
+        public ServiceStudio.ServerCommunications.ServiceCenter.Debugger.StartDebugSessionRequestBody Body;
+        
+        public StartDebugSessionRequest() {
+        }
+        
+        public StartDebugSessionRequest(ServiceStudio.ServerCommunications.ServiceCenter.Debugger.StartDebugSessionRequestBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class StartDebugSessionRequestBody
+    {
+        
+        [DataMember(EmitDefaultValue=false, Order=0)]
+        public string eSpaceUID;
+        
+        [DataMember(EmitDefaultValue=false, Order=1)]
+        public string userName;
+        
+        [DataMember(EmitDefaultValue=false, Order=2)]
+        public string password;
+        
+        [DataMember(Order=3)]
+        public bool breakOnAllErrors;
+        
+        [DataMember(EmitDefaultValue=false, Order=4)]
+        public string breakpointsIds;
+        
+        public StartDebugSessionRequestBody() {
+        }
+        
+        public StartDebugSessionRequestBody(string eSpaceUID, string userName, string password, bool breakOnAllErrors, string breakpointsIds) {
+            this.eSpaceUID = eSpaceUID;
+            this.userName = userName;
+            this.password = password;
+            this.breakOnAllErrors = breakOnAllErrors;
+            this.breakpointsIds = breakpointsIds;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(IsWrapped=false)]
+    public partial class StartDebugSessionResponse
+    {
+        
+        [MessageBodyMember(Name="StartDebugSessionResponse", Namespace="http://tempuri.org/", Order=0)]
+        public ServiceStudio.ServerCommunications.ServiceCenter.Debugger.StartDebugSessionResponseBody Body;
+        
+        public StartDebugSessionResponse() {
+        }
+        
+        public StartDebugSessionResponse(ServiceStudio.ServerCommunications.ServiceCenter.Debugger.StartDebugSessionResponseBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class StartDebugSessionResponseBody
+    {
+        
+        [DataMember(EmitDefaultValue=false, Order=0)]
+        public string StartDebugSessionResult;
+        
+        public StartDebugSessionResponseBody() {
+        }
+        
+        public StartDebugSessionResponseBody(string StartDebugSessionResult) {
+            this.StartDebugSessionResult = StartDebugSessionResult;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(IsWrapped=false)]
+    public partial class KillDebugSessionRequest
+    {
+        
+        [MessageBodyMember(Name="KillDebugSession", Namespace="http://tempuri.org/", Order=0)]
+        public ServiceStudio.ServerCommunications.ServiceCenter.Debugger.KillDebugSessionRequestBody Body;
+        
+        public KillDebugSessionRequest() {
+        }
+        
+        public KillDebugSessionRequest(ServiceStudio.ServerCommunications.ServiceCenter.Debugger.KillDebugSessionRequestBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class KillDebugSessionRequestBody
+    {
+        
+        [DataMember(EmitDefaultValue=false, Order=0)]
+        public string debugSessionToken;
+        
+        public KillDebugSessionRequestBody() {
+        }
+        
+        public KillDebugSessionRequestBody(string debugSessionToken) {
+            this.debugSessionToken = debugSessionToken;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(IsWrapped=false)]
+    public partial class KillDebugSessionResponse
+    {
+        
+        [MessageBodyMember(Name="KillDebugSessionResponse", Namespace="http://tempuri.org/", Order=0)]
+        public ServiceStudio.ServerCommunications.ServiceCenter.Debugger.KillDebugSessionResponseBody Body;
+        
+        public KillDebugSessionResponse() {
+        }
+        
+        public KillDebugSessionResponse(ServiceStudio.ServerCommunications.ServiceCenter.Debugger.KillDebugSessionResponseBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class KillDebugSessionResponseBody
+    {
+        
+        public KillDebugSessionResponseBody() {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(IsWrapped=false)]
+    public partial class StopDebugSessionRequest
+    {
+        
+        [MessageBodyMember(Name="StopDebugSession", Namespace="http://tempuri.org/", Order=0)]
+        public ServiceStudio.ServerCommunications.ServiceCenter.Debugger.StopDebugSessionRequestBody Body;
+        
+        public StopDebugSessionRequest() {
+        }
+        
+        public StopDebugSessionRequest(ServiceStudio.ServerCommunications.ServiceCenter.Debugger.StopDebugSessionRequestBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class StopDebugSessionRequestBody
+    {
+        
+        [DataMember(EmitDefaultValue=false, Order=0)]
+        public string debugSessionToken;
+        
+        [DataMember(Order=1)]
+        public bool willReconnect;
+        
+        public StopDebugSessionRequestBody() {
+        }
+        
+        public StopDebugSessionRequestBody(string debugSessionToken, bool willReconnect) {
+            this.debugSessionToken = debugSessionToken;
+            this.willReconnect = willReconnect;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(IsWrapped=false)]
+    public partial class StopDebugSessionResponse
+    {
+        
+        [MessageBodyMember(Name="StopDebugSessionResponse", Namespace="http://tempuri.org/", Order=0)]
+        public ServiceStudio.ServerCommunications.ServiceCenter.Debugger.StopDebugSessionResponseBody Body;
+        
+        public StopDebugSessionResponse() {
+        }
+        
+        public StopDebugSessionResponse(ServiceStudio.ServerCommunications.ServiceCenter.Debugger.StopDebugSessionResponseBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class StopDebugSessionResponseBody
+    {
+        
+        public StopDebugSessionResponseBody() {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(IsWrapped=false)]
+    public partial class OnBeforeDeployRequest
+    {
+        
+        [MessageBodyMember(Name="OnBeforeDeploy", Namespace="http://tempuri.org/", Order=0)]
+        public ServiceStudio.ServerCommunications.ServiceCenter.Debugger.OnBeforeDeployRequestBody Body;
+        
+        public OnBeforeDeployRequest() {
+        }
+        
+        public OnBeforeDeployRequest(ServiceStudio.ServerCommunications.ServiceCenter.Debugger.OnBeforeDeployRequestBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class OnBeforeDeployRequestBody
+    {
+        
+        [DataMember(EmitDefaultValue=false, Order=0)]
+        public string debugSessionToken;
+        
+        public OnBeforeDeployRequestBody() {
+        }
+        
+        public OnBeforeDeployRequestBody(string debugSessionToken) {
+            this.debugSessionToken = debugSessionToken;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(IsWrapped=false)]
+    public partial class OnBeforeDeployResponse
+    {
+        
+        [MessageBodyMember(Name="OnBeforeDeployResponse", Namespace="http://tempuri.org/", Order=0)]
+        public ServiceStudio.ServerCommunications.ServiceCenter.Debugger.OnBeforeDeployResponseBody Body;
+        
+        public OnBeforeDeployResponse() {
+        }
+        
+        public OnBeforeDeployResponse(ServiceStudio.ServerCommunications.ServiceCenter.Debugger.OnBeforeDeployResponseBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class OnBeforeDeployResponseBody
+    {
+        
+        public OnBeforeDeployResponseBody() {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(IsWrapped=false)]
+    public partial class SetHandleExceptionModeRequest
+    {
+        
+        [MessageBodyMember(Name="SetHandleExceptionMode", Namespace="http://tempuri.org/", Order=0)]
+        public ServiceStudio.ServerCommunications.ServiceCenter.Debugger.SetHandleExceptionModeRequestBody Body;
+        
+        public SetHandleExceptionModeRequest() {
+        }
+        
+        public SetHandleExceptionModeRequest(ServiceStudio.ServerCommunications.ServiceCenter.Debugger.SetHandleExceptionModeRequestBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class SetHandleExceptionModeRequestBody
+    {
+        
+        [DataMember(EmitDefaultValue=false, Order=0)]
+        public string debugSessionToken;
+        
+        [DataMember(Order=1)]
+        public bool breakOnAllErrors;
+        
+        public SetHandleExceptionModeRequestBody() {
+        }
+        
+        public SetHandleExceptionModeRequestBody(string debugSessionToken, bool breakOnAllErrors) {
+            this.debugSessionToken = debugSessionToken;
+            this.breakOnAllErrors = breakOnAllErrors;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(IsWrapped=false)]
+    public partial class SetHandleExceptionModeResponse
+    {
+        
+        [MessageBodyMember(Name="SetHandleExceptionModeResponse", Namespace="http://tempuri.org/", Order=0)]
+        public ServiceStudio.ServerCommunications.ServiceCenter.Debugger.SetHandleExceptionModeResponseBody Body;
+        
+        public SetHandleExceptionModeResponse() {
+        }
+        
+        public SetHandleExceptionModeResponse(ServiceStudio.ServerCommunications.ServiceCenter.Debugger.SetHandleExceptionModeResponseBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class SetHandleExceptionModeResponseBody
+    {
+        
+        [DataMember(EmitDefaultValue=false, Order=0)]
+        public string SetHandleExceptionModeResult;
+        
+        public SetHandleExceptionModeResponseBody() {
+        }
+        
+        public SetHandleExceptionModeResponseBody(string SetHandleExceptionModeResult) {
+            this.SetHandleExceptionModeResult = SetHandleExceptionModeResult;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(IsWrapped=false)]
+    public partial class AddBreakpointsRequest
+    {
+        
+        [MessageBodyMember(Name="AddBreakpoints", Namespace="http://tempuri.org/", Order=0)]
+        public ServiceStudio.ServerCommunications.ServiceCenter.Debugger.AddBreakpointsRequestBody Body;
+        
+        public AddBreakpointsRequest() {
+        }
+        
+        public AddBreakpointsRequest(ServiceStudio.ServerCommunications.ServiceCenter.Debugger.AddBreakpointsRequestBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class AddBreakpointsRequestBody
+    {
+        
+        [DataMember(EmitDefaultValue=false, Order=0)]
+        public string debugSessionToken;
+        
+        [DataMember(EmitDefaultValue=false, Order=1)]
+        public string breakpointsIds;
+        
+        public AddBreakpointsRequestBody() {
+        }
+        
+        public AddBreakpointsRequestBody(string debugSessionToken, string breakpointsIds) {
+            this.debugSessionToken = debugSessionToken;
+            this.breakpointsIds = breakpointsIds;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(IsWrapped=false)]
+    public partial class AddBreakpointsResponse
+    {
+        
+        [MessageBodyMember(Name="AddBreakpointsResponse", Namespace="http://tempuri.org/", Order=0)]
+        public ServiceStudio.ServerCommunications.ServiceCenter.Debugger.AddBreakpointsResponseBody Body;
+        
+        public AddBreakpointsResponse() {
+        }
+        
+        public AddBreakpointsResponse(ServiceStudio.ServerCommunications.ServiceCenter.Debugger.AddBreakpointsResponseBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class AddBreakpointsResponseBody
+    {
+        
+        [DataMember(EmitDefaultValue=false, Order=0)]
+        public string AddBreakpointsResult;
+        
+        public AddBreakpointsResponseBody() {
+        }
+        
+        public AddBreakpointsResponseBody(string AddBreakpointsResult) {
+            this.AddBreakpointsResult = AddBreakpointsResult;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(IsWrapped=false)]
+    public partial class RemoveBreakpointRequest
+    {
+        
+        [MessageBodyMember(Name="RemoveBreakpoint", Namespace="http://tempuri.org/", Order=0)]
+        public ServiceStudio.ServerCommunications.ServiceCenter.Debugger.RemoveBreakpointRequestBody Body;
+        
+        public RemoveBreakpointRequest() {
+        }
+        
+        public RemoveBreakpointRequest(ServiceStudio.ServerCommunications.ServiceCenter.Debugger.RemoveBreakpointRequestBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class RemoveBreakpointRequestBody
+    {
+        
+        [DataMember(EmitDefaultValue=false, Order=0)]
+        public string debugSessionToken;
+        
+        [DataMember(EmitDefaultValue=false, Order=1)]
+        public string breakpointId;
+        
+        public RemoveBreakpointRequestBody() {
+        }
+        
+        public RemoveBreakpointRequestBody(string debugSessionToken, string breakpointId) {
+            this.debugSessionToken = debugSessionToken;
+            this.breakpointId = breakpointId;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(IsWrapped=false)]
+    public partial class RemoveBreakpointResponse
+    {
+        
+        [MessageBodyMember(Name="RemoveBreakpointResponse", Namespace="http://tempuri.org/", Order=0)]
+        public ServiceStudio.ServerCommunications.ServiceCenter.Debugger.RemoveBreakpointResponseBody Body;
+        
+        public RemoveBreakpointResponse() {
+        }
+        
+        public RemoveBreakpointResponse(ServiceStudio.ServerCommunications.ServiceCenter.Debugger.RemoveBreakpointResponseBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class RemoveBreakpointResponseBody
+    {
+        
+        [DataMember(EmitDefaultValue=false, Order=0)]
+        public string RemoveBreakpointResult;
+        
+        public RemoveBreakpointResponseBody() {
+        }
+        
+        public RemoveBreakpointResponseBody(string RemoveBreakpointResult) {
+            this.RemoveBreakpointResult = RemoveBreakpointResult;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(IsWrapped=false)]
+    public partial class ClearBreakpointsRequest
+    {
+        
+        [MessageBodyMember(Name="ClearBreakpoints", Namespace="http://tempuri.org/", Order=0)]
+        public ServiceStudio.ServerCommunications.ServiceCenter.Debugger.ClearBreakpointsRequestBody Body;
+        
+        public ClearBreakpointsRequest() {
+        }
+        
+        public ClearBreakpointsRequest(ServiceStudio.ServerCommunications.ServiceCenter.Debugger.ClearBreakpointsRequestBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class ClearBreakpointsRequestBody
+    {
+        
+        [DataMember(EmitDefaultValue=false, Order=0)]
+        public string debugSessionToken;
+        
+        public ClearBreakpointsRequestBody() {
+        }
+        
+        public ClearBreakpointsRequestBody(string debugSessionToken) {
+            this.debugSessionToken = debugSessionToken;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(IsWrapped=false)]
+    public partial class ClearBreakpointsResponse
+    {
+        
+        [MessageBodyMember(Name="ClearBreakpointsResponse", Namespace="http://tempuri.org/", Order=0)]
+        public ServiceStudio.ServerCommunications.ServiceCenter.Debugger.ClearBreakpointsResponseBody Body;
+        
+        public ClearBreakpointsResponse() {
+        }
+        
+        public ClearBreakpointsResponse(ServiceStudio.ServerCommunications.ServiceCenter.Debugger.ClearBreakpointsResponseBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class ClearBreakpointsResponseBody
+    {
+        
+        [DataMember(EmitDefaultValue=false, Order=0)]
+        public string ClearBreakpointsResult;
+        
+        public ClearBreakpointsResponseBody() {
+        }
+        
+        public ClearBreakpointsResponseBody(string ClearBreakpointsResult) {
+            this.ClearBreakpointsResult = ClearBreakpointsResult;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(IsWrapped=false)]
+    public partial class SuspendAllThreadsRequest
+    {
+        
+        [MessageBodyMember(Name="SuspendAllThreads", Namespace="http://tempuri.org/", Order=0)]
+        public ServiceStudio.ServerCommunications.ServiceCenter.Debugger.SuspendAllThreadsRequestBody Body;
+        
+        public SuspendAllThreadsRequest() {
+        }
+        
+        public SuspendAllThreadsRequest(ServiceStudio.ServerCommunications.ServiceCenter.Debugger.SuspendAllThreadsRequestBody Body) {
+            this.Body = Body;
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.1-preview-30514-0828"), 
+    DebuggerStepThroughAttribute()]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [DataContractAttribute(Namespace="http://tempuri.org/")]
+    public partial class SuspendAllThreadsRequestBody
+    {
+        
+        [DataMember(EmitDefaultValue=false, Order=0)]
+        public string debugSessionToken;
+        
+        public SuspendAllThreadsRequestBody() {
+        }
+        
+        public SuspendAllThreadsRequestBody(string debugSessionToken) {
+            this.debugSessionToken = debugSessionToken;
+        }
+    }
 }

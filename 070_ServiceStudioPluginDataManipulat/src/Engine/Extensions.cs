@@ -37,9 +37,9 @@ namespace ServiceStudio.Plugin.DataManipulationSmartAssistant.Engine
             switch (direction)
             {
                 case RemoteEngine.Reply.OrderByDirection.Asc:
-                    return Sort.Asc;
+                    return Sort.Ascending;
                 case RemoteEngine.Reply.OrderByDirection.Desc:
-                    return Sort.Desc;
+                    return Sort.Descending;
                 default:
                     throw new System.InvalidOperationException("Missing case in switch: " + direction);
             }

@@ -36,6 +36,74 @@ namespace BridaNia.RuntimeCommon {
             "yyyy-MM-dd HH:mm:ss", "yyyy/MM/dd HH:mm:ss", "yyyy.MM.dd HH:mm:ss", "yyyy-MM-dd", "yyyy/MM/dd", "yyyy.MM.dd"
         };
 
+        private static readonly string[] DateTextFormats = { "yyyy-MM-dd", "yyyy/MM/dd", "yyyy.MM.dd" };
+
+        private static readonly string[] TimeTextFormats = { "HH:mm:ss", "H:mm:ss", "HH:mm", "H:mm" };
+
+        /// <summary>
+        /// The date written in the text as yyyy-MM-dd ('-', '/' or '.' between the parts), at
+        /// midnight; any other text gives the null date.
+        /// </summary>
+        public static DateTime TextToDate(string text) {
+            return DateTime.TryParseExact(text == null ? null : text.Trim(), DateTextFormats, CultureInfo.InvariantCulture,
+                DateTimeStyles.None, out DateTime value) ? value.Date : NullDate();
+        }
+
+        /// <summary>
+        /// The time written in the text as HH:mm:ss (or HH:mm), on the null date; any other text
+        /// gives the null date.
+        /// </summary>
+        public static DateTime TextToTime(string text) {
+            return DateTime.TryParseExact(text == null ? null : text.Trim(), TimeTextFormats, CultureInfo.InvariantCulture,
+                DateTimeStyles.None, out DateTime value) ? NullDate().Add(value.TimeOfDay) : NullDate();
+        }
+
+        /// <summary>True when the text is a whole number that fits in 32 bits, e.g. "42" or "-7".</summary>
+        public static bool TextToIntegerValidate(string text) {
+            return int.TryParse(text == null ? null : text.Trim(), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out _);
+        }
+
+        /// <summary>True when the text is a whole number that fits in 64 bits, e.g. "5000000000".</summary>
+        public static bool TextToLongIntegerValidate(string text) {
+            return long.TryParse(text == null ? null : text.Trim(), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out _);
+        }
+
+        /// <summary>True when the text is a number with an optional '.' decimal part, e.g. "4.2".</summary>
+        public static bool TextToDecimalValidate(string text) {
+            return decimal.TryParse(text == null ? null : text.Trim(), NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint,
+                CultureInfo.InvariantCulture, out _);
+        }
+
+        /// <summary>True when TextToDateTime reads the text as a date time (or a date).</summary>
+        public static bool TextToDateTimeValidate(string text) {
+            return DateTime.TryParseExact(text == null ? null : text.Trim(), DateTimeTextFormats, CultureInfo.InvariantCulture, DateTimeStyles.None, out _);
+        }
+
+        /// <summary>True when TextToDate reads the text as a date.</summary>
+        public static bool TextToDateValidate(string text) {
+            return DateTime.TryParseExact(text == null ? null : text.Trim(), DateTextFormats, CultureInfo.InvariantCulture, DateTimeStyles.None, out _);
+        }
+
+        /// <summary>True when TextToTime reads the text as a time.</summary>
+        public static bool TextToTimeValidate(string text) {
+            return DateTime.TryParseExact(text == null ? null : text.Trim(), TimeTextFormats, CultureInfo.InvariantCulture, DateTimeStyles.None, out _);
+        }
+
+        /// <summary>The value as yyyy-MM-dd HH:mm:ss, the form TextToDateTime reads.</summary>
+        public static string DateTimeToText(DateTime value) {
+            return value.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The date part as yyyy-MM-dd, the form TextToDate reads.</summary>
+        public static string DateToText(DateTime value) {
+            return value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The time part as HH:mm:ss, the form TextToTime reads.</summary>
+        public static string TimeToText(DateTime value) {
+            return value.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
+        }
+
         /// <summary>
         /// The value as text after the currency symbol, with decimalDigits after the decimal
         /// separator and groupSeparator between the thousands; halves round up, e.g.

@@ -10,6 +10,14 @@ namespace ServiceStudio.Commands.LegacyIntelliWarp
     public interface ILegacyIntelliWarp
     {
         string GetTemplateString(string name, ITheme theme);
+        global::ServiceStudio.Model.Flows.AbstractUserAction GetTemplateAction(string name);
+        global::ServiceStudio.Model.Nodes.WebScreen GetTemplateScreen(string name, ITheme theme);
+        ReferenceWebBlock GetAutoComplete(out IInputParameter inputWidgetId);
+        ReferenceWebBlock GetAutoComplete(out IInputParameter inputWidgetId, out AbstractReferenceAction getIdentifier);
+        ReferenceWebBlock TryGetAutoComplete(out IInputParameter inputWidgetId, out AbstractReferenceAction getIdentifier);
+        ReferenceWebBlock TryGetPopupInfoBalloon(out IInputParameter linkId);
+        ReferenceWebBlock TryGetPopupEditor(out IInputParameter linkId);
+        void AddExportToExcel(global::ServiceStudio.Model.Nodes.AbstractWebInteractiveContentNode screen, AbstractObject root, string entityPrettyNamePlural, string entityPrettyNamePluralAllowingInvalidChars);
         /// <summary>Without a theme (null) the block is looked up by its plain name.</summary>
         ServiceStudio.Model.Nodes.WebBlock GetTemplateBlock(LegacyIntelliWarpContentSnippets block, ITheme theme = null);
 
@@ -18,6 +26,9 @@ namespace ServiceStudio.Commands.LegacyIntelliWarp
         global::ServiceStudio.Model.Flows.WebScreenAction GetTemplateScreenAction(string name);
         ReferenceWebBlock GetDropDownMenu(out IInputParameter param);
         ReferenceWebBlock TryGetDropDownMenu(out IInputParameter param);
+        ReferenceWebBlock GetPopupEditor(out IInputParameter linkId);
+        ReferenceWebScreen GetPopupUpload();
+        AbstractReferenceAction GetPopupUploadGetFile();
         ReferenceAction GetListSortColumnGetOrderBy(out IInputParameter defaultOrder);
         System.Collections.Generic.IEnumerable<AbstractObject> FixListSortColumn(AbstractObject parent, System.Func<global::ServiceStudio.Expressions.AbstractExpression, string> tryGetReplacement, out System.Collections.Generic.IEnumerable<AbstractObject> unmodifiedObjects);
         AbstractReferenceAction TryGetDateTimePrettyFormat();

@@ -58,14 +58,14 @@ namespace ServiceStudio.Merge.LCS {
         }
 
         /// <summary>
-        /// Throws when the left operand is null, because Equals is called on it directly.
+        /// A null operand equals only null (the line readers compare atoms with null).
         /// </summary>
         public static bool operator ==(LCSAtom obj1, LCSAtom obj2) {
-            return obj1.Equals(obj2);
+            return Equals(obj1, obj2);
         }
 
         public static bool operator !=(LCSAtom obj1, LCSAtom obj2) {
-            return ! obj1.Equals(obj2);
+            return ! Equals(obj1, obj2);
         }
 
         /// <summary>

@@ -11,6 +11,15 @@ namespace ServiceStudio.Model.HtmlModel {
     /// pixels.
     /// </summary>
     public static class CssParser {
+        /// <summary>
+        /// The CSS color keywords ("aliceblue", "red", ...): the Color* constants of CssPropertyValues.
+        /// </summary>
+        public static readonly IReadOnlyList<string> Colors = typeof(CssPropertyValues)
+            .GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)
+            .Where(f => f.IsLiteral && f.Name.StartsWith("Color", StringComparison.Ordinal))
+            .Select(f => (string)f.GetRawConstantValue())
+            .ToArray();
+
         private static readonly Regex Comments = new Regex(@"/\*.*?\*/", RegexOptions.Singleline);
         private static readonly Regex SimpleSelector = new Regex(
             @"^(?<tag>[A-Za-z][\w-]*|\*)?(?<parts>(?:#[\w-]+|\.[\w-]+|\[[^\]]+\]|::?[\w-]+)*)$");

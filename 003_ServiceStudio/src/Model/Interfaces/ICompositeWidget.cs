@@ -3,6 +3,6 @@ namespace ServiceStudio.Model.Interfaces
     public interface ICompositeWidget : IWidget
     {
         AbstractEntity MasterEntity { get; set; }
-        AbstractType ElementType { get; }
+        AbstractType ElementType { get; set; }
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IContainerWidget
+    public interface IContainerWidget : IWidget
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface ILinkWidget
+    public interface ILinkWidget : IWidget
     {
     }
 }

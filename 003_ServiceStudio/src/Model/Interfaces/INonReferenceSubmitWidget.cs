@@ -6,5 +6,6 @@ namespace ServiceStudio.Model.Interfaces
     public interface INonReferenceSubmitWidget : IHtmlElementWidget
     {
         void SetVisible(string value);
+        global::ServiceStudio.Model.WebWidgetEvents.AbstractSubmitWidgetOnClickEvent GetOnClickEvent();
     }
 }

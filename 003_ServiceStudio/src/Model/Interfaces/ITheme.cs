@@ -25,6 +25,13 @@ namespace ServiceStudio.Model.Interfaces
 		/// </summary>
 		ITheme BaseTheme{ get; }
 
+		/// <summary>
+		/// The images that stand for true and false when a Boolean value is shown on a screen; null
+		/// when the theme sets none.
+		/// </summary>
+		AbstractImage TrueImage { get; }
+		AbstractImage FalseImage { get; }
+
 		string Name { get; }
 		/// <summary>
 		/// The theme's style values (its ThemeValues children).

@@ -27,6 +27,68 @@ namespace ServiceStudio.Model.TableOperations
             table.OnTableLayoutChange();
             ((SingleRecordTableOperations)table.TableOperations).NormalizeTable();
         }
+
+        /// <summary>
+        /// An item is a caption/value pair of the record; the rows that hold the selected items' cells are deleted (with
+        /// DualColumn this takes the other pair of such a row too), under the same rules as DeleteRow.
+        /// </summary>
+        public System.Boolean CanDeleteItem(System.Collections.Generic.IEnumerable<WebWidgets.AbstractSingleRecordCell> selection)
+        {
+            return CanDeleteRow(System.Linq.Enumerable.Cast<WebWidgets.AbstractCell>(selection));
+        }
+
+        public System.Collections.Generic.IEnumerable<WebWidgets.AbstractCell> DeleteItem(System.Collections.Generic.IEnumerable<WebWidgets.AbstractSingleRecordCell> selection)
+        {
+            return DeleteRow(System.Linq.Enumerable.Cast<WebWidgets.AbstractCell>(selection));
+        }
+
+        /// <summary>
+        /// A new item is a new row of caption/value cells, inserted before or after the rows that hold the selected
+        /// items' cells, under the same rules as InsertRowBefore and InsertRowAfter; the new row's cells are returned.
+        /// </summary>
+        public System.Boolean CanInsertItemBefore(System.Collections.Generic.IEnumerable<WebWidgets.AbstractSingleRecordCell> selection)
+        {
+            return CanInsertRowBefore(System.Linq.Enumerable.Cast<WebWidgets.AbstractCell>(selection));
+        }
+
+        public System.Boolean CanInsertItemAfter(System.Collections.Generic.IEnumerable<WebWidgets.AbstractSingleRecordCell> selection)
+        {
+            return CanInsertRowAfter(System.Linq.Enumerable.Cast<WebWidgets.AbstractCell>(selection));
+        }
+
+        public System.Collections.Generic.IEnumerable<WebWidgets.AbstractSingleRecordCell> InsertItemBefore(System.Collections.Generic.IEnumerable<WebWidgets.AbstractSingleRecordCell> selection)
+        {
+            return System.Linq.Enumerable.Cast<WebWidgets.AbstractSingleRecordCell>(InsertRowBefore(System.Linq.Enumerable.Cast<WebWidgets.AbstractCell>(selection)));
+        }
+
+        public System.Collections.Generic.IEnumerable<WebWidgets.AbstractSingleRecordCell> InsertItemAfter(System.Collections.Generic.IEnumerable<WebWidgets.AbstractSingleRecordCell> selection)
+        {
+            return System.Linq.Enumerable.Cast<WebWidgets.AbstractSingleRecordCell>(InsertRowAfter(System.Linq.Enumerable.Cast<WebWidgets.AbstractCell>(selection)));
+        }
+
+        /// <summary>
+        /// Moving an item up or down moves the rows that hold the selected items' cells, under the same rules as
+        /// MoveRowUp and MoveRowDown; the moved cells are returned.
+        /// </summary>
+        public System.Boolean CanMoveItemUp(System.Collections.Generic.IEnumerable<WebWidgets.AbstractSingleRecordCell> selection)
+        {
+            return CanMoveRowUp(System.Linq.Enumerable.Cast<WebWidgets.AbstractCell>(selection));
+        }
+
+        public System.Boolean CanMoveItemDown(System.Collections.Generic.IEnumerable<WebWidgets.AbstractSingleRecordCell> selection)
+        {
+            return CanMoveRowDown(System.Linq.Enumerable.Cast<WebWidgets.AbstractCell>(selection));
+        }
+
+        public System.Collections.Generic.IEnumerable<WebWidgets.AbstractCell> MoveItemUp(System.Collections.Generic.IEnumerable<WebWidgets.AbstractSingleRecordCell> selection)
+        {
+            return MoveRowUp(System.Linq.Enumerable.Cast<WebWidgets.AbstractCell>(selection));
+        }
+
+        public System.Collections.Generic.IEnumerable<WebWidgets.AbstractCell> MoveItemDown(System.Collections.Generic.IEnumerable<WebWidgets.AbstractSingleRecordCell> selection)
+        {
+            return MoveRowDown(System.Linq.Enumerable.Cast<WebWidgets.AbstractCell>(selection));
+        }
     }
 
     public sealed class SingleColumn : SingleRecordTableOperations

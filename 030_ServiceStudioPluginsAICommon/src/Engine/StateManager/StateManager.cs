@@ -106,7 +106,7 @@ public class StateManager : IStateManager
         }
     }
 
-    internal StateManager(HttpClient httpClient, Telemetry telemetry, StateManagerConfig config, string serviceStateEndpoint, string settingsBagGuidString, string engineEventEmitterNameForTelemetry)
+    internal StateManager(HttpClient httpClient, ServiceStudio.PluginAPI.Telemetry.Telemetry telemetry, StateManagerConfig config, string serviceStateEndpoint, string settingsBagGuidString, string engineEventEmitterNameForTelemetry)
     {
         this.httpClient = httpClient;
         this.telemetry = telemetry;
@@ -318,5 +318,5 @@ public class StateManager : IStateManager
 
     private const string StateChangeEventName = "RemoteEngineStateChange";
 
-    private readonly Telemetry telemetry;
+    private readonly ServiceStudio.PluginAPI.Telemetry.Telemetry telemetry;
 }

@@ -15,12 +15,12 @@ public sealed class StateManagerConfig
 
     internal ResilienceConfig EngineResilienceConfig { get; }
 
-    public StateManagerConfig(bool debugNeverDisable = false,
-        TelemetryParameters engineSpecificTelemetryParameters = null,
+    public StateManagerConfig(bool neverDisable = false,
+        TelemetryParameters telemetryParameters = null,
         ResilienceConfig resilienceConfig = null)
     {
-        this.DebugNeverDisable = debugNeverDisable;
-        this.EngineSpecificTelemetryParameters = engineSpecificTelemetryParameters;
+        this.DebugNeverDisable = neverDisable;
+        this.EngineSpecificTelemetryParameters = telemetryParameters;
         this.EngineResilienceConfig = resilienceConfig ?? new();
     }
 

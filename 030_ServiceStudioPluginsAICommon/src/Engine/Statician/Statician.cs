@@ -17,7 +17,7 @@ public class Statician : IStatician
 
     private const string StatsEventName = "RemoteModelStats";
 
-    private readonly Telemetry telemetry;
+    private readonly ServiceStudio.PluginAPI.Telemetry.Telemetry telemetry;
     private readonly string eventEmitterNameForTelemetry;
     private readonly TelemetryParameters engineSpecificTelemetryParameters;
 
@@ -38,7 +38,7 @@ public class Statician : IStatician
         }
     }
 
-    public Statician(Telemetry telemetry, string eventEmitterNameForTelemetry, TelemetryParameters engineSpecificTelemetryParameters = null)
+    public Statician(ServiceStudio.PluginAPI.Telemetry.Telemetry telemetry, string eventEmitterNameForTelemetry, TelemetryParameters engineSpecificTelemetryParameters = null)
     {
         this.telemetry = telemetry;
         this.eventEmitterNameForTelemetry = eventEmitterNameForTelemetry;

@@ -18,7 +18,7 @@ namespace ServiceStudio.BuiltInBehaviors.Commands
         /// </summary>
         public static IEnumerable<IKindConversion> GetAvailableConversions(AbstractScopedVariable target, IPresenter targetPresenter)
         {
-            Func<string, IImportAdditionalData> attributeLoader = target.AbstractObjectKind.GetImportAdditionalData(target);
+            Func<string, IImportAdditionalData> attributeLoader = target.AbstractObjectKind.GetImportAdditionalData(target, false);
             return KindConversion.GetAllowedConversions(target.GetParent(), target.AbstractObjectKind, attributeLoader).Where(conversion => targetPresenter.CanDisplayKind(conversion.TargetKind));
         }
         public static IKindConversion GetConversion(AbstractScopedVariable target, IPresenter targetPresenter, AbstractObjectKind perceivedTargetKind)

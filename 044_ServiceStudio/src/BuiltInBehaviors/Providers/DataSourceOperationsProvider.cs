@@ -61,8 +61,8 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
             }
             // Test only: checks whether a query could be built and gets its name without adding
             // anything to the model.
-            var createdQuery = CreateDataSetCommands.TryCreateDataSet(withIdFilter, null, (IWidgetOwner) contentNode, (ServiceStudio.Model.Interfaces.IWidget) widget, null, realData: false, testOnly: true, out AbstractDataSet _, out queryName,
-                masterEntity: masterEntityAbstract, masterType: type.AsAbstractType());
+            var createdQuery = CreateDataSetCommands.TryCreateDataSet(withIdFilter, null, (IWidgetOwner) contentNode, (ServiceStudio.Model.Interfaces.IWidget) widget, null, checkIfDataSetWithSameNameAlreadyExists: false, testOnly: true, out AbstractDataSet _, out queryName,
+                entity: masterEntityAbstract, elementType: type.AsAbstractType(), attributesOverride: null);
 
             operationIcon = "ServiceStudio.Framework/Images/DataSet.ico".ToIcon();
             operationTypeName = AbstractDataSetKind<DataSet.Kind>.Instance.DisplayName;
@@ -88,7 +88,7 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
         private AbstractDataSet InnerTryCreateQuery(IContentNode contentNode, IWidget widget, IType masterEntity, IType type, IContext context, out string queryName, QueryById withIdFilter = QueryById.No)
         {
             _ = CreateDataSetCommands.TryCreateDataSet(withIdFilter, null, (IWidgetOwner) contentNode, (ServiceStudio.Model.Interfaces.IWidget) widget, (IBaseAggregatorPresenter) context, false, false, out var query, out queryName,
-            masterEntity: masterEntity as AbstractEntity, masterType: type.AsAbstractType());
+            entity: masterEntity as AbstractEntity, elementType: type.AsAbstractType(), attributesOverride: null);
 
             return query;
         }
@@ -341,7 +341,7 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
                     }
 
                     var mappingStrategy = ReplaceEntityHelper.DecideMappingStrategy(
-                        contentNode,
+                        (ServiceStudio.Model.Interfaces.IContentNode)contentNode,
                         originalWidgetSource,
                         possibleNewDataSourceName,
                         out Dictionary<string, string> sourceMapping);
@@ -438,7 +438,7 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
             var dataActionSignature = (AbstractObject) action;
             // If the widget's current source already has the output's list type, the given source
             // is reused and no data action is created.
-            if (widget?.DataSource?.AsScreenDataElement?.Type?.Key == ((outputParam.VariableType as AbstractObject).GetAbsoluteKey()).ToString())
+            if (widget?.DataSource?.AsScreenDataElement?.Type?.AsAbstractType()?.GetAbsoluteKey().ToString() == ((outputParam.VariableType as AbstractObject).GetAbsoluteKey()).ToString())
             {
                 return source.AsScreenDataElement;
             }
@@ -587,7 +587,7 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
             foreach (var pagination in paginationBlockInstance)
             {
                 var paginationTotalCountArgument = pagination.InputArguments.FirstOrDefault(x => x.ParameterName.Equals("TotalCount"));
-                var totalCountArgumentValue = paginationTotalCountArgument?.Value?.GetText();
+                var totalCountArgumentValue = (paginationTotalCountArgument as Argument)?.Value?.GetText();
                 if (!totalCountArgumentValue.IsNullOrEmpty() && totalCountArgumentValue.Contains(existingSourceName))
                 {
                     var newTotalCountArgumentValue = ReplaceOccurrences(namesMapping, totalCountArgumentValue);
@@ -817,7 +817,7 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
             if (((ICustomWidgetDescriptor) inputWidgetDescriptor).Properties.OfType<VariableProperty>().First().GetExpression(inputWidget)?.GetAssociatedObject() is ReferenceEntityAttribute refAttribute)
             {
                 inputWidgetDescriptor.SetInputType(inputWidget, refAttribute.Type.UnderlyingType.AsPlugInTypeKind());
-                inputWidgetDescriptor.MaxLengthProperty.SetValue(inputWidget, refAttribute.Length.AsIntegerLiteral());
+                inputWidgetDescriptor.MaxLengthProperty.SetValue(inputWidget, refAttribute.Length.AsIntegerLiteral() ?? 0);
             }
         }
 
@@ -980,12 +980,12 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
 
         private static bool TryCreateInput(IContentNode contentNode, IType masterType, bool testOnly, out string queryName, out IScreenDataElement newInput)
         {
-            var name = masterType.AsAbstractObject().NameForScope.ToPlural();
+            var name = masterType.AsAbstractType().NameForScope.ToPlural();
             queryName = name;
 
             if (!testOnly)
             {
-                IInputParameter input = ((IObjectWithInputParameters) contentNode).CreateInputParameter(name, (IType) ((ESpace) ((BridaNia.Model.IObjectSignature) contentNode).GetESpace()).GetListType(masterType.AsAbstractType()));
+                IInputParameter input = ((IObjectWithInputParameters) contentNode).CreateInputParameter(name, (IType) ((ESpace) ((BridaNia.Model.IObjectSignature) contentNode).GetESpace()).GetListType(masterType.AsAbstractType()), false);
                 newInput = ((ITreeElementWithTypeHierarchyRoot) input).AsDraggableObject();
             }
             else
@@ -1215,7 +1215,7 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
 
             public override IStructureField Add(IType type)
             {
-                AddSource dataSource = dataSet.Table.AddDataSourceAndDependencies((IDataSource) type);
+                AddSource dataSource = dataSet.Table.AddDataSourceAndDependencies((IDataSource) type, false);
                 // The new field is found by the added source's name; Single throws if none or
                 // several attributes have that name.
                 return (IStructureField) dataSet.GetElementAttributes().Single(attr => attr.Name == dataSource.Name);

@@ -46,7 +46,7 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
             {
                 // Looks up the picture attribute for the owner's content node kind, with
                 // fetchRecordOnly off.
-                return PictureEntityCommands.TryGetPictureAttribute(entity, owner.AsContentNode().CommonContentNodeKind, fetchRecordOnly: false);
+                return PictureEntityCommands.TryGetPictureAttribute(entity, owner.AsContentNode().CommonContentNodeKind, forEdit: false);
             }
             
             return null;
@@ -56,7 +56,7 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
         {
             var attr = field as AbstractEntityAttribute;
             // Short-circuits so a field that is not an entity attribute is never dragged.
-            return attr != null && PictureEntityCommands.CanDragPictureAttribute(attr, owner.AsContentNode().CommonContentNodeKind, fetchRecordOnly: false);
+            return attr != null && PictureEntityCommands.CanDragPictureAttribute(attr, owner.AsContentNode().CommonContentNodeKind, forEdit: false);
         }
         
         IImageSignature ServiceStudio.PluginAPI.Model.UI.IPictureCommandsProvider.GetDefaultImageForPictureAttribute(ServiceStudio.PluginAPI.Model.IStructureField pictureField)
@@ -132,7 +132,7 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
             var parentEntity = PictureEntityCommands.GetSourceEntityFromPictureEntity(attr.GetParent());
 
             var presenter = (IBaseAggregatorPresenter)context;
-            var expr = LegacyWidgetDropHandler.GetAttrExpressionAndEnsureDataSourceExists(targetTheme, ownerNode, null, ((AbstractExpression)sourceExpr).TryGetDataSet(), ownerNode.AbstractContentNodeKind, presenter, parentEntity.GetIdentifier(), isEntityIdentifier: true, false, true);
+            var expr = LegacyWidgetDropHandler.GetAttrExpressionAndEnsureDataSourceExists(targetTheme, ownerNode, null, ((AbstractExpression)sourceExpr).TryGetDataSet(), ownerNode.AbstractContentNodeKind, presenter, parentEntity.GetIdentifier(), forEdit: true, false, true);
 
             // The record expression takes the form of widget name, then Record, then the attribute
             // path, for example "List1.Record.Product.Id".

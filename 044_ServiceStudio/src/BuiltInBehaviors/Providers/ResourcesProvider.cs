@@ -14,7 +14,9 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
         string ServiceStudio.PluginAPI.IResourcesProvider.GetResourcesDirectory()
         {
             // Creates the folder if it does not exist, so callers always receive an existing path.
-            return Runtime.Instance.GetResourcesDirectory(createFolderIfMissing: true);
+            string directory = Runtime.Instance.GetResourcesDirectory();
+            System.IO.Directory.CreateDirectory(directory);
+            return directory;
         }
     }
 }

@@ -1,6 +1,7 @@
 namespace ServiceStudio.BuiltInBehaviors.Providers {
     using BridaNia.RuntimeCommon;
     using BridaNia.RuntimeCommon.Cryptography;
+    using BridaNia.RuntimeCommon.Cryptography.Insecure;
     using ServiceStudio.ModelFeatures;
     using ServiceStudio.Model;
     using static ServiceStudio.Model.Flows;
@@ -56,7 +57,7 @@ namespace ServiceStudio.BuiltInBehaviors.Providers {
             if (!customObj.IsShownInTools()) {
                 return false;
             }
-            if (!customObj.IsAllowedIn(target)) {
+            if (!customObj.IsAllowedIn(target, true)) {
                 return false;
             }
             if (target is not null && target.IsOrIsInside<EmailScreen>() &&
@@ -171,13 +172,13 @@ namespace ServiceStudio.BuiltInBehaviors.Providers {
             
             /// <summary>
             /// Accepts either a Guid string or a tag name; anything that does not parse as a Guid
-            /// is turned into one with GuidHelper.ToGuid, matching how GetOrder(kind, …) looks up
+            /// is turned into one with MD5GuidHelper.ToGuidUsingDefaultEncoding, matching how GetOrder(kind, …) looks up
             /// built-in kinds by tag name. NaN as the in-group order means "assign one in the
             /// static constructor".
             /// </summary>
             private static KeyValuePair<Guid, InteractionItemOrder> Entry(string id, float groupOrder, float inGroupOrder = Single.NaN) {
                 if (!Guid.TryParse(id, out var guidId)) {
-                    guidId = GuidHelper.ToGuid(id);
+                    guidId = MD5GuidHelper.ToGuidUsingDefaultEncoding(id);
                 }
                 return new KeyValuePair<Guid, InteractionItemOrder>(guidId, new InteractionItemOrder(groupOrder, inGroupOrder));
             }
@@ -223,11 +224,11 @@ namespace ServiceStudio.BuiltInBehaviors.Providers {
             }
 
             public static InteractionItemOrder GetOrder(AbstractObjectKind kind, InteractionItemOrder defaultOrder) {
-                return GetOrder(GuidHelper.ToGuid(kind.TagName), defaultOrder);
+                return GetOrder(MD5GuidHelper.ToGuidUsingDefaultEncoding(kind.TagName), defaultOrder);
             }
 
             private static InteractionItemOrder GetOrder(Guid guid, InteractionItemOrder defaultOrder) {
-                return ((IDictionary<Guid, InteractionItemOrder>)OrdersMap).GetValueOrDefault(guid, defaultOrder);
+                return ((IReadOnlyDictionary<Guid, InteractionItemOrder>)OrdersMap).GetValueOrDefault(guid, defaultOrder);
             }
         }
     }

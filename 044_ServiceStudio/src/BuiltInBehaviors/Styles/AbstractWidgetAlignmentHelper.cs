@@ -226,7 +226,7 @@ namespace ServiceStudio.BuiltInBehaviors.Styles
 
                             if (selection != null)
                             {
-                                return CommandResult.Select(widget, selection: selection);
+                                return CommandResult.Select(widget, property: null, textSelection: selection);
                             }
                             if (originalTarget is WidgetCaretPosition pos)
                             {

@@ -4,6 +4,7 @@ using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using static ServiceStudio.Model.WebWidgets;
 using System.Collections.Generic;
 using System.Linq;
+using AbstractContentNode = ServiceStudio.Model.Nodes.AbstractContentNode;
 
 namespace ServiceStudio.BuiltInBehaviors.Styles
 {

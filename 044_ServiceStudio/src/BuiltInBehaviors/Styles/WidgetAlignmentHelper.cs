@@ -51,12 +51,12 @@ namespace ServiceStudio.BuiltInBehaviors.Styles
 
         protected override AbstractWidget EncloseInContainer(IEnumerable<AbstractWidget> widgetsToAlign, AbstractWidget targetWidget)
         {
-            return widgetsToAlign.ToArray().EncloseIn<IContainerWidgetDescriptor>().AsAbstractWidget();
+            return widgetsToAlign.ToArray().EncloseIn<IContainerWidgetDescriptor>(false).AsAbstractWidget();
         }
 
         protected override AbstractWidget CreateWidget(AbstractWidget widget)
         {
-            return WidgetFactory.Instance.CreateWidget<IContainerWidgetDescriptor>(widget).AsAbstractWidget();
+            return WidgetFactory.Instance.CreateWidget<IContainerWidgetDescriptor>((IObjectWithWidgets)widget).AsAbstractWidget();
         }
     }
 }

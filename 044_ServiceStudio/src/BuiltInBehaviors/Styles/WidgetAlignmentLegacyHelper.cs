@@ -427,20 +427,20 @@ public override bool IsContainer(AbstractWidget widget)
      
         /// <summary>
         /// Maps CSS text-align keywords to the model, matched case-sensitively; anything else,
-        /// including justify, gives NotSet.
+        /// including justify, gives Null.
         /// </summary>
         public static Align ToModel(string textAlign)
         {
             switch (textAlign)
             {
                 case "left":
-                    return Align.Align_Left;
+                    return Align.Left;
                 case "center":
-                    return Align.Align_Center;
+                    return Align.Center;
                 case "right":
-                    return Align.Align_Right;
+                    return Align.Right;
                 default:
-                    return Align.NotSet;
+                    return Align.Null;
             }
         }
 

@@ -20,8 +20,8 @@ internal static class DataSetTelemetryHelper
             {
                 { "parent", dataset.Parent.KindDisplayName() },
                 { "kind", dataset.IsClientSide ? "Client" : "Server" },
-                { "dataset", dataset.ObjectFullPath() },
-                { "sourceObject", sourceObject != null ? sourceObject.ObjectFullPath() : null },
+                { "dataset", dataset.ObjectFullPath(false, true) },
+                { "sourceObject", sourceObject != null ? sourceObject.ObjectFullPath(false, true) : null },
             }
         });
     }

@@ -238,8 +238,8 @@ namespace ServiceStudio.Commands.Auxiliar {
             }
 
             // handle image attributes
-            foreach (var oattr in tempUnmatchedAttributes.ToList().Where(oa => oa.Type is BinaryData)) {
-                var binaryAttr = targetEntities.AllAttributes().FirstOrDefault(te => te.Name.Equals(oattr.Name) && te.Type is BinaryData);
+            foreach (var oattr in tempUnmatchedAttributes.ToList().Where(oa => oa.Type is ServiceStudio.Model.BasicTypes.BinaryData)) {
+                var binaryAttr = targetEntities.AllAttributes().FirstOrDefault(te => te.Name.Equals(oattr.Name) && te.Type is ServiceStudio.Model.BasicTypes.BinaryData);
                 if (binaryAttr != null) {
                     attrMap[oattr] = binaryAttr;
                     tempUnmatchedAttributes.Remove(oattr);
@@ -661,7 +661,7 @@ namespace ServiceStudio.Commands.Auxiliar {
             return objectsWithChanges;
         }
 
-        internal static Dictionary<string, string> DecideMappingStrategy(IContentNode contentNode, IWidgetDataSource widgetSource, string newDatasetName, out Dictionary<string, string> sourceMapping) {
+        internal static Dictionary<string, string> DecideMappingStrategy(ServiceStudio.Model.Interfaces.IContentNode contentNode, IWidgetDataSource widgetSource, string newDatasetName, out Dictionary<string, string> sourceMapping) {
             sourceMapping = null;
 
             // Without a source or a new name, no suggestion is made and both outputs are null.
@@ -669,7 +669,7 @@ namespace ServiceStudio.Commands.Auxiliar {
                 return null;
             }
 
-            var iwContNode = contentNode as AbstractWebInteractiveContentNode;
+            var iwContNode = contentNode as ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode;
             var widgetSourceAsScreenDataElement = widgetSource.AsScreenDataElement;
             // A source that is a screen dataset gets an entity-to-entity rename. A source inside a
             // data action is renamed from the data action and object names instead.
@@ -677,7 +677,7 @@ namespace ServiceStudio.Commands.Auxiliar {
                 return MappingFromEntityToEntity(widgetSource.Name, newDatasetName, out sourceMapping);
             }
 
-            var myDataActionFlow = iwContNode?.DataActions.FirstOrDefault(item => item.Key.ToString() == widgetSourceAsScreenDataElement?.Root.Parent.ObjectKey.ToString());
+            var myDataActionFlow = iwContNode?.DataActions.FirstOrDefault(item => item.Key.ToString() == widgetSourceAsScreenDataElement?.Root.GetParent().Key);
             if (myDataActionFlow == null) {
                 return null;
             }

@@ -73,7 +73,7 @@ namespace ServiceStudio.Commands.ContentEditor
                     // Widgets with a model alignment are compared on that value, and an
                     // unspecified alignment never counts as a match. Other widgets are compared on
                     // their CSS text-align value.
-                    return value != Align.Unspecified && value == textAlign.ToModel();
+                    return value != Align.Undefined && value == textAlign.ToModel();
                 }
 
                 return target.Provider.GetCssPropertyValue(target, CssProperty.TextAlign) == textAlign;

@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.WebWidgets;

@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter;
 using System.Linq;

@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.WebWidgets;

@@ -35,7 +35,7 @@ namespace ServiceStudio.Commands.ContentEditor
         /// <summary>
         /// Hidden from menus but reachable by shortcut; listed first in the editor shortcut group.
         /// </summary>
-        [Command(DisplayName = "Bold", Icon = "ServiceStudio.BuiltInBehaviors/Images/Bold.png", ShortcutKey = ShortcutKey.FormatBold, IsVisible = false, ShortcutDescription = "Bold", ShortcutGroup = ShortcutGroup.FlowAndScreenEditor, ShortcutPosition = 1)]
+        [Command(DisplayName = "Bold", Icon = "ServiceStudio.BuiltInBehaviors/Images/Bold.png", ShortcutKey = ShortcutKey.FormatBold, IsVisible = false, ShortcutDescription = "Bold", ShortcutGroup = ShortcutGroup.ScreenEditor, ShortcutPosition = 1)]
         public sealed class ToggleBold : ToggleFormatting<ToggleBold>
         {
             protected override CssProperty TargetProperty => CssProperty.FontWeight;
@@ -44,7 +44,7 @@ namespace ServiceStudio.Commands.ContentEditor
         /// <summary>
         /// Hidden command, second in the shortcut list.
         /// </summary>
-        [Command(DisplayName = "Italic", Icon = "ServiceStudio.BuiltInBehaviors/Images/Italic.png", ShortcutKey = ShortcutKey.FormatItalic, IsVisible = false, ShortcutDescription = "Italic", ShortcutGroup = ShortcutGroup.FlowAndScreenEditor, ShortcutPosition = 2)]
+        [Command(DisplayName = "Italic", Icon = "ServiceStudio.BuiltInBehaviors/Images/Italic.png", ShortcutKey = ShortcutKey.FormatItalic, IsVisible = false, ShortcutDescription = "Italic", ShortcutGroup = ShortcutGroup.ScreenEditor, ShortcutPosition = 2)]
         public sealed class ToggleItalic : ToggleFormatting<ToggleItalic>
         {
             protected override CssProperty TargetProperty => CssProperty.FontStyle;
@@ -53,7 +53,7 @@ namespace ServiceStudio.Commands.ContentEditor
         /// <summary>
         /// Hidden command, third in the shortcut list.
         /// </summary>
-        [Command(DisplayName = "Underline", Icon = "ServiceStudio.BuiltInBehaviors/Images/Underline.png", ShortcutKey = ShortcutKey.FormatUnderline, IsVisible = false, ShortcutDescription = "Underline", ShortcutGroup = ShortcutGroup.FlowAndScreenEditor, ShortcutPosition = 3)]
+        [Command(DisplayName = "Underline", Icon = "ServiceStudio.BuiltInBehaviors/Images/Underline.png", ShortcutKey = ShortcutKey.FormatUnderline, IsVisible = false, ShortcutDescription = "Underline", ShortcutGroup = ShortcutGroup.ScreenEditor, ShortcutPosition = 3)]
         public sealed class ToggleUnderline : ToggleFormatting<ToggleUnderline>
         {
             protected override CssProperty TargetProperty => CssProperty.TextDecoration;

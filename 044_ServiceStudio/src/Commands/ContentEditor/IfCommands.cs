@@ -31,12 +31,12 @@ namespace ServiceStudio.Commands.ContentEditor {
 
 			protected override CommandResult InnerExecute(IIfWidget target) {
 				// Moving the false branch in front of the true branch exchanges the displayed
-				// content; both branches then get a render-only preview bump and a view refresh,
+				// content; both branches then get a preview bump of their own and a view refresh,
 				// since only their positions changed.
 				target.FalseBranch.MoveBefore();
-				target.TrueBranch.IncreasePreviewGeneration(ContentObjectChangeType.RenderOnly);
+				target.TrueBranch.IncreasePreviewGeneration(ContentObjectChangeType.Self);
 				target.TrueBranch.AsAbstractObject.ForceViewRefresh();
-				target.FalseBranch.IncreasePreviewGeneration(ContentObjectChangeType.RenderOnly);
+				target.FalseBranch.IncreasePreviewGeneration(ContentObjectChangeType.Self);
 				target.FalseBranch.AsAbstractObject.ForceViewRefresh();
 				return null;
 			}

@@ -41,11 +41,11 @@ namespace ServiceStudio.Commands.ContentEditor {
 			InteractionType interactionType)
 		
 		{
-			// The shared customisation is called with insertRow false so the menu item is set up
-			// for a column rather than a row.
+			// A column belongs to a multi-record table, so the shared customisation is called with
+			// forSingleRecordTable false.
 			TableCommandUtils.CustomizeTableCommandInteractionItem(
 				command: this,
-				insertRow: false,
+				forSingleRecordTable: false,
 				interactionItem: interactionItem,
 				target: target,
 				targetPresenter: targetPresenter,

@@ -66,11 +66,11 @@ namespace ServiceStudio.Commands.ContentEditor
             IPresenter targetPresenter,
             InteractionType interactionType)
         {
-            // inRow is true here, where row insertion passes false, so the shared customization
-            // treats item insertion as working inside a row.
+            // forSingleRecordTable is true here, where row insertion passes false, so the shared
+            // customization treats this as an item of a single-record table.
             TableCommandUtils.CustomizeTableCommandInteractionItem(
                 this,
-                inRow: true,
+                forSingleRecordTable: true,
                 interactionItem,
                 target,
                 targetPresenter,

@@ -52,10 +52,10 @@ namespace ServiceStudio.Commands.ContentEditor
             IPresenter targetPresenter,
             InteractionType interactionType)
         {
-            // inRow is false, so the shared customization treats this as adding a whole row.
+            // forSingleRecordTable is false, so the shared customization treats this as adding a whole row.
             TableCommandUtils.CustomizeTableCommandInteractionItem(
                 this,
-                inRow:false,
+                forSingleRecordTable: false,
                 interactionItem,
                 target,
                 targetPresenter,

@@ -762,7 +762,7 @@ namespace ServiceStudio.Commands.ContentEditor
         [CommandAttribute(InteractionType.PropertySuggestions,
             ShortcutKey = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey.F5,
             ShortcutDescription = "Link to another destination",
-            ShortcutGroup = ShortcutGroup.LogicEditing,
+            ShortcutGroup = ShortcutGroup.FlowEditor,
             ShortcutPosition = 5)]
         public sealed class LinkToNewScreenFromProperty : PropertyCommand<LinkToNewScreenFromProperty, IObjectWithDestinationProperty, WebResponsiveRuntimeApplier>
         {

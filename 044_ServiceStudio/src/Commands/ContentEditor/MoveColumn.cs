@@ -45,13 +45,13 @@ namespace ServiceStudio.Commands.ContentEditor
     /// Uses Ctrl+Shift+Left; its shortcut position sits next to Move Column Right in the dashboard
     /// group.
     /// </summary>
-    [Command(DisplayName = "Move Column Left", Icon = "ServiceStudio.Common/Images/MoveLeft.ico", ShortcutKey = ShortcutKey.Control | ShortcutKey.Shift | ShortcutKey.LeftArrow, ShortcutDescription = "Move Table's column left", ShortcutGroup = ShortcutGroup.Dashboard, ShortcutPosition = 7)]
+    [Command(DisplayName = "Move Column Left", Icon = "ServiceStudio.Common/Images/MoveLeft.ico", ShortcutKey = ShortcutKey.Control | ShortcutKey.Shift | ShortcutKey.LeftArrow, ShortcutDescription = "Move Table's column left", ShortcutGroup = ShortcutGroup.ScreenEditor, ShortcutPosition = 7)]
     public sealed class MoveColumnLeft : MoveColumn<MoveColumnLeft>
     {
         protected override bool MoveLeft => true;
     }
 
-    [Command(DisplayName = "Move Column Right", Icon = "ServiceStudio.Common/Images/MoveRight.ico", ShortcutKey = ShortcutKey.Control | ShortcutKey.Shift | ShortcutKey.RightArrow, ShortcutDescription = "Move Table's column right", ShortcutGroup = ShortcutGroup.Dashboard, ShortcutPosition = 8)]
+    [Command(DisplayName = "Move Column Right", Icon = "ServiceStudio.Common/Images/MoveRight.ico", ShortcutKey = ShortcutKey.Control | ShortcutKey.Shift | ShortcutKey.RightArrow, ShortcutDescription = "Move Table's column right", ShortcutGroup = ShortcutGroup.ScreenEditor, ShortcutPosition = 8)]
     public sealed class MoveColumnRight : MoveColumn<MoveColumnRight>
     {
         protected override bool MoveLeft => false;

@@ -38,7 +38,7 @@ namespace ServiceStudio.Commands.ContentEditor
         }
     }
 
-    [Command(DisplayName = "Move Row Down", Icon = "ServiceStudio.Common/Images/MoveDown.ico", ShortcutKey = ShortcutKey.Alt | ShortcutKey.DownArrow, ShortcutDescription = "Move Table's row down", ShortcutGroup = ShortcutGroup.Dashboard, ShortcutPosition = 10)]
+    [Command(DisplayName = "Move Row Down", Icon = "ServiceStudio.Common/Images/MoveDown.ico", ShortcutKey = ShortcutKey.Alt | ShortcutKey.DownArrow, ShortcutDescription = "Move Table's row down", ShortcutGroup = ShortcutGroup.ScreenEditor, ShortcutPosition = 10)]
     public sealed class MoveRowDown : MoveRow<MoveRowDown>
     {
         protected override bool MoveDown => true;
@@ -47,7 +47,7 @@ namespace ServiceStudio.Commands.ContentEditor
     /// <summary>
     /// Shortcut position 9 places Move Row Up before Move Row Down, which is at 10.
     /// </summary>
-    [Command(DisplayName = "Move Row Up", Icon = "ServiceStudio.Common/Images/MoveUp.ico", ShortcutKey = ShortcutKey.Alt | ShortcutKey.UpArrow, ShortcutDescription = "Move Table's row up", ShortcutGroup = ShortcutGroup.Dashboard, ShortcutPosition = 9)]
+    [Command(DisplayName = "Move Row Up", Icon = "ServiceStudio.Common/Images/MoveUp.ico", ShortcutKey = ShortcutKey.Alt | ShortcutKey.UpArrow, ShortcutDescription = "Move Table's row up", ShortcutGroup = ShortcutGroup.ScreenEditor, ShortcutPosition = 9)]
     public sealed class MoveRowUp : MoveRow<MoveRowUp>
     {
         protected override bool MoveDown => false;

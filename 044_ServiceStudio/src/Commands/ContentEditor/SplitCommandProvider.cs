@@ -360,7 +360,7 @@ namespace ServiceStudio.Commands.ContentEditor
         /// </summary>
         private static CommandResult InnerExecuteCommand(Container target, int numberOfSplits)
         {
-            var currentChildren = target.GetChildWidgets().ToArray();
+            var currentChildren = ((AbstractWidget)target).GetChildWidgets().ToArray();
             var numberOfColumns = target.Owner.GetThemeBeingUsed()!.GetFirstThemeWithGrid()!.GridColumns;
             // Integer division is exact here: 12 columns split in 3 gives 4 columns each.
             var containersWidth = numberOfColumns / numberOfSplits;

@@ -15,7 +15,7 @@ namespace ServiceStudio.Commands.ContentEditor
         {
             // Needs a non-empty selection that is not the whole text, so that splitting leaves
             // text on both sides.
-            return target.WidgetWithEditableText is ITextWidget &&
+            return target.WidgetWithEditableText is ServiceStudio.Model.Interfaces.ITextWidget &&
                    !StringUtils.IsEmpty(target.SelectedText) &&
                    target.SelectedText != target.WidgetWithEditableText.Text;
         }

@@ -188,6 +188,8 @@ namespace ServiceStudio.Commands.ContentEditor
 
 			IHtmlContextProvider IHtmlElementContext.Provider => DummyLegacyHtmlContextProvider.Instance;
 
+			BridaNia.Model.IModelServices ServiceStudio.PluginAPI.Model.IContext.ModelServices => Runtime.Instance.ModelServices;
+
 			/// <summary>
 			/// Two wrappers are equal when they wrap the same widget, so separately created
 			/// wrappers compare equal; the hash matches this.

@@ -144,7 +144,7 @@ public static class TableCommandUtils
             switch (lastInsOp)
             {
 
-                case TableInsertOperation.InsertBefore:
+                case TableInsertOperation.RowAbove:
 
                     ITableCommand insertBeforeCommand = !forSingleRecordTable && AutoRegistryType<InsertRowAbove>.Instance.AppliesTo(target, targetPresenter)
                                                            ? AutoRegistryType<InsertRowAbove>.Instance
@@ -155,9 +155,9 @@ public static class TableCommandUtils
                         return insertBeforeCommand;
                     }
 
-                    goto case TableInsertOperation.InsertAfter;
+                    goto case TableInsertOperation.RowBellow;
 
-                case TableInsertOperation.InsertAfter:
+                case TableInsertOperation.RowBellow:
 
                     ITableCommand insertAfterCommand = !forSingleRecordTable && AutoRegistryType<InsertRowBelow>.Instance.AppliesTo(target, targetPresenter)
                                                           ? AutoRegistryType<InsertRowBelow>.Instance
@@ -168,23 +168,23 @@ public static class TableCommandUtils
                         return insertAfterCommand;
                     }
 
-                    goto case TableInsertOperation.Left;
+                    goto case TableInsertOperation.ColumnToTheLeft;
 
-                case TableInsertOperation.Left:
+                case TableInsertOperation.ColumnToTheLeft:
                     if (attempts++ >= 4 || AutoRegistryType<InsertColumnToTheLeft>.Instance.CanExecute(target, targetPresenter))
                     {
                         return AutoRegistryType<InsertColumnToTheLeft>.Instance;
                     }
 
-                    goto case TableInsertOperation.Right;
+                    goto case TableInsertOperation.ColumnToTheRight;
 
-                case TableInsertOperation.Right:
+                case TableInsertOperation.ColumnToTheRight:
                     if (attempts++ >= 4 || AutoRegistryType<InsertColumnToTheRight>.Instance.CanExecute(target, targetPresenter))
                     {
                         return AutoRegistryType<InsertColumnToTheRight>.Instance;
                     }
 
-                    goto case TableInsertOperation.InsertBefore;
+                    goto case TableInsertOperation.RowAbove;
 
                 default:
                     throw new InvalidOperationException("Unknown table insert operation: " + Settings.Instance.LastTableInsertOperation);
@@ -273,24 +273,24 @@ public static class TableCommandUtils
             AutoRegistryType<InsertItemBefore>.Instance,
             AutoRegistryType<InsertRowAbove>.Instance))
         {
-            Settings.Instance.LastTableInsertOperation = TableInsertOperation.InsertBefore;
+            Settings.Instance.LastTableInsertOperation = TableInsertOperation.RowAbove;
 
         }
         else if (command.IsOneOfReferentially(
             AutoRegistryType<InsertItemAfter>.Instance,
             AutoRegistryType<InsertRowBelow>.Instance))
         {
-            Settings.Instance.LastTableInsertOperation = TableInsertOperation.InsertAfter;
+            Settings.Instance.LastTableInsertOperation = TableInsertOperation.RowBellow;
 
         }
         else if (ReferenceEquals(command, AutoRegistryType<InsertColumnToTheLeft>.Instance))
         {
-            Settings.Instance.LastTableInsertOperation = TableInsertOperation.Left;
+            Settings.Instance.LastTableInsertOperation = TableInsertOperation.ColumnToTheLeft;
 
         }
         else if (ReferenceEquals(command, AutoRegistryType<InsertColumnToTheRight>.Instance))
         {
-            Settings.Instance.LastTableInsertOperation = TableInsertOperation.Right;
+            Settings.Instance.LastTableInsertOperation = TableInsertOperation.ColumnToTheRight;
 
         }
         else if (command.IsOneOfReferentially(

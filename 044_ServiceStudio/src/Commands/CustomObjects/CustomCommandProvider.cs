@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +15,7 @@ using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model;
 using BridaNia.Model.Implementation.Enumerations;
 using CustomCommand = ServiceStudio.PluginAPI.Commands.CustomCommand;
-using ICommandTarget = ServiceStudio.Presenter.ICommandTarget;
+using ICommandTarget = ServiceStudio.Commands.ICommandTarget;
 using IFolder = ServiceStudio.Model.IFolder;
 using CustomObjectDescriptor = ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor;
 
@@ -34,7 +35,7 @@ namespace ServiceStudio.Commands.CustomObjects
             return interactionType.AsPluginInteractionType() != 0;
         }
 
-        protected override IEnumerable<Presenter.Command.ICommand> GetCommands(ICommandTarget target, IPresenter targetPresenter)
+        protected override IEnumerable<ICommand> GetCommands(ICommandTarget target, IPresenter targetPresenter)
         {
             var typedTarget = target as ICustomCommandTarget;
             var typedObjectTarget = target as PluginAPI.Model.ICustomObject;

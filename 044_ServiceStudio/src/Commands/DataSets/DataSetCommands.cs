@@ -120,7 +120,7 @@ namespace ServiceStudio.Commands.DataSets
             // The group-by is inserted after the local root operation, so the new group operation
             // becomes the source seen by everything downstream.
             var localTableOp = attributeRefs.First().FindParent<ITableOperation>().GetLocalScopeRootOperation();
-            var groupOp = new GroupBy(attributeRefs.First().FindParent<ITableOperation>().Parent);
+            var groupOp = new GroupBy((DataTable)attributeRefs.First().FindParent<ITableOperation>().Parent);
             groupOp.SourceOperation = localTableOp;
             // Every referer except the new group is redirected to the group; leaving out the group
             // itself avoids a self-reference, and ToArray keeps the list stable while references
@@ -279,7 +279,7 @@ namespace ServiceStudio.Commands.DataSets
 
             protected override CommandResult InnerExecute(AttributeReference target, IPresenter targetPresenter)
             {
-                var newAttr = target.FindParent<ITableOperation>().AddLocal(combineOp => new CalculatedAttribute(combineOp));
+                var newAttr = target.FindParent<ITableOperation>().AddLocal(combineOp => new CalculatedAttribute(combineOp, null));
                 // Places the new column's preview attributes right after the clicked column
                 // instead of at the end.
                 newAttr.Parent.MovePreviewAttributesAfter(newAttr.PreviewAttributes, target);

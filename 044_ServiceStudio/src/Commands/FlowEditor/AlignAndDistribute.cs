@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Commands.FlowEditor
 {
     using ServiceStudio.Model;
@@ -33,7 +34,7 @@ namespace ServiceStudio.Commands.FlowEditor
         public static bool CanExecuteAlign(MultipleSelectionCommandTarget target, Func<AbstractNode, int> filterCoordinate)
         {
             return target.Objects.OfType<AbstractNode>()
-                .Select(node => (int)FlowArrange.SnapToGrid(filterCoordinate(node)))
+                .Select(node => (int)FlowArrange.SnapToGrid(filterCoordinate(node), ModelFrameworkConstants.NodePositions.GridInterval))
                 .Distinct()
                 .Count() > 1;
         }

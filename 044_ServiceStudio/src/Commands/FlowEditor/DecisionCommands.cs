@@ -1,3 +1,4 @@
+using ServiceStudio.Presenter;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.ProcessNodes;
 
@@ -8,7 +9,7 @@ namespace ServiceStudio.Commands.FlowEditor
         /// <summary>
         /// Swaps the two outgoing connectors of a decision.
         /// </summary>
-        [Command(InteractionType.MainAction, DisplayName = "_Swap Connectors")]
+        [Command(InteractionType.FlowEditorContextMenu, DisplayName = "_Swap Connectors")]
         public sealed class SwapConnectors : AutoRegistryCommand<SwapConnectors, Decision>
         {
             protected override bool InnerCanExecute(Decision target)

@@ -403,7 +403,7 @@ namespace ServiceStudio.Commands.FlowEditor
             }
 
             var expsToChange = new Dictionary<ReferenceExpressionElement, Pair<ReferenceExpressionElement, string>>();
-            IInputParametersProvider inputProvider = newActionFlow;
+            IInputParametersProvider inputProvider = (IInputParametersProvider)newActionFlow;
 
             var scopeNames = new HashSet<string>();
             filteredEntries.Apply(v => scopeNames.Add(v.DisplayName));
@@ -432,7 +432,7 @@ namespace ServiceStudio.Commands.FlowEditor
                 var inputParameter = inputProvider.AddNewParameter(decimalSafeNameOrFullName, variable.Type);
 
                 // To handle problems with repeated variable names with decimal points
-                decimalSafeNameOrFullName = inputParameter.DisplayName;
+                decimalSafeNameOrFullName = inputParameter.Name;
 
                 newActionInputs.Add(decimalSafeNameOrFullName, variable);
                 if (collapsedEntryScopesToKeep.Contains(variable))

@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 using ServiceStudio.Verify;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
@@ -371,8 +372,16 @@ namespace ServiceStudio.Commands.FlowEditor
 
             // Status becomes part of the event name, giving "Extract to Action success" or
             // "Extract to Action failed".
-            SSTelemetry.Command.General($"Extract to Action {status}", "ExtractToAction", "", "", "", duration, additionalInfo: addInfo);
+            SSTelemetry.Command.General($"Extract to Action {status}", "ExtractToAction", "", "", "", duration, extraInfo: addInfo);
         }
         /// End Telemetry
+    }
+
+    /// <summary>
+    /// Texts of the Extract to Action command.
+    /// </summary>
+    internal static class Strings
+    {
+        public const string Notify = "Notify"; // chosen: the tree holds no value for this
     }
 }

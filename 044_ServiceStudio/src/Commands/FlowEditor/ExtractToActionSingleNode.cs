@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 

@@ -1,3 +1,4 @@
+using ServiceStudio.Presenter;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.Nodes;
 
@@ -5,7 +6,7 @@ namespace ServiceStudio.Commands.FlowEditor
 {
     public static class ForEachCommands
     {
-        [Command(InteractionType.MainAction, DisplayName = "_Swap Connectors")]
+        [Command(InteractionType.FlowEditorContextMenu, DisplayName = "_Swap Connectors")]
         public sealed class SwapConnectors : AutoRegistryCommand<SwapConnectors, ForEach>
         {
             protected override bool InnerCanExecute(ForEach target)
@@ -24,7 +25,7 @@ namespace ServiceStudio.Commands.FlowEditor
         /// <summary>
         /// Same swap, reached from a link whose parent is a for each.
         /// </summary>
-        [Command(InteractionType.MainAction, DisplayName = "_Swap Connectors")]
+        [Command(InteractionType.FlowEditorContextMenu, DisplayName = "_Swap Connectors")]
         public sealed class SwapConnectorsFromLink : AutoRegistryCommand<SwapConnectorsFromLink, AbstractLink>
         {
             protected override bool InnerAppliesTo(AbstractLink target)

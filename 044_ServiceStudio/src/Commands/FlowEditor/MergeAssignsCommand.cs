@@ -84,7 +84,7 @@ namespace ServiceStudio.Commands.FlowEditor
                 {"numberOfAssigns", ordered.Count()},
                 {"numberOfAssigments", ordered.Sum(node => node.Assignments.Count())}
             };
-            SSTelemetry.Command.General("Merge assigns", "MergeAssigns", duration: DateTime.UtcNow - startTime, parameters: commandParam);
+            SSTelemetry.Command.General("Merge assigns", "MergeAssigns", duration: DateTime.UtcNow - startTime, extraInfo: commandParam);
             // Selects the surviving first assign; the lazy chain is walked again here, and after
             // the deletes only that first assign is left.
             return CommandResult.Select(ordered.First());
@@ -97,11 +97,9 @@ namespace ServiceStudio.Commands.FlowEditor
             {
                 // Constructing the assignment with the first assign as parent attaches it there,
                 // keeping the order of the merged assigns and of their assignments.
-                var clonedAssignment = new Assignment(orderedNodes.First()) //we can always get the first because the edge case of an empty enumerable is checked in appliesto
-                {
-                    Variable = assignmentToMove.Variable,
-                    Value = assignmentToMove.Value
-                };
+                var clonedAssignment = new Assignment(orderedNodes.First()); //we can always get the first because the edge case of an empty enumerable is checked in appliesto
+                clonedAssignment.SetVariable(assignmentToMove.Variable.GetText());
+                clonedAssignment.SetValue(assignmentToMove.Value.GetText());
             }));
             //Delete merged assigns
             orderedNodes.Skip(1).ToArray().Apply(assign => assign.Delete());

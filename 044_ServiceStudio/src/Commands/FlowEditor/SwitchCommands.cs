@@ -1,3 +1,4 @@
+using ServiceStudio.Presenter;
 using ServiceStudio.Common;
 using static ServiceStudio.Model.Links;
 
@@ -8,7 +9,7 @@ namespace ServiceStudio.Commands.FlowEditor
         /// <summary>
         /// Moves a switch branch up in evaluation priority.
         /// </summary>
-        [Command(InteractionType.MainAction, DisplayName = "Move Priority _Up", Icon = "ServiceStudio.Common/Images/MoveUp.ico")]
+        [Command(InteractionType.FlowEditorContextMenu, DisplayName = "Move Priority _Up", Icon = "ServiceStudio.Common/Images/MoveUp.ico")]
         public sealed class MovePriorityUp : AutoRegistryCommand<MovePriorityUp, AbstractSwitchLink>
         {
             protected override bool InnerCanExecute(AbstractSwitchLink target)
@@ -32,7 +33,7 @@ namespace ServiceStudio.Commands.FlowEditor
         /// <summary>
         /// Moves a switch branch down in priority.
         /// </summary>
-        [Command(InteractionType.MainAction, DisplayName = "Move Priority _Down", Icon = "ServiceStudio.Common/Images/MoveDown.ico")]
+        [Command(InteractionType.FlowEditorContextMenu, DisplayName = "Move Priority _Down", Icon = "ServiceStudio.Common/Images/MoveDown.ico")]
         public sealed class MovePriorityDown : AutoRegistryCommand<MovePriorityDown, AbstractSwitchLink>
         {
             protected override bool InnerCanExecute(AbstractSwitchLink target)

@@ -100,7 +100,7 @@ namespace ServiceStudio.Commands.Localization
                         throw new AbortCommandException(CommandResult.ShowMessage(CommandMessageId.LangResource_WrongCultureName, cultureString));
                     }
 
-                    _ = importInfo.Cultures.Add(cultureInfo);
+                    importInfo.Cultures.Add(cultureInfo);
 
                     cultureColumn++;
                 }
@@ -154,7 +154,7 @@ namespace ServiceStudio.Commands.Localization
                     // Keys with no translated text at all are left out of the import.
                     if (!translations.IsEmpty())
                     {
-                        _ = importInfo.AddTranslations(key, translations);
+                        importInfo.AddTranslations(key, translations);
                     }
 
                     currentRowIdx++;
@@ -250,7 +250,7 @@ namespace ServiceStudio.Commands.Localization
                     {
                         throw new AbortCommandException(CommandResult.ShowMessage(CommandMessageId.LangResource_ErrorSavingExcel, e.Message));
                     }
-                    Runtime.Instance.ShowMessage(aggregator, ServiceStudio.CommandMessageId.LangResource_FileExported, filename);
+                    Runtime.Instance.ShowMessage(aggregator, ServiceStudio.Commands.CommandMessageId.LangResource_FileExported, filename);
                 }
             }
         }

@@ -94,6 +94,66 @@ namespace ServiceStudio.Commands.Localization
 
         #endregion
 
+        private bool _generated;
+
+        /// <summary>
+        /// Writes the resources as a .resx document (the resheaders, then one data element per
+        /// resource with its value and, when given, its comment). Output is written once: an
+        /// explicit Generate() writes it, and the final call from Dispose (final = true) writes
+        /// it only if that has not happened yet.
+        /// </summary>
+        private void Generate(bool final)
+        {
+            if (_generated)
+            {
+                return;
+            }
+            _generated = true;
+
+            var settings = new System.Xml.XmlWriterSettings { Indent = true, Encoding = new System.Text.UTF8Encoding(false), CloseOutput = false };
+            using (var writer = System.Xml.XmlWriter.Create(_stream, settings))
+            {
+                writer.WriteStartDocument();
+                writer.WriteStartElement("root");
+                WriteHeader(writer, "resmimetype", "text/microsoft-resx");
+                WriteHeader(writer, "version", "2.0");
+                WriteHeader(writer, "reader", "System.Resources.ResXResourceReader, System.Windows.Forms, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089");
+                WriteHeader(writer, "writer", "System.Resources.ResXResourceWriter, System.Windows.Forms, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089");
+                foreach (var resource in _resources)
+                {
+                    writer.WriteStartElement("data");
+                    writer.WriteAttributeString("name", resource.Key);
+                    if (resource.Value.Value is byte[] bytes)
+                    {
+                        writer.WriteAttributeString("type", "System.Byte[], mscorlib, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089");
+                        writer.WriteAttributeString("mimetype", "application/x-microsoft.net.object.bytearray.base64");
+                        writer.WriteElementString("value", Convert.ToBase64String(bytes));
+                    }
+                    else
+                    {
+                        writer.WriteAttributeString("xml", "space", null, "preserve");
+                        writer.WriteElementString("value", Convert.ToString(resource.Value.Value, System.Globalization.CultureInfo.InvariantCulture) ?? string.Empty);
+                    }
+                    if (resource.Value.Comment != null)
+                    {
+                        writer.WriteElementString("comment", resource.Value.Comment);
+                    }
+                    writer.WriteEndElement();
+                }
+                writer.WriteEndElement();
+                writer.WriteEndDocument();
+            }
+            _stream.Flush();
+        }
+
+        private static void WriteHeader(System.Xml.XmlWriter writer, string name, string value)
+        {
+            writer.WriteStartElement("resheader");
+            writer.WriteAttributeString("name", name);
+            writer.WriteElementString("value", value);
+            writer.WriteEndElement();
+        }
+
         /// <summary>
         /// Generates output before closing the stream. After this the fields are null, so any
         /// further Add, Generate or Dispose call throws a NullReferenceException.

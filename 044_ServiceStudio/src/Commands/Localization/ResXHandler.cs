@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 namespace ServiceStudio.Commands.Localization
 {
     using BridaNia.Model.Implementation;
@@ -35,7 +36,15 @@ namespace ServiceStudio.Commands.Localization
         static string GetWriterFileName(string eSpaceName, string outputFolder, string cultureName)
         {
             // A null culture name gives the default-language file name.
-            return outputFolder + Path.DirectorySeparatorChar + Localization.GetTextResourcesFilename(eSpaceName, cultureName, useTranslationsSuffix: false);
+            return outputFolder + Path.DirectorySeparatorChar + Localization.GetTextResourcesFilename(eSpaceName, cultureName, compiled: false);
+        }
+
+        /// <summary>
+        /// resX files are only written by this handler, never read back.
+        /// </summary>
+        protected override ResourcesToImport Import(IBaseAggregatorPresenter aggregator, string filename, string eSpaceName)
+        {
+            throw new NotSupportedException("Importing language resources from a resX file is not supported.");
         }
 
         protected override void Export(IBaseAggregatorPresenter aggregator, string outputFolder, string eSpaceName, IList<CultureInfo> culturesToExport, IEnumerable<ResourceToExport> resources)
@@ -83,7 +92,7 @@ namespace ServiceStudio.Commands.Localization
                 {
                     throw new AbortCommandException(CommandResult.ShowMessage(CommandMessageId.LangResource_ErrorSavingResx, e.Message));
                 }
-                Runtime.Instance.ShowMessage(aggregator, ServiceStudio.CommandMessageId.LangResource_FileExported, filenames.StrCat("\n"));
+                Runtime.Instance.ShowMessage(aggregator, ServiceStudio.Commands.CommandMessageId.LangResource_FileExported, filenames.StrCat("\n"));
             }
         }
     }

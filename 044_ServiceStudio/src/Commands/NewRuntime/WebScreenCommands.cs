@@ -55,7 +55,7 @@ namespace ServiceStudio.Commands.NewRuntime
             protected override CommandResult InnerExecute(AbstractWebInteractiveContentNode target)
             {
                 // The new client action gets its standard nodes before it opens.
-                return CommandResult.OpenNew(AddFlow(() => new ClientScreenActionFlow(target)));
+                return CommandResult.OpenNew(AddFlow(() => new ClientScreenActionFlow(target, null)));
             }
         }
 
@@ -118,7 +118,7 @@ namespace ServiceStudio.Commands.NewRuntime
             protected override CommandResult InnerExecute(AbstractWebInteractiveContentNode target)
             {
                 // The data action is created together with its standard nodes before it opens.
-                return CommandResult.OpenNew(AddFlow(() => new DataScreenActionFlow(target)));
+                return CommandResult.OpenNew(AddFlow(() => new DataScreenActionFlow(target, null)));
             }
 
             protected override string GetDisplayName(AbstractWebInteractiveContentNode target, IPresenter targetPresenter)

@@ -50,7 +50,7 @@ namespace ServiceStudio.Commands.Properties {
     }
 
     protected override string GetDisplayName(Entity obj, PropertyDescriptor prop) {
-      return "New " + AbstractEntityAttributeKind.Instance.DisplayName;
+      return "New " + AbstractEntityAttributeKind<EntityAttribute.Kind>.Instance.DisplayName;
     }
   }
 }

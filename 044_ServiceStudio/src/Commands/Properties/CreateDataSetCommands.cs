@@ -271,7 +271,7 @@ namespace ServiceStudio.Commands.Properties
 			// Single() throws when the entity lacks exactly one attribute of the parameter's type;
 			// callers check this first.
 			var otherEntity = entity.EntityAttributes.Single(attr => attr.Type == foreignIdParam.VariableType);
-			return "Get" + Pluralizer.ToPlural(entity.GetPrettyName()) + "By" + otherEntity.Name.ToPascalCase();
+			return "Get" + entity.GetPrettyName().ToPlural() + "By" + otherEntity.Name.ToPascalCase();
 		}
 
 		/// <summary>

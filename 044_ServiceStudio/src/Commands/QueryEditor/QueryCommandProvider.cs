@@ -6,7 +6,7 @@ namespace ServiceStudio.Commands.QueryEditor
     using BridaNia.RuntimeCommon;
 
     using global::ServiceStudio.Model;
-    using global::ServiceStudio.Model.Variables;
+    using static global::ServiceStudio.Model.Variables;
     using static global::ServiceStudio.Model.Nodes;
     using global::ServiceStudio.Presenter;
 
@@ -332,7 +332,7 @@ namespace ServiceStudio.Commands.QueryEditor
             {
                 // The undo description is prefixed with the record label so it names both record
                 // and attribute, for example "Add Customer Name", not just "Name".
-                ChangeCurrentCommandDescription(targetPresenter.Aggregator, GetParentDisplayName(target, targetPresenter) + " " + GetCurrentCommandDescription(targetPresenter.Aggregator));
+                Command.ChangeCurrentCommandDescription(targetPresenter.Aggregator, GetParentDisplayName(target, targetPresenter) + " " + Command.GetCurrentCommandDescription(targetPresenter.Aggregator));
                 return CommandResult.Select(new QueryOrderByAttribute(target, queryRecord) { Attribute = attribute });
             }
         }
@@ -371,7 +371,7 @@ namespace ServiceStudio.Commands.QueryEditor
 
             protected override CommandResult InnerExecute(IFolder target, IPresenter targetPresenter)
             {
-                ChangeCurrentCommandDescription(targetPresenter.Aggregator, GetParentDisplayName(target, targetPresenter) + " " + GetCurrentCommandDescription(targetPresenter.Aggregator));
+                Command.ChangeCurrentCommandDescription(targetPresenter.Aggregator, GetParentDisplayName(target, targetPresenter) + " " + Command.GetCurrentCommandDescription(targetPresenter.Aggregator));
                 return CommandResult.Select(new QueryOrderByAttribute((SimpleQuery)target.Parent, queryRecord) { Attribute = attribute });
             }
         }

@@ -7,6 +7,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Variables;
+using ServiceStudio.Presenter;
 
 namespace ServiceStudio.Commands.VerifyMessages;
 /// <summary>
@@ -198,7 +199,7 @@ public static class IncompatibleTypes
         return @$"Change {objThatWillBeChanged.DisplayNameForCommand()} type to '{typeThatWillBeSet.DisplayName.Replace("_", "__")}'";
     }
 
-    [Command(InteractionType.Click)]
+    [Command(InteractionType.VerifyMessageContextMenu)]
     public sealed class FixIncompatibleDataTypesInBinaryOperator : VerifyMessageCommand<FixIncompatibleDataTypesInBinaryOperator, AbstractObject>
     {
         protected override ServiceStudio.Verify.VerifyMessageId VerifyMessageId => ServiceStudio.Verify.VerifyMessageId.OperatorIncompatibleTypes;
@@ -233,7 +234,7 @@ public static class IncompatibleTypes
     /// Offers the opposite direction (left side takes the right side's type) as a second command on
     /// the same warning.
     /// </summary>
-    [Command(InteractionType.Click)]
+    [Command(InteractionType.VerifyMessageContextMenu)]
     public sealed class FixIncompatibleDataTypesInBinaryOperator2 : VerifyMessageCommand<FixIncompatibleDataTypesInBinaryOperator2, AbstractObject>
     {
         protected override ServiceStudio.Verify.VerifyMessageId VerifyMessageId => ServiceStudio.Verify.VerifyMessageId.OperatorIncompatibleTypes;
@@ -264,7 +265,7 @@ public static class IncompatibleTypes
         }
     }
 
-    [Command(InteractionType.Click)]
+    [Command(InteractionType.VerifyMessageContextMenu)]
     public sealed class FixIncompatibleDataTypesInIdentifier : VerifyMessageCommand<FixIncompatibleDataTypesInIdentifier, AbstractObject>
     {
         protected override ServiceStudio.Verify.VerifyMessageId VerifyMessageId => ServiceStudio.Verify.VerifyMessageId.ExpressionInvalidExpressionType;

@@ -7,7 +7,7 @@ namespace ServiceStudio.Commands.VerifyMessages;
 /// <summary>
 /// Resolves a reference to a synthetic entity by making its delete rule 'Ignore'.
 /// </summary>
-[Command(InteractionType.Click, DisplayName = "Set Delete Rule to 'Ignore'")]
+[Command(InteractionType.VerifyMessageContextMenu, DisplayName = "Set Delete Rule to 'Ignore'")]
 public sealed class SetDeleteRuleForSyntheticEntityReference : VerifyMessageCommand<SetDeleteRuleForSyntheticEntityReference, AbstractEntityAttribute>
 {
     protected override ServiceStudio.Verify.VerifyMessageId VerifyMessageId => ServiceStudio.Verify.VerifyMessageId.InvalidAttribute_BadReferenceToSyntheticEntity;

@@ -10,7 +10,7 @@ namespace ServiceStudio.Commands.VerifyMessages;
 /// One fix serves all three partial-update suggestions, as each is resolved by setting the update
 /// behavior to changed attributes.
 /// </summary>
-[Command(InteractionType.Click)]
+[Command(InteractionType.VerifyMessageContextMenu)]
 public sealed class SetUpdateBehaviorToChangedAttributes : VerifyMessageCommand<SetUpdateBehaviorToChangedAttributes, Entity>
 {
     protected override IEnumerable<VerifyMessageId> VerifyMessageIds { get

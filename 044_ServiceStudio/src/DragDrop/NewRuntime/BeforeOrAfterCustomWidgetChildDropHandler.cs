@@ -53,7 +53,7 @@ namespace ServiceStudio.DragDrop.NewRuntime
             }
 
             DropResult handleResult = null;
-            DropHandleType handleType = DropHandleType.Propagate;
+            DropHandleType handleType = DropHandleType.Continue;
             // When the dragged object does not belong to this screen, nothing is attempted and
             // null is returned.
             if (dropParameters.ObjectBeingDragged.IsBeingDraggedForProperScreen(dropTarget))
@@ -61,10 +61,10 @@ namespace ServiceStudio.DragDrop.NewRuntime
                 handleResult = TryDropOnWidgetThatCanHandleDrop(dropTarget, dropTarget.GetDropParametersWithReferenceObject(dropParameters), (AbstractWidget) referenceChild, after, out handleType);
                 // A Return handle type means a widget claimed the drop, even if its result is
                 // null, so no fallback is tried.
-                if (handleResult == null && handleType != DropHandleType.Return)
+                if (handleResult == null && handleType != DropHandleType.Forbidden)
                 {
                     var relativePos = after ? DropRelativePosition.After : DropRelativePosition.Before;
-                    handleResult = UIDropDispatcher.Handle(UIProviders.UIAutomationProvider, dropTarget.GetDropParametersWithReferenceObject(dropParameters), (IContentNode)((AbstractWidget)dropTarget).Owner, null, (IWidget)referenceChild, (DropRelativePosition) relativePos);
+                    handleResult = UIDropDispatcher.Handle(PluginAPI.Model.UI.UIProviders.UIAutomationProvider, dropTarget.GetDropParametersWithReferenceObject(dropParameters), (IContentNode)((AbstractWidget)dropTarget).Owner, null, (IWidget)referenceChild, (DropRelativePosition) relativePos);
                     if (handleResult != null)
                     {
                         // A successful dispatcher drop may then be scaffolded into a table or a
@@ -88,18 +88,18 @@ namespace ServiceStudio.DragDrop.NewRuntime
             AbstractWidget realDropWidget, bool after, out DropHandleType handleType)
         {
             DropResult handleResult = null;
-            handleType = DropHandleType.Propagate;
+            handleType = DropHandleType.Continue;
             Interfaces.IWidgetThatCanHandleDrop widgetThatCanHandleDrop = dropTarget;
             while (widgetThatCanHandleDrop != null)
             {
                 handleResult = widgetThatCanHandleDrop.TryHandleDropBeforeOrAfter(dropParameters, realDropWidget, after, /*ref*/ out handleType);
-                if (handleType != DropHandleType.Propagate)
+                if (handleType != DropHandleType.Continue)
                 {
                     return handleResult;
                 }
-                // Passing returnThisIfParentIsNull ends the loop only if FindParent then yields
-                // null; otherwise the same widget could be asked again.
-                widgetThatCanHandleDrop = ((Interfaces.IWidget) widgetThatCanHandleDrop).FindParent<Interfaces.IWidgetThatCanHandleDrop>(returnThisIfParentIsNull: true);
+                // The walk goes on through placeholders up to the outermost widget; it ends when
+                // no ancestor can handle drops.
+                widgetThatCanHandleDrop = ((Interfaces.IWidget) widgetThatCanHandleDrop).FindParent<Interfaces.IWidgetThatCanHandleDrop>(findInsidePlaceholders: true);
             }
             return handleResult;
         }

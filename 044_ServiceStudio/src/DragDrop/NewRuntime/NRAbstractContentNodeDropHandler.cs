@@ -88,7 +88,7 @@ namespace ServiceStudio.DragDrop.NewRuntime
 
             if (delegateOnAutomationProvider)
             {
-                result = UIDropDispatcher.Handle(UIProviders.UIAutomationProvider, contentNode.GetDropParametersWithReferenceObject(dropParameters), contentNode, null, dropParameters.OriginalDropTarget as IWidget, DropRelativePosition.Inside);
+                result = UIDropDispatcher.Handle(PluginAPI.Model.UI.UIProviders.UIAutomationProvider, contentNode.GetDropParametersWithReferenceObject(dropParameters), contentNode, null, dropParameters.OriginalDropTarget as IWidget, DropRelativePosition.Inside);
             }
 
             if (result == null)
@@ -114,7 +114,7 @@ namespace ServiceStudio.DragDrop.NewRuntime
                             dropParameters.AllowToMergeText, dropParameters.OriginalDropTarget, dropParameters.IsInsideMultipleSelectionDrag);
                         }
 
-                        result = UIDropDispatcher.Handle(UIProviders.UIAutomationProvider, dropParameters, contentNode, null, dropParameters.OriginalDropTarget as IWidget);
+                        result = UIDropDispatcher.Handle(PluginAPI.Model.UI.UIProviders.UIAutomationProvider, dropParameters, contentNode, null, dropParameters.OriginalDropTarget as IWidget);
                     }
                 }
             }
@@ -136,7 +136,7 @@ namespace ServiceStudio.DragDrop.NewRuntime
                 dropParameters.WithOriginalDropTarget(contentNode));
             // As with old-runtime screens, only a single web screen result from the parent flow is
             // accepted.
-            if (result != null && result.NewOrUpdatedObjectKinds.FirstIfSingleOrDefault() == AbstractWebInteractiveContentNodeKind<NRNodes.WebScreen.Kind>.Instance)
+            if (result != null && result.NewOrUpdatedObjectKinds.FirstIfSingleOrDefault() == NRNodes.AbstractWebInteractiveContentNodeKind<NRNodes.WebScreen.Kind>.Instance)
             {
                 return result;
             }

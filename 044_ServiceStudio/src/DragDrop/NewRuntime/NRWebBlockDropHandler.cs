@@ -53,8 +53,8 @@ namespace ServiceStudio.DragDrop.NewRuntime
                         var screenAsIcon = screen.Icon.ToIcon().WithOverlay("ServiceStudio.BuiltInBehaviors/Images/StarsOverlay.ico");
                         var createdObjects = newMenuItem?.AbstractObjectKind;
                         return new DropResult(
-                            new DropFeedback(DropType.TextInside, screenAsIcon, screen.Name ?? "", webBlock),
-                            createdObjects, newMenuItem);
+                            new DropFeedback(DropType.Create, screenAsIcon, screen.Name ?? "", webBlock, OverDropTargetRelativeLocation.Instance),
+                            createdObjects, newMenuItem, false);
                 }
             }
 
@@ -77,7 +77,7 @@ namespace ServiceStudio.DragDrop.NewRuntime
             // dispatching.
             var drop = dropTarget.ChildPlaceholders.IsNullOrEmpty() 
                 ? null 
-                : UIDropDispatcher.Handle(UIProviders.UIAutomationProvider, draggedObject.GetDropParametersWithReferenceObject(dropParameters), null, null, dropTarget.ChildPlaceholders.First());
+                : UIDropDispatcher.Handle(PluginAPI.Model.UI.UIProviders.UIAutomationProvider, draggedObject.GetDropParametersWithReferenceObject(dropParameters), null, null, dropTarget.ChildPlaceholders.First());
             
             newObj = drop?.NewOrUpdatedObjects?.FirstOrDefault();
             

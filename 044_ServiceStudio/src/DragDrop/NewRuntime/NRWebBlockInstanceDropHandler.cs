@@ -41,8 +41,8 @@ namespace ServiceStudio.DragDrop.NewRuntime
                             var sepecificWidget = block.AsAbstractWidget();
                             var createdObjects = sepecificWidget.AbstractObjectKind;
                             return new DropResult(
-                                new DropFeedback(DropType.TextInside, screenAsIcon, screen.Name ?? "", block),
-                                createdObjects, sepecificWidget);
+                                new DropFeedback(DropType.Create, screenAsIcon, screen.Name ?? "", block, OverDropTargetRelativeLocation.Instance),
+                                createdObjects, sepecificWidget, false);
                     }
                 }
             }

@@ -19,7 +19,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.Telemetry;
 using static ServiceStudio.Model.DataSetOperations;
 using System.Linq;
-using TelemetryEvents = ServiceStudio.PluginAPI.Model.Telemetry;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -35,6 +35,29 @@ namespace ServiceStudio.DragDrop.NewRuntime
     /// </summary>
     public static class ScaffoldToTableRecords
     {   
+        /// <summary>
+        /// Scaffolds the table that a drop created (the new widget with an "OnSort" event): its sort
+        /// handler, the empty and loading states right after it, then pagination after those. A
+        /// test-only drop, or a drop that created no such table, is left as it is.
+        /// </summary>
+        public static bool TryScaffoldTableRecords(DropResult result, DropParameters dropParameters, ESpace eSpace)
+        {
+            if (result == null || dropParameters.TestOnly)
+            {
+                return false;
+            }
+
+            var table = result.NewOrUpdatedObjects.OfType<CustomWidget>().FirstOrDefault(w => w.EventHandlers.Any(e => e.Name == "OnSort"));
+            if (table == null)
+            {
+                return false;
+            }
+
+            TryScaffoldTableRecordsSort(table, dropParameters);
+            var indexForPagination = TryScaffoldTableIsEmptyOrLoading(table);
+            return TryScaffoldTableRecordsPagination(eSpace, table, dropParameters, indexForPagination);
+        }
+
         
         private static void TryScaffoldTableRecordsSort(CustomWidget table, DropParameters dropParameters)
         {
@@ -62,7 +85,7 @@ namespace ServiceStudio.DragDrop.NewRuntime
 
             // The wrapper goes right after the table, e.g. table at index 2 puts the wrapper at
             // index 3.
-            var indexToDropIsLoading = table.GetIndexInParent() + 1;
+            var indexToDropIsLoading = table.GetIndexInParentSequence() + 1;
             var widgetWrapperForIf = WidgetFactory.CreateWidget<IContainerWidgetDescriptor>((IObjectWithWidgets)table.GetParent(), null);
             widgetWrapperForIf.Name = "IsTableLoadingOrEmpty";
             widgetWrapperForIf.MoveToIndex(indexToDropIsLoading);
@@ -144,7 +167,7 @@ namespace ServiceStudio.DragDrop.NewRuntime
             // A caller index of zero or less means "right after the table".
             if (indexForPagination <= 0)
             {
-                indexForPagination = table.GetIndexInParent() + 1;
+                indexForPagination = table.GetIndexInParentSequence() + 1;
             }
             webBlockInstance.MoveToNewAbsoluteIndex(indexForPagination);            
             var successOnNavigationGeneration = GenerateOnNavigation(webBlockInstance, table, dropParameters.DropTargetPresenter);

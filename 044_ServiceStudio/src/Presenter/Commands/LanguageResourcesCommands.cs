@@ -14,7 +14,6 @@ using static ServiceStudio.Model.WebWidgets;
 using BridaNia.Model;
 using ServiceStudio.CrashAPI;
 using BridaNia.Internal.Db;
-using static ServiceStudio.Model.ModelCore;
 using IFolder = ServiceStudio.Model.IFolder;
 
 namespace ServiceStudio.Presenter.Commands
@@ -27,7 +26,7 @@ namespace ServiceStudio.Presenter.Commands
 		/// </summary>
 		private static void Import(IBaseAggregatorPresenter aggregator, ESpace eSpace)
 		{
-			string text = Runtime.Instance.ShowOpenFileDialog(aggregator, "Select Language Resource File", Runtime.LastUsedFolder.LastUsedSaveAsFolder, null, Runtime.FileDialogFilter.Default);
+			string text = Runtime.Instance.ShowOpenFileDialog(aggregator, "Select Language Resource File", Runtime.LastUsedFolder.OpenTextResource, null, Runtime.FileDialogFilter.TextResource);
 			// An empty path means the dialog was cancelled, so nothing happens.
 			if (StringUtils.IsEmpty(text))
 			{
@@ -162,7 +161,7 @@ namespace ServiceStudio.Presenter.Commands
 			/// </summary>
 			private static void Export(IBaseAggregatorPresenter aggregator, ESpace eSpace, ITextResourcesHandler handler)
 			{
-				string folderPath = Runtime.Instance.ShowSelectFolderDialog(aggregator, "Select output folder for language resources files", Runtime.LastUsedFolder.LastUsedExpressionTestFolder);
+				string folderPath = Runtime.Instance.ShowSelectFolderDialog(aggregator, "Select output folder for language resources files", Runtime.LastUsedFolder.SaveTextResource);
 				if (!StringUtils.IsEmpty(folderPath))
 				{
 					// Locales are exported sorted by culture name, so the handler receives the

@@ -444,7 +444,7 @@ namespace ServiceStudio.Presenter
             _cancellationTokenSource.Cancel();
         }
 
-        public Merge.Match FindMatchElementByKey(Merge.Match producer, ObjectKey elementKey)
+        public ServiceStudio.Merge.Match FindMatchElementByKey(ServiceStudio.Merge.Match producer, ObjectKey elementKey)
         {
             // Only top-level reference elements are searched, and the first one whose original key
             // matches is returned, or null.

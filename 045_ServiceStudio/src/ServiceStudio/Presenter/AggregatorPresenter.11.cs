@@ -525,7 +525,7 @@ namespace ServiceStudio.Presenter
             {
                 return
                     Runtime.Instance.ShowMessage(presenter, PresenterMessageId.EspaceSaveAccessDenied)
-                    == ShowMessageResult.OK;
+                    == ShowMessageResult.Ok;
             }
 
             /// <summary>

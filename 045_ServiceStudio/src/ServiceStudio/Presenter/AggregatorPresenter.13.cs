@@ -633,15 +633,21 @@ namespace ServiceStudio.Presenter
             }
         }
         /// <summary>
-        /// Bit flags that can be combined. For example, Cached | Preload equals 5.
+        /// States of the change notifier, as bit flags that can be combined (the names its callers use; the bit
+        /// positions are chosen: the tree holds no value for them).
         /// </summary>
         [Flags]
         private enum ActionMode
         {
             None = 0,
-            Cached = 1 << 0,
-            Validate = 1 << 1,
-            Preload = 1 << 2
+            Notify = 1 << 0,
+            Toolbar = 1 << 1,
+            Caption = 1 << 2,
+            Suspended = 1 << 3,
+            Batching = 1 << 4,
+            AppOpen = 1 << 5,
+            UpdateView = 1 << 6,
+            UpdateMenu = 1 << 7
         }
         /// <summary>
         /// Signature of the method that is used to create or open an eSpace.

@@ -554,7 +554,7 @@ namespace ServiceStudio.Presenter
                 if (!this.CommunicationsProvider.ServerLicensingInfo.HasValue)
                 {
                     wasNotConnected = true;
-                    if (Runtime.Instance.ShowMessage(this.OwnerPresenter, BridaNia.RuntimeCommon.MessageDefinition.GetMessage(PresenterMessageId.IPPOpenErrorNotConnected, applicationPath), Array.Empty<IMessageRichContent>()) == ShowMessageResult.OK)
+                    if (Runtime.Instance.ShowMessage(this.OwnerPresenter, BridaNia.RuntimeCommon.MessageDefinition.GetMessage(PresenterMessageId.IPPOpenErrorNotConnected, applicationPath), Array.Empty<IMessageRichContent>()) == ShowMessageResult.Ok)
                     {
                         if (!((IIdentityLoginService)this.OwnerPresenter.LoginService).ShowLoginDialog(this.OwnerPresenter, null, null, null, default(Icon)))
                         {

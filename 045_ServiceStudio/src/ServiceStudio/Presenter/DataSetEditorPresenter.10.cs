@@ -468,7 +468,7 @@ namespace ServiceStudio.Presenter
         {
             switch (request)
             {
-                case QueryMessageResolver.QueryOutcome.Completed:
+                case QueryMessageResolver.QueryOutcome.Ok:
                     // The view is told that loading has finished only when no queued work remains.
                     // Results for any other outcome report false and leave the loading state
                     // untouched.

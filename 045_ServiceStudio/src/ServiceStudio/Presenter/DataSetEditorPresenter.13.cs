@@ -21,6 +21,15 @@ namespace ServiceStudio.Presenter
     {
         private sealed partial class AttributeFilterContext
         {
+            // Set by RunTableActionSafely.
+            internal ServiceStudio.View.DSDataTable Table;
+            internal string AttributeName;
+            internal ServiceStudio.Model.AbstractEntityAttribute Attribute;
+            internal DataSetEditorPresenter Presenter;
+            internal bool ReplaceSuggestions;
+
+            private Func<ServiceStudio.View.DSDataTableAttribute, bool> AttributeMatch;
+
             /// <summary>
             /// Reloads the foreign-key suggestions for one attribute column and records how long
             /// the fetch took.
@@ -33,8 +42,8 @@ namespace ServiceStudio.Presenter
                 BridaNia.ObjectKeys.ObjectKey espaceKey = null;
                 // The matching attribute is looked up once and cached in AttributeMatch, so later
                 // refreshes reuse the same predicate.
-                int attributeIndex = abpl.attributes.IndexOf(AttributeMatch ?? (AttributeMatch = HasMatchingKey));
-                AttributeValueSuggestion[] previousSuggestions = abpl.attributes[attributeIndex].attributeValueSuggestions;
+                int attributeIndex = Table.attributes.IndexOf(AttributeMatch ?? (AttributeMatch = HasMatchingKey));
+                AttributeValueSuggestion[] previousSuggestions = Table.attributes[attributeIndex].attributeValueSuggestions;
                 int previousCount = previousSuggestions.Length;
                 AbstractEntity table = ((EntityIdentifierType)Attribute.Type).Parent;
                 _ = table.IsMultitenant;
@@ -52,7 +61,7 @@ namespace ServiceStudio.Presenter
                     referenceFinder.referenceKey = ((AbstractObject)((AbstractObject)referenceEntity).FindParent<Reference>())?.Key;
                     // FirstIfSingleOrDefault leaves the name as "0" when no reference or more than
                     // one reference matches.
-                    Reference reference = abpo.OwnerESpace.References.FirstIfSingleOrDefault(referenceFinder.MatchesReferenceKey);
+                    Reference reference = Presenter.OwnerESpace.References.FirstIfSingleOrDefault(referenceFinder.MatchesReferenceKey);
                     if (reference != null)
                     {
                         referenceName = ((AbstractObject)reference).Name;
@@ -68,23 +77,23 @@ namespace ServiceStudio.Presenter
                 // The old list is cleared before fetching so stale values aren't shown during the
                 // fetch; the previous array is still passed on so the update can merge or replace
                 // it.
-                abpl.attributes[attributeIndex].attributeValueSuggestions = Array.Empty<AttributeValueSuggestion>();
+                Table.attributes[attributeIndex].attributeValueSuggestions = Array.Empty<AttributeValueSuggestion>();
 
-                // When abpp is set the fetch starts at offset 0; otherwise it continues after the
+                // When ReplaceSuggestions is set the fetch starts at offset 0; otherwise it continues after the
                 // records already loaded. For example, 50 previous suggestions means the next page
                 // starts at 50.
-                IEnumerable<EntityRecordInfo> suggestions = abpo.FetchEntityRecords(table, espaceKey, entityKey, abpp ? 0 : previousCount, out NoAttributeValueSuggestionsCause noSuggestionCause);
+                IEnumerable<EntityRecordInfo> suggestions = Presenter.FetchEntityRecords(table, espaceKey, entityKey, ReplaceSuggestions ? 0 : previousCount, out NoAttributeValueSuggestionsCause noSuggestionCause);
 
                 // TryAdd keeps any suggestion list already stored for this attribute's database
                 // key and only creates an empty one the first time.
-                abpo.PendingChanges.AttributeValueSuggestions.TryAdd(ObjectKeyUtils.DatabaseValue(((AbstractObject)Attribute).Key), new List<AttributeValueSuggestion>());
-                abpo.UpdateAttributeSuggestions(abpl, AttributeName, ((AbstractObject)table).Name, Attribute, abpp, identifierKey, attributeIndex, previousSuggestions, suggestions, noSuggestionCause, referenceName);
+                Presenter.PendingChanges.AttributeValueSuggestions.TryAdd(ObjectKeyUtils.DatabaseValue(((AbstractObject)Attribute).Key), new List<AttributeValueSuggestion>());
+                Presenter.UpdateAttributeSuggestions(Table, AttributeName, ((AbstractObject)table).Name, Attribute, ReplaceSuggestions, identifierKey, attributeIndex, previousSuggestions, suggestions, noSuggestionCause, referenceName);
 
                 var elapsed = DateTime.Now - startTime;
                 // suggestions may be null when the fetch fails, so the count is nullable and a
                 // separate flag records whether a result came back.
-                global::EditDataTelemetry.TrackFetchForeignKeyRecords(abpo.GetHashCode(), abpo.ObjectInEdition, ((AbstractObject)Attribute).Key, espaceKey, entityKey, identifierKey, !abpp, suggestions?.Count(),
-                    abpl.attributes[attributeIndex].attributeValueSuggestions.Length,
+                global::EditDataTelemetry.TrackFetchForeignKeyRecords(Presenter.GetHashCode(), Presenter.ObjectInEdition, ((AbstractObject)Attribute).Key, espaceKey, entityKey, identifierKey, !ReplaceSuggestions, suggestions?.Count(),
+                    Table.attributes[attributeIndex].attributeValueSuggestions.Length,
                     suggestions != null, elapsed.TotalMilliseconds);
             }
             internal bool HasMatchingKey(View.DSDataTableAttribute attribute)

@@ -132,7 +132,7 @@ namespace ServiceStudio.Presenter {
                 if (this.presenter.HandlePreviewResult(outcome)) {
                     return;
                 }
-                bool hasMore = outcome == global::QueryMessageResolver.QueryOutcome.HasMoreRows;
+                bool hasMore = outcome == global::QueryMessageResolver.QueryOutcome.RowLimitExceeded;
                 // The SQL is recorded before the null check, so it is saved even when no result
                 // came back.
                 this.presenter.SetTestQuery(sql);
@@ -205,7 +205,7 @@ namespace ServiceStudio.Presenter {
                 if (this.loader.presenter.HandlePreviewResult(outcome)) {
                     return;
                 }
-                bool hasMore = outcome == global::QueryMessageResolver.QueryOutcome.HasMoreRows;
+                bool hasMore = outcome == global::QueryMessageResolver.QueryOutcome.RowLimitExceeded;
                 this.loader.tableOperation.PreviewData = result;
                 this.loader.presenter.SetTestQuery(sql);
                 if (result != null) {
@@ -279,7 +279,7 @@ namespace ServiceStudio.Presenter {
                     ServiceStudio.View.DSDataTableAttribute identifierAttribute = table.attributes.Where(DelegateCache.Handlers.IsIdentifierAttrRef).FirstOrDefault();
                     groupRow = presenter.CreateGroupRowWithAttribute(groupKeys, rows, identifierAttribute);
                 }
-                groupRow.hasMoreRowsThanPreview = outcome == global::QueryMessageResolver.QueryOutcome.HasMoreRows;
+                groupRow.hasMoreRowsThanPreview = outcome == global::QueryMessageResolver.QueryOutcome.RowLimitExceeded;
                 // The first group replaces any rows from an earlier load and later groups are
                 // appended. This must run before groupIndex is incremented below.
                 if (pager.groupIndex == 0) {

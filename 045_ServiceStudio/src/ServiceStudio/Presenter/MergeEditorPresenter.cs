@@ -193,7 +193,7 @@ namespace ServiceStudio.Presenter
 					if (this.Match.NeedToRepeat3WayMerge())
 					{
 						ShowMessageResult result = ServiceStudio.Runtime.Instance.ShowMessage(Aggregator, PresenterMessageId.Merge_UnselectedModifications);
-						if (result == ShowMessageResult.NO)
+						if (result == ShowMessageResult.No)
 						{
 							return new MergeActionResult
 							{

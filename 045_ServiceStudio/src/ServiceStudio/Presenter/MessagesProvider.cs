@@ -256,7 +256,7 @@ public class MessagesProvider : AbstractMessagesProvider
           // list counts as OK.
           if (message.Buttons.Length == 0 || message.Buttons.Any(button => button.Type == MessageDefinition.ButtonType.OK))
           {
-               return ShowMessageResult.OK;
+               return ShowMessageResult.Ok;
           }
 
           if (message.Buttons.Any(button => button.Type == MessageDefinition.ButtonType.Yes))

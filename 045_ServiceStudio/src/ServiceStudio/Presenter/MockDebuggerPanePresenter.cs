@@ -124,5 +124,75 @@ namespace ServiceStudio.Presenter
         }
 
         #endregion Properties
+
+        #region Members with no view behind them
+
+        public string Id => nameof(MockDebuggerPanePresenter);
+
+        public IDebuggerVariablesPresenter LocalVariablesPresenter => null;
+
+        public IBreakpointListPresenter BreakpointListPresenter => null;
+
+        public IThreadTreePresenter ThreadsPresenter => null;
+
+        public IEnumerable<VariableContainer> AutoVariables => Enumerable.Empty<VariableContainer>();
+
+        public IEnumerable<VariableContainer> LocalVariables => Enumerable.Empty<VariableContainer>();
+
+        public IDebuggerVariablesPresenter SelectedVariablesPresenter { get; set; }
+
+        public IView View => null;
+
+        /// <summary>
+        /// There is no status to show: no icon and no tooltip.
+        /// </summary>
+        public void GetStatus(out Icon statusIcon, out string statusTooltip)
+        {
+            statusIcon = default;
+            statusTooltip = null;
+        }
+
+        /// <summary>
+        /// The mock keeps no watches: adding and removing do nothing.
+        /// </summary>
+        public void AddWatch(IWatchable target) { }
+
+        public void AddWatch(VariableContainer target) { }
+
+        public void RemoveWatch(VariableContainer target) { }
+
+        public void RemoveAllWatches() { }
+
+        public bool HasWatches() => false;
+
+        public bool IsWatchesPresenter(IPresenter presenter) => false;
+
+        public IBaseAggregatorPresenter Aggregator => null;
+
+        public IBaseTopLevelPresenter TopLevelPresenter => null;
+
+        public IPresenter ParentPresenter => null;
+
+        public ICommandTarget CommandTarget => null;
+
+        public IDropTarget DefaultDropTarget => null;
+
+        public MergeContext MergeContext => MergeContext.None;
+
+        public bool ReadOnlyMode => false;
+
+        public bool CanDisplayProperties => false;
+
+        public bool CanDisplayKind(AbstractObjectKind kind) => false;
+
+        public bool IsRoot(AbstractObject obj) => false;
+
+        public IEnumerable<InteractionItem> GetSpecialInteractionItems(InteractionType interactionType) => Enumerable.Empty<InteractionItem>();
+
+        public PresenterContext GetPresenterContext() => null;
+
+        public void OnAfterNewObjectChild(CommandResult cmdResult) { }
+
+        #endregion
     }
 }

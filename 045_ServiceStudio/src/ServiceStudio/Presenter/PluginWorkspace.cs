@@ -234,7 +234,7 @@ namespace ServiceStudio.Presenter
             var dialogResult = Runtime.Instance.ShowMessage(this.presenter, messageDefinition);
             // Any dialog result other than OK, including closing the window, is reported as
             // Cancel.
-            return dialogResult == ShowMessageResult.OK ? MessageButtonResult.OK : MessageButtonResult.Cancel;
+            return dialogResult == ShowMessageResult.Ok ? MessageButtonResult.OK : MessageButtonResult.Cancel;
         }
 
         public void ShowWaitDialog(string title, Action operation)
@@ -264,7 +264,7 @@ namespace ServiceStudio.Presenter
         {
             return FeaturesProvider.Values.UseWorkspaceOperationsProvider
                 ? ServiceStudio.PluginAPI.WorkspaceProvider.WorkspaceOperations.ShowConfirmation(this.presenter, title, description)
-                : Runtime.Instance.ShowMessage(this.presenter, (MessageId)PresenterMessageId.CustomObject_Question, title, description) == ShowMessageResult.OK;
+                : Runtime.Instance.ShowMessage(this.presenter, (MessageId)PresenterMessageId.CustomObject_Question, title, description) == ShowMessageResult.Ok;
         }
 
         public void ShowDialog(IViewHost view, string id, string windowTitle)

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Contracts = BridaNia.RuntimeCommon.Contracts;
+using Match = ServiceStudio.Merge.Match;
 using Microsoft.Win32;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Common;

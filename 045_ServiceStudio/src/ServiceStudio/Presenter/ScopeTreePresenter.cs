@@ -13,7 +13,6 @@ using BridaNia.ServiceStudio.ShortcutKeys;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Icon = ServiceStudio.Model.Icon;
 using ExecuteScriptKind = ServiceStudio.Model.ScriptNodes.ExecuteScriptAction.Kind;
 
 namespace ServiceStudio.Presenter

@@ -133,7 +133,7 @@ namespace ServiceStudio.Presenter
             try
             {
                 EnsureLoggedIn(aggregator);
-                aggregator.GetLoggers().ReferencesManagerLogger.Log(LogLevel.INFO,
+                aggregator.GetLoggers().ReferencesManagerLogger.Log(LogLevel.Information,
                     nameof(CheckForIncompatibleOrMissingReferences) + "::" + nameof(ReferencesManager) +
                     "::" + nameof(ReferencesManager.HasIncompatibleReferences),
                     () => new TelemetryParameters
@@ -392,7 +392,7 @@ namespace ServiceStudio.Presenter
                 if (ignoreCheckConflict && !isPublishOrUploadOperation)
                 {
                     catalogId = -1;
-                    logger.Log(LogLevel.INFO, "UploadWithoutMergeDuringTestPublish:IgnoreCheckConflict",
+                    logger.Log(LogLevel.Information, "UploadWithoutMergeDuringTestPublish:IgnoreCheckConflict",
                         () => aggregator.GetCustomTelemetry());
                     return MergeOperationResult.Override;
                 }
@@ -414,7 +414,7 @@ namespace ServiceStudio.Presenter
                     VerySlowOperationId.CheckAgainstServerVersion);
                 if (publishedVersionResult is null)
                 {
-                    logger.Log(LogLevel.ERROR, "Errors Running Version Check Against Server and No Upload There",
+                    logger.Log(LogLevel.Error, "Errors Running Version Check Against Server and No Upload There",
                         () => aggregator.GetCustomTelemetry());
                     catalogId = -1;
                     return MergeOperationResult.Cancel;
@@ -431,7 +431,7 @@ namespace ServiceStudio.Presenter
                 // fragments and publish id out values stay at their defaults.
                 if (ignoreCheckConflict)
                 {
-                    logger.Log(LogLevel.INFO, "UploadWithoutMergeDuringTestPublish:CheckAgainstServerVersion",
+                    logger.Log(LogLevel.Information, "UploadWithoutMergeDuringTestPublish:CheckAgainstServerVersion",
                         () => aggregator.GetCustomTelemetry());
                     return MergeOperationResult.Override;
                 }
@@ -443,7 +443,7 @@ namespace ServiceStudio.Presenter
                 // server data is already in the out values.
                 if (aggregator.PublishInfoProvider.AutomaticSelectOverrideInMerge)
                 {
-                    logger.Log(LogLevel.INFO, "AutomaticSelectOverrideInMerge",
+                    logger.Log(LogLevel.Information, "AutomaticSelectOverrideInMerge",
                         () => aggregator.GetCustomTelemetry());
                     return MergeOperationResult.Override;
                 }
@@ -455,7 +455,7 @@ namespace ServiceStudio.Presenter
             }
             catch (CommunicationException e)
             {
-                logger.Log(LogLevel.ERROR, "Errors Running Version Check Against Server and No Upload There", e, () => aggregator.GetCustomTelemetry());
+                logger.Log(LogLevel.Error, "Errors Running Version Check Against Server and No Upload There", e, () => aggregator.GetCustomTelemetry());
                 if (throwOnCommunicationError)
                 {
                     throw;
@@ -484,7 +484,7 @@ namespace ServiceStudio.Presenter
             var baseDownloadSucceeded = false;
             var canceled = false;
 
-            mergeLogger.Log(LogLevel.INFO, "[Merge][DownloadAndLoadForeignAndBaseESpace] " + mergeLogPrefix +
+            mergeLogger.Log(LogLevel.Information, "[Merge][DownloadAndLoadForeignAndBaseESpace] " + mergeLogPrefix +
                                            " started", () => topLevelPresenter.GetCustomTelemetry());
 
             // Runs as the post-operation callback of the foreign download, after the download
@@ -501,7 +501,7 @@ namespace ServiceStudio.Presenter
                 LogsHelper.LogMergeTelemetry(foreignESpaceTemp, topLevelPresenter, MergeSource.Foreign);
                 if (foreignESpaceTemp == null)
                 {
-                    mergeLogger.Log(LogLevel.WARNING,
+                    mergeLogger.Log(LogLevel.Warning,
                         "[Merge][LoadForeignAndBaseVersions] " + mergeLogPrefix +
                         " foreign version could not be loaded", () => topLevelPresenter.GetCustomTelemetry());
                     return;
@@ -546,7 +546,7 @@ namespace ServiceStudio.Presenter
                     // and returns (null, null), dropping the foreign module too.
                     if (canceled || !baseRunValue)
                     {
-                        mergeLogger.Log(LogLevel.INFO,
+                        mergeLogger.Log(LogLevel.Information,
                             "[Merge][LoadForeignAndBaseVersions] " + mergeLogPrefix +
                             " base version download was canceled by the user",
                             () => topLevelPresenter.GetCustomTelemetry());
@@ -556,7 +556,7 @@ namespace ServiceStudio.Presenter
 
                     if (!baseDownloadSucceeded)
                     {
-                        mergeLogger.Log(LogLevel.INFO,
+                        mergeLogger.Log(LogLevel.Information,
                             "[Merge][LoadForeignAndBaseVersions] " + mergeLogPrefix +
                             " base version download failed, trying an older common version",
                             () => topLevelPresenter.GetCustomTelemetry());
@@ -571,7 +571,7 @@ namespace ServiceStudio.Presenter
 
                     if (attempts > 10)
                     {
-                        mergeLogger.Log(LogLevel.WARNING,
+                        mergeLogger.Log(LogLevel.Warning,
                             "[Merge][LoadForeignAndBaseVersions] " + mergeLogPrefix +
                             " no base version found after 10 attempts",
                             () => topLevelPresenter.GetCustomTelemetry());
@@ -604,7 +604,7 @@ namespace ServiceStudio.Presenter
                 // whatever foreign module exists with no base.
                 if (cancelOperationCalled || !previousRunValue)
                 {
-                    mergeLogger.Log(LogLevel.INFO,
+                    mergeLogger.Log(LogLevel.Information,
                         "[Merge][DownloadAndLoadForeignAndBaseESpace] " + mergeLogPrefix +
                         " was canceled by the user", () => topLevelPresenter.GetCustomTelemetry());
                     downloadWasCancelled = true;
@@ -626,7 +626,7 @@ namespace ServiceStudio.Presenter
                             downloadInformation.Message.MessageDefinition));
                     }
 
-                    mergeLogger.Log(LogLevel.INFO,
+                    mergeLogger.Log(LogLevel.Information,
                         "[Merge][DownloadAndLoadForeignAndBaseESpace] " + mergeLogPrefix +
                         " is empty, reverting to older version", () => topLevelPresenter.GetCustomTelemetry());
                     // An empty download also removes the module from the recent list for this host
@@ -639,7 +639,7 @@ namespace ServiceStudio.Presenter
             }
             catch (Exception e)
             {
-                mergeLogger.Log(LogLevel.INFO,
+                mergeLogger.Log(LogLevel.Information,
                     "[Merge][DownloadAndLoadForeignAndBaseESpace] " + mergeLogPrefix +
                     " erroring, and not continuing to older version", e,
                     () => topLevelPresenter.GetCustomTelemetry());
@@ -652,14 +652,14 @@ namespace ServiceStudio.Presenter
                     throw;
                 }
 
-                mergeLogger.Log(LogLevel.INFO,
+                mergeLogger.Log(LogLevel.Information,
                     "[Merge][DownloadAndLoadForeignAndBaseESpace] " + mergeLogPrefix +
                     " loading older version, after download or loading failed",
                     () => topLevelPresenter.GetCustomTelemetry());
                 return (foreignESpaceTemp, previousVersionESpace);
             }
 
-            mergeLogger.Log(LogLevel.INFO,
+            mergeLogger.Log(LogLevel.Information,
                 "[Merge][DownloadAndLoadForeignAndBaseESpace] " + mergeLogPrefix + " finished",
                 () => topLevelPresenter.GetCustomTelemetry());
             return (foreignESpaceTemp, previousVersionESpace);
@@ -684,14 +684,14 @@ namespace ServiceStudio.Presenter
                 answer =
                     AbstractVersionConflictDialogProvider.Instance.DisplayVersionConflictDialog(aggregator, eSpace,
                         publishVersionComparison, true);
-                logger.Log(LogLevel.DEBUG, "Version Conflict User Answer",
+                logger.Log(LogLevel.Debug, "Version Conflict User Answer",
                     () => new TelemetryParameters(aggregator.GetCustomTelemetry())
                     {
                         {"VersionConflictAnswer", answer.ToString()}
                     });
             }
 
-            mergeLogger.Log(LogLevel.INFO,
+            mergeLogger.Log(LogLevel.Information,
                 $"[Merge][{nameof(MergeWithServerVersion)}] before {nameof(DownloadAndLoadForeignAndBaseESpace)}",
                 () => aggregator.GetCustomTelemetry());
             LogsHelper.LogMergeTelemetry(eSpace, aggregator, MergeSource.MergeWithPublished);
@@ -702,7 +702,7 @@ namespace ServiceStudio.Presenter
 
             if (ShouldNotOverrideLocalChangesOnServerConflict(aggregator, publishVersionComparison, eSpace))
             {
-                mergeLogger.Log(LogLevel.INFO,
+                mergeLogger.Log(LogLevel.Information,
                     "Keeping ESpace In Its Original State, No More Recomparisons Because Get Version Failed Last Time",
                     () => aggregator.GetCustomTelemetry());
                 return MergeOperationResult.Override;
@@ -714,7 +714,7 @@ namespace ServiceStudio.Presenter
                     out var downloadWasCancelled);
             if (downloadWasCancelled)
             {
-                mergeLogger.Log(LogLevel.INFO,
+                mergeLogger.Log(LogLevel.Information,
                     $"[Merge][{nameof(MergeWithServerVersion)}] {nameof(DownloadAndLoadForeignAndBaseESpace)} was canceled, no reason to continue",
                     () => aggregator.GetCustomTelemetry());
                 return MergeOperationResult.Cancel;
@@ -751,7 +751,7 @@ namespace ServiceStudio.Presenter
                     eSpace.RemoveInvalidAnonymousTypes();
                 }
 
-                mergeLogger.Log(LogLevel.INFO, $"[Merge][{nameof(MergeWithServerVersion)}] Conflicted nodes treatment answer is: {mergeOperationResult}",
+                mergeLogger.Log(LogLevel.Information, $"[Merge][{nameof(MergeWithServerVersion)}] Conflicted nodes treatment answer is: {mergeOperationResult}",
                     () => aggregator.GetCustomTelemetry());
                 return mergeOperationResult;
             }
@@ -1377,7 +1377,7 @@ namespace ServiceStudio.Presenter
                             PresenterMessageId.Solution_Needs_Configuration, null);
                         switch (result)
                         {
-                            case ShowMessageResult.OK:
+                            case ShowMessageResult.Ok:
                                 configurationAccepted = true;
                                 break;
 
@@ -1599,7 +1599,7 @@ namespace ServiceStudio.Presenter
         private static bool ShouldNotOverrideLocalChangesOnServerConflict(IAggregatorPresenter aggregator,
             IPublishVersionComparison publishVersionComparison, ESpace eSpace)
         {
-            void LogMethod(string message) => logger.Log(LogLevel.INFO,
+            void LogMethod(string message) => logger.Log(LogLevel.Information,
                 $"[Merge][ServerOperations.ShouldNotOverrideLocalChangesOnServerConflict] {message}",
                 (Func<TelemetryParameters>)null);
 

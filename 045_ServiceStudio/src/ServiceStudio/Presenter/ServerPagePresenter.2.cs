@@ -396,7 +396,7 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
 
     void ITopLevelPresenter.ResetServerSilentMode()
     {
-        akez = null;
+        isFirstApplicationCustomized = null;
     }
 
     IPublishInfoProvider IBaseTopLevelPresenterWithPublishSupport.PublishInfoProvider
@@ -413,8 +413,8 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
     {
         // A silent mode that was never set reads as false. ResetServerSilentMode returns it to
         // that unset state.
-        get { return akez.GetValueOrDefault(); }
-        set { akez = value; }
+        get { return isFirstApplicationCustomized.GetValueOrDefault(); }
+        set { isFirstApplicationCustomized = value; }
     }
 
     IApplicationInformationService ITopLevelPresenter.ApplicationInformationService
@@ -426,15 +426,15 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
     {
         // File dialogs must not nest. The flag is set for the length of the call and cleared in
         // the finally block, even when the dialog throws.
-        DebugExtensions.MustBeFalse(akem);
-        akem = true;
+        DebugExtensions.MustBeFalse(isFileDialogOpen);
+        isFileDialogOpen = true;
         try
         {
             return showDialog();
         }
         finally
         {
-            akem = false;
+            isFileDialogOpen = false;
         }
     }
 
@@ -445,7 +445,7 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
 
     IAggregatorWindow ITopLevelPresenter.GetOwnerAggregatorWindow()
     {
-        return akds;
+        return aggregatorWindow;
     }
 
     ServerCommunicationsProvider ITopLevelPresenter.ServerCommunicationsProvider
@@ -455,19 +455,19 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
 
     public (IDialogPresenter, IDialogView, ViewInterfaceType) CreateDialog<ViewInterfaceType>(string id, string windowTitle) where ViewInterfaceType : IWebView
     {
-        var (dialogWindowView, dialogView, view) = ViewImplementationProvider.Instance.CreateDialogWindowView<ViewInterfaceType>(akdr, windowTitle, null);
+        var (dialogWindowView, dialogView, view) = ViewImplementationProvider.Instance.CreateDialogWindowView<ViewInterfaceType>(topLevelView, windowTitle, null);
         return (PresenterFactory.Current.CreateDialogPresenter(dialogWindowView, null), dialogView, view);
     }
 
     (IGuidedTourDialogPresenter, IDialogView, IGuidedTourView) ITopLevelPresenter.CreateGuidedTourDialog2(string presenterId, string windowTitle, bool flag)
     {
-        var (dialogWindowView, dialogView, guidedTourView) = ViewImplementationProvider.Instance.CreateGuidedTourDialogWindowView(akdr, windowTitle);
+        var (dialogWindowView, dialogView, guidedTourView) = ViewImplementationProvider.Instance.CreateGuidedTourDialogWindowView(topLevelView, windowTitle);
         return (new GuidedTourDialogPresenter(dialogWindowView, this, this), dialogView, guidedTourView);
     }
 
     public IDialogPresenter CreateDialog(ViewHost view, string id, string windowTitle)
     {
-        var dialogWindowView = ViewImplementationProvider.Instance.CreateDialogWindowView(akdr, view, windowTitle, id);
+        var dialogWindowView = ViewImplementationProvider.Instance.CreateDialogWindowView(topLevelView, view, windowTitle, id);
         return PresenterFactory.Current.CreateDialogPresenter(dialogWindowView, this);
     }
 
@@ -480,7 +480,7 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
 
     public bool ShouldBeHandledByNativeMenu(ShortcutKey shortcutKey)
     {
-        return akec.ShouldBeHandledByNativeMenu(shortcutKey);
+        return topPanePresenter.ShouldBeHandledByNativeMenu(shortcutKey);
     }
     #endregion
 
@@ -495,9 +495,9 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
 
         // An asynchronous request is raised only when no modal dialog is open, unless execution is
         // forced. A false result tells the caller the request was not taken.
-        if (forceExecution || akdr.GetModalDialogsOpened().IsEmpty())
+        if (forceExecution || topLevelView.GetModalDialogsOpened().IsEmpty())
         {
-            akdr.RaiseCommandLineRequested(args);
+            topLevelView.RaiseCommandLineRequested(args);
             return true;
         }
 
@@ -506,12 +506,12 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
 
     void ITopLevelPresenter.ExecuteInContext(Action action, bool executeSynchronously, bool executeWhenTopLevelIsIdle)
     {
-        akdr.ExecuteInContext(action, executeSynchronously, executeWhenTopLevelIsIdle);
+        topLevelView.ExecuteInContext(action, executeSynchronously, executeWhenTopLevelIsIdle);
     }
 
     Task ITopLevelPresenter.ExecuteInContext(Action action, bool executeWhenTopLevelIsIdle)
     {
-        return akdr.ExecuteInContext(action, executeWhenTopLevelIsIdle);
+        return topLevelView.ExecuteInContext(action, executeWhenTopLevelIsIdle);
     }
 
     private void LoginIfNeeded()

@@ -148,6 +148,15 @@ namespace ServiceStudio.Presenter
 
             private Action? openDownloadAction;
             private Action? refreshAction;
+            private Action? searchForgePackagesAction;
+            /// <summary>
+            /// True when the last list fetched held no visible entry beyond those already shown.
+            /// </summary>
+            private bool hasNoNewVisibleEntries;
+            /// <summary>
+            /// Sent with the open-module telemetry as loading_time_msec.
+            /// </summary>
+            private long loadingTimeMilliseconds;
 
             private int selectionInProgress;
 

@@ -77,13 +77,13 @@ namespace ServiceStudio.Presenter
             // SyncApplication for this key.
             commandRouter.RecordNavigation(loader.applicationKey, loader.applicationName, loader.SyncApplication);
 
-            // While the list is still shown, its entries are copied into akeb. This has to happen
+            // While the list is still shown, its entries are copied into applicationListCache. This has to happen
             // before DisposeListPresenter, because afterwards the list is gone and
-            // FindApplicationKey and the entry updates fall back to akeb.
+            // FindApplicationKey and the entry updates fall back to applicationListCache.
             var listPresenter = ServerListPresenter as IApplicationListPresenter;
             if (listPresenter != null)
             {
-                akeb.SetEntries(((IServerPageListPresenter)listPresenter).GetItems().ToArray());
+                applicationListCache.SetEntries(((IServerPageListPresenter)listPresenter).GetItems().ToArray());
             }
 
             // Order matters here. The current key is set, the refresh scheduler is stopped so it
@@ -95,7 +95,7 @@ namespace ServiceStudio.Presenter
 
             IApplicationDetailsView detailsView = serverPageView.CreateInnerView<IApplicationDetailsView>();
             IApplicationOperations applicationOperations = ServicesFactory.Instance.CreateApplicationOperations(this, OpenESpace);
-            ServerLicensingInfo? serverLicensingInfo = akds.ServerCommunicationsProvider.ServerLicensingInfo;
+            ServerLicensingInfo? serverLicensingInfo = aggregatorWindow.ServerCommunicationsProvider.ServerLicensingInfo;
             // The free-edition flag is false when the server gives no licensing info.
             ServerListPresenter = PresenterFactory.Current.CreateApplicationDetailsPresenter(StringResources.LookupString(96959), this, detailsView, appInfo, applicationOperations, openModuleCreation, loader.includeDetails, serverLicensingInfo.HasValue && serverLicensingInfo.GetValueOrDefault().IsFreeEdition);
             ((IServerPageViewModule)serverPageView).Refresh();
@@ -117,7 +117,7 @@ namespace ServiceStudio.Presenter
         }
 
         /// <summary>
-        /// The lookup tries the live list first, then the open details page, then the akeb cache. A
+        /// The lookup tries the live list first, then the open details page, then the applicationListCache cache. A
         /// name missing from a live list shows a message and returns null.
         /// </summary>
         private ObjectKey FindApplicationKey(string appName)
@@ -142,9 +142,9 @@ namespace ServiceStudio.Presenter
                 return serverListPresenter.ApplicationInfo.Key;
             }
 
-            // If the name isn't in akeb, FindByName's result is dereferenced directly, so its
+            // If the name isn't in applicationListCache, FindByName's result is dereferenced directly, so its
             // behaviour on a missing name decides what happens here.
-            return akeb.FindByName(appName).Key;
+            return applicationListCache.FindByName(appName).Key;
         }
 
         /// <summary>
@@ -227,9 +227,9 @@ namespace ServiceStudio.Presenter
 
         private void SelectListEntry(ApplicationOrModuleListEntry application)
         {
-            // akel is checked here and in the other handlers so that late events are ignored once
+            // isDisposed is checked here and in the other handlers so that late events are ignored once
             // it is set.
-            if (!akel)
+            if (!isDisposed)
             {
                 (ServerListPresenter as IApplicationListPresenter)?.AddEntry(application);
             }
@@ -242,7 +242,7 @@ namespace ServiceStudio.Presenter
         private void UpdateInstallProgress(SampleAppInstallationProgressStage state, ObjectKey appKey = null, ApplicationOrModuleListEntry lastSelectedEntry = null)
         {
             var installationProvider = InstallationProvider.Instance;
-            if (this.akel || installationProvider.IsDialogClosed)
+            if (this.isDisposed || installationProvider.IsDialogClosed)
                 return;
             installationProvider.UpdateProgress((appKey != null ? appKey.AsGuid.ToString() : null) ?? string.Empty, state, lastSelectedEntry?.InstallationProgress ?? 1.0);
         }
@@ -250,7 +250,7 @@ namespace ServiceStudio.Presenter
         private void StartInstallation(Action onInstallationFinished, Action onInstallationNotFinished)
         {
             var installationProvider = InstallationProvider.Instance;
-            if (this.akel || installationProvider.IsDialogClosed)
+            if (this.isDisposed || installationProvider.IsDialogClosed)
                 return;
             installationProvider.SetupHandlers(onInstallationFinished, onInstallationNotFinished);
             installationProvider.FinishInstall();
@@ -323,17 +323,17 @@ namespace ServiceStudio.Presenter
 
         private void OnApplicationEntryChanged(ApplicationOrModuleListEntry application)
         {
-            if (akel)
+            if (isDisposed)
             {
                 return;
             }
             // The current key is reassigned only when the changed entry is the open application.
-            // The akeb cache is upserted for every change.
-            if (akes != null && akes == application?.Key)
+            // The applicationListCache cache is upserted for every change.
+            if (selectedApplicationKey != null && selectedApplicationKey == application?.Key)
             {
                 SetCurrentAppKey(application.Key);
             }
-            akeb.UpsertEntry(application);
+            applicationListCache.UpsertEntry(application);
         }
 
         private void SubscribeListEvents()
@@ -359,7 +359,7 @@ namespace ServiceStudio.Presenter
             var serverPageInfo = new ServerPageInfo
             {
                 isLoggedIn = this.communicationsProvider.IsLoggedIn,
-                currentAppKey = this.akes?.ToString() ?? "",
+                currentAppKey = this.selectedApplicationKey?.ToString() ?? "",
                 isMenuBarVisible = true
             };
             return serverPageInfo;
@@ -382,12 +382,12 @@ namespace ServiceStudio.Presenter
         {
             DisposeConferenceBanner();
             DisposeListPresenter();
-            akec.Dispose();
+            topPanePresenter.Dispose();
         }
 
         private void StopRefreshScheduler()
         {
-            akea.Stop();
+            refreshScheduler.Stop();
         }
 
         private void InvalidateApplicationsCache()
@@ -405,7 +405,7 @@ namespace ServiceStudio.Presenter
             if (!IsDisposed)
             {
                 bool isLogged = communicationsProvider.IsLoggedIn;
-                ((IView)akdr).Caption = GetServerCaption();
+                ((IView)topLevelView).Caption = GetServerCaption();
                 (ServerListPresenter as IApplicationListPresenter)?.ClearEntries();
                 // The view is refreshed only when logged out, because the login prompt has to
                 // replace the list.
@@ -468,7 +468,7 @@ namespace ServiceStudio.Presenter
             // Interactions are resolved against a short-lived mock aggregator presenter, which is
             // disposed when the query returns. Global interactions use the mock as their target,
             // and the rest use this page.
-            using (var mockPresenter = new MockAggregatorPresenter(null, communicationsProvider, false, akds, topLevelPresenter, true))
+            using (var mockPresenter = new MockAggregatorPresenter(null, communicationsProvider, false, aggregatorWindow, topLevelPresenter, true))
             {
                 if (interactionType == InteractionType.Global)
                 {
@@ -480,7 +480,7 @@ namespace ServiceStudio.Presenter
 
         private void RefreshToolbar()
         {
-            akec.SetToolbarItems(PresenterExtensions.InOrder(CollectToolbarItems()));
+            topPanePresenter.SetToolbarItems(PresenterExtensions.InOrder(CollectToolbarItems()));
         }
 
         private IEnumerable<InteractionItem> CollectToolbarItems()
@@ -490,12 +490,12 @@ namespace ServiceStudio.Presenter
 
         private void CreateStatusBar()
         {
-            akev = new StatusBarPresenter(this, ((IServerPageViewModule)serverPageView).StatusBar.View, RuntimeImplementation.ProductVersion, true);
+            statusBarPresenter = new StatusBarPresenter(this, ((IServerPageViewModule)serverPageView).StatusBar.View, RuntimeImplementation.ProductVersion, true);
         }
 
         private void SetCurrentAppKey(ObjectKey appKey)
         {
-            akes = appKey;
+            selectedApplicationKey = appKey;
         }
 
         private void CreateApplicationList()
@@ -555,25 +555,25 @@ namespace ServiceStudio.Presenter
 
         private bool IsSelected
         {
-            get { return akds?.SelectedTopLevelPresenter == this; }
+            get { return aggregatorWindow?.SelectedTopLevelPresenter == this; }
         }
 
         private bool IsLoadingSuppressed
         {
-            get { return akey; }
-            set { akey = value; }
+            get { return isLoadingSuppressed; }
+            set { isLoadingSuppressed = value; }
         }
 
         private void RefreshServerData()
         {
-            // Once akel is set, RefreshServerData never starts refreshes.
-            if (akel)
+            // Once isDisposed is set, RefreshServerData never starts refreshes.
+            if (isDisposed)
             {
                 return;
             }
             if (communicationsProvider.IsLoggedIn)
             {
-                akea.Start();
+                refreshScheduler.Start();
             }
         }
 
@@ -649,7 +649,7 @@ namespace ServiceStudio.Presenter
             DisposeResources();
             StopRefreshScheduler();
             InvalidateApplicationsCache();
-            sessionState.Apply(akdr);
+            sessionState.Apply(topLevelView);
             ((IServerPageViewModule)serverPageView).Refresh();
             ClearSearch();
             RefreshToolbar();
@@ -657,16 +657,16 @@ namespace ServiceStudio.Presenter
 
         private void StartLoadingIndicator(string newValue = "")
         {
-            // An empty argument keeps the previous loading text in akep. Suppression stops only
+            // An empty argument keeps the previous loading text in loadingText. Suppression stops only
             // the display, not the text update.
             bool fieldIsEmpty = BridaNia.RuntimeCommon.StringUtils.IsEmpty(newValue);
             if (!fieldIsEmpty)
             {
-                this.akep = newValue;
+                this.loadingText = newValue;
             }
             if (!this.IsLoadingSuppressed)
             {
-                ((IServerPageViewModule)serverPageView).StartLoading(this.akep);
+                ((IServerPageViewModule)serverPageView).StartLoading(this.loadingText);
             }
         }
 
@@ -705,9 +705,9 @@ namespace ServiceStudio.Presenter
             get { return communicationsProvider; }
         }
 
-        ITopLevelView ITopLevelPresenter.View => akdr;
+        ITopLevelView ITopLevelPresenter.View => topLevelView;
 
-        public ILoginService LoginService => akds.LoginService;
+        public ILoginService LoginService => aggregatorWindow.LoginService;
 
         IGuidedAssistanceProvider ITopLevelPresenter.GuidedAssistanceProvider => guidedAssistance;
 
@@ -741,8 +741,8 @@ namespace ServiceStudio.Presenter
 
             // Open dialogs count as owned views as well as the page, the top pane, the optional
             // banner and the current inner view.
-            ownedViews.AddRange(akdr.GetModalDialogsOpened());
-            ownedViews.AddRange(akdr.GetNonModalDialogsOpened());
+            ownedViews.AddRange(topLevelView.GetModalDialogsOpened());
+            ownedViews.AddRange(topLevelView.GetNonModalDialogsOpened());
 
             return ownedViews;
         }

@@ -14,103 +14,103 @@ namespace ServiceStudio.Presenter {
 	public partial class TreePresenter<ObjectType> : ITreePresenter<ObjectType>, IBasePresenter, IDisposable where ObjectType : class, ICommandTarget {
 
 		public event Action MouseLeaveNode {
-			add { ampg += value; }
-			remove { ampg -= value; }
+			add { expandAllHandlers += value; }
+			remove { expandAllHandlers -= value; }
 		}
 		public event Action<TreeViewNode<ObjectType>, string> NodeTextChanged {
-			add { amph += value; }
-			remove { amph -= value; }
+			add { renameHandlers += value; }
+			remove { renameHandlers -= value; }
 		}
 		public event Action<InteractionItem> NodeInteractionItemClicked {
-			add { ampi += value; }
-			remove { ampi -= value; }
+			add { interactionItemHandlers += value; }
+			remove { interactionItemHandlers -= value; }
 		}
 		public event Action FilterChanged {
 			add { collapseAllHandlers += value; }
 			remove { collapseAllHandlers -= value; }
 		}
 		public event Action<double> ButtonGroupFilterClicked {
-			add { ampk += value; }
-			remove { ampk -= value; }
+			add { scrollHandlers += value; }
+			remove { scrollHandlers -= value; }
 		}
 		public event Action ScrollPositionChanged {
-			add { amof.ScrollPositionChanged += value.Weak(); }
-			remove { amof.ScrollPositionChanged -= value.Weak(); }
+			add { view.ScrollPositionChanged += value.Weak(); }
+			remove { view.ScrollPositionChanged -= value.Weak(); }
 		}
 
-		public string Id { get { return ampl; } }
+		public string Id { get { return id; } }
 
-		public TreePresenterParameters Parameters { get { return ampm; } }
+		public TreePresenterParameters Parameters { get { return parameters; } }
 		
 		public IEnumerable<TreeViewNode<ObjectType>> RootNodes {
-			get { return amoh.Values.Concat(amoi.Values); }
+			get { return NodesByObject.Values.Concat(NodesByFolder.Values); }
 		}
 
 		public IEnumerable<ObjectType> RootObjects {
-			get { return amoh.Keys; }
+			get { return NodesByObject.Keys; }
 		}
 
 		public IEnumerable<TreeFolder<ObjectType>> RootFolders {
-			get { return amoi.Keys; }
+			get { return NodesByFolder.Keys; }
 		}
 
 		public IEnumerable<TreeViewNode<ObjectType>> SelectedNodes {
 			get {
-				string[] guids = amof.SelectedObjects;
-				return amow.GetObjects(guids);
+				string[] guids = view.SelectedObjects;
+				return objectKeyService.GetObjects(guids);
 			}
 		}
 
 		public IEnumerable<TreeViewNode<ObjectType>> CheckedNodes {
 			get {
-				return amou;
+				return treeViewCollection;
 			}
 			set {
 				// Null is stored as an empty sequence, so readers never get null back.
-				amou = value ?? Enumerable.Empty<TreeViewNode<ObjectType>>();
+				treeViewCollection = value ?? Enumerable.Empty<TreeViewNode<ObjectType>>();
 				RefreshView();
 			}
 		}
 
 		public double HorizontalScrollPosition {
 			get {
-				return amof.HorizontalScrollPosition;
+				return view.HorizontalScrollPosition;
 			}
 			set {
-				amof.HorizontalScrollPosition = value;
-				amof.RefreshScrollPosition();
+				view.HorizontalScrollPosition = value;
+				view.RefreshScrollPosition();
 			}
 		}
 
 		public double VerticalScrollPosition {
 			get {
-				return amof.VerticalScrollPosition;
+				return view.VerticalScrollPosition;
 			}
 			set {
-				amof.VerticalScrollPosition = value;
-				amof.RefreshScrollPosition();
+				view.VerticalScrollPosition = value;
+				view.RefreshScrollPosition();
 			}
 		}
 
 		public double SelectedButtonGroupFilter {
 			get {
-				return this.amot;
+				return this.selectedButtonGroupFilter;
 			}
 			set {
 				// The view is refreshed only on an actual change of value.
-				if(this.amot != value) {
-					this.amot = value;
-					this.amof.RefreshSelectedButtonGroupFilter();
+				if(this.selectedButtonGroupFilter != value) {
+					this.selectedButtonGroupFilter = value;
+					this.view.RefreshSelectedButtonGroupFilter();
 				}
 			}
 		}
 
 		public void Activate() {
-			amof.Activate();
+			view.Activate();
 		}
 
 		public void FocusSelectedNode() {
-			amof.FocusSelectedNode();
+			view.FocusSelectedNode();
 		}
 
 		public bool AddRoots(IEnumerable<ObjectType> roots) {
@@ -127,11 +127,11 @@ namespace ServiceStudio.Presenter {
 		}
 
 		public bool IsRoot(ObjectType obj) {
-			return amoh.ContainsKey(obj);
+			return NodesByObject.ContainsKey(obj);
 		}
 		
 		public void Clear() {
-			amoh.Values.ToArray().Apply(RefreshNode);
+			NodesByObject.Values.ToArray().Apply(RefreshNode);
 		}
 		
 		public IEnumerable<TreeViewNode<ObjectType>> GetAllVisibleNodes() {
@@ -184,10 +184,10 @@ namespace ServiceStudio.Presenter {
 				}
 				// Root folders are keyed by name with a null parent, so the lookup builds a
 				// matching key rather than needing the stored instance.
-				if (!amoi.TryGetValue(new TreeFolder<ObjectType>(folderName, null), out node)) {
+				if (!NodesByFolder.TryGetValue(new TreeFolder<ObjectType>(folderName, null), out node)) {
 					return null;
 				}
-			} else if (!amoh.TryGetValue(root, out node)) {
+			} else if (!NodesByObject.TryGetValue(root, out node)) {
 				return null;
 			}
 
@@ -209,7 +209,7 @@ namespace ServiceStudio.Presenter {
 		public TreeViewNode<ObjectType> GetNode(TreeFolder<ObjectType> folder, bool expandParents) {
 			TreeViewNode<ObjectType> node;
 			//try to get the folder among the root folders
-			if (amoi.TryGetValue(folder, out node)) {
+			if (NodesByFolder.TryGetValue(folder, out node)) {
 				return node;
 			}
 
@@ -235,29 +235,29 @@ namespace ServiceStudio.Presenter {
 		/// </summary>
 		public void DoIgnoringEvents(Action action) {
 			Action<string[]> handler = delegate { };
-			amof.SelectionChanged -= RaiseSelectionChanged;
-			amof.SelectionChanged += handler;
+			view.SelectionChanged -= RaiseSelectionChanged;
+			view.SelectionChanged += handler;
 			try {
 				action();
 			} finally {
-				amof.SelectionChanged -= handler;
-				amof.SelectionChanged += RaiseSelectionChanged;
+				view.SelectionChanged -= handler;
+				view.SelectionChanged += RaiseSelectionChanged;
 			}
 		}
 
 		public void ForcedRefreshViewStarting() {
-			// The key map is reset and amon is cleared before the flag is set, so the refresh
+			// The key map is reset and nodesMatchingFilter is cleared before the flag is set, so the refresh
 			// starts without stale keys.
-			var keys = amow;
+			var keys = objectKeyService;
 
 			keys.Reset();
-			amon.Clear();
+			RefreshedNodes.Clear();
 
 			IsForcedRefresh = true;
 		}
 
 		public void ForcedRefreshViewEnded() {
-			amon.Clear();
+			RefreshedNodes.Clear();
 			IsForcedRefresh = false;
 		}
 		
@@ -307,7 +307,7 @@ namespace ServiceStudio.Presenter {
 		/// shortcut flag are handled.
 		/// </summary>
 		public bool HandleKeyPressed(ShortcutKey key, bool checkParent) {
-			return amof.ObjectInEdition.IsEmpty() || HaveShortcutKeyFlag(key);
+			return view.ObjectInEdition.IsEmpty() || HaveShortcutKeyFlag(key);
 		}
 
 		public void OnAfterDragDrop() {
@@ -318,9 +318,9 @@ namespace ServiceStudio.Presenter {
 		public void StartNodeEdition(TreeViewNode<ObjectType> node) {
 			var guid = GetNodeKey(node);
 			// The view is refreshed only when the node being edited actually changes.
-			if (amof.ObjectInEdition != guid) {
-				amof.ObjectInEdition = guid;
-				amof.RefreshNodeInEdition();
+			if (view.ObjectInEdition != guid) {
+				view.ObjectInEdition = guid;
+				view.RefreshNodeInEdition();
 			}
 		}
 
@@ -333,9 +333,9 @@ namespace ServiceStudio.Presenter {
 			//populate all parents, in order to get the element node to animate
 			GetNode(obj, true);
 
-			amoj.Enqueue(GetNodeKey(parentNode));
+			RefreshIdsQueued.Enqueue(GetNodeKey(parentNode));
 
-			amof.StartStarsAnimation();
+			view.StartStarsAnimation();
 			return true;
 		}
 
@@ -345,9 +345,9 @@ namespace ServiceStudio.Presenter {
 
 		public void SetFilter(string filter) {
 			// An unchanged filter skips the full rebuild from the roots.
-			if (Equals(filter, amok)) return;
+			if (Equals(filter, filterText)) return;
 			PerformChange(() => {
-				amok = filter;
+				filterText = filter;
 				refreshTreeFromRoots();
 			}, NodeChangedReason.RefreshTree);
 		}
@@ -418,7 +418,7 @@ namespace ServiceStudio.Presenter {
 		private bool UpsertNode(ObjectType obj) {
 			// An existing root keeps its node; only the object reference is swapped when a
 			// different instance is passed in. Returns true only for a newly created root.
-			if (amoh.TryGetValue(obj, out var found)) {
+			if (NodesByObject.TryGetValue(obj, out var found)) {
 				if (found.Object != obj) {
 					found.UpdateObject(obj);
 				}
@@ -442,12 +442,12 @@ namespace ServiceStudio.Presenter {
 		#region Private methods
 
 		private void HighlightNodeByKey(string key, DragDropDecoration decoration) {
-			amof.HighlightNode(key, decoration);
+			view.HighlightNode(key, decoration);
 		}
 
 		private bool IsForcedRefresh {
-			get { return ampn; }
-			set { ampn = value; }
+			get { return isForcedRefresh; }
+			set { isForcedRefresh = value; }
 		}
 
 		#endregion

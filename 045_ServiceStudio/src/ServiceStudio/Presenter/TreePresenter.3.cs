@@ -20,19 +20,19 @@ namespace ServiceStudio.Presenter
         /// </summary>
         void ApplyTreeParameters()
         {
-            amof.CanRootsCollapse = Parameters.CanRootsCollapse;
-            amof.IsMultipleSelectionEnabled = Parameters.AllowMultipleSelection;
-            amof.IsDragEnabled = Parameters.AllowDrag;
-            amof.IsDropEnabled = Parameters.AllowDrop;
-            amof.TreeType = Parameters.TreeType;
-            amof.ReadOnlyMode = Parameters.ReadOnlyMode;
-            amof.FilterPlaceholder = Parameters.FilterPlaceholder;
-            amof.SearchAutoFocus = Parameters.SearchAutoFocus;
-            amof.ShowFilter = !Parameters.FilterPlaceholder.IsNullOrEmpty();
-            amof.FixShortcutsAfterTreeEdition = FeaturesProvider.Values.FixShortcutsAfterTreeEdition;
+            view.CanRootsCollapse = Parameters.CanRootsCollapse;
+            view.IsMultipleSelectionEnabled = Parameters.AllowMultipleSelection;
+            view.IsDragEnabled = Parameters.AllowDrag;
+            view.IsDropEnabled = Parameters.AllowDrop;
+            view.TreeType = Parameters.TreeType;
+            view.ReadOnlyMode = Parameters.ReadOnlyMode;
+            view.FilterPlaceholder = Parameters.FilterPlaceholder;
+            view.SearchAutoFocus = Parameters.SearchAutoFocus;
+            view.ShowFilter = !Parameters.FilterPlaceholder.IsNullOrEmpty();
+            view.FixShortcutsAfterTreeEdition = FeaturesProvider.Values.FixShortcutsAfterTreeEdition;
 
             //Button Group Filters
-            amot = Parameters.InitialButtonGroupFilterSelected;
+            selectedButtonGroupFilter = Parameters.InitialButtonGroupFilterSelected;
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace ServiceStudio.Presenter
         /// <returns></returns>
         bool IsNodeVisible(TreeViewNode<ObjectType> node)
         {
-            if (amok.IsEmpty())
+            if (filterText.IsEmpty())
             {
                 // With no search text every node passes the text filter, and only the additional
                 // condition decides.
@@ -50,7 +50,7 @@ namespace ServiceStudio.Presenter
             }
             // Nodes already found to match the search text are remembered, so later checks skip
             // the text comparison for them.
-            if (amol.Contains(node))
+            if (nodesMatchingFilter.Contains(node))
             {
                 return IsVisibleByAdditionalCondition(node);
             }
@@ -58,7 +58,7 @@ namespace ServiceStudio.Presenter
             // the faster branch above.
             if (MatchesFilter(node))
             {
-                amol.Add(node);
+                nodesMatchingFilter.Add(node);
                 return IsVisibleByAdditionalCondition(node);
             }
             else if (Parameters.RootsAlwaysVisible && RootNodes.Contains(node))
@@ -94,7 +94,7 @@ namespace ServiceStudio.Presenter
         /// <param name="objectKeys">Keys of the selected nodes</param>
         void RaiseSelectionChanged(string[] objectKeys)
         {
-            amoz?.Invoke(objectKeys);
+            SelectionChanged?.Invoke(objectKeys);
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace ServiceStudio.Presenter
 
             // The handler is copied to a local first, so an unsubscribe between the null check and
             // the call cannot leave a null to invoke.
-            var e = ampd;
+            var e = NodeDoubleClicked;
             if (e != null)
             {
                 var args = new ObjectHandledEventArgs<TreeViewNode<ObjectType>>(node, false);
@@ -245,7 +245,7 @@ namespace ServiceStudio.Presenter
             // or, if there is none, by its command target.
             if (node.Icon.Binary != null)
             {
-                amof.SaveInBinaryStore(node.Object ?? node.AsCommandTarget, node.Icon);
+                view.SaveInBinaryStore(node.Object ?? node.AsCommandTarget, node.Icon);
             }
         }
 
@@ -268,7 +268,7 @@ namespace ServiceStudio.Presenter
             }
             // The match is a case-insensitive substring test, so a search for "cust" matches
             // "Customer".
-            return node.DisplayName.ContainsIgnoreCase(amok);
+            return node.DisplayName.ContainsIgnoreCase(filterText);
         }
 
         /// <summary>
@@ -279,7 +279,7 @@ namespace ServiceStudio.Presenter
         internal string GetNodeKey(TreeViewNode<ObjectType> node)
         {
             // A null node gives an empty key rather than an exception.
-            return (node != null) ? amow.GetObjectKey(node) : string.Empty;
+            return (node != null) ? objectKeyService.GetObjectKey(node) : string.Empty;
         }
 
         /// <summary>
@@ -289,7 +289,7 @@ namespace ServiceStudio.Presenter
         /// <returns></returns>
         private TreeViewNode<ObjectType> GetNodeByKey(string objectKeyToFind)
         {
-            return amow.GetObject(objectKeyToFind);
+            return objectKeyService.GetObject(objectKeyToFind);
         }
 
         /// <summary>
@@ -317,7 +317,7 @@ namespace ServiceStudio.Presenter
                         isCheckboxVisible = node.IsCheckBoxVisible,
                         isCheckboxEnabled = node.IsCheckBoxEnabled,
                         isReadOnly = node.IsReadOnly,
-                        icon = node.Icon.ConvertToViewIcon(node.Object ?? node.AsCommandTarget, amof),
+                        icon = node.Icon.ConvertToViewIcon(node.Object ?? node.AsCommandTarget, view),
                         supportsInPlaceTextEditing = node.SupportsInPlaceTextEditing,
                         isActive = node.IsBold,
                         hasError = node.ErrorState == ErrorState.Error,
@@ -341,13 +341,13 @@ namespace ServiceStudio.Presenter
             {
                 // Object nodes take priority; folder nodes are exported only when no object nodes
                 // are registered, and if both are empty the result is an empty array.
-                if (amoh.Count() > 0)
+                if (NodesByObject.Count() > 0)
                 {
-                    treeNodes = amoh.Values;
+                    treeNodes = NodesByObject.Values;
                 }
-                else if (amoi.Count() > 0)
+                else if (NodesByFolder.Count() > 0)
                 {
-                    treeNodes = amoi.Values;
+                    treeNodes = NodesByFolder.Values;
                 }
             }
             return ToViewNodes(treeNodes);
@@ -393,10 +393,10 @@ namespace ServiceStudio.Presenter
         {
             // Object nodes go through PrepareNode, which sets checkbox visibility and subscribes
             // to events before the node is registered.
-            TreeViewNode<ObjectType> retVal = PrepareNode(TreeViewNode<ObjectType>.ForObject(amoh.Values.ToList(), objectToMatch, ObjectSupportsInPlaceEditing(objectToMatch), HasIndeterminateCheckbox(objectToMatch)));
+            TreeViewNode<ObjectType> retVal = PrepareNode(TreeViewNode<ObjectType>.ForObject(NodesByObject.Values.ToList(), objectToMatch, ObjectSupportsInPlaceEditing(objectToMatch), HasIndeterminateCheckbox(objectToMatch)));
             // Add throws if the object is already registered, so callers must only reach this for
             // an object that has no node yet.
-            amoh.Add(objectToMatch, retVal);
+            NodesByObject.Add(objectToMatch, retVal);
             return retVal;
         }
 
@@ -409,8 +409,8 @@ namespace ServiceStudio.Presenter
         {
             // Folder nodes skip PrepareNode and subscribe directly, so checkbox visibility is
             // never set for them here.
-            TreeViewNode<ObjectType> retVal = TreeViewNode<ObjectType>.ForFolder(amoh.Values.ToList(), folderToMatch);
-            amoi.Add(folderToMatch, retVal);
+            TreeViewNode<ObjectType> retVal = TreeViewNode<ObjectType>.ForFolder(NodesByObject.Values.ToList(), folderToMatch);
+            NodesByFolder.Add(folderToMatch, retVal);
             SubscribeNodeEvents(retVal);
             return retVal;
         }
@@ -439,7 +439,7 @@ namespace ServiceStudio.Presenter
         {
             // Both the key and the event subscription are released, so a removed node neither
             // resolves by key nor keeps raising events.
-            amow.RemoveObjectKey(node);
+            objectKeyService.RemoveObjectKey(node);
             UnsubscribeNodeEvents(node);
         }
 

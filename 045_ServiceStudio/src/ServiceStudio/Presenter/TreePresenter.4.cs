@@ -51,12 +51,12 @@ namespace ServiceStudio.Presenter
         {
             try
             {
-                BeginChange(ref amoo);
+                BeginChange(ref updateCount);
                 action();
             }
             finally
             {
-                EndChange(ref amoo, () => amof.PerformUpdate(changedReason));
+                EndChange(ref updateCount, () => view.PerformUpdate(changedReason));
             }
         }
 
@@ -69,12 +69,12 @@ namespace ServiceStudio.Presenter
             bool shouldUpdate = false;
             try
             {
-                BeginChange(ref amop);
+                BeginChange(ref refreshCount);
                 shouldUpdate = action();
             }
             finally
             {
-                EndChange(ref amop, () =>
+                EndChange(ref refreshCount, () =>
                 {
                     if (shouldUpdate)
                         PerformUpdate();
@@ -201,7 +201,7 @@ namespace ServiceStudio.Presenter
 
             // Keys of nodes about to be dropped are taken out of the selection first, so the
             // selection never names a node that no longer exists.
-            amof.SelectedObjects = amof.SelectedObjects
+            view.SelectedObjects = view.SelectedObjects
                                                     .Except(nodesByData.Values.Select(n => GetNodeKey(n)))
                                                     .ToArray();
 
@@ -264,7 +264,7 @@ namespace ServiceStudio.Presenter
                                                                          .Select(n => n.First)
                                                                          .FirstOrDefault();
             if (selectedNodeToShow != null)
-                amof.BringNodeIntoView(GetNodeKey(selectedNodeToShow));
+                view.BringNodeIntoView(GetNodeKey(selectedNodeToShow));
         }
 
         /// <summary>
@@ -276,7 +276,7 @@ namespace ServiceStudio.Presenter
                 return false;
 
             var parent = node.Parent;
-            if (amol.Contains(parent))
+            if (nodesMatchingFilter.Contains(parent))
                 return true;
 
             return HasAncestorInSet(parent);
@@ -312,7 +312,7 @@ namespace ServiceStudio.Presenter
 
         private void SetCurrentNode(TreeViewNode<ObjectType> sourceNode)
         {
-            amom = sourceNode;
+            lastSelectedNode = sourceNode;
         }
 
         private void SelectNodes(IEnumerable<TreeViewNode<ObjectType>> sourceNodes)

@@ -79,15 +79,15 @@ namespace ServiceStudio.Presenter
                 // Restart the hover timer only when none exists yet, or when one is already
                 // running for a different node. Hovering over the same node keeps the existing
                 // timer, so its 600 ms countdown is not reset on every drag-over event.
-                if (amor is null || (amor?.Enabled is true && this.hoverNode != hoverNode))
+                if (hoverTimer is null || (hoverTimer?.Enabled is true && this.hoverNode != hoverNode))
                 {
-                    amor?.Stop();
+                    hoverTimer?.Stop();
                     // Each new timer captures the current hover node in its handler; when it
                     // elapses, that node is treated as if the mouse had entered it. Neither
                     // AutoReset nor Dispose is touched here, so this follows the
                     // System.Timers.Timer defaults and can raise Elapsed more than once.
-                    amor = new Timer(600);
-                    amor.Elapsed += delegate
+                    hoverTimer = new System.Timers.Timer(600);
+                    hoverTimer.Elapsed += delegate
                     {
                         OnNodeMouseEnter(hoverNode.IdAsString);
                     };
@@ -95,13 +95,13 @@ namespace ServiceStudio.Presenter
                 // Record the node the running timer belongs to; the check above compares against
                 // it on the next drag-over event.
                 this.hoverNode = hoverNode;
-                amor.Start();
+                hoverTimer.Start();
             }
             else
             {
                 // Cancel the pending hover action whenever the pointer is in a before/after zone
                 // or the node is already expanded.
-                amor?.Stop();
+                hoverTimer?.Stop();
             }
 
             // Dropping inside a node must be allowed by that node.
@@ -252,31 +252,31 @@ namespace ServiceStudio.Presenter
 
         private void OnNodeMouseEnter(string nodeId)
         {
-            if (ampf is not null)
+            if (MouseEnterNode is not null)
             {
                 TreeViewNode<ObjectType>? myNode = GetNodeByKey(nodeId);
                 if (myNode is TreeViewNode<ObjectType> node)
-                    ampf(node);
+                    MouseEnterNode(node);
             }
         }
 
         private void OnTreeMouseLeave()
         {
-            ampg?.Invoke();
+            expandAllHandlers?.Invoke();
         }
         
         private void UpdateEmptyMessage()
         {
             // The empty message is managed only when the filter is shown and the tree has roots.
             // An empty tree leaves whatever message is already there.
-            if (!amof.ShowFilter || RootNodes.Any() is false)
+            if (!view.ShowFilter || RootNodes.Any() is false)
             {
                 return;
             }
 
             // Null clears the message; otherwise the resource text is formatted with the element
             // name.
-            amof.SetEmptyMessage(RootNodes.Any(node => node.IsVisible)  
+            view.SetEmptyMessage(RootNodes.Any(node => node.IsVisible)  
                 ? null
                 : string.Format(StringResources.LookupString(85871), Parameters.ElementsName));
         }
@@ -288,89 +288,89 @@ namespace ServiceStudio.Presenter
         
         private void SubscribeViewEvents()
         {
-            amof.GetTreeData += BuildViewNodes;
-            amof.NodeExpanded += SetNodeExpandedByKey;
-            amof.DoubleClickNode += ToggleNodeExpansionByKey;
-            amof.NodeCollapsed += SetNodeCheckedByKey;
-            amof.NodeNameChanged += ApplyToNodeByKey;
-            amof.AnimateStarsFailure += RecordTelemetryEvent;
-            amof.SelectionChanged += RaiseSelectionChanged;
+            view.GetTreeData += BuildViewNodes;
+            view.NodeExpanded += SetNodeExpandedByKey;
+            view.DoubleClickNode += ToggleNodeExpansionByKey;
+            view.NodeCollapsed += SetNodeCheckedByKey;
+            view.NodeNameChanged += ApplyToNodeByKey;
+            view.AnimateStarsFailure += RecordTelemetryEvent;
+            view.SelectionChanged += RaiseSelectionChanged;
 
-            amof.DragSourceRequested += CreateDragObject;
-            amof.PresenterDropTargetRequested += GetDropTarget;
-            amof.ViewDropTargetRequested += CreateDropTargetInfo;
-            amof.HighlightRequested += HighlightDropTarget;
-            amof.DragLeaveRequested += ClearDropHighlight;
-            amof.GetTelemetryInfo += BuildTelemetryInfo;
+            view.DragSourceRequested += CreateDragObject;
+            view.PresenterDropTargetRequested += GetDropTarget;
+            view.ViewDropTargetRequested += CreateDropTargetInfo;
+            view.HighlightRequested += HighlightDropTarget;
+            view.DragLeaveRequested += ClearDropHighlight;
+            view.GetTelemetryInfo += BuildTelemetryInfo;
 
             // Validations that restrain the API usage
-            if (amof.ShowFilter is true)
+            if (view.ShowFilter is true)
             {
-                amof.FilterChanged += SetFilter;
+                view.FilterChanged += SetFilter;
             }
 
             if (Parameters.AllowDrop is true)
             {
-                amof.DropRequested += HandleDrop;
-                amof.MouseEnterNode += OnNodeMouseEnter;
-                amof.MouseLeaveTree += OnTreeMouseLeave;
+                view.DropRequested += HandleDrop;
+                view.MouseEnterNode += OnNodeMouseEnter;
+                view.MouseLeaveTree += OnTreeMouseLeave;
             }
 
-            amof.NodeCheckChanged += ToggleNodeChecked;
-            amof.NodeInteractionItemClicked += OnInteractionItemClicked;
+            view.NodeCheckChanged += ToggleNodeChecked;
+            view.NodeInteractionItemClicked += OnInteractionItemClicked;
             if (HasButtonGroupFilters())
             {
-                amof.GetSelectedButtonGroupFilter += GetSelectedFilter;
-                amof.ButtonGroupFilterClicked += OnButtonGroupFilterClicked;
-                amof.GetButtonsGroupFilter += GetButtonGroupFilters;
+                view.GetSelectedButtonGroupFilter += GetSelectedFilter;
+                view.ButtonGroupFilterClicked += OnButtonGroupFilterClicked;
+                view.GetButtonsGroupFilter += GetButtonGroupFilters;
             }
 
-            amof.GetNodeKeyForStarsAnimation += DequeueStarsAnimationKey;
+            view.GetNodeKeyForStarsAnimation += DequeueStarsAnimationKey;
 
-            amof.TooltipRequested += GetTooltip;
+            view.TooltipRequested += GetTooltip;
         }
 
         private void UnsubscribeViewEvents()
         {
-            amof.GetTreeData -= BuildViewNodes;
-            amof.NodeExpanded -= SetNodeExpandedByKey;
-            amof.DoubleClickNode -= ToggleNodeExpansionByKey;
-            amof.NodeCollapsed -= SetNodeCheckedByKey;
-            amof.NodeNameChanged -= ApplyToNodeByKey;
-            amof.AnimateStarsFailure -= RecordTelemetryEvent;
-            amof.SelectionChanged -= RaiseSelectionChanged;
+            view.GetTreeData -= BuildViewNodes;
+            view.NodeExpanded -= SetNodeExpandedByKey;
+            view.DoubleClickNode -= ToggleNodeExpansionByKey;
+            view.NodeCollapsed -= SetNodeCheckedByKey;
+            view.NodeNameChanged -= ApplyToNodeByKey;
+            view.AnimateStarsFailure -= RecordTelemetryEvent;
+            view.SelectionChanged -= RaiseSelectionChanged;
 
-            amof.DragSourceRequested -= CreateDragObject;
-            amof.PresenterDropTargetRequested -= GetDropTarget;
-            amof.ViewDropTargetRequested -= CreateDropTargetInfo;
-            amof.HighlightRequested -= HighlightDropTarget;
-            amof.DragLeaveRequested -= ClearDropHighlight;
-            amof.GetTelemetryInfo -= BuildTelemetryInfo;
+            view.DragSourceRequested -= CreateDragObject;
+            view.PresenterDropTargetRequested -= GetDropTarget;
+            view.ViewDropTargetRequested -= CreateDropTargetInfo;
+            view.HighlightRequested -= HighlightDropTarget;
+            view.DragLeaveRequested -= ClearDropHighlight;
+            view.GetTelemetryInfo -= BuildTelemetryInfo;
 
             // Validations that restrain the API usage
-            if (amof.ShowFilter is true)
+            if (view.ShowFilter is true)
             {
-                amof.FilterChanged -= SetFilter;
+                view.FilterChanged -= SetFilter;
             }
 
             if (Parameters.AllowDrop is true)
             {
-                amof.DropRequested -= HandleDrop;
-                amof.MouseEnterNode -= OnNodeMouseEnter;
-                amof.MouseLeaveTree -= OnTreeMouseLeave;
+                view.DropRequested -= HandleDrop;
+                view.MouseEnterNode -= OnNodeMouseEnter;
+                view.MouseLeaveTree -= OnTreeMouseLeave;
             }
 
-            amof.NodeCheckChanged -= ToggleNodeChecked;
-            amof.NodeInteractionItemClicked -= OnInteractionItemClicked;
+            view.NodeCheckChanged -= ToggleNodeChecked;
+            view.NodeInteractionItemClicked -= OnInteractionItemClicked;
             if (HasButtonGroupFilters())
             {
-                amof.GetSelectedButtonGroupFilter -= GetSelectedFilter;
-                amof.ButtonGroupFilterClicked -= OnButtonGroupFilterClicked;
-                amof.GetButtonsGroupFilter -= GetButtonGroupFilters;
+                view.GetSelectedButtonGroupFilter -= GetSelectedFilter;
+                view.ButtonGroupFilterClicked -= OnButtonGroupFilterClicked;
+                view.GetButtonsGroupFilter -= GetButtonGroupFilters;
             }
 
-            amof.GetNodeKeyForStarsAnimation -= DequeueStarsAnimationKey;
-            amof.TooltipRequested -= GetTooltip;
+            view.GetNodeKeyForStarsAnimation -= DequeueStarsAnimationKey;
+            view.TooltipRequested -= GetTooltip;
         }
 
         private TelemetryInfoLegacy BuildTelemetryInfo()
@@ -410,22 +410,22 @@ namespace ServiceStudio.Presenter
                 {
                     // was checked -> to unchecked, remove from the list
                     treeViewNode.IsChecked = false;
-                    if (amou.Any(n => n.Object.Equals(treeViewNode.Object)))
+                    if (treeViewCollection.Any(n => n.Object.Equals(treeViewNode.Object)))
                     {
                         // Checked nodes are matched by their object, not by node instance, so a
                         // rebuilt node for the same object still counts as the same entry.
-                        amou = amou.Where(n => !n.Object.Equals(treeViewNode.Object));
+                        treeViewCollection = treeViewCollection.Where(n => !n.Object.Equals(treeViewNode.Object));
                     }
                 }
                 else
                 {
                     // ticked has to be false -> turn checked and add to the list
                     treeViewNode.IsChecked = true;
-                    if (!amou.Any(n => n.Object.Equals(treeViewNode.Object)))
+                    if (!treeViewCollection.Any(n => n.Object.Equals(treeViewNode.Object)))
                     {
                         // The list is a lazily chained sequence; each toggle wraps another Where
                         // or Append around it.
-                        amou = amou.Append(treeViewNode);
+                        treeViewCollection = treeViewCollection.Append(treeViewNode);
                     }
                 }
 
@@ -435,7 +435,7 @@ namespace ServiceStudio.Presenter
                 RefreshView();
             }
             // Called even when the key is unknown, in which case the node passed on is null.
-            ampe?.Invoke(node);
+            NodeChecked?.Invoke(node);
         }
 
         private CheckBoxValue GetCheckBoxValue(TreeViewNode<ObjectType> node)
@@ -500,7 +500,7 @@ namespace ServiceStudio.Presenter
 
             // The index refers to the full list, hidden items included, matching the ids handed to
             // the view.
-            ampi?.Invoke(possibleInteractionItems.ElementAt(index));
+            interactionItemHandlers?.Invoke(possibleInteractionItems.ElementAt(index));
         }
 
         private bool IsTypeHierarchyRoot(TreeViewNode<ObjectType> node)
@@ -511,7 +511,7 @@ namespace ServiceStudio.Presenter
         private void OnButtonGroupFilterClicked(double selectedButton)
         {            
             SelectedButtonGroupFilter = selectedButton;
-            ampk?.Invoke(selectedButton);
+            scrollHandlers?.Invoke(selectedButton);
         }
 
         private double GetSelectedFilter()
@@ -527,9 +527,9 @@ namespace ServiceStudio.Presenter
         private string DequeueStarsAnimationKey()
         {
             // An empty string tells the view that no stars animation is waiting.
-            if (amoj.Any())
+            if (RefreshIdsQueued.Any())
             {
-                return amoj.Dequeue();
+                return RefreshIdsQueued.Dequeue();
             }
 
             return string.Empty;

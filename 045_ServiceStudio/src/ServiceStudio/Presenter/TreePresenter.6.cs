@@ -181,12 +181,12 @@ namespace ServiceStudio.Presenter {
                 nodesToSelect.Apply(DelegateCache.Shared.SelectNode);
                 SetSelection(nodesToSelect);
             }
-            this.ampa?.Invoke();
+            this.SelectionChangedProgramatically?.Invoke();
             // The pending node is cleared after it is scrolled into view, so this happens once per
             // request.
-            if (this.amom != null) {
-                this.amof.BringNodeIntoView(this.GetNodeKey(this.amom));
-                this.amom = null;
+            if (this.lastSelectedNode != null) {
+                this.view.BringNodeIntoView(this.GetNodeKey(this.lastSelectedNode));
+                this.lastSelectedNode = null;
             }
         }
 
@@ -195,18 +195,18 @@ namespace ServiceStudio.Presenter {
         /// remove from them while they are being enumerated.
         /// </summary>
         private void RefreshAllNodes() {
-            ServiceStudio.View.TreeViewNode<ObjectType>[] objectNodes = this.amoh.Values.ToArray();
+            ServiceStudio.View.TreeViewNode<ObjectType>[] objectNodes = this.NodesByObject.Values.ToArray();
             foreach (TreeViewNode<ObjectType> node in objectNodes) {
                 if (this.IsRootNodeValid(node))
                     this.RefreshNodeDisplay(node);
                 else {
                     // An earlier refresh in this loop may already have removed this node, so only
                     // nodes still present are refreshed.
-                    if (this.amoh.Values.Contains(node))
+                    if (this.NodesByObject.Values.Contains(node))
                         this.RefreshNode(node);
                 }
             }
-            ServiceStudio.View.TreeViewNode<ObjectType>[] folderNodes = this.amoi.Values.ToArray();
+            ServiceStudio.View.TreeViewNode<ObjectType>[] folderNodes = this.NodesByFolder.Values.ToArray();
             foreach (TreeViewNode<ObjectType> folderNode in folderNodes)
                 this.RefreshNodeDisplay(folderNode);
             // Runs after all nodes are refreshed, so it sees the final node set.
@@ -349,8 +349,8 @@ namespace ServiceStudio.Presenter {
                 // an unchanged selection.
                 if (hadSelectionChanged) {
                     string[] selectedObjs = this.Nodes.Select(this.Presenter.GetNodeKey).ToArray();
-                    this.Presenter.amof.SelectedObjects = selectedObjs;
-                    var selectionChanged = this.Presenter.amoz;
+                    this.Presenter.view.SelectedObjects = selectedObjs;
+                    var selectionChanged = this.Presenter.SelectionChanged;
                     if (selectionChanged != null)
                         selectionChanged.Invoke(selectedObjs);
                 }

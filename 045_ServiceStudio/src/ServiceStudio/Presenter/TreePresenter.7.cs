@@ -39,12 +39,12 @@ namespace ServiceStudio.Presenter {
                 if (StringUtils.IsEmpty(EventName)) {
                     // With no filter, the existing selection is re-applied as it stands.
                     Presenter.SetSelection(Presenter.SelectedNodes);
-                    Presenter._Logger.Log(LogLevel.Debug, "Search in Tree", ParametersFactory ??= CreateUnfilteredTelemetry);
+                    Presenter.logger.Log(LogLevel.Debug, "Search in Tree", ParametersFactory ??= CreateUnfilteredTelemetry);
                 } else if (Presenter._FilteredNodes.IsEmpty()) {
                     // No node matched, so the selection is emptied rather than left on hidden
                     // nodes.
                     Presenter.SetSelection(Enumerable.Empty<TreeViewNode<ObjectType>>());
-                    Presenter._Logger.Log(LogLevel.Debug, "Search in Tree", NoMatchTelemetry ??= CreateNoMatchTelemetry);
+                    Presenter.logger.Log(LogLevel.Debug, "Search in Tree", NoMatchTelemetry ??= CreateNoMatchTelemetry);
                 } else {
                     // This is a lazy query, so IsInFilteredSet runs against _FilteredNodes each
                     // time it is enumerated. Here that happens in IsEmpty and again in
@@ -55,10 +55,10 @@ namespace ServiceStudio.Presenter {
                         // first match. Take(1) cannot be empty here because the no-match case was
                         // handled above.
                         Presenter.SetSelection(Presenter._FilteredNodes.Take(1));
-                        Presenter._Logger.Log(LogLevel.Debug, "Search in Tree", amym ??= CreateSelectedTelemetry);
+                        Presenter.logger.Log(LogLevel.Debug, "Search in Tree", amym ??= CreateSelectedTelemetry);
                     } else {
                         Presenter.SetSelection(filteredSelection);
-                        Presenter._Logger.Log(LogLevel.Debug, "Search in Tree", amyn ??= CreateFilteredTelemetry);
+                        Presenter.logger.Log(LogLevel.Debug, "Search in Tree", amyn ??= CreateFilteredTelemetry);
                     }
                 }
 
@@ -427,7 +427,7 @@ namespace ServiceStudio.Presenter {
                 if (!Presenter.NodeSetChanged && !Presenter.IsForcedRefresh)
                     return;
                 Presenter.NodeSetChanged = false;
-                ((ITreeViewModule)Presenter.Module).NodesChanged(Reason);
+                ((ITreeViewModule)Presenter.view).NodesChanged(Reason);
             }
         }
 
@@ -437,7 +437,7 @@ namespace ServiceStudio.Presenter {
 
             internal void NotifySelectionChanged() {
                 if (HasSelectionChanged) {
-                    ((ITreeViewModule)Presenter.Module).SelectedNodesChanged();
+                    ((ITreeViewModule)Presenter.view).SelectedNodesChanged();
                 }
             }
         }

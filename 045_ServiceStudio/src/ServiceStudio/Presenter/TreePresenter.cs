@@ -49,8 +49,8 @@ namespace ServiceStudio.Presenter
         private readonly IObjectKeyService<TreeViewNode<ObjectType>> objectKeyService;
         private readonly ILogger logger;
         /// <summary>
-        /// Multicast delegates that act as private event lists for view requests (expand all,
-        /// rename, interaction item, collapse all, scroll); null means no subscriber.
+        /// Multicast delegates that act as private event lists (in order: MouseLeaveNode, NodeTextChanged,
+        /// NodeInteractionItemClicked, FilterChanged, ButtonGroupFilterClicked); null means no subscriber.
         /// </summary>
         private Action? expandAllHandlers;
         private Action<TreeViewNode<ObjectType>, string>? renameHandlers;
@@ -103,6 +103,26 @@ namespace ServiceStudio.Presenter
         /// refreshes.
         /// </summary>
         private bool isFirstLoad = true;
+
+        /// <summary>
+        /// Nodes already found to match the filter text.
+        /// </summary>
+        private readonly HashSet<TreeViewNode<ObjectType>> nodesMatchingFilter = new HashSet<TreeViewNode<ObjectType>>();
+
+        /// <summary>
+        /// Backing value of SelectedButtonGroupFilter.
+        /// </summary>
+        private double selectedButtonGroupFilter;
+
+        /// <summary>
+        /// Backing value of IsForcedRefresh: true between ForcedRefreshViewStarting and ForcedRefreshViewEnded.
+        /// </summary>
+        private bool isForcedRefresh;
+
+        /// <summary>
+        /// Nodes refreshed during the current forced refresh; cleared when it starts and when it ends.
+        /// </summary>
+        private readonly HashSet<TreeViewNode<ObjectType>> RefreshedNodes = new HashSet<TreeViewNode<ObjectType>>();
 
         #endregion Fields
 

@@ -23,7 +23,7 @@ namespace ServiceStudio.PluginAPI.Model.UI {
         }
 
 
-        public static bool IsImageAttributeName(string attributeName){
+        public static bool IsImageAttributeName(this string attributeName){
             return UIProviders.ModelExtensions.IsImageAttributeName(attributeName);
         }
 

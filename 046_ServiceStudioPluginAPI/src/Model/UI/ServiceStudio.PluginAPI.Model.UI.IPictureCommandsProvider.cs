@@ -53,7 +53,7 @@ namespace ServiceStudio.PluginAPI.Model.UI
         /// </summary>
         /// <param name="image">Image to associate</param>
         /// <param name="structure">Structure on which it will be associated</param>
-        void SetImageAsStructureDefaultPicture(IImage image, IStructureType structure);
+        void SetImageAsStructureDefaultPicture(Legacy.IImage image, IStructureType structure);
 
         /// <summary>
         /// Returns the default image that would be used on a given picture attribute
@@ -71,6 +71,6 @@ namespace ServiceStudio.PluginAPI.Model.UI
         /// <param name="owner">The IContentNode where the Link should belong to</param>
         /// <param name="image">The Image of the link</param>
         /// <param name="aggregator">Aggregation context for operations.</param>
-        void CreateChangePictureLink(string sourceWidgetName, IExpression sourceExpr, IStructureField field, IContentNode owner, IImage image, IContext aggregator);
+        void CreateChangePictureLink(string sourceWidgetName, IExpression sourceExpr, IStructureField field, IContentNode owner, Legacy.IImage image, IContext aggregator);
     }
 }

@@ -6,10 +6,12 @@ using BridaNia.Communication.Identity.RESTUtils;
 using BridaNia.RuntimeCommon;
 using System;
 using System.Net.Http;
-using static BridaNia.Communication.Identity.Identity;
+using BridaNia.Communication.Identity.Identity;
 
 namespace BridaNia.Communication.RESTServices.Activation
 {
+    using IHttpClient = BridaNia.Communication.Identity.Identity.IHttpClient;
+
     /// <summary>
     /// Base client for licensing feature checks; the concrete client only forwards its constructor.
     /// </summary>

@@ -10,10 +10,12 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net.Http;
 using System.Threading;
-using static BridaNia.Communication.Identity.Identity;
+using BridaNia.Communication.Identity.Identity;
 
 namespace BridaNia.Communication.RESTServices.Databases
 {
+    using IHttpClient = BridaNia.Communication.Identity.Identity.IHttpClient;
+
     /// <summary>
     /// API Client for Database Service Studio API calls
     /// </summary>
@@ -117,7 +119,7 @@ namespace BridaNia.Communication.RESTServices.Databases
                 // The application key is concatenated into the path as given, without escaping.
                 string url = Utils.BuildUrl(Uri.UriSchemeHttps, GetHostNameFromLoginInfo(loginInfo), _publicRestAPIPath, "apps/" + applicationKey + "/database");
 
-                var response = _httpClient.Patch(new AuthenticatedHttpRequestParameters(url, loginInfo, content: associateDatabase, timeout: this._timeout, acceptRedirects: true)).Sync();
+                var response = _httpClient.Patch(new AuthenticatedHttpRequestParameters(url, loginInfo, requestBody: associateDatabase, timeout: this._timeout, acceptRedirects: true)).Sync();
 
                 methodCallResult = $"Associating a database with an application from Publisher {applicationKey} and Database {databaseId}. StatusCode: {response.StatusCode}";
                 if (response.IsSuccessStatusCode)

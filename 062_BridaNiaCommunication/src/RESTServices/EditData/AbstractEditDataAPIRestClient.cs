@@ -12,6 +12,8 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Communication.RESTServices.DTO;
 namespace BridaNia.Communication.RESTServices.EditData
 {
+    using IHttpClient = BridaNia.Communication.Identity.Identity.IHttpClient;
+
     /// <summary>
     /// Base for the bulk-operations client: every public call checks its arguments, builds a URL
     /// under the bulkOperations endpoint and hands it to a virtual Perform method, so subclasses

@@ -39,6 +39,11 @@ namespace BridaNia.FrameworkExtensions {
             return Base64.ToBase64(Value);
         }
 
+        /// <summary>The form that is sent to the server and used in cache file names (the same text as ToString).</summary>
+        public string SerializeToString() {
+            return ToString();
+        }
+
         public bool Equals(Hash other) {
             return !ReferenceEquals(other, null) && Value == other.Value;
         }

@@ -140,7 +140,7 @@ namespace BridaNia.Model.Logic.Nodes {
         IActionNode Target { get; set; }
     }
 
-    public partial interface IExecuteServerActionNode : IObject {
+    public partial interface IExecuteServerActionNode : IObject, IActionNode {
         IActionSignature Action { get; set; }
         ExecuteActionAnimationEffectType AnimationEffect { get; set; }
         IEnumerable<IArgument> Arguments { get; }

@@ -1,3 +1,4 @@
+using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.AI.Model.Metadata;
 using ServiceStudio.AI.Model.NaturalLanguage;

@@ -16,6 +16,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using ServiceStudio.Model.Interfaces;
+using Doc = ServiceStudio.Model.HelpTopicsIds;
 
 namespace ServiceStudio.BuiltInBehaviors.Commands.NewRuntime
 {
@@ -228,12 +229,12 @@ namespace ServiceStudio.BuiltInBehaviors.Commands.NewRuntime
             private static Comment CreateSyncActionDocumentationComment(AbstractStandaloneActionFlow flow,
                 AbstractEntity clientEntity, AbstractEntity serverEntity, AbstractClientActionFlow clientSyncAction)
             {
-                return CreateSyncActionDocumentationComment(flow, PatternName, SyncDocsHelpUrl, serverEntity, clientEntity,
+                return ClientEntitySyncCommands.CreateSyncActionDocumentationComment(flow, PatternName, SyncDocsHelpUrl, serverEntity, clientEntity,
                     false, clientSyncAction);
             }
 
             private static readonly string SyncDocsHelpUrl =
-                Framework.Documentation.GetHelpUrl(Doc.SyncDocsReadOnly);
+                Framework.Documentation.GetHelpUrl((int)Doc.SyncDocsReadOnly);
         }
         
         /// <summary>
@@ -573,7 +574,7 @@ namespace ServiceStudio.BuiltInBehaviors.Commands.NewRuntime
                         ""
                         ]); 
                 }
-                return CreateSyncActionDocumentationComment(flow, PatternName, SyncDocsHelpUrl, clientEntity, serverEntity,
+                return ClientEntitySyncCommands.CreateSyncActionDocumentationComment(flow, PatternName, SyncDocsHelpUrl, clientEntity, serverEntity,
                     true, clientSyncAction, extraDescription);
             }
 
@@ -656,7 +657,7 @@ namespace ServiceStudio.BuiltInBehaviors.Commands.NewRuntime
                 ModelAPI.PositionBelowOf(executeCreateEntity, ifNotExists);
                 var assignIfNotExistsIdOutput = ModelAPI.CreateAssign(createOrUpdateForSyncAction, null,
                     Pair.Create(idOutputParam.Name, 
-                        executeCreateEntity.Name + "." + executeCreateEntity.OutputParameters.Single().Name));
+                        executeCreateEntity.Name + "." + executeCreateEntity.GetOutputParameters().Single().Name));
                 ModelAPI.LinkToAndPositionBelow(executeCreateEntity, assignIfNotExistsIdOutput);
                 ModelAPI.LinkToAndPositionBelow(assignIfNotExistsIdOutput, endNode);
                 // A local-only row is flagged modified too, although the new-records query selects
@@ -808,7 +809,7 @@ namespace ServiceStudio.BuiltInBehaviors.Commands.NewRuntime
             }
 
             private static readonly string SyncDocsHelpUrl =
-                Framework.Documentation.GetHelpUrl(Doc.SyncDocsReadWrite);
+                Framework.Documentation.GetHelpUrl((int)Doc.SyncDocsReadWrite);
         }
     }
 }

@@ -39,7 +39,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
 
             // This is an exact string match against the CSS text-align value, such as "left",
             // "center" or "right".
-            return target.Provider.GetCssPropertyValue(target, CssProperty.textAlign) == textAlign;
+            return target.Provider.GetCssPropertyValue(target, CssProperty.TextAlign) == textAlign;
         }
 
         public abstract class ToggleAlign<TConcreteCommand> : ContentEditorToolbarCommand<TConcreteCommand, NewRuntimeApplier>

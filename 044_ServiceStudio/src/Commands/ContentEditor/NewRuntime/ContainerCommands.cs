@@ -113,7 +113,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
                 source.RemoveContainingWidget<PluginAPI.Descriptors.Builtin.IContainerWidgetDescriptor>();
                 // The widget held by the caret is replaced during removal, so the caret goes to
                 // its replacement, before or after as it was.
-                source = target.Widget.TryGetReplacement().AndCheckNotNull();
+                source = (AbstractWidget)target.Widget.TryGetReplacement().AndCheckNotNull();
 
                 return target.After ? CommandResult.PutCaretAfterWidget(source) : CommandResult.PutCaretBeforeWidget(source);
             }
@@ -130,7 +130,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
             protected override CommandResult InnerExecute(AbstractTopLevelWidget target)
             {
                 // The children stay in place and are returned so they become the new selection.
-                List<AbstractWidget> removedWidgets = target.RemoveAndLeaveChildren();
+                IEnumerable<AbstractWidget> removedWidgets = target.RemoveAndLeaveChildren();
                 return CommandResult.Select(removedWidgets.Cast<AbstractObject>());
             }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Framework.Commands;
-using ServiceStudio.Framework.Commands.Core;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.NREvents;
@@ -78,7 +77,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime {
                     }
 
                     // A widget with no parent cannot be enclosed, so it gets no commands.
-                    if (widget.Parent == null || !LinkDescriptor.IsAllowedIn(widget.Parent)) {
+                    if (widget.Parent == null || !LinkDescriptor.IsAllowedIn(widget.GetParent(), false)) {
                         return Enumerable.Empty<ICommand>();
                     }
                 }
@@ -95,7 +94,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime {
                         widget = widgetWithEditableTextInEditMode.WidgetWithEditableText as AbstractTopLevelWidget;
                         // When the text widget is not a top-level widget, widget becomes null, and
                         // without an event target the method returns no commands.
-                        if (widget != null && (!LinkDescriptor.AllowsChild(widget, null) || !LinkDescriptor.IsAllowedIn(widget.Parent))) {
+                        if (widget != null && (!LinkDescriptor.AllowsChild(widget, null) || !LinkDescriptor.IsAllowedIn(widget.GetParent(), false))) {
                             return Enumerable.Empty<ICommand>();
                         }
                     }
@@ -156,7 +155,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime {
             /// Wraps the target widget in a new link and points that link at the chosen
             /// destination.
             /// </summary>
-            [ServiceStudio.Framework.Commands.Core.Command(InteractionType.UIEditorContextMenu)]
+            [Command(InteractionType.UIEditorContextMenu)]
             public sealed class LinkWidgetTo : ParameterizedCommand<AbstractTopLevelWidget> {
                 private readonly IDestination destination;
                 private readonly AbstractObjectKind screenActionKind;
@@ -244,7 +243,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime {
             /// <summary>
             /// Sets the destination of an event handler directly, with no enclosing link.
             /// </summary>
-            [ServiceStudio.Framework.Commands.Core.Command(InteractionType.UIEditorContextMenu)]
+            [Command(InteractionType.UIEditorContextMenu)]
             public sealed class LinkWidgetEventWithDestinationTo : ParameterizedCommand<EventHandler, NewRuntimeApplier> {
                 private readonly IDestination destination;
                 private readonly AbstractObjectKind screenActionKind;
@@ -324,7 +323,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime {
             /// Links the selected text, or the whole text widget when nothing is selected, unless
             /// the widget is already inside a link.
             /// </summary>
-            [ServiceStudio.Framework.Commands.Core.Command(InteractionType.UIEditorContextMenu)]
+            [Command(InteractionType.UIEditorContextMenu)]
             public sealed class LinkTextSelectionTo : ParameterizedCommand<IWidgetWithEditableTextInEditModeCommandTarget> {
                 private readonly IDestination destination;
                 private readonly AbstractObjectKind screenActionKind;
@@ -437,8 +436,8 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime {
                         return true;
                     }
                 }
-                else if (Runtime.Instance.ShowPickerFor(targetPresenter.Aggregator, obj, prop)) {
-                    string displayName = prop.GetStringRepresentation(obj, prop.GetValue(obj));
+                else if (Runtime.Instance.ShowPickerFor(targetPresenter.Aggregator, obj, prop, false)) {
+                    string displayName = prop.GetStringRepresentation(obj, prop.GetValue(obj), false);
                     Command.ChangeCurrentCommandDescription(targetPresenter.Aggregator, "Link to " + displayName);
                     return true;
                 }
@@ -449,7 +448,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime {
             }
 
             private static void DeleteDefaultLinkText(ICustomWidget linkWidget) {
-                Placeholder contentPlaceholder = ((ILinkWidgetDescriptor) linkWidget.CustomWidgetDescriptor).Content;
+                ServiceStudio.PluginAPI.Descriptors.Placeholder contentPlaceholder = ((ILinkWidgetDescriptor) linkWidget.CustomWidgetDescriptor).Content;
                 // Deletes only the first widget in the link's content placeholder, and does
                 // nothing when the placeholder is empty.
                 linkWidget.GetPlaceholder(contentPlaceholder).Widgets.FirstOrDefault()?.Delete();
@@ -468,7 +467,7 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime {
             /// Property-level "New Screen" command for a destination property that belongs to an
             /// object placed under a widget.
             /// </summary>
-            [ServiceStudio.Framework.Commands.Core.Command(InteractionType.PropertySuggestions)]
+            [Command(InteractionType.PropertySuggestions)]
             public sealed class LinkToNewScreenFromProperty : PropertyCommand<LinkToNewScreenFromProperty, IObjectWithDestinationProperty, NewRuntimeApplier> {
                 protected override bool InnerAppliesTo(IObjectWithDestinationProperty obj, PropertyDescriptor prop) {
                     // Libraries are excluded because they cannot hold screens.

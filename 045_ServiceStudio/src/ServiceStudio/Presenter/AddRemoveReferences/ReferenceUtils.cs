@@ -38,7 +38,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             details += message.Split('\n').Select(x => new string(' ', depth * 4) + x.Replace("{0}", "")).StrCat(Environment.NewLine) + Environment.NewLine;
         }
 
-        public static void GetDetailMessages(IAggregatorPresenter aggregator, IReferenceTreePresenter tree, TreeViewNode<Merge.Match> node, ref string details, ref MessageType messageType, string hostName, IApplicationInformationService applicationInformationService)
+        public static void GetDetailMessages(IAggregatorPresenter aggregator, IReferenceTreePresenter tree, TreeViewNode<ServiceStudio.Merge.Match> node, ref string details, ref MessageType messageType, string hostName, IApplicationInformationService applicationInformationService)
         {
             if (node.IsFolder)
                 GetFolderDetailMessages(node, ref details, ref messageType, hostName);
@@ -48,17 +48,17 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 GetReferenceUnitDetailMessages(aggregator, node, ref details, ref messageType, applicationInformationService);
         }
 
-        public static bool HasAnyVisibleChildren(TreeViewNode<Merge.Match> node)
+        public static bool HasAnyVisibleChildren(TreeViewNode<ServiceStudio.Merge.Match> node)
         {
             if (node == null || !node.HasChildren)
                 return false;
-            IViewBoundList<TreeViewNode<Merge.Match>> nodes = node.IsExpanded && node.Children != null ? node.Children : node.GetChildrenWhenCollapsed();
+            IViewBoundList<TreeViewNode<ServiceStudio.Merge.Match>> nodes = node.IsExpanded && node.Children != null ? node.Children : node.GetChildrenWhenCollapsed();
             // Folders are visible only through a visible descendant, so an empty folder tree
             // reports false.
             return nodes.Any(n => n.IsFolder ? HasAnyVisibleChildren(n) : n.IsVisible);
         }
 
-        static void GetFolderDetailMessages(TreeViewNode<Merge.Match> node, ref string details, ref MessageType messageType, string hostName)
+        static void GetFolderDetailMessages(TreeViewNode<ServiceStudio.Merge.Match> node, ref string details, ref MessageType messageType, string hostName)
         {
             DebugExtensions.MustBeTrue(node.IsFolder);
             if (node.Decoration == Decoration.Modified)
@@ -69,7 +69,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 AddMessage(PresenterMessageId.ARR_NoDifference, 0, ref details, ref messageType, node.DisplayName);
         }
 
-        static void GetReferenceDetailMessages(IReferenceTreePresenter tree, TreeViewNode<Merge.Match> node, ref string details, ref MessageType messageType, string hostName, IApplicationInformationService applicationInformationService)
+        static void GetReferenceDetailMessages(IReferenceTreePresenter tree, TreeViewNode<ServiceStudio.Merge.Match> node, ref string details, ref MessageType messageType, string hostName, IApplicationInformationService applicationInformationService)
         {
             var match = node.Object.AndCheckNotNull();
             var referenceMatch = (Reference)match.GetObject();
@@ -80,7 +80,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
 
             if (node.Decoration == Decoration.UnavailableReferenceEntity)
                 AddMessage(PresenterMessageId.ARR_NoSigRef, 0, ref details, ref messageType, referenceMatch.DisplayName, hostName);
-            else if ((match.MatchType == MatchType.ForeignOnly) || (match.MatchType == MatchType.Common && hidden))
+            else if ((match.MatchType == MatchType.InForeignESpaceOnly) || (match.MatchType == MatchType.InBothESpaces && hidden))
             {
                 // IsChecked is nullable, so "not false" covers both checked and indeterminate
                 // states.
@@ -96,7 +96,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                         AddMessage(PresenterMessageId.ARR_NoDifferenceWithDescription, 0, ref details, ref messageType, referenceMatch.DisplayName, referenceMatch.Description);
                 }
             }
-            else if (match.MatchType == MatchType.Common && !hidden)
+            else if (match.MatchType == MatchType.InBothESpaces && !hidden)
             {
                 if (node.IsChecked != false)
                 {
@@ -111,7 +111,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                                 if (!c.IsFolder)
                                     return c.ToEnumerable();
                                 if (!c.HasChildren)
-                                    return Enumerable.Empty<TreeViewNode<Merge.Match>>();
+                                    return Enumerable.Empty<TreeViewNode<ServiceStudio.Merge.Match>>();
                                 return tree.SafeGetChildrenEvenWhenCollapsed(c);
                             });
 
@@ -154,11 +154,11 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 // message.
                 ReportDifferences(match, 0, 0, ref details, false, applicationInformationService, ref messageType);
             }
-            else if (match.MatchType == MatchType.LocalOnly && !hidden || match.MatchType == MatchType.Common && hidden)
+            else if (match.MatchType == MatchType.InLocalESpaceOnly && !hidden || match.MatchType == MatchType.InBothESpaces && hidden)
                 AddMessage(PresenterMessageId.ARR_MissingRef, 0, ref details, ref messageType, referenceMatch.DisplayName, hostName);
         }
 
-        public static void GetReferenceUnitDetailMessages(IAggregatorPresenter aggregator, TreeViewNode<Merge.Match> node, ref string details, ref MessageType messageType, IApplicationInformationService applicationInformationService)
+        public static void GetReferenceUnitDetailMessages(IAggregatorPresenter aggregator, TreeViewNode<ServiceStudio.Merge.Match> node, ref string details, ref MessageType messageType, IApplicationInformationService applicationInformationService)
         {
             var match = node.Object.AndCheckNotNull();
             var element = match.GetObject();
@@ -170,7 +170,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
 
             // The "was known as" suffix is added only for a visible common unit whose name differs
             // between the local and published versions.
-            if (match.MatchType == MatchType.Common && IsReferenceUnit(match, applicationInformationService) && !hidden)
+            if (match.MatchType == MatchType.InBothESpaces && IsReferenceUnit(match, applicationInformationService) && !hidden)
             {
                 if (match.LocalObject.DisplayName != match.ForeignObject.DisplayName)
                 {
@@ -207,7 +207,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             }
             else if (node.Decoration == Decoration.UnavailableReferenceEntity)
                 AddMessage(PresenterMessageId.ARR_NoSigRef, 0, ref details, ref messageType, element.DisplayName, foreignHost);
-            else if (match.MatchType == MatchType.ForeignOnly || (match.MatchType == MatchType.Common && hidden))
+            else if (match.MatchType == MatchType.InForeignESpaceOnly || (match.MatchType == MatchType.InBothESpaces && hidden))
             {
                 if (node.IsChecked != false)
                 {
@@ -230,7 +230,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                     }
                 }
             }
-            else if (match.MatchType == MatchType.Common && !hidden)
+            else if (match.MatchType == MatchType.InBothESpaces && !hidden)
             {
                 if (node.IsChecked != false)
                 {
@@ -274,7 +274,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                     }
                 }
             }
-            else if ((match.MatchType == MatchType.LocalOnly && !hidden) || (match.MatchType == MatchType.Common && hidden))
+            else if ((match.MatchType == MatchType.InLocalESpaceOnly && !hidden) || (match.MatchType == MatchType.InBothESpaces && hidden))
             {
                 if (node.IsChecked == false)
                 {
@@ -287,7 +287,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             }
         }
 
-        public static string GetIncompatibilityMessage(Merge.Match match, IAggregatorPresenter aggregator, IApplicationInformationService applicationInformationService = null)
+        public static string GetIncompatibilityMessage(ServiceStudio.Merge.Match match, IAggregatorPresenter aggregator, IApplicationInformationService applicationInformationService = null)
         {
             bool canUseCrossDevice = ModelFeaturesExtensions.CanBeUsedInServiceStudio(ModelFeatures.ModelFeatures.CrossDeviceKind, aggregator);
             var obj = match.GetObject();
@@ -392,7 +392,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             return StringResources.LookupString(272491);
         }
 
-        public static bool IsNodeVisibleForLibrary(ESpace eSpace, TreeViewNode<Merge.Match> node)
+        public static bool IsNodeVisibleForLibrary(ESpace eSpace, TreeViewNode<ServiceStudio.Merge.Match> node)
         {
             if (eSpace == null || node == null)
                 return false;
@@ -409,7 +409,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             return true;
         }
 
-        private static object GetKeyDisplayName(ObjectKey key, Merge.Match match)
+        private static object GetKeyDisplayName(ObjectKey key, ServiceStudio.Merge.Match match)
         {
             //if exists in object tree then it matches
             AbstractObject referenceContainer = match.Tree.Roots.Select(GetObject).OfType<Reference>().FirstOrDefault(r => r.ReferenceKey == key && key != Constants.UnknownESpaceKey);
@@ -421,28 +421,28 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             return referenceContainer.DisplayName;
         }
 
-        public static void ReportDifferences(Merge.Match match, int depth, int topDepth, ref string details, bool includeTopLevelChildren, IApplicationInformationService applicationInformationService, ref MessageType messageType)
+        public static void ReportDifferences(ServiceStudio.Merge.Match match, int depth, int topDepth, ref string details, bool includeTopLevelChildren, IApplicationInformationService applicationInformationService, ref MessageType messageType)
         {
             var obj = match.GetObject();
 
-            if (match.VisibleDifference == DifferenceType.Equal)
+            if (match.VisibleDifference == DifferenceType.None)
             {
                 // With no visible difference, only changes to hidden properties are noted, one
                 // level deeper.
-                if (match.Properties.Where(p => p.Difference != DifferenceType.Equal && p.Property != null && !p.IsVisible).Any())
+                if (match.Properties.Where(p => p.Difference != DifferenceType.None && p.Property != null && !p.IsVisible).Any())
                     AddMessage(PresenterMessageId.ARR_InternalPropertyChanged, depth + 1, ref details, ref messageType);
             }
             else
             {
                 // Elements that are hidden locally report nothing, and neither do their children.
-                if (match.MatchType == MatchType.Common && match.LocalObject is ITopLevelReferenceElement localElement && localElement.Hidden)
+                if (match.MatchType == MatchType.InBothESpaces && match.LocalObject is ITopLevelReferenceElement localElement && localElement.Hidden)
                     return;
 
-                if (match.MatchType == MatchType.ForeignOnly)
+                if (match.MatchType == MatchType.InForeignESpaceOnly)
                 {
                     // An added sub-element is reported only when its enclosing unit already exists
                     // on both sides. New units report through their own node.
-                    if (!IsReferenceUnit(match, applicationInformationService) && GetParentOrSelfReferenceUnit(match, applicationInformationService).MatchType == MatchType.Common)
+                    if (!IsReferenceUnit(match, applicationInformationService) && GetParentOrSelfReferenceUnit(match, applicationInformationService).MatchType == MatchType.InBothESpaces)
                     {
                         string message = StringResources.LookupString(272499);
                         if (match.ForeignObject is AbstractInputParameter || match.ForeignObject is ReferenceEntityAttribute || match.ForeignObject is ReferenceStructureAttribute)
@@ -465,7 +465,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                     return;
                 }
 
-                if (match.MatchType == MatchType.LocalOnly)
+                if (match.MatchType == MatchType.InLocalESpaceOnly)
                 {
                     string message = StringResources.LookupString(273179);
                     bool isUnused = false;
@@ -477,7 +477,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                     return;
                 }
 
-                DebugExtensions.MustBeEqualTo(match.MatchType, MatchType.Common);
+                DebugExtensions.MustBeEqualTo(match.MatchType, MatchType.InBothESpaces);
                 var topLevelElement = match.LocalObject.FindParentOrSelf<ITopLevelReferenceElement>();
                 if (topLevelElement != null && topLevelElement.Hidden)
                     return;
@@ -497,7 +497,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 if (depth != topDepth)
                     ReportObjectHeader(obj, depth, ref details);
 
-                var differentProperties = properties.Where(p => p.Difference != DifferenceType.Equal);
+                var differentProperties = properties.Where(p => p.Difference != DifferenceType.None);
                 // The no-difference text is used only when nothing has been written yet for a
                 // reference without differences.
                 if (differentProperties.IsEmpty() && obj is Reference reference && string.IsNullOrEmpty(details))
@@ -519,7 +519,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                         {
                             // For attribute values, local-only entries and the attribute link
                             // itself are skipped. Changes are named after the attribute.
-                            if (pair.Match.MatchType == MatchType.LocalOnly || pair.Property == attributeValue.GetAttributePropertyDescriptor())
+                            if (pair.Match.MatchType == MatchType.InLocalESpaceOnly || pair.Property == attributeValue.GetAttributePropertyDescriptor())
                                 continue;
                             name = attributeValue.GetAttribute().Name;
                         }
@@ -572,13 +572,13 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 bool hasChangedChildren = foreignObject.Match.Children.Any(IsChangedChildMatch);
 
                 if (hasChangedChildren
-                    || foreignObject.GetAllChildrenOfType<AbstractWidget>().OfType<WebWidgets.ReferenceImage>().Select(i => i.ActualImage).Where(i => !i.IsUserVisible).Any(i => i.Match.VisibleDifference != DifferenceType.Equal)
-                    || foreignObject.GetAllChildrenOfType<AbstractWidget>().OfType<WebWidgets.ReferenceWebBlockInstance>().Select(w => w.SourceWebBlock).Where(b => !b.AsAbstractObject.IsUserVisible).Any(b => b.AsAbstractObject.Match.VisibleDifference != DifferenceType.Equal))
+                    || foreignObject.GetAllChildrenOfType<AbstractWidget>().OfType<WebWidgets.ReferenceImage>().Select(i => i.ActualImage).Where(i => !i.IsUserVisible).Any(i => i.Match.VisibleDifference != DifferenceType.None)
+                    || foreignObject.GetAllChildrenOfType<AbstractWidget>().OfType<WebWidgets.ReferenceWebBlockInstance>().Select(w => w.SourceWebBlock).Where(b => !b.AsAbstractObject.IsUserVisible).Any(b => b.AsAbstractObject.Match.VisibleDifference != DifferenceType.None))
                 {
                     // A header is written only when the object's own diff wrote none. For example,
                     // with no visible difference the header is missing, so this adds it unless
                     // that level is the top one.
-                    if (foreignObject.Match.VisibleDifference == DifferenceType.Equal && depth - 1 != topDepth)
+                    if (foreignObject.Match.VisibleDifference == DifferenceType.None && depth - 1 != topDepth)
                         ReportObjectHeader(localObject, depth - 1, ref details);
                     AddCustomMessage(depth, ref details, StringResources.LookupString(273285));
                 }
@@ -594,7 +594,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                         // Visible entities report them through their own node.
                         if (((AbstractObject)identifierType.Parent).MatchedWith is ReferenceEntity entity && entity.Hidden)
                         {
-                            if (foreignObject.Match.VisibleDifference == DifferenceType.Equal && depth - 1 != topDepth)
+                            if (foreignObject.Match.VisibleDifference == DifferenceType.None && depth - 1 != topDepth)
                                 ReportObjectHeader(localObject, depth - 1, ref details);
                             AddCustomMessage(depth, ref details, StringResources.LookupString(273315), entity.DisplayName, matchedType.UnderlyingType.ToString(), identifierType.UnderlyingType.ToString());
                         }
@@ -608,12 +608,12 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             AddCustomMessage(depth, ref details, StringResources.LookupString(273377), obj.AbstractObjectKind.GetDisplayName(obj), obj.DisplayName);
         }
 
-        public static bool IsAnonymousType(this Merge.Match match)
+        public static bool IsAnonymousType(this ServiceStudio.Merge.Match match)
         {
             return match.GetObject() is IAnonymousType;
         }
 
-        public static bool IsReferenceUnit(this Merge.Match match, IApplicationInformationService applicationInformationService)
+        public static bool IsReferenceUnit(this ServiceStudio.Merge.Match match, IApplicationInformationService applicationInformationService)
         {
             var obj = match.GetObject();
             var element = obj as ITopLevelReferenceElement;
@@ -621,18 +621,18 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             // visible and exists locally. This keeps disallowed local elements reportable as
             // incompatible.
             if (!IsAllowed(match, applicationInformationService))
-                return match != null && match.IsUserVisible && match.MatchType.IsOneOf(MatchType.Common, MatchType.LocalOnly);
+                return match != null && match.IsUserVisible && match.MatchType.IsOneOf(MatchType.InBothESpaces, MatchType.InLocalESpaceOnly);
             if (element == null)
                 return obj is Reference;
             return true;
         }
 
-        public static bool IsReferenceUnitOrReference(Merge.Match match, IApplicationInformationService applicationInformationService)
+        public static bool IsReferenceUnitOrReference(ServiceStudio.Merge.Match match, IApplicationInformationService applicationInformationService)
         {
             return match.GetObject() is Reference || IsReferenceUnit(match, applicationInformationService);
         }
 
-        public static bool IsAllowed(Merge.Match match, IApplicationInformationService applicationInformationService)
+        public static bool IsAllowed(ServiceStudio.Merge.Match match, IApplicationInformationService applicationInformationService)
         {
             var obj = match.GetObject();
             var localESpace = match.Tree.LocalESpace;
@@ -660,24 +660,24 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             return obj?.AbstractObjectKind?.IsAllowedInRuntimeKind((AbstractObject)match.Tree.LocalESpace) ?? false;
         }
 
-        public static bool IsCheckedAndNotAllowed(Merge.Match match, IApplicationInformationService applicationInformationService)
+        public static bool IsCheckedAndNotAllowed(ServiceStudio.Merge.Match match, IApplicationInformationService applicationInformationService)
         {
             return IsChecked(match) && !IsAllowed(match, applicationInformationService);
         }
 
-        public static bool IsContainerReferenceUnit(Merge.Match match)
+        public static bool IsContainerReferenceUnit(ServiceStudio.Merge.Match match)
         {
             var obj = match.GetObject();
             return obj is ReferenceWebFlow || obj is Reference;
         }
 
-        public static bool IsHidableReferenceUnit(Merge.Match match)
+        public static bool IsHidableReferenceUnit(ServiceStudio.Merge.Match match)
         {
             var obj = match.GetObject();
             return obj is ITopLevelReferenceElement element && element.HiddenWhenIndirectlyReferenced && !(obj is ReferenceEntity);
         }
 
-        public static Merge.Match GetParentOrSelfReferenceUnit(Merge.Match match, IApplicationInformationService applicationInformationService)
+        public static ServiceStudio.Merge.Match GetParentOrSelfReferenceUnit(ServiceStudio.Merge.Match match, IApplicationInformationService applicationInformationService)
         {
             if (IsReferenceUnitOrReference(match, applicationInformationService) || match.IsAnonymousType())
                 return match;
@@ -687,14 +687,14 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             throw new InvalidOperationException(StringResources.LookupString(272900));
         }
 
-        public static IEnumerable<Merge.Match> GetChildReferenceUnits(Merge.Match match, IApplicationInformationService applicationInformationService)
+        public static IEnumerable<ServiceStudio.Merge.Match> GetChildReferenceUnits(ServiceStudio.Merge.Match match, IApplicationInformationService applicationInformationService)
         {
-            var result = new List<Merge.Match>();
+            var result = new List<ServiceStudio.Merge.Match>();
             match.Children.Apply(m => GetReferenceUnits(m, result, applicationInformationService));
             return result;
         }
 
-        static void GetReferenceUnits(Merge.Match match, IList<Merge.Match> result, IApplicationInformationService applicationInformationService)
+        static void GetReferenceUnits(ServiceStudio.Merge.Match match, IList<ServiceStudio.Merge.Match> result, IApplicationInformationService applicationInformationService)
         {
             if (IsReferenceUnit(match, applicationInformationService))
                 result.Add(match);
@@ -702,7 +702,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             match.Children.Apply(m => GetReferenceUnits(m, result, applicationInformationService));
         }
 
-        public static IEnumerable<Merge.Match> GetDependentReferenceUnits(Merge.Match match, IApplicationInformationService applicationInformationService)
+        public static IEnumerable<ServiceStudio.Merge.Match> GetDependentReferenceUnits(ServiceStudio.Merge.Match match, IApplicationInformationService applicationInformationService)
         {
             // The match itself is excluded. Everything is dropped when the foreign object has an
             // alternate local object.
@@ -711,14 +711,14 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
 
         #region Object from Match
 
-        public static AbstractObject GetObject(this Merge.Match match)
+        public static AbstractObject GetObject(this ServiceStudio.Merge.Match match)
         {
             // The foreign object is preferred, and the local one is used when the element exists
             // only locally.
             return match.ForeignObject ?? match.LocalObject;
         }
 
-        public static AbstractObject GetVisibleObject(Merge.Match match)
+        public static AbstractObject GetVisibleObject(ServiceStudio.Merge.Match match)
         {
             ITopLevelReferenceElement foreign = match.ForeignObject as ITopLevelReferenceElement;
             // A published element that is hidden is shown through its local counterpart.
@@ -731,13 +731,13 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
 
         #endregion
 
-        public static bool HasAnyIncompatibleOrMissingOrUnavailableOrUnloadableChildren(this Merge.Match match, IApplicationInformationService applicationInformationService)
+        public static bool HasAnyIncompatibleOrMissingOrUnavailableOrUnloadableChildren(this ServiceStudio.Merge.Match match, IApplicationInformationService applicationInformationService)
         {
             return match.Children.Where(c => c.GetObject() is ITopLevelReferenceElement).Any(c =>
             {
                 // Added empty local folders and new foreign-only units never make a parent
                 // incompatible.
-                if (IsEmptyModelFolderAdded(c) || c.MatchType == MatchType.ForeignOnly)
+                if (IsEmptyModelFolderAdded(c) || c.MatchType == MatchType.InForeignESpaceOnly)
                     return false;
                 if (IsUnavailable(c) && !IsUnavailableAndIncompatible(c))
                     return false;
@@ -745,7 +745,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             });
         }
 
-        public static bool IsIncompatible(Merge.Match match, IApplicationInformationService applicationInformationService)
+        public static bool IsIncompatible(ServiceStudio.Merge.Match match, IApplicationInformationService applicationInformationService)
         {
             var obj = match.GetObject();
             // Elements with pending merge actions, or with no signature-relevant change, are never
@@ -758,7 +758,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
 
             // A change in the underlying type of a referenced entity identifier makes the element
             // incompatible even when its own properties look unchanged.
-            if (match.Properties.Any(p => p.GetDependencies().Where(d => d.GetObject() is EntityIdentifierType).Any(d => d.MatchType == MatchType.Common && ((EntityIdentifierType)d.LocalObject).UnderlyingType != ((EntityIdentifierType)d.ForeignObject).UnderlyingType)))
+            if (match.Properties.Any(p => p.GetDependencies().Where(d => d.GetObject() is EntityIdentifierType).Any(d => d.MatchType == MatchType.InBothESpaces && ((EntityIdentifierType)d.LocalObject).UnderlyingType != ((EntityIdentifierType)d.ForeignObject).UnderlyingType)))
                 return true;
 
             // Nested non-top-level children make their owner incompatible. Top-level children are
@@ -811,16 +811,16 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 return false;
             }
 
-            if (match.Properties.Any(p => p.IsActualObjectProperty && !(p is MergeExtraPropertyPair) && p.Difference != DifferenceType.Equal && p.Property.GetMetadata(obj).IncludeInCompatibilitySignature))
+            if (match.Properties.Any(p => p.IsActualObjectProperty && !(p is MergeExtraPropertyPair) && p.Difference != DifferenceType.None && p.Property.GetMetadata(obj).IncludeInCompatibilitySignature))
                 return true;
 
-            if (match.Properties.OfType<CollectionOrderPropertyPair>().Any(p => p.Difference != DifferenceType.Equal && p.CollectionMetadata.IncludeInCompatibilitySignature && !IsCollectionOrderChangeCompatible(match, p.CollectionIndex)))
+            if (match.Properties.OfType<CollectionOrderPropertyPair>().Any(p => p.Difference != DifferenceType.None && p.CollectionMetadata.IncludeInCompatibilitySignature && !IsCollectionOrderChangeCompatible(match, p.CollectionIndex)))
                 return true;
 
             return false;
         }
 
-        private static bool IsCollectionOrderChangeCompatible(Merge.Match match, CollectionIndex index)
+        private static bool IsCollectionOrderChangeCompatible(ServiceStudio.Merge.Match match, CollectionIndex index)
         {
             // Parameter reordering is tolerated for server actions and web blocks on either side.
             // For any other owner it falls through to the switch and is treated as incompatible.
@@ -860,7 +860,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             return false;
         }
 
-        public static bool HasAnyModifiedChildren(Merge.Match match)
+        public static bool HasAnyModifiedChildren(ServiceStudio.Merge.Match match)
         {
             return match.Children.Where(c => c.GetObject() is ITopLevelReferenceElement).Any(c =>
             {
@@ -870,7 +870,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             });
         }
 
-        public static bool IsModified(Merge.Match match)
+        public static bool IsModified(ServiceStudio.Merge.Match match)
         {
             var obj = match.GetObject();
             if (obj.ExcludeFromCompatibilitySignature || !HasSignatureRelevantChanges(match) || MergeActionExtension.NeedMergeAction(match.MergeAction) || match.Properties.Any(p => MergeActionExtension.NeedMergeAction(p.MergeAction)))
@@ -882,8 +882,8 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
 
             foreach (var property in match.Properties)
                 if (!(property is ObjectPropertyPair) || property.Property != null) // is a merge property
-                    if (property.Difference != DifferenceType.Equal)
-                        if (((property is MergeExtraPropertyPair) && (property.Difference != DifferenceType.Equal)) || // Solves scenario: An enable property on an action was for instance deleted
+                    if (property.Difference != DifferenceType.None)
+                        if (((property is MergeExtraPropertyPair) && (property.Difference != DifferenceType.None)) || // Solves scenario: An enable property on an action was for instance deleted
                             ((property.Property != null) && (property.Property != Reference.ReferenceHashPropertyDescriptor)
                             && !property.Property.GetMetadata(obj).ExcludeFromSignature))
                             return true;
@@ -903,14 +903,14 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             // BEHAVIOR: if one hidden suggested reference unit was refreshed then an additional line change is needed to refresh the others
             foreach (PropertyPair item in match.Properties)
                 foreach (ITopLevelReferenceElement dependency in item.GetDependencies().Select(x => x.GetObject()).OfType<ITopLevelReferenceElement>().Where(x => !(x is ReferenceEntity)))
-                    if (dependency.HiddenWhenIndirectlyReferenced && dependency.Hidden && dependency.AsAbstractObject.Match.VisibleDifference != DifferenceType.Equal)
+                    if (dependency.HiddenWhenIndirectlyReferenced && dependency.Hidden && dependency.AsAbstractObject.Match.VisibleDifference != DifferenceType.None)
                         return true;
 
             return false;
         }
 
         //verifica se existe referencias novas ou em falta no externo
-        public static bool IsMissing(Merge.Match match, IApplicationInformationService applicationInformationService)
+        public static bool IsMissing(ServiceStudio.Merge.Match match, IApplicationInformationService applicationInformationService)
         {
             var refForeignLocal = match.ForeignObject as ITopLevelReferenceElement;
             var refLocal = match.LocalObject as ITopLevelReferenceElement;
@@ -918,7 +918,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             // An element counts as missing when it exists only locally. It also counts when it is
             // visible locally but hidden in the published signature, and in both cases only if no
             // merge action is pending.
-            if ((match.MatchType == MatchType.LocalOnly || (match.MatchType == MatchType.Common && refForeignLocal != null && refForeignLocal.Hidden && refLocal != null && !refLocal.Hidden))
+            if ((match.MatchType == MatchType.InLocalESpaceOnly || (match.MatchType == MatchType.InBothESpaces && refForeignLocal != null && refForeignLocal.Hidden && refLocal != null && !refLocal.Hidden))
                 && !MergeActionExtension.NeedMergeAction(match.MergeAction))
                 return match.IsReferenceUnit(applicationInformationService);
 
@@ -926,7 +926,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
         }
 
         //verifica se existe um unavailablereference
-        public static bool IsUnavailable(Merge.Match match)
+        public static bool IsUnavailable(ServiceStudio.Merge.Match match)
         {
             Reference foreignReference;
 
@@ -938,7 +938,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
         }
 
         //verifica se existe um unavailablereference com incompatibilidades
-        public static bool IsUnavailableAndIncompatible(Merge.Match match)
+        public static bool IsUnavailableAndIncompatible(ServiceStudio.Merge.Match match)
         {
             var foreignElement = match.ForeignObject as ITopLevelReferenceElement;
             var localElement = match.LocalObject as ITopLevelReferenceElement;
@@ -958,7 +958,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             return foreignElement.UnavailableReferences.Any(x => x != Constants.UnknownESpaceKey);
         }
 
-        public static void Decorate(ITopLevelPresenter topLevelPresenter, TreeViewNode<Merge.Match> node, Func<TreeViewNode<Merge.Match>, IEnumerable<TreeViewNode<Merge.Match>>> getChildren, IApplicationInformationService applicationInformationService)
+        public static void Decorate(ITopLevelPresenter topLevelPresenter, TreeViewNode<ServiceStudio.Merge.Match> node, Func<TreeViewNode<ServiceStudio.Merge.Match>, IEnumerable<TreeViewNode<ServiceStudio.Merge.Match>>> getChildren, IApplicationInformationService applicationInformationService)
         {
             if (!node.IsFolder)
                 node.Decoration = Decorate(topLevelPresenter, node.Object, applicationInformationService);
@@ -985,7 +985,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                         node.Decoration = Decoration.UnavailableReferenceEntity;
                         return;
                     }
-                    else if ((childDecoration == Decoration.Incompatible) || (childDecoration == Decoration.Added) || (childDecoration == Decoration.Unavailable && (child.Object == null || child.Object.MatchType == MatchType.Common)))
+                    else if ((childDecoration == Decoration.Incompatible) || (childDecoration == Decoration.Added) || (childDecoration == Decoration.Unavailable && (child.Object == null || child.Object.MatchType == MatchType.InBothESpaces)))
                     {
                         node.Decoration = Decoration.Incompatible;
                         return;
@@ -1008,7 +1008,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             }
         }
 
-        internal static bool ShouldShowNode(TreeViewNode<Merge.Match> node, ESpace eSpace)
+        internal static bool ShouldShowNode(TreeViewNode<ServiceStudio.Merge.Match> node, ESpace eSpace)
         {
             // A library node is hidden when it is not visible for a library, and only when the
             // feature flag is on.
@@ -1018,13 +1018,13 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             return IsEmptyModelFolderAdded(node?.Object);
         }
 
-        internal static bool IsEmptyModelFolderAdded(Merge.Match match)
+        internal static bool IsEmptyModelFolderAdded(ServiceStudio.Merge.Match match)
         {
-            return match is not null && match.MatchType == MatchType.LocalOnly && match.LocalObject is ReferenceModelFolder &&
+            return match is not null && match.MatchType == MatchType.InLocalESpaceOnly && match.LocalObject is ReferenceModelFolder &&
                 match.Children.IsEmpty();
         }
 
-        public static Decoration Decorate(ITopLevelPresenter topLevelPresenter, Merge.Match match, IApplicationInformationService applicationInformationService)
+        public static Decoration Decorate(ITopLevelPresenter topLevelPresenter, ServiceStudio.Merge.Match match, IApplicationInformationService applicationInformationService)
         {
             //hides the decorations of the node
             if (IsEmptyModelFolderAdded(match))
@@ -1033,7 +1033,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             // The parenthesised condition holds when the match itself is being added from the
             // foreign side. It also holds when the match has no pending action of its own but has
             // a visible, differing property with one.
-            if (match.MergeAction == MergeAction.AddForeign || !MergeActionExtension.NeedMergeAction(match.MergeAction) && match.Properties.Any(p => p.IsVisible && p.Difference != DifferenceType.Equal && MergeActionExtension.NeedMergeAction(p.MergeAction)))
+            if (match.MergeAction == MergeAction.AddForeign || !MergeActionExtension.NeedMergeAction(match.MergeAction) && match.Properties.Any(p => p.IsVisible && p.Difference != DifferenceType.None && MergeActionExtension.NeedMergeAction(p.MergeAction)))
             {
                 if (match.IsReferenceUnit(applicationInformationService))
                     return Decoration.RefreshedReference;
@@ -1072,7 +1072,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
         public static bool IsChecked(MergeElement mergeElement)
         {
             // Not yet merged folders
-            if (mergeElement is Merge.Match match && match.AnyObject is AbstractModelFolder)
+            if (mergeElement is ServiceStudio.Merge.Match match && match.AnyObject is AbstractModelFolder)
             {
                 return match.Children.Any(IsChecked);
             }
@@ -1087,17 +1087,17 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             // With no pending action, only elements that exist locally are kept. Foreign-only
             // elements stay unchecked.
             if (!MergeActionExtension.NeedMergeAction(mergeElement.MergeAction))
-                return mergeElement.GetMatch().MatchType != MatchType.ForeignOnly;
+                return mergeElement.GetMatch().MatchType != MatchType.InForeignESpaceOnly;
 
             return false;
         }
 
-        public static string GetMatchName(Merge.Match match)
+        public static string GetMatchName(ServiceStudio.Merge.Match match)
         {
             return match.Properties.FirstOrDefault(p => p.DisplayName == Messages.Cells_Name)?.ForeignDisplayValue;
         }
 
-        public static bool IsReferenceWithLoadErrors(Merge.Match match)
+        public static bool IsReferenceWithLoadErrors(ServiceStudio.Merge.Match match)
         {
             // Load errors are read from the root of the match tree. The root's foreign object is
             // cast to Reference, so a non-Reference root would throw.
@@ -1110,7 +1110,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             return false;
         }
 
-        public static void ForceViewRefresh(Merge.Match match)
+        public static void ForceViewRefresh(ServiceStudio.Merge.Match match)
         {
             if (match.LocalObject != null)
                 match.LocalObject.ForceViewRefresh(true);

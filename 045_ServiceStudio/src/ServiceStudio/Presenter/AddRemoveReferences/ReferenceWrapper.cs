@@ -72,10 +72,10 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
         }
 
         ESpace ICommandTarget.OwnerESpace { get { return null; } }
-        public Merge.Match GetMatch()
+        public ServiceStudio.Merge.Match GetMatch()
         {
             Model.Reference loadedReference = manager.FindReferenceByKey(referenceInfo.Key);
-            Merge.Match match = loadedReference?.Match;
+            ServiceStudio.Merge.Match match = loadedReference?.Match;
             // Falls back to the first reference with this key when no loaded reference is found or
             // the loaded one has no match. If that lookup returns null, this line throws instead
             // of returning null.

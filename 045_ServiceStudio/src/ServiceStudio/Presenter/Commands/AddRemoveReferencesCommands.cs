@@ -568,18 +568,18 @@ public static class AddRemoveReferencesCommands
 			// Cancellation is only logged here. Whatever earlier passes deleted is still returned
 			// and reported.
 			if (cancel.IsCancellationRequested) {
-				logger.Log(LogLevel.Info, StringUtils.F("{0}, execution finished without changes", esPaceName), aggregator.GetCustomTelemetry);
+				logger.Log(LogLevel.Information, StringUtils.F("{0}, execution finished without changes", esPaceName), aggregator.GetCustomTelemetry);
 			}
 		}, true, null, null, null, null, null, true, true);
 
-		logger.Log(LogLevel.Info, StringUtils.F("{0}, starting to search for unused dependencies", esPaceName), aggregator.GetCustomTelemetry);
+		logger.Log(LogLevel.Information, StringUtils.F("{0}, starting to search for unused dependencies", esPaceName), aggregator.GetCustomTelemetry);
 
 		// A false result means the slow operation failed or was aborted. The changes made so far
 		// are undone by rolling back the command.
 		if (!RuntimeImplementation.DoVerySlowOperation(aggregator, slowop, null))
 		{
 			ServiceStudio.Commands.Command.RollbackCurrentCommand(aggregator);
-			logger.Log(LogLevel.Info, StringUtils.F("{0}, search for unused dependencies ended with errors", esPaceName), aggregator.GetCustomTelemetry);
+			logger.Log(LogLevel.Information, StringUtils.F("{0}, search for unused dependencies ended with errors", esPaceName), aggregator.GetCustomTelemetry);
 			return null;
 		}
 
@@ -607,7 +607,7 @@ public static class AddRemoveReferencesCommands
 			}
 		}
 
-		logger.Log(LogLevel.Info, StringUtils.F("{0}, search for unused dependencies ended OK", esPaceName), aggregator.GetCustomTelemetry);
+		logger.Log(LogLevel.Information, StringUtils.F("{0}, search for unused dependencies ended OK", esPaceName), aggregator.GetCustomTelemetry);
 		return result;
 	}
 
@@ -628,24 +628,24 @@ public static class AddRemoveReferencesCommands
 			// in the later delegate, so the model is only changed after a whole search pass has
 			// finished.
 			var findUnused = new VerySlowOperation(ServiceStudio.Model.VerySlowOperationId.RemoveUnusedReferences, StringUtils.F("Looking for non existing references in {0}", esPaceName), (cancel2, log) => {
-				logger.Log(LogLevel.Info, StringUtils.F("{0} identifying non existing references", esPaceName), null);
+				logger.Log(LogLevel.Information, StringUtils.F("{0} identifying non existing references", esPaceName), null);
 				// If this pass is cancelled, MarkDangerReferenceElements returns an empty array,
 				// so the deletion step below gets nothing to delete.
 				dangerElems = MarkDangerReferenceElements(references, targetPresenter.Aggregator, cancel2);
 				if (cancel2.IsCancellationRequested) {
-					logger.Log(LogLevel.Info, StringUtils.F("{0} search for unused dependencies - Canceled during the identification of non existing references", esPaceName), null);
-					logger.Log(LogLevel.Info, StringUtils.F("{0} identification of non existing references stopped", esPaceName), null);
+					logger.Log(LogLevel.Information, StringUtils.F("{0} search for unused dependencies - Canceled during the identification of non existing references", esPaceName), null);
+					logger.Log(LogLevel.Information, StringUtils.F("{0} identification of non existing references stopped", esPaceName), null);
 				}
 			}, true, null, () => {
 				// Reads dangerElems as written by the search delegate of the same pass. The search
 				// must finish before this runs.
 				unusedElems = MarkUnusedReferenceElements(dangerElems);
 
-				logger.Log(LogLevel.Info, StringUtils.F("{0} looking for elements that still use unavailable references", esPaceName), null);
+				logger.Log(LogLevel.Information, StringUtils.F("{0} looking for elements that still use unavailable references", esPaceName), null);
 			}, null, null, null, true, false);
 			RuntimeImplementation.DoVerySlowOperation(targetPresenter.Aggregator, findUnused, null);
 
-			logger.Log(LogLevel.Info, StringUtils.F("Loop {0} search for unused dependencies - Canceled in the elements removal", ++loops), null);
+			logger.Log(LogLevel.Information, StringUtils.F("Loop {0} search for unused dependencies - Canceled in the elements removal", ++loops), null);
 
 			// Materialised once so the emptiness check and Concat do not enumerate the dictionary
 			// values twice.
@@ -709,7 +709,7 @@ public static class AddRemoveReferencesCommands
 		foreach (var reference in references2)
 		{
 			logger.Log(
-				LogLevel.Info,
+				LogLevel.Information,
 				StringUtils.F("Searching for non existing elements in external {0}", reference.Name),
 				null
 			);
@@ -723,14 +723,14 @@ public static class AddRemoveReferencesCommands
 			}
 
 			logger.Log(
-				LogLevel.Info,
+				LogLevel.Information,
 				StringUtils.F("Marking non existing elements ended ok in external {0}", reference.Name),
 				null
 			);
 
 			if (cancel.IsCancellationRequested) {
 				logger.Log(
-					LogLevel.Info,
+					LogLevel.Information,
 					StringUtils.F("{0} Canceled during marking non existing elements", esPaceName),
 					null
 				);
@@ -764,7 +764,7 @@ public static class AddRemoveReferencesCommands
 			if (referenceElem.TryDelete(true))
 			{
 				if (!hidden) {
-					logger.Log(LogLevel.Info, StringUtils.F("Dependencies search - Removed from existing references - {0}", referenceElem.AsAbstractObject.Name), null);
+					logger.Log(LogLevel.Information, StringUtils.F("Dependencies search - Removed from existing references - {0}", referenceElem.AsAbstractObject.Name), null);
 				}
 			}
 			else
@@ -833,9 +833,9 @@ public static class AddRemoveReferencesCommands
 				continue;
 			}
 
-			logger.Log(LogLevel.Info, StringUtils.F("Search usage of element in current module: {0}", referenceElem.AsAbstractObject.Name), null);
+			logger.Log(LogLevel.Information, StringUtils.F("Search usage of element in current module: {0}", referenceElem.AsAbstractObject.Name), null);
 			FindCommands.FindInObject(targetPresenter, referenceElem.AsAbstractObject, finder, true, true, cancel);
-			logger.Log(LogLevel.Info, StringUtils.F("Search usage of element Ok - Found {0} instances - {1}", finder.results.Count, referenceElem.AsAbstractObject.Name), null);
+			logger.Log(LogLevel.Information, StringUtils.F("Search usage of element Ok - Found {0} instances - {1}", finder.results.Count, referenceElem.AsAbstractObject.Name), null);
 		
 			// When cancelled mid-search, the finder may hold partial results, so no verdict is
 			// yielded for this element.

@@ -70,7 +70,7 @@ namespace ServiceStudio.Presenter.Commands
                 CustomTelemetry = aggregator.GetCustomTelemetry()
             };
 
-            logger.Log(LogLevel.Info, "Starting automatic merge...",
+            logger.Log(LogLevel.Information, "Starting automatic merge...",
                 () =>
                 {
                     var parameters = new TelemetryParameters(aggregator.GetCustomTelemetry());
@@ -268,7 +268,7 @@ namespace ServiceStudio.Presenter.Commands
                         if (publishVersionComparison != null)
                         {
                             var answer = AbstractVersionConflictDialogProvider.Instance.DisplayVersionConflictDialog(aggregator, localESpace, publishVersionComparison, hasConflict);
-                            logger.Log(LogLevel.Info, "Merge: VersionConflictDialog => ", () => {
+                            logger.Log(LogLevel.Information, "Merge: VersionConflictDialog => ", () => {
                                 var parameters = new TelemetryParameters(aggregator.GetCustomTelemetry());
                                 parameters.Add("answer", answer.ToString());
                                 return parameters;
@@ -457,7 +457,7 @@ namespace ServiceStudio.Presenter.Commands
             var changes = new List<string>() { StringResources.LookupString(291879) };
             // Only merge units that show a difference are listed, each on its own line after a
             // header entry.
-            tree.AllMatches.Where(m => m.IsMergeUnit && m.Difference != DifferenceType.NoDifference).Select(ToString).ToList().Apply(changes.Add);
+            tree.AllMatches.Where(m => m.IsMergeUnit && m.Difference != DifferenceType.None).Select(ToString).ToList().Apply(changes.Add);
             var p = new TelemetryParameters();
             p.Add(StringResources.LookupString(291979), string.Join(System.Environment.NewLine, changes));
 

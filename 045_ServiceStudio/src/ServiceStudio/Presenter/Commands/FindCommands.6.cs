@@ -7,7 +7,6 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
-using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 using Theme = ServiceStudio.Model.NewRuntime.AbstractTheme;
 
 namespace ServiceStudio.Presenter.Commands

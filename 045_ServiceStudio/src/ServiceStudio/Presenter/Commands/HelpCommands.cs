@@ -498,7 +498,7 @@ namespace ServiceStudio.Presenter.Commands
                 ShowMessageResult res = Runtime.Instance.ShowMessage(topLevelPresenter, PresenterMessageId.ServerError);
                 // The downloads page opens only when the user confirms the server-error message
                 // with OK.
-                if (res == ShowMessageResult.OK)
+                if (res == ShowMessageResult.Ok)
                     Runtime.Instance.Open(topLevelPresenter, new Uri(CallHomeCommunications.BridaNiaBaseUrl + "/downloads"));
             }
             

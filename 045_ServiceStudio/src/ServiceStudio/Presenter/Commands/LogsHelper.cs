@@ -18,7 +18,7 @@ namespace ServiceStudio.Presenter.Commands
             if (targetESpace == null)
             {
                 // Without a module, only the source and the caller's custom telemetry are logged.
-                logger.Log(LogLevel.Info, $"ESpace hash downloaded from {targetSyncComponentSource}, no eSpace available", targetSyncOrigin.GetCustomTelemetry);
+                logger.Log(LogLevel.Information, $"ESpace hash downloaded from {targetSyncComponentSource}, no eSpace available", targetSyncOrigin.GetCustomTelemetry);
                 return;
             }
 
@@ -28,7 +28,7 @@ namespace ServiceStudio.Presenter.Commands
 
             // The parameters are built lazily in a callback, so the module fields are only read if
             // the logger calls it.
-            logger.Log(LogLevel.Info, $"ESpace hash downloaded from {targetSyncComponentSource}", () =>
+            logger.Log(LogLevel.Information, $"ESpace hash downloaded from {targetSyncComponentSource}", () =>
              {
                  var telemetry = new TelemetryParameters(targetSyncOrigin.GetCustomTelemetry())
                  {

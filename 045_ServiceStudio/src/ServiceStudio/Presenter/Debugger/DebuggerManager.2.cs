@@ -503,11 +503,11 @@ namespace ServiceStudio.Presenter.Debugger
             applyState.IsCurrentOnly = applyToAll;
             applyState.SessionAction = sessionAction;
 
-            lock (avks)
+            lock (SessionStates)
             { 
                 // The matches are copied to an array while the lock is held, then each action is
                 // invoked on the snapshot, still inside the lock.
-                avks.Values.Where(applyState.IsPresenterMatch)
+                SessionStates.Values.Where(applyState.IsPresenterMatch)
                     .SelectMany<SessionState, DebuggerConnection>(DelegateCache.DelegateHost.GetSessions)
                     .Where(applyState.IsAvailable)
                     .ToArray().Apply(applyState.Invoke);
@@ -519,9 +519,9 @@ namespace ServiceStudio.Presenter.Debugger
         {
             // The lookup key is the aggregator paired with the module key, so each presenter keeps
             // its own sessions per module.
-            lock (avks)
+            lock (SessionStates)
             {
-                avks.TryGetValue(Pair.Create(aggregator, eSpaceKey), out SessionState sessionState);
+                SessionStates.TryGetValue(Pair.Create(aggregator, eSpaceKey), out SessionState sessionState);
 
                 // A missing entry gives an empty sequence, not null. The returned Sessions
                 // collection is handed out by reference and is read after the lock is released.
@@ -550,11 +550,11 @@ namespace ServiceStudio.Presenter.Debugger
             lookup.Create = inPTA;
             lookup.Cache = null;
 
-            // The lookup runs under the avks lock with tracing. lookup.Cache is read after the
+            // The lookup runs under the SessionStates lock with tracing. lookup.Cache is read after the
             // call to expose the SessionState that was found or created.
             DebuggerConnection connection = lookup.Presenter.GetGeneralLogger().LockWithTrace<DebuggerConnection>(
                     global::StringResources.LookupString(246128),
-                    avks,
+                    SessionStates,
                     lookup.TryGetSession);
             sessionState = lookup.Cache;
             return connection;

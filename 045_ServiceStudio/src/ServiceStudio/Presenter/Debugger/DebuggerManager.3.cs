@@ -181,18 +181,18 @@ namespace ServiceStudio.Presenter.Debugger
         
         public static bool HasOpenDebugSessions(IAggregatorPresenter aggregator)
         {
-            lock (avks)
+            lock (SessionStates)
             {
-                var aggregatorDebugSessions = avks.Keys.Where(k => k.First == aggregator);
+                var aggregatorDebugSessions = SessionStates.Keys.Where(k => k.First == aggregator);
                 return aggregatorDebugSessions.Any();
             }
         }
 
         public static bool HasConnectedDebugSessions(IAggregatorPresenter aggregator)
         {
-            lock (avks)
+            lock (SessionStates)
             {
-                var aggregatorDebugSessions = avks.Where(k => k.Key.First == aggregator);
+                var aggregatorDebugSessions = SessionStates.Where(k => k.Key.First == aggregator);
                 // HasOpenDebugSessions takes the same lock again. This is allowed because Monitor
                 // locks are reentrant on the same thread. The extra check makes the result false
                 // when there are no sessions, because All on an empty set is true.
@@ -202,7 +202,7 @@ namespace ServiceStudio.Presenter.Debugger
 
         public static bool HasOpenDebugSession(IAggregatorPresenter aggregator, ESpace eSpace, bool inPTA)
         {
-            lock (avks)
+            lock (SessionStates)
             {
                 var inPTASession = Pair.Create(aggregator, eSpace.Key);
 
@@ -210,10 +210,10 @@ namespace ServiceStudio.Presenter.Debugger
                 {
                     // inPTA selects the primary session of the pair and otherwise the secondary
                     // one. A missing entry gives false in both cases.
-                    return avks.TryGetValue(inPTASession, out var session) && session.PrimarySession != null;
+                    return SessionStates.TryGetValue(inPTASession, out var session) && session.PrimarySession != null;
                 }
 
-                return avks.TryGetValue(inPTASession, out var ptaSession) && ptaSession.SecondarySession != null;
+                return SessionStates.TryGetValue(inPTASession, out var ptaSession) && ptaSession.SecondarySession != null;
             }
         }
 

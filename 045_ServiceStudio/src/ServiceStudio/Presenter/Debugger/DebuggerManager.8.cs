@@ -31,15 +31,15 @@ namespace ServiceStudio.Presenter.Debugger
 
                 // Recording and dispatch run under the logger's lock on the session, so events are
                 // recorded and executed one at a time in arrival order.
-                awal.Request.Presenter.GetGeneralLogger().LockWithTrace("DebuggerManager.DebuggerAdapter_DebugEvent", awal.Session, closure.RecordAndExecute);
+                SessionContext.Request.Presenter.GetGeneralLogger().LockWithTrace("DebuggerManager.DebuggerAdapter_DebugEvent", SessionContext.Session, closure.RecordAndExecute);
             }
 
             internal void OnConnectionLost(ServiceStudio.PluginAPI.Debugger.DebuggerAdapter.ErrorMessage message)
             {
                 // Unsubscribes first so a repeated connection-lost signal does not stop the
                 // sessions twice.
-                awal.Session.DebuggerAdapter.Browser.ConnectionLost -= awak;
-                StopAllDebugSessions(awal.Request.Presenter);
+                SessionContext.Session.DebuggerAdapter.Browser.ConnectionLost -= ConnectionLostHandler;
+                StopAllDebugSessions(SessionContext.Request.Presenter);
             }
         }
 
@@ -70,12 +70,12 @@ namespace ServiceStudio.Presenter.Debugger
 
                 // The delegate is created once and cached, so a repeated call reuses the same
                 // action.
-                Lookup.awal.Request.Presenter.ExecuteInContext(ExecuteAction ?? (ExecuteAction = ExecuteDebuggerEvent), false, false);
+                Lookup.SessionContext.Request.Presenter.ExecuteInContext(ExecuteAction ?? (ExecuteAction = ExecuteDebuggerEvent), false, false);
             }
 
             internal void ExecuteDebuggerEvent()
             {
-                DebuggerManager.RecordDebuggerEvent(Event, Lookup.awal.Request.Presenter, Lookup.Dispatcher);
+                DebuggerManager.RecordDebuggerEvent(Event, Lookup.SessionContext.Request.Presenter, Lookup.Dispatcher);
             }
         }
     }

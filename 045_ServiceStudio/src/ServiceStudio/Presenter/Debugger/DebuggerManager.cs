@@ -35,6 +35,11 @@ namespace ServiceStudio.Presenter.Debugger
 	public partial class DebuggerManager
 	{
 		/// <summary>
+		/// The debug sessions of each aggregator, per module; read and changed only under a lock on itself.
+		/// </summary>
+		internal static readonly Dictionary<Pair<IAggregatorPresenter, ObjectKey>, SessionState> SessionStates = new Dictionary<Pair<IAggregatorPresenter, ObjectKey>, SessionState>();
+
+		/// <summary>
 		/// Wires the static delegate hooks used by the server adapter, event factory, variable
 		/// containers and thread data before any session can use them.
 		/// </summary>

@@ -38,7 +38,7 @@ namespace ServiceStudio.Presenter.Eula {
 
         private static bool Disagree(ITopLevelPresenter topLevelPresenter) {
             var result = Runtime.Instance.ShowMessage(topLevelPresenter, (MessageId)PresenterMessageId.Eula_CloseServiceStudio);
-            if (result == ShowMessageResult.OK) {
+            if (result == ShowMessageResult.Ok) {
                 // Confirming the message exits the whole application.
                 RuntimeImplementation.Instance.Exit(true, true);
                 return true;

@@ -726,8 +726,8 @@ namespace ServiceStudio.Presenter.Login {
 
         private void LoginErrorLinkClick(ITopLevelPresenter topLevelPresenter) {
             // Some error messages have no link. Clicking then does nothing.
-            if (this.loginProcessErrorMessage.url != null) {
-                Runtime.Instance.Open(topLevelPresenter, this.loginProcessErrorMessage.url);
+            if (this.loginProcessErrorMessage.Link != null) {
+                Runtime.Instance.Open(topLevelPresenter, this.loginProcessErrorMessage.Link);
             }
         }
         #endregion 
@@ -980,8 +980,8 @@ namespace ServiceStudio.Presenter.Login {
             // The default endpoint stands for "no error" and becomes the default view model, so
             // the view can tell "nothing to show" from an empty message.
             return errorMessage.Equals(default(ExternalEndpoint)) ? default(LoginProcessErrorMessage) : new LoginProcessErrorMessage {
-                message = errorMessage.message,
-                urlText = errorMessage.urlText
+                message = errorMessage.Text,
+                urlText = errorMessage.LinkText
             };
         }
 

@@ -33,9 +33,9 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
             return _displayName;
         }
 
-        public virtual Merge.Match GetMatchObject(AbstractObject obj)
+        public virtual ServiceStudio.Merge.Match GetMatchObject(AbstractObject obj)
         {
-            return obj.ForcedMatchOrMatch as Merge.Match;
+            return obj.ForcedMatchOrMatch as ServiceStudio.Merge.Match;
         }
 
         public override ILCSAtomSequence GetLCSAtomSequence(IObject obj, string propValue)
