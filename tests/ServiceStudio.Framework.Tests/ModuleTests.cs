@@ -32,7 +32,7 @@ public class ModuleTests
 
     private static string GetName(IObjectSignature obj) => ((AbstractObject)obj).Name;
 
-    [Fact(Skip = "Open fault: creating a module stops at ESpace.CommonInit's SetName(null), which should give the default name but asserts on the empty one")]
+    [Fact(Skip = "Open fault: adding an entity stops in the base constructor, which walks the entity's child collections before its own constructor has set them")]
     public void ModuleSavedThenLoadedKeepsItsElements()
     {
         var eSpace = NewModule("Shop");
@@ -46,7 +46,7 @@ public class ModuleTests
         Assert.Contains(((IESpace)loaded).GetAllDescendantsOfType<BridaNia.Model.Logic.IServerAction>(), a => GetName(a) == "PlaceOrder");
     }
 
-    [Fact(Skip = "Open fault: creating a module stops at ESpace.CommonInit's SetName(null), which should give the default name but asserts on the empty one")]
+    [Fact(Skip = "Open fault: adding an entity stops in the base constructor, which walks the entity's child collections before its own constructor has set them")]
     public void VerifyReportsSyntaxAndTypeErrorsOfExpressions()
     {
         var eSpace = NewModule("Checks");
@@ -63,7 +63,7 @@ public class ModuleTests
         Assert.NotEmpty(Errors());
     }
 
-    [Fact(Skip = "Open fault: creating a module stops at ESpace.CommonInit's SetName(null), which should give the default name but asserts on the empty one")]
+    [Fact(Skip = "Open fault: adding an entity stops in the base constructor, which walks the entity's child collections before its own constructor has set them")]
     public void ThreeWayMergeJoinsChangesOfBothSidesAndRefusesConflicts()
     {
         var bytes = NewModule("Base").Save(false);

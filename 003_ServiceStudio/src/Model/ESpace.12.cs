@@ -321,13 +321,13 @@ namespace ServiceStudio.Model
 		#region Name
 		
 		/// <summary>
-		/// Names are cleaned of new lines, and on first creation are made unique by NameClash
+		/// Names are cleaned of new lines, and on user-driven changes are made unique by NameClash
 		/// before the equality check.
 		/// </summary>
 		private void SetName(string value, SetReason reason)
 		{
 			value = value.FixEmptyStringAndRemoveNewLines();
-			if (reason == SetReason.FirstTimeCreation)
+			if (reason == SetReason.PropertyChanged)
 				value = NameClash(this, value);
 			if (_name != value)
 			{

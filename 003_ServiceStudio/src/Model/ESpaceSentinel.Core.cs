@@ -128,7 +128,8 @@ namespace ServiceStudio.Model {
 		#endregion ModelFeatures
 
 		#region Collections
-		private ISSSequence<AbstractMetadata> _metadata;
+		// Set before the base constructor runs: it walks the child collections once the sentinel is attached.
+		private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 		private static readonly Func<ESpaceSentinel, ISSSequence<AbstractMetadata>> _metadataGetter;
 		private static readonly Action<ESpaceSentinel, ISSSequence<AbstractMetadata>> _metadataSetter;
 		public static readonly CollectionMetadata MetadataCollectionMetadata;
