@@ -115,7 +115,27 @@ namespace ServiceStudio
             TextResource,
             Html,
             Excel,
-            Haskell
+            Haskell,
+            // chosen: the tree holds no value for this
+            AISkillsOnly,
+            EnterpriseElementOnly,
+            EspaceOrAISkillDescriptor,
+            EspacesAndOnlineResources,
+            EspacesOnly,
+            ExcelFiles,
+            FullEspaceOnly,
+            GetFeedbackPackage,
+            HubFile,
+            InstalledExtensions,
+            JsonFilesOnly,
+            NewFeedbackPackage,
+            OnlineResourcesOnly,
+            OsaiComponentOnly,
+            RevisionOnly,
+            TemplateFile,
+            ZipFile,
+            // chosen: the tree holds no value for this
+            PngFiles
         }
 
         public enum LastUsedFolder
@@ -136,7 +156,31 @@ namespace ServiceStudio
             OpenScript,
             SaveScript,
             ImportOrganizations,
-            ExportOrganizations
+            ExportOrganizations,
+            // chosen: the tree holds no value for this
+            Applications,
+            Bookmarks,
+            ESpaceExport,
+            ExcelExport,
+            ExcelExportImport,
+            ExportEnvironments,
+            Global,
+            Image,
+            ImageLocation,
+            ImportEnvironments,
+            ImportFromExcel,
+            Last_Used_ESpace_Folder,
+            OpenExcel,
+            Resource,
+            RetrieveFileLocation,
+            SScenter,
+            Save,
+            SaveBookmarks,
+            Select,
+            Settings,
+            TextResource,
+            UserHomeLocation,
+            eSpace
         }
 
         public abstract string? ShowOpenFileDialog(IBaseTopLevelPresenter topLevelPresenter, string title, LastUsedFolder lastUsedFolder, string? initialFilename, FileDialogFilter filters);

@@ -26,6 +26,18 @@ namespace ServiceStudio
         // and of 045's MessagesProvider.
         YesToAll,
         NoToAll,
-        AddAsLocalizedImage
+        AddAsLocalizedImage,
+        // chosen: the tree holds no value for this
+        Abort,
+        ActionHyperlink,
+        Button1,
+        Button2,
+        Copy,
+        Default,
+        Ignore,
+        Permanent,
+        Precond,
+        PublishQuery,
+        ReportProblemToBridaNia
     }
 }

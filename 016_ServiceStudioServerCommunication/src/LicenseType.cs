@@ -14,5 +14,7 @@ namespace ServiceStudio.ServerCommunications.API
         Community,
         Free,
         None,
+        // chosen: the tree holds no value for this
+        TrialStandard
     }
 }

@@ -16,13 +16,15 @@ namespace BridaNia.Communication.Rest
         /// Throws from the Uri constructor if the string is null or not a valid absolute address.
         /// </summary>
         public HttpRequestParameters(string uri, object requestBody = null, IDictionary<string, string> requestHeaders = null, TimeSpan? timeout = null,
-            bool retryOnCommunicationError = true, bool handleCommunicationError = true, bool allowUntrustedCertificates = false, CancellationToken cancellationToken = default)
-            : this(new Uri(uri), requestBody, requestHeaders, timeout, retryOnCommunicationError, handleCommunicationError, allowUntrustedCertificates, cancellationToken)
+            bool retryOnCommunicationError = true, bool handleCommunicationError = true, bool allowUntrustedCertificates = false, CancellationToken cancellationToken = default,
+            bool logStandardRestRequests = false)
+            : this(new Uri(uri), requestBody, requestHeaders, timeout, retryOnCommunicationError, handleCommunicationError, allowUntrustedCertificates, cancellationToken, logStandardRestRequests)
         {
         }
 
         public HttpRequestParameters(Uri uri, object requestBody = null, IDictionary<string, string> requestHeaders = null, TimeSpan? timeout = null,
-            bool retryOnCommunicationError = true, bool handleCommunicationError = true, bool allowUntrustedCertificates = false, CancellationToken cancellationToken = default)
+            bool retryOnCommunicationError = true, bool handleCommunicationError = true, bool allowUntrustedCertificates = false, CancellationToken cancellationToken = default,
+            bool logStandardRestRequests = false)
         {
             Uri = uri;
             RequestBody = requestBody;
@@ -34,9 +36,15 @@ namespace BridaNia.Communication.Rest
             HandleCommunicationError = handleCommunicationError;
             AllowUntrustedCertificates = allowUntrustedCertificates;
             CancellationToken = cancellationToken;
+            LogStandardRestRequests = logStandardRestRequests;
         }
 
         public Uri Uri { get; }
+
+        /// <summary>
+        /// Asks for the request to be logged like the standard REST requests of the IDE.
+        /// </summary>
+        public bool LogStandardRestRequests { get; }
 
         public object RequestBody { get; }
 

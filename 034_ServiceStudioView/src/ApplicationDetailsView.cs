@@ -13,7 +13,15 @@ namespace ServiceStudio.View
         SetHome,
         UnsetHome,
         MoveTo,
-        Delete
+        Delete,
+        // chosen: the tree holds no value for this
+        ArtifactsFolder,
+        ManageAccount,
+        OpenWith,
+        StartFree,
+        Structure,
+        SubscribePlan,
+        ViewPayment
     }
 
     /// <summary>
@@ -27,7 +35,17 @@ namespace ServiceStudio.View
         Service,
         Unknown,
         Reactive,
-        ReactiveLibrary
+        ReactiveLibrary,
+        // chosen: the tree holds no value for this
+        APPLICATION,
+        INDEPENDENT_MODULES,
+        LIBRARY,
+        Library,
+        Smartphones,
+        Tablets,
+        WORKFLOW,
+        Watches,
+        Web
     }
 
     public delegate void ApplicationDetailsViewAddDependencyClickedEventHandler();

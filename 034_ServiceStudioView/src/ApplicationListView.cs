@@ -20,7 +20,13 @@ namespace ServiceStudio.View
         Service,
         None,
         Reactive,
-        ReactiveLibrary
+        ReactiveLibrary,
+        // chosen: the tree holds no value for this
+        Consumer,
+        EmbeddedComponents,
+        Extension,
+        ExtensionUI,
+        WebApp
     }
 
     /// <summary>

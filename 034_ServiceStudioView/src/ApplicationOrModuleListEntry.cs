@@ -21,7 +21,10 @@ namespace ServiceStudio.View
         {
             Application,
             eSpace,
-            Extension
+            Extension,
+            // chosen: the tree holds no value for this
+            ManuallyCreatedModule,
+            ModuleFromMetadataResolver
         }
 
         private string name;

@@ -7,5 +7,5 @@ namespace ServiceStudio.View
     /// <summary>
     /// None is the default value, meaning no beacon is shown.
     /// </summary>
-    public enum BeaconType { None, Normal, PlusSign }
+    public enum BeaconType { None, Normal, PlusSign, AutoSuggestion /* chosen: the tree holds no value for this */ }
 }

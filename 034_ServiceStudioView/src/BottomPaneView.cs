@@ -7,7 +7,7 @@ namespace ServiceStudio.View
     /// <summary>
     /// Pane ids in the handlers below are passed as strings, not as this enum.
     /// </summary>
-    public enum BottomPaneType { FindResultsPane, FindConsumersPane, VerifyMessagesPane, ServerMessagesPane, ActivityPane, DebuggerPane }
+    public enum BottomPaneType { FindResultsPane, FindConsumersPane, VerifyMessagesPane, ServerMessagesPane, ActivityPane, DebuggerPane, Debugging, ExecuteTab /* chosen: the tree holds no value for this */ }
 
     public delegate void BottomPaneViewCloseAllFindResultsEventHandler();
     public delegate void BottomPaneViewClosePaneEventHandler(string paneId);

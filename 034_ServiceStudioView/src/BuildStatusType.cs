@@ -7,5 +7,5 @@ namespace ServiceStudio.View
     /// <summary>
     /// None is the default and sits apart from Ready.
     /// </summary>
-    public enum BuildStatusType { None, Ready, Finished, Generating, Error }
+    public enum BuildStatusType { None, Ready, Finished, Generating, Error, Success /* chosen: the tree holds no value for this */ }
 }

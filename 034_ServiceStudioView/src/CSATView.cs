@@ -7,13 +7,13 @@ namespace ServiceStudio.View
     /// <summary>
     /// None is the default value, meaning no feedback type is set.
     /// </summary>
-    public enum CSATFeedbackType { None, Voluntary, SampleAppsSuggestion, GuidedAssistance, Global, EmailTemplateSuggestion }
+    public enum CSATFeedbackType { None, Voluntary, SampleAppsSuggestion, GuidedAssistance, Global, EmailTemplateSuggestion, FreeText, Overall, SingleTextArea, UserFeedback /* chosen: the tree holds no value for this */ }
 
     /// <summary>
     /// Scores run upward from VeryUnsatisfied to VerySatisfied, so member order is the scale; None
     /// sits apart from it.
     /// </summary>
-    public enum CSATScoreValue { None, VeryUnsatisfied, Unsatisfied, Neutral, Satisfied, VerySatisfied }
+    public enum CSATScoreValue { None, VeryUnsatisfied, Unsatisfied, Neutral, Satisfied, VerySatisfied, NoRating /* chosen: the tree holds no value for this */ }
 
     public delegate void CSATAutomaticFeedbackFirstStepViewSaveScoreEventHandler(CSATScoreValue score);
     public delegate void CSATAutomaticFeedbackFirstStepViewUnsubscribeEventHandler();

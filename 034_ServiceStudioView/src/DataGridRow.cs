@@ -25,6 +25,15 @@ namespace ServiceStudio.View
         ObjectSummaryProperty,
         SelfProperty,
         InfoProperty,
-        CustomActionProperty
+        CustomActionProperty,
+        // chosen: the tree holds no value for this
+        Argument,
+        Assignment,
+        EditableExpression,
+        ExecutionItem,
+        ExtendedExpression,
+        Generic,
+        Info,
+        Placeholder
     }
 }

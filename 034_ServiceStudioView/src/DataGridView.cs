@@ -13,7 +13,11 @@ namespace ServiceStudio.View
     {
         Text,
         Expression,
-        EnumValue
+        EnumValue,
+        // chosen: the tree holds no value for this
+        Choice,
+        PredefinedValues,
+        String
     }
 
     /// <summary>
@@ -29,7 +33,9 @@ namespace ServiceStudio.View
     public enum DataGridHeaderTitleType
     {
         Default,
-        Emphasize
+        Emphasize,
+        // chosen: the tree holds no value for this
+        Normal
     }
 
     /// <summary>
@@ -39,7 +45,9 @@ namespace ServiceStudio.View
     {
         NoSelection,
         SingleRowSelection,
-        MultipleSelection
+        MultipleSelection,
+        // chosen: the tree holds no value for this
+        SingleSelection
     }
 
     /// <summary>
@@ -55,13 +63,18 @@ namespace ServiceStudio.View
     public enum DataGridDisplayMode
     {
         Default,
-        Shell
+        Shell,
+        // chosen: the tree holds no value for this
+        Normal
     }
 
     public enum DataGridDesignMode
     {
         Default,
-        Padded
+        Padded,
+        // chosen: the tree holds no value for this
+        Environments,
+        Normal
     }
 
     public enum DataGridFooterMessageHorizontalAlignType
@@ -73,7 +86,9 @@ namespace ServiceStudio.View
     public enum DataGridRowsType
     {
         Default,
-        Large
+        Large,
+        // chosen: the tree holds no value for this
+        Compact
     }
 
     /// <summary>
@@ -93,7 +108,13 @@ namespace ServiceStudio.View
     public enum DataGridViewCellLinkPosition
     {
         Start,
-        End
+        End,
+        // chosen: the tree holds no value for this
+        Before,
+        BeforeText,
+        Left,
+        LeftSide,
+        RightSide
     }
 
     public delegate void DataGridViewCellRightClickedEventHandler(string rowKey, string columnKey);

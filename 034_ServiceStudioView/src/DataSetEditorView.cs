@@ -13,7 +13,9 @@ namespace ServiceStudio.View
         /// The values are implicit and take their meaning from their order.
         /// </summary>
         Entity,
-        Structure
+        Structure,
+        // chosen: the tree holds no value for this
+        Query
     }
 
     /// <summary>
@@ -24,7 +26,9 @@ namespace ServiceStudio.View
         Error,
         Warning,
         Info,
-        Ok
+        Ok,
+        // chosen: the tree holds no value for this
+        None
     }
 
     /// <summary>
@@ -34,7 +38,9 @@ namespace ServiceStudio.View
     {
         Calculated,
         FromSource,
-        Aggregated
+        Aggregated,
+        // chosen: the tree holds no value for this
+        SimpleAttribute
     }
 
     /// <summary>
@@ -66,7 +72,81 @@ namespace ServiceStudio.View
         DeleteRow,
         DiscardChange,
         AddRow,
-        GetGuidance
+        GetGuidance,
+        // chosen: the tree holds no value for this
+        AddAverage,
+        AddCalculatedAttribute,
+        AddCount,
+        AddFilter,
+        AddFilterGroupInBetween,
+        AddGroupBy,
+        AddInvertedFilter,
+        AddJoinSubPropertyInBetween,
+        AddMax,
+        AddMin,
+        AddNestedDatatable,
+        AddSum,
+        BreakBy,
+        BreakBySource,
+        BreakOn,
+        ChangeType,
+        ConvertToDate,
+        CopyToClipboard,
+        DescriptionCommand,
+        EditEntityData,
+        ExportToExcel,
+        FindMissingInSource,
+        GetHelp,
+        GroupAggregate,
+        GroupAggregateBy,
+        GroupByAttributes,
+        HideAttributes,
+        HideColumn,
+        InsertColumn,
+        IntersectColumns,
+        JoinColumns,
+        MergeColumns,
+        MoveAttribute,
+        MoveDown,
+        MoveLeft,
+        MoveRight,
+        MoveUp,
+        NavigateToSourceOperation,
+        OnDownloadFileAttached,
+        OnEditDataTableAttribute,
+        OnEditDataTableCalculatedAttribute,
+        OnFileAttachPopUp,
+        OnFilterValueChanged,
+        OnImageAttachPopUp,
+        OnJoinValueChanged,
+        OnRemoveAttribute,
+        OnRemoveFileAttached,
+        OnSearchValueChanged,
+        OnSortValueChanged,
+        OpenCalculatedAttribute,
+        OpenEditor,
+        OpenFilterErrorMessage,
+        OpenJoinErrorMessage,
+        OpenPublishedVersionPreview,
+        OpenSortErrorMessage,
+        PickFilterFromSideBar,
+        PickJoinFromSideBar,
+        PickSortFromSideBar,
+        RefreshPreview,
+        RefreshPreviewQuery,
+        RemoveColumn,
+        RemoveFilters,
+        RemoveNestedDatatable,
+        RemoveOperation,
+        RemoveSortConditions,
+        Rename,
+        RenameAttribute,
+        ShowAttributes,
+        StaticRecord,
+        TogglePreviewQueryState,
+        UseInComparison,
+        UseInGroupBy,
+        UseInKey
     }
 
     /// <summary>
@@ -77,7 +157,12 @@ namespace ServiceStudio.View
         Inner,
         Left,
         Right,
-        Outer
+        Outer,
+        // chosen: the tree holds no value for this
+        CrossJoin,
+        FullOuterJoin,
+        LeftOuterJoin,
+        RightOuterJoin
     }
 
     /// <summary>
@@ -86,7 +171,9 @@ namespace ServiceStudio.View
     public enum DSSortKind
     {
         Attribute,
-        Dynamic
+        Dynamic,
+        // chosen: the tree holds no value for this
+        Static
     }
 
     /// <summary>
@@ -97,7 +184,13 @@ namespace ServiceStudio.View
         Default,
         Binary,
         ForeignKey,
-        Boolean
+        Boolean,
+        // chosen: the tree holds no value for this
+        DateTime,
+        DropDown,
+        EntityIdentifier,
+        Text,
+        ValueFilter
     }
 
     /// <summary>
@@ -107,7 +200,9 @@ namespace ServiceStudio.View
     {
         None,
         Ascending,
-        Descending
+        Descending,
+        // chosen: the tree holds no value for this
+        Asc
     }
 
     /// <summary>
@@ -118,7 +213,12 @@ namespace ServiceStudio.View
         Unchanged,
         New,
         Updated,
-        Deleted
+        Deleted,
+        // chosen: the tree holds no value for this
+        Inserted,
+        Modified,
+        NoPendingChanges,
+        Untouched
     }
 
     /// <summary>

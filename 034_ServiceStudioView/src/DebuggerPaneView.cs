@@ -19,7 +19,7 @@ namespace ServiceStudio.View
     /// <summary>
     /// The values are implicit; reordering them changes the tab each value stands for.
     /// </summary>
-    public enum DebuggerPaneRightTab { DebugSetupPane, AutoVariables, LocalVariables, WidgetsPane, SessionPane, ClientPane, SitePane, WatchesPane }
+    public enum DebuggerPaneRightTab { DebugSetupPane, AutoVariables, LocalVariables, WidgetsPane, SessionPane, ClientPane, SitePane, WatchesPane, Start /* chosen: the tree holds no value for this */ }
 
     /// <summary>
     /// The count arrives as a double.

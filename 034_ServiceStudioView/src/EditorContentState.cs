@@ -14,6 +14,10 @@ namespace ServiceStudio.View
         ShowingSmartAssistantNoResults,
         ShowingSmartAssistantTooManyRetries,
         ShowingSmartAssistantError,
-        ShowingSmartAssistantCaringForYou
+        ShowingSmartAssistantCaringForYou,
+        // chosen: the tree holds no value for this
+        Disabled,
+        NoSuggestions,
+        Normalizing
     }
 }

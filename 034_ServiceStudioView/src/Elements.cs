@@ -47,6 +47,8 @@ namespace ServiceStudio.View
         ClientAssignedRight,
         Highlighted,
         Error,
+        // chosen: the tree holds no value for this
+        TooltipHyperlink
     }
 
     public enum TestState
@@ -66,7 +68,13 @@ namespace ServiceStudio.View
         DeleteForward,
         DeleteBackward,
         DeleteByCut,
-        Other
+        Other,
+        // chosen: the tree holds no value for this
+        Cut,
+        Delete,
+        Redo,
+        Replace,
+        Undo
     }
 
     public enum TextChangeKind
@@ -75,7 +83,12 @@ namespace ServiceStudio.View
         DeleteBackward,
         InsertNewLine,
         InsertSpace,
-        Insert
+        Insert,
+        // chosen: the tree holds no value for this
+        Delete,
+        InsertBlock,
+        None,
+        Paste
     }
 
     public enum TextChangeType
@@ -102,7 +115,38 @@ namespace ServiceStudio.View
         ReplaceDeleteNewLine,
         ReplaceDeleteForward,
         ReplaceDeleteBackward,
-        Other
+        Other,
+        // chosen: the tree holds no value for this
+        BackSpaceChar,
+        BlockInserted,
+        Cut,
+        Delete,
+        DeleteChar,
+        DeleteWord,
+        Deleted,
+        ExpressionEditorSetText,
+        InsertText,
+        Inserted,
+        NewLine,
+        Paste,
+        PasteWithStylesApplied,
+        PasteWithoutStylesApplied,
+        Pasted,
+        Redo,
+        Replace,
+        SelectAll,
+        SelectionMoveDown,
+        SelectionMoveFirstLine,
+        SelectionMoveLastLine,
+        SelectionMoveLeft,
+        SelectionMoveLineEnd,
+        SelectionMoveLineStart,
+        SelectionMoveRight,
+        SelectionMoveUp,
+        SelectionMoveUpPage,
+        SelectionMoveWordLeft,
+        SelectionMoveWordRight,
+        Undo
     }
 
     public enum ViewSyntaxHighlightingType
@@ -111,20 +155,31 @@ namespace ServiceStudio.View
         BridaNiaExpression,
         JavaScript,
         CSS,
-        XML
+        XML,
+        // chosen: the tree holds no value for this
+        Expression,
+        HTML,
+        Pattern,
+        Query
     }
     public enum ViewErrorState
     {
         Ok,
         Warning,
-        Error
+        Error,
+        // chosen: the tree holds no value for this
+        Halted,
+        Information,
+        None
     }
 
     public enum ViewTooltipAttribute
     {
         Regular,
         Bold,
-        Hint
+        Hint,
+        // chosen: the tree holds no value for this
+        NotForTranslation
     }
     public enum ViewTooltipBlockType
     {
@@ -132,7 +187,12 @@ namespace ServiceStudio.View
         JavaScript,
         CSS,
         XML,
-        BridaNiaExpression
+        BridaNiaExpression,
+        // chosen: the tree holds no value for this
+        HTML,
+        Markdown,
+        MarkdownInline,
+        Value
     }
     public enum WidgetClickPlace
     {
@@ -142,15 +202,30 @@ namespace ServiceStudio.View
      public enum ViewPropertyType
      {
         Binary, Boolean, Expression, Password, Text, Icon, Style, ExpressionStyle, Enumeration,
+        // chosen: the tree holds no value for this
+        Dependency,
+        General,
+        Name,
+        Numeric,
+        SpecialExpression,
+        Type
      }
     public enum WidgetKind
     {
-        Custom, Text, Placeholder, BlockInstance, If, IfBranch
+        Custom, Text, Placeholder, BlockInstance, If, IfBranch,
+        // chosen: the tree holds no value for this
+        Builtin,
+        Element,
+        Inline,
+        Service
     }
 
     public enum WidgetChangeOperation
     {
-        Delete, Insert, Change
+        Delete, Insert, Change,
+        // chosen: the tree holds no value for this
+        Create,
+        Update
     }
     public enum WidgetRelativePosition
     {
@@ -159,23 +234,46 @@ namespace ServiceStudio.View
 
     public enum WidthType
     {
-        Relative, Absolute, AdjustToContent, AdjustToHeader, AdjustToContentAndHeader
+        Relative, Absolute, AdjustToContent, AdjustToHeader, AdjustToContentAndHeader,
+        // chosen: the tree holds no value for this
+        Pixel,
+        Star,
+        StarMaximum,
+        StarMinimum,
+        StarVariable
     }
 
     public enum ToolbarType
     {
-        Default, Debugger, TopPane
+        Default, Debugger, TopPane,
+        // chosen: the tree holds no value for this
+        Horizontal,
+        InApplication,
+        Primary,
+        Text,
+        TopBar,
+        WithSubmenu
     }
 
     public enum ToolbarSize
     {
         Small,
-        Normal
+        Normal,
+        // chosen: the tree holds no value for this
+        Large,
+        Medium,
+        Regular
     }
 
     public enum ToolbarSubMenuPosition
     {
-        Top, Bottom
+        Top, Bottom,
+        // chosen: the tree holds no value for this
+        AlignMenuBox,
+        BelowLeft,
+        Right,
+        RightCentered,
+        Row
     }
     public enum WidgetErrorState
     {
@@ -218,7 +316,12 @@ namespace ServiceStudio.View
         Default,
         NoConflicts,
         DefaultWithoutOverride,
-        NoConflictsWithoutOverride
+        NoConflictsWithoutOverride,
+        // chosen: the tree holds no value for this
+        ConflictsAndUnpublishMerge,
+        Overwritten,
+        OverwrittenUnpublishMerge,
+        UnpublishMergeNothing
     }
 
     public enum TreeType
@@ -229,7 +332,24 @@ namespace ServiceStudio.View
         ScopeTree,
         RecordTree,
         DebuggerTree,
-        PickerTree
+        PickerTree,
+        // chosen: the tree holds no value for this
+        Browse,
+        Default,
+        IntegrationsPicker,
+        Legacy,
+        LinearFilter,
+        Multi,
+        Navigation,
+        NoImage,
+        None,
+        Normal,
+        Objects,
+        Panel,
+        Root,
+        ST_THREADS,
+        SearchableBlueRow,
+        TreeView
     }
     
     public enum SystemProperties
@@ -256,7 +376,16 @@ namespace ServiceStudio.View
         NumberOfScreens,
         OSDescription,
         OSArchitecture,
-        ProcessArchitecture
+        ProcessArchitecture,
+        // chosen: the tree holds no value for this
+        BridaNiaVersion,
+        MostRecentValidActivationCode,
+        NetFrameworkVersion,
+        OSInfo,
+        ProcessBitness,
+        ProcessIsRunningAsAdmin,
+        ServiceStudioId,
+        WindowsVersionName
     }
     
 }

@@ -12,7 +12,7 @@ namespace ServiceStudio.View
     /// <summary>
     /// The values are implicit and take their meaning from their order.
     /// </summary>
-    public enum EntityPropertyType { Enumeration, Boolean, Text }
+    public enum EntityPropertyType { Enumeration, Boolean, Text, DropDown, MultilineText /* chosen: the tree holds no value for this */ }
 
     public delegate void EntityEditorViewDeleteIndexClickedEventHandler();
 

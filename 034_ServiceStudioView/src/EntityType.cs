@@ -8,6 +8,8 @@ namespace ServiceStudio.View {
 	public enum EntityType {
 		Local = 0,
 		Static = 1,
-		Database = 2
+		Database = 2,
+		// chosen: the tree holds no value for this
+		Default = 3
 	}
 }

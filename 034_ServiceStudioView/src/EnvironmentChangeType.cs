@@ -6,7 +6,7 @@ namespace ServiceStudio.View {
 	/// with HasFlag or a mask.
 	/// </summary>
 	[Flags]
-	public enum EnvironmentChangeType {
+	public enum EnvironmentChangeType : long {
 		None = 0,
 		ModelChanged = 1,
 		SelectedObjectChanged = 2,
@@ -41,5 +41,25 @@ namespace ServiceStudio.View {
 		/// BrowserNavigated are not part of it.
 		/// </summary>
 		All = ContentEditorModeChanged | ContextMenuOpenedOrClosed | DoingDragDropChanged | ServerMessagePaneOpenedOrClosed | ModalPresenterOpenedOrClosed | ViewStateChanged,
+		// chosen: the tree holds no value for this
+		AppSection = 1L << 18,
+		ApplicationDetailsChange = 1L << 19,
+		Connection = 1L << 20,
+		DisplayedPlatformElement = 1L << 21,
+		ESpaces = 1L << 22,
+		Environment = 1L << 23,
+		General = 1L << 24,
+		LogIn = 1L << 25,
+		MenuEnabled = 1L << 26,
+		ModulesConfigurationUpdated = 1L << 27,
+		P4 = 1L << 28,
+		Parameters = 1L << 29,
+		ProcessingFinished = 1L << 30,
+		References = 1L << 31,
+		RefreshLocalPreview = 1L << 32,
+		Security = 1L << 33,
+		ServerUnavailable = 1L << 34,
+		ShowingStandaloneBubble = 1L << 35,
+		Undone = 1L << 36
 	}
 }

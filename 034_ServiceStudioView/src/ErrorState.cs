@@ -18,6 +18,12 @@ namespace ServiceStudio.View {
 		/// <summary>
 		/// One or more errors were found.
 		/// </summary>
-		Error = 2
+		Error = 2,
+		// chosen: the tree holds no value for this
+		Information = 3,
+		NoErrorOrWarning = 4,
+		None = 5,
+		OutOfCapacity = 6,
+		RunOutOfCapacity = 7
 	}
 }

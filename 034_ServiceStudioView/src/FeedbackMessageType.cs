@@ -5,6 +5,8 @@ namespace ServiceStudio.View {
 	public enum FeedbackMessageType {
 		BinaryExceedsMaximumSize,
 		CommitReportError,
-		CommitReportSuccess
+		CommitReportSuccess,
+		// chosen: the tree holds no value for this
+		Warning
 	}
 }

@@ -8,6 +8,9 @@ namespace ServiceStudio.View {
 		Error,
 		CriticalError,
 		IssueReport,
-		VoluntaryFeedback
+		VoluntaryFeedback,
+		// chosen: the tree holds no value for this
+		Crash,
+		Support
 	}
 }

@@ -8,6 +8,8 @@ namespace ServiceStudio.View {
 		Waiting,
 		Error,
 		Cancelled,
-		Done
+		Done,
+		// chosen: the tree holds no value for this
+		Preparing
 	}
 }

@@ -4,6 +4,7 @@ using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 using BridaNia.RuntimeCommon;
+using TextSelection = ServiceStudio.Presenter.TextSelection;
 
 namespace ServiceStudio.View
 {

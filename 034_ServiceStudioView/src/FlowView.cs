@@ -31,7 +31,10 @@ namespace ServiceStudio.View {
 		Delete,
 		IdentifierDelete,
 		Ignore,
-		IdentifierIgnore
+		IdentifierIgnore,
+		// chosen: the tree holds no value for this
+		ConditionalImplicitLink,
+		IsActionConditionPending
 	}
 
 	/// <summary>

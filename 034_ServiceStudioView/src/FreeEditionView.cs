@@ -6,7 +6,12 @@ namespace ServiceStudio.View {
 		InviteTeamModulesMenu,
 		DeployToProduction,
 		InviteTeamModulesButton,
-		InviteTeamDashboardButton
+		InviteTeamDashboardButton,
+		// chosen: the tree holds no value for this
+		Deploy1CPsActionLimit,
+		InviteTeam,
+		InviteTeam1CpsActionLimit,
+		InviteTeamActionLimit
 	}
 	public delegate void FreeEditionViewCloseDialogEventHandler();
 	/// <summary>

@@ -38,7 +38,12 @@ namespace ServiceStudio.View
             None = 0,
             AdjustToContent,
             AdjustToHeader,
-            AdjustToContentAndHeader
+            AdjustToContentAndHeader,
+            // chosen: the tree holds no value for this
+            Adjustable = 4,
+            Default = 5,
+            Maximum = 6,
+            Minimum = 7
         }
 
         public double Value { get; }

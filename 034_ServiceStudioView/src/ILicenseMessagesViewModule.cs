@@ -143,5 +143,11 @@ namespace ServiceStudio.View
         Upgrade = 2,
         Details = 3,
         LicenseInfo = 4,
+        // chosen: the tree holds no value for this
+        Link = 5,
+        Normal = 6,
+        OpenBridaniaNow = 7,
+        OpenServiceCenter = 8,
+        Title = 9
     }
 }

@@ -10,6 +10,8 @@ namespace ServiceStudio.View
         /// name elsewhere.
         /// </summary>
         normal,
-        small
+        small,
+        // chosen: the tree holds no value for this
+        Short
     }
 }

@@ -13,6 +13,15 @@ namespace ServiceStudio.View
         CSS,
         JavaScript,
         JSON,
-        CustomJavascript
+        CustomJavascript,
+        // chosen: the tree holds no value for this
+        CSharp,
+        Expression,
+        HTML,
+        Java,
+        MarkDown,
+        PlainText,
+        SQL,
+        Text
     }
 }

@@ -17,5 +17,21 @@ namespace ServiceStudio.View
         BridaNiaExpression,
         BridaNiaSQLExpression,
         CustomJSON,
+        // chosen: the tree holds no value for this
+        AdvancedSQLLanguageType,
+        BridaNiaExpressions,
+        BridaNiaLanguage,
+        CSharp,
+        Default,
+        Expression,
+        HTML,
+        InlineHTML,
+        Java,
+        MarkDown,
+        Markdown,
+        MobileActionsLanguageType,
+        PlainText,
+        SQL,
+        Spreadsheet
     }
 }

@@ -13,6 +13,9 @@ namespace ServiceStudio.View
         /// <summary>
         /// Indicates that the item will be rendered without padding and without background color.
         /// </summary>
-        Transparent
+        Transparent,
+        // chosen: the tree holds no value for this
+        List,
+        ReadOnly
     }
 }

@@ -28,6 +28,9 @@ namespace ServiceStudio.View
         /// <summary>
         /// Indicates that the item will be rendered as a link
         /// </summary>
-        Link
+        Link,
+        // chosen: the tree holds no value for this
+        Faded,
+        Information
     }
 }

@@ -13,7 +13,9 @@ namespace ServiceStudio.View
         /// <summary>
         /// Indicates that the list will be rendered with focus style.
         /// </summary>
-        Focus
+        Focus,
+        // chosen: the tree holds no value for this
+        SingleSelect
     }
 
     /// <summary>

@@ -13,6 +13,10 @@ namespace ServiceStudio.View
         /// <summary>
         /// The items will be loaded syncronously     
         /// </summary>
-        onInit
+        onInit,
+        // chosen: the tree holds no value for this
+        AllItems,
+        DynamicLoading,
+        Load
     }
 }

@@ -13,6 +13,10 @@ namespace ServiceStudio.View
 
         Ready,
 
-        Error
+        Error,
+        // chosen: the tree holds no value for this
+        Finished,
+        Loaded,
+        Nothing
     }
 }

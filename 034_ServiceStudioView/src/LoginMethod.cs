@@ -13,6 +13,10 @@ namespace ServiceStudio.View
         /// <summary>
         /// Login with environment.
         /// </summary>
-        ShowLoginWithEnvironment
+        ShowLoginWithEnvironment,
+        // chosen: the tree holds no value for this
+        AutomaticPassword,
+        ManualInput,
+        SignUp
     }
 }

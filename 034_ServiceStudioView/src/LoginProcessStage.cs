@@ -23,6 +23,10 @@ namespace ServiceStudio.View
         /// <summary>
         /// Indicates that the environment is waiting for the browser login.
         /// </summary>
-        WaitingBrowserLogin
+        WaitingBrowserLogin,
+        // chosen: the tree holds no value for this
+        CheckingEnvironment,
+        ExternalAuthorization,
+        Operational
     }
 }

@@ -13,6 +13,8 @@ namespace ServiceStudio.View
         /// <summary>
         /// This represents the foreign version pane.
         /// </summary>
-        Foreign
+        Foreign,
+        // chosen: the tree holds no value for this
+        DoublePaneRemote
     }
 }

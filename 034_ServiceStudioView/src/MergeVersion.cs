@@ -13,6 +13,8 @@ namespace ServiceStudio.View
         /// <summary>
         /// This represents the merged version
         /// </summary>
-        Merged
+        Merged,
+        // chosen: the tree holds no value for this
+        Foreign
     }
 }

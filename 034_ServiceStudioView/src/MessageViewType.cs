@@ -13,5 +13,8 @@ namespace ServiceStudio.View
         Error,
         Information,
         Question,
+        // chosen: the tree holds no value for this
+        Help,
+        Success
     }
 }

@@ -11,6 +11,8 @@ namespace ServiceStudio.View
         Default,
         Info,
         Warning,
-        Error
+        Error,
+        // chosen: the tree holds no value for this
+        Valid
     }
 }

@@ -23,6 +23,11 @@ namespace ServiceStudio.View
         /// <summary>
         /// The module is a library.
         /// </summary>
-        Library
+        Library,
+        // chosen: the tree holds no value for this
+        Application,
+        ConsumedLibrary,
+        ConsumedService,
+        ExtensionWithNoPermissions
     }
 }

@@ -18,6 +18,13 @@ namespace ServiceStudio.View
         /// <summary>
         /// Extension is the last listed module type.
         /// </summary>
-        Extension
+        Extension,
+        // chosen: the tree holds no value for this
+        AbstractModule,
+        FlowsModule,
+        IntegrationsModule,
+        NewServiceBlankModule,
+        PrivateModule,
+        PublicModule
     }
 }

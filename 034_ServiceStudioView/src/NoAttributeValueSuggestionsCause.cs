@@ -12,6 +12,9 @@ namespace ServiceStudio.View
         NoRecordsInTargetEntity,
         NoPermissionsToAccessTargetEntity,
         TargetEntityBelongsToProtectedModule,
-        UnknownError
+        UnknownError,
+        // chosen: the tree holds no value for this
+        FetchFailed,
+        Unauthorized
     }
 }

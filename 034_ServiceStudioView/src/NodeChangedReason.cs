@@ -34,6 +34,12 @@ namespace ServiceStudio.View
         /// <summary>
         /// Indicates that the node was expanded or collapsed
         /// </summary>
-        NodeExpandedOrCollapsed
+        NodeExpandedOrCollapsed,
+        // chosen: the tree holds no value for this
+        None,
+        PresenterAction,
+        RefreshTree,
+        Unknown,
+        User
     }
 }

@@ -12,6 +12,10 @@ namespace ServiceStudio.View
         Weekly,
         DayOfMonth,
         WeekDayOfMonth,
-        WhenPublished
+        WhenPublished,
+        // chosen: the tree holds no value for this
+        Monthly,
+        MonthlyDayOfWeek,
+        OnIdle
     }
 }

@@ -12,7 +12,10 @@ namespace ServiceStudio.View
         /// </summary>
         Close,
         StartTutorial,
-        Continue
+        Continue,
+        // chosen: the tree holds no value for this
+        ExploreServiceStudioRedirect,
+        GetStartedRedirect
     }
 
     // Telemetry enums -------------------------------------------------------------------------------
@@ -26,7 +29,12 @@ namespace ServiceStudio.View
         Continue,
         Close,
         ClickTrainingLink,
-        ClickScheduleCallLink
+        ClickScheduleCallLink,
+        // chosen: the tree holds no value for this
+        ExploreServiceStudioRedirect,
+        GetStartedRedirect,
+        ScheduleCallLinkClicked,
+        TrainingLinkClicked
     }
 
     /// <summary>
@@ -40,7 +48,9 @@ namespace ServiceStudio.View
         Play,
         Pause,
         Stop,
-        Ended
+        Ended,
+        // chosen: the tree holds no value for this
+        VideoError
     }
 
     // Handlers -------------------------------------------------------------------------------

@@ -23,6 +23,11 @@ namespace ServiceStudio.View
         /// <summary>
         /// Image indicationg that an unexpected error occured while publishing the One-Click Apps
         /// </summary>
-        Error
+        Error,
+        // chosen: the tree holds no value for this
+        Cancel,
+        Idle,
+        Running,
+        WarningError
     }
 }

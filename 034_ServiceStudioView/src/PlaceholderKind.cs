@@ -11,6 +11,14 @@ namespace ServiceStudio.View
         Widget,
         WidgetIterator,
         Block,
-        BlockSampleContent
+        BlockSampleContent,
+        // chosen: the tree holds no value for this
+        ArgumentContents,
+        Contents,
+        IteratorContents,
+        NamedContents,
+        Regular,
+        WebBlock,
+        WebBlockArgument
     }
 }

@@ -5,7 +5,9 @@ namespace ServiceStudio.View
         /// <summary>
         /// String is the only input type supported.
         /// </summary>
-        String
+        String,
+        // chosen: the tree holds no value for this
+        Normal
     }
 
     public delegate PromptInputInfo PromptInputViewGetPromptInputInfoEventHandler();

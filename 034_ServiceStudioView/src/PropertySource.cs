@@ -11,6 +11,11 @@ namespace ServiceStudio.View
         Inline,
         Inherited,
         Class,
-        Hidden
+        Hidden,
+        // chosen: the tree holds no value for this
+        Global,
+        Override,
+        Style,
+        Widget
     }
 }

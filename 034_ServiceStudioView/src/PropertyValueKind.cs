@@ -58,6 +58,17 @@ namespace ServiceStudio.View
         /// <summary>
         /// Interaction script.
         /// </summary>
-        Script
+        Script,
+        // chosen: the tree holds no value for this
+        Binary,
+        Enumeration,
+        FilePath,
+        GuidValue,
+        Integer,
+        NameReference,
+        PlaceholderName,
+        ScreenTemplateContent,
+        String,
+        WidgetExpression
     }
 }

@@ -18,6 +18,10 @@ namespace ServiceStudio.View
         /// <summary>
         /// Error status
         /// </summary>
-        Error
+        Error,
+        // chosen: the tree holds no value for this
+        Checking,
+        CouldNotStorePwa,
+        StoredPwaCorrectly
     }
 }

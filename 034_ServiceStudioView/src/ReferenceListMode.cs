@@ -9,6 +9,12 @@ namespace ServiceStudio.View
         /// ShowAll lists every reference, ShowOnlyUsed only those in use.
         /// </summary>
         ShowAll,
-        ShowOnlyUsed
+        ShowOnlyUsed,
+        // chosen: the tree holds no value for this
+        /// <summary>Only the stand-alone references, as ReferenceListViewMode.StandAloneOnly.</summary>
+        StandAloneOnly,
+        // chosen: the tree holds no value for this
+        InvalidOrIncompatible,
+        LowRisk
     }
 }

@@ -9,6 +9,9 @@ namespace ServiceStudio.View
         /// Same members as ReferenceListMode, kept as a separate type.
         /// </summary>
         ShowAll,
-        ShowOnlyUsed
+        ShowOnlyUsed,
+        // chosen: the tree holds no value for this
+        All,
+        StandAloneOnly
     }
 }

@@ -13,6 +13,9 @@ namespace ServiceStudio.View
         /// </summary>
         ShowAll,
         ShowOnlyUsed,
-        ShowOnlyModifiedAndMissing
+        ShowOnlyModifiedAndMissing,
+        // chosen: the tree holds no value for this
+        ChangesOnly,
+        Everything
     }
 }

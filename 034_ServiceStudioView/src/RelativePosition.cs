@@ -18,6 +18,10 @@ namespace ServiceStudio.View
         /// <summary>
         /// Detects when mouse is after element
         /// </summary>
-        After
+        After,
+        // chosen: the tree holds no value for this
+        Bottom,
+        In,
+        Top
     }
 }

@@ -11,7 +11,7 @@ namespace ServiceStudio.View
     /// 524289.
     /// </summary>
     [Flags]
-    public enum Decoration
+    public enum Decoration : long
     {
         /// <summary>
         /// Zero means no flags are set, so a bitwise AND with None always gives None.
@@ -48,11 +48,32 @@ namespace ServiceStudio.View
         /// <summary>
         /// Bit 28 is 268435456; the highest flag still fits in a signed 32-bit int.
         /// </summary>
-        Highlighted = 1 << 28
+        Highlighted = 1 << 28,
+        // chosen: the tree holds no value for this
+        AIWarning = 1L << 29,
+        Accepted = 1L << 30,
+        AssignBlockedInSidePopup = 1L << 31,
+        AssignClientSideOnly = 1L << 32,
+        ForeignCreated = 1L << 33,
+        ForeignDeleted = 1L << 34,
+        ForeignModified = 1L << 35,
+        Ignored = 1L << 36,
+        Information = 1L << 37,
+        LocalCreated = 1L << 38,
+        LocalDeleted = 1L << 39,
+        LocalModified = 1L << 40,
+        ModifiedMyself = 1L << 41,
+        Moved = 1L << 42,
+        NeedsUpgrade = 1L << 43,
+        OnlyHashChanged = 1L << 44,
+        Outdated = 1L << 45,
+        ParentDeleted = 1L << 46,
+        Renamed = 1L << 47,
+        Unused = 1L << 48
     }
 
     /// <summary>
     /// Unlike Decoration, this is a plain enum, and only one value applies at a time.
     /// </summary>
-    public enum DecorationType { None, Default, Error, Warning, Record, Function }
+    public enum DecorationType { None, Default, Error, Warning, Record, Function, Emphasize, ParameterErrorUnderline, ParameterHighlight /* chosen: the tree holds no value for this */ }
 }

@@ -43,6 +43,8 @@ namespace ServiceStudio.View
         /// <summary>
         /// User clicked link for contextual documentation of an End-User Setting
         /// </summary>
-        Contextual
+        Contextual,
+        // chosen: the tree holds no value for this
+        OmniSearch
     }
 }

@@ -10,6 +10,8 @@ namespace ServiceStudio.View
         /// </summary>
         RequestedBeforehand,
         SearchInputBar,
-        SearchButton
+        SearchButton,
+        // chosen: the tree holds no value for this
+        KeyboardShortcut
     }
 }

@@ -11,6 +11,8 @@ namespace ServiceStudio.View
         /// </summary>
         None,
         HeaderHelpIcon,
-        FooterLink
+        FooterLink,
+        // chosen: the tree holds no value for this
+        HelpPopover
     }
 }

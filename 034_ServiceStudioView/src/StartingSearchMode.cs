@@ -10,6 +10,8 @@ namespace ServiceStudio.View
         /// </summary>
         ShowIllustration,
         ShowHowTos,
-        ShowHowTosWithIllustration
+        ShowHowTosWithIllustration,
+        // chosen: the tree holds no value for this
+        NewSearchStep
     }
 }

@@ -13,6 +13,13 @@ namespace ServiceStudio.View
         CSS,
         XML,
         InteractionScript,
-        CSharp
+        CSharp,
+        // chosen: the tree holds no value for this
+        DateTimeMask,
+        Expression,
+        HTML,
+        NumberMask,
+        Query,
+        Text
     }
 }

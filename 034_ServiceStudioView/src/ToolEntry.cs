@@ -159,6 +159,9 @@ public sealed class ToolEntry : IEquatable<ToolEntry> {
 		DraggableKind,
 		Separator,
 		TitleSeparator,
-		DraggableObject
+		DraggableObject,
+		// chosen: the tree holds no value for this
+		CATEGORY,
+		CustomObject
 	}
 }

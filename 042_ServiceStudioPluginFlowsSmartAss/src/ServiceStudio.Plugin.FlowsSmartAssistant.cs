@@ -30,12 +30,12 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant
             {
                 if (context is AbstractNode abstractNode)
                 {
-                    return CrudWrapperFinder.GetSingleEntityActionWrapper(abstractNode.OwnerESpace, entityAbstract, entityAction, false);
+                    return (IModelObject)CrudWrapperFinder.GetSingleEntityActionWrapper(abstractNode.OwnerESpace, entityAbstract, entityAction, false);
                 }
 
                 if (context is ESpace ownerESpace)
                 {
-                    return CrudWrapperFinder.GetSingleEntityActionWrapper(ownerESpace, entityAbstract, entityAction, false);
+                    return (IModelObject)CrudWrapperFinder.GetSingleEntityActionWrapper(ownerESpace, entityAbstract, entityAction, false);
                 }
             }
 
@@ -156,6 +156,11 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant
         private static Statician.IStatician SetupStatician()
         {
             return new Statician.Statician(Telemetry, "Statician", new Telemetry.FlowsSmartAssistantTelemetryParameters());
+        }
+
+        private INextNodeEngine SetupRemoteEngine()
+        {
+            return new RemoteEngine(Telemetry, statician.Value);
         }
 
         private static RandomSuggestionCache SetupCache()

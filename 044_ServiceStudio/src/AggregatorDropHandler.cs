@@ -50,8 +50,8 @@ public sealed class AggregatorDropHandler : OverDropTargetAbstractDropHandler<Ag
 	}
 
 	private static DropResult TryCreateDataModelFromExcel(IDraggableObject objectBeingDragged, IAggregatorDropTarget dropTarget, IPresenter dropTargetPresenter, AllowedDropTypes allowedDropTypes, bool testOnly) {
-		// The LocalizableString flag is used as the permission for this import.
-		if (!AllowedDropTypes.LocalizableString.IsSetIn(allowedDropTypes)) {		// Doesn't make sense, but right now we're just overloading LocalizableString instead of defining a new value for this
+		// The import creates entities, so it needs the create permission.
+		if (!AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes)) {
 			return null;
 		}
 		// The import needs exactly one open module as its destination; zero or several refuse the

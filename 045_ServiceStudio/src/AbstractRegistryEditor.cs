@@ -10,6 +10,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 using ServiceStudio.View;
+using TextSelection = ServiceStudio.Presenter.TextSelection;
 
 [DoNotObfuscateType]
 abstract class EditorPresenterBase<TSelf> : AutoRegistryType<TSelf>, IPropertyMergeEditor where TSelf : EditorPresenterBase<TSelf>, new() {

@@ -333,4 +333,20 @@ internal class AddRemoveReferencesFlow {
         }
         return false;
     }
+
+    // chosen: the tree holds no value for this (telemetry names of the missing system entities events)
+    private static class EventName {
+        public const string ServiceStudioMessage = "ServiceStudioMessage";
+        public const string MissingSystemEntities = "MissingSystemEntities";
+        public const string MissingSystemEntitiesDialog = "MissingSystemEntitiesDialog";
+    }
+
+    private static class GenericParameters {
+        public const string Status = "Status";
+        public const string Origin = "Origin";
+        public const string MissingReferences = "MissingReferences";
+        public const string OhterAreaMissed = "OtherAreaMissed";
+        public const string Reported = "Reported";
+        public const string TargetWindow = "TargetWindow";
+    }
 }

@@ -67,7 +67,7 @@ internal class AggregationContext
                 continue;
             }
 
-            if (item.Status != EditDataOperationStatus.ERROR)
+            if (item.Status != EditDataOperationStatus.Error)
             {
                 continue;
             }
@@ -167,13 +167,13 @@ internal class AggregationContext
     {
         // This counts operations that hold exceptions, not exceptions, which is enough for a
         // greater-than-zero test.
-        return GetReportsByStatus(EditDataOperationStatus.ERROR).Count() + errorsByOperation.Count() > 0;
+        return GetReportsByStatus(EditDataOperationStatus.Error).Count() + errorsByOperation.Count() > 0;
     }
 
     internal string BuildReportText(CommitOperation operation)
     {
         StringBuilder stringBuilder = new StringBuilder();
-        foreach (EditDataOperationReport item in GetReports(operation).Where((EditDataOperationReport r) => r.Status == EditDataOperationStatus.ERROR))
+        foreach (EditDataOperationReport item in GetReports(operation).Where((EditDataOperationReport r) => r.Status == EditDataOperationStatus.Error))
         {
             // Only ERROR reports appear, one line per record, with a localized separator between
             // id and message.

@@ -178,14 +178,14 @@ internal sealed class AdvancedQueryEditor : ObjectEditorPresenterBase<AdvancedQu
 			var localPresenter = CreateVariablesTreePresenter(
 				leftPresenterTitle,
 				strategy,
-				MergeContext.Local,
+				MergeContext.LocalPresenter,
 				doubleView.CreateInnerLocalView<ITreeView>(),
 				match.LocalObject
 			);
 			var foreignPresenter = CreateVariablesTreePresenter(
 				rightPresenterTitle,
 				strategy,
-				MergeContext.Foreign,
+				MergeContext.ForeignPresenter,
 				doubleView.CreateInnerForeignView<ITreeView>(),
 				match.ForeignObject
 			);

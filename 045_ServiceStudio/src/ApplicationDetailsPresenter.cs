@@ -183,7 +183,7 @@ internal partial class ServerPagePresenter
             TelemetryParameters props = new TelemetryParameters
             {
                 { StringResources.LookupString(96019), SegmentationHelper.IsSystemApplication(applicationDetails.Key, null) },
-                { StringResources.LookupString(96037), applicationDetails.Modules.Any(DelegateCache.Instance.IsStandardModule) }
+                { StringResources.LookupString(96037), applicationDetails.Modules.Any(m => m.Kind == ModuleKind.Espace) }
             };
 
             SendTelemetryEvent(StringResources.LookupString(95476), props);
@@ -290,7 +290,7 @@ internal partial class ServerPagePresenter
                 {
                     if (!allowAddDependency)
                         return;
-                    var selectedEntries = EntryIndex.Values.Where(DelegateCache.Instance.IsModuleItem);
+                    var selectedEntries = EntryIndex.Values.Where(e => e.ItemKind != ApplicationOrModuleListEntry.Kind.Application);
                     // With one module it is used directly, with several the user picks one, with
                     // none nothing is opened; PickAddRemoveEntry may also return null when the
                     // pick is cancelled.
@@ -331,16 +331,16 @@ internal partial class ServerPagePresenter
         {
             // Modules are sorted by kind first, then by name, so kinds stay grouped in the view.
             IEnumerable<ApplicationOrModuleListEntry> appToDisplay = EntryIndex.Values
-                .Where(DelegateCache.Instance.IsValidItem)
-                .OrderBy(DelegateCache.Instance.GetItemKind)
-                .ThenBy(DelegateCache.Instance.GetEntryName);
+                .Where(e => e.IsVisible)
+                .OrderBy(e => e.ItemKind)
+                .ThenBy(e => e.Name);
 
             IEnumerable<ApplicationOrModuleListEntry> libraries = null;
             // Dependencies stay null rather than empty when no entries are loaded, so the view can
             // tell "not loaded" from "none".
             if (allEntries != null)
             {
-                libraries = allEntries.Values.OrderBy(DelegateCache.Instance.GetEntryLabel);
+                libraries = allEntries.Values.OrderBy(e => e.Name);
             }
 
             // Library modules are offered only with cross-device enabled, a known segmentation
@@ -434,7 +434,7 @@ internal partial class ServerPagePresenter
                         return ApplicationKind.INDEPENDENT_MODULES;
                     return ApplicationKind.APPLICATION;
                 case SegmentationKind.Service:
-                    return ApplicationKind.SERVICE;
+                    return ApplicationKind.Service;
                 case SegmentationKind.Workflow:
                     return ApplicationKind.WORKFLOW;
                 default:

@@ -105,8 +105,8 @@ class UIEditorHtmlContext : IHtmlContextProvider
         CssPropertyValue.PropertySource convertedSource;
         switch (property.source)
         {
-            case CssPropertySource.FromClass:
-                convertedSource = CssPropertyValue.PropertySource.FromClass;
+            case CssPropertySource.Class:
+                convertedSource = CssPropertyValue.PropertySource.Class;
                 break;
             case CssPropertySource.FromIdentifier:
                 convertedSource = CssPropertyValue.PropertySource.FromIdentifier;

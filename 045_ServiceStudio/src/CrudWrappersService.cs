@@ -12,6 +12,7 @@ using BridaNia.Model.Enumerations;
 using BridaNia.Model.Logic;
 using BridaNia.RuntimeCommon;
 using System.Linq;
+using IFolder = BridaNia.Model.IFolder;
 
 internal class CrudWrappersService: ICrudWrappersService
 {

@@ -699,7 +699,7 @@ internal abstract class CsatFeedbackController : CrashReporter {
             case CSATFeedbackType.UserFeedback:
                 // For voluntary feedback, the selected tab decides between an issue report and
                 // general feedback. All other types are reported as a CSAT score.
-                if (submitFeedbackState.selectedTabId == VoluntaryFeedbackTab.Issue)
+                if (submitFeedbackState.selectedTabId == VoluntaryFeedbackTab.ReportIssue)
                     return FeedbackSubmissionProvider.SubmitFeedbackFrom.UserIssueReport.ToString();
                 return FeedbackSubmissionProvider.SubmitFeedbackFrom.UserFeedback.ToString();
         }

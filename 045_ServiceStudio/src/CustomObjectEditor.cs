@@ -36,7 +36,7 @@ internal sealed class CustomObjectEditor : EditorPresenterBase<CustomObjectEdito
 
         var entry = customObj.GetCustomObjectDescriptor();
 
-        if (entry == null || entry.EditorType == PluginEditorType.None)
+        if (entry == null || entry.EditorType == PluginEditorType.Standard)
         {
             return false;
         }
@@ -78,7 +78,7 @@ internal sealed class CustomObjectEditor : EditorPresenterBase<CustomObjectEdito
         var entry = customObj.GetCustomObjectDescriptor();
         switch (entry?.EditorType)
         {
-            case PluginEditorType.Standalone:
+            case PluginEditorType.ObjectEditor:
                 // The standalone case runs the plugin's edit as a command and returns null, since
                 // no editor presenter or view is opened here.
                 if (ObjectEditor.For(obj)?.HandleEdit(new PluginWorkspace(ownerPresenter.Aggregator), customObj) is { } handle)

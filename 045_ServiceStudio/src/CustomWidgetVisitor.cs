@@ -15,6 +15,9 @@ using ServiceStudio.View;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
+using PropertyType = BridaNia.Model.Plugins.PropertyType;
+using IImage = ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IImage;
 
 /// <summary>
 /// This class turns web widgets into preview widget models and component definitions. It uses the
@@ -149,7 +152,7 @@ internal class CustomWidgetVisitor : WidgetTreeBuilder
     {
         // Iterator placeholders repeat their content per record. Other placeholders are regular.
         AddPlaceholder(valueConverter.NormalizeText(widget.TemplateName),
-            ((IWebCustomPlaceholderWidget)widget).IsIteratorPlaceholder ? PlaceholderKind.Iterator : PlaceholderKind.Regular,
+            ((IWebCustomPlaceholderWidget)widget).IsIteratorPlaceholder ? PlaceholderKind.WidgetIterator : PlaceholderKind.Regular,
             widget, null);
         return VisitorResult.Continue;
     }
@@ -183,7 +186,7 @@ internal class CustomWidgetVisitor : WidgetTreeBuilder
         // Block instances always register a display toggle, unlike custom widgets, which do so
         // only when they have several modes.
         RegisterDisplayToggle(GetWidgetKey(widget), widget.DesignMode);
-        AddWidget(widget, WidgetKind.WebBlockInstance, null,
+        AddWidget(widget, WidgetKind.BlockInstance, null,
             new WidgetProperty[]
             {
                 CreateProperty(StringResources.LookupString(184930), valueConverter.CreatePropertyValue(htmlKey)),
@@ -436,7 +439,7 @@ internal class CustomWidgetVisitor : WidgetTreeBuilder
     public override VisitorResult OnEnter(ITableRecordsDataRow widget)
     {
         // The data row is added as an iterator placeholder, so its content repeats per record.
-        AddPlaceholder(valueConverter.NormalizeText(StringResources.LookupString(183351)), PlaceholderKind.Iterator, widget, false);
+        AddPlaceholder(valueConverter.NormalizeText(StringResources.LookupString(183351)), PlaceholderKind.WidgetIterator, widget, false);
         return EnterRow(widget);
     }
 
@@ -458,7 +461,7 @@ internal class CustomWidgetVisitor : WidgetTreeBuilder
             },
             ToWidgetProperties(widget.ExtendedProperties).ToArray(), widget.AsAbstractWidget.CustomStyle, null, false);
         // The list content goes into an iterator placeholder so that it repeats per item.
-        AddPlaceholder(valueConverter.NormalizeText(StringResources.LookupString(183418)), PlaceholderKind.Iterator, null, null);
+        AddPlaceholder(valueConverter.NormalizeText(StringResources.LookupString(183418)), PlaceholderKind.WidgetIterator, null, null);
         return VisitorResult.Continue;
     }
 
@@ -1167,7 +1170,7 @@ internal class CustomWidgetVisitor : WidgetTreeBuilder
 
         // For an external URL that is not a valid text literal URI, the source stays null and the
         // kind stays Binary.
-        if (imageWidget != null && imageWidget.Type == ImageType.ExternalUrl)
+        if (imageWidget != null && imageWidget.Type == ImageType.External)
         {
             Uri url;
             if (TryGetUri(imageWidget.URL, out url))

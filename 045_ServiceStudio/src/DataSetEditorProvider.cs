@@ -97,8 +97,8 @@ internal sealed partial class DataSetEditor : ObjectEditorPresenterBase<DataSetE
             dualView,
             obj.MatchTree,
             (localEditorName, foreignEditorName, presenter) => (
-                CreateDataSetEditor(localEditorName, presenter, MergeContext.Local, dualView.CreateInnerLocalView<IDataSetEditorView>(), match.LocalObject, null),
-                CreateDataSetEditor(foreignEditorName, presenter, MergeContext.Foreign, dualView.CreateInnerForeignView<IDataSetEditorView>(), match.ForeignObject, null),
+                CreateDataSetEditor(localEditorName, presenter, MergeContext.LocalPresenter, dualView.CreateInnerLocalView<IDataSetEditorView>(), match.LocalObject, null),
+                CreateDataSetEditor(foreignEditorName, presenter, MergeContext.ForeignPresenter, dualView.CreateInnerForeignView<IDataSetEditorView>(), match.ForeignObject, null),
                 null),
             CanvasMatchOperation.Instance), dualView);
     }

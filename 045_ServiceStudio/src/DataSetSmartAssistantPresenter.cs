@@ -25,6 +25,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using static ServiceStudio.Presenter.Commands.DataSetSmartAssistantCommands;
+using TextSelection = ServiceStudio.Presenter.TextSelection;
 
 internal class DataSetSmartAssistantPresenter : AbstractEditorPresenter, INaturalLanguagePresenter
 {
@@ -208,7 +209,7 @@ internal class DataSetSmartAssistantPresenter : AbstractEditorPresenter, INatura
 
         SessionId2 = new DataSetSmartAssistantSessionId(DataSetBeingEdited.Key?.ToString(), DataSetBeingEdited.OwnerESpace?.Key?.ToString());
 
-        DataSetEditorView.SetEditorContentState(EditorContentState.Loading);
+        DataSetEditorView.SetEditorContentState(EditorContentState.ShowingSmartAssistantLoading);
 
         // A sentence that matches a reserved word, ignoring case, is treated as empty. The editor
         // is then disabled and the creating flag cleared, so no request is sent.
@@ -351,11 +352,11 @@ internal class DataSetSmartAssistantPresenter : AbstractEditorPresenter, INatura
             case ProviderResultType.Error:
                 if (result.ErrorMessage is null)
                 {
-                    DataSetEditorView.SetEditorContentState(EditorContentState.Error);
+                    DataSetEditorView.SetEditorContentState(EditorContentState.ShowingSmartAssistantError);
                 }
                 else
                 {
-                    DataSetEditorView.SetEditorContentState(EditorContentState.Error,
+                    DataSetEditorView.SetEditorContentState(EditorContentState.ShowingSmartAssistantError,
                         new EditorContentStateMessage() { title = result.ErrorMessage.Message, message = result.ErrorMessage.Detail });
                 }
                 normalizationRetriesOfSameSentence = 0;

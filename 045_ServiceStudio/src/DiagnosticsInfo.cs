@@ -1,10 +1,13 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Holds an event name and its string properties.
+/// Holds a presenter's name and its string properties.
 /// </summary>
 internal class DiagnosticsInfo
 {
-    public string EventName { get; set; }
-    public Dictionary<string, string> EventProperties { get; set; }
+    public string Name { get; set; }
+    public Dictionary<string, string> Properties { get; set; }
+
+    /// <summary>The presenter type the state describes: its name.</summary>
+    public string TypeName => Name;
 }

@@ -8,6 +8,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.DialogWindows;
 using ServiceStudio.View;
+using TextSelection = ServiceStudio.Presenter.TextSelection;
 
 /// <summary>
 /// Encapsulates the presenter for an editor inside a dialog.

@@ -9,6 +9,8 @@ using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 using ServiceStudio.Telemetry.Data;
 using static ServiceStudio.Telemetry.SSTelemetry;
+using Timer = ServiceStudio.Model.Timer;
+using Process = ServiceStudio.Model.Flows.Process;
 
 /// <summary>
 /// Compares a module with the manifest of its last published package and keeps a message describing the change found.

@@ -24,6 +24,8 @@ using ServiceStudio.Commands.Localization;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Commands;
 using Constants = BridaNia.RuntimeCommon.Constants;
+using IObject = BridaNia.Model.IObject;
+using ServicesProvider = BridaNia.Model.ServicesProvider;
 
 internal class ESpaceService : BridaNia.Model.Service, BridaNia.Model.ICommandServices
 {

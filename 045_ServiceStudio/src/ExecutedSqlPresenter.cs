@@ -6,6 +6,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 using ServiceStudio.View;
+using TextSelection = ServiceStudio.Presenter.TextSelection;
 
 /// <summary>
 /// Read-only editor showing the SQL string stored in one property of a model object.

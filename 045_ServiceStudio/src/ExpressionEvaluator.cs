@@ -1301,13 +1301,13 @@ internal class ExpressionEvaluator : ExpressionElementVisitor
                 break;
             // Equality compares only the raw values through TypedValue.Equals, ignoring the type;
             // boxed values of different CLR types, such as int 1 and decimal 1, compare unequal.
-            case BinaryOperator.Equal:
+            case BinaryOperator.Eq:
                 newValue = BooleanValue(object.Equals(left, right));
                 break;
-            case BinaryOperator.NotEqual:
+            case BinaryOperator.NEq:
                 newValue = BooleanValue(!object.Equals(left, right));
                 break;
-            case BinaryOperator.Greater:
+            case BinaryOperator.GT:
                 // Ordering comparisons only accept operands of the same numeric kind; Integer
                 // against Decimal, as well as Text or Date operands, throws.
                 if (left.Type.UnderlyingType == TypeKind.Decimal && right.Type.UnderlyingType == TypeKind.Decimal)
@@ -1319,7 +1319,7 @@ internal class ExpressionEvaluator : ExpressionElementVisitor
                 else
                     throw new InvalidOperationException();
                 break;
-            case BinaryOperator.GreaterEqual:
+            case BinaryOperator.GE:
                 if (left.Type.UnderlyingType == TypeKind.Decimal && right.Type.UnderlyingType == TypeKind.Decimal)
                     newValue = BooleanValue(left.AsDecimal() >= right.AsDecimal());
                 else if (left.Type.UnderlyingType == TypeKind.Integer && right.Type.UnderlyingType == TypeKind.Integer)
@@ -1329,7 +1329,7 @@ internal class ExpressionEvaluator : ExpressionElementVisitor
                 else
                     throw new InvalidOperationException();
                 break;
-            case BinaryOperator.Less:
+            case BinaryOperator.LT:
                 if (left.Type.UnderlyingType == TypeKind.Decimal && right.Type.UnderlyingType == TypeKind.Decimal)
                     newValue = BooleanValue(left.AsDecimal() < right.AsDecimal());
                 else if (left.Type.UnderlyingType == TypeKind.Integer && right.Type.UnderlyingType == TypeKind.Integer)
@@ -1339,7 +1339,7 @@ internal class ExpressionEvaluator : ExpressionElementVisitor
                 else
                     throw new InvalidOperationException();
                 break;
-            case BinaryOperator.LessEqual:
+            case BinaryOperator.LE:
                 if (left.Type.UnderlyingType == TypeKind.Decimal && right.Type.UnderlyingType == TypeKind.Decimal)
                     newValue = BooleanValue(left.AsDecimal() <= right.AsDecimal());
                 else if (left.Type.UnderlyingType == TypeKind.Integer && right.Type.UnderlyingType == TypeKind.Integer)
@@ -1383,7 +1383,7 @@ internal class ExpressionEvaluator : ExpressionElementVisitor
                 }
 
                 break;
-            case BinaryOperator.Times:
+            case BinaryOperator.Mul:
                 if (left.Type.UnderlyingType == TypeKind.Decimal || right.Type.UnderlyingType == TypeKind.Decimal)
                     newValue = DecimalValue(left.AsDecimal() * right.AsDecimal());
                 else if (left.Type.UnderlyingType == TypeKind.Integer || right.Type.UnderlyingType == TypeKind.Integer)
@@ -1396,7 +1396,7 @@ internal class ExpressionEvaluator : ExpressionElementVisitor
                 }
 
                 break;
-            case BinaryOperator.Divide:
+            case BinaryOperator.Div:
                 // Division by zero yields zero of the result type instead of throwing, for example
                 // 5 / 0 gives 0 and 5.0 / 0 gives 0.0.
                 if (left.Type.UnderlyingType == TypeKind.Decimal || right.Type.UnderlyingType == TypeKind.Decimal)

@@ -32,6 +32,8 @@ using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.UserSettings;
 using ServiceStudio.Verify;
+using Switch = ServiceStudio.Model.Nodes.Switch;
+using Download = ServiceStudio.Model.Nodes.Download;
 
 internal static class FlowSuggestions
 {

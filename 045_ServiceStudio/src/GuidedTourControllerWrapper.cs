@@ -88,7 +88,7 @@ internal class GuidedTourControllerWrapper : IGuidedTourController
                 buttonClicked =>
                 {
                     // Any dialog outcome other than Start leaves the tour unstarted.
-                    if (buttonClicked == ServiceStudio.View.OnboardingEvent.Start)
+                    if (buttonClicked == ServiceStudio.View.OnboardingEvent.StartTutorial)
                         guidedTour.StartGuidedTour(topLevelPresenter, guidedTourType, tourParameters);
                 });
         }

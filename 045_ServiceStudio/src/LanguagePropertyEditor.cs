@@ -27,7 +27,7 @@ internal sealed partial class LanguagePropertyEditor : EditorPresenterBase<Langu
     /// used twice: appended to a looked-up string for the editor title, and on its own for the
     /// dialog window.
     /// </summary>
-    public static void OpenLanguageEditorDialog(string name, IPresenter presenter, string caption, string locale, LanguageType languageType = LanguageType.Javascript, bool isExpression = true)
+    public static void OpenLanguageEditorDialog(string name, IPresenter presenter, string caption, string locale, LanguageType languageType = LanguageType.JavaScript, bool isExpression = true)
     {
         string titletoShow = StringResources.LookupString(249230) + caption;
         IBaseAggregatorPresenter aggregator = presenter.Aggregator;
@@ -155,7 +155,7 @@ internal sealed partial class LanguagePropertyEditor : EditorPresenterBase<Langu
             id = CloseBtnId,
             label = CloseBtnLabel,
             actionType = DialogFooterActionType.Button,
-            alignment = DialogFooterActionAlignment.RightAligned,
+            alignment = DialogFooterActionAlignment.Right,
             isEnabled = true
         };
 
@@ -164,8 +164,8 @@ internal sealed partial class LanguagePropertyEditor : EditorPresenterBase<Langu
             yield return new DialogFooterAction
             {
                 id = RestCodeHelpId,
-                actionType = DialogFooterActionType.HelpButton,
-                alignment = DialogFooterActionAlignment.LeftAligned,
+                actionType = DialogFooterActionType.Help,
+                alignment = DialogFooterActionAlignment.Left,
                 isEnabled = true
             };
         }

@@ -21,6 +21,8 @@ using ServiceStudio.Presenter.MultipleEnvironments;
 using ServiceStudio.Common.TaskRunner;
 using static ServiceStudio.Presenter.LoginCheckEnvironment.LoginAPIType;
 using WatchDog = ServiceStudio.ProcessWatcher.WatchDog;
+using TelemetryEvents = BridaNia.Telemetry.TelemetryEvents;
+using UnauthorizedException = BridaNia.Communication.Rest.UnauthorizedException;
 
 internal class LoginEnvironmentChecker : ILoginCheckEnvironmentService
 {
@@ -98,7 +100,7 @@ internal class LoginEnvironmentChecker : ILoginCheckEnvironmentService
             case EnvironmentState.External:
             case EnvironmentState.Decommissioned:
             case EnvironmentState.Archived:
-            case EnvironmentState.Maintenance:
+            case EnvironmentState.InMaintenance:
                 ShowLoginError(topLevelPresenter, checkEnvResponse);
                 return false;
             // States not listed above are logged to telemetry with their name and then handled

@@ -342,7 +342,7 @@ internal sealed class MatchSelectionService : IMatchElementsSelectionService, ID
     /// </summary>
     private static MergeUnitCheck ResolveSelectAllDirection(MergePane pane) => pane switch
     {
-        MergePane.DoublePaneLocal => MergeUnitCheck.UnChecked,
+        MergePane.Local => MergeUnitCheck.UnChecked,
         MergePane.DoublePaneRemote => MergeUnitCheck.Checked,
         _ => throw new ArgumentException($"Unexpected MergePane value: {pane}", nameof(pane)),
     };

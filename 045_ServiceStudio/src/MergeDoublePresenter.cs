@@ -15,6 +15,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DateTimeUtils = BridaNia.FrameworkExtensions.DateTimeUtils;
+using TextSelection = ServiceStudio.Presenter.TextSelection;
 
 /// <summary>
 /// Pairs two presenters of type P, one per side of the merge, and keeps selection, tree expansion,
@@ -318,7 +319,7 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
       foreignDiffAction = GetForeignMergeAction(changeInCurrentSelection);
       // Mirror of the local case. AddedInForeign means the object exists only on the left, and the
       // right panel's header names it.
-      if (DifferenceType.AddedInForeign.IsSetIn(changeInCurrentSelection.Match.Difference))
+      if (DifferenceType.AddedToForeign.IsSetIn(changeInCurrentSelection.Match.Difference))
       {
         foreignName = GetName(leftObject!);
       }
@@ -657,7 +658,7 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
     {
       leftPropertiesProperties = leftPropertiesPresenter.GetPropertiesFor(left!).ToArray();
 
-      IProperty? leftProperty = leftPropertiesProperties.Where(p => p.Decoration != Decoration.None && !p.IsAnnotation).FirstOrDefault(p => p.Decoration == Decoration.ModifiedInBoth);
+      IProperty? leftProperty = leftPropertiesProperties.Where(p => p.Decoration != Decoration.None && !p.IsAnnotation).FirstOrDefault(p => p.Decoration == Decoration.Conflict);
       leftProperty ??= leftPropertiesProperties.Where(p => p.Decoration != Decoration.None && !p.IsAnnotation).FirstOrDefault();
       leftFirstDecoration = leftProperty != null ? Array.IndexOf(leftPropertiesProperties, leftProperty) : int.MaxValue;
     }
@@ -665,7 +666,7 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
     {
       rightPropertiesProperties = rightPropertiesPresenter!.GetPropertiesFor(right!).ToArray();
 
-      IProperty? rightProperty = rightPropertiesProperties.FirstOrDefault(p => p.Decoration == Decoration.ModifiedInBoth && !p.IsAnnotation);
+      IProperty? rightProperty = rightPropertiesProperties.FirstOrDefault(p => p.Decoration == Decoration.Conflict && !p.IsAnnotation);
       rightProperty ??= rightPropertiesProperties.FirstOrDefault(p => p.Decoration != Decoration.None && !p.IsAnnotation);
 
       rightFirstDecoration = rightProperty != null ? Array.IndexOf(rightPropertiesProperties, rightProperty) : int.MaxValue;
@@ -734,7 +735,7 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
         Author = author,
         Date = date,
         IsVisible = action != MergeAction.None,
-        Decoration = action != MergeAction.None && hasConflict ? Decoration.ModifiedInBoth : Decoration.New
+        Decoration = action != MergeAction.None && hasConflict ? Decoration.Conflict : Decoration.Created
       };
     }
     else if (allObjects.IsEmpty())
@@ -743,7 +744,7 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
       {
         Description = GetActionDescription(action, hasConflict, false),
         IsVisible = action != MergeAction.None,
-        Decoration = action != MergeAction.None && hasConflict ? Decoration.ModifiedInBoth : Decoration.New
+        Decoration = action != MergeAction.None && hasConflict ? Decoration.Conflict : Decoration.Created
       };
     }
     else
@@ -835,11 +836,11 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
   {
     DifferenceType diffType = foreignChange.GetDifference();
     // Mirror of GetMergeAction for the right side's point of view, using the foreign flags.
-    if (DifferenceType.AddedInForeign.IsSetIn(diffType))
+    if (DifferenceType.AddedToForeign.IsSetIn(diffType))
     {
       return MergeAction.Deleted;
     }
-    if (DifferenceType.DeletedInForeign.IsSetIn(diffType))
+    if (DifferenceType.RemovedFromForeign.IsSetIn(diffType))
     {
       return MergeAction.New;
     }

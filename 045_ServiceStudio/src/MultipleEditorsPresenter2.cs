@@ -521,7 +521,7 @@ internal class MultipleEditorsPresenter2 : AbstractPresenter, IPendingStateProvi
         AbstractObject obj = editor?.ObjectInEdition;
         breadcrumbState.Update(obj);
 
-        IToolbarPresenterItem[] items = this.ApplicableInteractions(Aggregator, InteractionType.ToolbarMainPane, false).InOrder()
+        IToolbarPresenterItem[] items = this.ApplicableInteractions(Aggregator, InteractionType.MainToolBar, false).InOrder()
             .ToToolbarPresenterItems(null, StringResources.LookupString(54166));
         toolbarPresenter.SetItems(items);
     }

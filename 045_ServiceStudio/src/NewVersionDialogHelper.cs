@@ -4,6 +4,7 @@ using ServiceStudio.Presenter.DialogWindows;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
 using System;
+using ServiceStudio.Properties;
 
 internal class NewVersionDialogHelper
 {

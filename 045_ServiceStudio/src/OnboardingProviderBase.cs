@@ -93,14 +93,14 @@ internal abstract class OnboardingProviderBase<T> : AutoRegistryType<T>, IOnboar
     private void RaiseClosedEvent(string? guidedTourName, bool isStart, Action<OnboardingEvent>? onDialogClosed)
     {
         // The closed telemetry is sent on every close, including after a button press.
-        SendTelemetry(guidedTourName, isStart, OnboardingTelemetryEvent.Closed);
+        SendTelemetry(guidedTourName, isStart, OnboardingTelemetryEvent.Close);
         if (IsDialogShown)
         {
             return;
         }
         // Set before invoking, so only the first outcome reaches onDialogClosed.
         IsDialogShown = true;
-        onDialogClosed?.Invoke(OnboardingEvent.Closed);
+        onDialogClosed?.Invoke(OnboardingEvent.Close);
     }
 
     private void RaiseGetStartedEvent(string guidedTourName, bool isStart, Action<OnboardingEvent>? onDialogClosed,

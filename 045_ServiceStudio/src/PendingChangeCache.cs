@@ -13,6 +13,7 @@ using static ServiceStudio.Model.BasicTypes;
 using ServiceStudio.View;
 using static BridaNia.RuntimeCommon.StringUtils;
 using BridaNia.RuntimeCommon;
+using DateTime = System.DateTime;
 
 class PendingChangeCache
 {
@@ -283,7 +284,7 @@ class PendingChangeCache
             foreach (AbstractEntityAttribute attribute in entityAttribute)
             {
                 // Auto-number attributes get no entry because the server assigns their value.
-                if (attribute.IsAutoNumber.Equals(AutoNumber.None))
+                if (attribute.IsAutoNumber.Equals(AutoNumber.No))
                 {
                     string defaultValue = string.Empty;
                     if (attribute.DefaultValue != null)
@@ -631,7 +632,13 @@ class PendingChangeCache
     {
         Waiting = 0,
         Full = 1,
-        Submitted = 2
+        Submitted = 2,
+        // chosen: the tree holds no value for this
+        Add = 3,
+        Create = 4,
+        Delete = 5,
+        Edit = 6,
+        Pending = 7
     }
     #endregion
 }

@@ -93,7 +93,7 @@ internal static class PresenterExtensions2
     private static void OpenRecentModule(ITopLevelPresenter topLevelPresenter, RecentItemInfo recentModule, InteractionType interactionType, Action<bool> openLocalFile)
     {
         // The start page and fixed presenters always open in a new aggregator.
-        var openInNewAggregator = interactionType == InteractionType.StartPage || topLevelPresenter.IsFixed;
+        var openInNewAggregator = interactionType == InteractionType.LearnToolBar || topLevelPresenter.IsFixed;
         if (recentModule.IsLocalFile)
         {
             openLocalFile.Invoke(openInNewAggregator);

@@ -2,7 +2,6 @@ using ServiceStudio.Model.HtmlModel;
 using BridaNia.Model.Implementation;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
-using ServiceStudio.Common.Utils;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Presenter;
@@ -12,16 +11,15 @@ using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.PluginAPI.Descriptors;
-using BridaNia.Model.V1.Internal;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using BridaNia.RuntimeCommon;
 using System;
 using System.Linq;
 using ServiceStudio.Common;
 using ServiceStudio.Merge;
-using ServiceStudio.Presenter.Properties;
 using ServiceStudio.View;
-using static ServiceStudio.Model.HtmlModel.IHtmlContextProvider;using static BridaNia.Model.IObjectSignature;using static ServiceStudio.Model.Interfaces.ConditionalWithProperties.IExpressionConditional;using static ServiceStudio.Model.WidgetExtensions;using static ServiceStudio.Presenter.PresenterExtensions;using String = System.String;
+using static ServiceStudio.Model.HtmlModel.IHtmlContextProvider;using static BridaNia.Model.IObjectSignature;using static ServiceStudio.Model.WidgetExtensions;using static ServiceStudio.Presenter.PresenterExtensions;using String = System.String;
+using Button = ServiceStudio.Model.WebWidgets.Button;
 
 /// <summary>
 /// Tree presenter whose labels fall back through expression previews, text, custom display names,

@@ -26,6 +26,11 @@ using ServiceStudio.View;
 // the progress window to close.
 // Reason to be: several actions can block the main thread by trying to synchronize it. This helps preventing that.
 internal class ProgressService : IProgressService {
+    // chosen: the tree holds no value for this
+    private static class LogGroup {
+        public const string Progress = "Progress";
+    }
+
     private static readonly ILogger logger = new Logger(LogGroup.Progress, (ITelemetryLogger)Runtime.Instance);
 
     /// <summary>

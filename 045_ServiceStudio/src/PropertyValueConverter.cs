@@ -212,7 +212,7 @@ internal class PropertyValueConverter : IPropertyValueFactory
     {
         return new PropertyValue
         {
-            valueKind = PropertyValueKind.Bool,
+            valueKind = PropertyValueKind.Boolean,
             valueBoolean = value
         };
     }

@@ -29,7 +29,7 @@ internal static class ReferenceKindExtensions
             case ReferenceElementKind.MultipleAppEntity:
             case ReferenceElementKind.IntegrationStudioEntity:
                 return AbstractEntityKind<ReferenceEntity.Kind>.Instance;
-            case ReferenceElementKind.WebBlock:
+            case ReferenceElementKind.ReferenceWebBlock:
                 // Web segmentation uses the classic web block kind; anything else uses the
                 // NewRuntime one.
                 return SegmentationUtil.IsWeb(segmentation) ? (AbstractObjectKind)AbstractReferenceWebBlockKind<ReferenceWebBlock.Kind>.Instance : AbstractReferenceWebBlockKind<NewRuntime.ReferenceWebBlock.Kind>.Instance;
@@ -39,9 +39,9 @@ internal static class ReferenceKindExtensions
                 return AbstractReferenceServerActionKind<ReferenceAction.Kind>.Instance;
             case ReferenceElementKind.ActionSignature:
                 return AbstractActionSignatureKind<ReferenceServiceAPIMethod.Kind>.Instance;
-            case ReferenceElementKind.ClientAction:
+            case ReferenceElementKind.ReferenceClientAction:
                 return AbstractReferenceClientActionKind<ReferenceClientAction.Kind>.Instance;
-            case ReferenceElementKind.WebFlow:
+            case ReferenceElementKind.ReferenceWebFlow:
                 return SegmentationUtil.IsWeb(segmentation) ? (AbstractObjectKind)AbstractObjectKind<ReferenceWebFlow.Kind>.Instance : AbstractObjectKind<NewRuntime.ReferenceWebFlow.Kind>.Instance;
             // Processes, timers and notifications have no model kind here; callers get null.
             case ReferenceElementKind.BusinessProcess:
@@ -50,21 +50,21 @@ internal static class ReferenceKindExtensions
                 break;
             case ReferenceElementKind.fk_Role:
                 return AbstractRoleKind<ReferenceRole.Kind>.Instance;
-            case ReferenceElementKind.Image:
+            case ReferenceElementKind.ReferenceImage:
                 return AbstractImageKind<ReferenceImage.Kind>.Instance;
-            case ReferenceElementKind.Theme:
+            case ReferenceElementKind.ReferenceTheme:
                 return SegmentationUtil.IsWeb(segmentation) ? (AbstractObjectKind)AbstractThemeKind<ReferenceTheme.Kind>.Instance : NewRuntime.AbstractThemeKind<NewRuntime.ReferenceTheme.Kind>.Instance;
-            case ReferenceElementKind.Script:
+            case ReferenceElementKind.ReferenceScript:
                 return AbstractScriptKind<ReferenceScript.Kind>.Instance;
             // Plain and bundleable resources share the same resource kind.
-            case ReferenceElementKind.Resource:
+            case ReferenceElementKind.ReferenceResource:
             case ReferenceElementKind.BundleableResource:
                 return AbstractResourceKind<ReferenceResource.Kind>.Instance;
-            case ReferenceElementKind.ExtensionContent:
+            case ReferenceElementKind.ReferenceExtensionContent:
                 return AbstractObjectKind<ReferenceExtensionContent.Kind>.Instance;
             case ReferenceElementKind.NewDataTypeBuildProcess:
                 return AbstractObjectKind<ReferenceProcess.Kind>.Instance;
-            case ReferenceElementKind.WebScreen:
+            case ReferenceElementKind.ReferenceWebScreen:
                 return SegmentationUtil.IsWeb(segmentation) ? (AbstractObjectKind)AbstractObjectKind<ReferenceWebScreen.Kind>.Instance : AbstractObjectKind<NewRuntime.ReferenceWebScreen.Kind>.Instance;
             case ReferenceElementKind.HumanWorkflowActivity:
                 return AbstractReferenceActivityKind<ReferenceHumanActivity.Kind>.Instance;
@@ -116,7 +116,7 @@ internal static class ReferenceKindExtensions
                 };
             // On mobile segmentation the screen falls through to the generic mapping below, which
             // uses the NewRuntime screen kind.
-            case ReferenceElementKind.WebScreen:
+            case ReferenceElementKind.ReferenceWebScreen:
                 if (SegmentationUtil.IsMobile(segmentation))
                 {
                     break;
@@ -130,7 +130,7 @@ internal static class ReferenceKindExtensions
                 };
             // Same split as screens: mobile segmentation uses the generic mapping, any other
             // segmentation uses the flow node icon.
-            case ReferenceElementKind.WebFlow:
+            case ReferenceElementKind.ReferenceWebFlow:
                 if (SegmentationUtil.IsMobile(segmentation))
                 {
                     break;

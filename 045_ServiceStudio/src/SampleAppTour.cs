@@ -18,6 +18,14 @@ using ServiceStudio.Presenter.DialogWindows;
 
 class SampleAppTour
 {
+    // chosen: the tree holds no value for this (the actions the walkthrough telemetry reports)
+    private static class SampleAppWalkthroughStatus
+    {
+        public const string Started = "Started";
+        public const string Progressed = "Progressed";
+        public const string Completed = "Completed";
+    }
+
     private const string SAMPLE_APP_NAV_BAR_DESCRIPTION = "An app can include several modules, allowing you to organize your app's UI, data, and logic.";
     private static readonly UrlInfo SAMPLE_APP_NAV_BAR_VIEW_URL_INFO = new UrlInfo()
     {

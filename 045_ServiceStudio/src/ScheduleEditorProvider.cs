@@ -80,10 +80,10 @@ sealed class ScheduleEditorProvider : EditorPresenterBase<ScheduleEditorProvider
     private DialogFooterAction[] GetFooterActions() {
 
         return new[] { new DialogFooterAction()
-            { id = DIALOG_FOOTER_ACTIONS_HELP, actionType = DialogFooterActionType.HELP, alignment = DialogFooterActionAlignment.FRONT, isEnabled = true },
-            new DialogFooterAction() { id = DIALOG_FOOTER_ACTIONS_CLEAR, label = CLEAR, actionType = DialogFooterActionType.SECONDARY, alignment = DialogFooterActionAlignment.BACK, isEnabled = true },
+            { id = DIALOG_FOOTER_ACTIONS_HELP, actionType = DialogFooterActionType.Help, alignment = DialogFooterActionAlignment.FRONT, isEnabled = true },
+            new DialogFooterAction() { id = DIALOG_FOOTER_ACTIONS_CLEAR, label = CLEAR, actionType = DialogFooterActionType.Secondary, alignment = DialogFooterActionAlignment.BACK, isEnabled = true },
             new DialogFooterAction() { id = DIALOG_FOOTER_ACTIONS_APPLY, label = APPLY, actionType = DialogFooterActionType.APPLY, alignment = DialogFooterActionAlignment.BACK, isEnabled = true },
-            new DialogFooterAction() { id = DIALOG_FOOTER_ACTIONS_CANCEL, label = "Cancel", actionType = DialogFooterActionType.CANCEL, alignment = DialogFooterActionAlignment.BACK, isEnabled = true } };
+            new DialogFooterAction() { id = DIALOG_FOOTER_ACTIONS_CANCEL, label = "Cancel", actionType = DialogFooterActionType.Cancel, alignment = DialogFooterActionAlignment.BACK, isEnabled = true } };
     }
 
 }

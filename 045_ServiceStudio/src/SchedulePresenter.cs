@@ -8,6 +8,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.View;
+using TextSelection = ServiceStudio.Presenter.TextSelection;
 
 internal sealed class SchedulePresenter : AbstractEditorPresenter, IEditorPresenterExtras {
 

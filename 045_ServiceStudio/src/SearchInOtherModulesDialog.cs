@@ -20,6 +20,7 @@ using ServiceStudio.Presenter.DialogWindows;
 using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
+using TelemetryEvents = BridaNia.Telemetry.TelemetryEvents;
 
 internal class SearchInOtherModulesDialog
 {

@@ -42,6 +42,8 @@ using IContentNode = ServiceStudio.PluginAPI.Model.UI.IContentNode;
 using IObject = BridaNia.Model.IObject;
 using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;
 using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
+using AbstractWebInteractiveContentNode = ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode;
+using AbstractWebContentNode = ServiceStudio.Model.NRNodes.AbstractWebContentNode;
 
 internal partial class SelectDataEditor : EditorPresenterBase<SelectDataEditor> {
 

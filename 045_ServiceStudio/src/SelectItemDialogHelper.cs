@@ -95,7 +95,7 @@ internal class SelectItemDialogHelper
         selectDialogView.GetDescription += () => description;
 
         var selectItemPresenter = PresenterFactory.Current.CreateSelectItemPresenter(id, selectDialogView.SelectItemView.View,
-            selectLabel, DefaultMaxVisibleItems, InputSize.Normal, true, title, LoadItemsMode.AllItems);
+            selectLabel, DefaultMaxVisibleItems, InputSize.normal, true, title, LoadItemsMode.AllItems);
 
         // With no default, the first item is preselected; an empty list yields a default Item
         // whose key is null, which keeps Select disabled.

@@ -57,7 +57,7 @@ internal partial class ServerPagePresenter
         {
             // Only the first action whose label matches is run; the view is redrawn only when such
             // an action exists.
-            InteractionItem primaryAction = entry.Actions.FirstOrDefault(DelegateCache.Instance.HasFirstActionLabel);
+            InteractionItem primaryAction = entry.Actions.FirstOrDefault(a => a == entry.Actions.ElementAtOrDefault(0));
             if (primaryAction != null)
             {
                 primaryAction.Action();
@@ -67,7 +67,7 @@ internal partial class ServerPagePresenter
 
         protected void RunSecondaryAction(ApplicationOrModuleListEntry entry)
         {
-            InteractionItem secondaryAction = entry.Actions.FirstOrDefault(DelegateCache.Instance.HasSecondActionLabel);
+            InteractionItem secondaryAction = entry.Actions.FirstOrDefault(a => a == entry.Actions.ElementAtOrDefault(1));
             if (secondaryAction != null)
             {
                 secondaryAction.Action();
@@ -79,7 +79,7 @@ internal partial class ServerPagePresenter
         {
             // Unlike the primary and secondary actions, this one does not notify the view
             // afterwards.
-            InteractionItem thirdAction = entry.Actions.FirstOrDefault(DelegateCache.Instance.HasThirdActionLabel);
+            InteractionItem thirdAction = entry.Actions.FirstOrDefault(a => a == entry.Actions.ElementAtOrDefault(2));
             if (thirdAction != null)
             {
                 thirdAction.Action();
@@ -88,7 +88,7 @@ internal partial class ServerPagePresenter
 
         private void RunAlternateAction(ApplicationOrModuleListEntry entry)
         {
-            InteractionItem alternateAction = entry.Actions.FirstOrDefault(DelegateCache.Instance.HasFourthActionLabel);
+            InteractionItem alternateAction = entry.Actions.FirstOrDefault(a => a == entry.Actions.ElementAtOrDefault(3));
             if (alternateAction != null)
             {
                 alternateAction.Action();
@@ -194,7 +194,7 @@ internal partial class ServerPagePresenter
                     // Errors whose inner exceptions include a thread interruption come from a
                     // cancelled refresh and are never shown; silent refreshes also suppress the
                     // message for every other communication error.
-                    if(!ex.GetInnerExceptions().Any(DelegateCache.Instance.IsThreadInterrupted) && !silent)
+                    if(!ex.GetInnerExceptions().Any(e => e is ThreadInterruptedException) && !silent)
                     {
                         Runtime.Instance.ShowPlatformServerMessage(topLevelPresenter,
                             ex.ToMessageDefinition(topLevelPresenter.ServerCommunicationsProvider.LoginInfo.HostInfo)
@@ -229,10 +229,10 @@ internal partial class ServerPagePresenter
             applicationEntry.Description = ApplicationInfo.Description;
             applicationEntry.Icon = new Icon(ApplicationInfo.Icon, StringResources.LookupString(94488).ToIcon());
             // When no module qualifies, FirstOrDefault leaves the name null.
-            applicationEntry.FrontOfficeEspaceName = ApplicationInfo.Modules.Where(IsFrontOfficeModule).Select(DelegateCache.Instance.GetModuleName).FirstOrDefault();
+            applicationEntry.FrontOfficeEspaceName = ApplicationInfo.Modules.Where(IsFrontOfficeModule).Select(m => m.Name).FirstOrDefault();
             // The back-office name is taken from the display name, whereas the front-office name
             // above uses the module name.
-            applicationEntry.BackOfficeEspaceName = ApplicationInfo.Modules.Where(IsBackOfficeModule).Select(DelegateCache.Instance.GetModuleDisplayName).FirstOrDefault();
+            applicationEntry.BackOfficeEspaceName = ApplicationInfo.Modules.Where(IsBackOfficeModule).Select(m => m.Name).FirstOrDefault();
             applicationEntry.SegmentationKind = ApplicationInfo.ApplicationKind;
             applicationEntry.ApplicationInfo = ApplicationInfo;
 
@@ -528,7 +528,7 @@ internal partial class ServerPagePresenter
                 return false;
             }
 
-            return applicationInfo.Modules.Any(DelegateCache.Instance.IsModuleKindZero);
+            return applicationInfo.Modules.Any(m => m.Kind == ModuleKind.Espace);
         }
 
         /// <summary>

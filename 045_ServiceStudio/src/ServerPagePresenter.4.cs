@@ -155,7 +155,7 @@ internal partial class ServerPagePresenter
 		/// <summary>
 		/// A recoverable message asks the user and returns true only on Yes. A non-recoverable one
 		/// is shown without arguments and always returns false. In both refusal paths the install
-		/// dialog is closed and akep cleared before returning.
+		/// dialog is closed and the loading text cleared before returning.
 		/// </summary>
 		private bool ShowInstallMessage(PresenterMessageId messageId, bool recoverable, string appName, bool stopLoadingIndicator)
 		{
@@ -169,14 +169,14 @@ internal partial class ServerPagePresenter
 				result = Runtime.Instance.ShowMessage(presenter, messageId, new string[] { appName }) == ShowMessageResult.Yes;
 				if (!result)
 				{
-					presenter.akep = string.Empty;
+					presenter.loadingText = string.Empty;
 					InstallationProvider.Instance.CloseDialog();
 				}
 				return result;
 			}
 			// Clearing state and closing the dialog happen before the message is shown, so the
 			// dialog is gone while the message is displayed.
-			presenter.akep = string.Empty;
+			presenter.loadingText = string.Empty;
 			InstallationProvider.Instance.CloseDialog();
 			Runtime.Instance.ShowMessage(presenter, messageId, Array.Empty<string>());
 			return result;
@@ -186,56 +186,56 @@ internal partial class ServerPagePresenter
 		{
 			ForgeInstallContext context = new ForgeInstallContext();
 			context.Owner = this;
-			context.albl = productKey;
-			context.albm = appName;
-			context.albi = null;
+			context.SampleId = productKey;
+			context.DisplayName = appName;
+			context.InstallData = null;
 			presenter.StartLoadingIndicator(StringResources.LookupString(92283));
 			presenter.UpdateInstallProgress(SampleAppInstallationProgressStage.PreparingApp, null, null);
 			// A missing provider gives null here, which is reported as a non-recoverable failure.
-			context.albi = sampleAppsProvider?.GetSampleApplicationInstallationData(context.albl);
-			if (context.albi == null)
+			context.InstallData = sampleAppsProvider?.GetSampleApplicationInstallationData(context.SampleId);
+			if (context.InstallData == null)
 			{
-				return TrackInstallFailure(PresenterMessageId.PGESampleAppInstallationWentWrong, StringResources.LookupString(92294), recoverable: false, context.albm, context.albl);
+				return TrackInstallFailure(PresenterMessageId.PGESampleAppInstallationWentWrong, StringResources.LookupString(92294), recoverable: false, context.DisplayName, context.SampleId);
 			}
-			context.albh = presenter;
+			context.Presenter = presenter;
 			// Reset to None before download and clone, so no earlier operation value is carried
 			// into the install.
-			context.albi.Operation = eOperation.None;
-			PackageStructure package = DownloadPackage(context.albi);
+			context.InstallData.Operation = eOperation.None;
+			PackageStructure package = DownloadPackage(context.InstallData);
 			// Cloning gives the package a new application key, so the sample can be installed more
 			// than once without a key collision.
-			context.albj = Runtime.Instance.ModelServices.CloneApplication(package.Binary, "", null, null, null);
+			context.Application = Runtime.Instance.ModelServices.CloneApplication(package.Binary, "", null, null, null);
 			// Progress is tracked under the cloned key, not the store product key.
 			InstallationProvider.Instance.AddAppInstallationProgressInfo(new AppInstallationProgressInfo[1]
 			{
-				new AppInstallationProgressInfo(context.albj.ApplicationKey.SerializeToString(true))
+				new AppInstallationProgressInfo(context.Application.ApplicationKey.SerializeToString(true))
 			});
-			context.albh.PackageOrchestrator.QueueApplicationDependencies(context.albi, ApplicationInstallationSource.FromSampleApps);
+			context.Presenter.PackageOrchestrator.QueueApplicationDependencies(context.InstallData, ApplicationInstallationSource.FromSampleApps);
 			// Name clash resolution failures are swallowed so they do not stop the install; the
 			// clone is still saved and installed.
 			Safe.Action(new Action(context.ResolveNameClashes)).ExecuteWithSilentErrorHandling(StringResources.LookupString(92345));
 			// The install data and the saved binary must both carry the cloned key;
 			// InstallApplication2 is called with the key parsed from this value.
-			context.albi.AppKey = context.albj.ApplicationKey.SerializeToString(true);
-			package.Binary = context.albj.Save();
-			TrackSampleAppInstall(StringResources.LookupString(92400), context.albi.Name, context.albl, context.albj.ApplicationKey.SerializeToString(true));
+			context.InstallData.AppKey = context.Application.ApplicationKey.SerializeToString(true);
+			package.Binary = context.Application.Save();
+			TrackSampleAppInstall(StringResources.LookupString(92400), context.InstallData.Name, context.SampleId, context.Application.ApplicationKey.SerializeToString(true));
 			presenter.StopLoadingIndicator();
-			presenter.akep = string.Empty;
-			bool installed = InstallApplication2(ObjectKey.Parse(context.albi.AppKey), context.albi.Name, context.albi.IconBytes, package, ApplicationInstallationSource.FromSampleApps, null, null, context.HandleInstallResult);
+			presenter.loadingText = string.Empty;
+			bool installed = InstallApplication2(ObjectKey.Parse(context.InstallData.AppKey), context.InstallData.Name, context.InstallData.IconBytes, package, ApplicationInstallationSource.FromSampleApps, null, null, context.HandleInstallResult);
 			if (!installed)
 			{
-				return TrackInstallFailure(PresenterMessageId.PGESampleAppInstallationWentWrong, StringResources.LookupString(92947), recoverable: false, context.albm, context.albl);
+				return TrackInstallFailure(PresenterMessageId.PGESampleAppInstallationWentWrong, StringResources.LookupString(92947), recoverable: false, context.DisplayName, context.SampleId);
 			}
 			// If the walkthrough is off or already seen, the app is queued for the first-app
 			// customization on open. Otherwise, when the walkthrough is on and unseen, it is
 			// queued for the walkthrough. An app is never added to both lists.
 			if (FeaturesProvider.Values.PGE_CustomizeFirstApp && (!FeaturesProvider.Values.PGE_Walkthrough || Settings.Instance.HasSeenSampleAppWalkthrough))
 			{
-				Settings.Instance.LaunchCustomizeFirstAppOnModuleOpenAppKeys.Add(context.albj.ApplicationKey.SerializeToString(true));
+				Settings.Instance.LaunchCustomizeFirstAppOnModuleOpenAppKeys.Add(context.Application.ApplicationKey.SerializeToString(true));
 			}
 			else if (FeaturesProvider.Values.PGE_Walkthrough && !Settings.Instance.HasSeenSampleAppWalkthrough)
 			{
-				Settings.Instance.SampleBasedApplicationsAppKeys.Add(context.albj.ApplicationKey.SerializeToString(true));
+				Settings.Instance.SampleBasedApplicationsAppKeys.Add(context.Application.ApplicationKey.SerializeToString(true));
 			}
 			return installed;
 		}
@@ -257,17 +257,17 @@ internal partial class ServerPagePresenter
 			StorageWaiter waiter = new StorageWaiter();
 			PackageStructure result = default(PackageStructure);
 			result.PackageURL = applicationData.DownloadURL;
-			waiter.albt = null;
+			waiter.DownloadedFile = null;
 			Stopwatch stopwatch = new Stopwatch();
 			try
 			{
 				waiter.Error = null;
 				stopwatch.Start();
-				waiter.albu = new AutoResetEvent(false);
+				waiter.CompletedEvent = new AutoResetEvent(false);
 				RuntimeImplementation.DownloadFromWeb(result.PackageURL, StringUtils.WithoutInvalidChars(applicationData.Name), string.Empty, delegate
 				{
 				}, waiter.OnCompleted, waiter.OnFailed, default(CancellationToken));
-				waiter.albu.WaitOne();
+				waiter.CompletedEvent.WaitOne();
 				// A failure stored by the callback is rethrown so it is handled by the same catch
 				// as synchronous errors.
 				if (waiter.Error != null)
@@ -289,10 +289,10 @@ internal partial class ServerPagePresenter
 					value.Message
 				});
 			}
-			// After a reported error albt may still be unset, so the check and the read below run
+			// After a reported error DownloadedFile may still be unset, so the check and the read below run
 			// even on the error path.
-			DebugExtensions.MustBeSet(waiter.albt);
-			result.Binary = File.ReadAllBytes(waiter.albt.Path);
+			DebugExtensions.MustBeSet(waiter.DownloadedFile);
+			result.Binary = File.ReadAllBytes(waiter.DownloadedFile.Path);
 			return result;
 		}
 

@@ -681,7 +681,7 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
 				this.Context.Owner.TrackSampleAppInstall(text, name, text2, text3);
 				// Phone applications open at phone size, and every other kind opens at desktop
 				// size.
-				MultiDeviceSize multiDeviceSize = ((this.App.ApplicationKind == SegmentationKind.Phone) ? MultiDeviceSize.Phone : MultiDeviceSize.Desktop);
+				MultiDeviceSize multiDeviceSize = ((this.App.ApplicationKind == SegmentationKind.Phone) ? MultiDeviceSize.Smartphone : MultiDeviceSize.Desktop);
 				OpenInBrowserUtils.Execute(this.App.FrontOfficeESpaceName, null, this.Context.Presenter, true, false, null, null, new MultiDeviceSize?(multiDeviceSize), null);
 			}
 

@@ -229,7 +229,7 @@ internal partial class ServerPagePresenter : ServiceStudio.Presenter.IServerPage
             // keeps its Back/Forward slot.
             if (entries.IsEmpty())
             {
-                yield return new InteractionItem(InteractionType.WidgetDiv, text)
+                yield return new InteractionItem(InteractionType.ServerToolBar, text)
                 {
                     IsEnabled = false,
                     Order = order,
@@ -257,7 +257,7 @@ internal partial class ServerPagePresenter : ServiceStudio.Presenter.IServerPage
                 // loop variable.
                 int index = steps;
                 string itemText = text + StringResources.LookupString(91180) + entry.Text;
-                yield return new InteractionItem(InteractionType.WidgetDiv, text)
+                yield return new InteractionItem(InteractionType.ServerToolBar, text)
                 {
                     Text = itemText,
                     Action = () => navigate(index),

@@ -26,7 +26,6 @@ using ServiceStudio.Presenter.Commands;
 using ServiceStudio.Presenter.GuidanceSmartAssistant;
 using ServiceStudio.Presenter.Login;
 using ServiceStudio.Presenter.Notifications;
-using ServiceStudio.Presenter.Properties;
 using ServiceStudio.Presenter.SeverPagePresenter.StandardEditionTrial;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.ServerCommunications.API;
@@ -385,12 +384,12 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
 		request.owner = this;
 		request.key = appKey;
 		request.showMessage = informUser;
-		request.name = appName;
-		request.result = null;
+		request.applicationName = appName;
+		request.applicationInfo = null;
 		// On a communication error the request result stays null, so callers must handle a null
 		// return.
 		HandleCommunicationError(request.Run);
-		return request.result;
+		return request.applicationInfo;
 	}
 
 	public void ShowApplicationModules(ObjectKey appKey, string appName, bool isNew, bool showNativeTab = false)
@@ -494,31 +493,31 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
 			// home module.
 			if (FeaturesProvider.Values.PGE_CustomizeFirstApp && FeaturesProvider.Values.PGE_Walkthrough && ServiceStudio.UserSettings.Settings.Instance.HasSeenSampleAppWalkthrough && isHomeModule)
 			{
-				state.aggregator?.ExecuteInContext(state.OpenEspace, suppressSystemEvents: false, executeNow: true);
+				state.aggregator?.ExecuteInContext(state.OpenEspace, executeSynchronously: true, executeWhenTopLevelIsIdle: false);
 			}
 			// The feature announcement is skipped only while the sample app tour is on screen for
 			// an application that was created from a sample; in every other case it is shown.
 			if (!(FeaturesProvider.Values.PGE_Walkthrough && SampleAppTour.Instance.IsShown && ServiceStudio.UserSettings.Settings.Instance.SampleBasedApplicationsAppKeys.Contains(state.selectedKey.AsGuid.ToString())))
 			{
-				state.aggregator?.ExecuteInContext(state.ShowFeatureAnnouncement, suppressSystemEvents: false, executeNow: true);
+				state.aggregator?.ExecuteInContext(state.ShowFeatureAnnouncement, executeSynchronously: true, executeWhenTopLevelIsIdle: false);
 			}
 		}
 		catch (Exception ex)
 		{
 			AbortCommandHandler abortHandler = new AbortCommandHandler();
 			abortHandler.state = state;
-			abortHandler.abortException = ex.GetFirstExceptionOfType<AbortCommandException>();
-			if (abortHandler.abortException == null)
+			abortHandler.exception = ex.GetFirstExceptionOfType<AbortCommandException>();
+			if (abortHandler.exception == null)
 			{
 				throw;
 			}
 			// An abort that carries a command result still forces a silent refresh and lets the
 			// aggregator react in its own context; an abort without one just returns whatever
 			// aggregator was created, which may be null.
-			if (abortHandler.abortException.CommandResult != null)
+			if (abortHandler.exception.CommandResult != null)
 			{
 				WakeRefreshThread(ServiceStudio.Presenter.RefreshMode.ForceSilent);
-				abortHandler.state.aggregator?.ExecuteInContext(abortHandler.HandleAbort, suppressSystemEvents: false, executeNow: true);
+				abortHandler.state.aggregator?.ExecuteInContext(abortHandler.HandleAbort, executeSynchronously: true, executeWhenTopLevelIsIdle: false);
 			}
 			return abortHandler.state.aggregator;
 		}

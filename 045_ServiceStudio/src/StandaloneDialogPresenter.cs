@@ -6,6 +6,7 @@ using ServiceStudio.Presenter.DialogWindows;
 using ServiceStudio.View;
 using System.Collections.Generic;
 using System.Linq;
+using TextSelection = ServiceStudio.Presenter.TextSelection;
 
 /// <summary>
 /// Encapsulates the presenter for an editor inside a dialog.

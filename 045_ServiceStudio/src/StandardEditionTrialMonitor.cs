@@ -38,13 +38,13 @@ internal class StandardEditionTrialMonitor : ILoginCheckPresenter
 
     public static ILoginCheckPresenter Instance => instance.Value;
 
-    public UserDetails? CurrentUserDetails
+    public UserDetails? CurrentUser
     {
         get => cachedDetails;
         private set => cachedDetails = value;
     }
 
-    public EnvironmentHost? CurrentEnvironment2
+    public EnvironmentHost? CurrentEnvironment
     {
         get => cachedHost;
         private set => cachedHost = value;
@@ -169,26 +169,26 @@ internal class StandardEditionTrialMonitor : ILoginCheckPresenter
             return;
         }
 
-        CurrentUserDetails = details;
-        CurrentEnvironment2 = infraStructures.FirstOrDefault(host => host.Hostname == environmentUrl);
-        if (CurrentEnvironment2 != null && CurrentUserDetails != null)
+        CurrentUser = details;
+        CurrentEnvironment = infraStructures.FirstOrDefault(host => host.Hostname == environmentUrl);
+        if (CurrentEnvironment != null && CurrentUser != null)
         {
-            if (sharedTrialService.IsTrialDaysCountAvailable(CurrentEnvironment2.TrialDaysRemaining, CurrentEnvironment2.EnvType))
+            if (sharedTrialService.IsTrialDaysCountAvailable(CurrentEnvironment.TrialDaysRemaining, CurrentEnvironment.EnvType))
             {
                 TrialWarningRaised();
             }
-            if (sharedTrialService.IsEnvironmentTrialEligibleUpdated(CurrentUserDetails))
+            if (sharedTrialService.IsEnvironmentTrialEligibleUpdated(CurrentUser))
             {
                 TrialEligibilityChanged();
-                loginPreferences.IsAutoLoginEnabled = CurrentUserDetails.IsTrialEligible;
+                loginPreferences.IsAutoLoginEnabled = CurrentUser.IsTrialEligible;
             }
             // The null-forgiving operator relies on the guard above, which has already seen
             // LastEnvironmentsInfo as non-null.
-            if (sharedTrialService.IsEnvironmentAllowed(CurrentEnvironment2, environmentService.LastEnvironmentsInfo!.Infrastructures, trialNotificationText()))
+            if (sharedTrialService.IsEnvironmentAllowed(CurrentEnvironment, environmentService.LastEnvironmentsInfo!.Infrastructures, trialNotificationText()))
             {
                 TrialStarted();
                 // RetryCount is set to the trial days still remaining.
-                loginPreferences.RetryCount = CurrentEnvironment2.TrialDaysRemaining;
+                loginPreferences.RetryCount = CurrentEnvironment.TrialDaysRemaining;
             }
         }
     }

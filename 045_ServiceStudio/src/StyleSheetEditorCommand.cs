@@ -17,6 +17,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 
 using static ServiceStudio.BuiltInBehaviors.Styles.SimpleCssRulesParser;
+using TextSelection = ServiceStudio.Presenter.TextSelection;
 
 internal partial class StyleSheetEditorCommand : EditorPresenterBase<StyleSheetEditorCommand>
 {
@@ -186,7 +187,7 @@ internal partial class StyleSheetEditorCommand : EditorPresenterBase<StyleSheetE
 			{
 				id = "okAction",
 				label = string.Empty,
-				actionType = DialogFooterActionType.PrimaryButton,
+				actionType = DialogFooterActionType.Primary,
 				alignment = DialogFooterActionAlignment.Right,
 				isEnabled = true
 			},
@@ -194,7 +195,7 @@ internal partial class StyleSheetEditorCommand : EditorPresenterBase<StyleSheetE
 			{
 				id = "cancelAction",
 				label = Messages.CancelActiontext,
-				actionType = DialogFooterActionType.SecondaryButton,
+				actionType = DialogFooterActionType.Secondary,
 				alignment = DialogFooterActionAlignment.Left,
 				isEnabled = true
 			}

@@ -16,7 +16,7 @@ using System.Reflection;
 internal class StyleSheetGenerator
 {
     internal enum Spacing { NotDefined, Smaller, Normal, Larger };
-    internal enum FontFamily { NotDefined, SystemFont, OpenSans, Roboto, Lato, PTSerif, Ubuntu };
+    internal enum FontFamily { NotDefined, SystemFont, OpenSans, Roboto, Lato, PTSerif, Ubuntu, Arial, CourierNew, TimesNewRoman, Verdana /* chosen: the tree holds no value for this */ };
     internal enum Border { NotDefined, None, Soft, Rounded };
 
     internal class StyleDefinition

@@ -19,6 +19,7 @@ using ServiceStudio.Telemetry.Data;
 using ServiceStudio.Telemetry.Events;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
+using HttpClient = System.Net.Http.HttpClient;
 
 internal class SubmitFeedbackService : FeedbackSubmissionProvider
 {
@@ -104,7 +105,7 @@ internal class SubmitFeedbackService : FeedbackSubmissionProvider
     }
 
     [BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate]
-    internal override List<Pair<string, byte[]>> CreateSubmitFeedbackAttachments(SubmitFeedbackDetails submitFeedbackInfo, SubmitFeedbackFrom from, FeedbackAttachment[] attachments, string singleAttachmentFileName, bool includeOML, bool includeScreenshots, Action cancelClientContinuations, Func<string, IEnumerable<IAggregatorPresenter>, string> getFullErrorDump)
+    internal override List<Pair<string, byte[]>> GenerateZipEntries(SubmitFeedbackDetails submitFeedbackInfo, SubmitFeedbackFrom from, FeedbackAttachment[] attachments, string singleAttachmentFileName, bool includeOML, bool includeScreenshots, Action cancelClientContinuations, Func<string, IEnumerable<IAggregatorPresenter>, string> getFullErrorDump)
     {
         var generalLogger = submitFeedbackInfo.MainTopLevelPresenter.GetGeneralLogger();
         var filesList = new List<Pair<string, byte[]>>();
@@ -243,7 +244,7 @@ internal class SubmitFeedbackService : FeedbackSubmissionProvider
 
     private void LogFilesTooBigForSubmitFeedback(IEnumerable<Pair<string, byte[]>> filesList)
     {
-        // Uses the same 5 MB limit as the filter in CreateSubmitFeedbackAttachments, with >=
+        // Uses the same 5 MB limit as the filter in GenerateZipEntries, with >=
         // matching its <, so every file is either attached or logged, never both.
         foreach (var file in filesList.Where(vf => vf.Second.Length >= MaxScreenshotAttachSize))
         {
@@ -255,7 +256,7 @@ internal class SubmitFeedbackService : FeedbackSubmissionProvider
 
     private DialogFooterAction[] GetFooterActions()
     {
-        return new DialogFooterAction[] { new DialogFooterAction() { id = SubmitFeedbackTitle, label = SubmitFeedbackTitle, actionType = default, alignment = DialogFooterActionAlignment.RIGHT, isEnabled = true } };
+        return new DialogFooterAction[] { new DialogFooterAction() { id = SubmitFeedbackTitle, label = SubmitFeedbackTitle, actionType = default, alignment = DialogFooterActionAlignment.Right, isEnabled = true } };
     }
 
     /// <summary>
@@ -438,7 +439,7 @@ internal class SubmitFeedbackService : FeedbackSubmissionProvider
         {
             FeedbackType.Error => UnexpectedErrorFeedbackTitle,
             FeedbackType.Crash => UnrecoverableErrorFeedbackTitle,
-            FeedbackType.Issue => ReportIssueTitle,
+            FeedbackType.IssueReport => ReportIssueTitle,
             _ => SubmitFeedbackTitle
         };
     }
@@ -453,17 +454,17 @@ internal class SubmitFeedbackService : FeedbackSubmissionProvider
     {
         // The email comes from the first affected presenter; with none, Concrete() receives null
         // and the email falls back to the last saved one or an empty string.
-        submitFeedbackInfo.Email = GetSubmitFeedbackEmail(submitFeedbackInfo.AffectedTopLevelPresenters.FirstOrDefault().Concrete());
+        submitFeedbackInfo.Email = GetReportIssueEmail(submitFeedbackInfo.AffectedTopLevelPresenters.FirstOrDefault().Concrete());
 
         switch (from)
         {
             case SubmitFeedbackFrom.UserFeedback:
             case SubmitFeedbackFrom.UserFeedbackFromAddRemoveReferences:
             case SubmitFeedbackFrom.UserFeedbackFromMerge:
-                submitFeedbackInfo.Type = FeedbackType.Feedback;
+                submitFeedbackInfo.Type = FeedbackType.VoluntaryFeedback;
                 break;
             case SubmitFeedbackFrom.UserIssueReport:
-                submitFeedbackInfo.Type = FeedbackType.Issue;
+                submitFeedbackInfo.Type = FeedbackType.IssueReport;
                 break;
             case SubmitFeedbackFrom.ServiceStudioError:
             case SubmitFeedbackFrom.SilentServiceStudioError:
@@ -541,7 +542,7 @@ internal class SubmitFeedbackService : FeedbackSubmissionProvider
             submitFeedbackInfo.ClipboardContent = submitFeedbackInfo.AttachClipboard ? Runtime.Instance?.GetClipboardOmlData() : null;
             var affectedTopLevelPresenters = submitFeedbackInfo.AffectedTopLevelPresenters.Select(p => p.Concrete());
             // Screenshots are started here, before the dialog opens, so they capture the screen
-            // without the dialog; they are awaited in CreateSubmitFeedbackAttachments.
+            // without the dialog; they are awaited in GenerateZipEntries.
             submitFeedbackInfo.GetScreenshotsTask = submitFeedbackInfo.Attach2Description.IsEmpty() ? null : getScreenshotsTask?.Invoke(affectedTopLevelPresenters);
             submitFeedbackInfo.IssueFullErrorDump = getFullErrorDump(submitFeedbackInfo.IssueErrorDump, affectedTopLevelPresenters);
         }
@@ -576,7 +577,7 @@ internal class SubmitFeedbackService : FeedbackSubmissionProvider
     /// <summary>
     /// Get the e-mail of the Service Studio user.
     /// </summary>
-    public override string GetSubmitFeedbackEmail(ITopLevelPresenter concreteTopLevelPresenter)
+    public override string GetReportIssueEmail(ITopLevelPresenter concreteTopLevelPresenter)
     {
         var submitFeedbackEmail = concreteTopLevelPresenter?.ServerCommunicationsProvider?.LoginInfo.UserName;
         if (submitFeedbackEmail is null)
@@ -641,7 +642,7 @@ internal class SubmitFeedbackService : FeedbackSubmissionProvider
                         }
                         firstErrorDumpLine = "SubmittingFeedback_ASpecTitle_SSNotified" + from.ToString() + "_" + RemovePresenterFullName(firstErrorDumpLine);
 
-                        var submitFeedbackAttachments = CreateSubmitFeedbackAttachments(submitFeedbackInfo, from, attachments, singleAttachmentFileName, acceptScreenshot, acceptOML, () => { }, getFullErrorDump);
+                        var submitFeedbackAttachments = GenerateZipEntries(submitFeedbackInfo, from, attachments, singleAttachmentFileName, acceptScreenshot, acceptOML, () => { }, getFullErrorDump);
                         if (from == SubmitFeedbackFrom.PlatformServerError && submitFeedbackInfo.MainTopLevelPresenter is not null)
                         {
                             if (submitFeedbackInfo.MainTopLevelPresenter.ServerCommunicationsProvider.ServerLicensingInfo is not null)
@@ -672,7 +673,7 @@ internal class SubmitFeedbackService : FeedbackSubmissionProvider
                 // show the Event Id to the Service Studio user.
                 if (Runtime.Instance.DebugMode && showMessageDlg != null && showMessageDlg(submitFeedbackInfo.MainTopLevelPresenter.Concrete(), PresenterMessageId.SubmitFeedbackEventId, new string[] { eventId.ToString() }) == ShowMessageResult.Copy)
                 {
-                    Runtime.Instance.CopyToClipboard(null, eventId.ToString());
+                    Runtime.Instance.CopyToClipboard(null, eventId.ToString(), null);
                 }
                 return true;
             }
@@ -706,7 +707,17 @@ internal class SubmitFeedbackService : FeedbackSubmissionProvider
         Runtime.Instance.Open(submitFeedbackInfo.MainTopLevelPresenter, CallHomeCommunications.BridaNiaBaseUrl + StringResources.LookupString(91081));
     }
 
-    public override void OpenSupportCase(ITopLevelPresenter topLevelPresenter, SubmitFeedbackDetails submitFeedbackInfo, string email, string comment, bool isCrash)
+    /// <summary>
+    /// Tells the user, under the given caption, that an anonymous report was sent, or shows the fallback
+    /// text when it could not be.
+    /// </summary>
+    public override void TriggerUserNotificationForAnonymousReport(ITopLevelPresenter topLevelPresenter, SubmitFeedbackDetails submitFeedbackDetails, string caption, string fallbackMessage, bool reportSubmitted)
+    {
+        var message = new MessageDefinition(caption, reportSubmitted ? MessageType.Info : MessageType.Warning, caption, reportSubmitted ? null : fallbackMessage);
+        AbstractMessagesProvider.Instance.ShowMessage(message, false, topLevelPresenter);
+    }
+
+    public void OpenSupportCase(ITopLevelPresenter topLevelPresenter, SubmitFeedbackDetails submitFeedbackInfo, string email, string comment, bool isCrash)
     {
         // Runs without awaiting; the call returns at once and any error is handled only inside
         // SendSupportCaseAsync.
@@ -822,7 +833,7 @@ internal class SubmitFeedbackService : FeedbackSubmissionProvider
                     { "Description",requestBody.Description},
                     { "IsCrash",requestBody.IsCrash},
                 };
-                SSTelemetry.Command.General("BridaniaLink_Click", "true", "", "", "", telemetryParameters: telemetryParameters);
+                SSTelemetry.Command.General("BridaniaLink_Click", "true", "", "", "", extraInfo: telemetryParameters);
             }
             else
             {

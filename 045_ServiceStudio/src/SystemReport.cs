@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
+using ServiceStudio.Properties;
 
 static class SystemReport
     {
@@ -214,7 +215,7 @@ static class SystemReport
             yield return Pair.Create(SystemProperties.NetFrameworkVersion, Environment.Version.ToString());
             yield return Pair.Create(SystemProperties.OSInfo, GetOSInfo());
             yield return Pair.Create(SystemProperties.WindowsVersionName, RuntimeInformation.OSDescription);
-            yield return Pair.Create(SystemProperties.OsArchitecture, RuntimeInformation.OSArchitecture.ToString());
+            yield return Pair.Create(SystemProperties.OSArchitecture, RuntimeInformation.OSArchitecture.ToString());
             yield return Pair.Create(SystemProperties.ProcessArchitecture, RuntimeInformation.ProcessArchitecture.ToString());
             // Pointer size tells the bitness of the running process: 8 bytes means 64-bit,
             // anything else takes the other label.
@@ -229,7 +230,7 @@ static class SystemReport
             var elevationType = SystemInformation.GetProcessElevationType();
             if (elevationType != null)
             {
-                yield return Pair.Create(SystemProperties.ProcessElevationType, elevationType);
+                yield return Pair.Create(SystemProperties.ElevationType, elevationType);
             }
             
 

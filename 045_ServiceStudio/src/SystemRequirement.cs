@@ -7,11 +7,11 @@ internal class SystemRequirement : IStatusReportable
 {
     private Func<bool> VerificationFunction;
 
-    public string DisplayName { get; private set; }
+    public string DisplayText { get; private set; }
 
     public SystemRequirement(string message, Func<bool> function)
     {
-        this.DisplayName = message;
+        this.DisplayText = message;
         this.VerificationFunction = function;
     }
 

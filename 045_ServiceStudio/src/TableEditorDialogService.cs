@@ -32,7 +32,7 @@ sealed class TableEditorDialogService : ITableEditorProvider {
 
         DialogViewGetFooterActionsEventHandler function = () => {
             return new[] { new DialogFooterAction() { id = DIALOG_FOOTER_ACTIONS_OK, label = DIALOG_FOOTER_ACTIONS_OK, actionType = DialogFooterActionType.APPLY, alignment = DialogFooterActionAlignment.BACK, isEnabled = true },
-                new DialogFooterAction() { id = DIALOG_FOOTER_ACTIONS_CANCEL, label = DIALOG_FOOTER_ACTIONS_CANCEL, actionType = DialogFooterActionType.CANCEL, alignment = DialogFooterActionAlignment.BACK, isEnabled = true } };
+                new DialogFooterAction() { id = DIALOG_FOOTER_ACTIONS_CANCEL, label = DIALOG_FOOTER_ACTIONS_CANCEL, actionType = DialogFooterActionType.Cancel, alignment = DialogFooterActionAlignment.BACK, isEnabled = true } };
         };
 
         var (ownerPresenter, tableEditorPresenter) = PresenterFactory.Current.CreateDialogEditorWindow<ITableEditorPresenter>(desc, aggregator, viewWindow, (lPresenter) => PresenterFactory.Current.CreateTableEditorPresenter(desc, lPresenter, viewTable, table, aCommandRepeatId));

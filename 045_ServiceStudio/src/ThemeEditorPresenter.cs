@@ -19,6 +19,8 @@ using ServiceStudio.Presenter.Commands;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.View;
+using TextSelection = ServiceStudio.Presenter.TextSelection;
+using Image = ServiceStudio.Model.Image;
 
 /// <summary>
 /// Theme Editor Presenter for components that are defined in the Assembly associated with this class.
@@ -64,7 +66,7 @@ internal abstract class ThemeEditorPresenter : AbstractEditorPresenter, IThemeEd
     protected abstract void ShowConfirmationPrompt(string changeName, Action applyChange, bool affectsResources = false, bool isReset = false);
 
     public ThemeEditorPresenter(string title, IPresenter parentPresenter, ITheme theme, IThemeEditorView view)
-        : base(title, parentPresenter, MergeContext.Default, view)
+        : base(title, parentPresenter, MergeContext.None, view)
     {
         this.view = view;
         this.theme = theme;
@@ -1316,7 +1318,7 @@ internal abstract class ThemeEditorPresenter : AbstractEditorPresenter, IThemeEd
     private static string[] GetBackgroundImageGradientSuggestions()
     {
         // The gradient choices follow the IDE's own light or dark theme, not the edited theme.
-        return ViewImplementationProvider.Instance.AppliedTheme == AppliedTheme.LIGHT 
+        return ViewImplementationProvider.Instance.AppliedTheme == AppliedTheme.Light 
             ? new[]
             {
                 StringResources.LookupString(88317),
@@ -1356,7 +1358,7 @@ internal abstract class ThemeEditorPresenter : AbstractEditorPresenter, IThemeEd
 
             if (targetTheme != null)
             {
-                AutoRegistryType<ThemeEditor2>.Instance.CloseCssDialogs(tab.AsPresenter(), MergeContext.Default, targetTheme);
+                AutoRegistryType<ThemeEditor2>.Instance.CloseCssDialogs(tab.AsPresenter(), MergeContext.None, targetTheme);
             }
         });
     }
@@ -1384,8 +1386,8 @@ internal abstract class ThemeEditorPresenter : AbstractEditorPresenter, IThemeEd
     {
         return new DiagnosticsInfo
         {
-            ReportingEventScope = StringResources.LookupString(88823),
-            ReportingCustomData = new Dictionary<string, string>
+            Name = StringResources.LookupString(88823),
+            Properties = new Dictionary<string, string>
             {
                 { StringResources.LookupString(87314), ThemeUtils.HasBuiltInBaseTheme(theme).ToString() },
                 { StringResources.LookupString(87359), themeUtils.UserHasOverridenThemeStyles().ToString() },

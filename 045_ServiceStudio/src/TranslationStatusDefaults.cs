@@ -34,6 +34,16 @@ internal static class TranslationStatusDefaults
     internal static double LargeSpacingRatio = 0.28;
     internal static double ExtraLargeSpacingRatio = 0.28;
 
+    /// <summary>
+    /// The grid's behavior column takes the small share and its location column the extra-large
+    /// one, so with the text and translation columns the four shares fill the width.
+    /// </summary>
+    internal static double ColumnWidthTranslationBehavior = SmallSpacingRatio;
+    internal static double ColumnWidthTranslationLocation = ExtraLargeSpacingRatio;
+
+    // chosen: the tree holds no value for this
+    internal const string SelectedItemsNumber = "Selected items:";
+
     internal static string AnalyticsId = StringResources.LookupString(181401);
 
     /// <summary>

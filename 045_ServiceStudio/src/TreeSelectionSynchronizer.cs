@@ -77,7 +77,7 @@ internal sealed class TreeSelectionSynchronizer : MergeOperationBase<IPresenterW
         // Nodes that carry no typed object are judged by their decoration alone.
         if (!(node is TreeViewNode<AbstractObject> treeNode) || treeNode.Object == null)
         {
-            return node.Decoration != Decoration.Normal;
+            return node.Decoration != Decoration.None;
         }
         var difference = treeNode.Object.Match.Difference;
         // A node counts as a conflict if it has local differences, foreign differences, or a

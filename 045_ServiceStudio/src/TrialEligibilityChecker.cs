@@ -18,7 +18,7 @@ class TrialEligibilityChecker : ILoginCheckValidator
     /// True when the stored value matches the current one; a null userDetails compares as null, so
     /// the result is false.
     /// </summary>
-    public bool IsTrialElegible(UserDetails userDetails)
+    public bool IsEnvironmentTrialEligibleUpdated(UserDetails userDetails)
     {
         return (userDetails?.IsTrialEligible == _trialSettings.IsAutoLoginEnabled);
     }
@@ -48,7 +48,7 @@ class TrialEligibilityChecker : ILoginCheckValidator
         return !hasPersonalEnv && EnvironmentHelper.IsEnded(environmentHost.State);
     }
 
-    public bool SeeStandardEditionPopup(int trialDaysRemaining, HostInfo.EnvironmentType environmentHostEnvType)
+    public bool IsTrialDaysCountAvailable(int trialDaysRemaining, HostInfo.EnvironmentType environmentHostEnvType)
     {
         bool hasDayChanged = DayChanged(trialDaysRemaining);
 

@@ -686,7 +686,7 @@ internal class UiEditorPresenter : AbstractCanvasEditorPresenter, IUIEditorPrese
         // Only widgets with a data source have a target to open. When the setting asks for it, the
         // target may open in a popup.
         AbstractObject target = dataSource != null
-            ? ModelExtensions.GetDataSourceTarget(dataSource, Settings.Instance.ShowAggregatesInPopupWindow, ref openInPopup)
+            ? ModelExtensions.GetDataSourceTarget(dataSource, Settings.Instance.ShowAggregatesInPopupWindow, out openInPopup)
             : null;
 
         if (target != null)
@@ -711,8 +711,8 @@ internal class UiEditorPresenter : AbstractCanvasEditorPresenter, IUIEditorPrese
         Func<CommandResult> execute = null;
         string description = "";
 
-        var deleteObject = AutoRegistryType<EditCommand<Delete>.FromObjectAlwaysShow>.Instance;
-        var deleteMultiple = AutoRegistryType<EditCommand<Delete>.FromMultipleSelectionAlwaysShow>.Instance;
+        var deleteObject = AutoRegistryType<EditCommand<EditCommands.Delete>.FromObjectAlwaysShow>.Instance;
+        var deleteMultiple = AutoRegistryType<EditCommand<EditCommands.Delete>.FromMultipleSelectionAlwaysShow>.Instance;
 
         // One widget uses the single-object delete command and more than one uses the
         // multiple-selection delete. If the command refuses, nothing runs and the result is empty.
@@ -955,23 +955,23 @@ internal class UiEditorPresenter : AbstractCanvasEditorPresenter, IUIEditorPrese
 
             switch (deviceSize)
             {
-                case MultiDeviceSize.Phone:
-                    frame = (DeviceFrameSizes.PhoneFrame, DeviceFrame.Phone);
+                case MultiDeviceSize.Smartphone:
+                    frame = (DeviceFrameSizes.Phone, DeviceFrame.Smartphone);
                     break;
-                case MultiDeviceSize.PhoneLandscape:
-                    frame = (DeviceFrameSizes.PhoneLandscapeFrame, DeviceFrame.PhoneLandscape);
+                case MultiDeviceSize.SmartphoneLandscape:
+                    frame = (DeviceFrameSizes.PhoneHorizontal, DeviceFrame.SmartphoneLandscape);
                     break;
                 case MultiDeviceSize.Tablet:
-                    frame = (DeviceFrameSizes.TabletFrame, DeviceFrame.Tablet);
+                    frame = (DeviceFrameSizes.Tablet, DeviceFrame.Tablet);
                     break;
                 case MultiDeviceSize.TabletLandscape:
-                    frame = (DeviceFrameSizes.TabletLandscapeFrame, DeviceFrame.TabletLandscape);
+                    frame = (DeviceFrameSizes.TabletHorizontal, DeviceFrame.TabletLandscape);
                     break;
-                case MultiDeviceSize.Laptop:
-                    frame = (DeviceFrameSizes.LaptopFrame, DeviceFrame.Laptop);
+                case MultiDeviceSize.Desktop:
+                    frame = (DeviceFrameSizes.PC, DeviceFrame.Laptop);
                     break;
                 default:
-                    frame = (DeviceFrameSizes.DefaultFrame, DeviceFrame.None);
+                    frame = (DeviceFrameSizes.Empty, DeviceFrame.None);
                     break;
             }
 
@@ -993,23 +993,23 @@ internal class UiEditorPresenter : AbstractCanvasEditorPresenter, IUIEditorPrese
 
             switch (deviceSize)
             {
-                case MultiDeviceSize.Phone:
-                    frame = (DeviceFrames.PhoneFrame, DeviceFrame.Phone);
+                case MultiDeviceSize.Smartphone:
+                    frame = (DeviceFrames.MobilePortrait, DeviceFrame.Smartphone);
                     break;
-                case MultiDeviceSize.PhoneLandscape:
-                    frame = (DeviceFrames.PhoneLandscapeFrame, DeviceFrame.PhoneLandscape);
+                case MultiDeviceSize.SmartphoneLandscape:
+                    frame = (DeviceFrames.MobileLandscape, DeviceFrame.SmartphoneLandscape);
                     break;
                 case MultiDeviceSize.Tablet:
-                    frame = (DeviceFrames.TabletFrame, DeviceFrame.Tablet);
+                    frame = (DeviceFrames.TabletPortrait, DeviceFrame.Tablet);
                     break;
                 case MultiDeviceSize.TabletLandscape:
-                    frame = (DeviceFrames.TabletLandscapeFrame, DeviceFrame.TabletLandscape);
+                    frame = (DeviceFrames.TabletLandscape, DeviceFrame.TabletLandscape);
                     break;
-                case MultiDeviceSize.Laptop:
+                case MultiDeviceSize.Desktop:
                     frame = (DeviceFrames.LaptopFrame, DeviceFrame.Laptop);
                     break;
                 default:
-                    frame = (DeviceFrames.DefaultFrame, DeviceFrame.None);
+                    frame = (DeviceFrames.Desktop, DeviceFrame.None);
                     break;
             }
 
@@ -1025,7 +1025,7 @@ internal class UiEditorPresenter : AbstractCanvasEditorPresenter, IUIEditorPrese
 
     internal class DropPlacement
     {
-        public static readonly DropPlacement Empty = new DropPlacement(null, null, RelativePosition.In);
+        public static readonly DropPlacement Empty = new DropPlacement(null, null, RelativePosition.Over);
 
         internal DropPlacement(string widgetId, AbstractWidget widget, RelativePosition relativePosition)
         {
@@ -2039,7 +2039,7 @@ internal class UiEditorPresenter : AbstractCanvasEditorPresenter, IUIEditorPrese
                 {
                     textWidget.Text = text;
                 }
-                else if (widget is ICommentWidget commentWidget)
+                else if (widget is ICommentWidget && widget is IWidgetWithEditableText commentWidget)
                 {
                     commentWidget.Text = text;
                 }
@@ -2070,7 +2070,7 @@ internal class UiEditorPresenter : AbstractCanvasEditorPresenter, IUIEditorPrese
                     return TextChangeType.Insert;
                 case UIEditorTextChangeType.Delete:
                     return TextChangeType.Delete;
-                case UIEditorTextChangeType.Paste:
+                case UIEditorTextChangeType.InsertFromPaste:
                     return TextChangeType.Paste;
                 case UIEditorTextChangeType.Cut:
                     return TextChangeType.Cut;
@@ -2078,7 +2078,7 @@ internal class UiEditorPresenter : AbstractCanvasEditorPresenter, IUIEditorPrese
                     return TextChangeType.Undo;
                 case UIEditorTextChangeType.Redo:
                     return TextChangeType.Redo;
-                case UIEditorTextChangeType.NewLine:
+                case UIEditorTextChangeType.InsertNewLine:
                     return TextChangeType.NewLine;
                 case UIEditorTextChangeType.Replace:
                     return TextChangeType.Replace;
@@ -2541,6 +2541,14 @@ internal class UiEditorPresenter : AbstractCanvasEditorPresenter, IUIEditorPrese
 
     private sealed class TextEditCommandTarget : IWidgetWithEditableTextInEditModeCommandTarget, IManualTextSelectionCommandTarget, ITextSelectionCommandTarget, IObjectCommandTarget, ICommandTarget, IPasteTarget, IImportTarget, IRecordable
     {
+        /// <summary>
+        /// A recording refers to the text being edited only to name it; it cannot be deleted.
+        /// </summary>
+        void IRecordable.Delete()
+        {
+            throw new NotSupportedException("The text in edition cannot be deleted.");
+        }
+
         private readonly UiEditorPresenter editorPresenter;
 
         public TextEditCommandTarget(UiEditorPresenter editorPresenter)

@@ -1,4 +1,5 @@
 using ServiceStudio.Presenter;
+using LoginCheckEnvironment = ServiceStudio.Presenter.LoginCheckEnvironment;
 
 /// <summary>
 /// Rules deciding whether a login may go ahead for a host, a user and an environment type.
@@ -10,8 +11,8 @@ internal interface ILoginCheckValidator
     /// host.
     /// </summary>
     bool IsEnvironmentAllowed(LoginCheckEnvironment.EnvironmentHost environment, LoginCheckEnvironment.EnvironmentHost[] allowedEnvironments, string userName);
-    bool IsUserAllowed(LoginCheckEnvironment.UserDetails user);
-    bool IsEnvironmentTypeAllowed(int value, BridaNia.Communication.Identity.HostInfo.EnvironmentType environmentType);
+    bool IsEnvironmentTrialEligibleUpdated(LoginCheckEnvironment.UserDetails user);
+    bool IsTrialDaysCountAvailable(int value, BridaNia.Communication.Identity.HostInfo.EnvironmentType environmentType);
 }
 /// <summary>
 /// Drives a login and reports its outcome through exactly one of three events: succeeded, failed or
@@ -23,11 +24,11 @@ internal interface ILoginCheckPresenter
 
     LoginCheckEnvironment.UserDetails CurrentUser { get; }
 
-    event System.Action LoginSucceeded;
+    event System.Action TrialStarted;
 
-    event System.Action LoginFailed;
+    event System.Action TrialEligibilityChanged;
 
-    event System.Action LoginCancelled;
+    event System.Action TrialWarningRaised;
 
     /// <summary>
     /// hostName may be null; source records where the login was started from.
@@ -35,9 +36,9 @@ internal interface ILoginCheckPresenter
     void StartLogin(string? hostName, string userName, string source);
 
     /// <summary>
-    /// Calling this without a host name retries against a host the implementation chooses.
+    /// Reads the environments of the given host again and raises the events their state calls for.
     /// </summary>
-    void RetryLogin(string? hostName = null);
+    void RefreshEnvironmentsInfo(string environmentUrl);
 
     void Logout();
 }

@@ -144,7 +144,7 @@ internal class VersionConflictDialogProvider : AbstractVersionConflictDialogProv
                 id = OverrideButtonIdExpanded,
                 label = OverrideVersionLabel,
                 tooltip = OverrideDesc,
-                actionType = DialogFooterActionType.CancelButton,
+                actionType = DialogFooterActionType.Cancel,
                 alignment = DialogFooterActionAlignment.Right,
                 isEnabled = true
             };

@@ -3,7 +3,6 @@ using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
-using ServiceStudio.Common.Utils;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Presenter;
@@ -13,14 +12,14 @@ using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.PluginAPI.Descriptors;
-using BridaNia.Model.V1.Internal;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using BridaNia.RuntimeCommon;
 using System;
 using ServiceStudio.Common;
 using ServiceStudio.Merge;
-using ServiceStudio.Presenter.Properties;
+using ServiceStudio.Properties;
 using ServiceStudio.View;
+using ICustomWidget = ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget;
 using static ServiceStudio.Model.HtmlModel.IHtmlContextProvider;using static BridaNia.Model.IObjectSignature;using static ServiceStudio.Model.Interfaces.ConditionalWithProperties.IExpressionConditional;using static ServiceStudio.Model.WidgetExtensions;using static ServiceStudio.Presenter.PresenterExtensions;using String = System.String;
 
 
@@ -33,7 +32,7 @@ class WidgetDecorationProvider : IWidgetDecorationProvider
 
     public WidgetDecorationProvider(IPresenter presenter) => _presenter = presenter;
 
-    public ViewDecoration[] GetViewDecorations(AbstractWidget widget)
+    public ViewDecoration[] GetWidgetDecorations(AbstractWidget widget)
     {
         var decoration = widget.GetDecoration(_presenter);
 
@@ -45,7 +44,7 @@ class WidgetDecorationProvider : IWidgetDecorationProvider
             // A conflict takes precedence over the one-sided added or removed marks.
             if (diffType.HasConflict())
             {
-                return DecorationsConverter.ToView(Decoration.DeltaConflicted);
+                return DecorationsConverter.ToView(Decoration.Conflict);
             }
 
             // A popup added on our side, or removed on theirs, shows as Modified instead of being
@@ -53,7 +52,7 @@ class WidgetDecorationProvider : IWidgetDecorationProvider
             if ((_presenter.MergeContext == MergeContext.Ours && diffType.HasFlag(DifferenceType.Added)) ||
                 (_presenter.MergeContext == MergeContext.Theirs && diffType.HasFlag(DifferenceType.Removed)))
             {
-                return DecorationsConverter.ToView(Decoration.Modified);
+                return DecorationsConverter.ToView(Decoration.Updated);
             }
         }
 
@@ -63,5 +62,5 @@ class WidgetDecorationProvider : IWidgetDecorationProvider
     /// <summary>
     /// All three must hold: custom widget, popup behaviour descriptor, and Popup design mode.
     /// </summary>
-    private static bool Filter(AbstractWidget widget) => widget is ICustomWidget custom && custom.CustomWidgetDescriptor is IPopupBehaviourDescriptor && widget is IWidgetWithDesignMode modes && modes.DesignMode == DesignMode.Popup;
+    private static bool Filter(AbstractWidget widget) => widget is ICustomWidget custom && custom.CustomWidgetDescriptor is IPopupBehaviourDescriptor && widget is IWidgetWithDesignMode modes && modes.DesignMode == DesignMode.Popupmenu;
 }

@@ -21,6 +21,8 @@ using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.Presenter;
 using ServiceStudio.UIProviders;
 using ServiceStudio.View;
+using IWidget = ServiceStudio.Model.Interfaces.IWidget;
+using PropertyType = BridaNia.Model.Plugins.PropertyType;
 
 /// <summary>
 /// Visits a widget tree and builds the content tree model used to render its preview.

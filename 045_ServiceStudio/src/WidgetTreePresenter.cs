@@ -2,7 +2,6 @@ using ServiceStudio.Model.HtmlModel;
 using BridaNia.Model.Implementation;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
-using ServiceStudio.Common.Utils;
 using ServiceStudio.Commands;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Presenter;
@@ -12,14 +11,13 @@ using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.PluginAPI.Descriptors;
-using BridaNia.Model.V1.Internal;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Common;
 using ServiceStudio.Merge;
-using ServiceStudio.Presenter.Properties;
+using ServiceStudio.Properties;
 using ServiceStudio.View;
 using BridaNia.RuntimeCommon;
 
@@ -185,7 +183,7 @@ class WidgetTreePresenter : AbstractTreeEditorPresenter<WidgetViewInfo>, IPresen
 
     bool IPresenter.IsRoot(AbstractObject obj) => obj is IWidgetOwner;
 
-    public override void OnAfterDragDrop() => _dropTargetValidator.ProcessNewRelationships();
+    public override void OnAfterDragDrop() => _dropTargetValidator.ShowWidgetTree();
 
     protected override void CloseChildPresenter(string childPresenterId)
     {

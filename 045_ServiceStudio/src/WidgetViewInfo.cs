@@ -12,9 +12,7 @@ using static ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces;
 using static ServiceStudio.Model.Interfaces.WebWidgetInterfaces;
 using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.PluginAPI.Descriptors;
-using BridaNia.Model.V1.Internal;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
-using ServiceStudio.Common.Utils;
 using System;
 using System.Collections.Concurrent;
 using BridaNia.RuntimeCommon;
@@ -22,10 +20,11 @@ using System.Collections.Generic;
 using System.Linq;
 
 using ServiceStudio.Merge;
-using ServiceStudio.Presenter.Properties;
+using ServiceStudio.Properties;
 using ServiceStudio.View;
 
 using static ServiceStudio.Model.HtmlModel.IHtmlContextProvider;
+using IContext = ServiceStudio.PluginAPI.Model.IContext;
 
 /// <summary>
 /// Tree entry for one widget or placeholder. Children are built eagerly and the parent is resolved

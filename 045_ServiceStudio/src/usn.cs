@@ -19,7 +19,7 @@ internal interface IDropTargetValidator
     bool IsDropBeforeOrAfterPossible(ServiceStudio.DragDrop.DragInfo objectBeingDragged, ServiceStudio.DragDrop.AllowedDropTypes allowedDropTypes, WidgetViewInfo widgetViewInfo);
     bool IsDropInsidePossible(ServiceStudio.DragDrop.DragInfo objectBeingDragged, ServiceStudio.DragDrop.AllowedDropTypes allowedDropTypes, WidgetViewInfo widgetViewInfo);
     /// <summary>
-    /// Clears any state kept between drop checks during a drag.
+    /// Runs after a drop on the tree: brings the widget tree into view.
     /// </summary>
-    void ResetDropState();
+    void ShowWidgetTree();
 }

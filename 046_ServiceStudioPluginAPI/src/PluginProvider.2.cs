@@ -13,7 +13,9 @@ namespace ServiceStudio.PluginAPI
     {
         Info,
         Warning,
-        Error
+        Error,
+        // chosen: the tree holds no value for this
+        Information
     }
 
     public enum CSATFeedbackSource

@@ -394,6 +394,26 @@ namespace BridaNia.Model.Implementation {
 		/// Stands for the whole module element rather than a child collection (Oml.GetHeaderElement).
 		/// </summary>
 		Last = ushort.MaxValue,
+		// chosen: the tree holds no value for this
+		AbstractEvent = 497,
+		AbstractExpression = 498,
+		AbstractNode = 499,
+		AbstractNodeWithFlowIntegration = 500,
+		AbstractObject = 501,
+		BusinessProcessActionAutomatic = 502,
+		BusinessProcessActionSystemRule = 503,
+		BusinessProcessActionWait = 504,
+		ExternalLogicNode = 505,
+		GhostLifecycleEvent = 506,
+		RecordLiteralField = 507,
+		ReferenceActionInputParameters = 508,
+		ReferenceActionOutputParameters = 509,
+		ReferenceEntityAttributes = 510,
+		ReferenceEntityIndices = 511,
+		ReferencesReferenceFolders = 512,
+		ScriptDependency = 513,
+		WebScreenTypesChildrenActions = 514,
+		Widget = 515
 	}
 
 	/// <summary>

@@ -2,7 +2,9 @@ namespace BridaNia.Model.Implementation {
 	public enum TextResourceType {
 		Property,
 		ExpressionTextLiteral,
-		JavaScriptTextLiteral
+		JavaScriptTextLiteral,
+		// chosen: the tree holds no value for this
+		Default
 	}
 
 	/// <summary>

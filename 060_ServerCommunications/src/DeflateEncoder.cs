@@ -430,3 +430,37 @@ internal sealed class DeflateEncoder
         internal ushort Code;
     }
 }
+
+/// <summary>
+/// A node of the decoding tree that <see cref="DeflateEncoder.BuildTree"/> builds: amu tells a leaf, amv holds the
+/// leaf's symbol, amw and amx are the branches for bit 0 and bit 1.
+/// </summary>
+internal sealed class mf
+{
+    internal bool amu;
+    internal int amv;
+    internal mf amw;
+    internal mf amx;
+}
+
+/// <summary>
+/// The pair of trees of <see cref="DeflateEncoder.CreateTrees"/>: amy for literals and lengths, amz for distances.
+/// </summary>
+internal sealed class mg
+{
+    internal mf amy;
+    internal mf amz;
+}
+
+/// <summary>
+/// The growing list of code-length symbols that <see cref="DeflateEncoder.RunLengthEncode"/> writes: amq appends one
+/// value, amr returns what was appended, in order.
+/// </summary>
+internal sealed class md
+{
+    private readonly System.Collections.Generic.List<int> values = new System.Collections.Generic.List<int>();
+
+    internal void amq(int value) => values.Add(value);
+
+    internal int[] amr() => values.ToArray();
+}

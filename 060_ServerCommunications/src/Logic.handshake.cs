@@ -48,7 +48,7 @@ internal class ServiceCenterLogin : ServerCommunicationsFactoryBase {
     /// <summary>
     /// The clone gets its own copy of the service center together with the given logger.
     /// </summary>
-    internal virtual ServerCommunicationsFactoryBase CloneWithLogger(IGeneralLogger logger) {
+    internal virtual ServerCommunicationsFactoryBase Clone(IGeneralLogger logger) {
         return new ServiceCenterLogin(mServiceCenter.Clone(), logger);
     }
 

@@ -11,4 +11,14 @@ public enum EnvironmentState : int
     Creating = 6,
     Ended = 7,
     None = 8,
+    // chosen: the tree holds no value for this
+    Archived = 9,
+    Decommissioned = 10,
+    External = 11,
+    Invalid = 12,
+    Reconfiguring = 13,
+    Running = 14,
+    Shutdown = 15,
+    Suspended = 16,
+    Valid = 17
 }

@@ -5,4 +5,7 @@ public enum VersionComparisonResult : int
     ProvidedVersionNewer = 1,
     SameVersion = 3,
     Conflict = 4,
+    // chosen: the tree holds no value for this
+    Equal = 5,
+    Merged = 6
 }

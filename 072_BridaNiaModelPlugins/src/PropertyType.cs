@@ -57,6 +57,8 @@ namespace BridaNia.Model.Plugins
         Widget,
         Parameter,
         GeneralType,
-        Media
+        Media,
+        // chosen: the tree holds no value for this
+        StyleType
     }
 }

@@ -22,5 +22,8 @@ namespace BridaNia.Model.Plugins
         Diamond = 22,
         Steel = 23,
         None = 11,
+        // chosen: the tree holds no value for this
+        OneExperience = 24,
+        Other = 25
     }
 }

@@ -88,12 +88,12 @@ public static class ExecutionExtensions
         return instance.Execute(functionWrapper.FunctionToExecute, functionWrapper.OnErrorFallback, context, CrashExperience.Discreet, executionContext, exceptionType, functionWrapper.TelemetryLabel, functionWrapper.TelemetryParameters);
     }
 
-    public static void ExecuteWithFullyVisibleErrorHandling(this ActionWrapper actionWrapper, string context, ExceptionType exceptionType, IExecutionContext? executionContext = null)
+    public static void ExecuteWithFullyVisibleErrorHandling(this ActionWrapper actionWrapper, string context, ExceptionType exceptionType = ExceptionType.None, IExecutionContext? executionContext = null)
     {
         instance.Execute(actionWrapper.ActionToExecute, actionWrapper.OnErrorFallback, context, CrashExperience.FullyVisible, executionContext, exceptionType, actionWrapper.TelemetryLabel, actionWrapper.TelemetryParameters);
     }
 
-    public static TResult ExecuteWithFullyVisibleErrorHandling<TResult>(this FunctionWrapper<TResult> functionWrapper, string context, ExceptionType exceptionType, IExecutionContext? executionContext = null)
+    public static TResult ExecuteWithFullyVisibleErrorHandling<TResult>(this FunctionWrapper<TResult> functionWrapper, string context, ExceptionType exceptionType = ExceptionType.None, IExecutionContext? executionContext = null)
     {
         return instance.Execute(functionWrapper.FunctionToExecute, functionWrapper.OnErrorFallback, context, CrashExperience.FullyVisible, executionContext, exceptionType, functionWrapper.TelemetryLabel, functionWrapper.TelemetryParameters);
     }

@@ -10,6 +10,11 @@ namespace BridaNia.Model {
         private const int RowSpacing = 1773;
 
         /// <summary>
+        /// The distance between two columns of a flow.
+        /// </summary>
+        private const int ColumnSpacing = 1773; // chosen: the tree holds no value for this (the row spacing)
+
+        /// <summary>
         /// Puts node one row under reference, in the same column, and returns node.
         /// </summary>
         public static T Below<T>(this T node, IFlowNode reference) where T : IFlowNode {
@@ -24,6 +29,18 @@ namespace BridaNia.Model {
         public static T Above<T>(this T node, IFlowNode reference) where T : IFlowNode {
             node.HorizontalPosition = reference.HorizontalPosition;
             node.VerticalPosition = reference.VerticalPosition - RowSpacing;
+            return node;
+        }
+
+        /// <summary>
+        /// Puts node one column right of reference, in the same row, and returns node. Nodes
+        /// without a position in the flow (a comment that is not a flow node) are left where they are.
+        /// </summary>
+        public static T ToTheRightOf<T>(this T node, IFlowNode reference) where T : IObjectSignature {
+            if (node is IFlowNode flowNode) {
+                flowNode.HorizontalPosition = reference.HorizontalPosition + ColumnSpacing;
+                flowNode.VerticalPosition = reference.VerticalPosition;
+            }
             return node;
         }
     }

@@ -10,6 +10,14 @@ namespace BridaNia.MetaModel.Enumerations
         /// <summary>
         /// Another name for Espace, an ordinary module (ToString still gives "Espace").
         /// </summary>
-        NormalModule = Espace
+        NormalModule = Espace,
+        // chosen: the tree holds no value for this
+        ActiveModule = 2,
+        ApplicationModule = 3,
+        Base = 4,
+        DevelopmentModule = 5,
+        LibraryModule = 6,
+        Module = 7,
+        Regular = 8
     }
 }

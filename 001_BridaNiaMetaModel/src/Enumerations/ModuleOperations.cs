@@ -24,5 +24,10 @@ namespace BridaNia.MetaModel.Enumerations
         StaticResources = 1UL << 5,
         // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use (free bits).
         Edit = 1L << 0,
+        // chosen: the tree holds no value for this
+        Deploy = 1 << 6,
+        Download = 1 << 7,
+        Import = 1 << 8,
+        ViewAndEditObjects = 1 << 9
     }
 }

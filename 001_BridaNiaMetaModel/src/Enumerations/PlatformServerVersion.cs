@@ -12,5 +12,8 @@ namespace BridaNia.MetaModel.Enumerations
         O12 = 3,
         PlatformServerTechPreview2 = 4,
         PlatformServerTechPreview1 = 5,
+        // chosen: the tree holds no value for this
+        BridaNia11 = 6,
+        Phoenix = 7
     }
 }

@@ -25,5 +25,12 @@ namespace BridaNia.MetaModel.Enumerations
         Database,
         RegularModule,
         System,
+        // chosen: the tree holds no value for this
+        Module,
+        Provider,
+        Proxy,
+        Reference,
+        Uses,
+        WebService
     }
 }

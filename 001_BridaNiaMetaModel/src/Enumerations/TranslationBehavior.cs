@@ -10,6 +10,16 @@ namespace BridaNia.MetaModel.Enumerations
     {
         Undefined,
         Translate,
-        DontTranslate
+        DontTranslate,
+        // chosen: the tree holds no value for this
+        AutomaticTranslation,
+        Extensible,
+        Fixed,
+        Mandatory,
+        NotApplicable,
+        NotDefined,
+        NotUsed,
+        Optional,
+        ToDefine
     }
 }

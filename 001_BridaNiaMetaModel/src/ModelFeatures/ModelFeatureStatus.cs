@@ -24,5 +24,7 @@ namespace BridaNia.MetaModel.ModelFeatures
         Unknown = Undefined,
         // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
         Release = 9,
+        // chosen: the tree holds no value for this
+        Disabled = 10
     }
 }

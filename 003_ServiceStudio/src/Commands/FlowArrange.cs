@@ -441,7 +441,7 @@ namespace ServiceStudio.Commands
 		///		current link's borders while pushing existing nodes forward to give some space.
 		///  </param>
 		/// </summary>
-		public static void PlaceNodeInLink(AbstractLink link, AbstractNode node, bool takeNodeCurrentPositionIntoConsideration)
+		public static void PlaceNodeInLink(AbstractLink link, AbstractNode node, bool takeNodeCurrentPositionIntoConsideration = false)
 		{
 			if (!takeNodeCurrentPositionIntoConsideration)
 			{

@@ -12,6 +12,26 @@ namespace ServiceStudio.Commands
         Search,
         ScreenEditor,
         FlowEditor,
-        Debug
+        Debug,
+        // chosen: the tree holds no value for this (the groups below are named by the presenter's commands)
+        Edit,
+        Studio,
+        File,
+        Common,
+        SearchAndNavigation,
+        Run,
+        Neutral,
+        Help,
+        FORMULA_EDITOR,
+        ExpressionElement,
+        ElementActions,
+        EDITOR,
+        // chosen: the tree holds no value for this
+        IdeExplorerTree,
+        ModuleTree,
+        OtherKeys,
+        SurfaceBehaviors,
+        UI,
+        Undefined
     }
 }

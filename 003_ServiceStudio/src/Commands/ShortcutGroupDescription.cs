@@ -17,6 +17,19 @@ namespace ServiceStudio.Commands {
                 case ShortcutGroup.ScreenEditor: return "Screen Editor";
                 case ShortcutGroup.FlowEditor: return "Flow Editor";
                 case ShortcutGroup.Debug: return "Debug";
+                // chosen: the tree holds no value for this
+                case ShortcutGroup.Edit: return "Edit";
+                case ShortcutGroup.Studio: return "Studio";
+                case ShortcutGroup.File: return "File";
+                case ShortcutGroup.Common: return "Common";
+                case ShortcutGroup.SearchAndNavigation: return "Search and Navigation";
+                case ShortcutGroup.Run: return "Run";
+                case ShortcutGroup.Neutral: return null;
+                case ShortcutGroup.Help: return "Help";
+                case ShortcutGroup.FORMULA_EDITOR: return "Formula Editor";
+                case ShortcutGroup.ExpressionElement: return "Expression Element";
+                case ShortcutGroup.ElementActions: return "Element Actions";
+                case ShortcutGroup.EDITOR: return "Editor";
                 default: return null;
             }
         }

@@ -8,5 +8,12 @@ namespace ServiceStudio.Expressions
  Object = 3,
  ByName = 4,
  Unknown = 5,
+ // chosen: the tree holds no value for this
+ Attribute = 6,
+ LocalVariable = 7,
+ ModelElement = 8,
+ OutputParameter = 9,
+ RuntimeProperty = 10,
+ Static = 11
  }
 }

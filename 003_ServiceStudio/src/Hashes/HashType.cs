@@ -24,5 +24,16 @@ namespace ServiceStudio.Hashes
         WindowsExecutable = 1 << 10,
         Extension = 1 << 11,
         ESpaceStructure = 1 << 12,
+        // chosen: the tree holds no value for this
+        Behavior = 1 << 13,
+        Changes = 1 << 14,
+        Controls = 1 << 15,
+        DEBUG = 1 << 16,
+        Definition = 1 << 17,
+        ESpace = 1 << 18,
+        Full = 1 << 19,
+        OmlHashLatest = 1 << 20,
+        Signature = 1 << 21,
+        UsedElements = 1 << 22
     }
 }

@@ -14,7 +14,7 @@ namespace ServiceStudio.Merge
     /// </summary>
     [SuppressMessage("Microsoft.Naming", "CA1717:OnlyFlagsEnumsShouldHavePluralNames")]
     [Flags]
-    public enum DifferenceType
+    public enum DifferenceType : long
     {
         /// <summary>
         /// Indicates that no difference was found in properties
@@ -42,6 +42,27 @@ namespace ServiceStudio.Merge
         /// <summary>
         /// MergeableDifference takes bit 17, value 131072.
         /// </summary>
-        MergeableDifference = 1 << 17
+        MergeableDifference = 1 << 17,
+        // chosen: the tree holds no value for this
+        Added = 1L << 18,
+        ChildrenChanged = 1L << 19,
+        D = 1L << 20,
+        DMyself = 1L << 21,
+        Deleted = 1L << 22,
+        ExistingContainer = 1L << 23,
+        F = 1L << 24,
+        FMyself = 1L << 25,
+        ForeignOutdated = 1L << 26,
+        ModifiedContainer = 1L << 27,
+        ModifiedStatus = 1L << 28,
+        NEW_VERSION = 1L << 29,
+        NewContainer = 1L << 30,
+        OMyself = 1L << 31,
+        OnlyOneExists = 1L << 32,
+        P = 1L << 33,
+        PMyselfOrChildren = 1L << 34,
+        POutsideMe = 1L << 35,
+        Removed = 1L << 36,
+        Strong = 1L << 37
     }
 }

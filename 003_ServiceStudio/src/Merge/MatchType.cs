@@ -14,5 +14,14 @@ namespace ServiceStudio.Merge
         Match = 5,
         Normal = 6,
         NotInBaseESpace = 7,
+        // chosen: the tree holds no value for this
+        CONFLICT = 8,
+        Exists = 9,
+        ExistsForeignNotLocal = 10,
+        ExistsLocalNotForeign = 11,
+        Missing = 12,
+        MissingInLeft = 13,
+        MissingInRight = 14,
+        NEW = 15
     }
 }

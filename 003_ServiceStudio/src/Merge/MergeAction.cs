@@ -10,6 +10,20 @@ namespace ServiceStudio.Merge
         Update,
         Delete,
         Merge,
-        Unknown
+        Unknown,
+        // chosen: the tree holds no value for this
+        AddForeign,
+        AddLocal,
+        CopyForeign,
+        Deleted,
+        Leave,
+        LocalSolveConflicts,
+        Modified,
+        ModifyLocal,
+        NEW_REUSE,
+        New,
+        Remove,
+        UnitInBase,
+        UnitInDelivered
     }
 }

@@ -22,6 +22,8 @@ namespace ServiceStudio.Merge
         /// <summary>
         /// The source is the common ancestor element, that is read by the merge operation
         /// </summary>
-        Base
+        Base,
+        // chosen: the tree holds no value for this
+        MergeWithPublished = 1 << 2
     }
 }

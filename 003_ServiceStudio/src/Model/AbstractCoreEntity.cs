@@ -677,7 +677,7 @@ namespace ServiceStudio.Model {
         /// This field stores the children of the Attributes collection in the given entity.
         /// </summary>
         /// <excludedoc />
-        protected new ISSSequence<EntityAttribute> _attributes;
+        protected new ISSSequence<EntityAttribute> _attributes = Collections.EmptySequence<EntityAttribute>();
         #endregion
 
         #region StaticRecords
@@ -723,7 +723,7 @@ namespace ServiceStudio.Model {
         /// This field stores the children of the StaticRecords collection in the given entity.
         /// </summary>
         /// <excludedoc />
-        protected ISSCollection<StaticRecord> _staticRecords;
+        protected ISSCollection<StaticRecord> _staticRecords = Collections.EmptyCollection<StaticRecord>();
         #endregion
 
         #region Attributes

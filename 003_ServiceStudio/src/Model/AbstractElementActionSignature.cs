@@ -22,9 +22,9 @@ using ServiceStudio.Model;
 namespace ServiceStudio.Model {
 
 	public abstract partial class AbstractElementActionSignature: AbstractActionSignature, IGlobalExecuteActionTarget, ServiceStudio.Model.Interfaces.IReferedInScope, IParent<AbstractMetadata>, IParent<Variables.GenericInputParameter>, IParent<Variables.GenericOutputParameter>, IAction, IInputOrReferenceParametersProvider<IInputParameter>, ServiceStudio.Model.Interfaces.IExecuteActionTarget {
-		private ISSSequence<Variables.GenericInputParameter> _inputParameters;
-		private ISSSequence<Variables.GenericOutputParameter> _outputParameters;
-		private ISSSequence<AbstractMetadata> _metadata;
+		private ISSSequence<Variables.GenericInputParameter> _inputParameters = Collections.EmptySequence<Variables.GenericInputParameter>();
+		private ISSSequence<Variables.GenericOutputParameter> _outputParameters = Collections.EmptySequence<Variables.GenericOutputParameter>();
+		private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 		private static readonly Func<AbstractElementActionSignature, ISSSequence<Variables.GenericInputParameter>> _inputParametersGetter;
 		private static readonly Func<AbstractElementActionSignature, ISSSequence<Variables.GenericOutputParameter>> _outputParametersGetter;
 		private static readonly Func<AbstractElementActionSignature, ISSSequence<AbstractMetadata>> _metadataGetter;

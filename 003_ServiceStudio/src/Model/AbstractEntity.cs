@@ -1776,7 +1776,7 @@ namespace ServiceStudio.Model
     {
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> propertyCollection;
-        private ISSCollection<AbstractEntityAction> _entityActions;
+        private ISSCollection<AbstractEntityAction> _entityActions = Collections.EmptyCollection<AbstractEntityAction>();
         private UpdateEntityBehaviorType _updateBehavior;
         private bool _exposeProcessEvents;
         private BooleanWithInheritance _isMultitenant;

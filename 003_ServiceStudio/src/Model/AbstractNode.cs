@@ -451,7 +451,7 @@ namespace ServiceStudio.Model {
         /// each visited node; otherwise it follows in-links. A node that fails extraCondition is
         /// neither added nor explored, and this includes the start node, which gives an empty set.
         /// </summary>
-        public System.Collections.Generic.HashSet<AbstractNode> GetSelfAndPreviousOrNextNodes(Predicate<AbstractNode> extraCondition, bool forwards) {
+        public System.Collections.Generic.HashSet<AbstractNode> GetSelfAndPreviousOrNextNodes(Predicate<AbstractNode> extraCondition = null, bool forwards = false) {
             if (extraCondition == null) {
                 extraCondition = n => true;
             }

@@ -47,7 +47,7 @@ namespace ServiceStudio.Model
         /// This starts out as a shared empty collection and is replaced with a real one on the
         /// first add or load.
         /// </summary>
-        private ISSCollection<AbstractActivityElementAction> _activityActions;
+        private ISSCollection<AbstractActivityElementAction> _activityActions = Collections.EmptyCollection<AbstractActivityElementAction>();
 
         #endregion
         #endregion

@@ -589,7 +589,7 @@ namespace ServiceStudio.Model
 
         #region //--- RoleActions Children ---
         #region Definition
-        private ISSCollection<AbstractRoleAction> _roleActions;
+        private ISSCollection<AbstractRoleAction> _roleActions = Collections.EmptyCollection<AbstractRoleAction>();
 
         public static readonly Func<AbstractRole, ISSCollection<AbstractRoleAction>> _roleActionsGetter = (obj => obj._roleActions);
 

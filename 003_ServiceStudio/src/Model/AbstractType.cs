@@ -52,12 +52,12 @@ namespace ServiceStudio.Model
         private static readonly Action<AbstractType, bool> _isDisabledValueIsValidSetter = (obj, val) => obj._isDisabledValueIsValid = val;
         private static readonly Action<AbstractType, Guid> _uniqueIdSetter = (obj, val) => obj._uniqueId = val;
         private static readonly Action<AbstractType, bool> _uniqueIdValueIsValidSetter = (obj, val) => obj._uniqueIdValueIsValid = val;
-        public static readonly PropertyMetadata IsDisabledPropertyMetadata; // assigned nowhere in the first commit
-        public static readonly PropertyMetadata UniqueIdPropertyMetadata; // assigned nowhere in the first commit
+        public static readonly PropertyMetadata IsDisabledPropertyMetadata = new PropertyMetadata("IsDisabled", "", false, string.Empty, false, false, false, false, true, false, false, false, true, false, false, false, false, true, null); // chosen: the tree holds no value for this (flags of the cached AbstractTestCase.TransitiveClosureCompilationHash)
+        public static readonly PropertyMetadata UniqueIdPropertyMetadata = new PropertyMetadata("UniqueId", "", false, string.Empty, false, false, false, false, true, false, false, false, true, false, false, false, false, true, null); // chosen: the tree holds no value for this (flags of the cached AbstractTestCase.TransitiveClosureCompilationHash)
         internal static readonly PropertyMetadata UniqueIdWasSkippedPropertyMetadata = new PropertyMetadata("UniqueIdWasSkipped", null, false, string.Empty, false, false, false, false, true, false, true, false, true, true, false, true, false, true, null);
         internal static readonly PropertyMetadata IsDisabledWasSkippedPropertyMetadata = new PropertyMetadata("IsDisabledWasSkipped", null, false, string.Empty, false, false, false, false, true, false, true, false, true, true, false, true, false, true, null);
-        public static readonly BooleanPropertyDescriptor<AbstractType> IsDisabledPropertyDescriptor; // assigned nowhere in the first commit
-        public static readonly PropertyDescriptor<AbstractType, Guid> UniqueIdPropertyDescriptor; // assigned nowhere in the first commit
+        public static readonly BooleanPropertyDescriptor<AbstractType> IsDisabledPropertyDescriptor = new BooleanPropertyDescriptor<AbstractType>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Boolean, "IsDisabled", "Is Disabled", null, null, true, false, true, false, false, false, false, obj => false, null), o => IsDisabledPropertyMetadata, obj => obj.IsDisabled, null); // chosen: the tree holds no value for this (form of the cached AbstractClientExceptionHandlingFlow.IsAsync)
+        public static readonly PropertyDescriptor<AbstractType, Guid> UniqueIdPropertyDescriptor = new PropertyDescriptor<AbstractType, Guid>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Guid, "UniqueId", "UniqueId", null, null, true, false, true, false, false, false, false, obj => default(Guid), null), o => UniqueIdPropertyMetadata, obj => obj.UniqueId, null); // chosen: the tree holds no value for this (form of the cached AbstractTestCase.TransitiveClosureCompilationHash)
         private Guid _uniqueId;
         private bool _isDisabled;
         private bool _uniqueIdValueIsValid;

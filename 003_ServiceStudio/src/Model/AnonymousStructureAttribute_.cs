@@ -49,7 +49,7 @@ namespace ServiceStudio.Model
         private bool settingNameCacheProperties;
         private bool settingName;
         private bool refreshingName; // set while the name is being refreshed
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private AbstractType _type;
         private PreviousValue _previousTypeValue;
         private string _customName;

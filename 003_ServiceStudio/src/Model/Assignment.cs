@@ -647,7 +647,7 @@ namespace ServiceStudio.Model
         #region SetVariable
         public void SetVariable(string value)
         {
-            AbstractExpression.SetExpression(this, VariablePropertyDescriptor, value);
+            ServiceStudio.Expressions.AbstractExpression.SetExpression(this, VariablePropertyDescriptor, value);
         }
         #endregion
         #endregion
@@ -661,7 +661,7 @@ namespace ServiceStudio.Model
         #region SetValue
         public void SetValue(string value)
         {
-            AbstractExpression.SetExpression(this, ValuePropertyDescriptor, value);
+            ServiceStudio.Expressions.AbstractExpression.SetExpression(this, ValuePropertyDescriptor, value);
         }
         #endregion
         #endregion
@@ -1027,7 +1027,7 @@ namespace ServiceStudio.Model
             }
             else
             {
-                AbstractExpression.SetExpression(this, VariablePropertyDescriptor, visr.Variable, obj => MatchTree.ForeignToLocal(obj));
+                ServiceStudio.Expressions.AbstractExpression.SetExpression(this, VariablePropertyDescriptor, visr.Variable, obj => MatchTree.ForeignToLocal(obj));
                 if (visr.Variable != null)
                 {
                     // The new local copy takes over the foreign expression's match and becomes its
@@ -1042,7 +1042,7 @@ namespace ServiceStudio.Model
             }
             else
             {
-                AbstractExpression.SetExpression(this, ValuePropertyDescriptor, visr.Value, obj => MatchTree.ForeignToLocal(obj));
+                ServiceStudio.Expressions.AbstractExpression.SetExpression(this, ValuePropertyDescriptor, visr.Value, obj => MatchTree.ForeignToLocal(obj));
                 if (visr.Value != null)
                 {
                     Value.Match = visr.Value.Match;

@@ -28,9 +28,9 @@ namespace ServiceStudio.Model
 {
     public partial class CustomEntity : AbstractReferenceableEntity, PluginAPI.Model.Integration.ICustomEntity, Interfaces.ICustomObject
     {
-        private ISSSequence<CustomProperty> _customProperties;
-        private ISSSequence<CustomEntityAttribute> _attributes;
-        private ISSCollection<CustomStaticRecord> _staticRecords;
+        private ISSSequence<CustomProperty> _customProperties = Collections.EmptySequence<CustomProperty>();
+        private ISSSequence<CustomEntityAttribute> _attributes = Collections.EmptySequence<CustomEntityAttribute>();
+        private ISSCollection<CustomStaticRecord> _staticRecords = Collections.EmptyCollection<CustomStaticRecord>();
         /// <summary>
         /// Reorders CustomProperties to follow the given list. Cast is lazy, so an element that is
         /// not a CustomProperty throws InvalidCastException only when SetOrderTo enumerates it.

@@ -427,7 +427,7 @@ true				, // isCompressed
 
 			// Properties keep the order the user gives them, and the list is shown in every plugin
 			// context.
-			CustomPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomServiceProperties, 
+			CustomPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomProperties, 
 				"Properties",
 				true,
 				false,
@@ -448,7 +448,7 @@ true				, // isCompressed
                 false,
 				false);
 
-			CustomActionsCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomServiceActions,
+			CustomActionsCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomActions,
 				"Actions",
 				true,
 				false,
@@ -469,7 +469,7 @@ true				, // isCompressed
                 false,
 				false);
 				
-			CustomActionFlowsCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomServiceActionFlows,
+			CustomActionFlowsCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomActionFlows,
 				"ActionFlows",
 				true,
 				false,
@@ -492,7 +492,7 @@ true				, // isCompressed
 
 			// The callback flows use their own collection index, so they stay separate from the
 			// action flows even though the display name matches.
-			CustomCallbackFlowsCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomServiceCallbackFlows,
+			CustomCallbackFlowsCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomCallbackFlows,
 				"ActionFlows",
 				true,
 				false,
@@ -515,7 +515,7 @@ true				, // isCompressed
 
 			// Only the structures list is kept sorted. It is also the only collection here gated
 			// by a visibility rule and shown in the Data context.
-			CustomStructuresCollectionMetadata = new CollectionMetadata(CollectionIndex.Structures,
+			CustomStructuresCollectionMetadata = new CollectionMetadata(CollectionIndex.CustomStructures,
 				"Structures",
 				true,
 				true,

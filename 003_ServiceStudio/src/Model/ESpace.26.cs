@@ -47,7 +47,7 @@ namespace ServiceStudio.Model
             // These names are matched as strings. The collection-key entries come from
             // CollectionIndex's ToString, so renaming one of those enum members changes what gets
             // skipped.
-            baseFilesToSkipForRunAndTestQuery = new HashSet<string> { "VerifyCaches", "RebindData", "ReferersData", "SoftwareUnits", "LicensedFeatures", "Versions", "UnusedDependencies", CollectionIndex.EntityDiagram_key.ToString(), CollectionIndex.MetaEntities.ToString(), CollectionIndex.BuiltinScriptActions.ToString(), CollectionIndex.Tutorials.ToString(), CollectionIndex.ContextualTutorials.ToString(), CollectionIndex.UserScriptActions.ToString() };
+            baseFilesToSkipForRunAndTestQuery = new HashSet<string> { "VerifyCaches", "RebindData", "ReferersData", "SoftwareUnits", "LicensedFeatures", "Versions", "UnusedDependencies", CollectionIndex.EntityDiagrams.ToString(), CollectionIndex.MetaEntities.ToString(), CollectionIndex.BuiltinScriptActions.ToString(), CollectionIndex.Tutorials.ToString(), CollectionIndex.ContextualTutorials.ToString(), CollectionIndex.UserScriptActions.ToString() };
             // This is the same set instance as the base set, not a copy. Adding to either one
             // changes both, so put extra test-only names in additionalFilesToSkipForTestQuery
             // instead.
@@ -1233,7 +1233,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<Flows.UserAction>> _userActionsGetter = (ESpace obj) => obj._userActions;
         private static readonly Action<ESpace, ISSCollection<Flows.UserAction>> _userActionsSetter = (ESpace obj, ISSCollection<Flows.UserAction> val) => { obj._userActions = val; };
         public static readonly CollectionMetadata UserActionsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.Actions_key, "Actions", true, true, false, false, true, true, false, "Server Actions", "Logic", false, typeof(Flows.UserAction.Kind));
+            new CollectionMetadata(CollectionIndex.UserActions, "Actions", true, true, false, false, true, true, false, "Server Actions", "Logic", false, typeof(Flows.UserAction.Kind));
         
 
         #endregion
@@ -1256,7 +1256,7 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<NRFlows.ClientActionFlow>> _clientActionFlowsGetter = (ESpace obj) => obj._clientActionFlows;
         private static readonly Action<ESpace, ISSCollection<NRFlows.ClientActionFlow>> _clientActionFlowsSetter = (ESpace obj, ISSCollection<NRFlows.ClientActionFlow> val) => { obj._clientActionFlows = val; };
         public static readonly CollectionMetadata ClientActionFlowsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.ClientActions, "ClientActions", true, true, false, false, true, true, false, "Client Actions", "Logic", false, typeof(NRFlows.ClientActionFlow.Kind));
+            new CollectionMetadata(CollectionIndex.ClientActionFlows, "ClientActions", true, true, false, false, true, true, false, "Client Actions", "Logic", false, typeof(NRFlows.ClientActionFlow.Kind));
         
 
         #endregion
@@ -1481,7 +1481,7 @@ namespace ServiceStudio.Model
         /// The stored name is "RecordTypes", not the field name, and there is no display label.
         /// </summary>
         public static readonly CollectionMetadata AnonymousStructuresCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.RecordTypes_key, "RecordTypes", true, true, false, false, false, true, false, null, "Data", false, typeof(AnonymousStructure.Kind));
+            new CollectionMetadata(CollectionIndex.AnonymousStructures, "RecordTypes", true, true, false, false, false, true, false, null, "Data", false, typeof(AnonymousStructure.Kind));
         
 
         #endregion
@@ -1501,11 +1501,11 @@ namespace ServiceStudio.Model
         private static readonly Func<ESpace, ISSCollection<Flows.EntityDiagram>> _entityDiagramsGetter = (ESpace obj) => obj._entityDiagrams;
         private static readonly Action<ESpace, ISSCollection<Flows.EntityDiagram>> _entityDiagramsSetter = (ESpace obj, ISSCollection<Flows.EntityDiagram> val) => { obj._entityDiagrams = val; };
         /// <summary>
-        /// The key EntityDiagram_key is also in the static skip list, so this collection is left
+        /// The index EntityDiagrams is also in the static skip list, so this collection is left
         /// out of runs and test queries unless the run set is empty.
         /// </summary>
         public static readonly CollectionMetadata EntityDiagramsCollectionMetadata =
-            new CollectionMetadata(CollectionIndex.EntityDiagram_key, "EntityDiagram", false, true, false, false, true, true, false, "Entity Diagrams", "Data", false, typeof(Flows.EntityDiagram.Kind), false, true);
+            new CollectionMetadata(CollectionIndex.EntityDiagrams, "EntityDiagram", false, true, false, false, true, true, false, "Entity Diagrams", "Data", false, typeof(Flows.EntityDiagram.Kind), false, true);
         
 
         #endregion

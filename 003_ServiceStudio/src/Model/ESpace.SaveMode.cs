@@ -10,7 +10,11 @@ namespace ServiceStudio.Model
         {
             Full,
             Run,
-            TestQuery
+            TestQuery,
+            // chosen: the tree holds no value for this
+            Default,
+            Normal,
+            WithoutBackup
         }
     }
 }

@@ -40,6 +40,54 @@ namespace ServiceStudio.Model
         /// <summary>Hash of the module as last uploaded (published); null until an upload happens.</summary>
         public Hash LastUploadVersionHash { get; set; }
 
+        /// <summary>When the module version was uploaded to the server; default until an upload or download sets it.</summary>
+        public DateTime LastUploadDateTime { get; set; }
+
+        /// <summary>Who uploaded the module version.</summary>
+        public string LastUploadUser { get; set; }
+
+        /// <summary>The complete host name of the server the module version was uploaded to.</summary>
+        public string LastUploadServer { get; set; }
+
+        /// <summary>True when the module is the version published on the server.</summary>
+        public bool IsPublishedVersion { get; set; }
+
+        /// <summary>The server's version number of the module version.</summary>
+        public int Version { get; set; }
+
+        /// <summary>Where the module was opened from.</summary>
+        public ServiceStudio.Framework.ESpaceOpenedFromSource ESpaceOpenedFrom { get; set; }
+
+        /// <summary>How many times the publish was retried after new broken references.</summary>
+        public int PublishRetryCount { get; set; }
+
+        /// <summary>The server version to publish again instead of uploading the module; null when none.</summary>
+        public int? VersionIdToRepublish { get; set; }
+
+        /// <summary>The server version whose conflict was last solved; 0 when none.</summary>
+        public int LastSolvedConflictVersion { get; set; }
+
+        /// <summary>The server version the module was last compared to; 0 when none.</summary>
+        public int LastComparedToVersion { get; set; }
+
+        /// <summary>The broken references the user last accepted; null when none.</summary>
+        public IEnumerable<BridaNia.ObjectKeys.ObjectKey> LastCheckedBrokenReferences { get; set; }
+
+        /// <summary>True when the next publish moves the converted module's elements to independent modules.</summary>
+        public bool MoveToIndependentModulesOnPublish { get; set; }
+
+        /// <summary>The module's name at its last publish.</summary>
+        public string LastPublishESpaceName { get; set; }
+
+        /// <summary>Seconds the last publish took.</summary>
+        public double LastPublishDuration { get; set; }
+
+        /// <summary>Seconds the last run took.</summary>
+        public double LastRunDuration { get; set; }
+
+        /// <summary>True once the module was opened in the browser.</summary>
+        public bool OpenedInBrowser { get; set; }
+
         #region Data Model usage
 
         #region static methods and classes

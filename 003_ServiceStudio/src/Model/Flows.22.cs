@@ -304,7 +304,7 @@ namespace ServiceStudio.Model
             private ISSSequence<Variables.ProcessInput> _inputParameters;
             private ISSSequence<Variables.ProcessOutput> _outputParameters;
             private ISSCollection<AbstractProcessCallback> _processCallbacks;
-            private ISSCollection<AbstractProcessAction> _processActions;
+            private ISSCollection<AbstractProcessAction> _processActions = Collections.EmptyCollection<AbstractProcessAction>();
             private ISSCollection<SyntheticEntity> _processEntities;
             private byte[] _image;
             private string _createdBy;

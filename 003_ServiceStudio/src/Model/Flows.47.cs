@@ -222,7 +222,7 @@ namespace ServiceStudio.Model
       _outputParametersSetter = ((obj, val) => obj._outputParameters = val);
       _extendedPropertiesGetter = (obj => obj._extendedProperties);
       _extendedPropertiesSetter = ((obj, val) => obj._extendedProperties = val);
-      CustomPropertiesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.CustomObject_Properties, "Properties", false, false, true, false, false, false, false, null, "All", false, typeof(CustomProperty.Kind), false, false, false, false, false, false, false, false, false, false);
+      CustomPropertiesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.CustomProperties, "Properties", false, false, true, false, false, false, false, null, "All", false, typeof(CustomProperty.Kind), false, false, false, false, false, false, false, false, false, false);
       InputParametersCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.InputParameters, "InputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(ServiceStudio.Model.Variables.CustomActionInput.Kind), false, false, false, true, false, true, false, false, false, false);
       OutputParametersCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.OutputParameters, "OutputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(ServiceStudio.Model.Variables.CustomActionOutput.Kind), false, false, false, true, false, true, false, false, false, false);
       ExtendedPropertiesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, null, false, false, true, false, false, false, false, null, "All", false, typeof(ExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
@@ -449,7 +449,7 @@ namespace ServiceStudio.Model
       base.InnerLoadChildren(loader);
       if (loader.ShouldLoad(CustomPropertiesCollectionMetadata))
       {
-        loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.CustomObject_Properties);
+        loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.CustomProperties);
       }
       if (loader.ShouldLoad(InputParametersCollectionMetadata))
       {

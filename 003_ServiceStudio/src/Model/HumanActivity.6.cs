@@ -285,7 +285,7 @@ namespace ServiceStudio.Model
 
             ISSCollection<Flows.AbstractActivityCallback> _activityCallbacks;
 
-            ISSCollection<AbstractActivityElementAction> _activityActions;
+            ISSCollection<AbstractActivityElementAction> _activityActions = Collections.EmptyCollection<AbstractActivityElementAction>();
 
             ISSCollection<Model.Permission> _permissions;
 

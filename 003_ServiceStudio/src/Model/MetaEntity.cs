@@ -158,9 +158,9 @@ namespace ServiceStudio.Model
 		private Boolean _skipCompoundTypes;
 		private Boolean _skipEntityActions;
 		private AbstractModelFolder _folder;
-		private ISSSequence<MetaEntityAttribute> _attributes;
-		private ISSCollection<MetaStaticRecord> _staticRecords;
-		private ISSSequence<AbstractMetadata> _metadata;
+		private ISSSequence<MetaEntityAttribute> _attributes = Collections.EmptySequence<MetaEntityAttribute>();
+		private ISSCollection<MetaStaticRecord> _staticRecords = Collections.EmptyCollection<MetaStaticRecord>();
+		private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
 		private static readonly Func<MetaEntity, String> _nameGetter = obj => obj._name;
 		private static readonly Action<MetaEntity, String> _nameSetter = (obj, val) => obj._name = val;

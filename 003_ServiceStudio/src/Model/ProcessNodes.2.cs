@@ -18,7 +18,7 @@ namespace ServiceStudio.Model
 		{
 			private ISSSequence<Variables.ActivityOutput> _activityOutputParameters;
 			private ISSCollection<Flows.AbstractActivityCallback> _activityCallbacks;
-			private ISSCollection<AbstractActivityElementAction> _activityActions;
+			private ISSCollection<AbstractActivityElementAction> _activityActions = Collections.EmptyCollection<AbstractActivityElementAction>();
 			private ISSCollection<EventFilter> _eventFilters;
 
 			/// <summary>

@@ -450,16 +450,16 @@ namespace ServiceStudio.Model {
 		public static ModelObjectPropertyDescriptor<ReferenceEntity, AbstractModelFolder> FolderPropertyDescriptor { get; } = new ModelObjectPropertyDescriptor<ReferenceEntity, AbstractModelFolder>(new PropertyDescriptorInfo(PropertyType.Identifier, "Folder", "Folder", null, null, false, false, false, false, false, true, false, (_) => null, null), (o) => FolderPropertyMetadata, (ReferenceEntity obj) => obj.Folder, (ReferenceEntity obj, AbstractModelFolder val) => obj.Folder = val);
 		#endregion
 		#region Collections Fields
-		private ISSSequence<ReferenceEntityAttribute> _attributes;
+		private ISSSequence<ReferenceEntityAttribute> _attributes = Collections.EmptySequence<ReferenceEntityAttribute>();
 		private static readonly System.Func<ReferenceEntity, ISSSequence<ReferenceEntityAttribute>> _attributesGetter;
 		private static readonly System.Action<ReferenceEntity, ISSSequence<ReferenceEntityAttribute>> _attributesSetter;
-		private ISSCollection<ReferenceEntityIndex> _entityIndices;
+		private ISSCollection<ReferenceEntityIndex> _entityIndices = Collections.EmptyCollection<ReferenceEntityIndex>();
 		private static readonly System.Func<ReferenceEntity, ISSCollection<ReferenceEntityIndex>> _entityIndicesGetter;
 		private static readonly System.Action<ReferenceEntity, ISSCollection<ReferenceEntityIndex>> _entityIndicesSetter;
 		private ReferenceSampleRecord _sampleRecord;
 		private static readonly System.Func<ReferenceEntity, ReferenceSampleRecord> _sampleRecordGetter;
 		private static readonly System.Action<ReferenceEntity, ReferenceSampleRecord> _sampleRecordSetter;
-		private ISSCollection<ReferenceStaticRecord> _staticRecords;
+		private ISSCollection<ReferenceStaticRecord> _staticRecords = Collections.EmptyCollection<ReferenceStaticRecord>();
 		private static readonly System.Func<ReferenceEntity, ISSCollection<ReferenceStaticRecord>> _staticRecordsGetter;
 		private static readonly System.Action<ReferenceEntity, ISSCollection<ReferenceStaticRecord>> _staticRecordsSetter;
 		/// <summary>

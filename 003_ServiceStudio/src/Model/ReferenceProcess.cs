@@ -41,7 +41,7 @@ namespace ServiceStudio.Model {
         private AbstractModelFolder _folder;
         private ISSSequence<Variables.ReferenceProcessInput> _inputParameters;
         private ISSSequence<Variables.ReferenceProcessOutput> _outputParameters;
-        private ISSCollection<AbstractProcessAction> _processActions;
+        private ISSCollection<AbstractProcessAction> _processActions = Collections.EmptyCollection<AbstractProcessAction>();
         private ISSCollection<AbstractReferenceActivity> _referenceActivities;
         #region IProcessSignature
 

@@ -42,7 +42,7 @@ namespace ServiceStudio.Model
         private bool settingName;
         private bool refreshingName; // set while the name is being refreshed
         private bool settingNameCacheProperties; // set while the name-dependent cached properties are refreshed
-        private ISSCollection<AbstractTimerAction> _timerActions;
+        private ISSCollection<AbstractTimerAction> _timerActions = Collections.EmptyCollection<AbstractTimerAction>();
         private ISSCollection<Argument> _arguments;
         private ISSSequence<AbstractMetadata> _metadata;
         private string _description;

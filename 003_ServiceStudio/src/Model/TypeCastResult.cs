@@ -11,5 +11,8 @@ namespace ServiceStudio.Model
         CastInvalidRecords,
         // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
         CastSuccess = 4,
+        // chosen: the tree holds no value for this
+        Incompatible = 5,
+        Supported = 6
     }
 }

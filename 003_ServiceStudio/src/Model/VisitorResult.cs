@@ -45,6 +45,12 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Stop the iteration
         /// </summary>
-        Abort = 1 << 3
+        Abort = 1 << 3,
+        // chosen: the tree holds no value for this
+        AbortSubtree = 9,
+        Handled = 10,
+        Skip = 11,
+        SkipNoExit = 12,
+        StopVisiting = 13
     }
 }

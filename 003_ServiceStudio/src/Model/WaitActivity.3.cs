@@ -97,7 +97,7 @@ namespace ServiceStudio.Model
 
             public static readonly CollectionMetadata ActivityActionsCollectionMetadata = new CollectionMetadata(  (BridaNia.Model.Implementation.CollectionIndex) 129 , /*Name*/"ActivityActions", /*IsDependencyOwner*/ false, /*IsDependency*/ false, /*IsAggregate*/ false, /*IsExpression*/ false, /*IsMutable*/ true, /*DeleteWithOwner*/ true, /*IsReference*/ false, null, /*ParentName*/"All", /*SharedGroup*/ false, /*SubcategoryKind*/ typeof(ServiceStudio.Model.AbstractActivityElementActionKind), /*IsSplitted*/ false , false, false, false, false, false, false, false, false, false);
 
-            private ISSCollection<ServiceStudio.Model.AbstractActivityElementAction> _activityActions;
+            private ISSCollection<ServiceStudio.Model.AbstractActivityElementAction> _activityActions = Collections.EmptyCollection<ServiceStudio.Model.AbstractActivityElementAction>();
             private static readonly Func<WaitActivity, ISSCollection<ServiceStudio.Model.AbstractActivityElementAction>> _activityActionsGetter = (obj) => obj._activityActions;
             private static readonly Action<WaitActivity, ISSCollection<ServiceStudio.Model.AbstractActivityElementAction>> _activityActionsSetter = (obj, val) => obj._activityActions = val;
 

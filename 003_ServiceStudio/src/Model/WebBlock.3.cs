@@ -180,7 +180,7 @@ namespace ServiceStudio.Model
 				{
 					// The render script is a secondary object and is not shown to the dependency
 					// analyzer API; OnAfterInit creates its single entry.
-					OnRenderJavascriptCollectionMetadata = new CollectionMetadata(CollectionIndex.RichJavaScript_List, null, false, false, true, true, false, true, false, null, "All", false, typeof(RichJavaScript.Kind), false, true, false, false, false, false, false, false, false, false);
+					OnRenderJavascriptCollectionMetadata = new CollectionMetadata(CollectionIndex.OnRenderJavascript, null, false, false, true, true, false, true, false, null, "All", false, typeof(RichJavaScript.Kind), false, true, false, false, false, false, false, false, false, false);
 				}
 				{
 					// Custom events are written in the XML as "WebBlockEvents" and cannot be

@@ -340,7 +340,7 @@ namespace ServiceStudio.Model
 				return childKind == AbstractWebReferenceExternalDataKind<WebReferenceImport.Kind>.Instance && childKind.IsAllowedIn(this);
 				case CollectionIndex.ExternalSchemas:
 				return childKind == AbstractWebReferenceExternalDataKind<WebReferenceExternalSchema.Kind>.Instance && childKind.IsAllowedIn(this);
-				case CollectionIndex.Any_Metadata_BaseCollectionForUnion:
+				case CollectionIndex.Metadata:
 				return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 				default:
 				return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -400,7 +400,7 @@ namespace ServiceStudio.Model
 					
 					return _externalSchemas;
 				}
-				case CollectionIndex.Any_Metadata_BaseCollectionForUnion:
+				case CollectionIndex.Metadata:
 				return _metadata;
 				default:
 				return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -523,7 +523,7 @@ namespace ServiceStudio.Model
 					
 					break;
 				}
-				case CollectionIndex.Any_Metadata_BaseCollectionForUnion:
+				case CollectionIndex.Metadata:
 				{
 					if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
 					{
@@ -572,7 +572,7 @@ namespace ServiceStudio.Model
 				return !CacheableCollectionHasChildren<WebReferenceImport>(() => _imports, CollectionIndex.Imports);
 				case CollectionIndex.ExternalSchemas:
 				return !CacheableCollectionHasChildren<WebReferenceExternalSchema>(() => _externalSchemas, CollectionIndex.ExternalSchemas);
-				case CollectionIndex.Any_Metadata_BaseCollectionForUnion:
+				case CollectionIndex.Metadata:
 				return Metadata.IsEmpty();
 				default:
 				return base.ChildCollectionIsEmpty(collectionIndex);

@@ -231,8 +231,8 @@ namespace ServiceStudio.Model {
             // The category strings ("Logic", "Data", "All") and the Kind type decide how each
             // child list is grouped and which element kind it holds. Changing the Kind type here
             // without changing the field's element type would leave the two out of step.
-            WebReferenceMethodsCollectionMetadata = new CollectionMetadata(CollectionIndex.WebMethods, "WebMethods", true, true, false, false, true, true, false, null, "Logic", false, typeof(WebReferenceMethod.Kind), false, false, false, false, false, false, false, false, false, false);
-            WebReferenceStructuresCollectionMetadata = new CollectionMetadata(CollectionIndex.Structures, "Structures", true, true, false, false, true, true, false, "Structures", "Data", false, typeof(WebReferenceStructure.Kind), false, false, false, false, false, false, false, false, false, false);
+            WebReferenceMethodsCollectionMetadata = new CollectionMetadata(CollectionIndex.WebReferenceMethods, "WebMethods", true, true, false, false, true, true, false, null, "Logic", false, typeof(WebReferenceMethod.Kind), false, false, false, false, false, false, false, false, false, false);
+            WebReferenceStructuresCollectionMetadata = new CollectionMetadata(CollectionIndex.WebReferenceStructures, "Structures", true, true, false, false, true, true, false, "Structures", "Data", false, typeof(WebReferenceStructure.Kind), false, false, false, false, false, false, false, false, false, false);
             // Imports and ExternalSchemas carry a second-to-last flag set to true that the other
             // collections do not.
             ImportsCollectionMetadata = new CollectionMetadata(CollectionIndex.Imports, "Imports", false, true, false, false, false, true, false, null, "All", false, typeof(WebReferenceImport.Kind), false, false, false, false, false, false, false, false, true, false);

@@ -10,6 +10,13 @@ namespace ServiceStudio.Presenter
         InterfaceTab,
         DataTab,
         LogicTab,
-        CustomizeFirstAppDialog
+        CustomizeFirstAppDialog,
+        // chosen: the tree holds no value for this
+        AddSensor,
+        AddSensor_Runtime,
+        Button,
+        ChangeScreen,
+        Finished,
+        ShowChangedScreen
     }
 }

@@ -26,7 +26,20 @@ namespace ServiceStudio.Presenter {
         /// </summary>
         None,
         LocalPresenter,
-        ForeignPresenter
+        ForeignPresenter,
+        // chosen: the tree holds no value for this
+        ContentWithoutMeta,
+        Devel,
+        Empty,
+        FIND,
+        ForMerge,
+        MergeLastVersion,
+        MergeSingles,
+        MergeUnit,
+        Ours,
+        Subscreen,
+        Theirs,
+        UseTool
     }
 
     /// <summary>

@@ -8,7 +8,7 @@ namespace ServiceStudio.Presenter {
     [Flags]
     public enum InteractionType : long {
         /// <summary>
-        /// Single bits run from 1L &lt;&lt; 0 to 1L &lt;&lt; 59; a new one takes the next free bit
+        /// Single bits run from 1L &lt;&lt; 0 to 1L &lt;&lt; 60; a new one takes the next free bit
         /// and All must grow with it.
         /// </summary>
         None = 0L,
@@ -90,9 +90,9 @@ namespace ServiceStudio.Presenter {
         EnableElementsContextMenu = EditMenu | EnableElementsMenuItems,
         DummyInteractionItems = ServerMessagesPaneButton | StandaloneEditorButton | TableEditorElement | AddRemoveReferencesButton | ServerMessages | FindResultsPaneButton,
         /// <summary>
-        /// Sets bits 0 to 59, that is every single value; with a new bit 60 this would miss it.
+        /// Sets bits 0 to 60, that is every single value; with a new bit 61 this would miss it.
         /// </summary>
-        All = (1L << 60) - 1,
+        All = (1L << 61) - 1,
         /// <summary>
         /// Surfaces that appear inside modal dialogs.
         /// </summary>
@@ -114,6 +114,26 @@ namespace ServiceStudio.Presenter {
         /// </summary>
         Toolbar = MainToolBar | ServerToolBar | LearnToolBar | UIEditorToolBar | DebuggerToolBar | MergeEditorToolBar | EntityEditorAttributesToolBar
             | EntityEditorIndicesToolBar | EntityEditorPredefinedRecordsToolBar | AddRemoveReferencesToolBar | BrowserToolBar | DataAssertExpectedRecordsToolBar
-            | BreadcrumbToolBar | ActivityToolBar | StructureEditorAttributesToolBar | DataSetEditorToolbar
+            | BreadcrumbToolBar | ActivityToolBar | StructureEditorAttributesToolBar | DataSetEditorToolbar,
+        // chosen: the tree holds no value for this
+        /// <summary>
+        /// The App top menu of the presenter, a surface of its own: the next free bit.
+        /// </summary>
+        App = 1L << 60,
+        /// <summary>
+        /// Surface names the presenter's commands and panes use; each is the OR of the surfaces above that it stands for.
+        /// </summary>
+        AggregatorWindow = AllMainMenus | AllMainToolBars,
+        AttributeItemToolbar = EntityEditorAttributesToolBar | StructureEditorAttributesToolBar,
+        Button = ESpaceTreeButton | ReferenceTreeButton | ReferenceListButton | ServerMessagesPaneButton | StandaloneEditorButton | AddRemoveReferencesButton | FindResultsPaneButton,
+        ContextMenuEdit = ContextMenu | EditMenu,
+        DataSetEditor = DataSetEditorContextMenu | DataSetEditorToolbar,
+        Delete = ContextMenu | EditMenu,
+        EditString = ContextMenu | EditMenu,
+        Global = AllMainMenus | AllMainToolBars,
+        OnDiagram = FlowEditorContextMenu | UIEditorContextMenu,
+        TopLevelWindow = AllMainMenus | AllMainToolBars,
+        VerifyMessages = VerifyMessageContextMenu | VerifyMessageSuggestions,
+        WidgetTreeItemContextMenu = UIEditorContextMenu | ESpaceTreeContextMenu,
     }
 }

@@ -5,6 +5,8 @@ namespace ServiceStudio.Presenter {
     public enum ServerOperationInnerState {
         Uploading,
         Compiling,
-        Deploying
+        Deploying,
+        // chosen: the tree holds no value for this
+        Publishing
     }
 }

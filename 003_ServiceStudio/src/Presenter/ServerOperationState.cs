@@ -6,6 +6,15 @@ namespace ServiceStudio.Presenter {
         Running,
         CompletedWithSuccessNotOpenedInBrowser,
         CompletedWithSuccessOpenedInBrowserOrClosed,
-        CompletedWithFailure
+        CompletedWithFailure,
+        // chosen: the tree holds no value for this
+        CANCELLED,
+        Completed,
+        InProgress,
+        Pending,
+        SUCCESS,
+        StoppedWithError,
+        error,
+        success
     }
 }

@@ -5,7 +5,7 @@ using System.Resources;
 
 namespace ServiceStudio.Properties
 {
-    public static class Resources
+    public static partial class Resources
     {
         private static ResourceManager resourceManager;
 

@@ -15,5 +15,7 @@ namespace ServiceStudio.Scope {
         NonGlobalFunction = 8,
         NewRuntime = 9,
         Traditional = 10,
+        // chosen: the tree holds no value for this
+        LocalVariable = 11
     }
 }

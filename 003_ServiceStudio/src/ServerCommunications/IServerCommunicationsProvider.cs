@@ -17,7 +17,10 @@ namespace ServiceStudio.ServerCommunications {
         /// </summary>
         Unprotected,
         Protected,
-        Ignore
+        Ignore,
+        // chosen: the tree holds no value for this
+        On,
+        OnOpenShift
     }
 
     /// <summary>
@@ -38,7 +41,11 @@ namespace ServiceStudio.ServerCommunications {
     {
         NotLicensed,
         EvaluationOnly,
-        Unlimited
+        Unlimited,
+        // chosen: the tree holds no value for this
+        Allowed,
+        NotAllowed,
+        Trial
     }
 
     /// <summary>

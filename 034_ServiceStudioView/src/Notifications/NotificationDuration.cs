@@ -6,6 +6,8 @@ namespace ServiceStudio.View.Notifications
     {
         Short,
         Long,
-        Persistent
+        Persistent,
+        // chosen: the tree holds no value for this
+        Default
     }
 }

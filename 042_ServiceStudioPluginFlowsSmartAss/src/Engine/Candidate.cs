@@ -17,6 +17,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Engine
         [JsonIgnore] public double NodeKindConfidence;
         [JsonIgnore] public double Confidence;
         [JsonIgnore] public SuggestionType Type;
+        [JsonIgnore] public string DebugInfo;
         [JsonProperty("isRule")] public bool IsRule;
         [JsonProperty("isHighlighted")] public bool IsHighlighted;
 

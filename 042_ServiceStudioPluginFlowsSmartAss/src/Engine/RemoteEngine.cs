@@ -72,9 +72,9 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Engine
                     var headerValue = headerValues.FirstIfSingleOrDefault();
                     if (headerValue != null)
                     {
-                        // With persist: false the value is not stored, so service-driven tuning
-                        // does not outlive the session.
-                        Settings.Instance.UpdateSetting(configName, headerValue, persist: false);
+                        // Settings updates live in memory only, so service-driven tuning does
+                        // not outlive the session.
+                        Settings.Instance.UpdateSetting(configName, headerValue);
                     }
                 }
             }
@@ -497,7 +497,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Engine
             // True when the flow holding the node is the OnInitialize destination of its
             // interactive-content parent. If the grandparent is of another kind, the comparison is
             // null against the parent and is false.
-            return (contextNode.Parent.Parent as AbstractWebInteractiveContentNode)?.OnInitialize.Destination ==
+            return (contextNode.Parent.Parent as NRNodes.AbstractWebInteractiveContentNode)?.OnInitialize.Destination ==
                     contextNode.Parent;
         }
 
@@ -796,7 +796,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Engine
         private static bool CandidateKindIsValid(AbstractNode context, AbstractNodeKind kind, AbstractLink link = null)
         {
             if (kind == null) return false;
-            if (!kind.IsAllowedIn(context.Parent.AsAbstractObject())) return false;
+            if (!kind.IsAllowedIn(context.Parent.AsAbstractObject)) return false;
             if (link != null && kind.IsTerminalNode())
             {
                 if (!link.TargetNode.AbstractNodeKind.IsTerminalNode() || ReferenceEquals(kind, link.TargetNode.AbstractNodeKind))
@@ -923,8 +923,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Engine
 
         protected static DataModelProcessor CreateDataModelProcessorForRequest()
         {
-            return new DataModelProcessor(includeActions: false, includeSysAttributes: false,
-                includeAggregateAttributes: false, includeDatasets: true);
+            return new DataModelProcessor();
         }
         #endregion
 
@@ -1040,7 +1039,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Engine
 
             telemetry.Event(
                 eventName: EventName.Result.ToString(),
-                emitter: EventEmitterNameForTelemetry,
+                eventEmitter: EventEmitterNameForTelemetry,
                 parameters: new FlowsSmartAssistantTelemetryParameters
                 {
                     { "engine", EngineNameForTelemetry },

@@ -49,8 +49,8 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Suggestions
             { AbstractTerminalNodeKind<RaiseError.Kind>.Instance, "Raise exception..." },
             
             { AbstractDestinationNodeKind<WebDestination.Kind>.Instance, "Go to..." },
-            { AbstractTerminalNodeKind<Download.Kind>.Instance, "Download file..." },
-            { AbstractNodeKind<SendEmail.Kind>.Instance, "Send email..." },
+            { AbstractTerminalNodeKind<Nodes.Download.Kind>.Instance, "Download file..." },
+            { AbstractNodeKind<Nodes.SendEmail.Kind>.Instance, "Send email..." },
 
 
             { AbstractTerminalNodeKind<UpdateScreen.Kind>.Instance, "End flow" },

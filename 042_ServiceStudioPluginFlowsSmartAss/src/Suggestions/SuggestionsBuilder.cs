@@ -18,7 +18,7 @@ using System.Linq;
 using Interfaces = ServiceStudio.Model.Interfaces;
 using NRNodes = ServiceStudio.Model.NRNodes;
 using PropertyDescriptors = ServiceStudio.Model.PropertyDescriptors;
-using Telemetry = ServiceStudio.Plugin.FlowsSmartAssistant.Engine.Telemetry;
+using Telemetry = ServiceStudio.Plugin.FlowsSmartAssistant.Telemetry;
 
 namespace ServiceStudio.Plugin.FlowsSmartAssistant.Suggestions
 {
@@ -41,16 +41,16 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Suggestions
             string name = ConciseSuggestionNames.GetBasicConciseName(kind);
             string description = null;
             PluginAPI.Commands.IIcon icon = kind.GetIconForObject(context.Node, true);
-            SuggestionFollowUp followUp = SuggestionFollowUp.InEdition;
+            SuggestionFollowUp followUp = SuggestionFollowUp.Open;
             bool showStars = false;
             Func<AbstractNode> creator = delegate {
                 return kind.CreateInstanceInParent(context.Node.Parent);
             };
 
-            // Unguided candidates keep the plain kind name and an empty node. Every other type
+            // Basic candidates keep the plain kind name and an empty node. Every other type
             // must pass its builder, and a builder that returns false hides the suggestion by
             // returning null.
-            if (candidate.Type != SuggestionType.Unguided)
+            if (candidate.Type != SuggestionType.Basic)
                 if (!BuildAdvancedSuggestion(context.Node, candidate, ref name, ref description, ref icon, ref followUp, ref creator, ref showStars, ref keyParts))
                     return null;
 
@@ -177,7 +177,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Suggestions
             // With no single suitable value the name ends in "...", which marks that the value is
             // left for the user. Otherwise it reads " to X", where X is the value's full name.
             string suffix = string.IsNullOrWhiteSpace(rightHandSideString) ? "..." : " to " + rightHandSideString;
-            followUp = SuggestionFollowUp.QuickFollowUp;
+            followUp = SuggestionFollowUp.Select;
             showStars = true;
             name = StringUtils.F(baseText, leftHandSideString, suffix);
             keyParts.Add(leftHandSideString);
@@ -262,7 +262,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Suggestions
             string text = ConciseSuggestionNames.GetComplexConciseName(If.Kind.Instance).F(contextNode.Name) + " is Empty";
             keyParts.Add(contextNode.Name); 
             keyParts.Add("Empty");
-            followUp = SuggestionFollowUp.QuickFollowUp;
+            followUp = SuggestionFollowUp.Select;
             showStars = true;
             name = text;
 
@@ -301,7 +301,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Suggestions
 
             string text = ConciseSuggestionNames.GetComplexConciseName(If.Kind.Instance).F(scopeBoolVar.Name);
             keyParts.Add(scopeBoolVar.Name); 
-            followUp = SuggestionFollowUp.QuickFollowUp;
+            followUp = SuggestionFollowUp.Select;
             showStars = true;
             name = text;
 
@@ -342,7 +342,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Suggestions
             // full name so it stays a valid expression.
             string text = ConciseSuggestionNames.GetComplexConciseName(If.Kind.Instance).F(output.FullName.Replace('.', ' '));
             keyParts.AddRange(output.FullName.Split('.')); 
-            followUp = SuggestionFollowUp.QuickFollowUp;
+            followUp = SuggestionFollowUp.Select;
             showStars = true;
             name = text;
 
@@ -383,9 +383,9 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Suggestions
             }
 
             keyParts.Add(msgType.ToString());
-            followUp = SuggestionFollowUp.RegularNode;
+            followUp = SuggestionFollowUp.Open;
             showStars = true;
-            name = ConciseSuggestionNames.GetComplexConciseName(NRNodes.FeedbackMessage.Kind.Instance).F(DisplayNames.DisplayName(msgType));
+            name = ConciseSuggestionNames.GetComplexConciseName(NRNodes.FeedbackMessage.Kind.Instance).F(BridaNia.Model.Implementation.Enumerations.DisplayNames.DisplayName(msgType));
             icon = NRNodes.FeedbackMessage.GetIconFromType(msgType);
 
             creator = FlowBuilder.Compose(creator, node => {
@@ -419,7 +419,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Suggestions
             // unsupported kinds, and it may return null when there is no single match.
             if (target == null || targetProperty == null) return false;
 
-            followUp = SuggestionFollowUp.QuickFollowUp;
+            followUp = SuggestionFollowUp.Select;
             showStars = true;
             name = StringUtils.F(ConciseSuggestionNames.GetTargetedConciseName(kind), target.OwnerObject.DisplayName);
             keyParts.Add(target.OwnerObject.DisplayName);
@@ -453,7 +453,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Suggestions
 
             string text = GetForEachSuggestionName(contextNode, outputList);
             keyParts.Add(outputList.FullName);
-            followUp = SuggestionFollowUp.QuickFollowUp;
+            followUp = SuggestionFollowUp.Select;
             showStars = true;
             name = text;
 
@@ -507,7 +507,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Suggestions
 
             string text = ConciseSuggestionNames.GetComplexConciseName(ForEach.Kind.Instance).F(inputList.Name);
             keyParts.Add(inputList.FullName);
-            followUp = SuggestionFollowUp.QuickFollowUp;
+            followUp = SuggestionFollowUp.Select;
             showStars = true;
             name = text;
 
@@ -570,7 +570,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Suggestions
             keyParts.Add(action.AsAbstractObject.AbstractObjectKind.TagName);
             keyParts.Add(action.AsAbstractObject.Name);
             keyParts.Add(entity.Name);
-            followUp = SuggestionFollowUp.QuickFollowUp;
+            followUp = SuggestionFollowUp.Select;
             icon = action.AsAbstractObject.Icon as PluginAPI.Commands.IIcon;
             name = ConciseSuggestionNames.GetComplexConciseName(kind).F(action.SafeDisplayName());
             creator = FlowBuilder.Compose(creator, node => {
@@ -605,7 +605,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Suggestions
 
             keyParts.Add(action.AsAbstractObject.AbstractObjectKind.TagName);
             keyParts.Add(action.AsAbstractObject.Name);
-            followUp = SuggestionFollowUp.QuickFollowUp;
+            followUp = SuggestionFollowUp.Select;
 
             icon = action.AsAbstractObject.Icon as PluginAPI.Commands.IIcon;
             name = ConciseSuggestionNames.GetComplexConciseName(kind).F(action.AsAbstractObject.Name);
@@ -692,7 +692,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Suggestions
             // The name is computed now, but the fill steps above run only when the suggestion is
             // picked. Both look up the same text attribute separately.
             name = GetDataSetSuggestionName(ent, contextNode, candidate.Type, ref keyParts);
-            followUp = SuggestionFollowUp.QuickFollowUp;
+            followUp = SuggestionFollowUp.Select;
             showStars = true;
             return true;
         }

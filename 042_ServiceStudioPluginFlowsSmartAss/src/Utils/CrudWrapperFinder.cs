@@ -168,6 +168,6 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Utils
         /// Protected modules and extensions are skipped so that platform actions are never picked
         /// as wrappers.
         /// </summary>
-        private static bool IsSystemModule(Reference reference) => reference.ReferenceKey.IsProtectedModule() || reference.ReferenceKey.IsProtectedExtension();
+        private static bool IsSystemModule(Reference reference) => BridaNia.RuntimeCommon.Constants.IsProtectedModule(reference.ReferenceKey) || BridaNia.RuntimeCommon.Constants.IsProtectedExtension(reference.ReferenceKey);
     }
 }

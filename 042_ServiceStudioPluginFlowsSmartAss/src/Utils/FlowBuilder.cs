@@ -5,7 +5,6 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Utils
     using System;
     using System.Linq;
     using Commands;
-    using Extensions;
     using Model;
 
     #endregion
@@ -16,7 +15,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Utils
     internal static class FlowBuilder
     {
         #region Public Methods
-        public static bool IsTerminalNode(AbstractNodeKind nodeKind)
+        public static bool IsTerminalNode(this AbstractNodeKind nodeKind)
         {
             // A kind that allows no outgoing links ends the flow.
             return nodeKind.AllowedOutLinks == 0;

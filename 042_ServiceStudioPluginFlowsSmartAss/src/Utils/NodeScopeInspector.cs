@@ -35,14 +35,14 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Utils
             return GetScopeVariablesForType<AbstractInputParameter, ListType>(contextNode).FirstIfSingleOrDefault();
         }
 
-        public static ScopeEntry GetSingleScopeEntityIdentifierTypeInputVariable(AbstractEntity entity, AbstractNode contextNode)
+        public static ScopeEntry GetSingleScopeEntityIdentifierTypeInputVariable(this AbstractEntity entity, AbstractNode contextNode)
         {
             // The single-match rule applies after filtering to this entity's identifier type, so
             // identifiers of other entities do not block a match.
             return GetScopeVariablesForType<AbstractInputParameter, EntityIdentifierType>(contextNode).FirstIfSingleOrDefault(input => input.Type == entity.IdentifierType);
         }
 
-        public static ScopeEntry GetFirstTextTypeVariableThatMatchesEntityAttribute(AbstractEntity entity, AbstractNode contextNode)
+        public static ScopeEntry GetFirstTextTypeVariableThatMatchesEntityAttribute(this AbstractEntity entity, AbstractNode contextNode)
         {
             IEnumerable<ScopeEntry> textTypeScopeInputVariables = GetScopeVariablesForType<AbstractInputParameter, Text>(contextNode);
             IEnumerable<ScopeEntry> textTypeScopeLocalVariables = GetScopeVariablesForType<LocalVariable, Text>(contextNode);
@@ -58,7 +58,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Utils
         {
             // A variable counts as used only through enabled referers inside this flow; references
             // from other flows do not make it used.
-            return var.ReferersNotDisabled().Any(r => r.IsChildOf(flow) && var.IsBeingUsed(r, var));
+            return var.ReferersNotDisabled().Any(r => r.IsChildOf((IImportTarget)flow) && var.IsBeingUsed(r, var));
         }
 
         public static bool TryGetSingleScopeBooleanVarForIf(AbstractNode contextNode, out AbstractScopedVariable variable)
@@ -66,7 +66,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Utils
             IActionFlow flow = (IActionFlow)contextNode.Parent;
             // The list is materialized because it is filtered again and counted below, and each
             // usage check walks the variable's referers.
-            var unusedBooleanVars = GetScopeVariablesForType<AbstractScopedVariable, Boolean>(contextNode)
+            var unusedBooleanVars = GetScopeVariablesForType<AbstractScopedVariable, BasicTypes.Boolean>(contextNode)
                 .Select(se => (AbstractScopedVariable)se.OwnerObject)
                 .Where(v => !IsVariableUsedInFlow(v, flow))
                 .ToList();
@@ -234,7 +234,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Utils
 
         static bool TryGetSinglePreviousNodesBooleanOutParameter(AbstractNode contextNode, Func<HashSet<AbstractNode>, ScopeEntry, bool> useFilter, out ScopeEntry nodeOutput)
         {
-            var boolType = Boolean.GetBooleanType(contextNode.OwnerESpace);
+            var boolType = BasicTypes.GetBooleanType(contextNode.OwnerESpace);
             HashSet<AbstractNode> previousNodes = contextNode.GetSelfAndPreviousOrNextNodes(null);
             // A null filter is replaced by one that excludes nothing, so every Boolean output of
             // the previous nodes is a candidate.

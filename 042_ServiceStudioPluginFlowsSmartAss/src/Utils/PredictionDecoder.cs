@@ -6,7 +6,7 @@ using ServiceStudio.Model;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Nodes.ExecuteAction;
+using static ServiceStudio.Model.Nodes.ExecuteAction;
 using static ServiceStudio.Model.NRNodes;
 using ServiceStudio.Plugin.FlowsSmartAssistant.Engine;
 using static ServiceStudio.Plugin.FlowsSmartAssistant.Engine.RemoteEngine.Reply;

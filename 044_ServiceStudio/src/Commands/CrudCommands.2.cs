@@ -256,7 +256,7 @@ namespace ServiceStudio.Commands
 				AbstractSingleRecordTable singleRecordTable = linkedFrom.GetAllChildrenOfType<AbstractSingleRecordTable>().FirstIfSingleOrDefault();
 				if (singleRecordTable != null)
 				{
-					masterEntity = singleRecordTable.GetMasterEntity();
+					masterEntity = (singleRecordTable as ICompositeWidget)?.GetMasterEntity();
 					if (masterEntity != null)
 					{
 						foreignAttr = entity.EntityAttributes.Where(attr => attr.Type == masterEntity.IdentifierType && attr != entity.GetIdentifier()).FirstIfSingleOrDefault();
@@ -284,7 +284,7 @@ namespace ServiceStudio.Commands
 					WebBlockInstance infoBalloonOrEditorInstance = (WebBlockInstance) dropResult.NewOrUpdatedObjects.Single();
 					// The balloon image is dropped just before the block instance, and its
 					// enclosing link becomes the submit widget.
-					ServiceStudio.Model.WebWidgets.Image infoBalloonImage = webBlockBeingDragged == popupInfoBalloon ? (ServiceStudio.Model.WebWidgets.Image) DropHandler.HandleDrop(dropTargetPresenter.GetPresenterContext(), dropTarget, new BeforeOrAfterChildDropTargetRelativeLocation(infoBalloonOrEditorInstance, false), new DropParameters(theme.InfoBalloonImage, dropTargetPresenter)).NewOrUpdatedObjects.Single() : null;
+					ServiceStudio.Model.WebWidgets.Image infoBalloonImage = webBlockBeingDragged == popupInfoBalloon ? (ServiceStudio.Model.WebWidgets.Image) DropHandler.HandleDrop(dropTargetPresenter.GetPresenterContext(), dropTarget, new BeforeOrAfterChildDropTargetRelativeLocation(infoBalloonOrEditorInstance, false), new DropParameters(theme.InfoBalloonImage, dropTargetPresenter, AllowedDropTypes.CopyOrCreate)).NewOrUpdatedObjects.Single() : null;
 
 					if (webBlockBeingDragged == popupInfoBalloon)
 					{

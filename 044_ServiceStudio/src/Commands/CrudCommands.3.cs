@@ -21,35 +21,51 @@ namespace ServiceStudio.Commands {
     public static partial class CrudCommands {
         #region Helpers
 
+        /// <summary>
+        /// Kinds of link a scaffolded screen can create toward another screen.
+        /// </summary>
+        private enum LinkToScreenCommandType
+        {
+            Edit,
+            Delete,
+            DeleteFromList
+        }
+
+
         private static void InsertBefore(AbstractNode existantNode, AbstractNode newNode) {
             // The new node is placed into the incoming link whose source lies horizontally
             // closest. The node needs at least one incoming link, or First throws.
-            existantNode.InLinks.OrderBy(link => Math.Abs(link.SourceNode.X - link.TargetNode.X)).First().PlaceNodeInLink(newNode);
+            FlowArrange.PlaceNodeInLink(existantNode.InLinks.OrderBy(link => Math.Abs(link.SourceNode.X - link.TargetNode.X)).First(), newNode, false);
             // The remaining incoming links are redirected to the new node. The link coming out of
             // the new node is skipped so it never points back at itself.
             existantNode.InLinks.Where(link => link.SourceNode != newNode).ToArray().Apply(link => link.TargetNode = newNode);
         }
 
         public static IEnumerable<Triplet<string, Icon, Action<IObjectWithDestinationProperty, Action<IDestination>>>> GetLinkToCommands(IPresenter presenter, AbstractWebWidget widget, AbstractBuiltinWebWidgetEvent widgetEvent, IDestination existingDestination) {
-            var theme = presenter.Theme;
-            // Only interactive flows and blocks qualify; any other owner yields no commands.
-            var webFlow = widget.EventOwner.AbstractContentNodeKind.IsOneOf(WebInteractiveFlow.Kind.Instance, WebBlock.Kind.Instance) ? (WebFlow) widget.EventOwner : null;
-            var entity = widget.GetEntityForCRUD();
+            var themeBeingUsed = widget.Owner?.GetThemeBeingUsed();
+            var theme = themeBeingUsed?.ToLegacyTheme();
+            // Only screens and blocks of a web flow qualify; any other owner yields no commands.
+            var eventOwner = widget.Owner as AbstractWebInteractiveContentNode;
+            var webFlow = eventOwner is WebScreen || eventOwner is WebBlock ? eventOwner.GetParent() as WebFlow : null;
+            // The entity is the one whose records the enclosing list or record widget shows.
+            var compositeWidget = widget.FindParentWidgetThatBehavesAs<ICompositeWidget>(true);
+            var entity = (compositeWidget as ICompositeWidget)?.GetMasterEntity();
             if (entity == null || theme == null || webFlow == null)
                 yield break;
-            // The module must have exactly one Menu flow, or Single throws.
-            var menu = webFlow.OwnerESpace.GetAllFlows().OfType<Menu>().Single();
+            var menu = Menu.TryGetMenuOrProxyWhenThereIsNoMenu(themeBeingUsed);
             var entityPrettyName = entity.GetPrettyNameAllowingInvalidChars();
             var entityPrettyNamePlural = entity.GetPrettyNamePluralAllowingInvalidChars();
-            var prefix = widget.GetAttributePathFull(entity) + ".";
-            var listScreen = GetMasterScreen(widget) ?? menu.WebScreens.FirstOrDefault();
+            // Record widgets read ".Record." and list widgets ".List.Current.", so a TableRecords
+            // named T over Order gives "T.List.Current.Order.".
+            var prefix = compositeWidget.Name + (compositeWidget.BehavesAs<IRecordCompositeWidget>() ? ".Record." : ".List.Current.") + entity.Name + ".";
+            var listScreen = TryGetListScreen(menu, webFlow, entityPrettyNamePlural);
 
             // Without an identifier no record can be addressed, so neither command is produced.
             if (entity.GetIdentifier() != null) {
-                var deleteCommand = GetLinkToScreenCommand(theme, LinkToScreenCommandType.Delete, widget, (widget.Owner as WebInteractiveWidget), webFlow, entity, presenter, menu, entityPrettyName, entityPrettyNamePlural, existingDestination, prefix, listScreen);
+                var deleteCommand = GetLinkToScreenCommand(theme, LinkToScreenCommandType.Delete, widget, compositeWidget, webFlow, entity, presenter, menu, entityPrettyName, entityPrettyNamePlural, existingDestination, prefix, listScreen);
                 if (deleteCommand != null)
                     yield return deleteCommand;
-                var editCommand = GetLinkToScreenCommand(theme, LinkToScreenCommandType.Edit, widget, (widget.Owner as WebInteractiveWidget), webFlow, entity, presenter, menu, entityPrettyName, entityPrettyNamePlural, existingDestination, prefix, listScreen);
+                var editCommand = GetLinkToScreenCommand(theme, LinkToScreenCommandType.Edit, widget, compositeWidget, webFlow, entity, presenter, menu, entityPrettyName, entityPrettyNamePlural, existingDestination, prefix, listScreen);
                 if (editCommand != null)
                     yield return editCommand;
             }
@@ -219,7 +235,7 @@ namespace ServiceStudio.Commands {
         private static void SetAnimationAndSetupSubmitWidget(LinkToScreenCommandType type, IObjectWithDestinationProperty obj, AbstractEntity entity, string entityPrettyName, string prefix, ServiceStudio.Presenter.IBaseAggregatorPresenter aggregator, IInputParameter idParam) {
             var submitWidget = (INonReferenceSubmitWidget)((AbstractSubmitWidgetOnClickEvent)obj).GetParent();
 
-            var submitWidgetIntelliWarpProvider = submitWidget.GetIntelliWarpProvider();
+            var submitWidgetIntelliWarpProvider = submitWidget.AsAbstractObject.GetIntelliWarpProvider();
 
             aggregator.StartStarsAnimation(submitWidget.AsAbstractObject);
             aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.Create, submitWidget.AsAbstractObject.AbstractObjectKind);

@@ -80,7 +80,7 @@ namespace ServiceStudio.Commands
             var emailType = screen.OwnerESpace.GetEmailType();
             // Matches attributes that are either of the basic Email type or whose type refers to
             // the eSpace's email type.
-            foreach (var attr in relevantAttributes.Where(a => a.DataType is var aDataType && (aDataType == BasicTypes.Email || aDataType.GetReferenceType() == emailType)))
+            foreach (var attr in relevantAttributes.Where(a => a.AttributeType is var aDataType && (aDataType is BasicTypes.Email || AbstractType.GetFinalType(aDataType) == emailType)))
             {
                 var emailIf = new ServiceStudio.Model.Nodes.If(saveAction);
                 emailIf.Label = "Valid " + attr.Label;
@@ -108,15 +108,15 @@ namespace ServiceStudio.Commands
 
                 // Exactly one widget in the form must validate this attribute. The drop done
                 // before this call creates those widgets; if none or several exist, Single throws.
-                var validationWidgetAttribute = form.GetAllChildrenOfType<IWidgetWithVariables>().Single(w => (w.AsAbstractObject as IHaveValidation)
-                    ?.ValidationAttribute.Value.AsStructureItem() == attr.AsStructureItem());
+                var validationWidgetAttribute = (AbstractObject)form.GetAllChildrenOfType<IWidgetWithVariables>().Single(w => w is IWidgetWithParentEditRecordAndValidation
+                    && w.TryGetAttribute() == attr);
 
                 var assignValidity = new Assignment(emailAssign);
-                assignValidity.SetVariable(validationWidgetAttribute.AsAbstractObject.Name + ".Valid");
+                assignValidity.SetVariable(validationWidgetAttribute.Name + ".Valid");
                 assignValidity.SetValue("False");
 
                 var assignValidationMessage = new Assignment(emailAssign);
-                assignValidationMessage.SetVariable(validationWidgetAttribute.AsAbstractObject.Name + ".ValidationMessage");
+                assignValidationMessage.SetVariable(validationWidgetAttribute.Name + ".ValidationMessage");
                 assignValidationMessage.SetValue($"\"{iwprovider.GetTemplateString("InvalidEmail", null)}\"");
 
                 emailIf.LinkTo(emailAssign);
@@ -125,8 +125,8 @@ namespace ServiceStudio.Commands
             // Only unique indexes with at least one attribute shown on the form are kept.
             // Reversing twice (here and in the loop) makes indexes run in the original entity
             // order while each check is inserted before the validity If.
-            var entityIndexes = entities.Reverse().SelectMany(entity => entity.Indexes)
-                .Where(i => i.IsUnique && i.GetIndexAttributes().Any(x => relevantAttributes.Contains(x.Attribute))).ToArray();
+            var entityIndexes = entities.Reverse().SelectMany(entity => entity.GetEntityIndices())
+                .Where(i => i.Unique && i.GetIndexAttributes().Any(x => relevantAttributes.Contains(x.GetAttribute()))).ToArray();
 
             if (entityIndexes.IsEmpty())
                 return;
@@ -135,7 +135,7 @@ namespace ServiceStudio.Commands
             {
                 // Only shown attributes are named in labels and messages, but the filters below
                 // use every attribute of the index.
-                IEnumerable<AbstractEntityAttribute> attrs = index.GetIndexAttributes().Select(x => x.Attribute).Intersect(relevantAttributes);
+                IEnumerable<AbstractEntityAttribute> attrs = index.GetIndexAttributes().Select(x => x.GetAttribute()).Intersect(relevantAttributes);
 
                 // The name comes from the first shown attribute, e.g. label "Email" gives
                 // "GetRepeatedEmails".
@@ -156,7 +156,7 @@ namespace ServiceStudio.Commands
 
                 // One equality filter per index attribute, joined as AND, finds records that match
                 // the whole composite key.
-                foreach (var indAttribute in index.GetIndexAttributes().Select(x => x.Attribute))
+                foreach (var indAttribute in index.GetIndexAttributes().Select(x => x.GetAttribute()))
                 {
                     filter =
                         dataSetDataTable.PrefixWithAlias(addOperation, indAttribute.Name) +
@@ -189,21 +189,21 @@ namespace ServiceStudio.Commands
                 {
                     // Every shown attribute of the index is marked invalid, so the user sees the
                     // conflict on each field involved.
-                    var attribute = form.GetAllChildrenOfType<IWidgetWithVariables>().Single(w => (w.AsAbstractObject as IHaveValidation)
-                        ?.ValidationAttribute.Value.AsStructureItem() == attr.AsStructureItem());
+                    var attribute = (AbstractObject)form.GetAllChildrenOfType<IWidgetWithVariables>().Single(w => w is IWidgetWithParentEditRecordAndValidation
+                        && w.TryGetAttribute() == attr);
 
                     var assignValidity = new Assignment(assignValue);
-                    assignValidity.SetVariable(attribute.AsAbstractObject.Name + ".Valid");
+                    assignValidity.SetVariable(attribute.Name + ".Valid");
                     assignValidity.SetValue("False");
 
                     var assignValidationMessage = new Assignment(assignValue);
-                    assignValidationMessage.SetVariable(attribute.AsAbstractObject.Name + ".ValidationMessage");
+                    assignValidationMessage.SetVariable(attribute.Name + ".ValidationMessage");
                     var and = " " + iwprovider.GetTemplateString("And", null) + " ";
                     // Builds "<prefix> <entity> <middle> A and B" from template strings, with the
                     // attribute names joined by the localized "And".
                     assignValidationMessage.SetValue("\"" + iwprovider.GetTemplateString("Duplicate_Prefix", null) + " " +
                             entityPrettyNameAllowingInvalidChars + " " + iwprovider.GetTemplateString("Duplicate_Middle", null) + " " +
-                            attrs.Select(x => $"{x.GetPrettyNameAllowingInvalidChars()}").StrCat(and) + "\"");
+                            attrs.Select(x => x.Name.CalculatePrettyNameAllowingInvalidChars()).StrCat(and) + "\"");
                 }
 
                 ifUniqueAtribute.LinkTo(assignValue);
@@ -242,12 +242,12 @@ namespace ServiceStudio.Commands
 
                 // The drops are generated content, so they are kept out of IntelliWarp operation
                 // tracking; the single ContentGenerated event is registered at the end instead.
-                presenter.Aggregator.IgnoreIntelliWarpOperationsIn(() =>
+                UndoManager.IgnoreIntelliWarpOperationsIn(presenter.Aggregator, () =>
                 {
                     foreach (var attr in relevantAttributes)
                     {
                         DropHandler.HandleDrop(presenter.GetPresenterContext(), form, OverDropTargetRelativeLocation.Instance,
-                            new DropParameters(attr, presenter, AllowedDropTypes.Iw, false, null));
+                            new DropParameters(attr, presenter, AllowedDropTypes.CopyOrCreate, false, null));
                     }
                 });
 
@@ -276,12 +276,12 @@ namespace ServiceStudio.Commands
             {
                 var showRecord = screen.GetAllChildrenOfType<ShowRecord>().Single();
 
-                presenter.Aggregator.IgnoreIntelliWarpOperationsIn(() =>
+                UndoManager.IgnoreIntelliWarpOperationsIn(presenter.Aggregator, () =>
                 {
                     foreach (var attr in relevantAttributes)
                     {
                         DropHandler.HandleDrop(presenter.GetPresenterContext(), showRecord, OverDropTargetRelativeLocation.Instance,
-                            new DropParameters(attr, presenter, AllowedDropTypes.Iw, false, null));
+                            new DropParameters(attr, presenter, AllowedDropTypes.CopyOrCreate, false, null));
                     }
                 });
 
@@ -308,7 +308,8 @@ namespace ServiceStudio.Commands
             }
             // Clears the style only when the form has exactly one child, it is a placeholder, and
             // that placeholder's first child is a Container.
-            var cont = (form.GetChildWidgets().FirstIfSingleOrDefault() as CustomPlaceholderWidget)?.GetChildWidgets().FirstOrDefault() as ServiceStudio.Model.WebWidgets.Container;
+            var placeholder = ((AbstractWidget)form).GetChildWidgets().FirstIfSingleOrDefault() as CustomPlaceholderWidget;
+            var cont = placeholder == null ? null : (((AbstractWidget)placeholder)).GetChildWidgets().FirstOrDefault() as ServiceStudio.Model.WebWidgets.Container;
             if (cont != null)
             {
                 cont.CustomStyle = "";

@@ -137,11 +137,11 @@ namespace ServiceStudio.Commands
                 // Only the detail id argument is matched by exact name. The master argument is
                 // matched by prefix and must differ from it, so the two stay apart even when both
                 // entities share an identifier type.
-                var detailArg = arguments.First(arg => arg.Parameter != null && arg.Parameter.Type == entity.IdentifierType && arg.Parameter.DisplayName == entity.GetPrettyName() + "Id");
+                var detailArg = arguments.First(arg => arg.Parameter != null && arg.Parameter.Type == entity.IdentifierType && arg.Parameter.Name == entity.GetPrettyName() + "Id");
                 detailArg.SetValue(id);
 
                 // set the parameters for the master
-                var masterArg = arguments.Single(arg => arg.Parameter != null && arg.Parameter.Type == masterEntity.IdentifierType && arg != detailArg && arg.Parameter.DisplayName.StartsWith(masterEntity.GetPrettyName() + "Id"));
+                var masterArg = arguments.Single(arg => arg.Parameter != null && arg.Parameter.Type == masterEntity.IdentifierType && arg != detailArg && arg.Parameter.Name.StartsWith(masterEntity.GetPrettyName() + "Id"));
                 // The master argument receives the name of the caller's foreign id parameter, so
                 // the popup gets the master id the calling screen already holds.
                 masterArg.SetValue(foreignIdParam.Name);

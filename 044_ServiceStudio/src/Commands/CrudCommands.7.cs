@@ -98,7 +98,7 @@ namespace ServiceStudio.Commands
 
             // Runs after the names and data set are in place, as the last step before the screen
             // is returned.
-            screen.OnAfterCreatingFirstWebScreen(webFlow);
+            ScreenFlowCommands.OnAfterCreatingFirstWebScreen(screen, webFlow);
 
             return screen;
         }

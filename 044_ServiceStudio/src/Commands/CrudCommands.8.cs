@@ -21,13 +21,16 @@ namespace ServiceStudio.Commands
 {
     public static partial class CrudCommands
     {
+        // The popup editor block's input parameter that receives the link's title.
+        private const string LinkControlLabelValueInputParameter = "LinkControlLabelValue"; // chosen: the tree holds no value for this
+
         /// <summary>
         /// Replaces a combo box with an auto-complete input wired to a cloned lookup action and
         /// adds identifier lookup and validation to the save action before the insertion point.
         /// Returns the new input.
         /// </summary>
         private static Model.WebWidgets.Input CreateAutoCompleteInputWith(ILegacyIntelliWarp iwprovider, AbstractEntity entity, AbstractEntityAttribute labelAttr, AbstractTheme theme,
-            Form form, AbstractDataSet formSourceDataSet, AbstractWebInteractiveContentNode owner, IOperationAggregator aggregator, AbstractEntityAttribute foreignIdAttr,
+            AbstractWidget form, AbstractDataSet formSourceDataSet, AbstractWebInteractiveContentNode owner, IBaseAggregatorPresenter aggregator, AbstractEntityAttribute foreignIdAttr,
             ComboBox comboBox, string suffix, WebBlockInstance webBlockInstance, IInputParameter autoCompleteInputWidgetId, WebScreenAction save,
             IExecuteActionTarget getIdentifier, AbstractNode insertionPoint)
         {
@@ -223,7 +226,7 @@ namespace ServiceStudio.Commands
                 ? (ServiceStudio.Model.WebWidgets.Image)DropHandler.HandleDrop(
                         dropTargetPresenter.GetPresenterContext(),
                         (IDropTarget)dropTarget, new BeforeOrAfterChildDropTargetRelativeLocation(webBlockInstance, false),
-                        new DropParameters(theme.InfoBalloonImage, dropTargetPresenter, AllowedDropTypes.Create, false, null)).NewOrUpdatedObjects.Single()
+                        new DropParameters(theme.InfoBalloonImage, dropTargetPresenter, AllowedDropTypes.CopyOrCreate, false, null)).NewOrUpdatedObjects.Single()
                 : null;
 
             // setting the new Infoballoon

@@ -23,7 +23,7 @@ public static partial class CrudCommands
 	/// destinationSetter.
 	/// </summary>
 	private static void SetupDeleteScreenAction(IObjectWithDestinationProperty obj, Action<IDestination> destinationSetter,
-		IPresenter presenter, AbstractEntity entity, string entityPrettyName, string prefix, CrudAction type,
+		IPresenter presenter, AbstractEntity entity, string entityPrettyName, string prefix, LinkToScreenCommandType type,
 		ICompositeWidget compositeWidget, IDestination listScreen, AbstractWebInteractiveContentNode owner,
 		DeleteEntity deleteAction, string deleteScreenActionName, bool forList)
 	{

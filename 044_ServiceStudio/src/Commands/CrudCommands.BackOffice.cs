@@ -60,7 +60,7 @@ namespace ServiceStudio.Commands
 
         public static DropResult TryDragEntityToContentNode(ICommonContentNodeKind contentNodeKind, ITopLevelWidgetParent parent, IDraggableObject objectBeingDragged, AllowedDropTypes allowedDropTypes, bool testOnly, IPresenter dropTargetPresenter, ref string intelliWarpErrorMessage)
         {
-            if (!AllowedDropTypes.Widget.IsSetIn(allowedDropTypes)) {return null;}
+            if (!AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes)) {return null;}
             if (parent.AsAbstractObject.OwnerESpace.IsServiceCenter) {return null; }
             if (!AbstractTableKind<TableRecords.Kind>.Instance.IsAllowedIn(parent.AsAbstractObject) || !dropTargetPresenter.CanDisplayKind(AbstractTableKind<TableRecords.Kind>.Instance))   { return null; }
             // Check if entity is being dragged
@@ -72,11 +72,11 @@ namespace ServiceStudio.Commands
             // Check if there are already tables inside the screen, because we will create a table
             // so in case there already exists one - drop not allowed
             if (linkedFrom.GetAllChildrenOfType<TableRecords>().Any(tableRecord => {
-                    // A table without a fixed-list row behavior counts as zero rows, so it only
-                    // blocks the drop when it is bound to the raw list.
-                    int numRowsPerPage = (tableRecord.Properties.TryGetPropertyByName(NumRowsBehavior.PROPERTY_NAME) as NumRowsBehaviorFixedList)?.NumRows ?? 0;
+                    // A table without a fixed line count counts as zero rows, so it only blocks
+                    // the drop when it is bound to a record list.
+                    int.TryParse(tableRecord.LineCount?.GetText(), out int numRowsPerPage);
 
-                    return (tableRecord.Records.Value == "Request.List") || (numRowsPerPage > 0);
+                    return (tableRecord.SourceRecordList != null) || (numRowsPerPage > 0);
                 }))
             {
                 // not a valid structure to detect if MasterDetail frame should be created
@@ -88,19 +88,17 @@ namespace ServiceStudio.Commands
             // referencing it, and exactly one matching screen input. If any step fails, everything
             // downstream is cleared.
             AbstractEntity masterEntity = TryGetMasterEntity(linkedFrom);
-            AbstractEntityAttribute foreignAttr = masterEntity == null ? null : entity.EntityAttributes.Where(attribute => attribute.Datatype.Type == DataTypeType.EntityIdentifier &&
-                                                                                                                           ((EntityIdentifierDataType)attribute.Datatype).Referenced == masterEntity.Identifier).FirstIfSingleOrDefault();
-            SerializableInputParameter foreignIdParam = foreignAttr == null ? null : linkedFrom.InputParameters.Where(inputParam => (inputParam.Type is EntityIdentifierType) &&
-                                                                                                                        ((EntityIdentifierType)inputParam.Type).Entity == masterEntity).FirstIfSingleOrDefault();
+            AbstractEntityAttribute foreignAttr = masterEntity == null ? null : entity.EntityAttributes.Where(attribute => IsForeignKeyToMaster(attribute, entity, masterEntity)).FirstIfSingleOrDefault();
+            SerializableInputParameter foreignIdParam = foreignAttr == null ? null : linkedFrom.InputParameters.Where(inputParam => IsMasterIdentifierParameter(inputParam, masterEntity)).FirstIfSingleOrDefault();
             // Without an identifier, or when any entity in the extension chain hides its create
             // and change actions, no details screen can be built, so the foreign key link is
             // dropped.
             if (entity.GetIdentifier() == null) { foreignIdParam = null; }
             else if (!ExposesCreateAndChangeActions(entity)) { foreignIdParam = null; }
             // Check for Edit screen theme and check if can build iw frame
-            AbstractTheme theme = (AbstractTheme)linkedFrom.GetThemeBeingUsed();
+            AbstractTheme theme = linkedFrom.GetThemeBeingUsed()?.ToLegacyTheme();
             ILegacyIntelliWarp iwprovider = linkedFrom.GetIntelliWarpProvider();
-            WebScreenLayout layout;
+            IWebBlock layout;
             if ((foreignIdParam != null)) 
             {
                 // Check if theme has Edit screen layout
@@ -140,43 +138,10 @@ namespace ServiceStudio.Commands
             IEnumerable<AbstractObject> createdWidgets = Enumerable.Empty<AbstractObject>();
             if (!testOnly) {
                 Runtime.Instance.DoSlowOperation(dropTargetPresenter.Aggregator, () => {
-                    CreateEntityListTable(webFlow: linkedFrom.OwnerWebFlow, screenName: entityPrettyName + "List", entity: entity,
-                     listScreen: linkedFrom as WebScreen, createDetailsScreen: foreignIdParam != null, dropTargetPresenter: dropTargetPresenter, allowedDropTypes: AllowedDropTypes.Widget,
-                     entityPrettyName: entityPrettyName, entityPrettyNamePlural: entityPrettyNamePlural, addTableColumns: true, relevantAttributes: relevantAttributes, 
+                    CreateEntityListTable(theme: theme, parent: parent, linkedFrom: linkedFrom, entity: entity, foreignAttr: foreignAttr, foreignIdParam: foreignIdParam,
+                     createDetailsScreen: foreignIdParam != null, dropTargetPresenter: dropTargetPresenter, entityPrettyName: entityPrettyName,
+                     relevantAttributes: relevantAttributes, layout: layout,
                      createdWidgetsContainer: out rootOfCreatedWidgets, createdTable: out tableRecords, detailsScreen: out detailsScreen);
-
-                    // LinkListsScreenToDetailsScreen
-                    if (foreignIdParam != null) {
-                        // The parameter becomes optional so the screen still opens from links that
-                        // pass no master record.
-                        foreignIdParam.IsMandatory = false;
-                        // Counts links already going to the details screen with this exact single
-                        // argument, so repeated drops do not add duplicate links.
-                        int foreignIdParamExistingLinksCount = linkedFrom.Links.Count((link) => {
-                            WebLink webLink = link as WebLink;
-                            if (webLink == null || webLink.Destination != detailsScreen || webLink.Arguments.Count != 1) { return false; }
-                            Argument arg = webLink.Arguments.First() as Argument;
-                            // Values are trimmed on both sides, so a stored argument that differs
-                            // only in surrounding spaces still counts as the same link.
-                            return (arg != null) && (arg.Parameter == foreignIdParam) && (arg.Value.Trim() == masterEntity.GetParameter().GetPlaceholder().GetPlaceholderReference().Trim());
-                        });
-                        string detailsArgumentValue = masterEntity.GetParameter().GetPlaceholder().GetPlaceholderReference();
-                        if (foreignIdParamExistingLinksCount == 0) {
-                            linkedFrom.Links.Add(new WebLink(detailsScreen, new Argument(foreignIdParam, detailsArgumentValue)));
-                        }
-
-                        // AddTableLinks
-                        TableRecordsAttribute idAttribute = tableRecords.RecordsAttributes.OfType<TableRecordsAttribute>().FirstOrDefault((tableColumn) => tableColumn.Expression != null && tableColumn.Expression.Contains($"Rec.{foreignAttr.Name}.Id"));
-                        if (idAttribute != null) {
-                            idAttribute.Link.Destination = new DetailsUrl(detailsScreen, "Rec." + foreignAttr.Name + ".Id");
-                        }
-                    }
-                    if (masterEntity != null) {
-                        var screenFilterExpression = BuildEntityFilter(linkedFrom as WebScreen, masterEntity, entity);
-                        // The filter goes into the Where argument as a quoted string, so the list
-                        // only shows records belonging to the master record.
-                        tableRecords.Records.Value = "Request.List(Where:=\"" + screenFilterExpression + "\",RecordCount:=RecordCount)";
-                    }
                 });
             }
 
@@ -184,10 +149,57 @@ namespace ServiceStudio.Commands
             // the label uses the foreign attribute only when master/detail applies, e.g.
             // "Customer_OrderTable".
             return new DropResult(
-                new DropFeedback(DropType.InsertWidget,
+                new DropFeedback(DropType.Create,
                                  AbstractTableKind<TableRecords.Kind>.Instance.Icon.WithOverlay("ServiceStudio.BuiltInBehaviors/Images/StarsOverlay.ico"),
                                  foreignAttr == null ? entityPrettyName + "Table" : $"{foreignAttr.Label.ToPascalCase()}_{entityPrettyName}Table"),
                 AbstractTableKind<TableRecords.Kind>.Instance.ToEnumerable(), createdWidgets, true, null, null, tableRecords.ToEnumerable());
+        }
+
+        /// <summary>
+        /// Makes the table of the dropped entity: a data set of the entity on the screen (filtered
+        /// by the master record when foreignIdParam is set), a table bound to its list with one
+        /// column per relevant attribute and, when asked, the details screen its rows link to.
+        /// </summary>
+        private static void CreateEntityListTable(AbstractTheme theme, ITopLevelWidgetParent parent, AbstractWebInteractiveContentNode linkedFrom, AbstractEntity entity,
+            AbstractEntityAttribute foreignAttr, SerializableInputParameter foreignIdParam, bool createDetailsScreen, IPresenter dropTargetPresenter, string entityPrettyName,
+            AbstractEntityAttribute[] relevantAttributes, IWebBlock layout,
+            out AbstractObject createdWidgetsContainer, out TableRecords createdTable, out WebScreen detailsScreen)
+        {
+            var aggregator = dropTargetPresenter.Aggregator;
+            var table = (TableRecords)AbstractTableKind<TableRecords.Kind>.Instance.CreateInstanceInParent((IParent<AbstractTopLevelWidget>)parent);
+            table.SetName(entityPrettyName + "Table");
+
+            // The records come from a data set of the entity on the screen; with a master record
+            // the data set is filtered by the screen's master identifier input.
+            if (Properties.CreateDataSetCommands.TryCreateDataSet(ServiceStudio.PluginAPI.Model.UI.QueryById.No, foreignIdParam, linkedFrom, (ICompositeWidget)table, aggregator, false, false, out AbstractDataSet dataSet, out string dataSetName, entity, null))
+            {
+                table.SetSourceRecordList(dataSetName + ".List");
+            }
+
+            // One column per attribute, dropped as the user would; the drops are generated
+            // content, so they are kept out of IntelliWarp operation tracking.
+            UndoManager.IgnoreIntelliWarpOperationsIn(aggregator, () => {
+                foreach (var attr in relevantAttributes) {
+                    DropEntityAttribute(dropTargetPresenter, attr, table);
+                }
+            });
+
+            detailsScreen = null;
+            if (createDetailsScreen && linkedFrom.GetParent() is WebFlow webFlow) {
+                // The screen's master identifier may be left empty, so the list still opens
+                // without a master record.
+                foreignIdParam.IsMandatory = false;
+                var detailsAttributes = LegacyWidgetDropHandler.GetAttributes(theme, entity, true, false, WebScreen.Kind.Instance, attr => attr != foreignAttr, null).Cast<AbstractEntityAttribute>().ToArray();
+                // The details screen links back to the screen that holds the table, and the
+                // table's rows link to the details screen.
+                detailsScreen = CreateDetailsScreen(theme, dropTargetPresenter, webFlow, GetEditScreenName(entityPrettyName), entity, linkedFrom, false, detailsAttributes, layout);
+                AutomaticallyPlaceNewDetailsScreen(detailsScreen, linkedFrom);
+            }
+
+            aggregator.StartStarsAnimation(table);
+            aggregator.RegisterIntelliwarpOperation(LegacyIntelliWarpOperationType.Create, table.AbstractObjectKind);
+            createdWidgetsContainer = table;
+            createdTable = table;
         }
 
         private static AbstractEntity TryGetMasterEntity(IWidgetOwner owner, ICompositeWidget compositeWidget = null) {
@@ -258,7 +270,7 @@ namespace ServiceStudio.Commands
             // per attribute fills the form.
             UndoManager.IgnoreIntelliWarpOperationsIn(aggregator, () => {
                 foreach (var relevantAttribute in relevantAttributes) {
-                    DropHandler.HandleDrop(presenter.GetPresenterContext(), form, OverDropTargetRelativeLocation.Instance, new DropParameters(relevantAttribute, presenter, AllowedDropTypes.Widget, false, null));
+                    DropHandler.HandleDrop(presenter.GetPresenterContext(), form, OverDropTargetRelativeLocation.Instance, new DropParameters(relevantAttribute, presenter, AllowedDropTypes.CopyOrCreate, false, null));
                 }
             });
 

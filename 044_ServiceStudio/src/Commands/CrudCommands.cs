@@ -15,6 +15,7 @@ using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands.LegacyIntelliWarp;
+using ServiceStudio.Merge;
 
 namespace ServiceStudio.Commands
 {
@@ -22,6 +23,17 @@ namespace ServiceStudio.Commands
     public static partial class CrudCommands
     // patch-end
     {
+        /// <summary>
+        /// Chooses which kind of screen a scaffold produces.
+        /// </summary>
+        public enum ScaffoldType
+        {
+            FirstAvailable,
+            List,
+            Details,
+            CreateClientEntityFromServerEntity
+        }
+
         private static bool TryCreateAutoComplete(AbstractTheme theme, AbstractWebInteractiveContentNode owner, bool testOnly, ComboBox comboBox, IInputParameter autoCompleteInputWidgetId, AbstractReferenceAction getIdentifier, IBaseAggregatorPresenter aggregator, WebBlockInstance webBlockInstance, out Input result, ref string intelliWarpErrorMessage)
         {
             if (comboBox.Variable == null)
@@ -143,10 +155,10 @@ namespace ServiceStudio.Commands
 
             Runtime.Instance.DoSlowOperation(aggregator, () =>
             {
+                input = CreateAutoCompleteInputWith(iwprovider, entity, labelAttr, theme, form, formSourceDataSet, owner, aggregator, foreignIdAttr,
+                    comboBox, suffix, webBlockInstance, autoCompleteInputWidgetId, save, getIdentifier, insertionPoint);
             });
 
-            // input is never assigned in the slow operation, so result is always null even when
-            // true is returned.
             result = input;
             return true;
         }
@@ -188,7 +200,7 @@ namespace ServiceStudio.Commands
         {
             // Returning null instead of a DropResult tells the caller this handler does not take
             // the drop.
-            if (!AllowedDropTypes.NewWeb.IsSetIn(allowedDropTypes))
+            if (!AllowedDropTypes.CopyOrCreate.IsSetIn(allowedDropTypes))
             {
                 return null;
             }
@@ -222,10 +234,10 @@ namespace ServiceStudio.Commands
 
             return new DropResult(
                 new DropFeedback(
-                    DropType.NewWeb,
+                    DropType.Create,
                     WebScreen.Kind.Instance.Icon.WithOverlay("ServiceStudio.BuiltInBehaviors/Images/StarsOverlay.ico"),
                     screenName
-                    ), WebScreen.Kind.Instance, createdScreen);
+                    ), WebScreen.Kind.Instance, createdScreen, false);
             // patch-end
         }
 
@@ -259,7 +271,7 @@ namespace ServiceStudio.Commands
 
             if (theme.Mobile)
             {
-                var textAttributes = LegacyWidgetDropHandler.GetAttributes(theme, entity, false, true, WebScreen.Kind.Instance, new Func<AbstractAttribute, bool>(attr => attr.Type is ServiceStudio.Model.BasicTypes.Text)).Cast<AbstractEntityAttribute>();
+                var textAttributes = LegacyWidgetDropHandler.GetAttributes(theme, entity, false, true, WebScreen.Kind.Instance, new Func<AbstractAttribute, bool>(attr => attr.AttributeType is ServiceStudio.Model.BasicTypes.Text)).Cast<AbstractEntityAttribute>();
 
                 // Mobile themes keep the attribute order as returned, both for the list and for
                 // text fields.
@@ -269,12 +281,12 @@ namespace ServiceStudio.Commands
             else
             {
 
-                var textAttributes = LegacyWidgetDropHandler.GetAttributes(theme, entity, false, true, WebScreen.Kind.Instance, new Func<AbstractAttribute, bool>(attr => attr.Type is ServiceStudio.Model.BasicTypes.Text)).Cast<AbstractEntityAttribute>();
+                var textAttributes = LegacyWidgetDropHandler.GetAttributes(theme, entity, false, true, WebScreen.Kind.Instance, new Func<AbstractAttribute, bool>(attr => attr.AttributeType is ServiceStudio.Model.BasicTypes.Text)).Cast<AbstractEntityAttribute>();
 
                 relevantAttributesForList = textAttributes.ToArray();
                 // On non-mobile themes label attributes come first, so the first text attribute
                 // used is a label when one exists. The list screen keeps the original order.
-                relevantTextAttributes = relevantAttributesForList.Where(attr => attr.IsLabel == true).Concat(relevantAttributesForList.Where(attr => attr.IsLabel == false)).ToArray();
+                relevantTextAttributes = relevantAttributesForList.Where(attr => attr == entity.GetLabel()).Concat(relevantAttributesForList.Where(attr => attr != entity.GetLabel())).ToArray();
             }
 
             // Both scaffolds need at least one Text attribute to show.
@@ -284,7 +296,7 @@ namespace ServiceStudio.Commands
                 return null;
             }
 
-            Action createScreen = null;
+            Func<WebScreen> createScreen = null;
             AbstractObject layout = null;
             // Reset to null instead of empty: if no branch below assigns it, callers treat null
             // the same as empty, as no screen.
@@ -306,8 +318,18 @@ namespace ServiceStudio.Commands
             var entityPrettyNamePluralAllowingInvalidChars = entity.GetPrettyNamePluralAllowingInvalidChars();
             var legacyTheme = theme.ToLegacyTheme();
 
-            Action createListScreen = () => CreateListScreen(dropTargetPresenter, webFlow, entity, relevantTextAttributes, menuName, menu, listScreenName, entityPrettyNamePluralAllowingInvalidChars, editScreenName, legacyTheme, relevantAttributesForList);
-            Action createEditScreen = () => CreateEditScreen(dropTargetPresenter, webFlow, entity, relevantTextAttributes, menuName, menu, listScreenName,  editScreenName, objectNamePlural, legacyTheme, relevantAttributesForList);
+            // The new list screen is passed twice to the menu entry, once for each of the two
+            // screen arguments FillActiveMenuEntry takes.
+            Func<WebScreen> createListScreen = () => {
+                var listScreen = CreateListScreen(legacyTheme, dropTargetPresenter, webFlow, listScreenName, menuName, entity, relevantAttributesForList, relevantTextAttributes, menu, (IWebBlock)layout);
+                FillActiveMenuEntry(menuName, entityPrettyNamePluralAllowingInvalidChars, menu, dropTargetPresenter.Aggregator, listScreen, listScreen);
+                return listScreen;
+            };
+            // The details screen gets the entity's form attributes, as the Link to New screen command
+            // gives them.
+            Func<WebScreen> createEditScreen = () => CreateDetailsScreen(legacyTheme, dropTargetPresenter, webFlow, editScreenName, entity, existingListScreen, false,
+                LegacyWidgetDropHandler.GetAttributes(theme, entity, true, false, WebScreen.Kind.Instance, _ => true, null).Cast<AbstractEntityAttribute>().ToArray(),
+                (IWebBlock)layout);
 
             // Set only when the drop lands on the matching list or edit screen, so AddScreen gets
             // that screen and can keep its key instead of making an unrelated new screen.
@@ -409,7 +431,7 @@ namespace ServiceStudio.Commands
                 // Copied to a local so the lambda captures a plain value rather than the out
                 // parameter, which a lambda cannot capture.
                 var screenName2 = screenName;
-                Runtime.Instance.DoSlowOperation(dropTargetPresenter.Aggregator, () => AddScreen(webFlow, originalDropTarget, screenName2, createScreen, mantainScreenKey ? existingScreen : null));
+                Runtime.Instance.DoSlowOperation(dropTargetPresenter.Aggregator, () => createdScreen = AddScreen(webFlow, originalDropTarget, screenName2, createScreen, mantainScreenKey ? existingScreen : null));
             }
 
             if (!testOnly)
@@ -421,16 +443,74 @@ namespace ServiceStudio.Commands
                         { "scaffoldType", scaffoldType.ToString() },
                     });
             }
-            // createdScreen is never assigned after being reset to null, so callers always get
-            // null here. The chosen name comes back through screenName.
+            // In test mode nothing is created, so callers get null; the chosen name comes back
+            // through screenName.
             return createdScreen;
         }
         // patch end
 
+        /// <summary>
+        /// Creates the screen and, when it was dropped onto an existing screen, puts it in that
+        /// screen's place: merged into the kept screen (same key), or swapped for the empty
+        /// screen that was the drop target.
+        /// </summary>
+        private static WebScreen AddScreen(WebFlow webFlow, IDropTarget originalDropTarget, string screenName, Func<WebScreen> createScreen, WebScreen screenToKeep)
+        {
+            // createScreen must make the screen before anything below reads it.
+            var createdScreen = createScreen();
+            var existingScreen = screenToKeep ?? originalDropTarget as WebScreen;
+            // When no screen exists yet, the newly created screen stays as it is and is not
+            // renamed.
+            if (existingScreen == null || existingScreen == createdScreen)
+            {
+                return createdScreen;
+            }
+            if (screenToKeep != null)
+            {
+                // Keeping the screen key means merging the new content into the existing
+                // screen, so the old screen object and its identity are kept.
+                using (var matchTree = new MatchTree(existingScreen, createdScreen, null, true, null, false))
+                {
+                    matchTree.IsProgrammaticMerge = true;
+                    matchTree.TreatMergeAsModification = true;
+                    // Checks every node in the match tree so that the merge takes all of the
+                    // generated content.
+                    createdScreen.Match.SetIsChecked(true, true, true);
+                    matchTree.Merge();
+                }
+                // After the merge the generated screen is deleted, and the existing screen is set
+                // as its replacement.
+                createdScreen.DeleteAndSetReplacement(existingScreen);
+                createdScreen = existingScreen;
+            }
+            else
+            {
+                // The link sources are collected before deletion, because deleting the screen
+                // removes its incoming links.
+                var sources = existingScreen.InLinks.Select(link => link.SourceNode).ToArray();
+                // References are moved to the new screen before the old one is deleted, so that
+                // nothing points at a deleted screen.
+                existingScreen.ReplaceAllReferences(createdScreen);
+                existingScreen.Delete();
+                foreach (var source in sources)
+                {
+                    // A source that can no longer link to the new screen is left without a link.
+                    if (source.CanBeLinkedTo(createdScreen))
+                    {
+                        source.LinkTo(createdScreen);
+                    }
+                }
+            }
+            // Renaming happens last, once the old screen is gone or merged, so the new name is
+            // not taken by the old screen.
+            createdScreen.SetName(screenName);
+            return createdScreen;
+        }
+
         private static void DropEntityAttribute(IPresenter dropTargetPresenter, AbstractEntityAttribute attribute, IDropTarget dropTarget)
         {
             DropHandler.HandleDrop(dropTargetPresenter.GetPresenterContext(), dropTarget, OverDropTargetRelativeLocation.Instance,
-            new DropParameters(attribute, dropTargetPresenter, AllowedDropTypes.NewWidget, false, null));
+            new DropParameters(attribute, dropTargetPresenter, AllowedDropTypes.CopyOrCreate, false, null));
         }
 
         private static AbstractSubmitWidgetOnClickEvent AddPageMainAction(AbstractWebInteractiveContentNode screen, string title, string style, IWebDestination destination)

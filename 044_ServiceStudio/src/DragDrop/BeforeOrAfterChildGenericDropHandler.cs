@@ -269,7 +269,7 @@ namespace ServiceStudio.DragDrop
           // Merging runs unless the dropped object is a text widget whose text is empty or still
           // equals its default value, so fresh placeholder text stays separate. When the dropped
           // object is not a text widget, its text neighbours may still merge with each other.
-          if (droppedText == null || (!StringUtils.IsEmpty(droppedText.Text) && !droppedText.TextPropertyDescriptor.GetDefaultValue(droppedText).Equals(droppedText.Text)))
+          if (droppedText == null || (!StringUtils.IsEmpty(droppedText.Text) && !droppedText.AsAbstractObject.DefaultProperty.GetDefaultValue(droppedText.AsAbstractObject).Equals(droppedText.Text)))
           {
             if (mergingTextWidgets.CanMergeText())
             {

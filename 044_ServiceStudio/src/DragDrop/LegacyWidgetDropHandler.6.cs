@@ -280,7 +280,7 @@ namespace ServiceStudio.DragDrop {
                         if(compoundType != null) {
                             // One widget is generated for each attribute of every record in use,
                             // so the new table or form is filled with its columns or fields.
-                            foreach(AbstractAttribute attr in ((AbstractType)compoundType).GetNamedRecordsInUse().SelectMany(n => n.AttributesInUse)) {
+                            foreach(AbstractAttribute attr in ((AbstractType)compoundType).GetNamedRecordsInUse().SelectMany(n => n.GetAttributes())) {
                                 AbstractWidget widget = null;
                                 CreateWidgetsFromAttribute(theme, contentNodeKind, ref widget, compositeWidget, attr, null, false, aggregator, presenter);
                             }

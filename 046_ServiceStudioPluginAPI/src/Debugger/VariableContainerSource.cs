@@ -15,6 +15,10 @@ namespace ServiceStudio.PluginAPI.Debugger
         Timer,
         ClientVariable,
         // Used by ServiceStudio.View (034: input arguments, shown as locals) and missing here; appended.
-        Argument
+        Argument,
+        // chosen: the tree holds no value for this
+        Application,
+        Error,
+        ScreenVariables
     }
 }

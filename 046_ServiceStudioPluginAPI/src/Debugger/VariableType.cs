@@ -19,6 +19,13 @@ namespace ServiceStudio.PluginAPI.Debugger
         // Used by ServiceStudio.View (034: text values, shown in an external editor when multi-line, and binary values)
         // and missing here; appended.
         Text,
-        Blob
+        Blob,
+        // chosen: the tree holds no value for this
+        BASIC,
+        Basic,
+        Exception,
+        LIST,
+        ScalarValue,
+        StructureFullValue
     }
 }

@@ -10,5 +10,15 @@ public enum GuidedTourType
 	MockedGuidedTour,
 	BuildAnAppIn5MinsWalktorial,
 	StartFromAppUseCaseTutorial,
-	HelpBox
+	HelpBox,
+	// chosen: the tree holds no value for this
+	App_Development,
+	CreateApp,
+	HelpBoxActivation,
+	Integration_Builder,
+	Invisible,
+	Onboarding,
+	ToDoTab,
+	Tutorial,
+	Usecase
 }

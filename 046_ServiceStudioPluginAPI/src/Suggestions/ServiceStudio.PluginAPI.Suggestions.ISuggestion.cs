@@ -31,7 +31,12 @@ namespace ServiceStudio.PluginAPI.Suggestions
         /// Suggestion should not stop the search, instead after the suggestion is selected
         /// the current property editor will be opened.
         /// </summary>
-        OpenEditor = 3
+        OpenEditor = 3,
+        // chosen: the tree holds no value for this
+        FocusBody = 4,
+        Open = 5,
+        SearchForDuplicates = 6,
+        Select = 7
     }
 
     /// <summary>

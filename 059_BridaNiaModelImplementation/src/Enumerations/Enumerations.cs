@@ -27,6 +27,12 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Count,
 		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
 		Average = 6,
+		// chosen: the tree holds no value for this
+		CloneEntityAggregate = 7,
+		CloneQueryAggregate = 8,
+		CreateEntityAggregate = 9,
+		CreateQueryAggregate = 10,
+		Custom = 11
 	}
 
 	public enum AjaxRefreshAnimationEffectType {
@@ -127,6 +133,8 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Classic = 4,
 		Unknown = 5,
 		None = 6,
+		// chosen: the tree holds no value for this
+		Integration = 7
 	}
 
 	public enum DataSourceFetch {
@@ -176,6 +184,11 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		SkipDeploy = 2,
 		Copy = 3,
 		DoNotDeploy = 4,
+		// chosen: the tree holds no value for this
+		Deploy = 5,
+		DeployToTargetDirectory = 6,
+		Disable = 7,
+		New = 8
 	}
 
 	public enum DesignMode {
@@ -228,6 +241,8 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		ShowAllWithFrame = 45,
 		ShowDefault = 46,
 		Undefined = 47,
+		// chosen: the tree holds no value for this
+		Raw = 48
 	}
 
 	public enum DisplayColumns {
@@ -301,6 +316,8 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		REST_APIS = 57,
 		APPLICATION_ACTIONS = 58,
 		TEMPLATES = 59,
+		// chosen: the tree holds no value for this
+		LocalStorage = 60
 	}
 
 	public enum ESpaceTreeTab {
@@ -313,6 +330,8 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Interface,
 		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
 		Connections = 7,
+		// chosen: the tree holds no value for this
+		Reactive = 8
 	}
 
 	/// <summary>
@@ -439,6 +458,8 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Sequential = 14,
 		Datagrid = 15,
 		SameAsBaseTheme = 16,
+		// chosen: the tree holds no value for this
+		None = 17
 	}
 
 	public enum HTTPSecurity {
@@ -540,6 +561,9 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		WithOut = 11,
 		With = 12,
 		OuterJoinRightSide = 13,
+		// chosen: the tree holds no value for this
+		AND = 14,
+		OR = 15
 	}
 
 	public enum ListBoxSelectionMode {
@@ -582,6 +606,9 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Expression = 8,
 		Unset = 9,
 		Default = 10,
+		// chosen: the tree holds no value for this
+		Active = 11,
+		Pending = 12
 	}
 
 	public enum PasswordType {
@@ -733,6 +760,8 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		SingleRecordCell = 11,
 		Data = 12,
 		DataSpanning = 13,
+		// chosen: the tree holds no value for this
+		CaptionValue = 14
 	}
 
 	public enum SmsPatternType {
@@ -810,6 +839,9 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Never = 10,
 		All = 11,
 		Async = 12,
+		// chosen: the tree holds no value for this
+		OnCreate = 13,
+		OnUpdate = 14
 	}
 
 	public enum TutorialColumn {

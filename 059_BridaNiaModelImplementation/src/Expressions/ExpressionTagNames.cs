@@ -55,6 +55,8 @@ namespace BridaNia.Model.Implementation.Expressions {
 
 	public enum UnaryOperator {
 		Minus,
-		Not
+		Not,
+		// chosen: the tree holds no value for this
+		Negate
 	}
 }

@@ -201,7 +201,7 @@ internal class RemoteEngine : AbstractRemoteEngine<Tuple<AbstractObject, Propert
 
                 if (config != null)
                 {
-                    Settings.Settings.Instance.UpdateSetting(configName, config, suppressLogging: false);
+                    Settings.Settings.Instance.UpdateSetting(configName, config);
                 }
             }
         }

@@ -107,8 +107,7 @@ internal partial class RulesEngine(ServiceStudio.PluginAPI.Telemetry.Telemetry t
                     resolved,
                     null,
                     prediction.Confidence,
-                    resolved.Icon,
-                    isExpandable: false),
+                    resolved.Icon),
                 ownerKind));
         }
 
@@ -128,7 +127,7 @@ internal partial class RulesEngine(ServiceStudio.PluginAPI.Telemetry.Telemetry t
 
         AbstractObject? ancestorObject = expression.RootExpressionElement
             .TryGetTopLevelScopeObject()
-            ?.AsAbstractObject();
+            ?.AsAbstractObject;
         if (ancestorObject is null)
             return [];
 
@@ -449,6 +448,34 @@ internal partial class RulesEngine(ServiceStudio.PluginAPI.Telemetry.Telemetry t
         return suggestions;
     }
 
+    /// <summary>
+    /// Whether a predicted value of the given category fits the type it is assigned to: literals
+    /// must match the type's kind and a self increment needs a number. Other categories are not
+    /// checked here.
+    /// </summary>
+    private static bool IsValidType(AbstractType? type, ValueCategory category)
+    {
+        if (type is null)
+            return false;
+        return category switch
+        {
+            ValueCategory.SimpleString => type.UnderlyingType is TypeKind.Text or TypeKind.LongText or TypeKind.Email or TypeKind.PhoneNumber,
+            ValueCategory.SimpleBoolean => type.UnderlyingType is TypeKind.Boolean,
+            ValueCategory.SimpleNumber or ValueCategory.SingleSelfVarIncrement =>
+                type.UnderlyingType is TypeKind.Integer or TypeKind.LongInteger or TypeKind.Decimal or TypeKind.Currency,
+            _ => true
+        };
+    }
+
+    /// <summary>
+    /// Whether the widget's kind exposes every one of the given runtime properties (such as Valid
+    /// and ValidationMessage of input widgets). Kinds without runtime properties give false.
+    /// </summary>
+    private static bool WidgetContainsRuntimeProps(AbstractWidget? widget, IEnumerable<string> runtimeProps)
+        => widget is not null && Safe.Function(() => runtimeProps.All(prop => widget.AbstractObjectKind.RuntimeProperties.Any(p => p.First == prop)))
+            .OnError(_ => false)
+            .ExecuteWithSilentErrorHandling("Error in RulesEngine WidgetContainsRuntimeProps", ExceptionType.ServiceStudio);
+
     private static string CreateDescriptionString(ValueCategory predictionCategory, RuleType? ruleType = null)
     {
         // The format is "Category" or "Category|RuleType", for example
@@ -470,10 +497,10 @@ internal partial class RulesEngine(ServiceStudio.PluginAPI.Telemetry.Telemetry t
         // The search roots are the edited object itself plus its scope's direct children, limited
         // to the "Preparation", "Locals" and "Screen Data" folders. Entries outside those folders
         // are never visited, even as descendants.
-        ScopeEntry[] rootTracks = [
+        ScopeEntry[] rootTracks = ((ScopeEntry[])[
             ..objectInEdition.AsScopeEntry(objectInEdition.Scope, objectInEdition).ToEnumerable(),
             ..objectInEdition.Scope.Children
-        ]
+        ])
             .Where(entry => ScopeTreeFoldersOfInterest.Contains(entry.ScopeTreeFolder)).ToArray();
 
         // This is a depth-first search with one stack shared by all roots. The first entry whose

@@ -16,15 +16,14 @@ namespace ServiceStudio.Plugin.DataManipulationSmartAssistant.Engine
         {
             switch (joinType)
             {
-                // The reply value Full is mapped to the model's OuterJoin.
                 case RemoteEngine.Reply.JoinType.Full:
-                    return JoinType.OuterJoin;
+                    return JoinType.Full;
                 case RemoteEngine.Reply.JoinType.Inner:
-                    return JoinType.InnerJoin;
+                    return JoinType.Inner;
                 case RemoteEngine.Reply.JoinType.Left:
-                    return JoinType.LeftJoin;
+                    return JoinType.Left;
                 case RemoteEngine.Reply.JoinType.Right:
-                    return JoinType.RightJoin;
+                    return JoinType.Right;
                 default:
                     // A reply value with no case here fails loudly rather than picking a wrong
                     // join type.

@@ -1,5 +1,4 @@
 using BridaNia.Internal.Db;
-using BridaNia.Model.Common;
 using BridaNia.Model.Events;
 using BridaNia.Model.Logic;
 using BridaNia.RuntimeCommon;
@@ -16,7 +15,6 @@ using Telemetry = ServiceStudio.PluginAPI.Telemetry.Telemetry;
 using ServiceStudio.Plugins.AI.Common.Engine;
 using ServiceStudio.PluginAPI.Suggestions;
 using ServiceStudio.PluginAPI.Common;
-using IDatabaseWrapper = BridaNia.Model.Wrappers.IDatabaseWrapper;
 using AbstractDataSet = ServiceStudio.Model.Nodes.AbstractDataSet;
 
 namespace ServiceStudio.Plugin.DataManipulationSmartAssistant.Engine
@@ -67,7 +65,7 @@ namespace ServiceStudio.Plugin.DataManipulationSmartAssistant.Engine
             var dataset = (AbstractDataSet)context.TargetObject;
             string entityName;
             // Check if there is a mentioned object (a entity or reference).
-            if (!context.MentionedObjects.IsEmpty() && context.MentionedObjects.ElementAt(0).Category == SentenceObjectCategory.DataModelObject)
+            if (!context.MentionedObjects.IsEmpty() && context.MentionedObjects.ElementAt(0).Category == SentenceObjectCategory.Entity)
             {
                 entityName = TryGetMentionedObjectNameFromDataModel(dataset, context.MentionedObjects.ElementAt(0));
             }
@@ -98,14 +96,14 @@ namespace ServiceStudio.Plugin.DataManipulationSmartAssistant.Engine
         {
             // Module entities are searched before referenced entities, so a module entity wins
             // when both share the key.
-            if (dataSet.OwnerESpace.Entities.TryGetValue(mentionedObj.ObjectKey, out var ent))
+            if (dataSet.OwnerESpace.Entities.TryGetValue(mentionedObj.ObjectKey, out Entity ent))
             {
                 return ent.Name;
             }
 
             foreach (var reference in dataSet.OwnerESpace.References)
             {
-                reference.ReferenceEntities.TryGetValue(mentionedObj.ObjectKey, out var r);
+                reference.ReferenceEntities.TryGetValue(mentionedObj.ObjectKey, out ReferenceEntity r);
                 if (r != null)
                 {
                     return r.Name;

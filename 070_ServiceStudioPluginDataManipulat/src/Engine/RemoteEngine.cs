@@ -246,7 +246,7 @@ namespace ServiceStudio.Plugin.DataManipulationSmartAssistant.Engine
                 if (!entityByName.TryGetValue(entityName, out var entityRef))
                     continue;
 
-                var source = agg.CreateSource(entityRef, entitySource.Alias);
+                var source = agg.CreateSource((BridaNia.Model.Logic.Aggregates.IDataSource)entityRef, entitySource.Alias);
                 // Sources are keyed by lower-cased name so join aliases match regardless of case;
                 // a later source with the same lower-cased name replaces the earlier one in this
                 // map.

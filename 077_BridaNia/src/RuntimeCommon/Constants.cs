@@ -11,7 +11,7 @@ namespace BridaNia.RuntimeCommon {
     /// component list), with the groups that classify them. Every static ObjectKey field here counts
     /// as a reserved key for the model API.
     /// </summary>
-    public static class Constants {
+    public static partial class Constants {
 
         public const string APP_NAME = "Service Studio";
 

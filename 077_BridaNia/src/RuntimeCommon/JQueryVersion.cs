@@ -20,6 +20,8 @@ namespace BridaNia.RuntimeCommon {
         BridaNiaInternal = 8,
         Current = 9,
         Latest = 10,
+        // chosen: the tree holds no value for this
+        Version142 = 11
     }
 
     public static class JQueryVersionUtils {

@@ -37,6 +37,18 @@ namespace BridaNia.RuntimeCommon {
         Fatal = 11,
         Exception = 12,
         Critical = 13,
+        // Used by ServiceStudio.ServerCommunications (060) and missing here: the type of the server's process
+        // commands (such as "refresh_publish"), which the message conversions parse by name.
+        Command = 14,
+        // chosen: the tree holds no value for this
+        Danger = 15,
+        Debug = 16,
+        InternalError = 17,
+        Message = 18,
+        Progress = 19,
+        SolutionLocked = 20,
+        Trace = 21,
+        UserError = 22
     }
 
     /// <summary>

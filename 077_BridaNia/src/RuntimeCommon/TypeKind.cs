@@ -102,5 +102,10 @@ namespace BridaNia.RuntimeCommon {
         Unknown = 93,
         Phone = 94,
         EmailAddress = 95,
+        // chosen: the tree holds no value for this
+        Long = 96,
+        StructureRef = 97,
+        Table = 98,
+        TextType = 99
     }
 }

@@ -109,6 +109,7 @@ namespace BridaNia.Model.Data {
         DeleteRule DeleteRule { get; }
         AutoNumber IsAutoNumber { get; }
         string Label { get; }
+        string Name { get; }
         string OriginalName { get; }
         string OriginalType { get; }
     }

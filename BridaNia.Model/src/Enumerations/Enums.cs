@@ -48,6 +48,8 @@ namespace BridaNia.Model.Enumerations {
         ServiceStudio,
         IntegrationStudio,
         IntegrationBuilder,
+        // chosen: the tree holds no value for this
+        InterfaceConsumption
     }
 
     public enum Culture {
@@ -137,6 +139,8 @@ namespace BridaNia.Model.Enumerations {
         REST_APIS = 57,
         APPLICATION_ACTIONS = 58,
         TEMPLATES = 59,
+        // chosen: the tree holds no value for this
+        LOGIC = 60
     }
 
     public enum EffectiveMarginLeftType {
@@ -296,6 +300,9 @@ namespace BridaNia.Model.Enumerations {
     }
 
     public enum TextResourcesFileFormat {
+    // chosen: the tree holds no value for this
+    Excel,
+    ResX
     }
 
     public enum TransitionType {

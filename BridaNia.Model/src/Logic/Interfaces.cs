@@ -85,6 +85,7 @@ namespace BridaNia.Model.Logic {
     }
 
     public partial interface IEntityActionSignature : IObjectSignature {
+        string Name { get; }
     }
 
     public partial interface IException : IObject {
@@ -142,7 +143,7 @@ namespace BridaNia.Model.Logic {
         IEnumerable<string> TextResourcesIds { get; }
     }
 
-    public partial interface IServerAction : IServerActionSignature {
+    public partial interface IServerAction : IObject, BridaNia.Model.Logic.IAction, IServerActionSignature {
         int? CacheInMinutes { get; set; }
         new IFolder Folder { get; set; }
         bool Function { get; set; }

@@ -11,5 +11,8 @@ namespace ServiceStudio.Framework.Merge
         Conflict = 4,
         Merged = 8,
         MergedWithConflictsToResolve = 16,
+        // chosen: the tree holds no value for this
+        NonConflicting = 1 << 5,
+        NonConflictingChildren = 1 << 6
     }
 }

@@ -25,6 +25,27 @@ namespace ServiceStudio.Framework.Model
         LoginBackgroundImageRuntimePath,
         LoginBackgroundSelectedSamplePath,
         NativeLookAndFeelSelected,
-        CreatedWithoutCustomCSS
+        CreatedWithoutCustomCSS,
+        // chosen: the tree holds no value for this
+        AdditionalFonts,
+        AdditionalFontsRuntimeValue,
+        BaseColor,
+        BodyBackgroundColor,
+        BorderRadiusMode,
+        ColorMode,
+        ColorPalette,
+        ColorPaletteCustomValue,
+        FontFamily,
+        HeaderHeight,
+        MenuColor,
+        NavBarBackgroundColor,
+        ShadowSupport,
+        SizeFont,
+        SpacingSize,
+        SplashScreenBackgroundColor,
+        SplashScreenBackgroundColorGradient,
+        SplashScreenBackgroundImage,
+        SplashScreenBackgroundImageFileName,
+        UseNativeLookAndFeel
     }
 }

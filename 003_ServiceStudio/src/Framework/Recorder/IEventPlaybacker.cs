@@ -6,7 +6,11 @@ namespace ServiceStudio.Framework.Recorder
     public enum EventPlaybackType
     {
         DebuggerTest,
-        General
+        General,
+        // chosen: the tree holds no value for this
+        Collect,
+        CoreTypes,
+        ExtendedTypes
     }
 
     /// <summary>

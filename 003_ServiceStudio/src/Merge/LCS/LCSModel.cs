@@ -23,7 +23,10 @@ namespace ServiceStudio.Merge.LCS
         /// <summary>
         /// Indicates that this atom is only present on the local sequence and thus was inserted by the local user
         /// </summary>
-        LocalOnly = 3
+        LocalOnly = 3,
+        // chosen: the tree holds no value for this
+        Delete = 4,
+        Insert = 5
     }
 
     /// <summary>
@@ -58,5 +61,7 @@ namespace ServiceStudio.Merge.LCS
         Line,
         // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
         String = 4,
+        // chosen: the tree holds no value for this
+        FullTextNormalizedEntity = 5
     }
 }

@@ -74,6 +74,12 @@ namespace ServiceStudio.Model.HtmlModel
         WebkitFilter,
         BoxSizing,
         WebkitBoxSizing,
-        MozBoxSizing
+        MozBoxSizing,
+        // chosen: the tree holds no value for this
+        BOX_WIDTH,
+        Calc,
+        FlexBasis,
+        FlexGrow,
+        FlexShrink
     }
 }

@@ -311,6 +311,18 @@ namespace ServiceStudio.Model.HtmlModel {
                 case CssProperty.MozBoxSizing:
                     return "-moz-box-sizing";
 
+                case CssProperty.Calc:
+                    return "calc";
+
+                case CssProperty.FlexBasis:
+                    return "flex-basis";
+
+                case CssProperty.FlexGrow:
+                    return "flex-grow";
+
+                case CssProperty.FlexShrink:
+                    return "flex-shrink";
+
                 default:
                     // Each new CssProperty member needs a case here too, or every dictionary
                     // lookup with it throws.

@@ -76,7 +76,13 @@ namespace ServiceStudio.Model.HtmlModel {
         public enum PropertySource {
             Inherited,
             Inline,
-            Class
+            Class,
+            // chosen: the tree holds no value for this
+            CascadingToClass,
+            FromHtmlAttribute,
+            FromIdentifier,
+            Global,
+            User
         }
     }
 }

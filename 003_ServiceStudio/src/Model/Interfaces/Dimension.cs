@@ -12,6 +12,11 @@ namespace ServiceStudio.Model.Interfaces
         None = 0,
         Width = 1,
         MarginLeft = 2,
-        MarginTop = 4
+        MarginTop = 4,
+        // chosen: the tree holds no value for this
+        Columns = 1 << 3,
+        Horizontal = 1 << 4,
+        Offset = 1 << 5,
+        Vertical = 1 << 6
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IObjectWithCustomLocalsScopeFolder
+    public interface IObjectWithCustomLocalsScopeFolder : IObject
     {
     }
 }

@@ -13,5 +13,9 @@ namespace ServiceStudio.Model.PropertyDescriptors
         /// property descriptor that implements the enum
         /// </summary>
         PropertyDescriptor AsPropertyDescriptor { get; }
+        /// <summary>
+        /// The value that follows the given one, when the enum allows enumerating next value.
+        /// </summary>
+        object GetNextValue(AbstractObject obj, object value);
     }
 }

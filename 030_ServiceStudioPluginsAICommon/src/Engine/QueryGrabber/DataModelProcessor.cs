@@ -121,6 +121,12 @@ namespace ServiceStudio.Plugins.AI.Common.Engine.QueryGrabber {
                 case EntitiesToProcess.Server:
                     entitiesToIterate = entities.Where(e => !e.IsClientEntity);
                     break;
+                case EntitiesToProcess.CurrentAndReferencedInModule:
+                    entitiesToIterate = entities;
+                    break;
+                case EntitiesToProcess.PublicInAllModules:
+                    entitiesToIterate = entities.Where(e => e is ReferenceEntity || e.IsPublic());
+                    break;
                 // Any enum value added later must get its own case here, or this throws when the
                 // sequence is enumerated.
                 default:

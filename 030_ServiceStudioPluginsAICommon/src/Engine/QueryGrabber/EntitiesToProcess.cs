@@ -1,11 +1,15 @@
 namespace ServiceStudio.Plugins.AI.Common.Engine.QueryGrabber;
 
 /// <summary>
-/// Selects which entities get processed: all of them, only client ones, or only server ones.
+/// Selects which entities get processed: all of them, only client or server ones, or those a data set may use.
 /// </summary>
 public enum EntitiesToProcess
 {
     All,
     Client,
-    Server
+    Server,
+    // The module's own entities and those it references (what a client-side aggregate can use).
+    CurrentAndReferencedInModule,
+    // The public entities within reach: the module's public ones and the referenced ones.
+    PublicInAllModules
 }

@@ -15,7 +15,10 @@ public enum ShouldShow
 {
 	NotSet,
 	Yes,
-	No
+	No,
+	// chosen: the tree holds no value for this
+	Auto,
+	Never
 }
 
 public enum TableDeleteOperation

@@ -113,7 +113,9 @@ namespace ServiceStudio.DragDrop.NewRuntime
                 // is not reported as empty.
                 scaffoldIfEmpty.SetCondition( viewDataSourceFullName + " and " + tableSourceEmpty);
 
-                scaffoldIfEmpty.SetDesignMode(DesignMode.Custom);
+                // Both branches are shown in the designer, so the empty and loading states can be
+                // edited.
+                ((ServiceStudio.Model.NRWebWidgets.If)scaffoldIfEmpty).SetDesignMode(DesignMode.Both);
 
                 var widgetWrapperForIsEmpty = WidgetFactory.CreateWidget<IContainerWidgetDescriptor>(scaffoldIfEmpty.TrueBranch, null);
 

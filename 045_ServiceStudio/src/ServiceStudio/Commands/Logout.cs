@@ -10,7 +10,7 @@ namespace ServiceStudio.Commands
     /// Closes every non-fixed module that has an open eSpace, then logs out and reopens the login
     /// dialog.
     /// </summary>
-    [Command(InteractionType.ServerOperation, "Log Out")]
+    [Command(InteractionType.ServerMenu, "Log Out")]
     public sealed class Logout : AutoRegistryCommand<Logout, ITopLevelPresenter>
     {
         protected override bool InnerAppliesTo(ITopLevelPresenter target)

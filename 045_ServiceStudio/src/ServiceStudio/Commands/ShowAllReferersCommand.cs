@@ -17,7 +17,7 @@ namespace ServiceStudio.Commands
     /// <summary>
     /// Show referers of an object, including objects that reference its orphaned identifiers.
     /// </summary>
-    [Command(InteractionType.Report, "Show All Referers")]
+    [Command(InteractionType.ESpaceTreeContextMenu, "Show All Referers")]
     public sealed class ShowAllReferersCommand : AutoRegistryCommand<ShowAllReferersCommand, AbstractObject>
     {
         protected override bool InnerAppliesTo(AbstractObject target)

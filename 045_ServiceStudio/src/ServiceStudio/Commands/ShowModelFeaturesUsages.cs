@@ -14,7 +14,7 @@ using ServiceStudio.UserSettings;
 namespace ServiceStudio.Commands
 {
 	[Command(
-		InteractionType.Diagnostics,
+		InteractionType.HelpMenu,
 		ParentDisplayName = "Model Features",
 		DisplayName = "Show Model Features usages",
 		IsReadOnly = true

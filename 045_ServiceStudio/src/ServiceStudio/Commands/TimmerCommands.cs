@@ -6,6 +6,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.ServerCommunications;
+using Timer = ServiceStudio.Model.Timer;
 
 namespace ServiceStudio.Commands
 {
@@ -14,7 +15,7 @@ namespace ServiceStudio.Commands
         /// <summary>
         /// Open Timer In Service Center
         /// </summary>
-        [Command(InteractionType.Report, "Run Timer in Service Center", Icon = @"ServiceStudio.Framework/Images/Timer.ico")]
+        [Command(InteractionType.ESpaceTreeContextMenu, "Run Timer in Service Center", Icon = @"ServiceStudio.Framework/Images/Timer.ico")]
         public sealed class OpenTimerInServiceCenter : AutoRegistryCommand<OpenTimerInServiceCenter, Timer>
         {
             /// <summary>

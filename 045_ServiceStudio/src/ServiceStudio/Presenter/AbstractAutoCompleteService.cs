@@ -63,7 +63,7 @@ namespace ServiceStudio.Presenter
       int idEndPos = position.IsEmpty() ? cursorIdx : (idStartPos + position.Length);
       string oldPosition = position;
 
-      if (LanguageType != View.LanguageType.Javascript)
+      if (LanguageType != View.LanguageType.JavaScript)
       {
         bool hasToken;
         if (!position.IsEmpty())

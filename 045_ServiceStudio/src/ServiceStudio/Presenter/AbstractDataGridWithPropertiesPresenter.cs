@@ -61,9 +61,9 @@ namespace ServiceStudio.Presenter
             // Errors take precedence over warnings, so a property with both shows only the error
             // decoration.
             if (property.HasErrors)
-                return CellDecoration.Error;
+                return CellDecoration.HasError;
             else if (property.HasWarnings)
-                return CellDecoration.Warning;
+                return CellDecoration.HasWarning;
             return CellDecoration.Normal;
         }
 

@@ -195,7 +195,7 @@ namespace ServiceStudio.Presenter
                 // contain foreign items.
                 var intersect = Items.Intersect(selection);
                 intersect.Apply(item => item.IsSelected = true);
-                global::DebugExtensions.MustBeTrue(selection.CountEquals(SelectedItems.Count()));
+                BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(selection.CountEquals(SelectedItems.Count()));
             });
 
             // The event fires after DoIgnoringEvents has restored the real subscribers.
@@ -225,14 +225,14 @@ namespace ServiceStudio.Presenter
                 {
                     // The object is already known, so AddItem only refreshes it and must report
                     // false.
-                    global::DebugExtensions.MustBeFalse(AddItem(obj), "We shouldn't be adding this!");
+                    BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(AddItem(obj), "We shouldn't be adding this!");
                 }
             }
 
             foreach (var obj in removedObjects)
             {
                 ListItem<ObjectType> removedListObj = itemsById.GetValueOrDefault(obj);
-                global::DebugExtensions.AndCheckResult(RemoveItem(removedListObj));
+                BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(RemoveItem(removedListObj));
             }
 
             // Ordering runs after adds and removals so that only the surviving items get arranged.
@@ -458,7 +458,7 @@ namespace ServiceStudio.Presenter
                     if (ItemIsValid(item.Object))
                         RefreshItem(item);
                     else
-                        global::DebugExtensions.AndCheckResult(RemoveItem(item));
+                        BridaNia.RuntimeCommon.DebugExtensions.AndCheckResult(RemoveItem(item));
                 });
 
             RefreshList();
@@ -627,7 +627,7 @@ namespace ServiceStudio.Presenter
         /// </summary>
         protected virtual void OnViewSelectionChanged(string[] selection)
         {
-            var listSelection = global::NonNullExtensions.WhereNotNull(selection.Select(GetItemByKey));
+            var listSelection = ServiceStudio.Presenter.NonNullExtensions.WhereNotNull(selection.Select(GetItemByKey));
 
             if (listSelection.IsEmpty())
             { return; }

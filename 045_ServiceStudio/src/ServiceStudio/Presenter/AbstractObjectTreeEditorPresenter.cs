@@ -26,6 +26,8 @@ using ServiceStudio.View;
 using ServiceStudio.WeakReferences;
 using ServiceStudio.Merge;
 using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
+using ServiceStudio.Properties;
+using DisplayNames = BridaNia.Model.Implementation.Enumerations.DisplayNames;
 
 namespace ServiceStudio.Presenter {
     [PublicAPI]
@@ -715,9 +717,9 @@ namespace ServiceStudio.Presenter {
             var mergeContext = MergeContext;
             // Checkboxes only exist in merges; a folder is enabled when any child, loaded even
             // while collapsed, is enabled.
-            global::DebugExtensions.MustNotBeEqualTo(mergeContext, MergeContext.None);
+            BridaNia.RuntimeCommon.DebugExtensions.MustNotBeEqualTo(mergeContext, MergeContext.None);
             while (node.IsFolder) {
-                global::DebugExtensions.MustBeTrue(node.HasChildren);
+                BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(node.HasChildren);
                 return SafeGetChildrenEvenWhenCollapsed(node).Any(childNode => childNode.IsCheckBoxEnabled);
             }
             return ObjOrChildMayBeChecked(node.Object);
@@ -744,7 +746,7 @@ namespace ServiceStudio.Presenter {
         }
 
         protected sealed override bool? IsObjectNodeChecked(TreeViewNode<AbstractObject> node) {
-            global::DebugExtensions.MustBeFalse(node.IsFolder);
+            BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(node.IsFolder);
             return MergeUnitCheckExtensions.IsMergeUnitAllowed(node.Object.ForcedMatchOrMatch, MergeContext);
         }
 
@@ -1138,7 +1140,7 @@ namespace ServiceStudio.Presenter {
 
         protected bool IsFromThisTree(AbstractObject obj) {
             // Only meant for merges; the module itself always counts as part of this tree.
-            global::DebugExtensions.MustBeTrue(MergeContext.IsMerge());
+            BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(MergeContext.IsMerge());
             if (obj is ESpace) {
                 return true;
             }

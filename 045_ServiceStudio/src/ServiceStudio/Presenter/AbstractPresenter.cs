@@ -30,6 +30,14 @@ namespace ServiceStudio.Presenter
     /// </summary>
     public abstract class AbstractPresenter : IPresenter, ITransaction
     {
+        // chosen: the tree holds no value for this (telemetry names of a failed view refresh)
+        private static class UpdatedPlaceHolderText
+        {
+            public const string TELEMETRY_CRASH_FROM_REFRESH_VIEW = "CrashFromRefreshView";
+            public const string TELEMETRY_PRESENTER_CLASS = "PresenterClass";
+            public const string STACK_TRACE = "StackTrace";
+        }
+
         /// <summary>
         /// String that holds the name of the presenters TraceSwitch.
         /// The value of this field will be presented <see cref="TraceSwitch.DisplayName"/>.
@@ -712,7 +720,7 @@ namespace ServiceStudio.Presenter
         private void OnContextMenuOpened()
         {
             isContextMenuOpen = true;
-            Aggregator.OnEnvironmentChanged(EnvironmentChangeType.ContextMenu);
+            Aggregator.OnEnvironmentChanged(EnvironmentChangeType.ContextMenuOpenedOrClosed);
         }
 
         private void OnContextMenuClosed()
@@ -722,7 +730,7 @@ namespace ServiceStudio.Presenter
                 return;
 
             isContextMenuOpen = false;
-            Aggregator.OnEnvironmentChanged(EnvironmentChangeType.ContextMenu);
+            Aggregator.OnEnvironmentChanged(EnvironmentChangeType.ContextMenuOpenedOrClosed);
         }
 
         public virtual IEnumerable<InteractionItem> GetContextMenuItems() =>

@@ -57,7 +57,7 @@ namespace ServiceStudio.Presenter
         /// </summary>
         /// <param name="topLevelPresenter">The host window of a top level presenter.</param>
         /// <returns>The prompted input.</returns>
-        public abstract string PromptInput( String title, String prompt, String defaultValue, ITopLevelPresenter topLevelPresenter, Action helpButtonClickHandler, Action customButtonClickHandler = null, string customButtonLabel = null );
+        public abstract string PromptInput( String title, String prompt, String defaultValue, ITopLevelPresenter topLevelPresenter, Action helpButtonClickHandler = null, Action customButtonClickHandler = null, string customButtonLabel = null );
 
         #endregion
     }

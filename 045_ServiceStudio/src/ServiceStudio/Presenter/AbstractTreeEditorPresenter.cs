@@ -1226,9 +1226,9 @@ namespace ServiceStudio.Presenter
 			}
 			catch (PresenterStateException nodeNotFoundException)
 			{
-				if (Debugger.IsAttached)
+				if (System.Diagnostics.Debugger.IsAttached)
 				{
-					Debugger.Break();
+					System.Diagnostics.Debugger.Break();
 				}
 
 				String dump = String.Empty;
@@ -1373,7 +1373,7 @@ namespace ServiceStudio.Presenter
 
 					Command.Execute(
 						this.GetPresenterContext(),
-						Commands.COMPOUND_DATA_TYPE,
+						BridaNia.Internal.Resources.Commands.COMPOUND_DATA_TYPE,
 						() =>
 						{
 							ICompoundDataTypeService compoundDataTypeService = ServicesFactory.Instance.CreateCompoundDataTypeService(obj.OwnerESpace);

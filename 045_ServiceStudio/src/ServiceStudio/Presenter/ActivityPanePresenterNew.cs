@@ -6,7 +6,6 @@ using System.Windows;
 using BridaNia.ObjectKeys;
 using ServiceStudio.AI;
 using ServiceStudio.Presenter.Commands;
-using static BridaNia.ServiceStudio.ModelIntegration.CommitData;
 using ServiceStudio.Model;
 
 namespace ServiceStudio.Presenter

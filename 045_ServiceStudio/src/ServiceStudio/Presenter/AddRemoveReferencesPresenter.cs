@@ -195,9 +195,9 @@ namespace ServiceStudio.Presenter
 
         readonly ServiceStudio.View.ButtonGroupFilter[] filterButtons = new[]
         {
-            new ServiceStudio.View.ButtonGroupFilter() { id = ParseButtonIdFromMode(ReferenceTreeMode.List), text = FILTER_ALL_TEXT },
-            new ServiceStudio.View.ButtonGroupFilter() { id = ParseButtonIdFromMode(ReferenceTreeMode.InUse), text = FILTER_IN_USE_TEXT },
-            new ServiceStudio.View.ButtonGroupFilter() { id = ParseButtonIdFromMode(ReferenceTreeMode.ModifiedOrMissing), text = FILTER_MODIFIED_OR_MISSING_TEXT }
+            new ServiceStudio.View.ButtonGroupFilter() { id = ParseButtonIdFromMode(ReferenceTreeMode.ShowAll), text = FILTER_ALL_TEXT },
+            new ServiceStudio.View.ButtonGroupFilter() { id = ParseButtonIdFromMode(ReferenceTreeMode.ShowOnlyUsed), text = FILTER_IN_USE_TEXT },
+            new ServiceStudio.View.ButtonGroupFilter() { id = ParseButtonIdFromMode(ReferenceTreeMode.ShowOnlyModifiedAndMissing), text = FILTER_MODIFIED_OR_MISSING_TEXT }
         };
 
         protected readonly ReferencesManager referencesManager;
@@ -219,7 +219,7 @@ namespace ServiceStudio.Presenter
         CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
         DetailsPaneInfo _detailsPaneInfo;
         ReferenceListMode _referenceListMode;
-        ReferenceTreeMode _referenceTreeMode = ReferenceTreeMode.List;
+        ReferenceTreeMode _referenceTreeMode = ReferenceTreeMode.ShowAll;
         readonly HashSet<ObjectKey> _checkedApplications = new HashSet<ObjectKey>();
         ListItem<IReferenceWrapper> _lastSelectedReferenceListItem;
         string _listFilter;
@@ -571,7 +571,7 @@ namespace ServiceStudio.Presenter
         {
             // When incompatible references exist, the All mode switches to stand-alone only before
             // the references are shown.
-            if (this.ReferenceListMode == ReferenceListMode.All && referencesManager.HasIncompatibleReferences(null, true, false, out var _, default))
+            if (this.ReferenceListMode == ReferenceListMode.ShowAll && referencesManager.HasIncompatibleReferences(null, true, false, out var _, default))
             {
                 this.ReferenceListMode = ReferenceListMode.StandAloneOnly;
             }
@@ -720,20 +720,20 @@ namespace ServiceStudio.Presenter
                 // to Modified or Missing. Otherwise the current mode is kept.
                 if (!selectedPackageInfo.IsBold)
                 {
-                    ReferenceTreeMode = ReferenceTreeMode.List;
+                    ReferenceTreeMode = ReferenceTreeMode.ShowAll;
                 }
-                else if (selectedPackageInfo.Decoration == Decoration.None && ReferenceTreeMode == ReferenceTreeMode.ModifiedOrMissing)
+                else if (selectedPackageInfo.Decoration == Decoration.None && ReferenceTreeMode == ReferenceTreeMode.ShowOnlyModifiedAndMissing)
                 {
-                    ReferenceTreeMode = ReferenceTreeMode.InUse;
+                    ReferenceTreeMode = ReferenceTreeMode.ShowOnlyUsed;
                 }
                 else if (selectedPackageInfo.Decoration != Decoration.None)
                 {
-                    ReferenceTreeMode = ReferenceTreeMode.ModifiedOrMissing;
+                    ReferenceTreeMode = ReferenceTreeMode.ShowOnlyModifiedAndMissing;
                 }
                 ReferenceTreePresenter.ForceRefreshView();
 
                 string detailText = string.Empty;
-                MessageType detailTextType = MessageType.WARNING;
+                MessageType detailTextType = MessageType.Warning;
                 // RootNodes.First assumes SetRoot above left at least one root node.
                 ReferenceUtils.GetDetailMessages(Aggregator, ReferenceTreePresenter, ReferenceTreePresenter.RootNodes.First(), ref detailText, ref detailTextType, ReferencesHostname, referencesManager.ApplicationInformation);
                 _detailsPaneInfo = GetDetailsInfo(detailTextType, detailText);
@@ -762,7 +762,7 @@ namespace ServiceStudio.Presenter
                     {
                         CheckMissingEntitiesBanner(node);
                         string detailText = string.Empty;
-                        MessageType detailTextType = MessageType.WARNING;
+                        MessageType detailTextType = MessageType.Warning;
                         ReferenceUtils.GetDetailMessages(Aggregator, ReferenceTreePresenter, node, ref detailText, ref detailTextType, ReferencesHostname, referencesManager.ApplicationInformation);
                         _detailsPaneInfo = GetDetailsInfo(detailTextType, detailText);
                         _view.RefreshDetailsPaneInfo();
@@ -813,7 +813,7 @@ namespace ServiceStudio.Presenter
 
         void InsertForgeEntryIfSupported(string filter)
         {
-            if (_referenceListMode == ReferenceListMode.All &&
+            if (_referenceListMode == ReferenceListMode.ShowAll &&
                 Aggregator.ServerCommunicationsProvider.IsLoggedIn &&
                 Aggregator.ServerCommunicationsProvider.ApplicationManagementService.IsForgeSupported)
             {
@@ -893,7 +893,7 @@ namespace ServiceStudio.Presenter
         {
             switch (mode)
             {
-                case ReferenceListMode.All:
+                case ReferenceListMode.ShowAll:
                     return ReferenceListViewMode.All;
                 case ReferenceListMode.StandAloneOnly:
                     return ReferenceListViewMode.StandAloneOnly;
@@ -907,7 +907,7 @@ namespace ServiceStudio.Presenter
             switch (mode)
             {
                 case ReferenceListViewMode.All:
-                    return ReferenceListMode.All;
+                    return ReferenceListMode.ShowAll;
                 case ReferenceListViewMode.StandAloneOnly:
                     return ReferenceListMode.StandAloneOnly;
                 default:
@@ -923,11 +923,11 @@ namespace ServiceStudio.Presenter
         {
             switch (mode)
             {
-                case ReferenceTreeMode.List:
+                case ReferenceTreeMode.ShowAll:
                     return 0d;
-                case ReferenceTreeMode.InUse:
+                case ReferenceTreeMode.ShowOnlyUsed:
                     return 1d;
-                case ReferenceTreeMode.ModifiedOrMissing:
+                case ReferenceTreeMode.ShowOnlyModifiedAndMissing:
                     return 2d;
                 default:
                     throw new ArgumentException("Unknown ReferenceTreeMode: " + mode.ToString());
@@ -943,11 +943,11 @@ namespace ServiceStudio.Presenter
             switch (id)
             {
                 case 0d:
-                    return ReferenceTreeMode.List;
+                    return ReferenceTreeMode.ShowAll;
                 case 1d:
-                    return ReferenceTreeMode.InUse;
+                    return ReferenceTreeMode.ShowOnlyUsed;
                 case 2d:
-                    return ReferenceTreeMode.ModifiedOrMissing;
+                    return ReferenceTreeMode.ShowOnlyModifiedAndMissing;
                 default:
                     throw new ArgumentException("Unknown button group id." + id.ToString());
             }
@@ -1032,7 +1032,7 @@ namespace ServiceStudio.Presenter
 
         void SetupReferenceTreePresenter()
         {
-            ReferenceTreePresenter = PresenterFactory.Current.CreateReferenceTreePresenter(this, _view.ReferencesTree.View, referencesManager, this, _isManageReferencesScoped, filterButtons, ParseButtonIdFromMode(ReferenceTreeMode.List));
+            ReferenceTreePresenter = PresenterFactory.Current.CreateReferenceTreePresenter(this, _view.ReferencesTree.View, referencesManager, this, _isManageReferencesScoped, filterButtons, ParseButtonIdFromMode(ReferenceTreeMode.ShowAll));
             ReferenceTreePresenter.CheckChanged += OnCheckChanged;
             ReferenceTreePresenter.NodeExpanded += OnNodeExpanded;
             ReferenceTreePresenter.NodeCollapsed += OnNodeCollapsed;
@@ -1083,7 +1083,7 @@ namespace ServiceStudio.Presenter
         /// </summary>
         bool IsVisibleInLibraryModule(ListItem<IReferenceWrapper> item)
         {
-            if (ReferenceListMode != ReferenceListMode.All)
+            if (ReferenceListMode != ReferenceListMode.ShowAll)
             {
                 return item.IsBold;
             }
@@ -1105,7 +1105,7 @@ namespace ServiceStudio.Presenter
         {
             // Outside library modules, the All mode shows every item and other modes show only
             // items in use.
-            return ReferenceListMode == ReferenceListMode.All || item.IsBold;
+            return ReferenceListMode == ReferenceListMode.ShowAll || item.IsBold;
         }
 
         void ExecuteRefreshAll()

@@ -114,7 +114,7 @@ namespace ServiceStudio.Presenter
                         var unsupportedMF = header.GetUnsupportedFeatures(ServiceStudio.ModelFeatures.ModelFeatures.CanBeLoaded);
                         if (!unsupportedMF.IsEmpty())
                         {
-                            string featureList = string.Join(", ", unsupportedMF.Select(DelegateCache.Instance.GetFeatureName));
+                            string featureList = string.Join(", ", unsupportedMF.Select(f => f.Name));
                             // Count() may enumerate the sequence again. It selects the singular or
                             // plural resource, for example one feature gives the singular form.
                             string unsupportedMFPlurality = unsupportedMF.Count() > 1 ? Constants.PluralResourceId : Constants.SingularResourceId;
@@ -135,7 +135,7 @@ namespace ServiceStudio.Presenter
                             var eventData = new TelemetryParameters
                             {
                                 [AggregatorPresenterTelemetryParameters.UnsupportedMFIsMerging] = IsReadOnly,
-                                [AggregatorPresenterTelemetryParameters.MissingUnsupportedMF] = string.Join(", ", unsupportedMF.Select(DelegateCache.Instance.GetFeatureUuid))
+                                [AggregatorPresenterTelemetryParameters.MissingUnsupportedMF] = string.Join(", ", unsupportedMF.Select(f => f.Uuid.ToString()))
                             };
 
                             SSTelemetry.SystemEvent.Generic(telemetryEvent, null, null, null, eventData, false);

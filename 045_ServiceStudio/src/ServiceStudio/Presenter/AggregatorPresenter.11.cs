@@ -246,7 +246,7 @@ namespace ServiceStudio.Presenter
                 // two timers; no automatic save runs while a debugger is attached.
                 if (autoSaveTimer != null
                     || !Settings.Instance.AutoSaveEnabled
-                    || Debugger.IsAttached
+                    || System.Diagnostics.Debugger.IsAttached
                 ) {
                     return;
                 }

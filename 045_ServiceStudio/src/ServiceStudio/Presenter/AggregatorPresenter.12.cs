@@ -124,11 +124,11 @@ namespace ServiceStudio.Presenter
                 // Without an active editor, only the presenter's own commands, the undo/redo lists
                 // and navigation entries are offered.
                 IEnumerable<InteractionItem> items = (editor != null
-                    ? CommandExtensions.ApplicableInteractions(editor, presenter.ActiveCommandTarget, InteractionType.MenuItem, false)
+                    ? CommandExtensions.ApplicableInteractions(editor, presenter.ActiveCommandTarget, InteractionType.Menu, false)
                     : null) ?? Enumerable.Empty<InteractionItem>();
 
                 items = items
-                    .Concat(CommandExtensions.ApplicableInteractions(presenter, presenter, InteractionType.MenuItem, false))
+                    .Concat(CommandExtensions.ApplicableInteractions(presenter, presenter, InteractionType.Menu, false))
                     .Concat(presenter.undoRedoHandler.GetUndoItems())
                     .Concat(presenter.undoRedoHandler.GetRedoItems());
 
@@ -434,7 +434,7 @@ namespace ServiceStudio.Presenter
                 // text, icon and shortcut in the toolbar.
                 if (descriptions.Length == 0)
                 {
-                    yield return new InteractionItem(InteractionType.MenuItem, name)
+                    yield return new InteractionItem(InteractionType.Menu, name)
                     {
                         IsEnabled = false,
                         Order = order,
@@ -462,7 +462,7 @@ namespace ServiceStudio.Presenter
                     // The copy gives each lambda its own value; capturing level directly would
                     // make every item see the final value after the loop.
                     int steps = level; // create a scoped variable for each action (lambda captures)
-                    yield return new InteractionItem(InteractionType.MenuItem, name)
+                    yield return new InteractionItem(InteractionType.Menu, name)
                     {
                         Action = () => executeAction(steps),
                         ShortcutKey = (level == 1) ? shortcutKey : default(ShortcutKey),
@@ -484,7 +484,7 @@ namespace ServiceStudio.Presenter
                 // hidden, for example 25 descriptions give 5.
                 if (descriptions.Length > UndoHistoryLimit)
                 {
-                    yield return new InteractionItem(InteractionType.MenuItem, name)
+                    yield return new InteractionItem(InteractionType.Menu, name)
                     {
                         Order = order,
                         Text = Messages.PROPERTY_TOOLWINDOW_UNDO_PREVIEW_MOST_RECENT + (descriptions.Length - UndoHistoryLimit) + Messages.PROPERTY_TOOLWINDOW_UNDO_PREVIEW_ACTIONS + name.ToLower() + " " + Messages.PROPERTY_TOOLWINDOW_UNDO_STACK,

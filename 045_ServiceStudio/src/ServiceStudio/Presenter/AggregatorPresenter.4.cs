@@ -161,13 +161,13 @@ namespace ServiceStudio.Presenter {
       fileDialogOpen = true;
 
       try {
-        OnEnvironmentChanged2(EnvironmentChangeType.FileDialogs);
+        OnEnvironmentChanged2(EnvironmentChangeType.FileDialogOpenedOrClosed);
         return showDialog();
       } finally {
         // Cleared in finally so that an exception from the dialog still restores the flag and
         // raises the second notification.
         fileDialogOpen = false;
-        OnEnvironmentChanged2(EnvironmentChangeType.FileDialogs);
+        OnEnvironmentChanged2(EnvironmentChangeType.FileDialogOpenedOrClosed);
       }
     }
 

@@ -575,5 +575,55 @@ public partial class AggregatorPresenter : AbstractPresenter, ServiceStudio.Drag
             // match.
             standaloneEditors.Single(context.MatchesId).Close();
         }
+
+        /// <summary>
+        /// The selectors the selection code hands to LINQ, made once.
+        /// </summary>
+        private sealed class CachedSelectors
+        {
+            public static readonly CachedSelectors Instance = new CachedSelectors();
+
+            internal string GetObjectName(AbstractObject obj)
+            {
+                return obj.Name;
+            }
+
+            /// <summary>The third element of a local collection triplet is its name.</summary>
+            internal string GetCollectionName(Triplet<AbstractObject, CollectionMetadata, string> collection)
+            {
+                return collection.Third;
+            }
+
+            internal bool IsNotEmpty(string name)
+            {
+                return !string.IsNullOrEmpty(name);
+            }
+
+            /// <summary>A local collection is shown in the tree as a folder of its owner's collection.</summary>
+            internal ICommandTarget ToCommandTarget(Triplet<AbstractObject, CollectionMetadata, string> collection)
+            {
+                return new AbstractObjectFolder(collection.Third, collection.Second.ToEnumerable(), collection.First);
+            }
+
+            internal bool IsReadOnlyNode(IObjectInAdhocTreeNode node)
+            {
+                return node.IsReadOnly;
+            }
+
+            internal ICommandTarget GetWrappedTarget(ICommandTargetWrapper wrapper)
+            {
+                return wrapper.WrappedCommandTarget;
+            }
+
+            internal AbstractObject GetAdhocNodeObject(IObjectInAdhocTreeNode node)
+            {
+                return node.Object;
+            }
+
+            internal bool HasSelectionPresenter(IPresenterWithEditorWithSelectionPresenter presenter)
+            {
+                return presenter.SelectionPresenter != null;
+            }
+        }
     }
 }

@@ -188,7 +188,7 @@ namespace ServiceStudio.Presenter
                 /// </summary>
                 internal void NotifyChanged(bool changed)
                 {
-                    Owner.owner.OnEnvironmentChanged2(EnvironmentChangeType.Editors);
+                    Owner.owner.OnEnvironmentChanged2(EnvironmentChangeType.OpenEditorsChanged);
                 }
 
                 internal void RemoveStandaloneEditor()
@@ -221,7 +221,7 @@ namespace ServiceStudio.Presenter
                         Owner.owner.ActiveEditor = null;
                     }
                     DebugExtensions.AndCheckResult(Owner.standaloneEditors.Remove(Editor), StringResources.LookupString(21974) + Editor.Id + StringResources.LookupString(21997));
-                    Owner.owner.OnEnvironmentChanged2(EnvironmentChangeType.Editors);
+                    Owner.owner.OnEnvironmentChanged2(EnvironmentChangeType.OpenEditorsChanged);
                     // Dispose comes last, so the Editors notification runs while the editor is
                     // still usable.
                     Editor.Dispose();
@@ -235,7 +235,7 @@ namespace ServiceStudio.Presenter
                 internal void ActivateEditor()
                 {
                     Editor.Activate();
-                    Owner.owner.OnEnvironmentChanged2(EnvironmentChangeType.Editors);
+                    Owner.owner.OnEnvironmentChanged2(EnvironmentChangeType.OpenEditorsChanged);
                 }
             }
         }

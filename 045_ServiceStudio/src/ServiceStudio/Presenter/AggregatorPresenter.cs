@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using BridaNia.C5;
+using C5;
 using BridaNia.Communication.Identity;
 using BridaNia.GuidedTour.Framework;
 using BridaNia.ObjectKeys;
@@ -25,9 +25,6 @@ using ServiceStudio.Telemetry.Data;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
 using static ServiceStudio.Model.Flows;
-using ESpacePortalWindowPresenter = ServiceStudio.Presenter.EsPortal.ESpacePortalWindowPresenter;
-using IApplicationPublisherPresenter = ServiceStudio.ServerCommunications.IApplicationPublisherPresenter;
-using LibraryDependencies = ServiceStudio.Presenter.AppSpace.LibraryDependencies;
 #if !SingleESpaceApplication
 #endif
 
@@ -220,7 +217,7 @@ namespace ServiceStudio.Presenter
         private IEnumerable<InteractionItem> GetTopPaneMenuItems(InteractionType interactionType)
         {
             var items = CommandExtensions.ApplicableInteractions(this, this, interactionType, true);
-            if (interactionType == InteractionType.MainMenu)
+            if (interactionType == InteractionType.AllMainMenus)
             {
                 if (ActiveEditor != null)
                 {
@@ -450,7 +447,7 @@ namespace ServiceStudio.Presenter
             }
 
             View.UpdateLeftPaneVisibility();
-            OnEnvironmentChanged2(EnvironmentChangeType.SelectedEditor);
+            OnEnvironmentChanged2(EnvironmentChangeType.OpenEditorsChanged);
         }
 
         private void OnTreeEditorSelected(ITreeEditorPresenter treeEditor)

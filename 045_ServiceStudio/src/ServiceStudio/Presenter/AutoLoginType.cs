@@ -7,4 +7,6 @@ public enum AutoLoginType
 {
     Synchronous = 0,
     None = 1,
+    // chosen: the tree holds no value for this
+    OnlyIfServerInMultiServerMode = 2
 }

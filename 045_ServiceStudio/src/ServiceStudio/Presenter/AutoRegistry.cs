@@ -6,7 +6,6 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Presenter.DependenciesProviders;
-using ServiceStudio.Presenter.Properties;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.View;
@@ -363,7 +362,14 @@ namespace ServiceStudio.Presenter
         {
             Granted = 0,
             Malformed = 1,
-            Denied = 2
+            Denied = 2,
+            // chosen: the tree holds no value for this
+            InvalidFormat = 3,
+            InvalidPassword = 4,
+            NoServicePresent = 5,
+            OkEverythingAuthorized = 6,
+            Success = 7,
+            TitansKeyError = 8
         }
 
         internal static AccessResult CheckAccess(Mode mode, string guid, out string message)

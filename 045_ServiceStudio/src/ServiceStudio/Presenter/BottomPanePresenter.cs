@@ -148,7 +148,7 @@ namespace ServiceStudio.Presenter
 		{
 			// Find-results tabs can be many, so one type does not name a single tab; callers must
 			// look them up by id.
-			if (pane == BottomPaneType.FindResults)
+			if (pane == BottomPaneType.FindResultsPane)
 			{
 				throw new ArgumentException(
 					message: "Presenter.BottomPanePresenter.GetPaneStatus: Invalid pane type",
@@ -298,7 +298,7 @@ namespace ServiceStudio.Presenter
 			UpsertPane(new ServiceStudio.View.PaneInfo
 			{
 				id = "serverMessagesPane",
-				type = BottomPaneType.ServerMessages,
+				type = BottomPaneType.ServerMessagesPane,
 				viewName = "serverMessagesPane",
 				label = title,
 				canClose = false
@@ -348,7 +348,7 @@ namespace ServiceStudio.Presenter
 			UpsertPane(new ServiceStudio.View.PaneInfo
 			{
 				id = "verifyMessagesPane",
-				type = BottomPaneType.Verify,
+				type = BottomPaneType.VerifyMessagesPane,
 				viewName = "verifyMessagesPane",
 				canClose = false
 			});
@@ -419,7 +419,7 @@ namespace ServiceStudio.Presenter
 			UpsertPane(new ServiceStudio.View.PaneInfo
 			{
 				id = paneIdentifier,
-				type = BottomPaneType.FindResults,
+				type = BottomPaneType.FindResultsPane,
 				viewName = paneIdentifier,
 				icon = "SU_TT_OutputProperty".ToIcon().URL,
 				label = title,
@@ -473,15 +473,15 @@ namespace ServiceStudio.Presenter
 		{
 			switch (paneType)
 			{
-				case BottomPaneType.Verify:
+				case BottomPaneType.VerifyMessagesPane:
 					return 0;
 				case BottomPaneType.Debugging:
 					return 1;
-				case BottomPaneType.ServerMessages:
+				case BottomPaneType.ServerMessagesPane:
 					return 2;
 				case BottomPaneType.ExecuteTab:
 					return 3;
-				case BottomPaneType.FindResults:
+				case BottomPaneType.FindResultsPane:
 					return 4;
 				default:
 					// Unknown kinds sort after all listed ones.
@@ -684,7 +684,7 @@ namespace ServiceStudio.Presenter
 			if (index < 0)
 			{
 				// Unknown ids are reported as Verify instead of failing.
-				return BottomPaneType.Verify;
+				return BottomPaneType.VerifyMessagesPane;
 			}
 			var paneInfo = panes[index];
 			return paneInfo.type;

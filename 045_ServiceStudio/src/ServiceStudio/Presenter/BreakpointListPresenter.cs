@@ -31,7 +31,7 @@ namespace ServiceStudio.Presenter {
             view.DesignMode = ListDesignMode.ReadOnly;
         }
 
-        public override InteractionType ContextMenuInteractionType { get { return InteractionType.Manual; } }
+        public override InteractionType ContextMenuInteractionType { get { return InteractionType.BreakpointListContextMenu; } }
         public override TextSelection TextSelection {
             get {
                 return this.textSelection;

@@ -23,6 +23,7 @@ using ServiceStudio.PluginAPI.View;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.View;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter
 {
@@ -75,7 +76,7 @@ namespace ServiceStudio.Presenter
             {
                 var report = PackageOrchestrator.DoSynchronization(Synchronization.Parse(pSynchronizationData), pCancellationToken);
                 synchronizationReport = pCancellationToken.IsCancellationRequested ? "" : report.ToJSon();
-            }, isCancellable: true));
+            }, canReturnImmediatelyIfCancelled: true));
 
             return synchronizationReport ?? "";
         }
@@ -101,7 +102,7 @@ namespace ServiceStudio.Presenter
                         return;
                     }
                     dependenciesStatus = JsonConvert.SerializeObject(dependencies);
-                }, isCancellable: true));
+                }, canReturnImmediatelyIfCancelled: true));
 
             return dependenciesStatus ?? "";
         }
@@ -114,7 +115,7 @@ namespace ServiceStudio.Presenter
                 decimal release = decimal.Parse(releaseVersion.ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
                 eApplicationStatus applicationStatus = PackageOrchestrator.GetApplicationStatus(ObjectKey.Parse(applicationKey), release, pCancellationToken);
                 status = pCancellationToken.IsCancellationRequested ? eApplicationStatus.NA.ToString() : applicationStatus.ToString();
-            }, isCancellable: true));
+            }, canReturnImmediatelyIfCancelled: true));
 
             return status ?? eApplicationStatus.NA.ToString();
         }

@@ -95,7 +95,7 @@ namespace ServiceStudio.Presenter
                     TreeNode attributeTreeNode = new()
                     {
                         isExpanded = true,
-                        isChecked = isIdentifier ? CheckBoxValue.CHECKED : CheckBoxValue.UNCHECKED,
+                        isChecked = isIdentifier ? CheckBoxValue.Checked : CheckBoxValue.Unchecked,
                         isCheckboxVisible = true,
                         isCheckboxEnabled = !isIdentifier,
                         icon = attribute.Icon.ConvertToViewIcon(),
@@ -169,7 +169,7 @@ namespace ServiceStudio.Presenter
                 {
                     foreach (var attr in entity.children)
                     {
-                        if (attr.isChecked == CheckBoxValue.CHECKED)
+                        if (attr.isChecked == CheckBoxValue.Checked)
                         {
                             // Records attributes by display name, not by key.
                             attributesNames.Add(attr.name);

@@ -11,8 +11,8 @@ using ServiceStudio.Model;
 using static ServiceStudio.Model.DataSetOperations;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Presenter.Properties;
 using ServiceStudio.View;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter
 {
@@ -26,7 +26,7 @@ namespace ServiceStudio.Presenter
             // Only filters held by CombineSources operations are collected; other table operations
             // contribute none. The result is re-ordered by the filter order key, so the display
             // order does not follow the operation order.
-            return dataTable.TableOperations.OfType<CombineSources>().SelectMany(DelegateCache.Handlers.GetFilters).Select(ToFilter).OrderBy(DelegateCache.Handlers.FilterOrder);
+            return dataTable.TableOperations.OfType<CombineSources>().SelectMany(c => c.Filters).Select(ToFilter).OrderBy(f => f.isGroupFilter);
         }
 
         private IEnumerable<DSJoin> GetJoins(DataTable dataTable, IEnumerable<DSDataSource> dsDataSources)
@@ -35,7 +35,7 @@ namespace ServiceStudio.Presenter
             // Joins keep the order in which the CombineSources operations list them; unlike
             // filters and sorts, no ordering is applied. The builder carries the data sources so
             // each join can be tied to its view-model sources.
-            return joinBuilder.DataTable.TableOperations.OfType<CombineSources>().SelectMany(DelegateCache.Handlers.GetJoins).Select(joinBuilder.BuildJoin);
+            return joinBuilder.DataTable.TableOperations.OfType<CombineSources>().SelectMany(c => c.Joins).Select(joinBuilder.BuildJoin);
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace ServiceStudio.Presenter
         {
             // As with filters, only CombineSources operations are read, and the sorts come out
             // ordered by the sort order key rather than in operation order.
-            return dataTable.TableOperations.OfType<CombineSources>().SelectMany(DelegateCache.Handlers.GetSorts).Select(ToSort).OrderBy(DelegateCache.Handlers.SortOrder);
+            return dataTable.TableOperations.OfType<CombineSources>().SelectMany(c => c.Sorts).Select(ToSort).OrderBy(s => s.isGroupSort);
         }
 
         /// <summary>
@@ -446,7 +446,7 @@ namespace ServiceStudio.Presenter
 
             // Only matches with a difference are considered, and only when their object's type is
             // assignable to one of the filtered types.
-            IEnumerable<Match> forcedMatches = dataSet.ForcedMatchOrMatch.GetAllChildren().Where(DelegateCache.Handlers.HasDifference);
+            IEnumerable<Match> forcedMatches = dataSet.ForcedMatchOrMatch.GetAllChildren().Where(m => m.Difference != DifferenceType.None);
 
             foreach (Match match in forcedMatches)
             {

@@ -61,7 +61,7 @@ namespace ServiceStudio.Presenter
       aggregationInteractionPairs = new Pair < AggregationType , InteractionKind > [ ]
         {
           Pair.Create ( AggregationType.Average , InteractionKind.AggregateAverage ) ,
-          Pair.Create ( AggregationType.CountRecords , InteractionKind.AggregateCountRecords ) ,
+          Pair.Create ( AggregationType.Count , InteractionKind.AggregateCountRecords ) ,
           Pair.Create ( AggregationType.Count , InteractionKind.AggregateCount ) ,
           Pair.Create ( AggregationType.Max , InteractionKind.AggregateMax ) ,
           Pair.Create ( AggregationType.Min , InteractionKind.AggregateMin ) ,

@@ -28,7 +28,7 @@ namespace ServiceStudio.Presenter
             internal DataSetEditorPresenter Presenter;
             internal bool ReplaceSuggestions;
 
-            private Func<ServiceStudio.View.DSDataTableAttribute, bool> AttributeMatch;
+            private Predicate<ServiceStudio.View.DSDataTableAttribute> AttributeMatch;
 
             /// <summary>
             /// Reloads the foreign-key suggestions for one attribute column and records how long
@@ -92,7 +92,7 @@ namespace ServiceStudio.Presenter
                 var elapsed = DateTime.Now - startTime;
                 // suggestions may be null when the fetch fails, so the count is nullable and a
                 // separate flag records whether a result came back.
-                global::EditDataTelemetry.TrackFetchForeignKeyRecords(Presenter.GetHashCode(), Presenter.ObjectInEdition, ((AbstractObject)Attribute).Key, espaceKey, entityKey, identifierKey, !ReplaceSuggestions, suggestions?.Count(),
+                global::ServiceStudio.Presenter.EditData.EditDataTelemetry.TrackFetchForeignKeyRecords(Presenter.GetHashCode(), Presenter.ObjectInEdition, ((AbstractObject)Attribute).Key, espaceKey, entityKey, identifierKey, !ReplaceSuggestions, suggestions?.Count(),
                     Table.attributes[attributeIndex].attributeValueSuggestions.Length,
                     suggestions != null, elapsed.TotalMilliseconds);
             }

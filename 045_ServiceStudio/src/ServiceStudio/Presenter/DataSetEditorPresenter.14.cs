@@ -39,7 +39,7 @@ namespace ServiceStudio.Presenter
 
                     // The source is added to the details root operation, not to RootOperation,
                     // which is checked above only to be set and not a CombineSources.
-                    AddedSource = OwnerPresenter.dataSet.Table.DetailsRootOperation.AddLocal<DataSource>(DelegateCache.Handlers.GetSingleSource);
+                    AddedSource = OwnerPresenter.dataSet.Table.DetailsRootOperation.AddLocal<DataSource>(c => c.Sources.Single());
                 }
 
                 DebugExtensions.MustBeSet(AddedSource);
@@ -119,7 +119,7 @@ namespace ServiceStudio.Presenter
             internal CommandResult SelectAndApply()
             {
                 // Every attribute in the array is hidden before the data set is selected.
-                Attributes.Apply(DelegateCache.Handlers.HideAttribute);
+                Attributes.Apply(a => a.IsVisible = false);
 
                 return CommandResult.Select(DataSet);
             }
@@ -176,12 +176,12 @@ namespace ServiceStudio.Presenter
 
             internal CommandResult SortSingleAttributeAscending()
             {
-                return Presenter.SetAttributeSort(Attributes.Single(), BridaNia.Model.Implementation.Enumerations.Sort.Asc);
+                return Presenter.SetAttributeSort(Attributes.Single(), BridaNia.Model.Implementation.Enumerations.Sort.Ascending);
             }
 
             internal CommandResult SortSingleAttributeDescending()
             {
-                return Presenter.SetAttributeSort(Attributes.Single(), BridaNia.Model.Implementation.Enumerations.Sort.Desc);
+                return Presenter.SetAttributeSort(Attributes.Single(), BridaNia.Model.Implementation.Enumerations.Sort.Descending);
             }
 
             internal CommandResult MoveSingleAttribute()
@@ -199,23 +199,23 @@ namespace ServiceStudio.Presenter
             {
                 // Checked separately for grouped and ungrouped selections, so a mixed selection
                 // runs both passes.
-                if (SelectedAttributes.Any(DelegateCache.Handlers.IsGroupedAttribute))
+                if (SelectedAttributes.Any(a => a.isGrouped))
                 {
                     DSDataTable table = Context.Presenter.datasetVO.table;
                     // Hides every grouped attribute reference except the selected ones. The
                     // selector is created once and cached on the context through ??=. References
                     // that cannot be resolved are dropped before the set difference.
                     NonNullExtensions.WhereNotNull(table.groupedAttributes.Select(Context.GroupedAttributeSelector ??= Context.FindAttributeReference))
-                        .LegacyToHashSet().Except(Context.Attributes).Apply(DelegateCache.Handlers.HideReference);
+                        .LegacyToHashSet().Except(Context.Attributes).Apply(r => r.IsVisible = false);
                 }
 
-                if (SelectedAttributes.Any(DelegateCache.Handlers.IsNotGroupedAttribute))
+                if (SelectedAttributes.Any(a => !a.isGrouped))
                 {
                     DSDataTable table = Context.Presenter.datasetVO.table;
                     // Same as above for the ungrouped attributes, using the other cached selector
                     // and hide handler.
                     NonNullExtensions.WhereNotNull(table.attributes.Select(Context.AttributeSelector ??= Context.FindAttributeReferenceForKey))
-                        .LegacyToHashSet().Except(Context.Attributes).Apply(DelegateCache.Handlers.HideBinding);
+                        .LegacyToHashSet().Except(Context.Attributes).Apply(r => r.IsVisible = false);
                 }
 
                 // The view is refreshed only after both hide passes, so it redraws once.
@@ -301,8 +301,8 @@ namespace ServiceStudio.Presenter
 
                 // In a merge every reference is shown, so the visibility filter is skipped.
                 IEnumerable<DSDataTableAttribute> orderedVisibleAttributes =
-                    (isMerge ? counter.Attributes : counter.Attributes.Where(DelegateCache.Handlers.IsReferenceVisible))
-                    .OrderBy(DelegateCache.Handlers.GetDisplayOrder)
+                    (isMerge ? counter.Attributes : counter.Attributes.Where(r => r.IsVisible))
+                    .OrderBy(r => r.DisplayOrder)
                     .Select(Presenter.GetDataTableAttribute);
                 // ToList fixes the result so the lazy pipeline is not run again by the later
                 // checks and ToArray.
@@ -313,8 +313,8 @@ namespace ServiceStudio.Presenter
                 // Ordered by reference order rather than display order, unlike the grouped list
                 // above.
                 IEnumerable<DSDataTableAttribute> orderedHiddenAttributes =
-                    (isMerge ? detailsOpPreviewAttributes : detailsOpPreviewAttributes.Where(DelegateCache.Handlers.IsAttributeShown))
-                    .OrderBy(DelegateCache.Handlers.GetReferenceOrder)
+                    (isMerge ? detailsOpPreviewAttributes : detailsOpPreviewAttributes.Where(r => r.IsVisible))
+                    .OrderBy(r => r.DisplayOrder)
                     .Select(Presenter.GetDataTableAttribute);
                 orderedHiddenAttributes = Presenter.BuildTableAttributes(orderedHiddenAttributes, detailsOpPreviewAttributes).ToList();
 

@@ -141,7 +141,7 @@ namespace ServiceStudio.Presenter {
                 // message are still applied, with edit data off.
                 if (result != null) {
                     this.tableOperation.PreviewData = result;
-                    IEnumerable<string> attributeKeys = this.table.attributes.Select(DelegateCache.Handlers.GetFullName);
+                    IEnumerable<string> attributeKeys = this.table.attributes.Select(a => a.fullNameInScope);
                     IEnumerable<IEnumerable<string>> rows = this.tableOperation.PreviewData.GetRows(attributeKeys).Select(row => this.presenter.MapKeys(row));
                     // HasMoreRows means the result holds one row beyond what is shown, so the last
                     // row is dropped. For example, a RowCount of 51 keeps 50 rows.
@@ -155,7 +155,7 @@ namespace ServiceStudio.Presenter {
                     else {
                         // identifierAttribute is null when no attribute is the identifier.
                         if (this.presenter.IsEditDataAvailableForCurrentEntity()) {
-                            ServiceStudio.View.DSDataTableAttribute identifierAttribute = this.table.attributes.Where(DelegateCache.Handlers.IsIdentifierAttr).FirstOrDefault();
+                            ServiceStudio.View.DSDataTableAttribute identifierAttribute = this.table.attributes.Where(a => a.isIdentifierAttribute).FirstOrDefault();
                             this.table.rows = this.presenter.CreateGroupRowWithAttribute(Enumerable.Empty<string>(), rows, identifierAttribute).ToEnumerable().ToArray();
                         }
                         else {
@@ -212,16 +212,16 @@ namespace ServiceStudio.Presenter {
                     DataSetEditorPresenter.PreviewContext context = new DataSetEditorPresenter.PreviewContext();
                     context.pager = this;
                     IOrderedEnumerable<ServiceStudio.Model.AttributeReference> orderedAttributes = this.loader.tableOperation.PreviewAttributes
-                        .Where(DelegateCache.Handlers.IsVisibleReference)
-                        .OrderBy(DelegateCache.Handlers.GetOrderReference);
-                    IEnumerable<IEnumerable<string>> groups = this.loader.tableOperation.PreviewData.GetRows(orderedAttributes.Select(DelegateCache.Handlers.GetFullNameReference));
+                        .Where(r => r.IsVisible)
+                        .OrderBy(r => r.DisplayOrder);
+                    IEnumerable<IEnumerable<string>> groups = this.loader.tableOperation.PreviewData.GetRows(orderedAttributes.Select(r => r.FullNameInScope));
                     context.expectedGroups = result.RowCount;
                     // The same extra-row rule applies to group values: one group past the page is
                     // dropped when more exist.
                     if (hasMore) {
                         groups = groups.Take(result.RowCount - 1);
                     }
-                    context.rowFilter = this.loader.table.attributes.Select(DelegateCache.Handlers.GetFullNameOfAttr);
+                    context.rowFilter = this.loader.table.attributes.Select(a => a.fullNameInScope);
                     if (groups.IsEmpty()) {
                         this.loader.table.rows = Array.Empty<ServiceStudio.View.DSGroupRow>();
                         this.loader.presenter.ApplyTable(this.loader.table, false, false);
@@ -230,9 +230,9 @@ namespace ServiceStudio.Presenter {
                     System.Func<IEnumerable<string>, DataSetEditorPresenter.PreviewCallback> createCallback = new System.Func<IEnumerable<string>, DataSetEditorPresenter.PreviewCallback>(context.CreatePreviewCallback);
                     foreach (IEnumerable<string> groupValues in groups) {
                         IEnumerable<DataSetEditorPresenter.GroupByKey> groupKeys = orderedAttributes.ZipWith(groupValues)
-                            .Where(DelegateCache.Handlers.IsGroupByParent)
-                            .Select(DelegateCache.Handlers.CreateGroupKey)
-                            .Where(DelegateCache.Handlers.IsGroupKeyValid);
+                            .Where(p => p.First.Parent is GroupByAttribute)
+                            .Select(p => new DataSetEditorPresenter.GroupByKey((GroupByAttribute)p.First.Parent, p.Second))
+                            .Where(k => k.AttributeType != null);
                         // All groups are queued up front, each guarded by CanContinuePreview, so
                         // later groups can be dropped once the row or group limit is reached.
                         this.loader.presenter.TryQueueOperationWork(this.tableOperation, 5, true, false, createCallback(groupValues), new System.Func<bool>(this.CanContinuePreview), groupKeys);
@@ -276,7 +276,7 @@ namespace ServiceStudio.Presenter {
                 }
                 ServiceStudio.View.DSGroupRow groupRow = presenter.CreateGroupRow(groupKeys, rows);
                 if (presenter.IsEditDataAvailableForCurrentEntity()) {
-                    ServiceStudio.View.DSDataTableAttribute identifierAttribute = table.attributes.Where(DelegateCache.Handlers.IsIdentifierAttrRef).FirstOrDefault();
+                    ServiceStudio.View.DSDataTableAttribute identifierAttribute = table.attributes.Where(a => a.isIdentifierAttribute).FirstOrDefault();
                     groupRow = presenter.CreateGroupRowWithAttribute(groupKeys, rows, identifierAttribute);
                 }
                 groupRow.hasMoreRowsThanPreview = outcome == global::QueryMessageResolver.QueryOutcome.RowLimitExceeded;

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Commands;
 using ServiceStudio.EditData;
-using ServiceStudio.CommandExtensions;
+using static ServiceStudio.CommandExtensions;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ShortcutKey = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey;
 using ServiceStudio.Presenter.Commands;
@@ -187,7 +187,7 @@ namespace ServiceStudio.Presenter
                 return;
             }
 
-            var toolbarItems = this.ApplicableInteractions(this, InteractionType.DataTransform).InOrder().ToToolbarPresenterItems(null, TelemetryCategory.EXPRESSION_EDITOR);
+            var toolbarItems = this.ApplicableInteractions(this, InteractionType.DataSetEditorToolbar).InOrder().ToToolbarPresenterItems(null, TelemetryCategory.EXPRESSION_EDITOR);
             datasetToolbarPresenter.SetItems(toolbarItems);
             // Without a table, the preview version is reset so that a table added later always
             // counts as changed.

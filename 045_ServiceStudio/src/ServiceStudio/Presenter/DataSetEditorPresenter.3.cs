@@ -1,3 +1,4 @@
+using EditDataTelemetry = ServiceStudio.Presenter.EditData.EditDataTelemetry;
 namespace ServiceStudio.Presenter {
     using System;
     using System.Linq;
@@ -13,7 +14,7 @@ namespace ServiceStudio.Presenter {
         DiagnosticsInfo IPendingStateProvider.CreatePendingState()
         {
             var info = new DiagnosticsInfo();
-            info.EventName = StringResources.LookupString(9910);
+            info.Name = StringResources.LookupString(9910);
             var properties = new System.Collections.Generic.Dictionary<System.String, System.String>();
             // Null-conditional access records a missing dataset, or a missing list of sources,
             // sorts or filters, as a null property value instead of throwing.
@@ -332,7 +333,7 @@ namespace ServiceStudio.Presenter {
             if (Constants.IsProtectedModule(moduleKey))
             {
                 EditDataTelemetry.TrackProblemScenario(EditDataTelemetry.FetchForeignKeyEventLabel + StringResources.LookupString(8595), null, null);
-                cause = ServiceStudio.View.NoAttributeValueSuggestionsCause.ProtectedModule;
+                cause = ServiceStudio.View.NoAttributeValueSuggestionsCause.TargetEntityBelongsToProtectedModule;
                 return Enumerable.Empty<EntityRecordInfo>();
             }
             var moduleKeyValue = ObjectKeyUtils.DatabaseValue(moduleKey);
@@ -342,7 +343,7 @@ namespace ServiceStudio.Presenter {
                 var records = provider.GetRecords(moduleKeyValue, entityKeyValue, GetTestTenant(entity), null, true, false, maxRecords);
                 if (records.IsEmpty())
                 {
-                    cause = ServiceStudio.View.NoAttributeValueSuggestionsCause.NoRecords;
+                    cause = ServiceStudio.View.NoAttributeValueSuggestionsCause.NoRecordsInTargetEntity;
                 }
                 return records;
             }

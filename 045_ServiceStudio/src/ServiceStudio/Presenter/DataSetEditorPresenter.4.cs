@@ -353,7 +353,7 @@ namespace ServiceStudio.Presenter
                 feedbackMessage = new FeedbackMessage
                 {
                     message = TermsHelper.Datasets_DataHasBeenSavedLabel,
-                    type = FeedbackMessageType.Success,
+                    type = FeedbackMessageType.CommitReportSuccess,
                     show = true
                 };
             }

@@ -11,7 +11,7 @@ using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter.Commands;
-using ServiceStudio.Presenter.Properties;
+using ServiceStudio.Properties;
 using ServiceStudio.Scope;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.UserSettings;
@@ -363,7 +363,7 @@ namespace ServiceStudio.Presenter
 			this.view.IsNewSelectionBehaviorEnabled = ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.DataSetEditorNewSelectionBehavior;
 			this.view.IsAttributesVisibilityFeatureEnabled = ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.AggrUX_AttrVisibility;
 			// Global scroll is on for any merge context beyond NotInMerge.
-			this.view.IsGlobalScrollEnabled = ((this.MergeContext > MergeContext.NotInMerge) ? true : false);
+			this.view.IsGlobalScrollEnabled = ((this.MergeContext > MergeContext.None) ? true : false);
 			this.view.IsEditDataInitiallyAvailableForEntity = this.IsEditDataAvailableForCurrentEntity();
 			this.view.GetIsEditDataInsertAvailable += new DataSetEditorViewGetIsEditDataInsertAvailableEventHandler(this.CanRunAction);
 			this.view.ApplyChangesClicked += new DataSetEditorViewApplyChangesClickedEventHandler(this.ApplyChangesInBackground);

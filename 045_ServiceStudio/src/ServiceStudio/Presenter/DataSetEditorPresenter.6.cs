@@ -13,6 +13,8 @@ using static ServiceStudio.Model.BasicTypes;
 using static ServiceStudio.Model.DataSetOperations;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Model.Interfaces;
+using EditDataTelemetry = ServiceStudio.Presenter.EditData.EditDataTelemetry;
+using BinaryData = ServiceStudio.Model.BasicTypes.BinaryData;
 
 namespace ServiceStudio.Presenter
 {
@@ -104,7 +106,7 @@ namespace ServiceStudio.Presenter
             RefreshPreview(datasetVO.table);
 
             // restore focus to the first editable cell of the record
-            var editableAttribute = datasetVO.table.attributes.FirstOrDefault(DelegateCache.Handlers.IsEditableNonCell);
+            var editableAttribute = datasetVO.table.attributes.FirstOrDefault(a => a.isEditable);
             // FirstOrDefault on a struct sequence yields the default value rather than null, so
             // emptiness is detected by comparing against default(DSDataTableAttribute).
             if (!editableAttribute.Equals(default(DSDataTableAttribute)))
@@ -121,11 +123,11 @@ namespace ServiceStudio.Presenter
             // matching key, so exactly the records with this key end up flagged most recent.
             PendingChanges.GetRecords(null)
                 .Where(matcher.IsKeyDifferent)
-                .Apply(DelegateCache.Handlers.MarkNotMostRecent);
+                .Apply(r => r.IsMostRecentEdition = false);
 
             PendingChanges.GetRecords(null)
                 .Where(matcher.IsKeyEqual)
-                .Apply(DelegateCache.Handlers.MarkMostRecent);
+                .Apply(r => r.IsMostRecentEdition = true);
         }
 
         private void ApplyChangesInBackground()

@@ -26,15 +26,15 @@ namespace ServiceStudio.Presenter
 
         private void RefreshScopedPreview(string attrRef)
         {
-            var displayOrder = new DisplayOrderComparer { Selected = this.GetObject<AttributeReference>(attrRef) };
+            var displayOrder = new DisplayOrderComparer { reference = this.GetObject<AttributeReference>(attrRef) };
 
             // An unknown or stale id leaves the preview untouched.
-            if (displayOrder.Selected == null)
+            if (displayOrder.reference == null)
             {
                 return;
             }
 
-            var root = displayOrder.Selected.GetLocalScopeRootOperation();
+            var root = displayOrder.reference.GetLocalScopeRootOperation();
             // Where() is lazy, so this filter runs again in each later pass over the sequence:
             // once in All and again in ShowPreviewAttributes.
             var missing = root.PreviewAttributes.Where(displayOrder.IsBeforeInDisplayOrder);
@@ -230,11 +230,11 @@ namespace ServiceStudio.Presenter
 
             // Dynamic sorts are not expected to reach this handler, since their direction is not
             // set here.
-            global::DebugExtensions.MustBeFalse(sort.IsDynamic);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(sort.IsDynamic);
 
             Command.Execute(GetPresenterContext(), "Set sort direction", () =>
             {
-                AttributeSort.IsDescending.SetValue(sort, newDirection == DSSortDirection.Desc);
+                AttributeSort.IsDescending.SetValue(sort, newDirection == DSSortDirection.Descending);
                 return CommandResult.Select(sort);
             });
         }
@@ -314,7 +314,7 @@ namespace ServiceStudio.Presenter
         {
             if (attributeProperty is not null)
             {
-                global::DebugExtensions.MustBe<CalculatedAttribute>(attributeProperty.Parent);
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBe<CalculatedAttribute>(attributeProperty.Parent);
             }
             view.StopEditingSelectionName();
             view.SelectedObjects = new[] { attributeProperty.Key.ToString() };
@@ -357,9 +357,9 @@ namespace ServiceStudio.Presenter
             {
                 Attributes = attrRefs,
                 DataSet = dataSetObj,
-                Owner = this,
+                Presenter = this,
                 InteractionKind = interactionKind,
-                PropertyName = propertyName,
+                Value = propertyName,
             };
             var dispatch = new InteractionDispatch { Context = context };
 
@@ -371,7 +371,7 @@ namespace ServiceStudio.Presenter
                     Command.Execute(GetPresenterContext(), StringResources.LookupString(7537), context.SelectAndApply);
                     return;
                 case DSInteractionKind.HideAttributes:
-                    dispatch.TableAttributes = attrRefs.Select(context.ToTableAttribute);
+                    dispatch.SelectedAttributes = attrRefs.Select(context.ToTableAttribute);
                     Command.Execute(GetPresenterContext(), StringResources.LookupString(7553), dispatch.RefreshTable);
                     return;
                 case DSInteractionKind.AddGroupBy:

@@ -16,6 +16,7 @@ namespace ServiceStudio.Presenter
 {
     using DataSetInteractionKind = DSInteractionKind;
     using DataSetInteractionResult = ServiceStudio.Commands.CommandResult;
+    using FeedbackMessageType = ServiceStudio.View.FeedbackMessageType;
 
     public partial class DataSetEditorPresenter : AbstractCanvasEditorPresenter, IDataSetEditorPresenter, IPendingStateProvider
     {
@@ -203,7 +204,7 @@ namespace ServiceStudio.Presenter
                         feedbackMessage = new FeedbackMessage
                         {
                             message = fileValidationMessage,
-                            type = FeedbackMessageType.Error,
+                            type = FeedbackMessageType.BinaryExceedsMaximumSize,
                             show = true
                         };
                         break;
@@ -397,15 +398,15 @@ namespace ServiceStudio.Presenter
         {
             switch (joinType)
             {
-                case JoinType.InnerJoin:
+                case JoinType.Inner:
                 // An undefined join type is shown as an inner join.
-                case JoinType.Undefined:
-                    return DSJoinKind.InnerJoin;
-                case JoinType.LeftJoin:
+                case JoinType.None:
+                    return DSJoinKind.Inner;
+                case JoinType.Left:
                     return DSJoinKind.LeftOuterJoin;
-                case JoinType.RightOuterJoin:
+                case JoinType.Right:
                     return DSJoinKind.RightOuterJoin;
-                case JoinType.FullOuterJoin:
+                case JoinType.Full:
                     return DSJoinKind.FullOuterJoin;
             }
 
@@ -420,7 +421,7 @@ namespace ServiceStudio.Presenter
                 case BridaNia.Model.Implementation.Enumerations.Sort.Ascending:
                     return DSSortDirection.Asc;
                 case BridaNia.Model.Implementation.Enumerations.Sort.Descending:
-                    return DSSortDirection.Desc;
+                    return DSSortDirection.Descending;
             }
             // Only Ascending and Descending are accepted. A missing sort should be handled by the
             // caller, as GetSortDirection does.
@@ -480,11 +481,11 @@ namespace ServiceStudio.Presenter
             // matches both.
             if (leftSide is AggregateAttribute)
             {
-                return DSAttributeKind.Aggregate;
+                return DSAttributeKind.Aggregated;
             }
             else if (leftSide is CalculatedAttribute)
             {
-                return DSAttributeKind.CalculatedAttribute;
+                return DSAttributeKind.Calculated;
             }
             else if (leftSide is AbstractEntityAttribute)
             {

@@ -44,12 +44,12 @@ namespace ServiceStudio.Presenter {
 
         private static BridaNia.Model.Implementation.Enumerations.JoinType ConvertJoinKind(DSJoinKind propertyName) {
             switch (propertyName) {
-                case DSJoinKind.InnerJoin: return BridaNia.Model.Implementation.Enumerations.JoinType.Inner;
-                case DSJoinKind.LeftOuterJoin: return BridaNia.Model.Implementation.Enumerations.JoinType.LeftOuter;
-                case DSJoinKind.FullOuterJoin: return BridaNia.Model.Implementation.Enumerations.JoinType.FullOuter;
-                case DSJoinKind.CrossJoin: return BridaNia.Model.Implementation.Enumerations.JoinType.Cross;
+                case DSJoinKind.Inner: return BridaNia.Model.Implementation.Enumerations.JoinType.Inner;
+                case DSJoinKind.LeftOuterJoin: return BridaNia.Model.Implementation.Enumerations.JoinType.Left;
+                case DSJoinKind.FullOuterJoin: return BridaNia.Model.Implementation.Enumerations.JoinType.Full;
+                case DSJoinKind.CrossJoin: return BridaNia.Model.Implementation.Enumerations.JoinType.CrossJoin;
                 // Any unlisted join kind maps to a natural join.
-                default: return BridaNia.Model.Implementation.Enumerations.JoinType.Natural;
+                default: return BridaNia.Model.Implementation.Enumerations.JoinType.NaturalJoin;
             }
         }
 

@@ -7,7 +7,6 @@ using System.Threading;
 using BridaNia.Communication.Identity.Login;
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
-using ServiceStudio.Common.Extensions;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.EditData;
 using ServiceStudio.Import;
@@ -20,6 +19,7 @@ using ServiceStudio.Presenter.Commands;
 using ServiceStudio.Presenter.DataSetSmartAssistant;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
+using EditDataTelemetry = ServiceStudio.Presenter.EditData.EditDataTelemetry;
 
 namespace ServiceStudio.Presenter
 {
@@ -32,6 +32,7 @@ namespace ServiceStudio.Presenter
     using ServiceStudio.AI;
     using ServiceStudio.Presenter.DataSetSmartAssistant.Telemetry;
     using ServiceStudio.ProcessWatcher;
+    using FeedbackMessage = ServiceStudio.View.FeedbackMessage;
 
     public partial class DataSetEditorPresenter : AbstractCanvasEditorPresenter, IDataSetEditorPresenter, IPendingStateProvider
     {

@@ -4,6 +4,7 @@ using ServiceStudio.ModelFeatures;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.View;
+using PropertyConstants = BridaNia.Model.Implementation.PropertyConstants;
 
 #nullable disable
 namespace ServiceStudio.Presenter;
@@ -48,7 +49,7 @@ public class DatabaseEntityEditorPresenter : StaticEntityEditorPresenter
   protected override bool IsImportFromDatabaseEnabled => false;
 
   /// <inheritdoc />
-  private protected override EntityType ViewEntityType => EntityType.DatabaseEntity;
+  private protected override EntityType ViewEntityType => EntityType.Database;
 
   /// <inheritdoc />
   private protected override bool PropertiesFilter(AbstractObject obj, PropertyDescriptor prop)

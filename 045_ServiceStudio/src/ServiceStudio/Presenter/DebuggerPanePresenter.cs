@@ -71,7 +71,7 @@ namespace ServiceStudio.Presenter
 
         /// <summary>
         /// Variable containers that the user requested to watch,
-        /// either in the <see cref="DebuggerPaneRightTab.Watches"/> tab or
+        /// either in the <see cref="DebuggerPaneRightTab.WatchesPane"/> tab or
         /// when hovering over a variable in an IDE.
         /// </summary>
         private HashSet<VariableContainer> watches = new HashSet<VariableContainer>();
@@ -285,13 +285,13 @@ namespace ServiceStudio.Presenter
         {
             // LeftTab is set before the refresh so SelectedLeftTabPresenter already points at the
             // breakpoint list.
-            LeftTab = DebuggerPaneLeftTab.Breakpoints;
+            LeftTab = DebuggerPaneLeftTab.BreakpointsPane;
             this.parentPresenter.SelectPane(this.paneView);
             // The list is refreshed before SetSelection so the requested breakpoint is among the
             // shown items.
             this.BreakpointListPresenter.RefreshView();
             this.BreakpointListPresenter.SetSelection(breakpointId.ToEnumerable());
-            this.paneView.SelectLeftTab(DebuggerPaneLeftTab.Breakpoints);
+            this.paneView.SelectLeftTab(DebuggerPaneLeftTab.BreakpointsPane);
             this.paneView.BreakpointList.View.Activate();
 
         }
@@ -320,9 +320,9 @@ namespace ServiceStudio.Presenter
         /// </summary>
         public void SetThreadTabSelected()
         {
-            this.LeftTab = DebuggerPaneLeftTab.Threads;
+            this.LeftTab = DebuggerPaneLeftTab.ThreadsPane;
             this.parentPresenter.SelectPane(this.paneView);
-            this.paneView.SelectLeftTab(DebuggerPaneLeftTab.Threads);
+            this.paneView.SelectLeftTab(DebuggerPaneLeftTab.ThreadsPane);
         }
 
         /// <summary>
@@ -555,20 +555,20 @@ namespace ServiceStudio.Presenter
                 // result on those tabs.
                 switch (RightTab)
                 {
-                    case DebuggerPaneRightTab.Watches:
+                    case DebuggerPaneRightTab.WatchesPane:
                         return this.WatchesPresenter;
-                    case DebuggerPaneRightTab.Widgets:
+                    case DebuggerPaneRightTab.WidgetsPane:
                         return this.WidgetsPresenter;
-                    case DebuggerPaneRightTab.SiteProperties:
+                    case DebuggerPaneRightTab.SitePane:
                         return this.SitePropertiesPresenter;
-                    case DebuggerPaneRightTab.ClientVariables:
+                    case DebuggerPaneRightTab.ClientPane:
                         return this.ClientVariablesPresenter;
 
-                    case DebuggerPaneRightTab.Auto:
+                    case DebuggerPaneRightTab.AutoVariables:
                         return this.AutoVariablesPresenter;
-                    case DebuggerPaneRightTab.SessionVariables:
+                    case DebuggerPaneRightTab.SessionPane:
                         return this.SessionVariablesPresenter;
-                    case DebuggerPaneRightTab.Locals:
+                    case DebuggerPaneRightTab.LocalVariables:
                         return this.LocalVariablesPresenter;
                     default:
                         return null;
@@ -623,7 +623,7 @@ namespace ServiceStudio.Presenter
 
         private void RefreshDebugInteractions()
         {
-            var items = this.ApplicableInteractions(Aggregator, InteractionType.debugTopToolbarMenu).InOrder().ToToolbarPresenterItems();
+            var items = this.ApplicableInteractions(Aggregator, InteractionType.DebuggerToolBar).InOrder().ToToolbarPresenterItems();
             this.toolbarPresenter.SetItems(items);
         }
 
@@ -631,31 +631,31 @@ namespace ServiceStudio.Presenter
         {
             if (presenter == WatchesPresenter)
             {
-                return DebuggerPaneRightTab.Watches;
+                return DebuggerPaneRightTab.WatchesPane;
             }
             if (presenter == WidgetsPresenter)
             {
-                return DebuggerPaneRightTab.Widgets;
+                return DebuggerPaneRightTab.WidgetsPane;
             }
             if (presenter == SitePropertiesPresenter)
             {
-                return DebuggerPaneRightTab.SiteProperties;
+                return DebuggerPaneRightTab.SitePane;
             }
             if (presenter == ClientVariablesPresenter)
             {
-                return DebuggerPaneRightTab.ClientVariables;
+                return DebuggerPaneRightTab.ClientPane;
             }
             if (presenter == AutoVariablesPresenter)
             {
-                return DebuggerPaneRightTab.Auto;
+                return DebuggerPaneRightTab.AutoVariables;
             }
             if (presenter == SessionVariablesPresenter)
             {
-                return DebuggerPaneRightTab.SessionVariables;
+                return DebuggerPaneRightTab.SessionPane;
             }
             if (presenter == LocalVariablesPresenter)
             {
-                return DebuggerPaneRightTab.Locals;
+                return DebuggerPaneRightTab.LocalVariables;
             }
             if (presenter == this.DebuggerStartTabPresenter)
             {
@@ -672,11 +672,11 @@ namespace ServiceStudio.Presenter
             {
                 switch (LeftTab)
                 {
-                    case DebuggerPaneLeftTab.Breakpoints:
+                    case DebuggerPaneLeftTab.BreakpointsPane:
                         return this.BreakpointListPresenter;
-                    case DebuggerPaneLeftTab.Threads:
+                    case DebuggerPaneLeftTab.ThreadsPane:
                         return this.ThreadsPresenter;
-                    case DebuggerPaneLeftTab.Users:
+                    case DebuggerPaneLeftTab.UsersPane:
                         return this.UsersPresenter;
                     default:
                         return null;
@@ -863,7 +863,7 @@ namespace ServiceStudio.Presenter
         /// <param name="selectedBottomPaneType">Type of bottom area.</param>
         public void OnBottomPaneSelectedPaneChanged(BottomPaneType selectedBottomPaneType)
         {
-            if (selectedBottomPaneType == BottomPaneType.Debugger)
+            if (selectedBottomPaneType == BottomPaneType.DebuggerPane)
             {
                 SelectVisibleVariablesPresenter();
             }
@@ -889,8 +889,8 @@ namespace ServiceStudio.Presenter
         DiagnosticsInfo IPendingStateProvider.CreatePendingState() => 
             new DiagnosticsInfo()
             {
-                ToDebug = this.GetType().Name
-                , DebugInfo = new()
+                Name = this.GetType().Name
+                , Properties = new()
                 {
                     { "Continue on break is", DebuggerManager.HasConnectedDebugSessions(Aggregator).ToString() }
                     , { "Left Dockbar selected tab", LeftTab.ToString() }

@@ -431,7 +431,7 @@ namespace ServiceStudio.Presenter
 
         private void OnSelectedModuleChanged(EntryESpace entry)
         {
-            DebuggerManager.SetEntryESpace(Aggregator, entry);
+            DebuggerManager.SetEntryESpace(Aggregator, entry, refreshDebuggerPane: true);
         }
 
         private void OpenDocsUrl()

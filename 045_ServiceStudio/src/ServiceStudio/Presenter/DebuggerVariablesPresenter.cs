@@ -31,7 +31,7 @@ namespace ServiceStudio.Presenter
         // INTERFACE METHODS
 
         public DebuggerVariablesPresenter(string id, IPresenter parentPresenter, IDataGridView view, Func<VariableContainer[]> variablesGetter, IVariablesNavigationService variablesNavigationService, string telemetryLabel)
-			: base(id, parentPresenter, MergeContext.MainFlow, view)
+			: base(id, parentPresenter, MergeContext.None, view)
         {
             _variablesGetter = variablesGetter;
             _variablesNavigationService = variablesNavigationService;
@@ -40,7 +40,7 @@ namespace ServiceStudio.Presenter
             SetupView();
         }
 
-        public override InteractionType ContextMenuInteractionType => InteractionType.Debugger;
+        public override InteractionType ContextMenuInteractionType => InteractionType.VariableContainersTreeContextMenu;
         
         protected override DataGridTelemetry GetTelemetryData()
         {

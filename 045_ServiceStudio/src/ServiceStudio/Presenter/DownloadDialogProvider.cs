@@ -177,7 +177,7 @@ public static class DownloadDialogProvider
 
                 if (selectedEspace != null)
                 {
-                    selectedEspace.ESpaceOpenedFrom = ESpaceOpenedFromSource.FromFile;
+                    selectedEspace.ESpaceOpenedFrom = ESpaceOpenedFromSource.FromFileSystem;
                 }
             }
             else
@@ -189,7 +189,7 @@ public static class DownloadDialogProvider
 
             // Set even when the load returned null; in that case the close check passes false
             // unless versions are still selected.
-            eSpaceOpenedFromSource = ESpaceOpenedFromSource.FromFile;
+            eSpaceOpenedFromSource = ESpaceOpenedFromSource.FromFileSystem;
 
             confirmSelection();
         }
@@ -336,7 +336,7 @@ public static class DownloadDialogProvider
             {
                 id = okActionId,
                 label = openLabel,
-                actionType = DialogFooterActionType.PrimaryButton,
+                actionType = DialogFooterActionType.Primary,
                 alignment = DialogFooterActionAlignment.End,
                 isEnabled = hasSelection
             };
@@ -346,7 +346,7 @@ public static class DownloadDialogProvider
             {
                 id = cancelActionId,
                 label = cancelLabel,
-                actionType = DialogFooterActionType.SecondaryButton,
+                actionType = DialogFooterActionType.Secondary,
                 alignment = DialogFooterActionAlignment.End,
                 isEnabled = true
             };
@@ -357,7 +357,7 @@ public static class DownloadDialogProvider
                 new DialogFooterAction
                 {
                     id = helpActionId,
-                    actionType = DialogFooterActionType.HelpButton,
+                    actionType = DialogFooterActionType.Help,
                     alignment = DialogFooterActionAlignment.Start,
                     isEnabled = true
                 };

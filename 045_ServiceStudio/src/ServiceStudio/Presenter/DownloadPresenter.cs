@@ -10,6 +10,7 @@ using ServiceStudio.Model;
 using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter
 {

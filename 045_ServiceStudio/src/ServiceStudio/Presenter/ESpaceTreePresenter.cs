@@ -17,12 +17,14 @@ using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.NRFlows;
-using ServiceStudio.Model.Reference;
+using static ServiceStudio.Model.Reference;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Merge;
 using ServiceStudio.UserSettings;
 using BridaNia.RuntimeCommon;
+using ServiceStudio.Properties;
+using CollectionIndex = BridaNia.Model.Implementation.CollectionIndex;
 
 namespace ServiceStudio.Presenter;
 
@@ -87,12 +89,12 @@ public class ESpaceTreePresenter : AbstractObjectTreeEditorPresenter, IESpaceTre
     }
 
     public override InteractionType ContextMenuInteractionType => 
-        InteractionType.ESpaceTree;
+        InteractionType.ESpaceTreeContextMenu;
     
     protected override bool InnerShouldStoreState => true;
 
     protected override InteractionType NodeActionsInteractionType =>
-        InteractionType.ESpaceTreeNodesActions;
+        InteractionType.ESpaceTreeButton;
 
     /// <summary>
     /// These are the four folders whose children are supplied by the custom client/service and web
@@ -119,12 +121,12 @@ public class ESpaceTreePresenter : AbstractObjectTreeEditorPresenter, IESpaceTre
 
     IFolder IFrameworkESpaceTreePresenter.GetFolderContaining(AbstractObject obj)
     {
-        var node = GetNode(obj);
+        var node = GetNode(obj, false);
         while (node != null)
         {
             if (node.IsFolder)
             {
-                return node.Folder;
+                return node.Folder as IFolder;
             }
 
             node = node.Parent;
@@ -379,7 +381,7 @@ public class ESpaceTreePresenter : AbstractObjectTreeEditorPresenter, IESpaceTre
 
             if (CollectionsMetadata.RolesCollection.ESpaceTreeFolder == folderName)
             {
-                if (Model.Kinds.Role.Instance.IsAllowedInRuntimeKind(parent.OwnerESpace))
+                if (Role.Kind.Instance.IsAllowedInRuntimeKind(parent.OwnerESpace))
                 {
                     return true;
                 }
@@ -512,7 +514,7 @@ public class ESpaceTreePresenter : AbstractObjectTreeEditorPresenter, IESpaceTre
 
         // The widget folder has no collection of its own, so its children are the shown widgets
         // among the direct children of the widget node that owns it.
-        var widgets = parentNode.Parent.Object.DirectChildren.Where(child => child is IWidget && IsShownInTree(child.AsAbstractObject()));
+        var widgets = parentNode.Parent.Object.DirectChildren.Where(child => child is IWidget && IsShownInTree(child.AsAbstractObject(), child.AsAbstractObject().AbstractObjectKind));
         children.AddRange(widgets);
         
         return children;
@@ -738,7 +740,7 @@ public class ESpaceTreePresenter : AbstractObjectTreeEditorPresenter, IESpaceTre
         // Only shown nodes expand, and recursion stops at nodes without children.
         foreach (var child in node.Children)
         {
-            if (!IsShownInTree(child.Object))
+            if (!IsShownInTree(child.Object, child.Object.AbstractObjectKind))
             {
                 continue;
             }
@@ -789,7 +791,7 @@ public class ESpaceTreePresenter : AbstractObjectTreeEditorPresenter, IESpaceTre
         var selectedNode = SelectedNodes.FirstIfSingleOrDefault();
         if (selectedNode != null && selectedNode.IsFolder)
         {
-            Aggregator.OnEnvironmentChanged(EnvironmentChangeType.SelectedFolder);
+            Aggregator.OnEnvironmentChanged(EnvironmentChangeType.SelectedFolderChanged);
         }
     }
 
@@ -805,7 +807,7 @@ public class ESpaceTreePresenter : AbstractObjectTreeEditorPresenter, IESpaceTre
 
         if (selectedNode.IsFolder)
         {
-            Aggregator.OnEnvironmentChanged(EnvironmentChangeType.SelectedFolder);
+            Aggregator.OnEnvironmentChanged(EnvironmentChangeType.SelectedFolderChanged);
         }
 
         // Expands the object created while the flag was set the first time it is selected, unless
@@ -840,8 +842,8 @@ public class ESpaceTreePresenter : AbstractObjectTreeEditorPresenter, IESpaceTre
         }
         return new()
         {
-            Origin = ESpaceTreeTabOriginTelemetryName,
-            Data = selectedNodesData
+            Name = ESpaceTreeTabOriginTelemetryName,
+            Properties = selectedNodesData
         };
     }
 
@@ -871,7 +873,7 @@ public class ESpaceTreePresenter : AbstractObjectTreeEditorPresenter, IESpaceTre
                             {Resources.Selected_Item, selectedItem.DisplayName },
                             {Resources.Is_Adhoc, selectedItem.IsAdhocNode },
                             {Resources.Parent_Item_Name, selectedItem.GetParent()?.DisplayName },
-                            {Resources.Parent_Item_Path, abstractObject?.FullPath() },
+                            {Resources.Parent_Item_Path, abstractObject?.FullPath(includeESpace: true) },
                             {Resources.Parent_Item_Key, abstractObject?.Key.DatabaseValue() }
                         });
                     }
@@ -881,4 +883,40 @@ public class ESpaceTreePresenter : AbstractObjectTreeEditorPresenter, IESpaceTre
     }
 
     public override string LocationNameForTelemetry => $"ESpaceTree.{Tab}";
+
+    /// <summary>
+    /// The origin the pending-state diagnostics give for this tree: its tab's telemetry location.
+    /// </summary>
+    private string ESpaceTreeTabOriginTelemetryName => LocationNameForTelemetry;
+
+    /// <summary>
+    /// The module collections this tree names by their tree folder: the ESpace collection metadata
+    /// where the model holds the collection, else the caption of a folder it never fills.
+    /// </summary>
+    private static class CollectionsMetadata
+    {
+        internal sealed record FolderOnly(string ESpaceTreeFolder);
+
+        public static readonly CollectionMetadata ServerActionsCollection = ESpace.UserActionsCollectionMetadata;
+        public static readonly CollectionMetadata Client_ActionsCollection = ESpace.ClientActionFlowsCollectionMetadata;
+        public static readonly CollectionMetadata ScreensCollection = ESpace.WebFlowsCollectionMetadata;
+        public static readonly CollectionMetadata TestCases = ESpace.TestCasesCollectionMetadata;
+        public static readonly CollectionMetadata ReferenceServiceAPIMethodsCollection = ESpace.ServiceAPIMethodsCollectionMetadata;
+        public static readonly CollectionMetadata RolesCollection = ESpace.RolesCollectionMetadata;
+        public static readonly CollectionMetadata CustomClientsCollection = ESpace.CustomClientsCollectionMetadata;
+        public static readonly CollectionMetadata CustomServicesCollection = ESpace.CustomServicesCollectionMetadata;
+        public static readonly CollectionMetadata WebReferencesCollection = ESpace.WebReferencesCollectionMetadata;
+        public static readonly CollectionMetadata WebServicesCollection = ESpace.WebServicesCollectionMetadata;
+        public static readonly CollectionMetadata IntegrationsCollection = ESpace.WebServicesCollectionMetadata;
+
+        // chosen: the tree holds no value for this (captions of folders the model has no collection for)
+        public static readonly FolderOnly BusinessComponentsCollection = new("Business Components");
+        public static readonly FolderOnly AI = new("AI");
+        public static readonly FolderOnly MobileScreensCollection = new("Mobile Screens");
+        public static readonly FolderOnly AmbientWideScreen = new("Ambient Wide Screen");
+        public static readonly FolderOnly AdminAreasCollection = new("Admin Areas");
+        public static readonly FolderOnly ExternalLogicsCollection = new("External Logic");
+        public static readonly FolderOnly AWSIntegrationsCollection = new("AWS Integrations");
+        public static readonly FolderOnly AzureIntegrationsCollection = new("Azure Integrations");
+    }
 }

@@ -7,5 +7,5 @@ public enum EditorType
 {
     Docked = 0,
     StandaloneModal = 1,
-    StandaloneModeless = 2,
+    StandaloneModeless = 2
 }

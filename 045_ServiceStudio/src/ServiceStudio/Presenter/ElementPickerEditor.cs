@@ -60,5 +60,15 @@ namespace ServiceStudio.Presenter
                 result = new Pair<AbstractEditorPresenter, IEditorView>(editorPresenter.AsEditorPresenter(), editorPresenter.View);
             }
         }
+
+        /// <summary>
+        /// The texts of picking the validation widget of an input.
+        /// </summary>
+        private static class ValidationWidget
+        {
+            // chosen: the tree holds no value for this
+            public const string ValidationWidgetName = "validation widget";
+            public const string ValidationElementPickerPlaceholder = "Search validation widgets";
+        }
     }
 }

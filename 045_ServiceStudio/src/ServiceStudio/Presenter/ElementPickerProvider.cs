@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 using static ServiceStudio.Presenter.PresenterExtensions;
 using static ServiceStudio.Telemetry.SSTelemetry.Command;
+using CssProperty = ServiceStudio.Model.HtmlModel.CssProperty;
 
 namespace ServiceStudio.Presenter;
 
@@ -304,7 +305,15 @@ public static class ElementPickerProvider
             ? dataAction.CustomViewParent.DisplayName + '/' + dataAction.NameForScope
             : dataActionName;
         return new PropertyDescriptor.PredefinedValue(description, dataAction.Icon, dataAction,
-            enabled: true, displayFlags: Enumerable.Empty<Pair<CssProperty, string>>());
+            isRealValue: true, customLook: Enumerable.Empty<Pair<CssProperty, string>>());
+    }
+
+    /// <summary>
+    /// The picker entry of an entity: its scoped name and icon, holding the entity itself.
+    /// </summary>
+    internal static PropertyDescriptor.PredefinedValue GetPropertyDescriptorForEntity(AbstractObject entity)
+    {
+        return new PropertyDescriptor.PredefinedValue(entity.NameForScope, entity.Icon, entity);
     }
 
     internal static PropertyDescriptor.PredefinedValue? CreatePublicElementBackingProperty(PublicElement element)

@@ -16,10 +16,13 @@ using ServiceStudio.Scope;
 using ServiceStudio.UserSettings;
 using ServiceStudio.Verify;
 using ServiceStudio.View;
-using MetaComponents = ServiceStudio.Model.MetaModel.MetaComponents;
 using BridaNia.ServiceStudio.ShortcutKeys;
 
 using BridaNia.ServiceStudio.JSAutoCompleteService;
+using ICompositeWidget = ServiceStudio.Model.Interfaces.ICompositeWidget;
+using IWidgetWithDataSource = ServiceStudio.Model.Interfaces.IWidgetWithDataSource;
+using IRecordListCompositeWidget = ServiceStudio.Model.Interfaces.IRecordListCompositeWidget;
+using IWidgetWithParentEditRecord = ServiceStudio.Model.Interfaces.IWidgetWithParentEditRecord;
 
 namespace ServiceStudio.Presenter {
 /// <summary>
@@ -44,7 +47,7 @@ public class ExpressionEditorPresenter : AbstractEditorPresenter, IExpressionEdi
                                      IExpressionEditorView expressionEditorView,
                                      bool queryMode,
                                      AbstractObject obj,
-                                     PropertyDescriptor prop): base(id, parentPresenter, MergeContext.Master, expressionEditorView) {
+                                     PropertyDescriptor prop): base(id, parentPresenter, MergeContext.None, expressionEditorView) {
 
         this.queryMode = queryMode;
         this.expressionEditorView = expressionEditorView;
@@ -78,7 +81,7 @@ public class ExpressionEditorPresenter : AbstractEditorPresenter, IExpressionEdi
         var root = GetScope(obj, prop);
         var scopeEntryToSelect = GetScopeTreeEntryToSelectBy(obj, prop, root);
 
-        scopeTree = PresenterFactory.Current.CreateScopeTreePresenter("scopeTreePresenter", this, MergeContext.Master, expressionEditorView.ScopeTree.View, root.AndCheckNotNull(), InteractionType.ToolTip, obj as Assign, false, "", true, null, false);
+        scopeTree = PresenterFactory.Current.CreateScopeTreePresenter("scopeTreePresenter", this, MergeContext.None, expressionEditorView.ScopeTree.View, root.AndCheckNotNull(), InteractionType.ExpressionEditorScopeTreeContextMenu, obj as Assign, false, "", true, null, false);
 
         ScopeTreePresenter.DoubleClick += ScopeTreeDblClick;
         ScopeTreePresenter.SelectionChangedByUser += EditorPresenter_SelectionChanged;
@@ -213,7 +216,7 @@ public class ExpressionEditorPresenter : AbstractEditorPresenter, IExpressionEdi
 
         // ...RL CW: If the editor's property is the RL CW's startIndex, go straight to its nameForScope
         if (entry == null && editorProperty == GetDataSourceProperty<IRecordListCompositeWidget>(editorObject, w => w.StartIndexPropertyDescriptor)) {
-            entry = scope.Lookup(editorObject.NameForScope);
+            entry = scope.Lookup(editorObject.NameForScope, false);
         }
         return entry;
     }
@@ -241,11 +244,11 @@ public class ExpressionEditorPresenter : AbstractEditorPresenter, IExpressionEdi
         switch (page) {
             case EditRecord editRecord: {
                 // An edit record gets a folder of its runtime records, not the bare variable.
-                var editRecordScopeEntry = scope.Lookup(editRecord.NameForScope).AndCheckNotNull();
+                var editRecordScopeEntry = scope.Lookup(editRecord.NameForScope, false).AndCheckNotNull();
                 return new ScopeTreeFolder("Runtime.Records", editRecord, editRecordScopeEntry);
             }
             default: {
-                var runtimeRecordVariable = scope.Lookup(page.AsAbstractObject.NameForScope).AndCheckNotNull();
+                var runtimeRecordVariable = scope.Lookup(page.AsAbstractObject.NameForScope, false).AndCheckNotNull();
                 return runtimeRecordVariable;
             }
         }
@@ -320,7 +323,7 @@ public class ExpressionEditorPresenter : AbstractEditorPresenter, IExpressionEdi
             var type = value?.Type;
             // Falls back to the plain text when the expression has no resolved type. For example,
             // a type whose display name is "Integer" gives "The expression is ok (Type: Integer)".
-            return Pair.Create(errorState, type == null || type.Type == null ? expressionOk : String.Format(expressionOkTemplate, type.GetTypeDisplayName()));
+            return Pair.Create(errorState, type == null || type.Type == null ? expressionOk : String.Format(expressionOkTemplate, type.GetTypeDisplayName(false)));
         }
     }
 
@@ -513,7 +516,7 @@ public class ExpressionEditorPresenter : AbstractEditorPresenter, IExpressionEdi
     #region Telemetry
     DiagnosticsInfo IPendingStateProvider.CreatePendingState() {
         DiagnosticsInfo data = new DiagnosticsInfo() {
-            viewId = TelemetryViewId.ExpressionEditorView
+            Name = TelemetryViewId.ExpressionEditorView
         };
         var time = new Dictionary<string, string>() {       
             { TelemetryVariablesDefinitions.ExpressionEditor.IsQueryMode, queryMode.ToString() },
@@ -521,7 +524,7 @@ public class ExpressionEditorPresenter : AbstractEditorPresenter, IExpressionEdi
             { TelemetryVariablesDefinitions.ExpressionEditor.ExpressionLength, languageInputPresenter?.Text?.Length.ToString() },
             { TelemetryVariablesDefinitions.ExpressionEditor.ErrorState, previousErrorState.ToString() }
         };
-        data.data = time;
+        data.Properties = time;
         return data;
     }
     #endregion

@@ -12,7 +12,7 @@ namespace ServiceStudio.Presenter {
     /// </summary>
     public class ExtendedSelectDataPresenter : AbstractEditorWithSelectionPresenter, IExtendedSelectDataPresenter {
         public ExtendedSelectDataPresenter(string id, IPresenter parentPresenter, IExtendedSelectDataView view)
-            : base(id, parentPresenter, MergeContext.NoMerge, view) {
+            : base(id, parentPresenter, MergeContext.None, view) {
             // The view is loaded during construction, after the base constructor has run.
             view.Load();
         }

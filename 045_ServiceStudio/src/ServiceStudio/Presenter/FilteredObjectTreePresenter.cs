@@ -26,7 +26,7 @@ namespace ServiceStudio.Presenter {
         public FilteredObjectTreePresenter(string id, IPresenter parentPresenter, ITreeView view, string filterPlaceholder,
             Func<AbstractObject, string, bool, bool> objectFilter, Func<AbstractObject, CollectionMetadata, bool, string, bool> collectionFilter,
             int helpId, string elementsName)
-            : base(id, parentPresenter, MergeContext.NoMerge, view, TreeType.SearchableBlueRow,
+            : base(id, parentPresenter, MergeContext.None, view, TreeType.SearchableBlueRow,
                 false, false, false, filterPlaceholder, StringResources.LookupString(937), string.Empty, StringResources.LookupString(955), elementsName) {
             this.helpId = helpId;
             this.objectFilter = objectFilter;

@@ -61,7 +61,7 @@ namespace ServiceStudio.Presenter
         #region Presenter Members
 
         public FindConsumersResultsPanePresenter(string id, IPresenter parentPresenter, IDataGridView view, ESpace ownerESpace,
-            AbstractObject searchObject, Action cancel, IEnumerable<Pair<ObjectKey, string>> modules) : base(id, parentPresenter, MergeContext.ParentOrNew, view)
+            AbstractObject searchObject, Action cancel, IEnumerable<Pair<ObjectKey, string>> modules) : base(id, parentPresenter, MergeContext.None, view)
         {
 
             this.callOnCancelProcess = cancel;
@@ -101,7 +101,7 @@ namespace ServiceStudio.Presenter
 
         public override ICommandTarget CommandTarget => SelectedItems.FirstOrDefault()?.Object;
 
-        public override InteractionType ContextMenuInteractionType => InteractionType.FindUsages;
+        public override InteractionType ContextMenuInteractionType => InteractionType.FindUsagesInAllESpacesContextMenu;
 
         public void Close()
         {
@@ -135,7 +135,7 @@ namespace ServiceStudio.Presenter
                 Closed?.Invoke();
             }
 
-            Aggregator.ReportViewEvent(EnvironmentChangeType.FindConsumersFinished);
+            Aggregator.ReportViewEvent(EnvironmentChangeType.FindResultsChanged);
 
             base.Dispose();
         }
@@ -181,7 +181,7 @@ namespace ServiceStudio.Presenter
                 // Throws if eSpaceKey is not one of the listed modules. The state is set to
                 // Completed even if the module was canceled earlier.
                 var module = foundResults.Single(m => m.eSpaceKey == eSpaceKey);
-                module.SetState(FindConsumersState.Completed);
+                module.SetState(FindConsumersState.Done);
             }
             this.RefreshData(foundResults);
 
@@ -195,9 +195,9 @@ namespace ServiceStudio.Presenter
                 var module = foundResults.Single(m => m.eSpaceKey == eSpaceKey);
                 // An entry canceled by the user keeps its Canceled state, so a late error does not
                 // overwrite it.
-                if (module.State != FindConsumersState.Canceled)
+                if (module.State != FindConsumersState.Cancelled)
                 {
-                    module.SetState(FindConsumersState.Failed);
+                    module.SetState(FindConsumersState.Error);
                     if (isCommunicationError)
                     {
                         module.SetCommunicationError();
@@ -294,12 +294,12 @@ namespace ServiceStudio.Presenter
 
                 switch (entry.State)
                 {
-                    case FindConsumersState.Canceled: return Label_Cancel;
-                    case FindConsumersState.Failed: return CommunicationError;
+                    case FindConsumersState.Cancelled: return Label_Cancel;
+                    case FindConsumersState.Error: return CommunicationError;
                     case FindConsumersState.Preparing: return Searching;
                     // Only completed entries show their usage count. Other states fall through to
                     // the base cell value.
-                    case FindConsumersState.Completed: return entry.Usages;
+                    case FindConsumersState.Done: return entry.Usages;
                     default: break;
                 }
 
@@ -318,13 +318,12 @@ namespace ServiceStudio.Presenter
             // Add the columns to the grid
             DataGridColumn moduleColumn = new DataGridColumn(
                                 id: Id_ModuleNameColumn,
-                                label: Label_ModuleNameColumn,
-                                tooltip: Label_ModuleNameColumn,
-                                isLocked: false,
-                                isVisible: false,
+                                headerName: Label_ModuleNameColumn,
+                                dataValuePath: Id_ModuleNameColumn,
+                                isEditable: false,
+                                isReadOnly: true,
                                 width: new GridDimension(200),
-                                dropDownCommandTarget: null,
-                                isDefaultSortColumn: true
+                                @object: null
                             );
             // Names are compared with the culture-sensitive string.CompareTo, not an ordinal
             // comparison.
@@ -334,13 +333,12 @@ namespace ServiceStudio.Presenter
 
             DataGridColumn usagesColumn = new DataGridColumn(
                                 id: Id_OccurrencesColumn,
-                                label: Label_OccurrencesColumn,
-                                tooltip: Id_OccurrencesColumn,
-                                isLocked: false,
-                                isVisible: false,
+                                headerName: Label_OccurrencesColumn,
+                                dataValuePath: Id_OccurrencesColumn,
+                                isEditable: false,
+                                isReadOnly: true,
                                 width: new GridDimension(0.1, true),
-                                dropDownCommandTarget: null,
-                                isDefaultSortColumn: true
+                                @object: null
                             );
 
             AddColumn(usagesColumn, delegate (FindConsumersResultsPaneEntry firstOcc, FindConsumersResultsPaneEntry secondOcc) {
@@ -396,7 +394,7 @@ namespace ServiceStudio.Presenter
                 else
                 {
                     // Failed modules count as finished for progress, while canceled ones do not.
-                    int finishedModules = this.foundResults.Count(m => m.State.IsOneOf(FindConsumersState.Completed, FindConsumersState.Failed));
+                    int finishedModules = this.foundResults.Count(m => m.State.IsOneOf(FindConsumersState.Done, FindConsumersState.Error));
                     // Integer division runs before the multiply by 1d, so the percentage is
                     // truncated before Math.Round sees it: 2 of 3 finished gives 2*100/3 = 66,
                     // shown as 66%. An empty foundResults would divide by zero here.
@@ -422,11 +420,11 @@ namespace ServiceStudio.Presenter
             // NotifyFindCompleted or NotifyFindStopped before RefreshState runs.
             double averageDurationFinished = this.foundResults.Select(p => p.Duration.TotalSeconds).Where(d => d > 0).Average();
             int numberFoundResults = this.foundResults.Count;
-            FindConsumersResultsPaneEntry[] completedModules = this.foundResults.Where(x => x.State == FindConsumersState.Completed).ToArray();
+            FindConsumersResultsPaneEntry[] completedModules = this.foundResults.Where(x => x.State == FindConsumersState.Done).ToArray();
             int withoutUsages = completedModules.Count(x => x.Occurrences == 0);
             int withUsages = completedModules.Count() - withoutUsages;
-            int failed = this.foundResults.Count(x => x.State == FindConsumersState.Failed);
-            int canceled = this.foundResults.Count(x => x.State == FindConsumersState.Canceled);
+            int failed = this.foundResults.Count(x => x.State == FindConsumersState.Error);
+            int canceled = this.foundResults.Count(x => x.State == FindConsumersState.Cancelled);
             TelemetryParameters parameters = new TelemetryParameters()
             {
                 { StringResources.LookupString(64865), numberFoundResults },
@@ -497,9 +495,9 @@ namespace ServiceStudio.Presenter
                 {
                     // Modules that already finished or failed keep their result, and only pending
                     // ones become Canceled.
-                    if (!occurr.State.IsOneOf(FindConsumersState.Completed, FindConsumersState.Failed))
+                    if (!occurr.State.IsOneOf(FindConsumersState.Done, FindConsumersState.Error))
                     {
-                        occurr.SetState(FindConsumersState.Canceled);
+                        occurr.SetState(FindConsumersState.Cancelled);
                     }
                 }
             }

@@ -338,7 +338,7 @@ namespace ServiceStudio.Presenter
             // the replacement scope check.
             AbstractObject GetSelectedObject() =>
                 (((IPresenterWithSelection)TreePresenter).Selection.FirstIfSingleOrDefault()
-                    ?? TreePresenter.GetFilteredLeafObjects().FirstIfSingleOrDefault()) is AbstractObject ao
+                    ?? TreePresenter.GetFilteredLeafObjects(null).FirstIfSingleOrDefault()) is AbstractObject ao
                     && Filters.ObjectFilterValidObject(ao) ? ao : null;
 
             void ConfirmSelection()

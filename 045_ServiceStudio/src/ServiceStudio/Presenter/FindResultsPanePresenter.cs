@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter
 {
@@ -435,8 +436,8 @@ namespace ServiceStudio.Presenter
                 PropertyColId,
                 PropertyColId,
                 Resources.TableFindResultsPanelPropertyColumnTitle,
-                isSortEnabled: false,
-                multiLine: false,
+                false,
+                false,
                 new GridDimension(0.1, true),
                 null, true, false),
                 (x, y) => x.PropertyDisplayName.CompareTo(y.PropertyDisplayName));
@@ -498,7 +499,7 @@ namespace ServiceStudio.Presenter
 
         private void OnSelectedPaneChanged(BottomPaneType paneType)
         {
-            if (paneType == BottomPaneType.FindResults && parentPresenter.SelectedPane == this)
+            if (paneType == BottomPaneType.FindResultsPane && parentPresenter.SelectedPane == this)
             {
                 RefreshView();
             }

@@ -13,6 +13,7 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.RuntimeCommon;
 
 using Model = ServiceStudio.Model;
+using Comment = ServiceStudio.Model.Nodes.Comment;
 
 namespace ServiceStudio.Presenter
 {
@@ -27,14 +28,14 @@ namespace ServiceStudio.Presenter
             
             private long _viewGeneration = -1;
             private Dictionary<string, AbstractObject> _nodesAndLinks;
-            private View.Flow _mergedFlow;
+            private global::ServiceStudio.View.Flow _mergedFlow;
 
             public FlowViewBuilder(FlowEditorPresenter presenter)
             {
                 _presenter = presenter;
             }
 
-            public View.Flow CachedFlowView
+            public global::ServiceStudio.View.Flow CachedFlowView
             {
                 get
                 {
@@ -58,7 +59,7 @@ namespace ServiceStudio.Presenter
                 _viewGeneration = -1;
             }
 
-            private View.FlowNode VisitNode(AbstractNode node, Dictionary<string, AbstractObject> nodesAndLinksData)
+            private global::ServiceStudio.View.FlowNode VisitNode(AbstractNode node, Dictionary<string, AbstractObject> nodesAndLinksData)
             {
                 switch (node)
                 {
@@ -88,8 +89,8 @@ namespace ServiceStudio.Presenter
 
                         var abstractFlowNodes = _presenter.abstractFlow.Nodes;
                         var nodesCountTotal = abstractFlowNodes.Count();
-                        var nodes = new View.FlowNode[nodesCountTotal];
-                        var links = new List<View.FlowLink>();
+                        var nodes = new global::ServiceStudio.View.FlowNode[nodesCountTotal];
+                        var links = new List<global::ServiceStudio.View.FlowLink>();
                         var nodesAndLinksData = new Dictionary<string, AbstractObject>();
 
                         for (int nodeIndex = 0; nodeIndex < nodesCountTotal; nodeIndex++)
@@ -113,9 +114,9 @@ namespace ServiceStudio.Presenter
                         _nodesAndLinks = nodesAndLinksData;
                         links = _presenter.suggestionMenuCoordinator.FilterLinksForSuggestions(links).ToList();
 
-                        View.FlowKind kind = GetFlowKind(_presenter.abstractFlow);
+                        global::ServiceStudio.View.FlowKind kind = GetFlowKind(_presenter.abstractFlow);
 
-                        _mergedFlow = new View.Flow
+                        _mergedFlow = new global::ServiceStudio.View.Flow
                         {
                             nodes = nodes,
                             links = links.ToArray(),
@@ -123,8 +124,8 @@ namespace ServiceStudio.Presenter
                             nodeSuggestionsEnabled = _presenter.suggestionMenuCoordinator.SuggestionsEnabled,
                             kind = kind,
                             useRichTextEditor = _presenter.UseRichTextEditor,
-                            displayAttributeTypes = kind == View.FlowKind.EntityDiagram && Settings.Instance.ShouldDisplayEntityAttributeTypes(_presenter.abstractFlow.OwnerESpace.Key.ToString(), _presenter.abstractFlow.Key.ToString()),
-                            hideAttributes = kind == View.FlowKind.EntityDiagram && Settings.Instance.ShouldHideEntityAttributes(_presenter.abstractFlow.OwnerESpace.Key.ToString(), _presenter.abstractFlow.Key.ToString())
+                            displayAttributeTypes = kind == global::ServiceStudio.View.FlowKind.EntityDiagram && Settings.Instance.ShouldDisplayEntityAttributeTypes(_presenter.abstractFlow.OwnerESpace.Key.ToString(), _presenter.abstractFlow.Key.ToString()),
+                            hideAttributes = kind == global::ServiceStudio.View.FlowKind.EntityDiagram && Settings.Instance.ShouldHideEntityAttributes(_presenter.abstractFlow.OwnerESpace.Key.ToString(), _presenter.abstractFlow.Key.ToString())
                         };
                     }
                 }
@@ -133,16 +134,16 @@ namespace ServiceStudio.Presenter
             /// <summary>
             /// Gets the graph rendering type for a given flow object.
             /// </summary>
-            private static View.FlowKind GetFlowKind(AbstractFlow flow)
+            private static global::ServiceStudio.View.FlowKind GetFlowKind(AbstractFlow flow)
             {
                 return flow switch
                 {
-                    WebFlow => View.FlowKind.UI,
-                    EntityDiagram => View.FlowKind.EntityDiagram,
+                    WebFlow => global::ServiceStudio.View.FlowKind.Web,
+                    EntityDiagram => global::ServiceStudio.View.FlowKind.EntityDiagram,
                     Model.NRFlows.WebFlow reactiveWebFlow => reactiveWebFlow.OwnerESpace.IsReactiveEspace
-                        ? View.FlowKind.ReactiveWebScreenFlow
-                        : View.FlowKind.ReactiveWebScreenOldFlow,
-                    _ => flow.IsInsideScreenOrClientSideContext() ? View.FlowKind.ClientSideBlock : View.FlowKind.LogicFlow
+                        ? global::ServiceStudio.View.FlowKind.ReactiveWeb
+                        : global::ServiceStudio.View.FlowKind.Mobile,
+                    _ => flow.IsInsideScreenOrClientSideContext() ? global::ServiceStudio.View.FlowKind.ClientAction : global::ServiceStudio.View.FlowKind.ServerAction
                 };
             }
 
@@ -151,7 +152,7 @@ namespace ServiceStudio.Presenter
             /// <summary>
             /// Gets the View rendering type of a certain FlowObject.
             /// </summary>
-            private View.FlowLinkType GetFlowLinkType(AbstractLink link)
+            private global::ServiceStudio.View.FlowLinkType GetFlowLinkType(AbstractLink link)
             {
                 switch (link)
                 {
@@ -161,40 +162,40 @@ namespace ServiceStudio.Presenter
                         switch (deleteRule)
                         {
                             case DeleteRule.Protect:
-                                return isIdentifier ? View.FlowLinkType.IsProtectIdentifierRelationship : View.FlowLinkType.IsProtectRelationship;
+                                return isIdentifier ? global::ServiceStudio.View.FlowLinkType.IdentifierProtect : global::ServiceStudio.View.FlowLinkType.Protect;
                             case DeleteRule.Delete:
-                                return isIdentifier ? View.FlowLinkType.IsDeleteIdentifierRelationship : View.FlowLinkType.IsDeleteRelationship;
+                                return isIdentifier ? global::ServiceStudio.View.FlowLinkType.IdentifierDelete : global::ServiceStudio.View.FlowLinkType.Delete;
                             case DeleteRule.Ignore:
-                                return isIdentifier ? View.FlowLinkType.IsIgnoreIdentifierRelationship : View.FlowLinkType.IsIgnoreRelationship;
+                                return isIdentifier ? global::ServiceStudio.View.FlowLinkType.IdentifierIgnore : global::ServiceStudio.View.FlowLinkType.Ignore;
                         }
                         // Any delete rule not listed throws while the flow is being built.
                         throw new InvalidOperationException(StringResources.LookupString(64425) + deleteRule.ToString());
                     default:
                         var type = GetFlowLinkType(link.AbstractLinkKind, link.SourceNode, link.TargetNode);
 
-                        if (type == View.FlowLinkType.IsActionCondition
+                        if (type == global::ServiceStudio.View.FlowLinkType.Linked
                             && link is Navigation navigation)
                         {
                             // Statuses that are neither Active nor Pending are shown as disabled.
                             return navigation.Status == NavigationLinkStatus.Active
-                                ? View.FlowLinkType.IsActionCondition
+                                ? global::ServiceStudio.View.FlowLinkType.Linked
                                 : navigation.Status == NavigationLinkStatus.Pending ?
-                                  View.FlowLinkType.IsActionConditionPending :
-                                  View.FlowLinkType.IsActionConditionDisabled;
+                                  global::ServiceStudio.View.FlowLinkType.IsActionConditionPending :
+                                  global::ServiceStudio.View.FlowLinkType.Unlinked;
                         }
 
                         return type;
                 }
             }
 
-            private View.FlowLinkType GetFlowLinkType(AbstractLinkKind linkKind, AbstractNode sourceNode, AbstractNode? targetNode = null)
+            private global::ServiceStudio.View.FlowLinkType GetFlowLinkType(AbstractLinkKind linkKind, AbstractNode sourceNode, AbstractNode? targetNode = null)
             {
                 return linkKind switch
                 {
-                    _ when ReferenceEquals(linkKind, AbstractLinkKind<Model.Links.Comment.Kind>.Instance) => View.FlowLinkType.IsComment,
-                    _ when sourceNode.Parent is AbstractScreenFlow => View.FlowLinkType.IsActionCondition,
-                    _ when targetNode is ConditionalStart => View.FlowLinkType.ConditionalImplicitLink, // Check if this is implicit link
-                    _ => View.FlowLinkType.None,
+                    _ when ReferenceEquals(linkKind, AbstractLinkKind<Model.Links.Comment.Kind>.Instance) => global::ServiceStudio.View.FlowLinkType.Comment,
+                    _ when sourceNode.Parent is AbstractScreenFlow => global::ServiceStudio.View.FlowLinkType.Linked,
+                    _ when targetNode is ConditionalStart => global::ServiceStudio.View.FlowLinkType.ConditionalImplicitLink, // Check if this is implicit link
+                    _ => global::ServiceStudio.View.FlowLinkType.ActionFlow,
                 };
             }
 
@@ -203,19 +204,19 @@ namespace ServiceStudio.Presenter
             /// </summary>
             /// <param name="link">The link to evaluate</param>
             /// <returns>Beacon type for the link</returns>
-            private View.BeaconType GetBeaconType(AbstractLink link)
+            private global::ServiceStudio.View.BeaconType GetBeaconType(AbstractLink link)
             {
                 if (FlowSuggestions.IsSelectableLink(link))
                 {
-                    return View.BeaconType.Suggestion;
+                    return global::ServiceStudio.View.BeaconType.AutoSuggestion;
                 }
-                return View.BeaconType.None;
+                return global::ServiceStudio.View.BeaconType.None;
             }
 
-            private View.FlowLink VisitLink(AbstractLink link)
+            private global::ServiceStudio.View.FlowLink VisitLink(AbstractLink link)
             {
                 string? newLink = link.DisplayName;
-                View.Decoration decorations = View.Decoration.None;
+                global::ServiceStudio.View.Decoration decorations = global::ServiceStudio.View.Decoration.None;
 
                 if (_presenter.MergeContext.IsMerge())
                 {
@@ -227,7 +228,7 @@ namespace ServiceStudio.Presenter
                     newLink = condition.Label;
                 }
 
-                var linkWithId = new View.FlowLink
+                var linkWithId = new global::ServiceStudio.View.FlowLink
                 {
                     key = link.Key.ToString(),
                     displayName = link.DisplayName,
@@ -243,14 +244,14 @@ namespace ServiceStudio.Presenter
                 return linkWithId;
             }
 
-            private View.NodeErrorState GetFlowInfoStatusType(View.ErrorState errorState) => errorState switch
+            private global::ServiceStudio.View.NodeErrorState GetFlowInfoStatusType(global::ServiceStudio.View.ErrorState errorState) => errorState switch
             {
-                View.ErrorState.Warning => View.NodeErrorState.Warning,
-                View.ErrorState.Error => View.NodeErrorState.Error,
-                _ => View.NodeErrorState.None,
+                global::ServiceStudio.View.ErrorState.Warning => global::ServiceStudio.View.NodeErrorState.Warning,
+                global::ServiceStudio.View.ErrorState.Error => global::ServiceStudio.View.NodeErrorState.Error,
+                _ => global::ServiceStudio.View.NodeErrorState.Valid,
             };
 
-            private Pair<string, string> GetBinaryPath(AbstractNode node, View.IWebView webView)
+            private Pair<string, string> GetBinaryPath(AbstractNode node, global::ServiceStudio.View.IWebView webView)
             {
                 // A URL takes precedence over a binary. Only binaries carry a checksum, used as
                 // the icon generation so a change reloads the image.
@@ -262,7 +263,7 @@ namespace ServiceStudio.Presenter
                     return Pair.Create(string.Empty, string.Empty);
             }
 
-            private View.FlowNode VisitDiagramEntityNode(DiagramEntity diagramEntity, Dictionary<string, AbstractObject> nodesAndLinksData)
+            private global::ServiceStudio.View.FlowNode VisitDiagramEntityNode(DiagramEntity diagramEntity, Dictionary<string, AbstractObject> nodesAndLinksData)
             {
                 AbstractEntityAttribute? identifierNode = diagramEntity.Entity.EntityAttributes.FirstOrDefault(x => x.IsIdentifierAttribute);
                 BridaNia.ObjectKeys.ObjectKey? identifierNodeKey = identifierNode == null ? null : identifierNode.Key;
@@ -271,7 +272,7 @@ namespace ServiceStudio.Presenter
                 // attribute.
                 bool canCreateLinks = _presenter.CanEditObject(diagramEntity) && identifierNodeKey != null;
 
-                View.LinkCreationInfo linkCreationInfo = GetLinkCreationInfo(diagramEntity, canCreateLinks);
+                global::ServiceStudio.View.LinkCreationInfo linkCreationInfo = GetLinkCreationInfo(diagramEntity, canCreateLinks);
 
                 Pair<string, string> binaryPairNode = GetBinaryPath(diagramEntity, _presenter.flowView);
 
@@ -281,7 +282,7 @@ namespace ServiceStudio.Presenter
                 {
                     string entityAttributeKeyString = entityAttribute.Key.ToString();
                     nodesAndLinksData.Add(entityAttributeKeyString, entityAttribute);
-                    return new View.EntityNodeAttribute()
+                    return new global::ServiceStudio.View.EntityNodeAttribute()
                     {
                         key = entityAttributeKeyString,
                         displayName = entityAttribute.DisplayName,
@@ -290,7 +291,7 @@ namespace ServiceStudio.Presenter
                     };
                 });
 
-                View.FlowNode flowNode = new View.FlowNode()
+                global::ServiceStudio.View.FlowNode flowNode = new global::ServiceStudio.View.FlowNode()
                 {
                     key = diagramEntity.Key.ToString(),
                     displayName = diagramEntity.DisplayName,
@@ -299,7 +300,7 @@ namespace ServiceStudio.Presenter
                     x = diagramEntity.X,
                     y = diagramEntity.Y,
                     isDisabled = diagramEntity.IsDisabled,
-                    objectType = View.FlowNodeType.Entity,
+                    objectType = global::ServiceStudio.View.FlowNodeType.EntityNode,
                     identifierAttributeKey = identifierNodeKey != null ? identifierNodeKey.ToString() : null,
                     attributes = attributesData.ToArray(),
                     isReadOnly = diagramEntity.Entity.IsReadOnly,
@@ -309,20 +310,20 @@ namespace ServiceStudio.Presenter
                 return flowNode;
             }
 
-            private View.FlowNode VisitFlowNode(AbstractNode flowNode, bool canCreateLinks)
+            private global::ServiceStudio.View.FlowNode VisitFlowNode(AbstractNode flowNode, bool canCreateLinks)
             {
                 Pair<string, string> binaryPairNode = GetBinaryPath(flowNode, _presenter.flowView);
-                View.LinkCreationInfo linkCreationInfo = GetLinkCreationInfo(flowNode, canCreateLinks);
+                global::ServiceStudio.View.LinkCreationInfo linkCreationInfo = GetLinkCreationInfo(flowNode, canCreateLinks);
 
-                View.NodeErrorState errorState = View.NodeErrorState.None;
+                global::ServiceStudio.View.NodeErrorState errorState = global::ServiceStudio.View.NodeErrorState.Valid;
 
-                View.Decoration decoration = flowNode.GetDecoration(_presenter);
+                global::ServiceStudio.View.Decoration decoration = flowNode.GetDecoration(_presenter);
 
                 // Errors are shown only outside a merge.
                 if (_presenter.MergeContext.IsNone())
                     errorState = GetFlowInfoStatusType(flowNode.GetErrorState(_presenter.Aggregator));
 
-                View.FlowNode flowNodeWithId = new View.FlowNode()
+                global::ServiceStudio.View.FlowNode flowNodeWithId = new global::ServiceStudio.View.FlowNode()
                 {
                     key = flowNode.Key.ToString(),
                     displayName = flowNode.DisplayName,
@@ -335,14 +336,14 @@ namespace ServiceStudio.Presenter
                     isDisabled = flowNode.IsDisabled,
                     linkCreationInfo = linkCreationInfo,
                     decorations = decoration.ToView(),
-                    objectType = View.FlowNodeType.Regular
+                    objectType = global::ServiceStudio.View.FlowNodeType.NormalFlowNode
                 };
                 return flowNodeWithId;
             }
 
-            private View.LinkCreationInfo GetLinkCreationInfo(AbstractNode node, bool canCreateLinks)
+            private global::ServiceStudio.View.LinkCreationInfo GetLinkCreationInfo(AbstractNode node, bool canCreateLinks)
             {
-                var linkCreationInfo = new View.LinkCreationInfo
+                var linkCreationInfo = new global::ServiceStudio.View.LinkCreationInfo
                 {
                     canCreateLink = canCreateLinks
                 };
@@ -356,18 +357,18 @@ namespace ServiceStudio.Presenter
             }
 
             /// <summary>
-            /// Gets <see cref="View.LinkCreationInfo"/> for edges between Entities on Diagrams
+            /// Gets <see cref="global::ServiceStudio.View.LinkCreationInfo"/> for edges between Entities on Diagrams
             /// </summary>
-            private View.LinkCreationInfo GetLinkCreationInfo(DiagramEntity diagramEntity, bool canCreateLinks)
+            private global::ServiceStudio.View.LinkCreationInfo GetLinkCreationInfo(DiagramEntity diagramEntity, bool canCreateLinks)
             {
-                return new View.LinkCreationInfo
+                return new global::ServiceStudio.View.LinkCreationInfo
                 {
                     canCreateLink = canCreateLinks,
-                    linkType = View.FlowLinkType.IsProtectIdentifierRelationship,
+                    linkType = global::ServiceStudio.View.FlowLinkType.IdentifierProtect,
                 };
             }
 
-            private View.FlowNode VisitCommentNode(Comment comment, bool canCreateLinks)
+            private global::ServiceStudio.View.FlowNode VisitCommentNode(Comment comment, bool canCreateLinks)
             {
                 var linkCreationInfo = GetLinkCreationInfo(comment, canCreateLinks);
                 var decoration = comment.GetDecoration(_presenter);
@@ -380,7 +381,7 @@ namespace ServiceStudio.Presenter
                     commentText = GetCommentWithHeaders(commentText);
                 }
 
-                View.FlowNode commentWithId = new View.FlowNode()
+                global::ServiceStudio.View.FlowNode commentWithId = new global::ServiceStudio.View.FlowNode()
                 {
                     key = comment.Key.ToString(),
                     displayName = commentText,
@@ -390,7 +391,7 @@ namespace ServiceStudio.Presenter
                     errorState = GetFlowInfoStatusType(comment.GetErrorState(_presenter.Aggregator)),
                     linkCreationInfo = linkCreationInfo,
                     decorations = decoration.ToView(),
-                    objectType = View.FlowNodeType.Comment,
+                    objectType = global::ServiceStudio.View.FlowNodeType.CommentFlowNode,
                     isReminder = comment.IsReminder
                 };
 

@@ -497,9 +497,9 @@ namespace ServiceStudio.Presenter
             // An unknown or stale key is ignored rather than treated as an error.
             if (!NodesAndLinks.TryGetValue(key, out var obj)) return;
             
-            global::DebugExtensions.MustBeFalse(obj.IsReadOnly);
-            global::DebugExtensions.MustBeTrue(SupportsInPlaceTextEditing);
-            global::DebugExtensions.MustBeFalse(ReadOnlyMode);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(obj.IsReadOnly);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(SupportsInPlaceTextEditing);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(ReadOnlyMode);
             
             // Objects with a writable label are matched before objects with a writable name, so an
             // object with both gets its label changed. Any other type throws.
@@ -535,11 +535,11 @@ namespace ServiceStudio.Presenter
             {
                 // Only the attribute-type display needs a view refresh. The other handled
                 // properties only reapply the stored zoom.
-                case nameof(Settings.EntityDiagramDisplayAttributeTypes):
+                case nameof(Settings.EntityDiagramsDisplayingAttributesPerApp):
                     InnerRefreshView();
                     return;
                     
-                case nameof(Settings.EntityDiagramHideAttributes):
+                case nameof(Settings.EntityDiagramsHidingAttributesPerApp):
                 case nameof(Settings.LastDiagramEntityFlowEditorZoomValue):
                     if (MergeContext.IsNone())
                         SetZoomValueFromSettings();
@@ -730,7 +730,7 @@ namespace ServiceStudio.Presenter
 
             var sourceNode = (AbstractNode)sourceObject;
             var targetNode = (AbstractNode)targetObject;
-            global::DebugExtensions.MustBeFalse(ReadOnlyMode);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(ReadOnlyMode);
             return sourceNode.CanBeLinkedTo(targetNode);
         }
 
@@ -742,8 +742,8 @@ namespace ServiceStudio.Presenter
 
             var sourceNode = (AbstractNode)sourceObject;
             var targetNode = (AbstractNode)targetObject;
-            global::DebugExtensions.MustBeFalse(ReadOnlyMode);
-            global::DebugExtensions.MustBeTrue(CanEditObject(sourceNode));
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(ReadOnlyMode);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(CanEditObject(sourceNode));
             // Dropping a node onto itself creates nothing.
             if (sourceNode == targetNode)
                 return;
@@ -782,7 +782,7 @@ namespace ServiceStudio.Presenter
             if (positions == null)
                 return;
 
-            global::DebugExtensions.MustBeFalse(ReadOnlyMode);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(ReadOnlyMode);
             FlowEditorCommands.ChangeNodesPositions(Aggregator,
                 positions.Select(position => Triplet.Create(
                         abstractFlow.Nodes.FirstOrDefault(n => n.Key.ToString() == position.nodeKey),
@@ -808,7 +808,7 @@ namespace ServiceStudio.Presenter
 
         private bool CanChangeLinkTarget(AbstractLink link, AbstractNode node)
         {
-            global::DebugExtensions.MustBeFalse(ReadOnlyMode);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(ReadOnlyMode);
             if (link.IsReadOnly)
                 return false;
             return AbstractNode.CanChangeLinkTarget(link, node);
@@ -816,7 +816,7 @@ namespace ServiceStudio.Presenter
 
         private bool CanChangeLinkSource(AbstractLink link, AbstractNode node)
         {
-            global::DebugExtensions.MustBeFalse(ReadOnlyMode);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(ReadOnlyMode);
             if (link.IsReadOnly || !CanEditObject(node))
                 return false;
             return AbstractNode.CanChangeLinkSource(link, node);
@@ -829,16 +829,16 @@ namespace ServiceStudio.Presenter
 
         private void ChangeLinkTarget(AbstractLink link, AbstractNode node)
         {
-            global::DebugExtensions.MustBeFalse(ReadOnlyMode);
-            global::DebugExtensions.MustBeFalse(link.IsReadOnly);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(ReadOnlyMode);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(link.IsReadOnly);
             if (AbstractNode.CanChangeLinkTarget(link, node))
                 FlowEditorCommands.ChangeLinkTarget(Aggregator, link, node);
         }
 
         private void ChangeLinkSource(AbstractLink link, AbstractNode node)
         {
-            global::DebugExtensions.MustBeFalse(ReadOnlyMode);
-            global::DebugExtensions.MustBeFalse(link.IsReadOnly);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(ReadOnlyMode);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(link.IsReadOnly);
             if (CanEditObject(node) && AbstractNode.CanChangeLinkSource(link, node))
                 FlowEditorCommands.ChangeLinkSource(Aggregator, link, node);
         }

@@ -19,6 +19,8 @@ using ServiceStudio.ServerCommunications;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.UserSettings;
+using UnauthorizedException = BridaNia.Communication.Rest.UnauthorizedException;
+using ForbiddenException = BridaNia.Communication.Rest.ForbiddenException;
 
 namespace ServiceStudio.Presenter
 {

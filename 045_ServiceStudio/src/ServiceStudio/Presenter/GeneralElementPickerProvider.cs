@@ -13,6 +13,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.Presenter.DialogWindows;
 using ServiceStudio.View;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter
 {
@@ -230,7 +231,7 @@ namespace ServiceStudio.Presenter
                 }
 
                 // The environment is told about the model change before the dialog closes.
-                aggregatorPresenter.OnEnvironmentChanged(EnvironmentChangeType.Model);
+                aggregatorPresenter.OnEnvironmentChanged(EnvironmentChangeType.ModelChanged);
                 dialog.Close(true);
             }
 

@@ -12,6 +12,6 @@ namespace ServiceStudio.Presenter
         /// <summary>
         /// PNG is the default format; the token can cancel the capture.
         /// </summary>
-        Task<byte[]> GetScreenShot(IExportableToImageView view, CancellationToken cancellationToken, ImageFileType imageFileType = ImageFileType.PNG);
+        Task<byte[]> GetScreenShot(IExportableToImageView view, CancellationToken cancellationToken, ImageFileType imageFileType = ImageFileType.Png);
     }
 }

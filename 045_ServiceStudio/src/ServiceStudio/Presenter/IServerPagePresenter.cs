@@ -12,8 +12,6 @@ using ServiceStudio.Verify;
 using ServiceStudio.View;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Presenter.SeverPagePresenter.StandardEditionTrial;
-using IESpaceAPI = BridaNia.Model.V1.IESpace;
-using IESpaceAPIImpl = BridaNia.Model.V1.Internal.ESpace;
 using MMESpace = BridaNia.MetaModel.ESpace;
 
 namespace ServiceStudio.Presenter

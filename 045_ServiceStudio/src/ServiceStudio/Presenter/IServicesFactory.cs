@@ -11,6 +11,7 @@ using ServiceStudio.Presenter.CrudWrappers;
 using ServiceStudio.Presenter.Login;
 using ServiceStudio.Presenter.SerializedRunner;
 using ServiceStudio.ServerCommunications;
+using ICompoundDataTypeProvider = ServiceStudio.Model.Interfaces.ICompoundDataTypeProvider;
 
 namespace ServiceStudio.Presenter
 {

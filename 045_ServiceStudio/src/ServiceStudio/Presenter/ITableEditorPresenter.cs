@@ -1,7 +1,6 @@
 using BridaNia.ObjectKeys;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
-using UIStyles = ServiceStudio.Model.UIStyles;
 
 namespace ServiceStudio.Presenter
 {

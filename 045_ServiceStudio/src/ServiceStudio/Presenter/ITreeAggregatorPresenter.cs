@@ -4,8 +4,6 @@ using System;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
 using ServiceStudio.View;
-using IESpaceAPI = BridaNia.Model.V1.IESpace;
-using IESpaceAPIImpl = BridaNia.Model.V1.Internal.ESpace;
 using MMESpace = BridaNia.MetaModel.ESpace;
 
 #endregion

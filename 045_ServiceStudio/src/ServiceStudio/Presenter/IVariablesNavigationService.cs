@@ -3,7 +3,6 @@ using ServiceStudio.Model;
 using ServiceStudio.PluginAPI.Debugger;
 using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.View.Debugger;
-using Expression = ServiceStudio.Model.Expressions.Expression;
 
 namespace ServiceStudio.Presenter;
 

@@ -48,7 +48,7 @@ namespace ServiceStudio.Presenter
 
                     // Running the callback inside Command.Execute makes the applied change
                     // undoable under the property's change name, for cancel as well as OK.
-                    Command.Execute(presenterContext, prop.GetChangeCommandDisplayName(obj), () =>
+                    Command.Execute(presenterContext, prop.GetChangeCommandDisplayName(obj, key), () =>
                     {
                         editorContext.DialogClosedCommandCallback(success, key);
                     });

@@ -5,6 +5,7 @@ using BridaNia.RuntimeCommon;
 using static ServiceStudio.UserSettings.Settings;
 using ServiceStudio.Model;
 using ServiceStudio.View;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter
 {
@@ -161,7 +162,7 @@ namespace ServiceStudio.Presenter
         bool ITreePresenterBehaviors<IPickerElement>.ShowFoldersLast(TreeViewNode<IPickerElement> parentNode) => ShowFoldersLast(parentNode);
         bool ITreePresenterBehaviors<IPickerElement>.HandleBuiltinTextEditionShortcut(BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey key) => HandleBuiltinTextEditionShortcut(key);
 
-        InteractionType ITreePresenterBehaviors<IPickerElement>.NodeActionsInteractionType { get { return InteractionType.NodeActions; } }
+        InteractionType ITreePresenterBehaviors<IPickerElement>.NodeActionsInteractionType { get { return InteractionType.ESpaceTreeButton; } }
         bool ITreePresenterBehaviors<IPickerElement>.RootNodeIsValid(TreeViewNode<IPickerElement> node) => RootNodeIsValid(node);
         bool ITreePresenterBehaviors<IPickerElement>.ShowIconDecorations { get { return false; } }
 

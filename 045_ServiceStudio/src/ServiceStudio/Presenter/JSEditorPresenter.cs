@@ -20,6 +20,7 @@ namespace ServiceStudio.Presenter
   using ServiceStudio.Presenter.LanguageValidators;
   using ServiceStudio.UserSettings;
   using ServiceStudio.View;
+  using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
   /// <summary>
   /// Editor for a JavascriptNode's source: a code input, a scope tree of what the script may use,

@@ -1,3 +1,4 @@
+using ServiceStudio.Properties;
 namespace ServiceStudio.Presenter
 {
   using System;
@@ -43,9 +44,9 @@ namespace ServiceStudio.Presenter
     };
 
     public JSScopeTreePresenter(string id, IPresenter parentPresenter, MergeContext mergeContext, ITreeView view, JavascriptNode jsNode)
-      : base(id, parentPresenter, mergeContext, view, TreeType.Objects, showRoot: true, searchEnabled: false, sortFolderContents: true,
-          headerInfo: string.Empty, defaultFolderName: Resources.ServiceStudioFolderName, headerTooltip: string.Empty,
-          filterTooltip: Resources.FilterJSEditor_Tooltip)
+      : base(id, parentPresenter, mergeContext, view, TreeType.Objects, allowMultipleSelection: false, canRootsCollapse: false,
+          rootsAlwaysVisible: true, filterPlaceholder: Resources.FilterJSEditor_Tooltip, telemetryArea: string.Empty,
+          telemetryLabel: string.Empty, tab: string.Empty)
     {
       this.jsNode = jsNode;
       AddRoots(jsNode.ToEnumerable());

@@ -105,7 +105,7 @@ namespace ServiceStudio.Presenter {
 #region Properties
         public override bool CanDisplayProperties => false;
         public override ICommandTarget CommandTarget => this;
-        public override InteractionType ContextMenuInteractionType => InteractionType.LanguageInput;
+        public override InteractionType ContextMenuInteractionType => InteractionType.TextEditorContextMenu;
         public int SelectionStart => TextSelection.SelectionStart;
         public override AbstractObject ObjectInEdition => ObjInEdition;
         public override PropertyDescriptor PropertyInEdition => PropInEdition;
@@ -174,8 +174,22 @@ namespace ServiceStudio.Presenter {
             LanguageInputView.AutoComplete();
         }
 
+        /// <summary>
+        /// Every language but plain text has a comment syntax.
+        /// </summary>
+        public bool AllowsComments() {
+            return Language != LanguageType.PlainText;
+        }
+
         public void CommentLines() {
             LanguageInputView.CommentSelectedLines();
+        }
+
+        /// <summary>
+        /// Every language but plain text has blocks that fold.
+        /// </summary>
+        public bool AllowsExpandAndCollapse() {
+            return Language != LanguageType.PlainText;
         }
 
         public void CollapseAll() {
@@ -239,11 +253,11 @@ namespace ServiceStudio.Presenter {
                 return inheirtedContext;
             }
 
-            return inheirtedContext.Concat(Aggregator.GetUndoRedoItems(CommandsOrder.UndoInTextEditors, CommandsOrder.RedoInTextEditors, InteractionType.LanguageInput));
+            return inheirtedContext.Concat(Aggregator.GetUndoRedoItems(CommandsOrder.UndoInTextEditors, CommandsOrder.RedoInTextEditors, InteractionType.TextEditorContextMenu));
         }
 
         public Token TryGetTokenAtCaretPosition() {
-            if (!(Language == LanguageType.JS || Language == LanguageType.SQL)) {
+            if (!(Language == LanguageType.JavaScript || Language == LanguageType.SQL)) {
                 return null;
             }
 
@@ -256,7 +270,7 @@ namespace ServiceStudio.Presenter {
         }
 
         public bool AllowsAutoComplete() {
-            return Language.IsOneOf(LanguageType.JS, LanguageType.SQL);
+            return Language.IsOneOf(LanguageType.JavaScript, LanguageType.SQL);
         }
 #endregion Public Methods
 #region Public Static Methods
@@ -412,6 +426,26 @@ namespace ServiceStudio.Presenter {
             UserInteractionOccured?.Invoke();
         }
 
+        private void InitializeViewEvents() {
+            // Only editable views are wired; Dispose detaches the drop handlers the same way.
+            LanguageInputView.GetLanguageDefinition += GetLanguageTokens;
+            LanguageInputView.GetDecorations += GetDecorations;
+            LanguageInputView.GetCompletionData += GetAutocompleteData;
+            LanguageInputView.GetHoverData += GetTooltipFromScope;
+            LanguageInputView.IsCaretOffsetWithUnderlineDecoration += IsTokenDefinedAtOffset;
+            LanguageInputView.TextChanged += OnLanguageInputViewTextChanged;
+            LanguageInputView.UndoRequested += OnUndo;
+            LanguageInputView.RedoRequested += OnRedo;
+            LanguageInputView.CanExpandAllChanged += CanExpandAllChanged;
+            LanguageInputView.CanCollapseAllChanged += CanCollapseAllChanged;
+            LanguageInputView.CaretOffsetChanged += OnCaretPositionOffsetChanged;
+            LanguageInputView.UserInteractionOccured += OnUserInteractionOccured;
+            LanguageInputView.CtrlClickOccured += NavigateToTokenDefinedAtOffset;
+            LanguageInputView.TextSelectionChanged += OnTextSelectionChanged;
+            LanguageInputView.PresenterDropTargetRequested += OnPresenterDropTargetRequested;
+            LanguageInputView.ViewDropTargetRequested += OnViewDropTargetRequested;
+        }
+
         private void InitializeViewOptions() {
             LanguageInputView.FoldingEnabled = AllowsExpandAndCollapse();
             LanguageInputView.SuggestionsEnabled = AreSuggestionsEnabled;
@@ -531,7 +565,7 @@ namespace ServiceStudio.Presenter {
                     // Every expression type falls back to JS except the three listed, which stay
                     // plain text. Non-expression types are plain text too.
                     if (propertyType.IsExpression() && propertyType != PropertyType.ResToken && propertyType != PropertyType.Path && propertyType != PropertyType.TextExpression) {
-                        return LanguageType.JS;
+                        return LanguageType.JavaScript;
                     }
                     return LanguageType.PlainText;
             }

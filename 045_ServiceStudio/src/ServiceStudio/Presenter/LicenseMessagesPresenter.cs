@@ -68,7 +68,7 @@ namespace ServiceStudio.Presenter {
 
         private bool CreateErrorState(LicensingFeatureInfo feature, out int limit, out int consumed, out ErrorState errorState) {
             consumed = limit = 0;
-            errorState = ErrorState.NoError;
+            errorState = ErrorState.Ok;
             // A missing limit, or the not-available marker compared case-insensitively, means the
             // feature shows no consumption. In that case false is returned with zero counts and
             // NoError.
@@ -316,9 +316,9 @@ namespace ServiceStudio.Presenter {
                 // Zero days is an error, fewer than 15 is a warning, and an unknown expiry shows
                 // no state.
                 return expiryDays == 0 ? ViewErrorState.Error :
-                                       expiryDays < 15 ? ViewErrorState.Warning : ViewErrorState.NoError;
+                                       expiryDays < 15 ? ViewErrorState.Warning : ViewErrorState.Ok;
             }
-            return ViewErrorState.NoError;
+            return ViewErrorState.Ok;
         }
 
         private static int? CalculateExpiryDate(DateTime expiryDate, DateTime serverDate) {

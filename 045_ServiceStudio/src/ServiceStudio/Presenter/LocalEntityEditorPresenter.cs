@@ -9,6 +9,7 @@ using ServiceStudio.Telemetry;
 using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.View;
+using PropertyConstants = BridaNia.Model.Implementation.PropertyConstants;
 
 #nullable disable
 namespace ServiceStudio.Presenter;
@@ -60,7 +61,7 @@ public class LocalEntityEditorPresenter :
     this.entity = entity;
     view.EntityType = this.ViewEntityType;
     // Predefined records are edited only for entities that are not static.
-    if (view.EntityType != EntityType.StaticEntity)
+    if (view.EntityType != EntityType.Static)
     {
       new PredefinedRecordsPresenter("entityPredefinedRecords", (IPresenter) this, mergeContext, view.PredefinedRecords.View, entity);
     }
@@ -83,10 +84,10 @@ public class LocalEntityEditorPresenter :
   public static EntityType GetEntityType(AbstractEntity entity)
   {
     if (entity.IsStaticEntity)
-      return EntityType.StaticEntity;
+      return EntityType.Static;
     // The second condition can never hold, because static entities already returned above; client
     // entities map to Default, all others to DatabaseEntity.
-    return entity.IsClientEntity || entity.IsStaticEntity && entity.OwnerESpace.IsNewRuntime ? EntityType.Default : EntityType.DatabaseEntity;
+    return entity.IsClientEntity || entity.IsStaticEntity && entity.OwnerESpace.IsNewRuntime ? EntityType.Default : EntityType.Database;
   }
 
   /// <inheritdoc />

@@ -153,7 +153,7 @@ namespace ServiceStudio.Presenter
                         elementDisplayName = culture.TwoLetterISOLanguageName + " - " + englishName;
                     }
 
-                    currentLanguageParent = new PickerElement(elementDisplayName, culture, fakeRootElement, true,
+                    currentLanguageParent = new PickerElement(elementDisplayName, culture, fakeRootElement, true, true,
                         icon: "ico-language".ToIcon());
                     currentRootName = culture.TwoLetterISOLanguageName;
 
@@ -173,7 +173,7 @@ namespace ServiceStudio.Presenter
 
                 // The constructor attaches the element to its parent, so the returned reference is
                 // not needed.
-                _ = new PickerElement(elementDisplayName, culture, currentLanguageParent, true,
+                _ = new PickerElement(elementDisplayName, culture, currentLanguageParent, true, false,
                     icon: "ico-language".ToIcon());
             }
 

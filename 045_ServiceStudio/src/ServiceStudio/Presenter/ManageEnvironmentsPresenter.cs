@@ -363,7 +363,7 @@ namespace ServiceStudio.Presenter
         /// </summary>
         private string GetTelemetryEnvironment(IExtendedLoginInfo instance)
         {
-            return global::ObjectUtils.SafeGetHashCode(instance.HostInfo).ToString();
+            return global::BridaNia.RuntimeCommon.ObjectUtils.SafeGetHashCode(instance.HostInfo).ToString();
         }
 
         bool IDataGridBehaviors<IExtendedLoginInfo>.IsTableLayoutFixed
@@ -636,11 +636,11 @@ namespace ServiceStudio.Presenter
         {
             const int DEFAULT_WIDTH = 200;
             const int REMOVE_COLUMN_WIDTH = 50;
-            DataGridColumn hostNameColumn = new DataGridColumn(HOST_NAME_COLUMN_ID, HOST_NAME_COLUMN_NAME, HOST_NAME_COLUMN_ID, isObjectColumn: false, showToolTip: true, new GridDimension(DEFAULT_WIDTH), null, isSortable: true, isFilterable: true);
-            DataGridColumn environmentColumn = new DataGridColumn(ENVIRONMENT_COLUMN_ID, ENVIRONMENT_COLUMN_NAME, ENVIRONMENT_COLUMN_ID, isObjectColumn: true, showToolTip: false, new GridDimension(DEFAULT_WIDTH), null, isSortable: true, isFilterable: true);
-            DataGridColumn userNameColumn = new DataGridColumn(USER_NAME_COLUMN_ID, USER_NAME_COLUMN_NAME, USER_NAME_COLUMN_ID, isObjectColumn: false, showToolTip: true, new GridDimension(DEFAULT_WIDTH), null, isSortable: true, isFilterable: true);
-            DataGridColumn lastLoginColumn = new DataGridColumn(LAST_LOGIN_COLUMN_ID, LAST_LOGIN_COLUMN_NAME, LAST_LOGIN_COLUMN_ID, isObjectColumn: false, showToolTip: true, new GridDimension(DEFAULT_WIDTH), null, isSortable: true, isFilterable: false);
-            DataGridColumn removeColumn = new DataGridColumn(REMOVE_COLUMN_ID, string.Empty, REMOVE_COLUMN_ID, isObjectColumn: false, showToolTip: true, new GridDimension(REMOVE_COLUMN_WIDTH), null, isSortable: true, isFilterable: false);
+            DataGridColumn hostNameColumn = new DataGridColumn(HOST_NAME_COLUMN_ID, HOST_NAME_COLUMN_NAME, HOST_NAME_COLUMN_ID, false, true, new GridDimension(DEFAULT_WIDTH), null);
+            DataGridColumn environmentColumn = new DataGridColumn(ENVIRONMENT_COLUMN_ID, ENVIRONMENT_COLUMN_NAME, ENVIRONMENT_COLUMN_ID, false, true, new GridDimension(DEFAULT_WIDTH), null);
+            DataGridColumn userNameColumn = new DataGridColumn(USER_NAME_COLUMN_ID, USER_NAME_COLUMN_NAME, USER_NAME_COLUMN_ID, false, true, new GridDimension(DEFAULT_WIDTH), null);
+            DataGridColumn lastLoginColumn = new DataGridColumn(LAST_LOGIN_COLUMN_ID, LAST_LOGIN_COLUMN_NAME, LAST_LOGIN_COLUMN_ID, false, true, new GridDimension(DEFAULT_WIDTH), null);
+            DataGridColumn removeColumn = new DataGridColumn(REMOVE_COLUMN_ID, string.Empty, REMOVE_COLUMN_ID, false, true, new GridDimension(REMOVE_COLUMN_WIDTH), null);
 
             // Sorting by host name or custom name calls CompareTo on the value, which throws if
             // the left value is null. The user name and remove columns get no comparer.

@@ -145,6 +145,8 @@ namespace ServiceStudio.Presenter
             OpenDialog,
             RemoveEnvironment,
             ChangeCustomName,
+            // chosen: the tree holds no value for this
+            RenameEnvironment
         }
 
         /// <summary>

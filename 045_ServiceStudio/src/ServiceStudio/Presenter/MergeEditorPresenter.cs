@@ -88,8 +88,8 @@ namespace ServiceStudio.Presenter
 					tree,
 					(leftId, rightId, parentPresenter) =>
 					{
-						IESpaceTreePresenter leftPresenter = this.CreateTreeView(leftId, parentPresenter, MergeContext.Local, doubleView.CreateInnerLocalView<ITreeView>(), tree.Roots.Where(match => match.LocalObject != null).Select(match => match.LocalObject));
-						IESpaceTreePresenter rightPresenter = this.CreateTreeView(rightId, parentPresenter, MergeContext.Foreign, doubleView.CreateInnerForeignView<ITreeView>(), tree.Roots.Where(match => match.ForeignObject != null).Select(match => match.ForeignObject));
+						IESpaceTreePresenter leftPresenter = this.CreateTreeView(leftId, parentPresenter, MergeContext.LocalPresenter, doubleView.CreateInnerLocalView<ITreeView>(), tree.Roots.Where(match => match.LocalObject != null).Select(match => match.LocalObject));
+						IESpaceTreePresenter rightPresenter = this.CreateTreeView(rightId, parentPresenter, MergeContext.ForeignPresenter, doubleView.CreateInnerForeignView<ITreeView>(), tree.Roots.Where(match => match.ForeignObject != null).Select(match => match.ForeignObject));
 
 						// Selectable matches are passed only when select-all is enabled. One
 						// selection service is shared by both trees so their selections stay
@@ -155,7 +155,7 @@ namespace ServiceStudio.Presenter
 
 			// The local side is tried first. The foreign side is used only when there is no local
 			// object or no editor registered for it.
-			var matchTree = TryCreateMergeTree(mergeContext.LocalObject, localProp, MergeContext.Local) ?? TryCreateMergeTree(mergeContext.ForeignObject, foreignProp, MergeContext.Foreign);
+			var matchTree = TryCreateMergeTree(mergeContext.LocalObject, localProp, MergeContext.LocalPresenter) ?? TryCreateMergeTree(mergeContext.ForeignObject, foreignProp, MergeContext.ForeignPresenter);
 			if (matchTree == null)
 			{
 				return;
@@ -165,7 +165,7 @@ namespace ServiceStudio.Presenter
 			// foreign property, and may be null.
 			string propDisplayName = ( localProp ?? foreignProp )?.GetDisplayName(mergeContext.AnyObject);
 
-			this.AddNode(mergeContext, propDisplayName, () => matchTree.CreateEditorPresenter(this, MergeContext.Local, obj, prop, null, false) as IDoublePresenter);
+			this.AddNode(mergeContext, propDisplayName, () => matchTree.CreateEditorPresenter(this, MergeContext.LocalPresenter, obj, prop, null, false) as IDoublePresenter);
 		}
 		public IMergeActionResult Merge(bool isFrom1CP)
 		{

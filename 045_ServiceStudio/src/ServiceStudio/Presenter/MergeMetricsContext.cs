@@ -465,7 +465,7 @@ namespace ServiceStudio.Presenter
                 case ConflictType.Textual:
                     mergeUnitConflicts.TextualConflicts++;
                     break;
-                case ConflictType.Extra:
+                case ConflictType.ExtraConflict:
                     mergeUnitConflicts.ExtraConflicts++;
                     break;
                 case ConflictType.Unknown:

@@ -8,6 +8,8 @@ namespace ServiceStudio.Presenter
         Cancel,
         Override,
         Merge,
-        MergeAndPublish
+        MergeAndPublish,
+        // chosen: the tree holds no value for this
+        Skip
     }
 }

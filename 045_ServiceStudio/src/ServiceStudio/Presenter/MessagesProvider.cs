@@ -160,8 +160,8 @@ public class MessagesProvider : AbstractMessagesProvider
           // on the exact static type T, so subclasses of AbstractObjectKind throw.
           var info = typeof(T) == typeof(AbstractObjectKind)
                ? GetOptionInfo(option as AbstractObjectKind)
-               : typeof(T) == typeof(PropertyDescriptors.PropertyDescriptor)
-                    ? GetOptionInfo(option as PropertyDescriptors.PropertyDescriptor)
+               : typeof(T) == typeof(ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)
+                    ? GetOptionInfo(option as ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor)
                     : typeof(T).IsEnum
                          ? GetOptionInfo(option as Enum)
                          : throw new NotImplementedException("Type of option is not implemented");
@@ -176,7 +176,7 @@ public class MessagesProvider : AbstractMessagesProvider
           return info;
      }
 
-     private SelectOptionInfo GetOptionInfo(PropertyDescriptors.PropertyDescriptor propertyDescriptor)
+     private SelectOptionInfo GetOptionInfo(ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor propertyDescriptor)
      {
           var info = new SelectOptionInfo { description = propertyDescriptor.DisplayName, icon = propertyDescriptor.Icon.URL };
 

@@ -42,20 +42,20 @@ namespace ServiceStudio.Presenter
 
         private static Status ToModelFeatureStatus(ServiceStudio.View.Status value) => value switch
         {
-            ServiceStudio.View.Status.Alpha => Status.Alpha,
-            ServiceStudio.View.Status.Beta => Status.Beta,
-            ServiceStudio.View.Status.RC => Status.RC,
-            ServiceStudio.View.Status.Release => Status.Release,
+            ServiceStudio.View.Status.InDevelopment => Status.InDevelopment,
+            ServiceStudio.View.Status.EarlyAccess => Status.EarlyAccess,
+            ServiceStudio.View.Status.Preview => Status.Preview,
+            ServiceStudio.View.Status.Stable => Status.Release,
             ServiceStudio.View.Status.Unknown => Status.Unknown,
             _ => throw new InvalidOperationException("Invalid status")
         };
 
         private static ServiceStudio.View.Status ToStatus(Status value) => value switch
         {
-            Status.Alpha => ServiceStudio.View.Status.Alpha,
-            Status.Beta => ServiceStudio.View.Status.Beta,
-            Status.RC => ServiceStudio.View.Status.RC,
-            Status.Release => ServiceStudio.View.Status.Release,
+            Status.InDevelopment => ServiceStudio.View.Status.InDevelopment,
+            Status.EarlyAccess => ServiceStudio.View.Status.EarlyAccess,
+            Status.Preview => ServiceStudio.View.Status.Preview,
+            Status.Release => ServiceStudio.View.Status.Stable,
             Status.Unknown => ServiceStudio.View.Status.Unknown,
             _ => throw new InvalidOperationException("Invalid status")
         };

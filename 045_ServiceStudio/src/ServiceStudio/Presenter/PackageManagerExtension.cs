@@ -36,13 +36,13 @@ namespace ServiceStudio.Presenter
                 case PackageManager.eDependencyStatus.NoAction:
                     return eDependencyStatus.NA;
                 case PackageManager.eDependencyStatus.ExpirationDateDiscovery:
-                    detail = ServiceStudio.Presenter.Constants.Info_DependencyNotInstalled_DateDiscovery;
+                    detail = BridaNia.RuntimeCommon.Constants.Info_DependencyNotInstalled_DateDiscovery;
                     return eDependencyStatus.NotInstalled;
                 case PackageManager.eDependencyStatus.ExpirationDateMissingDependency:
-                    detail = ServiceStudio.Presenter.Constants.Info_DependencyNotInstalled_MissingDependency;
+                    detail = BridaNia.RuntimeCommon.Constants.Info_DependencyNotInstalled_MissingDependency;
                     return eDependencyStatus.NotInstalled;
                 case PackageManager.eDependencyStatus.EulaRefused:
-                    detail = ServiceStudio.Presenter.Constants.Info_DependencyNotInstalled_EULARefused;
+                    detail = BridaNia.RuntimeCommon.Constants.Info_DependencyNotInstalled_EULARefused;
                     return eDependencyStatus.NotInstalled;
                 case PackageManager.eDependencyStatus.NotFoundInCatalog:
                     detail = String.Empty;
@@ -53,13 +53,13 @@ namespace ServiceStudio.Presenter
                 case PackageManager.eDependencyStatus.Discovery:
                 case PackageManager.eDependencyStatus.Download:
                 case PackageManager.eDependencyStatus.DiscoveryAndDownload:
-                    detail = ServiceStudio.Presenter.Constants.Info_AppOutdated;
+                    detail = BridaNia.RuntimeCommon.Constants.Info_AppOutdated;
                     return eDependencyStatus.Installed;
                 case PackageManager.eDependencyStatus.Deactivated:
-                    detail = ServiceStudio.Presenter.Constants.Info_AppDeactivated;
+                    detail = BridaNia.RuntimeCommon.Constants.Info_AppDeactivated;
                     return eDependencyStatus.Installed;
                 case PackageManager.eDependencyStatus.Blocked:
-                    detail = ServiceStudio.Presenter.Constants.Info_AppBlocked;
+                    detail = BridaNia.RuntimeCommon.Constants.Info_AppBlocked;
                     return eDependencyStatus.Installed;
                 case PackageManager.eDependencyStatus.ProducerModuleIncompatible:
                     return eDependencyStatus.IncompatibleProducer;

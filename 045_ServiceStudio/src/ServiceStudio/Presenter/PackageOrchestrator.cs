@@ -26,6 +26,8 @@ using BridaNia.Model.PackageManager.Solutions;
 using BridaNia.Model.Presenter;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
+using ApplicationInfo = ServiceStudio.ServerCommunications.API.ApplicationInfo;
+using ReferenceInfo = ServiceStudio.ServerCommunications.API.ReferenceInfo;
 
 namespace ServiceStudio.Presenter
 {
@@ -750,7 +752,7 @@ namespace ServiceStudio.Presenter
                 dependencyCheckDependencies.AddRange(appOwnStatus.SystemAppsIncompatible);
                 var badReference = false;
 
-                using (ESpace referencesESpace = ESpace.CreateForRefreshReferences())
+                using (ESpace referencesESpace = ESpace.CreateForRefreshReferences(eSpaces.FirstOrDefault()?.ESpaceType ?? BridaNia.MetaModel.Enumerations.SegmentationKind.WebResponsive, eSpaces.FirstOrDefault()?.IsInIsolated ?? false))
                 using (var serverPagePresenterInformationAndSaveAccess = new ReferencesManager(this.serverPagePresenter, referencesESpace, true, cancellationToken))
                 {
                     foreach (ESpace eSpace in eSpaces)
@@ -1083,7 +1085,7 @@ namespace ServiceStudio.Presenter
                         Details = details,
                         Report = success
                             ? eSyncReport.Synchronized
-                            : eSyncReport.Fail
+                            : eSyncReport.Failed
                     };
                     syncReport.SyncAppReport.Add(syncAppResult);
                 }

@@ -119,7 +119,7 @@ internal static class PickerElementExtensions
         {
             // System and platform-integrated applications are shown but read-only. The app's own
             // icon falls back to the generic application icon.
-            pickerElementList.Add(new PickerElement(app.Name, app, null, true, false, BridaNia.RuntimeCommon.Constants.IsSystemApplication(app.Key) || SegmentationHelper.IsPlatformIntegratedApp(app.Key), new ServiceStudio.Model.Icon(app.Icon, ServiceStudio.Model.ModelExtensions.ToIcon(ServiceStudio.Presenter.Constants.ApplicationIcon)), getModelReferenceMessage(app)));
+            pickerElementList.Add(new PickerElement(app.Name, app, null, true, false, BridaNia.RuntimeCommon.Constants.IsSystemApplication(app.Key) || SegmentationHelper.IsPlatformIntegratedApp(app.Key), new ServiceStudio.Model.Icon(app.Icon, ServiceStudio.Model.ModelExtensions.ToIcon(BridaNia.RuntimeCommon.Constants.ApplicationIcon)), getModelReferenceMessage(app)));
         }
         return pickerElementList;
     }
@@ -145,7 +145,7 @@ internal static class PickerElementExtensions
             var appIcon = BridaNia.RuntimeCommon.CollectionsExtensions.IsNullOrEmpty(app.Icon) ? new byte[] { } : System.Convert.FromBase64String(app.Icon);
             // The node is not stored because the constructor has already attached it to
             // selectedApp.
-            var pickerElement = new PickerElement(app.Name, app.Name, selectedApp, true, false, false, new ServiceStudio.Model.Icon(appIcon, ServiceStudio.Model.ModelExtensions.ToIcon(ServiceStudio.Presenter.Constants.IntegrationIcon)), getModelReferenceMessage);
+            var pickerElement = new PickerElement(app.Name, app.Name, selectedApp, true, false, false, new ServiceStudio.Model.Icon(appIcon, ServiceStudio.Model.ModelExtensions.ToIcon(BridaNia.RuntimeCommon.Constants.IntegrationIcon)), getModelReferenceMessage);
         }
     }
     internal static void AddTenantConnectorElements(this IEnumerable<ServiceStudio.Presenter.IntegrationBuilder.TenantConnector> applications, IPickerElement selectedApp, string getModelReferenceMessage)
@@ -155,7 +155,7 @@ internal static class PickerElementExtensions
             // Connectors take the icon of their provider and fall back to the integration icon the
             // same way.
             var appIcon = BridaNia.RuntimeCommon.CollectionsExtensions.IsNullOrEmpty(app.ProviderIcon) ? new byte[] { } : System.Convert.FromBase64String(app.ProviderIcon);
-            var pickerElement = new PickerElement(app.Name, app.Name, selectedApp, true, false, false, new ServiceStudio.Model.Icon(appIcon, ServiceStudio.Model.ModelExtensions.ToIcon(ServiceStudio.Presenter.Constants.IntegrationIcon)), getModelReferenceMessage);
+            var pickerElement = new PickerElement(app.Name, app.Name, selectedApp, true, false, false, new ServiceStudio.Model.Icon(appIcon, ServiceStudio.Model.ModelExtensions.ToIcon(BridaNia.RuntimeCommon.Constants.IntegrationIcon)), getModelReferenceMessage);
         }
     }
 }

@@ -33,6 +33,7 @@ using ServiceStudio.ServerCommunications;
 using BridaNia.Model.Data;
 using FeaturesProvider = ServiceStudio.Common.FeatureManagement.FeaturesProvider;
 using SegmentationKind = BridaNia.Model.Plugins.SegmentationKind;
+using FileDialogFilter = ServiceStudio.Runtime.FileDialogFilter;
 
 namespace ServiceStudio.Presenter
 {

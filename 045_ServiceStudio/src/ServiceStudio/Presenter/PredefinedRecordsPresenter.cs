@@ -90,7 +90,7 @@ namespace ServiceStudio.Presenter
                 // The column is editable only when the entity is not read-only, and read-only
                 // otherwise; each column gets a distinct name from ColumnId plus a running
                 // counter, e.g. the third attribute gets suffix 2.
-                var column = new DataGridColumn(id, columnName, string.Format (ColumnId + "{0}", nameCounter++), IsEditionEnabled, !IsEditionEnabled, new GridDimension (142));
+                var column = new DataGridColumn(id, columnName, string.Format (ColumnId + "{0}", nameCounter++), IsEditionEnabled, !IsEditionEnabled, new GridDimension (142), null);
 
                 // The comparer treats every pair as equal, so sorting never reorders the single
                 // record row.

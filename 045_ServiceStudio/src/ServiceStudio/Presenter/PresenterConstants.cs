@@ -80,6 +80,9 @@ namespace ServiceStudio.Presenter
             public const string GetHelp = imagesPath + @"Help16.png";
             public const string GetHelpMainToolbar = imagesPath + @"Help16.png";
             public const string Warning = imagesPath + @"Warning.png";
+            // chosen: the tree holds no value for this (the server messages pane's warning and copy icons)
+            public const string WarningSS = imagesPath + @"WarningSS.png";
+            public const string NotificationCopyShortcut = imagesPath + @"NotificationCopyShortcut.png";
             public const string Error = imagesPath + @"Error.png";
             public const string Ok = imagesPath + @"Ok.png";
             public const string Checkmark = imagesPath + @"Checkmark.png";
@@ -299,6 +302,10 @@ namespace ServiceStudio.Presenter
             /// </summary>
             public const string UnusedSwitchCondition = "The value of the previous condition {0}";
             public const string SwitchCondition = "Determines the condition that triggers the execution of link {0}";
+            // chosen: the tree holds no value for this
+            public const string StaticRecordGeneratedByBridaNia = "This value is generated automatically.";
+            public const string URLPatternTitle = "URL Pattern";
+            public const string URLPatternDescription = "The pattern of the URLs of this screen.";
             public static readonly string ArgumentForParameterWithoutDescription;
             public static readonly string ReferenceParameterArgumentForParameterWithoutDescription;
             public static readonly string CustomEventHandlerForCustomEventWithoutDescription;
@@ -629,6 +636,55 @@ namespace ServiceStudio.Presenter
             /// This reuses the argument wording for record literal fields.
             /// </summary>
             public const string ReuseUnusedRecordLiteralField = "Use Unused Argument '{0}'";
+        }
+
+        // chosen: the tree holds no value for these (names, groups and URL pattern pieces of the properties pane)
+        public const string VERIFY_MODEL = "Verify Model";
+        public const string PropertiesOfExtendedEvent_ColectionIndex = "ExtendedEvent_";
+        public const string PropertiesOfExtendedEvent_Name = "_";
+
+        public static class BooleanPropertyDisplayValues
+        {
+            public const string YES = "Yes";
+            public const string NO = "No";
+        }
+
+        public static class CommandsDisplayName
+        {
+            public const string ADD_PERMISSION = "Add Permission";
+            public const string REMOVE_PERMISSION = "Remove Permission";
+        }
+
+        public static class PropertyGroupKeys
+        {
+            public const string EDITOR = "Editor";
+        }
+
+        public static class PropertyGroups
+        {
+            public const string VALUE = "Value";
+            public const string PERMISSIONS = "Permissions";
+        }
+
+        public static class PropertyNames
+        {
+            public const string PERMISSION_PREFIX = "Permission_";
+            public const string TestValue = "TestValue";
+        }
+
+        /// <summary>
+        /// Pieces of the URL pattern shown for a screen: "Page?Param={Param}" with the querystring structure,
+        /// "Page/{Param}" otherwise, an optional parameter wrapped in "[...]".
+        /// </summary>
+        public static class URLPatternExtenderFormats
+        {
+            public const string EmptyControl = "?";
+            public const string QueryControl = "=";
+            public const string QueryOnlyControl = "/";
+            public const string RawValuePrefix = "{";
+            public const string RawValueSuffix = "}";
+            public const string Separator = "[";
+            public const string EmptySuffix = "]";
         }
         #endregion
     }

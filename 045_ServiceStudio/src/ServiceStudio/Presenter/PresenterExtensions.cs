@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using Contracts = BridaNia.RuntimeCommon.Contracts;
 using Match = ServiceStudio.Merge.Match;
 using Microsoft.Win32;
 using BridaNia.RuntimeCommon;
@@ -32,7 +31,7 @@ using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.PluginAPI.Services;
 using ServiceStudio.Presenter.DialogWindows;
-using ServiceStudio.Presenter.Properties;
+using ServiceStudio.Properties;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.ServerCommunications;
@@ -51,8 +50,6 @@ using static ServiceStudio.Model.ProcessNodes;
 using static ServiceStudio.Model.ScriptNodes;
 using ServiceStudio.UserSettings;
 using Expressions = ServiceStudio.Expressions;
-using ApplicationType = ServiceStudio.Model.Enums.ApplicationType;
-using Version = BridaNia.RuntimeCommon.Version;
 using BridaNia.RuntimeCommon.ObfuscationProperties;
 using ServiceStudio.Expressions.ExpressionElements;
 using Script = ServiceStudio.Model.Script;
@@ -370,8 +367,8 @@ namespace ServiceStudio.Presenter
             }
 
             // The error flag's name aside, it is set only by an error message here.
-            return repositoryLocalCopyOutOfDate ? ErrorState.HasError :
-                  (hasWarning ? ErrorState.HasWarning : ErrorState.NoErrorOrWarning);
+            return repositoryLocalCopyOutOfDate ? ErrorState.Error :
+                  (hasWarning ? ErrorState.Warning : ErrorState.NoErrorOrWarning);
         }
 
         /// <summary>
@@ -691,7 +688,7 @@ namespace ServiceStudio.Presenter
                     case SegmentationKind.Extension:
                         return ApplicationItemKind.Extension;
                     case SegmentationKind.MobileApp_Deprecated:
-                        return ApplicationItemKind.MobileApp;
+                        return ApplicationItemKind.Mobile;
                     case SegmentationKind.ExtensionUI:
                         return ApplicationItemKind.ExtensionUI;
                 }
@@ -799,11 +796,11 @@ namespace ServiceStudio.Presenter
                 {
                     // Decoration is a flag set. The disabled bit is added only on top of
                     // HasBreakpointBit, never alone.
-                    decoration |= Decoration.HasBreakpointBit;
+                    decoration |= Decoration.Breakpoint;
 
                     if (DebuggerManager.BreakpointIsDisabled(breakpointableObj))
                     {
-                        decoration |= Decoration.BreakpointIsDisabled;
+                        decoration |= Decoration.DisabledBreakpoint;
                     }
                 }
 
@@ -811,11 +808,11 @@ namespace ServiceStudio.Presenter
                 // the two pause flags.
                 if (DebuggerManager.ActiveThreadIsSuspendedAt(presenter.Aggregator(), breakpointableObj))
                 {
-                    decoration |= Decoration.PauseCurrentExecution;
+                    decoration |= Decoration.ActiveThreadSuspendedHere;
                 }
                 else if (DebuggerManager.NonActiveThreadIsSuspendedAt(presenter.Aggregator(), breakpointableObj))
                 {
-                    decoration |= Decoration.PauseNonCurrentExecution;
+                    decoration |= Decoration.NonActiveThreadSuspendedHere;
                 }
             }
 
@@ -899,14 +896,14 @@ namespace ServiceStudio.Presenter
             if (decoration.IsSetIn(Decoration.ModifiedMyself))
                 return Decoration.ModifiedMyself;
 
-            if (decoration.IsSetIn(Decoration.NewElement) && decoration.IsSetIn(Decoration.RemovedElement))
+            if (decoration.IsSetIn(Decoration.Created) && decoration.IsSetIn(Decoration.Deleted))
                 return Decoration.ModifiedMyself;
 
-            if (decoration.IsSetIn(Decoration.NewElement))
-                return Decoration.NewElement;
+            if (decoration.IsSetIn(Decoration.Created))
+                return Decoration.Created;
 
-            if (decoration.IsSetIn(Decoration.RemovedElement))
-                return Decoration.RemovedElement;
+            if (decoration.IsSetIn(Decoration.Deleted))
+                return Decoration.Deleted;
 
             return Decoration.None; // No justified overlay
         }
@@ -944,9 +941,9 @@ namespace ServiceStudio.Presenter
                 case LCSOperation.Equal: return Decoration.None;
                 case LCSOperation.Insert:
                     {
-                        return Decoration.NewElement;
+                        return Decoration.Created;
                     }
-                case LCSOperation.Delete: return Decoration.RemovedElement;
+                case LCSOperation.Delete: return Decoration.Deleted;
             }
             throw new ArgumentOutOfRangeException(nameof(operation));
         }
@@ -971,9 +968,9 @@ namespace ServiceStudio.Presenter
             if (isLocal)
             {
                 if (DifferenceType.FMyself.IsSetIn(difference))
-                    return Decoration.NewElement;
+                    return Decoration.Created;
                 if (DifferenceType.DMyself.IsSetIn(difference))
-                    return Decoration.RemovedElement;
+                    return Decoration.Deleted;
                 if (DifferenceType.OMyself.IsSetIn(difference))
                     return Decoration.ModifiedMyself;
                 // A change in children counts only if it sits in a child hidden from the diff
@@ -984,9 +981,9 @@ namespace ServiceStudio.Presenter
             else
             {
                 if (DifferenceType.D.IsSetIn(difference))
-                    return Decoration.NewElement;
+                    return Decoration.Created;
                 if (DifferenceType.F.IsSetIn(difference))
-                    return Decoration.RemovedElement;
+                    return Decoration.Deleted;
                 if (DifferenceType.P.IsSetIn(difference))
                     return Decoration.ModifiedMyself;
                 if (DifferenceType.POutsideMe.IsSetIn(difference) && match.Children.Any(c => !c.IsUserVisibleInDiffTree && c.VisibleDifference.HasForeignDifferences()))
@@ -1659,9 +1656,9 @@ namespace ServiceStudio.Presenter
 
                 // The replacement loops until no double break is left. A single Replace would turn
                 // three consecutive breaks into two.
-                while (str.Contains(ActionDescriptionMessageTemplates.DoubleBreakLine))
+                while (str.Contains(BridaNia.RuntimeCommon.Constants.DoubleBreakLine))
                 {
-                    str = str.Replace(ActionDescriptionMessageTemplates.DoubleBreakLine, ActionDescriptionMessageTemplates.SingleBreakLine);
+                    str = str.Replace(BridaNia.RuntimeCommon.Constants.DoubleBreakLine, BridaNia.RuntimeCommon.Constants.NewLine);
                 }
             }
 
@@ -1708,6 +1705,27 @@ namespace ServiceStudio.Presenter
         private static string TruncateEnd(this string str, int max)
         {
             return str.Length > max ? StringUtils.Left(str, max) + "..." : str;
+        }
+
+        /// <summary>
+        /// The tooltip of an object in an editor: its name in bold, preceded by its kind when
+        /// withKind is set, and followed by its description when withDescription is set.
+        /// </summary>
+        public static string GetToolTipForEditor(this AbstractObject obj, IPresenter presenter, bool withDescription, bool withKind = false)
+        {
+            if (obj == null)
+                return null;
+
+            string name = withKind ? obj.AbstractObjectKind.DisplayName + " " + obj.DisplayName : obj.DisplayName;
+            return GetToolTipForTools(name, withDescription ? obj.GetDescription() : null);
+        }
+
+        /// <summary>
+        /// The tooltip of a scope entry: its name in bold, then its type.
+        /// </summary>
+        public static string GetToolTip(this ScopeEntry entry, IPresenter presenter)
+        {
+            return entry == null ? null : GetToolTipForTools(entry.DisplayName, GetAbstractTypeTextToolTip(entry.Type));
         }
 
         public static string GetToolTip(this IWidget widget, IPresenter presenter, MergeContext mergeContext)

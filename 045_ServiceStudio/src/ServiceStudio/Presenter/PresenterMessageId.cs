@@ -365,6 +365,16 @@ namespace ServiceStudio.Presenter
         /// missing case easy to spot.
         /// </summary>
         public static readonly PresenterMessageId FeaturesOverrideValidatorException = new PresenterMessageId("FeaturesOverrideValidatorException");
+        public static readonly PresenterMessageId SystemRegistration_Completed = new PresenterMessageId("SystemRegistration_Completed");
+        public static readonly PresenterMessageId RequestSSDownloadURL = new PresenterMessageId("RequestSSDownloadURL");
+        public static readonly PresenterMessageId OutDated_And_Possibly_Broken_Consumer = new PresenterMessageId("OutDated_And_Possibly_Broken_Consumer");
+        public static readonly PresenterMessageId OutDated_And_No_Consumers_MsgTitle = new PresenterMessageId("OutDated_And_No_Consumers_MsgTitle");
+        public static readonly PresenterMessageId ModuleCurentlyEditedAffectedByUpgrade = new PresenterMessageId("ModuleCurentlyEditedAffectedByUpgrade");
+        public static readonly PresenterMessageId DownloadUriFormatError = new PresenterMessageId("DownloadUriFormatError");
+        public static readonly PresenterMessageId BuildEnded_WithWarnings = new PresenterMessageId("BuildEnded_WithWarnings");
+        public static readonly PresenterMessageId BuildEnded_Successfully = new PresenterMessageId("BuildEnded_Successfully");
+        public static readonly PresenterMessageId BuildEnded_OnlyErrors = new PresenterMessageId("BuildEnded_OnlyErrors");
+        public static readonly PresenterMessageId AppNotAvailable = new PresenterMessageId("AppNotAvailable");
 
         /// <summary>
         /// Returns the same string that the resource lookup and Parse use, so Parse(Id) always
@@ -729,6 +739,16 @@ namespace ServiceStudio.Presenter
                 // Last case. It has to stay in step with the field list above; any field without a
                 // matching case here returns null from Parse.
                 case "FeaturesOverrideValidatorException": return FeaturesOverrideValidatorException;
+                case "SystemRegistration_Completed": return SystemRegistration_Completed;
+                case "RequestSSDownloadURL": return RequestSSDownloadURL;
+                case "OutDated_And_Possibly_Broken_Consumer": return OutDated_And_Possibly_Broken_Consumer;
+                case "OutDated_And_No_Consumers_MsgTitle": return OutDated_And_No_Consumers_MsgTitle;
+                case "ModuleCurentlyEditedAffectedByUpgrade": return ModuleCurentlyEditedAffectedByUpgrade;
+                case "DownloadUriFormatError": return DownloadUriFormatError;
+                case "BuildEnded_WithWarnings": return BuildEnded_WithWarnings;
+                case "BuildEnded_Successfully": return BuildEnded_Successfully;
+                case "BuildEnded_OnlyErrors": return BuildEnded_OnlyErrors;
+                case "AppNotAvailable": return AppNotAvailable;
             }
             // Null is the only signal of an unrecognised name, and nothing here throws, so callers
             // must check for null before using the result.

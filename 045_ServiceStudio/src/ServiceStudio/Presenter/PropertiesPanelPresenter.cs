@@ -7,6 +7,7 @@ using BridaNia.ServiceStudio.ShortcutKeys;
 using BridaNia.Telemetry;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
+using ServiceStudio.Common.WeakReferences;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Framework;
 using ServiceStudio.Hashes;
@@ -27,6 +28,7 @@ using ServiceStudio.WeakReferences;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
 
 namespace ServiceStudio.Presenter
 {
@@ -123,8 +125,8 @@ namespace ServiceStudio.Presenter
 
         private void HelpRequested()
         {
-            if(!HelpCommands.ShowHelpTopicOrUrl(this.Aggregator, HelpUrl, HelpId, BridaNia.RuntimeCommon.StringUtils.Empty))
-                HelpCommands.ShowHelpTopic(this.Aggregator, 30175, BridaNia.RuntimeCommon.StringUtils.Empty);
+            if(!HelpCommands.ShowHelpTopicOrUrl(this.Aggregator, HelpUrl, HelpId, string.Empty))
+                HelpCommands.ShowHelpTopic(this.Aggregator, 30175, string.Empty);
         }
 
         public void UpdateCompanionEditorVisibility(bool visibility)
@@ -273,7 +275,7 @@ namespace ServiceStudio.Presenter
 
                     // The environment is notified before RefreshView, so listeners react to the
                     // selection before the properties list is rebuilt.
-                    Aggregator.OnEnvironmentChanged(EnvironmentChangeType.SelectionChanged);
+                    Aggregator.OnEnvironmentChanged(EnvironmentChangeType.SelectedObjectChanged);
 
                     this.RefreshView();
 
@@ -578,7 +580,7 @@ namespace ServiceStudio.Presenter
                 return;
             }
 
-            _mobileView.SetActiveInnerPanel(showCompanionEditor ? InnerPanel.COMPANION_EDITOR : InnerPanel.PROPERTIES_LIST);
+            _mobileView.SetActiveInnerPanel(showCompanionEditor ? InnerPanel.Companion : InnerPanel.Properties);
         }
 
         private ViewResource OnResourceProvided(string resourceId, params string[] args)
@@ -950,7 +952,7 @@ namespace ServiceStudio.Presenter
         DiagnosticsInfo IPendingStateProvider.CreatePendingState() => new DiagnosticsInfo
         {
             Name = StringResources.LookupString(44647),
-            Details = new Dictionary<string, string>()
+            Properties = new Dictionary<string, string>()
             {
                 {TelemetryConstants.ACTION_PARAMETERS_ACTIVE_COMPANION_EDITOR, _isCompanionEditorAvailable.ToString()},
                 {TelemetryConstants.ACTION_PARAMETERS_ACTIVE_COMPANION_EDITOR_VISIBLE, _isCompanionEditorVisible.ToString()},
@@ -1045,7 +1047,7 @@ namespace ServiceStudio.Presenter
 
         public override void Activate()
         {
-            this._mobileView.SetActiveInnerPanel(InnerPanel.PROPERTIES_LIST);
+            this._mobileView.SetActiveInnerPanel(InnerPanel.Properties);
             _propertiesList.Activate();
         }
 
@@ -1079,7 +1081,7 @@ namespace ServiceStudio.Presenter
             // the object's regular service properties.
             if (selectedProperty != null && !PropertiesService.GetPropertiesForObject(this, objectInEdition).Contains(selectedProperty))
             {
-                var inter = CommandExtensions.ApplicableInteractions(this, selectedProperty, InteractionType.AccessibilityEPropertyKeyboardCommand, key, false).FirstIfSingleOrDefault();
+                var inter = CommandExtensions.ApplicableInteractions(this, selectedProperty, InteractionType.PropertySuggestions, key, false).FirstIfSingleOrDefault();
                 if (inter != null && inter.IsEnabled)
                 {
                     inter.Action.Invoke();
@@ -1104,7 +1106,7 @@ namespace ServiceStudio.Presenter
             var text = PropertiesService.GetSelectedText(_propertiesList);
             if (!text.IsEmpty())
             {
-                Runtime.Instance.CopyToClipboard(null, text);
+                Runtime.Instance.CopyToClipboard(null, text, null);
             }
 
             return HandleBuiltinTextEditionShortcut(key) && base.InnerOnKeyPressed(key, checkParent);
@@ -1395,7 +1397,7 @@ namespace ServiceStudio.Presenter
 
         public void EnsurePropertyIsVisible(IProperty property)
         {
-            _mobileView.SetActiveInnerPanel(InnerPanel.PROPERTIES_LIST);
+            _mobileView.SetActiveInnerPanel(InnerPanel.Properties);
             _propertiesList.EnsurePropertyIsVisible(property);
         }
 

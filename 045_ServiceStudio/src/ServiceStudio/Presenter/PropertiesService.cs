@@ -3,7 +3,6 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Concurrency;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Plugins;
-using BridaNia.Model.V1.Internal;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.BuiltInBehaviors;
@@ -30,6 +29,8 @@ using ServiceStudio.View;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
+using CreateStructureFromRecordTypeDefinition = ServiceStudio.BuiltInBehaviors.Commands.CompoundDataTypeCommands.CreateStructureFromRecordTypeDefinition;
 
 namespace ServiceStudio.Presenter
 {
@@ -45,7 +46,7 @@ namespace ServiceStudio.Presenter
 
         private static bool IsRelevantEnvironmentChange(EnvironmentChangeType environmentChange)
         {
-            return environmentChange.HasFlag(EnvironmentChangeType.SelectionChanged) || environmentChange.HasFlag(EnvironmentChangeType.ModelChanged);
+            return environmentChange.HasFlag(EnvironmentChangeType.SelectedObjectChanged) || environmentChange.HasFlag(EnvironmentChangeType.ModelChanged);
         }
 
         public static void PreparePredefinedValuesForProperty(
@@ -114,14 +115,14 @@ namespace ServiceStudio.Presenter
                 // during multi-object edition.
                 if (!GetPropertiesForObject(propertiesPresenter, propertiesPresenter.ObjectInEdition).Contains(property) && !property.IsMultipleObjectEdition)
                 {
-                    result = result.Concat(propertiesPresenter.ApplicableInteractions(property, InteractionType.DropDown)
+                    result = result.Concat(propertiesPresenter.ApplicableInteractions(property, InteractionType.PropertySuggestions)
                                                .InOrder()
                                                .Where(i => !i.IsSeparator)
                                                .Select(p =>
                                                {
                                                    var internalId = p.Text.WithoutAccelerators();
                                                    // The format of the text that is associated with this internal id should always be something like "My text value\tdd-MM-yyyy HH:mm"
-                                                   var tabCharIndex = internalId.LastIndexOf(MenuItem.MENUITEMTEXTTABCHAR);
+                                                   var tabCharIndex = internalId.LastIndexOf('\t');
 
                                                    // Only rewrites the text when a tab exists and
                                                    // something follows it, so the suffix code is
@@ -290,7 +291,7 @@ namespace ServiceStudio.Presenter
             return formattedValue.Substring(expressionStart, expressionLength);
         }
 
-        public static BridaNia.RuntimeCommon.Pair<AbstractObject, PropertyDescriptor>? GetPropertyPair(IProperty prop)
+        public static BridaNia.RuntimeCommon.Pair<AbstractObject, PropertyDescriptor>? GetPropertyPair(this IProperty prop)
         {
             var property = (Property)prop;
             if (property.PropertyDescriptor != null)
@@ -352,7 +353,7 @@ namespace ServiceStudio.Presenter
 
                 // Creates the wrapped object inside an undoable command before the editor is
                 // opened on it.
-                Command.Execute(propertiesPresenter.GetPresenterContext(), propertyDescriptor.GetChangeCommandDisplayName(abstractObject), () =>
+                Command.Execute(propertiesPresenter.GetPresenterContext(), propertyDescriptor.GetChangeCommandDisplayName(abstractObject, null), () =>
                 {
                     wrapperPropertyDescriptor.MakeConcrete();
                 }, operationId);
@@ -462,7 +463,7 @@ namespace ServiceStudio.Presenter
                 PluginAPI.Descriptors.CustomObjectDescriptor customObjectDescriptor = customObject.GetCustomObjectDescriptor();
                 // Custom objects show their ID only when they have an editor but no property bound
                 // to it.
-                if (customObjectDescriptor is { EditorType: not PluginAPI.Editors.EditorType.None, PropertyForEditor: null })
+                if (customObjectDescriptor is { EditorType: not PluginAPI.Editors.EditorType.Standard, PropertyForEditor: null })
                 {
                     yield return new Property(presenter, new SelfPropertyDescriptor(rootObject, presenter.MergeContext, ApplicationStudioPropertyPaneMessages.PROPERTIES_PANE_ID_PROPERTY, ApplicationStudioPropertyPaneMessages.PROPERTIES_PANE_ID_PROPERTY), rootObject);
                 }

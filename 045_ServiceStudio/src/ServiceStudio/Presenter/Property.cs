@@ -15,7 +15,6 @@ using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.Presenter.PropertyExtenders;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
-using ServiceStudio.Resources;
 using ServiceStudio.Verify;
 using System;
 using System.Collections.Generic;
@@ -31,6 +30,7 @@ using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
+using IContext = ServiceStudio.PluginAPI.Model.IContext;
 #endregion
 
 namespace ServiceStudio.Presenter
@@ -291,27 +291,27 @@ namespace ServiceStudio.Presenter
             var isMerged = mergeData.IsMerged();
 
             if (isMerged)
-                return Decoration.Changed;
+                return Decoration.Updated;
 
-            var hasMergeConflicts = DifferenceType.MergeConflict.IsSetIn(difference);
+            var hasMergeConflicts = DifferenceType.Conflict.IsSetIn(difference);
             if (hasMergeConflicts)
                 return Decoration.Conflict;
 
             var isOutdated = DifferenceType.ForeignOutdated.IsSetIn(difference);
             if (isOutdated)
-                return Decoration.Changed;
+                return Decoration.Updated;
 
             if (isLocal)
             {
                 if (difference.HasLocalDifferences())
-                    return Decoration.Changed;
+                    return Decoration.Updated;
                 else
                     return Decoration.None;
             }
             else
             {
                 if (difference.HasForeignDifferences())
-                    return Decoration.Changed;
+                    return Decoration.Updated;
                 else
                     return Decoration.None;
             }
@@ -423,7 +423,7 @@ namespace ServiceStudio.Presenter
             }
         }
 
-        bool HasApplicableInteractions => presenter.ApplicableInteractions(this, InteractionType.ShowPredefinedValues, false).Any();
+        bool HasApplicableInteractions => presenter.ApplicableInteractions(this, InteractionType.PropertySuggestions, false).Any();
 
         public IEnumerable<PropertyDescriptor.PredefinedValue> PredefinedValues
         {
@@ -1177,7 +1177,7 @@ namespace ServiceStudio.Presenter
             // A real owner with no counterpart on the other side counts as added.
             if (realPropertyOwner.MatchedWith == null)
             {
-                decoration = Decoration.Added;
+                decoration = Decoration.Created;
                 return;
             }
 
@@ -1204,7 +1204,7 @@ namespace ServiceStudio.Presenter
             }
             else
             {
-                decoration = Decoration.Added;
+                decoration = Decoration.Created;
                 return;
             }
 
@@ -1245,7 +1245,7 @@ namespace ServiceStudio.Presenter
 
         static Decoration GetDecorationForProperty(object thisValue, object matchedValue)
         {
-            return PropertyPair.AreEqual(thisValue, matchedValue) ? Decoration.None : Decoration.Changed;
+            return PropertyPair.AreEqual(thisValue, matchedValue) ? Decoration.None : Decoration.Updated;
         }
 
         #endregion

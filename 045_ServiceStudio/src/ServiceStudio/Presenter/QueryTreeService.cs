@@ -1,7 +1,7 @@
 using System;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.QueryCondition;
+using static ServiceStudio.Model.QueryCondition;
 using static ServiceStudio.Model.Variables;
 namespace ServiceStudio.Presenter;
 

@@ -10,6 +10,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.View;
 using BridaNia.ServiceStudio.ShortcutKeys;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter
 {
@@ -105,7 +106,7 @@ namespace ServiceStudio.Presenter
         {
             public override bool AppliesTo(InteractionType interactionType)
             {
-                return interactionType.HasFlag(InteractionType.TreeEditor);
+                return interactionType.HasFlag(InteractionType.RecordEditorContextMenu);
             }
 
             protected override IEnumerable<ICommand> GetCommands(ICommandTarget target, IPresenter targetPresenter)
@@ -126,7 +127,7 @@ namespace ServiceStudio.Presenter
                 return availableRecords.Select(r => (ICommand)new AddRecordEditorSimpleRecord(r));
             }
 
-            [Command(InteractionType.TreeEditor, IsReadOnly = true)]
+            [Command(InteractionType.RecordEditorContextMenu, IsReadOnly = true)]
             public sealed class AddRecordEditorSimpleRecord : ParameterizedCommand<RecordEditorRootFolder>
             {
                 private readonly AbstractNamedRecord simpleRecord;
@@ -154,7 +155,7 @@ namespace ServiceStudio.Presenter
             }
         }
 
-        [Command(InteractionType.TreeEditor, "(Add Another Entity / Structure...)", ShortcutKey = (ShortcutKey)1064)]
+        [Command(InteractionType.RecordEditorContextMenu, "(Add Another Entity / Structure...)", ShortcutKey = (ShortcutKey)1064)]
         public sealed class AddRecordEditorSimpleRecordWithPicker : AutoRegistryCommand<AddRecordEditorSimpleRecordWithPicker, RecordEditorRootFolder>
         {
             protected override CommandResult InnerExecute(RecordEditorRootFolder target, IPresenter targetPresenter)
@@ -182,7 +183,7 @@ namespace ServiceStudio.Presenter
             }
         }
 
-        [Command(InteractionType.TreeEditor, IsReadOnly = true, Icon = "ServiceStudio.Common/Images/Delete.ico")]
+        [Command(InteractionType.RecordEditorContextMenu, IsReadOnly = true, Icon = "ServiceStudio.Common/Images/Delete.ico")]
         public sealed class RemoveRecordObjectRepresentation : AutoRegistryCommand<RemoveRecordObjectRepresentation, RecordEditorSimpleRecordRepresentation>
         {
             public override ShortcutKey GetShortcutKey(ShortcutKeysMappings mappings)

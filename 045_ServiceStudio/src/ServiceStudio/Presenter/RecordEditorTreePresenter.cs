@@ -22,7 +22,7 @@ namespace ServiceStudio.Presenter
         public override AbstractObject ObjectInEdition { get; }
         public override PropertyDescriptor PropertyInEdition { get; }
         public override int HelpId { get; }
-        public override InteractionType ContextMenuInteractionType { get; } = InteractionType.Move;
+        public override InteractionType ContextMenuInteractionType { get; } = InteractionType.RecordEditorContextMenu;
         protected override bool AllowDrag => false;
         protected override bool AllowDrop => false;
 
@@ -30,7 +30,7 @@ namespace ServiceStudio.Presenter
 
         public RecordEditorTreePresenter(string id, IPresenter parentPresenter, ITreeView view, bool canRootsCollapse,
             string filterPlaceholder, AbstractObject objectInEdition, PropertyDescriptor propertyInEdition, int helpId) :
-            base(id, parentPresenter, MergeContext.None, view, TreeType.Generic, false, canRootsCollapse, false, filterPlaceholder, true, StringResources.LookupString(40141)) {
+            base(id, parentPresenter, MergeContext.None, view, TreeType.Generic, false, canRootsCollapse, false, filterPlaceholder, true, StringResources.LookupString(40141), string.Empty) {
                 ObjectInEdition = objectInEdition;
                 PropertyInEdition = propertyInEdition;
                 HelpId = helpId;

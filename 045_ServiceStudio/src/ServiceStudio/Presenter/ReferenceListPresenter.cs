@@ -236,7 +236,7 @@ public sealed class ReferenceListPresenter : AbstractListEditorPresenter<IRefere
         return CanShowRefreshButton(GetItem(item));
     }
 
-    protected override InteractionType NodeActionsInteractionType => InteractionType.ReferenceListNodeActions;
+    protected override InteractionType NodeActionsInteractionType => InteractionType.ReferenceListButton;
 
     protected override void RefreshItem(ListItem<IReferenceWrapper> item)
     {
@@ -423,7 +423,7 @@ public sealed class ReferenceListPresenter : AbstractListEditorPresenter<IRefere
         if (item?.IsBold == true)
         {
             Decoration decoration = ((AbstractViewObject)item).Decoration;
-            return decoration != Decoration.None && decoration != Decoration.Missing;
+            return decoration != Decoration.None && decoration != Decoration.MissingReference;
         }
         return false;
     }

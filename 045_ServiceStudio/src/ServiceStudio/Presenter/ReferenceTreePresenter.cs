@@ -1,5 +1,4 @@
 #nullable disable
-using BridaNia.C5;
 using BridaNia.Model.DependenciesProviders;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Presenter;
@@ -26,6 +25,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using ServiceStudio.UserSettings;
+using MatchType = ServiceStudio.Merge.MatchType;
 
 namespace ServiceStudio.Presenter
 {
@@ -57,7 +57,7 @@ namespace ServiceStudio.Presenter
             ReferencesManager referencesManager,
             IReferenceTreeModeProvider referenceTreeModeProvider, bool openFromReference, 
             ButtonGroupFilter[] buttonGroupFilters = null, double initialButtonGroupFilterSelected = 0)
-            : base(title, parentPresenter, MergeContext.Local, view, TreeType.Navigation, false, false, true, searchPlaceholder, openFromReference,
+            : base(title, parentPresenter, MergeContext.LocalPresenter, view, TreeType.Navigation, false, false, true, searchPlaceholder, openFromReference,
                   string.Empty, string.Empty, null, buttonGroupFilters, initialButtonGroupFilterSelected)
         {
             // Read-only mode is OR-ed with the parent's, so a read-only parent always makes this
@@ -71,9 +71,9 @@ namespace ServiceStudio.Presenter
 
         #region Overrides ---------------------------------------------------------------------------
 
-        public override InteractionType ContextMenuInteractionType => InteractionType.ReferenceTree;
+        public override InteractionType ContextMenuInteractionType => InteractionType.ReferenceTreeContextMenu;
 
-        protected override InteractionType NodeActionsInteractionType => InteractionType.AddRemoveReferencesNodeAction;
+        protected override InteractionType NodeActionsInteractionType => InteractionType.ReferenceTreeButton;
 
         protected override bool AllowDrag => false;
 
@@ -118,7 +118,7 @@ namespace ServiceStudio.Presenter
         {
             // The remove button is only offered on reference units or references, and never in
             // read-only mode. That check runs before any node lookup.
-            if ((!match.IsReferenceUnitOrReference(referencesManager.ApplicationInformation)) ||
+            if ((!ReferenceUtils.IsReferenceUnitOrReference(match, referencesManager.ApplicationInformation)) ||
                 ReadOnlyMode)
             {
                 return false;
@@ -131,7 +131,7 @@ namespace ServiceStudio.Presenter
 
         public bool ShowRefreshButton(Match match)
         {
-            if ((!match.IsReferenceUnitOrReference(referencesManager.ApplicationInformation)) ||
+            if ((!ReferenceUtils.IsReferenceUnitOrReference(match, referencesManager.ApplicationInformation)) ||
                 ReadOnlyMode)
             {
                 return false;
@@ -218,7 +218,7 @@ namespace ServiceStudio.Presenter
                 // Reached only for conflict matches, or nodes whose children gave no answer. Such
                 // a node is disabled if it is unavailable and incompatible, or if its reference
                 // failed to load.
-                return !(node.Object.IsUnavailableAndIncompatible() || node.Object.IsReferenceWithLoadErrors());
+                return !(ReferenceUtils.IsUnavailableAndIncompatible(node.Object) || ReferenceUtils.IsReferenceWithLoadErrors(node.Object));
             }
 
             return false;
@@ -228,7 +228,7 @@ namespace ServiceStudio.Presenter
         {
             // For a folder, the owning match (folder.Parent) decides whether the button can appear
             // at all.
-            if ((!folder.Parent.IsReferenceUnitOrReference(referencesManager.ApplicationInformation)) ||
+            if ((!ReferenceUtils.IsReferenceUnitOrReference(folder.Parent, referencesManager.ApplicationInformation)) ||
                 ReadOnlyMode)
             {
                 return false;
@@ -244,7 +244,7 @@ namespace ServiceStudio.Presenter
 
         public bool ShowRefreshButton(TreeFolder<Match> folder)
         {
-            if ((!folder.Parent.IsReferenceUnitOrReference(referencesManager.ApplicationInformation)) ||
+            if ((!ReferenceUtils.IsReferenceUnitOrReference(folder.Parent, referencesManager.ApplicationInformation)) ||
                 ReadOnlyMode)
             {
                 return false;
@@ -437,14 +437,14 @@ namespace ServiceStudio.Presenter
         {
             // Conflict matches cannot be checked on their own. Their state comes from their
             // children.
-            return match.VisibleDifference != DifferenceType.CONFLICT;
+            return match.VisibleDifference != DifferenceType.Conflict;
         }
 
         protected override bool? IsObjectNodeChecked(TreeViewNode<Match> node)
         {
             // Folder nodes have no object, so they must never reach this method.
             DebugExtensions.MustBeFalse(node.IsFolder);
-            return node.Object.IsChecked();
+            return ReferenceUtils.IsChecked(node.Object);
         }
 
         protected override bool IsCheckBoxVisible(TreeViewNode<Match> node)
@@ -564,12 +564,12 @@ namespace ServiceStudio.Presenter
 
             // Allowed elements show the normal editor tooltip. Elements that are not allowed show
             // why they are incompatible.
-            if (node.Object.IsAllowed(referencesManager.ApplicationInformation))
+            if (ReferenceUtils.IsAllowed(node.Object, referencesManager.ApplicationInformation))
             {
                 return node.Object.GetObject().GetToolTipForEditor(this, false, true);
             }
 
-            return node.Object.GetIncompatibilityMessage(Aggregator, null);
+            return ReferenceUtils.GetIncompatibilityMessage(node.Object, Aggregator, null);
         }
 
         protected override void OnNodeExpanded(TreeViewNode<Match> node)
@@ -591,7 +591,7 @@ namespace ServiceStudio.Presenter
             // Read-only is inherited from the parent, but a reference unit escapes this rule so it
             // stays editable under a read-only parent. Elements that are not allowed are always
             // read-only.
-            return base.IsReadOnly(obj) || ReadOnlyMode || !obj.IsAllowed(referencesManager.ApplicationInformation)
+            return base.IsReadOnly(obj) || ReadOnlyMode || !ReferenceUtils.IsAllowed(obj, referencesManager.ApplicationInformation)
                 || (obj.Parent != null && IsReadOnly(obj.Parent) && !obj.IsReferenceUnit(referencesManager.ApplicationInformation));
         }
 
@@ -735,14 +735,14 @@ namespace ServiceStudio.Presenter
         {
             if (parentMatch.LocalObject != null)
             {
-                foreach (var child in parentMatch.LocalObject.CustomViewChildren(false, null, MergeContext.Local))
+                foreach (var child in parentMatch.LocalObject.CustomViewChildren(false, null, MergeContext.LocalPresenter))
                 {
                     yield return child.Match;
                 }
             }
             if (parentMatch.ForeignObject != null)
             {
-                foreach (var child in parentMatch.ForeignObject.CustomViewChildren(false, null, MergeContext.Local))
+                foreach (var child in parentMatch.ForeignObject.CustomViewChildren(false, null, MergeContext.LocalPresenter))
                 {
                     yield return child.Match;
                 }
@@ -757,12 +757,12 @@ namespace ServiceStudio.Presenter
                 return true;
             }
 
-            var matchObject = match.GetVisibleObject();
+            var matchObject = ReferenceUtils.GetVisibleObject(match);
             if (matchObject is ReferenceExtensionContent)
             {
                 // Extension content that is new is hidden unless its parent reference failed to
                 // load.
-                if (match.MatchType == MatchType.NEW && match.Parent.IsReferenceWithLoadErrors() == false)
+                if (match.MatchType == MatchType.NEW && ReferenceUtils.IsReferenceWithLoadErrors(match.Parent) == false)
                 {
                     return false;
                 }
@@ -842,14 +842,14 @@ namespace ServiceStudio.Presenter
                 return false;
             }
 
-            if (node.Decoration == Decoration.Removed || node.Decoration == Decoration.Unused)
+            if (node.Decoration == Decoration.Deleted || node.Decoration == Decoration.Unused)
             {
                 return true;
             }
 
             if (node.Object != null)
             {
-                return !node.Object.IsAllowed(referencesManager.ApplicationInformation);
+                return !ReferenceUtils.IsAllowed(node.Object, referencesManager.ApplicationInformation);
             }
 
             return false;
@@ -858,14 +858,14 @@ namespace ServiceStudio.Presenter
         private bool ShowRefreshButton(TreeViewNode<Match> node)
         {
             if (node == null || IsChecked(node) == false ||
-                node.Decoration == Decoration.None || node.Decoration == Decoration.Unavailable)
+                node.Decoration == Decoration.None || node.Decoration == Decoration.UnavailableReference)
             {
                 return false;
             }
 
             // Refresh is offered for changed or removed kinds of decoration, but not for None,
             // Unavailable or Incompatible.
-            return node.Decoration != Decoration.Incompatible;
+            return node.Decoration != Decoration.IncompatibleReference;
         }
 
         private void RefreshElementFromReferenceTree(TreeViewNode<Match> node)
@@ -892,12 +892,12 @@ namespace ServiceStudio.Presenter
 
         private static bool HasEditableDecoration(TreeViewNode<Match> node)
         {
-            if (node.Decoration == Decoration.Changed)
+            if (node.Decoration == Decoration.Updated)
             {
                 return true;
             }
 
-            if (node.Decoration == Decoration.None || node.Decoration == Decoration.Unavailable)
+            if (node.Decoration == Decoration.None || node.Decoration == Decoration.UnavailableReference)
             {
                 return false;
             }
@@ -972,9 +972,9 @@ namespace ServiceStudio.Presenter
                 {
                     foreach (var attr in isAListType.GetElementAttributes())
                     {
-                        if (attr.Type != null)
+                        if (attr.AttributeType != null)
                         {
-                            listStructures.Add((attr.Type.AsAbstractObject().KindDisplayName()));
+                            listStructures.Add((attr.AttributeType.AsAbstractObject().KindDisplayName()));
                         }
                     }
                 }
@@ -1005,5 +1005,31 @@ namespace ServiceStudio.Presenter
             return SafeGetChildrenEvenWhenCollapsed(parentNode);
         }
         #endregion
+
+        /// <summary>
+        /// The synthetic folders of the dependencies tree: elements no module uses, split into the
+        /// screens and the server actions they hold.
+        /// </summary>
+        private static class ESpaceTreeFolderWebScreenDev
+        {
+            // chosen: the tree holds no value for this
+            public const string NotUsed = "Not Used";
+            public const string Screens = "Screens";
+        }
+
+        private static class ESpaceTreeFolderServerDev
+        {
+            // chosen: the tree holds no value for this
+            public const string Actions = "Actions";
+        }
+
+        /// <summary>
+        /// The icons of those folders: the icons of the kinds they hold.
+        /// </summary>
+        private static class Icons
+        {
+            public static Icon WebScreenIcon => ServiceStudio.Model.NRNodes.WebScreen.Kind.Instance.Icon;
+            public static Icon ServerActionIcon => ServiceStudio.Model.Flows.UserAction.Kind.Instance.Icon;
+        }
     }
 }

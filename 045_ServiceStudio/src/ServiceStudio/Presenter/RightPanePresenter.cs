@@ -22,7 +22,7 @@ namespace ServiceStudio.Presenter
     {
         readonly IRightPaneView _view;
         public RightPanePresenter(string id, IPresenter parentPresenter, IRightPaneView view)
-            : base(id, parentPresenter, MergeContext.NoChanges, view)
+            : base(id, parentPresenter, MergeContext.None, view)
         {
             _view = view;
 

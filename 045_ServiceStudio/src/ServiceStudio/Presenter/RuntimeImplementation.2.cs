@@ -11,7 +11,6 @@ using System.Threading;
 using System.Timers;
 using BridaNia.Communication.Rest;
 using BridaNia.Internal.Db;
-using BridaNia.Model.Common;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.BuiltInBehaviors;
@@ -30,6 +29,7 @@ using ServiceStudio.View;
 using ServiceStudio.AI;
 using Xml = System.Xml;
 using BridaNia.Communication.Identity.Login;
+using HttpClient = System.Net.Http.HttpClient;
 
 namespace ServiceStudio.Presenter
 {
@@ -181,8 +181,8 @@ namespace ServiceStudio.Presenter
             if ((obj is IInputParameterWithTestValue && !(obj.GetParent() is ITestableObject)) || (obj is TestAttributeValue && !(obj.GetParent().GetParent() is ITestableObject)))
                 return null;
 
-            Key ownerKey = obj.OwnerESpace.Key;
-            Key objKey = obj.Key;
+            ObjectKey ownerKey = obj.OwnerESpace.Key;
+            ObjectKey objKey = obj.Key;
             // in the event of duplicate keys fail to retrieve user state
             UserSettings.Settings.Instance.UserState.TryGetValue(Triplet.Create<Guid, string, string>(ownerKey.AsGuid, objKey.ToString(), property), out string userState);
             return userState;
@@ -205,8 +205,8 @@ namespace ServiceStudio.Presenter
                 value.MustBeEmpty();
                 return;
             }
-            Key ownerKey = obj.OwnerESpace.Key;
-            Key objKey = obj.Key;
+            ObjectKey ownerKey = obj.OwnerESpace.Key;
+            ObjectKey objKey = obj.Key;
             UserSettings.Settings.Instance.UserState.Set(Triplet.Create<Guid, string, string>(ownerKey.AsGuid, objKey.ToString(), property), value);
         }
 

@@ -23,6 +23,8 @@ using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
+using ProxyInfo = ServiceStudio.Common.Proxy.ProxyInfo;
+using IProtectedResourcesAccessService = ServiceStudio.Framework.IProtectedResourcesAccessService;
 
 namespace ServiceStudio.Presenter
 {
@@ -114,7 +116,7 @@ namespace ServiceStudio.Presenter
         {
             // The first provider that carries licensing info decides the result. Sandbox mode
             // counts as true even without licensing data, and no provider or no data means false.
-            ServerCommunicationsProvider provider = GetServerCommunicationsProviders().FirstOrDefault(DelegateCache.CallbackHandlers.HasLicensingInfo);
+            ServerCommunicationsProvider provider = GetServerCommunicationsProviders().FirstOrDefault(p => p.ServerLicensingInfo.HasValue);
             if (provider == null)
             {
                 return false;
@@ -133,7 +135,7 @@ namespace ServiceStudio.Presenter
 
         public string LicenseEdition()
         {
-            ServerCommunicationsProvider provider = GetServerCommunicationsProviders().FirstOrDefault(DelegateCache.CallbackHandlers.HasLicensingInfoAgain);
+            ServerCommunicationsProvider provider = GetServerCommunicationsProviders().FirstOrDefault(p => p.ServerLicensingInfo.HasValue);
             // Returns an empty string when no provider or edition is available.
             return provider?.ServerLicensingInfo?.LicenseEdition ?? string.Empty;
         }
@@ -150,7 +152,7 @@ namespace ServiceStudio.Presenter
 
         private void GetLoginIdentity(out string userName, out string hostName)
         {
-            ServerCommunicationsProvider provider = GetServerCommunicationsProviders().FirstOrDefault(DelegateCache.CallbackHandlers.HasUserName);
+            ServerCommunicationsProvider provider = GetServerCommunicationsProviders().FirstOrDefault(p => p.LoginInfo?.UserName != null);
             userName = provider?.LoginInfo?.UserName ?? string.Empty;
             hostName = provider?.LoginInfo?.HostInfo?.HostName ?? string.Empty;
         }
@@ -162,7 +164,7 @@ namespace ServiceStudio.Presenter
             // created storage file is used instead.
             bool isReparsePoint = (File.GetAttributes(directory) & FileAttributes.ReparsePoint) != 0;
             if (!isReparsePoint
-                && Directory.GetFiles(directory, StringResources.LookupString(39518), SearchOption.AllDirectories).All(DelegateCache.CallbackHandlers.IsNotReparsePointPath))
+                && Directory.GetFiles(directory, StringResources.LookupString(39518), SearchOption.AllDirectories).All(file => (File.GetAttributes(file) & FileAttributes.ReparsePoint) == 0))
             {
                 return directory;
             }
@@ -225,9 +227,9 @@ namespace ServiceStudio.Presenter
         /// </summary>
         public RuntimeImplementation(string[] commandLineArgs, IProtectedResourcesAccessService protectedResourcesAccessService, Thread mainThread)
             : this(
-                commandLineArgs.Where(DelegateCache.CallbackHandlers.IsNonDefaultSwitchValue).ToArray(),
+                commandLineArgs.Where(arg => !string.Equals(arg?.TrimStart('-'), Commands.CommandLineSwitchExtensions.ToSwitchString(Commands.CommandLineSwitch.Debug).TrimStart('-'), StringComparison.OrdinalIgnoreCase)).ToArray(),
                 protectedResourcesAccessService,
-                commandLineArgs.Any(DelegateCache.CallbackHandlers.IsDebugSwitchValue),
+                commandLineArgs.Any(arg => string.Equals(arg?.TrimStart('-'), Commands.CommandLineSwitchExtensions.ToSwitchString(Commands.CommandLineSwitch.Debug).TrimStart('-'), StringComparison.OrdinalIgnoreCase)),
                 mainThread
             )
         {
@@ -244,7 +246,7 @@ namespace ServiceStudio.Presenter
 
             // Only unobserved task exceptions whose inner exceptions match the stack-trace filter
             // are reported. All others are ignored and left unobserved.
-            if (!context.aiur.Exception.GetInnerExceptions().Any(DelegateCache.CallbackHandlers.MatchesStackTrace))
+            if (!context.aiur.Exception.GetInnerExceptions().Any(ex => ex.StackTrace != null && ex.StackTrace.Contains("ServiceStudio") /* chosen: the tree holds no value for this */))
             {
                 return;
             }
@@ -277,8 +279,8 @@ namespace ServiceStudio.Presenter
             // that contains the marker text, and is appended after the current folder. Distinct
             // removes it when it resolves to the same path. The current folder stays first in the
             // list.
-            userSettingsFolders = userSettingsFolders.Concat(new[] { Settings.GetNet6VersionSettingsFolderPath(userSettingsFolders.FirstOrDefault(DelegateCache.CallbackHandlers.ContainsMarkerText), true) });
-            machineSettingsFolders = machineSettingsFolders.Concat(new[] { Settings.GetNet6VersionSettingsFolderPath(machineSettingsFolders.FirstOrDefault(DelegateCache.CallbackHandlers.ContainsSecondaryMarkerText), false) });
+            userSettingsFolders = userSettingsFolders.Concat(new[] { Settings.GetNet6VersionSettingsFolderPath(userSettingsFolders.FirstOrDefault(folder => !string.IsNullOrEmpty(folder)), true) });
+            machineSettingsFolders = machineSettingsFolders.Concat(new[] { Settings.GetNet6VersionSettingsFolderPath(machineSettingsFolders.FirstOrDefault(folder => !string.IsNullOrEmpty(folder)), false) });
             userSettingsFolders = userSettingsFolders.Distinct();
             machineSettingsFolders = machineSettingsFolders.Distinct();
 
@@ -321,10 +323,10 @@ namespace ServiceStudio.Presenter
             // The handler is subscribed before Initialize so that the initialised event raised
             // during setup is not missed.
             SSTelemetry.TelemetryInitialized += context.StartTracing;
-            SSTelemetry.LoggedOperation += DelegateCache.CallbackHandlers.LogOperation2;
+            SSTelemetry.LoggedOperation += (title, extraLogInfo) => OSTrace.Info("{0}", title);
             SSTelemetry.Initialize(new TelemetryProvider(httpClient), context.Tracer);
 
-            PluginAPI.Telemetry.Telemetry.EventAdded += DelegateCache.CallbackHandlers.SendPluginEvent;
+            PluginAPI.Telemetry.Telemetry.EventAdded += (pluginId, eventName, eventEmitter, parameters) => SSTelemetry.SystemEvent.PluginEvent(pluginId, eventName, eventEmitter, parameters);
         }
 
         #endregion
@@ -347,7 +349,7 @@ namespace ServiceStudio.Presenter
             // again.
             if (!FeaturesProvider.IsInitialized)
             {
-                FeaturesProvider.ValuesChanged += DelegateCache.CallbackHandlers.SendFeatureToggles;
+                FeaturesProvider.ValuesChanged += toggles => SSTelemetry.FeatureTogglesChanged.Send(toggles);
                 FeaturesProvider.DurationGettingFeatures += ReportGettingFeaturesDuration;
 
                 FeaturesProvider.Initialize(CreateFeaturesProviderConfiguration(), LogFeatureProviderError);
@@ -357,7 +359,7 @@ namespace ServiceStudio.Presenter
         private FeaturesProviderConfiguration CreateFeaturesProviderConfiguration()
         {
             return new FeaturesProviderConfiguration(
-                DelegateCache.CallbackHandlers.GetActivationCode,
+                () => EnvironmentInfo.LastActivationCode,
                 Instance.GetResourcesDirectory(true),
                 IsSandboxOrPersonal,
                 GetLicenseEdition,
@@ -404,7 +406,7 @@ namespace ServiceStudio.Presenter
                 return;
             }
             // Abort exceptions, whether top-level or nested, are not reported as crashes.
-            if (exception.ToEnumerable().Concat(exception.GetInnerExceptions()).Any(DelegateCache.CallbackHandlers.IsAbortException))
+            if (exception.ToEnumerable().Concat(exception.GetInnerExceptions()).Any(ex => ex is ThreadAbortException))
             {
                 return;
             }

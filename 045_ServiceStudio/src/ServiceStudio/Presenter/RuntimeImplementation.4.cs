@@ -26,6 +26,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using TelemetryEvents = BridaNia.Telemetry.TelemetryEvents;
 
 namespace ServiceStudio.Presenter
 {
@@ -55,11 +56,11 @@ namespace ServiceStudio.Presenter
 
         protected void InitializeProviders()
         {
-            FeedbackSubmissionProvider.SetInstance(() => new MessagesProvider());
+            FeedbackSubmissionProvider.SetInstance(() => new SubmitFeedbackService());
             AbstractMessagesProvider.SetInstance(() => new MessagesProvider());
             AbstractSlowOperationProvider.SetInstance(() => new SlowOperationProvider());
             AbstractProgressProvider.SetInstance(() => new ServiceStudio.Presenter.Progress.ProgressProvider());
-            AbstractPromptInputProvider.SetInstance(() => new ServiceStudio.Presenter.PromptInput.PromptInputProvider());
+            AbstractPromptInputProvider.SetInstance(() => new ServiceStudio.Presenter.PromptInputProvider());
             AbstractVersionConflictDialogProvider.SetInstance(() => new VersionConflictDialogProvider());
             AbstractMergeUndoWarningProvider.SetInstance(() => new MergeUndoWarningProvider());
             TaskRunnerProvider.SetInstance(() => new ServiceStudio.Common.TaskRunner.TaskRunnerImplementation());
@@ -366,9 +367,9 @@ namespace ServiceStudio.Presenter
                 {
                     // These handlers capture the first tab and first window, so trial login
                     // outcomes always act on them even after more windows are opened.
-                    StandardEditionTrialMonitor.Instance.LoginSucceeded += () => ShowStandardEditionTrialPopup(firstTopLevelPresenter);
-                    StandardEditionTrialMonitor.Instance.LoginFailed += () => LogoutTopLevelPresenter(firstTopLevelPresenter);
-                    StandardEditionTrialMonitor.Instance.LoginCancelled += () => RefreshServerPage(firstAggregatorWindow);
+                    StandardEditionTrialMonitor.Instance.TrialStarted += () => ShowStandardEditionTrialPopup(firstTopLevelPresenter);
+                    StandardEditionTrialMonitor.Instance.TrialEligibilityChanged += () => LogoutTopLevelPresenter(firstTopLevelPresenter);
+                    StandardEditionTrialMonitor.Instance.TrialWarningRaised += () => RefreshServerPage(firstAggregatorWindow);
                 }
 
                 if (onFirstWindowShown != null)
@@ -518,7 +519,7 @@ namespace ServiceStudio.Presenter
         {
             // Communications are disabled under debug mode, an attached debugger, the user
             // setting, unit tests or playback.
-            if (DebugMode || Debugger.IsAttached || Settings.Instance.DisabledCommunications || RunningUnitTests)
+            if (DebugMode || System.Diagnostics.Debugger.IsAttached || Settings.Instance.DisabledCommunications || RunningUnitTests)
             {
                 return false;
             }
@@ -544,7 +545,7 @@ namespace ServiceStudio.Presenter
         protected virtual void LaunchCrashHandlerProcess()
         {
             // The crash handler is not launched while a debugger is attached.
-            if (Debugger.IsAttached)
+            if (System.Diagnostics.Debugger.IsAttached)
             {
                 return;
             }

@@ -4,7 +4,6 @@ using BridaNia.Communication.Identity.Login;
 using BridaNia.GuidedTour.Framework;
 using BridaNia.Internal.Db;
 using BridaNia.MetaModel.Enumerations;
-using BridaNia.Model.Common;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Oml;
 using BridaNia.Model.Implementation.Oml.Referers;
@@ -40,7 +39,6 @@ using System.Threading;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using BridaNia.RuntimeCommon;
-using BridaNia.HubEdition.RuntimeCommon;
 using System.Security.Principal;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using BridaNia.Telemetry;
@@ -176,7 +174,7 @@ namespace ServiceStudio.Presenter {
             } else if (objectKind.KindIsShownInTools || objectKind.IsShownInESpaceTree || QueryTreeService.SupportedKinds.Any(t => t == objectKind.GetType())) {
                 AbstractPresenter.PresenterTraceSwitch.WriteLine("Order not specified for kind " + objectKind.TagName);
             }
-            string folder = objectKind.GetESpaceTreeFolderForObject();
+            string folder = objectKind.GetESpaceTreeFolderForObject(null);
             if (!folder.IsEmpty()) {
                 // Set the ESpace tree folder
                 if (GetOrderForName(ESpaceTreeFoldersOrder.Orders, folder) is var orderFolder && orderFolder.HasValue) {
@@ -267,7 +265,7 @@ namespace ServiceStudio.Presenter {
             if (!crashExperience.HasFlag(CrashExperience.EXCEPTION_NOTIFIER) &&
                 (exception is NotImplementedException || exception.GetInnerExceptions().OfType<NotImplementedException>().Any())) {
                 MessageDefinition messageDef = MessageDefinition.GetMessage(PresenterMessageId.NotImplementedInfo);
-                AbstractMessagesProvider.Instance.ShowMessage(messageDef, oneShotMessage: true, AggregatorPresenter: presenterContext != null ? presenterContext.SourceTopLevelPresenter.Concrete() : null);
+                AbstractMessagesProvider.Instance.ShowMessage(messageDef, isModal: true, topLevelPresenter: presenterContext != null ? presenterContext.SourceTopLevelPresenter.Concrete() : null);
                 return true;
             }
             if (IsRecognizedCrash(exception, exceptionType, crashExperience)) {

@@ -18,6 +18,8 @@ using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using System.Threading;
+using HttpClient = System.Net.Http.HttpClient;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter
 {

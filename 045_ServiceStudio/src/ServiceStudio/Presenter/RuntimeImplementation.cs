@@ -16,6 +16,7 @@ using System.IO;
 using System.Net.Http;
 using System.Runtime.InteropServices;
 using System.Threading;
+using HttpClient = System.Net.Http.HttpClient;
 
 namespace ServiceStudio.Presenter
 {
@@ -93,7 +94,7 @@ namespace ServiceStudio.Presenter
         {
             topLevelPresenter?.Disable();
 
-            return AbstractMessagesProvider.Instance.ShowMessage(MessageDefinition.GetMessage(messageId, parameters), isMandatory: true, topLevelPresenter);
+            return AbstractMessagesProvider.Instance.ShowMessage(MessageDefinition.GetMessage(messageId, parameters), isModal: true, topLevelPresenter.Concrete());
         }
 
         public override ShowMessageResult ShowMessage(IBaseTopLevelPresenter topLevelPresenter, MessageId messageId, params string[] parameters)
@@ -121,7 +122,7 @@ namespace ServiceStudio.Presenter
 
             message?.Disable();
 
-            ShowMessageResult result = AbstractMessagesProvider.Instance.ShowMessage(messageDefinition, isMandatory: false, message, null, null, null, richContentParams);
+            ShowMessageResult result = AbstractMessagesProvider.Instance.ShowMessage(messageDefinition, isModal: false, message, null, null, null, richContentParams);
 
             // Help is opened after the dialog closes and the original result is still returned, so
             // callers see Help as a distinct outcome.
@@ -145,7 +146,7 @@ namespace ServiceStudio.Presenter
 
             message?.Disable();
 
-            ShowMessageResult result = AbstractMessagesProvider.Instance.ShowMessage(messageDefinition, isMandatory: false, message, url, urlText);
+            ShowMessageResult result = AbstractMessagesProvider.Instance.ShowMessage(messageDefinition, isModal: false, message, url, urlText);
             // Reporting a problem sends only this one message definition along with the eSpace to
             // the feedback flow.
             if (result == ShowMessageResult.ReportProblemToBridaNia)

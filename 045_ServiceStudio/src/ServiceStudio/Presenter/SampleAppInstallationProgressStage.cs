@@ -8,5 +8,7 @@ namespace ServiceStudio.Presenter
         DependencyAnalysis,
         PreparingApp,
         AppsInstallation,
+        // chosen: the tree holds no value for this
+        CheckingDependencies
     }
 }

@@ -7,6 +7,9 @@ namespace ServiceStudio.Presenter
     {
         FromEnvironment,
         OtherVersion,
-        CompareAndMerge
+        CompareAndMerge,
+        // chosen: the tree holds no value for this
+        RestoreToVersion,
+        Update
     }
 }

@@ -19,7 +19,7 @@ namespace ServiceStudio.Presenter
 
         const string IMAGE_ENCODED_IN_BASE64_FAILED_PREFIX = "data:text/plain;failure,";
 
-        public Task<byte[]> GetScreenShot(IExportableToImageView view, CancellationToken cancellationToken, ImageFileType imageFileType = ImageFileType.JPEG)
+        public Task<byte[]> GetScreenShot(IExportableToImageView view, CancellationToken cancellationToken, ImageFileType imageFileType = ImageFileType.Jpeg)
         {
             TaskCompletionSource<byte[]> tcs = new TaskCompletionSource<byte[]>();
 
@@ -46,7 +46,7 @@ namespace ServiceStudio.Presenter
         /// </summary>
         private async void ScreenshotLoop(TaskCompletionSource<byte[]> tcs, IExportableToImageView view, ImageFileType imageFileType, CancellationToken cancellationToken)
         {
-            string ImageEncodedInBase64FullPrefix = imageFileType == ImageFileType.JPEG ? IMAGE_ENCODED_IN_BASE64_PREFIX : PNG_IMAGE_ENCODED_IN_BASE64_PREFIX;
+            string ImageEncodedInBase64FullPrefix = imageFileType == ImageFileType.Jpeg ? IMAGE_ENCODED_IN_BASE64_PREFIX : PNG_IMAGE_ENCODED_IN_BASE64_PREFIX;
 
             while(true)
             {

@@ -16,7 +16,7 @@ namespace ServiceStudio.Presenter
         private readonly ISearchService searchService;
 
         public SearchBarPresenter(string id, IPresenter parentPresenter, ISearchBarView view, ISearchService searchService)
-            : base(id, parentPresenter, MergeContext.Static, view)
+            : base(id, parentPresenter, MergeContext.None, view)
         {
             searchBarView = view;
             this.searchService = searchService;

@@ -7,6 +7,8 @@ namespace ServiceStudio.Presenter
     {
         NoSelection,
         SingleRowSelection,
-        MultipleSelection
+        MultipleSelection,
+        // chosen: the tree holds no value for this
+        SingleSelection
     }
 }

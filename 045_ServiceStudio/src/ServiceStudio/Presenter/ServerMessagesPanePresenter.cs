@@ -145,7 +145,7 @@ namespace ServiceStudio.Presenter
         {
             // This message is rebuilt with an empty eighth argument and false as the last
             // argument. Every other field is copied across unchanged.
-            if (msgDef.Id == PresenterMessageId.RequestSSDownloadURL)
+            if (msgDef.Id == PresenterMessageId.RequestSSDownloadURL.Id)
             {
                 msgDef = new MessageDefinition(msgDef.Id, msgDef.Type, msgDef.Message, msgDef.Detail, msgDef.ModelFeature, msgDef.ExtraInfo, msgDef.Footer, "", msgDef.HelpRef, msgDef.Submitable, msgDef.Buttons, msgDef.DefaultButton, msgDef.CancelButton, false);
             }
@@ -185,7 +185,7 @@ namespace ServiceStudio.Presenter
 
             // The progress bar is hidden only for a submittable fatal error, and only while no
             // Submit button has been added yet.
-            if (msgDef.Submitable && !ContainsButton(Constants.SubmitCaption) && msgDef.Type == MessageType.FatalError)
+            if (msgDef.Submitable && !ContainsButton(Constants.SubmitCaption) && msgDef.Type == MessageType.Fatal)
             {
                 HideProgress();
             }
@@ -195,7 +195,7 @@ namespace ServiceStudio.Presenter
             {
                 showUpgradeNotice = true;
             }
-            else if (msgDef.Id == PresenterMessageId.AppNotAvailable)
+            else if (msgDef.Id == PresenterMessageId.AppNotAvailable.Id)
             {
                 showRemoveReferencesNotice = true;
             }
@@ -385,7 +385,7 @@ namespace ServiceStudio.Presenter
         {
             // Only command-shortcut items are accepted. Add throws if the same test case name is
             // registered twice.
-            testInteractionItems.All(item => item.InteractionType == InteractionType.CommandShortcutTriggered).MustBeTrue();
+            testInteractionItems.All(item => item.InteractionType == InteractionType.ServerMessages).MustBeTrue();
 
             testCaseInteractionItems.Add(testCase.Name, testInteractionItems);
         }
@@ -401,7 +401,7 @@ namespace ServiceStudio.Presenter
 
             List<InteractionItem> interactionItems = GetMessageInteractionItems(messageDefinition).ToList();
 
-            interactionItems.Add(new InteractionItem(InteractionType.CommandShortcutTriggered, LNGMessageVerifyServer.CopyMessage_Text) { Text = LNGMessageVerifyServer.CopyMessage_Text, ShortcutKey = AutoRegistryType<HelpCommands.CopyVerifyMessageToClipboard>.Instance.GetCurrentPlatformShortcutKey(null, this), Icon = PresenterConstants.Icons.NotificationCopyShortcut.ToIcon(), Action = () => HelpCommands.CopyToClipboard(messageDefinition), Order = CommandsOrder.CopyMessageDefinitionToClipboard });
+            interactionItems.Add(new InteractionItem(InteractionType.ServerMessages, LNGMessageVerifyServer.CopyMessage_Text) { Text = LNGMessageVerifyServer.CopyMessage_Text, ShortcutKey = AutoRegistryType<HelpCommands.CopyVerifyMessageToClipboard>.Instance.GetCurrentPlatformShortcutKey(null, this), Icon = PresenterConstants.Icons.NotificationCopyShortcut.ToIcon(), Action = () => HelpCommands.CopyToClipboard(messageDefinition), Order = CommandsOrder.CopyMessageDefinitionToClipboard });
 
             if (IsConsumerMessage(messageDefinition.Id))
             {
@@ -410,7 +410,7 @@ namespace ServiceStudio.Presenter
                 string[] parts = message.ExtraInfo.ExtraInfo.Split(';');
                 string consumerName = parts[0];
                 string consumerObjectKeyText = parts[1];
-                interactionItems.Add(new InteractionItem(InteractionType.CommandShortcutTriggered, LNGMessageVerifyServer.OpenConsumerModule) { Text = string.Format(LNGMessageVerifyServer.OpenConsumerModule, consumerName), ShortcutKey = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey.CommandOrControl_Enter, Icon = PresenterConstants.Icons.Error.ToIcon(), Action = () => Runtime.Instance.DoSlowOperation(Aggregator, () => AcrossTabCommands.OpenModuleInAggregator(Aggregator, ObjectKey.Parse(consumerObjectKeyText), consumerName, null, false, null)), Order = CommandsOrder.OpenOutdatedConsumer });
+                interactionItems.Add(new InteractionItem(InteractionType.ServerMessages, LNGMessageVerifyServer.OpenConsumerModule) { Text = string.Format(LNGMessageVerifyServer.OpenConsumerModule, consumerName), ShortcutKey = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey.CommandOrControl_Enter, Icon = PresenterConstants.Icons.Error.ToIcon(), Action = () => Runtime.Instance.DoSlowOperation(Aggregator, () => AcrossTabCommands.OpenModuleInAggregator(Aggregator, ObjectKey.Parse(consumerObjectKeyText), consumerName, null, false, null)), Order = CommandsOrder.OpenOutdatedConsumer });
             }
 
             // When guided assistance is available, the help item is replaced by a guidance item
@@ -419,7 +419,7 @@ namespace ServiceStudio.Presenter
             {
                 string objectName = message.Header;
                 string suggestGuidedAssistanceId = GuidedAssistanceProvider2.GetHelpTitle + Labels.Messages_GuidedAssistance + objectName + StringResources.LookupString(34590);
-                interactionItems.Add(new InteractionItem(InteractionType.CommandShortcutTriggered, suggestGuidedAssistanceId)
+                interactionItems.Add(new InteractionItem(InteractionType.ServerMessages, suggestGuidedAssistanceId)
                 {
                     Text = suggestGuidedAssistanceId,
                     Icon = GuidedAssistanceProvider2.GetHelpIcon,
@@ -443,7 +443,7 @@ namespace ServiceStudio.Presenter
             }
             else
             {
-                interactionItems.Add(new InteractionItem(InteractionType.CommandShortcutTriggered, LNGMessageVerifyServer.Help_ToolTip) { Text = LNGMessageVerifyServer.Help_Text, ShortcutKey = ShortcutKeysMappings.Current.OpenDocumentationShortcutKey, Icon = PresenterConstants.Icons.Help.ToIcon(), Action = () => HelpCommands.ShowHelpTopic(Aggregator, messageDefinition.HelpRef, StringResources.LookupString(33245)), Order = CommandsOrder.HelpFromMessageDefinition });
+                interactionItems.Add(new InteractionItem(InteractionType.ServerMessages, LNGMessageVerifyServer.Help_ToolTip) { Text = LNGMessageVerifyServer.Help_Text, ShortcutKey = ShortcutKeysMappings.Current.OpenDocumentationShortcutKey, Icon = PresenterConstants.Icons.Help.ToIcon(), Action = () => HelpCommands.ShowHelpTopic(Aggregator, messageDefinition.HelpRef, StringResources.LookupString(33245)), Order = CommandsOrder.HelpFromMessageDefinition });
             }
 
             return interactionItems;
@@ -537,10 +537,10 @@ namespace ServiceStudio.Presenter
         protected override void SetupDataGridColumns()
         {
             DataGridColumn headerColumn = new DataGridColumn(nameof(Message<MessageDefinition>.Header), string.Empty, nameof(Message<MessageDefinition>.Header), false, false, GridDimension.AdjustToContentAndHeader, null, true);
-            AddColumn(headerColumn);
+            AddColumn(headerColumn, null);
 
             DataGridColumn detailColumn = new DataGridColumn(nameof(Message<MessageDefinition>.Detail), string.Empty, nameof(Message<MessageDefinition>.Detail), false, false, new GridDimension(1d, true), null, true);
-            AddColumn(detailColumn);
+            AddColumn(detailColumn, null);
         }
 
         protected override void SetupViewFooter()
@@ -602,7 +602,7 @@ namespace ServiceStudio.Presenter
             // This is an assignment, not a comparison: hasFatalError latches true on the first
             // fatal error. From then on the early return above makes every later row return null,
             // skip the pane status update and skip crash reporting and telemetry.
-            if (hasFatalError = messageDefinition.Type == MessageType.FatalError)
+            if (hasFatalError = messageDefinition.Type == MessageType.Fatal)
             {
                 // A fatal error needs a crash report when it is marked submittable or when its
                 // text is the generic error message.
@@ -880,7 +880,7 @@ namespace ServiceStudio.Presenter
         {
             if (message.Id.IsOneOf(PresenterMessageId.FileSave_Errors_1CP, PresenterMessageId.FileSave_Errors_Run))
             {
-                return new InteractionItem(InteractionType.CommandShortcutTriggered, LNGMessageVerifyServer.Show_Errors) { Text = LNGMessageVerifyServer.Show_Errors, ShortcutKey = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey.CommandOrControl_Enter, Action = HighlightFirstError }.ToEnumerable();
+                return new InteractionItem(InteractionType.ServerMessages, LNGMessageVerifyServer.Show_Errors) { Text = LNGMessageVerifyServer.Show_Errors, ShortcutKey = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey.CommandOrControl_Enter, Action = HighlightFirstError }.ToEnumerable();
             }
 
             if (message.Id.IsOneOf(PresenterMessageId.TestPassed))
@@ -906,7 +906,7 @@ namespace ServiceStudio.Presenter
             {
                 // The tooltip id is reused from Show Errors, while the text shown is Show
                 // Warnings.
-                return new InteractionItem(InteractionType.CommandShortcutTriggered, LNGMessageVerifyServer.Show_Errors) { Text = LNGMessageVerifyServer.Show_Warnings, ShortcutKey = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey.CommandOrControl_Enter, Action = HighlightFirstWarning }.ToEnumerable();
+                return new InteractionItem(InteractionType.ServerMessages, LNGMessageVerifyServer.Show_Errors) { Text = LNGMessageVerifyServer.Show_Warnings, ShortcutKey = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKey.CommandOrControl_Enter, Action = HighlightFirstWarning }.ToEnumerable();
             }
 
 
@@ -925,7 +925,7 @@ namespace ServiceStudio.Presenter
 
         public void OnBottomPaneSelectedPaneChanged(ServiceStudio.View.BottomPaneType selectedBottomPaneType)
         {
-            if (selectedBottomPaneType == BottomPaneType.ServerMessages)
+            if (selectedBottomPaneType == BottomPaneType.ServerMessagesPane)
             {
                 this.NotifyViewActivated();
             }

@@ -41,6 +41,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using ServiceStudio.Common.Observability;
+using ModuleKind = BridaNia.MetaModel.Enumerations.ModuleKind;
 
 namespace ServiceStudio.Presenter
 {
@@ -50,7 +51,7 @@ namespace ServiceStudio.Presenter
         const string UploadModuleSlowOperationName = "Uploading module...";
         private static readonly ILogger logger = new Logger("ServerOperations", Runtime.Instance);
 
-        public static bool Login(ITopLevelPresenter target, HostInfo hostInfo)
+        public static bool Login(ITopLevelPresenter target, HostInfo hostInfo = null)
         {
             return Login(target,
                 hostInfo == null
@@ -308,7 +309,7 @@ namespace ServiceStudio.Presenter
                     .GetModuleVersionsInPTA(eSpace.Key);
                 if (moduleVersions.IsEmpty())
                 {
-                    return VersionComparisonResult.Newer;
+                    return VersionComparisonResult.ProvidedVersionNewer;
                 }
 
                 // Version ids are assumed unique. Single below throws if two entries share the
@@ -316,7 +317,7 @@ namespace ServiceStudio.Presenter
                 latestServerVersionTemp = moduleVersions.Max(x => x.VersionId);
                 if (eSpace.LastComparedToVersion == latestServerVersionTemp)
                 {
-                    return VersionComparisonResult.Newer;
+                    return VersionComparisonResult.ProvidedVersionNewer;
                 }
 
                 var moduleInfo = moduleVersions.Single(x => x.VersionId == latestServerVersionTemp);
@@ -344,7 +345,7 @@ namespace ServiceStudio.Presenter
 
                 if (hashes.Contains(omlHash.ToString()))
                 {
-                    return VersionComparisonResult.Newer;
+                    return VersionComparisonResult.ProvidedVersionNewer;
                 }
 
                 return VersionComparisonResult.Conflict;
@@ -1385,7 +1386,7 @@ namespace ServiceStudio.Presenter
                             case ShowMessageResult.Close:
                                 return false;
 
-                            case ShowMessageResult.ShowSubmitFeedback:
+                            case ShowMessageResult.SubmitFeedback:
                                 Runtime.Instance.ShowSolutionPublishErrorSubmitFeedback(solutionName,
                                     "Publish operation aborted",
                                     topLevelPresenter);
@@ -1473,7 +1474,7 @@ namespace ServiceStudio.Presenter
             var publishErrorResult = Runtime.Instance.ShowMessage(topLevelPresenter, PresenterMessageId.PublishSolutionError,
                 isApplicationPublish ? "application" : "solution", allMessages, listOfMessages);
 
-            if (publishErrorResult == ShowMessageResult.ShowSubmitFeedback)
+            if (publishErrorResult == ShowMessageResult.SubmitFeedback)
             {
                 if (isApplicationPublish)
                 {
@@ -1617,7 +1618,7 @@ namespace ServiceStudio.Presenter
                 return false;
             }
 
-            if (publishVersionComparison.Result != VersionComparisonResult.Newer)
+            if (publishVersionComparison.Result != VersionComparisonResult.ProvidedVersionNewer)
             {
                 return false;
             }
@@ -1646,7 +1647,7 @@ namespace ServiceStudio.Presenter
                 ? eSpace.LastSolvedConflictVersion != 0
                 : true;
 
-            LogMethod($"VersionComparisonResult.Newer, answer is {comparisonToTest}");
+            LogMethod($"VersionComparisonResult.ProvidedVersionNewer, answer is {comparisonToTest}");
             return comparisonToTest;
         }
 

@@ -70,7 +70,7 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
 
             // A null module list counts as no modules. A module counts only when it has an upload
             // date.
-            return applicationInfo.Modules?.Any(DelegateCache.Instance.HasUploadDate) ?? false;
+            return applicationInfo.Modules?.Any(m => m.UploadDate != default(DateTime)) ?? false;
         }
 
         static ApplicationKind ToApplicationKind(SegmentationKind? segmentationKind)
@@ -78,7 +78,7 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
             // A missing segmentation kind maps to Services, and so does any kind not listed in the
             // switch.
             if (!segmentationKind.HasValue)
-                return ApplicationKind.Services;
+                return ApplicationKind.Service;
 
             switch (segmentationKind.Value)
             {
@@ -94,7 +94,7 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
                     return ApplicationKind.Library;
             }
 
-            return ApplicationKind.Services;
+            return ApplicationKind.Service;
         }
 
         static string GetApplicationName(ApplicationInfo applicationInfo)
@@ -116,7 +116,7 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
             {
                 // Every module must be an eSpace module. An application with no modules passes
                 // this check, because All is true on an empty sequence.
-                return a.Modules.All(DelegateCache.Instance.IsEspaceModule);
+                return a.Modules.All(m => m.Kind == ModuleKind.Espace);
             }
 
             return false;

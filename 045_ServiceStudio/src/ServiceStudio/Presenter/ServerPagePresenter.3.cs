@@ -8,7 +8,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.AI;
 using ServiceStudio.Common;
-using ServiceStudio.Common.Extensions;
 using ServiceStudio.Common.Observability;
 using ServiceStudio.Common.TaskRunner;
 using ServiceStudio.Model;
@@ -23,9 +22,7 @@ using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
-using CloseMode = ServiceStudio.Presenter.TextEditors.CloseMode;
 using Constants = ServiceStudio.Feature.MetaModel.Constants;
-using LogArea = ServiceStudio.Common.Observability.LogArea;
 using CommunicationException = BridaNia.Communication.Identity.Exceptions.CommunicationException;
 
 namespace ServiceStudio.Presenter
@@ -35,6 +32,15 @@ namespace ServiceStudio.Presenter
     {
         internal partial class ApplicationDetailsPresenter : IApplicationDetailsPresenter, IDisposable
         {
+            /// <summary>
+            /// The state of the application's progressive web app settings shown in the details view,
+            /// whether the app is a progressive web app, and whether the mobile settings project was
+            /// loaded for validation.
+            /// </summary>
+            private PwaStatus pwaStatus;
+            private bool isPwaEnabled;
+            private bool _isLoadFromIFFProjectDone;
+
             private IDictionary<string, ApplicationOrModuleListEntry> BuildDependencyEntries(ApplicationInfo applicationInfo)
             {
                 var mandatoryDependencies = topLevelPresenter.GetModelDependencies(applicationInfo.Key);
@@ -127,7 +133,7 @@ namespace ServiceStudio.Presenter
                         case NewModuleType.Library:
                             ApplicationCommands.NewLibraryModule.Instance.Execute(mockPresenter, mockPresenter);
                             break;
-                        case NewModuleType.BlankModule:
+                        case NewModuleType.Blank:
                             ApplicationCommands.NewBlankModule.Instance.Execute(mockPresenter, mockPresenter);
                             break;
                         case NewModuleType.NewServiceBlankModule:
@@ -204,7 +210,7 @@ namespace ServiceStudio.Presenter
                 switch (itemKind)
                 {
                     case ApplicationOrModuleListEntry.Kind.eSpace:
-                        return ModuleKind.eSpace;
+                        return ModuleKind.Espace;
                     case ApplicationOrModuleListEntry.Kind.Extension:
                         return ModuleKind.Extension;
                     default:
@@ -283,7 +289,7 @@ namespace ServiceStudio.Presenter
                         // refresh thread does not read the list while it changes. A silent forced
                         // refresh then reloads the data.
                         moduleToMove.IsValid = false;
-                        logger.LockWithTrace(nameof(_lock), _lock, () => ApplicationInfo.Modules.RemoveAll(module => module.Key == moduleToMove.Key));
+                        logger.LockWithTrace(nameof(applicationLockKey), applicationLockKey, () => ApplicationInfo.Modules.RemoveAll(module => module.Key == moduleToMove.Key));
                         serverPagePresenter.WakeRefreshThread(RefreshMode.ForceSilent);
                     }
                     // Runs on both branches, after the recent-module entry has been stored with
@@ -292,7 +298,7 @@ namespace ServiceStudio.Presenter
                 }
                 else if (moduleCommitErrorMessage != null)
                 {
-                    Runtime.Instance.ShowPlatformServerMessage(topLevelPresenter, moduleCommitErrorMessage.MessageDefinition);
+                    Runtime.Instance.ShowPlatformServerMessage(topLevelPresenter, moduleCommitErrorMessage.MessageDefinition, null);
                 }
             }
 
@@ -308,7 +314,7 @@ namespace ServiceStudio.Presenter
 
                         // The server deletion runs as a very slow operation. statusMessage is only
                         // filled by the delete call and is shown only when the call fails.
-                        if (Runtime.Instance.DoVerySlowOperation(topLevelPresenter, "Deleting application module", () => ApplicationCommands.DeleteApplicationModule(topLevelPresenter, moduleToDelete.OwnerApplicationName, moduleToDelete.OwnerApplicationKey, out statusMessage), VerySlowOperationId.DeletingModule))
+                        if (Runtime.Instance.DoVerySlowOperation(topLevelPresenter, "Deleting application module", () => ApplicationCommands.DeleteApplicationModule(topLevelPresenter, moduleToDelete.OwnerApplicationName, moduleToDelete.OwnerApplicationKey, out statusMessage), VerySlowOperationId.DeleteModule))
                         {
 
                             if (isAppEmpty)
@@ -318,7 +324,7 @@ namespace ServiceStudio.Presenter
                             else
                             {
                                 moduleToDelete.IsValid = false;
-                                logger.LockWithTrace(nameof(_lock), _lock, () => { ApplicationInfo.Modules.RemoveAll(module => module.Key == moduleToDelete.Key); });
+                                logger.LockWithTrace(nameof(applicationLockKey), applicationLockKey, () => { ApplicationInfo.Modules.RemoveAll(module => module.Key == moduleToDelete.Key); });
                                 serverPagePresenter.WakeRefreshThread(RefreshMode.ForceSilent);
                             }
 
@@ -341,7 +347,7 @@ namespace ServiceStudio.Presenter
                         }
                         else if (statusMessage != null)
                         {
-                            Runtime.Instance.ShowPlatformServerMessage(topLevelPresenter, statusMessage.MessageDefinition);
+                            Runtime.Instance.ShowPlatformServerMessage(topLevelPresenter, statusMessage.MessageDefinition, null);
                         }
                         // Returns false when the application was empty, even after a successful
                         // delete. The caller then should not keep using this details screen.
@@ -450,7 +456,7 @@ namespace ServiceStudio.Presenter
                     {
                         // Only the failure path sets the status here. The success path leaves it
                         // to the view callback.
-                        _pwaStatus = PwaStatus.Error;
+                        pwaStatus = PwaStatus.Error;
                     }
 
                     // Reset after every validation, so IsTemplateUpdatable skips the
@@ -461,7 +467,7 @@ namespace ServiceStudio.Presenter
 
                 // Shows the Checking state before the early return or the background run. That way
                 // the view never keeps an older status while validation is pending.
-                _pwaStatus = PwaStatus.Checking;
+                pwaStatus = PwaStatus.Checking;
                 applicationDetailsView.ApplicationDetailsChanged();
 
                 // An application without modules cannot have its settings applied. It is marked as
@@ -469,13 +475,13 @@ namespace ServiceStudio.Presenter
                 if (!HasModules(applicationInfo))
                 {
                     _isLoadFromIFFProjectDone = false;
-                    _pwaStatus = PwaStatus.Error;
+                    pwaStatus = PwaStatus.Error;
                     applicationDetailsView.ApplicationDetailsChanged();
                     return;
                 }
 
                 // Validation runs off the calling thread. WaitForValidationResults updates
-                // _pwaStatus and the view when ApplySettings returns.
+                // pwaStatus and the view when ApplySettings returns.
                 TaskRunnerProvider.Instance.Run(async () => await WaitForValidationResults(_isLoadFromIFFProjectDone));
             }
 

@@ -13,6 +13,7 @@ using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
+using Strings = ServiceStudio.Properties.Strings;
 
 namespace ServiceStudio.Presenter
 {

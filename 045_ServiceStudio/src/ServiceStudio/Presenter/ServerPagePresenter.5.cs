@@ -124,19 +124,19 @@ namespace ServiceStudio.Presenter
                 kvp.Application = applications.First<Application_Schema3>();
                 kvp.ModuleNames = null;
                 kvp.ModulesToAdd = null;
-                kvp.RepeatedKeys = null;
+                kvp.ModulesToRemove = null;
                 ServiceStudio.Runtime.Instance.DoVerySlowOperation(this.presenter, StringResources.LookupString(93840), new Action(kvp.PrepareModuleChanges), VerySlowOperationId.PublishingAFullStack);
                 // The plan is prepared inside a blocking slow-operation call, so the conflict
                 // lists are filled in before they are read here. When none of the three lists has
                 // entries, only a plain confirmation is shown.
-                if (kvp.ModuleNames.IsEmpty<string>() && kvp.ModulesToAdd.IsEmpty<string>() && kvp.RepeatedKeys.IsEmpty<string>())
+                if (kvp.ModuleNames.IsEmpty<string>() && kvp.ModulesToAdd.IsEmpty<string>() && kvp.ModulesToRemove.IsEmpty<string>())
                 {
                     // Confirmation is skipped in unit tests or when askForConfirmation is false.
                     // Any answer other than No proceeds with the install.
                     if (!(!ServiceStudio.Runtime.Instance.RunningUnitTests && askForConfirmation) || ServiceStudio.Runtime.Instance.ShowMessage(this.presenter, PresenterMessageId.ServerPage_InstallApplication, new string[]
                     {
                         kvp.Application.Name,
-                        this.presenter.view.Caption
+                        this.presenter.serverPageView.Caption
                     }) != ShowMessageResult.No)
                     {
                         this.presenter.GetServerListPresenter().ScrollToHome();
@@ -185,10 +185,10 @@ namespace ServiceStudio.Presenter
                     });
                     return false;
                 }
-                if (!kvp.RepeatedKeys.IsEmpty<string>())
+                if (!kvp.ModulesToRemove.IsEmpty<string>())
                 {
                     string rkNames = string.Empty;
-                    foreach (string ddn3 in kvp.RepeatedKeys)
+                    foreach (string ddn3 in kvp.ModulesToRemove)
                     {
                         rkNames = rkNames + " - " + ddn3 + "|";
                     }
@@ -331,7 +331,7 @@ namespace ServiceStudio.Presenter
             private void CollectModuleConflicts(string applicationKey, IList<ApplicationModule_Schema3> modules, out IList<string> namesInOtherApps, out IList<string> existingModules)
             {
                 ModuleMatchContext kvp = new ModuleMatchContext();
-                kvp.applicationKey = applicationKey;
+                kvp.AppKey = applicationKey;
                 existingModules = new List<string>();
                 namesInOtherApps = new List<string>();
                 // System applications are excluded, so their modules never count as conflicts.
@@ -343,19 +343,19 @@ namespace ServiceStudio.Presenter
                     while (enumerator.MoveNext())
                     {
                         ModuleEntryContext kvp2 = new ModuleEntryContext();
-                        kvp2.matchContext = kvp;
-                        kvp2.module = enumerator.Current;
+                        kvp2.MatchContext = kvp;
+                        kvp2.Module = enumerator.Current;
                         // A module can be reported in both lists when it clashes by name in
                         // another application and also matches an existing module's id.
                         bool nameInOtherApp = modulesFore.Any(new Func<ModuleInfo, bool>(kvp2.MatchesNameInOtherApp));
                         bool uidMatches = modulesFore.Any(new Func<ModuleInfo, bool>(kvp2.MatchesModuleUid));
                         if (nameInOtherApp)
                         {
-                            namesInOtherApps.Add(kvp2.module.Name);
+                            namesInOtherApps.Add(kvp2.Module.Name);
                         }
                         if (uidMatches)
                         {
-                            existingModules.Add(kvp2.module.Name);
+                            existingModules.Add(kvp2.Module.Name);
                         }
                     }
                 }
@@ -405,7 +405,7 @@ namespace ServiceStudio.Presenter
             public bool IsApplicationInstalled(ObjectKey appKey, out bool communicationError)
             {
                 AppKeyMatcher kvp = new AppKeyMatcher();
-                kvp.appKey = appKey;
+                kvp.Key = appKey;
                 bool foreConfigError = false;
                 IEnumerable<ApplicationInfo> apps = null;
                 ServerCommunicationsProvider provider = this.presenter.Concrete().ServerCommunicationsProvider;
@@ -430,10 +430,10 @@ namespace ServiceStudio.Presenter
             public Task RunAfterLogin(string sampleKey, string sampleName, string sampleVersion = null)
             {
                 ApplicationTaskContext kvp = new ApplicationTaskContext();
-                kvp.installer = this;
-                kvp.sampleKey = sampleKey;
-                kvp.sampleName = sampleName;
-                kvp.sampleVersion = sampleVersion;
+                kvp.Installer = this;
+                kvp.SampleKey = sampleKey;
+                kvp.SampleName = sampleName;
+                kvp.SampleDescription = sampleVersion;
                 // When the user is not logged in and the login dialog does not succeed, nothing
                 // runs and a completed task is returned.
                 if (this.presenter.communicationsProvider.IsLoggedIn || this.presenter.ShowLoginDialog())

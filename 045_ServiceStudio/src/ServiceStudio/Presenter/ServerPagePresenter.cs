@@ -28,6 +28,7 @@ using ServiceStudio.View;
 using IContext = ServiceStudio.PluginAPI.Model.IContext;
 using MessageDefinition = BridaNia.RuntimeCommon.MessageDefinition;
 using ApplicationInfo = ServiceStudio.ServerCommunications.API.ApplicationInfo;
+using IServerCommunicationsProvider = ServiceStudio.ServerCommunications.IServerCommunicationsProvider;
 
 namespace ServiceStudio.Presenter
 {
@@ -113,7 +114,7 @@ namespace ServiceStudio.Presenter
 
         private void OpenExistingApplication(ObjectKey appKey, string appName)
         {
-            ShowApplicationModules(appKey, appName, openModuleCreation: false, showLifeTimeModuleWarnings: true);
+            ShowApplicationModules(appKey, appName, isNew: false);
         }
 
         /// <summary>
@@ -166,7 +167,7 @@ namespace ServiceStudio.Presenter
             {
                 applicationInfoClient.Key = appKey;
                 NewModuleName = applicationInfoClient.Name;
-                ShowApplicationModules(appKey, applicationInfoClient.Name, openModuleCreation: true, showLifeTimeModuleWarnings: false);
+                ShowApplicationModules(appKey, applicationInfoClient.Name, isNew: true);
             }
             else
             {
@@ -216,7 +217,7 @@ namespace ServiceStudio.Presenter
             else if (eSpaceKey != null)
             {
                 NewModuleName = applicationInfo.Name;
-                ShowApplicationModules(eSpaceKey, applicationInfo.Name, openModuleCreation: true, showLifeTimeModuleWarnings: false);
+                ShowApplicationModules(eSpaceKey, applicationInfo.Name, isNew: true);
             }
             else
             {
@@ -450,9 +451,9 @@ namespace ServiceStudio.Presenter
             // Menu bar items add the presenter's own extensions to the command interactions. All
             // results are ordered afterwards.
             IEnumerable<InteractionItem> interactions = GetInteractionsForType(interactionType, ShortcutKey.None, true);
-            if (interactionType == InteractionType.MenuBar)
+            if (interactionType == InteractionType.AllMainMenus)
             {
-                interactions = interactions.Concat(PresenterExtensions2.EnumerateInteractionItems(this, InteractionType.MenuBar));
+                interactions = interactions.Concat(PresenterExtensions2.EnumerateInteractionItems(this, InteractionType.AllMainMenus));
             }
             return PresenterExtensions.InOrder(interactions);
         }

@@ -10,6 +10,7 @@ using ServiceStudio.Presenter.ObjectKeyService;
 using ServiceStudio.Presenter.PollingService;
 using ServiceStudio.Presenter.SerializedRunner;
 using ServiceStudio.ServerCommunications;
+using ICompoundDataTypeProvider = ServiceStudio.Model.Interfaces.ICompoundDataTypeProvider;
 
 namespace ServiceStudio.Presenter
 {

@@ -8,6 +8,8 @@ using ServiceStudio.Presenter.PropertiesPanel;
 using ServiceStudio.View;
 using System;
 using System.Linq;
+using NewIndex = ServiceStudio.Commands.EntityEditorCommands.NewIndex;
+using DeleteIndex = ServiceStudio.Commands.EntityEditorCommands.DeleteIndex;
 
 namespace ServiceStudio.Presenter
 {
@@ -19,8 +21,8 @@ namespace ServiceStudio.Presenter
         public StaticEntityEditorPresenter(string id, IPresenter parentPresenter, MergeContext mergeContext, IEntityEditorView view, AbstractEntity entity)
             : base(id, parentPresenter, mergeContext, view, entity)
         {
-            indexesListPresenter = PresenterFactory.Current.CreateIndexesListPresenter(IdPrefix + ".indexesListPresenter", this, mergeContext, view.IndexesList.View, entity);
-            indexPropertiesPresenter = PresenterFactory.Current.CreatePropertiesPresenter(IdPrefix + ".idxPropertiesPresenter", this, mergeContext, view.IndexPropertiesPanel.View, new PropertiesConfigurations { ShowHeader = false });
+            indexesListPresenter = PresenterFactory.Current.CreateIndexesListPresenter(Id + ".indexesListPresenter", this, mergeContext, view.IndexesList.View, entity);
+            indexPropertiesPresenter = PresenterFactory.Current.CreatePropertiesPresenter(Id + ".idxPropertiesPresenter", this, mergeContext, view.IndexPropertiesPanel.View, new PropertiesConfigurations { ShowHeader = false });
 
             indexesListPresenter.SelectionChanged += IndexesListPresenter_SelectionChanged;
             view.NewIndexClicked += View_NewIndexClicked;

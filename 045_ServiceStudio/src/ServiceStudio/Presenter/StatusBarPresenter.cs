@@ -110,9 +110,9 @@ namespace ServiceStudio.Presenter
 
         private void LoginInfoClickedEvent()
         {
-            if (Login.CanExecute(_parentPresenter))
+            if (ServiceStudio.Presenter.Commands.Login.CanExecute(_parentPresenter))
             {
-                Login.Execute(_parentPresenter, null);
+                ServiceStudio.Presenter.Commands.Login.Execute(_parentPresenter, null);
             }
         }
 

@@ -16,6 +16,7 @@ using ServiceStudio.Telemetry.Data;
 using ServiceStudio.Undo;
 using ServiceStudio.View;
 using System.Diagnostics;
+using CssProperty = ServiceStudio.Model.HtmlModel.CssProperty;
 
 namespace ServiceStudio.Presenter;
 
@@ -40,7 +41,7 @@ public class StylesEditorPresenter :
     internal static readonly string[] WidthSuggestions = new string[]
     {
         CssProperty.FlexBasis.ToHtml(),
-        CssPropertyValues.Auto,
+        CssPropertyValues.SizeAuto,
         CssProperty.Width.ToHtml(),
         CssProperty.MinWidth.ToHtml(),
         CssProperty.MaxWidth.ToHtml(),
@@ -49,7 +50,7 @@ public class StylesEditorPresenter :
 
     internal static readonly string[] MarginLeftSuggestions = new string[]
     {
-        CssPropertyValues.Auto, CssProperty.FlexBasis.ToHtml(), CssProperty.Calc, CssProperty.FlexGrow.ToHtml(), CssProperty.FlexShrink.ToHtml(), CssProperty.Width.ToHtml()
+        CssPropertyValues.SizeAuto, CssProperty.FlexBasis.ToHtml(), CssProperty.Calc.ToHtml(), CssProperty.FlexGrow.ToHtml(), CssProperty.FlexShrink.ToHtml(), CssProperty.Width.ToHtml()
     };
 
     [Serializable]
@@ -382,7 +383,7 @@ public class StylesEditorPresenter :
 
     protected virtual void SendTelemetryChange(string target, string? value)
     {
-        _ = SSTelemetry.SystemEvent.Change(
+        SSTelemetry.SystemEvent.Change(
             Telemetry.StyleAction,
             Telemetry.StylesEditorTarget,
             target,
@@ -525,9 +526,9 @@ public class StylesEditorPresenter :
     {
         return alignment switch
         {
-            Alignment.Justify => CssPropertyValues.Justify,
-            Alignment.Right => CssPropertyValues.Right,
-            Alignment.Center => CssPropertyValues.Center,
+            Alignment.Justify => CssPropertyValues.TextAlignJustify,
+            Alignment.Right => CssPropertyValues.TextAlignRight,
+            Alignment.Center => CssPropertyValues.TextAlignCenter,
             _ => null
         };
     }
@@ -598,7 +599,7 @@ public class StylesEditorPresenter :
 
     private void OnViewStylesChanged(string[] properties, string[] values, string category)
     {
-        global::DebugExtensions.MustBeEqualTo(properties.Length, values.Length,
+        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeEqualTo(properties.Length, values.Length,
             "calling function mustn't pass arrays of different lengths");
 
         CssPropertyDictionary changedStyles = new();

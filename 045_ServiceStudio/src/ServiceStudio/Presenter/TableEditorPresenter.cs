@@ -7,6 +7,7 @@ using System;
 using ServiceStudio.Commands;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter
 {

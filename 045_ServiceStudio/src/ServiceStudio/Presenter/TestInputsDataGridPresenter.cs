@@ -22,7 +22,7 @@ namespace ServiceStudio.Presenter {
         private long previousViewGeneration = -1;
 
         public TestInputsDataGridPresenter(string id, IPresenter parentPresenter, IDataGridView view, ITestableObject testableObject, DataGridTelemetry dataGridTelemetry, bool showFooterInput = true, string footerInputValue = null)
-            : base(id, parentPresenter, MergeContext.DiscardNonModelData, view) {
+            : base(id, parentPresenter, MergeContext.None, view) {
             this.testableObject = testableObject;
             this.dataGridTelemetry = dataGridTelemetry;
             this.showFooterInput = showFooterInput;
@@ -75,11 +75,11 @@ namespace ServiceStudio.Presenter {
         protected override DataGridCellEditionInfo GetCellEditionInfo(DataGridItem<TestInputEntry> row, DataGridColumn column) {
             // Only the test value column can be edited; every other column gets the default
             // edition info.
-            return column.Id == Automation.Test_Input_TestValue ? base.GetCellEditionInfo(row, column) : default(DataGridCellEditionInfo);
+            return column.Id == TestInputValueColumnId ? base.GetCellEditionInfo(row, column) : default(DataGridCellEditionInfo);
         }
 
         protected override CellDecoration GetCellDecoration(DataGridItem<TestInputEntry> row, DataGridColumn column) {
-            if (column.Id == Automation.Test_Input_Parameter) {
+            if (column.Id == TestInputParameterColumnId) {
                 return base.GetCellDecoration(row, column);
             }
 
@@ -137,13 +137,13 @@ namespace ServiceStudio.Presenter {
 
         protected override void SetupDataGridColumns() {
             AddColumn(
-                new DataGridColumn(TestAttributeValueColumnLabel, TestAttributeValueColumnId, Automation.Test_Input_Parameter, false, false,
+                new DataGridColumn(TestAttributeValueColumnLabel, TestAttributeValueColumnId, TestInputParameterColumnId, false, false,
                     new GridDimension(testableObject is AbstractQuery ? 0.3 : 0.5)
                 ), delegate (TestInputEntry first, TestInputEntry second) { return 0; }
             );
 
             AddColumn(
-                new DataGridPropertyColumn("TestValue", $"{TestAttributeValueColumnLabel}", Automation.Test_Input_TestValue, TestValueGenericPropertyDescriptor.Instance,
+                new DataGridPropertyColumn("TestValue", $"{TestAttributeValueColumnLabel}", TestInputValueColumnId, TestValueGenericPropertyDescriptor.Instance,
                     new GridDimension(testableObject is AbstractQuery ? 0.7 : 0.5)),
                 delegate (TestInputEntry first, TestInputEntry second) { return 0; }
             );
@@ -153,7 +153,7 @@ namespace ServiceStudio.Presenter {
             return showFooterInput ? new DataGridFooter {
                 input = new DataGridFooterInput {
                     label = TestAttributeValueMaxRecordsColumnLabel,
-                    type = DataGridFooterInputType.NUMBER,
+                    type = DataGridFooterInputType.Number,
                     numberInputOptions = new DataGridFooterNumberInputOptions {
                         minValue = 1,
                         maxValue = int.MaxValue

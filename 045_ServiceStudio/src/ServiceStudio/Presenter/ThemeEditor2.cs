@@ -12,6 +12,15 @@ namespace ServiceStudio.Presenter
 {
     internal sealed class ThemeEditor2 : ObjectEditorPresenterBase<ThemeEditor2, ITheme>
     {
+        /// <summary>
+        /// The area the theme editor's footer actions report in their telemetry.
+        /// </summary>
+        private static class DialogViewTelemetryArea
+        {
+            // chosen: the tree holds no value for this
+            public const string ThemeEditor = "ThemeEditor";
+        }
+
         public override EditorType EditorKind => EditorType.StandaloneModeless;
 
         private const string CloseDialogLabelKey = "Close";
@@ -112,8 +121,9 @@ namespace ServiceStudio.Presenter
             const string telemetryAction = "Theme Editor - Reset styles";
             var parameters = new Telemetry.Data.TelemetryParameters
             {
-                    { Telemetry.SSTelemetry.Params.ThemeName, themeName },
-                    { Telemetry.SSTelemetry.Params.ThemeHelpId, helpId }
+                    // chosen: the tree holds no value for this (the keys name what they carry)
+                    { "ThemeName", themeName },
+                    { "ThemeHelpId", helpId }
             };
             Telemetry.SSTelemetry.Statistics.Generic(telemetryAction, parameters);
         }

@@ -52,12 +52,16 @@ public sealed class ThreadTreePresenter : AbstractTreeEditorPresenter<IThreadTre
         : base(
             id,
             parentPresenter,
-            MergeContext.Unknown,
+            MergeContext.None,
             view,
             TreeType.ST_THREADS,
             false,
             true,
-            true)
+            true,
+            string.Empty,
+            false,
+            string.Empty,
+            string.Empty)
     {
         this.rootsGetter = rootsGetter;
     }
@@ -291,7 +295,7 @@ public sealed class ThreadTreePresenter : AbstractTreeEditorPresenter<IThreadTre
         return true;
     }
 
-    public override InteractionType ContextMenuInteractionType => InteractionType.Debugger;
+    public override InteractionType ContextMenuInteractionType => InteractionType.ThreadTreeContextMenu;
 
     /// <summary>
     /// A root stays valid only while the debugger still lists it: a concurrent user must still be

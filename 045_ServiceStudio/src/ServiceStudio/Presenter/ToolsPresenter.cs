@@ -1,3 +1,4 @@
+using TelemetryEvents = BridaNia.Telemetry.TelemetryEvents;
 namespace ServiceStudio.Presenter
 {
     using BridaNia.MetaModel.Enumerations;
@@ -27,6 +28,8 @@ namespace ServiceStudio.Presenter
     using System.Threading;
     using NRNodes = ServiceStudio.Model.NRNodes;
     using Nodes = ServiceStudio.Model.Nodes;
+    using Timer = System.Threading.Timer;
+    using ReferenceWebBlock = ServiceStudio.Model.NewRuntime.ReferenceWebBlock;
 
     [Common.FeatureManagement.ExperimentAttribute("f8e6de85-76a5-5d11-9291-dad0a67489ee")]
     public class ToolsPresenter : AbstractPresenter, IToolsPresenter, IPendingStateProvider
@@ -42,7 +45,7 @@ namespace ServiceStudio.Presenter
         private static int guidedTourTimer = 0;
         private static Mutex mut = new Mutex();
 
-        public ToolsPresenter(string id, IPresenter parentPresenter, IToolsView view) : base(id, parentPresenter as AbstractPresenter, MergeContext.NORMAL, view)
+        public ToolsPresenter(string id, IPresenter parentPresenter, IToolsView view) : base(id, parentPresenter as AbstractPresenter, MergeContext.None, view)
         {
             this.view = view;
             view.GetTools += this.GetToolsDisplay;
@@ -67,9 +70,9 @@ namespace ServiceStudio.Presenter
 
         private void OnSearchInOtherModules(string visible)
         {
-            Telemetry.Data.TelemetryParameters parameters = new();
+            global::ServiceStudio.Telemetry.Data.TelemetryParameters parameters = new();
             parameters.Add(TelemetryTags.EventData.Fields.SearchInOtherModules, visible);
-            Telemetry.SSTelemetry.Statistics.Generic(TelemetryEvents.Search.SearchInOtherModulesEvent, parameters);
+            global::ServiceStudio.Telemetry.SSTelemetry.Statistics.Generic(TelemetryEvents.Search.SearchInOtherModulesEvent, parameters);
 
             SearchInOtherModulesDialog.Show(this.Aggregator, visible, AbstractReferenceWebBlockKind<ReferenceWebBlock.Kind>.Instance);
         }
@@ -174,7 +177,7 @@ namespace ServiceStudio.Presenter
         {
             static bool FilterItems(ToolEntry item, string filter)
             {
-                if (item.ToolEntryKind != ToolEntry.ToolEntryKindEnum.SEPARATOR)
+                if (item.ToolEntryKind != ToolEntry.ToolEntryKindEnum.Separator)
                 {
                     var name = item.Name;
                     if (name != null && name.ContainsIgnoreCase(filter))
@@ -312,7 +315,7 @@ namespace ServiceStudio.Presenter
 
         private void ToolbarExpanded_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == Common.UserSettings.ToolbarExpandedPropertyName)
+            if (e.PropertyName == nameof(UserSettings.Settings.ToolbarExpanded))
             {
                 // The view is toggled rather than set, so it assumes view and setting start in
                 // sync, which the constructor establishes from the same setting.
@@ -409,7 +412,7 @@ namespace ServiceStudio.Presenter
 
                 if (!pluginsNotForObject.IsNullOrEmpty())
                 {
-                    yield return new ToolEntry(ToolEntry.ToolEntryKindEnum.CATEGORY, ResourceManager.GetResource<Resources.View>().TypeToolsCategory_Suggestions);
+                    yield return new ToolEntry(ToolEntry.ToolEntryKindEnum.CATEGORY, ServiceStudio.Properties.Resources.TypeToolsCategory_Suggestions);
                     foreach (var item in pluginsNotForObject)
                     {
                         yield return this.CreateToolEntryForPlugin(item);
@@ -417,7 +420,7 @@ namespace ServiceStudio.Presenter
 
                     yield return ToolEntry.Separator;
 
-                    yield return new ToolEntry(ToolEntry.ToolEntryKindEnum.CATEGORY, ResourceManager.GetResource<Resources.View>().TypeToolsCategory_Others);
+                    yield return new ToolEntry(ToolEntry.ToolEntryKindEnum.CATEGORY, ServiceStudio.Properties.Resources.TypeToolsCategory_Others);
                 }
             }
 
@@ -520,8 +523,8 @@ namespace ServiceStudio.Presenter
         {
             return new DiagnosticsInfo
             {
-                EventName = TelemetryEvents.FirstTime.NumberFirstTime,
-                EventData = new Dictionary<string, string>
+                Name = TelemetryEvents.FirstTime.NumberFirstTime,
+                Properties = new Dictionary<string, string>
                 {
                     { TelemetryTags.EventData.Fields.IsCollapsed, this.visible.ToString()},
                     { TelemetryTags.EventData.Fields.IsExpanded, (!this.view?.IsCollapsed).ToString()},
@@ -545,11 +548,11 @@ namespace ServiceStudio.Presenter
 
         private static void OnSearchExpVariant(string tokenFilter)
         {
-            Telemetry.Data.TelemetryParameters parameters = new();
+            global::ServiceStudio.Telemetry.Data.TelemetryParameters parameters = new();
 
             parameters.Add(BridaNia.Telemetry.TelemetryTags.EventData.Fields.SearchToken, tokenFilter);
 
-            Telemetry.SSTelemetry.Statistics.Generic(BridaNia.Telemetry.TelemetryEvents.SearchExp.SearchTokenChange, parameters);
+            global::ServiceStudio.Telemetry.SSTelemetry.Statistics.Generic(BridaNia.Telemetry.TelemetryEvents.SearchExp.SearchTokenChange, parameters);
         }
 
         private Func<ViewTooltipData> CreateTooltipProvider(ToolEntry toolEntry)

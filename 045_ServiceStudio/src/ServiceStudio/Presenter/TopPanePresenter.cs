@@ -10,6 +10,7 @@ using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Presenter.DialogWindows;
 using ServiceStudio.View;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter
 {
@@ -306,7 +307,7 @@ namespace ServiceStudio.Presenter
                 return;
             }
 
-            var anchorRect = _view.TryGetUIElementPointerTarget(TopPaneElementKeys.MiniHub.ToString(), default(PointerTargetType));
+            var anchorRect = _view.TryGetUIElementPointerTarget(TopPaneElementKeys.TopPaneMiniHub.ToString(), default(PointerTargetType));
 
             _dialogPresenter = MiniHubProvider.Instance.ShowDialog(_topLevelPresenter, anchorRect);
             // Clearing on close lets the next click open a new dialog.
@@ -427,14 +428,14 @@ namespace ServiceStudio.Presenter
 
         internal static class TopMenuDefinitions
         {
-            public static readonly TopMenu EnvironmentMenu = CreateTopMenu(InteractionType.Environment, EnvironmentTitle);
-            public static readonly TopMenu ModuleMenu = CreateTopMenu(InteractionType.Module, ModuleTitle);
-            public static readonly TopMenu EditMenu = CreateTopMenu(InteractionType.Edit, EditTitle);
+            public static readonly TopMenu EnvironmentMenu = CreateTopMenu(InteractionType.ServerMenu, EnvironmentTitle);
+            public static readonly TopMenu ModuleMenu = CreateTopMenu(InteractionType.ModuleMenu, ModuleTitle);
+            public static readonly TopMenu EditMenu = CreateTopMenu(InteractionType.EditMenu, EditTitle);
             public static readonly TopMenu AppMenu = CreateTopMenu(InteractionType.App, AppTitle);
-            public static readonly TopMenu ViewMenu = CreateTopMenu(InteractionType.View, ViewTitle);
-            public static readonly TopMenu SupportMenu = CreateTopMenu(InteractionType.Support, SupportTitle);
-            public static readonly TopMenu DebuggerMenu = CreateTopMenu(InteractionType.Debugger, DebuggerTitle);
-            public static readonly TopMenu HelpMenu = CreateTopMenu(InteractionType.Help, HelpTitle);
+            public static readonly TopMenu ViewMenu = CreateTopMenu(InteractionType.ViewMenu, ViewTitle);
+            public static readonly TopMenu SupportMenu = CreateTopMenu(InteractionType.SupportMenu, SupportTitle);
+            public static readonly TopMenu DebuggerMenu = CreateTopMenu(InteractionType.DebuggerMenu, DebuggerTitle);
+            public static readonly TopMenu HelpMenu = CreateTopMenu(InteractionType.HelpMenu, HelpTitle);
         }
     }
 }

@@ -140,7 +140,7 @@ namespace ServiceStudio.Presenter {
 
 		public IEnumerable<ObjectType> GetFilteredLeafObjects(Func<TreeViewNode<ObjectType>, bool> isLeafOverride) {
 			return GetAllVisibleNodes()
-				.Where (isLeafOverride ?? (node => node.IsLeaf))
+				.Where (isLeafOverride ?? (node => !node.HasChildren))
 				.Select(node => node.Object);
 		}
 
@@ -292,7 +292,7 @@ namespace ServiceStudio.Presenter {
 		}
 		
 		public void SetSelection(IEnumerable<TreeViewNode<ObjectType>> newSelection) {
-			EvaluateGuarded(() => SelectNodes(newSelection));
+			EvaluateGuarded(() => { SelectNodes(newSelection); return true; });
 		}
 		
 		public TreeViewNode<ObjectType> CreateCustomNode(TreeViewNode<ObjectType> parentNode, object obj, Model.Icon icon) {
@@ -303,11 +303,11 @@ namespace ServiceStudio.Presenter {
 		}
 		
 		/// <summary>
-		/// Keys are handled whenever no node is being edited; during editing only keys carrying the
-		/// shortcut flag are handled.
+		/// Keys are handled whenever no node is being edited; during editing only keys carrying a
+		/// modifier (Ctrl, Shift, Alt or Meta) are handled.
 		/// </summary>
 		public bool HandleKeyPressed(ShortcutKey key, bool checkParent) {
-			return view.ObjectInEdition.IsEmpty() || HaveShortcutKeyFlag(key);
+			return view.ObjectInEdition.IsEmpty() || key.GetModifiers() != Modifiers.None;
 		}
 
 		public void OnAfterDragDrop() {
@@ -348,7 +348,7 @@ namespace ServiceStudio.Presenter {
 			if (Equals(filter, filterText)) return;
 			PerformChange(() => {
 				filterText = filter;
-				refreshTreeFromRoots();
+				RefreshAllNodes();
 			}, NodeChangedReason.RefreshTree);
 		}
 

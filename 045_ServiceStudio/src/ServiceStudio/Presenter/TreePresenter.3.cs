@@ -450,7 +450,7 @@ namespace ServiceStudio.Presenter
         /// <param name="sameCheckBoxState"></param>
         private void RefreshNodeWhere(TreeViewNode<ObjectType> node, Func<TreeViewNode<ObjectType>, bool> sameCheckBoxState)
         {
-            PerformChange(() => node.RecursiveApply(sameCheckBoxState, RemoveNode), NodeChangedReason.PresenterAction);
+            PerformChange(new ExpandMatchingContext { Node = node, ExpandPredicate = sameCheckBoxState, Presenter = this }.ExpandMatchingChildren, NodeChangedReason.PresenterAction);
         }
 
         /// <summary>

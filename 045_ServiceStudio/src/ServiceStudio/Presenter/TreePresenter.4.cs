@@ -56,7 +56,7 @@ namespace ServiceStudio.Presenter
             }
             finally
             {
-                EndChange(ref updateCount, () => view.PerformUpdate(changedReason));
+                EndChange(ref updateCount, new ChangeClosure { Presenter = this, Reason = changedReason }.RaiseNodesChanged);
             }
         }
 
@@ -77,7 +77,7 @@ namespace ServiceStudio.Presenter
                 EndChange(ref refreshCount, () =>
                 {
                     if (shouldUpdate)
-                        PerformUpdate();
+                        ((ITreeViewModule)view).SelectedNodesChanged();
                 });
             }
         }
@@ -99,7 +99,7 @@ namespace ServiceStudio.Presenter
             {
                 SyncChildNodes(children, node);
                 if (isTypeHierarchyRoot)
-                    RestoreNodeState(node, snapshot);
+                    SyncExpansion(node, snapshot);
             });
         }
 
@@ -164,7 +164,7 @@ namespace ServiceStudio.Presenter
             var nodesByData = new Dictionary<object, TreeViewNode<ObjectType>>();
             foreach (var childNode in nodes)
             {
-                var childData = childNode.Folder as object ?? childNode.AdhocData ?? childNode.Object;
+                var childData = childNode.Folder as object ?? (object)childNode.AdhocData ?? childNode.Object;
                 nodesByData.Add(childData, childNode);
             }
 
@@ -241,7 +241,7 @@ namespace ServiceStudio.Presenter
             // are gone.
             if (anyChildObjects)
             {
-                nodes.SetOrderTo(allChildObjects, (x, y) => x.RepresentedObject == y, (oldIndex, newIndex) => nodes.Move(oldIndex, newIndex));
+                nodes.SetOrderTo(allChildObjects, (x, y) => Equals(x.Folder as object ?? (object)x.AdhocData ?? x.Object, y), (oldIndex, newIndex) => nodes.Move(oldIndex, newIndex));
             }
 
             // Only selected nodes whose index changed are kept, as they may have moved out of
@@ -282,22 +282,18 @@ namespace ServiceStudio.Presenter
             return HasAncestorInSet(parent);
         }
 
-        private void ApplyToNodeByKey(string oldId, string newId)
+        private void ApplyToNodeByKey(string nodeKey, string newName)
         {
-            var node = GetNodeByKey(oldId);
+            var node = GetNodeByKey(nodeKey);
             if (node != null)
-                SetNodeKeyValue(node, newId);
+                SetNodeKeyValue(node, newName);
         }
 
-        private void SetNodeKeyValue(TreeViewNode<ObjectType> node, string newId)
+        private void SetNodeKeyValue(TreeViewNode<ObjectType> node, string newName)
         {
-            PerformChange(() =>
-            {
-                // RenameID is set before ID changes, inside one change, so the single update that
-                // follows sees both.
-                node.RenameID = true;
-                node.ID = newId;
-            });
+            // The rename runs inside one change, so the single update that follows sees the new
+            // name.
+            PerformChange(new NodeKeyClosure { Presenter = this, Node = node, NewName = newName }.RenameNode);
         }
 
         private void RecordTelemetryEvent(string selectedNode)

@@ -45,7 +45,7 @@ namespace ServiceStudio.Presenter
         }
 
         private bool CanDragTogether(IEnumerable<TreeViewNode<ObjectType>> nodes)
-            => nodes.All(node => node.AsDraggableObject is not null) && !nodes.Any(node => node is FolderNode<ObjectType>);
+            => nodes.All(node => node.AsDraggableObject is not null) && !nodes.Any(node => node.IsFolder);
 
         private object? CreateDropTargetInfo(DragInfo _, AllowedDropTypes __, IDragDropEventArgs args)
         {
@@ -89,7 +89,7 @@ namespace ServiceStudio.Presenter
                     hoverTimer = new System.Timers.Timer(600);
                     hoverTimer.Elapsed += delegate
                     {
-                        OnNodeMouseEnter(hoverNode.IdAsString);
+                        OnNodeMouseEnter(GetNodeKey(hoverNode));
                     };
                 }
                 // Record the node the running timer belongs to; the check above compares against

@@ -234,8 +234,8 @@ namespace ServiceStudio.Presenter {
             return this.GetVisibleDescendants(node);
         }
 
-        private Pair2<string, TreePresenter<ObjectType>.ChildrenSnapshot> ToNodeEntry(ServiceStudio.View.TreeViewNode<ObjectType> node) {
-            return new Pair2<string, TreePresenter<ObjectType>.ChildrenSnapshot>(node.DisplayName, this.BuildNodeState(node));
+        private KeyValuePair<string, TreePresenter<ObjectType>.ChildrenSnapshot> ToNodeEntry(ServiceStudio.View.TreeViewNode<ObjectType> node) {
+            return new KeyValuePair<string, TreePresenter<ObjectType>.ChildrenSnapshot>(node.DisplayName, this.BuildNodeState(node));
         }
 
         #endregion
@@ -411,9 +411,9 @@ namespace ServiceStudio.Presenter {
 
             public static System.Func<ServiceStudio.View.TreeViewNode<ObjectType>, bool> ShownFilter;
 
-            public static System.Func<Pair2<string, TreePresenter<ObjectType>.ChildrenSnapshot>, string> EntryKeySelector;
+            public static System.Func<KeyValuePair<string, TreePresenter<ObjectType>.ChildrenSnapshot>, string> EntryKeySelector;
 
-            public static System.Func<Pair2<string, TreePresenter<ObjectType>.ChildrenSnapshot>, TreePresenter<ObjectType>.ChildrenSnapshot> EntryValueSelector;
+            public static System.Func<KeyValuePair<string, TreePresenter<ObjectType>.ChildrenSnapshot>, TreePresenter<ObjectType>.ChildrenSnapshot> EntryValueSelector;
 
             public DelegateCache() {
             }
@@ -478,7 +478,7 @@ namespace ServiceStudio.Presenter {
             /// all three are null matches null data.
             /// </summary>
             internal bool MatchesFolderOrData(ServiceStudio.View.TreeViewNode<ObjectType> node, object data) {
-                return object.Equals((node.Folder??node.AdhocData??node.Object), data);
+                return object.Equals((node.Folder as object ?? (object)node.AdhocData ?? node.Object), data);
             }
 
             /// <summary>
@@ -515,13 +515,32 @@ namespace ServiceStudio.Presenter {
                 return node.IsVisible;
             }
 
-            internal string GetEntryKey(Pair2<string, TreePresenter<ObjectType>.ChildrenSnapshot> entry) {
-                return entry.Left;
+            internal string GetEntryKey(KeyValuePair<string, TreePresenter<ObjectType>.ChildrenSnapshot> entry) {
+                return entry.Key;
             }
 
-            internal TreePresenter<ObjectType>.ChildrenSnapshot GetEntryValue(Pair2<string, TreePresenter<ObjectType>.ChildrenSnapshot> entry) {
-                return entry.Right;
+            internal TreePresenter<ObjectType>.ChildrenSnapshot GetEntryValue(KeyValuePair<string, TreePresenter<ObjectType>.ChildrenSnapshot> entry) {
+                return entry.Value;
             }
+        }
+
+        private sealed class NodeChildMatchContext {
+            public ServiceStudio.View.TreeViewNode<ObjectType> ancg;
+
+            /// <summary>
+            /// True for a snapshot entry whose name no current child of the node has.
+            /// </summary>
+            internal bool MatchesChildKey(System.Collections.Generic.KeyValuePair<string, TreePresenter<ObjectType>.ChildrenSnapshot> entry) {
+                return !ancg.Children.Any(child => child.DisplayName == entry.Key);
+            }
+        }
+
+        /// <summary>
+        /// Expands every ancestor of the node, so that the node itself is shown.
+        /// </summary>
+        private void ExpandAncestors(ServiceStudio.View.TreeViewNode<ObjectType> node) {
+            for (var parent = node.Parent; parent != null; parent = parent.Parent)
+                parent.IsExpanded = true;
         }
 
         private sealed partial class FilterState {

@@ -20,17 +20,17 @@ namespace ServiceStudio.Presenter {
             /// </summary>
             internal void ApplySearch() {
                 Presenter.NodeSetChanged = true;
-                Presenter._FilteredNodes.Clear();
+                Presenter.nodesMatchingFilter.Clear();
                 // An empty search string is stored as null, so later checks treat "" and null the
                 // same way: no text filter.
-                Presenter._FilterText = StringUtils.IsEmpty(EventName) ? null : EventName;
+                Presenter.filterText = StringUtils.IsEmpty(EventName) ? null : EventName;
                 // Clears selection across the whole tree before reselecting, so nodes hidden by
                 // the new filter cannot stay selected.
                 Presenter.DeselectNodes(Presenter.RootNodes);
                 // This check is against null only, unlike the empty-string checks around it. An
                 // empty EventName still reaches SelectNodes with whatever the filtered set holds.
                 if (EventName != null) {
-                    Presenter.SelectNodes(Presenter._FilteredNodes.Select(DelegateCache.ParentSelector ??= DelegateCache.Shared.GetParent2));
+                    Presenter.SelectNodes(Presenter.nodesMatchingFilter.Select(DelegateCache.ParentSelector ??= DelegateCache.Shared.GetParent2));
                 }
 
                 // Four outcomes, each with its own telemetry: no filter text, text with no
@@ -40,7 +40,7 @@ namespace ServiceStudio.Presenter {
                     // With no filter, the existing selection is re-applied as it stands.
                     Presenter.SetSelection(Presenter.SelectedNodes);
                     Presenter.logger.Log(LogLevel.Debug, "Search in Tree", ParametersFactory ??= CreateUnfilteredTelemetry);
-                } else if (Presenter._FilteredNodes.IsEmpty()) {
+                } else if (Presenter.nodesMatchingFilter.IsEmpty()) {
                     // No node matched, so the selection is emptied rather than left on hidden
                     // nodes.
                     Presenter.SetSelection(Enumerable.Empty<TreeViewNode<ObjectType>>());
@@ -49,16 +49,16 @@ namespace ServiceStudio.Presenter {
                     // This is a lazy query, so IsInFilteredSet runs against _FilteredNodes each
                     // time it is enumerated. Here that happens in IsEmpty and again in
                     // SetSelection.
-                    IEnumerable<TreeViewNode<ObjectType>> filteredSelection = Presenter.SelectedNodes.Where(amyl ??= IsInFilteredSet);
+                    IEnumerable<TreeViewNode<ObjectType>> filteredSelection = Presenter.SelectedNodes.Where(NodeFilter ??= IsInFilteredSet);
                     if (filteredSelection.IsEmpty()) {
                         // No selected node survives the filter, so selection falls back to the
                         // first match. Take(1) cannot be empty here because the no-match case was
                         // handled above.
-                        Presenter.SetSelection(Presenter._FilteredNodes.Take(1));
-                        Presenter.logger.Log(LogLevel.Debug, "Search in Tree", amym ??= CreateSelectedTelemetry);
+                        Presenter.SetSelection(Presenter.nodesMatchingFilter.Take(1));
+                        Presenter.logger.Log(LogLevel.Debug, "Search in Tree", MatchTelemetry ??= CreateSelectedTelemetry);
                     } else {
                         Presenter.SetSelection(filteredSelection);
-                        Presenter.logger.Log(LogLevel.Debug, "Search in Tree", amyn ??= CreateFilteredTelemetry);
+                        Presenter.logger.Log(LogLevel.Debug, "Search in Tree", ResetTelemetry ??= CreateFilteredTelemetry);
                     }
                 }
 
@@ -96,7 +96,7 @@ namespace ServiceStudio.Presenter {
             }
 
             internal bool IsInFilteredSet(TreeViewNode<ObjectType> hnk) {
-                return Presenter._FilteredNodes.Contains(hnk);
+                return Presenter.nodesMatchingFilter.Contains(hnk);
             }
 
             /// <summary>
@@ -187,7 +187,7 @@ namespace ServiceStudio.Presenter {
                     // descendant with children, false expands none.
                     Presenter.RefreshNodeWhere(Node, ExpansionPredicate ??= MatchesExpansionFlag);
                 }
-                Presenter.OnNodeExpanded?.Invoke(Node);
+                Presenter.NodeExpanded?.Invoke(Node);
                 // Marked only after OnNodeExpanded has run, so handlers can still see whether this
                 // is the first expansion.
                 Node.MarkAsExpandedAtLeastOnce();
@@ -223,7 +223,7 @@ namespace ServiceStudio.Presenter {
                 if (Presenter.SelectedNodes.Any(SelectedDescendantPredicate ??= IsDescendantOfNode)) {
                     Presenter.SelectSingleNode(Node);
                 }
-                Presenter.OnNodeCollapsed?.Invoke(Node);
+                Presenter.NodeCollapsed?.Invoke(Node);
             }
 
             internal bool IsDescendantOfNode(TreeViewNode<ObjectType> hnm) {
@@ -251,9 +251,9 @@ namespace ServiceStudio.Presenter {
             /// </summary>
             internal void RemoveNodeObject() {
                 Presenter.NodeSetChanged = true;
-                DebugExtensions.AndCheckResult(Presenter.AllObjects.Remove(Node.Object));
+                DebugExtensions.AndCheckResult(Presenter.NodesByObject.Remove(Node.Object));
                 Presenter.RemoveNode(Node);
-                Presenter.AllObjects.Remove(Node.Object);
+                Presenter.NodesByObject.Remove(Node.Object);
             }
         }
 
@@ -336,7 +336,7 @@ namespace ServiceStudio.Presenter {
                 Node.OnToolTipChanged();
                 Presenter.SyncInteractionItems(Node);
                 Node.IsVisible = Presenter.IsNodeVisible(Node);
-                Presenter.OnNodeRefreshed?.Invoke(Node);
+                Presenter.RefreshingNode?.Invoke(Node);
 
                 // The node set is flagged only if the node's view state actually changed during
                 // this refresh.
@@ -369,7 +369,7 @@ namespace ServiceStudio.Presenter {
 
         private sealed class FindChildContext {
             public TreePresenter<ObjectType> Presenter;
-            public ObjectType Target;
+            public ObjectType ObjectToFind;
             public Func<TreeViewNode<ObjectType>, bool> SameObjectPredicate;
             public Func<TreeViewNode<ObjectType>, bool> ExpandableChildPredicate;
 
@@ -377,7 +377,7 @@ namespace ServiceStudio.Presenter {
             /// Compares by reference (==). The other matchers use Equals.
             /// </summary>
             internal bool IsSameObject(TreeViewNode<ObjectType> hnn) {
-                return hnn.Object == Target;
+                return hnn.Object == ObjectToFind;
             }
 
             internal bool HasExpandableChildren(TreeViewNode<ObjectType> hno) {
@@ -391,27 +391,27 @@ namespace ServiceStudio.Presenter {
 
         private sealed class FindChildFallbackContext {
             public TreeFolder<ObjectType> Folder;
-            public FindChildContext Context;
+            public FindChildContext Outer;
 
             internal bool MatchesFolderScope(TreeViewNode<ObjectType> hnp) {
                 if (hnp.IsFolder)
-                    return Context.Presenter.IsInFolder(hnp, Folder);
-                if (Equals(hnp.Object, Context.Target))
+                    return Outer.Presenter.IsInFolder(hnp, Folder);
+                if (Equals(hnp.Object, Outer.ObjectToFind))
                     return true;
                 // A match that wraps a model folder is in scope when one of its children, loaded
                 // even if collapsed, holds the target object.
                 if (hnp.Object is Match match && match.AnyObject is AbstractModelFolder) {
-                    return Context.Presenter.SafeGetChildrenEvenWhenCollapsed(hnp).Any(Context.SameObjectPredicate ??= Context.IsSameObject);
+                    return Outer.Presenter.SafeGetChildrenEvenWhenCollapsed(hnp).Any(Outer.SameObjectPredicate ??= Outer.IsSameObject);
                 }
                 return false;
             }
 
             internal bool IsNodeInFolderScope(TreeViewNode<ObjectType> hnq) {
-                return Context.Presenter.IsInFolder(hnq, Folder);
+                return Outer.Presenter.IsInFolder(hnq, Folder);
             }
 
             internal bool IsChildInFolderScope(TreeViewNode<ObjectType> hnr) {
-                return Context.Presenter.IsInFolder(hnr, Folder);
+                return Outer.Presenter.IsInFolder(hnr, Folder);
             }
         }
 
@@ -521,7 +521,7 @@ namespace ServiceStudio.Presenter {
                 // Renaming is only valid outside read-only mode.
                 DebugExtensions.MustBeFalse(Presenter.Parameters.ReadOnlyMode);
                 Presenter.SetCurrentNode(Node);
-                Presenter.OnNodeRenamed?.Invoke(Node, NewName);
+                Presenter.renameHandlers?.Invoke(Node, NewName);
                 // The comparison uses DisplayName as it stands after the rename handlers have run.
                 Presenter.NodeSetChanged |= Node.DisplayName != NewName;
             }
@@ -536,7 +536,7 @@ namespace ServiceStudio.Presenter {
                 // ToArray snapshots the collapsed nodes first, because expanding ancestors changes
                 // expansion state while the list is being walked.
                 Nodes.Where(DelegateCache.CollapsedFilter ??= DelegateCache.Shared.IsCollapsedNode).ToArray()
-                    .Apply(ExpandAncestorsAction ??= ExpandAncestors);
+                    .Apply(ExpandAncestorsAction ??= Presenter.ExpandAncestors);
             }
         }
     }

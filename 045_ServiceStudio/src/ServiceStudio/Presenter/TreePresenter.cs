@@ -120,6 +120,12 @@ namespace ServiceStudio.Presenter
         private bool isForcedRefresh;
 
         /// <summary>
+        /// Set by every change to the node set; the outermost change raises NodesChanged once and
+        /// clears it.
+        /// </summary>
+        private bool NodeSetChanged;
+
+        /// <summary>
         /// Nodes refreshed during the current forced refresh; cleared when it starts and when it ends.
         /// </summary>
         private readonly HashSet<TreeViewNode<ObjectType>> RefreshedNodes = new HashSet<TreeViewNode<ObjectType>>();

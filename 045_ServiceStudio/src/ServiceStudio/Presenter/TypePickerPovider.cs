@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using ServiceStudio.Telemetry;
 using static ServiceStudio.Telemetry.TelemetryConstants;
 using BridaNia.RuntimeCommon;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter
 {

@@ -22,7 +22,7 @@ namespace ServiceStudio.Presenter
         private readonly IVariablesNavigationService variablesNavigationService;
 
         public VariableContainerDataGridPresenter(string id, IPresenter parentPresenter, IDataGridView view, VariableContainer listVariable, bool showFullValuesDirectly, IVariablesNavigationService variablesNavigationService) : base(
-            id, parentPresenter, MergeContext.NONE, view)
+            id, parentPresenter, MergeContext.None, view)
         {
             this.showFullValuesDirectly = showFullValuesDirectly;
             // Only LIST variables are accepted; rows and columns are built from its children.
@@ -34,7 +34,7 @@ namespace ServiceStudio.Presenter
 
         protected override DisplayMode DisplayMode => DisplayMode.Shell;
 
-        public override InteractionType ContextMenuInteractionType => InteractionType.CONTEXT_MENU;
+        public override InteractionType ContextMenuInteractionType => InteractionType.VariableContainersTreeContextMenu;
 
         public override ICommandTarget CommandTarget => base.CommandTarget ?? new VariableContainerCommandTarget(OwnerESpace);
 

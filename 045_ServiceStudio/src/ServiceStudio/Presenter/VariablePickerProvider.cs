@@ -14,6 +14,7 @@ using ServiceStudio.Presenter.DialogWindows;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 using ServiceStudio.Scope;
 using ServiceStudio.View;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter
 {
@@ -252,23 +253,23 @@ namespace ServiceStudio.Presenter
 
             void HandleFooterActionTriggered(string actionId)
             {
-                if (actionId == DialogsFooterActionIds.FooterActionSelect)
+                if (actionId == DialogFooterElementConstants.CustomActionConfirm)
                 {
                     if (selectedScopeEntry is not null)
                     {
                         PickVariable();
                     }
                 }
-                else if (actionId == DialogsFooterActionIds.FooterActionCancel)
+                else if (actionId == DialogFooterElementConstants.CustomActionCancel)
                 {
                     editor.Close(false);
                 }
-                else if (actionId == DialogsFooterActionIds.FooterActionHelp)
+                else if (actionId == DialogFooterElementConstants.CustomActionHelp)
                 {
                     // The number passed here is the help topic identifier for this dialog.
                     HelpCommands.ShowHelpTopic((IAggregatorPresenter)parentPresenter, 15002, ShortcutKeysMappings.Current.OpenDocumentationShortcutKey.GetDescription());
                 }
-                else if (actionId == DialogsFooterActionIds.FooterActionNew)
+                else if (actionId == DialogFooterElementConstants.CustomActionExtraButton)
                 {
                     AddNewVariable();
                 }

@@ -48,7 +48,7 @@ namespace ServiceStudio.Presenter
 
                             // The fully evaluated value is shown as JSON in the language editor
                             // dialog.
-                            LanguagePropertyEditor.OpenLanguageEditorDialog(heading, presenter, variableContainer.DisplayName, variableContainer.FullUnescapedValue, LanguageType.Json, true);
+                            LanguagePropertyEditor.OpenLanguageEditorDialog(heading, presenter, variableContainer.DisplayName, variableContainer.FullUnescapedValue, LanguageType.JSON, true);
 
                             return true;
                         }

@@ -255,9 +255,9 @@ namespace ServiceStudio.Presenter
 
         public override ICommandTarget CommandTarget => SelectedItem?.Object.ExtraInfo;
 
-        public override InteractionType ContextMenuInteractionType => InteractionType.VerifyPaneSelectedMessage;
+        public override InteractionType ContextMenuInteractionType => InteractionType.VerifyMessageContextMenu;
 
-        public override InteractionType ShortcutKeysInteractionType => InteractionType.PaneShortcut;
+        public override InteractionType ShortcutKeysInteractionType => InteractionType.VerifyMessageContextMenu;
 
         public override IEnumerable<InteractionItem> GetSpecialInteractionItems(InteractionType interactionType)
         {
@@ -276,7 +276,7 @@ namespace ServiceStudio.Presenter
             if (messageWithSuggestion != null || messageWarning != null)
             {
                 return new InteractionItem(
-                    InteractionType.VerifyPaneSelectedMessage,
+                    InteractionType.VerifyMessageContextMenu,
                     Resources.TreeCommandCategory_UpdateChildReferences)
                 {
                     IsEnabled = true, IsBold = true, 
@@ -996,7 +996,7 @@ namespace ServiceStudio.Presenter
 
         public void OnBottomPaneSelectedPaneChanged(BottomPaneType selectedBottomPaneType)
         {
-            if (selectedBottomPaneType == BottomPaneType.VerifyPane)
+            if (selectedBottomPaneType == BottomPaneType.VerifyMessagesPane)
             {
                 NotifyViewActivated();
             }

@@ -90,6 +90,8 @@ namespace ServiceStudio.PluginAPI.AI.NaturalLanguage
         /// <summary>
         /// Logic function
         /// </summary>
-        Function
+        Function,
+        // chosen: the tree holds no value for this
+        EntityAttribute
     }
 }

@@ -191,7 +191,7 @@ namespace ServiceStudio.ServerCommunications
                     string newVersion = response.Body.NewVersion;
                     // An empty NewVersion means that no newer release exists. In that case
                     // hadErrors stays false and both results stay null.
-                    if (!IsEmpty(newVersion))
+                    if (!StringUtils.IsEmpty(newVersion))
                     {
                         // new Version throws on a malformed string, which is reported through
                         // hadErrors. If only the Uri constructor fails, the version is still

@@ -18,7 +18,8 @@ using ServiceStudio.Common;
 using ServiceStudio.Common.ExtendedLoginInfo;
 using ServiceStudio.Common.Observability;
 using ServiceStudio.ProcessWatcher;
-using static BridaNia.Communication.Identity.Exceptions.CommunicationExceptionExtensions;
+using CommunicationException = BridaNia.Communication.Identity.Exceptions.CommunicationException;
+using InternalServerErrorException = ServiceStudio.ServerCommunications.API.InternalServerErrorException;
 using static BridaNia.RuntimeCommon.CollectionsExtensions;
 
 namespace ServiceStudio.ServerCommunications

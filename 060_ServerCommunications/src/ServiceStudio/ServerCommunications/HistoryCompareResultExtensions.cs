@@ -12,7 +12,7 @@ namespace ServiceStudio.ServerCommunications
             switch (res)
             {
                 case HistoryCompareResult.PassedHistoryIsNewer:
-                    return VersionComparisonResult.SourceIsNewer;
+                    return VersionComparisonResult.ProvidedVersionNewer;
                 case HistoryCompareResult.HistoriesAreSame:
                     return VersionComparisonResult.SameVersion;
                 default:

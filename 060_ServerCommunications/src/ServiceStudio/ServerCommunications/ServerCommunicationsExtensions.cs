@@ -17,7 +17,7 @@ namespace ServiceStudio.ServerCommunications
         {
             // A generic "ConnectionError" id counts only when its detail also says so; the
             // dedicated unavailable id counts on its own.
-            return (msg.Id == "ConnectionError" && msg.Detail.Contains("ConnectionError")) || msg.Id == ServerCommunicationsMessageId.ConnectionServerUnavailable.IdInResourceBaseName;
+            return (msg.Id == "ConnectionError" && msg.Detail.Contains("ConnectionError")) || msg.Id == ((MessageId)ServerCommunicationsMessageId.ConnectionServerUnavailable).IdInResourceBaseName;
         }
 
         public static void SendServerUnavailableOnPersonalTelemetry(this MessageDefinition msg, string action)
@@ -41,12 +41,12 @@ namespace ServiceStudio.ServerCommunications
             try
             {
                 return ((ILoginInfoBase)Concrete(target).LoginInfo).HostInfo.Version != null && (((ILoginInfoBase)Concrete(target).LoginInfo).HostInfo.Version >= MinimumPlatformVersionForPlatformVersionUpdate)
-                    ? PlatformServerVersion.Version11
-                    : PlatformServerVersion.Version10;
+                    ? PlatformServerVersion.V12
+                    : PlatformServerVersion.V11;
             }
             catch
             {
-                return PlatformServerVersion.Version10;
+                return PlatformServerVersion.V11;
             }
         }
 

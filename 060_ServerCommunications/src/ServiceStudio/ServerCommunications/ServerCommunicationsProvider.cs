@@ -10,7 +10,6 @@ using BridaNia.Communication.ServiceCenter;
 using BridaNia.MetaModel.CompoundKeys;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.Model.Common;
 using BridaNia.Model.Presenter;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
@@ -32,13 +31,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using DebugExtensions = BridaNia.RuntimeCommon.DebugExtensions;
+using ExtendedLoginInfo = ServiceStudio.Common.ExtendedLoginInfo;
+using ModuleKind = BridaNia.MetaModel.Enumerations.ModuleKind;
+using TemplatesBundle = ServiceStudio.PluginAPI.Model.Templates.TemplatesBundle;
 
 #endregion
 
 namespace ServiceStudio.ServerCommunications;
 
 public abstract class ServerCommunicationsProvider
-    : CommunicationsProvider, IServerCommunicationsProviderProxy, IServerCommunicationsServicesProvider
+    : CommunicationsProvider, IServerCommunicationsProviderProxy, IServerCommunicationsServicesProvider, IServerCommunicationsProvider, ServiceStudio.PluginAPI.IServerCommunicationsProvider
 {
     public abstract bool IsLoggedIn { get; }
 
@@ -65,7 +68,7 @@ public abstract class ServerCommunicationsProvider
     public abstract string ConvertToAdvancedQuery(ObjectKey eSpaceKey, byte[] oml, CompoundKey queryCompoundKey, out string resultCode, out string errorText, out IDictionary<string, string> parametersMapping);
     public abstract string TestAction(string eSpaceName, string action, string[] parameters, out string resultCode, out string errorText);
     public abstract IEnumerable<Pair<string, ObjectKey>> GetUserProviders(ObjectKey eSpaceKey);
-    public abstract Pair<IEnumerable<ModuleInfo>, IEnumerable<ModuleInfo>> ListCommits(int eSpacesStartVersion, int extensionsStartVersion, DateTime startDate);
+    public abstract Pair<IEnumerable<BridaNia.Communication.ServiceCenter.ModuleInfo>, IEnumerable<BridaNia.Communication.ServiceCenter.ModuleInfo>> ListCommits(int eSpacesStartVersion, int extensionsStartVersion, DateTime startDate);
     public abstract void ChangeCommitMessage(int eSpaceVersionId, string newCommitMessage);
     public abstract IEnumerable<DeveloperOperationInfo> GetDeveloperOperations(DateTime startDate);
     public abstract (Version, Uri) CheckForNewerVersion();
@@ -112,8 +115,8 @@ public abstract class ServerCommunicationsProvider
     public abstract bool ListReferenceableMigratedToServerApi { get; }
     public abstract byte[] DownloadModuleFromPTA(int versionToDownload, ObjectKey eSpaceKey, string targetPTA, out DateTime uploadDate, out string uploadUser, out IMessage message, out bool success);
 
-    public abstract IEnumerable<ModuleInfo> GetModuleVersionsInPTA(ObjectKey moduleKey);
-    public abstract IEnumerable<ModuleInfo> GetModulesInPTA();
+    public abstract IEnumerable<API.ModuleInfo> GetModuleVersionsInPTA(ObjectKey moduleKey);
+    public abstract IEnumerable<API.ModuleInfo> GetModulesInPTA();
     public abstract bool CheckModuleInPTA(ObjectKey eSpaceKey);
     public abstract IEnumerable<PersonalAreaInfo> GetPTAs();
 
@@ -141,7 +144,7 @@ public abstract class ServerCommunicationsProvider
 
         // A subscription is made only in this constructor; Dispose removes it, so each provider
         // must be disposed to stop receiving token changes.
-        Identity.Identity.IdentityService.IdentityServiceTokenManager.LoginInfoChanged += OnIdentityServiceLoginInfoChanged;
+        BridaNia.Communication.Identity.Identity.IdentityService.IdentityServiceTokenManager.LoginInfoChanged += OnIdentityServiceLoginInfoChanged;
     }
 
     public ServerCommunicationsProvider()
@@ -176,7 +179,7 @@ public abstract class ServerCommunicationsProvider
 
     public override void Dispose()
     {
-        Identity.Identity.IdentityService.IdentityServiceTokenManager.LoginInfoChanged -= OnIdentityServiceLoginInfoChanged;
+        BridaNia.Communication.Identity.Identity.IdentityService.IdentityServiceTokenManager.LoginInfoChanged -= OnIdentityServiceLoginInfoChanged;
         // Unsubscribing happens before the state reset so no token change can run against a
         // provider that is being torn down.
         ResetStateToLoggedOut();
@@ -485,7 +488,7 @@ public abstract class ServerCommunicationsProvider
         {
             DebugExtensions.MustBeTrue(IsLoggedIn);
             lock (typeof(ServerCommunicationsProvider))
-                return ((IDictionary<HostInfo, bool>)MockModeHandler).GetValueOrDefault(LoginInfo.HostInfo, true);
+                return CollectionsExtensions.GetValueOrDefault((IDictionary<HostInfo, bool>)MockModeHandler, LoginInfo.HostInfo, true);
         }
         set
         {
@@ -518,8 +521,8 @@ public abstract class ServerCommunicationsProvider
 
     MessageId IServerCommunicationsProviderProxy.GetMessageId(CommunicationsMessage communicationsMessage)
     {
-        // Only ServerAPIModuleNotFound has a mapping; any other message throws ArgumentException.
-        return communicationsMessage == CommunicationsMessage.ServerAPIModuleNotFound ?
+        // Only ServerApiModuleNotFound has a mapping; any other message throws ArgumentException.
+        return communicationsMessage == CommunicationsMessage.ServerApiModuleNotFound ?
                     ServerCommunicationsMessageId.ServerAPIModuleNotFound
                     :
                     throw new ArgumentException("Plugin Message not found");
@@ -527,11 +530,11 @@ public abstract class ServerCommunicationsProvider
 
     bool IServerCommunicationsProviderProxy.ShowPlatformServerMessage(MessageDefinition messageDefinition)
     {
-        return Runtime.Instance.ShowPlatformServerMessage(owner, messageDefinition) == ShowMessageResult.Yes;
+        return Runtime.Instance.ShowPlatformServerMessage(owner, messageDefinition, null) == ShowMessageResult.Yes;
     }
-    void IServerCommunicationsProviderProxy.ShowPlatformServerMessage(MessageId messageId, params string[] msgParams)
+    void IServerCommunicationsProviderProxy.ShowPlatformServerMessage(MessageId messageId, string[] msgParams)
     {
-        Runtime.Instance.ShowPlatformServerMessage(owner, messageId, msgParams: msgParams);
+        Runtime.Instance.ShowPlatformServerMessage(owner, messageId, null, msgParams);
     }
 
     public virtual void ExpireSession(IdentityServiceException identityServiceException)
@@ -620,6 +623,8 @@ public abstract class ServerCommunicationsProvider
             };
         }
     }
+
+    string ServiceStudio.PluginAPI.IServerCommunicationsProvider.GetSecretForWebServiceRequest() => LoginInfo.GetSecretForWebServiceRequest();
 
     void ServiceStudio.PluginAPI.IServerCommunicationsProvider.RenewSecretForWebServiceRequest()
     {

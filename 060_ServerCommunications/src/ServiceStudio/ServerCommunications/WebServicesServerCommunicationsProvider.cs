@@ -26,6 +26,8 @@ using ServiceStudio.ServerCommunications.NativeAppsBuilder;
 using ServiceStudio.ServerCommunications.PlatformServices;
 using ServiceStudio.ServerCommunications.ServiceCenter;
 using ModuleInfo = BridaNia.Communication.ServiceCenter.ModuleInfo;
+using ModuleKind = BridaNia.MetaModel.Enumerations.ModuleKind;
+using ReferenceInfo = BridaNia.Communication.ServiceCenter.ReferenceInfo;
 using BridaNia.Communication.Identity;
 
 #endregion
@@ -53,7 +55,7 @@ namespace ServiceStudio.ServerCommunications
         /// </summary>
         private IEnumerable<ObjectKey> installedApplicationKeys = null;
         /// <summary>
-        /// Filled as an out parameter of Handshake2 in RefreshInstallationKind. GetCatalogs
+        /// Filled as an out parameter of GetInstallationKind in RefreshInstallationKind. GetCatalogs
         /// dereferences it through DatabaseProviderKey, so that path expects a handshake to have
         /// run first.
         /// </summary>
@@ -263,14 +265,14 @@ namespace ServiceStudio.ServerCommunications
         }
 
         /// <summary>
-        /// Pings the producer eSpace in Create mode before the push. Both steps sit inside one
+        /// Pings the producer eSpace in its personal area (Producer mode) before the push. Both steps sit inside one
         /// SafeDo, so a failed ping stops the push.
         /// </summary>
         public override IEnumerable<IMessage> PushProducerToConsumer(ESpace producer, string consumerESpaceName)
         {
             return SafeDo(() =>
             {
-                ServicesProvider.ServerCommonService.PingESpace(producer.Name, PingESpaceMode.Create);
+                ServicesProvider.ServerCommonService.PingESpace(producer.Name, PingESpaceMode.Producer);
 
                 return AuthenticatedOperation(LoginInfo, () => ServiceCenterAPI.PushProducerToConsumer(LoginInfo.UserName, LoginInfo.GetSecretForWebServiceRequest(), producer.Name, consumerESpaceName), this);
             });
@@ -441,7 +443,7 @@ namespace ServiceStudio.ServerCommunications
             if (!IsLoggedIn || HandshakeService == null)
                 throw new CommunicationException(StringResolver.GetString(8033));
 
-            isInstallationKind = HandshakeService.Handshake2(out databaseProviderKey);
+            isInstallationKind = HandshakeService.GetInstallationKind(out databaseProviderKey);
         }
 
         /// <summary>

@@ -3,5 +3,8 @@ namespace BridaNia.Communication.RESTServices.DTO;
 public enum EditDataOperationStatus
 {
     Success,
-    Error
+    Error,
+    // chosen: the tree holds no value for this
+    COMMITED,
+    Failed
 }

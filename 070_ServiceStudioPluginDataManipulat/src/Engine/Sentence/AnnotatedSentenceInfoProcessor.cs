@@ -22,7 +22,7 @@ internal class AnnotatedSentenceInfoProcessor: SentenceInfoProcessorBase
     {
         // Local variables and arguments carry a type and possibly a data table reference; every
         // other category is recorded only by its model key.
-        if(sentenceObj.Category.IsOneOf(SentenceObjectCategory.LocalVariable, SentenceObjectCategory.Argument))
+        if(sentenceObj.Category == SentenceObjectCategory.Variable)
         {
             // A non-AbstractType object type becomes null, which leaves both Type and
             // ReferencedEntityKey null.

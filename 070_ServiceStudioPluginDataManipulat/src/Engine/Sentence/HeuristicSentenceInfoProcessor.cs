@@ -69,7 +69,7 @@ internal class HeuristicSentenceInfoProcessor : SentenceInfoProcessorBase
         word = word.Trim('.', '?', ',', '(', ')', ':', ';');
         ScopeEntry? namedEntry = contextNode.Scope.Lookup(
             word,
-            ScopeLookupKind.Normal);
+            ScopeLookupKind.NotFunction);
 
         // The lookup can return an entry whose full name differs from the word, so only an exact,
         // case-sensitive match is accepted.
@@ -79,7 +79,7 @@ internal class HeuristicSentenceInfoProcessor : SentenceInfoProcessorBase
             return new SentenceScopeObjectInfo
             {
                 Origin = SentenceInfoOrigin.VariablesHeuristic,
-                Category = SentenceObjectCategory.LocalVariable,
+                Category = SentenceObjectCategory.Variable,
                 Start = position,
                 Length = word.Length,
                 Type = GetTypeNameForObjectInfo(namedEntry.Type),

@@ -7,5 +7,17 @@ namespace BridaNia.Model.Implementation
     public static class PropertyConstants
     {
         public const string DefaultValuePropertyName = ModelAttributeNames.DefaultValue;
+        // The entity properties that the entity editors (045) pick out of the properties pane.
+        public const string Label = ModelAttributeNames.Label;
+        public const string ShowTenantIdentifier = ModelAttributeNames.ShowTenantIdentifier;
+        public const string UpdateBehaviour = ModelAttributeNames.UpdateBehavior;
+        // chosen: the tree holds no value for these (the property names as the descriptors name them)
+        public const string LabelPlural = "LabelPlural";
+        public const string IdentifierAttribute = "IdentifierAttribute";
+        public const string LabelAttribute = "LabelAttribute";
+        public const string IsActiveAttribute = "IsActiveAttribute";
+        public const string OrderByAttribute = "OrderByAttribute";
+        public const string IsDestroyedOnPublish = "IsDestroyedOnPublish";
+        public const string IsMultiTenant = "IsMultiTenant";
     }
 }

@@ -183,7 +183,9 @@ namespace ServiceStudio.Framework.Merge.Metrics
     public enum MergeKind
     {
         Automatic,
-        Manual
+        Manual,
+        // chosen: the tree holds no value for this
+        Structured
     }
 
     /// <summary>
@@ -195,7 +197,10 @@ namespace ServiceStudio.Framework.Merge.Metrics
         Cancelled,
         Success,
         Failed,
-        Override
+        Override,
+        // chosen: the tree holds no value for this
+        Cancel,
+        Error
     }
 
     public interface IElementConflictInfo

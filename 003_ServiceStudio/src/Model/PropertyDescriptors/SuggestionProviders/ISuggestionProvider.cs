@@ -10,7 +10,9 @@ namespace ServiceStudio.Model.PropertyDescriptors.SuggestionProviders
     public enum SuggestionProviderPriority
     {
         Low,
-        High
+        High,
+        // chosen: the tree holds no value for this
+        Last
     }
 
     public interface ISuggestionProvider

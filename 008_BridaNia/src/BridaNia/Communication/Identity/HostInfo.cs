@@ -58,7 +58,17 @@ namespace BridaNia.Communication.Identity
             PersonalQuality = 6,
             Trial = 7,
             PersonalCloud = 8,
-            SupportedFreeEdition = 9
+            SupportedFreeEdition = 9,
+            // chosen: the tree holds no value for this
+            Cef = 10,
+            Community = 11,
+            FullCluster = 12,
+            Personal = 13,
+            PersonalEnvironment = 14,
+            PlatformProductionCloud = 15,
+            Production = 16,
+            SelfSignUp = 17,
+            Unknown = 18
         }
 
         public override bool Equals(object obj)

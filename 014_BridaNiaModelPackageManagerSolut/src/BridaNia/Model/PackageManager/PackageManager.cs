@@ -161,7 +161,7 @@ namespace BridaNia.Model.PackageManager {
         }
 
         public enum eApplicationStatus { NA, NotInstalled, Installed, OutDated, ChangedLocally, NewerVersionInstalled }
-        public enum eDependencyStatus { NA, Installed, InstalledChanged, InstalledOlderVersion, InstalledOlderVersionChanged, InstalledNewerVersion, InstalledNewerVersionChanged, NotInstalledDepsOK, NotInstalledDepsCompatible, NotInstalledDepsIncompatible, SysDepsIncompatible, Installing, Compatible, Incompatible }
+        public enum eDependencyStatus { NA, Installed, InstalledChanged, InstalledOlderVersion, InstalledOlderVersionChanged, InstalledNewerVersion, InstalledNewerVersionChanged, NotInstalledDepsOK, NotInstalledDepsCompatible, NotInstalledDepsIncompatible, SysDepsIncompatible, Installing, Compatible, Incompatible, Blocked, Deactivated, Discovery, DiscoveryAndDownload, Download, EulaRefused, ExpirationDateDiscovery, ExpirationDateMissingDependency, NoAction, NotFoundInCatalog, ProducerModuleCompatible, ProducerModuleIncompatible, Up /* chosen: the tree holds no value for this */ }
 
 
 

@@ -61,9 +61,9 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
         static void GetFolderDetailMessages(TreeViewNode<ServiceStudio.Merge.Match> node, ref string details, ref MessageType messageType, string hostName)
         {
             DebugExtensions.MustBeTrue(node.IsFolder);
-            if (node.Decoration == Decoration.Modified)
+            if (node.Decoration == Decoration.Updated)
                 AddMessage(PresenterMessageId.ARR_ModifiedRef, 0, ref details, ref messageType, node.DisplayName, hostName);
-            else if (node.Decoration == Decoration.Incompatible)
+            else if (node.Decoration == Decoration.IncompatibleReference)
                 AddMessage(PresenterMessageId.ARR_IncompatibleRef, 0, ref details, ref messageType, node.DisplayName, hostName);
             else
                 AddMessage(PresenterMessageId.ARR_NoDifference, 0, ref details, ref messageType, node.DisplayName);
@@ -78,7 +78,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             // reference.
             bool hidden = localReference != null && !localReference.IsUserVisible;
 
-            if (node.Decoration == Decoration.UnavailableReferenceEntity)
+            if (node.Decoration == Decoration.UnavailableReference)
                 AddMessage(PresenterMessageId.ARR_NoSigRef, 0, ref details, ref messageType, referenceMatch.DisplayName, hostName);
             else if ((match.MatchType == MatchType.InForeignESpaceOnly) || (match.MatchType == MatchType.InBothESpaces && hidden))
             {
@@ -100,7 +100,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             {
                 if (node.IsChecked != false)
                 {
-                    if (node.Decoration == Decoration.Modified)
+                    if (node.Decoration == Decoration.Updated)
                     {
                         bool referencesModified = false;
 
@@ -118,9 +118,9 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                             // A refresh message replaces the generic modified message only when
                             // the direct children, flattened one folder level down, include both a
                             // modified node and a refreshed node.
-                            if (visibleChildren.Any(x => x.Decoration == Decoration.Modified))
+                            if (visibleChildren.Any(x => x.Decoration == Decoration.Updated))
                             {
-                                if (visibleChildren.Any(x => x.Decoration == Decoration.RefreshedReference))
+                                if (visibleChildren.Any(x => x.Decoration == Decoration.WillBeRefreshed))
                                 {
                                     AddMessage(PresenterMessageId.ARR_RefreshRef, 0, ref details, ref messageType, referenceMatch.DisplayName, hostName);
                                     referencesModified = true;
@@ -133,11 +133,11 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                             AddMessage(PresenterMessageId.ARR_ModifiedRef, 0, ref details, ref messageType, referenceMatch.DisplayName, hostName);
                         }
                     }
-                    else if (node.Decoration == Decoration.Incompatible)
+                    else if (node.Decoration == Decoration.IncompatibleReference)
                     {
                         AddMessage(PresenterMessageId.ARR_IncompatibleRef, 0, ref details, ref messageType, referenceMatch.DisplayName, hostName);
                     }
-                    else if (node.Decoration == Decoration.RefreshedReference)
+                    else if (node.Decoration == Decoration.WillBeRefreshed)
                     {
                         AddMessage(PresenterMessageId.ARR_RefreshFullRef, 0, ref details, ref messageType, referenceMatch.DisplayName);
                     }
@@ -182,13 +182,13 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             // when they are incompatible.
             if (referenceElement == null)
             {
-                if (node.Decoration == Decoration.Incompatible)
+                if (node.Decoration == Decoration.IncompatibleReference)
                     messageType = MessageType.Warning;
                 ReportDifferences(match, 0, 0, ref details, true, applicationInformationService, ref messageType);
                 return;
             }
 
-            if (node.Decoration == Decoration.RequiresLicenseEntity)
+            if (node.Decoration == Decoration.RequiresLicense)
             {
                 string identifier = referenceElement.CompleteDescription;
                 if (identifier.IsEmpty())
@@ -196,7 +196,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 else
                     AddMessage(PresenterMessageId.ARR_RequiresLicenseWithDescription, 0, ref details, ref messageType, element.DisplayName, identifier);
             }
-            else if (node.Decoration == Decoration.Unavailable)
+            else if (node.Decoration == Decoration.UnavailableReference)
             {
                 // Each unavailable key is mapped to the display name of the reference that
                 // contains it. Distinct collapses keys that resolve to the same name, so each
@@ -205,7 +205,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                                        //it is expected to have a lot of unknown escape keys, so each dependency will be represented one single time
                                        referenceElement.UnavailableReferences.Select(key => GetKeyDisplayName(key, match)).Distinct().StrCat(", "));
             }
-            else if (node.Decoration == Decoration.UnavailableReferenceEntity)
+            else if (node.Decoration == Decoration.UnavailableReference)
                 AddMessage(PresenterMessageId.ARR_NoSigRef, 0, ref details, ref messageType, element.DisplayName, foreignHost);
             else if (match.MatchType == MatchType.InForeignESpaceOnly || (match.MatchType == MatchType.InBothESpaces && hidden))
             {
@@ -234,19 +234,19 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             {
                 if (node.IsChecked != false)
                 {
-                    if (node.Decoration == Decoration.Modified)
+                    if (node.Decoration == Decoration.Updated)
                     {
                         AddMessage(PresenterMessageId.ARR_ModifiedElem, 0, ref details, ref messageType, element.DisplayName, localFullName, foreignHost);
                         ReportDifferences(match, 0, 0, ref details, true, applicationInformationService, ref messageType);
                         AddMessage(PresenterMessageId.ARR_RefreshToUpdate, 0, ref details, ref messageType);
                     }
-                    else if (node.Decoration == Decoration.Incompatible)
+                    else if (node.Decoration == Decoration.IncompatibleReference)
                     {
                         AddMessage(PresenterMessageId.ARR_IncompatibleElem, 0, ref details, ref messageType, element.DisplayName, localFullName, foreignHost);
                         ReportDifferences(match, 0, 0, ref details, true, applicationInformationService, ref messageType);
                         AddMessage(PresenterMessageId.ARR_RefreshToUpdate, 0, ref details, ref messageType);
                     }
-                    else if (node.Decoration == Decoration.RefreshedReference)
+                    else if (node.Decoration == Decoration.WillBeRefreshed)
                     {
                         AddMessage(PresenterMessageId.ARR_RefreshedElem, 0, ref details, ref messageType, element.DisplayName, localFullName, foreignHost);
                         ReportDifferences(match, 0, 0, ref details, true, applicationInformationService, ref messageType);
@@ -267,7 +267,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 else
                 {
                     // Removing a unit shows details only when that unit had pending changes.
-                    if (node.Decoration == Decoration.Modified || node.Decoration == Decoration.Incompatible)
+                    if (node.Decoration == Decoration.Updated || node.Decoration == Decoration.IncompatibleReference)
                     {
                         AddMessage(PresenterMessageId.ARR_ModifiedRemovedElem, 0, ref details, ref messageType, element.DisplayName, localFullName, foreignHost);
                         ReportDifferences(match, 0, 0, ref details, true, applicationInformationService, ref messageType);
@@ -352,7 +352,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             switch (runtimeKind)
             {
                 case RuntimeKind.Web:
-                case RuntimeKind.Web | RuntimeKind.WebLibrary:
+                case RuntimeKind.Web | RuntimeKind.WebResponsiveLibrary:
                     return canUseCrossDevice ? StringResources.LookupString(274111) : StringResources.LookupString(274076);
                 case RuntimeKind.Mobile:
                 case RuntimeKind.MobileLibrary:
@@ -363,7 +363,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 case RuntimeKind.Web | RuntimeKind.Mobile:
                     return canUseCrossDevice ? StringResources.LookupString(272717) : StringResources.LookupString(272661);
                 case RuntimeKind.Web | RuntimeKind.Service:
-                case RuntimeKind.Web | RuntimeKind.Service | RuntimeKind.WebLibrary:
+                case RuntimeKind.Web | RuntimeKind.Service | RuntimeKind.WebResponsiveLibrary:
                     return canUseCrossDevice ? StringResources.LookupString(272808) : StringResources.LookupString(272753);
                 case RuntimeKind.Reactive:
                 case RuntimeKind.Reactive | RuntimeKind.ReactiveLibrary:
@@ -372,7 +372,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 case RuntimeKind.Mobile | RuntimeKind.Reactive | RuntimeKind.MobileLibrary | RuntimeKind.ReactiveLibrary:
                     return canUseCrossDevice ? StringResources.LookupString(272851) : StringResources.LookupString(274134);
                 case RuntimeKind.Web | RuntimeKind.Mobile | RuntimeKind.Reactive:
-                case RuntimeKind.Web | RuntimeKind.Mobile | RuntimeKind.Reactive | RuntimeKind.MobileLibrary | RuntimeKind.ReactiveLibrary | RuntimeKind.WebLibrary:
+                case RuntimeKind.Web | RuntimeKind.Mobile | RuntimeKind.Reactive | RuntimeKind.MobileLibrary | RuntimeKind.ReactiveLibrary | RuntimeKind.WebResponsiveLibrary:
                     return canUseCrossDevice ? StringResources.LookupString(272398) : StringResources.LookupString(272661);
             }
 
@@ -482,11 +482,11 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 if (topLevelElement != null && topLevelElement.Hidden)
                     return;
 
-                var localProperties = PropertiesExtensions.GetPropertiesInOrder(match.LocalObject, (o, p) => p.IsUserVisible(o), MergeContext.Local, false);
+                var localProperties = PropertiesExtensions.GetPropertiesInOrder(match.LocalObject, (o, p) => p.IsUserVisible(o), MergeContext.LocalPresenter, false);
                 // The properties are gathered in this order: foreign properties in display order,
                 // then local-only ones, then collection order and extra pairs, then the properties
                 // of intermediate children.
-                var properties = PropertiesExtensions.GetPropertiesInOrder(match.ForeignObject, (o, p) => p.IsUserVisible(o), MergeContext.Foreign, false)
+                var properties = PropertiesExtensions.GetPropertiesInOrder(match.ForeignObject, (o, p) => p.IsUserVisible(o), MergeContext.ForeignPresenter, false)
                     .SelectMany(t => t.First.Match.Properties.Where(p => p.Property == t.Second))
                     .Concat(localProperties.Where(t => t.First.MatchedWith == null).SelectMany(t => t.First.Match.Properties.Where(p => p.Property == t.Second)))
                     .Concat(match.Properties.Where(p => p is CollectionOrderPropertyPair || p is MergeExtraPropertyPair))
@@ -975,22 +975,22 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 {
                     Decoration childDecoration = child.Decoration;
 
-                    if (childDecoration == Decoration.RefreshedReference)
+                    if (childDecoration == Decoration.WillBeRefreshed)
                         hasRefreshedChildren = true;
-                    else if (childDecoration == Decoration.UnavailableReferenceEntity)
+                    else if (childDecoration == Decoration.UnavailableReference)
                     {
                         // A child with load errors takes priority over everything else and ends
                         // the scan at once. If an earlier child was already marked Incompatible,
                         // the scan has returned before this point.
-                        node.Decoration = Decoration.UnavailableReferenceEntity;
+                        node.Decoration = Decoration.UnavailableReference;
                         return;
                     }
-                    else if ((childDecoration == Decoration.Incompatible) || (childDecoration == Decoration.Added) || (childDecoration == Decoration.Unavailable && (child.Object == null || child.Object.MatchType == MatchType.InBothESpaces)))
+                    else if ((childDecoration == Decoration.IncompatibleReference) || (childDecoration == Decoration.Created) || (childDecoration == Decoration.UnavailableReference && (child.Object == null || child.Object.MatchType == MatchType.InBothESpaces)))
                     {
-                        node.Decoration = Decoration.Incompatible;
+                        node.Decoration = Decoration.IncompatibleReference;
                         return;
                     }
-                    else if (childDecoration == Decoration.Modified)
+                    else if (childDecoration == Decoration.Updated)
                         hasModifiedChildren = true;
                 }
 
@@ -998,9 +998,9 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 // non-folder nodes whose own decoration was None and whose children raised
                 // nothing.
                 if (hasModifiedChildren)
-                    node.Decoration = Decoration.Modified;
+                    node.Decoration = Decoration.Updated;
                 else if (hasRefreshedChildren)
-                    node.Decoration = Decoration.RefreshedReference;
+                    node.Decoration = Decoration.WillBeRefreshed;
                 else if (!node.IsFolder && !IsAllowed(node.Object, applicationInformationService))
                     node.Decoration = Decoration.AIWarning;
                 else
@@ -1036,23 +1036,23 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             if (match.MergeAction == MergeAction.AddForeign || !MergeActionExtension.NeedMergeAction(match.MergeAction) && match.Properties.Any(p => p.IsVisible && p.Difference != DifferenceType.None && MergeActionExtension.NeedMergeAction(p.MergeAction)))
             {
                 if (match.IsReferenceUnit(applicationInformationService))
-                    return Decoration.RefreshedReference;
+                    return Decoration.WillBeRefreshed;
                 return Decoration.None;
             }
             if (IsReferenceWithLoadErrors(match))
-                return Decoration.UnavailableReferenceEntity;
+                return Decoration.UnavailableReference;
             if (IsUnavailableAndIncompatible(match))
-                return Decoration.Unavailable;
+                return Decoration.UnavailableReference;
             // An unavailable element whose signature still matches, and which has only unknown
             // unavailable keys, is shown with no decoration.
             if (IsUnavailable(match))
                 return Decoration.None;
             if (IsMissing(match, applicationInformationService))
-                return Decoration.Added;
+                return Decoration.Created;
             if (IsIncompatible(match, applicationInformationService) || IsCheckedAndNotAllowed(match, applicationInformationService) || match.HasAnyIncompatibleOrMissingOrUnavailableOrUnloadableChildren(applicationInformationService))
-                return Decoration.Incompatible;
+                return Decoration.IncompatibleReference;
             if (IsModified(match) || HasAnyModifiedChildren(match))
-                return Decoration.Modified;
+                return Decoration.Updated;
 
             // The license decoration applies only when the server's licensing info is known and
             // lacks the Business Process API. The cast assumes every top-level reference element
@@ -1061,7 +1061,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 && topLevelPresenter.ServerCommunicationsProvider.ServerLicensingInfo.HasValue
                 && !topLevelPresenter.ServerCommunicationsProvider.ServerLicensingInfo.Value.HasBusinessProcessAPI
                 && Constants.IsEntityRequiringBusinessProcessAPI(((ISignatureVisibleReferenceElement)referenceElement).OriginalKey))
-                return Decoration.RequiresLicenseEntity;
+                return Decoration.RequiresLicense;
 
             return Decoration.None;
         }

@@ -1209,7 +1209,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 return false;
             }
 
-            if (!ReferenceUtils.Decorate((ITopLevelPresenter)aggregator, match, ApplicationInformation).IsOneOf(Decoration.Incompatible, Decoration.Outdated))
+            if (!ReferenceUtils.Decorate((ITopLevelPresenter)aggregator, match, ApplicationInformation).IsOneOf(Decoration.IncompatibleReference, Decoration.Outdated))
             {
                 return false;
             }
@@ -1680,7 +1680,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             if (DecorationCache.TryGetDecorationCache(_currentESpace.Key, reference.ReferenceKey,
                 ReferenceDecorationCache.CreateFromReference(referenceInfo, reference, ApplicationInformation.GetModuleDatabaseName(referenceInfo.Key)), out Decoration decoration))
             {
-                return decoration.IsOneOf(Decoration.Incompatible, Decoration.NeedsUpgrade);
+                return decoration.IsOneOf(Decoration.IncompatibleReference, Decoration.NeedsUpgrade);
             }
 
             Reference loadedReference = FindReferenceByKey(reference.ReferenceKey);

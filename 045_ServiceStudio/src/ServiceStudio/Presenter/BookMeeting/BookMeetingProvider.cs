@@ -11,6 +11,7 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Platform;
 using System;
+using TelemetryEvents = BridaNia.Telemetry.TelemetryEvents;
 
 namespace ServiceStudio.Presenter.BookMeeting;
 

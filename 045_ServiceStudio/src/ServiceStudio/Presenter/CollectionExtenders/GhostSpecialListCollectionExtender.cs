@@ -3,6 +3,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
+using ComboBox = ServiceStudio.Model.WebWidgets.ComboBox;
 
 namespace ServiceStudio.Presenter.CollectionExtenders
 {

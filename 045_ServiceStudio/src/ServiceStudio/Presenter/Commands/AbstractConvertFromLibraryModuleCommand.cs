@@ -1,5 +1,4 @@
 using BridaNia.ObjectKeys;
-using BridaNia.HubEdition.RuntimeCommon;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.Presenter.DialogWindows;
 using ServiceStudio.View;

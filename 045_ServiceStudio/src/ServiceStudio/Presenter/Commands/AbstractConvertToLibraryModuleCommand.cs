@@ -1,3 +1,5 @@
+using WebScreen = ServiceStudio.Model.NRNodes.WebScreen;
+using WebFlow = ServiceStudio.Model.NRFlows.WebFlow;
 namespace ServiceStudio.Presenter.Commands
 {
     using System.Collections.Generic;
@@ -172,7 +174,7 @@ namespace ServiceStudio.Presenter.Commands
             eSpace.IsMultitenant = false;
             foreach (SiteProperty siteProperty in eSpace.SiteProperties)
             {
-                siteProperty.IsMultitenant = BooleanWithInheritance.Inherit;
+                siteProperty.IsMultitenant = BooleanWithInheritance.Inherited;
             }
         }
 

@@ -277,7 +277,7 @@ namespace ServiceStudio.Presenter.Commands
         //
         // Open Producer ESpace from Reference
         //
-        [ServiceStudio.Commands.Command(InteractionType.ServerCommand, Icon = "ServiceStudio.Common/Images/BridaNia.ico", BypassCommandExecutionLogic = true)]
+        [ServiceStudio.Commands.Command(InteractionType.ServerMenu, Icon = "ServiceStudio.Common/Images/BridaNia.ico", BypassCommandExecutionLogic = true)]
         public sealed class OpenReferenceElementInProducerESpace : ServerCommand<OpenReferenceElementInProducerESpace, ITopLevelReferenceElement>
         {
             //
@@ -351,7 +351,7 @@ namespace ServiceStudio.Presenter.Commands
         //
         // Open Producer ESpace from Reference
         //
-        [ServiceStudio.Commands.Command(InteractionType.ServerCommand, BypassCommandExecutionLogic = true)]
+        [ServiceStudio.Commands.Command(InteractionType.ServerMenu, BypassCommandExecutionLogic = true)]
         public sealed class OpenProducerESpace : ServerCommand<OpenProducerESpace, Reference>
         {
             //
@@ -486,7 +486,7 @@ namespace ServiceStudio.Presenter.Commands
         // Open ALL Consumer ESpace(s)
         //
 
-        [ServiceStudio.Commands.Command(InteractionType.OfflineUIOnly, "ServiceStudio.Presenter/Images/Download.ico", BypassCommandExecutionLogic = true)]
+        [ServiceStudio.Commands.Command(InteractionType.ServerMenu, "ServiceStudio.Presenter/Images/Download.ico", BypassCommandExecutionLogic = true)]
         public class OpenAllConsumers : OpenAllConsumers<OpenAllConsumers, IAggregatorPresenter>
         {
             protected override string GetDisplayName(IAggregatorPresenter target, IPresenter targetPresenter)
@@ -499,7 +499,7 @@ namespace ServiceStudio.Presenter.Commands
         // Open ALL Consumer ESpace(s) via EntityDiagram
         //
 
-        [ServiceStudio.Commands.Command(InteractionType.AbsolutelyEveryTarget, Icon = "ServiceStudio.Presenter/Images/Download.ico",
+        [ServiceStudio.Commands.Command(InteractionType.All, Icon = "ServiceStudio.Presenter/Images/Download.ico",
              BypassCommandExecutionLogic = true, ParentDisplayName = "Advanced")]
 
         public class OpenAllConsumersFromElementFromEntityDiagram : OpenAllConsumers<OpenAllConsumersFromElementFromEntityDiagram, DiagramEntity>
@@ -522,7 +522,7 @@ namespace ServiceStudio.Presenter.Commands
         //
         // Open Consumer(s) of Element
         //
-        [ServiceStudio.Commands.Command(InteractionType.OnlineOfflineUI, Icon = "ServiceStudio.Presenter/Images/Download.ico", BypassCommandExecutionLogic = true)]
+        [ServiceStudio.Commands.Command(InteractionType.ServerMenu, Icon = "ServiceStudio.Presenter/Images/Download.ico", BypassCommandExecutionLogic = true)]
         public class OpenAllConsumersFromElement : OpenAllConsumers<OpenAllConsumersFromElement,
             ITopLevelReferenceableElement>
         {
@@ -552,7 +552,7 @@ namespace ServiceStudio.Presenter.Commands
         #region Refresh Open Consumers
 
 
-        [ServiceStudio.Commands.Command(InteractionType.OfflineUIOnly, Icon = "ServiceStudio.Presenter/Images/RefreshReference.ico",
+        [ServiceStudio.Commands.Command(InteractionType.ServerMenu, Icon = "ServiceStudio.Presenter/Images/RefreshReference.ico",
              BypassCommandExecutionLogic = true)]
         public class RefreshAllOpenConsumers : AutoRegistryCommand<RefreshAllOpenConsumers, IAggregatorPresenter>
         {
@@ -635,7 +635,7 @@ namespace ServiceStudio.Presenter.Commands
                             Runtime.Instance.DoVerySlowOperation(consumerPresenter, StringResources.LookupString(239239), () =>
                             {
                                 RefreshAllOpenConsumersInTab(ownerESpaceName, ownerESpaceKey, descriptionRefresh, consumerPresenter, consumerReferences);
-                            }, VerySlowOperationId.RefreshingConsumers), false, true);
+                            }, VerySlowOperationId.RefreshAllOpenConsumers), false, true);
                 }
 
                 return null;
@@ -707,7 +707,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [ServiceStudio.Commands.Command(InteractionType.AbsolutelyEveryTarget, Icon = "ServiceStudio.Presenter/Images/RefreshReference.ico", BypassCommandExecutionLogic = true,
+        [ServiceStudio.Commands.Command(InteractionType.All, Icon = "ServiceStudio.Presenter/Images/RefreshReference.ico", BypassCommandExecutionLogic = true,
              ParentDisplayName = "Advanced")]
         public class RefreshAllOpenConsumersFromElementFromEntityDiagram : AutoRegistryCommand<RefreshAllOpenConsumersFromElementFromEntityDiagram, DiagramEntity>
         {
@@ -738,7 +738,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [ServiceStudio.Commands.Command(InteractionType.OnlineOfflineUI, Icon = "ServiceStudio.Presenter/Images/RefreshReference.ico", BypassCommandExecutionLogic = true)]
+        [ServiceStudio.Commands.Command(InteractionType.ServerMenu, Icon = "ServiceStudio.Presenter/Images/RefreshReference.ico", BypassCommandExecutionLogic = true)]
         public class RefreshAllOpenConsumersFromElement : AutoRegistryCommand<RefreshAllOpenConsumersFromElement, ITopLevelReferenceableElement>
         {
             // ReSharper disable once RedundantNameQualifier
@@ -864,7 +864,7 @@ namespace ServiceStudio.Presenter.Commands
 
         #region Find Usages in EVERY ESpace
 
-        [ServiceStudio.Commands.Command(InteractionType.FindResultsPaneOnly, "Open and Find Usages", "ServiceStudio.Presenter/Images/Find.ico", BypassCommandExecutionLogic = true)]
+        [ServiceStudio.Commands.Command(InteractionType.FindResultsPaneButton, "Open and Find Usages", "ServiceStudio.Presenter/Images/Find.ico", BypassCommandExecutionLogic = true)]
         public sealed class OpenAndFindUsages : AutoRegistryCommand<OpenAndFindUsages, FindConsumersResultsPaneEntry>
         {
             //
@@ -890,7 +890,7 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         // Abstract class to all the "Find Usages in Every ESpace" commands
-        [ServiceStudio.Commands.Command(InteractionType.OnlineOfflineUI, "", "ServiceStudio.Presenter/Images/FindAll.ico",
+        [ServiceStudio.Commands.Command(InteractionType.ServerMenu, "", "ServiceStudio.Presenter/Images/FindAll.ico",
          BypassCommandExecutionLogic = true)]
         public abstract class FindUsagesInAllESpacesFromParent<ConcreteCommandType, TargetType> : AutoRegistryCommand<ConcreteCommandType, TargetType, AnyRuntimeApplier>
      where ConcreteCommandType : FindUsagesInAllESpacesFromParent<ConcreteCommandType, TargetType>, new() where TargetType : class, ICommandTarget, IObject
@@ -960,7 +960,7 @@ namespace ServiceStudio.Presenter.Commands
         {
         }
 
-        [ServiceStudio.Commands.Command(InteractionType.AbsolutelyEveryTarget, "", "ServiceStudio.Presenter/Images/FindAll.ico", BypassCommandExecutionLogic = true,
+        [ServiceStudio.Commands.Command(InteractionType.All, "", "ServiceStudio.Presenter/Images/FindAll.ico", BypassCommandExecutionLogic = true,
              ParentDisplayName = "Advanced")]
         public class FindUsagesInAllESpacesFromEntityDiagram : AutoRegistryCommand<FindUsagesInAllESpacesFromEntityDiagram, DiagramEntity>
         {
@@ -990,7 +990,7 @@ namespace ServiceStudio.Presenter.Commands
         //
         // Find Usages of Object inside every consumer ESpace
         //
-        [ServiceStudio.Commands.Command(InteractionType.OnlineOfflineUI, "", "ServiceStudio.Presenter/Images/FindAll.ico", BypassCommandExecutionLogic = true,
+        [ServiceStudio.Commands.Command(InteractionType.ServerMenu, "", "ServiceStudio.Presenter/Images/FindAll.ico", BypassCommandExecutionLogic = true,
           ShortcutDescription = "Find usages of the selected element in all modules", ShortcutGroup = ShortcutGroup.SearchAndNavigation,
              ShortcutPosition = 4)]
         public class FindUsagesInAllESpaces : AutoRegistryCommand<FindUsagesInAllESpaces, ITopLevelReferenceableElement>

@@ -39,7 +39,7 @@ public static class AddRemoveReferencesCommands
 		}
     }
 
-	[ServiceStudio.Commands.Command(InteractionType.MainMenu, "Manage _Dependencies...", "ServiceStudio.Presenter/Images/AddRemoveReferences.ico", IsRecordable = false, ShortcutDescription = "Open Manage Dependencies window", ShortcutGroup = ServiceStudio.Commands.ShortcutGroup.ModuleTree, ShortcutPosition = 8)]
+	[ServiceStudio.Commands.Command(InteractionType.AllMainMenus, "Manage _Dependencies...", "ServiceStudio.Presenter/Images/AddRemoveReferences.ico", IsRecordable = false, ShortcutDescription = "Open Manage Dependencies window", ShortcutGroup = ServiceStudio.Commands.ShortcutGroup.ModuleTree, ShortcutPosition = 8)]
     public class AddRemoveReferencesFromMenu : ServerCommand<AddRemoveReferencesCommands.AddRemoveReferencesFromMenu, IAggregatorPresenter>
 	{
 		protected override bool InnerCanExecute(IAggregatorPresenter target)
@@ -60,7 +60,7 @@ public static class AddRemoveReferencesCommands
 		}
 	}
 
-	[ServiceStudio.Commands.Command(InteractionType.MainMenu, "Remove U_nused Dependencies", "ServiceStudio.Presenter/Images/AddRemoveReferences.ico", IsRecordable = false, ShortcutDescription = "Remove unused references", ShortcutGroup = ServiceStudio.Commands.ShortcutGroup.ModuleTree, ShortcutPosition = 10)]
+	[ServiceStudio.Commands.Command(InteractionType.AllMainMenus, "Remove U_nused Dependencies", "ServiceStudio.Presenter/Images/AddRemoveReferences.ico", IsRecordable = false, ShortcutDescription = "Remove unused references", ShortcutGroup = ServiceStudio.Commands.ShortcutGroup.ModuleTree, ShortcutPosition = 10)]
     public class RemoveUnusedElementsFromMenu : ServerCommand<AddRemoveReferencesCommands.RemoveUnusedElementsFromMenu, IAggregatorPresenter>
 	{
 		protected override bool InnerCanExecute(IAggregatorPresenter target)
@@ -79,7 +79,7 @@ public static class AddRemoveReferencesCommands
 		}
 	}
 
-	[ServiceStudio.Commands.Command(InteractionType.ToolBar, "Manage _Dependencies...", "ServiceStudio.Presenter/Images/AddRemoveReferences.ico", IsRecordable = false)]
+	[ServiceStudio.Commands.Command(InteractionType.Toolbar, "Manage _Dependencies...", "ServiceStudio.Presenter/Images/AddRemoveReferences.ico", IsRecordable = false)]
     public class AddRemoveReferencesFromToolBar : ServerCommand<AddRemoveReferencesCommands.AddRemoveReferencesFromToolBar, IAggregatorPresenter>
 	{
 		protected override bool InnerAppliesTo(IAggregatorPresenter target)
@@ -406,7 +406,7 @@ public static class AddRemoveReferencesCommands
 			return null;
 		}
 	}
-	[ServiceStudio.Commands.Command(InteractionType.DialogFooter, "Give feedback", IsReadOnly = true)]
+	[ServiceStudio.Commands.Command(InteractionType.AddRemoveReferencesToolBar, "Give feedback", IsReadOnly = true)]
 	public class ShowCSATGiveUsFeedback : ServiceStudio.Commands.AutoRegistryCommand<AddRemoveReferencesCommands.ShowCSATGiveUsFeedback, IAddRemoveReferencesPresenter>
 	{
 		public override bool AppliesTo(InteractionType interactionType)
@@ -490,7 +490,7 @@ public static class AddRemoveReferencesCommands
 			});
 		}
 	}
-	[ServiceStudio.Commands.Command(InteractionType.MainMenu, "_Add Dependency...", "ServiceStudio.Presenter/Images/AddRemoveReferences.ico", IsRecordable = false)]
+	[ServiceStudio.Commands.Command(InteractionType.AllMainMenus, "_Add Dependency...", "ServiceStudio.Presenter/Images/AddRemoveReferences.ico", IsRecordable = false)]
 	public class SearchInOtherModulesFromModuleMenu : ServerCommand<AddRemoveReferencesCommands.SearchInOtherModulesFromModuleMenu, IAggregatorPresenter>
 	{
 		protected override bool InnerCanExecute(IAggregatorPresenter target)
@@ -902,7 +902,7 @@ public static class AddRemoveReferencesCommands
 		DateTime startTime = DateTime.UtcNow;
 
 		// Without a successful login the dialog is never opened.
-		if (!ServiceStudio.Presenter.Commands.ServerOperations.Login(targetPresenter))
+		if (!ServiceStudio.Presenter.ServerOperations.Login(targetPresenter))
 			return false;
 
 		TimeSpan afterLogintime = DateTime.UtcNow - startTime;

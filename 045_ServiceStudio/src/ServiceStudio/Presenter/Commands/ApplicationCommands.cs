@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using BridaNia.C5;
+using C5;
 using BridaNia.Communication.Identity.Exceptions;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.MetaModel.ModelFeatures;
@@ -24,6 +24,7 @@ using ServiceStudio.View;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using Image = ServiceStudio.Model.Image;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter.Commands
 {
@@ -46,7 +47,7 @@ namespace ServiceStudio.Presenter.Commands
 
         #region New Application Module
 
-        [Command(InteractionType.IndependentCommand,
+        [Command(InteractionType.App,
         Icon = "ServiceStudio.Presenter/Images/New.ico", BypassCommandExecutionLogic = true)]
         public abstract class NewApplicationModuleCommand<ConcreteCommandType> : AutoRegistryCommand<ConcreteCommandType, IAggregatorPresenter, AnyRuntimeApplier>
             where ConcreteCommandType : NewApplicationModuleCommand<ConcreteCommandType>, new()
@@ -100,7 +101,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.IndependentCommand,
+        [Command(InteractionType.App,
        Icon = "ServiceStudio.Presenter/Images/New.ico", BypassCommandExecutionLogic = true, IsRecordable = false)]
         public class NewModule : NewApplicationModuleCommand<NewModule>
         {
@@ -178,7 +179,7 @@ namespace ServiceStudio.Presenter.Commands
 
         #region New Application
 
-        [Command(InteractionType.IndependentCommand, "_Application", "ServiceStudio.Presenter/Images/New.ico"
+        [Command(InteractionType.App, "_Application", "ServiceStudio.Presenter/Images/New.ico"
             , ParentDisplayName = "_New"
             , ParentIcon = "ServiceStudio.Presenter/Images/New.ico",
             ShortcutKey = ShortcutKey.ControlShiftA,

@@ -20,7 +20,7 @@ public static class AssignmentCommands
     /// <summary>
     /// This command is used to split all instructions below an Assignment instruction into a new Assign node.
     /// </summary>
-    [Command(InteractionType.PropertyGridInput, SplitAssignsLabel, "")]
+    [Command(InteractionType.PropertySuggestions, SplitAssignsLabel, "")]
     public sealed class SplitAssignsCommand : PropertyCommand<SplitAssignsCommand, Assignment>
     {
         [DoNotObfuscate]
@@ -108,7 +108,7 @@ public static class AssignmentCommands
         }
     }
 
-    [Command(InteractionType.PropertyGridInput, Icon = "ServiceStudio.Common/Images/Delete.ico", ShortcutDescription = "Delete Assignment row within an Assign", ShortcutGroup = ShortcutGroup.Edit, ShortcutPosition = 3)]
+    [Command(InteractionType.PropertySuggestions, Icon = "ServiceStudio.Common/Images/Delete.ico", ShortcutDescription = "Delete Assignment row within an Assign", ShortcutGroup = ShortcutGroup.Edit, ShortcutPosition = 3)]
     public sealed class DeleteAssignmentFromProperty : PropertyCommand<DeleteAssignmentFromProperty, Assignment>
     {
         protected override bool InnerAppliesTo(Assignment obj, PropertyDescriptor prop)

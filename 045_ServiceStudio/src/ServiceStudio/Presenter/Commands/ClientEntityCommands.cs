@@ -50,7 +50,7 @@ namespace ServiceStudio.Presenter.Commands
             return (Entity)ObjectCloner.CloneObject(entity, importTarget, null, Enumerable.Empty<Pair<BridaNia.ObjectKeys.ObjectKey, IImportAdditionalData>>(), presenter);
         }
 
-        [Command(InteractionType.MultipleChoice, Icon = "ServiceStudio.Framework/Images/ClientEntity.ico", DisplayName = "Add Entity from Database...")]
+        [Command(InteractionType.ESpaceTreeContextMenu, Icon = "ServiceStudio.Framework/Images/ClientEntity.ico", DisplayName = "Add Entity from Database...")]
         public sealed class AddClientEntityFromServerEntity : AutoRegistryCommand<AddClientEntityFromServerEntity, IFolder>
         {
             protected override bool InnerAppliesTo(IFolder target)
@@ -85,7 +85,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.MultipleChoice, Icon = "ServiceStudio.Framework/Images/ClientEntity.ico", DisplayName = "Add Entity from Database...")]
+        [Command(InteractionType.ESpaceTreeContextMenu, Icon = "ServiceStudio.Framework/Images/ClientEntity.ico", DisplayName = "Add Entity from Database...")]
         public sealed class AddClientEntityFromServerEntityFromModelFolder : AutoRegistryCommand<AddClientEntityFromServerEntityFromModelFolder, ModelFolder>
         {
             protected override bool InnerAppliesTo(ModelFolder target)
@@ -120,7 +120,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.NoActionAdd, "Add Entity to Local Storage from DB...", "ServiceStudio.Framework/Images/ClientEntity.ico")]
+        [Command(InteractionType.ESpaceTreeContextMenu, "Add Entity to Local Storage from DB...", "ServiceStudio.Framework/Images/ClientEntity.ico")]
         public class AddClientEntityFromServerEntityFromEntityDiagram : global::ServiceStudio.Commands.EntityDiagramCommands.AbstractAddEntityFromEntityDiagram<AddClientEntityFromServerEntityFromEntityDiagram>
         {
             protected override bool InnerAppliesTo(NoSelectionCommandTarget target, IPresenter targetPresenter)
@@ -144,7 +144,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.MultipleChoice, "Add Entity to Local Storage from DB...", "ServiceStudio.Framework/Images/ClientEntity.ico")]
+        [Command(InteractionType.ESpaceTreeContextMenu, "Add Entity to Local Storage from DB...", "ServiceStudio.Framework/Images/ClientEntity.ico")]
         public sealed class AddClientEntityFromServerEntityFromEntitiesFolder : AutoRegistryCommand<AddClientEntityFromServerEntityFromEntitiesFolder, IFolder>
         {
             protected override bool InnerAppliesTo(IFolder target, IPresenter targetPresenter)

@@ -16,6 +16,7 @@ using ServiceStudio.Presenter.Login;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
+using Timer = ServiceStudio.Model.Timer;
 
 namespace ServiceStudio.Presenter.Commands;
 

@@ -26,7 +26,6 @@ using ServiceStudio.Undo;
 using ServiceStudio.UserSettings;
 using Settings = ServiceStudio.UserSettings.Settings;
 using Comment = ServiceStudio.Model.Nodes.Comment;
-using OAKModel = BridaNia.Model.V1.Model;
 using System.Runtime.InteropServices;
 using ServiceStudio.Framework;
 
@@ -196,7 +195,10 @@ namespace ServiceStudio.Presenter.Commands;
             ExitWithSuccess = 0,
             ExitWithFailure = 1,
             ExitWithInvalidArguments = 2,
-            StayOpen = 3
+            StayOpen = 3,
+            // chosen: the tree holds no value for this
+            KeepAggregatorOpen = 4,
+            SUCCESSFUL = 5
         }
 
         public interface ICommandLineCommand
@@ -368,7 +370,7 @@ namespace ServiceStudio.Presenter.Commands;
 
         #region Change Comment
 
-        [Command(InteractionType.TextEditing,
+        [Command(InteractionType.TextEditorContextMenu,
             displayNameStringKey: "Change Comment",
             ShortcutKey = ShortcutKeyBuiltInBehaviors.ChangeComment,
             AlternativeShortcutKey = ShortcutKeyBuiltInBehaviors.ChangeCommentAlternativeShortcutKey)]
@@ -447,7 +449,7 @@ namespace ServiceStudio.Presenter.Commands;
 
         #region Expand / Collapse Comment
 
-        [Command(InteractionType.ContextAndMainMenu, ShortcutKey = ShortcutKeyBuiltInBehaviors.ChangeComment)]
+        [Command(InteractionType.Menu, ShortcutKey = ShortcutKeyBuiltInBehaviors.ChangeComment)]
         public sealed class ExpandCollapseComment : AutoRegistryCommand<ExpandCollapseComment, ICommentWidget>
         {
             protected override CommandResult InnerExecute(ICommentWidget target, IPresenter presenter)

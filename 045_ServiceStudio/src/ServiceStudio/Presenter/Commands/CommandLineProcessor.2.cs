@@ -22,6 +22,8 @@ using System;
 using System.Collections.Immutable;
 using System.IO;
 using System.Linq;
+using ServiceStudio.Properties;
+using Constants = BridaNia.RuntimeCommon.Constants;
 
 #endregion
 
@@ -687,7 +689,7 @@ namespace ServiceStudio.Presenter.Commands
                     Storage sourceStorage = null;
                     Storage destinationStorage = null;
                     Storage ancestorStorage = null;
-                    var completed = RuntimeImplementation.DoVerySlowOperation(topLevelPresenter, new VerySlowOperation(VerySlowOperationId.DownloadingESpace, Strings.MergeGeneratingFiles + hostInfo.HostName + StringResources.LookupString(233555), (cancellationToken, progress) =>
+                    var completed = RuntimeImplementation.DoVerySlowOperation(topLevelPresenter, new VerySlowOperation(VerySlowOperationId.DownloadESpace, Strings.MergeGeneratingFiles + hostInfo.HostName + StringResources.LookupString(233555), (cancellationToken, progress) =>
                     {
                         sourceStorage = Storage.NewStorageWithExtension(Constants.DEFAULT_EXTENSION_ESPACE_ZIP);
 

@@ -18,6 +18,7 @@ using ServiceStudio.Presenter.DialogWindows;
 using ServiceStudio.Presenter.GuidedDataIntegration;
 using ServiceStudio.Presenter.Login;
 using ServiceStudio.UserSettings;
+using Password = BridaNia.Communication.Identity.Login.Password;
 
 namespace ServiceStudio.Presenter.Commands
 {

@@ -19,6 +19,7 @@ using BridaNia.Communication.Identity.Login;
 using BridaNia.FrameworkExtensions;
 using BridaNia.RuntimeCommon;
 using BridaNia.RuntimeCommon.ObfuscationProperties;
+using Password = BridaNia.Communication.Identity.Login.Password;
 
 namespace ServiceStudio.Presenter.Commands
 {

@@ -14,6 +14,7 @@ using ServiceStudio.PluginAPI.GuidedTour;
 using ServiceStudio.Presenter.Login;
 using ServiceStudio.Presenter.StartFromAppUseCase;
 using ServiceStudio.UserSettings;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter.Commands
 {
@@ -23,7 +24,7 @@ namespace ServiceStudio.Presenter.Commands
         {
             private const string windowTitle = "Service Studio - Support Mode";
             public override CommandLineSwitch CommandSwitch => CommandLineSwitch.Support;
-            public override string CommandName => Presenter.Commands.Resources.CommandLine_Process_SupportStudio_CommandLineOption;
+            public override string CommandName => Resources.CommandLine_Process_SupportStudio_CommandLineOption;
             public override bool IsDebugOnly => false;
             public override int[] ArgumentCounts => new int[] { 0, 1, 2 };
 
@@ -88,7 +89,7 @@ namespace ServiceStudio.Presenter.Commands
                             var message = new MessageDefinition(
                                 nameof(PresenterMessageId.ProtectedResourcesAuthorizedSuccessfully),
                                 MessageType.Question,
-                                Presenter.Commands.Resources.CommandLine_Process_SupportMode_AuthorizedSuccessfully_Content,
+                                Resources.CommandLine_Process_SupportMode_AuthorizedSuccessfully_Content,
                                 friendlyNameAuthorizedResources,
                                 string.Empty,
                                 string.Empty,
@@ -129,7 +130,7 @@ namespace ServiceStudio.Presenter.Commands
         internal partial class QueryTestCommand : CommandBase
         {
             public override CommandLineSwitch CommandSwitch => CommandLineSwitch.TestQuery;
-            public override string CommandName => Presenter.Commands.Resources.CommandLine_Process_TestQuery_CommandLineOption;
+            public override string CommandName => Resources.CommandLine_Process_TestQuery_CommandLineOption;
             public override int[] ArgumentCounts => new int[] { 6, 7, 8 };
 
             /// <summary>
@@ -141,7 +142,7 @@ namespace ServiceStudio.Presenter.Commands
         private sealed class ShowAppCommand : CommandBase
         {
             public override CommandLineSwitch CommandSwitch => CommandLineSwitch.ShowApp;
-            public override string CommandName => Presenter.Commands.Resources.CommandLine_Process_ShowApplication_CommandLineOption;
+            public override string CommandName => Resources.CommandLine_Process_ShowApplication_CommandLineOption;
             public override int[] ArgumentCounts => new int[] { 3 };
             public override bool IsDebugOnly => true;
             public override bool AllowProcessRecycle => true;
@@ -371,7 +372,7 @@ namespace ServiceStudio.Presenter.Commands
         private class ExportSettingsCommand : CommandBase
         {
             public override CommandLineSwitch CommandSwitch => CommandLineSwitch.ExportSettings;
-            public override string CommandName => Presenter.Commands.Resources.CommandLine_Process_Export_CommandLineOption;
+            public override string CommandName => Resources.CommandLine_Process_Export_CommandLineOption;
             public override bool IsDebugOnly => true;
             public override int[] ArgumentCounts => new int[] { 1 };
 
@@ -393,7 +394,7 @@ namespace ServiceStudio.Presenter.Commands
         private class ImportSettingsCommand : CommandBase
         {
             public override CommandLineSwitch CommandSwitch => CommandLineSwitch.ImportSettings;
-            public override string CommandName => Presenter.Commands.Resources.CommandLine_Process_Import_CommandLineOption;
+            public override string CommandName => Resources.CommandLine_Process_Import_CommandLineOption;
             public override bool IsDebugOnly => true;
             public override int[] ArgumentCounts => new int[] { 1 };
 

@@ -278,7 +278,7 @@ namespace ServiceStudio.Presenter.Commands
                     // A missing message definition counts as success. On failure the type, the
                     // message (data sets only) and any detail are written, followed by the cleaned
                     // error result, instead of the rows.
-                    if (messageDefinition is not null && messageDefinition.Type != MessageType.SUCCESS)
+                    if (messageDefinition is not null && messageDefinition.Type != MessageType.Success)
                     {
                         writer.Write(StringUtils.F("Error: {0}\r\n", messageDefinition.Type.ToString()));
                         if (queryInstanceProviderFromModel is DataSet)
@@ -368,7 +368,7 @@ namespace ServiceStudio.Presenter.Commands
                     // Find the Tenant Id
                     bool serviceStudioOffline;
                     var tenants = serverCommunicationsProvider.EspaceTenants(model.UserProviderESpaceKey ?? model.Key, out serviceStudioOffline);
-                    global::DebugExtensions.MustBeFalse(serviceStudioOffline);
+                    BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(serviceStudioOffline);
                     var idTenant = tenants.FirstOrDefault(t => StringUtils.EqualsIgnoreCase(t.Name, eSpaceName));
                     tenantId = idTenant.TenantId;
                 }

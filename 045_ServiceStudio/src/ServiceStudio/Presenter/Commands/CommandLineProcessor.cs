@@ -25,7 +25,7 @@ using BridaNia.Communication.Identity;
 using BridaNia.Communication.Identity.Login;
 using BridaNia.Model.Concurrency;
 using BridaNia.ObjectKeys;
-using ServiceStudio.Plugins;
+using Password = BridaNia.Communication.Identity.Login.Password;
 namespace ServiceStudio.Presenter.Commands;
 
 public static partial class CommandLineProcessor

@@ -69,6 +69,10 @@ namespace ServiceStudio.Presenter.Commands
         RestoreQueryConditions,
         UpgradeUnattended,
         Upgrade,
-        ValidateTutorialModules
+        ValidateTutorialModules,
+        // chosen: the tree holds no value for this
+        DebugOutput,
+        OPENDEFAULTBROWSER,
+        Subpath
     }
 }

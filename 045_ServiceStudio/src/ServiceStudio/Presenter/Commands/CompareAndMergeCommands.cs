@@ -699,7 +699,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.ToolBar, "Compare and Merge with Publis_hed Version", @"ServiceStudio.Presenter/Images/Merge.ico", ShortcutDescription = "Compare and Merge module with published version", ShortcutGroup = ShortcutGroup.Edit, ShortcutPosition = 6)]
+        [Command(InteractionType.Toolbar, "Compare and Merge with Publis_hed Version", @"ServiceStudio.Presenter/Images/Merge.ico", ShortcutDescription = "Compare and Merge module with published version", ShortcutGroup = ShortcutGroup.Edit, ShortcutPosition = 6)]
         public class MergeWithPublishedVersionFromToolBar : AutoRegistryCommand<MergeWithPublishedVersionFromToolBar, IAggregatorPresenter>
         {
             protected override bool InnerCanExecute(IAggregatorPresenter target) => target.ActiveESpace != null;

@@ -25,7 +25,6 @@ using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.WeakReferences;
-using ServerProcess = ServiceStudio.ProcessWatcher.ServerProcess;
 
 
 namespace ServiceStudio.Presenter.Commands {
@@ -330,6 +329,30 @@ namespace ServiceStudio.Presenter.Commands {
                     return true;
             }
             return false;
+        }
+
+        // chosen: the tree holds no value for this (the server's result codes and the telemetry names, as their names read)
+        private static class QueryCorrection {
+            public const string NONE = "NONE";
+            public const string INVALID_COLUMN_NAMES_OUTPUT = "INVALID_COLUMN_NAMES_OUTPUT";
+            public const string LIMIT_OR_OFFSET = "LIMIT_OR_OFFSET";
+            public const string SERVICE_STUDIO_TOKEN_PERMISSION_DENIED = "SERVICE_STUDIO_TOKEN_PERMISSION_DENIED";
+            public const string SERVICE_STUDIO_TOKEN_UNAVAILABLE_OPERATION = "SERVICE_STUDIO_TOKEN_UNAVAILABLE_OPERATION";
+        }
+
+        private static class TelemetryCategories {
+            public const string ADVANCED_QUERY_CONVERSION = "AdvancedQueryConversion";
+        }
+
+        private static class TelemetryParameterKeys {
+            public const string CONVERSION_RESULT = "ConversionResult";
+            public const string NUMBER_OF_ADD_SOURCE = "NumberOfAddSource";
+            public const string HAS_GROUP_BY = "HasGroupBy";
+            public const string HAS_COMBINE_SOURCE = "HasCombineSource";
+            public const string HAS_CALCULATED_ATTRIBUTES = "HasCalculatedAttributes";
+            public const string HAS_ORDER_BY = "HasOrderBy";
+            public const string ADVANCED_QUERY_CONVERTED_KEY = "AdvancedQueryConvertedKey";
+            public const string ERROR_MESSAGE = "ErrorMessage";
         }
     }
 }

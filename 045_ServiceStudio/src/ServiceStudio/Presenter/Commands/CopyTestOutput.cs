@@ -4,7 +4,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.Presenter.QueryEditors;
 
 namespace ServiceStudio.Presenter.Commands {
-    [Command(InteractionType.AddBulk, "_Copy", "ServiceStudio.Common/Images/Copy.ico")]
+    [Command(InteractionType.QueryTestOutputsDataGridContextMenu, "_Copy", "ServiceStudio.Common/Images/Copy.ico")]
     public class CopyTestOutput : AutoRegistryCommand<CopyTestOutput, QueryRecordAttributeCommandTarget> {
         protected override bool InnerAppliesTo(QueryRecordAttributeCommandTarget target, IPresenter targetPresenter) {
             // The command is shown only while at least one output row is selected.

@@ -10,7 +10,7 @@ namespace ServiceStudio.Presenter.Commands
     /// <summary>
     /// Copies the selected variable values to the clipboard
     /// </summary>
-    [Command(target = InteractionType.DebuggerContextMenu, label = "_Copy",
+    [Command(target = InteractionType.AllDebuggerContextMenus, label = "_Copy",
         img = "ServiceStudio.Common/Images/Copy.ico")]
     public class CopyVariableContainer : AutoRegistryCommand<CopyVariableContainer, VariableContainerCommandTarget>
     {

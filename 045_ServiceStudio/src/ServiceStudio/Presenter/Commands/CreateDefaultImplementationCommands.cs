@@ -19,7 +19,7 @@ namespace ServiceStudio.Presenter.Commands
         /// The shortcut for creating the object the default property expects when that property is
         /// empty.
         /// </summary>
-        [Command(target = InteractionType.Generic, ShortcutKey = ShortcutKey.CreateDefaultImplementation)]
+        [Command(target = InteractionType.ContextMenu, ShortcutKey = ShortcutKey.CreateDefaultImplementation)]
         public sealed class CreateDefaultImplementationFromObject : AutoRegistryCommand<CreateDefaultImplementationFromObject, AbstractObject>
         {
             /// <summary>
@@ -55,7 +55,7 @@ namespace ServiceStudio.Presenter.Commands
                 // The optional label suffix is added only when the kind overrides the create
                 // label. GetDisplayName and GetIcon assume a kind exists, so they rely on
                 // InnerAppliesTo having checked it.
-                return $"{global::StringResources.LookupString(288831)}{kind.LabelOverrideForCreateOperation ?? global::StringResources.LookupString(288829)}{global::StringResources.LookupString(288817)}{kind.DisplayName}{(kind.LabelOverrideForCreateOperation.IsEmpty() ? string.Empty : global::StringResources.LookupString(288823))}{global::StringResources.LookupString(288843)}";
+                return $"{(global::StringResources.LookupString(288831))}{kind.LabelOverrideForCreateOperation ?? (global::StringResources.LookupString(288829))}{(global::StringResources.LookupString(288817))}{kind.DisplayName}{(kind.LabelOverrideForCreateOperation.IsEmpty() ? string.Empty : (global::StringResources.LookupString(288823)))}{(global::StringResources.LookupString(288843))}";
             }
 
             protected override Icon GetIcon(AbstractObject target, IPresenter targetPresenter)
@@ -105,7 +105,7 @@ namespace ServiceStudio.Presenter.Commands
             protected override string GetDisplayName(AbstractObject obj, PropertyDescriptor prop)
             {
                 AbstractObjectKind kind = obj.AbstractObjectKind.GetKindToCreateForEmptyProperty(obj, prop);
-                return $"{kind.LabelOverrideForCreateOperation ?? global::StringResources.LookupString(288841)}{global::StringResources.LookupString(288845)}{kind.DisplayName}{(kind.LabelOverrideForCreateOperation.IsEmpty() ? string.Empty : global::StringResources.LookupString(288835))}";
+                return $"{kind.LabelOverrideForCreateOperation ?? (global::StringResources.LookupString(288841))}{(global::StringResources.LookupString(288845))}{kind.DisplayName}{(kind.LabelOverrideForCreateOperation.IsEmpty() ? string.Empty : (global::StringResources.LookupString(288835)))}";
             }
 
             protected override Icon GetIcon(AbstractObject obj, PropertyDescriptor prop)
@@ -178,7 +178,7 @@ namespace ServiceStudio.Presenter.Commands
             protected override string GetDisplayName(AbstractObject obj, PropertyDescriptor prop)
             {
                 AbstractObjectKind kind = obj.AbstractObjectKind.GetKindToCreateForEmptyProperty(obj, prop);
-                return $"{kind.LabelOverrideForCreateOperation ?? global::StringResources.LookupString(288858)}{global::StringResources.LookupString(288862)}{kind.DisplayName}{(kind.LabelOverrideForCreateOperation.IsEmpty() ? string.Empty : global::StringResources.LookupString(288860))}";
+                return $"{kind.LabelOverrideForCreateOperation ?? (global::StringResources.LookupString(288858))}{(global::StringResources.LookupString(288862))}{kind.DisplayName}{(kind.LabelOverrideForCreateOperation.IsEmpty() ? string.Empty : (global::StringResources.LookupString(288860)))}";
             }
             protected override Icon GetIcon(AbstractObject obj, PropertyDescriptor prop)
             {

@@ -7,7 +7,7 @@ namespace ServiceStudio.Presenter.Commands
 {
     public class CreateStructureFromJSONCommands
     {
-        [Command(target = InteractionType.GenericCommand, label = "Add Structure from JSON...", img = "ServiceStudio.Framework/Images/Structure.ico")]
+        [Command(target = InteractionType.ContextMenu, label = "Add Structure from JSON...", img = "ServiceStudio.Framework/Images/Structure.ico")]
         public sealed class CreateStructureFromJsonContextMenu : AutoRegistryCommand<CreateStructureFromJsonContextMenu, IFolder>
         {
             /// <summary>
@@ -25,7 +25,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(target = InteractionType.GenericCommand, label = "Add Structure from JSON...", img = "ServiceStudio.Framework/Images/Structure.ico")]
+        [Command(target = InteractionType.ContextMenu, label = "Add Structure from JSON...", img = "ServiceStudio.Framework/Images/Structure.ico")]
         public sealed class CreateStructureFromJsonFromModelFolderContextMenu : AutoRegistryCommand<CreateStructureFromJsonFromModelFolderContextMenu, ModelFolder>
         {
             protected override bool InnerAppliesTo(ModelFolder target)

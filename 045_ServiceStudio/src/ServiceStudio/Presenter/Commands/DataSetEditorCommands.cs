@@ -18,11 +18,17 @@ namespace ServiceStudio.Presenter.Commands
 {
     public static class DataSetEditorCommands
     {
+        /// <summary>Where the data set editor's own commands are offered.</summary>
+        private static class CommandTargets
+        {
+            public const InteractionType JustDataSets = InteractionType.DataSetEditorContextMenu;
+        }
+
         //
         // Command definitions
         //
 
-        [Command(InteractionType.Add, "Add attribute")]
+        [Command(InteractionType.DataSetEditorToolbar, "Add attribute")]
         public sealed class NewCalculatedAttribute : AutoRegistryCommand<NewCalculatedAttribute, ITableOperation>
         {
             protected override CommandResult InnerExecute(ITableOperation target)
@@ -35,17 +41,17 @@ namespace ServiceStudio.Presenter.Commands
         
         public static void ReorderJoin(PresenterContext context, JoinCondition join, int newPos)
         {
-            Command.Execute(context, "ReorderJoin", () => join.Parent.MoveChildTo(join, newPos));
+            Command.Execute(context, "ReorderJoin", () => join.Parent.MoveChildTo(join, newPos, false));
         }
 
         public static void ReorderSort(PresenterContext context, AttributeSort sort, int newPos)
         {
-            Command.Execute(context, "ReorderSort", () => sort.Parent.MoveChildTo(sort, newPos));
+            Command.Execute(context, "ReorderSort", () => sort.Parent.MoveChildTo(sort, newPos, false));
         }
 
         public static void ReorderFilter(PresenterContext context, Filter filter, int newPos)
         {
-            Command.Execute(context, "ReorderFilter", () => filter.Parent.MoveChildTo(filter, newPos));
+            Command.Execute(context, "ReorderFilter", () => filter.Parent.MoveChildTo(filter, newPos, false));
         }
 
         public static void DeleteAttributes(PresenterContext context, IEnumerable<AttributeReference> attrRefs)
@@ -95,7 +101,7 @@ namespace ServiceStudio.Presenter.Commands
             );
         }
 
-        [Command(InteractionType.Verify | InteractionType.Menu,
+        [Command(InteractionType.VerifyMessageContextMenu | InteractionType.Menu,
          Icon = "ServiceStudio.Common/Images/Delete.ico"
         )]
         public sealed class StopSortingByAttribute : VerifyMessageCommand<StopSortingByAttribute, AbstractObject>
@@ -128,7 +134,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Verify | InteractionType.Menu,
+        [Command(InteractionType.VerifyMessageContextMenu | InteractionType.Menu,
          Icon = "ServiceStudio.Common/Images/Delete.ico"
         )]
         public sealed class RemoveGroupByAttribute : VerifyMessageCommand<RemoveGroupByAttribute, GroupByAttribute>

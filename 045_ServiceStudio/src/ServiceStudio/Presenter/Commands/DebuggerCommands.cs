@@ -21,6 +21,8 @@ using ServiceStudio.View.Debugger;
 using ServiceStudio.PluginAPI.Debugger;
 using ServiceStudio.Framework.Recorder;
 using ServiceStudio.Commands;
+using ServiceStudio.Properties;
+using DebuggerExtensions = ServiceStudio.Presenter.Debugger.DebuggerExtensions;
 
 namespace ServiceStudio.Presenter.Commands
 {
@@ -102,7 +104,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.MainMenu, Icon = "ServiceStudio.Presenter/Images/DebuggerRunning.ico", IsReadOnly = true, ShortcutDescription = "Debug in Public Area", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 2, ThrowExceptionOnAccessDenied = false)]
+        [Command(InteractionType.AllMainMenus, Icon = "ServiceStudio.Presenter/Images/DebuggerRunning.ico", IsReadOnly = true, ShortcutDescription = "Debug in Public Area", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 2, ThrowExceptionOnAccessDenied = false)]
         public sealed class StartDebugger : ServerCommand<StartDebugger, IAggregatorPresenter>
         {
             private const string StartingDebugSessionMessage = "Starting debug session...";
@@ -171,7 +173,7 @@ namespace ServiceStudio.Presenter.Commands
 
                 try
                 {
-                    var operation = new VerySlowOperation(VerySlowOperationId.StartDebugger, StartingDebugSessionMessage, StartSession);
+                    var operation = new VerySlowOperation(VerySlowOperationId.StartDebugging, StartingDebugSessionMessage, StartSession);
 
                     RuntimeImplementation.DoVerySlowOperation(target, operation);
                 }
@@ -199,7 +201,7 @@ namespace ServiceStudio.Presenter.Commands
 
             static void LogEnvironmentException(IAggregatorPresenter target, MessageDefinition message)
             {
-                bool shouldLogAsEnvironmentIssue = message.Type.IsOneOf(MessageType.FatalError, MessageType.Error);
+                bool shouldLogAsEnvironmentIssue = message.Type.IsOneOf(MessageType.Fatal, MessageType.Error);
 
                 if (!shouldLogAsEnvironmentIssue)
                 {
@@ -228,7 +230,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.ApplicationArea | InteractionType.MainMenu, "S_top debugging", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/StopDebugging.ico", ThrowExceptionOnAccessDenied = false, ShortcutDescription = "Stop Debug", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 3)]
+        [Command(InteractionType.DebuggerToolBar | InteractionType.AllMainMenus, "S_top debugging", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/StopDebugging.ico", ThrowExceptionOnAccessDenied = false, ShortcutDescription = "Stop Debug", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 3)]
         public sealed class StopDebugging : DebuggerCommand<StopDebugging, IAggregatorPresenter>
         {
             protected override bool InnerCanExecute(IAggregatorPresenter target)
@@ -282,7 +284,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
         
-        [Command(InteractionType.ApplicationArea | InteractionType.MainMenu, "_Suspend running server threads", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/SuspendCurrentRequests.ico", ThrowExceptionOnAccessDenied = false)]
+        [Command(InteractionType.DebuggerToolBar | InteractionType.AllMainMenus, "_Suspend running server threads", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/SuspendCurrentRequests.ico", ThrowExceptionOnAccessDenied = false)]
         public sealed class SuspendCurrentRequests : DebuggerCommand<SuspendCurrentRequests, IAggregatorPresenter>
         {
             protected override bool InnerCanExecute(IAggregatorPresenter target)
@@ -326,7 +328,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Object, "Add Breakpoint", IsReadOnly = true, IsAvailableInMerge = false, ShortcutDescription = "Add/remove breakpoint", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 4)]
+        [Command(InteractionType.AllEditorContextMenus, "Add Breakpoint", IsReadOnly = true, IsAvailableInMerge = false, ShortcutDescription = "Add/remove breakpoint", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 4)]
         public sealed class AddBreakpointToObject : DebuggerCommand<AddBreakpointToObject, ICommandTarget>
         {
             public override ShortcutKey GetShortcutKey(ShortcutKeysMappings mappings)
@@ -416,7 +418,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Object, IsReadOnly = true, IsAvailableInMerge = false, ShortcutDescription = "Disable/enable breakpoint", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 5)]
+        [Command(InteractionType.AllEditorContextMenus, IsReadOnly = true, IsAvailableInMerge = false, ShortcutDescription = "Disable/enable breakpoint", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 5)]
         public sealed class EnableOrDisableBreakpointForObject : DebuggerCommand<EnableOrDisableBreakpointForObject, IBreakpointable>
         {
             protected override bool InnerAppliesTo(IBreakpointable target)
@@ -440,7 +442,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Object, IsReadOnly = true, IsAvailableInMerge = false, ShortcutDescription = "Disable/enable breakpoint", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 5)]
+        [Command(InteractionType.AllEditorContextMenus, IsReadOnly = true, IsAvailableInMerge = false, ShortcutDescription = "Disable/enable breakpoint", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 5)]
         public sealed class TextEnableOrDisableBreakpointForObject : DebuggerCommand<TextEnableOrDisableBreakpointForObject, ITextSelectionCommandTarget>
         {
             protected override bool InnerAppliesTo(ITextSelectionCommandTarget target)
@@ -464,7 +466,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.InContext, "Add Breakpoint", IsReadOnly = true, IsAvailableInMerge = false)]
+        [Command(InteractionType.ContextMenu, "Add Breakpoint", IsReadOnly = true, IsAvailableInMerge = false)]
         public sealed class AddBreakpointToCaretPosition : DebuggerCommand<AddBreakpointToCaretPosition, WidgetCaretPosition>
         {
             protected override bool InnerAppliesTo(WidgetCaretPosition target, IPresenter targetPresenter)
@@ -500,7 +502,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.InContext, IsReadOnly = true, IsAvailableInMerge = false)]
+        [Command(InteractionType.ContextMenu, IsReadOnly = true, IsAvailableInMerge = false)]
         public sealed class EnableOrDisableBreakpointForCaretPosition : DebuggerCommand<EnableOrDisableBreakpointForCaretPosition, WidgetCaretPosition>
         {
             protected override bool InnerAppliesTo(WidgetCaretPosition target)
@@ -547,7 +549,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.InContext, "Add Breakpoint", IsReadOnly = true, IsAvailableInMerge = false)]
+        [Command(InteractionType.ContextMenu, "Add Breakpoint", IsReadOnly = true, IsAvailableInMerge = false)]
         public sealed class AddBreakpointToTextWidgetInEditMode : DebuggerCommand<AddBreakpointToTextWidgetInEditMode, IWidgetWithEditableTextInEditModeCommandTarget>
         {
             protected override bool InnerAppliesTo(IWidgetWithEditableTextInEditModeCommandTarget target)
@@ -578,7 +580,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.InContext, IsReadOnly = true, IsAvailableInMerge = false)]
+        [Command(InteractionType.ContextMenu, IsReadOnly = true, IsAvailableInMerge = false)]
         public sealed class EnableOrDisableBreakpointForTextWidgetInEditMode : DebuggerCommand<EnableOrDisableBreakpointForTextWidgetInEditMode, IWidgetWithEditableTextInEditModeCommandTarget>
         {
             protected override bool InnerAppliesTo(IWidgetWithEditableTextInEditModeCommandTarget target)
@@ -621,7 +623,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Object, "Remove Breakpoint", IsReadOnly = true, IsAvailableInMerge = false)]
+        [Command(InteractionType.AllEditorContextMenus, "Remove Breakpoint", IsReadOnly = true, IsAvailableInMerge = false)]
         public sealed class RemoveBreakpointFromObject : DebuggerCommand<RemoveBreakpointFromObject, IBreakpointable>
         {
             protected override bool InnerAppliesTo(IBreakpointable target)
@@ -643,7 +645,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.InContext, "Remove Breakpoint", IsReadOnly = true, IsAvailableInMerge = false)]
+        [Command(InteractionType.ContextMenu, "Remove Breakpoint", IsReadOnly = true, IsAvailableInMerge = false)]
         public sealed class RemoveBreakpointFromCaretPosition : DebuggerCommand<RemoveBreakpointFromCaretPosition, WidgetCaretPosition>
         {
             protected override bool InnerAppliesTo(WidgetCaretPosition target)
@@ -670,7 +672,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.InContext, "Remove Breakpoint", IsReadOnly = true, IsAvailableInMerge = false)]
+        [Command(InteractionType.ContextMenu, "Remove Breakpoint", IsReadOnly = true, IsAvailableInMerge = false)]
         public sealed class RemoveBreakpointFromTextWidgetInEditMode : DebuggerCommand<RemoveBreakpointFromTextWidgetInEditMode, IWidgetWithEditableTextInEditModeCommandTarget>
         {
             protected override bool InnerAppliesTo(IWidgetWithEditableTextInEditModeCommandTarget target)
@@ -705,7 +707,7 @@ namespace ServiceStudio.Presenter.Commands
         /// Acts on entries in the breakpoints list rather than on model objects, so no
         /// applicability filter is needed.
         /// </summary>
-        [Command(InteractionType.Category | InteractionType.Button, "Remove Breakpoint", "ServiceStudio.Common/Images/Delete.ico", IsReadOnly = true)]
+        [Command(InteractionType.BreakpointListContextMenu | InteractionType.Button, "Remove Breakpoint", "ServiceStudio.Common/Images/Delete.ico", IsReadOnly = true)]
         public sealed class RemoveBreakpoint : DebuggerCommand<RemoveBreakpoint, ExtendedBreakpointId>
         {
             public override ShortcutKey GetShortcutKey(ShortcutKeysMappings mappings)
@@ -725,7 +727,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Category, IsReadOnly = true, IsAvailableInMerge = false)]
+        [Command(InteractionType.BreakpointListContextMenu, IsReadOnly = true, IsAvailableInMerge = false)]
         public sealed class EnableOrDisableBreakpoint : DebuggerCommand<EnableOrDisableBreakpoint, ExtendedBreakpointId>
         {
             protected override string GetDisplayName(ExtendedBreakpointId target, IPresenter targetPresenter)
@@ -753,7 +755,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Category | InteractionType.MainMenu, "_Remove All Breakpoints", IsReadOnly = true)]
+        [Command(InteractionType.BreakpointListContextMenu | InteractionType.AllMainMenus, "_Remove All Breakpoints", IsReadOnly = true)]
         public sealed class RemoveAllBreakpoints : DebuggerCommand<RemoveAllBreakpoints, ICommandTarget>
         {
             protected override bool InnerCanExecute(ICommandTarget target, IPresenter targetPresenter)
@@ -769,7 +771,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Category | InteractionType.MainMenu, "_Enable All Breakpoints", IsReadOnly = true)]
+        [Command(InteractionType.BreakpointListContextMenu | InteractionType.AllMainMenus, "_Enable All Breakpoints", IsReadOnly = true)]
         public sealed class EnableAllBreakpoints : DebuggerCommand<EnableAllBreakpoints, ICommandTarget>
         {
             protected override bool InnerCanExecute(ICommandTarget target, IPresenter targetPresenter)
@@ -785,7 +787,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
         
-        [Command(InteractionType.Category | InteractionType.MainMenu, "Disable _All Breakpoints", IsReadOnly = true)]
+        [Command(InteractionType.BreakpointListContextMenu | InteractionType.AllMainMenus, "Disable _All Breakpoints", IsReadOnly = true)]
         public sealed class DisableAllBreakpoints : DebuggerCommand<DisableAllBreakpoints, ICommandTarget>
         {
             protected override bool InnerCanExecute(ICommandTarget target, IPresenter targetPresenter)
@@ -801,7 +803,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Object, "Add To Debug Watches", IsReadOnly = true, IsAvailableInMerge = false, ThrowExceptionOnAccessDenied = false)]
+        [Command(InteractionType.AllEditorContextMenus, "Add To Debug Watches", IsReadOnly = true, IsAvailableInMerge = false, ThrowExceptionOnAccessDenied = false)]
         public sealed class AddWatchToObject : DebuggerCommand<AddWatchToObject, IWatchable>
         {
             protected override bool InnerAppliesTo(IWatchable target, IPresenter targetPresenter)
@@ -829,7 +831,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.InContext, "Add To Debug _Watches", IsReadOnly = true, IsAvailableInMerge = false, ThrowExceptionOnAccessDenied = false)]
+        [Command(InteractionType.ContextMenu, "Add To Debug _Watches", IsReadOnly = true, IsAvailableInMerge = false, ThrowExceptionOnAccessDenied = false)]
         public sealed class AddWatchToCaretPosition : DebuggerCommand<AddWatchToCaretPosition, WidgetCaretPosition>
         {
             protected override bool InnerAppliesTo(WidgetCaretPosition target, IPresenter targetPresenter)
@@ -861,7 +863,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.InContext, "Add To Debug _Watches", IsReadOnly = true, IsAvailableInMerge = false, ThrowExceptionOnAccessDenied = false)]
+        [Command(InteractionType.ContextMenu, "Add To Debug _Watches", IsReadOnly = true, IsAvailableInMerge = false, ThrowExceptionOnAccessDenied = false)]
         public sealed class AddWatchToTextWidgetInEditMode : DebuggerCommand<AddWatchToTextWidgetInEditMode, IWidgetWithEditableTextInEditModeCommandTarget>
         {
             protected override bool InnerAppliesTo(IWidgetWithEditableTextInEditModeCommandTarget target, IPresenter targetPresenter)
@@ -964,7 +966,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.MainMenu, "Remove All _Watches", IsReadOnly = true, ThrowExceptionOnAccessDenied = false)]
+        [Command(InteractionType.AllMainMenus, "Remove All _Watches", IsReadOnly = true, ThrowExceptionOnAccessDenied = false)]
         public sealed class RemoveAllWatchesDebuggerMenu : DebuggerCommand<RemoveAllWatchesDebuggerMenu, IAggregatorPresenter>
         {
             protected override bool InnerCanExecute(IAggregatorPresenter target)
@@ -1024,7 +1026,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.ApplicationArea | InteractionType.MainMenu, "_Abort Running Server Threads", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/AbortRequest.ico")]
+        [Command(InteractionType.DebuggerToolBar | InteractionType.AllMainMenus, "_Abort Running Server Threads", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/AbortRequest.ico")]
         public sealed class AbortRequest : ThreadCommand<AbortRequest, IAggregatorPresenter>
         {
             protected override void InnerExecute(ExtendedThreadData thread, IAggregatorPresenter target)
@@ -1046,7 +1048,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.ApplicationArea | InteractionType.MainMenu, "_Continue", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/ContinueRequest.ico", ShortcutDescription = "Continue request", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 9)]
+        [Command(InteractionType.DebuggerToolBar | InteractionType.AllMainMenus, "_Continue", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/ContinueRequest.ico", ShortcutDescription = "Continue request", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 9)]
         public sealed class ContinueRequest : ThreadCommand<ContinueRequest, IAggregatorPresenter>
         {
             protected override void InnerExecute(ExtendedThreadData thread, IAggregatorPresenter target)
@@ -1065,7 +1067,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.ApplicationArea | InteractionType.MainMenu, "Step _Over", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/StepOver.ico", ShortcutDescription = "Step over", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 8)]
+        [Command(InteractionType.DebuggerToolBar | InteractionType.AllMainMenus, "Step _Over", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/StepOver.ico", ShortcutDescription = "Step over", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 8)]
         public sealed class StepOver : ThreadCommand<StepOver, IAggregatorPresenter>
         {
             protected override void InnerExecute(ExtendedThreadData thread, IAggregatorPresenter target)
@@ -1085,7 +1087,7 @@ namespace ServiceStudio.Presenter.Commands
         }
 
 
-        [Command(InteractionType.ApplicationArea | InteractionType.MainMenu, "Step _Into", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/StepInto.ico", ShortcutDescription = "Step into", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 6)]
+        [Command(InteractionType.DebuggerToolBar | InteractionType.AllMainMenus, "Step _Into", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/StepInto.ico", ShortcutDescription = "Step into", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 6)]
         public sealed class StepInto : ThreadCommand<StepInto, IAggregatorPresenter>
         {
             protected override void InnerExecute(ExtendedThreadData thread, IAggregatorPresenter target)
@@ -1104,7 +1106,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.ApplicationArea | InteractionType.MainMenu, "Step O_ut", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/StepOut.ico", ShortcutDescription = "Step out", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 7)]
+        [Command(InteractionType.DebuggerToolBar | InteractionType.AllMainMenus, "Step O_ut", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/StepOut.ico", ShortcutDescription = "Step out", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 7)]
         public sealed class StepOut : ThreadCommand<StepOut, IAggregatorPresenter>
         {
             protected override void InnerExecute(ExtendedThreadData thread, IAggregatorPresenter target)
@@ -1123,7 +1125,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.ApplicationArea | InteractionType.MainMenu, "_Break On All Exceptions", IsReadOnly = true, Icon = "ServiceStudio.Framework/Images/ExceptionHandler.ico")]
+        [Command(InteractionType.DebuggerToolBar | InteractionType.AllMainMenus, "_Break On All Exceptions", IsReadOnly = true, Icon = "ServiceStudio.Framework/Images/ExceptionHandler.ico")]
         public sealed class BreakOnAllErrors : DebuggerCommand<BreakOnAllErrors, IAggregatorPresenter>
         {
             protected override CommandResult InnerExecute(IAggregatorPresenter target)
@@ -1144,7 +1146,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Object, "Continue To _Here", IsReadOnly = true, IsAvailableInMerge = false, ThrowExceptionOnAccessDenied = false)]
+        [Command(InteractionType.AllEditorContextMenus, "Continue To _Here", IsReadOnly = true, IsAvailableInMerge = false, ThrowExceptionOnAccessDenied = false)]
         public sealed class ContinueToObjectBreakpoint : ThreadCommand<ContinueToObjectBreakpoint, IBreakpointable>
         {
             protected override bool InnerAppliesTo(IBreakpointable target, IPresenter targetPresenter)
@@ -1164,7 +1166,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.InContext, "Continue To _Here", IsReadOnly = true, IsAvailableInMerge = false, ThrowExceptionOnAccessDenied = false)]
+        [Command(InteractionType.ContextMenu, "Continue To _Here", IsReadOnly = true, IsAvailableInMerge = false, ThrowExceptionOnAccessDenied = false)]
         public sealed class ContinueToCaretPositionBreakpoint : ThreadCommand<ContinueToCaretPositionBreakpoint, WidgetCaretPosition>
         {
             protected override bool InnerAppliesTo(WidgetCaretPosition target, IPresenter targetPresenter)
@@ -1191,7 +1193,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.InContext, "Continue To _Here", IsReadOnly = true, IsAvailableInMerge = false, ThrowExceptionOnAccessDenied = false)]
+        [Command(InteractionType.ContextMenu, "Continue To _Here", IsReadOnly = true, IsAvailableInMerge = false, ThrowExceptionOnAccessDenied = false)]
         public sealed class ContinueToTextWidgetInEditModeBreakpoint : ThreadCommand<ContinueToTextWidgetInEditModeBreakpoint, IWidgetWithEditableTextInEditModeCommandTarget>
         {
             protected override bool InnerAppliesTo(IWidgetWithEditableTextInEditModeCommandTarget target, IPresenter targetPresenter)
@@ -1220,7 +1222,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Tree, IsReadOnly = true, IsAvailableInMerge = false, ShortcutKey = ShortcutKey.Ctrl_A)]
+        [Command(InteractionType.AllDebuggerContextMenus, IsReadOnly = true, IsAvailableInMerge = false, ShortcutKey = ShortcutKey.Ctrl_A)]
         public sealed class SetActiveThreadTreeElement : DebuggerCommand<SetActiveThreadTreeElement, IThreadTreeElement>
         {
             /// <summary>

@@ -11,7 +11,7 @@ namespace ServiceStudio.Presenter.Commands
         /// Bound to the delete key only where context allows it; the empty body inherits all
         /// behaviour from DummyDelete for tree nodes of this type.
         /// </summary>
-        [Command(InteractionType.ContextSensitiveKeyboardShortcutsOnly)]
+        [Command(InteractionType.ContextMenu)]
         public sealed class DeleteElementWithTypeHierarchyTreeViewNodeData : DummyDelete<DeleteElementWithTypeHierarchyTreeViewNodeData, ElementWithTypeHierarchyTreeViewNodeData>
         {
         }

@@ -32,7 +32,7 @@ namespace ServiceStudio.Presenter.Commands
                 case DesignMode.Raw:
                     WidgetShowAll.Instance.Execute(target, presenter);
                     break;
-                case DesignMode.TrueOrPreview:
+                case DesignMode.ShowTrueOrPreview:
                     WidgetShowTrueOrPreview.Instance.Execute(target, presenter);
                     break;
                 case DesignMode.False:
@@ -98,7 +98,7 @@ namespace ServiceStudio.Presenter.Commands
         /// <summary>
         /// All three share ParentDisplayName, grouping them under one "Display mode" submenu.
         /// </summary>
-        [Command(InteractionType.Contextual, ParentDisplayName = ParentDisplayName)]
+        [Command(InteractionType.ContextMenu, ParentDisplayName = ParentDisplayName)]
         public sealed class WidgetShowAll : ExpandCollapseWidgetCommand<WidgetShowAll>
         {
             #region Protected Members
@@ -111,20 +111,20 @@ namespace ServiceStudio.Presenter.Commands
             #endregion
         }
 
-        [Command(InteractionType.Contextual, ParentDisplayName = ParentDisplayName)]
+        [Command(InteractionType.ContextMenu, ParentDisplayName = ParentDisplayName)]
         public sealed class WidgetShowTrueOrPreview : ExpandCollapseWidgetCommand<WidgetShowTrueOrPreview>
         {
             #region Protected Members
 
             protected override DesignMode Mode
             {
-                get { return DesignMode.TrueOrPreview; }
+                get { return DesignMode.ShowTrueOrPreview; }
             }
 
             #endregion
         }
 
-        [Command(InteractionType.Contextual, ParentDisplayName = ParentDisplayName)]
+        [Command(InteractionType.ContextMenu, ParentDisplayName = ParentDisplayName)]
         public sealed class WidgetShowFalse : ExpandCollapseWidgetCommand<WidgetShowFalse>
         {
             #region Protected Members

@@ -21,7 +21,7 @@ namespace ServiceStudio.Presenter.Commands
 {
     public static class DownloadAndOpen
     {
-        [Command(InteractionType.ServerCommand, "_Open from Environment...", Image = "ServiceStudio.Presenter/Images/Download.ico", ShortcutKey = ShortcutKey.OpenFromEnvironment, BypassCommandExecutionLogic = true, ShortcutDescription = "Open module from the environment", ShortcutGroup = ShortcutGroup.File, ShortcutPosition = 7)]
+        [Command(InteractionType.ServerMenu, "_Open from Environment...", Image = "ServiceStudio.Presenter/Images/Download.ico", ShortcutKey = ShortcutKey.OpenFromEnvironment, BypassCommandExecutionLogic = true, ShortcutDescription = "Open module from the environment", ShortcutGroup = ShortcutGroup.File, ShortcutPosition = 7)]
         public sealed class ServerOpenFromServer : ServerCommand<ServerOpenFromServer, ITopLevelPresenter>
         {
             private static readonly string[] IdsToTest = new string[] { "HomeBarControl", "HubStart" };
@@ -49,7 +49,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.LocalCommand, "View Versions...", BypassCommandExecutionLogic = true)]
+        [Command(InteractionType.ModuleMenu, "View Versions...", BypassCommandExecutionLogic = true)]
         public sealed class DownloadOtherVersion : ServerCommand<DownloadOtherVersion, IAggregatorPresenter>
         {
             protected override bool InnerCanExecute(IAggregatorPresenter target) => target.ActiveESpace != null;
@@ -62,7 +62,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.LocalCommand, "Open other Version from Personal Area...", BypassCommandExecutionLogic = true)]
+        [Command(InteractionType.ModuleMenu, "Open other Version from Personal Area...", BypassCommandExecutionLogic = true)]
         public sealed class DownloadOtherVersionFromPTA : ServerCommand<DownloadOtherVersionFromPTA, IAggregatorPresenter>
         {
             protected override bool InnerAppliesTo(IAggregatorPresenter target)

@@ -15,6 +15,7 @@ using ServiceStudio.Telemetry.Data;
 using System;
 using System.Linq;
 using System.IO;
+using DropFeedback = ServiceStudio.DragDrop.DropFeedback;
 
 namespace ServiceStudio.Presenter.Commands
 {

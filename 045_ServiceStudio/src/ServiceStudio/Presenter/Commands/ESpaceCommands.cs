@@ -9,7 +9,6 @@ using BridaNia.MetaModel.Enumerations;
 using static ServiceStudio.Model.Variables;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.Model;
-using MetaModelContracts = BridaNia.MetaModel.Contracts;
 using Avalonia.LogicalTree;
 using ServiceStudio.Model.HtmlModel;
 using BridaNia.ObjectKeys;
@@ -20,12 +19,14 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.Model.Plugins;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.ServerCommunications.API;
+using ServiceStudio.Properties;
+using SegmentationKind = BridaNia.MetaModel.Enumerations.SegmentationKind;
 
 namespace ServiceStudio.Presenter.Commands
 {
     public static class ESpaceCommands
     {
-        [Command(InteractionType.AdvancedDropDown, "Convert to Library Module...", ParentDisplayName = "Convert", BypassCommandExecutionLogic = true)]
+        [Command(InteractionType.ModuleMenu, "Convert to Library Module...", ParentDisplayName = "Convert", BypassCommandExecutionLogic = true)]
         public sealed class ConvertServiceModuleToLibrary : AbstractConvertToLibraryModuleCommand<ConvertServiceModuleToLibrary>
         {
             public ConvertServiceModuleToLibrary() : base(SegmentationKind.NativeReactiveLibrary)
@@ -58,7 +59,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.AdvancedDropDown, "Convert to Library Module...", ParentDisplayName = "Convert", BypassCommandExecutionLogic = true)]
+        [Command(InteractionType.ModuleMenu, "Convert to Library Module...", ParentDisplayName = "Convert", BypassCommandExecutionLogic = true)]
         public sealed class ConvertTraditionalModuleToLibrary : AbstractConvertToLibraryModuleCommand<ConvertTraditionalModuleToLibrary>
         {
             public ConvertTraditionalModuleToLibrary() : base(SegmentationKind.NativeReactiveLibrary)
@@ -107,13 +108,13 @@ namespace ServiceStudio.Presenter.Commands
             void ConvertStaticEntitiesWithAutoNumberIdentifierToText(ESpace eSpace)
             {
                 eSpace.Entities.Where(entity => entity.IsStaticEntity
-                    && entity.Identifier?.IsAutoNumber == AutoNumber.AutoNumber)
+                    && entity.Identifier?.IsAutoNumber == AutoNumber.Yes)
                     .ToList().Apply(entity =>
                     {
                         // Auto-number is turned off before the records are renumbered. From this
                         // point the identifier values are the ones written below, not ones the
                         // model generates.
-                        entity.Identifier.IsAutoNumber = AutoNumber.None;
+                        entity.Identifier.IsAutoNumber = AutoNumber.No;
                         // Static records are renumbered by list position, so the first record's
                         // identifier becomes "1", the second "2", and so on. Any identifier values
                         // the records held before are overwritten, and records without an
@@ -231,13 +232,13 @@ namespace ServiceStudio.Presenter.Commands
                 ESpaceLoader.OpenNewESpaceFromCallback(ref target, () => ESpace.Create(
                     Resources.BlankWebLibrary,
                     new UpgradeInfoProvider(target.Aggregator.ServerCommunicationsProvider, null),
-                    SegmentationKind.WebLibrary
+                    SegmentationKind.WebResponsiveLibrary
                 ), !ServiceStudio.UserSettings.Settings.Instance.AllowMultipleESpaces);
                 return null;
             }
         }
 
-        [Command(InteractionType.CodeDropDown, "Open _Files...", ShortcutKey = ShortcutKey.CtrlSpace, ShortcutDescription = "Open module from file", ShortcutGroup = ShortcutGroup.Basic, ShortcutPosition = 8)]
+        [Command(InteractionType.ModuleMenu, "Open _Files...", ShortcutKey = ShortcutKey.CtrlSpace, ShortcutDescription = "Open module from file", ShortcutGroup = ShortcutGroup.BasicShortcuts, ShortcutPosition = 8)]
         public sealed class ServerFileOpen : AutoRegistryCommand<ServerFileOpen, ITopLevelPresenter>
         {
             public static void Open(ITopLevelPresenter target)
@@ -283,7 +284,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.AdvancedDropDown, "_Save", "ServiceStudio.Common/Images/Save.png", ShortcutKey = ShortcutKey.CtrlS, ParentDisplayName = "E_xport", ShortcutDescription = "Save or export module", ShortcutGroup = ShortcutGroup.Basic, ShortcutPosition = 9)]
+        [Command(InteractionType.ModuleMenu, "_Save", "ServiceStudio.Common/Images/Save.png", ShortcutKey = ShortcutKey.CtrlS, ParentDisplayName = "E_xport", ShortcutDescription = "Save or export module", ShortcutGroup = ShortcutGroup.BasicShortcuts, ShortcutPosition = 9)]
         public sealed class Save : AutoRegistryCommand<Save, IAggregatorPresenter>
         {
             protected override bool InnerCanExecute(IAggregatorPresenter target) =>
@@ -300,7 +301,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.AdvancedDropDown, "Save _As...", "ServiceStudio.Common/Images/Save.png", ParentDisplayName = "E_xport", ShortcutKey = ShortcutKey.CtrlShiftS, ShortcutDescription = "Save As", ShortcutGroup = ShortcutGroup.Basic, ShortcutPosition = 10)]
+        [Command(InteractionType.ModuleMenu, "Save _As...", "ServiceStudio.Common/Images/Save.png", ParentDisplayName = "E_xport", ShortcutKey = ShortcutKey.CtrlShiftS, ShortcutDescription = "Save As", ShortcutGroup = ShortcutGroup.BasicShortcuts, ShortcutPosition = 10)]
         public sealed class SaveAs : AutoRegistryCommand<SaveAs, IAggregatorPresenter>
         {
             protected override bool InnerCanExecute(IAggregatorPresenter target) =>
@@ -314,7 +315,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.AdvancedDropDown | InteractionType.AdvancedOneTab, BypassCommandExecutionLogic = true)]
+        [Command(InteractionType.ModuleMenu | InteractionType.ModuleTabContextMenu, BypassCommandExecutionLogic = true)]
         public sealed class Clone : AutoRegistryCommand<Clone, IAggregatorPresenter>
         {
             protected override bool InnerCanExecute(IAggregatorPresenter target) =>
@@ -340,7 +341,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.AdvancedDropDown, "Cl_ose", ShortcutDescription = "Close module", ShortcutGroup = ShortcutGroup.Basic, ShortcutPosition = 16)]
+        [Command(InteractionType.ModuleMenu, "Cl_ose", ShortcutDescription = "Close module", ShortcutGroup = ShortcutGroup.BasicShortcuts, ShortcutPosition = 16)]
         public sealed class Close : AutoRegistryCommand<Close, IAggregatorPresenter>
         {
             protected override CommandResult InnerExecute(IAggregatorPresenter target)
@@ -355,7 +356,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.AdvancedDropDown, "Convert to Service Module...", ParentDisplayName = "Convert", BypassCommandExecutionLogic = true)]
+        [Command(InteractionType.ModuleMenu, "Convert to Service Module...", ParentDisplayName = "Convert", BypassCommandExecutionLogic = true)]
         public sealed class ConvertModuleToService : AbstractConvertModuleCommand<ConvertModuleToService>
         {
             public ConvertModuleToService() : base(SegmentationKind.Service, false)
@@ -487,7 +488,7 @@ namespace ServiceStudio.Presenter.Commands
         /// <summary>
         /// Convert module command
         /// </summary>
-        [Command(InteractionType.AdvancedDropDown, BypassCommandExecutionLogic = true, ParentDisplayName = "Convert", ModelFeature = "ModelFeature_CrossDeviceKind")]
+        [Command(InteractionType.ModuleMenu, BypassCommandExecutionLogic = true, ParentDisplayName = "Convert", ModelFeature = "ModelFeature_CrossDeviceKind")]
         public sealed class ConvertToReactive : AbstractConvertModuleCommand<ConvertToReactive>
         {
             /// <summary>
@@ -503,7 +504,7 @@ namespace ServiceStudio.Presenter.Commands
                     && target.ActiveESpace.IsMobileEspace;
 
             protected override string GetDisplayName(IAggregatorPresenter target, IPresenter targetPresenter) =>
-                ServiceStudio.Resources.Resources.ConvertToBridaNiaUI;
+                ServiceStudio.Properties.Resources.ConvertToBridaNiaUI;
 
             internal override void PrepareApplicationInfo(IAggregatorPresenter aggregator, IPresenter subject, out ApplicationInfo applicationInfo, out bool appCanBeConverted)
             {              
@@ -592,7 +593,7 @@ namespace ServiceStudio.Presenter.Commands
         /// <summary>
         /// Convert module to library command
         /// </summary>
-        [Command(InteractionType.AdvancedDropDown, "Convert to Library Module...", ParentDisplayName = "Convert", BypassCommandExecutionLogic = true)]
+        [Command(InteractionType.ModuleMenu, "Convert to Library Module...", ParentDisplayName = "Convert", BypassCommandExecutionLogic = true)]
         public sealed class ConvertModuleToLibrary : AbstractConvertToLibraryModuleCommand<ConvertModuleToLibrary>
         {
             public ConvertModuleToLibrary() : base(SegmentationKind.NativeReactiveLibrary)
@@ -606,7 +607,7 @@ namespace ServiceStudio.Presenter.Commands
                     && ModelFeatures.ModelFeatures.LibraryModules.CanBeUsedInServiceStudio(target);
         }
 
-        [Command(InteractionType.CodeCountTab, "Close")]
+        [Command(InteractionType.ModuleTabContextMenu, "Close")]
         public sealed class CloseModule : AutoRegistryCommand<CloseModule, IAggregatorPresenter>
         {
             protected override CommandResult InnerExecute(IAggregatorPresenter target)
@@ -622,7 +623,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.CodeCountTab)]
+        [Command(InteractionType.ModuleTabContextMenu)]
         public sealed class CloseOtherModules : AutoRegistryCommand<CloseOtherModules, IAggregatorPresenter>
         {	
             protected override CommandResult InnerExecute(IAggregatorPresenter target)
@@ -651,7 +652,7 @@ namespace ServiceStudio.Presenter.Commands
                 target.GetOwnerAggregatorWindow().Aggregators.Where(aggregator => aggregator != target && !aggregator.IsFixed).ToArray();
         }
 
-        [Command(InteractionType.CodeCountTab)]
+        [Command(InteractionType.ModuleTabContextMenu)]
         public sealed class CloseModulesToTheRight : AutoRegistryCommand<CloseModulesToTheRight, IAggregatorPresenter>
         {
             protected override CommandResult InnerExecute(IAggregatorPresenter target)
@@ -686,7 +687,7 @@ namespace ServiceStudio.Presenter.Commands
 
         }
 
-        [Command(InteractionType.CodeCountTab)]
+        [Command(InteractionType.ModuleTabContextMenu)]
         public sealed class CloseModulesToTheLeft : AutoRegistryCommand<CloseModulesToTheLeft, IAggregatorPresenter>
         {
             protected override bool InnerCanExecute(IAggregatorPresenter target) => 
@@ -720,7 +721,7 @@ namespace ServiceStudio.Presenter.Commands
 
         }
 
-        [Command(InteractionType.CodeCountTab)]
+        [Command(InteractionType.ModuleTabContextMenu)]
         public sealed class CloseAllModules : AutoRegistryCommand<CloseAllModules, IAggregatorPresenter>
         {
             protected override CommandResult InnerExecute(IAggregatorPresenter target)

@@ -13,7 +13,7 @@ namespace ServiceStudio.Presenter.Commands;
 /// Toolbar command on the query test output grid that writes every test result row to a spreadsheet
 /// and then opens the file.
 /// </summary>
-[Command(InteractionType.OutFlowToolbar, "Export to _Excel...", "ServiceStudio.Common/Images/Excel.ico" )]
+[Command(InteractionType.QueryTestOutputsDataGridContextMenu, "Export to _Excel...", "ServiceStudio.Common/Images/Excel.ico" )]
 public class ExportTestOutputToExcel : AutoRegistryCommand<ExportTestOutputToExcel, QueryRecordAttributeCommandTarget>
 {
     #region Protected methods
@@ -37,7 +37,7 @@ public class ExportTestOutputToExcel : AutoRegistryCommand<ExportTestOutputToExc
     {
         var suggestedFileName = target.Query.Name + ".xlsx";
             
-        var fileName = Runtime.Runtime.Instance.ShowSaveFileDialog(targetPresenter.Aggregator, "Select file to export to", LastUsedFolder.ExportOutput, suggestedFileName, FileDialogFilter.ExcelFiles);
+        var fileName = Runtime.Runtime.Instance.ShowSaveFileDialog(targetPresenter.Aggregator, "Select file to export to", LastUsedFolder.ExportOutput, suggestedFileName, Runtime.FileDialogFilter.ExcelFiles);
 
         if (StringUtils.IsEmpty(fileName))
         {

@@ -5,7 +5,8 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.Flows;
-using ServiceStudio.Runtime;
+using ServiceStudio.Commands;
+using static ServiceStudio.Runtime;
 using ServiceStudio.Telemetry;
 using ServiceStudio.View;
 
@@ -17,21 +18,33 @@ namespace ServiceStudio.Presenter.Commands;
 /// </summary>
 public static class ExportToImageCommands
 {
+    // chosen: the tree holds no value for this (telemetry origins of the two entry points; the member access operator of names)
+    private static class FileDialogTitleLocation
+    {
+        public const string NavigationTreeExport = "NavigationTree";
+        public const string FlowEditorExport = "FlowEditor";
+    }
+
+    private static class OperatorKeys
+    {
+        public const string MemberKey = ".";
+    }
+
     #region Nested classes
 
     #region ExportDiagramToImageFromTree
 
-    [Command(InteractionType.Navigation, "Export Diagram to Image from ESpace Tree", "ServiceStudio.Framework/Images/Image.ico", ThrowExceptionOnAccessDenied = false)]
+    [Command(InteractionType.ESpaceTreeContextMenu, "Export Diagram to Image from ESpace Tree", "ServiceStudio.Framework/Images/Image.ico", ThrowExceptionOnAccessDenied = false)]
     public sealed class ExportDiagramToImageFromTree : AutoRegistryCommand<ExportDiagramToImageFromTree, AbstractFlow>
     {
         protected override string GetDisplayName(AbstractFlow target, IPresenter targetPresenter)
         {
-            return GetDisplayName(targetPresenter) ?? base.GetDisplayName(target, targetPresenter);
+            return ExportToImageCommands.GetDisplayName(targetPresenter) ?? base.GetDisplayName(target, targetPresenter);
         }
 
         protected override bool InnerAppliesTo(AbstractFlow target, IPresenter targetPresenter)
         {
-            return AppliesTo(target, targetPresenter);
+            return ExportToImageCommands.AppliesTo(target, targetPresenter);
         }
 
         protected override CommandResult InnerExecute(AbstractFlow target, IPresenter targetPresenter)
@@ -45,19 +58,19 @@ public static class ExportToImageCommands
 
     #region ExportDiagramToImageFromEditor
 
-    [Command(InteractionType.Editor, "Export Diagram to Image from Flow Editor", "ServiceStudio.Framework/Images/Image.ico")]
+    [Command(InteractionType.AllEditorContextMenus, "Export Diagram to Image from Flow Editor", "ServiceStudio.Framework/Images/Image.ico")]
     public sealed class ExportDiagramToImageFromEditor : AutoRegistryCommand<ExportDiagramToImageFromEditor, NoSelectionCommandTarget>
     {
         protected override string GetDisplayName(NoSelectionCommandTarget target, IPresenter targetPresenter)
         {
-            return GetDisplayName(targetPresenter) ?? base.GetDisplayName(target, targetPresenter);
+            return ExportToImageCommands.GetDisplayName(targetPresenter) ?? base.GetDisplayName(target, targetPresenter);
         }
 
         protected override bool InnerAppliesTo(NoSelectionCommandTarget target, IPresenter targetPresenter)
         {
             // Only applies when the editor is showing a flow; any other object in edition hides
             // the command.
-            return target.ObjectInEdition is AbstractFlow flow ? AppliesTo(flow, targetPresenter) : false;
+            return target.ObjectInEdition is AbstractFlow flow ? ExportToImageCommands.AppliesTo(flow, targetPresenter) : false;
         }
 
         protected override CommandResult InnerExecute(NoSelectionCommandTarget target, IPresenter targetPresenter)
@@ -82,9 +95,9 @@ public static class ExportToImageCommands
         string fileName;
         string fileDialogTitle = GetFileDialogTitle(presenterToExport);
 
-        SSTelemetry.Command.Export(CommandName: "ExportDiagramToImage", presenterToExport.ToString(), telemetryOrigin: fileDialogTitleLocation);
+        SSTelemetry.Command.Export("ExportDiagramToImage", presenterToExport.ToString(), fileDialogTitleLocation);
 
-        fileName = Runtime.Runtime.Instance.ShowSaveFileDialog(aggregatorPresenter, fileDialogTitle, LastUsedFolder.ExportImage, presenterToExport.ObjectInEdition.DisplayName + ".png", FileDialogFilter.PngFiles);
+        fileName = Runtime.Instance.ShowSaveFileDialog(aggregatorPresenter, fileDialogTitle, LastUsedFolder.SaveImage, presenterToExport.ObjectInEdition.DisplayName + ".png", FileDialogFilter.PngFiles);
             
         if (StringUtils.IsEmpty(fileName)) {
             return null;
@@ -92,12 +105,12 @@ public static class ExportToImageCommands
             
 		// Rendering the image can be slow for large flows, so it runs as a very slow operation
 		// with its own progress message.
-		Runtime.Runtime.Instance.DoVerySlowOperation(aggregatorPresenter, 
+		Runtime.Instance.DoVerySlowOperation(aggregatorPresenter, 
 			"It may take some time, depending on Flow size and linked Flows", () => {
 				try {
 					// The file is opened only if the bytes were written successfully.
-					if (Runtime.Runtime.Instance.WriteBinary(aggregatorPresenter, fileDialogTitle, fileName, ((IPresenterWithExportableImage)presenterToExport).GetImage(ImageFileType.Png))) {
-						Runtime.Runtime.Instance.Open(aggregatorPresenter, fileName);
+					if (Runtime.Instance.WriteBinary(aggregatorPresenter, fileDialogTitle, fileName, ((IPresenterWithExportableImage)presenterToExport).GetImage(ImageFileType.Png))) {
+						Runtime.Instance.Open(aggregatorPresenter, fileName);
 					}
 				}
 				catch (Exception exception) {

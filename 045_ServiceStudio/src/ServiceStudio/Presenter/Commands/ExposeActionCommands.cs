@@ -10,7 +10,7 @@ using static ServiceStudio.Model.Variables;
 
 namespace ServiceStudio.Presenter.Commands;
 
-[Command(InteractionType.NavigationTree, "Expose as Service Action", "ServiceStudio.Framework/Images/ServiceAPIMethod.ico")]
+[Command(InteractionType.ESpaceTreeContextMenu, "Expose as Service Action", "ServiceStudio.Framework/Images/ServiceAPIMethod.ico")]
 public class ExposeActionCommands : AutoRegistryCommand<ExposeActionCommands, UserAction>
 {
     #region Protected methods

@@ -10,7 +10,7 @@ namespace ServiceStudio.Presenter.Commands
         /// <summary>
         /// Command to delete an extended property
         /// </summary>
-        [Command(InteractionType.ExtendedProperties, Icon = "ServiceStudio.Common/Images/Delete.ico", ShortcutDescription = "Delete Extended Property", ShortcutGroup = ShortcutGroup.Common, ShortcutPosition = 12 )]
+        [Command(InteractionType.PropertySuggestions, Icon = "ServiceStudio.Common/Images/Delete.ico", ShortcutDescription = "Delete Extended Property", ShortcutGroup = ShortcutGroup.Common, ShortcutPosition = 12 )]
         public sealed class DeleteExtendedProperty : PropertyCommand<DeleteExtendedProperty, AbstractObject>
         {
             #region Protected methods

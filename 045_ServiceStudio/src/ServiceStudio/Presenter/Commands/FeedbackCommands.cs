@@ -14,7 +14,7 @@ public static class FeedbackCommands
 
 	#region CSATGiveUsFeedback
 
-	[Command(InteractionType.TopRightToolbar)]
+	[Command(InteractionType.MainToolBar)]
 	public class CSATGiveUsFeedback : AutoRegistryCommand<CSATGiveUsFeedback, ITopLevelPresenter>
 	{
 		#region Public methods

@@ -181,7 +181,7 @@ namespace ServiceStudio.Presenter.Commands
 
 		#region Find Element Usages
 
-		[Command(InteractionType.OnModelTree | InteractionType.OnDiagram | InteractionType.OnNavigableTarget | InteractionType.OnAdhocTreeNode,
+		[Command(InteractionType.ESpaceTreeContextMenu | InteractionType.OnDiagram | InteractionType.ContextMenu | InteractionType.AllAbstractObjectTreesContextMenus,
 			"Find _Usages", "ServiceStudio.Presenter/Images/FindAll.ico",
 			IsReadOnly = true, IsAvailableInMerge = false)]
 		public sealed class FindObjectInAdhocTreeNodeUsages : AutoRegistryCommand<FindObjectInAdhocTreeNodeUsages, IObjectInAdhocTreeNode>
@@ -214,7 +214,7 @@ namespace ServiceStudio.Presenter.Commands
 			}
 		}
 
-		[Command(InteractionType.OnModelTree | InteractionType.OnDiagram | InteractionType.OnNavigableTarget | InteractionType.OnAdhocTreeNode,
+		[Command(InteractionType.ESpaceTreeContextMenu | InteractionType.OnDiagram | InteractionType.ContextMenu | InteractionType.AllAbstractObjectTreesContextMenus,
 			"Find _Usages", "ServiceStudio.Presenter/Images/FindAll.ico",
 			IsReadOnly = true, IsAvailableInMerge = false)]
 		public sealed class FindUsages : AutoRegistryCommand<FindUsages, ICommandTarget>
@@ -296,7 +296,7 @@ namespace ServiceStudio.Presenter.Commands
 			}
 		}
 
-		[Command(InteractionType.OnTextSelection, "Find _Usages", "ServiceStudio.Presenter/Images/FindAll.ico",
+		[Command(InteractionType.TextEditorContextMenu, "Find _Usages", "ServiceStudio.Presenter/Images/FindAll.ico",
 			IsReadOnly = true, IsAvailableInMerge = false,
 			ShortcutDescription = "Find usages of the selected element",
 			ShortcutGroup = ShortcutGroup.Edit, ShortcutPosition = 3)]
@@ -374,7 +374,7 @@ namespace ServiceStudio.Presenter.Commands
 		#endregion
 
 
-		[Command(InteractionType.Control | InteractionType.OnAnyAggregator, "Search", "ServiceStudio.Presenter/Images/Find.ico",
+		[Command(InteractionType.EditMenu | InteractionType.AllMainToolBars, "Search", "ServiceStudio.Presenter/Images/Find.ico",
 			IsReadOnly = true, IsVisible = false, ShortcutDescription = "Open search dialog",
 			ShortcutGroup = ShortcutGroup.Edit, ShortcutPosition = 1)]
 		public sealed class ShowHelpBox : AutoRegistryCommand<ShowHelpBox, IAggregatorPresenter>
@@ -398,7 +398,7 @@ namespace ServiceStudio.Presenter.Commands
 			}
 		}
 
-		[Command(InteractionType.Control, "_Find and Replace...", "ServiceStudio.Presenter/Images/Find.ico",
+		[Command(InteractionType.EditMenu, "_Find and Replace...", "ServiceStudio.Presenter/Images/Find.ico",
 			ShortcutDescription = "Open Find and Replace window",
 			ShortcutGroup = ShortcutGroup.Edit, ShortcutPosition = 2)]
 		public sealed class FindInEditMenu : AutoRegistryCommand<FindInEditMenu, IAggregatorPresenter>
@@ -421,7 +421,7 @@ namespace ServiceStudio.Presenter.Commands
 			}
 		}
 
-		[Command(InteractionType.Control, "_Next Find Result", "ServiceStudio.Presenter/Images/Next.ico",
+		[Command(InteractionType.EditMenu, "_Next Find Result", "ServiceStudio.Presenter/Images/Next.ico",
 			IsReadOnly = true,
 			ShortcutDescription = "Go to next text occurrence or element usage",
 			ShortcutGroup = ShortcutGroup.Edit, ShortcutPosition = 6)]
@@ -494,7 +494,7 @@ namespace ServiceStudio.Presenter.Commands
 			}
 		}
 
-		[Command(InteractionType.Control, "Previous F_ind Result", "ServiceStudio.Presenter/Images/Previous.ico",
+		[Command(InteractionType.EditMenu, "Previous F_ind Result", "ServiceStudio.Presenter/Images/Previous.ico",
 			IsReadOnly = true,
 			ShortcutDescription = "Go to previous text occurrence or element usage",
 			ShortcutGroup = ShortcutGroup.Edit, ShortcutPosition = 7)]
@@ -574,7 +574,7 @@ namespace ServiceStudio.Presenter.Commands
 			{
 				// The flag test means the provider applies whenever OnModelTree is included, even
 				// alongside other interaction types.
-				return (interactionType & InteractionType.OnModelTree) == InteractionType.OnModelTree;
+				return (interactionType & InteractionType.ESpaceTreeContextMenu) == InteractionType.ESpaceTreeContextMenu;
 			}
 		}
 

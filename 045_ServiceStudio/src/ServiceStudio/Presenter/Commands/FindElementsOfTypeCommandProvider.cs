@@ -92,7 +92,7 @@ namespace ServiceStudio.Presenter.Commands
 
             private static Dictionary<Type, Func<AbstractObject, IEnumerable>> AbstractObjects2 = new Dictionary<Type, Func<AbstractObject, IEnumerable>>();
 
-            [Command(InteractionType.OpenDialog, IsReadOnly =true, IsAvailableInMerge = false)]
+            [Command(InteractionType.ServerMenu, IsReadOnly =true, IsAvailableInMerge = false)]
             public sealed class FindAllChildrenOfType : ParameterizedCommand<AbstractObject>
             {
                 private readonly Type type;

@@ -208,7 +208,7 @@ namespace ServiceStudio.Presenter.Commands
         public bool Replace(AbstractObject sourceOfFind, AbstractObject replacementObject, string replacementText)
         {
             // Each result may be replaced only once; callers check Replaced or CanReplace first.
-            global::DebugExtensions.MustBeFalse(Replaced);
+            BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(Replaced);
             var newIsReadOnly = false;
             this.replaced = FindNextAndPotentialReplace(sourceOfFind, replacementObject, replacementText, false, null, out newIsReadOnly);
             if(replaced)//allow saving myself after replacing myself

@@ -1,13 +1,12 @@
 using ServiceStudio.Commands;
 using ServiceStudio.View;
-using static ServiceStudio.Commands.InteractionType;
+using static ServiceStudio.Presenter.InteractionType;
 using static ServiceStudio.View.FreeEditionScenario;
 using ServiceStudio.Common.FeatureManagement;
-using ServiceStudio.Model.Extensions;
 
 namespace ServiceStudio.Presenter.Commands {
     public static class FreeEditionCommands {
-        [Command (Menu, "Invite your teammate")]
+        [Command (InteractionType.Menu, "Invite your teammate")]
         public sealed class InviteTeammates : ServerCommand<InviteTeammates, IAggregatorPresenter> {
             protected override bool InnerAppliesTo(IAggregatorPresenter target, IPresenter targetPresenter)
             {

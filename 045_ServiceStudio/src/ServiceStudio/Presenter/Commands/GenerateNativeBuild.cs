@@ -1,10 +1,10 @@
 using ServiceStudio.Commands;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.View;
-using static ServiceStudio.Commands.InteractionType;
+using static ServiceStudio.Presenter.InteractionType;
 
 namespace ServiceStudio.Presenter.Commands {
-    [Command (Menu, "_Generate Mobile App...", "ServiceStudio.Presenter/Images/GenerateMobileApp.ico")]
+    [Command (InteractionType.Menu, "_Generate Mobile App...", "ServiceStudio.Presenter/Images/GenerateMobileApp.ico")]
     public sealed class GenerateNativeBuild : AutoRegistryCommand<GenerateNativeBuild, IAggregatorPresenter> {
         protected override bool InnerAppliesTo(IAggregatorPresenter target) {
             // Without an owner eSpace the entry never applies, which keeps the later checks from

@@ -14,6 +14,7 @@ using ServiceStudio.Verify;
 using ServiceStudio.View;
 using ServiceStudio.View.Debugger;
 using ServiceStudio.WeakReferences;
+using Icons = ServiceStudio.Presenter.ServiceStudioIcons;
 
 namespace ServiceStudio.Presenter.Commands;
 
@@ -190,11 +191,11 @@ public static partial class GuidedAssistanceCommands
         }
     }
 
-    [Command(InteractionType.SelectionEnabled
+    [Command(InteractionType.ContextMenu
             | InteractionType.ContextMenu
-            | InteractionType.ComplexActionTarget
-            | InteractionType.ReadOnlyHighlights
-            | InteractionType.SelectionExplorer,
+            | InteractionType.FlowEditorContextMenu
+            | InteractionType.ContextMenu
+            | InteractionType.ContextMenu,
         ShortcutKey = ShortcutKey.F1,
         IsReadOnly = true)]
     public sealed partial class GetGuidanceForAbstractObject : AbstractGuidedAssistanceCommandForContextMenus<GetGuidanceForAbstractObject, AbstractObject>
@@ -251,7 +252,7 @@ public static partial class GuidedAssistanceCommands
         }
     }
 
-    [Command(InteractionType.ContextMenu | InteractionType.InsideEditorBehaviors,
+    [Command(InteractionType.ContextMenu | InteractionType.AllEditorContextMenus,
         ShortcutKey = ShortcutKey.F1,
         IsReadOnly = true)]
     public sealed class GetGuidanceForNoSelectionOnFlowEditors : AbstractGuidedAssistanceCommandForContextMenus<GetGuidanceForNoSelectionOnFlowEditors, NoSelectionCommandTarget>
@@ -275,7 +276,7 @@ public static partial class GuidedAssistanceCommands
     }
 
 
-    [Command(InteractionType.VerifyRecord,
+    [Command(InteractionType.DataAssertExpectedRecordsToolBar,
         ShortcutKey = ShortcutKey.F1,
         IsReadOnly = true)]
     public sealed class GetGuidanceForVerifyMessage : AbstractGuidedAssistanceCommandForContextMenus<GetGuidanceForVerifyMessage, VerifyMessage>
@@ -306,10 +307,10 @@ public static partial class GuidedAssistanceCommands
         }
     }
 
-    [Command(InteractionType.SelectionEnabled
+    [Command(InteractionType.ContextMenu
             | InteractionType.ContextMenu
-            | InteractionType.Navigate
-            | InteractionType.ReadOnlyHighlights,
+            | InteractionType.ContextMenu
+            | InteractionType.ContextMenu,
         ShortcutKey = ShortcutKey.F1,
         IsReadOnly = true)]
     public sealed class GetGuidanceForFolder : AbstractGuidedAssistanceCommandForContextMenus<GetGuidanceForFolder, IFolder>
@@ -353,7 +354,7 @@ public static partial class GuidedAssistanceCommands
         }
     }
 
-    [Command(InteractionType.EditorText,
+    [Command(InteractionType.TextEditorContextMenu,
         ShortcutKey = ShortcutKey.F1,
         IsReadOnly = true)]
     public sealed class GetGuidanceForEditorTextArea : AbstractGuidedAssistanceCommandForContextMenus<GetGuidanceForEditorTextArea, ITextSelectionCommandTarget>
@@ -411,7 +412,7 @@ public static partial class GuidedAssistanceCommands
         }
     }
 
-    [Command(InteractionType.ScopeTree,
+    [Command(InteractionType.ExpressionEditorScopeTreeContextMenu,
         ShortcutKey = ShortcutKey.F1,
         IsReadOnly = true)]
     public sealed class GetGuidanceForExpressionEditorScopeTree : AbstractGuidedAssistanceCommandForContextMenus<GetGuidanceForExpressionEditorScopeTree, ScopeEntry>
@@ -447,7 +448,7 @@ public static partial class GuidedAssistanceCommands
     }
 
 
-    [Command(InteractionType.DebuggerBreakpoints,
+    [Command(InteractionType.BreakpointListContextMenu,
         ShortcutKey = ShortcutKey.F1,
         IsReadOnly = true)]
     public sealed class GetGuidanceForBreakpointsListItem : AbstractGuidedAssistanceCommandForContextMenus<GetGuidanceForBreakpointsListItem, ExtendedBreakpointId>
@@ -475,7 +476,7 @@ public static partial class GuidedAssistanceCommands
         }
     }
 
-    [Command(InteractionType.DebuggerThreads,
+    [Command(InteractionType.ThreadTreeContextMenu,
         ShortcutKey = ShortcutKey.F1,
         IsReadOnly = true)]
     public sealed class GetGuidanceForThreadTreeItem : AbstractGuidedAssistanceCommandForContextMenus<GetGuidanceForThreadTreeItem, IThreadTreeElement>
@@ -493,7 +494,7 @@ public static partial class GuidedAssistanceCommands
         protected override string GetContextTargetHelpRef(IThreadTreeElement target, IPresenter targetPresenter) => null;
     }
 
-    [Command(InteractionType.DebuggerVariables,
+    [Command(InteractionType.VariableContainersTreeContextMenu,
         ShortcutKey = ShortcutKey.F1,
         IsReadOnly = true)]
     public sealed class GetGuidanceForVariableContainersTreeItem : AbstractGuidedAssistanceCommandForContextMenus<GetGuidanceForVariableContainersTreeItem, VariableContainer>
@@ -522,11 +523,11 @@ public static partial class GuidedAssistanceCommands
     }
 
     [Command(
-        InteractionType.SelectionEnabled
+        InteractionType.ContextMenu
         | InteractionType.ContextMenu
-        | InteractionType.ComplexActionTarget
-        | InteractionType.ReadOnlyHighlights
-        | InteractionType.SelectionExplorer,
+        | InteractionType.FlowEditorContextMenu
+        | InteractionType.ContextMenu
+        | InteractionType.ContextMenu,
         ShortcutKey = ShortcutKey.F1,
         IsReadOnly = true)]
     public sealed class GetGuidanceForMultiNodeSelection : AbstractGuidedAssistanceCommandForContextMenus<GetGuidanceForMultiNodeSelection, MultipleSelectionCommandTarget>
@@ -545,7 +546,7 @@ public static partial class GuidedAssistanceCommands
         protected override string GetContextTargetHelpRef(MultipleSelectionCommandTarget target, IPresenter targetPresenter) => null;
     }
 
-    [Command(InteractionType.FindConsumers,
+    [Command(InteractionType.FindUsagesInAllESpacesContextMenu,
         ShortcutKey = ShortcutKey.F1,
         IsReadOnly = true)]
     public sealed class GetGuidanceForConsumersResultsPaneItem : AbstractGuidedAssistanceCommandForContextMenus<GetGuidanceForConsumersResultsPaneItem, FindConsumersResultsPaneEntry>
@@ -571,7 +572,7 @@ public static partial class GuidedAssistanceCommands
         }
     }
 
-    [Command(InteractionType.TestOutput,
+    [Command(InteractionType.QueryTestOutputsDataGridContextMenu,
         ShortcutKey = ShortcutKey.F1,
         IsReadOnly = true)]
     public sealed class GetGuidanceForForQueryTestsItem

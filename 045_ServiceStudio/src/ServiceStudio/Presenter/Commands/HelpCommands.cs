@@ -17,6 +17,7 @@ using ServiceStudio.Verify;
 using ServiceStudio.View;
 using System;
 using System.Runtime.InteropServices;
+using TelemetryParameters = ServiceStudio.Telemetry.Data.TelemetryParameters;
 
 namespace ServiceStudio.Presenter.Commands
 {
@@ -411,7 +412,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.StatusBar, "What's New", Icon = "ServiceStudio.Presenter/Images/WhatsNew.ico", IsReadOnly = true)]
+        [Command(InteractionType.HelpMenu, "What's New", Icon = "ServiceStudio.Presenter/Images/WhatsNew.ico", IsReadOnly = true)]
         public class WhatsNewBar : AutoRegistryCommand<WhatsNewBar, ITopLevelPresenter>
         {
             protected override string GetDisplayName(ITopLevelPresenter target, IPresenter targetPresenter)

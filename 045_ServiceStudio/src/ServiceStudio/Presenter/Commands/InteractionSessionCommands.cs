@@ -24,7 +24,7 @@ public static class InteractionSessionCommands
     /// </summary>
     [Command
     (
-        InteractionType.GroupOfCommands,
+        InteractionType.ModuleMenu,
         IsReadOnly = true,
         IsRecordable = false,
         ParentDisplayName = "Interaction Session",
@@ -52,7 +52,7 @@ public static class InteractionSessionCommands
             IAggregatorPresenter target)
             => !Runtime.Instance.Recorder.IsActive
                 || Runtime.Instance.Recorder.Type
-                    == EventRecordingType.RecordSessionByKey;
+                    == EventRecordingType.ByKey;
 
         /// <summary>
         /// Shows "Stop Recording" only when the active recording is of this command's type;
@@ -62,7 +62,7 @@ public static class InteractionSessionCommands
             IAggregatorPresenter target,
             IPresenter targetPresenter)
             => Runtime.Instance.Recorder.IsActive
-                ? Runtime.Instance.Recorder.Type == EventRecordingType.RecordSessionByKey
+                ? Runtime.Instance.Recorder.Type == EventRecordingType.ByKey
                     ? "Stop Recording"
                     : "Record Session"
                 : "Record Session";
@@ -71,7 +71,7 @@ public static class InteractionSessionCommands
             IAggregatorPresenter target,
             IPresenter targetPresenter)
             => Runtime.Instance.Recorder.IsActive
-                && Runtime.Instance.Recorder.Type == EventRecordingType.RecordSessionByKey
+                && Runtime.Instance.Recorder.Type == EventRecordingType.ByKey
                     ? "ServiceStudio.Presenter/Images/RecorderStop.ico".ToIcon()
                     : "ServiceStudio.Presenter/Images/RecorderByKey.ico".ToIcon();
 
@@ -88,7 +88,7 @@ public static class InteractionSessionCommands
                     RuntimeImplementation.Instance.ShowSaveFileDialog(
                         target,
                         "Record Session",
-                        filter: FileDialogFilter.Xml);
+                        filter: Runtime.FileDialogFilter.Xml);
 
                 // A cancelled dialog returns before the toolbar refresh, since nothing changed.
                 if (saveFilePath is null)
@@ -98,7 +98,7 @@ public static class InteractionSessionCommands
 
                 Runtime.Instance.Recorder.Start(
                     saveFilePath!,
-                    EventRecordingType.RecordSessionByKey);
+                    EventRecordingType.ByKey);
             }
             else
             {
@@ -115,7 +115,7 @@ public static class InteractionSessionCommands
 
     [Command
     (
-        InteractionType.GroupOfCommands,
+        InteractionType.ModuleMenu,
         "Record Session (By Path)",
         IsReadOnly = true,
         IsRecordable = false,
@@ -143,13 +143,13 @@ public static class InteractionSessionCommands
             IAggregatorPresenter target)
             => !Runtime.Instance.Recorder.IsActive
                 || Runtime.Instance.Recorder.Type
-                    == EventRecordingType.RecordSessionByPath;
+                    == EventRecordingType.ByPath;
 
         protected override string GetDisplayName(
             IAggregatorPresenter target,
             IPresenter targetPresenter)
             => Runtime.Instance.Recorder.IsActive
-                ? Runtime.Instance.Recorder.Type == EventRecordingType.RecordSessionByPath
+                ? Runtime.Instance.Recorder.Type == EventRecordingType.ByPath
                     ? "Stop Recording"
                     : "Record Session (By Path)"
                 : "Record Session (By Path)";
@@ -158,7 +158,7 @@ public static class InteractionSessionCommands
             IAggregatorPresenter target,
             IPresenter targetPresenter)
             => Runtime.Instance.Recorder.IsActive
-                && Runtime.Instance.Recorder.Type == EventRecordingType.RecordSessionByPath
+                && Runtime.Instance.Recorder.Type == EventRecordingType.ByPath
                     ? "ServiceStudio.Presenter/Images/RecorderStop.ico".ToIcon()
                     : "ServiceStudio.Presenter/Images/RecorderByPath.ico".ToIcon();
 
@@ -174,7 +174,7 @@ public static class InteractionSessionCommands
                     RuntimeImplementation.Instance.ShowSaveFileDialog(
                         target,
                         "Record Session (by path)",
-                        filter: FileDialogFilter.Xml);
+                        filter: Runtime.FileDialogFilter.Xml);
 
                 if (saveFilePath is null)
                 {
@@ -183,7 +183,7 @@ public static class InteractionSessionCommands
 
                 Runtime.Instance.Recorder.Start(
                     saveFilePath!,
-                    EventRecordingType.RecordSessionByPath);
+                    EventRecordingType.ByPath);
             }
             else
             {
@@ -229,7 +229,7 @@ public static class InteractionSessionCommands
                 RuntimeImplementation.Instance.ShowOpenFileDialog(
                         target,
                         "Select Session File",
-                        filter: FileDialogFilter.Xml);
+                        filter: Runtime.FileDialogFilter.Xml);
 
             if (filePath is not null)
             {
@@ -265,7 +265,7 @@ public static class InteractionSessionCommands
     /// </summary>
     [Command
     (
-        InteractionType.GroupOfCommands,
+        InteractionType.ModuleMenu,
         "Run Session",
         "ServiceStudio.Presenter/Images/RecorderStart.ico",
         BypassCommandExecutionLogic = true,
@@ -286,7 +286,7 @@ public static class InteractionSessionCommands
 
     [Command
     (
-        InteractionType.GroupOfCommands,
+        InteractionType.ModuleMenu,
         "Run Session (clean persisted breakpoints)",
         "ServiceStudio.Presenter/Images/RecorderStart.ico",
         BypassCommandExecutionLogic = true,
@@ -315,7 +315,7 @@ public static class InteractionSessionCommands
     /// </summary>
     [Command
     (
-        InteractionType.GroupOfCommands,
+        InteractionType.ModuleMenu,
         "Insert Validation",
         IsReadOnly = true,
         ParentDisplayName = "Interaction Session",
@@ -391,7 +391,7 @@ public static class InteractionSessionCommands
 
     [Command
     (
-        InteractionType.GroupOfCommands,
+        InteractionType.ModuleMenu,
         "Insert Selection",
         IsReadOnly = true,
         ParentDisplayName = "Interaction Session",
@@ -435,7 +435,7 @@ public static class InteractionSessionCommands
 
     [Command
     (
-        InteractionType.GroupOfCommands,
+        InteractionType.ModuleMenu,
         "Insert Open Property",
         IsReadOnly = true,
         ParentDisplayName = "Interaction Session",

@@ -15,7 +15,7 @@ public static class ListLiteralCommands
     /// <summary>
     /// Command used to delete list literals from a property.
     /// </summary>
-    [Command(InteractionType.RemoveItemFromList, Icon = "ServiceStudio.Common/Images/Delete.ico", ShortcutDescription = "Delete List Element", ShortcutGroup = ShortcutGroup.ExpressionElement, ShortcutPosition = 3)]
+    [Command(InteractionType.PropertySuggestions, Icon = "ServiceStudio.Common/Images/Delete.ico", ShortcutDescription = "Delete List Element", ShortcutGroup = ShortcutGroup.ExpressionElement, ShortcutPosition = 3)]
     public sealed class DeleteListLiteralItemFromProperty : PropertyCommand<DeleteListLiteralItemFromProperty, ListLiteralItem>
     {
         /// <summary>

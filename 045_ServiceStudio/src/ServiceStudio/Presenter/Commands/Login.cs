@@ -78,7 +78,7 @@ namespace ServiceStudio.Presenter.Commands
         }
 
 
-        [Command(InteractionType.AllContexts, Icon = "ServiceStudio.Presenter/Images/SelectServer.ico")]
+        [Command(InteractionType.All, Icon = "ServiceStudio.Presenter/Images/SelectServer.ico")]
         public sealed class LoginFromESpace : ServerCommand<LoginFromESpace, IAggregatorPresenter>
         {
             protected override bool InnerCanExecute(IAggregatorPresenter target)
@@ -100,7 +100,7 @@ namespace ServiceStudio.Presenter.Commands
         }
 
 
-        [Command(InteractionType.AddressBarContext | InteractionType.ServerContext, Icon = "ServiceStudio.Presenter/Images/SelectServer.ico")]
+        [Command(InteractionType.ServerToolBar | InteractionType.ServerToolBar, Icon = "ServiceStudio.Presenter/Images/SelectServer.ico")]
         public sealed class LoginFromServer : ServerCommand<LoginFromServer, ITopLevelPresenter>
         {
             protected override bool InnerAppliesTo(ITopLevelPresenter target)

@@ -67,7 +67,7 @@ namespace ServiceStudio.Presenter.Commands
         /// </summary>
         internal static MultiDeviceSize GetDefaultDeviceSize(ESpace espace)
         {
-            return espace.RuntimeKind == RuntimeKind.Hybrid ? MultiDeviceSize.Smartphone : MultiDeviceSize.None;
+            return espace.RuntimeKind == RuntimeKind.Mobile ? MultiDeviceSize.Smartphone : MultiDeviceSize.None;
         }
         internal static bool IsLandscapeSize(MultiDeviceSize value)
         {
@@ -146,7 +146,7 @@ namespace ServiceStudio.Presenter.Commands
         [Command(
             Icon = "ServiceStudio.Presenter/Images/Smartphone.ico",
             IsReadOnly = true,
-            InteractionType = InteractionType.Default | InteractionType.ContextMenu)]
+            InteractionType = InteractionType.UIEditorToolBar | InteractionType.ContextMenu)]
         public class ToggleSmartphone : ToggleDevice<ToggleSmartphone>
         {
             protected override string GetDisplayName(IAggregatorPresenter target, IPresenter targetPresenter)
@@ -169,7 +169,7 @@ namespace ServiceStudio.Presenter.Commands
         [Command(
             Icon = "ServiceStudio.Presenter/Images/Tablet.ico",
             IsReadOnly = true,
-            InteractionType = InteractionType.Default | InteractionType.ContextMenu)]
+            InteractionType = InteractionType.UIEditorToolBar | InteractionType.ContextMenu)]
         public class ToggleTablet : ToggleDevice<ToggleTablet>
         {
             protected override string GetDisplayName(IAggregatorPresenter target, IPresenter targetPresenter)
@@ -188,7 +188,7 @@ namespace ServiceStudio.Presenter.Commands
         [Command(
             Icon = "ServiceStudio.Presenter/Images/Desktop.ico",
             IsReadOnly = true,
-            InteractionType = InteractionType.Default | InteractionType.ContextMenu)]
+            InteractionType = InteractionType.UIEditorToolBar | InteractionType.ContextMenu)]
         public class ToggleDesktop : ToggleDevice<ToggleDesktop>
         {
             protected override string GetDisplayName(IAggregatorPresenter target, IPresenter targetPresenter)
@@ -205,7 +205,7 @@ namespace ServiceStudio.Presenter.Commands
             DisplayName = "_Landscape Mode",
             Icon = "ServiceStudio.Presenter/Images/Orientation.ico",
             IsReadOnly = true,
-            InteractionType = InteractionType.Default | InteractionType.ContextMenu)]
+            InteractionType = InteractionType.UIEditorToolBar | InteractionType.ContextMenu)]
         public class ToggleLandscapeMode : AutoRegistryCommand<ToggleLandscapeMode, IAggregatorPresenter>
         {
             protected override bool InnerAppliesTo(IAggregatorPresenter target)

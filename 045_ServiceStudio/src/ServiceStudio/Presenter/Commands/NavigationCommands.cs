@@ -28,11 +28,19 @@ using ServiceStudio.UserSettings;
 using ServiceStudio.Verify;
 using ServiceStudio.View;
 using ServiceStudio.View.Debugger;
+using ServiceStudio.Properties;
+using Comment = ServiceStudio.Model.Nodes.Comment;
 
 namespace ServiceStudio.Presenter.Commands
 {
     public static class NavigationCommands
     {
+        /// <summary>Where the data set editor's pop-out commands are offered.</summary>
+        private static class CommandInteractionType
+        {
+            public const InteractionType Toolbar = InteractionType.DataSetEditorToolbar;
+        }
+
         private static AbstractObject GetNavigableTarget(AbstractObject target)
         {
             // A go-to-destination node resolves to its destination; when the node has no
@@ -190,15 +198,15 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         [Command(
-            InteractionType.ESpaceTreeItemContextMenu
+            InteractionType.ESpaceTreeContextMenu
             | InteractionType.WidgetTreeItemContextMenu
-            | InteractionType.WidgetTreeItemToolbar
-            | InteractionType.WidgetContextMenu
-            | InteractionType.DialogContextMenu
-            | InteractionType.DebuggerTreeItemContextMenu
-            | InteractionType.SpreadsheetReferenceContextMenu
-            | InteractionType.ThemeTreeItemContextMenu
-            | InteractionType.ThemeTreeItemToolbar,
+            | InteractionType.UIEditorToolBar
+            | InteractionType.UIEditorContextMenu
+            | InteractionType.WindowContextMenu
+            | InteractionType.AllDebuggerContextMenus
+            | InteractionType.ESpaceTreeContextMenu
+            | InteractionType.ESpaceTreeContextMenu
+            | InteractionType.ESpaceTreeButton,
             "_Open",
             IsReadOnly = true, IsVisible = false, ShortcutKey = ShortcutKey.F9, AlternativeShortcutKey = ShortcutKey.Enter)]
         public sealed class Open : AutoRegistryCommand<Open, AbstractObject>
@@ -227,7 +235,7 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         [Command(
-            InteractionType.WidgetTreeItemPopup, "_More...",
+            InteractionType.UIEditorContextMenu, "_More...",
             Icon = "ServiceStudio.Common/Images/Properties.ico", IsReadOnly = true, IsVisible = false, ShortcutKey = ShortcutKey.F9, AlternativeShortcutKey = ShortcutKey.Enter)]
         public sealed class MoreFromEntityDiagram : AutoRegistryCommand<MoreFromEntityDiagram, DiagramEntity>
         {
@@ -237,7 +245,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.AllOpenDoubleClick, IsReadOnly = true)]
+        [Command(InteractionType.AllAbstractObjectTreesContextMenus, IsReadOnly = true)]
         public sealed class OpenDefaultProperty : AutoRegistryCommand<OpenDefaultProperty, AbstractObject>
         {
             /// <summary>
@@ -377,7 +385,7 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         [Command(
-            InteractionType.WidgetTreeItemPopup | InteractionType.WidgetTreeItemDoubleClick,
+            InteractionType.UIEditorContextMenu | InteractionType.UIEditorContextMenu,
             DisplayName = "Edit Script", ShortcutDescription = "View and edit Script's contents.", ShortcutKey = ShortcutKey.F9, AlternativeShortcutKey = ShortcutKey.Enter, IsReadOnly = true)]
         public sealed class OpenScriptJavaScript : AutoRegistryCommand<OpenScriptJavaScript, Script>
         {
@@ -393,7 +401,7 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         [Command(
-            InteractionType.DiagramNodeContextMenu,
+            InteractionType.FlowEditorContextMenu,
             DisplayName = "Open switch condition",
             Icon = "ServiceStudio.Framework/Images/Switch.ico",
             IsVisible = false, ShortcutKey = ShortcutKey.F9, AlternativeShortcutKey = ShortcutKey.Enter)]
@@ -419,7 +427,7 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         [Command(
-            InteractionType.EditorFixedNodeContextMenu,
+            InteractionType.AllEditorContextMenus,
             DisplayName = "Open single assignment",
             Icon = "ServiceStudio.Framework/Images/Assign.ico",
             IsVisible = false, ShortcutKey = ShortcutKey.F9, AlternativeShortcutKey = ShortcutKey.Enter
@@ -459,7 +467,7 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         [Command(
-            InteractionType.EditorWidgetContextMenu,
+            InteractionType.UIEditorContextMenu,
             ShortcutKey = ShortcutKey.F9, AlternativeShortcutKey = ShortcutKey.Enter, IsReadOnly = true)]
         public sealed class SelectInsideOwner : AutoRegistryCommand<SelectInsideOwner, AbstractObject>
         {
@@ -523,7 +531,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.MergeUnmergedTreeItemContextMenu,
+        [Command(InteractionType.MergeEditorToolBar,
             ShortcutKey = ShortcutKey.F9, AlternativeShortcutKey = ShortcutKey.Enter, IsReadOnly = true,
             IsAvailableInMerge = true, IsVisible = false)]
         public sealed class OpenMergedTextPropertyInESpaceTree : AutoRegistryCommand<OpenMergedTextPropertyInESpaceTree, AbstractObject>
@@ -627,17 +635,17 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         [Command(
-            InteractionType.EditorPropertyContextMenu
-            | InteractionType.ESpaceTreeItemDoubleClick
-            | InteractionType.ESpaceTreeItemContextMenu
+            InteractionType.AllEditorContextMenus
+            | InteractionType.ESpaceTreeContextMenu
+            | InteractionType.ESpaceTreeContextMenu
             | InteractionType.WidgetTreeItemContextMenu
-            | InteractionType.WidgetTreeItemToolbar
-            | InteractionType.WidgetContextMenu
-            | InteractionType.WidgetTreeItemDoubleClick
-            | InteractionType.WidgetTreeItemPopup
-            | InteractionType.DiagramNodeContextMenu
-            | InteractionType.DiagramLinkContextMenu
-            | InteractionType.MergeResolutionTreeItemContextMenu
+            | InteractionType.UIEditorToolBar
+            | InteractionType.UIEditorContextMenu
+            | InteractionType.UIEditorContextMenu
+            | InteractionType.UIEditorContextMenu
+            | InteractionType.FlowEditorContextMenu
+            | InteractionType.FlowEditorContextMenu
+            | InteractionType.MergeEditorToolBar
             ,
             IsReadOnly = true)]
         public sealed class GoToDefinition : AutoRegistryCommand<GoToDefinition, AbstractObject>
@@ -747,12 +755,12 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         [Command(
-            InteractionType.EditorWidgetContextMenu
+            InteractionType.UIEditorContextMenu
             | InteractionType.WidgetTreeItemContextMenu
-            | InteractionType.WidgetTreeItemToolbar
-            | InteractionType.WidgetContextMenu
-            | InteractionType.WidgetTreeItemDoubleClick
-            | InteractionType.WidgetTreeItemPopup,
+            | InteractionType.UIEditorToolBar
+            | InteractionType.UIEditorContextMenu
+            | InteractionType.UIEditorContextMenu
+            | InteractionType.UIEditorContextMenu,
             IsReadOnly = true)]
         public sealed class GoToDefinitionFromWebWidgetInsideLink : AutoRegistryCommand<
             GoToDefinitionFromWebWidgetInsideLink, AbstractWebWidget>
@@ -790,12 +798,12 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         [Command(
-            InteractionType.EditorWidgetContextMenu
+            InteractionType.UIEditorContextMenu
             | InteractionType.WidgetTreeItemContextMenu
-            | InteractionType.WidgetTreeItemToolbar
-            | InteractionType.WidgetContextMenu
-            | InteractionType.WidgetTreeItemDoubleClick
-            | InteractionType.WidgetTreeItemPopup,
+            | InteractionType.UIEditorToolBar
+            | InteractionType.UIEditorContextMenu
+            | InteractionType.UIEditorContextMenu
+            | InteractionType.UIEditorContextMenu,
             IsReadOnly = true)]
         public sealed class GoToDefinitionFromTextWebWidgetInEditModeInsideLink : AutoRegistryCommand<
             GoToDefinitionFromTextWebWidgetInEditModeInsideLink, IWidgetWithEditableTextInEditModeCommandTarget>
@@ -842,10 +850,10 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         [Command(
-            InteractionType.DialogContextMenu
-            | InteractionType.DebuggerTreeItemContextMenu
-            | InteractionType.EditorFocusedElementContextMenu
-            | InteractionType.ESpaceTreeItemContextMenu,
+            InteractionType.WindowContextMenu
+            | InteractionType.AllDebuggerContextMenus
+            | InteractionType.AllEditorContextMenus
+            | InteractionType.ESpaceTreeContextMenu,
             IsReadOnly = true
         )]
         public sealed class GoToDefinitionFromExpressionDefaultProperty : AutoRegistryCommand<GoToDefinitionFromExpressionDefaultProperty, AbstractObject>
@@ -918,10 +926,10 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         [Command(
-            InteractionType.DialogContextMenu
-            | InteractionType.DebuggerTreeItemContextMenu
-            | InteractionType.EditorFocusedElementContextMenu
-            | InteractionType.ESpaceTreeItemContextMenu
+            InteractionType.WindowContextMenu
+            | InteractionType.AllDebuggerContextMenus
+            | InteractionType.AllEditorContextMenus
+            | InteractionType.ESpaceTreeContextMenu
             ,
             IsReadOnly = true, IsAvailableInMerge = false)]
         public sealed class GoToDefinitionFromExpressionEditorScopeEntry : AutoRegistryCommand<GoToDefinitionFromExpressionEditorScopeEntry, ScopeEntry>
@@ -974,7 +982,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.ExpressionEditorMenu | InteractionType.MethodEditorMenu)]
+        [Command(InteractionType.ExpressionEditorScopeTreeContextMenu | InteractionType.ExpressionEditorScopeTreeContextMenu)]
         public sealed class GoToDefinitionFromExpressionEditorCaretPosition : AutoRegistryCommand<GoToDefinitionFromExpressionEditorCaretPosition, ITextSelectionCommandTarget>
         {
             protected override bool InnerAppliesTo(ITextSelectionCommandTarget target, IPresenter targetPresenter)
@@ -1061,7 +1069,7 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         [Command(
-            InteractionType.ExpressionEditorTreeItemContextMenu | InteractionType.ESpaceTreeItemContextMenu | InteractionType.ESpaceTreeItemDoubleClick,
+            InteractionType.ExpressionEditorScopeTreeContextMenu | InteractionType.ESpaceTreeContextMenu | InteractionType.ESpaceTreeContextMenu,
             IsReadOnly = true
         )]
         public sealed class GoToDefinitionFromExpressionEditorScopeTreeFolder : AutoRegistryCommand<GoToDefinitionFromExpressionEditorScopeTreeFolder, ScopeTreeFolder>
@@ -1094,7 +1102,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.VerifyMessageToolbar | InteractionType.VerifyMessageContextMenu | InteractionType.VerifyMessagesMenu,
+        [Command(InteractionType.VerifyMessageContextMenu | InteractionType.VerifyMessageContextMenu | InteractionType.VerifyMessageContextMenu,
             ShortcutKey = ShortcutKey.F9,
             IsReadOnly = true)]
         public sealed class GoToDefinitionFromMessage : AutoRegistryCommand<GoToDefinitionFromMessage, VerifyMessage>
@@ -1102,8 +1110,8 @@ namespace ServiceStudio.Presenter.Commands
             public override bool AppliesTo(InteractionType interactionType)
             {
                 // Applies only to interaction types that include every bit of MenuBar.
-                return ((long) interactionType & (long) InteractionType.MenuBar) ==
-                       (long) InteractionType.MenuBar;
+                return ((long) interactionType & (long) InteractionType.AllMainMenus) ==
+                       (long) InteractionType.AllMainMenus;
             }
 
             protected override bool InnerAppliesTo(VerifyMessage target)
@@ -1254,7 +1262,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.BreakpointToolbar | InteractionType.BreakpointListToolbar, ShortcutKey = ShortcutKey.F9, AlternativeShortcutKey = ShortcutKey.Enter,
+        [Command(InteractionType.DebuggerToolBar | InteractionType.BreakpointListContextMenu, ShortcutKey = ShortcutKey.F9, AlternativeShortcutKey = ShortcutKey.Enter,
             IsReadOnly = true)]
         public sealed class GoToDefinitionFromBreakpoint : AutoRegistryCommand<GoToDefinitionFromBreakpoint, ExtendedBreakpointId>
         {
@@ -1281,8 +1289,8 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         [Command(
-            InteractionType.DebuggerTreeItemContextMenu
-            | InteractionType.VariablesContextMenu,
+            InteractionType.AllDebuggerContextMenus
+            | InteractionType.VariableContainersTreeContextMenu,
             IsReadOnly = true)]
         public sealed class GoToDefinitionFromVariableValue : AutoRegistryCommand<GoToDefinitionFromVariableValue, VariableContainer>
         {
@@ -1342,7 +1350,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.WidgetTreeItemToolbar, ShortcutKey = ShortcutKey.F9, IsReadOnly = true)]
+        [Command(InteractionType.UIEditorToolBar, ShortcutKey = ShortcutKey.F9, IsReadOnly = true)]
         public sealed class GoToParentContentNode : AutoRegistryCommand<GoToParentContentNode, AbstractNode>
         {
             protected override CommandResult InnerExecute(AbstractNode target)
@@ -1367,8 +1375,8 @@ namespace ServiceStudio.Presenter.Commands
         /// <summary>
         /// The same interaction flag appears twice, which is the same as listing it once.
         /// </summary>
-        [Command(InteractionType.AdhocNodeContextMenu
-                 | InteractionType.AdhocNodeContextMenu, IsReadOnly = true,
+        [Command(InteractionType.AllAbstractObjectTreesContextMenus
+                 | InteractionType.AllAbstractObjectTreesContextMenus, IsReadOnly = true,
             IsAvailableInMerge = false)]
         public sealed class GoToAdhocNodeDefinition : AutoRegistryCommand<GoToAdhocNodeDefinition, IObjectInAdhocTreeNode>
         {
@@ -1419,8 +1427,8 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.ExpressionEditorVariableContextMenu
-                 | InteractionType.ExpressionVariableItemToolbar
+        [Command(InteractionType.ExpressionEditorScopeTreeContextMenu
+                 | InteractionType.ExpressionEditorScopeTreeContextMenu
             , IsReadOnly = true, IsAvailableInMerge = false)]
         public sealed class GoToVariableTypeDefinition : AutoRegistryCommand<GoToVariableTypeDefinition, AbstractVariable>
         {
@@ -1469,7 +1477,7 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         [Command(InteractionType.AttributeItemToolbar
-                 | InteractionType.StructureAttributeTreeItemContextMenu,
+                 | InteractionType.StructureEditorAttributesToolBar,
             IsReadOnly = true, IsAvailableInMerge = false)]
         public sealed class GoToAttributeTypeDefinition : AutoRegistryCommand<GoToAttributeTypeDefinition, AbstractAttribute>
         {
@@ -1593,7 +1601,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.MenuBar, "_Synchronize tree",
+        [Command(InteractionType.AllMainMenus, "_Synchronize tree",
             IsReadOnly = true,
             ShortcutDescription = "Select the active element in the elements tree",
             ShortcutGroup = ShortcutGroup.Navigation,
@@ -1624,8 +1632,8 @@ namespace ServiceStudio.Presenter.Commands
         {
             public override bool AppliesTo(InteractionType interactionType)
             {
-                return ((long) interactionType & (long) InteractionType.DiagramLinkContextMenu) ==
-                       (long) InteractionType.DiagramLinkContextMenu;
+                return ((long) interactionType & (long) InteractionType.FlowEditorContextMenu) ==
+                       (long) InteractionType.FlowEditorContextMenu;
             }
 
             protected override IEnumerable<ICommand> GetCommands(ICommandTarget target,
@@ -1654,7 +1662,7 @@ namespace ServiceStudio.Presenter.Commands
                         oldNode.DestinationProperty.AsPropertyDescriptor));
             }
 
-            [Command(InteractionType.DiagramLinkContextMenu, IsReadOnly = true)]
+            [Command(InteractionType.FlowEditorContextMenu, IsReadOnly = true)]
             public sealed class GoToDefinitionFromNavigationLink : ParameterizedCommand<Navigation>
             {
                 private readonly AbstractObject targetObj;
@@ -1763,7 +1771,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.MenuBar, IsReadOnly = true)]
+        [Command(InteractionType.AllMainMenus, IsReadOnly = true)]
         public abstract class ShowTab<ConcreteCommandType> : AutoRegistryCommand<ConcreteCommandType, IAggregatorPresenter> where ConcreteCommandType : ShowTab<ConcreteCommandType>, new()
         {
             public abstract int Index { get; }
@@ -2105,7 +2113,7 @@ namespace ServiceStudio.Presenter.Commands
             public override bool SyncWithOtherPresenters => false;
         }
 
-        [Command(InteractionType.EditorWidgetContextMenu,
+        [Command(InteractionType.UIEditorContextMenu,
             DisplayName = "See in Widget Tree")]
         public class FindInWidgetTreeCommand : AutoRegistryCommand<FindInWidgetTreeCommand, IWidget>
         {

@@ -11,7 +11,7 @@ namespace ServiceStudio.Presenter.Commands
     /// Menu command bound to F7 that opens a web entry in the browser, only after a successful
     /// server login.
     /// </summary>
-    [Command(InteractionType.MenuItem, OpenInBrowserUtils.MENU_TEXT, @"ServiceStudio.Presenter/Images/OpenInBrowser.ico", ShortcutKey.F7)]
+    [Command(InteractionType.Menu, OpenInBrowserUtils.MENU_TEXT, @"ServiceStudio.Presenter/Images/OpenInBrowser.ico", ShortcutKey.F7)]
     public sealed class OpenInBrowser : ServerCommand<OpenInBrowser, WebEntry, WebResponsiveRuntimeApplier>
     {
         /// <summary>
@@ -36,7 +36,7 @@ namespace ServiceStudio.Presenter.Commands
     /// <summary>
     /// Search-result variant that works on a screen rather than a web entry.
     /// </summary>
-    [Command(InteractionType.SearchResult, OpenInBrowserUtils.MENU_TEXT, @"ServiceStudio.Presenter/Images/OpenInBrowser.ico")]
+    [Command(InteractionType.FindUsagesInAllESpacesContextMenu, OpenInBrowserUtils.MENU_TEXT, @"ServiceStudio.Presenter/Images/OpenInBrowser.ico")]
     public sealed class OpenScreenInBrowser : ServerCommand<OpenScreenInBrowser, IWebScreen>
     {
         protected override void RecordCommand(EventRecorder recorder, IWebScreen target, IPresenter targetPresenter) { }

@@ -10,6 +10,7 @@ using ServiceStudio.ServerCommunications;
 using ServiceStudio.View;
 using System;
 using System.Linq;
+using WebScreen = ServiceStudio.Model.NRNodes.WebScreen;
 
 namespace ServiceStudio.Presenter.Commands
 {
@@ -184,7 +185,7 @@ namespace ServiceStudio.Presenter.Commands
 
                     // The custom page name is kept, and placeholders for mandatory parameters are
                     // added after it, so the page can load without real input.
-                    if (screen.URLStructure == BridaNia.Model.Implementation.Enumerations.URLStructure.PARAMETERS_IN_QUERYSTRING)
+                    if (screen.URLStructure == BridaNia.Model.Implementation.Enumerations.URLStructure.QueryString)
                     {
                         computedScreenName += GetInputParametersUri(screen.InputParameters);
                     }

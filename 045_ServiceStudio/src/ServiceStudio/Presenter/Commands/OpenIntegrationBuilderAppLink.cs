@@ -11,7 +11,7 @@ namespace ServiceStudio.Presenter.Commands
   /// <summary>
   /// Shown only on the integration builder node and only while its feature flag is on.
   /// </summary>
-  [CommandAttribute(InteractionType.Write, "New integration", "ServiceStudio.Presenter/Images/New.ico")]
+  [CommandAttribute(InteractionType.ServerMenu, "New integration", "ServiceStudio.Presenter/Images/New.ico")]
   public class OpenIntegrationBuilderAppLink : ServiceStudio.Commands.AutoRegistryCommand<OpenIntegrationBuilderAppLink, IAdhocTreeViewNodeData>
   {
     protected override bool InnerAppliesTo(IAdhocTreeViewNodeData target)
@@ -41,7 +41,7 @@ namespace ServiceStudio.Presenter.Commands
     }
   }
 
-  [CommandAttribute(InteractionType.Write, "Integrate with External Databases...", "ServiceStudio.Presenter/Images/IntegrationConnector32.png")]
+  [CommandAttribute(InteractionType.ServerMenu, "Integrate with External Databases...", "ServiceStudio.Presenter/Images/IntegrationConnector32.png")]
   public sealed class IntegrateWithExternalDatabases : AutoRegistryCommand<IntegrateWithExternalDatabases, IFolder>
   {
     protected override bool InnerAppliesTo(IFolder target)
@@ -71,7 +71,7 @@ namespace ServiceStudio.Presenter.Commands
     }
   }
 
-  [CommandAttribute(InteractionType.Write, "Learn how to integrate with external systems...", "ServiceStudio.Presenter/Images/HelpMenuGrey.ico")]
+  [CommandAttribute(InteractionType.ServerMenu, "Learn how to integrate with external systems...", "ServiceStudio.Presenter/Images/HelpMenuGrey.ico")]
   public class OpenIntegrationBuilderHelpLink : ServiceStudio.Commands.AutoRegistryCommand<OpenIntegrationBuilderHelpLink, IAdhocTreeViewNodeData>
   {
     /// <summary>

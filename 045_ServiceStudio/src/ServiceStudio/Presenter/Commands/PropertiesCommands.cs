@@ -338,7 +338,7 @@ namespace ServiceStudio.Presenter.Commands
 
             // Every object must be loaded. Each unloaded one is logged first, so the log shows the
             // reason for the assertion. Note that All stops evaluating at the first false.
-            global::DebugExtensions.MustBeTrue(objsAndProps.All(EnsureObjectLoaded));
+            BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(objsAndProps.All(EnsureObjectLoaded));
 
             // The first pair stands in for the whole selection when naming the command and
             // recording it. This throws if the sequence is empty.
@@ -719,7 +719,7 @@ namespace ServiceStudio.Presenter.Commands
         /// </summary>
         public static string GetTextEditCommandDescription(TextChangeType textChangeType)
         {
-            global::DebugExtensions.MustNotBeEqualTo(textChangeType, TextChangeType.None);
+            BridaNia.RuntimeCommon.DebugExtensions.MustNotBeEqualTo(textChangeType, TextChangeType.None);
             switch (textChangeType)
             {
                 case TextChangeType.InsertText:
@@ -766,7 +766,7 @@ namespace ServiceStudio.Presenter.Commands
         public static void HandleTextSplitting(TextChangeType textChangeType, ref TextChangeType previousTextChangeType,
             ref Guid commandRepeatId)
         {
-            global::DebugExtensions.MustNotBeEqualTo<TextChangeType>(textChangeType, TextChangeType.None);
+            BridaNia.RuntimeCommon.DebugExtensions.MustNotBeEqualTo<TextChangeType>(textChangeType, TextChangeType.None);
             switch (textChangeType)
             {
                 case TextChangeType.SelectionMoveUp:

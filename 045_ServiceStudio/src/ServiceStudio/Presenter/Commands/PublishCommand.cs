@@ -44,6 +44,7 @@ using Flows = ServiceStudio.Model.Flows;
 using NRFlows = ServiceStudio.Model.NRFlows;
 using Nodes = ServiceStudio.Model.Nodes;
 using NRNodes = ServiceStudio.Model.NRNodes;
+using IWidget = BridaNia.Model.UI.IWidget;
 
 namespace ServiceStudio.Presenter.Commands
 {
@@ -760,7 +761,7 @@ namespace ServiceStudio.Presenter.Commands
             if (ESpace.IsWebEspace || ESpace.IsServiceEspace)
             {
               // Configure the publish message according to the database provider of the environment
-              string dbProviderName = serverCommunicationsProvider.DatabaseProviderKey.Serialize() == DBMSType.SQLServer.ToString() ? "SQL Database" : serverCommunicationsProvider.DatabaseProviderKey.Serialize();
+              string dbProviderName = serverCommunicationsProvider.DatabaseProviderKey.Serialize() == DBMSType.SqlServer.ToString() ? "SQL Database" : serverCommunicationsProvider.DatabaseProviderKey.Serialize();
               messageParams = new string[] { dbProviderName + " schema", "deployment on " + serverCommunicationsProvider.ApplicationServerKind };
             }
             if (ESpace.IsLibraryEspace)

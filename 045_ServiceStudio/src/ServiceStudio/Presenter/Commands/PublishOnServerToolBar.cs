@@ -16,7 +16,7 @@ namespace ServiceStudio.Presenter.Commands
   /// <summary>
   /// Represents the 1-Click Publish command used by the "1-Click Publish" button in ToolBar.
   /// </summary>
-  [Command(InteractionType.XButton, "1-Click Publish", ThrowExceptionOnAccessDenied = false)]
+  [Command(InteractionType.ServerToolBar, "1-Click Publish", ThrowExceptionOnAccessDenied = false)]
   public sealed class PublishOnServerToolBar : PublishCommand<PublishOnServerToolBar, IAggregatorPresenter>
   {
 
@@ -55,7 +55,7 @@ namespace ServiceStudio.Presenter.Commands
       {
         if (serverProcess.ESpace == eSpace)
         {
-          if (serverProcess.CurrentState.IsOneOf(ServerOperationState.CANCELLED, ServerOperationState.RUNNING))
+          if (serverProcess.CurrentState.IsOneOf(ServerOperationState.CANCELLED, ServerOperationState.Running))
           {
             return false;
           }
@@ -164,7 +164,7 @@ namespace ServiceStudio.Presenter.Commands
             var serverProcess = ServerProcess.GetActiveProcess(target);
             // During a running publish the large in-progress icon and animation replace the normal
             // hover and pressed icons.
-            if (serverProcess != null && serverProcess.ServerOperationType == ServerOperationType.Publish && serverProcess.CurrentState == ServerOperationState.RUNNING)
+            if (serverProcess != null && serverProcess.ServerOperationType == ServerOperationType.Publish && serverProcess.CurrentState == ServerOperationState.Running)
             {
               interactionItem.Icon = "Action_PublishInProgressLarge".ToIcon();
               interactionItem.AnimationIcon = "Action_PublishBusyAnimation".ToIcon();
@@ -235,7 +235,7 @@ namespace ServiceStudio.Presenter.Commands
       }
       if (serverProcessToCancel != null)
       {
-        if (serverProcessToCancel.CurrentState == ServerOperationState.RUNNING)
+        if (serverProcessToCancel.CurrentState == ServerOperationState.Running)
         {
           return null;
         }
@@ -289,7 +289,7 @@ namespace ServiceStudio.Presenter.Commands
   /// <summary>
   /// Represents the Publish with Commit Message command used by the "Publish with Commit Message" contextual menu item.
   /// </summary>
-  [Command(InteractionType.ContextMenu | InteractionType.XButton, "1-Click Publish with Message", "ServiceStudio.Presenter/Images/Publish.ico", ShortcutDescription = "1-Click Publish with Message", ShortcutPosition = 2, ThrowExceptionOnAccessDenied = false)]
+  [Command(InteractionType.ContextMenu | InteractionType.ServerToolBar, "1-Click Publish with Message", "ServiceStudio.Presenter/Images/Publish.ico", ShortcutDescription = "1-Click Publish with Message", ShortcutPosition = 2, ThrowExceptionOnAccessDenied = false)]
   public sealed class PublishWithCommitMessage : PublishCommand<PublishWithCommitMessage, IAggregatorPresenter>
   {
 

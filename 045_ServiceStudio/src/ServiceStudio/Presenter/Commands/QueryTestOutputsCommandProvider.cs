@@ -21,7 +21,7 @@ public sealed class QueryTestOutputsCommandProvider :
     /// </summary>
     public override bool AppliesTo(InteractionType interactionType)
     {
-        return (interactionType & InteractionType.QueryDataGridHeader) == InteractionType.QueryDataGridHeader;
+        return (interactionType & InteractionType.QueryTestOutputsDataGridContextMenu) == InteractionType.QueryTestOutputsDataGridContextMenu;
     }
 
     protected override IEnumerable<ICommand> GetCommands(ICommandTarget target, IPresenter targetPresenter)
@@ -149,7 +149,7 @@ public sealed class QueryTestOutputsCommandProvider :
     /// <summary>
     /// Base command that shows or hides a query record or one of its attributes.
     /// </summary>
-    [Command(InteractionType.QueryDataGridHeader)]
+    [Command(InteractionType.QueryTestOutputsDataGridContextMenu)]
     public abstract class ShowOrHideCommand : ParameterizedCommand<QueryRecordAttributeCommandTarget>
     {
         protected readonly string parentDisplayName; // may be null

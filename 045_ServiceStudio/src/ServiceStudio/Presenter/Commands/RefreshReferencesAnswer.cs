@@ -8,5 +8,7 @@ namespace ServiceStudio.Presenter.Commands
         Continue,
         RefreshReferences,
         Error,
+        // chosen: the tree holds no value for this
+        Negative
     }
 }

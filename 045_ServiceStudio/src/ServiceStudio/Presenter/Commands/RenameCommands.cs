@@ -101,12 +101,12 @@ namespace ServiceStudio.Presenter.Commands
 
         public static void StartRenameOnNewObject(IObject obj, IEditorPresenter presenter)
         {
-            global::DebugExtensions.MustBeTrue(presenter.SupportsInPlaceTextEditing);
+            BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(presenter.SupportsInPlaceTextEditing);
 
             // Other objects must be the only selected item, because editing opens on the
             // selection.
             if (!(obj is AnonymousStructureAttribute))
-                global::DebugExtensions.MustBe(((AbstractEditorWithSelectionPresenter)presenter).Selection.Single(), obj);
+                BridaNia.RuntimeCommon.DebugExtensions.MustBe(((AbstractEditorWithSelectionPresenter)presenter).Selection.Single(), obj);
 
             // Captures the repeat id of the last command, the creation of obj, before editing
             // starts, so that RenameObject can use it.
@@ -115,7 +115,7 @@ namespace ServiceStudio.Presenter.Commands
             presenter.StartInPlaceTextEditingOnSelectedObject();
         }
 
-        [Command(InteractionType.ContextMenu | InteractionType.Shortcut | InteractionType.Menu, "Re_name",
+        [Command(InteractionType.ContextMenu | InteractionType.ContextMenu | InteractionType.Menu, "Re_name",
             Icon = "ServiceStudio.Common/Images/Edit.png")]
         public sealed class Rename : AbstractRename<Rename, IObjectWithWritableName>
         {
@@ -134,7 +134,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.ContextMenu | InteractionType.Shortcut | InteractionType.Menu, "Re_name", Icon = "ServiceStudio.Common/Images/Edit.png")]
+        [Command(InteractionType.ContextMenu | InteractionType.ContextMenu | InteractionType.Menu, "Re_name", Icon = "ServiceStudio.Common/Images/Edit.png")]
         public sealed class RenameAdhocNodes : AbstractRename<RenameAdhocNodes, IObjectInAdhocTreeNode>
         {
             protected override bool InnerAppliesTo(IObjectInAdhocTreeNode target, IPresenter targetPresenter)

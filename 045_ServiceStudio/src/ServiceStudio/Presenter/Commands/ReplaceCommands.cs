@@ -14,7 +14,7 @@ namespace ServiceStudio.Presenter.Commands
 {
     public static class ReplaceCommands
     {
-        [CommandAttribute(InteractionType.AggregatedContent, "Replace _All...",
+        [CommandAttribute(InteractionType.FindResultsPaneButton, "Replace _All...",
              ShortcutDescription = "Replace all text occurrences or element usages",
              ShortcutGroup = ShortcutGroup.Common,
              ShortcutPosition = 5)]

@@ -809,34 +809,34 @@ namespace ServiceStudio.Presenter.Commands
 						finalResult = conditionLeft + "(" + variableResult.Value + ") ";
 						switch (eo.Second)
 						{
-							case BinaryOperator.Equal:
+							case BinaryOperator.Eq:
 								{
 									finalResult += "=";
 									break;
 								}
-							case BinaryOperator.Different:
+							case BinaryOperator.NEq:
 								{
 									finalResult += "<>";
 									break;
 								}
-							case BinaryOperator.Greater:
+							case BinaryOperator.GT:
 								{
 									finalResult += ">";
 									break;
 								}
 
-							case BinaryOperator.GreaterOrEqual:
+							case BinaryOperator.GE:
 								{
 									finalResult += ">=";
 									break;
 								}
-							case BinaryOperator.Less:
+							case BinaryOperator.LT:
 								{
 									finalResult += "<";
 									break;
 								}
 
-							case BinaryOperator.LessOrEqual:
+							case BinaryOperator.LE:
 								{
 									finalResult += "<=";
 									break;
@@ -858,7 +858,7 @@ namespace ServiceStudio.Presenter.Commands
 						goodText += variableResult.Value;
 
 						resultsPanePresenter?.SetTestInteractionItems(testCase, CreateAssertInteraction(normalAssert),
-																		 new InteractionItem(InteractionType.GoTo, Resources.AssertFailedExpandedScenario)
+																		 new InteractionItem(InteractionType.ServerMessages, Resources.AssertFailedExpandedScenario)
 																		 {
 																			 Text = StringResources.LookupString(279277) + fail.DisplayName + StringResources.LookupString(279268),
 																			 Icon = Resources.IconSmartTestCaseGreen.ToIcon(),
@@ -895,7 +895,7 @@ namespace ServiceStudio.Presenter.Commands
 
 			private InteractionItem CreateAssertInteraction(Assert assertToNavigate)
 			{
-				return new InteractionItem(InteractionType.GoTo, Resources.FailedAssert_Verification)
+				return new InteractionItem(InteractionType.ServerMessages, Resources.FailedAssert_Verification)
 				{
 					Text = Resources.FailedAssert_GoTo + " " + assertToNavigate.DisplayNameForCommand(),
 					Icon = assertToNavigate.Icon,
@@ -915,7 +915,7 @@ namespace ServiceStudio.Presenter.Commands
 
 			private InteractionItem CreateObjectInteraction(AbstractObject objectToNavigate)
 			{
-				return new InteractionItem(InteractionType.GoTo, Resources.Failed_GoTo_Verification)
+				return new InteractionItem(InteractionType.ServerMessages, Resources.Failed_GoTo_Verification)
 				{
 					Text = Resources.FailedAssert_GoTo + " " + objectToNavigate.DisplayNameForCommand(),
 					Icon = objectToNavigate.Icon,
@@ -937,7 +937,7 @@ namespace ServiceStudio.Presenter.Commands
 
 			private InteractionItem CreateTestCaseInteraction(AbstractTestCase testCaseToBeExecuted)
 			{
-				return new InteractionItem(InteractionType.GoTo, Resources.TestCaseFailedInfo)
+				return new InteractionItem(InteractionType.ServerMessages, Resources.TestCaseFailedInfo)
 				{
 					Text = Resources.RunTestCase,
 					Icon = Resources.IconSmartTestCaseGreen.ToIcon(),
@@ -956,14 +956,14 @@ namespace ServiceStudio.Presenter.Commands
 			{
 				switch (original)
 				{
-					case BinaryOperator.Greater:
-						return BinaryOperator.LessOrEqual;
-					case BinaryOperator.GreaterOrEqual:
-						return BinaryOperator.Less;
-					case BinaryOperator.Less:
-						return BinaryOperator.GreaterOrEqual;
-					case BinaryOperator.LessOrEqual:
-						return BinaryOperator.Greater;
+					case BinaryOperator.GT:
+						return BinaryOperator.LE;
+					case BinaryOperator.GE:
+						return BinaryOperator.LT;
+					case BinaryOperator.LT:
+						return BinaryOperator.GE;
+					case BinaryOperator.LE:
+						return BinaryOperator.GT;
 					default:
 						return original;
 				}

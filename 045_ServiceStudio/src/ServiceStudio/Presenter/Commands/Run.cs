@@ -3,7 +3,6 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ServiceStudio.Commands;
-using ServiceStudio.Common.Extensions;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.ServerCommunications;
 using ESpace = ServiceStudio.Model.ESpace;
@@ -11,7 +10,7 @@ using FeaturesProvider = ServiceStudio.Common.FeatureManagement.FeaturesProvider
 
 namespace ServiceStudio.Presenter.Commands
 {
-    [Command(InteractionType.KeyboardShortcuts, "Ru_n and Debug in the Personal Area", "ServiceStudio.Common/Images/Run.ico",
+    [Command(InteractionType.ContextMenu, "Ru_n and Debug in the Personal Area", "ServiceStudio.Common/Images/Run.ico",
         ShortcutDescription = "Run and Debug in Personal Area", ShortcutGroup = ShortcutGroup.Run,
         ShortcutPosition = 1)]
     public class Run : Run<Run>

@@ -16,7 +16,7 @@ namespace ServiceStudio.Presenter.Commands
         /// <summary>
         /// Runs the current tutorial for SAUCE
         /// </summary>
-        [Command(InteractionType.OnDemand, "Run SAUCE tutorial")]
+        [Command(InteractionType.HelpMenu, "Run SAUCE tutorial")]
         public sealed class RunAppUseCaseTutorial : AutoRegistryCommand<RunAppUseCaseTutorial, ITopLevelPresenter>
         {
             protected override bool InnerAppliesTo(ITopLevelPresenter target)

@@ -125,7 +125,7 @@ namespace ServiceStudio.Presenter.Commands
                     {
                         var serverProcess = ServerProcess.GetStartedESpaceServerProcess(target);
                         // A publish still running shows the animated icon rather than hover icons.
-                        if (serverProcess != null && serverProcess.ServerOperationType == ServerOperationType.Publish && serverProcess.CurrentState == ServerOperationState.running)
+                        if (serverProcess != null && serverProcess.ServerOperationType == ServerOperationType.Publish && serverProcess.CurrentState == ServerOperationState.Running)
                         {
                             interactionItem.Icon = AccelOrangeIcons.publishOngoing24x24.ToIcon();
                             interactionItem.AnimationIcon = AccelOrangeIcons.publishOngoingAnimated24x24.ToIcon();
@@ -187,7 +187,7 @@ namespace ServiceStudio.Presenter.Commands
 
             // A new run starts unless a publish of this module is already running; clicking during
             // a running publish does nothing.
-            if (serverProcess == null || serverProcess.CurrentState != ServerOperationState.running)
+            if (serverProcess == null || serverProcess.CurrentState != ServerOperationState.Running)
             {
                 return Run.Instance.Execute(target, targetPresenter);
             }

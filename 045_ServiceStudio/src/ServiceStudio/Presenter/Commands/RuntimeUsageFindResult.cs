@@ -1,5 +1,4 @@
 using ServiceStudio.Commands;
-using ServiceStudio.FeatureManagement;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.Flows;
 using static ServiceStudio.Model.ModelExtensions;

@@ -12,7 +12,7 @@ using ServiceStudio.Presenter;
 
 namespace ServiceStudio.Presenter.Commands
 {
-    [Command(InteractionType.OnDemand)]
+    [Command(InteractionType.HelpMenu)]
     public sealed class SelectEntryESpace : ServerCommand<SelectEntryESpace, IAggregatorPresenter>
     {
         protected override string GetDisplayName(IAggregatorPresenter target, IPresenter targetPresenter)

@@ -8,7 +8,7 @@ using ServiceStudio.Commands;
 
 namespace ServiceStudio.Presenter.Commands
 {
-    [Command(InteractionType.Any, "Configure _Tenant to Test Queries...", ModelFeature = "ModelFeature_MultiTenant")]
+    [Command(InteractionType.All, "Configure _Tenant to Test Queries...", ModelFeature = "ModelFeature_MultiTenant")]
     public sealed class SelectTestTenant : ServerCommand<SelectTestTenant, IAggregatorPresenter>
     {
         private const string TEST_TENANT_DIALOG_DESCRIPTION = "Select the tenant used to test queries with multi-tenant entities.";

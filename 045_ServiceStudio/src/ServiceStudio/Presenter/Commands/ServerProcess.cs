@@ -20,6 +20,7 @@ using BridaNia.Communication;
 using BridaNia.Communication.Identity.Exceptions;
 using BridaNia.Model.Presenter;
 using ServiceStudio.View;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter.Commands {
     public abstract partial class ServerProcess {
@@ -159,7 +160,7 @@ namespace ServiceStudio.Presenter.Commands {
                     // The change notice is queued without waiting, so a state change on the worker
                     // thread does not block on the UI. It only fires when the value really
                     // changes.
-                    ConcreteAggregator?.ExecuteInContext(() => ConcreteAggregator!.OnEnvironmentChanged(EnvironmentChangeType.ServerProcessProgress), executeInQueue: true, synchronous: false);
+                    ConcreteAggregator?.ExecuteInContext(() => ConcreteAggregator!.OnEnvironmentChanged(EnvironmentChangeType.ServerOperationStateChanged), executeSynchronously: false, executeWhenTopLevelIsIdle: true);
                 }
             }
         }
@@ -175,7 +176,7 @@ namespace ServiceStudio.Presenter.Commands {
                 {
                     serverOperationInnerState = value;
 
-                    ConcreteAggregator?.ExecuteInContext(() => ConcreteAggregator!.OnEnvironmentChanged(EnvironmentChangeType.ServerProcessProgress), executeInQueue: true, synchronous: false);
+                    ConcreteAggregator?.ExecuteInContext(() => ConcreteAggregator!.OnEnvironmentChanged(EnvironmentChangeType.ServerOperationStateChanged), executeSynchronously: false, executeWhenTopLevelIsIdle: true);
                 }
             }
         }
@@ -187,7 +188,7 @@ namespace ServiceStudio.Presenter.Commands {
         protected IAggregatorPresenter? ConcreteAggregator => targetPresenter.Aggregator.IsUnattended ? null : targetPresenter.Aggregator();
 
         static void RunInAggregatorPresenter(ITopLevelPresenter aggregatorPresenter, Action action) {
-            aggregatorPresenter.ExecuteInContext(() => action(), executeInQueue: false, synchronous: false);
+            aggregatorPresenter.ExecuteInContext(() => action(), executeSynchronously: false, executeWhenTopLevelIsIdle: false);
         }
 
         /// <summary>
@@ -421,7 +422,7 @@ namespace ServiceStudio.Presenter.Commands {
             try {
                 IServerMessagesPanePresenter? serverMessagesPanePresenter = GetServerMessagesPanePresenter();
                 serverMessagesPanePresenter?.SetServerProcess();
-                ConcreteAggregator?.OnEnvironmentChanged(EnvironmentChangeType.ServerProcessProgress);
+                ConcreteAggregator?.OnEnvironmentChanged(EnvironmentChangeType.ServerOperationStateChanged);
                 cancellationTokenSource = new CancellationTokenSource();
                 InnerStart(processName, parentActivityId, cancellationTokenSource.Token);
             }

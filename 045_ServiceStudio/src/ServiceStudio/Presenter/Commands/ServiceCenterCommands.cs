@@ -26,7 +26,7 @@ namespace ServiceStudio.Presenter.Commands
             Runtime.Instance.Open(currentTopLevelPresenter, uri);
         }
 
-        [Command(InteractionType.OpenDialog, Icon = "ServiceStudio.Presenter/Images/ServiceCenter.ico", IsReadOnly = true)]
+        [Command(InteractionType.ServerMenu, Icon = "ServiceStudio.Presenter/Images/ServiceCenter.ico", IsReadOnly = true)]
         public sealed class OpenServiceCenter : ServerCommand<OpenServiceCenter, ITopLevelPresenter>
         {
             private static Uri GetEntryPointUri(ServerCommunicationsProvider serverCommunicationsProvider, String lastChangeKey, String lastChangeValue)
@@ -148,7 +148,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.QuickHelp, "Open Service Center", IsReadOnly = true)]
+        [Command(InteractionType.HelpMenu, "Open Service Center", IsReadOnly = true)]
         public sealed class OpenServiceCenterActivation : ServerCommand<OpenServiceCenterActivation, ITopLevelPresenter>
         {
             /// <summary>

@@ -127,7 +127,7 @@ namespace ServiceStudio.Presenter.Commands
         [Command(InteractionType.Menu, "Zoom _In",
             ParentDisplayName = "_Zoom",
             IsReadOnly = true,
-            ShortcutKey = KeysEnum.OemPlus | KeysEnum.Ctrl,
+            ShortcutKey = KeysEnum.CtrlPlus,
             ShortcutDescription = "Zoom in",
             ShortcutGroup = ServiceStudio.Commands.ShortcutGroup.General,
             ShortcutPosition = 11)]
@@ -149,14 +149,14 @@ namespace ServiceStudio.Presenter.Commands
             {
                 // The alternative shortcut is the same Ctrl+OemPlus combination, applied through
                 // the user's custom mapping.
-                return mappings.ShortcutWithCustomMapping(KeysEnum.Disabled, KeysEnum.OemPlus | KeysEnum.Ctrl);
+                return mappings.ShortcutWithCustomMapping(KeysEnum.None, KeysEnum.CtrlPlus);
             }
         }
 
         [Command(InteractionType.Menu, "Zoom _Out",
             ParentDisplayName = "_Zoom",
             IsReadOnly = true,
-            ShortcutKey = KeysEnum.OemMinus | KeysEnum.Ctrl,
+            ShortcutKey = KeysEnum.CtrlMinus,
             ShortcutDescription = "Zoom out",
             ShortcutGroup = ServiceStudio.Commands.ShortcutGroup.General,
             ShortcutPosition = 12)]
@@ -174,7 +174,7 @@ namespace ServiceStudio.Presenter.Commands
 
             public override KeysEnum GetAlternativeShortcutKey(ShortcutKeysMappings mappings)
             {
-                return mappings.ShortcutWithCustomMapping(KeysEnum.Disabled, KeysEnum.OemMinus | KeysEnum.Ctrl);
+                return mappings.ShortcutWithCustomMapping(KeysEnum.None, KeysEnum.CtrlMinus);
             }
         }
 
@@ -232,7 +232,7 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         [Command(InteractionType.Menu, "100%", ParentDisplayName = "_Zoom", IsReadOnly = true,
-            ShortcutKey = KeysEnum.D0 | KeysEnum.Ctrl,
+            ShortcutKey = KeysEnum.Ctrl0,
             ShortcutDescription = "Zoom 100%",
             ShortcutGroup = ServiceStudio.Commands.ShortcutGroup.General,
             ShortcutPosition = 13)]

@@ -149,7 +149,7 @@ namespace ServiceStudio.Presenter.Commands
             return expr;
         }
 
-        [Command(InteractionType.Immediate, "Run Selected Test Case", "ServiceStudio.Common/Images/Run.ico")]
+        [Command(InteractionType.ContextMenu, "Run Selected Test Case", "ServiceStudio.Common/Images/Run.ico")]
         public sealed class RunSelectedTestCase : ServerCommand<RunSelectedTestCase, AbstractTestCase>
         {
             protected override CommandResult InnerExecute(AbstractTestCase target, IPresenter targetPresenter)
@@ -159,7 +159,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Immediate, "Run Selected Test Cases", "ServiceStudio.Common/Images/Run.ico")]
+        [Command(InteractionType.ContextMenu, "Run Selected Test Cases", "ServiceStudio.Common/Images/Run.ico")]
         public sealed class RunSelectedTestCases : ServerCommand<RunSelectedTestCases, MultipleSelectionCommandTarget>
         {
             protected override bool InnerAppliesTo(MultipleSelectionCommandTarget target)
@@ -176,7 +176,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Immediate, "Run All Test Cases", "ServiceStudio.Common/Images/Run.ico")]
+        [Command(InteractionType.ContextMenu, "Run All Test Cases", "ServiceStudio.Common/Images/Run.ico")]
         public sealed class RunAllTestCases : ServerCommand<RunAllTestCases, AbstractObjectFolder>
         {
             protected override bool InnerAppliesTo(AbstractObjectFolder target)
@@ -202,7 +202,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Immediate, "Run Test Cases Needing Reprocessing", "ServiceStudio.Common/Images/Run.ico")]
+        [Command(InteractionType.ContextMenu, "Run Test Cases Needing Reprocessing", "ServiceStudio.Common/Images/Run.ico")]
         public sealed class RunTestCasesNeedingReprocessing : ServerCommand<RunTestCasesNeedingReprocessing,AbstractObjectFolder>
         {
             protected override bool InnerAppliesTo(AbstractObjectFolder target)
@@ -224,7 +224,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Immediate, "Run Failing Test Cases", "ServiceStudio.Common/Images/Run.ico")]
+        [Command(InteractionType.ContextMenu, "Run Failing Test Cases", "ServiceStudio.Common/Images/Run.ico")]
         public sealed class RunFailingTestCases : ServerCommand<RunFailingTestCases, AbstractObjectFolder>
         {
             protected override bool InnerAppliesTo(AbstractObjectFolder target)
@@ -246,7 +246,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Immediate, "Run All Folder Test Cases", "ServiceStudio.Common/Images/Run.ico")]
+        [Command(InteractionType.ContextMenu, "Run All Folder Test Cases", "ServiceStudio.Common/Images/Run.ico")]
         public sealed class RunAllFolderTestCases : ServerCommand<RunAllFolderTestCases, TestCaseFolder>
         {
             protected override bool InnerCanExecute(TestCaseFolder target)
@@ -261,7 +261,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Immediate, "Run Folder Test Cases Needing Reprocessing", "ServiceStudio.Common/Images/Run.ico")]
+        [Command(InteractionType.ContextMenu, "Run Folder Test Cases Needing Reprocessing", "ServiceStudio.Common/Images/Run.ico")]
         public sealed class RunFolderTestCasesNeedingReprocessing : ServerCommand<RunFolderTestCasesNeedingReprocessing, TestCaseFolder>
         {
             protected override bool InnerCanExecute(TestCaseFolder target)
@@ -278,7 +278,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Immediate, "Run Folder Failing Test Cases", "ServiceStudio.Common/Images/Run.ico")]
+        [Command(InteractionType.ContextMenu, "Run Folder Failing Test Cases", "ServiceStudio.Common/Images/Run.ico")]
         public sealed class RunFolderFailingTestCases : ServerCommand<RunFolderFailingTestCases, TestCaseFolder>
         {
             protected override bool InnerCanExecute(TestCaseFolder target)
@@ -293,7 +293,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.User, "Run Dependent Tests", "ServiceStudio.Common/Images/Run.ico")]
+        [Command(InteractionType.ContextMenu, "Run Dependent Tests", "ServiceStudio.Common/Images/Run.ico")]
         public sealed class RunDependentTestCases : ServerCommand<RunDependentTestCases, ITestableObject>
         {
             protected override bool InnerAppliesTo(ITestableObject target)

@@ -14,7 +14,7 @@ namespace ServiceStudio.Presenter.Commands;
 /// </summary>
 public static class TextEditorPresenterCommands
 {
-    [Command(InteractionType.MnemonicOnly, "_Synchronize Scope Tree", ShortcutKey = ShortcutKeys.ShortcutKey.ALT_O, ShortcutGroup = ShortcutGroup.FORMULA_EDITOR, ShortcutPosition = 13, ShortcutDescription = "Navigate to the target element in the Expression Editor")]
+    [Command(InteractionType.TextEditorContextMenu, "_Synchronize Scope Tree", ShortcutKey = ShortcutKeys.ShortcutKey.ALT_O, ShortcutGroup = ShortcutGroup.FORMULA_EDITOR, ShortcutPosition = 13, ShortcutDescription = "Navigate to the target element in the Expression Editor")]
     public sealed class SynchronizeScopeTree : AutoRegistryCommand<SynchronizeScopeTree, ITextSelectionCommandTarget>
     {
         protected override bool InnerAppliesTo(ITextSelectionCommandTarget target, IPresenter targetPresenter)
@@ -39,7 +39,7 @@ public static class TextEditorPresenterCommands
         }
     }
 
-    [Command(InteractionType.MnemonicOnly, "Auto Comp_lete", ShortcutDescription = "Auto-complete", ShortcutGroup = ShortcutGroup.EDITOR, ShortcutPosition = 14)]
+    [Command(InteractionType.TextEditorContextMenu, "Auto Comp_lete", ShortcutDescription = "Auto-complete", ShortcutGroup = ShortcutGroup.EDITOR, ShortcutPosition = 14)]
     public sealed class CompleteWord : AutoRegistryCommand<CompleteWord, ITextSelectionCommandTarget>
     {
         protected override bool InnerAppliesTo(ITextSelectionCommandTarget target, IPresenter targetPresenter)
@@ -73,7 +73,7 @@ public static class TextEditorPresenterCommands
     /// Comment and Uncomment share one AppliesTo rule, so both appear or both stay hidden together;
     /// only CanExecute differs between them.
     /// </summary>
-    [Command(InteractionType.MnemonicOnly, "Comment", "ServiceStudio.Presenter/Images/CommentLines.ico")]
+    [Command(InteractionType.TextEditorContextMenu, "Comment", "ServiceStudio.Presenter/Images/CommentLines.ico")]
     public sealed class CommentLines : AutoRegistryCommand<CommentLines, ITextSelectionCommandTarget>
     {
         protected override bool InnerAppliesTo(ITextSelectionCommandTarget target, IPresenter targetPresenter)
@@ -93,7 +93,7 @@ public static class TextEditorPresenterCommands
         }
     }
 
-    [Command(InteractionType.MnemonicOnly, "Uncomment", "ServiceStudio.Presenter/Images/UncommentLines.ico")]
+    [Command(InteractionType.TextEditorContextMenu, "Uncomment", "ServiceStudio.Presenter/Images/UncommentLines.ico")]
     public sealed class UncommentLines : AutoRegistryCommand<UncommentLines, ITextSelectionCommandTarget>
     {
         protected override bool InnerAppliesTo(ITextSelectionCommandTarget target, IPresenter targetPresenter)
@@ -138,7 +138,7 @@ public static class TextEditorPresenterCommands
     /// <summary>
     /// IsReadOnly is set, so collapsing is treated as not editing the model.
     /// </summary>
-    [Command(InteractionType.MnemonicOnly, "Collapse All", IsReadOnly = true)]
+    [Command(InteractionType.TextEditorContextMenu, "Collapse All", IsReadOnly = true)]
     public sealed class CollapseAll : AutoRegistryCommand<CollapseAll, ITextSelectionCommandTarget>
     {
         protected override bool InnerAppliesTo(ITextSelectionCommandTarget target, IPresenter targetPresenter)

@@ -18,7 +18,7 @@ namespace ServiceStudio.Presenter.Commands
 {
     public sealed class ToggleDisable
     {
-        internal static Icon GetToggleIcon(AbstractFlow af) { return af.IsInsideClientSide ? ServiceStudio.Resources.Icons_Action_ClientSide_Disable.ToIcon() : ServiceStudio.Resources.Icons_Action_Disable.ToIcon(); }
+        internal static Icon GetToggleIcon(AbstractFlow af) { return af.IsInsideClientSide ? ServiceStudio.Properties.Resources.Icons_Action_ClientSide_Disable.ToIcon() : ServiceStudio.Properties.Resources.Icons_Action_Disable.ToIcon(); }
 
 
         [global::BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate]

@@ -10,7 +10,7 @@ namespace ServiceStudio.Presenter.Commands
     /// Single-element commands wrap the node in a one-item sequence so they share the
     /// multi-selection helpers.
     /// </summary>
-    [Command(InteractionType.Toolbar | InteractionType.ToggleEnabled)]
+    [Command(InteractionType.Toolbar | InteractionType.EnableElementsMenuItems)]
     public sealed class ToggleEnableSingleElement : AutoRegistryCommand<ToggleEnableSingleElement, AbstractNode>
     {
         #region Private and Protected Members
@@ -40,7 +40,7 @@ namespace ServiceStudio.Presenter.Commands
         #endregion
     }
 
-    [Command(InteractionType.Toolbar | InteractionType.ToggleEnabled)]
+    [Command(InteractionType.Toolbar | InteractionType.EnableElementsMenuItems)]
     public sealed class ToggleDisableSingleElement : AutoRegistryCommand<ToggleDisableSingleElement, AbstractNode>
     {
         #region Private and Protected Members
@@ -70,7 +70,7 @@ namespace ServiceStudio.Presenter.Commands
     /// <summary>
     /// Multi-selection variant; the helpers receive every selected object, not only flow nodes.
     /// </summary>
-    [Command(InteractionType.Toolbar | InteractionType.ToggleEnabled, Icon = "ServiceStudio.Presenter/Images/ToggleDisable.ico")]
+    [Command(InteractionType.Toolbar | InteractionType.EnableElementsMenuItems, Icon = "ServiceStudio.Presenter/Images/ToggleDisable.ico")]
     public sealed class ToggleEnableMultipleElements : AutoRegistryCommand<ToggleEnableMultipleElements, MultipleSelectionCommandTarget>
     {
         #region Private and Protected Members
@@ -102,7 +102,7 @@ namespace ServiceStudio.Presenter.Commands
     /// <summary>
     /// Mirror of the enable command with the disable flag set to true.
     /// </summary>
-    [Command(InteractionType.Toolbar | InteractionType.ToggleEnabled, Icon = "ServiceStudio.Presenter/Images/ToggleDisable.ico")]
+    [Command(InteractionType.Toolbar | InteractionType.EnableElementsMenuItems, Icon = "ServiceStudio.Presenter/Images/ToggleDisable.ico")]
     public sealed class ToggleDisableMultipleElements : AutoRegistryCommand<ToggleDisableMultipleElements, MultipleSelectionCommandTarget>
     {
         #region Private and Protected Members

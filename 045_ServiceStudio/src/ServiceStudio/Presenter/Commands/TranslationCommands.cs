@@ -10,7 +10,7 @@ namespace ServiceStudio.Presenter.Commands {
 
         #region DisplayTranslationsDialog
 
-        [Command(InteractionType.Context, "Edit _Translations...", Images.LocaleIco, ShortcutKey.TranslationsEditor)]
+        [Command(InteractionType.ContextMenu, "Edit _Translations...", Images.LocaleIco, ShortcutKey.TranslationsEditor)]
         public sealed class DisplayTranslationsDialog :
             AutoRegistryCommand<DisplayTranslationsDialog, Locale> {
 
@@ -34,7 +34,7 @@ namespace ServiceStudio.Presenter.Commands {
 
         #region DisplayTranslationsDialogFromFolder
 
-        [Command(InteractionType.Context, "Edit _Translations...", Images.LocaleIco)]
+        [Command(InteractionType.ContextMenu, "Edit _Translations...", Images.LocaleIco)]
         public sealed class DisplayTranslationsDialogFromFolder :
             AutoRegistryCommand<DisplayTranslationsDialogFromFolder, Model.IFolder> {
 

@@ -18,7 +18,7 @@ namespace ServiceStudio.Presenter.Commands
     public static class TreeEditorCommands
     {
         #region Anonymous Structures Commands
-        [Command(InteractionType.Contextual, "Add Attribute", ShortcutKey = ShortcutKey.A)]
+        [Command(InteractionType.ContextMenu, "Add Attribute", ShortcutKey = ShortcutKey.A)]
         public sealed class AddAnonymousStructureAttribute : AutoRegistryCommand<AddAnonymousStructureAttribute, ITreeElementWithTypeHierarchyRoot>
         {
             /// <summary>
@@ -50,7 +50,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Contextual, "Add Attribute", ShortcutKey = ShortcutKey.A)]
+        [Command(InteractionType.ContextMenu, "Add Attribute", ShortcutKey = ShortcutKey.A)]
         public sealed class AddAnonymousStructureAttributeOnAttribute : AutoRegistryCommand<AddAnonymousStructureAttributeOnAttribute, IObjectInAdhocTreeNode>
         {
             protected override bool InnerAppliesTo(IObjectInAdhocTreeNode target, IPresenter targetPresenter)
@@ -74,7 +74,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Contextual, "Add another Attribute", ShortcutKey = ShortcutKey.A)]
+        [Command(InteractionType.ContextMenu, "Add another Attribute", ShortcutKey = ShortcutKey.A)]
         public sealed class AddAnotherAnonymousStructureAttribute : AutoRegistryCommand<AddAnotherAnonymousStructureAttribute, IObjectInAdhocTreeNode>
         {
             /// <summary>
@@ -122,7 +122,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.Contextual, "Delete", Icon = "ServiceStudio.Common/Images/Delete.ico")]
+        [Command(InteractionType.ContextMenu, "Delete", Icon = "ServiceStudio.Common/Images/Delete.ico")]
         public sealed class DeleteAnonymousStructureAttribute : AutoRegistryCommand<DeleteAnonymousStructureAttribute, IObjectInAdhocTreeNode>
         {
             public override ShortcutKey GetShortcutKey(ShortcutKeysMappings mappings)

@@ -230,7 +230,7 @@ namespace ServiceStudio.Presenter.Commands {
 
         #region AddAnonymousStructureAttributeOnAttribute
 
-        [Command(InteractionType.Context_MainMenu, "Add Attribute")]
+        [Command(InteractionType.Menu, "Add Attribute")]
         public sealed class AddAnonymousStructureAttributeOnAttribute : AbstractAddAnonymousStructureAttributeOnAttribute<AddAnonymousStructureAttributeOnAttribute, IObjectInAdhocTreeNode> {
         }
 
@@ -238,40 +238,40 @@ namespace ServiceStudio.Presenter.Commands {
 
         #region AddAnonymousStructureAttributeOnAttributeText
 
-        [Command(InteractionType.Context_MainMenu, "Add Attribute")]
+        [Command(InteractionType.Menu, "Add Attribute")]
         public sealed class AddAnonymousStructureAttributeOnAttributeText : AbstractAddAnonymousStructureAttributeOnAttribute<AddAnonymousStructureAttributeOnAttributeText, ITextSelectionCommandTarget> { }
 
         #endregion
 
         #region AddAnotherAnonymousStructureAttribute
 
-        [Command(InteractionType.Context_MainMenu, "Add another Attribute")]
+        [Command(InteractionType.Menu, "Add another Attribute")]
         public sealed class AddAnotherAnonymousStructureAttribute : AbstractAddAnotherAnonymousStructureAttribute<AddAnotherAnonymousStructureAttribute, IObjectInAdhocTreeNode> { }
         #endregion
 
         #region AddAnotherAnonymousStructureAttributeText
 
-        [Command(InteractionType.Context_MainMenu, "Add another Attribute")]
+        [Command(InteractionType.Menu, "Add another Attribute")]
         public sealed class AddAnotherAnonymousStructureAttributeText : AbstractAddAnotherAnonymousStructureAttribute<AddAnotherAnonymousStructureAttributeText, ITextSelectionCommandTarget> { }
 
         #endregion
 
         #region AddAnonymousStructureAttribute
 
-        [Command(InteractionType.Context_MainMenu, "Add Attribute")]
+        [Command(InteractionType.Menu, "Add Attribute")]
         public sealed class AddAnonymousStructureAttribute : AbstractAddAnonymousStructureAttribute<AddAnonymousStructureAttribute, ITreeElementWithTypeHierarchyRoot> { }
         #endregion
 
         #region AddAnonymousStructureAttributeText
 
-        [Command(InteractionType.Context_MainMenu, "Add Attribute")]
+        [Command(InteractionType.Menu, "Add Attribute")]
         public sealed class AddAnonymousStructureAttributeText : AbstractAddAnonymousStructureAttribute<AddAnonymousStructureAttributeText, ITextSelectionCommandTarget> { }
 
         #endregion
 
         #region DeleteAnonymousStructureAttribute
 
-        [Command(InteractionType.Context_MainMenu, "Delete", Icon = Images.DeleteIco)]
+        [Command(InteractionType.Menu, "Delete", Icon = Images.DeleteIco)]
         public sealed class DeleteAnonymousStructureAttribute : AutoRegistryCommand<DeleteAnonymousStructureAttribute, IObjectInAdhocTreeNode> {
             public override ShortcutKey GetShortcutKey(ShortcutKeysMappings mappings) {
                 return mappings.DeleteShortcutKey;

@@ -4,7 +4,7 @@ using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Presenter.Commands {
 	
-	[Command(InteractionType.Menu_Module, "_Upload", Images.UploadIco)]
+	[Command(InteractionType.ModuleMenu, "_Upload", Images.UploadIco)]
 	public sealed class Upload : ServerCommand<Upload, IAggregatorPresenter> {
 
 		protected override bool InnerCanExecute(IAggregatorPresenter target) {

@@ -23,7 +23,7 @@ namespace ServiceStudio.Presenter.Commands {
         /// Marked IsReadOnly, which lets the toggle work on read-only modules since only a user
         /// setting changes.
         /// </summary>
-        [Command(InteractionType.Menu_Settings, "Show _Grid", IsReadOnly = true)]
+        [Command(InteractionType.ViewMenu, "Show _Grid", IsReadOnly = true)]
         public class ToggleShowGrid : AutoRegistryCommand<ToggleShowGrid, IAggregatorPresenter> {
             protected override bool InnerAppliesTo(IAggregatorPresenter target, IPresenter targetPresenter) {
                 // The grid toggle is offered only while a flow editor is active.
@@ -44,7 +44,7 @@ namespace ServiceStudio.Presenter.Commands {
 
         #region EditPreferences
 
-        [Command(InteractionType.Menu_Tools, "Preferenc_es...", IsReadOnly = true)]
+        [Command(InteractionType.EditMenu, "Preferenc_es...", IsReadOnly = true)]
         public class EditPreferences : AutoRegistryCommand<EditPreferences, ITopLevelPresenter> {
             protected override bool InnerAppliesTo(ITopLevelPresenter target) {
                 // The preferences dialog is offered on Windows only.

@@ -10,6 +10,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.View.Debugger;
 using BridaNia.RuntimeCommon;
+using Switch = ServiceStudio.Model.Nodes.Switch;
 
 namespace ServiceStudio.Presenter.Debugger {
     /// <summary>

@@ -18,6 +18,9 @@ namespace ServiceStudio.Presenter.Debugger
         /// <summary>
         /// Combined with PersonalArea it gives 3, which targets both areas.
         /// </summary>
-        PublicArea = 2
+        PublicArea = 2,
+        // chosen: the tree holds no value for this
+        Devices = 1 << 2,
+        SuiteCenter = 1 << 3
     }
 }

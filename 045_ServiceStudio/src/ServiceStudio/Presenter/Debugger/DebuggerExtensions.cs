@@ -37,7 +37,7 @@ namespace ServiceStudio.Presenter.Debugger
         /// </summary>
         public static bool IsSetIn(this DebugSessionTarget targetToTest, DebugSessionTarget allowedTargets)
         {
-            global::DebugExtensions.MustBeTrue(targetToTest != DebugSessionTarget.None);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(targetToTest != DebugSessionTarget.None);
             return (targetToTest & allowedTargets) != 0;
         }
 

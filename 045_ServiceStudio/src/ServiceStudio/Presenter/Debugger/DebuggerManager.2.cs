@@ -38,7 +38,7 @@ namespace ServiceStudio.Presenter.Debugger
 
         public static VariableContainer ToVariableContainer(IAggregatorPresenter aggregator, IWatchable obj)
         {
-            global::DebugExtensions.MustBeTrue(obj.IsIndeedWatchable);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(obj.IsIndeedWatchable);
             var obj_ = ((IObject) obj).AsAbstractObject;
             return VariableContainer.Create(aggregator, obj_.OwnerESpace, obj_.Icon, obj_, obj.Name, GetVariableContainerSource(obj_));
         }
@@ -52,7 +52,7 @@ namespace ServiceStudio.Presenter.Debugger
         /// </summary>
         public static VariableContainer ToVariableContainer(IAggregatorPresenter aggregator, IWatchable obj, string childPropertyName)
         {
-            global::DebugExtensions.MustBeTrue(obj.IsIndeedWatchable);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(obj.IsIndeedWatchable);
             var obj_ = ((IObject) obj).AsAbstractObject;
             VariableContainer rootVC = ToVariableContainer(aggregator, obj);
             // The children must be fully evaluated before they can be searched by name. This
@@ -150,18 +150,18 @@ namespace ServiceStudio.Presenter.Debugger
                     {
                         // espace here comes from TryGetESpace, so this call assumes a module was
                         // found whenever the function object was.
-                        espace.ClientVariables.Where(DelegateCache.DelegateHost.IsClientVariableWatchable)
+                        espace.ClientVariables.Where(v => v.IsIndeedWatchable)
                               .Apply(collector.AddClientVariable);
                     }
                 }
 
                 if ((breakpointObj == null) || !breakpointObj.IsInsideClientSide)
                 {
-                    espace.SessionVariables.Where(DelegateCache.DelegateHost.IsSessionVariableWatchable)
+                    espace.SessionVariables.Where(v => v.IsIndeedWatchable)
                           .Apply(collector.AddSessionVariable);
-                    espace.SiteProperties.Where(DelegateCache.DelegateHost.IsSitePropertyWatchable)
+                    espace.SiteProperties.Where(p => p.IsIndeedWatchable)
                           .Apply(collector.AddSiteProperty);
-                    espace.Timers.Where(DelegateCache.DelegateHost.IsTimerWatchable)
+                    espace.Timers.Where(t => t.IsIndeedWatchable)
                           .Apply(collector.AddTimer);
                 }
             }
@@ -274,7 +274,7 @@ namespace ServiceStudio.Presenter.Debugger
         {
             // This is not reentrant. A test case must not already be set, and the finally block
             // always clears it, even when the action throws.
-            global::DebugExtensions.MustNotBeSet(currentTestCase);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustNotBeSet(currentTestCase);
             currentTestCase = testCase;
             try
             {
@@ -289,7 +289,7 @@ namespace ServiceStudio.Presenter.Debugger
         public static Triplet<AbstractObject, AbstractAssert, IEnumerable<VariableContainer>> GetTestExecutionFailureContext(IAggregatorPresenter aggregator, AbstractTestCase testCase)
         {
             // Single throws unless exactly one session for the test module is watchable.
-            var projectTestsModuleData = GetESpaceStates(aggregator, testCase.OwnerESpace.Key).Single(DelegateCache.DelegateHost.IsSessionWatchable);
+            var projectTestsModuleData = GetESpaceStates(aggregator, testCase.OwnerESpace.Key).Single(session => session.IsDebugging);
 
             var assert = CollectionsExtensions.GetValueOrDefault(projectTestsModuleData.VariablesByTestCase, testCase);
             // With no recorded assert for the test case, the assert and variables in the result
@@ -305,7 +305,7 @@ namespace ServiceStudio.Presenter.Debugger
         public static void OnESpaceChanged(IAggregatorPresenter aggregator, ESpace eSpace)
         {
             // Changing a module marks each of its sessions dirty so the caches are rebuilt.
-            GetESpaceStates(aggregator, eSpace.Key).Apply(DelegateCache.DelegateHost.MarkSessionDirty);
+            GetESpaceStates(aggregator, eSpace.Key).Apply(session => { session.VariablesByTestCase.Clear(); session.ModelsByTestCase.Clear(); });
         }
 
         public static void OnESpaceUnload(IAggregatorPresenter aggregator, ESpace eSpace)
@@ -357,7 +357,7 @@ namespace ServiceStudio.Presenter.Debugger
                 // returns whatever order the loader fills in.
                 loader.EntryESpaces =
                     ServiceStudio.Runtime.Instance.DoSlowOperation<IEnumerable<EntryESpace>>(loader.Presenter, loader.GetEntryESpaces2)
-                        .OrderBy<EntryESpace, string>(DelegateCache.DelegateHost.GetEntryESpaceName);
+                        .OrderBy<EntryESpace, string>(entry => entry.Name);
             }
 
             return loader.EntryESpaces;
@@ -421,7 +421,7 @@ namespace ServiceStudio.Presenter.Debugger
 
         public static void ClearAllBrowserTempDirs()
         {
-            ExecuteWithTelemetry(DelegateCache.DelegateHost.CleanBrowserTmpDirs, global::StringResources.LookupString(246120));
+            ExecuteWithTelemetry(() => { if (Directory.Exists(TempDirectory)) Directory.Delete(TempDirectory, true); }, global::StringResources.LookupString(246120));
         }
 
         #region private methods
@@ -454,7 +454,7 @@ namespace ServiceStudio.Presenter.Debugger
         {
             var invocation = new ThreadAdapterInvocation();
             invocation.Thread = threadData;
-            invocation.Flag = flag;
+            invocation.RefreshView = flag;
             invocation.MessageAction = adapterAction;
             NotifyThreadAggregator(invocation.Thread, invocation.HandleRemoveThread);
         }
@@ -471,7 +471,7 @@ namespace ServiceStudio.Presenter.Debugger
             if (extendedStackElem != null)
             {
                 // Concurrent users' threads must never become the active stack element.
-                global::DebugExtensions.MustBeFalse(extendedStackElem.Thread.IsFromConcurrentUser());
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(extendedStackElem.Thread.IsFromConcurrentUser());
             }
 
             var debuggerPane = GetDebuggerPane(aggregator);
@@ -508,7 +508,7 @@ namespace ServiceStudio.Presenter.Debugger
                 // The matches are copied to an array while the lock is held, then each action is
                 // invoked on the snapshot, still inside the lock.
                 SessionStates.Values.Where(applyState.IsPresenterMatch)
-                    .SelectMany<SessionState, DebuggerConnection>(DelegateCache.DelegateHost.GetSessions)
+                    .SelectMany<SessionState, DebuggerConnection>(state => state.Sessions)
                     .Where(applyState.IsAvailable)
                     .ToArray().Apply(applyState.Invoke);
             }

@@ -15,6 +15,7 @@ using ServiceStudio.Presenter.Commands;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.View;
+using Oml = BridaNia.Model.Implementation.Oml;
 
 namespace ServiceStudio.Presenter.Debugger
 {
@@ -69,7 +70,7 @@ namespace ServiceStudio.Presenter.Debugger
             {
                 Aggregator = presenter,
                 SessionKey = eSpaceKey,
-                avse = removeDebugSession,
+                IsPrimary = removeDebugSession,
                 StopAllSessions = disableAutoConfirmation,
                 ForceStop = forceStop
             };
@@ -79,7 +80,7 @@ namespace ServiceStudio.Presenter.Debugger
 
         private static void OnDebugSessionReady(IAggregatorPresenter presenter, ESpace eSpace, DebuggerConnection concurrentDebuggingSession, CounterHolder listener, Action<MessageDefinition> postMessage, bool useFeatureToggleToOpenPublicArea, DebugSessionReadyEvent snapshot, bool reloadSnapshot)
         {
-            var readyEventFilter = new ReadyEventFilter { avsp = snapshot, Aggregator = presenter };
+            var readyEventFilter = new ReadyEventFilter { ReadyEvent = snapshot, Aggregator = presenter };
             bool endSessions;
             bool isRunning;
 
@@ -90,9 +91,9 @@ namespace ServiceStudio.Presenter.Debugger
                 // and pane steps below run once for a group of concurrent starts. For example,
                 // with three starts the counter goes 3, 2, 1, 0 and only the third call goes on. A
                 // counter pushed below zero still counts as running but never ends the sessions.
-                listener.avne--;
-                endSessions = listener.avne == 0;
-                isRunning = listener.avne <= 0;
+                listener.ProcessingObjectsCount--;
+                endSessions = listener.ProcessingObjectsCount == 0;
+                isRunning = listener.ProcessingObjectsCount <= 0;
             }
 
             // A paused session has just been resumed, so the restart checks are skipped for it. A
@@ -196,7 +197,7 @@ namespace ServiceStudio.Presenter.Debugger
                 // HasOpenDebugSessions takes the same lock again. This is allowed because Monitor
                 // locks are reentrant on the same thread. The extra check makes the result false
                 // when there are no sessions, because All on an empty set is true.
-                return HasOpenDebugSessions(aggregator) && aggregatorDebugSessions.All(DelegateCache.DelegateHost.IsActiveSession);
+                return HasOpenDebugSessions(aggregator) && aggregatorDebugSessions.All(entry => entry.Value.IsReady);
             }
         }
 
@@ -232,7 +233,7 @@ namespace ServiceStudio.Presenter.Debugger
 
             // Threads already queued for delayed removal are ignored, so a thread that is about to
             // disappear does not count as suspended at the breakpoint.
-            return GetThreads(aggregator).Where(DelegateCache.DelegateHost.IsThreadNotQueued).Any(breakpointFilter.HasMatchingStack);
+            return GetThreads(aggregator).Where(t => !t.QueuedForRemove).Any(breakpointFilter.HasMatchingStack);
         }
         
         public static ExtendedThreadData GetActiveThread(IAggregatorPresenter aggregator)
@@ -245,7 +246,7 @@ namespace ServiceStudio.Presenter.Debugger
 
         public static int GetSuspendedThreadsCount(IAggregatorPresenter aggregator)
         {
-            return GetThreads(aggregator).Count(DelegateCache.DelegateHost.IsThreadNotQueuedAlt);
+            return GetThreads(aggregator).Count(t => !t.QueuedForRemove);
         }
           
         private static IProcessHandle GetThreadProcessHandle(IAggregatorPresenter presenter, ThreadData threadData)
@@ -289,7 +290,7 @@ namespace ServiceStudio.Presenter.Debugger
                 // matches against it.
                 if (threadData.IsClientSideThread)
                 {
-                    GetThreads(presenter).Where(clientThreadFilter.IsRemovableClientThread).ToArray().Apply(DelegateCache.DelegateHost.RemoveThread);
+                    GetThreads(presenter).Where(clientThreadFilter.IsRemovableClientThread).ToArray().Apply(t => activeThreads.Remove(t));
                 }
                 // Remove then Add replaces an equal entry with the fresh data and moves it to the
                 // end of the list.
@@ -343,10 +344,10 @@ namespace ServiceStudio.Presenter.Debugger
 
         private static void QueueThreadRemoval(IAggregatorPresenter presenter, ExtendedThreadData threadData, IProcessHandle browserHandle)
         {
-            var cancellationHandler = new ThreadCancellationHandler { Aggregator = presenter, avte = threadData, ProcessHandle = browserHandle };
+            var cancellationHandler = new ThreadCancellationHandler { Aggregator = presenter, Thread = threadData, ProcessHandle = browserHandle };
             // The thread is flagged at once so that counts and queries exclude it during the delay
             // before Cancel runs.
-            cancellationHandler.avte.QueuedForRemove = true;
+            cancellationHandler.Thread.QueuedForRemove = true;
             ServiceStudio.Runtime.QueueWorkItem(ExceptionType.None, cancellationHandler.Aggregator.GetPresenterContext(), cancellationHandler.Cancel, Convert.ToInt32(RemoveThreadDelay.TotalMilliseconds));
         }
 

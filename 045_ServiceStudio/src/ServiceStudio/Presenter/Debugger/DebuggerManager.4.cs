@@ -15,7 +15,7 @@ using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.PluginAPI.Debugger;
 using ServiceStudio.Properties;
-using ServiceStudio.Runtime;
+using static ServiceStudio.Runtime;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
@@ -24,7 +24,6 @@ using Newtonsoft.Json;
 using ServiceStudio.ServerCommunications.API;
 using Timer = ServiceStudio.Model.Timer;
 using ServiceStudio.Expressions.ExpressionElements;
-using ShortcutBindings = ServiceStudio.PluginAPI.Debugger.ShortcutBindings;
 using BridaNia.RuntimeCommon;
 using System.Collections.Concurrent;
 using BridaNia.Communication.Rest;
@@ -88,7 +87,7 @@ namespace ServiceStudio.Presenter.Debugger
                 case ClientVariable _:
                     return VariableContainerSource.ScreenVariables;
                 case SessionVariable _:
-                    return VariableContainerSource.Session;
+                    return VariableContainerSource.SessionVariable;
                 case SiteProperty _:
                     return VariableContainerSource.Application;
                 case Timer _:

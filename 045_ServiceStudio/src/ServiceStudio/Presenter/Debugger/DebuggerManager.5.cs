@@ -8,7 +8,6 @@ using ServiceStudio.PluginAPI.Debugger;
 using static ServiceStudio.Model.Variables;
 using System.Diagnostics;
 using BridaNia.ObjectKeys;
-using BridaNia.C5;
 using System.Resources;
 using static ServiceStudio.Model.NRNodes;
 using BridaNia.RuntimeCommon;
@@ -16,7 +15,7 @@ using System.Linq.Expressions;
 using BridaNia.Model.PackageManager;
 using System.Runtime.ExceptionServices;
 using System.Threading;
-using ServiceStudio.Model.NRNodes.WebScreen;
+using static ServiceStudio.Model.NRNodes.WebScreen;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Presenter.Editors;
 using ServiceStudio.View;
@@ -29,8 +28,6 @@ using ServiceStudio.ServerCommunications;
 using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
-using ConnectorActionParameterModel = ServiceStudio.Model.Connector.ConnectorActionParameterModel;
-using UserInterface = ServiceStudio.Common.ShortcutKeys.UserInterface;
 
 namespace ServiceStudio.Presenter.Debugger
 {
@@ -168,6 +165,28 @@ namespace ServiceStudio.Presenter.Debugger
                 DispatchToAggregator(Presenter, eSpaceKey, false, true, false);
                 DispatchToAggregator(Presenter, eSpaceKey, false, false, false);
             }
+        }
+
+        /// <summary>
+        /// Shows a debugger adapter's error in the debugger pane of its aggregator.
+        /// </summary>
+        private sealed class ErrorMessageSetter
+        {
+            public IAggregatorPresenter aggregator;
+
+            internal void SetErrorMessage(string errorTitle, string errorDetails)
+            {
+                GetDebuggerPane(aggregator)?.SetDebuggerErrorMessage(errorTitle, errorDetails);
+            }
+        }
+
+        /// <summary>
+        /// Counts the debug areas still being attached in one start request; the sessions end when
+        /// it drops to zero.
+        /// </summary>
+        internal sealed class CounterHolder
+        {
+            public int ProcessingObjectsCount;
         }
 
         /// <summary>

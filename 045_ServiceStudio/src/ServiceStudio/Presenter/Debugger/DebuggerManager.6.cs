@@ -371,7 +371,7 @@ namespace ServiceStudio.Presenter.Debugger
 			{
 				// The matching states are copied with ToArray before release, because releasing a
 				// session removes its entry from SessionStates.
-				DebuggerManager.SessionStates.Values.Where<SessionState>(EntryFilter ?? (EntryFilter = new System.Func<SessionState, bool>(IsEntryForAggregator))).ToArray<SessionState>().Apply(DelegateCache.ReleaseAction ?? (DelegateCache.ReleaseAction = new Action<SessionState>(DelegateCache.DelegateHost.ReleaseSession)));
+				DebuggerManager.SessionStates.Values.Where<SessionState>(EntryFilter ?? (EntryFilter = new System.Func<SessionState, bool>(IsEntryForAggregator))).ToArray<SessionState>().Apply(state => state.Sessions.ToArray().Apply(session => session.DebuggerAdapter?.StopDebugSession(false)));
 			}
 
 			internal bool IsEntryForAggregator(SessionState state)
@@ -392,7 +392,7 @@ namespace ServiceStudio.Presenter.Debugger
 			internal void LogActiveSpace()
 			{
 				DebuggerManager.LogOperation(StringUtils.F("DebuggerManager.UpgradeBreakpointsRequest. Active ESpace {0} is new runtime: {1}", Aggregator.ActiveESpace.Name, Aggregator.ActiveESpace.IsNewRuntime.ToString()));
-				DebuggerManager.ApplyToESpaceStates(Aggregator, DelegateCache.SessionAction ?? (DelegateCache.SessionAction = new Action<DebuggerConnection>(DelegateCache.DelegateHost.SuspendAllSessions)), false);
+				DebuggerManager.ApplyToESpaceStates(Aggregator, session => session.DebuggerAdapter?.SuspendAllThreads(), false);
 			}
 		}
 
@@ -515,7 +515,7 @@ namespace ServiceStudio.Presenter.Debugger
 				IEnumerable<ExtendedBreakpointId> enumerable = DebuggerManager.GetBreakpoints(Aggregator);
 				// Each breakpoint is removed one by one through the normal removal path, and the
 				// same list is then used to refresh the views.
-				enumerable.Apply(DelegateCache.RemoveBreakpointAction ?? (DelegateCache.RemoveBreakpointAction = new Action<ExtendedBreakpointId>(DelegateCache.DelegateHost.RemoveBreakpoint2)));
+				enumerable.Apply(breakpoint => DebuggerManager.RemoveBreakpoint(Aggregator, breakpoint));
 				DebuggerManager.ProcessBreakpoints(Aggregator, enumerable);
 			}
 		}
@@ -682,15 +682,9 @@ namespace ServiceStudio.Presenter.Debugger
 				evaluation.Context = this;
 				evaluation.FallbackExpression = threadId;
 				IEnumerable<VariableContainer> enumerable = Containers;
-				// The cached delegate is created once and shared. Marking all children unused
-				// first lets the evaluation drop the entries it does not refresh.
-				Action<VariableContainer> unusedAction = DelegateCache.SetChildrenUnusedAction;
-				if (unusedAction == null)
-				{
-					unusedAction = new Action<VariableContainer>(DelegateCache.DelegateHost.SetChildrenUnused);
-					DelegateCache.SetChildrenUnusedAction = unusedAction;
-				}
-				enumerable.Apply(unusedAction);
+				// Marking all children unused first lets the evaluation drop the entries it does not
+				// refresh.
+				enumerable.Apply(container => container.SetChildrenAsUnused());
 				IDebuggerPanePresenter pane = DebuggerManager.GetDebuggerPane(Aggregator);
 				evaluation.StackElement = pane.ActiveStackElement;
 				ServiceStudio.Model.AbstractObject breakpointObject = pane.ActiveStackElement.OwnerStackElement.Breakpoint.TryGetObject(Aggregator);

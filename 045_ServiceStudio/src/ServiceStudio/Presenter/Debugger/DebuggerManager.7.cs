@@ -42,7 +42,7 @@ public partial class DebuggerManager {
 			}
 			// This runs whether or not an evaluation happened, so stale child entries are pruned
 			// from every container either way.
-			BridaNia.RuntimeCommon.CollectionsExtensions.Apply<ServiceStudio.View.Debugger.VariableContainer>(Context.Containers, DebuggerManager.DelegateCache.RemoveUnusedChildrenAction ?? (DebuggerManager.DelegateCache.RemoveUnusedChildrenAction = new System.Action<ServiceStudio.View.Debugger.VariableContainer>(DebuggerManager.DelegateCache.DelegateHost.RemoveUnusedChildren)));
+			BridaNia.RuntimeCommon.CollectionsExtensions.Apply<ServiceStudio.View.Debugger.VariableContainer>(Context.Containers, container => container.RemoveUnusedChildren());
 		}
 
 	}
@@ -179,7 +179,7 @@ public partial class DebuggerManager {
 			if (possibleEntries == null) {
 				entries = null;
 			} else {
-				entries = System.Linq.Enumerable.Select<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger, ServiceStudio.View.EntryESpace>((System.Collections.Generic.IEnumerable<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger>)System.Linq.Enumerable.OrderBy<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger, string>(System.Linq.Enumerable.Where<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger>(possibleEntries, IsNotCurrentFilter ?? (IsNotCurrentFilter = new System.Func<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger, bool>(IsDifferentESpace))), DebuggerManager.DelegateCache.ESpaceNameSelector ?? (DebuggerManager.DelegateCache.ESpaceNameSelector = new System.Func<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger, string>(DebuggerManager.DelegateCache.DelegateHost.GetESpaceName))), DebuggerManager.DelegateCache.EntryESpaceFactory ?? (DebuggerManager.DelegateCache.EntryESpaceFactory = new System.Func<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger, ServiceStudio.View.EntryESpace>(DebuggerManager.DelegateCache.DelegateHost.CreateEntryESpace)));
+				entries = System.Linq.Enumerable.Select<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger, ServiceStudio.View.EntryESpace>((System.Collections.Generic.IEnumerable<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger>)System.Linq.Enumerable.OrderBy<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger, string>(System.Linq.Enumerable.Where<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger>(possibleEntries, IsNotCurrentFilter ?? (IsNotCurrentFilter = new System.Func<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger, bool>(IsDifferentESpace))), (System.Func<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger, string>)(info => info.Name)), (System.Func<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger, ServiceStudio.View.EntryESpace>)(info => new ServiceStudio.View.EntryESpace(info.Key, info.Name)));
 			}
 			EntryESpaces = entries;
 		}
@@ -193,7 +193,7 @@ public partial class DebuggerManager {
 		/// enumerates lazily, so the server call runs each time the result is enumerated.
 		/// </summary>
 		internal System.Collections.Generic.IEnumerable<ServiceStudio.View.EntryESpace> GetEntryESpaces2() {
-			return System.Linq.Enumerable.Select<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger, ServiceStudio.View.EntryESpace>(System.Linq.Enumerable.Where<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger>(((ITopLevelPresenter)Presenter).ServerCommunicationsProvider.DebuggerService.GetPossibleEntryESpaces(((ServiceStudio.Model.AbstractObject)ESpace).Key, ESpace.ESpaceType, default(System.Threading.CancellationToken)), IsNotCurrentFilterAsync ?? (IsNotCurrentFilterAsync = new System.Func<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger, bool>(IsDifferentESpaceInfo))), DebuggerManager.DelegateCache.EntryESpaceFactoryAlt ?? (DebuggerManager.DelegateCache.EntryESpaceFactoryAlt = new System.Func<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger, ServiceStudio.View.EntryESpace>(DebuggerManager.DelegateCache.DelegateHost.CreateEntryESpaceAlt)));
+			return System.Linq.Enumerable.Select<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger, ServiceStudio.View.EntryESpace>(System.Linq.Enumerable.Where<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger>(((ITopLevelPresenter)Presenter).ServerCommunicationsProvider.DebuggerService.GetPossibleEntryESpaces(((ServiceStudio.Model.AbstractObject)ESpace).Key, ESpace.ESpaceType, default(System.Threading.CancellationToken)), IsNotCurrentFilterAsync ?? (IsNotCurrentFilterAsync = new System.Func<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger, bool>(IsDifferentESpaceInfo))), (System.Func<ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger, ServiceStudio.View.EntryESpace>)(info => new ServiceStudio.View.EntryESpace(info.Key, info.Name)));
 		}
 
 		internal bool IsDifferentESpaceInfo(ServiceStudio.ServerCommunications.API.ESpaceInfoForDebugger info) {
@@ -319,7 +319,7 @@ public partial class DebuggerManager {
 		}
 
 		internal bool IsPresenterMatch(DebuggerManager.SessionState state) {
-			return (object)state.Aggregator == (object)Presenter;
+			return (object)state.AggregatorPresenter == (object)Presenter;
 		}
 
 		/// <summary>
@@ -445,7 +445,7 @@ public partial class DebuggerManager {
 			}
 			// Registration happens under the SessionStates lock, because that dictionary is shared
 			// by all workspaces and read by lookups on other threads.
-			ServiceStudio.Common.Observability.LoggerExtensions.LockWithTrace((ServiceStudio.Common.Observability.ILogger)BridaNia.Model.Presenter.FrameworkObjectExtensions.GetGeneralLogger((IBaseTopLevelPresenter)Presenter), global::StringResources.LookupString(245475), (object)DebuggerManager.SessionStates, new System.Action(context.RegisterSession));
+			ServiceStudio.Presenter.LockWithTraceExtensions.LockWithTrace(BridaNia.Model.Presenter.FrameworkObjectExtensions.GetGeneralLogger((IBaseTopLevelPresenter)Presenter), global::StringResources.LookupString(245475), (object)DebuggerManager.SessionStates, new System.Action(context.RegisterSession));
 			// Both handlers are attached after the session is registered but before
 			// StartDebugSession. This way the ready event and the early debugger events are not
 			// missed.
@@ -458,7 +458,7 @@ public partial class DebuggerManager {
 			}
 			// Break on all errors is forced on for remote sessions whatever the user setting says.
 			// Only breakpoints that pass the IsNotBreakpoint filter go into the initial set.
-			sessionParameters = new ServiceStudio.PluginAPI.Debugger.DebugSessionParameters(((ServiceStudio.Model.AbstractObject)ESpace).Key, ServiceStudio.UserSettings.Settings.Instance.BreakOnAllErrors || context.Session.IsRemote, System.Linq.Enumerable.Cast<BridaNia.RuntimeCommon.BreakpointId>((System.Collections.IEnumerable)System.Linq.Enumerable.Where<ExtendedBreakpointId>(DebuggerManager.GetBreakpoints(Presenter), DebuggerManager.DelegateCache.BreakpointNotSetPredicate ?? (DebuggerManager.DelegateCache.BreakpointNotSetPredicate = new System.Func<ExtendedBreakpointId, bool>(DebuggerManager.DelegateCache.DelegateHost.IsNotBreakpoint)))), (string)null);
+			sessionParameters = new ServiceStudio.PluginAPI.Debugger.DebugSessionParameters(((ServiceStudio.Model.AbstractObject)ESpace).Key, ServiceStudio.UserSettings.Settings.Instance.BreakOnAllErrors || context.Session.IsRemote, System.Linq.Enumerable.Cast<BridaNia.RuntimeCommon.BreakpointId>((System.Collections.IEnumerable)System.Linq.Enumerable.Where<ExtendedBreakpointId>(DebuggerManager.GetBreakpoints(Presenter), (System.Func<ExtendedBreakpointId, bool>)(breakpoint => !DebuggerManager.BreakpointIsDisabled(breakpoint)))), (string)null);
 			// Blocks until the server session has started. The client adapter below needs
 			// CommandsProvider.DebugSessionToken, so this must finish before the browser side is
 			// started.
@@ -497,7 +497,7 @@ public partial class DebuggerManager {
 			// Searches every registered session, under the SessionStates lock, for another
 			// connection owned by Owner that already has a browser adapter. Reusing it shares one
 			// browser across sessions instead of launching a second one.
-			ServiceStudio.Common.Observability.LoggerExtensions.LockWithTrace((ServiceStudio.Common.Observability.ILogger)BridaNia.Model.Presenter.FrameworkObjectExtensions.GetGeneralLogger((IBaseTopLevelPresenter)Presenter), global::StringResources.LookupString(244105), (object)DebuggerManager.SessionStates, new System.Action(lookup.FindExistingSession));
+			ServiceStudio.Presenter.LockWithTraceExtensions.LockWithTrace(BridaNia.Model.Presenter.FrameworkObjectExtensions.GetGeneralLogger((IBaseTopLevelPresenter)Presenter), global::StringResources.LookupString(244105), (object)DebuggerManager.SessionStates, new System.Action(lookup.FindExistingSession));
 			existingAdapter = lookup.ExistingSession?.DebuggerAdapter;
 			// A reused adapter already has its browser and temp folder, so the creation steps
 			// below run only when no other session supplies one.
@@ -519,9 +519,9 @@ public partial class DebuggerManager {
 					return false;
 				}
 				ServiceStudio.PluginAPI.IWorkspace workspace = ServiceStudio.Runtime.Instance.GetPluginWorkspace((IBaseTopLevelPresenter)Presenter);
-				// stopRequested is set through ref when the client adapter cannot be created. It
+				// stopRequested is set through out when the client adapter cannot be created. It
 				// separates a stop the user asked for from a load failure.
-				ServiceStudio.PluginAPI.Debugger.IDebuggerAdapter clientAdapter = ServiceStudio.PluginAPI.Debugger.DebuggerAdapter.GetClientAdapter(browser, (ServiceStudio.PluginAPI.Debugger.IDebuggerAPIHelper)new global::DebuggerApiClient(browser), (ServiceStudio.PluginAPI.Debugger.ILoggingService)loggingService, (ServiceStudio.PluginAPI.Debugger.ITelemetryService)telemetryService, DebuggerManager.ShowErrorInPane(Presenter), entryPointUri, IsPublished, DebuggerManager.GetDeviceEmulationParameters(ESpace), workspace, ref stopRequested);
+				ServiceStudio.PluginAPI.Debugger.IDebuggerAdapter clientAdapter = ServiceStudio.PluginAPI.Debugger.DebuggerAdapter.GetClientAdapter(browser, (ServiceStudio.PluginAPI.Debugger.IDebuggerAPIHelper)new global::DebuggerApiClient(browser), (ServiceStudio.PluginAPI.Debugger.ILoggingService)loggingService, (ServiceStudio.PluginAPI.Debugger.ITelemetryService)telemetryService, DebuggerManager.ShowErrorInPane(Presenter), entryPointUri, IsPublished, DebuggerManager.GetDeviceEmulationParameters(ESpace), workspace, out stopRequested);
 				if (CancellationToken.IsCancellationRequested) {
 					return false;
 				}
@@ -556,7 +556,7 @@ public partial class DebuggerManager {
 			if (CancellationToken.IsCancellationRequested) {
 				return false;
 			}
-			context.Session.DebuggerAdapter.StartDebugSession(new ServiceStudio.PluginAPI.Debugger.DebugSessionParameters(((ServiceStudio.Model.AbstractObject)ESpace).Key, ServiceStudio.UserSettings.Settings.Instance.BreakOnAllErrors || context.Session.IsRemote, System.Linq.Enumerable.Cast<BridaNia.RuntimeCommon.BreakpointId>((System.Collections.IEnumerable)System.Linq.Enumerable.Where<ExtendedBreakpointId>(DebuggerManager.GetBreakpoints(Presenter), DebuggerManager.DelegateCache.BreakpointNotSetPredicateAlt ?? (DebuggerManager.DelegateCache.BreakpointNotSetPredicateAlt = new System.Func<ExtendedBreakpointId, bool>(DebuggerManager.DelegateCache.DelegateHost.IsNotBreakpointAlt)))), context.Session.CommandsProvider.DebugSessionToken));
+			context.Session.DebuggerAdapter.StartDebugSession(new ServiceStudio.PluginAPI.Debugger.DebugSessionParameters(((ServiceStudio.Model.AbstractObject)ESpace).Key, ServiceStudio.UserSettings.Settings.Instance.BreakOnAllErrors || context.Session.IsRemote, System.Linq.Enumerable.Cast<BridaNia.RuntimeCommon.BreakpointId>((System.Collections.IEnumerable)System.Linq.Enumerable.Where<ExtendedBreakpointId>(DebuggerManager.GetBreakpoints(Presenter), (System.Func<ExtendedBreakpointId, bool>)(breakpoint => !DebuggerManager.BreakpointIsDisabled(breakpoint)))), context.Session.CommandsProvider.DebugSessionToken));
 			// This is the last cancellation point, and both the client adapter and the server
 			// session are already running. Each one is stopped and disposed, client side first.
 			// The SessionStates entry made by RegisterSession is left in place.
@@ -640,7 +640,7 @@ public partial class DebuggerManager {
 			dispatcher.Event = debuggerEvent;
 			// Events are handled while holding the lock on this session object, so events from one
 			// session are recorded one at a time.
-			ServiceStudio.Common.Observability.LoggerExtensions.LockWithTrace((ServiceStudio.Common.Observability.ILogger)BridaNia.Model.Presenter.FrameworkObjectExtensions.GetGeneralLogger((IBaseTopLevelPresenter)Request.Presenter), global::StringResources.LookupString(243802), (object)Session, new System.Action(dispatcher.ProcessEvent));
+			ServiceStudio.Presenter.LockWithTraceExtensions.LockWithTrace(BridaNia.Model.Presenter.FrameworkObjectExtensions.GetGeneralLogger((IBaseTopLevelPresenter)Request.Presenter), global::StringResources.LookupString(243802), (object)Session, new System.Action(dispatcher.ProcessEvent));
 		}
 
 		internal bool IsOtherSession(global::DebuggerConnection connection) {

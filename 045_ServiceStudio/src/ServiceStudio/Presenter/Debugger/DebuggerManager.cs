@@ -18,7 +18,6 @@ using static ServiceStudio.Model.TestFlows;
 using ServiceStudio.PluginAPI.Debugger;
 using ServiceStudio.ProcessWatcher;
 using ServiceStudio.Properties;
-using ServiceStudio.Resources;
 using ServiceStudio.ServerCommunications;
 using ServiceStudio.ServerCommunications.API;
 using ServiceStudio.ServerCommunications.DebuggerEvents;
@@ -45,10 +44,10 @@ namespace ServiceStudio.Presenter.Debugger
 		/// </summary>
 		static DebuggerManager()
 		{
-			ServerDebuggerAdapter.RecordEvaluateRequest = DelegateCache.DelegateHost.RecordDebuggerEvaluation;
-			ServerDebuggerEventFactory.RecordDebuggerEvent = DelegateCache.DelegateHost.RecordDebuggerEvent;
-			VariableContainer.ReevaluateVariable = DelegateCache.DelegateHost.ApplyVariableIndex;
-			ExtendedThreadData.ParentGetter = DelegateCache.DelegateHost.FindConcurrentUserThread;
+			ServerDebuggerAdapter.RecordEvaluateRequest = (vars, threadId, response) => { if (Runtime.Instance.Recorder.IsActive) Runtime.Instance.Recorder.RecordDebuggerEvaluate(vars, threadId, response); };
+			ServerDebuggerEventFactory.RecordDebuggerEvent = (eventType, xml, eventData) => { if (Runtime.Instance.Recorder.IsActive) Runtime.Instance.Recorder.RecordDebuggerEvent(xml.ToString()); };
+			VariableContainer.ReevaluateVariable = (variable, virtualizationWarningMask) => ReevaluateVariables((IAggregatorPresenter)variable.Aggregator, variable.ToEnumerable(), virtualizationWarningMask);
+			ExtendedThreadData.ParentGetter = thread => thread.IsFromConcurrentUser() ? GetConcurrentUsers(thread.Aggregator).FirstOrDefault(new ConcurrentUserMatcher { Thread = thread }.IsSameUser) : null;
 
 			// Breakpoints are reloaded on every settings load as well as once now, so the
 			// in-memory sets follow the persisted settings.
@@ -411,7 +410,7 @@ namespace ServiceStudio.Presenter.Debugger
 
 			// Session breakpoints are cleared first and then marked again from the given list, so
 			// the sessions end up matching the list exactly.
-			ApplyToESpaceStates(markerHolder.Aggregator, DelegateCache.DelegateHost.ClearSessionBreakpoints, false);
+			ApplyToESpaceStates(markerHolder.Aggregator, session => session.DebuggerAdapter?.ClearBreakpoints(), false);
 
 			breakpoints.Apply(markerHolder.MarkBreakpoint);
 
@@ -584,7 +583,7 @@ namespace ServiceStudio.Presenter.Debugger
 			string actionName = "";
 			LogFormatted(Action, methodName, actionName);
 			SendDebuggerTelemetry(Action, threadData?.Aggregator, threadData?.Aggregator?.ActiveEditor?.CommandTarget, BuildTelemetryParameters(threadData));
-			ApplyToThreadAdaptersWithFlag(threadData, DelegateCache.DelegateHost.StopThreadOnAdapter, false);
+			ApplyToThreadAdaptersWithFlag(threadData, (adapter, threadId) => adapter.StopThread(threadId), false);
 		}
 
 		/// <summary> 
@@ -598,7 +597,7 @@ namespace ServiceStudio.Presenter.Debugger
 			string actionName = "";
 			LogFormatted(Action, methodName, actionName);
 			SendDebuggerTelemetry(Action, threadData?.Aggregator, threadData?.Aggregator?.ActiveEditor?.CommandTarget, BuildTelemetryParameters(threadData));
-			ApplyToThreadAdapters(threadData, DelegateCache.DelegateHost.ContinueThreadOnAdapter);
+			ApplyToThreadAdapters(threadData, (adapter, threadId) => adapter.ContinueThread(threadId));
 		}
 
 		/// <summary> 
@@ -612,7 +611,7 @@ namespace ServiceStudio.Presenter.Debugger
 			string actionName = "";
 			LogFormatted(Action, methodName, actionName);
 			SendDebuggerTelemetry(Action, threadData?.Aggregator, threadData?.Aggregator?.ActiveEditor?.CommandTarget, BuildTelemetryParameters(threadData));
-			ApplyToThreadAdapters(threadData, DelegateCache.DelegateHost.StepOverOnAdapter);
+			ApplyToThreadAdapters(threadData, (adapter, threadId) => adapter.StepOver(threadId));
 		}
 
 		/// <summary> 
@@ -626,7 +625,7 @@ namespace ServiceStudio.Presenter.Debugger
 			string actionName = "";
 			LogFormatted(Action, methodName, actionName);
 			SendDebuggerTelemetry(Action, threadData?.Aggregator, threadData?.Aggregator?.ActiveEditor?.CommandTarget, BuildTelemetryParameters(threadData));
-			ApplyToThreadAdapters(threadData, DelegateCache.DelegateHost.StepIntoOnAdapter);
+			ApplyToThreadAdapters(threadData, (adapter, threadId) => adapter.StepInto(threadId));
 		}
 
 		/// <summary> 
@@ -640,7 +639,7 @@ namespace ServiceStudio.Presenter.Debugger
 			string actionName = "";
 			LogFormatted(Action, methodName, actionName);
 			SendDebuggerTelemetry(Action, threadData?.Aggregator, threadData?.Aggregator?.ActiveEditor?.CommandTarget, BuildTelemetryParameters(threadData));
-			ApplyToThreadAdapters(threadData, DelegateCache.DelegateHost.StepOutOnAdapter);
+			ApplyToThreadAdapters(threadData, (adapter, threadId) => adapter.StepOut(threadId));
 		}
 
 		public static void ContinueToBreakpoint(ExtendedThreadData threadData, IBreakpointable target)
@@ -711,7 +710,7 @@ namespace ServiceStudio.Presenter.Debugger
 				Depth = virtualizationWarningMask
 			};
 
-			LogOperation($"Trying to forced evaluate: {string.Join(", ", context.Containers.Select(DelegateCache.DelegateHost.GetVariableName))} ");
+			LogOperation($"Trying to forced evaluate: {string.Join(", ", context.Containers.Select(variable => variable.Name))} ");
 
 			context.Thread = GetActiveThread(context.Aggregator);
 

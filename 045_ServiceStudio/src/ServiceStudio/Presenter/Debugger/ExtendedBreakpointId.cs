@@ -16,6 +16,15 @@ namespace ServiceStudio.Presenter.Debugger
     public class ExtendedBreakpointId : Breakpoint, ICommandTarget, IXmlSerializable, IRecordable
     {
         /// <summary>
+        /// A recording refers to a breakpoint id only to name a breakpoint; the id is not a model object and
+        /// cannot be deleted.
+        /// </summary>
+        void IRecordable.Delete()
+        {
+            throw new NotSupportedException("Breakpoint '" + ToString() + "' cannot be deleted.");
+        }
+
+        /// <summary>
         /// Only for TryParse and XML reading, which fill the id through Init.
         /// </summary>
         private ExtendedBreakpointId()

@@ -13,6 +13,14 @@ namespace ServiceStudio.Presenter.Debugger
     /// </summary>
     public class ExtendedStackElement : IRecordable, IThreadTreeElement, ICommandTarget
     {
+        /// <summary>
+        /// A recording refers to a stack element only to name it; a stack frame cannot be deleted.
+        /// </summary>
+        void IRecordable.Delete()
+        {
+            throw new NotSupportedException("Stack element '" + ToString() + "' cannot be deleted.");
+        }
+
 
         private StackElement ownerStackElement;
         private ExtendedThreadData thread;

@@ -88,21 +88,21 @@ namespace ServiceStudio.Presenter.JSONStructures
 
             foreach (var current in from.GetAttributes())
             {
-                if (current.Type == null)
+                if (current.AttributeType == null)
                     return false;
                 var other = to.GetAttributes().FirstOrDefault(t => MatchAttributeName(t, current));
-                if (other == null || other.Type == null)
+                if (other == null || other.AttributeType == null)
                     return false;
 
-                if (!IsComparable(current.Type.GetUnderlyingTypeKind(), other.Type.GetUnderlyingTypeKind()))
+                if (!IsComparable(current.AttributeType.GetUnderlyingTypeKind(), other.AttributeType.GetUnderlyingTypeKind()))
                     return false;
 
-                if (current.Type.GetListElementType() != null && other.Type.GetListElementType() != null && current.Type.GetListElementType().GetUnderlyingTypeKind() != other.Type.GetListElementType().GetUnderlyingTypeKind())
+                if (current.AttributeType.GetListElementType() != null && other.AttributeType.GetListElementType() != null && current.AttributeType.GetListElementType().GetUnderlyingTypeKind() != other.AttributeType.GetListElementType().GetUnderlyingTypeKind())
                     return false;
 
-                if (current.Type.GetListElementTypeOrSelf() != null)
+                if (current.AttributeType.GetListElementTypeOrSelf() != null)
                 {
-                    if (!(IsStructureCompatible(current.Type.GetListElementTypeOrSelf() as Structure, other.Type.GetListElementTypeOrSelf() as Structure)))
+                    if (!(IsStructureCompatible(current.AttributeType.GetListElementTypeOrSelf() as Structure, other.AttributeType.GetListElementTypeOrSelf() as Structure)))
                         return false;
                 }
             }
@@ -112,7 +112,7 @@ namespace ServiceStudio.Presenter.JSONStructures
 
         private void ConvertAttributes(StructureAttribute current, StructureAttribute other, TypeKind typeKind1, TypeKind typeKind2, TypeKind listType)
         {
-            AbstractSerializableType type1 = current.Type;
+            AbstractSerializableType type1 = current.AttributeType;
             AbstractSerializableType type2 = other.Type;
 
             if (type1 == null || type2 == null)

@@ -22,7 +22,7 @@ namespace ServiceStudio.Presenter.LanguageValidators
                 case PropertyType.ActionImplementation:
                     return JavaScriptValidator.Instance;
 
-                case PropertyType.Json:
+                case PropertyType.JSON:
                     return JsonValidator.Instance;
 
                 default:

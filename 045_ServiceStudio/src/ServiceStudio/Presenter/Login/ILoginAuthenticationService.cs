@@ -1,5 +1,4 @@
 using System.Threading;
-using BridaNia.Communication.Exceptions;
 using ServiceStudio.Common;
 using ServiceStudio.Model;
 using ServiceStudio.View;

@@ -64,6 +64,14 @@ namespace ServiceStudio.Presenter.Login
             Text = StringResources.LookupString(261040)
         };
 
+        // chosen: the tree holds no value for this
+        internal static ExternalEndpoint EnvironmentReconfigured = new ExternalEndpoint
+        {
+            Text = "Your environment is being reconfigured. Try again in a few minutes.",
+            Link = BridaNiaPortalUri,
+            LinkText = CheckYourEnvironmentUrlText
+        };
+
         internal static ExternalEndpoint LoginErrorMessage = new ExternalEndpoint
         {
             Text = StringResources.LookupString(260621)

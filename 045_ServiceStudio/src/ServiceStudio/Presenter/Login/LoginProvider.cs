@@ -11,6 +11,7 @@ using BridaNia.Communication.Identity;
 using BridaNia.Communication.Rest.Exceptions;
 using BridaNia.Communication.Identity.Exceptions;
 using BridaNia.Communication.Identity.Identity;
+using IdentityService = BridaNia.Communication.Identity.Identity.IdentityService;
 using BridaNia.Communication.Identity.Login;
 using BridaNia.Communication.Rest;
 using BridaNia.Model.DependenciesProviders;
@@ -30,6 +31,7 @@ using ServiceStudio.View;
 using ServiceStudio.Common.Concurrency;
 using ILoginView = ServiceStudio.View.ILoginView;
 using ServiceStudio.Presenter.LoginCheckEnvironment;
+using Password = BridaNia.Communication.Identity.Login.Password;
 
 namespace ServiceStudio.Presenter.Login {
     public class LoginProvider : ILoginProvider {
@@ -420,7 +422,7 @@ namespace ServiceStudio.Presenter.Login {
 
         public void ShowEnvironmentUnavailableError() {
             this.loginDialog.Item2?.SetLoginProcessStage(LoginProcessStage.Operational);
-            this.SetupErrorMessageByMessageInfo(LoginDialogErrorMessages.EnvironmentUnavailableError);
+            this.SetupErrorMessageByMessageInfo(LoginDialogErrorMessages.PortalStatusMessage);
         }
 
         public void ShowLoginError(ITopLevelPresenter topLevelPresenter, MessageDefinition messageDefinition, EnvironmentHostnameResponse hostnameResponse, string email) {
@@ -430,7 +432,7 @@ namespace ServiceStudio.Presenter.Login {
             EnvironmentState environmentState = hostnameResponse?.State ?? (messageDefinition?.Id == ServerCommunicationsMessageId.FreeEnvironmentUnknownFailure.Id ? EnvironmentState.Unknown : EnvironmentState.Valid);
             switch (environmentState)
             {
-                case EnvironmentState.Asleep:
+                case EnvironmentState.Sleeping:
                     // The portal opens only if the message dialog returns Precond, which is the
                     // choice passed in as the trigger.
                     this.ShowPlatformServerMessageAndNavigateToUrl(topLevelPresenter, MessageDefinition.GetMessage(ServerCommunicationsMessageId.FreeEnvironmentAsleepDialogError), LoginDialogErrorMessages.BridaNiaPortalUri.AbsoluteUri, ShowMessageResult.Precond);
@@ -443,7 +445,7 @@ namespace ServiceStudio.Presenter.Login {
                         MessageDefinition.GetMessage(ServerCommunicationsMessageId.FreeEnvironmentInMaintenanceDialogError, maintenanceUriBuilder.Uri.ToString()),
                         string.Empty);
                     break;
-                case EnvironmentState.BeingCreated:
+                case EnvironmentState.Creating:
                     this.ShowPlatformServerMessageAndNavigateToUrl(topLevelPresenter,
                         MessageDefinition.GetMessage(ServerCommunicationsMessageId.FreeEnvironmentBeingCreatedDialogError),
                         string.Empty, ShowMessageResult.Permanent, LoginDialogErrorMessages.BridaNiaPortalUri, "Go to my environments");
@@ -510,7 +512,7 @@ namespace ServiceStudio.Presenter.Login {
             if (innerException.IsHttpRequestException()) {
                 HttpStatusCode? httpStatusCode = innerException.TryExtractStatusCode();
                 if (httpStatusCode.HasValue && httpStatusCode.Value == HttpStatusCode.Found) {
-                    this.SetupErrorMessageByMessageInfo(LoginDialogErrorMessages.EnvironmentUnavailableError);
+                    this.SetupErrorMessageByMessageInfo(LoginDialogErrorMessages.PortalStatusMessage);
                 }
                 else {
                     this.SetupErrorMessageByMessageInfo(LoginDialogErrorMessages.NetworkMessage);
@@ -520,7 +522,7 @@ namespace ServiceStudio.Presenter.Login {
 
             if (innerException is WebException webException) {
                 if (webException.Response is HttpWebResponse response && response.StatusCode == HttpStatusCode.Found) {
-                    this.SetupErrorMessageByMessageInfo(LoginDialogErrorMessages.EnvironmentUnavailableError);
+                    this.SetupErrorMessageByMessageInfo(LoginDialogErrorMessages.PortalStatusMessage);
                 }
                 else {
                     this.SetupErrorMessageByMessageInfo(LoginDialogErrorMessages.NetworkMessage);
@@ -563,7 +565,7 @@ namespace ServiceStudio.Presenter.Login {
             switch (operationFailType) {
                 case IdentityService.OperationFailType.ExternalAuthenticationProviderEnvironment:
                 case IdentityService.OperationFailType.SolutionNotChecked:
-                    this.SetupErrorMessageByMessageInfo(LoginDialogErrorMessages.EnvironmentUnavailableError);
+                    this.SetupErrorMessageByMessageInfo(LoginDialogErrorMessages.PortalStatusMessage);
                     break;
                 case IdentityService.OperationFailType.Login:
                 case IdentityService.OperationFailType.Logout:
@@ -583,7 +585,7 @@ namespace ServiceStudio.Presenter.Login {
                     this.SetupErrorMessageByMessageInfo(LoginDialogErrorMessages.HelpLinkMessage);
                     break;
                 default:
-                    this.SetupErrorMessageByMessageInfo(LoginDialogErrorMessages.GenericError);
+                    this.SetupErrorMessageByMessageInfo(LoginDialogErrorMessages.GeneralErrorMessage);
                     break;
             }
         }

@@ -29,6 +29,7 @@ using ServiceStudio.ServerCommunications.Phoenix;
 using ServiceStudio.ServerCommunications.ServiceCenter.Services.Identity;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
+using EditDataTelemetry = ServiceStudio.Presenter.EditData.EditDataTelemetry;
 
 #endregion
 
@@ -239,7 +240,7 @@ namespace ServiceStudio.Presenter.Login
                 MessageDefinition messageDefinition = new CommunicationExceptionWithMessageId(ServerCommunicationsMessageId.InsecureConnection, new[] { hostName })
                     .ToMessageDefinition(new HostInfo { HostName = hostName });
 
-                if (Runtime.Instance.ShowPlatformServerMessage(topLevelPresenter, messageDefinition) == ShowMessageResult.Yes)
+                if (Runtime.Instance.ShowPlatformServerMessage(topLevelPresenter, messageDefinition, null) == ShowMessageResult.Yes)
                 {
                     // Whitelisting is process-wide: StartLogin later sees this host and turns on
                     // AllowUntrustedCertificates for it.
@@ -454,7 +455,7 @@ namespace ServiceStudio.Presenter.Login
                 return;
             }
             
-            Runtime.Instance.ShowPlatformServerMessage(topLevelPresenter, messageDefinition);
+            Runtime.Instance.ShowPlatformServerMessage(topLevelPresenter, messageDefinition, null);
         }
 
         public void ShowAccountDeactivatedErrorMessage(ITopLevelPresenter topLevelPresenter, string email)
@@ -853,9 +854,7 @@ namespace ServiceStudio.Presenter.Login
                                                        .Aggregators?
                                                        .Select(aggregator => aggregator.ServerCommunicationsProvider?.LoginInfo?.HostInfo?.HostName);
             int nrOfWindowsOpen = RuntimeImplementation.Instance.AggregatorWindows.Count();
-
-            var telemetry = SSTelemetry.SystemEvent;
-            telemetry.Generic("Service Studio Started Using Multiple Servers", null, null, null, new TelemetryParameters
+            SSTelemetry.SystemEvent.Generic("Service Studio Started Using Multiple Servers", null, null, null, new TelemetryParameters
             {
                 { "Current Server", currentServer },
                 { "New Server", newServer },
@@ -950,7 +949,7 @@ namespace ServiceStudio.Presenter.Login
 			// relaxed options; on no, the attempt simply ends.
 			if (new[]{ ServerCommunicationsMessageId.InsecureConnection.Id, ServerCommunicationsMessageId.HTTPDowngrade.Id}.Contains(messageDefinition.Id))
 			{
-				if (Runtime.Instance.ShowPlatformServerMessage(topLevelPresenter, messageDefinition) != ShowMessageResult.Yes)
+				if (Runtime.Instance.ShowPlatformServerMessage(topLevelPresenter, messageDefinition, null) != ShowMessageResult.Yes)
 				{
 					return; // Login option denied by user
 				}
@@ -1002,9 +1001,7 @@ namespace ServiceStudio.Presenter.Login
 				: "";
 
 			var customParams = commException.MessageId?.ToString() ?? messagePrefix + commException.Message;
-
-			var telemetry = SSTelemetry.LoginEnvironment;
-			telemetry.Login(login, false, IsHttpConnection(topLevelPresenter), DateTime.UtcNow - startLoginAttemptTime, () => FeaturesProvider.Values.GetRawFeaturesValues(), customParams);
+			SSTelemetry.LoginEnvironment.Login(login, false, IsHttpConnection(topLevelPresenter), DateTime.UtcNow - startLoginAttemptTime, () => FeaturesProvider.Values.GetRawFeaturesValues(), customParams);
         }
 
 		/// <summary>
@@ -1042,8 +1039,7 @@ namespace ServiceStudio.Presenter.Login
 			ToolsPresenter.ResetHelpBoxExperimentTimer();
 			LoginProvider.CloseLoginDialog(true);
 			
-			var processTelemetry = SSTelemetry.LoginEnvironment;
-			processTelemetry.Login(loginInfo, true, IsHttpConnection(topLevelPresenter), DateTime.UtcNow - loginStartTime, () => FeaturesProvider.Values.GetRawFeaturesValues(), "");
+			SSTelemetry.LoginEnvironment.Login(loginInfo, true, IsHttpConnection(topLevelPresenter), DateTime.UtcNow - loginStartTime, () => FeaturesProvider.Values.GetRawFeaturesValues(), "");
 		}
 
         /// <summary>
@@ -1197,9 +1193,9 @@ namespace ServiceStudio.Presenter.Login
             CancellationToken token = default)
 		{
             if (!topLevelPresenter.IsUnattended)
-                global::DebugExtensions.MustBeTrue(Commands.Login.CanExecute(topLevelPresenter));
+                global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(Commands.Login.CanExecute(topLevelPresenter));
 
-            ServerCommunicationsProvider serverCommunicationsProvider = global::DebugExtensions.AndCheckNotNull(topLevelPresenter.ServerCommunicationsProvider, StringResources.LookupString(258425));
+            ServerCommunicationsProvider serverCommunicationsProvider = global::BridaNia.RuntimeCommon.DebugExtensions.AndCheckNotNull(topLevelPresenter.ServerCommunicationsProvider, StringResources.LookupString(258425));
             DateTime timeToMeasureLogin = DateTime.UtcNow;
 
             try

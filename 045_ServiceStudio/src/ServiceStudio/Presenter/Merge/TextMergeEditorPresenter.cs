@@ -12,6 +12,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter.Merge.DoublePresenter;
 using ServiceStudio.View;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter.Merge
 {
@@ -899,7 +900,7 @@ namespace ServiceStudio.Presenter.Merge
 
                 // Mappings where both sides are Same carry no difference and produce no
                 // decoration.
-                foreach (var lRangePair in pDiffMappings.Where(m => m.LeftRange.Diff != DiffMapping.TextDiff.Same || m.RightRange.Diff != DiffMapping.TextDiff.Same))
+                foreach (var lRangePair in pDiffMappings.Where(m => m.LeftRange.Diff != DiffMapping.TextDiff.Equal || m.RightRange.Diff != DiffMapping.TextDiff.Equal))
                 { 
                     decorationList.Add(GetDiffDecorationForDiffMapping(lRangePair));
                 }
@@ -969,8 +970,8 @@ namespace ServiceStudio.Presenter.Merge
 
             private static DiffDecoration GetDiffDecorationForDiffMapping(DiffMapping pRange)
             {
-                bool leftRange = pRange.LeftRange.Diff != DiffMapping.TextDiff.Same;
-                bool rightRange = pRange.RightRange.Diff != DiffMapping.TextDiff.Same;
+                bool leftRange = pRange.LeftRange.Diff != DiffMapping.TextDiff.Equal;
+                bool rightRange = pRange.RightRange.Diff != DiffMapping.TextDiff.Equal;
 
                 DiffHighlight leftResult = GetDiffHighLight(pRange);
 
@@ -1029,7 +1030,7 @@ namespace ServiceStudio.Presenter.Merge
                 // If either side is unchanged, or both sides changed the same way, the change is
                 // classified by kind. Two different kinds of change on the same range are always a
                 // conflict.
-                bool hasSameSide = pRange.LeftRange.Diff == DiffMapping.TextDiff.Same || pRange.RightRange.Diff == DiffMapping.TextDiff.Same;
+                bool hasSameSide = pRange.LeftRange.Diff == DiffMapping.TextDiff.Equal || pRange.RightRange.Diff == DiffMapping.TextDiff.Equal;
                 
                 DiffMapping.TextDiff lLeft = pRange.LeftRange.Diff; 
                 DiffMapping.TextDiff lRight = pRange.RightRange.Diff;
@@ -1046,7 +1047,7 @@ namespace ServiceStudio.Presenter.Merge
                 DiffMapping.TextDiff lResult;
                 // The changed side decides the kind. When both sides changed, the left kind is
                 // used.
-                if (pRange.LeftRange.Diff != DiffMapping.TextDiff.Same)
+                if (pRange.LeftRange.Diff != DiffMapping.TextDiff.Equal)
                 {
                     lResult = lLeftResult;
                 }
@@ -1057,7 +1058,7 @@ namespace ServiceStudio.Presenter.Merge
 
                 switch (lResult)
                 {
-                    case DiffMapping.TextDiff.Add:
+                    case DiffMapping.TextDiff.Added:
                         // An added range is only plain Added when the other side of the mapping is
                         // empty. Added lines that sit against existing lines count as a conflict.
                         if (!pRange.HasEmptyRange)
@@ -1066,9 +1067,9 @@ namespace ServiceStudio.Presenter.Merge
                         }
 
                         return DiffHighlight.AddedCode;
-                    case DiffMapping.TextDiff.Remove:
+                    case DiffMapping.TextDiff.Deleted:
                         return DiffHighlight.RemovedCode;
-                    case DiffMapping.TextDiff.Edit:
+                    case DiffMapping.TextDiff.Modified:
                         // An edit on only one side, or edits of different kinds, is shown as
                         // Modified. The same edit kind on both sides is a conflict.
                         if (lLeftResult != lRightResult)

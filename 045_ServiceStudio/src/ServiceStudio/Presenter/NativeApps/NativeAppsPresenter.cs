@@ -1,5 +1,5 @@
+using System.IO;
 using System.Text.RegularExpressions;
-using BridaNia.C5;
 using BridaNia.Communication.Identity.Exceptions;
 using BridaNia.FrameworkExtensions;
 using BridaNia.RuntimeCommon;
@@ -844,7 +844,7 @@ namespace ServiceStudio.Presenter.NativeApps
 
             if (Runtime.Instance.RunningUnitTests) return;
 
-            const string eventName = Send.NativeMobileApp_ApplicationDescription;
+            const string eventName = CommonParameters.Send.NativeMobileApp_ApplicationDescription;
             TelemetryParameters parameters = new TelemetryParameters();
             parameters.Add(CommonParameters.Send.NativeMobileApp_ApplicationName, this.applicationInfo.Name);
             parameters.Add(CommonParameters.Send.NativeMobileApp_ApplicationGuid, this.applicationInfo.Key.AsGuid);
@@ -901,7 +901,7 @@ namespace ServiceStudio.Presenter.NativeApps
                     return ServiceStudio.View.Platform.Android;
 
                 case Platform.iOS:
-                    return ServiceStudio.View.Platform.iOS;
+                    return ServiceStudio.View.Platform.IOS;
 
                 default: 
                     return ServiceStudio.View.Platform.None;

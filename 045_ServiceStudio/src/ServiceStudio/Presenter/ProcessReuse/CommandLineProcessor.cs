@@ -21,7 +21,7 @@ namespace ServiceStudio.Presenter.ProcessReuse
                 // The Subpath switch or an attached debugger always keeps the request in this
                 // process. && binds tighter than ||, so the debugger check applies whatever the
                 // arguments are.
-                if (args.Length > 0 && CommandLineSwitchExtensions.TryParse(args[0], out CommandLineSwitch commandLine) && commandLine == CommandLineSwitch.Subpath || Debugger.IsAttached)
+                if (args.Length > 0 && CommandLineSwitchExtensions.TryParse(args[0], out CommandLineSwitch commandLine) && commandLine == CommandLineSwitch.Subpath || System.Diagnostics.Debugger.IsAttached)
                 {
                     return false;
                 }

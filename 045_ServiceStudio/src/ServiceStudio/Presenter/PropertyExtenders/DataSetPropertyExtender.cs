@@ -14,6 +14,7 @@ using System.Linq;
 using System.Collections.Generic;
 
 using ServiceStudio.ServerCommunications;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter.PropertyExtenders
 {

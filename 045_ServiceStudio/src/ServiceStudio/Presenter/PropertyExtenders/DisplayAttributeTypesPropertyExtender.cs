@@ -21,7 +21,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders
         static PropertyDescriptor DisplayAttributeTypesPropertyDesc = new DisplayAttributeTypesPropertyDescriptor(
             new PropertyDescriptorInfo(MetaModel.Enumerations.PropertyType.Boolean,
                 ShowAttributeTypesLabel, ShowAttributeTypesLabel,
-                null, null, false, false, true),
+                null, null, false, false, true, true, true, false, false, null),
             null,
             (EntityDiagram diagram) => Settings.Instance.ShouldDisplayEntityAttributeTypes(
                 diagram.OwnerESpace.Key.ToString(), diagram.Key.ToString()),

@@ -20,7 +20,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders
         static PropertyDescriptor HideAttributesPropertyDesc = new HideAttributesPropertyDescriptor(
             new PropertyDescriptorInfo(MetaModel.Enumerations.PropertyType.Boolean,
                 HideAttributesLabel, HideAttributesLabel,
-                null, null, false, false, true),
+                null, null, false, false, true, true, true, false, false, null),
             null,
             (EntityDiagram diagram) => Settings.Instance.ShouldHideEntityAttributes(
                 diagram.OwnerESpace.Key.ToString(), diagram.Key.ToString()),

@@ -24,7 +24,10 @@ namespace ServiceStudio.Presenter.PropertyExtenders
                 false,
                 true,
                 hideOnEmpty,
-                hideOnEmpty)
+                hideOnEmpty,
+                false,
+                false,
+                null)
             {
 
             }

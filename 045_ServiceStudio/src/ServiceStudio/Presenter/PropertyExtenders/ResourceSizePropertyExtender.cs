@@ -1,3 +1,4 @@
+using ServiceStudio.Properties;
 namespace ServiceStudio.Presenter.PropertyExtenders
 {
     using System.Collections.Generic;

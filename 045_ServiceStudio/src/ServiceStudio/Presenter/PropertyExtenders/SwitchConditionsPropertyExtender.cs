@@ -8,6 +8,7 @@ using ServiceStudio.Model;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
+using Switch = ServiceStudio.Model.Nodes.Switch;
 
 namespace ServiceStudio.Presenter.PropertyExtenders
 {
@@ -36,7 +37,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders
                 {
                     // The post-increment sits in the last formatted argument, so the name,
                     // description and warning of one condition share the same number.
-                    PropertyDescriptor propertyDescriptor = new UnusedPropertyDescriptor<Switch, SwitchCondition, AbstractExpression>(SwitchCondition.ValuePropertyDescriptor, $"Value{i.ToString()}", StringUtils.F(PresenterConstants.PropertyDescriptions.SwitchConditionFormatter, i), StringUtils.F(PresenterConstants.PropertyDescriptions.StructuralChangeWarning, i++), StringResources.LookupString(201662), null, condition);
+                    PropertyDescriptor propertyDescriptor = new UnusedPropertyDescriptor<Switch, SwitchCondition, AbstractExpression>(SwitchCondition.ValuePropertyDescriptor, $"Value{i.ToString()}", StringUtils.F(PresenterConstants.PropertyDisplayNames.UnusedSwitchCondition, i), StringUtils.F(PresenterConstants.PropertyDescriptions.UnusedSwitchCondition, i++), StringResources.LookupString(201662), null, condition);
                     yield return propertyDescriptor;
                 }
             }

@@ -31,12 +31,12 @@ namespace ServiceStudio.Presenter.PropertyExtenders
             string template = restOfparams.IsNullOrEmpty() ? "" : StringResources.LookupString(201675);
             string str   = inputParam.Name;
             string value = PresenterConstants.URLPatternExtenderFormats.RawValuePrefix + inputParam.Name + PresenterConstants.URLPatternExtenderFormats.RawValueSuffix;
-            string text  = screen.URLStructure == BridaNia.Model.Implementation.Enumerations.URLStructure.Querystring ? (str + PresenterConstants.URLPatternExtenderFormats.QueryControl + value + template) : (PresenterConstants.URLPatternExtenderFormats.QueryOnlyControl + value);
+            string text  = screen.URLStructure == BridaNia.Model.Implementation.Enumerations.URLStructure.QueryString ? (str + PresenterConstants.URLPatternExtenderFormats.QueryControl + value + template) : (PresenterConstants.URLPatternExtenderFormats.QueryOnlyControl + value);
             string text2;
             // Outside the querystring structure, an optional parameter is wrapped between the
             // separator and the empty suffix, with the later parameters inside the wrapping;
             // mandatory ones are never wrapped.
-            if (screen.URLStructure == BridaNia.Model.Implementation.Enumerations.URLStructure.Querystring || inputParam.IsMandatory)
+            if (screen.URLStructure == BridaNia.Model.Implementation.Enumerations.URLStructure.QueryString || inputParam.IsMandatory)
             {
                 text2 = "";
             }
@@ -44,7 +44,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders
             {
                 text2 = PresenterConstants.URLPatternExtenderFormats.Separator;
             }
-            string suffix = screen.URLStructure != BridaNia.Model.Implementation.Enumerations.URLStructure.Querystring && !inputParam.IsMandatory ? PresenterConstants.URLPatternExtenderFormats.EmptySuffix : "";
+            string suffix = screen.URLStructure != BridaNia.Model.Implementation.Enumerations.URLStructure.QueryString && !inputParam.IsMandatory ? PresenterConstants.URLPatternExtenderFormats.EmptySuffix : "";
             return text2 + text + restOfparams + suffix;
         }
 
@@ -55,7 +55,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders
             string inputParams = GetURLpattern(screen, screen.InputParameters);
             // The empty control goes between the page name and the parameters only for the
             // querystring structure and only when there is at least one parameter.
-            string emptyControl = inputParams.IsNullOrEmpty() ? "" : screen.URLStructure == BridaNia.Model.Implementation.Enumerations.URLStructure.Querystring ? PresenterConstants.URLPatternExtenderFormats.EmptyControl : "";
+            string emptyControl = inputParams.IsNullOrEmpty() ? "" : screen.URLStructure == BridaNia.Model.Implementation.Enumerations.URLStructure.QueryString ? PresenterConstants.URLPatternExtenderFormats.EmptyControl : "";
             return screenPageName + emptyControl + inputParams;
         }
 

@@ -18,6 +18,7 @@ namespace ServiceStudio.Presenter.QueryEditors
     using ServiceStudio.UserSettings;
     using ServiceStudio.View;
     using ServiceStudio.Model.Interfaces;
+    using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
 
 	public sealed class AdvancedQueryEditorPresenter : AbstractEditorPresenter, IAdvancedQueryEditorPresenter, IPresenterWithEditorWithSelectionPresenter, IPresenterWithTreeEditorPresenter<AbstractObject>, IPresenterWithTreeEditorPresenter, IPendingStateProvider
     {
@@ -129,7 +130,7 @@ namespace ServiceStudio.Presenter.QueryEditors
             // stays selected.
             if (result.RowCount != 0)
             {
-                this.SetSelectedTab(AdvancedQueryTab.Output);
+                this.SetSelectedTab(AdvancedQueryTab.TestOutput);
             }
             // Entities used by the query may have changed, so highlighting is recomputed after
             // each test run.
@@ -445,11 +446,11 @@ namespace ServiceStudio.Presenter.QueryEditors
             {
                 case AdvancedQueryTab.SQL:
                     return "SqlTab";
-                case AdvancedQueryTab.Output:
+                case AdvancedQueryTab.TestOutput:
                     return "OutputTab";
                 case AdvancedQueryTab.ExecutedSQL:
                     return "ExecutedSqlTab";
-                case AdvancedQueryTab.Inputs:
+                case AdvancedQueryTab.TestInputs:
                     return "InputsTab";
                 default:
                     // Unknown tab values are reported with an empty label.

@@ -28,7 +28,7 @@ namespace ServiceStudio.Presenter.QueryEditors
             RefreshView();
         }
 
-        public override InteractionType ContextMenuInteractionType => InteractionType.QueryTestDataContextMenu;
+        public override InteractionType ContextMenuInteractionType => InteractionType.QueryTestOutputsDataGridContextMenu;
 
         protected override bool IsTableLayoutFixed => false;
 

@@ -5,6 +5,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.View;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter.QueryEditors
 {
@@ -26,7 +27,7 @@ namespace ServiceStudio.Presenter.QueryEditors
             AddRoots(query.ToEnumerable());
         }
 
-        public override InteractionType ContextMenuInteractionType { get { return InteractionType.Query; } }
+        public override InteractionType ContextMenuInteractionType { get { return InteractionType.QueryTreeContextMenu; } }
 
         protected Type[] SupportedKindsTypes
         {

@@ -32,7 +32,7 @@ namespace ServiceStudio.Presenter.Recorder
 
         protected override string Encode(AbstractPresenter presenter)
         {
-            global::DebugExtensions.MustBeTrue(IsUnderAggregator(presenter));
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(IsUnderAggregator(presenter));
             return EncodePath(presenter);
         }
 
@@ -179,7 +179,7 @@ namespace ServiceStudio.Presenter.Recorder
 
          private IPresenter DecodePath(IAggregatorPresenter aggregator, ServiceStudio.Model.ESpace eSpace, string recorded)
          {
-              global::DebugExtensions.MustBeTrue(recorded.StartsWith(global::StringResources.LookupString(179451)));
+              global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(recorded.StartsWith(global::StringResources.LookupString(179451)));
 
               return ResolveChild(eSpace, recorded.Substring(global::StringResources.LookupString(179451).Length), aggregator);
          }
@@ -291,7 +291,7 @@ namespace ServiceStudio.Presenter.Recorder
             if (stepPattern == null) { stepPattern = new Regex(global::StringResources.LookupString(179440), RegexOptions.IgnoreCase | RegexOptions.Compiled); }
 
             Match m1 = stepPattern.Match(recorded);
-            global::DebugExtensions.MustBeTrue(m1.Success);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(m1.Success);
             strategyName = m1.Groups[1].Value;
             // Each capture keeps one delimiter character at each end, which is stripped here, so a
             // capture must be at least two characters long.

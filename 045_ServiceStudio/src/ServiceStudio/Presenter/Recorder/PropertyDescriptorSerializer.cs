@@ -18,6 +18,6 @@ namespace ServiceStudio.Presenter.Recorder
         /// several descriptors share the recorded name.
         /// </summary>
         protected override PropertyDescriptor Decode(AbstractObject owner, IPresenter forPresenter, string recorded) =>
-            owner.GetProperties((ab, pd) => true).Single(pair=>pair.Second.Name == recorded).Second;
+            owner.GetProperties((ab, pd) => true, MergeContext.None, false).Single(pair=>pair.Second.Name == recorded).Second;
     }
 }

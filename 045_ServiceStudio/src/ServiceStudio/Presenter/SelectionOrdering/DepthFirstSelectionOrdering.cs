@@ -41,7 +41,7 @@ namespace ServiceStudio.Presenter.SelectionOrdering
 
             // Every selected item should be reachable from some root, so the set is expected to be
             // empty here.
-            global::DebugExtensions.MustBeEmpty(this.selection);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeEmpty(this.selection);
 
             this.selection = null;
         }
@@ -95,7 +95,7 @@ namespace ServiceStudio.Presenter.SelectionOrdering
                 }
             }
 
-            global::DebugExtensions.MustBeEmpty(this.remaining);
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeEmpty(this.remaining);
 
             this.remaining = null; 
         }

@@ -2,7 +2,6 @@ using ServiceStudio.Common;
 using ServiceStudio.Common.ExtendedLoginInfo;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Presenter.DialogWindows;
-using ServiceStudio.Resources;
 using ServiceStudio.View;
 using System;
 using ServiceStudio.Presenter.LoginCheckEnvironment;

@@ -21,6 +21,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Plugins;
 using ServiceStudio.PluginAPI.GuidedTour;
+using SegmentationKind = BridaNia.MetaModel.Enumerations.SegmentationKind;
 
 namespace ServiceStudio.Presenter.StartFromAppUseCase {
     public class StartFromAppUseCaseProvider {

@@ -83,8 +83,8 @@ namespace ServiceStudio.Presenter.StylesEditor
                 // Only a vertical grid dimension controls the left margin, not a horizontal one.
                 if (Dimension.Vertical.IsSetIn(widgetSupportsDimensions.SupportedGridDimensions))
                 {
-                    var marginLeft = styles.GetValueOrDefault(CssProperty.MARGIN_LEFT.ToHtml());
-                    styles.Remove(CssProperty.MARGIN_LEFT);
+                    var marginLeft = styles.GetValueOrDefault(CssProperty.MarginLeft.ToHtml());
+                    styles.Remove(CssProperty.MarginLeft);
                     if (!mergeWithExistingStyles || !marginLeft.IsEmpty())
                     {
                         if (marginLeft == StringResources.LookupString(181426))
@@ -98,8 +98,8 @@ namespace ServiceStudio.Presenter.StylesEditor
 
             if (widget is IWidgetWithAlignment widgetWithAlignment)
             {
-                var align = styles.GetValueOrDefault(CssProperty.TEXT_ALIGN.ToHtml());
-                styles.Remove(CssProperty.TEXT_ALIGN);
+                var align = styles.GetValueOrDefault(CssProperty.TextAlign.ToHtml());
+                styles.Remove(CssProperty.TextAlign);
                 if (!mergeWithExistingStyles || !align.IsEmpty())
                 {
                     widgetWithAlignment.Align = WidgetAlignmentProvider.ToModel(align);

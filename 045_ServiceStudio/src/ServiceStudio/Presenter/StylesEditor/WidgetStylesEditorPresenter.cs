@@ -17,6 +17,7 @@ using BridaNia.Telemetry;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using System;
+using CssProperty = ServiceStudio.Model.HtmlModel.CssProperty;
 
 namespace ServiceStudio.Presenter.StylesEditor
 {
@@ -404,7 +405,7 @@ namespace ServiceStudio.Presenter.StylesEditor
             }
             else
             {
-                AutoRegistryType<StyleSheetEditorCommand>.Instance.ApplyAdhocPropertyDescriptor(this, MergeContext.Main, widgetCommandTarget.Widget, styleSheetKey, false);
+                AutoRegistryType<StyleSheetEditorCommand>.Instance.ApplyAdhocPropertyDescriptor(this, MergeContext.None, widgetCommandTarget.Widget, styleSheetKey, false);
             }
         }
 
@@ -430,7 +431,7 @@ namespace ServiceStudio.Presenter.StylesEditor
             // The selection covers the rule name starting at its text position, so the editor
             // highlights the selector.
             var selection = new TextSelection(start, name.Length);
-            AutoRegistryType<StyleSheetEditorCommand>.Instance.MergeWithStyleSheet(this, MergeContext.Main, widgetCommandTarget.Widget, (AbstractStyleSheet)styleSheet, selection, false);
+            AutoRegistryType<StyleSheetEditorCommand>.Instance.MergeWithStyleSheet(this, MergeContext.None, widgetCommandTarget.Widget, (AbstractStyleSheet)styleSheet, selection, false);
         }
 
         /// <summary>

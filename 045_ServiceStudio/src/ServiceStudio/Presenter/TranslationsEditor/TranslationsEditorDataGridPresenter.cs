@@ -27,7 +27,7 @@ public class TranslationsEditorDataGridPresenter : AbstractDataGridEditorPresent
     /// </summary>
     private static readonly IEnumerable<TranslationBehavior> sortedTranslationBehavior = new List<TranslationBehavior>
     {
-        TranslationBehavior.AutomaticTranslation, TranslationBehavior.DoNotTranslate, TranslationBehavior.ToDefine
+        TranslationBehavior.AutomaticTranslation, TranslationBehavior.DontTranslate, TranslationBehavior.ToDefine
     };
 
     private readonly string[] dialogTriggerColumns = { TranslationStatusDefaults.DontTranslateButtonCaption, TranslationStatusDefaults.TranslatedBadgeText };
@@ -40,7 +40,7 @@ public class TranslationsEditorDataGridPresenter : AbstractDataGridEditorPresent
     /// </summary>
     private TelemetryCounters customTelemetryData;
 
-    public TranslationsEditorDataGridPresenter(string id, ITranslationsEditorPresenter translationsEditorPresenter, IDataGridView view, DataGridTelemetry dataGridTelemetry) : base(id, translationsEditorPresenter, MergeContext.Local, view)
+    public TranslationsEditorDataGridPresenter(string id, ITranslationsEditorPresenter translationsEditorPresenter, IDataGridView view, DataGridTelemetry dataGridTelemetry) : base(id, translationsEditorPresenter, MergeContext.LocalPresenter, view)
     {
         this.dataGridTelemetry = dataGridTelemetry;
         this.translationsEditorPresenter = translationsEditorPresenter;
@@ -90,15 +90,15 @@ public class TranslationsEditorDataGridPresenter : AbstractDataGridEditorPresent
 
     protected override void SetupDataGridColumns()
     {
-        AddColumn(new DataGridColumn(TranslationStatusDefaults.TranslateButtonCaption, TranslationStatusDefaults.AllFilterCaption, StringResources.LookupString(182357), true, false, new GridDimension(TranslationStatusDefaults.ColumnWidthTranslationBehavior, true)), (entryA, entryB) => entryA.Behavior.CompareTo(entryB.Behavior));
+        AddColumn(new DataGridColumn(TranslationStatusDefaults.TranslateButtonCaption, TranslationStatusDefaults.AllFilterCaption, StringResources.LookupString(182357), true, false, new GridDimension(TranslationStatusDefaults.ColumnWidthTranslationBehavior, true), null), (entryA, entryB) => entryA.Behavior.CompareTo(entryB.Behavior));
 
-        AddColumn(new DataGridColumn(TranslationStatusDefaults.DontTranslateButtonCaption, TranslationStatusDefaults.UntranslatedBadgeText, StringResources.LookupString(182393), false, true, new GridDimension(TranslationStatusDefaults.MediumSpacingRatio, true)), (entryA, entryB) => (entryA.Text ?? string.Empty).CompareTo(entryB.Text ?? string.Empty));
+        AddColumn(new DataGridColumn(TranslationStatusDefaults.DontTranslateButtonCaption, TranslationStatusDefaults.UntranslatedBadgeText, StringResources.LookupString(182393), false, true, new GridDimension(TranslationStatusDefaults.MediumSpacingRatio, true), null), (entryA, entryB) => (entryA.Text ?? string.Empty).CompareTo(entryB.Text ?? string.Empty));
 
         // Editable only while a locale is chosen. RefreshLocale keeps the header and editability
         // in step when the locale changes.
-        AddColumn(new DataGridColumn(TranslationStatusDefaults.ToDefineButtonCaption, GetDynamicColumnTitle(), StringResources.LookupString(182396), translationsEditorPresenter.CurrentLocale != null, false, new GridDimension(TranslationStatusDefaults.LargeSpacingRatio, true)), (entryA, entryB) => entryA.Translation.CompareTo(entryB.Translation));
+        AddColumn(new DataGridColumn(TranslationStatusDefaults.ToDefineButtonCaption, GetDynamicColumnTitle(), StringResources.LookupString(182396), translationsEditorPresenter.CurrentLocale != null, false, new GridDimension(TranslationStatusDefaults.LargeSpacingRatio, true), null), (entryA, entryB) => entryA.Translation.CompareTo(entryB.Translation));
 
-        AddColumn(new DataGridColumn(TranslationStatusDefaults.TranslatedBadgeText, TranslationStatusDefaults.ReviewBadgeText, StringResources.LookupString(182425), false, true, new GridDimension(TranslationStatusDefaults.ColumnWidthTranslationLocation, true)), (entryA, entryB) => entryA.Location.CompareTo(entryB.Location));
+        AddColumn(new DataGridColumn(TranslationStatusDefaults.TranslatedBadgeText, TranslationStatusDefaults.ReviewBadgeText, StringResources.LookupString(182425), false, true, new GridDimension(TranslationStatusDefaults.ColumnWidthTranslationLocation, true), null), (entryA, entryB) => entryA.Location.CompareTo(entryB.Location));
 
         // No comparer is given and the width is zero, so this column cannot be sorted by.
         AddColumn(new DataGridColumn(TranslationStatusDefaults.TranslatedBadgeColor, TranslationStatusDefaults.ReviewBadgeColor, StringResources.LookupString(182416), false, true, new GridDimension(0, true), null, false, false), null);
@@ -138,7 +138,7 @@ public class TranslationsEditorDataGridPresenter : AbstractDataGridEditorPresent
             : Array.Empty<PredefinedValue>();
     }
 
-    protected override string[] GetFilteredRowsKeys(IEnumerable<(string key, DataGridItem<TranslationEntry> dataGridItem)> rowsToFilter)
+    protected override string[] GetFilteredRowsKeys(IEnumerable<(string rowkey, DataGridItem<TranslationEntry> row)> rowsToFilter)
     {
         var filteredRows = rowsToFilter;
 
@@ -146,24 +146,24 @@ public class TranslationsEditorDataGridPresenter : AbstractDataGridEditorPresent
         // The behaviour and scope filters below are then applied on top.
         if (!translationsEditorPresenter.SearchString.IsNullOrEmpty())
         {
-            filteredRows = filteredRows.Where(i => i.dataGridItem.Object.Text.ContainsIgnoreCase(translationsEditorPresenter.SearchString) ||
-                                                   i.dataGridItem.Object.Translation.ContainsIgnoreCase(translationsEditorPresenter.SearchString) ||
-                                                   i.dataGridItem.Object.Location.ContainsIgnoreCase(translationsEditorPresenter.SearchString));
+            filteredRows = filteredRows.Where(i => i.row.Object.Text.ContainsIgnoreCase(translationsEditorPresenter.SearchString) ||
+                                                   i.row.Object.Translation.ContainsIgnoreCase(translationsEditorPresenter.SearchString) ||
+                                                   i.row.Object.Location.ContainsIgnoreCase(translationsEditorPresenter.SearchString));
         }
 
         if (translationsEditorPresenter.BehaviorSelected.HasValue)
         {
-            filteredRows = filteredRows.Where(i => i.dataGridItem.Object.Behavior.Equals(translationsEditorPresenter.BehaviorSelected));
+            filteredRows = filteredRows.Where(i => i.row.Object.Behavior.Equals(translationsEditorPresenter.BehaviorSelected));
         }
 
         // When the scope is the edited object itself, every row already lies inside it, so the
         // scope check is skipped.
         if (translationsEditorPresenter.FilterScope != translationsEditorPresenter.ObjectInEdition)
         {
-            filteredRows = filteredRows.Where(i => i.dataGridItem.Object.Object.IsOrIsInside(translationsEditorPresenter.FilterScope));
+            filteredRows = filteredRows.Where(i => i.row.Object.Object.IsOrIsInside(translationsEditorPresenter.FilterScope));
         }
 
-        return filteredRows.Select(i => i.key).ToArray();
+        return filteredRows.Select(i => i.rowkey).ToArray();
     }
 
     protected override void OnCellEditionEnded(DataGridItem<TranslationEntry> row, DataGridColumn column, string newValue)

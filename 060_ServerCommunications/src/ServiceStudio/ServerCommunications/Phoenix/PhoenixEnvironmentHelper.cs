@@ -17,7 +17,7 @@ namespace ServiceStudio.ServerCommunications.Phoenix {
                 string wellKnownEndpoint = $"{Uri.UriSchemeHttps}://{sanitizedHostname}/{Well_Known_Endpoint}";
 
                 if (!Uri.TryCreate(wellKnownEndpoint, UriKind.Absolute, out Uri? tarWellKnownEndpoint)) {
-                    throw new IdentityServiceException(IdentityService.OperationFailType.NoIdentityWellKnownEndpoint, $"Phoenix Environment Exception: {wellKnownEndpoint} Uri can not be built");
+                    throw new IdentityServiceException(BridaNia.Communication.Identity.Identity.IdentityService.OperationFailType.FailedToCheckIfIsPhoenixLogin, $"Phoenix Environment Exception: {wellKnownEndpoint} Uri can not be built");
                 }
 
                 service.Get(new HttpRequestParameters(tarWellKnownEndpoint));

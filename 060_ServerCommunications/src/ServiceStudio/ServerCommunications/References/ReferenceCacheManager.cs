@@ -261,7 +261,7 @@ namespace ServiceStudio.ServerCommunications.References
                         if (stopRequested) break;
                     }
                 }
-            });
+            }, null);
 
         }
 
@@ -313,7 +313,7 @@ namespace ServiceStudio.ServerCommunications.References
                         if (stopRequested) break;
                     }
                 }
-            });
+            }, null);
         }
 
         /// <summary>

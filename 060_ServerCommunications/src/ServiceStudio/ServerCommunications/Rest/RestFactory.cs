@@ -1,4 +1,5 @@
 using BridaNia.Communication.Rest;
+using BridaNia.Model.DependenciesProviders;
 using ServiceStudio.Common.Observability;
 
 namespace ServiceStudio.ServerCommunications.Rest

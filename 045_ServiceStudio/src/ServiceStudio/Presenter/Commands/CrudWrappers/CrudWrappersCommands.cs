@@ -15,7 +15,7 @@ public static class CrudWrappersCommands
     const string CreateEntityActionsWrappersText = "Create Entity Actions Wrappers";
     const string CreateEntityActionWrapperText = "Create Entity Action Wrapper";
 
-    [Command(InteractionType.RightClickMenu, DisplayName = CreateEntityActionsWrappersText, Icon = "ServiceStudio.Framework/Images/Action.ico")]
+    [Command(InteractionType.ContextMenu, DisplayName = CreateEntityActionsWrappersText, Icon = "ServiceStudio.Framework/Images/Action.ico")]
     public sealed class CreateCrudWrappersForSingleEntity : AutoRegistryCommand<CreateCrudWrappersForSingleEntity, AbstractEntity>
     {
         /// <summary>
@@ -38,7 +38,7 @@ public static class CrudWrappersCommands
                     .ExecuteWithFullyVisibleErrorHandling(Constants.Command_CreateCrudWrappersForThisEntity);
     }
 
-    [Command(InteractionType.RightClickMenu, DisplayName = CreateEntityActionsWrappersText, Icon = "ServiceStudio.Framework/Images/Action.ico")]
+    [Command(InteractionType.ContextMenu, DisplayName = CreateEntityActionsWrappersText, Icon = "ServiceStudio.Framework/Images/Action.ico")]
     public sealed class CreateCrudWrappersForMultipleEntities : AutoRegistryCommand<CreateCrudWrappersForMultipleEntities, MultipleSelectionCommandTarget>
     {
         protected override bool InnerAppliesTo(MultipleSelectionCommandTarget target, IPresenter targetPresenter)
@@ -68,7 +68,7 @@ public static class CrudWrappersCommands
                         Constants.Command_CreateSelectedEntityWrappers);
     }
 
-    [Command(InteractionType.RightClickMenu, DisplayName = CreateEntityActionWrapperText, Icon = "ServiceStudio.Framework/Images/Action.ico")]
+    [Command(InteractionType.ContextMenu, DisplayName = CreateEntityActionWrapperText, Icon = "ServiceStudio.Framework/Images/Action.ico")]
     public sealed class CreateSingleCrudWrapperFromEntityAction : AutoRegistryCommand<CreateSingleCrudWrapperFromEntityAction, AbstractEntityAction> {
 
         protected override bool InnerAppliesTo(AbstractEntityAction entityAction, IPresenter targetPresenter)
@@ -88,7 +88,7 @@ public static class CrudWrappersCommands
                     Constants.Command_CreateOneEntityWrapper);
     }
 
-    [Command(InteractionType.RightClickMenu, DisplayName = CreateEntityActionsWrappersText, Icon = "ServiceStudio.Framework/Images/Action.ico")]
+    [Command(InteractionType.ContextMenu, DisplayName = CreateEntityActionsWrappersText, Icon = "ServiceStudio.Framework/Images/Action.ico")]
     public sealed class CreateMultipleCrudWrappersFromEntityActions : AutoRegistryCommand<CreateMultipleCrudWrappersFromEntityActions, MultipleSelectionCommandTarget> {
 
         protected override bool InnerAppliesTo(MultipleSelectionCommandTarget targets, IPresenter targetPresenter)

@@ -7,7 +7,7 @@ namespace ServiceStudio.Presenter.Commands.SupportMode
     /// <summary>
     /// Creates a copy of the current eSpace with a key given by the user.
     /// </summary>
-    [Command(InteractionType.SupportMode)]
+    [Command(InteractionType.SupportMenu)]
     public sealed class CloneWithKnownKeyCommand : SupportModeCommandEspace<CloneWithKnownKeyCommand, IAggregatorPresenter>
     {
         private const string PromptMessage = "Clone current module with known Key";

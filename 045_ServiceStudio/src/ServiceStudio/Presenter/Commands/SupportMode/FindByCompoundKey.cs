@@ -6,7 +6,7 @@ namespace ServiceStudio.Presenter.Commands.SupportMode
     /// <summary>
     /// Command that selects the object with the given compound key.
     /// </summary>
-    [Command(InteractionType.SupportMode, "Find By CompoundKey", ParentDisplayName = "Find", IsReadOnly = true)]
+    [Command(InteractionType.SupportMenu, "Find By CompoundKey", ParentDisplayName = "Find", IsReadOnly = true)]
     public sealed class FindByCompoundKey : AutoRegistryCommand<FindByCompoundKey, IAggregatorPresenter>
     {
         /// <summary>

@@ -8,7 +8,7 @@ namespace ServiceStudio.Presenter.Commands.SupportMode
     /// <summary>
     /// Command that selects the object with the given key in the current eSpace.
     /// </summary>
-    [Command(InteractionType.SupportMode, "Find By ObjectKey", ParentDisplayName = "Find", IsReadOnly = true)]
+    [Command(InteractionType.SupportMenu, "Find By ObjectKey", ParentDisplayName = "Find", IsReadOnly = true)]
     public sealed class FindByObjectKey : SupportModeCommand<FindByObjectKey, IAggregatorPresenter>
     {
         /// <summary>

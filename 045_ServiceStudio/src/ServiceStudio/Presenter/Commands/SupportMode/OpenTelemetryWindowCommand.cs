@@ -8,7 +8,7 @@ namespace ServiceStudio.Presenter.Commands.SupportMode;
 /// <summary>
 /// Opens the Telemetry window to display all captured telemetry events.
 /// </summary>
-[Command(InteractionType.SupportMode, DisplayName = "Open Telemetry Window", IsReadOnly = true, ShortcutKey = KeysEnum.F10 | KeysEnum.Alt)]
+[Command(InteractionType.SupportMenu, DisplayName = "Open Telemetry Window", IsReadOnly = true, ShortcutKey = KeysEnum.F10 | KeysEnum.Alt)]
 public sealed class OpenTelemetryWindowCommand : SupportModeCommand<OpenTelemetryWindowCommand, ITopLevelPresenter>
 {
     protected override CommandResult InnerExecute(ITopLevelPresenter target)

@@ -29,7 +29,7 @@ namespace ServiceStudio.Presenter.Commands.SupportMode {
         }
     }
 
-    [Command(InteractionType.DefaultTrigger)]
+    [Command(InteractionType.ModuleMenu)]
     public class LockModule : ProtectedModuleCommand<LockModule>
     {
         protected override string GetDisplayName(IAggregatorPresenter target, IPresenter targetPresenter)
@@ -44,7 +44,7 @@ namespace ServiceStudio.Presenter.Commands.SupportMode {
             return null;
         }
     }
-    [Command(InteractionType.DefaultTrigger)]
+    [Command(InteractionType.ModuleMenu)]
     public sealed class UnlockModule : ProtectedModuleCommand<UnlockModule> {
         static string DisplayName() {
             return Constants.Command_UnlockModule;

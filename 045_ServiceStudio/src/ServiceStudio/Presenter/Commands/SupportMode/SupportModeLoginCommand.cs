@@ -4,7 +4,7 @@ using ServiceStudio.Presenter.Login;
 
 namespace ServiceStudio.Presenter.Commands.SupportMode
 {
-    [Command(InteractionType.SupportMode, DisplayName = "Login With Username", IsReadOnly = true)]
+    [Command(InteractionType.SupportMenu, DisplayName = "Login With Username", IsReadOnly = true)]
     public sealed class SupportModeLoginCommand : SupportModeCommand<SupportModeLoginCommand, ITopLevelPresenter>
     {
         protected override CommandResult InnerExecute(ITopLevelPresenter target)

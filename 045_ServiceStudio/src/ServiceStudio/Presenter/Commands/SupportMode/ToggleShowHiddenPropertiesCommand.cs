@@ -3,7 +3,7 @@ using ServiceStudio.Model;
 using ServiceStudio.UserSettings;
 
 namespace ServiceStudio.Presenter.Commands.SupportMode {
-    [Command(InteractionType.DefaultTrigger, IsReadOnly = true)]
+    [Command(InteractionType.ModuleMenu, IsReadOnly = true)]
     public sealed class ToggleShowHiddenPropertiesCommand : SupportModeCommandEspace<ToggleShowHiddenPropertiesCommand, IAggregatorPresenter> {
 
         const string Hide = "Hide";

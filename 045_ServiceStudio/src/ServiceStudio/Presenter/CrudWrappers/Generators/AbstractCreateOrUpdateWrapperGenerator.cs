@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using BridaNia.Model.Data;
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.Logic;
@@ -13,6 +12,7 @@ using static ServiceStudio.Model.BasicTypes;
 using Boolean = ServiceStudio.Model.BasicTypes.Boolean;
 using DateTime = ServiceStudio.Model.BasicTypes.DateTime;
 using Decimal = ServiceStudio.Model.BasicTypes.Decimal;
+using IFolder = BridaNia.Model.IFolder;
 
 namespace ServiceStudio.Presenter.CrudWrappers.Generators
 {
@@ -59,7 +59,7 @@ namespace ServiceStudio.Presenter.CrudWrappers.Generators
             //| sprint : 118.2
             //| jira_number : FTWEB-6996
             //| comment : Now autoNumber are not 0 neither 1 but can have different values.
-            if (entity.IdentifierAttribute.IsAutoNumber == AutoNumber.None || isUpdateActionToIgnore)
+            if (entity.IdentifierAttribute.IsAutoNumber == AutoNumber.No || isUpdateActionToIgnore)
             {
                 //| sprint : 98
                 //| jira_number : FTWEB-4468
@@ -282,7 +282,7 @@ namespace ServiceStudio.Presenter.CrudWrappers.Generators
             // the key check covers them.
             return attribute.IsMandatory
                 && attribute != entity.IdentifierAttribute
-                && attribute.IsAutoNumber == AutoNumber.None
+                && attribute.IsAutoNumber == AutoNumber.No
                 && !(attribute.DataType is Boolean
                     || attribute.DataType is Currency
                     || attribute.DataType is Decimal

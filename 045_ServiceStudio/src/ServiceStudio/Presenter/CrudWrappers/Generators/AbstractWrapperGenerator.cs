@@ -9,6 +9,7 @@ using BridaNia.RuntimeCommon;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IFolder = BridaNia.Model.IFolder;
 
 namespace ServiceStudio.Presenter.CrudWrappers.Generators
 {

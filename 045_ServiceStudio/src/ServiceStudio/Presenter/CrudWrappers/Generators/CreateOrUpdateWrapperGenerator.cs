@@ -5,6 +5,7 @@ using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Nodes;
 using ServiceStudio.Model;
 using System.Linq;
+using IFolder = BridaNia.Model.IFolder;
 
 
 namespace ServiceStudio.Presenter.CrudWrappers.Generators
@@ -44,7 +45,7 @@ namespace ServiceStudio.Presenter.CrudWrappers.Generators
             // Without auto-numbering the identifier cannot tell new records from existing ones, so
             // a single Assign sets both kinds of audit attribute and the creation values are
             // guarded per attribute instead.
-            if (entity.IdentifierAttribute.IsAutoNumber == AutoNumber.NoAutoNumber)
+            if (entity.IdentifierAttribute.IsAutoNumber == AutoNumber.No)
             {
                 bool hasCreationAuditAttributes = HasCreateAuditAttributes();
                 bool hasUpdateAuditAttributes = HasUpdateAuditAttributes();
@@ -131,7 +132,7 @@ namespace ServiceStudio.Presenter.CrudWrappers.Generators
             // When the identifier is not auto-numbered, each creation attribute gets an expression
             // that compares it with its type's default, so a value already present can be kept
             // rather than overwritten.
-            var autoAssignDefaultValues = entity.IdentifierAttribute.IsAutoNumber == AutoNumber.NoAutoNumber;
+            var autoAssignDefaultValues = entity.IdentifierAttribute.IsAutoNumber == AutoNumber.No;
             foreach (var attribute in entity.Attributes.Where(IsCreateAuditAttribute))
             {
                 if (autoAssignDefaultValues)

@@ -1,6 +1,7 @@
 using BridaNia.Model;
 using BridaNia.Model.Data;
 using BridaNia.Model.Logic.Nodes;
+using IFolder = BridaNia.Model.IFolder;
 
 namespace ServiceStudio.Presenter.CrudWrappers.Generators
 {

@@ -3,6 +3,7 @@ using BridaNia.Model.Data;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Logic.Nodes;
 using ServiceStudio.Model;
+using IFolder = BridaNia.Model.IFolder;
 
 namespace ServiceStudio.Presenter.CrudWrappers.Generators
 {

@@ -1,5 +1,6 @@
 using BridaNia.Model;
 using BridaNia.Model.Data;
+using IFolder = BridaNia.Model.IFolder;
 
 namespace ServiceStudio.Presenter.CrudWrappers.Generators
 {

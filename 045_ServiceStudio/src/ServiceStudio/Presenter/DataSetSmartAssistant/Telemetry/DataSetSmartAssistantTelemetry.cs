@@ -15,6 +15,7 @@ using JsonPropertyAttribute = Newtonsoft.Json.JsonPropertyAttribute;
 using JsonConverterAttribute = Newtonsoft.Json.JsonConverterAttribute;
 using Newtonsoft.Json.Converters;
 using ServiceStudio.AI.Model.Metadata;
+using DataSetDefinition = ServiceStudio.AI.Model.DataTypes.DataSetSerializer.DataSetDefinition;
 
 namespace ServiceStudio.Presenter.DataSetSmartAssistant.Telemetry
 {
@@ -300,7 +301,7 @@ namespace ServiceStudio.Presenter.DataSetSmartAssistant.Telemetry
             // reaches the caller. The context is built lazily inside Generic, so failures while
             // gathering data are swallowed as well.
             Safe.Action(Generic).ExecuteWithSilentErrorHandling(
-                errorMessage: $"Failed to send {eventName} telemetry event: ");
+                context: $"Failed to send {eventName} telemetry event: ");
 
             void Generic()
             {
@@ -309,7 +310,7 @@ namespace ServiceStudio.Presenter.DataSetSmartAssistant.Telemetry
                 var telemetryContext = getTelemetryContext();
                 // No aggregate object is attached. The definition travels inside the context, so
                 // test query metadata is switched off.
-                SSTelemetry.SystemEvent.Generic(eventName, DataManipulationSmartAssistant, agg: null, jsonAgg: null, telemetryContext, includeTestQueryMetadata: false);
+                SSTelemetry.SystemEvent.Generic(eventName, DataManipulationSmartAssistant, null, null, telemetryContext, false);
             }
         }
 
@@ -384,7 +385,7 @@ namespace ServiceStudio.Presenter.DataSetSmartAssistant.Telemetry
                                             .Where(w => TestQuery.IsRelevantForTestQuery(dataSet, w))
                                             .Select(ValidationMessageSerializer.Serialize).ToArray())
                 .OnError(_ => Array.Empty<ValidationMessageSerializer.ValidationMessageInfo>())
-                .ExecuteWithSilentErrorHandling(errorMessage: "Failed to get verify errors for telemetry");
+                .ExecuteWithSilentErrorHandling(context: "Failed to get verify errors for telemetry");
 
         /// <summary>
         /// Only Warning-type messages relevant to the test query are kept. On failure this returns
@@ -395,7 +396,7 @@ namespace ServiceStudio.Presenter.DataSetSmartAssistant.Telemetry
                                             .Where(w => w.Type == MessageType.Warning && TestQuery.IsRelevantForTestQuery(dataSet, w))
                                             .Select(ValidationMessageSerializer.Serialize).ToArray())
                 .OnError(_ => Array.Empty<ValidationMessageSerializer.ValidationMessageInfo>())
-                .ExecuteWithSilentErrorHandling(errorMessage: "Failed to get verify messages for telemetry");
+                .ExecuteWithSilentErrorHandling(context: "Failed to get verify messages for telemetry");
 
 
         /*
@@ -487,9 +488,9 @@ namespace ServiceStudio.Presenter.DataSetSmartAssistant.Telemetry
                     TriggerSource = triggerSource
 
                 };
-                SSTelemetry.SystemEvent.Generic(DataManipulationSmartAssistantFunctionalTelemetry,DataManipulationSmartAssistant, agg: null, jsonAgg: null, data, includeTestQueryMetadata: false);
+                SSTelemetry.SystemEvent.Generic(DataManipulationSmartAssistantFunctionalTelemetry,DataManipulationSmartAssistant, null, null, data, false);
 
-            }).ExecuteWithSilentErrorHandling(errorMessage: "Failed to send 'OpenedDocumentation' telemetry event: ");
+            }).ExecuteWithSilentErrorHandling(context: "Failed to send 'OpenedDocumentation' telemetry event: ");
         }
 
         public static void SendHelpPopoverTelemetry(AbstractDataSet dataSet, DataSetSmartAssistantSessionId sessionId, SmartAssistantInteractionSource triggerSource, bool isOpen)
@@ -508,9 +509,9 @@ namespace ServiceStudio.Presenter.DataSetSmartAssistant.Telemetry
                     TriggerSource = triggerSource
 
                 };
-                SSTelemetry.SystemEvent.Generic(isOpenedStr, DataManipulationSmartAssistant, agg: null, jsonAgg: null, data, includeTestQueryMetadata: false);
+                SSTelemetry.SystemEvent.Generic(isOpenedStr, DataManipulationSmartAssistant, null, null, data, false);
 
-            }).ExecuteWithSilentErrorHandling(errorMessage: $"Failed to send '{isOpenedStr}' telemetry event: ");
+            }).ExecuteWithSilentErrorHandling(context: $"Failed to send '{isOpenedStr}' telemetry event: ");
         }
     }
 }

@@ -1,4 +1,5 @@
 using static ServiceStudio.Model.Nodes;
+using DataSetDefinition = ServiceStudio.AI.Model.DataTypes.DataSetSerializer.DataSetDefinition;
 
 namespace ServiceStudio.Presenter.DataSetSmartAssistant.Telemetry
 {

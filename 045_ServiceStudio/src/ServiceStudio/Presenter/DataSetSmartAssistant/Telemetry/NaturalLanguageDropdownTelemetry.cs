@@ -123,7 +123,7 @@ namespace ServiceStudio.Presenter.DataSetSmartAssistant.Telemetry
             Safe.Action(() =>
             {
                 var context = createParameters();
-                SSTelemetry.SystemEvent.Generic(eventName, DATA_MANIP_SMART_ASSISTANT, additionalParameters: context);
+                SSTelemetry.SystemEvent.Generic(eventName, DATA_MANIP_SMART_ASSISTANT, parameters: context);
             })
             .ExecuteWithSilentErrorHandling("Unable to send NaturalLanguageDropdownTelemetry event: " + eventName, ExceptionType.SILENT_ERROR);
         }

@@ -7,6 +7,8 @@ namespace ServiceStudio.Presenter.ForgeJSApi.Enum
         /// </summary>
         NA,
         OK,
-        Failed
+        Failed,
+        // chosen: the tree holds no value for this
+        Synchronized
     }
 }

@@ -53,6 +53,8 @@ namespace ServiceStudio.Presenter.JSONStructures.Parser
         /// <summary>
         /// Used when a structure type is an array.
         /// </summary>
-        Array = 11
+        Array = 11,
+        // chosen: the tree holds no value for this
+        Undefined = 12
     }
 }

@@ -22,7 +22,7 @@ namespace ServiceStudio.Presenter.Notifications.NotificationsHub
 
         public static void ShowNotificationsHub(IAggregatorWindowView windowView)
         {
-            var (dialogPresenter, dialogView, notificationsHubView) = StandaloneDialogProvider.CreateDialog<INotificationsHubView>(nameof(INotificationsHubView), string.Empty, DIALOG_ID);
+            var (dialogPresenter, dialogView, notificationsHubView) = StandaloneDialogProvider.CreateDialog<INotificationsHubView>(DIALOG_ID, string.Empty);
             dialogView.Type = DialogType.Minimal;
 
             // The observer is disposed when the dialog closes; closing also marks every

@@ -19,6 +19,9 @@ using Model = ServiceStudio.Model;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Presenter.Commands;
 using static ServiceStudio.Model.NREvents;
+using IContext = ServiceStudio.PluginAPI.Model.IContext;
+using AbstractWebInteractiveContentNode = ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode;
+using ServiceStudio.Properties;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.CollectionExtenders
 {
@@ -52,7 +55,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.CollectionExtenders
                 /// Getter always returns null and setter does nothing, so the row always shows
                 /// empty; choosing a value goes through SetValue below.
                 /// </summary>
-                public LifecycleEventDescriptor() : base(new PropertyDescriptorInfo(PropertyType.CrossReference, Resources.GhostLifecycleEvent, Resources.GhostLifecycleEvent, null, Resources.GhostLifecycleEventDescription, false, false, false, true, true, false,false), null, node => null, (node, evt) => { }) { }
+                public LifecycleEventDescriptor() : base(new PropertyDescriptorInfo(PropertyType.CrossReference, Resources.GhostLifecycleEvent, Resources.GhostLifecycleEvent, null, Resources.GhostLifecycleEventDescription, false, false, false, true, true, false,false, null), null, node => null, (node, evt) => { }) { }
                 protected override bool HasPredefinedValuesIgnoringProviders(IObject obj) => true;
                 /// <summary>
                 /// Events that contribute properties are excluded because they already have their
@@ -66,7 +69,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.CollectionExtenders
                     {
                         // Each entry displays the event kind's name as seen from this node and
                         // carries the event itself as its value.
-                        return GetChildLifecycleEvents(node).Select(l => new PredefinedValue(l.AbstractObjectKind.GetDisplayName(node), l.Icon, l, allowEmptyValue: true));
+                        return GetChildLifecycleEvents(node).Select(l => new PredefinedValue(l.AbstractObjectKind.GetDisplayName(node), l.Icon, l, isRealValue: true));
                     }
                     return Enumerable.Empty<PredefinedValue>();
                 }

@@ -8,6 +8,7 @@ using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
+using IContext = ServiceStudio.PluginAPI.Model.IContext;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
 {
@@ -38,14 +39,14 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
             {
                 // The old value is read before anything is set; after base.SetValue it would
                 // already be the new one and no refresh argument would match.
-                var oldValueAsString = GetStringRepresentation(obj, GetValue(obj));
+                var oldValueAsString = GetStringRepresentationWithoutExtraInfo(obj, GetValue(obj));
 
                 // Each refresh step that points at this query and passes the same parameter with
                 // the same text as the old value gets the new value too, so refresh arguments that
                 // were in step with the query stay in step.
                 var otherQueryArguments = query.ReferersOfType<RefreshQuery>()
                     .SelectMany(refreshQuery => refreshQuery.Arguments, (refreshQuery, argument) => new Pair<RefreshQuery, Argument>(refreshQuery, argument))
-                    .Where(pair => pair.Second.Parameter == WrappedObject.Parameter && WrappedProperty.GetStringRepresentation(pair.Second, WrappedProperty.GetValue(pair.Second)) == oldValueAsString)
+                    .Where(pair => pair.Second.Parameter == WrappedObject.Parameter && WrappedProperty.GetStringRepresentationWithoutExtraInfo(pair.Second, WrappedProperty.GetValue(pair.Second)) == oldValueAsString)
                     .Select(x => x.Second)
                     .ToArray();
                 // Refresh arguments whose value differed from the old one keep their own value.

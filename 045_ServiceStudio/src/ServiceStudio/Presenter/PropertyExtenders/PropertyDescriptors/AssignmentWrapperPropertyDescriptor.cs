@@ -9,6 +9,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Scope;
 using ServiceStudio.Expressions;
+using IContext = ServiceStudio.PluginAPI.Model.IContext;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
 {
@@ -22,7 +23,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
         /// gets its own property name.
         /// </summary>
         public AssignmentWrapperPropertyDescriptor(Assign assign, Assignment assignment, PropertyDescriptor<Assignment, AbstractExpression> assignmentPropertyDescriptor, int index)
-            : base(new PropertyDescriptorInfo(assignmentPropertyDescriptor.PropertyType, "Assignment.Row" + index + "." + assignmentPropertyDescriptor.Name, assignmentPropertyDescriptor.GetDisplayName(assign), group: SName.ChangeAssignmentsOfDataAction), assignmentPropertyDescriptor, assignment)
+            : base(new PropertyDescriptorInfo(assignmentPropertyDescriptor.PropertyType, "Assignment.Row" + index + "." + assignmentPropertyDescriptor.Name, assignmentPropertyDescriptor.GetDisplayName(assign), null, SName.ChangeAssignmentsOfDataAction, false, false, false, true, true, false, false, null), assignmentPropertyDescriptor, assignment)
         {
             this.assign = assign;
         }

@@ -6,6 +6,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.Expressions;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
+using IContext = ServiceStudio.PluginAPI.Model.IContext;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
 {
@@ -25,7 +26,9 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
                     AttributeMappingSource.ValuePropertyDescriptor.PropertyType,
                     AttributeMappingSource.ValuePropertyDescriptor.Name,
                     mapping.TargetValue.DisplayName,
-                    group: group),
+                    null,
+                    group,
+                    false, false, false, true, true, false, false, null),
                 AttributeMappingSource.ValuePropertyDescriptor,
                 mapping.SourceValue)
         {

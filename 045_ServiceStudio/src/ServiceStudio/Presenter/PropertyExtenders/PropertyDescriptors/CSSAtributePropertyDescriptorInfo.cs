@@ -14,7 +14,7 @@ public class CSSAtributePropertyDescriptorInfo : PropertyDescriptorInfo
 {
     public CSSAtributePropertyDescriptorInfo(string name, string source) : base(PropertyType.TagName, name, name,
         StringResources.Icons_Element, StringResources.PropertyPanel_TagNameTool_Tooltip + source,
-        true, false, true, true, true, false, false)
+        true, false, true, true, true, false, false, null)
     {
     }
 }

@@ -6,6 +6,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Verify;
+using IContext = ServiceStudio.PluginAPI.Model.IContext;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 

@@ -20,10 +20,10 @@ public class EventFilterWrapperPropertyDescriptor : WrapperPropertyDescriptor<IE
             new PropertyDescriptorInfo(
                 EventFilter.ValuePropertyDescriptor.PropertyType,
                 $"{(int) EventFilter.ValuePropertyDescriptor.CollectionIndex}.{eventFilter.Attribute.Name}",
-                StringUtils.F(PresenterConstants.PropertyDescriptions.AttributeValue, eventFilter.Attribute.DisplayName),
+                StringUtils.F(PresenterConstants.PropertyDisplayNames.EventFilter, eventFilter.Attribute.DisplayName),
                 null,
                 parentPropertyDescriptor == null ? null : parentPropertyDescriptor.GetGroup(eventFilter),
-                false, false, false, true, true, false, false),
+                false, false, false, true, true, false, false, null),
             EventFilter.ValuePropertyDescriptor,
             eventFilter)
     {

@@ -11,6 +11,7 @@ using BridaNia.RuntimeCommon;
 using C5;
 using BridaNia.Model.Implementation;
 using PropertyType = BridaNia.MetaModel.Enumerations.PropertyType;
+using IContext = ServiceStudio.PluginAPI.Model.IContext;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 
@@ -68,7 +69,7 @@ public sealed class ExtendedEventWrapperPropertyDescriptor<PropType> :
             onTopOfGroup,
             onTopOfGroup,
             false,
-            false);
+            false, null);
     }
 
     /// <summary>

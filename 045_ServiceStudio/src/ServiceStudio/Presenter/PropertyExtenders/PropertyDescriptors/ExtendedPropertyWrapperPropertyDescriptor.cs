@@ -6,6 +6,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
+using IContext = ServiceStudio.PluginAPI.Model.IContext;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 
@@ -104,8 +105,8 @@ public sealed class ExtendedPropertyWrapperPropertyDescriptor<PropType> : Wrappe
             false,
             false,
             false,
-            isAlwaysVisible: isAlwaysVisible,
-            isAlwaysVisibleByDefault: isAlwaysVisible,
+            isAlwaysVisible,
+            isAlwaysVisible,
             false,
             false,
             null,

@@ -3,6 +3,8 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using System;
 using System.Collections.Generic;
+using IContext = ServiceStudio.PluginAPI.Model.IContext;
+using ModelConstants = BridaNia.Model.Implementation.ModelConstants;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
 {

@@ -10,6 +10,7 @@ using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.MetaModel.Enumerations;
 using BridaNia.Model.Implementation;
 using BridaNia.RuntimeCommon;
+using IContext = ServiceStudio.PluginAPI.Model.IContext;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
 {
@@ -38,7 +39,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
                 true,
                 true,
                 false,
-                false),
+                false, null),
             null, null, null)
         {
             this.node = node;

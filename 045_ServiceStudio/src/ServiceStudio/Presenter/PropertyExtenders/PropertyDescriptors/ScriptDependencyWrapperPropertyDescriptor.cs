@@ -6,6 +6,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using BridaNia.RuntimeCommon;
+using IContext = ServiceStudio.PluginAPI.Model.IContext;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
 {
@@ -41,7 +42,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
             return new PropertyDescriptorInfo(scriptDependencyPropertyDescriptor.PropertyType,
                 StringResources.LookupString(200599) + index + StringResources.LookupString(200613) +
                 scriptDependencyPropertyDescriptor.Name, displayName, null, owner.ScriptDependenciesGroupName, false,
-                false, false, nonEditableInNull, nonEditableInNull, true, false);
+                false, false, nonEditableInNull, nonEditableInNull, true, false, null);
         }
 
         public override AbstractObject ObjectForScope => WrappedObject ?? owner.AsAbstractObject;

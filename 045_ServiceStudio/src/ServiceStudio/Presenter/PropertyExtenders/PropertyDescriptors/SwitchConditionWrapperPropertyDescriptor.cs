@@ -4,6 +4,7 @@ using ServiceStudio.Model;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using System.Collections.Generic;
+using Switch = ServiceStudio.Model.Nodes.Switch;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
 {

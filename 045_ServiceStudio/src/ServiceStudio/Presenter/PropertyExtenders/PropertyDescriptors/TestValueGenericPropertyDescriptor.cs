@@ -6,6 +6,7 @@ using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Commands;
 using System.Collections.Generic;
+using IContext = ServiceStudio.PluginAPI.Model.IContext;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
 {
@@ -15,7 +16,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
     public sealed class TestValueGenericPropertyDescriptor : TestValuePropertyDescriptor<IObjectWithTestValue>
     {
         private TestValueGenericPropertyDescriptor() : base(new PropertyDescriptorInfo(PropertyType.ExpressionWithType, PresenterConstants.PropertyNames.TestValue,
-            GroupKeys.Test, null, null, false, true, false, true, false, true, false, getDefaultValue: null), getCurrentMetadata: null, getCurrentValue: null, setCurrentValue: null, getConversion: null, CollectionIndex.TestValue, defaultPropertyMetadata: null)
+            GroupKeys.Test, null, null, false, true, false, true, false, true, false, defaultValue: null), metadataGetter: null, propertyGetter: null, propertySetter: null, typeConversionGetter: null, CollectionIndex.TestValue, propertyMetadata: null)
         {
         }
 

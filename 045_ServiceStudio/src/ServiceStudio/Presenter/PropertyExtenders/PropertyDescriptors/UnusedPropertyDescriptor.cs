@@ -7,6 +7,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using System.Collections.Generic;
+using IContext = ServiceStudio.PluginAPI.Model.IContext;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
 {
@@ -18,7 +19,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
         /// through GetDescriptionOverride. When indentation is null, the base indentation is used.
         /// </summary>
         public UnusedPropertyDescriptor(PropertyDescriptor<WrappedObjectType, PropType> wrappedProp, string name, string displayName, string description, string group, PropertyDescriptor parentPropertyDescriptor, WrappedObjectType wrappedObj, int? indentation = null) :
-            base(new PropertyDescriptorInfo(wrappedProp.PropertyType, name, displayName, description: null, group, allowsMultiSelection: false, allowsEdition: false, allowsResetValue: false, indented: true, isSubProperty: true, hasEditEventHandler: false, hasFocusableValue: false, getDefaultValue: _ => null),
+            base(new PropertyDescriptorInfo(wrappedProp.PropertyType, name, displayName, icon: null, group, isReadOnly: false, isUserState: false, isSynthesized: false, isUserVisible: true, isVisibleInProperties: true, isOptional: false, hasCascadeDelete: false, defaultValue: _ => null),
             wrappedProp, wrappedObj)
         {
             ParentPropertyDescriptor = parentPropertyDescriptor;

@@ -26,6 +26,25 @@ namespace BridaNia.Communication.Identity.Identity.IdentityService
         ProblemLoadingAuthorizationRequestsCacheFromDisk,
         ProblemSavingAuthorizationRequestsCacheToDisk,
         MissingAccessToken,
-        InvalidIdentityServiceConfiguration
+        InvalidIdentityServiceConfiguration,
+        // chosen: the tree holds no value for this
+        AuthorizationRequestNotFound,
+        CanRecycleWindow,
+        CheckEnvironmentSupport,
+        CheckPlatformHealth,
+        CodeChallengeMethodNotSupported,
+        ExternalAuthenticationProviderEnvironment,
+        ExternalAuthorization,
+        FailedLogin,
+        Login,
+        Logout,
+        OpenIdConfigurationUnavailable,
+        Proxy,
+        RefreshToken,
+        ScopeNotSupported,
+        SolutionNotChecked,
+        TokenExchange,
+        Unspecified,
+        UnsupportedVersion
     }
 }

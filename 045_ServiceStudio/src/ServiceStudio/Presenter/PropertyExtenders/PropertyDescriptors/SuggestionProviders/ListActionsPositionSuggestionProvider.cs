@@ -110,7 +110,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors.Suggesti
 
                     predefinedValuesList.AddLast(new PropertyDescriptor.PredefinedValue(
                                                     referenceNodeName,
-                                                    referencedNode == null ? Icon.Empty : referencedNode.Icon,(argument.Scope.Lookup(referenceNodeName)), true, false)
+                                                    referencedNode == null ? Icon.Empty : referencedNode.Icon,(argument.Scope.Lookup(referenceNodeName, false)), true, false)
                                                 );
                     // Once the index entry is added the defaults are left out, so only Zero and
                     // the index are suggested.

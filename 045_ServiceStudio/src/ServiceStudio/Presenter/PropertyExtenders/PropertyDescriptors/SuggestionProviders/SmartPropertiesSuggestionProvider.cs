@@ -206,7 +206,7 @@ public sealed class SmartPropertiesSuggestionProvider : AutoRegistrySuggestionPr
     {
         // Marks the entry as a smart-property suggestion through its extra properties; a missing
         // icon becomes the empty icon.
-        return new PredefinedValue(suggestion.DisplayText, suggestion.Icon is not null ? (Icon)suggestion.Icon : Icon.Empty, suggestion.Value, enabled: true, isCustom: false, extraProperties: new Dictionary<string, object>()
+        return new PredefinedValue(suggestion.DisplayText, suggestion.Icon is not null ? (Icon)suggestion.Icon : Icon.Empty, suggestion.Value, isRealValue: true, isAction: false, extraInfo: new Dictionary<string, object>()
         {{ Globals.PredefinedValuePropertiesKeys.UseSmartProperties, true }});
     }
 

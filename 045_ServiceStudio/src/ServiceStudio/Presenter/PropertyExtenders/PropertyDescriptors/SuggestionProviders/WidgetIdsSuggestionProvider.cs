@@ -116,7 +116,7 @@ public class WidgetIdsSuggestionProvider: AutoRegistrySuggestionProvider<WidgetI
             {
                 // Each suggestion carries the widget's identifier entry as its value, not the
                 // widget itself.
-                var widgetId = child.Lookup(StringResources.LookupString(198701));
+                var widgetId = child.Lookup(StringResources.LookupString(198701), false);
                 return new PropertyDescriptor.PredefinedValue(widgetId.FullDisplayName, widgetId.Icon, widgetId);
             });
     }

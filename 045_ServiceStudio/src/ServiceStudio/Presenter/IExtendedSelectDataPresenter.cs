@@ -1,0 +1,9 @@
+namespace ServiceStudio.Presenter
+{
+    /// <summary>
+    /// Editor of the extended select-data dialog.
+    /// </summary>
+    public interface IExtendedSelectDataPresenter : IEditorWithSelectionPresenter
+    {
+    }
+}

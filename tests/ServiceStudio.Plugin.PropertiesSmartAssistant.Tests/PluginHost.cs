@@ -1,0 +1,117 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using AIServices;
+using BridaNia.MetaModel.ModelFeatures;
+using BridaNia.Model;
+using BridaNia.Model.DependenciesProviders;
+using ServiceStudio.Common.Observability;
+using ServiceStudio.CrashAPI;
+using ServiceStudio.PluginAPI;
+using ServiceStudio.PluginAPI.Features;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.Telemetry.Data;
+
+namespace ServiceStudio.Plugin.AI.Tests;
+
+/// <summary>
+/// Test double of the IDE host for the AI plugins (shared by the three plugin test projects): starts the
+/// model headless, registers the host services the plugins read through WorkspaceProvider, starts the
+/// AI services stand-in (stubs/AIServices) on a free port, writes the plugin's settings file that points
+/// its AI.Debug.CustomEndpoint at it, and discovers the plugin the way the host does, so that the plugin
+/// registers its suggestions provider with PluginProvider.
+/// </summary>
+internal static class PluginHost
+{
+    private static readonly object gate = new object();
+    private static AIServicesHost service;
+
+    public static IESpaceServices ESpaces => ServicesProvider.Instance.GetService<IESpaceServices>();
+
+    public static void Start(Assembly plugin, string settingsFolder, string settingsFile)
+    {
+        lock (gate)
+        {
+            if (service != null) return;
+            Providers.Instance.Register<ILoggersProvider>(new Loggers());
+            new HostRuntime();
+            ServicesProvider.Instance.StandaloneInitialize(null);
+            var resources = Directory.CreateTempSubdirectory("ai-plugin-tests-").FullName;
+            Register<IResourcesProvider>(new Resources(resources));
+            Register<IFeaturesProvider>(new Features());
+            Register<ISettingsProvider>(new Settings());
+
+            service = new AIServicesHost(AIServicesHost.FreePort());
+            Directory.CreateDirectory(Path.Combine(resources, settingsFolder));
+            File.WriteAllText(Path.Combine(resources, settingsFolder, settingsFile),
+                $"<configuration><appSettings><add key=\"AI.Debug.CustomEndpoint\" value=\"{service.BaseAddress}\" /></appSettings></configuration>");
+
+            foreach (var type in plugin.GetTypes().Where(t => PluginProvider.DiscoverableType.IsAssignableFrom(t) && !t.ContainsGenericParameters))
+                for (var t = type; t != null; t = t.BaseType)
+                    RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+        }
+    }
+
+    /// <summary>Waits, as the host's polling does, until the provider's engine reports the service live.</summary>
+    public static bool WaitUntil(Func<bool> condition)
+    {
+        for (int i = 0; i < 100 && !condition(); i++) Thread.Sleep(100);
+        return condition();
+    }
+
+    private static void Register<T>(T service) =>
+        typeof(WorkspaceProvider).Assembly.GetType("ServiceStudio.PluginAPI.Services.ServicesRegistry", throwOnError: true)
+            .GetMethod("RegisterService", BindingFlags.Static | BindingFlags.NonPublic)!
+            .MakeGenericMethod(typeof(T)).Invoke(null, new object[] { service, true });
+
+    private sealed class HostRuntime : Runtime.DummyImplementation
+    {
+        public HostRuntime() : base(Array.Empty<string>()) { }
+    }
+
+    private sealed class Resources(string directory) : IResourcesProvider
+    {
+        public string GetResourcesDirectory() => directory;
+    }
+
+    private sealed class Features : IFeaturesProvider
+    {
+        public bool IsFeatureEnabled(string featureName) => true;
+        public T GetValue<T>(string featureName) => default;
+        public bool CanBeLoaded(ModelFeature feature) => true;
+        public bool CanBeUsedInServiceStudio(ModelFeature feature, IContext context) => true;
+        public bool CanBeUsedInServer(ModelFeature feature, IContext context) => true;
+        public bool CanBeUsedInServerAndServiceStudio(ModelFeature feature, IContext context) => true;
+        public event Action Initialized { add { } remove { } }
+        public event Action ValuesUpdated { add { } remove { } }
+    }
+
+    private sealed class Settings : ISettingsProvider
+    {
+        private readonly System.Collections.Concurrent.ConcurrentDictionary<string, string> values = new();
+        public void SetSetting(ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor owner, string name, string value) => values[owner + name] = value;
+        public string GetSetting(ServiceStudio.PluginAPI.Descriptors.CustomObjectDescriptor owner, string name) => values.GetValueOrDefault(owner + name);
+        public void SetSetting(Guid owner, string name, string value) => values[owner + name] = value;
+        public string GetSetting(Guid owner, string name) => values.GetValueOrDefault(owner + name);
+        public bool DisabledCommunications => false;
+        public bool IsFeedbackDisabled => true;
+        public bool AllowProtectedModuleCommands => false;
+        public int LongOperationsTimeoutInSeconds => 60;
+        public System.Net.ICredentials ProxyCredentials => null;
+    }
+
+    private sealed class Loggers : ILoggersProvider, IGeneralLogger
+    {
+        public IGeneralLogger GeneralLogger => this;
+        public ILogger MergeLogger => this;
+        public ILogger ReferencesManagerLogger => this;
+        public LogLevel Verbosity => LogLevel.None;
+        public void Log(LogLevel logLevel, string message, Func<TelemetryParameters> getParameters = null) { }
+        public void Log(LogLevel logLevel, string message, Exception exception, Func<TelemetryParameters> getParameters = null) { }
+        public void LogException(Exception exception, string extraInfo = null, ExceptionType? exceptionType = null) { }
+        public void ClearLog() { }
+        public IEnumerable<ILogEntry> GetAllLogEntries() => Enumerable.Empty<ILogEntry>();
+        public void LogBulkOperation(string title) { }
+        public void LogOperation(string title, string description = null, Dictionary<string, object> extraLogInfo = null) { }
+        public void Dispose() { }
+    }
+}
