@@ -30,8 +30,6 @@ namespace ServiceStudio
         // chosen: the tree holds no value for this
         Abort,
         ActionHyperlink,
-        Button1,
-        Button2,
         Copy,
         Default,
         Ignore,

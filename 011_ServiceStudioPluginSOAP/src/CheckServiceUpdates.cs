@@ -29,7 +29,7 @@ namespace ServiceStudio.Plugin.SOAP
             {
                 return false;
             }
-            System.Collections.Generic.IEnumerable<IBinaryMetadata> metadataBinaries = client.Metadata
+            System.Collections.Generic.IEnumerable<IBinaryMetadata> metadataBinaries = ((BridaNia.Model.Logic.Integrations.IIntegration)client).Metadata
                 .OfType<IBinaryMetadata>()
                 .Where(m => m.Name.StartsWith("WsdlServiceMetadata;"));
             // The main WSDL may be stored under the client's current name or under its truncated

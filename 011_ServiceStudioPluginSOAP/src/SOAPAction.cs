@@ -38,7 +38,7 @@ namespace ServiceStudio.Plugin.SOAP {
 				return SOAPActionDescriptor.TimeoutInSecondsProperty.GetValue(this);
 			}
 			set {
-				SOAPActionDescriptor.TimeoutInSecondsProperty.SetValue(this, value);
+				SOAPActionDescriptor.TimeoutInSecondsProperty.SetValue(this, value ?? SOAPActionDescriptor.TimeoutInSecondsProperty.DefaultValue);
 			}
 		}
 		string ISOAPAction.OriginalName {

@@ -366,7 +366,7 @@ namespace ServiceStudio.Plugin.SOAP
         /// </summary>
         private void OnIsMandatoryPropertyUpdated(ISOAPActionInput obj, bool value, UpdateReason reason)
         {
-            if (reason == UpdateReason.Ui) return;
+            if (reason == UpdateReason.ChangingProperty) return;
 
             if (value == true)
             {

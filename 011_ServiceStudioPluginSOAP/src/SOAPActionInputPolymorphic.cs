@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 using System;
 using System.Collections.Generic;
 using BridaNia.Model;

@@ -90,10 +90,10 @@ namespace ServiceStudio.Plugin.SOAP {
         /// instance shares the same property set.
         /// </summary>
         [ModelAPIConstructor]
-        internal SOAPActionInputWildcard(AbstractObject parent, ObjectKey key, string name) : base(parent: parent,
-            key: key,
-            name: name,
-            objDescriptor: CustomObjectDescriptor<SOAPActionInputWildcardDescriptor>.Instance) {
+        internal SOAPActionInputWildcard(AbstractObject parent, ObjectKey key, string name) : base(parent,
+            key,
+            name,
+            CustomObjectDescriptor<SOAPActionInputWildcardDescriptor>.Instance) {
         }
         /// <summary>
         /// Rebuilds an instance from the undo stream, leaving field restoration to the base.

@@ -189,7 +189,7 @@ namespace ServiceStudio.Plugin.SOAP {
       // Loading a saved model should keep the DefaultValueBehavior that was stored, so the reset
       // to Send only happens when IsMandatory becomes true for some reason other than
       // serialization.
-      if (value && (reason != UpdateReason.FromSerialization)) {
+      if (value && (reason != UpdateReason.FromDeserialization)) {
         obj.DefaultValueBehavior = DefaultValueBehavior.Send;
       }
     }

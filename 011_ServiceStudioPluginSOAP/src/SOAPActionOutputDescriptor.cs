@@ -26,8 +26,7 @@ namespace ServiceStudio.Plugin.SOAP {
         public static readonly BuiltInProperty DefaultValueProperty =
             new BuiltInProperty(
                 name: "DefaultValue",
-                categoryName: PropertyCategories.Advanced,
-                overridable: true,
+                group: PropertyCategories.Advanced,
                 modelFeature: null);
         /// <summary>
         /// Property easing the access to OutputPlacement <see cref="SOAPActionOutput.OutputPlacementProperty"/>
@@ -37,10 +36,10 @@ namespace ServiceStudio.Plugin.SOAP {
                 displayName: "Receive In",
                 defaultValue: OutputPlacement.BodyPlacement,
                 description: "Placement of the parameter in the response.",
-                categoryName: PropertyCategories.Advanced,
-                required: true,
-                readOnly: false,
-                values: new EnumProperty<OutputPlacement>.Values {
+                group: PropertyCategories.Advanced,
+                mandatory: true,
+                isReadOnly: false,
+                predefinedValues: new EnumProperty<OutputPlacement>.Values {
                     { OutputPlacement.BodyPlacement, "Body"},
                     { OutputPlacement.HeaderPlacement, "Header" }
                 },
@@ -54,9 +53,9 @@ namespace ServiceStudio.Plugin.SOAP {
                 name: "OriginalNamespace",
                 displayName: "Original Namespace",
                 description: "Namespace as defined in the WSDL.",
-                required: false,
-                categoryName: PropertyCategories.Advanced,
-                readOnly: true);
+                mandatory: false,
+                group: PropertyCategories.Advanced,
+                isReadOnly: true);
 
         /// <summary>
         /// Property easing the access to original name <see cref="SOAPActionOutput.OriginalNameProperty"/>
@@ -65,9 +64,9 @@ namespace ServiceStudio.Plugin.SOAP {
                 name: "OriginalName",
                 displayName: "Original Name",
                 description: "Name of the output parameter as defined in the WSDL.",
-                required: true,
-                categoryName: PropertyCategories.Advanced,
-                readOnly: true);
+                mandatory: true,
+                group: PropertyCategories.Advanced,
+                isReadOnly: true);
 
         /// <summary>
         /// Property easing the access to original description <see cref="SOAPActionOutput.OriginalDescriptionProperty"/>
@@ -76,9 +75,9 @@ namespace ServiceStudio.Plugin.SOAP {
                 name: "OriginalDescription",
                 displayName: "Original Description",
                 description: "Description of the output parameter as provided in the WSDL.",
-                required: false,
-                categoryName: PropertyCategories.Advanced,
-                readOnly: true);
+                mandatory: false,
+                group: PropertyCategories.Advanced,
+                isReadOnly: true);
 
         /// <summary>
         /// Property easing the access to original type <see cref="SOAPActionOutput.OriginalTypeProperty"/>
@@ -87,9 +86,9 @@ namespace ServiceStudio.Plugin.SOAP {
                 name: "OriginalType",
                 displayName: "Original Type",
                 description: "",
-                required: false,
-                categoryName: PropertyCategories.Advanced,
-                readOnly: true);
+                mandatory: false,
+                group: PropertyCategories.Advanced,
+                isReadOnly: true);
 
         /// <summary>
         /// Property easing the access to min. occurrences<see cref="SOAPActionOutput.MinOccurrenciesProperty"/>
@@ -98,9 +97,9 @@ namespace ServiceStudio.Plugin.SOAP {
                name: "MinOccurrencies",
                displayName: "Min. Occurrences",
                description: "Minimum number of times this element can appear as defined in the WSDL.",
-               required: true,
-               categoryName: "",
-               readOnly: true);
+               mandatory: true,
+               group: "",
+               isReadOnly: true);
 
         /// <summary>
         /// Property easing the access to max. occurrences<see cref="SOAPActionOutput.MaxOccurrenciesProperty"/>
@@ -109,9 +108,9 @@ namespace ServiceStudio.Plugin.SOAP {
                name: "MaxOccurrencies",
                displayName: "Max. Occurrences",
                description: "Maximum number of times this element can appear as defined in the WSDL.",
-               required: true,
-               categoryName: "",
-               readOnly: true);
+               mandatory: true,
+               group: "",
+               isReadOnly: true);
 
         /// <summary>
         /// Property easing the access to nillable <see cref="SOAPActionOutput.NillableProperty"/>
@@ -121,10 +120,10 @@ namespace ServiceStudio.Plugin.SOAP {
                 displayName: "Nillable",
                 defaultValue: Nillable.Yes,
                 description: "Set to Yes to allow elements to accept nil values.",
-                categoryName: PropertyCategories.Advanced,
-                required: true,
-                readOnly: false,
-                values: new EnumProperty<Nillable>.Values {
+                group: PropertyCategories.Advanced,
+                mandatory: true,
+                isReadOnly: false,
+                predefinedValues: new EnumProperty<Nillable>.Values {
                     { Nillable.Yes, "Yes"},
                     { Nillable.No, "No" }
                 },
@@ -137,10 +136,9 @@ namespace ServiceStudio.Plugin.SOAP {
                 name: "FullPath",
                 displayName: "Full path",
                 description: "Full hierarchy of the type.",
-                required: false,
-                categoryName: PropertyCategories.Advanced,
-                visible: false,
-                readOnly: false);
+                mandatory: false,
+                group: PropertyCategories.Advanced,
+                shownInProperties: false);
 
         /// <summary>
         /// Property easing the access to the order of the input <see cref="SOAPActionOutput.OrderProperty"/>
@@ -149,10 +147,9 @@ namespace ServiceStudio.Plugin.SOAP {
                name: "Order",
                displayName: "Order",
                description: "Order of the output in the WSDL",
-               required: false,
-               categoryName: PropertyCategories.Advanced,
-               visible: false,
-               readOnly: false,
+               mandatory: false,
+               group: PropertyCategories.Advanced,
+               shownInProperties: false,
                modelFeature: ModelFeatures.OrderInSOAPElements);
 
 

@@ -14,7 +14,6 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.PluginAPI.Services;
 using static ServiceStudio.Model.Variables;
-using ServiceStudio.Plugin.SOAP.Utils;
 
 namespace ServiceStudio.Plugin.SOAP {
 
@@ -28,7 +27,7 @@ namespace ServiceStudio.Plugin.SOAP {
     internal sealed class SOAPActionOutputWildcardDescriptor : CustomActionOutputDescriptor<SOAPActionOutputWildcardDescriptor, SOAPActionDescriptor> {
 
         public static readonly StringProperty OriginalNameProperty = new StringProperty(
-            nameof(SOAPActionOutputWildcard.OriginalName),
+            nameof(ISOAPActionOutputWildcard.OriginalName),
             "Original Name",
             null,
             "Name as defined in the WSDL.",
@@ -39,7 +38,7 @@ namespace ServiceStudio.Plugin.SOAP {
         );
 
         public static readonly StringProperty OriginalDescriptionProperty = new StringProperty(
-            nameof(SOAPActionOutputWildcard.OriginalDescription),
+            nameof(ISOAPActionOutputWildcard.OriginalDescription),
             "Original Description",
             null,
             "Description of the Web Service as provided in the WSDL.",
@@ -54,7 +53,7 @@ namespace ServiceStudio.Plugin.SOAP {
 	    /// such as "unbounded" be stored without converting it to a number.
 	    /// </summary>
 	    public static readonly StringProperty MinOccurrenciesProperty = new StringProperty(
-            nameof(SOAPActionOutputWildcard.MinOccurrencies),
+            nameof(ISOAPActionOutputWildcard.MinOccurrencies),
             "Min. Occurrences",
             null,
             "Minimum number of times this element can appear as defined in the WSDL.",
@@ -65,7 +64,7 @@ namespace ServiceStudio.Plugin.SOAP {
         );
 
 	    public static readonly StringProperty MaxOccurrenciesProperty = new StringProperty(
-            nameof(SOAPActionOutputWildcard.MaxOccurrencies),
+            nameof(ISOAPActionOutputWildcard.MaxOccurrencies),
             "Max. Occurrences",
             null,
             "Maximum number of times this element can appear as defined in the WSDL.",
@@ -76,14 +75,13 @@ namespace ServiceStudio.Plugin.SOAP {
         );
 
 	    public static readonly EnumProperty<Nillable> NillableProperty = new EnumProperty<Nillable>(
-            nameof(SOAPActionOutputWildcard.Nillable),
+            nameof(ISOAPActionOutputWildcard.Nillable),
             "Nillable",
             Nillable.No,
             "Set to Yes to allow elements to accept nil values.",
             "Advanced",
             isReadOnly: true,
-            isMultivalued: false,
-            values: new EnumProperty<Nillable>.Values { 
+            predefinedValues: new EnumProperty<Nillable>.Values { 
                 { Nillable.Yes, "Yes" },
                 { Nillable.No, "No" }
              },
@@ -97,14 +95,13 @@ namespace ServiceStudio.Plugin.SOAP {
 	    /// available follows that feature.
 	    /// </summary>
 	    public static readonly EnumProperty<OutputPlacement> OutputPlacementProperty = new EnumProperty<OutputPlacement>(
-            nameof(SOAPActionOutputWildcard.OutputPlacement),
+            nameof(ISOAPActionOutputWildcard.OutputPlacement),
             "Receive In",
             OutputPlacement.BodyPlacement,
             "Placement of the parameter in the response.",
             "Advanced",
             isReadOnly: true,
-            isMultivalued: false,
-            values: new EnumProperty<OutputPlacement>.Values { 
+            predefinedValues: new EnumProperty<OutputPlacement>.Values { 
                 { OutputPlacement.BodyPlacement, "Body"},
                 { OutputPlacement.HeaderPlacement, "Header" }
             },
@@ -119,7 +116,7 @@ namespace ServiceStudio.Plugin.SOAP {
         /// ##targetNamespace.
         /// </summary>
         public static readonly StringProperty OriginalNamespaceProperty = new StringProperty(
-            nameof(SOAPActionOutputWildcard.OriginalNamespace),
+            nameof(ISOAPActionOutputWildcard.OriginalNamespace),
             "Original Namespace",
             null,
             "Namespace as defined in the WSDL. Used if namespace is ##targetNamespace",
@@ -133,7 +130,7 @@ namespace ServiceStudio.Plugin.SOAP {
 	    /// An empty value means elements from any namespace may be used.
 	    /// </summary>
 	    public static readonly StringProperty NamespaceProperty = new StringProperty(
-            nameof(SOAPActionOutputWildcard.Namespace),
+            nameof(ISOAPActionOutputWildcard.Namespace),
             "Namespace",
             null,
             "The namespaces containing the elements that can be used. If no namespace is specified, any may be used.",
@@ -147,14 +144,12 @@ namespace ServiceStudio.Plugin.SOAP {
         /// The default is Lax, which is used when the WSDL does not set processContents.
         /// </summary>
         public static readonly EnumProperty<ProcessContents> ProcessContentsProperty = new EnumProperty<ProcessContents>(
-            nameof(SOAPActionOutputWildcard.ProcessContents),
+            nameof(ISOAPActionOutputWildcard.ProcessContents),
             "ProcessContents",
             ProcessContents.Lax,
             "An indicator of how an application or XML processor should handle validation of XML documents against the elements specified by this any element.",
             "Advanced",
-            isReadOnly: false,
-            isMultivalued: false,
-            values: new EnumProperty<ProcessContents>.Values { 
+            predefinedValues: new EnumProperty<ProcessContents>.Values { 
                 { ProcessContents.Skip, "Skip"},
                 { ProcessContents.Lax, "Lax"},
                 { ProcessContents.Strict, "Strict"}
@@ -169,14 +164,12 @@ namespace ServiceStudio.Plugin.SOAP {
         /// arrive from outside and are then flagged by ValidateWildcardTypeProperty.
         /// </summary>
         public static readonly EnumProperty<WildcardType> WildcardTypeProperty = new EnumProperty<WildcardType>(
-            nameof(SOAPActionOutputWildcard.WildcardType),
+            nameof(ISOAPActionOutputWildcard.WildcardType),
             "Wildcard Type",
             WildcardType.Any,
             "Specifies the specific kind of wildcard this object represents.",
             "Advanced",
-            isReadOnly: false,
-            isMultivalued: false,
-            values: new EnumProperty<WildcardType>.Values { 
+            predefinedValues: new EnumProperty<WildcardType>.Values { 
                 { WildcardType.Any, "Any"}
             },
             supportsValue: (ICustomObject obj, WildcardType value) => {
@@ -185,7 +178,7 @@ namespace ServiceStudio.Plugin.SOAP {
         );
 
         public static readonly StringProperty FullPathProperty = new StringProperty(
-            nameof(SOAPActionOutputWildcard.FullPath),
+            nameof(ISOAPActionOutputWildcard.FullPath),
             "Full path",
             null,
             "Full hierarchy of the type.",
@@ -236,27 +229,27 @@ namespace ServiceStudio.Plugin.SOAP {
             // and the cast is there for cases that need the object.
             ISOAPActionOutputWildcard soapActionOutputWildcard = (ISOAPActionOutputWildcard)obj;
             switch (property.Name) {
-                case nameof(SOAPActionOutputWildcard.OriginalName):
+                case nameof(ISOAPActionOutputWildcard.OriginalName):
                 break;
-                case nameof(SOAPActionOutputWildcard.OriginalDescription):
+                case nameof(ISOAPActionOutputWildcard.OriginalDescription):
                 break;
-                case nameof(SOAPActionOutputWildcard.MinOccurrencies):
+                case nameof(ISOAPActionOutputWildcard.MinOccurrencies):
                 break;
-                case nameof(SOAPActionOutputWildcard.MaxOccurrencies):
+                case nameof(ISOAPActionOutputWildcard.MaxOccurrencies):
                 break;
-                case nameof(SOAPActionOutputWildcard.Nillable):
+                case nameof(ISOAPActionOutputWildcard.Nillable):
                 break;
-                case nameof(SOAPActionOutputWildcard.OutputPlacement):
+                case nameof(ISOAPActionOutputWildcard.OutputPlacement):
                 break;
-                case nameof(SOAPActionOutputWildcard.OriginalNamespace):
+                case nameof(ISOAPActionOutputWildcard.OriginalNamespace):
                 break;
-                case nameof(SOAPActionOutputWildcard.Namespace):
+                case nameof(ISOAPActionOutputWildcard.Namespace):
                 break;
-                case nameof(SOAPActionOutputWildcard.ProcessContents):
+                case nameof(ISOAPActionOutputWildcard.ProcessContents):
                 break;
-                case nameof(SOAPActionOutputWildcard.WildcardType):
+                case nameof(ISOAPActionOutputWildcard.WildcardType):
                 break;
-                case nameof(SOAPActionOutputWildcard.FullPath):
+                case nameof(ISOAPActionOutputWildcard.FullPath):
                 break;
             }
         }
@@ -272,29 +265,29 @@ namespace ServiceStudio.Plugin.SOAP {
             ) {
             var soapActionOutputWildcard = (ISOAPActionOutputWildcard)obj;
             switch (property.Name) {
-                case nameof(SOAPActionOutputWildcard.OriginalName):
+                case nameof(ISOAPActionOutputWildcard.OriginalName):
                 break;
-                case nameof(SOAPActionOutputWildcard.OriginalDescription):
+                case nameof(ISOAPActionOutputWildcard.OriginalDescription):
                 break;
-                case nameof(SOAPActionOutputWildcard.MinOccurrencies):
+                case nameof(ISOAPActionOutputWildcard.MinOccurrencies):
                 break;
-                case nameof(SOAPActionOutputWildcard.MaxOccurrencies):
+                case nameof(ISOAPActionOutputWildcard.MaxOccurrencies):
                 break;
-                case nameof(SOAPActionOutputWildcard.Nillable):
+                case nameof(ISOAPActionOutputWildcard.Nillable):
                 break;
-                case nameof(SOAPActionOutputWildcard.OutputPlacement):
+                case nameof(ISOAPActionOutputWildcard.OutputPlacement):
                 break;
-                case nameof(SOAPActionOutputWildcard.OriginalNamespace):
+                case nameof(ISOAPActionOutputWildcard.OriginalNamespace):
                 break;
-                case nameof(SOAPActionOutputWildcard.Namespace):
+                case nameof(ISOAPActionOutputWildcard.Namespace):
                 break;
-                case nameof(SOAPActionOutputWildcard.ProcessContents):
+                case nameof(ISOAPActionOutputWildcard.ProcessContents):
                 break;
-                case nameof(SOAPActionOutputWildcard.WildcardType):
+                case nameof(ISOAPActionOutputWildcard.WildcardType):
                     // The value is cast directly, so it must be a boxed WildcardType.
                     ValidateWildcardTypeProperty(soapActionOutputWildcard, (WildcardType)value, validationMessageCreator);
                 break;
-                case nameof(SOAPActionOutputWildcard.FullPath):
+                case nameof(ISOAPActionOutputWildcard.FullPath):
                 break;
             }
         }

@@ -24,14 +24,14 @@ namespace ServiceStudio.Plugin.SOAP
         /// Defaults to Unknown and is hidden from the property grid. It is set only in code when
         /// the callback is created.
         /// </summary>
-        public static readonly EnumProperty<CallbackType> CallbackTypeProperty = new EnumProperty<CallbackType>(nameof(ISOAPCallbackActionFlow.CallbackType), "Callback Type", CallbackType.Unknown, group: "", description: "",isReadOnly: false, shownInProperties: false, predefinedValues: new EnumProperty<CallbackType>.Values
+        public static readonly EnumProperty<CallbackType> CallbackTypeProperty = new EnumProperty<CallbackType>(nameof(ISOAPCallbackActionFlow.CallbackType), "Callback Type", CallbackType.Unknown, group: "", description: "", shownInProperties: false, predefinedValues: new EnumProperty<CallbackType>.Values
         {
             { CallbackType.Unknown, "Unknown" },
             {
                 CallbackType.OnRequest,
                 nameof(CallbackType.OnRequest)
             }
-        }, isValuePossible: (obj, value) => true, sinceVersion: null);
+        }, supportsValue: (obj, value) => true);
 
         /// <summary>
         /// Reference property on a client that lists this client's SOAP callbacks by type, plus

@@ -14,7 +14,7 @@ namespace ServiceStudio.Plugin.SOAP
     /// Model-facing view of a SOAP client; members here hide or extend IClient so callers get
     /// SOAP-typed actions and child factories.
     /// </summary>
-    interface ISOAPClient : IClient
+    public interface ISOAPClient : IClient
     {
 
         AuthenticationType AuthenticationType { get; set; }

@@ -20,6 +20,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using static ServiceStudio.Plugin.SOAP.Parser.ImportedWSDL;
+using Service = ServiceStudio.Plugin.SOAP.Model.Service;
 
 namespace ServiceStudio.Plugin.SOAP
 {
@@ -61,31 +62,31 @@ namespace ServiceStudio.Plugin.SOAP
         public static readonly StringProperty AuthenticationUsernameProperty = new StringProperty(
             "AuthenticationUsername",
             "Username",
-            help: "Username sent for authenticating requests. Can be customized at runtime using Dynamic Authentication or in the environment console.",
-            category: "Authentication");
+            description: "Username sent for authenticating requests. Can be customized at runtime using Dynamic Authentication or in the environment console.",
+            group: "Authentication");
 
         public static readonly StringProperty AuthenticationPasswordProperty = new StringProperty(
             "AuthenticationPassword",
             "Password",
-            help: "Password sent for authenticating requests. Can be customized at runtime using Dynamic Authentication or in the environment console.",
-            category: "Authentication",
-            isMasked: true);
+            description: "Password sent for authenticating requests. Can be customized at runtime using Dynamic Authentication or in the environment console.",
+            group: "Authentication",
+            isPassword: true);
 
-        public static readonly StringProperty WSDLLocationProperty = new StringProperty("WSDLLocation", "WSDL Location", help: "Location where the WSDL is obtained.", category: "Advanced");
+        public static readonly StringProperty WSDLLocationProperty = new StringProperty("WSDLLocation", "WSDL Location", description: "Location where the WSDL is obtained.", group: "Advanced");
 
-        public static readonly StringProperty WSDLProperty = new StringProperty("WSDL", "WSDL", help: "WSDL with the definition of the functionality provided by this SOAP Web Service.", category: "Advanced");
+        public static readonly StringProperty WSDLProperty = new StringProperty("WSDL", "WSDL", description: "WSDL with the definition of the functionality provided by this SOAP Web Service.", group: "Advanced");
 
-        public static readonly StringProperty BindingProperty = new StringProperty("Binding", "Binding", help: "Binding of the SOAP Web Service.", category: "Advanced");
+        public static readonly StringProperty BindingProperty = new StringProperty("Binding", "Binding", description: "Binding of the SOAP Web Service.", group: "Advanced");
 
-        public static readonly StringProperty OriginalNameProperty = new StringProperty("OriginalName", "Original Name", help: "Name of the element as defined in the module which implements it (producer module). This property is read-only.", category: "Advanced");
+        public static readonly StringProperty OriginalNameProperty = new StringProperty("OriginalName", "Original Name", description: "Name of the element as defined in the module which implements it (producer module). This property is read-only.", group: "Advanced");
 
-        public static readonly StringProperty OriginalDescriptionProperty = new StringProperty("OriginalDescription", "Original Description", help: "Description of the Web Service as provided in the WSDL.", category: "Advanced");
+        public static readonly StringProperty OriginalDescriptionProperty = new StringProperty("OriginalDescription", "Original Description", description: "Description of the Web Service as provided in the WSDL.", group: "Advanced");
 
-        public static readonly StringProperty ContractProperty = new StringProperty("Contract", "Contract", help: "Contract of the SOAP Web Service.", category: "Advanced", visible: false);
+        public static readonly StringProperty ContractProperty = new StringProperty("Contract", "Contract", description: "Contract of the SOAP Web Service.", group: "Advanced", shownInProperties: false);
 
-        public static readonly StringProperty DefaultUriProperty = new StringProperty("DefaultUri", "DefaultUri", help: "Default Uri of the SOAP Web Service. Can be overriden.", category: "Advanced", visible: false);
+        public static readonly StringProperty DefaultUriProperty = new StringProperty("DefaultUri", "DefaultUri", description: "Default Uri of the SOAP Web Service. Can be overriden.", group: "Advanced", shownInProperties: false);
 
-        public static readonly StringProperty MetaDataProperty = new StringProperty("MetaData", "MetaData", help: "MetaData of the Web Service as provided in the WSDL.", category: "Advanced", visible: false);
+        public static readonly StringProperty MetaDataProperty = new StringProperty("MetaData", "MetaData", description: "MetaData of the Web Service as provided in the WSDL.", group: "Advanced", shownInProperties: false);
 
         public static readonly BooleanProperty IsDynamicallyAuthenticatedProperty = new BooleanProperty("IsDynamicallyAuthenticated", "IsDynamicallyAuthenticated", "The actions imported can be dynamically authenticated.", true, "Advanced", false, false, false, null);
 
@@ -237,8 +238,8 @@ namespace ServiceStudio.Plugin.SOAP
             }
             catch (InvalidWsdlException e)
             {
-                soapConsumerTraceSwitch.WriteLineError(TraceHelper.GetExceptionInfo(e) + " got error with code: '" + ErrorCode.Err_2002 + "' with error message:'" + e.GetExceptionMessage() + "'.");
-                importedWSDL.Errors.Add(new Error(ErrorCode.Err_2002, e.GetExceptionMessage()));
+                soapConsumerTraceSwitch.WriteLineError(TraceHelper.GetExceptionInfo(e) + " got error with code: '" + ErrorCode.Err_2002 + "' with error message:'" + SOAPHelper.GetExceptionMessage(e) + "'.");
+                importedWSDL.Errors.Add(new Error(ErrorCode.Err_2002, SOAPHelper.GetExceptionMessage(e)));
             }
             finally
             {

@@ -17,6 +17,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static System.Diagnostics.Trace;
+using ImportedWSDL = ServiceStudio.Plugin.SOAP.Parser.ImportedWSDL;
+using Service = ServiceStudio.Plugin.SOAP.Model.Service;
+using Port = ServiceStudio.Plugin.SOAP.Model.Port;
 
 namespace ServiceStudio.Plugin.SOAP
 {

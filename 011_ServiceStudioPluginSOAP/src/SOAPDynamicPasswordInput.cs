@@ -12,7 +12,7 @@ namespace ServiceStudio.Plugin.SOAP
     /// Marker interface with no members; it only lets the model tell the dynamic password input
     /// apart from other inputs.
     /// </summary>
-    interface ISOAPDynamicPasswordInput : BridaNia.Model.IInputParameter
+    public interface ISOAPDynamicPasswordInput : BridaNia.Model.IInputParameter
     {
 
     }

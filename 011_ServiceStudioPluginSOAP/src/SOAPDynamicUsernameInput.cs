@@ -12,7 +12,7 @@ namespace ServiceStudio.Plugin.SOAP
     /// Marker interface with no members; it only lets the model tell the dynamic username input
     /// apart from other inputs.
     /// </summary>
-    interface ISOAPDynamicUsernameInput : BridaNia.Model.IInputParameter
+    public interface ISOAPDynamicUsernameInput : BridaNia.Model.IInputParameter
     {
 
     }

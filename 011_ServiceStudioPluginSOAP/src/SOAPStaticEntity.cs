@@ -15,7 +15,7 @@ namespace ServiceStudio.Plugin.SOAP
     /// Static entity built from a schema type, keeping the original XML name, namespace and type
     /// beside the model name.
     /// </summary>
-    interface ISOAPStaticEntity : IStaticEntity
+    public interface ISOAPStaticEntity : IStaticEntity
     {
 
         string OriginalNamespace { get; set; }

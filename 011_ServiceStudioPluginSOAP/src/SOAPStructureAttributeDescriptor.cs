@@ -28,13 +28,13 @@ namespace ServiceStudio.Plugin.SOAP {
         /// through SupportsDefaultValueBehaviorValue. The Send option is also the initial value.
         /// </summary>
         public static readonly EnumProperty<DefaultValueBehavior> DefaultValueBehaviorProperty = new EnumProperty<DefaultValueBehavior>("DefaultValueBehavior", "Send Default Value", DefaultValueBehavior.Send,
-            helpText: "Send the input parameter value in the response payload if it is holding its default value.", category: "Advanced", visible: true, isReadOnly: false,
-            new EnumProperty<DefaultValueBehavior>.Values {
+            description: "Send the input parameter value in the response payload if it is holding its default value.", group: "Advanced",
+            predefinedValues: new EnumProperty<DefaultValueBehavior>.Values {
                 {DefaultValueBehavior.Send, "Yes"},
                 {DefaultValueBehavior.DontSend, "No"},
                 {DefaultValueBehavior.SendNil, "Send Nil"}
             },
-            (obj, value) => {
+            supportsValue: (obj, value) => {
                 // Starts as true so that any value is allowed unless the helper narrows it down.
                 bool isSupported = true;
                 SupportsDefaultValueBehaviorValue(obj as ISOAPStructureAttribute, value, ref isSupported);
@@ -45,33 +45,32 @@ namespace ServiceStudio.Plugin.SOAP {
         /// The Original* and occurrence properties hold the values read from the WSDL.
         /// PropertyIsReadOnly locks them, so they only change through import.
         /// </summary>
-        public static readonly StringProperty OriginalNameProperty = new StringProperty("OriginalName", "Original Name", helpText: "Name as defined in the WSDL.", isRequired: false, category: "Advanced", visible: true,
-            isReadOnly: false);
-        public static readonly StringProperty OriginalDescriptionProperty = new StringProperty("OriginalDescription", "Original Description", helpText: "Description of the Web Service as provided in the WSDL.",
-            isRequired: false, category: "Advanced", visible: true, isReadOnly: false);
-        public static readonly StringProperty OriginalTypeProperty = new StringProperty("OriginalType", "Original Type", visible: true, isReadOnly: false, isRequired: false, category: "Advanced");
+        public static readonly StringProperty OriginalNameProperty = new StringProperty("OriginalName", "Original Name", description: "Name as defined in the WSDL.", mandatory: false, group: "Advanced", shownInProperties: true);
+        public static readonly StringProperty OriginalDescriptionProperty = new StringProperty("OriginalDescription", "Original Description", description: "Description of the Web Service as provided in the WSDL.",
+            mandatory: false, group: "Advanced", shownInProperties: true);
+        public static readonly StringProperty OriginalTypeProperty = new StringProperty("OriginalType", "Original Type", shownInProperties: true, mandatory: false, group: "Advanced");
 
-        public static readonly StringProperty OriginalDefaultValueProperty = new StringProperty("OriginalDefaultValue", "Original Default Value", helpText: "Default value of the attribute defined in the WSDL.",
-            isRequired: false, category: "Advanced", visible: true, isReadOnly: false);
+        public static readonly StringProperty OriginalDefaultValueProperty = new StringProperty("OriginalDefaultValue", "Original Default Value", description: "Default value of the attribute defined in the WSDL.",
+            mandatory: false, group: "Advanced", shownInProperties: true);
         /// <summary>
         /// Kept as a string rather than a number. Readers parse it and treat text that doesn't
         /// parse as zero.
         /// </summary>
-        public static readonly StringProperty MinOccurrenciesProperty = new StringProperty("MinOccurrencies", "Min. Occurrences", helpText: "Minimum number of times this element can appear as defined in the WSDL.",
-            isRequired: true, category: "Advanced", visible: true, isReadOnly: false);
-        public static readonly StringProperty MaxOccurrenciesProperty = new StringProperty("MaxOccurrencies", "Max. Occurrences", helpText: "Maximum number of times this element can appear as defined in the WSDL.",
-            isRequired: false, category: "Advanced", visible: true, isReadOnly: false);
-        public static readonly EnumProperty<Nillable> NillableProperty = new EnumProperty<Nillable>("Nillable", "Nillable", Nillable.Yes, category: "Advanced", visible: true, helpText: "Set to Yes to allow elements to accept nil values.", isReadOnly: false, values: new EnumProperty<Nillable>.Values {
+        public static readonly StringProperty MinOccurrenciesProperty = new StringProperty("MinOccurrencies", "Min. Occurrences", description: "Minimum number of times this element can appear as defined in the WSDL.",
+            mandatory: true, group: "Advanced", shownInProperties: true);
+        public static readonly StringProperty MaxOccurrenciesProperty = new StringProperty("MaxOccurrencies", "Max. Occurrences", description: "Maximum number of times this element can appear as defined in the WSDL.",
+            mandatory: false, group: "Advanced", shownInProperties: true);
+        public static readonly EnumProperty<Nillable> NillableProperty = new EnumProperty<Nillable>("Nillable", "Nillable", Nillable.Yes, group: "Advanced", description: "Set to Yes to allow elements to accept nil values.", predefinedValues: new EnumProperty<Nillable>.Values {
             { Nillable.Yes, "Yes" },
             { Nillable.No, "No" }
-        }, supportValue: (obj, value) => true);
-        public static readonly StringProperty XmlKindProperty = new StringProperty("XmlKind", "XML Kind", visible: false, isReadOnly: false, isRequired: false, category: "Advanced");
-        public static readonly StringProperty FullPathProperty = new StringProperty("FullPath", "Full path", isRequired: false, category: "Advanced", visible: false, isReadOnly: false, helpText: "Full hierarchy of the type.");
+        }, supportsValue: (obj, value) => true);
+        public static readonly StringProperty XmlKindProperty = new StringProperty("XmlKind", "XML Kind", shownInProperties: false, mandatory: false, group: "Advanced");
+        public static readonly StringProperty FullPathProperty = new StringProperty("FullPath", "Full path", mandatory: false, group: "Advanced", shownInProperties: false, description: "Full hierarchy of the type.");
         /// <summary>
         /// Positional arguments. The trailing false flags and the model feature gate this property
         /// on OrderInSOAPElements; it is hidden, like XmlKind and FullPath.
         /// </summary>
-        public static readonly StringProperty OrderProperty = new StringProperty("Order", "Order", null, "Order of the attribute in the WSDL", isRequired: false, "Advanced", "",
+        public static readonly StringProperty OrderProperty = new StringProperty("Order", "Order", null, "Order of the attribute in the WSDL", mandatory: false, "Advanced", "",
             false, false, false, ModelFeatures.OrderInSOAPElements);
 
         #endregion

@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 using System;
 using ServiceStudio.Model;
 using BridaNia.Model.Data;

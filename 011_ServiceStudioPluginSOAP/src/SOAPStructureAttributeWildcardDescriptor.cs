@@ -22,7 +22,7 @@ namespace ServiceStudio.Plugin.SOAP
     sealed class SOAPStructureAttributeWildcardDescriptor: CustomStructureAttributeDescriptor<SOAPStructureAttributeWildcardDescriptor, SOAPStructureDescriptor>
     {
         public static readonly BuiltInProperty IsMandatoryProperty = new BuiltInProperty("IsMandatory", "", true);
-        public static readonly EnumProperty<DefaultValueBehavior> DefaultValueBehaviorProperty = new EnumProperty<DefaultValueBehavior>("DefaultValueBehavior", "Send Default Value", DefaultValueBehavior.DontSend, helpDescription: "Send the input parameter value in the response payload if it is holding its default value.", group: "Advanced", orderInGroup: true, isReadOnlyOnCreation: false, defaultValues: new EnumProperty<DefaultValueBehavior>.Values {
+        public static readonly EnumProperty<DefaultValueBehavior> DefaultValueBehaviorProperty = new EnumProperty<DefaultValueBehavior>("DefaultValueBehavior", "Send Default Value", DefaultValueBehavior.DontSend, description: "Send the input parameter value in the response payload if it is holding its default value.", group: "Advanced", predefinedValues: new EnumProperty<DefaultValueBehavior>.Values {
             {DefaultValueBehavior.Send, "Yes"},
             {DefaultValueBehavior.DontSend, "No"},
             {DefaultValueBehavior.SendNil, "Send Nil"}
@@ -35,7 +35,7 @@ namespace ServiceStudio.Plugin.SOAP
         /// </summary>
         public static readonly StringProperty MinOccurrenciesProperty = new StringProperty("MinOccurrencies", "Min. Occurrences", null, "Minimum number of times this element can appear as defined in the WSDL.", true, "Advanced", "", true);
         public static readonly StringProperty MaxOccurrenciesProperty = new StringProperty("MaxOccurrencies", "Max. Occurrences", null, "Maximum number of times this element can appear as defined in the WSDL.", false, "Advanced", "", true);
-        public static readonly EnumProperty<Nillable> NillableProperty = new EnumProperty<Nillable>("Nillable", "Nillable", Nillable.No, helpDescription: "Set to Yes to allow elements to accept nil values.", group: "Advanced", orderInGroup: true, isReadOnlyOnCreation: false, defaultValues: new EnumProperty<Nillable>.Values {
+        public static readonly EnumProperty<Nillable> NillableProperty = new EnumProperty<Nillable>("Nillable", "Nillable", Nillable.No, description: "Set to Yes to allow elements to accept nil values.", group: "Advanced", predefinedValues: new EnumProperty<Nillable>.Values {
             {Nillable.Yes, "Yes"},
             {Nillable.No, "No"},
         }, supportsValue: (obj, value) => true);
@@ -56,7 +56,7 @@ namespace ServiceStudio.Plugin.SOAP
         /// Only Any is offered as a value, so any other wildcard kind can only come from imported
         /// data and is then flagged by ValidateWildcardTypeProperty.
         /// </summary>
-        public static readonly EnumProperty<WildcardType> WildcardTypeProperty = new EnumProperty<WildcardType>("WildcardType", "Wildcard Type", default(WildcardType), "Specifies the specific kind of wildcard this object represents.", group: "Advanced", orderInGroup: false, isReadOnlyOnCreation: false, defaultValues: new EnumProperty<WildcardType>.Values { { WildcardType.Any, "Any" } }, supportsValue: (obj, value) => true);
+        public static readonly EnumProperty<WildcardType> WildcardTypeProperty = new EnumProperty<WildcardType>("WildcardType", "Wildcard Type", default(WildcardType), "Specifies the specific kind of wildcard this object represents.", group: "Advanced", predefinedValues: new EnumProperty<WildcardType>.Values { { WildcardType.Any, "Any" } }, supportsValue: (obj, value) => true);
         public static readonly StringProperty FullPathProperty = new StringProperty("FullPath", "Full path", null, "Full hierarchy of the type.", false, "Advanced", "", false);
 
         public override bool PropertyIsReadOnly(ICustomObject obj, Property property)

@@ -6,7 +6,6 @@ using BridaNia.RuntimeCommon;
 
 using BridaNia.Model;
 using BridaNia.Model.Types;
-using BridaNia.Model.Common;
 using BridaNia.Model.Data;
 using BridaNia.Model.Logic;
 
@@ -24,7 +23,6 @@ using BridaNia.Internal.Db;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
 using BridaNia.Model.Logic;
-using BridaNia.Model.Common;
 using BridaNia.Model.Types;
 using BridaNia.Model.Extensions;
 using ServiceStudio.Plugin.SOAP.UI ;

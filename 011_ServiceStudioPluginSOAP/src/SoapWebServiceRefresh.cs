@@ -127,7 +127,7 @@ namespace ServiceStudio.Plugin.SOAP
             Client.Entities.ToList().ForEach(entity => entity.Delete());
 
             //actions
-            Client.Actions.ToList().ForEach(action => action.Delete());
+            Client.Actions.ToList().ForEach(action => ((BridaNia.Model.IObjectSignature)action).Delete());
 
 
             // The flag is set before import so the editor treats this as a rebuild of an existing
@@ -136,7 +136,7 @@ namespace ServiceStudio.Plugin.SOAP
             SOAPClientEditor.ImportFromWSDLDefinition(Client, ImportedWsdl, methods);
 
             if (Client is ISOAPClient { IsDynamicallyAuthenticated: true })
-                Commands.Utils.SetupDynamicAuthentication((ISOAPClient)Client);
+                Utils.SetupDynamicAuthentication((ISOAPClient)Client);
 
             return Client;
         }

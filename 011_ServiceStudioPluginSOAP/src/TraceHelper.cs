@@ -83,5 +83,32 @@ namespace ServiceStudio.Plugin.SOAP
 
 
 
+
+        /// <summary>
+        /// Writes a title line for the operation that follows, when the switch traces information.
+        /// </summary>
+        public static void LogTitle(this TraceSwitch traceSwitch, string title)
+        {
+            if (traceSwitch.TraceInfo)
+            {
+                Trace.WriteLine($"===== {title} =====", traceSwitch.DisplayName);
+            }
+        }
+
+        /// <summary>
+        /// Writes the rows as a table under the title; the first row holds the column names.
+        /// </summary>
+        public static void LogTableVariables(this TraceSwitch traceSwitch, System.Collections.Generic.IEnumerable<string[]> rows, string title)
+        {
+            if (!traceSwitch.TraceInfo)
+            {
+                return;
+            }
+            Trace.WriteLine(title, traceSwitch.DisplayName);
+            foreach (var row in rows)
+            {
+                Trace.WriteLine("  | " + string.Join(" | ", row) + " |", traceSwitch.DisplayName);
+            }
+        }
     }
 }

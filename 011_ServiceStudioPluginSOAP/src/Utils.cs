@@ -4,7 +4,6 @@ using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.Plugin.SOAP.UI;
 using System.Linq;
-using static ServiceStudio.Plugin.SOAP.UI.SOAPStyledPanel;
 
 namespace ServiceStudio.Plugin.SOAP
 {
@@ -43,13 +42,13 @@ namespace ServiceStudio.Plugin.SOAP
             ICustomActionInput username = action.InputParameters.SingleOrDefault(p => p.GetCustomObjectDescriptor() is SOAPDynamicUsernameInputDescriptor);
             if (username != null)
             {
-                username.Delete();
+                ((BridaNia.Model.IObjectSignature)username).Delete();
             }
 
             ICustomActionInput password = action.InputParameters.SingleOrDefault(p => p.GetCustomObjectDescriptor() is SOAPDynamicPasswordInputDescriptor);
             if (password != null)
             {
-                password.Delete();
+                ((BridaNia.Model.IObjectSignature)password).Delete();
             }
         }
 
@@ -64,9 +63,9 @@ namespace ServiceStudio.Plugin.SOAP
                 // Position 0 puts Username first, and Password at position 1 comes right after it.
                 username = action.CreateActionInput("Username", 0, SOAPDynamicUsernameInputDescriptor.Instance);
                 username.Description = "Username for authenticating the SOAP method request.";
-                username.SetDefaultValue("");
+                ((BridaNia.Model.IInputParameter)username).SetDefaultValue("");
                 username.SetType(TypeKind.Text, null);
-                username.IsMandatory = true;
+                ((BridaNia.Model.IInputParameter)username).IsMandatory = true;
             }
 
             var password = action.InputParameters.SingleOrDefault(p => p.GetCustomObjectDescriptor() is SOAPDynamicPasswordInputDescriptor);
@@ -74,9 +73,9 @@ namespace ServiceStudio.Plugin.SOAP
             {
                 password = action.CreateActionInput("Password", 1, SOAPDynamicPasswordInputDescriptor.Instance);
                 password.Description = "Password for authenticating the SOAP method request.";
-                password.SetDefaultValue("");
+                ((BridaNia.Model.IInputParameter)password).SetDefaultValue("");
                 password.SetType(TypeKind.Text, null);
-                password.IsMandatory = true;
+                ((BridaNia.Model.IInputParameter)password).IsMandatory = true;
             }
         }
     }

@@ -22,7 +22,6 @@ namespace ServiceStudio.View {
 		// chosen: the tree holds no value for this
 		Information = 3,
 		NoErrorOrWarning = 4,
-		None = 5,
 		OutOfCapacity = 6,
 		RunOutOfCapacity = 7
 	}

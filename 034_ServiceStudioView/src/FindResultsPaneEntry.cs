@@ -4,7 +4,6 @@ using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 using BridaNia.RuntimeCommon;
-using TextSelection = ServiceStudio.Presenter.TextSelection;
 
 namespace ServiceStudio.View
 {
@@ -18,14 +17,14 @@ namespace ServiceStudio.View
         AbstractObject propertyOwner;
 
         private readonly PropertyDescriptor property;
-        private TextSelection selection;
+        private ServiceStudio.Presenter.TextSelection selection;
 
         private long objGeneration;
         private long propertyOwnerGeneration;
 
         public abstract bool IsValid { get; }
 
-        public FindResultsPaneEntry(AbstractObject obj, AbstractObject propertyOwner, PropertyDescriptor property, TextSelection selection)
+        public FindResultsPaneEntry(AbstractObject obj, AbstractObject propertyOwner, PropertyDescriptor property, ServiceStudio.Presenter.TextSelection selection)
         {
             this.obj = obj;
             this.propertyOwner = propertyOwner;
@@ -99,7 +98,7 @@ namespace ServiceStudio.View
             }
         }
 
-        public TextSelection TextSelection
+        public ServiceStudio.Presenter.TextSelection TextSelection
         {
             get
             {

@@ -19,7 +19,6 @@ namespace ServiceStudio.View
         CustomJSON,
         // chosen: the tree holds no value for this
         AdvancedSQLLanguageType,
-        BridaNiaExpressions,
         BridaNiaLanguage,
         CSharp,
         Default,

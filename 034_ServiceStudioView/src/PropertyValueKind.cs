@@ -64,11 +64,9 @@ namespace ServiceStudio.View
         Enumeration,
         FilePath,
         GuidValue,
-        Integer,
         NameReference,
         PlaceholderName,
         ScreenTemplateContent,
-        String,
         WidgetExpression
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.UI.Web;
 using BridaNia.Model.UI.Web.Events;
@@ -16,9 +15,11 @@ using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.UIProviders;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using ServiceStudio.Undo;
 using IExpression = BridaNia.Model.IExpression;
+using IExtendedProperty = BridaNia.Model.IExtendedProperty;
+using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;
 
 namespace ServiceStudio.Plugin.Widgets
 {

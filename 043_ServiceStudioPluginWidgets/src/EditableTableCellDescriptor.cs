@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BridaNia.MetaModel.ModelFeatures;
-using BridaNia.Model.Common;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web;
 using BridaNia.Model.UI.Web.Events;
@@ -14,6 +13,7 @@ using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
+using IPlaceholderWidget = ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget;
 
 namespace ServiceStudio.Plugin.Widgets
 {

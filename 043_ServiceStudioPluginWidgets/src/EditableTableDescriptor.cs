@@ -10,6 +10,7 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 
 namespace ServiceStudio.Plugin.Widgets
 {
@@ -51,7 +52,7 @@ namespace ServiceStudio.Plugin.Widgets
             new BuiltInProperty("MarginTop", "");
 
         public static readonly ExpressionProperty<int> LineCountProperty =
-            new ExpressionProperty<int>("LineCount", "Line Count", PropertyType.CommonDataTypes,
+            new ExpressionProperty<int>("LineCount", "Line Count", PropertyType.Integer,
                 "Maximum number of rows to display in the widget.", 50);
 
         public static readonly BooleanProperty ShowHeaderProperty =
@@ -59,7 +60,7 @@ namespace ServiceStudio.Plugin.Widgets
                 "Set as Yes to display the header row of the table.");
 
         public static readonly ExpressionProperty<bool> IsEditableProperty =
-            new ExpressionProperty<bool>("IsEditable", "Enabled", PropertyType.BooleanAndIdentifier,
+            new ExpressionProperty<bool>("IsEditable", "Enabled", PropertyType.Boolean,
                                     "Boolean literal or expression that defines if the widget is editable.", true, true, "", true, true);
 
         public static readonly ExpressionProperty<string> DeleteConfirmationMessageProperty =
@@ -72,7 +73,7 @@ namespace ServiceStudio.Plugin.Widgets
 
         internal static readonly RuntimeProperty ListRuntimeProperty =
             new RuntimeProperty("List", "Current list of records displayed by the widget.", true,
-                                TypeKind.ListRecordType, SourceRecordListProperty);
+                                TypeKind.ListRecord, SourceRecordListProperty);
 
         internal static readonly RuntimeProperty LineCountRuntimeProperty =
             new RuntimeProperty("LineCount", "Maximum number of rows displayed in the widget as defined in the Line Count property.", true, TypeKind.Integer);
@@ -212,7 +213,7 @@ namespace ServiceStudio.Plugin.Widgets
             }
             else
             {
-                var dataSource = UIProviders.DataSourceOperations.TryGetDataSource(recordList);
+                var dataSource = DataSourceOperations.TryGetDataSource(recordList);
                 
                 if (dataSource != null && !dataSource.Contains(masterType) && dataSource.CanAdd(masterType))
                     dataSource.Add(masterType);
@@ -494,7 +495,7 @@ namespace ServiceStudio.Plugin.Widgets
         /// </summary>
         protected override void Validate(ICustomWidget widget, IValidationMessageCreator validationMessageCreator)
         {
-            if (OnTableRowSaveEvent.GetEventHandlerTarget(widget) == null && OnTableRowDeleteEvent.GetEventHandlerTarget(widget) == null)
+            if (OnTableRowSaveEvent.GetEventHandlerTarget((ICustomObjectWithEventHandlers)widget) == null && OnTableRowDeleteEvent.GetEventHandlerTarget((ICustomObjectWithEventHandlers)widget) == null)
             {
                 validationMessageCreator.CreateWarningMessage(
                     "Usability suggestion", 
@@ -518,7 +519,7 @@ namespace ServiceStudio.Plugin.Widgets
                 string queryType = null;
                 IIcon icon = null;
 
-                if (UIProviders.DataSourceOperations.TestCreateQuery(widget.Owner, widget, masterType, types, ref queryName, ref queryType, ref icon, default(QueryById)))
+                if (DataSourceOperations.TestCreateQuery(widget.Owner, widget, masterType, types, out queryName, out queryType, out icon, default(QueryById)))
                 {
                     var name = "New " + queryType + " '" + queryName + "'";
 
@@ -528,7 +529,7 @@ namespace ServiceStudio.Plugin.Widgets
                     {
                         string createdQueryName;
 
-                        if (UIProviders.DataSourceOperations.TryCreateQuery(widget.Owner, widget, masterType, types, ctx, out createdQueryName, default(QueryById)))
+                        if (DataSourceOperations.TryCreateQuery(widget.Owner, widget, masterType, types, ctx, out createdQueryName, default(QueryById)))
                             SetSourceRecordList(obj, createdQueryName);
                     }, name, name, null, icon);
                 }
@@ -635,7 +636,7 @@ namespace ServiceStudio.Plugin.Widgets
 
         public override string GetDefaultPropertyName(ICustomObject obj)
         {
-            return SourceRecordListProperty.PropertyName;
+            return SourceRecordListProperty.Name;
         }
 
         #region LegacyWidet

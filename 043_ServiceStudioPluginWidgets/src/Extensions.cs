@@ -6,6 +6,8 @@ using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.PluginAPI.Model.UI.Legacy;
+using IInput = ServiceStudio.PluginAPI.Model.UI.Legacy.IInput;
+using InputType = ServiceStudio.PluginAPI.Model.UI.Legacy.InputType;
 
 namespace ServiceStudio.Plugin.Widgets
 {
@@ -62,11 +64,11 @@ namespace ServiceStudio.Plugin.Widgets
 			switch (typekind) {
 				case TypeKind.Integer:
 				case TypeKind.Decimal:
-					return InputType.NUMERIC;
+					return InputType.Number;
 				case TypeKind.Boolean:
-					return InputType.CHECKBOX;
+					return InputType.Checkbox;
 				default:
-					return InputType.TEXT;
+					return InputType.Text;
 			}
 		}
 
@@ -116,7 +118,7 @@ namespace ServiceStudio.Plugin.Widgets
 		{
 			// We only care about structures and lists of structures, ignore all else:
 			var expression = sourceExpression.GetValue(widget);
-			if (expression == null || expression.Type == null || expression.Type.TypeKind == TypeKind.Null)
+			if (expression == null || expression.Type == null || expression.Type.TypeKind == TypeKind.NullType)
 			{
 				// This expression will be empty for newly added properties, therefore identify expressions which are already
 				// user-configured as adhoc based on their type instead: ad-hoc expressions are both Structures and anonymous:
@@ -124,7 +126,7 @@ namespace ServiceStudio.Plugin.Widgets
 			}
 			if (expression.Type.TypeKind == TypeKind.List)
 			{
-				if (expression.Type.ListElementType == null || expression.Type.ListElementType.TypeKind == TypeKind.Null)
+				if (expression.Type.ListElementType == null || expression.Type.ListElementType.TypeKind == TypeKind.NullType)
 				{
 					// This check is needed because the old logic would sometimes return the type of the list-element,
 					// and other times return the type of the list itself. However, in the latter case, we could get a list of nulls...
@@ -144,6 +146,16 @@ namespace ServiceStudio.Plugin.Widgets
 			}
 		}
 
+		/// <summary>
+		/// The input accepts at most the field's declared length; a field without one leaves the
+		/// input unlimited.
+		/// </summary>
+		static void SetMaxLength(IInput input, IStructureField field)
+		{
+			if (field.Length is int length)
+				input.MaxLength = length;
+		}
+
 		public static IInput CreateInputFor(this IStructureField field, IWidgetWithChildren parent)
 		{
 			var input = parent.CreateWidget<IInput>();
@@ -155,7 +167,7 @@ namespace ServiceStudio.Plugin.Widgets
 			if (field.Type == null)
 			{
 				// Happens while editing GeoLocation!
-				input.Type = InputType.TEXT;
+				input.Type = InputType.Text;
 				return input;
 			}
 

@@ -13,7 +13,12 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.Plugins.UI;
-using CommonVerbId=BridaNia.Model.Plugins.CommonVerbId;
+using IImage=ServiceStudio.PluginAPI.Model.UI.Legacy.IImage;
+using ImageType=ServiceStudio.PluginAPI.Model.UI.Legacy.ImageType;
+using IInput=ServiceStudio.PluginAPI.Model.UI.Legacy.IInput;
+using IContainer=ServiceStudio.PluginAPI.Model.UI.Legacy.IContainer;
+using UpdateReason=ServiceStudio.PluginAPI.UpdateReason;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using Placeholder=ServiceStudio.PluginAPI.Descriptors.Placeholder;
 
 namespace ServiceStudio.Plugin.Widgets {
@@ -22,9 +27,9 @@ namespace ServiceStudio.Plugin.Widgets {
 	[CustomObject("{2F4B8FF5-3FC8-4444-ABB8-BBC225CB711B}")]
 	[CustomServiceStudioObject(DisplayName = "Form", Description = "Groups a set of input widgets sharing the same validation context.", Icon = "Form.ico", IsShownInTools = true, NameIsOptional = false, DefaultName = "Form")]
 	internal sealed partial class FormDescriptor : LegacyCustomWidgetDescriptor<FormDescriptor> {
-		internal static readonly TypeReferenceProperty TypesDroppedToFormProperty = TypeReferenceProperty.FromExpression<IForm>(x => x.TypesDroppedToForm, isSerializable: true);
-		internal static readonly TypeReferenceProperty MasterTypeDroppedToFormProperty = TypeReferenceProperty.FromExpression<IForm>(x => x.MasterTypeDroppedToForm, isSerializable: true);
-		internal static readonly LegacyStyleProperty StyleProperty = LegacyStyleProperty.Create(x => x.LabelsPosition, (obj, value) => true);
+		internal static readonly TypeReferenceProperty TypesDroppedToFormProperty = new TypeReferenceProperty("TypesDroppedToForm", "", null, "");
+		internal static readonly TypeReferenceProperty MasterTypeDroppedToFormProperty = new TypeReferenceProperty("MasterTypeDroppedToForm", "", null, "");
+		internal static readonly LegacyStyleProperty StyleProperty = new LegacyStyleProperty("Style", "Style Classes", "Form", "Specifies one or more style classes to apply to the widget. Separate multiple values with spaces.");
 		internal static readonly string DefaultWidth = "50%";
 		private static readonly TypeKind[] TypesWithSmallInputs = new TypeKind[] { TypeKind.LongInteger, TypeKind.Decimal, TypeKind.DateTime, TypeKind.Date, TypeKind.Time };
 
@@ -55,7 +60,7 @@ namespace ServiceStudio.Plugin.Widgets {
         IEnumerable<IStructureField> GetFieldsToDrop(IStructureType structure, IContentNode owner) {
 			// A structure that carries a picture attribute usable here produces only the picture,
 			// not its other fields.
-			IStructureField picture = UIProviders.PictureCommands.TryGetPictureAttribute(structure, owner);
+			IStructureField picture = PictureCommands.TryGetPictureAttribute(structure, owner);
 			if (picture != null)
 				return picture.ToEnumerable();
 
@@ -65,8 +70,8 @@ namespace ServiceStudio.Plugin.Widgets {
 				select f;
 			// Otherwise the picture field, when one exists and may be dragged, is appended after
 			// the displayable fields.
-			picture = UIProviders.PictureCommands.GetPictureField(structure);
-			if (picture != null && UIProviders.PictureCommands.CanDragPictureAttribute(picture, owner))
+			picture = PictureCommands.GetPictureField(structure);
+			if (picture != null && PictureCommands.CanDragPictureAttribute(picture, owner))
 				fields = fields.Concat(picture.ToEnumerable());
 			return fields;
 		}
@@ -101,7 +106,7 @@ namespace ServiceStudio.Plugin.Widgets {
 				IType anonType = formObj.OwnerESpace.GetAnonymousType(currentTypes);
 				TypesDroppedToFormProperty.SetValue(formObj, anonType);
 			} else {
-				IWidgetDataSource dataSource = UIProviders.DataSourceOperations.TryGetDataSource(form.SourceRecord);
+				IWidgetDataSource dataSource = DataSourceOperations.TryGetDataSource(form.SourceRecord);
 				if (dataSource != null && !dataSource.Contains(structure) && dataSource.CanAdd(structure))
 					dataSource.Add(structure);
 			}
@@ -200,23 +205,65 @@ namespace ServiceStudio.Plugin.Widgets {
 			ICustomWidget label = formBlock.CreateWidget(CustomObjectDescriptor<LabelDescriptor>.Instance);
 			LabelDescriptor.ValueProperty.SetValue(label, "\"Picture\"");
 			IImage imageWidget = formBlock.CreateWidget<IImage>();
-			UIProviders.PictureCommands.SetImageAsStructureDefaultPicture(imageWidget, field.ParentStructure);
+			PictureCommands.SetImageAsStructureDefaultPicture(imageWidget, field.ParentStructure);
 			IExpression sourceRecord = SourceRecordProperty.GetValue(form);
-			string queryName = UIProviders.PictureCommands.GetPictureFieldExprAndEnsureQueryRecordExists(field, form.Owner, sourceRecord, context);
+			string queryName = PictureCommands.GetPictureFieldExprAndEnsureQueryRecordExists(field, form.Owner, sourceRecord, context);
 			// A picture field can be inside a record, so we need to remove the field name from the source record path
 			queryName = queryName.Substring(0, queryName.LastIndexOf('.'));
 			// The path is built as <form name>.Record.<query path>. so that Id and Filename below
 			// resolve against the form's record; e.g. form "Form1" and query path
 			// "GetUsers.List.Current" give "Form1.Record.GetUsers.List.Current.".
 			string widgetIm = form.Name + ".Record." + queryName + ".";
-			imageWidget.Type = ImageType.PictureField;
+			imageWidget.Type = ImageType.Database;
 			imageWidget.Field = field;
 			imageWidget.SetStructureIdentifier(widgetIm + "Id");
 			imageWidget.SetFilename(widgetIm + "Filename");
 			imageWidget.Style = "RecordPicture";
-			UIProviders.PictureCommands.CreateChangePictureLink(form.Name, sourceRecord, field, form.Owner, imageWidget, context);
+			PictureCommands.CreateChangePictureLink(form.Name, sourceRecord, field, form.Owner, imageWidget, context);
 		}
 
+
+		/// <summary>
+		/// Builds one form field inside the form's Content placeholder: a container holding the
+		/// field's label and its editor (a check box, a combo box for identifiers or an input), or
+		/// the picture with its change link for picture fields. The container is returned, so that
+		/// the caller can move it next to the drop target.
+		/// </summary>
+		private IWidget CreateFormField(ICustomWidget form, IStructureField field, IContext context) {
+			IContainer formBlock = ContentPlaceholder.Get(form).CreateWidget<IContainer>();
+			if (field.IsPictureField(form.Owner)) {
+				CreatePictureBasedOnField(form, formBlock, field, context);
+				return formBlock;
+			}
+			ICustomWidget label = formBlock.CreateWidget(CustomObjectDescriptor<LabelDescriptor>.Instance);
+			LabelDescriptor.ValueProperty.SetValue(label, "\"" + field.Label + "\"");
+			SetLabelWidth(label);
+			IGenericInput editor;
+			string variable = form.Name + ".Record." + (form.NeedsStructureNameInExpressions(SourceRecordProperty) ? field.ParentStructure.Name + "." : "") + field.Name;
+			if (field.Type?.TypeKind == TypeKind.Boolean) {
+				ICheckBox checkBox = field.CreateCheckBoxFor(formBlock);
+				checkBox.SetVariable(variable);
+				editor = checkBox;
+			} else if (field.Type != null && field.Type.TypeKind.IsIdentifier() && field.TryCreateComboBoxFor(() => formBlock) is IComboBox comboBox) {
+				comboBox.SetVariable(variable);
+				editor = comboBox;
+			} else {
+				IInput input = CreateInputFor(field, formBlock);
+				input.SetVariable(variable);
+				editor = input;
+			}
+			editor.Name = field.ParentStructure.Name + "." + field.Name;
+			LabelDescriptor.TargetWidgetProperty.SetValue(label, editor);
+			return formBlock;
+		}
+
+		/// <summary>
+		/// Numbers, dates and times get a narrow input; the other types keep the input's default width.
+		/// </summary>
+		private static void SetWidthBasedOnType(IInput input, IStructureField field) {
+			if (field.Type != null && TypesWithSmallInputs.Contains(field.Type.TypeKind))
+				input.Width = "4 col"; // chosen: the tree holds no value for this
+		}
 
 		private static IInput CreateInputFor(IStructureField field, IWidgetWithChildren parent) {
 			IInput input = field.CreateInputFor(parent);
@@ -234,10 +281,10 @@ namespace ServiceStudio.Plugin.Widgets {
 			// Grid types other than Desktop and Phone keep the label's current width.
 			switch (label.Owner.GridType) {
 				case GridType.Desktop:
-					label.Width = "2 col";
+					((ServiceStudio.Model.WebWidgets.CustomWidget)label).Width = "2 col";
 					break;
 				case GridType.Phone:
-					label.Width = "4 col";
+					((ServiceStudio.Model.WebWidgets.CustomWidget)label).Width = "4 col";
 					break;
 			}
 		}
@@ -260,14 +307,14 @@ namespace ServiceStudio.Plugin.Widgets {
                 ICustomWidget widget = (ICustomWidget)obj;
                 // The record name can change in the intervening period before the user selects the query,
                 // so we always calculate the query's name on demand.
-                if (UIProviders.DataSourceOperations.TestCreateQuery(widget.Owner, widget, masterType, types, out string name, out string typeName, out var icon, QueryById.No)) {
+                if (DataSourceOperations.TestCreateQuery(widget.Owner, widget, masterType, types, out string name, out string typeName, out var icon, QueryById.No)) {
                     // Label shape: "New <typeName> '<name>'".
                     name = "New " + typeName + " '" + name + "'";
                     yield return new Property<IExpression>.PredefinedValue(
                         context => {
                             // Creation is repeated at selection time since the test call only
                             // previews the name.
-                            if (UIProviders.DataSourceOperations.TryCreateQuery(widget.Owner, widget, masterType, types, context, out string queryName, QueryById.No))
+                            if (DataSourceOperations.TryCreateQuery(widget.Owner, widget, masterType, types, context, out string queryName, QueryById.No))
                                 SetSourceRecord(widget, queryName);
                         },
                         name,
@@ -343,22 +390,22 @@ namespace ServiceStudio.Plugin.Widgets {
             // Once a valid source record is set, the tracked drop types are cleared, which also
             // stops the new-query offer.
             if (value != null && value.IsValid()) {
-                MasterTypeDroppedToFormProperty.SetValue(obj, null);
-                TypesDroppedToFormProperty.SetValue(obj, null);
+                MasterTypeDroppedToFormProperty.SetValue((ICustomObject)obj, null);
+                TypesDroppedToFormProperty.SetValue((ICustomObject)obj, null);
             }
         }
 
 
         // This property represents the record so that it's possible to know the fields that are being used in a form
-        public static readonly RecordProperty SourceRecordProperty = RecordProperty.FromExpression<IForm>(x => x.SourceRecord);
-		public static readonly BuiltInProperty WidthProperty = FormTemplateWidgets.Width;
-		public static readonly BuiltInProperty MarginLeftProperty = CommonLookFeel.MarginLeft;
-		public static readonly BuiltInProperty MarginTopProperty = CommonLookFeel.MarginTop;
-        public static readonly EnumProperty<LabelsPosition> LabelsPositionProperty = EnumProperty<LabelsPosition>.FromExpression<IForm>(x => x.LabelsPosition);
-        public static readonly ExpressionProperty<bool> IsEditableProperty = ExpressionProperty<bool>.FromExpression<IForm>(x => x.IsEditable);
+        public static readonly RecordProperty SourceRecordProperty = new RecordProperty("SourceRecord", "Source Record", "Specifies a record with the data to populate the widget.");
+		public static readonly BuiltInProperty WidthProperty = new BuiltInProperty("Width", "");
+		public static readonly BuiltInProperty MarginLeftProperty = new BuiltInProperty("MarginLeft", "");
+		public static readonly BuiltInProperty MarginTopProperty = new BuiltInProperty("MarginTop", "");
+        public static readonly EnumProperty<LabelsPosition> LabelsPositionProperty = new EnumProperty<LabelsPosition>("LabelsPosition", "Labels Position", LabelsPosition.Top, "Position of the labels relative to the inputs of the form.");
+        public static readonly ExpressionProperty<bool> IsEditableProperty = new ExpressionProperty<bool>("IsEditable", "Enabled", PropertyType.Boolean, "Boolean literal or expression that defines if the widget is editable.", true, true);
 
-        internal static readonly RuntimeProperty RecordRuntimeProperty = RuntimeProperty.FromExpression<IForm, Aggregate>(x => x.RecordRuntime, AggregateType.Text, AggregateType.Attribute);
-        internal static readonly RuntimeProperty ValidRuntimeProperty = RuntimeProperty.FromExpression<IForm>(x => x.ValidRuntime);
+        internal static readonly RuntimeProperty RecordRuntimeProperty = new RuntimeProperty("Record", "Record displayed by the widget.", true, TypeKind.Record, SourceRecordProperty);
+        internal static readonly RuntimeProperty ValidRuntimeProperty = new RuntimeProperty("Valid", "True when all the inputs of the form hold valid values.", true, TypeKind.Boolean);
 
         public override IEnumerable<RuntimeProperty> RuntimeProperties {
             get {
@@ -377,7 +424,7 @@ namespace ServiceStudio.Plugin.Widgets {
         public override bool HasValidationProperties => false;
         public override bool IsValidationAggregator => false;
 
-        internal static readonly Placeholder ContentPlaceholder = new Placeholder("Content", isDefault: true);
+        internal static readonly Placeholder ContentPlaceholder = new Placeholder("Content");
         public override IEnumerable<Placeholder> Placeholders {
             get {
                 yield return ContentPlaceholder;

@@ -1,6 +1,7 @@
 using BridaNia.Model;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Web.Widgets;
+using IWidgetSignature = BridaNia.Model.UI.IWidgetSignature;
 using System.Collections.Generic;
 
 namespace ServiceStudio.Plugin.Widgets

@@ -11,7 +11,7 @@ using ServiceStudio.PluginAPI.Descriptors.Properties;
 using BridaNia.Model;
 using BridaNia.Model.UI;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.UIProviders;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using System.Linq;
 using BridaNia.MetaModel;
 using BridaNia.MetaModel.ModelFeatures;
@@ -36,12 +36,10 @@ namespace ServiceStudio.Plugin.Widgets
         /// rather than to an identifier.
         /// </summary>
         public static readonly ExpressionProperty<string> ValueProperty = new ExpressionProperty<string>("Value", "Value", PropertyType.String,
-                                                                                                                    Help: "Text literal or expression to be displayed in the interface.",
-                                                                                                                    Default: @"""label""",
-                                                                                                                    Mandatory: true,
-                                                                                                                    Definition: "",
-                                                                                                                    IsMultiLine: true,
-                                                                                                                    IsPreviewProperty: true);
+                                                                                                                    description: "Text literal or expression to be displayed in the interface.",
+                                                                                                                    defaultValue: @"""label""",
+                                                                                                                    mandatory: true,
+                                                                                                                    affectsPreview: true);
 
 
         /// <summary>
@@ -52,7 +50,7 @@ namespace ServiceStudio.Plugin.Widgets
         public static readonly BuiltInProperty WidthProperty = new BuiltInProperty("Width", "");
         public static readonly BuiltInProperty MarginLeftProperty = new BuiltInProperty("MarginLeft", "");
         public static readonly BuiltInProperty MarginTopProperty = new BuiltInProperty("MarginTop", "");
-        public static readonly WidgetReferenceProperty TargetWidgetProperty = new WidgetReferenceProperty("TargetWidget", "Input Widget", IsMandatory: false, Help: "Specifies the input widget that gets focus when this Label widget is clicked.");
+        public static readonly WidgetReferenceProperty TargetWidgetProperty = new WidgetReferenceProperty("TargetWidget", "Input Widget", mandatory: false, description: "Specifies the input widget that gets focus when this Label widget is clicked.");
         internal static readonly LegacyStyleProperty StyleProperty = new LegacyStyleProperty("Style", "Style Classes", "", "Specifies one or more style classes to apply to the widget. Separate multiple values with spaces.");
 
         #endregion
@@ -222,7 +220,7 @@ namespace ServiceStudio.Plugin.Widgets
             {
                 // Only a label with no fill-parent width and no grid column width is rendered
                 // inline.
-                if (!widget.HasFillParentWidth && !widget.HasGridColsWidth)
+                if (!(widget is ServiceStudio.Model.WebWidgets.CustomWidget custom && (custom.HasFillParentWidth || custom.HasGridColsWidth)))
                     return " OSInline";
 
                 return "";
@@ -346,7 +344,7 @@ namespace ServiceStudio.Plugin.Widgets
         {
             // Mobile themes default to filling the parent; any other theme, including none, uses
             // 140px.
-            ITheme currentTheme = widget.Owner.ThemeBeingUsed;
+            var currentTheme = widget.Owner.ThemeBeingUsed;
             if (currentTheme?.IsMobile == true)
                 return "(fill parent)";
 

@@ -38,7 +38,7 @@ namespace ServiceStudio.Plugin.Widgets
         /// </summary>
         BridaNia.Model.IExpression ILabelSignature.Value
         {
-            get { return LabelDescriptor.ValueProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)LabelDescriptor.ValueProperty.GetExpression(this); }
         }
 
         string ILabelSignature.Text

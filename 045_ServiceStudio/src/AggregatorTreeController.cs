@@ -319,8 +319,35 @@ internal class AggregatorTreeController : ITreeNavigator, IDisposable
         // Unsubscribes before disposing so the presenter cannot call back into this controller
         // during or after teardown.
         this.treeAggregatorPresenter.SelectedTreeChanged -= this.OnSelectedTreeChanged;
-        this.treeAggregatorPresenter.Dispose();
+        (this.treeAggregatorPresenter as IDisposable)?.Dispose();
     }
+
+    // ITreeNavigator: the navigator's names of the members above.
+    ITreeAggregatorPresenter ITreeNavigator.AggregatorPresenter => this.TreeAggregator;
+
+    event Action<ITreeEditorPresenter> ITreeNavigator.EditorActivated
+    {
+        add => this.TreeEditorSelectionChanged += value;
+        remove => this.TreeEditorSelectionChanged -= value;
+    }
+
+    event Action<string> ITreeNavigator.StatusMessageChanged
+    {
+        add => this.SelectedTreeIdChanged += value;
+        remove => this.SelectedTreeIdChanged -= value;
+    }
+
+    IESpaceTreePresenter ITreeNavigator.SpaceTreePresenter => this.SelectedTreePresenter;
+
+    IEnumerable<IESpaceTreePresenter> ITreeNavigator.SpaceTreePresenters => this.TreePresenters;
+
+    string ITreeNavigator.SelectedPath
+    {
+        get => this.SelectedTreeId;
+        set => this.SelectedTreeId = value;
+    }
+
+    void ITreeNavigator.Refresh() => this.UpdateTabs();
 
     // returns the parent tree information
     internal IEnumerable<TreeInfo> TreeInfos => this.trees;
@@ -340,7 +367,7 @@ internal class AggregatorTreeController : ITreeNavigator, IDisposable
         var previousKey = treeId + version.ToString();
         // Drops the reverse entry for the old key so that OnSelectedTreeChanged cannot map a stale
         // key.
-        this.espaceTreeEntries.RemoveIfKeyMatches(key => key == previousKey);
+        this.espaceTreeEntries.Remove(previousKey);
 
         version = version + 1;
         this.espaceTreesVersion[treeId] = version;
@@ -391,7 +418,7 @@ internal class AggregatorTreeController : ITreeNavigator, IDisposable
         var view = this.treeAggregatorPresenter.CreateTreeView(espaceId);
         var presenter = PresenterFactory.Current.CreateESpaceTreePresenter(
             StringResources.LookupString(21263) + espaceId,
-            this.treeAggregatorPresenter,
+            (IPresenter)this.treeAggregatorPresenter,
             MergeContext.None,
             view,
             espaceId,

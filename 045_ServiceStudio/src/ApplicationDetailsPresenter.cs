@@ -160,7 +160,7 @@ internal partial class ServerPagePresenter
                 {
                     // The fetched info is applied under detailsLock only after the server update
                     // succeeded, so a failed save leaves the local details unchanged.
-                    logger.LockWithTrace(StringResources.LookupString(95401), detailsLock, updater.ApplyUpdatedInfo);
+                    logger.LockWithTrace(StringResources.LookupString(95401), applicationLockKey, updater.ApplyUpdatedInfo);
                     applicationDetailsView.ApplicationDetailsChanged();
                     OnEnvironmentChanged(EnvironmentChangeType.ApplicationDetailsChange);
                     SendTelemetryEvent(StringResources.LookupString(95448), null);
@@ -318,7 +318,7 @@ internal partial class ServerPagePresenter
             // Module entries are rebuilt only after a successful creation, under detailsLock so
             // the rebuild does not overlap other detail updates.
             if (created)
-                logger.LockWithTrace(StringResources.LookupString(96170), detailsLock, BuildModuleEntries);
+                logger.LockWithTrace(StringResources.LookupString(96170), applicationLockKey, BuildModuleEntries);
 
             return created;
         }

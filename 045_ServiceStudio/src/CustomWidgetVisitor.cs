@@ -832,7 +832,7 @@ internal class CustomWidgetVisitor : WidgetTreeBuilder
                     valueKind = PropertyValueKind.Binary,
                     valueText = null
                 }),
-                CreateNamedProperty(StringResources.LookupString(184020), valueConverter.CreatePropertyValue(widget.Width.TryGetPreviewText(true))),
+                CreateNamedProperty(StringResources.LookupString(184020), valueConverter.CreatePropertyValue(((IImageWidget)widget).Width.TryGetPreviewText(true))),
                 CreateNamedProperty(StringResources.LookupString(184046), valueConverter.CreatePropertyValue(widget.Height.TryGetPreviewText(true))),
                 CreateNamedProperty(StringResources.LookupString(184039), valueConverter.CreatePropertyValue(string.Join(StringResources.LookupString(184061), styleClasses)))
             },

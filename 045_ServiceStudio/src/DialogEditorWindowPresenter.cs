@@ -9,6 +9,7 @@ using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.DialogWindows;
 using ServiceStudio.View;
 using TextSelection = ServiceStudio.Presenter.TextSelection;
+using IContext = ServiceStudio.PluginAPI.Model.IContext;
 
 /// <summary>
 /// Encapsulates the presenter for an editor inside a dialog.

@@ -22,12 +22,12 @@ internal class DialogWindowPresenter : IDialogPresenter
 
             // These go through View, the same object as dialogWindowView, so the removals in
             // Closed detach exactly what was attached here.
-            View.TopMenusRequested += customTelemetry.TopMenusRequested;
+            View.TopMenusRequested += customTelemetry.GetTopMenus;
             View.MenuItemsRequested += customTelemetry.GetInteractionItems;
 
             View.Closed += () =>
             {
-                View.TopMenusRequested -= customTelemetry.TopMenusRequested;
+                View.TopMenusRequested -= customTelemetry.GetTopMenus;
                 View.MenuItemsRequested -= customTelemetry.GetInteractionItems;
 
                 customTelemetryDisposable.Dispose();

@@ -26,6 +26,7 @@ using ServiceStudio.Commands;
 using Constants = BridaNia.RuntimeCommon.Constants;
 using IObject = BridaNia.Model.IObject;
 using ServicesProvider = BridaNia.Model.ServicesProvider;
+using IModuleSignature = BridaNia.Model.Applications.IModuleSignature;
 
 internal class ESpaceService : BridaNia.Model.Service, BridaNia.Model.ICommandServices
 {

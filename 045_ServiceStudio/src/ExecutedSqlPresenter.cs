@@ -43,7 +43,7 @@ internal class ExecutedSqlPresenter<MetaObjectType, LocalPropertyDescriptor> : A
 	}
 
 	public ExecutedSqlPresenter(string name, IPresenter parentPresenter, MetaObjectType metaObject, LocalPropertyDescriptor propertyDescriptor, IExecutedSQLView view)
-		: base(name, parentPresenter, MergeContext.ReadOnly, view)
+		: base(name, parentPresenter, MergeContext.None, view)
 	{
 		_view = view;
 		_metaObject = metaObject;

@@ -1438,7 +1438,7 @@ internal class ExpressionEvaluator : ExpressionElementVisitor
             if (values == null)
             {
                 var staticRecord = (AbstractStaticRecord) ((CompoundIdentifier) element.Rest).Rest.ReferedObject;
-                var parent = staticRecord.GetParent();
+                var parent = (AbstractEntity) staticRecord.GetParent();
                 var attribute = parent.GetIdentifier();
 
                 if (attribute != null)

@@ -97,7 +97,7 @@ internal class IdentityServiceLogin : IIdentityLoginService
     {
         Safe.Action(() =>
         {
-            m_IdentityLoginHandler.OpenExternalAuthPage(topLevelPresenter, environment, username);
+            m_IdentityLoginHandler.RequestAuthorization(topLevelPresenter, environment, username);
         }).ExecuteWithFullyVisibleErrorHandling(IdentityServiceTelemetry.BuildEventLabel(IdentityServiceTelemetry.IdentityServiceTelemetryEventType.OpenExternalAuthPage, false));
     }
 
@@ -164,7 +164,7 @@ internal class IdentityServiceLogin : IIdentityLoginService
 
     public bool IsLogoutInProgress()
     {
-        return m_IdentityLoginHandler.CanLogin;
+        return m_IdentityLoginHandler.IsSignOutPending;
     }
 
     public void SetLogoutFinished()

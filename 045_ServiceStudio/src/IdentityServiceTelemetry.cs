@@ -7,6 +7,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
+using IdentityService = BridaNia.Communication.Identity.Identity.IdentityService;
 
 class IdentityServiceTelemetry {
 	internal const string IdentityServiceLabel = "IdentityService";

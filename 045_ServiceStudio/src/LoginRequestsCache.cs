@@ -4,6 +4,7 @@ using ServiceStudio.Presenter.Login;
 using System.Collections.Concurrent;
 using ServiceStudio.Common;
 using ServiceStudio.CrashAPI;
+using Identity = BridaNia.Communication.Identity.Identity;
 
 /// <summary>
 /// Holds one authorization request per window and per sanitized environment host, so a second

@@ -298,7 +298,7 @@ internal sealed class MatchSelectionService : IMatchElementsSelectionService, ID
         {
             // Button1 resolves every conflict, in the match and its children, with the local
             // version, and then lets the uncheck go ahead.
-            case ShowMessageResult.Button1:
+            case ShowMessageResult.Custom1:
                 foreach (var match in matches)
                 {
                     match.ResolveWithLocalVersionAllConflictsToResolveInSelfAndChildren();
@@ -306,7 +306,7 @@ internal sealed class MatchSelectionService : IMatchElementsSelectionService, ID
 
                 this.TrackTelemetry(matches[0], static telemetry => telemetry.RegisterGoToConflictModalSolvedWithLocal());
                 return Priority.Approved;
-            case ShowMessageResult.Button2:
+            case ShowMessageResult.Custom2:
                 this.TrackTelemetry(matches[0], static telemetry => telemetry.RegisterGoToConflictModalAccepted());
                 return Priority.WantsToSelectPendingConflict;
             default:

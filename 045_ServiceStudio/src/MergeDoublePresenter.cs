@@ -47,7 +47,7 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
     MatchTree matches,
     Func<string, string, IPresenter, (P leftPresenter, P rightPresenter, IMatchElementsSelectionService? matchSelectionService)> presenterFactory,
     IPresenterPairComparer comparer)
-    : base(commandID, owner, MergeContext.Undefined, (IView) doubleView)
+    : base(commandID, owner, MergeContext.None, (IView) doubleView)
   {
     this.matches = matches;
     this.doubleView = doubleView;
@@ -69,8 +69,8 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
       this.matchSelectionService.SelectionChanged += OnMatchSelectionServiceChanged;
     }
 
-    leftPropertiesPresenter = PresenterFactory.Current.CreatePropertiesPresenter(StringResources.LookupString(261313), this, MergeContext.Left, this.doubleView.LocalPropertiesPanel.View, null);
-    rightPropertiesPresenter = PresenterFactory.Current.CreatePropertiesPresenter(StringResources.LookupString(261329), this, MergeContext.Right, this.doubleView.ForeignPropertiesPanel.View, null);
+    leftPropertiesPresenter = PresenterFactory.Current.CreatePropertiesPresenter(StringResources.LookupString(261313), this, MergeContext.LocalPresenter, this.doubleView.LocalPropertiesPanel.View, null);
+    rightPropertiesPresenter = PresenterFactory.Current.CreatePropertiesPresenter(StringResources.LookupString(261329), this, MergeContext.ForeignPresenter, this.doubleView.ForeignPropertiesPanel.View, null);
     // Must run after both side presenters and both properties presenters exist, because handlers
     // attached here reference all four.
     AttachEvents();
@@ -99,8 +99,8 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
     // never handed to that side's selection.
     allLocalObjs = allLocalObjs.FilterCommandTargets(false);
     allForeignObjs = allForeignObjs.FilterCommandTargets(false);
-    IEnumerable<AbstractObject> leftObjects = allLocalObjs.Where(a => a.ForcedMatchOrMatch.MatchType != MatchType.MissingInLeft && !a.TreatAsMissing(MergeContext.Left));
-    IEnumerable<AbstractObject> rightObjects = allForeignObjs.Where(a => a.ForcedMatchOrMatch.MatchType != MatchType.MissingInRight && !a.TreatAsMissing(MergeContext.Right));
+    IEnumerable<AbstractObject> leftObjects = allLocalObjs.Where(a => a.ForcedMatchOrMatch.MatchType != MatchType.MissingInLeft && !a.TreatAsMissing(MergeContext.LocalPresenter));
+    IEnumerable<AbstractObject> rightObjects = allForeignObjs.Where(a => a.ForcedMatchOrMatch.MatchType != MatchType.MissingInRight && !a.TreatAsMissing(MergeContext.ForeignPresenter));
     // Only one side receives the selection. Setting it "as changed by user" raises the
     // user-selection event, which then maps the selection onto the other side through
     // BindSelection. Right is used only when nothing valid remains on the left.
@@ -282,8 +282,8 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
   {
     objectsSelectedLocal = objectsSelectedLocal.FilterCommandTargets(false);
     objectsSelectedForeign = objectsSelectedForeign.FilterCommandTargets(false);
-    IEnumerable<AbstractObject> leftObjects = objectsSelectedLocal.Where(a => a.ForcedMatchOrMatch.MatchType != MatchType.MissingInLeft && !a.TreatAsMissing(MergeContext.Left));
-    IEnumerable<AbstractObject> rightObjects = objectsSelectedForeign.Where(a => a.ForcedMatchOrMatch.MatchType != MatchType.MissingInRight && !a.TreatAsMissing(MergeContext.Right));
+    IEnumerable<AbstractObject> leftObjects = objectsSelectedLocal.Where(a => a.ForcedMatchOrMatch.MatchType != MatchType.MissingInLeft && !a.TreatAsMissing(MergeContext.LocalPresenter));
+    IEnumerable<AbstractObject> rightObjects = objectsSelectedForeign.Where(a => a.ForcedMatchOrMatch.MatchType != MatchType.MissingInRight && !a.TreatAsMissing(MergeContext.ForeignPresenter));
     // A properties panel edits a single object only when exactly one valid object is selected on
     // that side. Otherwise the field is null.
     leftObject = leftObjects.FirstIfSingleOrDefault();
@@ -764,13 +764,13 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
     string diffAction;
     switch (action)
     {
-      case MergeAction.New:
+      case MergeAction.Create:
         diffAction = StringResources.LookupString(261348);
         break;
-      case MergeAction.Deleted:
+      case MergeAction.Delete:
         diffAction = StringResources.LookupString(261372);
         break;
-      case MergeAction.Modified:
+      case MergeAction.Update:
         diffAction = isLastMerged ? StringResources.LookupString(261891) : StringResources.LookupString(261364);
         break;
       default:
@@ -815,19 +815,19 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
     // still counts as Modified.
     if (DifferenceType.Added.IsSetIn(diffType))
     {
-      return MergeAction.Deleted;
+      return MergeAction.Delete;
     }
     if (DifferenceType.Deleted.IsSetIn(diffType))
     {
-      return MergeAction.New;
+      return MergeAction.Create;
     }
     if (DifferenceTypeHelper.HasLocalDifferences(diffType))
     {
-      return MergeAction.Modified;
+      return MergeAction.Update;
     }
     if (((MergeElement)change.Match).IsMerged)
     {
-      return MergeAction.Modified;
+      return MergeAction.Update;
     }
     return MergeAction.None;
   }
@@ -838,19 +838,19 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
     // Mirror of GetMergeAction for the right side's point of view, using the foreign flags.
     if (DifferenceType.AddedToForeign.IsSetIn(diffType))
     {
-      return MergeAction.Deleted;
+      return MergeAction.Delete;
     }
     if (DifferenceType.RemovedFromForeign.IsSetIn(diffType))
     {
-      return MergeAction.New;
+      return MergeAction.Create;
     }
     if (DifferenceTypeHelper.HasForeignDifferences(diffType))
     {
-      return MergeAction.Modified;
+      return MergeAction.Update;
     }
     if (((MergeElement)foreignChange.Match).IsMerged)
     {
-      return MergeAction.Modified;
+      return MergeAction.Update;
     }
     return MergeAction.None;
   }

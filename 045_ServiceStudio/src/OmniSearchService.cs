@@ -109,7 +109,7 @@ internal class OmniSearchService : ISearchService
     /// Builds the entries shown for the given search term: actions to search in the edited element, in this module,
     /// in other modules, for help and in Forge, followed by the matching objects of each tab.
     /// </summary>
-    [ObfuscationProperties.DoNotObfuscate]
+    [BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate]
     protected IEnumerable<SearchEntry> GenerateSearchEntries(string searchTerm)
     {
         // The trimmed term is what gets stored and searched. A null term would throw here.

@@ -203,7 +203,7 @@ internal class PropertyValueConverter : IPropertyValueFactory
     {
         return new PropertyValue
         {
-            valueKind = PropertyValueKind.String,
+            valueKind = PropertyValueKind.Text,
             valueText = value
         };
     }
@@ -221,7 +221,7 @@ internal class PropertyValueConverter : IPropertyValueFactory
     {
         return new PropertyValue
         {
-            valueKind = PropertyValueKind.Integer,
+            valueKind = PropertyValueKind.Number,
             valueNumber = value
         };
     }
@@ -233,7 +233,7 @@ internal class PropertyValueConverter : IPropertyValueFactory
     {
         return new PropertyValue
         {
-            valueKind = PropertyValueKind.Integer,
+            valueKind = PropertyValueKind.Number,
             valueNumber = value
         };
     }
@@ -255,7 +255,7 @@ internal class PropertyValueConverter : IPropertyValueFactory
     {
         return new PropertyValue
         {
-            valueKind = PropertyValueKind.Integer,
+            valueKind = PropertyValueKind.Number,
             valueNumber = value
         };
     }

@@ -6,6 +6,61 @@ using ServiceStudio.Common.FeatureManagement;
 
 internal class SegmentationHelper
 {
+    // The classifications below read the platform's key lists (BridaNia.RuntimeCommon.Constants); like
+    // IsHiddenApplication, they take the segmentation kind for callers that have it and do not use it.
+
+    internal static bool IsReadOnlyApplication(ObjectKey applicationKey, SegmentationKind? segmentationKind = null)
+    {
+        return BridaNia.RuntimeCommon.Constants.IsReadonlyApplication(applicationKey);
+    }
+
+    internal static bool IsSystemApplication(ObjectKey applicationKey, SegmentationKind? segmentationKind = null)
+    {
+        return BridaNia.RuntimeCommon.Constants.IsSystemApplication(applicationKey);
+    }
+
+    /// <summary>An application the user cannot take modules into: a system or a read-only one.</summary>
+    internal static bool IsReservedApplication(ObjectKey applicationKey, SegmentationKind? segmentationKind = null)
+    {
+        return IsSystemApplication(applicationKey) || IsReadOnlyApplication(applicationKey);
+    }
+
+    /// <summary>A module key of one of the platform's own extensions.</summary>
+    internal static bool IsExtension(ObjectKey moduleKey, SegmentationKind? segmentationKind = null)
+    {
+        return BridaNia.RuntimeCommon.Constants.IsProtectedExtension(moduleKey);
+    }
+
+    /// <summary>A module key of one of the modules the platform ships.</summary>
+    internal static bool IsPlatformBuiltInESpace(ObjectKey moduleKey, SegmentationKind? segmentationKind = null)
+    {
+        return BridaNia.RuntimeCommon.Constants.IsProtectedESpace(moduleKey);
+    }
+
+    /// <summary>A system application, whose modules only open when the user allows protected modules.</summary>
+    internal static bool IsProtected(ObjectKey applicationKey, SegmentationKind? segmentationKind = null)
+    {
+        return BridaNia.RuntimeCommon.Constants.IsProtectedApplication(applicationKey);
+    }
+
+    /// <summary>The "others" bucket or a system application.</summary>
+    internal static bool IsSpecialApplication(ObjectKey applicationKey, SegmentationKind? segmentationKind = null)
+    {
+        return applicationKey == BridaNia.RuntimeCommon.Constants.OthersApplicationKey || IsSystemApplication(applicationKey);
+    }
+
+    /// <summary>Any application but a system one, or a system one when the user allows protected modules.</summary>
+    internal static bool CanOpenSystemApplication(ObjectKey applicationKey, SegmentationKind? segmentationKind = null)
+    {
+        return !IsSystemApplication(applicationKey) || ServiceStudio.UserSettings.Settings.Instance.AllowProtectedESpacesAndExtensions(applicationKey);
+    }
+
+    /// <summary>The segmentation the application is deployed with, as text; null when it is not known.</summary>
+    internal static string GetDeployedSegmentation(ObjectKey applicationKey, SegmentationKind? segmentationKind = null)
+    {
+        return applicationKey == null ? null : segmentationKind?.ToString();
+    }
+
     /// <summary>
     /// The segmentationKind parameter is not used. Read-only applications are always hidden, plugin
     /// keys are hidden only while the HiddenPlugins feature is on, and the remaining keys are

@@ -25,7 +25,7 @@ internal sealed class SchedulePresenter : AbstractEditorPresenter, IEditorPresen
     #endregion
 
     public SchedulePresenter(string name, IPresenter parentPresenter, AbstractObject objectInEdition, PropertyDescriptor propertyDescription, string value, string propertyKey, IScheduleEditorView view):
-        base(name, parentPresenter, MergeContext.Undefined, view) {
+        base(name, parentPresenter, MergeContext.None, view) {
         _sourceValue = value;
         _objectInEdition = objectInEdition;
         _propertyInEdition = propertyDescription;

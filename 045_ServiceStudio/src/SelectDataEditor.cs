@@ -641,7 +641,7 @@ internal partial class SelectDataEditor : EditorPresenterBase<SelectDataEditor> 
     }
 
     private static IEnumerable<Entity> ImportEntitiesFromExcel(IBaseAggregatorPresenter ownerPresenter, ESpace targetESpace) {
-        var fileToImport = Runtime.Instance.ShowOpenFileDialog((IBaseTopLevelPresenter)ownerPresenter, StringResources.LookupString(250160), Runtime.LastUsedFolder.ImportFromExcel, null, Runtime.FileDialogFilter.ExcelFiles);
+        var fileToImport = Runtime.Instance.ShowOpenFileDialog((IBaseTopLevelPresenter)ownerPresenter, StringResources.LookupString(250160), Runtime.LastUsedFolder.ImportExcel, null, Runtime.FileDialogFilter.ExcelFiles);
         // A cancelled dialog yields a path that does not exist, so nothing is imported.
         if (!File.Exists(fileToImport)) {
             return Enumerable.Empty<Entity>();

@@ -236,7 +236,7 @@ internal partial class ServerPagePresenter
             applicationEntry.SegmentationKind = ApplicationInfo.ApplicationKind;
             applicationEntry.ApplicationInfo = ApplicationInfo;
 
-            onAppEntryChanged?.Invoke(applicationEntry);
+            applicationListEntryChanged?.Invoke(applicationEntry);
 
             UpdateUploadState();
         }

@@ -368,9 +368,9 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
 			// Interrupted refresh threads and identity service failures are swallowed without
 			// showing a server message; identity errors are expected to reach the user through the
 			// login flow.
-			if (!ex.ContainsExceptionOfType<ThreadInterruptedException>(out var _))
+			if (!BridaNia.Communication.Rest.Exceptions.ExceptionExtensions.ContainsExceptionOfType<ThreadInterruptedException>(ex, out var _))
 			{
-				if (!ex.ContainsExceptionOfType<IdentityServiceException>(out var _))
+				if (!BridaNia.Communication.Rest.Exceptions.ExceptionExtensions.ContainsExceptionOfType<IdentityServiceException>(ex, out var _))
 				{
 					RuntimeImplementation.Instance.ShowPlatformServerMessage(this, ex.ToMessageDefinition(((ILoginInfoBase)communicationsProvider.LoginInfo).HostInfo), null, null, null);
 				}

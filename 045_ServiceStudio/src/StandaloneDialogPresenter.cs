@@ -37,6 +37,14 @@ internal partial class StandaloneDialogPresenter : AbstractStandaloneEditorPrese
                                                                       view) {
     }
 
+    /// <summary>
+    /// A dialog's window shows the title its view was created with, so the editor caption is the
+    /// presenter name and the dialog has no caption icon.
+    /// </summary>
+    internal StandaloneDialogPresenter(string name, AbstractPresenter parent, MergeContext mergeContext,
+                                       IDialogWindowView view) : base(name, parent, mergeContext, () => name, () => ServiceStudio.Model.Icon.Empty, view) {
+    }
+
     internal override bool InnerOnKeyPressed(ShortcutKey key, bool checkParent) {
         // Closes with a false result and consumes the key, so parents never see it.
         if ((int)key == CloseDialogKeyCode) {

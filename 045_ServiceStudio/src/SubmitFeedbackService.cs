@@ -23,6 +23,8 @@ using HttpClient = System.Net.Http.HttpClient;
 
 internal class SubmitFeedbackService : FeedbackSubmissionProvider
 {
+    // Presenter id of the feedback dialog.
+    private const string SubmitFeedbackDialogId = "SubmitFeedbackDialog"; // chosen: the tree holds no value for this
     private const string SubmitFeedbackDialogTitle = "UIF Submit Feedback Window";
     private const string UnexpectedErrorFeedbackTitle = "Unexpected Error";
     private const string UnrecoverableErrorFeedbackTitle = "Unrecoverable Error";
@@ -298,7 +300,7 @@ internal class SubmitFeedbackService : FeedbackSubmissionProvider
         {
             if (parentPresenter is not null)
             {
-                var (dialog, viewDialog, view) = parentPresenter.CreateDialog<ISubmitFeedbackView>(InternalId.SubmitFeedbackDialogId, title);
+                var (dialog, viewDialog, view) = parentPresenter.CreateDialog<ISubmitFeedbackView>(SubmitFeedbackDialogId, title);
                 viewDialog.Type = DialogType.Feedback;
                 CreateWindow(view, dialog.Close, viewDialog);
                 dialog.DisplayModal(true);
@@ -668,7 +670,7 @@ internal class SubmitFeedbackService : FeedbackSubmissionProvider
 
                         return relatedEventId;
                     },
-                    VerySlowOperationId.SubmitFeedback
+                    VerySlowOperationId.SendFeedback
                     );
                 // show the Event Id to the Service Studio user.
                 if (Runtime.Instance.DebugMode && showMessageDlg != null && showMessageDlg(submitFeedbackInfo.MainTopLevelPresenter.Concrete(), PresenterMessageId.SubmitFeedbackEventId, new string[] { eventId.ToString() }) == ShowMessageResult.Copy)

@@ -41,7 +41,7 @@ sealed class TableEditorProvider : ObjectEditorPresenterBase<TableEditorProvider
         // dialog returns false.
         var aCommandRepeatId = aggregator.GetModalStandaloneEditorCommandRepeatId();
         if (!TableEditorDialogService.Instance.ShowTableDialog(aggregator, INSERT_TABLE_TITLE, ref lRows, ref lColumns, anObject, aCommandRepeatId)) {
-            _ = Command.RollbackLastCommand(aggregator, aCommandRepeatId);
+            Command.RollbackLastCommand(aggregator, aCommandRepeatId);
             return null;
         }
 

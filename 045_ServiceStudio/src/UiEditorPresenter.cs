@@ -412,7 +412,7 @@ internal class UiEditorPresenter : AbstractCanvasEditorPresenter, IUIEditorPrese
 
     public override AbstractObject ObjectInEdition
     {
-        get { return PluginExtensions.AsAbstractObject(owner); }
+        get { return owner.AsAbstractObject; }
     }
 
     public override IDropTarget DefaultDropTarget
@@ -513,7 +513,7 @@ internal class UiEditorPresenter : AbstractCanvasEditorPresenter, IUIEditorPrese
         contentCache.EnsureContent();
 
         return contentCache.GetContent().WidgetsByKey.Values
-            .Select(widgetModel => PluginExtensions.AsAbstractObject(WidgetExtensions2.GetWidget(widgetModel)))
+            .Select(widgetModel => WidgetExtensions2.GetWidget(widgetModel).AsAbstractObject)
             .Where(displayed => filter(displayed) && displayed.IsUserVisible);
     }
 
@@ -2071,15 +2071,15 @@ internal class UiEditorPresenter : AbstractCanvasEditorPresenter, IUIEditorPrese
                 case UIEditorTextChangeType.Delete:
                     return TextChangeType.Delete;
                 case UIEditorTextChangeType.InsertFromPaste:
-                    return TextChangeType.Paste;
+                    return TextChangeType.InsertFromPaste;
                 case UIEditorTextChangeType.Cut:
-                    return TextChangeType.Cut;
+                    return TextChangeType.DeleteByCut;
                 case UIEditorTextChangeType.Undo:
                     return TextChangeType.Undo;
                 case UIEditorTextChangeType.Redo:
                     return TextChangeType.Redo;
                 case UIEditorTextChangeType.InsertNewLine:
-                    return TextChangeType.NewLine;
+                    return TextChangeType.InsertNewLine;
                 case UIEditorTextChangeType.Replace:
                     return TextChangeType.Replace;
                 default:

@@ -98,7 +98,7 @@ sealed class VariableWatchVisitor : ExpressionElementVisitorWithScope
     {
         IdentifierPart? rootId;
 
-        public Icon Icon { get; private set; } = null!;
+        public Icon Icon { get; private set; } = Icon.Empty;
 
         /// <summary>
         /// Remembered so that a runtime property can take its icon from the object at the start of
@@ -126,7 +126,7 @@ sealed class VariableWatchVisitor : ExpressionElementVisitorWithScope
 
             // Only the first identifier decides the icon. Reference types other than the two above
             // leave Icon unset.
-            return VisitorResult.StopVisiting;
+            return VisitorResult.Abort;
         }
     }
 

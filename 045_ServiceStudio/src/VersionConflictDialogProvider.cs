@@ -72,7 +72,7 @@ internal class VersionConflictDialogProvider : AbstractVersionConflictDialogProv
             {
                 // Help leaves the dialog open and the answer unchanged.
                 case HelpButtonId:
-                    HelpCommands.ShowHelpTopic((ITopLevelPresenter)aggregator, GenericErrorDialogPresenter.WIKI_CONFIG_KEY, ErrorAndWarningConstants.VersionConflict.WIKI_HELP_POPUP);                        
+                    HelpCommands.ShowHelpTopic((ITopLevelPresenter)aggregator, PresenterConstants.HelpIds.VersionConflict.ToString(), ErrorAndWarningConstants.VersionConflict.WIKI_HELP_POPUP);                        
                     return;
 
                 case OverrideButtonId:

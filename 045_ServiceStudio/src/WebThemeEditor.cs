@@ -20,7 +20,7 @@ internal class WebThemeEditor : ThemeEditorPresenter
     protected override void ShowConfirmationPrompt(string reason, Action caller, bool regenerateGraph = false, bool force = false)
     {
         // A closing editor runs no command and calls back nothing.
-        if (IsClosing)
+        if (Aggregator != null && Aggregator.IsClosing)
         {
             return;
         }

@@ -49,8 +49,8 @@ class WidgetDecorationProvider : IWidgetDecorationProvider
 
             // A popup added on our side, or removed on theirs, shows as Modified instead of being
             // left unmarked.
-            if ((_presenter.MergeContext == MergeContext.Ours && diffType.HasFlag(DifferenceType.Added)) ||
-                (_presenter.MergeContext == MergeContext.Theirs && diffType.HasFlag(DifferenceType.Removed)))
+            if ((_presenter.MergeContext == MergeContext.LocalPresenter && diffType.HasFlag(DifferenceType.Added)) ||
+                (_presenter.MergeContext == MergeContext.ForeignPresenter && diffType.HasFlag(DifferenceType.Removed)))
             {
                 return DecorationsConverter.ToView(Decoration.Updated);
             }

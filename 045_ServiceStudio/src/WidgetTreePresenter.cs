@@ -191,7 +191,7 @@ class WidgetTreePresenter : AbstractTreeEditorPresenter<WidgetViewInfo>, IPresen
 
     public void SetWidgets(IEnumerable<WidgetViewInfo> viewInfos) => Selection = viewInfos;
 
-    protected override (TreeViewNode<WidgetViewInfo> TreeViewNode, DragDropDecoration Decoration) GetNewDropTargetNodeAndDecoration(DragDropDecoration dragDropDecoration, TreeViewNode<WidgetViewInfo> treeViewNode)
+    protected override (TreeViewNode<WidgetViewInfo> newTarget, DragDropDecoration newDecoration) GetNewDropTargetNodeAndDecoration(DragDropDecoration dragDropDecoration, TreeViewNode<WidgetViewInfo> treeViewNode)
     {
         // A drop inside an expanded parent is redirected after its last child, so the new item
         // lands at the end of the child list.
@@ -216,6 +216,6 @@ class WidgetTreePresenter : AbstractTreeEditorPresenter<WidgetViewInfo>, IPresen
         {
                 WidgetErrorState.Warning => ErrorState.Warning,
                 WidgetErrorState.Error => ErrorState.Error,
-                _ => ErrorState.None
+                _ => ErrorState.Ok
         };
 }

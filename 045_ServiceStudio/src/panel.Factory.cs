@@ -32,13 +32,13 @@ internal partial interface IPresenterFactory {
     /// Creates a new instance of a dialog presenter.
     /// </summary>
     /// <param name="view">The view object for the new dialog.</param>
-    ServiceStudio.Presenter.DialogWindows.IDialogPresenter CreateDialogPresenter(IDialogWindowView view, DialogOptions options = null);
+    ServiceStudio.Presenter.DialogWindows.IDialogPresenter CreateDialogPresenter(IDialogWindowView view, ITelemetryInteractionProvider telemetryInteractionProvider = null);
 
     /// <summary>
     /// Creates a new instance of an NamespaceOverloadListEditorWindow.
     /// </summary>
     /// <param name="view">The view object for the new NamespaceOverloadListEditorWindow.</param>
-    ServiceStudio.Presenter.DialogWindows.IDialogPresenter CreateNamespaceOverloadListEditorWindowPresenter(IDialogWindowView view, DialogOptions options = null);
+    ServiceStudio.Presenter.DialogWindows.IDialogPresenter CreateTwoOptionsDialogPresenter(IDialogWindowView view, ITelemetryInteractionProvider telemetryInteractionProvider = null);
 
     /// <summary>
     /// Creates a new instance of a MergeEditorPresenter.
@@ -120,7 +120,7 @@ internal partial interface IPresenterFactory {
     /// <param name="editProperty">The property string of the property to be edited in the the new LanguageInputPresenter.</param>
     /// <param name="autoComplete">The AutoComplete Service of this Presenter.</param>
     /// <param name="decoration">The Decoration Service of this Presenter.</param>
-    ILanguageInputPresenter CreateLanguageInputPresenter(string frameworkKey, ILanguageInputView view, IPresenter parent, AbstractObject editObject, PropertyDescriptor editProperty, Action<Action> setNewText, IAutoCompleteService? autoComplete = null, IDecorationService decoration = null, TelemetryInfoLegacy tInfo = null, string templateName = "", ServiceStudio.Presenter.LanguageValidators.ILanguageValidator languageValidator = null);
+    ILanguageInputPresenter CreateLanguageInputPresenter(string frameworkKey, ILanguageInputView view, IPresenter parent, AbstractObject editObject, PropertyDescriptor editProperty, Action<Action> setNewText, IAutoCompleteService? autoComplete = null, IDecorationService decoration = null, TelemetryInfoLegacy tInfo = default, string templateName = "", ServiceStudio.Presenter.LanguageValidators.ILanguageValidator languageValidator = null);
 
     /// <summary>
     /// Creates a new instance of a LanguageInputPresenter that is populated with the given rich text value.
@@ -128,7 +128,7 @@ internal partial interface IPresenterFactory {
     /// <param name="frameworkKey">The unique identifier for the new LanguageInputPresenter.</param>
     /// <param name="parent">The presenter that spawned the new LanguageInputPresenter.</param>
     /// <param name="view">The view object for the new LanguageInputPresenter.</param>
-    ILanguageInputPresenter CreateSimpleLanguageInputPresenter(string frameworkKey, IPresenter parent, ILanguageInputView view, string richText, LanguageType language = LanguageType.CSharp, TelemetryInfoLegacy tInfo = null);
+    ILanguageInputPresenter CreateSimpleLanguageInputPresenter(string frameworkKey, IPresenter parent, ILanguageInputView view, string richText, LanguageType language = LanguageType.CSharp, TelemetryInfoLegacy tInfo = default);
 
     /// <summary>
     /// Creates a new instance of a ExpressionEditorPresenter.
@@ -291,7 +291,7 @@ internal partial interface IPresenterFactory {
     /// </summary>
     /// <param name="frameworkKey">The unique identifier for the new VersionConflictPresenter.</param>
     /// <param name="view">The view object for the new VersionConflictPresenter.</param>
-    VersionConflictBase CreateVersionConflictPresenter(string frameworkKey, string description, string prompt, string yesWarning, string noWarning, IVersionConflictView view, bool escapeOption = true, bool alternativeOption = false);
+    VersionConflictBase CreateVersionConflictPresenter(string frameworkKey, string userLabel, string uploadedDate, string applicationName, IVersionConflictView view, bool isConflict = true, bool hasMergeUndo = false);
 
     /// <summary>
     /// Creates a new instance of a SelectItemPresenter.
@@ -511,7 +511,7 @@ internal partial interface IPresenterFactory {
     /// Variant of the add and remove references presenter without a parent presenter and without
     /// the cursors and downloads flag. The aggregator is nullable, as in the other overload.
     /// </summary>
-    IAddRemoveReferencesPresenter CreateAddRemoveReferencesViewPresenter(string frameworkKey, IAggregatorPresenter? tableEditorAggregator, IAddRemoveReferencesView view, ServiceStudio.Presenter.AddRemoveReferences.ReferencesManager references, ObjectKey targetId, bool lateDependenciesOnly, ReferenceListMode mode);
+    IAddRemoveReferencesPresenter CreateAddRemoveReferencesPresenter(string frameworkKey, IAggregatorPresenter? tableEditorAggregator, IAddRemoveReferencesView view, ServiceStudio.Presenter.AddRemoveReferences.ReferencesManager references, ObjectKey targetId, bool lateDependenciesOnly, ReferenceListMode mode);
 
     /// <summary>
     /// Builds a generic data grid presenter. Column and row behavior comes from the settings object
@@ -691,7 +691,7 @@ internal partial interface IPresenterFactory {
     /// Builds the data grid used inside the translations editor. Its parent must be a translations
     /// editor presenter.
     /// </summary>
-    ServiceStudio.Presenter.TranslationsEditor.ITranslationsEditorDataGridPresenter CreateTranslationsEditorDataGridPresenter(string frameworkKey, ServiceStudio.Presenter.TranslationsEditor.ITranslationsEditorPresenter parent, IDataGridView view, DataGridTelemetry telemetry);
+    ServiceStudio.Presenter.TranslationsEditor.ITranslationsEditorDataGridPresenter CreateTranslationEditorDataGridPresenter(string frameworkKey, ServiceStudio.Presenter.TranslationsEditor.ITranslationsEditorPresenter parent, IDataGridView view, DataGridTelemetry telemetry);
 
     /// <summary>
     /// Builds the application list presenter. Its parent must be a server page presenter, and

@@ -9,11 +9,11 @@ using System;
 /// </summary>
 internal interface IIdentityLoginHandler
 {
-    bool CanLogin { get; }
+    bool IsSignOutPending { get; }
     /// <summary>
     /// userName may be omitted, leaving the choice of user to the handler.
     /// </summary>
-    void Login(ITopLevelPresenter topLevelPresenter, string hostName, string? userName = null);
+    void RequestAuthorization(ITopLevelPresenter topLevelPresenter, string hostName, string? userName = null);
     void ShowLoginPrompt(ITopLevelPresenter topLevelPresenter, string hostName, string userName);
     /// <summary>
     /// Follows the Try pattern: false means no configuration was obtained and the out value should

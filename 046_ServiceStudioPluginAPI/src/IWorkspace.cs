@@ -73,7 +73,7 @@ namespace ServiceStudio.PluginAPI
         /// <param name="message">Text of the message.</param>
         /// <param name="type">Type of the message.</param>
         /// <param name="helpRef">HelpId or Url of the message.</param>
-        void ShowMessage(string title, string message, DialogMessageType type, string helpRef = null);
+        void ShowMessage(string title, string message, DialogMessageType type = DialogMessageType.Info, string helpRef = null);
 
         /// <summary>
         /// Opens a message window with a message and a list of buttons to respond to it.
@@ -97,7 +97,7 @@ namespace ServiceStudio.PluginAPI
         /// <param name="extraInfo">Additional text of the message.</param>
         /// <param name="type">Type of the message. Default type is Error.</param>
         /// <param name="helpRef">HelpId or Url of the message.</param>
-        void ShowMessage(string title, string message, string extraInfo, DialogMessageType type, string helpRef = null);
+        void ShowMessage(string title, string message, string extraInfo, DialogMessageType type = DialogMessageType.Error, string helpRef = null);
 
         /// <summary>
         /// Shows a wait dialog in a thread different then the main thread.

@@ -15,7 +15,9 @@ namespace ServiceStudio.PluginAPI
         Warning,
         Error,
         // chosen: the tree holds no value for this
-        Information
+        Information,
+        // Used by the SOAP plugin (011) for a confirmation. // chosen: the tree holds no value for this
+        Question
     }
 
     public enum CSATFeedbackSource

@@ -12,5 +12,15 @@ namespace ServiceStudio.PluginAPI
         Merge = 3,
         Import = 4,
         ModelHandling = 5,
+        // Used by the widget plugins (043, 079). // chosen: the tree holds no value for this
+        FromDeserialization = 6,
+        FromDrop = 7,
+        // Used by the REST plugin (074). // chosen: the tree holds no value for this
+        Undo = 8,
+        Copy = 9,
+        Initialization = 10,
+        // Used by the exposed-REST plugin (066). // chosen: the tree holds no value for this
+        Renamed = 11,
+        ObjectCloned = 12,
     }
 }

@@ -45,7 +45,7 @@ namespace ServiceStudio.Plugin.REST.UI
         {
             // Editing takes the client from the object's parent and needs no create callback or
             // event arguments.
-            return ShowEditor(workspace, (ICustomObject)customObject.Parent, customObject, null, null, customObject.GetESpace());
+            return ShowEditor(workspace, (ICustomObject)((BridaNia.Model.IObjectSignature)customObject).Parent, customObject, null, null, ((BridaNia.Model.IObjectSignature)customObject).GetESpace());
         }
 
         #region Private Methods

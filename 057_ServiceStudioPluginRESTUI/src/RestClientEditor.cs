@@ -378,7 +378,7 @@ namespace ServiceStudio.Plugin.REST.UI
         {
             try
             {
-                var response = restService.Get(new HttpRequestParameters(definitionURI, useAuthenticationCookies: true));
+                var response = restService.Get(new HttpRequestParameters(definitionURI));
                 return response.GetStringResult();
             }
             catch
@@ -403,10 +403,9 @@ namespace ServiceStudio.Plugin.REST.UI
             };
 
             var parameters = new HttpRequestParameters(
-                method: RestHelper.GetRestUrl(pluginUtils.ServerConnection, "GetSwaggerDefinition"),
-                objectToPost: request,
-                timeout: TimeSpan.FromSeconds(30),
-                useAuthenticationCookies: true);
+                uri: RestHelper.GetRestUrl(pluginUtils.ServerConnection, "GetSwaggerDefinition"),
+                requestBody: request,
+                timeout: TimeSpan.FromSeconds(30));
 
             var response = pluginUtils.RestService.Post(parameters);
             return response.GetStringResult();

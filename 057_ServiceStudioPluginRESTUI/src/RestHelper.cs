@@ -43,9 +43,8 @@ namespace ServiceStudio.Plugin.REST.UI
         public static string PingDevService(IWorkspace workspace)
         {
             var parameters = new HttpRequestParameters(
-                method: GetServiceBaseUrl(workspace.ServerConnection) + "Ping",
-                timeout: TimeSpan.FromSeconds(30),
-                useAuthenticationCookies: true);
+                uri: GetServiceBaseUrl(workspace.ServerConnection) + "Ping",
+                timeout: TimeSpan.FromSeconds(30));
 
             var response = workspace.RestService.Get(parameters);
             return response.GetStringResult();

@@ -148,20 +148,20 @@ namespace ServiceStudio.Plugin.REST.UI {
             ParserToken dummyDoNotValidateToken;
             List<Part> parts;
             if(JsonParser.TryParse(requestBody, dateFormats, out dummyDoNotValidateToken)) {
-                return RequestFormat.Json.ToMIMEType(Encoding.UTF8);
+                return RequestFormat.JSON.ToMIMEType(Encoding.UTF8);
             }
             // Part.IsMultipartPayload runs before GetBoundary, so the boundary is read from a
             // payload already accepted as multipart.
             if(method.Equals("POST") && ModelFeatures.MultipartFormat.CanBeUsedInServiceStudio(PluginProvider.GetContext(eSpace)) && Part.IsMultipartPayload(requestBody, out parts)) {
-                return RequestFormat.Multipart.ToMIMEType(Encoding.UTF8)+"; boundary="+GetBoundary(requestBody);
+                return RequestFormat.MultipartFormat.ToMIMEType(Encoding.UTF8)+"; boundary="+GetBoundary(requestBody);
             }
             // The body is lowercased and its newlines removed before matching, so capital letters
             // and line breaks do not affect the result.
             if(method.Equals("POST") && UrlEncodedFormat.Match(StringUtils.RemoveNewLines(requestBody.ToLower())).Success) {
-                return RequestFormat.UrlEncodedFormat.ToMIMEType(Encoding.UTF8);
+                return RequestFormat.FormURLEncoded.ToMIMEType(Encoding.UTF8);
             }
             // Default content type
-            return RequestFormat.Text.ToMIMEType(Encoding.UTF8);
+            return RequestFormat.PlainText.ToMIMEType(Encoding.UTF8);
         }
 
         /// <summary>
@@ -255,7 +255,7 @@ namespace ServiceStudio.Plugin.REST.UI {
         Dictionary<string, object> RemotelyInvokeRESTService(RESTInvokeRequest request, IWorkspace workspace) {
             var parameters = new HttpRequestParameters(
                 uri: RestHelper.GetRestUrl(workspace.ServerConnection, "InvokeRESTService"),
-                body: request
+                requestBody: request
             );
             // An empty reply gives an empty dictionary, so callers must not expect ResponseCode to
             // be present.

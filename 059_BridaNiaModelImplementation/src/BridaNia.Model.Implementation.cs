@@ -413,7 +413,15 @@ namespace BridaNia.Model.Implementation {
 		ReferencesReferenceFolders = 512,
 		ScriptDependency = 513,
 		WebScreenTypesChildrenActions = 514,
-		Widget = 515
+		Widget = 515,
+		// chosen: the tree holds no value for this
+		ArgumentConstant = 516,
+		AssignAssignments = 517,
+		ExtendedEvent = 518,
+		FULL = 519,
+		GroupOption = 520,
+		ROLES = 521,
+		UnavailableParameterElement = 522
 	}
 
 	/// <summary>

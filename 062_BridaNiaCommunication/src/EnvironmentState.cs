@@ -17,7 +17,6 @@ public enum EnvironmentState : int
     External = 11,
     Invalid = 12,
     Reconfiguring = 13,
-    Running = 14,
     Shutdown = 15,
     Suspended = 16,
     Valid = 17

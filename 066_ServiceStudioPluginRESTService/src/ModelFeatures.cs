@@ -11,19 +11,19 @@ namespace ServiceStudio.Plugin.RESTService
     public class ModelFeatures : IDiscoverable
     {
         public static readonly ModelFeature PATCHMethod = new ModelFeature("ModelFeature_BridaNia_Plugin_RESTService_PATCHMethod",
-            "PATCH method in exposed REST APIs", false, ModelFeatureStatus.Released, false, false, false, Guid.Parse("3277171f-ada2-5f3d-b1f4-2dbfef0fee66"));
+            "PATCH method in exposed REST APIs", false, ModelFeatureStatus.Release, false, false, false, Guid.Parse("3277171f-ada2-5f3d-b1f4-2dbfef0fee66"));
 
         /// <summary>
         /// Unlike the other features, this one is created with isTransient set to true.
         /// </summary>
         public static readonly ModelFeature RestURLPathWithHyphens = new ModelFeature("ModelFeature_BridaNia_Plugin_RESTService_RestURLPathWithHyphens",
-            "URL with '-' character in exposed REST methods", false, ModelFeatureStatus.Released, isTransient: true, false, false, Guid.Parse("ec4d9feb-d915-5bfe-9bad-d5f37d5dd398"));
+            "URL with '-' character in exposed REST methods", false, ModelFeatureStatus.Release, isExcludedFromCompiler: true, false, false, Guid.Parse("ec4d9feb-d915-5bfe-9bad-d5f37d5dd398"));
 
         public static readonly ModelFeature RedactedIntegrationLogs = new ModelFeature("ModelFeature_BridaNia_Plugin_RESTService_RedactedIntegrationLogs",
-            "REST Expose log redaction", false, ModelFeatureStatus.Released, false, false, false, Guid.Parse("8d735a57-c186-54a0-811f-4fe8da3154e9"));
+            "REST Expose log redaction", false, ModelFeatureStatus.Release, false, false, false, Guid.Parse("8d735a57-c186-54a0-811f-4fe8da3154e9"));
 
         public static readonly ModelFeature RestServiceInteroperability = new ModelFeature("ModelFeature_BridaNia_Plugin_RESTService_RestServiceInteroperability",
-            "Rest Expose Interoperability", false, ModelFeatureStatus.Released, false, false, false, Guid.Parse("c60c5840-8402-52f3-830c-34496807a0e8"));
+            "Rest Expose Interoperability", false, ModelFeatureStatus.Release, false, false, false, Guid.Parse("c60c5840-8402-52f3-830c-34496807a0e8"));
 
         /// <summary>
         /// Registration happens in the static constructor, so a feature is only known to the host

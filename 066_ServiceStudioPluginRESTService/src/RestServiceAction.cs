@@ -4,6 +4,7 @@ using ServiceStudio.Model;
 using static ServiceStudio.Model.Flows;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
+using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.Plugin.RESTService.Enumerations;
 using System;
 using System.Collections.Generic;
@@ -15,6 +16,7 @@ namespace ServiceStudio.Plugin.RESTService {
 
     public interface IRestServiceAction : ICustomActionFlow, IExposedAction
     {
+        new string Name { get; }
         String URL { get; set; }
         String URLPath { get; set; }
         HTTPMethod HTTPMethod { get; set; }

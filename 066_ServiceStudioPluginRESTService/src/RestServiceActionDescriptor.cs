@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
 
 namespace ServiceStudio.Plugin.RESTService;
 
@@ -46,7 +47,7 @@ internal sealed class RestServiceActionDescriptor :
 		"HTTP Method",
 		defaultValue: HTTPMethod.GET,
 		description: "HTTP verb to access this method.",
-		values: new EnumProperty<HTTPMethod>.Values
+		predefinedValues: new EnumProperty<HTTPMethod>.Values
 		{
 			{ HTTPMethod.GET, "GET" },
 			{ HTTPMethod.PUT, "PUT" },
@@ -453,7 +454,7 @@ internal sealed class RestServiceActionDescriptor :
 						validationMessageCreator.CreateErrorMessage(InvalidUrlPath,
 						StringUtils.F(UP_WrongPlacement, param, action.Name, URLPathProperty.DisplayName), InvalidUrlHelpUrl);
 					}
-					else if (!actionInput.IsMandatory)
+					else if (!((BridaNia.Model.IInputParameter)actionInput).IsMandatory)
 					{
 						validationMessageCreator.CreateErrorMessage(InvalidUrlPath,
 						StringUtils.F(UP_MandatoryParam, param, URLPathProperty.DisplayName, action.Name), InvalidUrlHelpUrl);

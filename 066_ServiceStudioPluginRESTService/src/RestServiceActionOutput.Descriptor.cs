@@ -145,7 +145,7 @@ namespace ServiceStudio.Plugin.RESTService
         {
             // A pasted output keeps its Name in Response as copied, even when it is sent in the
             // body.
-            if (reason == UpdateReason.CopyPaste)
+            if (reason == UpdateReason.Copy)
             {
                 return;
             }

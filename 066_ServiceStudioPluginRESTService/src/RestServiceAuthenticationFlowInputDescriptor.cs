@@ -6,6 +6,7 @@ using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
 using BridaNia.Model.Plugins;
+using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
 
 namespace ServiceStudio.Plugin.RESTService {
     /// <summary>

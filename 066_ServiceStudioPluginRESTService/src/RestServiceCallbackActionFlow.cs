@@ -134,7 +134,7 @@ namespace ServiceStudio.Plugin.RESTService
         /// </summary>
         protected override AbstractObjectKind ConcreteKind
         {
-            get { return RestServiceCallbackActionFlow.Kind.Instance; }
+            get { return Kind.Instance; }
         }
     }
 }

@@ -345,7 +345,7 @@ namespace ServiceStudio.Plugin.RESTService {
                 // This callback is unused
                 validationMessageCreator.CreateErrorMessage("Unused Callback",
                     obj.Name + " is not used by " + parentService.Name + " REST API.",
-                    functionalHelpCode: "17221");
+                    helpUrl: "17221");
             }
         }
 

@@ -11,6 +11,7 @@ using ServiceStudio.Plugin.RESTService.Enumerations;
 using ServiceStudio.Undo;
 using BridaNia.Model.Plugins;
 using BridaNia.ObjectKeys;
+using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
 
 namespace ServiceStudio.Plugin.RESTService
 {

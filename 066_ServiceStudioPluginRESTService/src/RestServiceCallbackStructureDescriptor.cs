@@ -13,6 +13,7 @@ using BridaNia.Model.Data;
 using BridaNia.Model.Logic.Aggregates;
 using BridaNia.Model.Plugins;
 using BridaNia.ObjectKeys;
+using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
 
 namespace ServiceStudio.Plugin.RESTService
 {

@@ -1,3 +1,20 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ServiceStudio.PluginAPI;
+using ServiceStudio.PluginAPI.Descriptors;
+using ServiceStudio.PluginAPI.Descriptors.Properties;
+using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.PluginAPI.Model.Integration;
+using ServiceStudio.Plugin.RESTService.Enumerations;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.CrashAPI;
+using BridaNia.Model;
+using BridaNia.Model.Plugins;
+using BridaNia.Model.Logic;
+using BridaNia.Model.Logic.Nodes;
+using BridaNia.RuntimeCommon;
+
 namespace ServiceStudio.Plugin.RESTService;
 
 [CustomObject("{9F44791A-E900-407D-A301-AFEFDD493291}")]
@@ -34,7 +51,7 @@ internal sealed class RestServiceDescriptor : CustomServiceDescriptor<RestServic
         "Base URL of all REST API methods.",
         false,
         "",
-        "#default#",
+        formatString: "#default#",
         isReadOnly: true);
 
     public static readonly EnumProperty<HttpSecurity> HttpSecurityProperty = new EnumProperty<HttpSecurity>(
@@ -584,7 +601,7 @@ internal sealed class RestServiceDescriptor : CustomServiceDescriptor<RestServic
             // The message is stored as an expression, which is why it carries its own quote
             // characters.
             raiseNode.SetExceptionMessage("\"OnAuthentication action not implemented\"");
-            raiseNode.Exception = (IException)flow.GetESpace().InvalidLoginException;
+            raiseNode.Exception = (IException)((IObjectSignature)flow).GetESpace().InvalidLoginException;
         }
     }
 
@@ -608,7 +625,7 @@ internal sealed class RestServiceDescriptor : CustomServiceDescriptor<RestServic
         var action = GetAuthenticationFlow(service);
         if (action != null)
         {
-            action.Delete();
+            ((BridaNia.Model.IObjectSignature)action).Delete();
         }
     }
     private static string GetAuthenticationCallbackName()
@@ -633,7 +650,7 @@ internal sealed class RestServiceDescriptor : CustomServiceDescriptor<RestServic
         }
 
         // remove all the input parameters that are not in the 'requiredParameters'
-        authFlow.InputParameters.Where(p => !requiredParameters.Contains(p.Name)).ToArray().Apply(p => p.Delete());
+        authFlow.InputParameters.Where(p => !requiredParameters.Contains(p.Name)).ToArray().Apply(p => ((BridaNia.Model.IObjectSignature)p).Delete());
     }
 
     private void GenerateCustomAuthSignature(ICustomActionFlow authFlow)
@@ -648,7 +665,7 @@ internal sealed class RestServiceDescriptor : CustomServiceDescriptor<RestServic
         var allParamKeys = authFlow.InputParameters.Select(p => p.Name).ToArray();
         foreach (string paramKey in allParamKeys)
         {
-            authFlow.InputParameters.First(p => p.Name == paramKey).Delete();
+            ((BridaNia.Model.IObjectSignature)authFlow.InputParameters.First(p => p.Name == paramKey)).Delete();
         }
     }
 

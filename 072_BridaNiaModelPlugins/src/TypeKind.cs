@@ -54,5 +54,9 @@ namespace BridaNia.Model.Plugins
         NullImage = 42,
         Image = 43,
         Timer = 44,
+        // Used by the Widgets plugin (043). // chosen: the tree holds no value for this
+        Geography = 45,
+        GeographyCollection = 46,
+        GeographyPoint = 47,
     }
 }

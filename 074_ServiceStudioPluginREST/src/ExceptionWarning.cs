@@ -1,4 +1,3 @@
-using RESTModel = ServiceStudio.PluginAPI.Model.Integration.IConnectedSystem;
 using OSModel = BridaNia.Model;
 using System;
 using System.Collections.Generic;

@@ -5,6 +5,7 @@ using BridaNia.Model.Logic.Aggregates;
 using BridaNia.Model.Logic.Integrations;
 using ServiceStudio.Plugin.REST.Enumerations;
 using ServiceStudio.PluginAPI;
+using ServiceStudio.PluginAPI.Model.Integration;
 using BridaNia.Model.Types;
 using System;
 using System.Collections.Generic;
@@ -68,7 +69,8 @@ namespace ServiceStudio.Plugin.REST
     /// Callback flow bound to one request or response hook; its signatures depend on CallbackType.
     /// </summary>
     public interface IRestCallbackActionFlow :
-        IPluginCallback
+        IPluginCallback,
+        ICustomActionFlow
     {
         CallbackType CallbackType { get; set; }
         IEnumerable<IRestCallbackActionFlowInputSignature> InputParameters { get; }
@@ -81,7 +83,8 @@ namespace ServiceStudio.Plugin.REST
     /// </summary>
     internal interface IRestCallbackStructure :
         IRestCallbackStructureSignature,
-        IStructure
+        IStructure,
+        ICustomStructure
     {
         new IEnumerable<IRestCallbackStructureAttributeSignature> Attributes { get; }
     }
@@ -131,5 +134,111 @@ namespace ServiceStudio.Plugin.REST
         : IStructureAttribute
     {
         DefaultValueBehavior DefaultValueBehavior { get; set; }
+    }
+    /// <summary>
+    /// A consumed REST API: the client model object with its connection and authentication
+    /// settings, its methods, structures, static entities and request/response callbacks.
+    /// </summary>
+    public interface IRestClient : IClient, IIntegration, ICustomClient
+    {
+        string SwaggerDefinitionURL { get; set; }
+        string BaseURL { get; set; }
+        AuthenticationType AuthenticationType { get; set; }
+        string Username { get; set; }
+        string Password { get; set; }
+        string ClientID { get; set; }
+        string ClientSecret { get; set; }
+        string AccessTokenURL { get; set; }
+        string Scopes { get; set; }
+        ClientAuthentication ClientAuthentication { get; set; }
+        DateFormat DateFormat { get; set; }
+        Interoperability Interoperability { get; set; }
+        new IEnumerable<IRestAction> Actions { get; }
+        IRestAction CreateAction(string name = null, IKey key = null);
+        IRestStructure CreateStructure(string name = null, IKey key = null);
+        new IEnumerable<IRestStaticEntity> StaticEntities { get; }
+        IRestStaticEntity CreateStaticEntity(string name = null, IKey key = null);
+        new IEnumerable<IRestCallbackActionFlow> Callbacks { get; }
+        new string Name { get; }
+        new IEnumerable<IStructure> Structures { get; }
+        IRestCallbackActionFlow OnBeforeRequestCallback { get; set; }
+        IRestCallbackActionFlow OnAfterResponseCallback { get; set; }
+        IRestCallbackActionFlow CreateOnBeforeRequestCallback();
+        IRestCallbackActionFlow CreateOnBeforeRequestAdvancedCallback();
+        IRestCallbackActionFlow CreateOnAfterResponseCallback();
+        IRestCallbackActionFlow CreateOnAfterResponseAdvancedCallback();
+    }
+
+    /// <summary>
+    /// One method of a consumed REST API.
+    /// </summary>
+    public interface IRestAction : IConsumedAction, ICustomAction
+    {
+        string URLPath { get; set; }
+        HTTPMethod HTTPMethod { get; set; }
+        RequestFormat RequestFormat { get; set; }
+        ResponseFormat ResponseFormat { get; set; }
+        int? TimeoutinSeconds { get; set; }
+        string SampleRequest { get; set; }
+        string SampleResponse { get; set; }
+        string DateFormats { get; set; }
+        new IEnumerable<IRestActionInput> InputParameters { get; }
+        new IRestActionInput CreateInputParameter(string name = null, IKey key = null);
+        new IEnumerable<IRestActionOutput> OutputParameters { get; }
+        new IRestActionOutput CreateOutputParameter(string name = null, IKey key = null);
+    }
+
+    public interface IRestActionInput : BridaNia.Model.IInputParameter, ICustomActionInput
+    {
+        new string Name { get; }
+        InputPlacement InputPlacement { get; set; }
+        string OriginalName { get; set; }
+        string ContentType { get; set; }
+        DefaultValueBehavior DefaultValueBehavior { get; set; }
+        IsSensitive IsSensitive { get; set; }
+    }
+
+    public interface IRestActionOutput : BridaNia.Model.IOutputParameter, ICustomActionOutput
+    {
+        new string Name { get; }
+        OutputPlacement OutputPlacement { get; set; }
+        string OriginalName { get; set; }
+        IsSensitive IsSensitive { get; set; }
+    }
+
+    public interface IRestCallbackActionFlowInputSignature : IInputParameterSignature
+    {
+    }
+
+    public interface IRestCallbackActionFlowInput : IRestCallbackActionFlowInputSignature, BridaNia.Model.IInputParameter, ICustomActionInput
+    {
+    }
+
+    public interface IRestCallbackActionFlowOutputSignature : IOutputParameterSignature
+    {
+    }
+
+    public interface IRestCallbackActionFlowOutput : IRestCallbackActionFlowOutputSignature, BridaNia.Model.IOutputParameter, ICustomActionOutput
+    {
+    }
+
+    public interface IRestCallbackStructureAttributeSignature : IStructureAttributeSignature
+    {
+    }
+
+    public interface IRestCallbackStructureAttribute : IRestCallbackStructureAttributeSignature, IStructureAttribute, ICustomStructureAttribute
+    {
+    }
+
+    public interface IRestMultipartStructureAttributeSignature : IStructureAttributeSignature
+    {
+    }
+
+    public interface IRestMultipartStructureAttribute : IRestMultipartStructureAttributeSignature, IStructureAttribute, ICustomStructureAttribute
+    {
+    }
+
+    public interface IRestStaticEntityAttribute : IEntityAttribute, ICustomEntityAttribute
+    {
     }
 }

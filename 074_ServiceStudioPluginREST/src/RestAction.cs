@@ -130,7 +130,7 @@ namespace ServiceStudio.Plugin.REST
             return new RestActionInput(this, ToObjectKey(key), name);
         }
 
-        protected override IInputParameter CreateInputParameter(string name, IKey key)
+        protected override BridaNia.Model.IInputParameter CreateInputParameter(string name, IKey key)
         {
             return new RestActionInput(this, ToObjectKey(key), name);
         }

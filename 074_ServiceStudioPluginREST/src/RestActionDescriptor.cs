@@ -8,12 +8,13 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
 using ServiceStudio.Plugin.REST.Parser;
 using BridaNia.RuntimeCommon;
+using TypeKind = BridaNia.Model.Plugins.TypeKind;
+using static ServiceStudio.Model.Pluralizer;
 using BridaNia.Model.Plugins;
 using Project = ServiceStudio.PluginAPI.PluginProvider;
 using System.Windows.Input;
 using ServiceStudio.PluginAPI.Commands;
 using BridaNia.Communication.Rest;
-using HttpMethodName = BridaNia.Communication.Rest.HttpMethodName;
 using ServiceStudio.PluginAPI.Editors;
 using BridaNia.Model;
 using ServiceStudio.PluginAPI.Features;
@@ -350,7 +351,7 @@ namespace ServiceStudio.Plugin.REST
                 if (parent is ICustomClient client)
                 {
                     ClientName = client.Name;
-                    foreach (var headerName in client.ExtendedProperties)
+                    foreach (var headerName in ((ICustomObjectWithExtendedProperties)client).ExtendedProperties)
                     {
                         ParentHeaders.Add(headerName.Name, false);
                     }
@@ -396,9 +397,9 @@ namespace ServiceStudio.Plugin.REST
                     Request = SampleRequestProperty.GetValue(action);
                     Response = SampleResponseProperty.GetValue(action);
 
-                    if (testValuesDictionary.ContainsKey(action.GlobalKey))
+                    if (testValuesDictionary.ContainsKey(((BridaNia.Model.IObjectSignature)action).GlobalKey))
                     {
-                        TestValues = testValuesDictionary[action.GlobalKey];
+                        TestValues = testValuesDictionary[((BridaNia.Model.IObjectSignature)action).GlobalKey];
                     }
 
                     var customAction = action as ICustomAction;
@@ -423,7 +424,7 @@ namespace ServiceStudio.Plugin.REST
                     //Query Params
                     foreach (var s in customAction.InputParameters.Where(param => RestActionInputDescriptor.InputPlacementProperty.GetValue(param) == InputPlacement.UrlPlacement && !QueryParameters.ContainsKey(param.Name)))
                     {
-                        QueryParameters.Add(RestActionInputDescriptor.OriginalNameProperty.GetValue(s) ?? s.Name, s.IsMandatory);
+                        QueryParameters.Add(RestActionInputDescriptor.OriginalNameProperty.GetValue(s) ?? s.Name, ((BridaNia.Model.IInputParameter)s).IsMandatory);
                     }
                 }
             }
@@ -726,7 +727,7 @@ namespace ServiceStudio.Plugin.REST
                     .FirstOrDefault(inp => inp.Name.EqualsIgnoreCase(headerstoDelete[i]) || RestActionInputDescriptor.OriginalNameProperty.GetValue(inp).EqualsIgnoreCase(headerstoDelete[i]));
                 if (action_input != null)
                 {
-                    action_input.Delete();
+                    ((BridaNia.Model.IObjectSignature)action_input).Delete();
                 }
             }
 
@@ -749,7 +750,7 @@ namespace ServiceStudio.Plugin.REST
                         action_input = action.CreateActionInput(RestActionInputDescriptor.Instance);
                         action_input.Name = UIHeader;
                         action_input.SetType(TypeKind.Text);
-                        action_input.IsMandatory = true;
+                        ((BridaNia.Model.IInputParameter)action_input).IsMandatory = true;
                         RestActionInputDescriptor.DefaultValueBehaviorProperty.SetValue(action_input, DefaultValueBehavior.DontSend);
                         RestActionInputDescriptor.OriginalNameProperty.SetValue(action_input, UIHeader);
                         RestActionInputDescriptor.InputPlacementProperty.SetValue(action_input, InputPlacement.HeaderPlacement);
@@ -769,7 +770,7 @@ namespace ServiceStudio.Plugin.REST
                     .FirstOrDefault(inp => inp.Name.EqualsIgnoreCase(headerstoDelete[i]) || RestActionOutputDescriptor.OriginalNameProperty.GetValue(inp).EqualsIgnoreCase(headerstoDelete[i]));
                 if (action_output != null)
                 {
-                    action_output.Delete();
+                    ((BridaNia.Model.IObjectSignature)action_output).Delete();
                 }
             }
 
@@ -913,12 +914,12 @@ namespace ServiceStudio.Plugin.REST
                                 }
                                 if (defaultPropertiesLocationIndex != -1 && m.Index > defaultPropertiesLocationIndex)
                                 {
-                                    anInput.IsMandatory = false;
+                                    ((BridaNia.Model.IInputParameter)anInput).IsMandatory = false;
                                     RestActionInputDescriptor.DefaultValueBehaviorProperty.SetValue(anInput, DefaultValueBehavior.DontSend);
                                 }
                                 else
                                 {
-                                    anInput.IsMandatory = true;
+                                    ((BridaNia.Model.IInputParameter)anInput).IsMandatory = true;
                                 }
                                 RestActionInputDescriptor.InputPlacementProperty.SetValue(anInput, InputPlacement.UrlPlacement);
 
@@ -939,9 +940,9 @@ namespace ServiceStudio.Plugin.REST
             HTTPMethodProperty.SetValue(action, context.Method);
             SampleRequestProperty.SetValue(action, context.Request);
             SampleResponseProperty.SetValue(action, context.Response);
-            testValuesDictionary[action.GlobalKey] = context.TestValues;
+            testValuesDictionary[((BridaNia.Model.IObjectSignature)action).GlobalKey] = context.TestValues;
 
-            if (ModelFeaturesExtensions.CanBeUsedInServiceStudio(ModelFeatures.RestConsumeOAuth2, Project.GetContext(client)))
+            if (ModelFeaturesExtensions.CanBeUsedInServiceStudio(ModelFeatures.RestConsumeOAuth2, Project.GetContext((BridaNia.Model.IObjectSignature)client)))
             {
                 if (context.AuthenticationType == RestClientDescriptor.AuthenticationTypeProperty.GetDisplayValueFor(AuthenticationType.BasicAuthentication))
                 {
@@ -1087,7 +1088,7 @@ namespace ServiceStudio.Plugin.REST
             var body = action.InputParameters.Where(input => RestActionInputDescriptor.InputPlacementProperty.GetValue(input) == InputPlacement.BodyPlacement);
             foreach (var input in body.ToList())
             {
-                input.Delete();
+                ((BridaNia.Model.IObjectSignature)input).Delete();
             }
         }
 
@@ -1131,7 +1132,7 @@ namespace ServiceStudio.Plugin.REST
         void FillDefaultPropertiesInBodyParameter(ICustomActionInput input)
         {
             RestActionInputDescriptor.InputPlacementProperty.SetValue(input, InputPlacement.BodyPlacement);
-            input.IsMandatory = false;
+            ((BridaNia.Model.IInputParameter)input).IsMandatory = false;
             RestActionInputDescriptor.DefaultValueBehaviorProperty.SetValue(input, DefaultValueBehavior.DontSend);
         }
 
@@ -1157,7 +1158,7 @@ namespace ServiceStudio.Plugin.REST
                     requestFormat = RequestFormat.JSON;
                 }
             }
-            else if (ModelFeaturesExtensions.CanBeUsedInServiceStudio(ModelFeatures.MultipartFormat, Project.GetContext(action)) &&
+            else if (ModelFeaturesExtensions.CanBeUsedInServiceStudio(ModelFeatures.MultipartFormat, Project.GetContext((BridaNia.Model.IObjectSignature)action)) &&
                     RestActionDescriptor.HTTPMethodProperty.GetValue(action) == HTTPMethod.POST &&
                     Part.IsMultipartPayload(requestExample, out multipartParts))
             {
@@ -1186,7 +1187,7 @@ namespace ServiceStudio.Plugin.REST
                         var body = action.InputParameters.FirstOrDefault(input => RestActionInputDescriptor.InputPlacementProperty.GetValue(input) == InputPlacement.BodyPlacement);
                         if (body != null)
                         {
-                            body.Delete();
+                            ((BridaNia.Model.IObjectSignature)body).Delete();
                         }
                     }
                     else if (actionRequestFormat == RequestFormat.MultipartFormat)
@@ -1263,7 +1264,7 @@ namespace ServiceStudio.Plugin.REST
                                         .ToList();
                     foreach (var param in toDelete)
                     {
-                        param.Delete();
+                        ((BridaNia.Model.IObjectSignature)param).Delete();
                     }
                 }
                 else
@@ -1289,9 +1290,9 @@ namespace ServiceStudio.Plugin.REST
                     var anInputStructure = TypeUtils.GetSelfOrElementStructure(anInput.Type);
                     helper.SetObjectType(anInput, anInputStructure?.Name ?? action.Name + RequestParameterName, requestToken);
 
-                    if (anInput.Type == null || anInput.Type.TypeKind == TypeKind.Unknown)
+                    if (anInput.Type == null || anInput.Type.TypeKind == TypeKind.Undefined)
                     {
-                        anInput.Delete();
+                        ((BridaNia.Model.IObjectSignature)anInput).Delete();
 
                         RequestFormatProperty.SetValue(action, RequestFormat.None);
                     }
@@ -1343,9 +1344,9 @@ namespace ServiceStudio.Plugin.REST
                 var anOutputStructure = TypeUtils.GetSelfOrElementStructure(anOutput.Type);
                 helper.SetObjectType(anOutput, anOutputStructure?.Name ?? action.Name + ResponseParameterName, responseToken);
 
-                if (anOutput.Type == null || anOutput.Type.TypeKind == TypeKind.Unknown)
+                if (anOutput.Type == null || anOutput.Type.TypeKind == TypeKind.Undefined)
                 {
-                    anOutput.Delete();
+                    ((BridaNia.Model.IObjectSignature)anOutput).Delete();
 
                     ResponseFormatProperty.SetValue(action, ResponseFormat.None);
                 }
@@ -1523,6 +1524,60 @@ namespace ServiceStudio.Plugin.REST
 
         private void OnResponseFormatPropertyUpdated(IRestAction obj, ResponseFormat value, UpdateReason reason)
         {
+        }
+
+        /// <summary>
+        /// A body format needs its body inputs: JSON, plain text and binary send exactly one, form
+        /// URL encoded and multipart at least one.
+        /// </summary>
+        private void ValidateRequestFormat(IRestAction obj, RequestFormat value, IValidationMessageCreator validationMessageCreator)
+        {
+            int bodyInputs = obj.InputParameters.Count(input => input.InputPlacement == InputPlacement.BodyPlacement);
+            switch (value)
+            {
+                case RequestFormat.JSON:
+                case RequestFormat.PlainText:
+                case RequestFormat.Binary:
+                    if (bodyInputs != 1)
+                    {
+                        validationMessageCreator.CreateErrorMessage(RequiredInputParameter, string.Format(RequiredInputParameterMessage, obj.Name, BodyDataTypeName(value == RequestFormat.JSON, value == RequestFormat.Binary)), RequiredInputParameterHelpUrl);
+                    }
+                    break;
+                case RequestFormat.FormURLEncoded:
+                    if (bodyInputs == 0)
+                    {
+                        validationMessageCreator.CreateErrorMessage(RequiredInputParameter, string.Format(RequiredInputParameterFormUrlEncoded, obj.Name), RequiredInputParameterHelpUrl);
+                    }
+                    break;
+                case RequestFormat.MultipartFormat:
+                    if (bodyInputs == 0)
+                    {
+                        validationMessageCreator.CreateErrorMessage(RequiredInputParameter, string.Format(RequiredInputParameterMultipart, obj.Name), RequiredInputParameterHelpUrl);
+                    }
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// A JSON, plain text or binary response is read into exactly one body output.
+        /// </summary>
+        private void ValidateResponseFormat(IRestAction obj, ResponseFormat value, IValidationMessageCreator validationMessageCreator)
+        {
+            if (value == ResponseFormat.None)
+            {
+                return;
+            }
+            int bodyOutputs = obj.OutputParameters.Count(output => output.OutputPlacement == OutputPlacement.BodyPlacement);
+            if (bodyOutputs != 1)
+            {
+                validationMessageCreator.CreateErrorMessage(RequiredOutputParameter, string.Format(RequiredOutputParameterMessage, obj.Name, BodyDataTypeName(value == ResponseFormat.JSON, value == ResponseFormat.Binary)), RequiredOutputParameterHelpUrl);
+            }
+        }
+
+        // chosen: the tree holds no value for this (the data type names put in the messages above)
+        private static string BodyDataTypeName(bool json, bool binary)
+        {
+            return json ? "Structure, List or basic" : binary ? "Binary Data" : "Text";
         }
 
         private void ValidateResponseFormatProperty(IRestAction obj, ResponseFormat value, IValidationMessageCreator validationMessageCreator)

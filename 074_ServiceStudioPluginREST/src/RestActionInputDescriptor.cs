@@ -1,12 +1,14 @@
 using ServiceStudio.Model;
 using ServiceStudio.Plugin.REST.Enumerations;
 using ServiceStudio.PluginAPI;
+using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
 using BridaNia.Model.Plugins;
 using BridaNia.RuntimeCommon;
+using TypeKind = BridaNia.Model.Plugins.TypeKind;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using BridaNia.MetaModel.ModelFeatures;
@@ -40,45 +42,37 @@ namespace ServiceStudio.Plugin.REST
         public static readonly BuiltInProperty IsMandatoryProperty = new BuiltInProperty("IsMandatory", "", true, null);
 
         public static readonly EnumProperty<InputPlacement> InputPlacementProperty = new EnumProperty<InputPlacement>(
-            propertyName: "InputPlacement",
+            name: "InputPlacement",
             displayName: "Send In",
             defaultValue: InputPlacement.UrlPlacement,
             description: "Name to use for the parameter in the request. Only available when parameter is sent in the header of the request.",
-            category: "Advanced", supportsExpandedHelp: true, readOnly: false,
-            values: new EnumProperty<InputPlacement>.Values
+            group: "Advanced", isReadOnly: false,
+            predefinedValues: new EnumProperty<InputPlacement>.Values
             {
                 { InputPlacement.UrlPlacement, "URL" },
                 { InputPlacement.HeaderPlacement, "Header" },
                 { InputPlacement.BodyPlacement, "Body" }
             },
-            supportsValueDelegate: (ICustomObject obj, InputPlacement value) => true,
-            feature: null);
+            supportsValue: (ICustomObject obj, InputPlacement value) => true,
+            modelFeature: null);
 
         public static readonly StringProperty OriginalNameProperty = new StringProperty(
-                       propertyName: "Original Name",
+                       name: "Original Name",
                        displayName: "Name in Request",
-                       predefinedValuesDelegate: null,
+                       getPredefinedValues: null,
                        description: "Original name of the input parameter that is used in the HTTP request.\nIf not specified, it has the same value as the Name.",
-                       hidden: false,
-                       category: "Advanced",
-                       helpUrl: "",
-                       supportsExpandedHelp: true,
-                       readOnly: false,
+                       group: "Advanced",
                        mandatory: false,
-                       feature: null);
+                       modelFeature: null);
 
         public static readonly StringProperty ContentTypeProperty = new StringProperty(
-                        propertyName: "ContentType",
+                        name: "ContentType",
                         displayName: "Content-Type in Multipart",
-                        predefinedValuesDelegate: null,
+                        getPredefinedValues: null,
                         description: "Content-Type of the part associated with the input parameter.",
-                        hidden: false,
-                        category: "Advanced",
-                        helpUrl: "",
-                        supportsExpandedHelp: true,
-                        readOnly: false,
+                        group: "Advanced",
                         mandatory: false,
-                        feature: ModelFeatures.MultipartFormat);
+                        modelFeature: ModelFeatures.MultipartFormat);
 
         /// <summary>
         /// Built-in default value placed under "Advanced"; DefaultValueBehaviorProperty decides
@@ -86,37 +80,33 @@ namespace ServiceStudio.Plugin.REST
         /// </summary>
         public static readonly BuiltInProperty DefaultValueProperty = new BuiltInProperty("DefaultValue", "Advanced", true, null);
         public static readonly EnumProperty<DefaultValueBehavior> DefaultValueBehaviorProperty = new EnumProperty<DefaultValueBehavior>(
-            propertyName: nameof(DefaultValueBehavior),
+            name: nameof(DefaultValueBehavior),
             displayName: "Send Default Value",
             defaultValue: DefaultValueBehavior.DontSend,
             description: "Send the input parameter value in the response payload if it is holding its default value.",
-            category: "Advanced",
-            supportsExpandedHelp: true,
-            readOnly: false,
-            values: new EnumProperty<DefaultValueBehavior>.Values
+            group: "Advanced", isReadOnly: false,
+            predefinedValues: new EnumProperty<DefaultValueBehavior>.Values
             {
                 { DefaultValueBehavior.Send, "Yes" },
                 { DefaultValueBehavior.DontSend, "No" }
             },
-            supportsValueDelegate: (ICustomObject obj, DefaultValueBehavior value) => true,
-            feature: null);
+            supportsValue: (ICustomObject obj, DefaultValueBehavior value) => true,
+            modelFeature: null);
 
         public static readonly EnumProperty<IsSensitive> IsSensitiveProperty = new EnumProperty<IsSensitive>(
-            propertyName: nameof(IsSensitive),
+            name: nameof(IsSensitive),
             displayName: "Log Redaction",
             defaultValue: IsSensitive.Sensitive,
             description: "Set to Yes to hide sensitive information (for example, passwords) in the log entry.",
-            category: "Advanced",
-            supportsExpandedHelp: true,
-            readOnly: false,
-            values:
+            group: "Advanced", isReadOnly: false,
+            predefinedValues:
             new EnumProperty<IsSensitive>.Values
             {
                 { IsSensitive.Sensitive, "Yes" },
                 { IsSensitive.NotSensitive, "No" }
             },
-            supportsValueDelegate: (ICustomObject obj, IsSensitive value) => true,
-            feature: ModelFeatures.RedactedIntegrationLogs);
+            supportsValue: (ICustomObject obj, IsSensitive value) => true,
+            modelFeature: ModelFeatures.RedactedIntegrationLogs);
 
         /// <summary>
         /// Validates this object instance, and adds the validation results (warns and errors) to ValidationMessageCreator.
@@ -177,7 +167,7 @@ namespace ServiceStudio.Plugin.REST
                 // Content-Type applies only to a body part of a multipart request. It is hidden
                 // for a list of RestMultipartStructure, since that list supplies its own parts.
                 return restActionInput.InputPlacement == InputPlacement.BodyPlacement
-                       && ((IRestAction)obj.Parent).RequestFormat == RequestFormat.MultipartFormat
+                       && ((IRestAction)((BridaNia.Model.IObjectSignature)obj).Parent).RequestFormat == RequestFormat.MultipartFormat
                        && !(type.TypeKind == TypeKind.List && type.ListElementType is RestMultipartStructure);
             }
 
@@ -359,7 +349,7 @@ namespace ServiceStudio.Plugin.REST
         {
             // Loading a saved model must keep the stored DefaultValueBehavior, so only edits made
             // by the developer force it.
-            if (reason == UpdateReason.Deserialization)
+            if (reason == UpdateReason.FromDeserialization)
                 return;
 
             // Turning IsMandatory off leaves the current behavior as it is; only turning it on
@@ -380,7 +370,7 @@ namespace ServiceStudio.Plugin.REST
         {
             // On deserialization a stored OriginalName is kept even if the current placement would
             // clear it.
-            if (reason == UpdateReason.Deserialization)
+            if (reason == UpdateReason.FromDeserialization)
                 return;
 
             // The handler reads obj.InputPlacement rather than the value argument, so it relies on

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using ServiceStudio.Plugin.REST.Enumerations;
 using ServiceStudio.PluginAPI;
+using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;

@@ -26,9 +26,9 @@ internal sealed class RestCallbackActionFlowDescriptor : CustomCallbackFlowDescr
                                                                            CallbackType.Unknown,
                                                                            "",
                                                                            "",
-                                                                           shownInProperties: false,
-                                                                           valueEditable: false,
-                                                                           new EnumProperty<CallbackType>.Values
+                                                                           isReadOnly: true,
+                                                                           isDependent: false,
+                                                                           predefinedValues: new EnumProperty<CallbackType>.Values
                                                                            {
                                                                              { CallbackType.Unknown, nameof(CallbackType.Unknown) },
                                                                              { CallbackType.OnBeforeRequest, nameof(CallbackType.OnBeforeRequest) },
@@ -36,7 +36,7 @@ internal sealed class RestCallbackActionFlowDescriptor : CustomCallbackFlowDescr
                                                                              { CallbackType.OnAfterResponse, nameof(CallbackType.OnAfterResponse) },
                                                                              { CallbackType.OnAfterResponseAdvanced, nameof(CallbackType.OnAfterResponseAdvanced) }
                                                                            },
-                                                                           supportsValueDelegate: (_, _) => true);
+                                                                           supportsValue: (_, _) => true);
 
   private bool IsUsedStructure(ICustomStructure structure, ICustomObject? objectToIgnoreUsage)
   {
@@ -161,15 +161,15 @@ internal sealed class RestCallbackActionFlowDescriptor : CustomCallbackFlowDescr
       // Nested types are created or reused before the attribute refers to them. HTTPHeader is
       // shared by the request and response types, so deleting one hook cannot remove it while the
       // other still uses it.
-      CreateCallbackStructureAttribute(requestStructure, "URLQueryParameters", TypeKind.StructureList, CreateOrReuseQueryParameterStructure(customClient), "List of parameters sent in the query string to the API.");
+      CreateCallbackStructureAttribute(requestStructure, "URLQueryParameters", TypeKind.List, CreateOrReuseQueryParameterStructure(customClient), "List of parameters sent in the query string to the API.");
       CreateCallbackStructureAttribute(requestStructure, "HTTPMethod", TypeKind.Text, null, "HTTP verb used in the request to access this method.");
-      CreateCallbackStructureAttribute(requestStructure, "Headers", TypeKind.StructureList, CreateOrReuseHTTPHeaderStructure(customClient), "List of headers sent to the API.");
+      CreateCallbackStructureAttribute(requestStructure, "Headers", TypeKind.List, CreateOrReuseHTTPHeaderStructure(customClient), "List of headers sent to the API.");
       // RequestParts is added only when the multipart feature can be used in both server and
       // studio. A request type created without it keeps that shape, because later calls reuse it
       // unchanged.
-      if (ModelFeatures.MultipartFormat.CanBeUsedInServerAndServiceStudio(PluginProvider.GetContext(customClient)))
+      if (ModelFeatures.MultipartFormat.CanBeUsedInServerAndServiceStudio(PluginProvider.GetContext((BridaNia.Model.IObjectSignature)customClient)))
       {
-        CreateCallbackStructureAttribute(requestStructure, "RequestParts", TypeKind.StructureList, RestMultipartStructureHelper.CreateOrReuseRequestPartStructure(customClient), "List of parts sent to the API in case of a multipart request.");
+        CreateCallbackStructureAttribute(requestStructure, "RequestParts", TypeKind.List, RestMultipartStructureHelper.CreateOrReuseRequestPartStructure(customClient), "List of parts sent to the API in case of a multipart request.");
       }
       CreateCallbackStructureAttribute(requestStructure, "RequestText", TypeKind.Text, null, "The request body in text/plain format sent to the API.");
       CreateCallbackStructureAttribute(requestStructure, "RequestBinary", TypeKind.BinaryData, null, "The request body in binary format sent to the API.");
@@ -245,7 +245,7 @@ internal sealed class RestCallbackActionFlowDescriptor : CustomCallbackFlowDescr
       responseStructure = customClient.CreateStructure("HTTPResponse", CustomObjectDescriptor<RestCallbackStructureDescriptor>.Instance);
       CreateCallbackStructureAttribute(responseStructure, "StatusCode", TypeKind.Integer, null, "The status code received from the API.");
       CreateCallbackStructureAttribute(responseStructure, "StatusLine", TypeKind.Text, null, "The name of the status code received from the API.");
-      CreateCallbackStructureAttribute(responseStructure, "Headers", TypeKind.StructureList, CreateOrReuseHTTPHeaderStructure(customClient), "List of headers received from the API.");
+      CreateCallbackStructureAttribute(responseStructure, "Headers", TypeKind.List, CreateOrReuseHTTPHeaderStructure(customClient), "List of headers received from the API.");
       CreateCallbackStructureAttribute(responseStructure, "ResponseText", TypeKind.Text, null, "The response body in text/plain format received from the API.");
       CreateCallbackStructureAttribute(responseStructure, "ResponseBinary", TypeKind.BinaryData, null, "The response body in binary format received from the API.");
     }

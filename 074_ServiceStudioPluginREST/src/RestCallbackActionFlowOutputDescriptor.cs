@@ -6,6 +6,7 @@ using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.Model;
 using ServiceStudio.Plugin.REST.Enumerations;
 using ServiceStudio.PluginAPI;
+using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;

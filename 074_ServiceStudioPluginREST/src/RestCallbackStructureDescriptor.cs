@@ -4,6 +4,7 @@ using BridaNia.Model.Plugins;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.Model;
 using ServiceStudio.PluginAPI;
+using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;

@@ -3,6 +3,7 @@ namespace ServiceStudio.Plugin.REST {
     using ServiceStudio.PluginAPI.Descriptors;
     using ServiceStudio.PluginAPI.Descriptors.Properties;
     using ServiceStudio.PluginAPI.Model;
+    using ServiceStudio.PluginAPI.Model.Integration;
     using ServiceStudio.Undo;
     using System;
     using System.Collections.Generic;
@@ -226,6 +227,11 @@ namespace ServiceStudio.Plugin.REST {
         IEnumerable<IRestStaticEntity> IRestClient.StaticEntities {
             get {
                 return ((global::BridaNia.Model.Logic.Integrations.IClient)(this)).StaticEntities.Cast<IRestStaticEntity>().ToList();
+            }
+        }
+        IEnumerable<global::BridaNia.Model.Data.IStructure> IRestClient.Structures {
+            get {
+                return ((global::BridaNia.Model.Logic.Integrations.IIntegration)(this)).Structures;
             }
         }
         IRestStaticEntity IRestClient.CreateStaticEntity(string name, IKey key) {

@@ -11,6 +11,7 @@ using BridaNia.Communication.Rest.Exceptions;
 using BridaNia.Model;
 using BridaNia.Model.Plugins;
 using BridaNia.RuntimeCommon;
+using TypeKind = BridaNia.Model.Plugins.TypeKind;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Descriptors;
@@ -554,9 +555,9 @@ namespace ServiceStudio.Plugin.REST
             };
 
             HttpRequestParameters httpParameters =
-                new HttpRequestParameters(url: RestHelper.GetRestUrl(workspace.ServerConnection, "GetSwaggerDefinition"),
-                    data: request,
-                    timeout: TimeSpan.FromSeconds(30), sendAsJson: true);
+                new HttpRequestParameters(uri: RestHelper.GetRestUrl(workspace.ServerConnection, "GetSwaggerDefinition"),
+                    requestBody: request,
+                    timeout: TimeSpan.FromSeconds(30));
 
             IRestService restService = workspace.RestService;
             var response = restService.Post(httpParameters);
@@ -567,7 +568,7 @@ namespace ServiceStudio.Plugin.REST
         {
             try
             {
-                HttpRequestParameters httpParameters = new HttpRequestParameters(url: definitionURI);
+                HttpRequestParameters httpParameters = new HttpRequestParameters(uri: definitionURI);
                 var response = restService.Get(httpParameters);
                 return response.GetStringResult()!;
             }
@@ -720,7 +721,7 @@ namespace ServiceStudio.Plugin.REST
                 }
             });
             client.Entities.ToList().ForEach(entity => entity.Delete());
-            client.Actions.ToList().ForEach(action => action.Delete());
+            client.Actions.ToList().ForEach(action => ((BridaNia.Model.IObjectSignature)action).Delete());
         }
         
         private static IEnumerable<Warning>? CreateElementsFromDefinition(
@@ -1028,16 +1029,16 @@ namespace ServiceStudio.Plugin.REST
             {
                 foreach (ICustomActionInput input in action.InputParameters.ToArray())
                 {
-                    if (RestActionInputDescriptor.InputPlacementProperty.GetValue(input) == InputPlacement.Body || input.Type.GetSelfOrElementStructure() != null)
+                    if (RestActionInputDescriptor.InputPlacementProperty.GetValue(input) == InputPlacement.BodyPlacement || input.Type.GetSelfOrElementStructure() != null)
                     {
-                        input.Delete();
+                        ((BridaNia.Model.IObjectSignature)input).Delete();
                     }
                 }
                 foreach (ICustomActionOutput output in action.OutputParameters.ToArray())
                 {
                     if (output.Type.GetSelfOrElementStructure() != null)
                     {
-                        output.Delete();
+                        ((BridaNia.Model.IObjectSignature)output).Delete();
                     }
                 }
             }

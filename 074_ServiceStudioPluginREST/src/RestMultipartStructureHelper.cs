@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using BridaNia.Model.Plugins;
 using ServiceStudio.Plugin.REST.Enumerations;
+using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model.Integration;
 

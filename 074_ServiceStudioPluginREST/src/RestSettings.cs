@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using ServiceStudio.PluginAPI;
+using ServiceStudio.PluginAPI.Descriptors;
 
 namespace ServiceStudio.Plugin.REST
 {

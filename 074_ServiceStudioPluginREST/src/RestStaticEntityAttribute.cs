@@ -2,7 +2,6 @@ using System;
 using BridaNia.ObjectKeys;
 using ServiceStudio.PluginAPI.Descriptors;
 
-using Model = BridaNia.Internal.Db.RestPlugin;
 using ServiceStudio.Model;
 using ServiceStudio.PluginAPI.Model;
 using BridaNia.MetaModel.ModelFeatures;

@@ -3,6 +3,7 @@ using BridaNia.Model;
 using BridaNia.Model.Plugins;
 using ServiceStudio.Model;
 using ServiceStudio.PluginAPI;
+using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;

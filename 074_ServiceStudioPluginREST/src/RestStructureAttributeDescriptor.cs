@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
 
-using Constants = BridaNia.Internal.Db.Constants;
-using Model = BridaNia.Internal.Db.RestPlugin;
 
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
 using ServiceStudio.PluginAPI;
+using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Dialogs;

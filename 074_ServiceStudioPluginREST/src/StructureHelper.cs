@@ -5,6 +5,8 @@ using System.Text.RegularExpressions;
 using BridaNia.Model;
 using BridaNia.Model.Plugins;
 using BridaNia.RuntimeCommon;
+using TypeKind = BridaNia.Model.Plugins.TypeKind;
+using static ServiceStudio.Model.Pluralizer;
 using ServiceStudio.Plugin.REST.Enumerations;
 using ServiceStudio.Plugin.REST.Parser;
 using ServiceStudio.Plugin.REST.Utils;
@@ -81,7 +83,7 @@ namespace ServiceStudio.Plugin.REST {
 			if (childStructure == null) {
 				// If no structure could be built from a value shaped as an object or a list, the
 				// attribute falls back to Text.
-				if (childType == TypeKind.Structure || childType == TypeKind.StructureList) {
+				if (childType == TypeKind.Structure || childType == TypeKind.List) {
 					obj.SetType(TypeKind.Text, null);
 					return;
 				}
@@ -175,10 +177,10 @@ namespace ServiceStudio.Plugin.REST {
 			if (from == @to)
 				return true;
 			if (from == TypeKind.Decimal)
-				return @to == TypeKind.Long || @to == TypeKind.Integer || @to == TypeKind.Currency;
+				return @to == TypeKind.LongInteger || @to == TypeKind.Integer || @to == TypeKind.Currency;
 			if (from == TypeKind.Currency)
-				return @to == TypeKind.Long || @to == TypeKind.Integer;
-			return from == TypeKind.Long && @to == TypeKind.Integer;
+				return @to == TypeKind.LongInteger || @to == TypeKind.Integer;
+			return from == TypeKind.LongInteger && @to == TypeKind.Integer;
 		}
 
 		private bool MatchAndAdaptStructure(ICustomStructure existingStructure, ICustomStructure newStructure) {
@@ -252,12 +254,12 @@ namespace ServiceStudio.Plugin.REST {
 				// Long, Currency with Integer gives Integer), and both attributes are set to it.
 				// At most one call changes anything, because each call needs the two current kinds
 				// to form exactly its pair.
-				UnifyDataTypes(attr, matchAttr, TypeKind.Decimal, TypeKind.Long, TypeKind.Long);
+				UnifyDataTypes(attr, matchAttr, TypeKind.Decimal, TypeKind.LongInteger, TypeKind.LongInteger);
 				UnifyDataTypes(attr, matchAttr, TypeKind.Decimal, TypeKind.Integer, TypeKind.Integer);
 				UnifyDataTypes(attr, matchAttr, TypeKind.Decimal, TypeKind.Currency, TypeKind.Currency);
-				UnifyDataTypes(attr, matchAttr, TypeKind.Long, TypeKind.Integer, TypeKind.Integer);
+				UnifyDataTypes(attr, matchAttr, TypeKind.LongInteger, TypeKind.Integer, TypeKind.Integer);
 				UnifyDataTypes(attr, matchAttr, TypeKind.Currency, TypeKind.Integer, TypeKind.Integer);
-				UnifyDataTypes(attr, matchAttr, TypeKind.Currency, TypeKind.Long, TypeKind.Long);
+				UnifyDataTypes(attr, matchAttr, TypeKind.Currency, TypeKind.LongInteger, TypeKind.LongInteger);
 			}
 
 			return true;
@@ -328,12 +330,12 @@ namespace ServiceStudio.Plugin.REST {
 						if (childToken is ParserArray) {
 							// Create multiple structure
 							var innerToken = (childToken as ParserArray).InnerToken;
-							if (innerToken != null && innerToken.Type != ParserType.None && !(innerToken is ParserArray) && !(innerToken is ParserObject)) {
+							if (innerToken != null && innerToken.Type != ParserType.Unknown && !(innerToken is ParserArray) && !(innerToken is ParserObject)) {
 								// Atomic array
 								var attr = CreateAttribute(newStructure, key);
 								// An array of atomic values becomes a list of that atomic kind,
 								// with no wrapper structure.
-								attr.SetType(TypeKind.StructureList, innerToken.Type.ToDataType());
+								attr.SetType(TypeKind.List, innerToken.Type.ToDataType());
 								isMultipleArray = true;
 							}
 						}
@@ -347,10 +349,10 @@ namespace ServiceStudio.Plugin.REST {
 							var childStructure = GetOrCreateStructure(childToken, reusableStructure?.Name ?? key.ToSingular() + (!(childToken is ParserArray) || key.ToSingular().ToLowerInvariant().Contains("item") ? "" : "Item"), inProgress, reusableStructure);
 							if (childStructure != null) {
 								var attr = CreateAttribute(newStructure, key);
-								attr.SetType(childToken is ParserObject ? TypeKind.Structure : TypeKind.StructureList, childStructure);
+								attr.SetType(childToken is ParserObject ? TypeKind.Structure : TypeKind.List, childStructure);
 							}
 						}
-					} else if (childToken.Type != ParserType.None) {
+					} else if (childToken.Type != ParserType.Unknown) {
 						var type = childToken.Type.ToDataType();
 						var attribute = CreateAttribute(newStructure, key);
 						attribute.SetType(type);
@@ -382,14 +384,14 @@ namespace ServiceStudio.Plugin.REST {
 					if (innerToken is ParserArray) {
 						// This may be atomic array	
 						var innerToken2 = (innerToken as ParserArray).InnerToken;
-						if (innerToken2 != null && innerToken2.Type != ParserType.None && !(innerToken2 is ParserArray) && !(innerToken2 is ParserObject)) {
+						if (innerToken2 != null && innerToken2.Type != ParserType.Unknown && !(innerToken2 is ParserArray) && !(innerToken2 is ParserObject)) {
 							// Atomic array of multiple items
-							attribute.SetType(TypeKind.StructureList, innerToken2.Type.ToDataType());
+							attribute.SetType(TypeKind.List, innerToken2.Type.ToDataType());
 						} else {
 							// Structure of multiple items
 							var multipleItemStructure = GetOrCreateStructure(innerToken, reusableStructure?.Name ?? typeName, inProgress, reusableStructure);
 							if (multipleItemStructure != null) {
-								attribute.SetType(TypeKind.StructureList, multipleItemStructure);
+								attribute.SetType(TypeKind.List, multipleItemStructure);
 							} else {
 								inProgress.Remove(newStructure);
 								DeleteStructure(newStructure);
@@ -398,7 +400,7 @@ namespace ServiceStudio.Plugin.REST {
 								return null;  // Invalid structure. Not even empty arrays will work
 							}
 						}
-					} else if (innerToken != null && innerToken.Type != ParserType.None) {
+					} else if (innerToken != null && innerToken.Type != ParserType.Unknown) {
 						attribute.SetType(innerToken.Type.ToDataType());
 					} else {
 						inProgress.Remove(newStructure);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using RESTModel = ServiceStudio.PluginAPI.Model.Integration.IConnectedSystem;
 using OSModel = BridaNia.Model;
 
 namespace ServiceStudio.Plugin.REST

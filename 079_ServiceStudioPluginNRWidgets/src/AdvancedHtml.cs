@@ -11,6 +11,7 @@ using BridaNia.Model.UI.Mobile;
 using BridaNia.Model.UI.Mobile.Events;
 using BridaNia.ObjectKeys;
 using AbstractObject = ServiceStudio.Model.AbstractObject;
+using IExtendedProperty = BridaNia.Model.IExtendedProperty;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

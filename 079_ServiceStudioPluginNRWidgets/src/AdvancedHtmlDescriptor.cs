@@ -17,7 +17,8 @@ using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.UIProviders;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
+using IPlaceholderWidget = ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget;
 
 namespace ServiceStudio.Plugin.NRWidgets {
     [CustomObject("{5b273d7c-c13c-6a0d-ee0c-5fba8b1dd79f}")]

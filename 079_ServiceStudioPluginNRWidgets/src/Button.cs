@@ -14,6 +14,7 @@ using BridaNia.Model.UI.Mobile.Events;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.ObjectKeys;
 using AbstractObject = ServiceStudio.Model.AbstractObject;
+using IExtendedProperty = BridaNia.Model.IExtendedProperty;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

@@ -12,8 +12,9 @@ using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Features;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.UIProviders;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using Builtin = ServiceStudio.PluginAPI.Descriptors.Builtin;
+using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

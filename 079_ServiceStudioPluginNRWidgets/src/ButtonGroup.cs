@@ -9,7 +9,7 @@ using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
-using ServiceStudio.PluginAPI.Extensions;
+using static ServiceStudio.PluginAPI.Extensions;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using System;

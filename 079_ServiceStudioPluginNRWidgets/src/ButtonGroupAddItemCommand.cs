@@ -30,7 +30,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
                 // The item is created through the built-in button group descriptor rather than
                 // being built here.
-                var widgetDescriptor = UIProviders.WidgetFactory.GetWidgetDescriptor<IButtonGroupWidgetDescriptor>();
+                var widgetDescriptor = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<IButtonGroupWidgetDescriptor>();
 
                 // The last two arguments are passed as null and false. Their meaning is defined by
                 // AddNewItem.

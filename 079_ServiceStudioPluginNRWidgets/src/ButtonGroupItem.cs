@@ -13,6 +13,7 @@ namespace ServiceStudio.Plugin.NRWidgets
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Mobile.Events;
     using BridaNia.Model.UI.Mobile.Widgets;
+    using IExtendedProperty = BridaNia.Model.IExtendedProperty;
 
     /// <summary>
     /// Editable button group item; both the mutable interface and the read-only signature read

@@ -37,7 +37,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         private static ICustomWidget AddButtonGroupItem(ICustomWidget target, bool left)
         {
             ICustomWidget buttongroup = (ICustomWidget)target.GetParent().GetParent();
-            return UIProviders.WidgetFactory.GetWidgetDescriptor<IButtonGroupWidgetDescriptor>().AddNewItem(buttongroup, target, left);
+            return ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<IButtonGroupWidgetDescriptor>().AddNewItem(buttongroup, target, left);
         }
     }
 }

@@ -6,7 +6,7 @@ using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.DragDrop;
-using ServiceStudio.PluginAPI.Extensions;
+using static ServiceStudio.PluginAPI.Extensions;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using System;
@@ -47,7 +47,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
         public ButtonGroupItemDescriptor()
         {
-            UIProviders.WidgetFactory.RegisterImplementation<IButtonGroupItemWidgetDescriptor>(this);
+            ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.RegisterImplementation<IButtonGroupItemWidgetDescriptor>(this);
         }
 
         protected override void OnInitialize(ICustomWidget widget)
@@ -56,7 +56,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             IPlaceholderWidget placeholderWidget = ButtonGroupItemDescriptor.ContentPlaceholder.Get(widget);
             // Every new item starts with one text child reading "New Item"; SetInternalText later
             // edits the first text it finds.
-            UIProviders.WidgetFactory.CreateBuiltinWidget<IText>((IObjectWithWidgets)placeholderWidget).Value = "New Item";
+            ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateBuiltinWidget<IText>((IObjectWithWidgets)placeholderWidget).Value = "New Item";
             // Runs on each initialize, so the handler is added once for every item initialized.
             ValueProperty.AddExtraPredefinedValuesHandler(GetValueExtraPredefinedValues);
         }
@@ -71,7 +71,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             // Empty name when the group has no variable, so no suggestion is filtered out.
             string variableName = expression?.DisplayValue ?? string.Empty;
             IType type = expression?.Type;
-            IEnumerable<Property<object>.PredefinedValue> suggestions = UIProviders.SuggestionsProvider.GetDefaultSuggestionsBasedOnType(obj, type);
+            IEnumerable<Property<object>.PredefinedValue> suggestions = ServiceStudio.PluginAPI.Model.UI.UIProviders.SuggestionsProvider.GetDefaultSuggestionsBasedOnType(obj, type);
             // Drops the suggestion equal to the variable's own name, since the item's value would
             // then just be the variable.
             return suggestions.Where(val => val.DisplayName != variableName);

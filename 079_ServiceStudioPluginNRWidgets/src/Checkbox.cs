@@ -12,6 +12,7 @@ namespace ServiceStudio.Plugin.NRWidgets
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Mobile.Events;
     using BridaNia.Model.UI.Mobile.Widgets;
+    using IExtendedProperty = BridaNia.Model.IExtendedProperty;
 
     /// <summary>
     /// Editable checkbox; both its mutable and signature views read the variable, enabled state and

@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
-using BridaNia.Model.Common;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {
@@ -64,7 +63,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 {
                     var expression = prop.GetExpression(customWidget);
 
-                    var datasource = UIProviders.DataSourceOperations.TryGetDataSource(expression);
+                    var datasource = ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryGetDataSource(expression);
                     // Sources that do not resolve to a screen data element are skipped, so only
                     // screen-level data can be chosen.
                     if ((datasource != null) && (datasource.AsScreenDataElement != null))

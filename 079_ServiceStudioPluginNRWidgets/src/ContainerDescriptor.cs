@@ -9,12 +9,14 @@ using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.UIProviders;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using BridaNia.Model.UI;
 using ServiceStudio.PluginAPI.DragDrop;
 using System.Collections.Generic;
 using System.Linq;
 using System;
+using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
+using Type = System.Type;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

@@ -14,6 +14,7 @@ using System.Linq;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
 using IContentSignature = BridaNia.Model.UI.Mobile.IContentSignature;
 using ServiceStudio.Model;
+using Type = System.Type;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

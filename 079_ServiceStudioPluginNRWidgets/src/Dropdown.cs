@@ -13,13 +13,15 @@ using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.UIProviders;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using ServiceStudio.Undo;
 using System;
 using System.Collections.Generic;
 
 using System.Linq;
 using IExpression = BridaNia.Model.IExpression;
+using IExtendedProperty = BridaNia.Model.IExtendedProperty;
+using Type = System.Type;
 
 #endregion Namespaces
 

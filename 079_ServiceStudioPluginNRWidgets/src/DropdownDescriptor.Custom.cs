@@ -13,6 +13,8 @@ namespace ServiceStudio.Plugin.NRWidgets {
     using BridaNia.RuntimeCommon;
     using BridaNia.Model.Types;
     using BridaNia.Model.Plugins;
+    using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
+    using TypeKind = BridaNia.Model.Plugins.TypeKind;
 
     partial class DropdownDescriptor {
 
@@ -148,7 +150,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
                     // Values and Labels are only filled when still empty, and content only when
                     // none exists, so user choices are kept.
                     if (identifierAttribute != null && obj.Values == null) {
-                        obj.SetValues(UIProviders.ExpressionsBuilder.Structure_Attribute(entityName, identifierAttribute.Name));
+                        obj.SetValues(ServiceStudio.PluginAPI.Model.UI.UIProviders.ExpressionsBuilder.Structure_Attribute(entityName, identifierAttribute.Name));
                     }
 
                     IEntityAttributeSignature labelAttribute = listEntityType.LabelOrFirstAttribute();
@@ -156,7 +158,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
                         if (obj.DropdownMode == Enumerations.DropdownMode.Custom) {
                             CreateOrUpdateChildExpressionWidget(value, obj, entityName, labelAttribute.Name);
                         } else {
-                            var text = UIProviders.ExpressionsBuilder.Structure_Attribute(entityName, labelAttribute.Name);
+                            var text = ServiceStudio.PluginAPI.Model.UI.UIProviders.ExpressionsBuilder.Structure_Attribute(entityName, labelAttribute.Name);
                             if (obj.Labels?.Text == null && text != null) {
                                 obj.SetLabels(text);
                             }
@@ -176,7 +178,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
 
                     // Setting the value expression
                     if (identifierAttribute != null && obj.Values == null) {
-                        obj.SetValues(UIProviders.ExpressionsBuilder.Structure_Attribute(structName, identifierAttribute.Name));
+                        obj.SetValues(ServiceStudio.PluginAPI.Model.UI.UIProviders.ExpressionsBuilder.Structure_Attribute(structName, identifierAttribute.Name));
                     }
                     // Setting the label expression
 
@@ -190,7 +192,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
                             CreateOrUpdateChildExpressionWidget(value, obj, structName, nameAttribute);
                         } else {
                             if (obj.Labels?.Text == null) {
-                                var text = UIProviders.ExpressionsBuilder.Structure_Attribute(structName, nameAttribute);
+                                var text = ServiceStudio.PluginAPI.Model.UI.UIProviders.ExpressionsBuilder.Structure_Attribute(structName, nameAttribute);
                                 if (text != null) {
                                     obj.SetLabels(text);
                                 }

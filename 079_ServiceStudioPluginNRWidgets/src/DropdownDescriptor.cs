@@ -21,6 +21,10 @@ namespace ServiceStudio.Plugin.NRWidgets {
     using BridaNia.Model.UI;
     using BridaNia.Model.UI.Mobile.Widgets;
     using IDataElement = ServiceStudio.PluginAPI.Model.IScreenDataElement;
+    using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;
+    using IPlaceholderWidget = ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget;
+    using TypeKind = BridaNia.Model.Plugins.TypeKind;
+    using IType = ServiceStudio.PluginAPI.Model.IType;
 
     [CustomObject("{385b2f84-9afe-0bd9-4a2a-cef76dd19216}")]
     [CustomServiceStudioObject(DisplayName = "Dropdown", Description = "Dropdown list from which the user can select a value.", Icon = "Dropdown.ico", IsShownInTools = true, NameIsOptional = false, DefaultName = "Dropdown")]
@@ -74,7 +78,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         /// </summary>
         public DropdownDescriptor()
             : base() {
-                UIProviders.WidgetFactory.RegisterImplementation<IDropdownWidgetDescriptor>(this);
+                ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.RegisterImplementation<IDropdownWidgetDescriptor>(this);
         }
         #endregion
 
@@ -168,10 +172,10 @@ namespace ServiceStudio.Plugin.NRWidgets {
         /// updated again instead of a second one being added.
         /// </summary>
         private static void CreateOrUpdateChildExpressionWidget(BridaNia.Model.IExpression value, IDropdown widget, params string[] fieldParts) {
-            var child = widget.Widgets.Any() ? (ICustomWidget)widget.Widgets.First() : UIProviders.WidgetFactory.CreateWidget<IExpressionWidgetDescriptor>(widget, out _);
+            var child = widget.Widgets.Any() ? (ICustomWidget)widget.Widgets.First() : ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IExpressionWidgetDescriptor>(widget, out _);
             // A reused child that is not an expression widget is left as it is.
             if (child.CustomWidgetDescriptor is IExpressionWidgetDescriptor expressionWidgetDescriptor) {
-                expressionWidgetDescriptor.SetValue(child, UIProviders.ExpressionsBuilder.Current_Field(value.Text, fieldParts));
+                expressionWidgetDescriptor.SetValue(child, ServiceStudio.PluginAPI.Model.UI.UIProviders.ExpressionsBuilder.Current_Field(value.Text, fieldParts));
             }
         }
         #region Properties' data manipulation
@@ -279,13 +283,13 @@ namespace ServiceStudio.Plugin.NRWidgets {
                 // fails, listName is still used for the list expression.
                 var type = element.Type.GetIdentifierReferencedStructure();
                 string listName = null;
-                if (UIProviders.DataSourceOperations.TestCreateQuery(widgetHandlingDrop.Owner(), type, ref listName, default(QueryById)))
+                if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TestCreateQuery(widgetHandlingDrop.Owner(), type, ref listName, default(QueryById)))
                 {
-                    if (UIProviders.DataSourceOperations.TryCreateQuery(widgetHandlingDrop.Owner(), type, default(QueryById)) != null)
-                        widgetHandlingDrop.SetList(UIProviders.ExpressionsBuilder.List(listName, Array.Empty<string>()));
+                    if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateQuery(widgetHandlingDrop.Owner(), type, default(QueryById)) != null)
+                        widgetHandlingDrop.SetList(ServiceStudio.PluginAPI.Model.UI.UIProviders.ExpressionsBuilder.List(listName, Array.Empty<string>()));
                 }
                 else
-                    widgetHandlingDrop.SetList(UIProviders.ExpressionsBuilder.List(listName, Array.Empty<string>()));
+                    widgetHandlingDrop.SetList(ServiceStudio.PluginAPI.Model.UI.UIProviders.ExpressionsBuilder.List(listName, Array.Empty<string>()));
             }
 
             // File, Image and Text elements also become the selected variable, besides whatever
@@ -322,7 +326,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
 
             // One data source with many records is created, and the drop is then replayed as a
             // drop of the new screen variable.
-            if (structureDropped != null && UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(),
+            if (structureDropped != null && ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(),
                 structureDropped, DataSourceMultiplicity.MANY, false,
                 out string errorMessage, out _, out IScreenDataElement variableNameCreated)) {
                 var newUIDropParameters = DragDropHelper.CloneWithOverridingObjectsToDrop(dropParameters, new IScreenDataElement[] { variableNameCreated });

@@ -14,6 +14,7 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile.Events;
+using IExtendedProperty = BridaNia.Model.IExtendedProperty;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

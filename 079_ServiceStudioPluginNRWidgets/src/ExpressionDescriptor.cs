@@ -31,7 +31,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         {
             // Registers this instance as the factory's IExpressionWidgetDescriptor implementation
             // each time the descriptor is constructed.
-            UIProviders.WidgetFactory.RegisterImplementation((IExpressionWidgetDescriptor) this);
+            ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.RegisterImplementation((IExpressionWidgetDescriptor) this);
         }
         #endregion
 
@@ -74,7 +74,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// </summary>
         private static string FormatText(TypeKind typeKind, string variableName)
         {
-            var expressionsBuilder = UIProviders.ExpressionsBuilder;
+            var expressionsBuilder = ServiceStudio.PluginAPI.Model.UI.UIProviders.ExpressionsBuilder;
             var decimalSeparator = expressionsBuilder.Literal(".");
             var thousandSeparator = expressionsBuilder.Literal(",");
             var decimals = 2;
@@ -203,7 +203,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             // widget yields an empty sequence.
             if (widget is Expression expression)
             {
-                var source = UIProviders.DataSourceOperations.TryGetDataSource(ValueProperty.GetExpression(expression));
+                var source = ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryGetDataSource(ValueProperty.GetExpression(expression));
                 if (source != null)
                 {
                     yield return source;

@@ -7,7 +7,6 @@ using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model.UI;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
-using BridaNia.Model.Common;
 using ServiceStudio.Model;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Descriptors;
@@ -16,6 +15,8 @@ using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
+using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;
+using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
 
 [CustomObject("{ce9ba7a0-fcb0-b1f8-293c-5f708b6f8a99}")]
 [CustomServiceStudioObject(DisplayName = "Form", Description = "Specifies a collection of user inputs that share the same validation context.", Icon = "Form.ico", IsShownInTools = true, NameIsOptional = false, DefaultName = "Form")]

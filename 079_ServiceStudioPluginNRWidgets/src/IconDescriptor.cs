@@ -14,9 +14,10 @@ using System.Linq;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Dialogs;
-using ServiceStudio.PluginAPI.Model.UI.UIProviders;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using ServiceStudio.Plugin.NRWidgets.IconResources;
 using System.IO;
+using TypeKind = BridaNia.Model.Plugins.TypeKind;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

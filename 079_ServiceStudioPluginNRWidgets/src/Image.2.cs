@@ -1,3 +1,9 @@
+using System.Collections.Generic;
+using BridaNia.Model;
+using BridaNia.Model.UI.Mobile;
+using BridaNia.Model.UI.Mobile.Events;
+using BridaNia.Model.UI.Mobile.Widgets;
+using IImageSignature = BridaNia.Model.UI.IImageSignature;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

@@ -8,7 +8,7 @@ using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Editors;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.UIProviders;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using PluginAPILogging = ServiceStudio.PluginAPI.Logging;
 using ServiceStudio.Undo;
 using BridaNia.Model.UI;

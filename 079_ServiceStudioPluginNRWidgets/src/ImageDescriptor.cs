@@ -9,7 +9,7 @@ using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.UIProviders;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using ServiceStudio.PluginAPI.Features;
 using ServiceStudio.PluginAPI.DragDrop;
 using BridaNia.Model.Plugins;
@@ -17,6 +17,7 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
+using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

@@ -11,6 +11,7 @@ using BridaNia.Model.UI.Mobile.Widgets;
 using ServiceStudio.Undo;
 using BridaNia.ObjectKeys;
 using System.Collections.Generic;
+using IExtendedProperty = BridaNia.Model.IExtendedProperty;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

@@ -11,6 +11,7 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
 using InputType = ServiceStudio.Plugin.NRWidgets.Enumerations.InputType;
+using Type = System.Type;
 
 
 namespace ServiceStudio.Plugin.NRWidgets

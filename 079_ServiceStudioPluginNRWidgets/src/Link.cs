@@ -15,6 +15,7 @@ using BridaNia.Model.UI.Mobile.Events;
 using BridaNia.ObjectKeys;
 using IMobileWidget = BridaNia.Model.UI.Mobile.Widgets.IMobileWidget;
 using IMobileWidgetSignature = BridaNia.Model.UI.Mobile.Widgets.IMobileWidgetSignature;
+using IExtendedProperty = BridaNia.Model.IExtendedProperty;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

@@ -12,8 +12,11 @@ using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.UIProviders;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using BridaNia.Model.UI;
+using TypeKind = BridaNia.Model.Plugins.TypeKind;
+using ITheme = ServiceStudio.PluginAPI.Model.UI.ITheme;
+using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;
 
 namespace ServiceStudio.Plugin.NRWidgets {
 

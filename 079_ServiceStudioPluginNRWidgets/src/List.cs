@@ -13,10 +13,11 @@ using ServiceStudio.Undo;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.UIProviders;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
+using IExtendedProperty = BridaNia.Model.IExtendedProperty;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

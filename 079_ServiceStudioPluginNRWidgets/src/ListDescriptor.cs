@@ -16,9 +16,12 @@ using ServiceStudio.PluginAPI.DataSourceReplace;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.UIProviders;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using ServiceStudio.Model;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
+using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
+using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;
+using TypeKind = BridaNia.Model.Plugins.TypeKind;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

@@ -1,3 +1,8 @@
+using System.Collections.Generic;
+using BridaNia.Model;
+using BridaNia.Model.UI.Mobile;
+using BridaNia.Model.UI.Mobile.Events;
+using BridaNia.Model.UI.Mobile.Widgets;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

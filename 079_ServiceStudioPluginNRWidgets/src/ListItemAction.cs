@@ -12,6 +12,7 @@ using System;
 using ServiceStudio.PluginAPI.Model.UI;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.Model;
+using IExtendedProperty = BridaNia.Model.IExtendedProperty;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

@@ -27,7 +27,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 CustomCommandResult result = new CustomCommandResult();
 
                 // The swipe action is built by the built-in list item descriptor.
-                var widgetDescriptor = UIProviders.WidgetFactory.GetWidgetDescriptor<IListItemWidgetDescriptor>();
+                var widgetDescriptor = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<IListItemWidgetDescriptor>();
 
                 // Passing true creates the action for a swipe right, which is the left-side
                 // action. The companion command passes false.

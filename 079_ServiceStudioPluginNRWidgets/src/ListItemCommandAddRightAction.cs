@@ -27,7 +27,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 CustomCommandResult result = new CustomCommandResult();
 
                 // The same descriptor as the swipe right command is used. Only the flag differs.
-                var widgetDescriptor = UIProviders.WidgetFactory.GetWidgetDescriptor<IListItemWidgetDescriptor>();
+                var widgetDescriptor = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<IListItemWidgetDescriptor>();
 
                 // Passing false creates the action for a swipe left, which is the right-side
                 // action. The companion command passes true.

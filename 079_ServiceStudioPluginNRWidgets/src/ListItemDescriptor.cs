@@ -14,6 +14,7 @@ using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.DragDrop;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
+using Placeholder = ServiceStudio.PluginAPI.Descriptors.Placeholder;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {
@@ -197,7 +198,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// </summary>
         public ListItemDescriptor()
         {
-            UIProviders.WidgetFactory.RegisterImplementation<IListItemWidgetDescriptor>(this);
+            ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.RegisterImplementation<IListItemWidgetDescriptor>(this);
         }
 
         /// <summary>
@@ -217,7 +218,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         public ICustomWidget AddNewItem(ICustomWidget widget, bool left)
         {
             IPlaceholderWidget placeholder = left ? LeftActionsPlaceholder.Get(widget) : RightActionsPlaceholder.Get(widget);
-            ICustomWidget actionWidget = UIProviders.WidgetFactory.CreateWidget<IListItemActionWidgetDescriptor>(placeholder);
+            ICustomWidget actionWidget = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IListItemActionWidgetDescriptor>(placeholder);
 
             // Right-side actions are moved to index 0, so each new right action goes before the
             // existing ones. Left actions keep the order the factory gives them.
@@ -238,7 +239,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             // The first action in a placeholder gets "list-item-action-primary" and later ones
             // "list-item-action-default". The count includes the widget just created, so an empty
             // placeholder gives a count of 1.
-            string actionStyleProperty =  UIProviders.ExpressionsBuilder.Literal(style + (placeholder.Widgets.Count() == 1 ? "list-item-action-primary" : "list-item-action-default"));
+            string actionStyleProperty =  ServiceStudio.PluginAPI.Model.UI.UIProviders.ExpressionsBuilder.Literal(style + (placeholder.Widgets.Count() == 1 ? "list-item-action-primary" : "list-item-action-default"));
             styleDescriptor.SetStyle(actionWidget, actionStyleProperty);
 
             // Turning on the design-mode property makes the action areas visible in the editor, so

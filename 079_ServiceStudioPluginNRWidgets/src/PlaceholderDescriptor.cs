@@ -18,7 +18,7 @@ namespace ServiceStudio.Plugin.NRWidgets
            
             // Registering in the constructor makes this instance the factory implementation for
             // IPlaceholderDescriptor as soon as the descriptor is created.
-            UIProviders.WidgetFactory.RegisterImplementation<IPlaceholderDescriptor>(this);
+            ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.RegisterImplementation<IPlaceholderDescriptor>(this);
         }
 
         protected override IWidgetRenderingDefinition CreateRenderingDefinition()

@@ -12,7 +12,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         {
             // Registering the automation provider in the constructor ties it to the creation of
             // the plugin descriptor.
-            UIProviders.RegisterUIAutomationProvider(UIAutomationProvider.Instance);
+            ServiceStudio.PluginAPI.Model.UI.UIProviders.RegisterUIAutomationProvider(UIAutomationProvider.Instance);
         }
         public override string JavascriptBundleName => Resources.RuntimeJavascriptResourcePath;
 

@@ -10,10 +10,12 @@ using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.UIProviders;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 
 using BridaNia.Model;
 using BridaNia.Model.Plugins;
+using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
+using Placeholder = ServiceStudio.PluginAPI.Descriptors.Placeholder;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

@@ -15,6 +15,7 @@ using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.Model.UI.Mobile.Events;
 using BridaNia.Model.UI.Mobile;
 using BridaNia.ObjectKeys;
+using IExtendedProperty = BridaNia.Model.IExtendedProperty;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

@@ -9,6 +9,7 @@ using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model.UI;
+using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;
 
 
 namespace ServiceStudio.Plugin.NRWidgets

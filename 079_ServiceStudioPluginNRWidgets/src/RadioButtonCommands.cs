@@ -15,7 +15,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             var radioGroup = (ICustomWidget)(siblingRadioButton as IModelObject).GetParent().GetParent();
             // The flag chooses the insertion side relative to the sibling: true inserts before it,
             // false after it.
-            return UIProviders.WidgetFactory.GetWidgetDescriptor<IRadioGroupWidgetDescriptor>()
+            return ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<IRadioGroupWidgetDescriptor>()
                  .AddNewItem(radioGroup, siblingRadioButton, left);
         }
 

@@ -8,7 +8,7 @@ using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
-using ServiceStudio.PluginAPI.Model.UI.UIProviders;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 using CustomObjectAttribute = BridaNia.Model.Plugins.CustomObjectAttribute;
 using IExpression = BridaNia.Model.IExpression;
 using IObjectSignature = BridaNia.Model.IObjectSignature;

@@ -28,7 +28,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 CustomCommandResult result = new CustomCommandResult();
 
                 // The item is built by the built-in radio group descriptor.
-                var widgetDescriptor = UIProviders.WidgetFactory.GetWidgetDescriptor<IRadioGroupWidgetDescriptor>();
+                var widgetDescriptor = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<IRadioGroupWidgetDescriptor>();
 
                 // This call uses the same argument pattern as the button group command: null, then
                 // false.

@@ -11,6 +11,7 @@ using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.Model.UI.Mobile.Events;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
+using IExtendedProperty = BridaNia.Model.IExtendedProperty;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

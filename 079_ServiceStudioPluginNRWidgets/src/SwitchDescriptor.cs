@@ -13,6 +13,7 @@ namespace ServiceStudio.Plugin.NRWidgets
     using ServiceStudio.PluginAPI.DragDrop;
     using ServiceStudio.PluginAPI.Descriptors.Builtin;
     using System;
+    using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
     
     /// <summary>
     /// The GUID identifies this widget type in saved models, so changing it breaks loading of
@@ -220,7 +221,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// </summary>
         public SwitchDescriptor() : base()
         {
-            UIProviders.WidgetFactory.RegisterImplementation<ISwitchWidgetDescriptor>(this);
+            ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.RegisterImplementation<ISwitchWidgetDescriptor>(this);
         }
         
         /// <summary>

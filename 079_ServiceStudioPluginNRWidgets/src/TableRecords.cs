@@ -17,6 +17,7 @@ namespace ServiceStudio.Plugin.NRWidgets
     using BridaNia.Model.UI.Mobile.Events;
     using BridaNia.Model.UI.Mobile.Widgets;
     using IExpression = BridaNia.Model.IExpression;
+    using IExtendedProperty = BridaNia.Model.IExtendedProperty;
     
     /// <summary>
     /// Table in the UI tree uses the Table class to represent itself and it's properties.

@@ -17,7 +17,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             var tableRecords = target?.GetParent()?.GetParent() as ICustomWidget;
             if (tableRecords != null)
             {
-                UIProviders.WidgetFactory.GetWidgetDescriptor<ITableRecordsWidgetDescriptor>().MoveColumn(tableRecords, target, moveLeft);
+                ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<ITableRecordsWidgetDescriptor>().MoveColumn(tableRecords, target, moveLeft);
                 // The moved cell is reported as the result so it stays the focused object after
                 // the move.
                 result.NewObjects.Add(target);
@@ -31,7 +31,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             var tableRecords = target?.GetParent()?.GetParent() as ICustomWidget;
             if (tableRecords != null)
             {
-                var descriptor = UIProviders.WidgetFactory.GetWidgetDescriptor<ITableRecordsWidgetDescriptor>();
+                var descriptor = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<ITableRecordsWidgetDescriptor>();
                 // A cell at index 2 inserts at 2 for left, pushing it right, and at 3 for right.
                 var columnIndex = left ? target.GetIndexInParent() : target.GetIndexInParent() + 1;
                 result.NewObjects.Add(descriptor.AddNewColumn(tableRecords, columnIndex));
@@ -48,7 +48,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
                 // The row is captured before the delete, because the target leaves it afterwards.
                 var rowToCalcNewFoc = (target?.GetParent()) as IObjectWithWidgets;
-                var descriptor = UIProviders.WidgetFactory.GetWidgetDescriptor<ITableRecordsWidgetDescriptor>();
+                var descriptor = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<ITableRecordsWidgetDescriptor>();
                 var newCellIndex = target.GetIndexInParent();
                 // Focus moves to the previous cell: deleting index 3 focuses index 2, and deleting
                 // index 0 focuses the new first cell at index 0.
@@ -70,7 +70,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 var result = new CustomCommandResult();
                // An index of -1 is passed as the column position when adding from the table
                // itself. A null return leaves the result empty.
-               var newRecord = UIProviders.WidgetFactory.GetWidgetDescriptor<ITableRecordsWidgetDescriptor>().AddNewColumn(target, -1);
+               var newRecord = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<ITableRecordsWidgetDescriptor>().AddNewColumn(target, -1);
                 if (newRecord != null)
                 {
                     result.NewObjects.Add(newRecord);

@@ -16,6 +16,10 @@ namespace ServiceStudio.Plugin.NRWidgets
     using ServiceStudio.PluginAPI.Descriptors.Properties;
     using ServiceStudio.PluginAPI.Model;
     using ServiceStudio.PluginAPI.Model.UI;
+    using IPlaceholderWidget = ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget;
+    using TypeKind = BridaNia.Model.Plugins.TypeKind;
+    using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
+    using IKey = BridaNia.Model.IKey;
 
     [CustomServiceStudioObject(DisplayName = "Table",
     Description = "Displays a list in a tabular layout.",
@@ -188,7 +192,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         public TableRecordsDescriptor()
         {
             // Register us in the widget factory as the implementors of the widget
-            UIProviders.WidgetFactory.RegisterImplementation<ITableRecordsWidgetDescriptor>(this);
+            ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.RegisterImplementation<ITableRecordsWidgetDescriptor>(this);
         }
 
         public bool CanUseExtendedSelectData => true;
@@ -273,8 +277,8 @@ namespace ServiceStudio.Plugin.NRWidgets
                 var headerRowPlaceholder = GetHeaderRowPlaceholder(table);
                 var rowPlaceholder = GetRowPlaceholder(table);
                 var source = SourceProperty.GetValue(table);
-                var headerCell = UIProviders.WidgetFactory.CreateWidget<IHeaderCellWidgetDescriptor>(headerRowPlaceholder) as IHeaderCell;
-                var rowCell = UIProviders.WidgetFactory.CreateWidget<IRowCellWidgetDescriptor>(rowPlaceholder) as ICustomWidget;
+                var headerCell = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IHeaderCellWidgetDescriptor>(headerRowPlaceholder) as IHeaderCell;
+                var rowCell = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IRowCellWidgetDescriptor>(rowPlaceholder) as ICustomWidget;
 
                 // The header cell only takes the source text when the table's source expression is
                 // valid. With no source or an invalid one, the header cell keeps its defaults.
@@ -421,7 +425,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 if (structureType != null && !structureType.isInternalEntity())
                 {
                     // Select the data for the screen
-                    UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(
+                    ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(
                         dropParameters.ContentNode,
                         GetDataSources(dropParameters.WidgetHandlingDrop),
                         structureType,
@@ -477,7 +481,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
             var dataSourceToReplace = widgetContainerDataDescriptor.DataSource;
 
-            bool createNewDataSource = UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(widgetContainerDataDescriptor, dropParameters.ContentNode, dataSourceToReplace, newStructInfo, false, out IScreenDataElement screenDataElement);
+            bool createNewDataSource = ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(widgetContainerDataDescriptor, dropParameters.ContentNode, dataSourceToReplace, newStructInfo, false, out IScreenDataElement screenDataElement);
 
             // Delete old table
             if (oldSource != null && dataSourceToReplace != null)
@@ -654,14 +658,14 @@ namespace ServiceStudio.Plugin.NRWidgets
                         return result;
                     }
 
-                    if (UIProviders.DataSourceOperations.TryReplaceOnDataSource(widgetContainerDataDescriptor, dropParameters.ContentNode, dataSourceToReplace, dragItem, true, true))
+                    if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryReplaceOnDataSource(widgetContainerDataDescriptor, dropParameters.ContentNode, dataSourceToReplace, dragItem, true, true))
                     {
                         return result;
                     }
 
                     // This accepts the case where no new data source is made because the existing
                     // one already equals the one for the dragged type.
-                    if (UIProviders.DataSourceOperations.GetDataSourceForType(dropParameters.ContentNode, dataSourceToReplace.ToEnumerable(), dragItem, DataSourceMultiplicity.Single, out IScreenDataElement _, out bool isEqualToExisting) == null && isEqualToExisting)
+                    if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.GetDataSourceForType(dropParameters.ContentNode, dataSourceToReplace.ToEnumerable(), dragItem, DataSourceMultiplicity.Single, out IScreenDataElement _, out bool isEqualToExisting) == null && isEqualToExisting)
                     {
                         return result;
                     }
@@ -691,7 +695,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             // column. Other drops show the table icon.
             if (dropParameters is UIDropParameters<IStructureType> || dropParameters is UIDropParameters<IStructureField>)
             {
-                return UIProviders.WidgetFactory.GetWidgetDescriptor<IHeaderCellWidgetDescriptor>().GetIcon();
+                return ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<IHeaderCellWidgetDescriptor>().GetIcon();
             }
             else
             {
@@ -817,8 +821,8 @@ namespace ServiceStudio.Plugin.NRWidgets
             // null-checked in the second branch.
             ICustomWidgetDescriptor descriptor =
             field.Type != null && field.Type.TypeKind == TypeKind.Structure && field.Children.Count() == 0 ?
-                UIProviders.WidgetFactory.GetWidgetDescriptor<IExpressionWidgetDescriptor>() :
-                UIProviders.WidgetFactory.GetWidgetDescriptorForType(field.Type.TypeKind, rowCellPlaceholder.Owner, false);
+                ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<IExpressionWidgetDescriptor>() :
+                ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptorForType(field.Type.TypeKind, rowCellPlaceholder.Owner, false);
 
             // When no widget suits the field type, the row cell is left empty.
             if (descriptor == null)
@@ -832,7 +836,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             // the container.
             if (fieldAlign != Alignment.Left)
             {
-                ICustomWidget container = UIProviders.WidgetFactory.CreateWidget<IContainerWidgetDescriptor>(rowCellPlaceholder);
+                ICustomWidget container = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IContainerWidgetDescriptor>(rowCellPlaceholder);
                 IContainerWidgetDescriptor containerDescriptor = (IContainerWidgetDescriptor)container.CustomWidgetDescriptor;
                 ((IWidgetWithWidthDescriptor)containerDescriptor).SetWidth(container, "(fill parent)");
                 containerDescriptor.SetAlign(container, fieldAlign);
@@ -840,7 +844,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 rowCellPlaceholder = container.Placeholders.Single();
             }
 
-            ICustomWidget widget = UIProviders.WidgetFactory.CreateWidget(rowCellPlaceholder, descriptor);
+            ICustomWidget widget = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget(rowCellPlaceholder, descriptor);
 
             var dropParameters = new UIDropParameters<IScreenDataElement>(rowCellPlaceholder.Owner, widget, new[] { field }, rowCellPlaceholder, DropRelativePosition.Within, context);
 

@@ -4,11 +4,11 @@ using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.UI.Mobile.Events;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Extensions;
 using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Descriptors.Properties;
 using ServiceStudio.PluginAPI.Model;
+using IExtendedProperty = BridaNia.Model.IExtendedProperty;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {

@@ -16,7 +16,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// Each new instance registers itself as the ITextDescriptor implementation, so
         /// constructing this class has a side effect on the widget factory.
         /// </summary>
-        public TextDescriptor() => UIProviders.WidgetFactory.RegisterImplementation<ITextDescriptor>(this);
+        public TextDescriptor() => ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.RegisterImplementation<ITextDescriptor>(this);
 
         protected override IWidgetRenderingDefinition CreateRenderingDefinition() => new RenderingDefinition(this);
 

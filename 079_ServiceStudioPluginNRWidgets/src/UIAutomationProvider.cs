@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.PluginAPI.Features;
 using ServiceStudio.PluginAPI.Descriptors.Builtin;
+using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {
@@ -57,7 +58,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 && !screenDataElement.IsAppropriateToBeDisplayed())
                 return null;
             
-            ICustomWidgetDescriptor widgetDescriptor = UIProviders.WidgetFactory.GetWidgetDescriptorForType(screenDataElement.Type.TypeKind, dropParameters.ContentNode);
+            ICustomWidgetDescriptor widgetDescriptor = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptorForType(screenDataElement.Type.TypeKind, dropParameters.ContentNode);
             if (widgetDescriptor == null)
                 return null;
 
@@ -81,10 +82,10 @@ namespace ServiceStudio.Plugin.NRWidgets
                     {
                         return null;
                     }
-                    listWidgetDescriptor = UIProviders.WidgetFactory.GetWidgetDescriptor<ITableRecordsWidgetDescriptor>();
+                    listWidgetDescriptor = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<ITableRecordsWidgetDescriptor>();
                 } else
                 {
-                    listWidgetDescriptor = UIProviders.WidgetFactory.GetWidgetDescriptor<IListWidgetDescriptor>();
+                    listWidgetDescriptor = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<IListWidgetDescriptor>();
                 }
 
                 if (!listWidgetDescriptor.IsAllowedIn(dropTarget, true))
@@ -108,7 +109,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         public DropFeedback HandleDrop(UIDropParameters<IScreenDataElement> dropParameters)
         {
             IScreenDataElement screenDataElement = dropParameters.ObjectsToDrop.Single();
-            ICustomWidgetDescriptor widgetDescriptor = UIProviders.WidgetFactory.GetWidgetDescriptorForType(screenDataElement.Type.TypeKind, dropParameters.ContentNode);
+            ICustomWidgetDescriptor widgetDescriptor = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptorForType(screenDataElement.Type.TypeKind, dropParameters.ContentNode);
             IObjectWithWidgets dropTarget = GetDropTarget(dropParameters);
             // This index is computed before any widget is created, so it refers to the parent as
             // it was when the drop happened.
@@ -124,14 +125,14 @@ namespace ServiceStudio.Plugin.NRWidgets
             {
                 if (dropTarget.GetOwnerEspace().IsReactiveEspace || dropParameters.ContentNode is IEmailScreen)
                 {
-                    ICustomWidget list = UIProviders.WidgetFactory.CreateWidget<ITableRecordsWidgetDescriptor>(dropTarget, dropIndexInParent);
+                    ICustomWidget list = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<ITableRecordsWidgetDescriptor>(dropTarget, dropIndexInParent);
                     ICustomWidgetDescriptor widgetCreatedDescriptor = list.CustomWidgetDescriptor;
                     UIDropParameters<IScreenDataElement> dropParamsClone = DragDropHelper.CloneWithOverridingTargets(dropParameters, list);
                     widgetCreatedDescriptor.HandleDrop(dropParamsClone);
                     return new DropFeedback(widgetCreatedDescriptor.GetIcon(), FormatFeedbackDescription(widgetCreatedDescriptor.GetDisplayName(), screenDataElement.Name), list);
                 } else
                 {
-                    ICustomWidget list = UIProviders.WidgetFactory.CreateWidget<IListWidgetDescriptor>(dropTarget, dropIndexInParent);
+                    ICustomWidget list = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IListWidgetDescriptor>(dropTarget, dropIndexInParent);
                     ICustomWidgetDescriptor widgetCreatedDescriptor = list.CustomWidgetDescriptor;
                     UIDropParameters<IScreenDataElement> dropParamsClone = DragDropHelper.CloneWithOverridingTargets(
                         dropParameters, list, list.Placeholders.Single());
@@ -140,7 +141,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 }
             } else
             {
-                ICustomWidget widgetCreated = UIProviders.WidgetFactory.CreateWidget(dropTarget, widgetDescriptor, dropIndexInParent);
+                ICustomWidget widgetCreated = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget(dropTarget, widgetDescriptor, dropIndexInParent);
                 UIDropParameters<IScreenDataElement> dropParamsClone = DragDropHelper.CloneWithOverridingTargets(dropParameters, widgetCreated);
                 widgetDescriptor.HandleDrop(dropParamsClone);
 
@@ -167,7 +168,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             IObjectWithWidgets target = (dropParameters.OriginalDropTargetWidget as IObjectWithWidgets) ?? dropParameters.ContentNode;
 
             if (target != null)
-                return UIProviders.WidgetFactory.GetWidgetDescriptor<ILinkWidgetDescriptor>().CanHandleDrop(dropParameters);
+                return ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<ILinkWidgetDescriptor>().CanHandleDrop(dropParameters);
 
             return null;
         }
@@ -175,7 +176,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         public DropFeedback HandleDrop(UIDropParameters<IContentNode> dropParameters)
         {
             IObjectWithWidgets target = GetDropTarget(dropParameters);
-            ICustomWidget widget = UIProviders.WidgetFactory.CreateWidget<ILinkWidgetDescriptor>(target, out ILinkWidgetDescriptor descriptorCreated, DragDropHelper.GetDropIndexInParent(dropParameters));
+            ICustomWidget widget = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<ILinkWidgetDescriptor>(target, out ILinkWidgetDescriptor descriptorCreated, DragDropHelper.GetDropIndexInParent(dropParameters));
 
             UIDropParameters<IContentNode> dropParamsClone = DragDropHelper.CloneWithOverridingTargets(dropParameters, widget);
 
@@ -206,7 +207,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             IObjectWithWidgets target = (dropParameters.OriginalDropTargetWidget as IObjectWithWidgets) ?? dropParameters.ContentNode;
 
             if (target != null)
-                return UIProviders.WidgetFactory.GetWidgetDescriptor<ILinkWidgetDescriptor>().CanHandleDrop(dropParameters);
+                return ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<ILinkWidgetDescriptor>().CanHandleDrop(dropParameters);
 
             return null;
         }
@@ -214,7 +215,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         public DropFeedback HandleDrop(UIDropParameters<IExternalURL> dropParameters)
         {
             IObjectWithWidgets target = GetDropTarget(dropParameters);
-            ICustomWidget widget = UIProviders.WidgetFactory.CreateWidget<ILinkWidgetDescriptor>(target, out ILinkWidgetDescriptor descriptorCreated, DragDropHelper.GetDropIndexInParent(dropParameters));
+            ICustomWidget widget = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<ILinkWidgetDescriptor>(target, out ILinkWidgetDescriptor descriptorCreated, DragDropHelper.GetDropIndexInParent(dropParameters));
 
             UIDropParameters<IExternalURL> dropParamsClone = DragDropHelper.CloneWithOverridingTargets(dropParameters, widget);
 
@@ -232,7 +233,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 return null;
             else
             {
-                IButtonWidgetDescriptor widgetDescriptor = UIProviders.WidgetFactory.GetWidgetDescriptor<IButtonWidgetDescriptor>();
+                IButtonWidgetDescriptor widgetDescriptor = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<IButtonWidgetDescriptor>();
                 return new DropFeedback(widgetDescriptor.GetIcon(), FormatFeedbackDescription(widgetDescriptor.GetDisplayName(), screenClientSideAction.Name));
             }
         }
@@ -240,7 +241,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         public DropFeedback HandleDrop(UIDropParameters<IScreenClientSideAction> dropParameters)
         {
             IObjectWithWidgets target = GetDropTarget(dropParameters);
-            ICustomWidget widget = UIProviders.WidgetFactory.CreateWidget<IButtonWidgetDescriptor>(target, out IButtonWidgetDescriptor descriptorCreated, DragDropHelper.GetDropIndexInParent(dropParameters));
+            ICustomWidget widget = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IButtonWidgetDescriptor>(target, out IButtonWidgetDescriptor descriptorCreated, DragDropHelper.GetDropIndexInParent(dropParameters));
 
             UIDropParameters<IScreenClientSideAction> dropParamsClone = DragDropHelper.CloneWithOverridingTargets(dropParameters, widget);
 
@@ -259,7 +260,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                     return null;
                 else
                 {
-                    IExpressionWidgetDescriptor widgetDescriptor = UIProviders.WidgetFactory.GetWidgetDescriptor<IExpressionWidgetDescriptor>();
+                    IExpressionWidgetDescriptor widgetDescriptor = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<IExpressionWidgetDescriptor>();
                     return new DropFeedback(widgetDescriptor.GetIcon(), FormatFeedbackDescription(widgetDescriptor.GetDisplayName(), globalClientSideAction.Name));
                 }
             } else
@@ -271,7 +272,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         public DropFeedback HandleDrop(UIDropParameters<IGlobalClientSideAction> dropParameters)
         {
             IObjectWithWidgets target = GetDropTarget(dropParameters);
-            ICustomWidget widget = UIProviders.WidgetFactory.CreateWidget<IExpressionWidgetDescriptor>(target, out IExpressionWidgetDescriptor descriptorCreated, DragDropHelper.GetDropIndexInParent(dropParameters));
+            ICustomWidget widget = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IExpressionWidgetDescriptor>(target, out IExpressionWidgetDescriptor descriptorCreated, DragDropHelper.GetDropIndexInParent(dropParameters));
 
             UIDropParameters<IGlobalClientSideAction> dropParamsClone = DragDropHelper.CloneWithOverridingTargets(dropParameters, widget);
 
@@ -282,7 +283,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         {
             IImageSignature imageSignature = dropParameters.ObjectsToDrop.Single();
 
-            IImageWidgetDescriptor widgetDescriptor = UIProviders.WidgetFactory.GetWidgetDescriptor<IImageWidgetDescriptor>();
+            IImageWidgetDescriptor widgetDescriptor = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<IImageWidgetDescriptor>();
 
             return new DropFeedback(widgetDescriptor.GetIcon(), FormatFeedbackDescription(widgetDescriptor.GetDisplayName(), imageSignature.Name));
         }
@@ -292,7 +293,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             IObjectWithWidgets dropTarget = GetDropTarget(dropParameters);
 
             {
-                IImageWidgetDescriptor widgetDescriptor = UIProviders.WidgetFactory.GetWidgetDescriptor<IImageWidgetDescriptor>();
+                IImageWidgetDescriptor widgetDescriptor = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<IImageWidgetDescriptor>();
                 ICustomWidget widget = null;
 
                 // Dropping an image inside an existing image widget reuses that widget, which
@@ -305,7 +306,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 }
 
                 if (widget == null)
-                    widget = UIProviders.WidgetFactory.CreateWidget<IImageWidgetDescriptor>(dropTarget, DragDropHelper.GetDropIndexInParent(dropParameters));
+                    widget = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IImageWidgetDescriptor>(dropTarget, DragDropHelper.GetDropIndexInParent(dropParameters));
 
                 UIDropParameters<IImageSignature> dropParamsClone = DragDropHelper.CloneWithOverridingTargets(dropParameters, widget);
 
@@ -335,16 +336,16 @@ namespace ServiceStudio.Plugin.NRWidgets
             IEspace contentNodeEspace = contentNode.GetOwnerEspace();
             if (forSingleRecord)
             {
-                return UIProviders.WidgetFactory.GetWidgetDescriptor<IContainerWidgetDescriptor>();
+                return ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<IContainerWidgetDescriptor>();
             }
 
             if (contentNodeEspace.IsReactiveEspace || contentNode is IEmailScreen)
             {
-                return UIProviders.WidgetFactory.GetWidgetDescriptor<ITableRecordsWidgetDescriptor>();
+                return ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<ITableRecordsWidgetDescriptor>();
             }
             else
             {
-                return UIProviders.WidgetFactory.GetWidgetDescriptor<IListWidgetDescriptor>();
+                return ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<IListWidgetDescriptor>();
             }
         }
 
@@ -371,7 +372,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
             // The final argument, true, asks only for a test. It reports the feedback text and
             // whether a single record results without creating the data source.
-            if(UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), objectToDrop, DataSourceMultiplicity.OnlyOne, true, out string dropFeedbackText, out bool forSingleRecord, out _))
+            if(ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), objectToDrop, DataSourceMultiplicity.OnlyOne, true, out string dropFeedbackText, out bool forSingleRecord, out _))
             {
                 return new DropFeedback(GetWidgetDescriptor(forSingleRecord, dropParameters.ContentNode).GetIcon(), dropFeedbackText);
             }
@@ -389,7 +390,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 return shouldSelectData;
             }
 
-            if (UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), dropParameters.ObjectsToDrop.Single(), DataSourceMultiplicity.OnlyOne, false, out string _, out bool _, out IScreenDataElement elementDropped))
+            if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), dropParameters.ObjectsToDrop.Single(), DataSourceMultiplicity.OnlyOne, false, out string _, out bool _, out IScreenDataElement elementDropped))
             {
                 // The drop is redirected through the screen-data-element handler, using the parent
                 // of the created element when it has one, so the whole record is shown rather than
@@ -429,7 +430,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 && !objectToDrop.IsAppropriateToBeDisplayed(dropParameters.ContentNode))
                 return null;
 
-            if (UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), objectToDrop, DataSourceMultiplicity.OnlyOne, true, out string dropFeedbackText, out bool forSingleRecord, out _))
+            if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), objectToDrop, DataSourceMultiplicity.OnlyOne, true, out string dropFeedbackText, out bool forSingleRecord, out _))
             {
                 return new DropFeedback(GetWidgetDescriptor(forSingleRecord, dropParameters.ContentNode).GetIcon(), dropFeedbackText);
             }
@@ -439,7 +440,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
         public DropFeedback HandleDrop(UIDropParameters<IStructureField> dropParameters)
         {
-            if (UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), dropParameters.ObjectsToDrop.Single(), DataSourceMultiplicity.OnlyOne, false, out string _, out bool _, out IScreenDataElement elementDropped))
+            if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), dropParameters.ObjectsToDrop.Single(), DataSourceMultiplicity.OnlyOne, false, out string _, out bool _, out IScreenDataElement elementDropped))
             {
                 UIDropParameters<IScreenDataElement> dropParamsClone = DragDropHelper.CloneWithOverridingObjectsToDrop(dropParameters, new IScreenDataElement[] { elementDropped });
                 return HandleDrop(dropParamsClone);
@@ -455,7 +456,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             IDraggedFiles draggedFile = dropParameters.ObjectsToDrop.Single();
 
             {
-                IImageWidgetDescriptor widgetDescriptor = UIProviders.WidgetFactory.GetWidgetDescriptor<IImageWidgetDescriptor>();
+                IImageWidgetDescriptor widgetDescriptor = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<IImageWidgetDescriptor>();
 
                 return new DropFeedback(widgetDescriptor.GetIcon(), FormatFeedbackDescription(widgetDescriptor.GetDisplayName(), draggedFile.Paths.First()));
             }
@@ -468,7 +469,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             {
                 // No index is given, so the new image is placed wherever the factory's default
                 // puts it rather than at the drop position.
-                ICustomWidget widget = UIProviders.WidgetFactory.CreateWidget<IImageWidgetDescriptor>(dropTarget, out IImageWidgetDescriptor descriptorCreated);
+                ICustomWidget widget = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IImageWidgetDescriptor>(dropTarget, out IImageWidgetDescriptor descriptorCreated);
                 UIDropParameters<IDraggedFiles> dropParamsClone = DragDropHelper.CloneWithOverridingTargets(dropParameters, widget);
 
                 return descriptorCreated.HandleDrop(dropParamsClone);
@@ -505,7 +506,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 }
                 // When the object is not a structure, the cast yields null and the result depends
                 // on what Contains does with null.
-                if (!UIProviders.DataSourceOperations.GetDataSources(contentNode).Any(source => source.Contains(objectToDrop as IStructureType)))
+                if (!ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.GetDataSources(contentNode).Any(source => source.Contains(objectToDrop as IStructureType)))
                 {
                     return true;
                 }
@@ -525,12 +526,12 @@ namespace ServiceStudio.Plugin.NRWidgets
 
             if (targetWidget.GetOwnerEspace().IsReactiveEspace || isEmailScreen)
             {
-                ICustomWidget tableRecordsCreated = UIProviders.WidgetFactory.CreateWidget<ITableRecordsWidgetDescriptor>(targetWidget, indexInParent);
+                ICustomWidget tableRecordsCreated = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<ITableRecordsWidgetDescriptor>(targetWidget, indexInParent);
                 return tableRecordsCreated;
             }
             else
             {
-                ICustomWidget listCreated = UIProviders.WidgetFactory.CreateWidget<IListWidgetDescriptor>(targetWidget, indexInParent);
+                ICustomWidget listCreated = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IListWidgetDescriptor>(targetWidget, indexInParent);
                 return listCreated;
             }
         }
@@ -560,7 +561,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             if (!ShouldShowSelectData(objectToDrop, dropParameters.ContentNode))
                 return null;
 
-            bool createScaffoldingWidget = UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), objectToDrop, DataSourceMultiplicity.OnlyOne, testOnly, out string dropFeedbackText, out bool forSingleRecord, out _);
+            bool createScaffoldingWidget = ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), objectToDrop, DataSourceMultiplicity.OnlyOne, testOnly, out string dropFeedbackText, out bool forSingleRecord, out _);
             // Select-data applies only to multi-record results. A single record, or a data source
             // that cannot be created, returns null so the normal drop path runs.
             if (forSingleRecord || !createScaffoldingWidget)
@@ -582,7 +583,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 !ShouldShowSelectData(objectToDrop, dropParameters.ContentNode))
                 return null;
 
-            if (UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(null, dropParameters.ContentNode, null, objectToDrop, testOnly, out IScreenDataElement dropElement))
+            if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(null, dropParameters.ContentNode, null, objectToDrop, testOnly, out IScreenDataElement dropElement))
             {
                 return TryCreateScaffoldingWidget(
                     dropParameters, objectToDrop.Name, testOnly);
@@ -749,11 +750,11 @@ namespace ServiceStudio.Plugin.NRWidgets
         private ICustomWidget CreateShowRecord(IScreenDataElement element, UIDropParameters<IScreenDataElement> dropParameters)
         {
             IObjectWithWidgets target = GetDropTarget(dropParameters);
-            ICustomWidget cardProviderCreated = UIProviders.WidgetFactory.CreateWidget<IContainerWidgetDescriptor>(target, out IContainerWidgetDescriptor descriptor,
+            ICustomWidget cardProviderCreated = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IContainerWidgetDescriptor>(target, out IContainerWidgetDescriptor descriptor,
                 dropParameters.GetDropIndexInParent());
             // The "card" style and the "servicestudio-showRecord" marker set here are what
             // IsShowRecordsContainer checks later, so later drops can add rows to this card.
-            descriptor.SetStyle(cardProviderCreated, UIProviders.ExpressionsBuilder.Literal("card"));
+            descriptor.SetStyle(cardProviderCreated, ServiceStudio.PluginAPI.Model.UI.UIProviders.ExpressionsBuilder.Literal("card"));
             cardProviderCreated.AddExtendedProperty("servicestudio-showRecord", "true");
 
             IPlaceholderWidget placeholderCreated = cardProviderCreated.Placeholders.Single();
@@ -793,12 +794,12 @@ namespace ServiceStudio.Plugin.NRWidgets
             // inside it.
             ICustomWidget rowCreated = (IsShowRecordsContainer(placeholder.GetParent() as ICustomWidget) ||
                 placeholder.Widgets.Any()) ?
-                UIProviders.WidgetFactory.CreateWidget<IContainerWidgetDescriptor>(placeholder) :
+                ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IContainerWidgetDescriptor>(placeholder) :
                 ((ICustomWidget)placeholder.GetParent());
             IContainerWidgetDescriptor rowDescriptor = (IContainerWidgetDescriptor)rowCreated.CustomWidgetDescriptor;
             IPlaceholderWidget rowPlaceholder = rowCreated.Placeholders.Single();
 
-            ICustomWidgetDescriptor widgetDescriptor = UIProviders.WidgetFactory.GetWidgetDescriptorForType(field.Type.TypeKind, dropParameters.ContentNode);
+            ICustomWidgetDescriptor widgetDescriptor = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptorForType(field.Type.TypeKind, dropParameters.ContentNode);
 
             if (widgetDescriptor != null)
             {
@@ -823,13 +824,13 @@ namespace ServiceStudio.Plugin.NRWidgets
 
                     if (imageWidth != 0)
                     {
-                        rowDescriptor.SetWidth(rowCreated, UIProviders.GridHelper.FormatSize(imageWidth, "col"));
+                        rowDescriptor.SetWidth(rowCreated, ServiceStudio.PluginAPI.Model.UI.UIProviders.GridHelper.FormatSize(imageWidth, "col"));
                     }
-                    rowDescriptor.SetStyle(rowCreated, UIProviders.ExpressionsBuilder.Literal("image-container"));
+                    rowDescriptor.SetStyle(rowCreated, ServiceStudio.PluginAPI.Model.UI.UIProviders.ExpressionsBuilder.Literal("image-container"));
                 }
                 else
                 {
-                    ICustomWidget labelCreated = UIProviders.WidgetFactory.CreateWidget<ILabelWidgetDescriptor>(rowPlaceholder, out ILabelWidgetDescriptor descriptor);
+                    ICustomWidget labelCreated = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<ILabelWidgetDescriptor>(rowPlaceholder, out ILabelWidgetDescriptor descriptor);
                     descriptor.SetText(labelCreated, label);
                 }
 
@@ -841,7 +842,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 // are rebuilt with it as the target. The descriptor's HandleDrop then binds the
                 // field to the new widget rather than to the row. The parameters built just above
                 // are replaced before they are used.
-                ICustomWidget omDisplayCreated = UIProviders.WidgetFactory.CreateWidgetForType(rowPlaceholder, field.Type.TypeKind, dropParameters.ContentNode);
+                ICustomWidget omDisplayCreated = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidgetForType(rowPlaceholder, field.Type.TypeKind, dropParameters.ContentNode);
                 labelDropParameters =
                     new UIDropParameters<IScreenDataElement>(dropParameters.ContentNode, omDisplayCreated, new IScreenDataElement[] { field },
                             rowPlaceholder, DropRelativePosition.Inner, dropParameters.Context);

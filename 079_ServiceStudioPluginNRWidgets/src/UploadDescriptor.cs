@@ -22,6 +22,8 @@ using ServiceStudio.Plugin.NRWidgets.Enumerations;
 using BridaNia.Model.UI.Mobile;
 
 using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;
+using Type = System.Type;
+using IPlaceholderWidget = ServiceStudio.PluginAPI.Model.UI.IPlaceholderWidget;
 
 namespace ServiceStudio.Plugin.NRWidgets
 {
@@ -186,7 +188,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 // The index is read before the new label is created, because CreateWidget appends
                 // the label and would otherwise shift the text's position.
                 int index = widget.GetIndexInParent();
-                var newLabel = UIProviders.WidgetFactory.CreateWidget<IExpressionWidgetDescriptor>(obj, null);
+                var newLabel = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IExpressionWidgetDescriptor>(obj, null);
                 newLabel.MoveToIndex(index);
                 // The label shows a fallback while FileName is empty, e.g. FileName "Var1" with
                 // Accept Any gives if(Var1 = "", "Select file", Var1).
@@ -312,7 +314,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         public UploadDescriptor()
         {
             //Register this widget as a concrete implementation of the UploadWidgetDescriptor
-            UIProviders.WidgetFactory.RegisterImplementation<IUploadWidgetDescriptor>(this);
+            ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.RegisterImplementation<IUploadWidgetDescriptor>(this);
         }
 
         public override string GetESpaceTab() => Upload.Kind.Instance.ESpaceTreeTab;
@@ -364,9 +366,9 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// </summary>
         private void ImageUpload(IUpload widget)
         {
-            widget.SetStyle(UIProviders.ExpressionsBuilder.Literal("upload upload-image-withoverlay"));
+            widget.SetStyle(ServiceStudio.PluginAPI.Model.UI.UIProviders.ExpressionsBuilder.Literal("upload upload-image-withoverlay"));
 
-            var newImage = UIProviders.WidgetFactory.CreateWidget<IImageWidgetDescriptor>(widget, null);
+            var newImage = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IImageWidgetDescriptor>(widget, null);
             var newImageWidget = (IImageWidgetDescriptor)newImage.CustomWidgetDescriptor;
             newImageWidget.SetTypeAsBinary(newImage);
             // The image is bound to the current FileContent when there is one, so rebuilding after
@@ -377,14 +379,14 @@ namespace ServiceStudio.Plugin.NRWidgets
             }
             newImageWidget.SetWidth(newImage, "(fill parent)");
 
-            var newContainer = UIProviders.WidgetFactory.CreateWidget<IContainerWidgetDescriptor>(widget, null);
+            var newContainer = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IContainerWidgetDescriptor>(widget, null);
             // Single() relies on a container having exactly one placeholder, and throws otherwise.
             var placeholder = newContainer.Placeholders.Single();
-            ContainerDescriptor.StyleProperty.SetValue(newContainer, UIProviders.ExpressionsBuilder.Literal("change-image"));
+            ContainerDescriptor.StyleProperty.SetValue(newContainer, ServiceStudio.PluginAPI.Model.UI.UIProviders.ExpressionsBuilder.Literal("change-image"));
 
             CreateIcon(cameraIconName, placeholder);
 
-            var iconText = UIProviders.WidgetFactory.CreateBuiltinWidget<IText>(placeholder);
+            var iconText = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateBuiltinWidget<IText>(placeholder);
             iconText.Value = "Change";
 
             WidthProperty.SetValue(widget, "(fill parent)");
@@ -396,7 +398,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// </summary>
         private void GenericUpload(IUpload widget, string text, string iconName)
         {
-            widget.SetStyle(UIProviders.ExpressionsBuilder.Literal("upload"));
+            widget.SetStyle(ServiceStudio.PluginAPI.Model.UI.UIProviders.ExpressionsBuilder.Literal("upload"));
 
             CreateIcon(iconName, widget);
 
@@ -410,12 +412,12 @@ namespace ServiceStudio.Plugin.NRWidgets
 
         private static void CreateIcon(string iconName, IPlaceholderWidget placeholder)
         {
-            var icon = UIProviders.WidgetFactory.CreateWidget<IIconWidgetDescriptor>(placeholder, null);
+            var icon = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IIconWidgetDescriptor>(placeholder, null);
             ((IIconWidgetDescriptor)icon.CustomWidgetDescriptor).SetIcon(icon, iconName, 1);
         }
         private static void CreateIcon(string iconName, IUpload widget)
         {
-            var icon = UIProviders.WidgetFactory.CreateWidget<IIconWidgetDescriptor>(widget, null);
+            var icon = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IIconWidgetDescriptor>(widget, null);
             ((IIconWidgetDescriptor)icon.CustomWidgetDescriptor).SetIcon(icon, iconName, 1);
         }
 
@@ -496,7 +498,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                         var structureField = structureTypeParent.Fields.SingleOrDefault(child => child.Name == element.Name);
                         if (structureField != null)
                         {
-                            IImageSignature defaultImage = UIProviders.PictureCommands.GetDefaultImageForPictureAttribute(structureField);
+                            IImageSignature defaultImage = ServiceStudio.PluginAPI.Model.UI.UIProviders.PictureCommands.GetDefaultImageForPictureAttribute(structureField);
                             if (defaultImage != null)
                             {
                                 ImageDescriptor.DefaultImageProperty.SetValue(imageWidget, defaultImage);

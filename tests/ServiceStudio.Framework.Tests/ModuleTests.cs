@@ -1,6 +1,7 @@
 using BridaNia.Model;
 using BridaNia.Model.Data;
 using BridaNia.Model.Enumerations;
+using ServiceStudio.Clone;
 using ServiceStudio.Merge.LCS;
 using ServiceStudio.Model;
 
@@ -32,7 +33,7 @@ public class ModuleTests
 
     private static string GetName(IObjectSignature obj) => ((AbstractObject)obj).Name;
 
-    [Fact(Skip = "Open fault: adding an entity stops in the base constructor, which walks the entity's child collections before its own constructor has set them")]
+    [Fact(Skip = "Open fault: a new module stops in ESpace.GetBasicTypeForUnderlyingType, which needs exactly one basic type per TypeKind value; the TypeKind of 077 holds some 80 values that no basic type has, and two basic types return RecordList")]
     public void ModuleSavedThenLoadedKeepsItsElements()
     {
         var eSpace = NewModule("Shop");
@@ -46,7 +47,7 @@ public class ModuleTests
         Assert.Contains(((IESpace)loaded).GetAllDescendantsOfType<BridaNia.Model.Logic.IServerAction>(), a => GetName(a) == "PlaceOrder");
     }
 
-    [Fact(Skip = "Open fault: adding an entity stops in the base constructor, which walks the entity's child collections before its own constructor has set them")]
+    [Fact(Skip = "Open fault: a new module stops in ESpace.GetBasicTypeForUnderlyingType, which needs exactly one basic type per TypeKind value; the TypeKind of 077 holds some 80 values that no basic type has, and two basic types return RecordList")]
     public void VerifyReportsSyntaxAndTypeErrorsOfExpressions()
     {
         var eSpace = NewModule("Checks");
@@ -63,7 +64,7 @@ public class ModuleTests
         Assert.NotEmpty(Errors());
     }
 
-    [Fact(Skip = "Open fault: adding an entity stops in the base constructor, which walks the entity's child collections before its own constructor has set them")]
+    [Fact(Skip = "Open fault: a new module stops in ESpace.GetBasicTypeForUnderlyingType, which needs exactly one basic type per TypeKind value; the TypeKind of 077 holds some 80 values that no basic type has, and two basic types return RecordList")]
     public void ThreeWayMergeJoinsChangesOfBothSidesAndRefusesConflicts()
     {
         var bytes = NewModule("Base").Save(false);
@@ -84,6 +85,21 @@ public class ModuleTests
         Attribute(other2, "Order", "Total").Label = "Amount";
         Assert.False(ESpaces.Merge(mine2, other2, Load()));
         Assert.Equal("Sum", Attribute(mine2, "Order", "Total").Label);
+    }
+
+    [Fact(Skip = "Open fault: a new module stops in ESpace.GetBasicTypeForUnderlyingType, which needs exactly one basic type per TypeKind value; the TypeKind of 077 holds some 80 values that no basic type has, and two basic types return RecordList")]
+    public void CloneOfAnEntityIsANewEntityWithItsAttributes()
+    {
+        var eSpace = (ESpace)NewModule("Clones");
+        var order = eSpace.Entities.Single(e => e.Name == "Order");
+
+        var clone = (Entity)ObjectCloner.CloneObject(order, eSpace);
+
+        Assert.Same(eSpace, clone.Parent);
+        Assert.NotEqual(order.Key, clone.Key);
+        Assert.NotEqual("Order", clone.Name);
+        Assert.Contains(clone.Attributes, a => a.Name == "Total");
+        Assert.Single(eSpace.Entities, e => e.Name == "Order");
     }
 
     [Fact]

@@ -17,7 +17,5 @@ namespace BridaNia.MetaModel.Enumerations
         Base = 4,
         DevelopmentModule = 5,
         LibraryModule = 6,
-        Module = 7,
-        Regular = 8
     }
 }

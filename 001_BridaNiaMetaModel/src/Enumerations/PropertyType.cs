@@ -482,6 +482,18 @@ namespace BridaNia.MetaModel.Enumerations
         StaticString,
         TestcaseOverride,
         Toggle,
-        XmlObjectXPath
+        XmlObjectXPath,
+        // Used by ServiceStudio (045) property descriptors; added at the end so that the numbers above keep their values.
+        // chosen: the tree holds no value for this
+        NotImplemented,
+        Write,
+        STATIC,
+        CHECK_BOX,
+        Query,
+        CSharpType,
+        TagName,
+        ExpressionWithType,
+        UpdatedHtmlContentWithUpdatedWidget,
+        UpdatedUrlHtmlContentWithUpdatedWidget
     }
 }

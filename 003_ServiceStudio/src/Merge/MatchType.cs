@@ -17,8 +17,6 @@ namespace ServiceStudio.Merge
         // chosen: the tree holds no value for this
         CONFLICT = 8,
         Exists = 9,
-        ExistsForeignNotLocal = 10,
-        ExistsLocalNotForeign = 11,
         Missing = 12,
         MissingInLeft = 13,
         MissingInRight = 14,

@@ -15,14 +15,10 @@ namespace ServiceStudio.Merge
         AddForeign,
         AddLocal,
         CopyForeign,
-        Deleted,
         Leave,
         LocalSolveConflicts,
-        Modified,
         ModifyLocal,
         NEW_REUSE,
-        New,
-        Remove,
         UnitInBase,
         UnitInDelivered
     }

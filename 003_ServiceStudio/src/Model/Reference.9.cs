@@ -187,7 +187,7 @@ namespace ServiceStudio.Model
         /// Whether the reference's signature failed to deserialize when the module's references
         /// were last loaded (set by the signature loader).
         /// </summary>
-        internal bool HasDeserializationErrors { get; set; }
+        public bool HasDeserializationErrors { get; set; }
 
         #endregion
 

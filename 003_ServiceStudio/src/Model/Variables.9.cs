@@ -38,8 +38,8 @@ namespace ServiceStudio.Model {
         /// </summary>
         public sealed partial class GenericInputParameter : AbstractGenericInputParameter, IParent<AbstractMetadata>, IParent<TestAttributeValue> {
             private AbstractExpression _testValue;
-            private ISSCollection<TestAttributeValue> _testAttributeValues;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSCollection<TestAttributeValue> _testAttributeValues = Collections.EmptyCollection<TestAttributeValue>();
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
             #region Base Overrides
 

@@ -51,6 +51,5 @@ namespace ServiceStudio.Model
         Handled = 10,
         Skip = 11,
         SkipNoExit = 12,
-        StopVisiting = 13
     }
 }

@@ -33,5 +33,11 @@ namespace ServiceStudio.Presenter {
         InteractionType ShortcutKeysInteractionType { get; }
 
         TextSelection TextSelection { get; set; }
+
+        /// <summary>
+        /// The context that scopes predefined values and pickers for an object shown in this editor;
+        /// editors with no context of their own give null.
+        /// </summary>
+        PluginAPI.Model.IContext GetContextFor(AbstractObject obj) => null;
     }
 }

@@ -30,15 +30,12 @@ namespace ServiceStudio.Presenter {
         // chosen: the tree holds no value for this
         ContentWithoutMeta,
         Devel,
-        Empty,
         FIND,
         ForMerge,
         MergeLastVersion,
         MergeSingles,
         MergeUnit,
-        Ours,
         Subscreen,
-        Theirs,
         UseTool
     }
 

@@ -10,10 +10,8 @@ namespace ServiceStudio.Presenter {
         // chosen: the tree holds no value for this
         CANCELLED,
         Completed,
-        InProgress,
         Pending,
         SUCCESS,
-        StoppedWithError,
         error,
         success
     }

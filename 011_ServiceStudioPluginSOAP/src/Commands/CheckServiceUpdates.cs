@@ -32,7 +32,7 @@ namespace ServiceStudio.Plugin.SOAP.Commands {
             // Needs the feature flag, a SOAP client, and a WSDL location that starts with "http";
             // a null location throws.
             if (WorkspaceProvider.Features.IsFeatureEnabled("04177ca4-8db9-5b0c-974b-ce53d4fcb680") && target is ISOAPClient &&
-                SOAPClientDescriptor.WSDLLocationProperty.GetValue(target).StartsWith("http")) {
+                SOAPClientDescriptor.WSDLLocationProperty.GetValue((ICustomObject)target).StartsWith("http")) {
                 return true;
             }
 

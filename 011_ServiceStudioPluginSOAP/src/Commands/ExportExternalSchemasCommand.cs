@@ -282,7 +282,7 @@ namespace ServiceStudio.Plugin.SOAP.Commands
                 {
                     // After this message the code still goes on to write an empty file with this
                     // name.
-                    workspace.ShowMessage("Export Definition Files", "Internal Error when exporting the external schemas:", DialogMessageType.ERROR);
+                    workspace.ShowMessage("Export Definition Files", "Internal Error when exporting the external schemas:", DialogMessageType.Error);
                 }
             }
 
@@ -299,7 +299,7 @@ namespace ServiceStudio.Plugin.SOAP.Commands
             }
             catch (IOException)
             {
-                workspace.ShowMessage("Export Definition Files", "Error when exporting the files to the selected folder. Please, choose a valid folder.", DialogMessageType.ERROR);
+                workspace.ShowMessage("Export Definition Files", "Error when exporting the files to the selected folder. Please, choose a valid folder.", DialogMessageType.Error);
                 return false;
             }
             return true;
@@ -338,7 +338,7 @@ namespace ServiceStudio.Plugin.SOAP.Commands
 			}
 
 			// The query is lazy and runs once for each loop below.
-			IEnumerable<IBinaryMetadata> binaryMetadataList = client.Metadata.OfType<IBinaryMetadata>().Where(m => m.Name.StartsWith("WsdlServiceMetadata;"));
+			IEnumerable<IBinaryMetadata> binaryMetadataList = ((BridaNia.Model.Logic.Integrations.IIntegration)client).Metadata.OfType<IBinaryMetadata>().Where(m => m.Name.StartsWith("WsdlServiceMetadata;"));
 
             // Fresh state on every run, so names from a previous export cannot cause collisions.
             absolutePathToFileName = new Dictionary<string, string>();
@@ -362,7 +362,7 @@ namespace ServiceStudio.Plugin.SOAP.Commands
 			}
 			catch (Exception ex)
 			{
-				workspace.ShowMessage("Export Definition Files", "Internal Error: " + ex.Message, DialogMessageType.ERROR);
+				workspace.ShowMessage("Export Definition Files", "Internal Error: " + ex.Message, DialogMessageType.Error);
 				return null;
 			}
 
@@ -387,11 +387,11 @@ namespace ServiceStudio.Plugin.SOAP.Commands
             }
             catch (UnauthorizedAccessException ex)
             {
-                workspace.ShowMessage("Export Definition Files", "Unauthorized Access: " + ex.Message, DialogMessageType.ERROR);
+                workspace.ShowMessage("Export Definition Files", "Unauthorized Access: " + ex.Message, DialogMessageType.Error);
             }
             catch (SecurityException ex)
             {
-                workspace.ShowMessage("Export Definition Files", "Security Error: " + ex.Message, DialogMessageType.ERROR);
+                workspace.ShowMessage("Export Definition Files", "Security Error: " + ex.Message, DialogMessageType.Error);
             }
 
             return null;

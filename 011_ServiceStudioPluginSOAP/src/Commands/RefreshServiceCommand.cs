@@ -23,7 +23,7 @@ namespace ServiceStudio.Plugin.SOAP.Commands
         {
             IWorkspace workspace = args.Workspace;
             ObjectEditor editor = GetEditor();
-            BridaNia.Model.IESpace eSpace = client.GetESpace();
+            BridaNia.Model.IESpace eSpace = ((BridaNia.Model.IObjectSignature)client).GetESpace();
             CustomEventArgs customEArgs = new CustomEventArgs(workspace);
             editor.HandleRefresh(workspace, client, customEArgs, eSpace, null);
 

@@ -3,7 +3,6 @@ using ServiceStudio.PluginAPI.Descriptors.Properties;
 using System;
 using System.Collections.Generic;
 using ServiceStudio.Plugin.SOAP.Exceptions;
-using NonNullableAttribute = BridaNia.ObjectKeys.NonNullableAttribute;
 
 namespace ServiceStudio.Plugin.SOAP.Model {
     /// <summary>

@@ -65,9 +65,9 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                 var simpleTypeDerivedBy = sType.DerivedBy;
 
                 SetAttributeTypeWithStaticEntityType(attribute, staticEntityType, client, maxOccurrencies);
-                attributeTypeKind = TypeKind.Static_Entity;
+                attributeTypeKind = TypeKind.StaticRecord;
                 var defaultValue = DefaultValuesUtils.GetDefaultValue(element.DefaultValue, attributeTypeKind, attribute);
-                attribute.SetDefaultValue(defaultValue);
+                ((BridaNia.Model.Types.IAttribute)attribute).SetDefaultValue(defaultValue);
                 SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty.SetValue(attribute, defaultValue);
             }
             else
@@ -83,13 +83,13 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                 {
                     // When no structure matches the type name, an enumeration registered under
                     // that name is tried before falling back to a builtin type.
-                    staticEntityType = GetStaticEntityForEnumeration(client, element.SchemaTypeName);
+                    staticEntityType = GetStaticEntityForEnumeration(client, element.SchemaTypeName, false, KindOfXmlTag.simpleType, null);
                     if (staticEntityType != null)
                     {
                         SetAttributeTypeWithStaticEntityType(attribute, staticEntityType, client, maxOccurrencies);
-                        attributeTypeKind = TypeKind.Static_Entity;
+                        attributeTypeKind = TypeKind.StaticRecord;
                         var defaultValue = DefaultValuesUtils.GetDefaultValue(element.DefaultValue, attributeTypeKind, attribute);
-                        attribute.SetDefaultValue(defaultValue);
+                        ((BridaNia.Model.Types.IAttribute)attribute).SetDefaultValue(defaultValue);
                         SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty.SetValue(attribute, defaultValue);
                     }
                     else
@@ -100,7 +100,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                         if (element.DefaultValue != null)
                         {
                             var defaultValue = DefaultValuesUtils.GetDefaultValue(element.DefaultValue, attributeTypeKind, attribute);
-                            attribute.SetDefaultValue(defaultValue);
+                            ((BridaNia.Model.Types.IAttribute)attribute).SetDefaultValue(defaultValue);
                             SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty.SetValue(attribute, defaultValue);
                         }
                         
@@ -143,7 +143,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
 
             // Static entity attributes skip this step, so for them the original type is never
             // written here.
-            if (attributeTypeKind != TypeKind.Static_Entity)
+            if (attributeTypeKind != TypeKind.StaticRecord)
             {
                 SOAPStructureAttributeDescriptor.OriginalTypeProperty.SetValue(attribute, GetOriginalValueFromElement(element));
             }
@@ -210,9 +210,9 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                     var simpleTypeDerivedBy = sType.DerivedBy;
 
                     SetAttributeTypeWithStaticEntityType(attribute, staticEntityType, client, maxOccurrencies);
-                    attributeTypeKind = TypeKind.Static_Entity;
+                    attributeTypeKind = TypeKind.StaticRecord;
                     var defaultValue = DefaultValuesUtils.GetDefaultValue(element.DefaultValue, attributeTypeKind, attribute);
-                    attribute.SetDefaultValue(defaultValue);
+                    ((BridaNia.Model.Types.IAttribute)attribute).SetDefaultValue(defaultValue);
                     SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty.SetValue(attribute, defaultValue);
                 }
                 else
@@ -229,7 +229,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                         if (element.DefaultValue != null)
                         {
                             var defaultValue = DefaultValuesUtils.GetDefaultValue(element.DefaultValue, attributeTypeKind, attribute);
-                            attribute.SetDefaultValue(defaultValue);
+                            ((BridaNia.Model.Types.IAttribute)attribute).SetDefaultValue(defaultValue);
                             SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty.SetValue(attribute, defaultValue);
                         }
                     }
@@ -257,7 +257,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                     if (element.DefaultValue != null)
                     {
                         var defaultValue = DefaultValuesUtils.GetDefaultValue(element.DefaultValue, attributeTypeKind, attribute);
-                        attribute.SetDefaultValue(defaultValue);
+                        ((BridaNia.Model.Types.IAttribute)attribute).SetDefaultValue(defaultValue);
                         SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty.SetValue(attribute, defaultValue);
                     }
                     // Every attribute added here has already had its default value set, so
@@ -299,7 +299,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                 case XmlSchemaUse.Prohibited:
                     // Deleting removes the attribute from its parent, so nothing below may run for
                     // it.
-                    attribute.Delete();
+                    ((BridaNia.Model.IObjectSignature)attribute).Delete();
                     return;
                 case XmlSchemaUse.Required:
                     SOAPStructureAttributeDescriptor.MinOccurrenciesProperty.SetValue(attribute, minOccurrencies);
@@ -331,8 +331,8 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                 SetAttributeTypeWithStaticEntityType(attribute, staticEntity, client, maxOccurrencies);
                 var attributeTypeName = new XmlQualifiedName(schemaAttribute.QualifiedName.ToString(), ns);
                 SOAPStructureAttributeDescriptor.OriginalTypeProperty.SetValue(attribute, attributeTypeName.ToString());
-                var defaultValue = DefaultValuesUtils.GetDefaultValue(schemaAttribute.DefaultValue, TypeKind.Static_Entity, attribute);
-                attribute.SetDefaultValue(defaultValue);
+                var defaultValue = DefaultValuesUtils.GetDefaultValue(schemaAttribute.DefaultValue, TypeKind.StaticRecord, attribute);
+                ((BridaNia.Model.Types.IAttribute)attribute).SetDefaultValue(defaultValue);
                 SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty.SetValue(attribute, defaultValue);
             }
             else
@@ -377,7 +377,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                 if (valueString != null)
                 {
                     var defaultValue = DefaultValuesUtils.GetDefaultValue(valueString, attributeTypeKind, attribute);
-                    attribute.SetDefaultValue(defaultValue);
+                    ((BridaNia.Model.Types.IAttribute)attribute).SetDefaultValue(defaultValue);
                     SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty.SetValue(attribute, valueString);
                 }
             }
@@ -405,7 +405,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
             switch (schemaAttribute.Use)
             {
                 case XmlSchemaUse.Prohibited:
-                    attribute.Delete();
+                    ((BridaNia.Model.IObjectSignature)attribute).Delete();
                     return;
                 case XmlSchemaUse.Required:
                     SOAPStructureAttributeDescriptor.MinOccurrenciesProperty.SetValue(attribute, minOccurrencies);

@@ -50,7 +50,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                 // The original default value is applied as the attribute's default and is also
                 // stored unchanged as the original value.
                 string defaultValue = SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty.GetValue(fromAttribute);
-                toAttribute.SetDefaultValue(defaultValue);
+                ((BridaNia.Model.Types.IAttribute)toAttribute).SetDefaultValue(defaultValue);
                 SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty.SetValue(toAttribute, defaultValue);
                 SOAPStructureAttributeDescriptor.FullPathProperty.SetValue(toAttribute, SOAPStructureAttributeDescriptor.FullPathProperty.GetValue(fromAttribute));
 

@@ -186,7 +186,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
 
         public static TypeKind GetTypeKindFromBuiltinType(XmlQualifiedName type)
         {
-            TypeKind currentKind = TypeKind.Unknown;
+            TypeKind currentKind = TypeKind.Undefined;
 
             // This condition gives Text only when the name is empty and is also missing from the
             // table. A name found in the table leaves the result at Unknown, because TryGetValue's
@@ -305,7 +305,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                             RegisterFeatureUsage(newAction, Feature.FeatureType.AnyType);
                         }
 
-                        TypeKind kind = TypeKind.Unknown;
+                        TypeKind kind = TypeKind.Undefined;
                         if (SOAPUtils.IsBuiltinType(partElement))
                         {
                             string dataTypeName = partElement.Name;
@@ -335,7 +335,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                             }
                         }
 
-                        if (kind != TypeKind.Unknown)
+                        if (kind != TypeKind.Undefined)
                         {
                             SetAttributeType(parameter, null, maxOccurs, kind);
                         }
@@ -367,7 +367,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                 }
                 else
                 {
-                    TypeKind kind = TypeKind.Unknown;
+                    TypeKind kind = TypeKind.Undefined;
                     if (SOAPUtils.IsBuiltinType(part.Type))
                     {
                         kind = dataTypeToTypeKind[part.Type.Name];
@@ -382,7 +382,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                             kind = dataTypeToTypeKind[xmlType.Name];
                         }
                     }
-                    if (kind != TypeKind.Unknown)
+                    if (kind != TypeKind.Undefined)
                     {
                         SetAttributeType(parameter, null, maxOccurs, kind);
                     }
@@ -444,11 +444,11 @@ namespace ServiceStudio.Plugin.SOAP.Parser
         {
             if (icustomAttribute.GetCustomObjectDescriptor() is SOAPStructureAttributeWildcardDescriptor)
             {
-                return kind == DescriptorKind.ActionInput ? CustomObjectDescriptor<SOAPActionInputWildcardDescriptor>.Instance : CustomObjectDescriptor<SOAPActionOutputWildcardDescriptor>.Instance;
+                return kind == DescriptorKind.Input ? CustomObjectDescriptor<SOAPActionInputWildcardDescriptor>.Instance : CustomObjectDescriptor<SOAPActionOutputWildcardDescriptor>.Instance;
             }
             else
             {
-                return kind == DescriptorKind.ActionInput ? CustomObjectDescriptor<SOAPActionInputDescriptor>.Instance : CustomObjectDescriptor<SOAPActionOutputDescriptor>.Instance;
+                return kind == DescriptorKind.Input ? CustomObjectDescriptor<SOAPActionInputDescriptor>.Instance : CustomObjectDescriptor<SOAPActionOutputDescriptor>.Instance;
             }
         }
     }

@@ -1,6 +1,5 @@
 using BridaNia.Internal.Db;
 using BridaNia.Model;
-using BridaNia.Model.Common;
 using BridaNia.Model.Data;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Types;
@@ -99,20 +98,20 @@ namespace ServiceStudio.Plugin.SOAP.Parser
             string attributeMaxOccurences = ((Property<string>)SOAPStructureAttributeDescriptor.MaxOccurrenciesProperty).GetValue(attribute);
 
             createdParameter.Description = attribute.Description;
-            ((Property<InputPlacement>)SOAPActionInputDescriptor.InputPlacementProperty).SetValue(createdParameter, soapHeaderInputPart ? InputPlacement.SOAPHeader : InputPlacement.SOAPBody);
+            ((Property<InputPlacement>)SOAPActionInputDescriptor.InputPlacementProperty).SetValue(createdParameter, soapHeaderInputPart ? InputPlacement.HeaderPlacement : InputPlacement.BodyPlacement);
             ((Property<string>)SOAPActionInputDescriptor.OriginalDescriptionProperty).SetValue(createdParameter, attribute.Description);
             ((Property<DefaultValueBehavior>)SOAPActionInputDescriptor.DefaultValueBehaviorProperty).SetValue(createdParameter, ((Property<DefaultValueBehavior>)SOAPStructureAttributeDescriptor.DefaultValueBehaviorProperty).GetValue(attribute));
             ((Property<string>)SOAPActionInputDescriptor.MaxOccurrenciesProperty).SetValue(createdParameter, attributeMaxOccurences);
             ((Property<string>)SOAPActionInputDescriptor.MinOccurrenciesProperty).SetValue(createdParameter, ((Property<string>)SOAPStructureAttributeDescriptor.MinOccurrenciesProperty).GetValue(attribute));
             ((Property<string>)SOAPActionInputDescriptor.OriginalNameProperty).SetValue(createdParameter, attributeOriginalName);
             ((Property<string>)SOAPActionInputDescriptor.OriginalNamespaceProperty).SetValue(createdParameter, attributeNamespace);
-            createdParameter.IsMandatory = attribute.IsMandatory;
+            ((BridaNia.Model.IInputParameter)createdParameter).IsMandatory = attribute.IsMandatory;
             string defaultValue = ((Property<string>)SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty).GetValue(attribute);
-            createdParameter.SetDefaultValue(((IStructureAttribute)attribute).DefaultValue?.Text);
+            ((BridaNia.Model.IInputParameter)createdParameter).SetDefaultValue(((BridaNia.Model.Types.IAttribute)attribute).DefaultValue?.Text);
             ((Property<string>)SOAPActionInputDescriptor.OriginalDefaultValueProperty).SetValue(createdParameter, defaultValue);
             // Every value other than Nillable, including any unset value, becomes NotNillable, so
             // the parameter only ever holds one of these two states.
-            Nillable attributeNillable = ((Property<Nillable>)SOAPStructureAttributeDescriptor.NillableProperty).GetValue(attribute) == Nillable.Nillable ? Nillable.Nillable : Nillable.NotNillable;
+            Nillable attributeNillable = ((Property<Nillable>)SOAPStructureAttributeDescriptor.NillableProperty).GetValue(attribute) == Nillable.Yes ? Nillable.Yes : Nillable.No;
             ((Property<Nillable>)SOAPActionInputDescriptor.NillableProperty).SetValue(createdParameter, attributeNillable);
             ((Property<string>)SOAPActionInputDescriptor.OriginalTypeProperty).SetValue(createdParameter, ((Property<string>)SOAPStructureAttributeDescriptor.OriginalTypeProperty).GetValue(attribute));
             ((Property<string>)SOAPActionInputDescriptor.FullPathProperty).SetValue(createdParameter, elementQualifiedName.Name);
@@ -140,14 +139,14 @@ namespace ServiceStudio.Plugin.SOAP.Parser
             string attributeMaxOccurences = ((Property<string>)SOAPStructureAttributeWildcardDescriptor.MaxOccurrenciesProperty).GetValue(attribute);
 
             createdParameter.Description = attribute.Description;
-            ((Property<InputPlacement>)SOAPActionInputWildcardDescriptor.InputPlacementProperty).SetValue(createdParameter, soapHeaderInputPart ? InputPlacement.SOAPHeader : InputPlacement.SOAPBody);
+            ((Property<InputPlacement>)SOAPActionInputWildcardDescriptor.InputPlacementProperty).SetValue(createdParameter, soapHeaderInputPart ? InputPlacement.HeaderPlacement : InputPlacement.BodyPlacement);
             ((Property<string>)SOAPActionInputWildcardDescriptor.OriginalDescriptionProperty).SetValue(createdParameter, attribute.Description);
             ((Property<DefaultValueBehavior>)SOAPActionInputWildcardDescriptor.DefaultValueBehaviorProperty).SetValue(createdParameter, ((Property<DefaultValueBehavior>)SOAPStructureAttributeWildcardDescriptor.DefaultValueBehaviorProperty).GetValue(attribute));
             ((Property<string>)SOAPActionInputWildcardDescriptor.MaxOccurrenciesProperty).SetValue(createdParameter, attributeMaxOccurences);
             ((Property<string>)SOAPActionInputWildcardDescriptor.MinOccurrenciesProperty).SetValue(createdParameter, ((Property<string>)SOAPStructureAttributeWildcardDescriptor.MinOccurrenciesProperty).GetValue(attribute));
             ((Property<string>)SOAPActionInputWildcardDescriptor.OriginalNameProperty).SetValue(createdParameter, attributeOriginalName);
-            createdParameter.IsMandatory = attribute.IsMandatory;
-            Nillable attributeNillable = ((Property<Nillable>)SOAPStructureAttributeWildcardDescriptor.NillableProperty).GetValue(attribute) == Nillable.Nillable ? Nillable.Nillable : Nillable.NotNillable;
+            ((BridaNia.Model.IInputParameter)createdParameter).IsMandatory = attribute.IsMandatory;
+            Nillable attributeNillable = ((Property<Nillable>)SOAPStructureAttributeWildcardDescriptor.NillableProperty).GetValue(attribute) == Nillable.Yes ? Nillable.Yes : Nillable.No;
             ((Property<Nillable>)SOAPActionInputWildcardDescriptor.NillableProperty).SetValue(createdParameter, attributeNillable);
             ((Property<string>)SOAPActionInputWildcardDescriptor.FullPathProperty).SetValue(createdParameter, elementQualifiedName.Name);
             string wildcardNamespace = ((Property<string>)SOAPStructureAttributeWildcardDescriptor.NamespaceProperty).GetValue(attribute);
@@ -175,7 +174,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
             string parameterElementNamespace = part.Element.Namespace;
 
             ICustomActionInput createdParameter = newAction.CreateActionInput(parameterElementName, CustomObjectDescriptor<SOAPActionInputDescriptor>.Instance);
-            ((Property<InputPlacement>)SOAPActionInputDescriptor.InputPlacementProperty).SetValue(createdParameter, soapHeaderInputPart ? InputPlacement.SOAPHeader : InputPlacement.SOAPBody);
+            ((Property<InputPlacement>)SOAPActionInputDescriptor.InputPlacementProperty).SetValue(createdParameter, soapHeaderInputPart ? InputPlacement.HeaderPlacement : InputPlacement.BodyPlacement);
             ((Property<DefaultValueBehavior>)SOAPActionInputDescriptor.DefaultValueBehaviorProperty).SetValue(createdParameter, DefaultValueBehavior.Send);
             // Long documentation is shortened for the description, while the full text is kept in
             // OriginalDescription on the next line.
@@ -184,18 +183,18 @@ namespace ServiceStudio.Plugin.SOAP.Parser
             ((Property<string>)SOAPActionInputDescriptor.MaxOccurrenciesProperty).SetValue(createdParameter, parameterMaxOccurrences);
             ((Property<string>)SOAPActionInputDescriptor.MinOccurrenciesProperty).SetValue(createdParameter, parameterMinOccurrences);
             ((Property<string>)SOAPActionInputDescriptor.OriginalNameProperty).SetValue(createdParameter, parameterElementName);
-            createdParameter.IsMandatory = IsMandatory(parameterMinOccurrences, parameterIsNillable);
+            ((BridaNia.Model.IInputParameter)createdParameter).IsMandatory = IsMandatory(parameterMinOccurrences, parameterIsNillable);
 
             ((Property<string>)SOAPActionInputDescriptor.OriginalNamespaceProperty).SetValue(createdParameter, parameterElementNamespace);
             ((Property<string>)SOAPActionInputDescriptor.OriginalDefaultValueProperty).SetValue(createdParameter, parameterDefaultValue);
-            ((Property<Nillable>)SOAPActionInputDescriptor.NillableProperty).SetValue(createdParameter, parameterIsNillable ? Nillable.Nillable : Nillable.NotNillable);
+            ((Property<Nillable>)SOAPActionInputDescriptor.NillableProperty).SetValue(createdParameter, parameterIsNillable ? Nillable.Yes : Nillable.No);
 
             // The entity's original name and namespace form the type recorded as OriginalType.
             XmlQualifiedName fullName = new XmlQualifiedName(((Property<string>)SOAPStaticEntityDescriptor.OriginalNameProperty).GetValue(customEntity),
                                                              ((Property<string>)SOAPStaticEntityDescriptor.OriginalNamespaceProperty).GetValue(customEntity));
 
             ((Property<string>)SOAPActionInputDescriptor.OriginalTypeProperty).SetValue(createdParameter, fullName.ToString());
-            createdParameter.SetDefaultValue(parameterDefaultValue);
+            ((BridaNia.Model.IInputParameter)createdParameter).SetDefaultValue(parameterDefaultValue);
             // The action's parent is cast to ICustomClient, so this method assumes actions always
             // sit directly under a client.
             SetAttributeTypeWithStaticEntityType(createdParameter, customEntity, (ICustomClient)((IObjectSignature)newAction).Parent, parameterMaxOccurrences);
@@ -246,7 +245,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
             string actionInputParameterName = definedByElement ? part.Element.Name : part.Name;
 
             ICustomActionInput createdParameter = newAction.CreateActionInput(actionInputParameterName, CustomObjectDescriptor<SOAPActionInputDescriptor>.Instance);
-            ((Property<InputPlacement>)SOAPActionInputDescriptor.InputPlacementProperty).SetValue(createdParameter, soapHeaderInputPart ? InputPlacement.SOAPHeader : InputPlacement.SOAPBody);
+            ((Property<InputPlacement>)SOAPActionInputDescriptor.InputPlacementProperty).SetValue(createdParameter, soapHeaderInputPart ? InputPlacement.HeaderPlacement : InputPlacement.BodyPlacement);
             ((Property<string>)SOAPActionInputDescriptor.MaxOccurrenciesProperty).SetValue(createdParameter, parameterMaxOccurrences);
             ((Property<string>)SOAPActionInputDescriptor.MinOccurrenciesProperty).SetValue(createdParameter, parameterMinOccurrences);
             createdParameter.Description = StringUtils.TrimWithEllipsis(part.Documentation, 1997);
@@ -254,12 +253,12 @@ namespace ServiceStudio.Plugin.SOAP.Parser
             ((Property<string>)SOAPActionInputDescriptor.OriginalNameProperty).SetValue(createdParameter, actionInputParameterName.Trim());
             // Mandatory status is worked out before the default value behavior, which takes it as
             // input.
-            createdParameter.IsMandatory = IsMandatory(parameterMinOccurrences, parameterIsNillable);
-            ((Property<DefaultValueBehavior>)SOAPActionInputDescriptor.DefaultValueBehaviorProperty).SetValue(createdParameter, GetDefaultValueBehavior(parameterMinOccurrences, parameterIsNillable, createdParameter.IsMandatory));
+            ((BridaNia.Model.IInputParameter)createdParameter).IsMandatory = IsMandatory(parameterMinOccurrences, parameterIsNillable);
+            ((Property<DefaultValueBehavior>)SOAPActionInputDescriptor.DefaultValueBehaviorProperty).SetValue(createdParameter, GetDefaultValueBehavior(parameterMinOccurrences, parameterIsNillable, ((BridaNia.Model.IInputParameter)createdParameter).IsMandatory));
 
             ((Property<string>)SOAPActionInputDescriptor.OriginalNamespaceProperty).SetValue(createdParameter, elementNamespace);
             ((Property<string>)SOAPActionInputDescriptor.OriginalDefaultValueProperty).SetValue(createdParameter, parameterDefaultValue);
-            ((Property<Nillable>)SOAPActionInputDescriptor.NillableProperty).SetValue(createdParameter, parameterIsNillable ? Nillable.Nillable : Nillable.NotNillable);
+            ((Property<Nillable>)SOAPActionInputDescriptor.NillableProperty).SetValue(createdParameter, parameterIsNillable ? Nillable.Yes : Nillable.No);
 
             ((Property<string>)SOAPActionInputDescriptor.OriginalNamespaceProperty).SetValue(createdParameter, part.Element.Namespace);
 
@@ -270,7 +269,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
             SetParameterTypeBasedOnPart(newAction, createdParameter, parameterMaxOccurrences, part, definedByElement);
 
             string defaultValueFixed = DefaultValuesUtils.GetDefaultValue(parameterDefaultValue, createdParameter.Type.TypeKind, createdParameter);
-            createdParameter.SetDefaultValue(defaultValueFixed);
+            ((BridaNia.Model.IInputParameter)createdParameter).SetDefaultValue(defaultValueFixed);
 
             FixDefaultValue(createdParameter);
         }

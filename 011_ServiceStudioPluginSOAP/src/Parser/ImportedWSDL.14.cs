@@ -240,7 +240,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                         // Nested structures inside the lifted field are checked through
                         // CheckAttribute. Structures with several fields recurse through
                         // CheckAttributes instead.
-                        if (attrFound is SOAPStructureAttribute && (attrFound.Type.TypeKind == BridaNia.Model.Plugins.TypeKind.Structure || attrFound.Type.TypeKind == BridaNia.Model.Plugins.TypeKind.StructureBase))
+                        if (attrFound is SOAPStructureAttribute && (attrFound.Type.TypeKind == BridaNia.Model.Plugins.TypeKind.Structure || attrFound.Type.TypeKind == BridaNia.Model.Plugins.TypeKind.Record))
                         {
                             CheckAttribute(structureAttributes.First(), newAction, currentAttributePath);
                         }
@@ -279,7 +279,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                             SOAPStructureAttributeDescriptor.OriginalNameProperty.SetValue(attrFound, SOAPStructureAttributeDescriptor.OriginalNameProperty.GetValue(attribute));
                             switchDictionary[structureAttributes.First()] = switchOrder;
                         }
-                        if (attrFound is SOAPStructureAttribute && (attrFound.Type.TypeKind == BridaNia.Model.Plugins.TypeKind.Structure || attrFound.Type.TypeKind == BridaNia.Model.Plugins.TypeKind.StructureBase))
+                        if (attrFound is SOAPStructureAttribute && (attrFound.Type.TypeKind == BridaNia.Model.Plugins.TypeKind.Structure || attrFound.Type.TypeKind == BridaNia.Model.Plugins.TypeKind.Record))
                         {
                             CheckAttribute(structureAttributes.First(), newAction, currentAttributePath);
                         }
@@ -308,7 +308,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                 ICustomStructureAttribute attr = pair.Key;
                 ICustomStructureAttribute newAttr = parentStructure.CreateStructureAttribute(attr.Name, pair.Value, attr.GetCustomObjectDescriptor());
                 CopyAttributeProperties(attr, newAttr);
-                parentStructure.Attributes.First(attribute => attribute.Name == attr.Name).Delete();
+                ((BridaNia.Model.IObjectSignature)parentStructure.Attributes.First(attribute => attribute.Name == attr.Name)).Delete();
                 // The name is set again after the wrapper is deleted, because the new attribute
                 // was created while the old name was still in use and may have been given a
                 // different one.
@@ -424,12 +424,12 @@ namespace ServiceStudio.Plugin.SOAP.Parser
             parameterCreated.Description = ((IModelObjectWithDescription)attribute).Description;
             // The flag chosen by the caller decides whether the value is read from the SOAP header
             // or the SOAP body.
-            SOAPActionOutputDescriptor.OutputPlacementProperty.SetValue(parameterCreated, soapHeaderOutputPart ? OutputPlacement.SoapHeader : OutputPlacement.SoapBody);
+            SOAPActionOutputDescriptor.OutputPlacementProperty.SetValue(parameterCreated, soapHeaderOutputPart ? OutputPlacement.HeaderPlacement : OutputPlacement.BodyPlacement);
             SOAPActionOutputDescriptor.OriginalDescriptionProperty.SetValue(parameterCreated, attribute.Description);
             SOAPActionOutputDescriptor.MaxOccurrenciesProperty.SetValue(parameterCreated, maxOccurrencies);
             SOAPActionOutputDescriptor.MinOccurrenciesProperty.SetValue(parameterCreated, SOAPStructureAttributeDescriptor.MinOccurrenciesProperty.GetValue(attribute));
             SOAPActionOutputDescriptor.OriginalNameProperty.SetValue(parameterCreated, parameterName);
-            parameterCreated.SetDefaultValue(((BridaNia.Model.Data.IStructureAttribute)attribute).DefaultValue?.Text);
+            parameterCreated.SetDefaultValue(((BridaNia.Model.Types.IAttribute)attribute).DefaultValue?.Text);
             SOAPActionOutputDescriptor.OriginalNamespaceProperty.SetValue(parameterCreated, namespaceValue);
             // Any value other than No, including an unset one, is treated as Yes.
             nillable = SOAPStructureAttributeDescriptor.NillableProperty.GetValue(attribute) == Nillable.No ? Nillable.No : Nillable.Yes;

@@ -45,7 +45,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
             string maximum = SOAPStructureAttributeWildcardDescriptor.MaxOccurrenciesProperty.GetValue(attribute);
             newParam.Description = attribute.Description;
             SOAPActionOutputWildcardDescriptor.OutputPlacementProperty.SetValue(newParam,
-                soapHeaderOutputPart ? OutputPlacement.SOAP_Header : OutputPlacement.SOAP_Body);
+                soapHeaderOutputPart ? OutputPlacement.HeaderPlacement : OutputPlacement.BodyPlacement);
             SOAPActionOutputWildcardDescriptor.OriginalDescriptionProperty.SetValue(newParam,
                 attribute.Description);
             SOAPActionOutputWildcardDescriptor.MaxOccurrenciesProperty.SetValue(newParam,
@@ -55,12 +55,12 @@ namespace ServiceStudio.Plugin.SOAP.Parser
             SOAPActionOutputWildcardDescriptor.OriginalNameProperty.SetValue(newParam,
                 originalName);
 
-            // The value is normalized so that anything other than Nillable.TRUE, including an
-            // unset value, becomes Nillable.FALSE.
+            // The value is normalized so that anything other than Nillable.Yes, including an
+            // unset value, becomes Nillable.No.
             var nillable = SOAPStructureAttributeWildcardDescriptor.NillableProperty.GetValue(attribute) ==
-                           Nillable.TRUE
-                ? Nillable.TRUE
-                : Nillable.FALSE;
+                           Nillable.Yes
+                ? Nillable.Yes
+                : Nillable.No;
             SOAPActionOutputWildcardDescriptor.NillableProperty.SetValue(newParam, nillable);
 
             // Only the local name of the element is stored as the full path. The namespace is
@@ -107,13 +107,13 @@ namespace ServiceStudio.Plugin.SOAP.Parser
 
             newParam.SetDefaultValue(defaultValue);
             SOAPActionOutputDescriptor.OutputPlacementProperty.SetValue(newParam,
-                soapHeaderOutput ? OutputPlacement.SOAP_Header : OutputPlacement.SOAP_Body);
+                soapHeaderOutput ? OutputPlacement.HeaderPlacement : OutputPlacement.BodyPlacement);
             SOAPActionOutputDescriptor.MaxOccurrenciesProperty.SetValue(newParam, max);
             SOAPActionOutputDescriptor.MinOccurrenciesProperty.SetValue(newParam, min);
             SOAPActionOutputDescriptor.OriginalNameProperty.SetValue(newParam, customEntity.Name);
             SOAPActionOutputDescriptor.OriginalNamespaceProperty.SetValue(newParam, elementNamespace);
             SOAPActionOutputDescriptor.NillableProperty.SetValue(newParam,
-                nillable ? Nillable.TRUE : Nillable.FALSE);
+                nillable ? Nillable.Yes : Nillable.No);
             var qualifiedNameOfOperationElement =
                 new XmlQualifiedName(SOAPStaticEntityDescriptor.OriginalNameProperty.GetValue(customEntity),
                     SOAPStaticEntityDescriptor.OriginalNamespaceProperty.GetValue(customEntity));
@@ -122,7 +122,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
             SOAPActionOutputDescriptor.OriginalTypeProperty.SetValue(newParam, //workaround isn't validated at this point
                 qualifiedNameOfOperationElement.ToString());
 
-            ((BridaNia.Model.IOutputParameter)newParam).DataType = ((BridaNia.Model.Data.IEntity)customEntity).IdentifierType;
+            ((BridaNia.Model.IParameter)newParam).DataType = ((BridaNia.Model.Data.IEntity)customEntity).IdentifierType;
         }
 
         /// <summary>
@@ -182,7 +182,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
             //Create action output parameter based on the values of the part
             var newParam = newAction.CreateActionOutput(parameterName, SOAPActionOutputDescriptor.Instance);
             SOAPActionOutputDescriptor.OutputPlacementProperty.SetValue(newParam,
-                soapHeaderOutputPart ? OutputPlacement.SOAP_Header : OutputPlacement.SOAP_Body);
+                soapHeaderOutputPart ? OutputPlacement.HeaderPlacement : OutputPlacement.BodyPlacement);
             SOAPActionOutputDescriptor.MaxOccurrenciesProperty.SetValue(newParam, max);
             SOAPActionOutputDescriptor.MinOccurrenciesProperty.SetValue(newParam, min);
             // The Description is cut to 1997 characters with an ellipsis. The full text is still
@@ -193,7 +193,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                 part.Documentation);
             SOAPActionOutputDescriptor.OriginalNameProperty.SetValue(newParam, parameterName.Trim());
             SOAPActionOutputDescriptor.NillableProperty.SetValue(newParam,
-                nillable ? Nillable.TRUE : Nillable.FALSE);
+                nillable ? Nillable.Yes : Nillable.No);
             // The namespace comes from part.Element even when the part is defined by a type. In
             // that case the element is empty, and so is the namespace.
             SOAPActionOutputDescriptor.OriginalNamespaceProperty.SetValue(newParam, part.Element.Namespace);
@@ -359,12 +359,12 @@ namespace ServiceStudio.Plugin.SOAP.Parser
 
             // A default is filled only when none is set and the type is neither Binary nor Blob.
             if (string.IsNullOrEmpty(((BridaNia.Model.Types.IAttribute)attr).DefaultValue?.Text) && attr.Type.TypeKind != TypeKind.Binary &&
-                attr.Type.TypeKind != TypeKind.Blob && type != null)
+                attr.Type.TypeKind != TypeKind.BinaryData && type != null)
             {
                 var defaultValue = GetDefaultValueForTypeMappedToText(type);
                 if (defaultValue != null)
                 {
-                    attr.SetDefaultValue(defaultValue);
+                    ((BridaNia.Model.Types.IAttribute)attr).SetDefaultValue(defaultValue);
                 }
             }
         }
@@ -379,12 +379,12 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                 SOAPUtils.ToQName(SOAPActionInputDescriptor.OriginalTypeProperty.GetValue(attr));
 
             if (string.IsNullOrEmpty(((BridaNia.Model.IInputParameter)attr).DefaultValue?.Text) && attr.Type.TypeKind != TypeKind.Binary &&
-                attr.Type.TypeKind != TypeKind.Blob && type != null)
+                attr.Type.TypeKind != TypeKind.BinaryData && type != null)
             {
                 var defaultValue = GetDefaultValueForTypeMappedToText(type);
                 if (defaultValue != null)
                 {
-                    attr.SetDefaultValue(defaultValue);
+                    ((BridaNia.Model.IInputParameter)attr).SetDefaultValue(defaultValue);
                 }
             }
         }
@@ -399,7 +399,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                 SOAPUtils.ToQName(SOAPActionOutputDescriptor.OriginalTypeProperty.GetValue(attr));
 
             if (string.IsNullOrEmpty(((BridaNia.Model.IOutputParameter)attr).DefaultValue?.Text) && attr.Type.TypeKind != TypeKind.Binary &&
-                attr.Type.TypeKind != TypeKind.Blob && type != null)
+                attr.Type.TypeKind != TypeKind.BinaryData && type != null)
             {
                 var defaultValue = GetDefaultValueForTypeMappedToText(type);
                 if (defaultValue != null)
@@ -482,7 +482,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                     RegisterFeatureUsage(polymorphicStructure, feature);
             }
             ICustomStructureAttribute attr = polymorphicStructure.CreateStructureAttribute(((IModelObjectWithName)structure).Name, SOAPStructureAttributePolymorphicDescriptor.Instance);
-            attr.SetType(TypeKind.StructureIdentifier, (IStructureType)structure);
+            attr.SetType(TypeKind.Record, (IStructureType)structure);
             // Each choice attribute is optional, with min "0" and max "1". Its original type is
             // the qualified name of the concrete structure.
             SetPolymorphicBaseAttributeProperties(attr, "0", "1", ((IModelObjectWithName)structure).Name, string.Empty, false,

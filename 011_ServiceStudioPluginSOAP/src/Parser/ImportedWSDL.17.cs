@@ -43,8 +43,8 @@ namespace ServiceStudio.Plugin.SOAP.Parser {
         }
 
         /// <summary>
-        /// Codes run on from 2000 and 3000, while warnings start at 2500; Err_2503 and War_2503
-        /// share the value 2503, so converting that number back to the enum cannot tell them apart.
+        /// Codes run on from 2000 and 3000, while warnings start at 2500; Err_2501 and War_2501, Err_2503 and War_2503
+        /// share a value (2501, 2503), so converting such a number back to the enum cannot tell them apart.
         /// </summary>
         internal enum ErrorCode
         {
@@ -75,6 +75,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser {
             Err_2024,
             Err_2025,
             Err_2026,
+            Err_2501 = 2501,
             Err_2503 = 2503,
         
             Err_3000 = 3000,

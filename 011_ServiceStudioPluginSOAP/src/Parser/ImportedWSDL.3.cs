@@ -27,7 +27,6 @@ using System.Xml;
 using System.Xml.Schema;
 using Int = BridaNia.Model.Logic.Integrations;
 using Model = BridaNia.Model;
-using SOAP = BridaNia.SOAP.Native;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.IntegrationPlugins;
 using BridaNia.Model;
@@ -252,7 +251,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
             SOAPClientDescriptor.MetaDataProperty.SetValue(client, Metadata);
 
             // Saving the wsdl as a metadata
-            Int.IClient clientWithMetadata = client as Int.IClient;
+            Int.IIntegration clientWithMetadata = client as Int.IIntegration;
             // Earlier copies of the description and its schema documents share this prefix. They
             // are deleted first so that a re-import leaves no stale documents behind. ToList takes
             // a snapshot, so the deletes don't change the sequence being enumerated.
@@ -263,7 +262,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
             }
             // The main description is stored under the prefix plus the client name and "_wsdl".
             // Each schema document below is stored under the prefix plus its own URI.
-            IBinaryMetadata wsdlMetadata = clientWithMetadata.CreateMetadata<IBinaryMetadata>("WsdlServiceMetadata;" + clientWithMetadata.Name + "_wsdl");
+            IBinaryMetadata wsdlMetadata = clientWithMetadata.CreateMetadata<IBinaryMetadata>("WsdlServiceMetadata;" + clientWithMetadata.Name + "_wsdl", null);
             wsdlMetadata.Value = Encoding.UTF8.GetBytes(WSDLString);
             wsdlMetadata.Hidden = true;
 
@@ -272,7 +271,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
             // appears in both lists produces two metadata entries.
             foreach (Document schemaDoc in Schemas.Concat(Imports))
             {
-                IBinaryMetadata wsdlSubDoc = clientWithMetadata.CreateMetadata<IBinaryMetadata>("WsdlServiceMetadata;" + schemaDoc.URI);
+                IBinaryMetadata wsdlSubDoc = clientWithMetadata.CreateMetadata<IBinaryMetadata>("WsdlServiceMetadata;" + schemaDoc.URI, null);
                 wsdlSubDoc.Value = Encoding.UTF8.GetBytes(schemaDoc.Content);
                 wsdlSubDoc.Hidden = true;
             }

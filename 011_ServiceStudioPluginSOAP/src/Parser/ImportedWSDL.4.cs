@@ -15,7 +15,6 @@ using BridaNia.Model;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.Types;
 using BridaNia.Model.Data;
-using static ServiceStudio.Plugin.SOAP.Parser.XmlModelConstants;
 using System.Xml.Linq;
 
 namespace ServiceStudio.Plugin.SOAP.Parser
@@ -47,7 +46,7 @@ public partial class ImportedWSDL
                     {
                         var linkedStructureQName = GetStructureQualifiedName(linkedStructure);
                         linkedStructures.Add(linkedStructure);
-                        if (linkedStructure.GetValue(SOAPStructureDescriptor.XmlKindProperty) == GetKindOfXmlTagString(KindOfXmlTag.complexType) &&
+                        if (SOAPStructureDescriptor.XmlKindProperty.GetValue(linkedStructure) == GetKindOfXmlTagString(KindOfXmlTag.complexType) &&
                             polymorphicStructuresChildrenDictionary.ContainsKey(linkedStructureQName))
                         {
                             foreach (var polymorphicChildQName in GetStructureDescendants(linkedStructure))
@@ -85,10 +84,10 @@ public partial class ImportedWSDL
                 {
                     attribute.SetType(TypeKind.List, newStructure);
                 }
-                else if (attributeType == TypeKind.Null || attributeType == TypeKind.Any)
+                else if (attributeType == TypeKind.NullType || attributeType == TypeKind.Object)
                 {
-                    if (attributeType != TypeKind.Any)
-                        attribute.SetType(TypeKind.Null, null);
+                    if (attributeType != TypeKind.Object)
+                        attribute.SetType(TypeKind.NullType, null);
                 }
                 else
                 {
@@ -101,7 +100,7 @@ public partial class ImportedWSDL
                 {
                     attribute.SetType(TypeKind.Structure, newStructure);
                 }
-                else if (attributeType != TypeKind.Any)
+                else if (attributeType != TypeKind.Object)
                 {
                     attribute.SetType(attributeType);
                 }
@@ -127,17 +126,17 @@ public partial class ImportedWSDL
             // The original qualified name is recorded in the form "{namespace}name", so later
             // lookups can find the enumeration.
             var typeInNamespace = new XmlQualifiedName(
-                staticEntity.GetValue(SOAPStaticEntityDescriptor.OriginalNameProperty),
-                staticEntity.GetValue(SOAPStaticEntityDescriptor.OriginalNamespaceProperty));
+                SOAPStaticEntityDescriptor.OriginalNameProperty.GetValue(staticEntity),
+                SOAPStaticEntityDescriptor.OriginalNamespaceProperty.GetValue(staticEntity));
 
-            attribute.SetValue(SOAPStructureAttributeDescriptor.OriginalTypeProperty, typeInNamespace.ToString());
+            SOAPStructureAttributeDescriptor.OriginalTypeProperty.SetValue(attribute, typeInNamespace.ToString());
         }
 
         private bool AttributeTypeIsStaticEntity(ICustomStructureAttribute attribute)
         {
             // The attribute is cast to the model interface to reach DataType. A static entity type
             // is detected by the parent of its data type.
-            var dataType = ((IStructureAttribute) attribute).DataType;
+            var dataType = ((BridaNia.Model.Types.IAttribute)attribute).DataType;
             return dataType != null && dataType.Parent is SOAPStaticEntity;
         }
         
@@ -145,7 +144,7 @@ public partial class ImportedWSDL
         {
             if (attribute.Type.TypeKind == TypeKind.List)
             {
-                return attribute.Type.ListElementType?.GetParent() is SOAPStaticEntity;
+                return (attribute.Type.ListElementType as ServiceStudio.Model.AbstractObject)?.GetParent() is SOAPStaticEntity;
             }
 
             return false;
@@ -155,32 +154,32 @@ public partial class ImportedWSDL
         {
             // The original default is read before the type changes, because the conversion depends
             // on the new type kind. The converted value then replaces the original.
-            string originalValue = attribute.GetValue(SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty);
+            string originalValue = SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty.GetValue(attribute);
 
             SetAttributeType(attribute, null, maxOccurs, type);
 
             var ossDefaultValue = DefaultValuesUtils.GetDefaultValue(originalValue, type, attribute);
 
-            attribute.SetDefaultValue(ossDefaultValue); 
-            attribute.SetValue(SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty, ossDefaultValue);
+            ((BridaNia.Model.Types.IAttribute)attribute).SetDefaultValue(ossDefaultValue); 
+            SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty.SetValue(attribute, ossDefaultValue);
         }
 
         private void SetAttributeDefaultValue(ICustomObjectWithType attribute, ICustomEntity staticEntity,
             ICustomClient client, string maxOccurs)
         {
             // The value will not matter since default values are not supported for static entities
-            var ossDefaultValue = DefaultValuesUtils.GetDefaultValue(attribute.GetValue(SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty), TypeKind.Any, attribute);
+            var ossDefaultValue = DefaultValuesUtils.GetDefaultValue(SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty.GetValue(attribute), TypeKind.Object, attribute);
 
             // Only the three attribute kinds listed here take a default value. Other kinds get
             // only the recorded original value.
             if (attribute is ICustomStructureAttribute attributeCustomStructure)
-                attributeCustomStructure.SetDefaultValue(ossDefaultValue);
+                ((BridaNia.Model.Types.IAttribute)attributeCustomStructure).SetDefaultValue(ossDefaultValue);
             else if (attribute is ICustomActionInput actionAttribute)
-                actionAttribute.SetDefaultValue(ossDefaultValue);
+                ((BridaNia.Model.IInputParameter)actionAttribute).SetDefaultValue(ossDefaultValue);
             else if (attribute is ICustomActionOutput actionOutputAttribute)
                 actionOutputAttribute.SetDefaultValue(ossDefaultValue);
 
-            attribute.SetValue(SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty, ossDefaultValue);
+            SOAPStructureAttributeDescriptor.OriginalDefaultValueProperty.SetValue(attribute, ossDefaultValue);
         }
         
 
@@ -207,7 +206,7 @@ public partial class ImportedWSDL
 
             // Enumerations are checked first. An enumeration simple type ends in a static entity,
             // not a builtin type.
-            var staticEntity = GetStaticEntityForEnumeration(client, qNameType,false, KindOfXmlTag.simpleType);
+            var staticEntity = GetStaticEntityForEnumeration(client, qNameType,false, KindOfXmlTag.simpleType, null);
 
             if (staticEntity != null)
             {
@@ -220,7 +219,7 @@ public partial class ImportedWSDL
                 // string there. As an XML attribute it becomes an unbounded list of its item type.
                 if (listSimpleTypes.Contains(qNameType))
                 {
-                    if (attribute.GetValue(SOAPStructureAttributeDescriptor.XmlKindProperty) == "element")
+                    if (SOAPStructureAttributeDescriptor.XmlKindProperty.GetValue(attribute) == "element")
                     {
                         qNameType = XmlSchemaType.GetBuiltInSimpleType(XmlTypeCode.String).QualifiedName;
                     }
@@ -231,7 +230,7 @@ public partial class ImportedWSDL
                 }
 
                 // Map SOAP type to OSS
-                var attributeType = TypeKind.Null;
+                var attributeType = TypeKind.NullType;
                 // A builtin type maps directly. A derived simple type maps through its underlying
                 // builtin type, for example a restriction of xsd:int becomes the kind mapped for
                 // int.
@@ -250,7 +249,7 @@ public partial class ImportedWSDL
 
                 // If there is no mapping, the attribute cannot be typed. The import stops with a
                 // traced error rather than leaving a Null type behind.
-                if (attributeType != TypeKind.Null)
+                if (attributeType != TypeKind.NullType)
                 {
                     SetAttributeMissingType(attribute, maxOccurs, attributeType);
                 }
@@ -298,8 +297,8 @@ public partial class ImportedWSDL
             // match makes SingleOrDefault throw, and that exception is turned into a name
             // collision error that lists every candidate.
             var foundEntities = client.Entities.Where(ent =>
-                ent.GetValue(SOAPStaticEntityDescriptor.OriginalNameProperty) == attributeType.Name &&
-                ent.GetValue(SOAPStaticEntityDescriptor.OriginalNamespaceProperty) == attributeType.Namespace);
+                SOAPStaticEntityDescriptor.OriginalNameProperty.GetValue(ent) == attributeType.Name &&
+                SOAPStaticEntityDescriptor.OriginalNamespaceProperty.GetValue(ent) == attributeType.Namespace);
             ICustomEntity staticEntity;
             try
             {
@@ -312,9 +311,9 @@ public partial class ImportedWSDL
                 var columNames = new List<string[]> { new string[] { "Name", "Namespace", "XML Kind" } };
                 columNames.AddRange(foundEntities.Select(ent => new string[]
                 {
-                    ent.GetValue(SOAPStaticEntityDescriptor.OriginalNameProperty),
-                    ent.GetValue(SOAPStaticEntityDescriptor.OriginalNamespaceProperty),
-                    ent.GetValue(SOAPStaticEntityDescriptor.XmlKindProperty)
+                    SOAPStaticEntityDescriptor.OriginalNameProperty.GetValue(ent),
+                    SOAPStaticEntityDescriptor.OriginalNamespaceProperty.GetValue(ent),
+                    SOAPStaticEntityDescriptor.XmlKindProperty.GetValue(ent)
                 }));
                 throw MakeSequenceErrorMessage(ex, attributeType.Name, attributeType.Namespace, columNames);
             }
@@ -330,7 +329,7 @@ public partial class ImportedWSDL
             // finally the builtin type under a derived simple type. Returning false means nothing
             // was resolved in this pass.
             var builtinType = GetTypeKindFromBuiltinType(attributeType);
-            if (builtinType != TypeKind.Null)
+            if (builtinType != TypeKind.NullType)
             {
                 attribute.SetType(TypeKind.List, builtinType);
                 return true;
@@ -341,7 +340,7 @@ public partial class ImportedWSDL
             if (underlyingBuiltInType != null)
             {
                 var ossType = GetTypeKindFromBuiltinType(underlyingBuiltInType);
-                if (ossType != TypeKind.Null)
+                if (ossType != TypeKind.NullType)
                 {
                     attribute.SetType(TypeKind.List, ossType);
                     return true;
@@ -390,23 +389,23 @@ public partial class ImportedWSDL
                     // a static entity are left out. ToArray takes a snapshot, so setting types
                     // inside the loop does not change the sequence being enumerated.
                     foreach (var attribute in structure.Attributes.Where(att =>
-                        att.Type.TypeKind == TypeKind.Null && !AttributeTypeIsStaticEntity(att)).ToArray())
+                        att.Type.TypeKind == TypeKind.NullType && !AttributeTypeIsStaticEntity(att)).ToArray())
                     {
                         try
                         {
-                            var attributeType = attribute.GetValue(SOAPStructureAttributeDescriptor.OriginalTypeProperty);
+                            var attributeType = SOAPStructureAttributeDescriptor.OriginalTypeProperty.GetValue(attribute);
                             // An element with no declared type is treated as xsd:anyType. The type
                             // is stored back on the attribute so later passes and error messages
                             // read the same name.
                             if (string.IsNullOrEmpty(attributeType) &&
-                                attribute.GetValue(SOAPStructureAttributeDescriptor.XmlKindProperty) == "element")
+                                SOAPStructureAttributeDescriptor.XmlKindProperty.GetValue(attribute) == "element")
                             {
                                 attributeType = new XmlQualifiedName("anyType", "http://www.w3.org/2001/XMLSchema").ToString();
                                 RegisterFeatureUsage(structure, Feature.FeatureType.AnyType);
-                                attribute.SetValue(SOAPStructureAttributeDescriptor.OriginalTypeProperty, attributeType);
+                                SOAPStructureAttributeDescriptor.OriginalTypeProperty.SetValue(attribute, attributeType);
                             }
 
-                            var maxOccurs = attribute.GetValue(SOAPStructureAttributeDescriptor.MaxOccurrenciesProperty);
+                            var maxOccurs = SOAPStructureAttributeDescriptor.MaxOccurrenciesProperty.GetValue(attribute);
 
                             // Members of a choice structure are forced to a single occurrence, so
                             // they never become lists, whatever their declared maxOccurs is.
@@ -453,7 +452,7 @@ public partial class ImportedWSDL
                             // Therefore they must be named after the element
                             else if (kindOfTag == KindOfXmlTag.element)
                             {
-                                var staticEntity = GetStaticEntityForEnumeration(client, qNameType, true,KindOfXmlTag.element);
+                                var staticEntity = GetStaticEntityForEnumeration(client, qNameType, true,KindOfXmlTag.element, null);
 
                                 if (staticEntity != null)
                                 {

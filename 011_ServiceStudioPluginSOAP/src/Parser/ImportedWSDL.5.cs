@@ -85,7 +85,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                         // The default taken from the schema is converted to match the resolved
                         // type kind before it is stored.
                         string defaultVal = ServiceStudio.IntegrationPlugins.Utils.DefaultValuesUtils.GetDefaultValue(defaultValue, typeKind, attribute);
-                        attribute.SetDefaultValue(defaultVal);
+                        ((BridaNia.Model.Types.IAttribute)attribute).SetDefaultValue(defaultVal);
                     }
                 }
                 soapConsumerTraceSwitch.EndOperation(TraceHelper.GetBasicInfo(stackFrame, soapConsumerTraceSwitch));
@@ -134,7 +134,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
 
                 // Only static entities whose Value attribute has no type yet are resolved here;
                 // entities that are already typed are skipped.
-                if (value.Type is null || value.Type.TypeKind == TypeKind.Empty) {
+                if (value.Type is null || value.Type.TypeKind == TypeKind.None) {
                     XmlQualifiedName type = SOAPUtils.ToQName(SOAPStaticEntityDescriptor.OriginalTypeProperty.GetValue(entity));
                     XmlQualifiedName builtInType = GetUnderlyingBuiltInType(type);
                     if (builtInType != null) {
@@ -293,9 +293,9 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                     if (groupAttributes.Contains(attr)) {
                         var refOriginalType = SOAPStructureAttributeDescriptor.OriginalTypeProperty.GetValue(attr);
                         if (refOriginalType != null) {
-                            var refType = GetStructure((ICustomClient)structure.GetParent(), SOAPUtils.ToQName(refOriginalType));
+                            var refType = GetStructure((ICustomClient)structure.GetParent(), SOAPUtils.ToQName(refOriginalType), KindOfXmlTag.group);
                             if (refType != null) {
-                                attr.Delete();
+                                ((BridaNia.Model.IObjectSignature)attr).Delete();
                                 foreach (var copyAttr in refType.Attributes) {
                                     ICustomStructureAttribute copyAttribute = structure.CreateStructureAttribute(copyAttr.Name, index, copyAttr.GetCustomObjectDescriptor());
                                     CopyAttributeProperties(copyAttr, copyAttribute);
@@ -387,16 +387,16 @@ namespace ServiceStudio.Plugin.SOAP.Parser
 
         private bool TypeOfParamIsTheStaticEntity(ICustomObjectWithType param, ICustomEntity staticEntity) {
             // Parameters with an empty type can never match a static entity.
-            if (param.Type.TypeKind != TypeKind.Empty) {
+            if (param.Type.TypeKind != TypeKind.None) {
                 if (param.Type.TypeKind == TypeKind.List) {
                     // For lists the element type's parent is compared, because the entity is
                     // reached through its attribute type rather than directly.
-                    return param.Type.ListElementType?.GetParent() == staticEntity; 
+                    return (param.Type.ListElementType as ServiceStudio.Model.AbstractObject)?.GetParent() == staticEntity; 
                 }
             
                 else {
 
-                    return param.Type?.GetParent() == staticEntity;
+                    return (param.Type as ServiceStudio.Model.AbstractObject)?.GetParent() == staticEntity;
                 }
             }
 

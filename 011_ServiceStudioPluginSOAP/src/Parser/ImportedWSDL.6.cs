@@ -57,7 +57,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser {
             // Deletion happens in a second pass so the client's action collection isn't changed
             // while it is being enumerated.
             foreach (var actionToRemove in actionsToRemove) {
-                actionToRemove.Delete();
+                ((BridaNia.Model.IObjectSignature)actionToRemove).Delete();
             }
 
             // Recounted after deletion, so this is the number of operations that survived.

@@ -1,3 +1,4 @@
+using ServiceStudio.Common;
 using ServiceStudio.Plugin.SOAP;
 using ServiceStudio.Plugin.SOAP.Exceptions;
 using ServiceStudio.Plugin.SOAP.Features;

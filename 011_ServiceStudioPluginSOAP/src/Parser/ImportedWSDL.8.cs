@@ -144,7 +144,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser {
             // The selector attribute is always single-valued (min and max "1") and is typed by the
             // static entity's identifier, so it holds the position of the chosen option.
             SetBaseAttributeProperties(choiceStructAttr, "1", "1", choiceStructName, String.Empty, false);
-            choiceStructAttr.DataType = choiceStaticEntity.IdentifierType;
+            ((BridaNia.Model.Types.IAttribute)choiceStructAttr).DataType = ((BridaNia.Model.Data.IEntity)choiceStaticEntity).IdentifierType;
 
             return choiceStructure;
         }
@@ -181,7 +181,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser {
             polymorphismStaticEntity.SetIdentifier(identifierAttribute);
 
             //creating ordering
-            polymorphismStaticEntity.OrderByAttribute = identifierAttribute;
+            ((BridaNia.Model.Data.IEntity)polymorphismStaticEntity).OrderByAttribute = (BridaNia.Model.Data.IEntityAttributeSignature)identifierAttribute;
 
             //creating attribute OriginalType
             ICustomEntityAttribute origTypeEntityAttribute = polymorphismStaticEntity.CreateEntityAttribute(PolymorphicOriginalTypeEntityAttributeName, SOAPStaticEntityAttributePolymorphicDescriptor.Instance);
@@ -336,7 +336,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser {
             // Relies on attribute 0 being the selector, typed by the choice static entity's
             // identifier; the entity is reached through that type's parent and deleted before the
             // structure.
-            var parentEntity = ((IModelObjectWithType)structure.Attributes.First()).Type.GetParent() as ICustomEntity;
+            var parentEntity = (((IModelObjectWithType)structure.Attributes.First()).Type as ServiceStudio.Model.AbstractObject)?.GetParent() as ICustomEntity;
 
             if (parentEntity != null) {
                 parentEntity.Delete();

@@ -249,7 +249,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                         // because it is not compound. 
                         // The element is a property of the current record, so we just need to appoint it
                         // as a property of the current (new) record.
-                        CreateAttribute(client, structure, item, isChoiceCompound: true);
+                        CreateAttribute(client, structure, item, inChoice: true);
                     }
                     catch (Exception e)
                     {
@@ -398,7 +398,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                 newAttribute,
                 SOAPStructureDescriptor.OriginalNamespaceProperty.GetValue(structure));
 
-            SetAttributeType(newAttribute, null, maxOccurs);
+            SetAttributeType(newAttribute, null, maxOccurs, TypeKind.Object);
         }
 
         /// <summary>

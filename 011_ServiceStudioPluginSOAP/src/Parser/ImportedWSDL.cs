@@ -13,7 +13,6 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using BridaNia.Communication.Rest;
 using BridaNia.Communication.Rest.Exceptions;
-using BridaNia.HubEdition.RuntimeCommon;
 using BridaNia.SOAP.Introspection;
 using BridaNia.SOAP.Introspection.ServiceModel;
 using BridaNia.SOAP.Introspection.WebServices;
@@ -202,7 +201,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser {
 			soapConsumerTraceSwitch.StartOperation(TraceHelper.GetBasicInfo(thisStackFrame, soapConsumerTraceSwitch) + " with:");
 			soapConsumerTraceSwitch.WriteLine("  serviceDescription: '" + serviceDescription?.Name + "'." + Environment.NewLine);
 
-			foreach (Import import in serviceDescription.Imports)
+			foreach (BridaNia.SOAP.Introspection.WebServices.Import import in serviceDescription.Imports)
 			{
 				try
 				{

@@ -119,8 +119,8 @@ namespace ServiceStudio.Plugin.SOAP.Presenters
         {
             switch (state)
             {
-            case UI.ViewMethodState.added: return Model.Method.MethodState.Added;
-            case UI.ViewMethodState.deleted: return Model.Method.MethodState.Removed;
+            case UI.ViewMethodState.Added: return Model.Method.MethodState.Added;
+            case UI.ViewMethodState.Removed: return Model.Method.MethodState.Removed;
             // Any other view state, including none, maps to None.
             default: return Model.Method.MethodState.None;
             }
@@ -130,9 +130,9 @@ namespace ServiceStudio.Plugin.SOAP.Presenters
         {
             switch (state)
             {
-            case Model.Method.MethodState.Added: return UI.ViewMethodState.added;
-            case Model.Method.MethodState.Removed : return UI.ViewMethodState.deleted;
-            default: return UI.ViewMethodState.none;
+            case Model.Method.MethodState.Added: return UI.ViewMethodState.Added;
+            case Model.Method.MethodState.Removed : return UI.ViewMethodState.Removed;
+            default: return UI.ViewMethodState.None;
             }
         }
     }

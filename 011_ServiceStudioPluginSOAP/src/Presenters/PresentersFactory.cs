@@ -31,7 +31,7 @@ namespace ServiceStudio.Plugin.SOAP.Presenters
             return new MethodsSelectionPresenter(workspace, view, methods, canGoBack, isRefreshingService);
         }
 
-        public IChooseBindingPresenter CreateChooseBindingPresenter(IWorkspace workspace, IChooseBindingView view, IEnumerable<Service> services)
+        public IChooseBindingPresenter CreateChooseBindingPresenter(IWorkspace workspace, IChooseBindingView view, IEnumerable<ServiceStudio.Plugin.SOAP.Model.Service> services)
         {
             return new ChooseBindingPresenter(workspace, view, services);
         }

@@ -12,7 +12,7 @@ namespace ServiceStudio.Plugin.SOAP.SOAPTelemetry
     {
         private const string Version = "0.2";
         private const string OSSoapVersion = "Plugin";
-        protected static readonly Telemetry Telemetry = new Telemetry(typeof(ImportWsdlMetrics).Assembly);
+        protected static readonly ServiceStudio.PluginAPI.Telemetry.Telemetry Telemetry = new ServiceStudio.PluginAPI.Telemetry.Telemetry(typeof(ImportWsdlMetrics).Assembly);
 
         /// <summary>
         /// Starts every collection empty so the derived message, code and count properties can be

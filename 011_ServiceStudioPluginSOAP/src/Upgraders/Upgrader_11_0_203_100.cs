@@ -36,9 +36,9 @@ namespace ServiceStudio.Plugin.SOAP.Upgraders
             var structureAttributes = client.Structures
                 .Where(s => s.GetCustomObjectDescriptor() is SOAPStructureDescriptor)
                 .SelectMany(s => s.Attributes)
-                .Where(a => a.Type.TypeKind == BridaNia.Model.Plugins.TypeKind.ComplexType)
+                .Where(a => a.Type.TypeKind == BridaNia.Model.Plugins.TypeKind.Structure)
                 .Where(a => SOAPStructureAttributeDescriptor.OriginalTypeProperty.GetValue(a) != null)
-                .Where(a => string.IsNullOrEmpty(((BridaNia.Model.Data.IStructureAttribute)a).DefaultValue?.Text));
+                .Where(a => string.IsNullOrEmpty(((BridaNia.Model.Types.IAttribute)a).DefaultValue?.Text));
 
             foreach (var attr in structureAttributes)
             {
@@ -50,7 +50,7 @@ namespace ServiceStudio.Plugin.SOAP.Upgraders
                     string? defaultValue = SOAPUtils.GetBuiltInTypeDefaultValue(type);
                     if (defaultValue != null)
                     {
-                        attr.SetDefaultValue(defaultValue);
+                        ((BridaNia.Model.Types.IAttribute)attr).SetDefaultValue(defaultValue);
                     }
                 }
             }
@@ -67,7 +67,7 @@ namespace ServiceStudio.Plugin.SOAP.Upgraders
             // original type and an empty default.
             var actionInputs = client.Actions
                 .SelectMany(a => a.InputParameters)
-                .Where(i => i.Type.TypeKind == BridaNia.Model.Plugins.TypeKind.ComplexType)
+                .Where(i => i.Type.TypeKind == BridaNia.Model.Plugins.TypeKind.Structure)
                 .Where(i => SOAPActionInputDescriptor.OriginalTypeProperty.GetValue(i) != null)
                 .Where(i => string.IsNullOrEmpty(((BridaNia.Model.IInputParameter)i).DefaultValue?.Text));
 
@@ -79,7 +79,7 @@ namespace ServiceStudio.Plugin.SOAP.Upgraders
                     string? defaultValue = SOAPUtils.GetBuiltInTypeDefaultValue(type);
                     if (defaultValue != null)
                     {
-                        attr.SetDefaultValue(defaultValue);
+                        ((BridaNia.Model.IInputParameter)attr).SetDefaultValue(defaultValue);
                     }
                 }
             }
@@ -95,7 +95,7 @@ namespace ServiceStudio.Plugin.SOAP.Upgraders
             // Outputs are filtered the same way as inputs, but each check reads the output
             // descriptor's property.
             var actionOutputs = client.Actions.SelectMany(a => a.OutputParameters).Where(
-                    i => i.Type.TypeKind == BridaNia.Model.Plugins.TypeKind.ComplexType)
+                    i => i.Type.TypeKind == BridaNia.Model.Plugins.TypeKind.Structure)
                 .Where(i => SOAPActionOutputDescriptor.OriginalTypeProperty.GetValue(i) != null)
                 .Where(i => string.IsNullOrEmpty(((BridaNia.Model.IOutputParameter)i).DefaultValue?.Text));
 

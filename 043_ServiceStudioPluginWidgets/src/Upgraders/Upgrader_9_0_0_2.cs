@@ -13,7 +13,7 @@ namespace ServiceStudio.Plugin.Widgets.Upgraders
         /// <summary>
         /// Reads the old Text property under its stored name so older data can be migrated.
         /// </summary>
-        private static readonly StringProperty OldLabelTextProperty = new StringProperty("Text", "", IsMultiline: false, IsEditable: true);
+        private static readonly StringProperty OldLabelTextProperty = new StringProperty("Text", "");
 
         public override Version Version => new Version(9, 0, 0, 2);
 

@@ -18,5 +18,11 @@ public enum EditorType
 	/// <summary>
 	/// Property will be displayed with an enhanced editor to pick an image.
 	/// </summary>
-	ImagePicker
+	ImagePicker,
+
+	/// <summary>
+	/// The object is edited in a modal form that its ObjectEditor opens (the REST method editor).
+	/// </summary>
+	// chosen: the tree holds no value for this
+	ModalFormEditor
 }

@@ -12,7 +12,10 @@ namespace ServiceStudio.PluginAPI.Model
 
         void SetType(IType type);
 
-        void SetType(TypeKind type, TypeKind elementType);
+        /// <summary>
+        /// The element kind matters only for lists and records; plugins set a basic type with the kind alone.
+        /// </summary>
+        void SetType(TypeKind type, TypeKind elementType = TypeKind.Undefined);
 
         void SetType(TypeKind type, IStructureType elementType);
     }

@@ -11,6 +11,11 @@ namespace ServiceStudio.PluginAPI.Model
     {
         SegmentationKind ESpaceType { get; }
 
+        /// <summary>
+        /// True when the module serves its screens and APIs over HTTPS only.
+        /// </summary>
+        bool EnforceHTTPS { get; }
+
         IEnumerable<IWebFlow> Flows { get; }
 
         ITheme Theme { get; }

@@ -2,6 +2,6 @@ namespace ServiceStudio.PluginAPI.Model
 {
     public interface IModelObjectWithDescription
     {
-        string Description { get; }
+        string Description { get; set; }
     }
 }

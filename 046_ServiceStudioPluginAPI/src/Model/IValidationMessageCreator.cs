@@ -8,8 +8,8 @@ namespace ServiceStudio.PluginAPI.Model
     /// </summary>
     public interface IValidationMessageCreator
     {
-        void CreateErrorMessage(string message, string detail, string helpUrl);
-        void CreateWarningMessage(string message, string detail, string helpUrl);
+        void CreateErrorMessage(string message, string detail, string helpUrl = null);
+        void CreateWarningMessage(string message, string detail, string helpUrl = null);
         void CreateIntegerMinValueValidationMessage(int actualValue, int minValue);
         void CreateIntegerMaxValueValidationMessage(int actualValue, int maxValue);
         void CreateCssSelectorValidationMessage(string invalidStyleName);

@@ -32,7 +32,7 @@ namespace ServiceStudio.Plugin.REST.UI.RestClientCreators {
             // shown.
             if (messages.OfType<ExceptionWarning>().Any()) {
                 RestHelper.CheckStatusWithErrors(workspace, "ProcessingError", string.Empty);
-                client?.Delete();
+                ((BridaNia.Model.IObjectSignature)client)?.Delete();
                 RestHelper.SendToSauron(messages);
             }
             var messagesDialog = new Messages();
@@ -47,7 +47,7 @@ namespace ServiceStudio.Plugin.REST.UI.RestClientCreators {
                 messagesDialog.Close();
             };
 
-            workspace.ShowDialog(messagesDialog, nameof(SwaggerImportErrors), ConsumeAllRestApiMethods);
+            workspace.ShowDialog(messagesDialog, "SwaggerImportErrors", ConsumeAllRestApiMethods);
         }
 
         private void TraceWarningsAndErrors(IEnumerable<Warning> messages) {

@@ -60,7 +60,7 @@ namespace ServiceStudio.Plugin.REST.UI.RestClientCreators {
                 chooseEndpoints.Close();
             };
 
-            workspace.ShowDialog(chooseEndpoints, nameof(ChooseServer), ConsumeAllRestApiMethods);
+            workspace.ShowDialog(chooseEndpoints, "ChooseServer", ConsumeAllRestApiMethods);
 
             selectedEndpoint = endpointToUse;
             return confirmedEndpoint;

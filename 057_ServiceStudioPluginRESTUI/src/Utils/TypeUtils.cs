@@ -32,19 +32,19 @@ namespace ServiceStudio.Plugin.REST.UI.Utils {
         public static string ToMIMEType(this RequestFormat self, Encoding charset) {
             string mime;
             switch(self) {
-                case RequestFormat.Custom:
+                case RequestFormat.None:
                     mime = String.Empty;
                     break;
-                case RequestFormat.Json:
+                case RequestFormat.JSON:
                     mime = "application/json";
                     break;
-                case RequestFormat.UrlEncodedFormat:
+                case RequestFormat.FormURLEncoded:
                     mime = "application/x-www-form-urlencoded";
                     break;
                 case RequestFormat.Binary:
                     mime = "application/octet-stream";
                     break;
-                case RequestFormat.Multipart:
+                case RequestFormat.MultipartFormat:
                     mime = "multipart/form-data";
                     break;
                 default:
@@ -142,7 +142,7 @@ namespace ServiceStudio.Plugin.REST.UI.Utils {
 		/// </summary>
 		static void FillContextInputAuthorizationHeaders(Dictionary<string, object> context, Request request) {
 			if(ModelFeatures.RestConsumeOAuth2.CanBeLoaded()) {
-				if(request.authentication.authenticationType == RestClientDescriptor.AuthenticationTypeProperty.GetDisplayValueFor(AuthenticationType.Basic)) {
+				if(request.authentication.authenticationType == RestClientDescriptor.AuthenticationTypeProperty.GetDisplayValueFor(AuthenticationType.BasicAuthentication)) {
                     FillContextInputBasicAuthorizationHeaders(context, request);
 				} else if(request.authentication.authenticationType == RestClientDescriptor.AuthenticationTypeProperty.GetDisplayValueFor(AuthenticationType.OAuth2)) {
 					var accessToken = request.authentication.oAuth2.access_token;

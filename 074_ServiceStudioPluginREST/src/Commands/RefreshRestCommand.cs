@@ -19,7 +19,7 @@ namespace ServiceStudio.Plugin.REST.Commands
             ObjectEditor editor = ObjectEditor.For<IRestClient>();
             // The editor refresh replaces existing structures and their properties, which is why
             // it runs only after the warning dialog.
-            editor.HandleRefresh(args.Workspace, client, null, client.GetESpace(), null);
+            editor.HandleRefresh(args.Workspace, client, null, ((BridaNia.Model.IObjectSignature)client).GetESpace(), null);
 
             return new CustomCommandResult();
         }

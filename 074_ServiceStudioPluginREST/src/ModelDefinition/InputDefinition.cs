@@ -54,7 +54,7 @@ namespace ServiceStudio.Plugin.REST.ModelDefinition
             Type = type;
             IsMandatory = isMandatory;
             Location = location;
-            SendDefaultValue = isMandatory ? DefaultValueBehavior.NoDefault : DefaultValueBehavior.OmitParameter;
+            SendDefaultValue = isMandatory ? DefaultValueBehavior.Send : DefaultValueBehavior.DontSend;
             // A null OriginalName marks a name that did not come from the definition as it stands.
             OriginalName = hasOriginalName ? name : null;
         }

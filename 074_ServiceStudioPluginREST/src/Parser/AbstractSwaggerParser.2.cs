@@ -17,6 +17,7 @@ using ServiceStudio.Plugin.REST.ModelDefinition;
 using ServiceStudio.Plugin.REST.ModelDefinition.Types;
 using ServiceStudio.Plugin.REST.Utils;
 using BridaNia.RuntimeCommon;
+using TypeKind = BridaNia.Model.Plugins.TypeKind;
 using PossibleTypes = System.Collections.Generic.List<string>;
 
 namespace ServiceStudio.Plugin.REST.Parser
@@ -525,7 +526,7 @@ namespace ServiceStudio.Plugin.REST.Parser
             foreach (var path in paths)
             {
                 Dictionary<HTTPMethod, O> operations = GetOperations(path.Value);
-                methods.AddRange(CreateMethod(baseURL, path.Key, operations));
+                methods.AddRange(CreateMethod<O, P, R, H>(baseURL, path.Key, operations));
             }
 
             return methods;
@@ -858,7 +859,7 @@ namespace ServiceStudio.Plugin.REST.Parser
         /// This parameters only matters if the AbstractTypeDefinition is created</param>
         protected AbstractTypeDefinition? GetOrCreateTypeDefinition(string key,
             AbstractSwaggerSchema.TypeSchema typeSchema,
-            bool recurse, bool insideList = false)
+            bool recurse = true, bool insideList = false)
         {
             //add the loaded types to the statistics
             Statistics.RegisterTypes(typeSchema);

@@ -1,4 +1,4 @@
-using ServiceStudio.Plugin.REST.Parser.SwaggerParser30;
+using static ServiceStudio.Plugin.REST.Parser.SwaggerParser30;
 using static ServiceStudio.Plugin.REST.Parser.SwaggerParser30.SwaggerSchema30;
 
 namespace ServiceStudio.Plugin.REST.Parser

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using static ServiceStudio.Plugin.REST.Parser.SwaggerParser30;
 using static ServiceStudio.Plugin.REST.Parser.SwaggerParser30.SwaggerSchema30;
 
 namespace ServiceStudio.Plugin.REST.Parser

@@ -7,6 +7,7 @@ using ServiceStudio.Plugin.REST.Enumerations;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
 using BridaNia.RuntimeCommon;
+using TypeKind = BridaNia.Model.Plugins.TypeKind;
 using static ServiceStudio.IntegrationPlugins.Utils.DefaultValuesUtils;
 using BridaNia.Model.Plugins;
 using ServiceStudio.PluginAPI.Descriptors;
@@ -145,7 +146,7 @@ namespace ServiceStudio.Plugin.REST.Parser
 
 						TypeKind elementKind = GetBasicTypeKindFromType(elementTypeName, typeSchemaElement.Format);
 						// EntityRecordList is still not supported
-						if (elementKind == TypeKind.EntityRecord)
+						if (elementKind == TypeKind.Record)
 						{
 							if (CanImportSchemaAsStaticEntity(client, typeSchemaElement))
 							{
@@ -201,7 +202,7 @@ namespace ServiceStudio.Plugin.REST.Parser
 						return;
 					}
 					// NOTE: IsList properties are set to false by default on the REST Structure and Entity Attribute definition objects, so no need to do it here.
-					objectWithType.SetType(TypeKind.EntityRecord, GetOrCreateStructure(client, objectWithType.Name, typeSchema));
+					objectWithType.SetType(TypeKind.Record, GetOrCreateStructure(client, objectWithType.Name, typeSchema));
 				} break;
 				default:
 				{
@@ -237,7 +238,7 @@ namespace ServiceStudio.Plugin.REST.Parser
 
 						TypeKind itemKind = GetBasicTypeKindFromType(typeName, typeSchema.Format);
 						// EntityRecordList is still not supported
-						if (itemKind == TypeKind.EntityRecord)
+						if (itemKind == TypeKind.Record)
 						{
 							if (CanImportSchemaAsStaticEntity(client, typeSchema))
 							{
@@ -267,7 +268,7 @@ namespace ServiceStudio.Plugin.REST.Parser
 							return;
 						}
 
-						objectWithType.SetType(TypeKind.EntityRecord, GetOrCreateStructure(client, objectWithType.Name, typeSchema));
+						objectWithType.SetType(TypeKind.Record, GetOrCreateStructure(client, objectWithType.Name, typeSchema));
 					}
 				} break;
 				default:
@@ -396,7 +397,7 @@ namespace ServiceStudio.Plugin.REST.Parser
 					case TypeKind.BinaryData:
 						responseFormat = ResponseFormat.Binary;
 						break;
-					case TypeKind.EntityRecord:
+					case TypeKind.Record:
 					case TypeKind.Structure:
 						responseFormat = ResponseFormat.JSON;
 						break;
@@ -685,7 +686,7 @@ namespace ServiceStudio.Plugin.REST.Parser
 						methodDefinition.AddInput(input);
 						// The request format is fixed by the first input that sets it; later
 						// inputs do not change it.
-						if (RequestFormat.Undefined == methodDefinition.RequestFormat)
+						if (RequestFormat.None == methodDefinition.RequestFormat)
 						{
 							methodDefinition.RequestFormat = GetRequestFormatByInput(input, operation);
 						}
@@ -859,7 +860,7 @@ namespace ServiceStudio.Plugin.REST.Parser
 					CreateResponse(methodDefinition, operation, response);
 					// Stops at the first response that sets a format; a response that does not set
 					// one lets the next status code add outputs as well.
-					if (ResponseFormat.Undefined != methodDefinition.ResponseFormat)
+					if (ResponseFormat.None != methodDefinition.ResponseFormat)
 					{
 						break;
 					}

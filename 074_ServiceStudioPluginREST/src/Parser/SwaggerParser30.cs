@@ -311,7 +311,7 @@ namespace ServiceStudio.Plugin.REST.Parser
                             format = ChooseRequestFormatBasedOnTypeShema(typeDefinition);
                         }
 
-                        var input = new InputDefinition("Request", requestBody.Description, typeDefinition, requestBody.Required);
+                        var input = new InputDefinition("Request", requestBody.Description, typeDefinition, requestBody.Required, InputLocation.Body);
                         methodDefinition.AddInput(input);
 
                         methodDefinition.RequestFormat = format;

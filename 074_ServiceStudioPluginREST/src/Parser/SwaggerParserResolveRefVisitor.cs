@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using SwaggerParser30 = ServiceStudio.Plugin.REST.SwaggerParser30;
-using SwaggerSchema20 = ServiceStudio.Plugin.REST.SwaggerSchema20;
+using SwaggerParser30 = ServiceStudio.Plugin.REST.Parser.SwaggerParser30;
+using SwaggerSchema20 = ServiceStudio.Plugin.REST.Parser.SwaggerSchema20;
 
 namespace ServiceStudio.Plugin.REST.Parser {
     /// <summary>

@@ -1,4 +1,5 @@
-
+using static ServiceStudio.Plugin.REST.Parser.SwaggerParser30;
+using static ServiceStudio.Plugin.REST.Parser.AbstractSwaggerSchema;
 namespace ServiceStudio.Plugin.REST.Parser {
     /// <summary>
     /// Counts features met while parsing one specification. Every counter except

@@ -273,7 +273,7 @@ namespace ServiceStudio.Plugin.REST.Telemetry
 
             // Replaces the placeholder of 0; a cycle back to this structure read that 0 while this
             // call was still running.
-            var maxNestingLevel = structure.Attributes.Max(attr => GetInnerNestingLevel(attr.DataType, knownNestingLevels));
+            var maxNestingLevel = structure.Attributes.Max(attr => GetInnerNestingLevel(((IAttributeSignature)attr).DataType, knownNestingLevels));
             knownNestingLevels[structure] = maxNestingLevel;
             return maxNestingLevel;
         }

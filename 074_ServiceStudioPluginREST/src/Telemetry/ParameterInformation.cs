@@ -46,7 +46,7 @@ namespace ServiceStudio.Plugin.REST.Telemetry
                     // The cast is not checked, so a Structure kind that is not an ICustomStructure
                     // throws here; the ?. does not prevent that.
                     return $"Structure: {((ICustomStructure)modelType)?.Name}";
-                case BridaNia.Model.Plugins.TypeKind.StructureList:
+                case BridaNia.Model.Plugins.TypeKind.List:
                     var customStructure = modelType.ListElementType as ICustomStructure;
                     // A list element that is not a custom structure is shown by its type kind
                     // instead of a name, e.g. "List of Text".

@@ -49,7 +49,7 @@ namespace ServiceStudio.Plugin.REST.Telemetry
 
                 Instance.Event(
                     eventName: ImportSwaggerResultEvent.EventName,
-                    emitterName: eventEmitter.Name,
+                    eventEmitter: eventEmitter.Name,
                     parameters: @event.ToTelemetryParameters()
                 );
             }
@@ -68,7 +68,7 @@ namespace ServiceStudio.Plugin.REST.Telemetry
 
                 Instance.Event(
                     eventName: ChooseRESTMethodsImportOptionsResultEvent.EventName,
-                    emitterName: eventEmitter.Name,
+                    eventEmitter: eventEmitter.Name,
                     parameters: @event.ToTelemetryParameters()
                 );
             }
@@ -86,7 +86,7 @@ namespace ServiceStudio.Plugin.REST.Telemetry
 
                 Instance.Event(
                     eventName: AddRESTSingleMethodResultEvent.EventName,
-                    emitterName: eventEmitter.Name,
+                    eventEmitter: eventEmitter.Name,
                     parameters: @event.ToTelemetryParameters()
                 );
             }

@@ -5,6 +5,7 @@ using BridaNia.Model.Data;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.Types;
 using BridaNia.RuntimeCommon;
+using TypeKind = BridaNia.Model.Plugins.TypeKind;
 using ServiceStudio.PluginAPI.Descriptors;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
@@ -26,12 +27,12 @@ namespace ServiceStudio.Plugin.REST.Translation {
         }
 
         internal static void SetAttributeTypeWithStaticEntityType(ICustomObjectWithType attribute, ICustomEntity staticEntity) {
-            attribute.SetType((IType)((IEntity)staticEntity).IdentifierType);
+            attribute.SetType((ServiceStudio.PluginAPI.Model.IType)((IEntity)staticEntity).IdentifierType);
         }
 
         internal static void SetAttributeTypeWithStaticEntityListType(ICustomObjectWithType attribute, ICustomEntity staticEntity) {
-            IListType enumType = attribute.GetESpace().GetOrCreateListType(((IEntity)staticEntity).IdentifierType);
-            attribute.SetType((IType)enumType);
+            IListType enumType = ((BridaNia.Model.IObjectSignature)attribute).GetESpace().GetOrCreateListType(((IEntity)staticEntity).IdentifierType);
+            attribute.SetType((ServiceStudio.PluginAPI.Model.IType)enumType);
         }
 
         internal static ICustomEntity CreateStaticEntity(ICustomClient client, string suggestedName, string description, TypeKind convertedType, bool WasTypeConvertedToString, object[] enums, HashSet<string> itemsWithMultipleTypes) {
@@ -110,7 +111,7 @@ namespace ServiceStudio.Plugin.REST.Translation {
 
         internal static void AddToItemsWithMultipleTypes(HashSet<String> itemsWithMultipleTypes, ICustomObjectWithType objectWithType) {
             string objectTypeName = objectWithType.GetCustomObjectDescriptor().GetDisplayName();
-            IModelObjectWithName structure = (IModelObjectWithName)objectWithType.Parent;
+            IModelObjectWithName structure = (IModelObjectWithName)((BridaNia.Model.IObjectSignature)objectWithType).Parent;
             // Entries read "<type name> <item name> in <parent name>", and the parent must be a
             // named model object or the cast throws.
             itemsWithMultipleTypes.Add(objectTypeName + " " + objectWithType.Name + " in " + structure.Name);

@@ -1,5 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using BridaNia.Model.Plugins;
 using BridaNia.RuntimeCommon;
+using TypeKind = BridaNia.Model.Plugins.TypeKind;
 
 using ServiceStudio.IntegrationPlugins.Utils;
 using ServiceStudio.Plugin.REST.Enumerations;
@@ -10,7 +14,7 @@ using ServiceStudio.PluginAPI.Features;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.Integration;
 
-using ModelFeatures = ServiceStudio.PluginAPI.Model.ModelFeatures;
+using ModelFeatures = ServiceStudio.Plugin.REST.ModelFeatures;
 
 namespace ServiceStudio.Plugin.REST.Translation
 {
@@ -59,7 +63,7 @@ namespace ServiceStudio.Plugin.REST.Translation
 
             // The authentication type is copied only when the OAuth2 feature is available, and
             // then only for Basic or OAuth2; otherwise the client keeps its default.
-            var oAuthFeatureEnabled = ModelFeatures.RestConsumeOAuth2.CanBeUsedInServiceStudio(PluginProvider.GetContext(CustomClient));
+            var oAuthFeatureEnabled = ModelFeatures.RestConsumeOAuth2.CanBeUsedInServiceStudio(PluginProvider.GetContext((BridaNia.Model.IObjectSignature)CustomClient));
             var authTypeIsOAuth2 = clientDefinition.Authentication.AuthType.Equals(AuthenticationType.OAuth2);
 
             if (oAuthFeatureEnabled && (clientDefinition.Authentication.AuthType.Equals(AuthenticationType.BasicAuthentication) || authTypeIsOAuth2))
@@ -209,7 +213,7 @@ namespace ServiceStudio.Plugin.REST.Translation
                 }
                 else if (listTypeDefinition.ElementType is SimpleTypeDefinition simpleType)
                 {
-                    modelObject.SetType(TypeKind.RecordList, simpleType.SimpleType.ToTypeKind().Value);
+                    modelObject.SetType(TypeKind.List, simpleType.SimpleType.ToTypeKind().Value);
                     // Values turned into text from several source types are recorded in
                     // ItemsWithTypeArrays so they can be told apart later.
                     if (simpleType.WasTypeConvertedToString)
@@ -220,7 +224,7 @@ namespace ServiceStudio.Plugin.REST.Translation
                 else if (listTypeDefinition.ElementType is StructureDefinition structType)
                 {
                     var structure = GetOrCreateStructure(structType, true, true);
-                    modelObject.SetType(TypeKind.RecordList, structure);
+                    modelObject.SetType(TypeKind.List, structure);
                 }
                 else if (listTypeDefinition.ElementType is OneOfTypeDefinition listTypeDefinitionOneOfType)
                 {
@@ -232,7 +236,7 @@ namespace ServiceStudio.Plugin.REST.Translation
                     // The remaining case is a list whose element is itself a list; the cast throws
                     // if the element type is any other definition kind.
                     var structure = GetOrCreateArrayOfArraysStructure((ListTypeDefinition)listTypeDefinition.ElementType);
-                    modelObject.SetType(TypeKind.RecordList, structure);
+                    modelObject.SetType(TypeKind.List, structure);
                 }
             }
             else
@@ -423,7 +427,7 @@ namespace ServiceStudio.Plugin.REST.Translation
             {
                 var newActionInput = newAction.CreateActionInput(input.Name, RestActionInputDescriptor.Instance);
                 newActionInput.Description = input.Description;
-                newActionInput.IsMandatory = input.IsMandatory;
+                ((BridaNia.Model.IInputParameter)newActionInput).IsMandatory = input.IsMandatory;
                 RestActionInputDescriptor.DefaultValueBehaviorProperty.SetValue(newActionInput, input.SendDefaultValue);
 
                 if (input.Location is InputLocation.Query)
@@ -446,7 +450,7 @@ namespace ServiceStudio.Plugin.REST.Translation
                 // If it's Body or FormData we create the input with a structure that already exists
                 if (isMultipartInput && input.Type is ListTypeDefinition listType && listType.ElementType.UnderlyingSimpleType == SimpleType.BinaryData)
                 {
-                    newActionInput.SetType(TypeKind.RecordList, RestMultipartStructureHelper.CreateOrReuseRequestPartStructure(CustomClient));
+                    newActionInput.SetType(TypeKind.List, RestMultipartStructureHelper.CreateOrReuseRequestPartStructure(CustomClient));
                     continue;
                 }
 
@@ -457,7 +461,7 @@ namespace ServiceStudio.Plugin.REST.Translation
                 }
 
                 // A query input cannot have a list type, so its type is changed.
-                if (input.Location is InputLocation.Query && newActionInput.Type.TypeKind == TypeKind.RecordList)
+                if (input.Location is InputLocation.Query && newActionInput.Type.TypeKind == TypeKind.List)
                 {
                     newActionInput.SetType(TypeKind.Record, TypeKind.None);
                 }
@@ -495,7 +499,7 @@ namespace ServiceStudio.Plugin.REST.Translation
 
                         string defaultValueString = DefaultValuesUtils.GetDefaultValue(defaultValueForType, attribute.Type.TypeKind, attribute);
 
-                        attribute.SetDefaultValue(defaultValueString);
+                        ((BridaNia.Model.Types.IAttribute)attribute).SetDefaultValue(defaultValueString);
                     }
                 }
                 else

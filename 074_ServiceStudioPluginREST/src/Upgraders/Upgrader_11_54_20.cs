@@ -24,7 +24,7 @@ namespace ServiceStudio.Plugin.REST.Upgraders
         {
             // The move runs only when token-based login can be used in this context; otherwise the
             // stored credentials stay untouched in temporary storage.
-            if (ModelFeatures.RestConsumeOAuth2.CanBeUsedInServiceStudio(PluginProvider.GetContext(client)))
+            if (ModelFeatures.RestConsumeOAuth2.CanBeUsedInServiceStudio(PluginProvider.GetContext((BridaNia.Model.IObjectSignature)client)))
             {
                 if(client is IRestClient idiomClient)
                 {

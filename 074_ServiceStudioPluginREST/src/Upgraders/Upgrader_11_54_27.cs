@@ -13,7 +13,7 @@ namespace ServiceStudio.Plugin.REST.Upgraders {
         /*======================================= AbstractUpgrader ========================================*/
 
         protected override void ExecuteUpgrade(ICustomClient client) {
-            if (ModelFeatures.RestConsumeOAuth2.CanBeUsedInServiceStudio(PluginAPI.PluginProvider.GetContext(client)) &&
+            if (ModelFeatures.RestConsumeOAuth2.CanBeUsedInServiceStudio(PluginAPI.PluginProvider.GetContext((BridaNia.Model.IObjectSignature)client)) &&
                 client is IRestClient) {
                 RestClientDescriptor descriptor = (RestClientDescriptor)client?.GetCustomObjectDescriptor();
 

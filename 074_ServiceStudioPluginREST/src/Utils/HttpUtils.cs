@@ -62,7 +62,7 @@ namespace ServiceStudio.Plugin.REST.Utils
         {
 			try {
 				// No retries, and each request has its own timeout.
-				var httpRequestParameters = new HttpRequestParameters(uri, isAbsolutePath: true, retry: false, timeout: timeout);
+				var httpRequestParameters = new HttpRequestParameters(uri, retryOnCommunicationError: false, timeout: timeout);
 				var res = restService.Get(httpRequestParameters);
 
 				// A body is read only for a success status that passes the filter.

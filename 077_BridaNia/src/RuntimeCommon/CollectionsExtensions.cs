@@ -306,6 +306,22 @@ namespace BridaNia.RuntimeCommon {
             }
         }
 
+        /// <summary>
+        /// Copies the entries into the dictionary; an entry whose key is already there replaces it.
+        /// </summary>
+        public static void AddRangeReplacing<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, IEnumerable<KeyValuePair<TKey, TValue>> items) {
+            foreach (var item in items) {
+                dictionary[item.Key] = item.Value;
+            }
+        }
+
+        /// <summary>
+        /// The items that do not match the predicate (the opposite of Where).
+        /// </summary>
+        public static IEnumerable<T> Reject<T>(this IEnumerable<T> items, Func<T, bool> predicate) {
+            return items.Where(item => !predicate(item));
+        }
+
         public static bool IsOneOf<T>(this T value, params T[] values) {
             return values.Contains(value);
         }

@@ -427,7 +427,7 @@ namespace BridaNia.RuntimeCommon {
             return applicationKey != null && ReadonlyApplicationKeys.Contains(applicationKey);
         }
 
-        public static bool IsProtectedESpace(ObjectKey key) {
+        public static bool IsProtectedESpace(this ObjectKey key) {
             return key != null && ProtectedESpaceKeys.Contains(key);
         }
 
@@ -447,7 +447,7 @@ namespace BridaNia.RuntimeCommon {
             return key != null && (PlatformDependentExtensionKeys.Contains(key) || ProtectedExtensionKeys.Contains(key));
         }
 
-        public static bool IsContentESpace(ObjectKey key) {
+        public static bool IsContentESpace(this ObjectKey key) {
             return key != null && ContentESpaceKeys.Contains(key);
         }
 

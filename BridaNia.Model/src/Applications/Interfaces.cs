@@ -36,5 +36,17 @@ namespace BridaNia.Model.Applications {
     }
 
     public partial interface IModuleSignature : IObjectSignature {
+        string ModuleKey { get; }
+        string Name { get; }
+        BridaNia.MetaModel.Enumerations.ModuleKind ModuleKind { get; }
+        string Description { get; }
+        Guid SignatureHash { get; }
+        byte[] SignatureBinary { get; }
+        BridaNia.RuntimeCommon.JQueryVersion JQueryVersion { get; }
+        byte[] Icon { get; }
+        BridaNia.MetaModel.Enumerations.SegmentationKind ModuleType { get; }
+        string ExtensibilityConfigurations { get; }
+        string ApplicationKey { get; }
+        string DatabaseName { get; }
     }
 }

@@ -144,6 +144,7 @@ namespace BridaNia.Model.Logic {
     }
 
     public partial interface IServerAction : IObject, BridaNia.Model.Logic.IAction, IServerActionSignature {
+        new string Description { get; set; }
         int? CacheInMinutes { get; set; }
         new IFolder Folder { get; set; }
         bool Function { get; set; }

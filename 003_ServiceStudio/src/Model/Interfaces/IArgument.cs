@@ -54,6 +54,12 @@ namespace ServiceStudio.Model.Interfaces
     public interface IArgumentWithoutParameter : IObject
     {
         string ParameterName { get; }
+
+        ServiceStudio.Expressions.AbstractExpression Value { get; }
+
+        ServiceStudio.Expressions.AbstractExpression DefaultValue { get; }
+
+        AbstractType Type { get; }
     }
 
     /// <summary>

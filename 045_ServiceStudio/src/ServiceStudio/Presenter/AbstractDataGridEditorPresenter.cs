@@ -379,7 +379,7 @@ namespace ServiceStudio.Presenter
         /// </summary>
         /// <param name="rowIndex">The row index of the cell.</param>
         /// <param name="columnIndex">The column index of the cell.</param>
-        [ObfuscationProperties.DoNotObfuscateAttribute]
+        [BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscateAttribute]
         internal void DoubleClickCell(int rowIndex, int columnIndex)
         {
             dataGridPresenter.DoubleClickCell(rowIndex, columnIndex);

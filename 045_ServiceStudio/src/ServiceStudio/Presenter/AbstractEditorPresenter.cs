@@ -9,6 +9,7 @@ using ServiceStudio.Common;
 using Newtonsoft.Json;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
+using IContext = ServiceStudio.PluginAPI.Model.IContext;
 
 namespace ServiceStudio.Presenter
 {

@@ -25,7 +25,7 @@ using ServiceStudio.View;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
 #pragma warning disable OS3013 // We use this class as a base class - but always with concrete types - so this is safe
-using static ServiceStudio.View.TreeViewNodeExtensions;
+using static ServiceStudio.Presenter.CompoundDataTypes.CompoundDataTypeHelper;
 #pragma warning restore OS3013
 
 namespace ServiceStudio.Presenter
@@ -358,7 +358,7 @@ namespace ServiceStudio.Presenter
 			this.DumpNodes(writer, obj => false, false);
 		}
 
-		[ObfuscationProperties.DoNotObfuscate]
+		[BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate]
 		internal void DumpNodes(IndentedWriter writer, Predicate<TreeViewNode<ObjectType>> ignoreNode, bool compactDescription)
 		{
 			// Writes the base presenter state first, then the node hierarchy.
@@ -607,7 +607,7 @@ namespace ServiceStudio.Presenter
 			this.ExpandedOrCollapsed?.Invoke(node);
 		}
 
-		[ObfuscationProperties.DoNotObfuscate]
+		[BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate]
 		protected virtual void OnNodeDoubleClicked(
 			object sender,
 			ObjectHandledEventArgs<TreeViewNode<ObjectType>> e

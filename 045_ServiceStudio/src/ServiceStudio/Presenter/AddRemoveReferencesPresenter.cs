@@ -306,7 +306,7 @@ namespace ServiceStudio.Presenter
             TimeSpan? preProcessingTime = TimeSpan.Zero;
 
             // Execute the heavy logic in a task and aggregate all tasks together
-            InitialProcessingTasks = TaskRunner.TaskRunnerProvider.Instance.Run(() => _aggregatorPresenter.SerializedRunner.Do("RunInitialProcessing", () =>
+            InitialProcessingTasks = ServiceStudio.Common.TaskRunner.TaskRunnerProvider.Instance.Run(() => _aggregatorPresenter.SerializedRunner.Do("RunInitialProcessing", () =>
                 RunInitialProcessing(
                     refManagerAlreadyInitialized,
                     timeToLogin,
@@ -335,7 +335,7 @@ namespace ServiceStudio.Presenter
                         considerFirstTimeExecutionUIPolicies: false,
                         _cancellationTokenSource.Token,
                         out preProcessingTime,
-                        DecorationCacheFactory.Create(Aggregator.ServerCommunicationsProvider.LoginInfo),
+                        DecorationCacheFactory.GetDecorationCache(Aggregator.ServerCommunicationsProvider.LoginInfo),
                         OnLoadingSignaturesProgress,
                         OnAfterReferencesProcessed,
                         null);

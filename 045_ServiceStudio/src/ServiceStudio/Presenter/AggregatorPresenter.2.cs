@@ -26,6 +26,7 @@ using BridaNia.RuntimeCommon;
 using BridaNia.Model.DependenciesProviders;
 using BridaNia.Model.Presenter;
 using ESpaceModel = ServiceStudio.Model.ESpace;
+using ICompoundDataTypeProvider = ServiceStudio.Model.Interfaces.ICompoundDataTypeProvider;
 
 namespace ServiceStudio.Presenter
 {
@@ -218,7 +219,7 @@ namespace ServiceStudio.Presenter
                 // while the working set is at least 1 GiB (1024 * 1024 * 1024 = 1,073,741,824
                 // bytes).
                 if (closed && Process.GetCurrentProcess().WorkingSet64 >= 1024L * 1024 * 1024)
-                    TaskRunner.TaskRunnerProvider.Instance.Run(() => GC.Collect(2, GCCollectionMode.Forced));
+                    ServiceStudio.Common.TaskRunner.TaskRunnerProvider.Instance.Run(() => GC.Collect(2, GCCollectionMode.Forced));
 
                 return closed;
             }

@@ -72,7 +72,7 @@ namespace ServiceStudio.Presenter
         private string OnSynchronizationRequested(string pSynchronizationData)
         {
             string synchronizationReport = null;
-            RuntimeImplementation.DoVerySlowOperation(this, new VerySlowOperation(VerySlowOperationId.BridaNiaBrowserPresenter__Synchronization, Resources.SynchronizingHeader, (pCancellationToken, pReportProgress) =>
+            RuntimeImplementation.DoVerySlowOperation(this, new VerySlowOperation(VerySlowOperationId.ForgeSyncApps, Resources.SynchronizingHeader, (pCancellationToken, pReportProgress) =>
             {
                 var report = PackageOrchestrator.DoSynchronization(Synchronization.Parse(pSynchronizationData), pCancellationToken);
                 synchronizationReport = pCancellationToken.IsCancellationRequested ? "" : report.ToJSon();
@@ -90,7 +90,7 @@ namespace ServiceStudio.Presenter
         {
             string dependenciesStatus = null;
             RuntimeImplementation.DoVerySlowOperation(this, new VerySlowOperation(
-                VerySlowOperationId.BridaNiaBrowserPresenter__DependencyStatusRefresh,
+                VerySlowOperationId.ForgeGetDependencyStatus,
                 Resources.WaitDialogApplicationCheckUpdatesHeader,
                 (pCancellationToken, pReportProgress) =>
                 {
@@ -110,7 +110,7 @@ namespace ServiceStudio.Presenter
         private String OnApplicationStatusRequested(string applicationKey, float releaseVersion)
         {
             String status = null;
-            RuntimeImplementation.DoVerySlowOperation(this, new VerySlowOperation(VerySlowOperationId.BridaNiaBrowserPresenter__ApplicationStatusRefresh, "Checking application status...", (pCancellationToken, pReportProgress) =>
+            RuntimeImplementation.DoVerySlowOperation(this, new VerySlowOperation(VerySlowOperationId.ForgeGetApplicationStatus, "Checking application status...", (pCancellationToken, pReportProgress) =>
             {
                 decimal release = decimal.Parse(releaseVersion.ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
                 eApplicationStatus applicationStatus = PackageOrchestrator.GetApplicationStatus(ObjectKey.Parse(applicationKey), release, pCancellationToken);

@@ -25,7 +25,7 @@ namespace ServiceStudio.Presenter
             this._presenter = presenter;
         }
 
-        protected override View.LanguageType LanguageType => View.LanguageType.BridaNiaExpressions;
+        protected override View.LanguageType LanguageType => View.LanguageType.BridaNiaExpression;
 
         /// <summary>
         /// An empty identifier means the top-level scope; otherwise completion is for the children

@@ -26,7 +26,7 @@ namespace ServiceStudio.Presenter
         private readonly IEnumerable<AbstractEntity> entitiesToConvert;
 
         public ClientEntityFromServerPresenter(string id, IPresenter parentPresenter, IClientEntityFromServerView view, IEnumerable<AbstractEntity> entitiesToConvert, bool isPasteOperation)
-            : base(id, parentPresenter, MergeContext.Neutral, view)
+            : base(id, parentPresenter, MergeContext.None, view)
         {
             this.entitiesToConvert = entitiesToConvert;
 

@@ -580,7 +580,7 @@ namespace ServiceStudio.Presenter
 
             if (this.currentSort == null || columnIndex != this.currentSort.First)
             {
-                this.currentSort = new Pair<int, ListSortDirection?> { First = columnIndex };
+                this.currentSort = new Pair<int, ListSortDirection?>(columnIndex, null);
             }
 
             var newSortDirection = this.NextSort(this.currentSort.Second);

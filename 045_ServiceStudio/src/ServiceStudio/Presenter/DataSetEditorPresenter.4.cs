@@ -309,7 +309,7 @@ namespace ServiceStudio.Presenter
         private Int32? GetTestTenant(AbstractEntity entity) {
             ESpace eSpace = ParentPresenter.OwnerESpace;
             // Only multitenant entities get a test tenant. Otherwise the value is null.
-            Int32? testTenant = entity is null || !entity.EffectiveIsMultitenant ? default : ParentPresenter.Aggregator.GetTestTenantFor(eSpace, out _);
+            Int32? testTenant = entity is null || !entity.EffectiveIsMultitenant ? default : ParentPresenter.Aggregator.TenantsManager.GetTestTenantFor(eSpace, out _);
 
             return testTenant;
         }
@@ -403,7 +403,7 @@ namespace ServiceStudio.Presenter
             IEnumerable<GroupByKey> groupKeys) {
             // Under unit tests with a mock view, nothing is queued when no test tenant exists.
             if (Runtime.Instance.RunningUnitTests && ViewImplementationProvider.Instance.IsMock &&
-                Aggregator.GetTestTenantFor(((ICommandTarget)operation).OwnerESpace, out _).HasValue == false)
+                Aggregator.TenantsManager.GetTestTenantFor(((ICommandTarget)operation).OwnerESpace, out _).HasValue == false)
             {
                 return false;
             }

@@ -109,7 +109,7 @@ namespace ServiceStudio.Presenter
 				if (presenterMessageId == PresenterMessageId.TestQuery_NoRows && this.dataSet.EntitiesUsedInQuery.Any((AbstractEntity entity) => entity.IsMultiTenant))
 				{
 					message = null;
-					TestTenantsManager tenantsManager = Aggregator.TestTenantsManager;
+					TestTenantsManager tenantsManager = Aggregator.TenantsManager;
 					IEnumerable<TenantInfo> tenantsFor = tenantsManager.GetTenantsFor(((AbstractObject)this.dataSet).OwnerESpace, out message);
 					if (message != null)
 					{

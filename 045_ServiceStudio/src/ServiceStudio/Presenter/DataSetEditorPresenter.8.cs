@@ -324,7 +324,7 @@ namespace ServiceStudio.Presenter
         {
             switch (errorState)
             {
-                case ErrorState.None:
+                case ErrorState.Ok:
                     return ViewErrorState.None;
                 case ErrorState.Information:
                     return ViewErrorState.Information;

@@ -184,7 +184,7 @@ namespace ServiceStudio.Presenter
             // merge context.
             if (MergeContextExtensions.IsNone(mergeContext))
             {
-                TestTenantsManager testTenantsMgr = Aggregator.bcuk;
+                TestTenantsManager testTenantsMgr = Aggregator.TenantsManager;
                 testTenantsMgr.TestTenantChanged += RefreshForESpaceEntities;
                 testTenantsMgr.InvalidateTenantsFor(dataSet.OwnerESpace);
             }
@@ -407,8 +407,8 @@ namespace ServiceStudio.Presenter
             // Unsubscribing from TestTenantChanged is guarded only by the null check, not by the
             // merge context used at subscription. In C#, removing a handler that was never added
             // has no effect.
-            if (Aggregator.bcuk != null)
-                Aggregator.bcuk.TestTenantChanged -= RefreshForESpaceEntities;
+            if (Aggregator.TenantsManager != null)
+                Aggregator.TenantsManager.TestTenantChanged -= RefreshForESpaceEntities;
 
             // Pending data edits are saved only when edit data is available for the current
             // entity. Otherwise the cache is left unsaved.

@@ -131,7 +131,7 @@ namespace ServiceStudio.Presenter
         /// <param name="parentPresenter">The bottom pane presenter, to interact and consult with other bottom panes </param>
         /// <param name="view"></param>
         public DebuggerPanePresenter(string id, IBottomPanePresenter parentPresenter, IDebuggerPaneView view)
-                    : base(id, parentPresenter as AbstractPresenter, view)
+                    : base(id, parentPresenter as AbstractPresenter, MergeContext.None, view)
         {
             // The presenter subscribes to the process-wide Settings singleton here, so Dispose
             // must unsubscribe or this instance stays reachable and keeps refreshing a disposed

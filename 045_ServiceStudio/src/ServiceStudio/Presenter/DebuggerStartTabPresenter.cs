@@ -193,7 +193,7 @@ namespace ServiceStudio.Presenter
             }
             catch (CommunicationException e)
             {
-                Runtime.Instance.ShowPlatformServerMessage(Aggregator, e.ToMessageDefinition(((ITopLevelPresenter)Aggregator).ServerCommunicationsProvider.LoginInfo.HostInfo));
+                Runtime.Instance.ShowPlatformServerMessage(Aggregator, e.ToMessageDefinition(((ITopLevelPresenter)Aggregator).ServerCommunicationsProvider.LoginInfo.HostInfo), null);
             }
         }
 
@@ -242,7 +242,7 @@ namespace ServiceStudio.Presenter
             }
             catch (CommunicationException e)
             {
-                Runtime.Instance.ShowPlatformServerMessage(Aggregator, e.ToMessageDefinition(((ITopLevelPresenter)Aggregator).ServerCommunicationsProvider.LoginInfo.HostInfo));
+                Runtime.Instance.ShowPlatformServerMessage(Aggregator, e.ToMessageDefinition(((ITopLevelPresenter)Aggregator).ServerCommunicationsProvider.LoginInfo.HostInfo), null);
             }
             return null;
         }

@@ -165,7 +165,7 @@ public static class DownloadDialogProvider
         void openFromFile()
         {
             // An empty or null path means the picker was cancelled, and the dialog stays open.
-            string? filePath = Runtime.Instance.ShowOpenFileDialog(topLevelPresenter, StringResources.LookupString(4585), Runtime.LastUsedFolder.Last_Used_ESpace_Folder);
+            string? filePath = Runtime.Instance.ShowOpenFileDialog(topLevelPresenter, StringResources.LookupString(4585), Runtime.LastUsedFolder.Last_Used_ESpace_Folder, null, Runtime.FileDialogFilter.EspacesOnly);
             if (BridaNia.RuntimeCommon.StringUtils.IsEmpty(filePath)) return;
 
             // In an aggregator the module is loaded synchronously and returned as SelectedESpace;
@@ -173,7 +173,7 @@ public static class DownloadDialogProvider
             if (topLevelPresenter is IAggregatorPresenter aggregatorPresenter)
             {
                 selectedEspace =
-                    aggregatorPresenter.LoadESpace(filePath, filePath, null, false, true, null, null, false, aggregatorPresenter.ActiveESpace, newPackageManagerCli: true);
+                    aggregatorPresenter.LoadESpace(filePath, filePath, null, false, true, null, null, false, aggregatorPresenter.ActiveESpace, readOnlyMode: false);
 
                 if (selectedEspace != null)
                 {

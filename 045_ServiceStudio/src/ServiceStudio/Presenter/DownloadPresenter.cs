@@ -202,7 +202,7 @@ namespace ServiceStudio.Presenter
                     if (currentModuleKey == null)
                     {
                         allModules = topLevelPresenter.ServerCommunicationsProvider.ApplicationManagementService.GetModules()
-                                                      .Where(m => m.Kind == BridaNia.MetaModel.Enumerations.ModuleKind.Regular);
+                                                      .Where(m => m.Kind == BridaNia.MetaModel.Enumerations.ModuleKind.NormalModule);
                     }
                     else
                     {
@@ -344,7 +344,7 @@ namespace ServiceStudio.Presenter
             return Array.Empty<PredefinedValue>();
         }
 
-        string[] IDataGridBehaviors<DownloadEntry>.GetFilteredRowKeys(IEnumerable<(string Filter, DataGridItem<DownloadEntry> Obj)> rowsToFilter)
+        string[] IDataGridBehaviors<DownloadEntry>.GetFilteredRowKeys(IEnumerable<(string rowkey, DataGridItem<DownloadEntry> obj)> rowsToFilter)
         {
             return Array.Empty<string>();
         }
@@ -379,7 +379,7 @@ namespace ServiceStudio.Presenter
             return Enumerable.Empty<DownloadEntry>();
         }
 
-        (string LinkName, string LinkTargetId, DataGridViewCellLinkPosition LinkPosition) IDataGridBehaviors<DownloadEntry>.GetCellLink(DataGridItem<DownloadEntry> row, DataGridColumn column)
+        (string url, string coordinates, DataGridViewCellLinkPosition position) IDataGridBehaviors<DownloadEntry>.GetCellLink(DataGridItem<DownloadEntry> row, DataGridColumn column)
         {
             return (null, null, DataGridViewCellLinkPosition.BeforeText);
         }

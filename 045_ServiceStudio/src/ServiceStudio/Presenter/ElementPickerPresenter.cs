@@ -20,7 +20,7 @@ namespace ServiceStudio.Presenter
         private readonly PropertyDescriptor propertyInEdition;
 
         public ElementPickerPresenter(string id, IPresenter parentPresenter, ITreeView view, bool canRootsCollapse, string filterPlaceholder, IEnumerable<IPickerElement> rootElements, AbstractObject objectInEdition, PropertyDescriptor propertyInEdition, int helpId, string elementsName)
-            : base(id, parentPresenter, MergeContext.None, view, TreeType.Panel, canShowIcon: false, canRootsCollapse, allowDragDrop: false, filterPlaceholder, showFilterResultsCount: true, StringResources.LookupString(3418), StringResources.LookupString(3435), elementsName)
+            : base(id, parentPresenter, MergeContext.None, view, TreeType.Panel, allowMultipleSelection: false, canRootsCollapse, rootsAlwaysVisible: false, filterPlaceholder, searchAutoFocus: true, StringResources.LookupString(3418), StringResources.LookupString(3435), elementsName)
         {
             this.objectInEdition = objectInEdition;
             this.propertyInEdition = propertyInEdition;

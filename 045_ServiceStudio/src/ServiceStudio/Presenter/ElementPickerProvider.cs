@@ -290,9 +290,9 @@ public static class ElementPickerProvider
             name = option.StringRepresentation;
         }
 
-        // Elements built here are never pickable themselves, whatever isCheckable is.
+        // Elements built here are pickable leaves, checkable when isCheckable is set.
         return new PickerElement(name, option, parent,
-            true, isPickable: false, icon: option.Icon, isCheckable: isCheckable);
+            true, isFolder: false, icon: option.Icon, isCheckable: isCheckable);
     }
 
     internal static PropertyDescriptor.PredefinedValue? CreateDataActionBackingProperty(AbstractObject dataAction)

@@ -36,7 +36,7 @@ public class ExpressionEditorPresenter : AbstractEditorPresenter, IExpressionEdi
     private readonly IExpressionEditorView expressionEditorView;
     private readonly IScopeService scopeService;
     private readonly bool queryMode;
-    private ErrorState previousErrorState = ErrorState.None;
+    private ErrorState previousErrorState = ErrorState.Ok;
     private string previousDescription;
     private readonly IScopeTreePresenter scopeTree;
     private readonly AbstractObject obj;
@@ -130,7 +130,7 @@ public class ExpressionEditorPresenter : AbstractEditorPresenter, IExpressionEdi
         set => languageInputPresenter.TextSelection = value;
     }
 
-    public override int HelpId => queryMode ? (int) HelpFile.ScopeExpressionEditorQuery : (int) HelpFile.Expression;
+    public override int HelpId => queryMode ? PresenterConstants.HelpIds.QueryConditionEditor : PresenterConstants.HelpIds.ExpressionEditor;
 
     public bool AllowsScopeTreeSynchronization => languageInputPresenter.Language == LanguageType.Expression;
 
@@ -267,7 +267,7 @@ public class ExpressionEditorPresenter : AbstractEditorPresenter, IExpressionEdi
         // Revalidates on every keystroke only while an error or warning is shown, so the status
         // can clear as soon as the text is fixed. While the state is None, typing leaves the
         // status alone until the next view refresh.
-        if (previousErrorState != ErrorState.None) {
+        if (previousErrorState != ErrorState.Ok) {
             UpdateLanguageStatus();
         }
     }
@@ -314,7 +314,7 @@ public class ExpressionEditorPresenter : AbstractEditorPresenter, IExpressionEdi
         else {
             const string expressionOk = "The expression is ok";
             const string expressionOkTemplate = "The expression is ok (Type: {0})";
-            var errorState = ErrorState.None;
+            var errorState = ErrorState.Ok;
             var value = (AbstractExpression) PropertyInEdition.GetValue(ObjectInEdition);
             // An empty property gives a null message with state None, so no "ok" text appears for
             // an expression that has not been written.

@@ -366,18 +366,19 @@ namespace ServiceStudio.Presenter
             DialogFooterAction[] GetFooterActions() =>
                 ElementPickerProvider.GetDialogFooterActions(
                     chosenObject != null,
-                    refreshFooterOnChange: true).ToArray();
+                    true,
+                    false).ToArray();
 
             void OnFooterActionTriggered(string actionKey)
             {
                 // Footer Element Picker Actions
                 switch (actionKey)
                 {
-                    case ElementPickerProvider.SelectElementActionKey:
+                    case DialogFooterElementConstants.CustomActionConfirm:
                         ConfirmSelection(); // Will close, if all goes well
                         break;
 
-                    case ElementPickerProvider.CancelActionKey:
+                    case DialogFooterElementConstants.CustomActionCancel:
                         dialogPresenter.Close(false);
                         break;
                 }

@@ -183,7 +183,9 @@ namespace ServiceStudio.Presenter
 
         public override InteractionType ContextMenuInteractionType
         {
-            get { return IsSelectionSameTypeContextual ? IDEInteraction.ContextualMenuOption : UserInteraction.ContextMenuOption; }
+            // A selection with disabled nodes gets every context-menu command (so enable/disable
+            // and the other editors' commands are offered); otherwise only the flow editor's.
+            get { return IsSelectionSameTypeContextual ? InteractionType.ContextMenu : InteractionType.FlowEditorContextMenu; }
         }
 
         protected override bool InnerShouldStoreState
@@ -445,6 +447,23 @@ namespace ServiceStudio.Presenter
                 return false;
 
             return base.InnerOnKeyPressed(key, checkParent);
+        }
+
+        /// <summary>
+        /// While a node's text is edited in place, the text-editing keys (copy, cut, undo, redo,
+        /// delete, backspace, caret movement, enter and escape) belong to the text editor and are
+        /// left unhandled here; any other key still reaches the canvas commands.
+        /// </summary>
+        private static bool IsKeyAllowedDuringInPlaceEditing(ShortcutKey key)
+        {
+            var mappings = ShortcutKeysMappings.Current;
+            return key != mappings.CopyShortcutKey && key != mappings.CutShortcutKey &&
+                   key != mappings.UndoShortcutKey && key != mappings.RedoShortcutKey &&
+                   key != mappings.DeleteShortcutKey && key != ShortcutKey.Delete &&
+                   key != ShortcutKey.Backspace && key != ShortcutKey.Enter && key != ShortcutKey.Escape &&
+                   key != ShortcutKey.Home && key != ShortcutKey.End &&
+                   key != ShortcutKey.LeftArrow && key != ShortcutKey.RightArrow &&
+                   key != ShortcutKey.UpArrow && key != ShortcutKey.DownArrow;
         }
 
         protected override void InnerRefreshView()

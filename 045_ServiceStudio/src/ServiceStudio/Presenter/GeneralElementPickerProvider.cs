@@ -94,12 +94,12 @@ namespace ServiceStudio.Presenter
                 footerActionLabel = $"{(emptyPropKind.LabelOverrideForCreateOperation ?? Resources.CreateNew)} {Resources.New}{emptyPropKind.DisplayName}{(StringUtils.IsEmpty(emptyPropKind.LabelOverrideForCreateOperation) ? "" : "…")}";
             }
 
-            DialogViewGetFooterActionsEventHandler getDialogFooterActions = () => ElementPickerProvider.GetDialogFooterActions(CanConfirmSelection(), true, helpTopicId != 0, defaultLabel: footerActionLabel).ToArray();
+            DialogViewGetFooterActionsEventHandler getDialogFooterActions = () => ElementPickerProvider.GetDialogFooterActions(CanConfirmSelection(), true, helpTopicId != 0, extraButtonLabel: footerActionLabel).ToArray();
             DialogViewFooterActionTriggeredEventHandler footerActionTriggered = (selectedActionId) =>
             {
                 switch (selectedActionId)
                 {
-                    case ElementPickerProvider.CONFIRM_ACTION:
+                    case DialogFooterElementConstants.CustomActionConfirm:
                     {
                         if (CanConfirmSelection())
                         {
@@ -108,13 +108,13 @@ namespace ServiceStudio.Presenter
 
                         break;
                     }
-                    case ElementPickerProvider.CANCEL_ACTION:
+                    case DialogFooterElementConstants.CustomActionCancel:
                         dialog.Close(false);
                         break;
-                    case ElementPickerProvider.OPEN_GOTO_ESPACE_ACTION:
+                    case DialogFooterElementConstants.CustomActionHelp:
                         aggregatorPresenter.ShowHelpTopic(helpTopicId);
                         break;
-                    case ElementPickerProvider.CREATE_NEW_ACTION:
+                    case DialogFooterElementConstants.CustomActionExtraButton:
                         CreateAndSelectElement(emptyPropKind);
                         break;
                     default:

@@ -74,6 +74,12 @@ namespace ServiceStudio.Presenter
         ICrudWrappersService CrudWrappersService { get; }
         ISerializedRunner SerializedRunner { get; }
         IAggregatorView View { get; }
+
+        /// <summary>
+        /// The server connection of the module tab. It is declared here too because the tab is reached both as
+        /// a top-level presenter and as a publishing base top-level presenter, and both name this property.
+        /// </summary>
+        new ServerCommunicationsProvider ServerCommunicationsProvider => ((ITopLevelPresenter)this).ServerCommunicationsProvider;
         bool AllowDrop(AbstractPresenter targetPresenter, DragInfo dragInfo, DropResult dropResult);
         ESpace CloneESpace(ESpace origin, bool systemEspace);
         /// <summary>

@@ -73,7 +73,7 @@ namespace ServiceStudio.Presenter
 
         object GetCellValue(DataGridItem<ObjectType> row, DataGridColumn column); //Return value can be a object
         string GetTooltip(DataGridItem<ObjectType> row, DataGridColumn column); //Return value can be null (no tooltip)
-        (string url, string accessibilityName, DataGridViewCellLinkPosition linkPosition) GetCellLink(DataGridItem<ObjectType> row, DataGridColumn column); //Return value can be a null (no Link)
+        (string url, string coordinates, DataGridViewCellLinkPosition position) GetCellLink(DataGridItem<ObjectType> row, DataGridColumn column); //Return value can be a null (no Link)
         DataGridCellExtraInfo GetCellExtraInfo(DataGridItem<ObjectType> row, DataGridColumn column); //Return value can be a null (no extra information)
         CellDecoration GetCellDecoration(DataGridItem<ObjectType> row, DataGridColumn column);
         DataGridCellEditionInfo GetCellEditionInfo(DataGridItem<ObjectType> row, DataGridColumn column);
@@ -82,7 +82,7 @@ namespace ServiceStudio.Presenter
         /// Returns the keys of the rows that pass the filter; every key returned must be one of the
         /// given row keys.
         /// </summary>
-        string[] GetFilteredRowKeys(IEnumerable<(string row, DataGridItem<ObjectType> item)> rowsToFilter);
+        string[] GetFilteredRowKeys(IEnumerable<(string rowkey, DataGridItem<ObjectType> obj)> rowsToFilter);
         Icon GetCellIcon(DataGridItem<ObjectType> row, DataGridColumn column);
         object GetCellObject(DataGridItem<ObjectType> row, DataGridColumn column);
         bool IsSummary(DataGridItem<ObjectType> row);

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 namespace ServiceStudio.Presenter
 {
     /// <summary>
@@ -14,7 +15,7 @@ namespace ServiceStudio.Presenter
         /// Asynchronous form that returns the communication error flag inside the tuple instead of
         /// an out parameter.
         /// </summary>
-        Task<(IEnumerable<ForgeApplicationsUpdateProvider.ForgeAppUpdateInfo> result, bool communicationError)> GetUpdatesAsync(ITopLevelPresenter topLevelPresenter, IEnumerable<ForgeApplicationsUpdateProvider.ForgeAppUpdateInfo> appsUpdateInfo);
+        Task<(IEnumerable<ForgeApplicationsUpdateProvider.ForgeAppUpdateInfo> Updates, bool CommunicationError)> GetUpdatesAsync(ITopLevelPresenter topLevelPresenter, IEnumerable<ForgeApplicationsUpdateProvider.ForgeAppUpdateInfo> appsUpdateInfo);
 
         void InvalidateCache();
     }

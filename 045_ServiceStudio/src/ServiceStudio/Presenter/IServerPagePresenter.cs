@@ -12,7 +12,6 @@ using ServiceStudio.Verify;
 using ServiceStudio.View;
 using BridaNia.MetaModel.Enumerations;
 using ServiceStudio.Presenter.SeverPagePresenter.StandardEditionTrial;
-using MMESpace = BridaNia.MetaModel.ESpace;
 
 namespace ServiceStudio.Presenter
 {

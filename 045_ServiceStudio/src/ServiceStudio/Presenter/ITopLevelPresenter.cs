@@ -105,5 +105,67 @@ namespace ServiceStudio.Presenter
         /// Wraps an existing view host instead of creating a web view.
         /// </summary>
         IDialogPresenter CreateDialog(ViewHost view, string id, string windowTitle);
+
+        /// <summary>
+        /// Marks the very slow operation this top level is running; nested operations stack, and
+        /// UnsetSlowOperation removes the latest one.
+        /// </summary>
+        void SetSlowOperation(VerySlowOperation operation) => TopLevelSlowOperations.Push(this, operation);
+
+        void UnsetSlowOperation() => TopLevelSlowOperations.Pop(this);
+
+        /// <summary>
+        /// The innermost very slow operation running on this top level, or null.
+        /// </summary>
+        VerySlowOperation CurrentSlowOperation => TopLevelSlowOperations.Peek(this);
+
+        /// <summary>
+        /// Runs the operation under this top level's progress dialog, which nested bundling
+        /// operations share; true when it ran to the end.
+        /// </summary>
+        bool DoOperationWithSharedProgressIndicator(VerySlowOperation operation, global::ServiceStudio.Common.ExecutionBehavior behavior) =>
+            global::ServiceStudio.Presenter.Progress.AbstractProgressProvider.Instance.ShowProgressDialog(this, operation, behavior);
+
+        /// <summary>
+        /// As DoOperationWithSharedProgressIndicator, for an operation the user can cancel from the
+        /// dialog; false when it was cancelled.
+        /// </summary>
+        bool DoCancellableOperationWithSharedProgressIndicator(VerySlowOperation operation, global::ServiceStudio.Common.ExecutionBehavior behavior) =>
+            global::ServiceStudio.Presenter.Progress.AbstractProgressProvider.Instance.ShowProgressDialog(this, operation, behavior);
+    }
+
+    /// <summary>
+    /// The very slow operations each top level is running, innermost last.
+    /// </summary>
+    internal static class TopLevelSlowOperations
+    {
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<ITopLevelPresenter, Stack<VerySlowOperation>> Operations = new();
+
+        internal static void Push(ITopLevelPresenter presenter, VerySlowOperation operation)
+        {
+            var stack = Operations.GetOrCreateValue(presenter);
+            lock (stack)
+            {
+                stack.Push(operation);
+            }
+        }
+
+        internal static void Pop(ITopLevelPresenter presenter)
+        {
+            if (!Operations.TryGetValue(presenter, out var stack)) return;
+            lock (stack)
+            {
+                if (stack.Count > 0) stack.Pop();
+            }
+        }
+
+        internal static VerySlowOperation Peek(ITopLevelPresenter presenter)
+        {
+            if (!Operations.TryGetValue(presenter, out var stack)) return null;
+            lock (stack)
+            {
+                return stack.Count > 0 ? stack.Peek() : null;
+            }
+        }
     }
 }

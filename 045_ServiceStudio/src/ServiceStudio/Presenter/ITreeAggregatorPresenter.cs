@@ -4,7 +4,6 @@ using System;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
 using ServiceStudio.View;
-using MMESpace = BridaNia.MetaModel.ESpace;
 
 #endregion
 

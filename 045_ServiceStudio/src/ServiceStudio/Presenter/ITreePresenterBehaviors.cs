@@ -135,7 +135,7 @@ namespace ServiceStudio.Presenter
 
 		bool VisibilityFilterAdditionalCondition(TreeViewNode<ObjectType> node);
 
-		(TreeViewNode<ObjectType> treeViewNode, DragDropDecoration dragDropDecoration) GetNewDropTargetNodeAndDecoration(DragDropDecoration dragDropDecoration,
+		(TreeViewNode<ObjectType> newTarget, DragDropDecoration newDecoration) GetNewDropTargetNodeAndDecoration(DragDropDecoration dragDropDecoration,
 			TreeViewNode<ObjectType> node);
 
 		/// <summary>

@@ -18,7 +18,7 @@ namespace ServiceStudio.Presenter
         private TextSelection textSelection;
         private readonly AbstractEntity entity;
 
-        protected override ListItemSize ListItemSize => ListItemSize.MEDIUM;
+        protected override ListItemSize ListItemSize => ListItemSize.Normal;
 
         public IndexesListPresenter(string id, IPresenter parentPresenter, MergeContext mergeContext, IListView view, AbstractEntity entity) :
             base(id, parentPresenter, mergeContext, view)

@@ -139,7 +139,7 @@ namespace ServiceStudio.Presenter
         /// </summary>
         bool ITreePresenterBehaviors<IPickerElement>.IsShownInTree(IPickerElement obj, string folderName) => true;
         bool ITreePresenterBehaviors<IPickerElement>.VisibilityFilterAdditionalCondition(TreeViewNode<IPickerElement> node) => true;
-        (TreeViewNode<IPickerElement> newDropTargetNode, DragDropDecoration dragDropDecoration) ITreePresenterBehaviors<IPickerElement>.GetNewDropTargetNodeAndDecoration(DragDropDecoration dragDropDecoration, TreeViewNode<IPickerElement> node) => (null, default);
+        (TreeViewNode<IPickerElement> newTarget, DragDropDecoration newDecoration) ITreePresenterBehaviors<IPickerElement>.GetNewDropTargetNodeAndDecoration(DragDropDecoration dragDropDecoration, TreeViewNode<IPickerElement> node) => (null, default);
 
         TreeFolder<IPickerElement> ITreePresenterBehaviors<IPickerElement>.GetFolder(IPickerElement obj) => GetFolder(obj);
         IEnumerable<TreeFolder<IPickerElement>> ITreePresenterBehaviors<IPickerElement>.GetFolderChildren(TreeViewNode<IPickerElement> parentNode, bool sort) => GetFolderChildren(parentNode, sort);

@@ -226,7 +226,7 @@ namespace ServiceStudio.Presenter
     {
       // Inserted text replaces the current selection, and focus goes back to the code input so
       // typing can continue.
-      jsPresenter.ReplaceSelectedTextAndSetNewCursorPosition(newText: textToAdd);
+      jsPresenter.ReplaceSelectedTextAndSetNewCursorPosition(textToAdd, null);
       jsPresenter.Activate();
     }
 

@@ -168,6 +168,11 @@ namespace ServiceStudio.Presenter {
 
         // whether suggestions should be enabled
         private bool AreSuggestionsEnabled => Language != LanguageType.PlainText;
+
+        // whether line numbers are shown and the caret's line is highlighted: in code, not in plain text
+        private bool ShowLineNumbers => Language != LanguageType.PlainText;
+
+        private bool HighlightCurrentLine => Language != LanguageType.PlainText;
 #endregion Properties
 #region Public Methods
         public void AutoComplete() {
@@ -657,7 +662,7 @@ namespace ServiceStudio.Presenter {
 
             // Runs the commit immediately rather than deferred so the model is up to date when
             // Flush returns.
-            Aggregator.ExecuteInContext(() => OnViewTextChanged(change.text, change.changeKind), shouldDelayCommandExecution: false);
+            Aggregator.ExecuteInContext(() => OnViewTextChanged(change.text, change.changeKind), executeWhenTopLevelIsIdle: false);
         }
         #endregion Internal methods
 

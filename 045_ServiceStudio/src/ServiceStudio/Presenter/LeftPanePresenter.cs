@@ -58,7 +58,7 @@ namespace ServiceStudio.Presenter
 
         LeftPaneState ILeftPanePresenter.LeftPaneVisibility { get => LeftPaneVisibility; set => LeftPaneVisibility = value; }
 
-        public LeftPanePresenter(string id, IPresenter parentPresenter, ILeftPaneView view) : base(id, parentPresenter, view)
+        public LeftPanePresenter(string id, IPresenter parentPresenter, ILeftPaneView view) : base(id, parentPresenter, MergeContext.None, view)
         {
            m_View = view;
            view.LeftPaneCollapsedToggled += View_LeftPaneCollapsedToggled;

@@ -16,6 +16,8 @@ using BridaNia.RuntimeCommon;
 
 namespace ServiceStudio.Presenter {
     public class LicenseMessagesPresenter : ILicenseMessagesPresenter {
+        // A feature limit that reads "not available" (compared in lower case).
+        private const string NotAvailableAbbr = "n/a"; // chosen: the tree holds no value for this
         private readonly string id;
         private readonly IServerPagePresenter parentPresenter;
         private readonly ILicenseMessagesView view;
@@ -72,7 +74,7 @@ namespace ServiceStudio.Presenter {
             // A missing limit, or the not-available marker compared case-insensitively, means the
             // feature shows no consumption. In that case false is returned with zero counts and
             // NoError.
-            if (feature.Limit.IsNullOrEmpty() || feature.Limit.ToLowerInvariant() == BridaNia.HubEdition.RuntimeCommon.Constants.NotAvailableAbbr) {
+            if (feature.Limit.IsNullOrEmpty() || feature.Limit.ToLowerInvariant() == NotAvailableAbbr) {
                 return false;
             }
             // A non-numeric limit or consumed value also hides the feature. The out values may
@@ -235,7 +237,7 @@ namespace ServiceStudio.Presenter {
                 // inside this try. A CommunicationException sets success, which in this method
                 // means the fetch failed and no messages are returned.
                 _ = licenseInfo.ActivationInfo.Type;
-            } catch (BridaNia.Communication.Exceptions.CommunicationException) {
+            } catch (BridaNia.Communication.Identity.Exceptions.CommunicationException) {
                 success = true;
             }
             if (!success && licenseInfo.SoftwareUnits != null) {

@@ -229,7 +229,7 @@ public class LocalEntityEditorPresenter :
   {
     // Keyed by property name; a duplicate name would make the conversion fail or overwrite,
     // depending on that extension.
-    this.viewProperties = this.GetProperties().ToConcurrentDictionary<string, Property>((Func<Property, string>) (prop => prop.Name));
+    this.viewProperties = new ConcurrentDictionary<string, Property>(this.GetProperties().ToDictionary(prop => prop.Name));
   }
 
   private Property FindProperty(string id)

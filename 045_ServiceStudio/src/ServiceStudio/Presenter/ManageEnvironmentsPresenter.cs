@@ -22,6 +22,15 @@ namespace ServiceStudio.Presenter
 {
     public class ManageEnvironmentsPresenter : ILoginListPresenter, IDisposable, IBasePresenter, IDataGridBehaviors<IExtendedLoginInfo>
     {
+        /// <summary>
+        /// Names of the telemetry parameters this list sends.
+        /// </summary>
+        private static class Parameter
+        {
+            // chosen: the tree holds no value for this
+            public const string Environment = "Environment";
+        }
+
         private const string HOST_NAME_COLUMN_ID = "HostName";
         private const string ENVIRONMENT_COLUMN_ID = "Name";
         private const string USER_NAME_COLUMN_ID = "UserName";
@@ -504,7 +513,7 @@ namespace ServiceStudio.Presenter
             return Array.Empty<ServiceStudio.View.PredefinedValue>();
         }
 
-        string[] IDataGridBehaviors<IExtendedLoginInfo>.GetFilteredRowKeys(IEnumerable<(string text, DataGridItem<IExtendedLoginInfo> row)> rowsToFilter)
+        string[] IDataGridBehaviors<IExtendedLoginInfo>.GetFilteredRowKeys(IEnumerable<(string rowkey, DataGridItem<IExtendedLoginInfo> obj)> rowsToFilter)
         {
             return Array.Empty<string>();
         }
@@ -539,7 +548,7 @@ namespace ServiceStudio.Presenter
             return Enumerable.Empty<IExtendedLoginInfo>();
         }
 
-        (string text, string link, DataGridViewCellLinkPosition position) IDataGridBehaviors<IExtendedLoginInfo>.GetCellLink(DataGridItem<IExtendedLoginInfo> row, DataGridColumn column)
+        (string url, string coordinates, DataGridViewCellLinkPosition position) IDataGridBehaviors<IExtendedLoginInfo>.GetCellLink(DataGridItem<IExtendedLoginInfo> row, DataGridColumn column)
         {
             return (null, null, default);
         }

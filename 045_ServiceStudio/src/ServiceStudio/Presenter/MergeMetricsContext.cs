@@ -93,7 +93,7 @@ namespace ServiceStudio.Presenter
                 this.ForeignESpaceInfo = GetIESpaceInfo(foreignEspace, MergeSource.Foreign);
                 this.BaseESpaceInfo = GetIESpaceInfo(baseEspace, MergeSource.Base);
                 this.MergeStartTime = DateTime.UtcNow;
-                this.MergeType = ReferenceEquals(baseEspace, localEspace) || baseEspace == null ? MergeType.ThreeWayMerge : MergeType.FirstTimePublished;
+                this.MergeType = ReferenceEquals(baseEspace, localEspace) || baseEspace == null ? MergeType.ThreeWay : MergeType.TwoWay;
 
                 // The element kind counts come from the local eSpace only. Foreign and base
                 // elements are not counted.

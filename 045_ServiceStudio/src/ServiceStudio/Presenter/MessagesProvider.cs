@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Framework;
 using ServiceStudio.Framework.Messages;
+using ServiceStudio.Framework.DependencyInjection;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter.DialogWindows;
 using ServiceStudio.View;
@@ -56,6 +57,76 @@ public class MessagesProvider : AbstractMessagesProvider
           // button type with no result of the same name leaves the default value.
           Enum.TryParse<ShowMessageResult>(cancelButton.ToString(), out var result);
           return result;
+     }
+
+     /// <summary>
+     /// Console, file and automated runs answer the message without a dialog. Otherwise a message
+     /// dialog shows the text, detail, extra information and optional link, with each rich content
+     /// rendered at its placeholder by the factory that can render it; the answer is the button the
+     /// user pressed, or the cancel button when the dialog is closed another way. A non-modal message
+     /// still waits for its answer, but does not block the other windows.
+     /// </summary>
+     public override ShowMessageResult ShowMessage(MessageDefinition message, bool isModal, ITopLevelPresenter topLevelPresenter, Uri url = null,
+          string urlText = null, string customIcon = null, IMessageRichContent[] richContentInfo = null)
+     {
+          if (ShowMessageInConsole(message) is { } msgResult)
+          {
+               return msgResult;
+          }
+
+          var buttons = ProcessButtons(message, out var defaultButton, out var cancelButton);
+          var (dialogPresenter, dialogView, view) = topLevelPresenter.CreateDialog<IMessagesView>("messageDialog", message.Type.ToString());
+          dialogView.GetFooterActions += () => GetFooter(buttons, defaultButton);
+          dialogView.FooterActionTriggered += (actionId) => ProcessButtons(actionId, dialogPresenter.Close, ref cancelButton);
+
+          view.GetInitialMessagesInfo += () => new MessagesInfo
+          {
+               message = message.Message,
+               messageUrl = url?.ToString(),
+               messageUrlText = urlText,
+               description = message.Detail,
+               moreInformation = message.ExtraInfo,
+               messageType = ToMessageViewType(message.Type),
+               customIcon = customIcon
+          };
+
+          if (richContentInfo != null)
+          {
+               var factories = AutoRegistryDependency.Get<IMessageWebViewFactory>()?.ToArray() ?? Array.Empty<IMessageWebViewFactory>();
+               foreach (var content in richContentInfo.Where(content => content != null))
+               {
+                    factories.FirstOrDefault(factory => factory.CanRender(content))?.CreateWebView(view, content);
+               }
+          }
+
+          view.Load();
+          dialogPresenter.DisplayModal(isTrueModal: isModal);
+          Enum.TryParse<ShowMessageResult>(cancelButton.ToString(), out var result);
+          return result;
+     }
+
+     private static MessageViewType ToMessageViewType(MessageType type)
+     {
+          switch (type)
+          {
+               case MessageType.Warning:
+                    return MessageViewType.Warning;
+               case MessageType.Error:
+               case MessageType.BugReport:
+               case MessageType.Fatal:
+               case MessageType.Exception:
+               case MessageType.Critical:
+                    return MessageViewType.Error;
+               case MessageType.Question:
+               case MessageType.BinaryQuestion:
+                    return MessageViewType.Question;
+               case MessageType.Help:
+                    return MessageViewType.Help;
+               case MessageType.Success:
+                    return MessageViewType.Success;
+               default:
+                    return MessageViewType.Information;
+          }
      }
 
      private DialogFooterAction[] GetFooter(MessageDefinition.Button[] buttons, MessageDefinition.ButtonType defaultButton)

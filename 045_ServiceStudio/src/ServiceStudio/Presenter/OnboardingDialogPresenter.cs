@@ -151,7 +151,7 @@ public class OnboardingDialogPresenter : IOnboardingDialogPresenter
             { TELEMETRY_PARAM_TUTORIALAPPNAME, tutorialAppName }
         };
 
-        SSTelemetry.Statistics.Generic(collectStat, parameters, reason: reason);
+        SSTelemetry.Statistics.Generic(collectStat, parameters, description: reason);
     }
 
     private void LogVideoEvent(OnboardingVideoTelemetryEvent eventType)

@@ -26,6 +26,7 @@ using BridaNia.Model.PackageManager.Solutions;
 using BridaNia.Model.Presenter;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
+using BridaNia.RuntimeCommon.ObfuscationProperties;
 using ApplicationInfo = ServiceStudio.ServerCommunications.API.ApplicationInfo;
 using ReferenceInfo = ServiceStudio.ServerCommunications.API.ReferenceInfo;
 

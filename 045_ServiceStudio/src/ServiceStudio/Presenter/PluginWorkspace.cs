@@ -214,22 +214,15 @@ namespace ServiceStudio.Presenter
                     break;
             }
 
+            // The title is the message line and the plugin's text its detail, as in the message
+            // templates the other overload fills.
             var messageDefinition = new MessageDefinition(
-                name: BridaNia.RuntimeCommon.Constants.APP_NAME,
+                id: BridaNia.RuntimeCommon.Constants.APP_NAME,
                 type: typeOfMessage,
-                title: title,
-                message: message,
-                detail: string.Empty,
-                messageParam1: string.Empty,
-                messageParam2: string.Empty,
-                messageParam3: string.Empty,
-                helpPageId: parsedHelpRef,
-                multipleInstances: false,
-                buttons: ConvertToMessageButtons(btns),
-                secondReturnButton: BridaNia.RuntimeCommon.MessageDefinition.ButtonType._Invalid,
-                noReturnButton: BridaNia.RuntimeCommon.MessageDefinition.ButtonType._Invalid,
-                isNotifyDevPortalEnabled: false,
-                isNotifyDevPortalErrorMessage: null
+                message: title,
+                detail: message,
+                helpRef: parsedHelpRef,
+                buttons: ConvertToMessageButtons(btns)
             );
 
             var dialogResult = Runtime.Instance.ShowMessage(this.presenter, messageDefinition);
@@ -362,7 +355,7 @@ namespace ServiceStudio.Presenter
 
         public void OpenDocumentation(int helpId)
         {
-            HelpCommands.ShowHelpTopic(this.presenter.Concrete(), helpId);
+            this.presenter.Concrete().ShowHelpTopic(helpId);
         }
 
         public void OpenForgeCategoryResults(OpenForgeSource source, string category = "", SegmentationKind? kind = null)
@@ -594,7 +587,7 @@ namespace ServiceStudio.Presenter
             // reference as it was instead of setting it to 0.
             if (int.TryParse(helpRef, out var parsedHelpRef))
             {
-                messageDefinition.HelpRef = parsedHelpRef;
+                messageDefinition = messageDefinition.WithHelpRef(parsedHelpRef);
             }
 
             Runtime.Instance.ShowMessage(presenter, messageDefinition);

@@ -19,6 +19,8 @@ namespace ServiceStudio.Presenter
     /// </summary>
     public class PredefinedRecordsPresenter : AbstractDataGridWithPropertiesPresenter<PredefinedRecordEntry>, IPredefinedRecordsPresenter
     {
+        // Prefix of the column names; each attribute column adds a running counter.
+        private const string ColumnId = "Column"; // chosen: the tree holds no value for this
         private readonly AbstractEntity entity;
         /// <summary>
         /// Starts at -1 so the first refresh always differs from the entity's view generation and

@@ -63,7 +63,10 @@ namespace ServiceStudio.Presenter
     {
         public static readonly ViewIcon EmptyViewIcon = default;
 
-        public static readonly string NoDescriptionTooltipString = MessageDefinitions.PT_NoDescription.Detail;
+        // Marker that merge display values use for a line end; it is drawn but takes no text position.
+        private const string LineEndChar = "\u21B5"; // chosen: the tree holds no value for this
+
+        public static readonly string NoDescriptionTooltipString = "No description"; // chosen: the tree holds no value for this
 
         // Tooltip limits
         const int SingleLineMaxLength = 100;
@@ -210,6 +213,9 @@ namespace ServiceStudio.Presenter
         /// Web block tabs are resolved by walking up the parents until a different tab is found or
         /// the root is reached. If only the root yields WebBlocks, that is what is returned.
         /// </summary>
+        // Tab that web block elements report: they belong to the tab of the element that holds them.
+        private const string WebBlocksESpaceTreeTab = "WebBlocks"; // chosen: the tree holds no value for this
+
         public static string GetESpaceTreeTab(this AbstractObject obj)
         {
             // The loop always runs at least once, so a parentless object still gets its own tab.
@@ -219,7 +225,7 @@ namespace ServiceStudio.Presenter
                 tab = obj.AbstractObjectKind.GetESpaceTreeTabForObject(obj);
                 obj = obj.GetParent();
             }
-            while (obj != null && tab == Settings.WebBlocks);
+            while (obj != null && tab == WebBlocksESpaceTreeTab);
 
             return tab;
         }
@@ -835,7 +841,7 @@ namespace ServiceStudio.Presenter
                 foreach (LCSAtom atom in seq)
                 {
                     // Don't regard special chars when calculating the Decoration length;
-                    int removeNonTextLength = atom.DisplayValue.Length - Regex.Matches(atom.DisplayValue, TextRendering.LineEndChar).Count;
+                    int removeNonTextLength = atom.DisplayValue.Length - Regex.Matches(atom.DisplayValue, LineEndChar).Count;
 
                     // A decoration span is emitted each time the operation changes, covering
                     // [start, index) of the previous run. For example Equal "ab", Insert "c",
@@ -847,10 +853,10 @@ namespace ServiceStudio.Presenter
                         // run of it is never emitted on its own.
                         if (lastOperation != default(LCSOperation))
                             yield return new TextDecoration(
-                                start: start,
-                                end: index,
+                                startPosition: start,
+                                endPosition: index,
                                 decoration: lastOperation.GetTextDecoration(mergeContext),
-                                reason: () => lastOperation == LCSOperation.Delete ? StringResources.LookupString(44323) + elementDisplay.ToString() : ""
+                                toolTip: () => lastOperation == LCSOperation.Delete ? StringResources.LookupString(44323) + elementDisplay.ToString() : ""
                             );
 
                         elementDisplay.Length = 0;
@@ -870,10 +876,10 @@ namespace ServiceStudio.Presenter
                 // Closes the last run. An empty sequence produces no decorations.
                 if (lastOperation != default(LCSOperation))
                     yield return new TextDecoration(
-                        start: start,
-                        end: index,
+                        startPosition: start,
+                        endPosition: index,
                         decoration: lastOperation.GetTextDecoration(mergeContext),
-                        reason: () => ""
+                        toolTip: () => ""
                     );
             }
         }
@@ -1309,7 +1315,7 @@ namespace ServiceStudio.Presenter
         }
 
         private static string GetTruncatedLineToolTip(this Argument a) => a.Parameter != null ?
-            GetTruncatedLineToolTipWithType(a.Parameter) : a.AsAbstractObject.DisplayName;
+            GetTruncatedLineToolTipWithType(a.Parameter) : a.DisplayName;
 
         private static void AppendPropertiesToolTip(AbstractObject obj, ref string text, IPresenter presenter)
         {

@@ -47,7 +47,7 @@ namespace ServiceStudio.Presenter
             return false;
         }
 
-        [ObfuscationProperties.DoNotObfuscate]
+        [BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate]
         static internal IEnumerable<PropertyDescriptor> GetPropertyDescriptors(this AbstractObject obj)
         {
             return obj.GetPropertiesInOrder((propObj, prop) => prop.IsUserVisible(propObj), MergeContext.None, false).Select(tri => tri.Second);

@@ -34,6 +34,15 @@ namespace ServiceStudio.Presenter
 {
     public class PropertiesPanelPresenter : AbstractEditorPresenter, IPropertiesPresenter, IPendingStateProvider
     {
+        /// <summary>
+        /// Suffixes of the ids of this panel's child presenters (appended to the panel's own id).
+        /// </summary>
+        private enum PresentersIdentifiers
+        {
+            // chosen: the tree holds no value for this
+            PropertiesPresenter = 1,
+        }
+
         private const string ElementsSelected = "Elements Selected";
         private const string TabChanged = "Tab Changed";
         private const string PropertiesAndCompanionEditorTabs = "propertiesAndCompanionEditorTabs";

@@ -503,12 +503,12 @@ namespace ServiceStudio.Presenter
                     {
                         // In a merge the values are ordered local first, remote second, whichever
                         // side this presenter shows.
-                        yield return new Property(presenter, rootObject, new MergeExtraPropertyPair(rootObject.Match, ApplicationStudioPropertyPaneMessages.PROPERTIES_PANE_AUTHOR_PROPERTIES_PANE, presenter.MergeContext.IsLocalPresenter() ? actualCreater : otherCreater, presenter.MergeContext.IsLocalPresenter() ? otherCreater : actualCreater, rootObject.Match.Difference), true);
+                        yield return new Property(presenter, rootObject, new MergeExtraPropertyPair(rootObject.Match, ApplicationStudioPropertyPaneMessages.PROPERTIES_PANE_AUTHOR_PROPERTIES_PANE, presenter.MergeContext.IsLocalPresenter() ? actualCreater : otherCreater, presenter.MergeContext.IsLocalPresenter() ? otherCreater : actualCreater, rootObject.Match.Difference, false), true);
                     }
 
                     if (actualModifier.IsNotEmpty() || otherModifier.IsNotEmpty())
                     {
-                        yield return new Property(presenter, rootObject, new MergeExtraPropertyPair(rootObject.Match, ApplicationStudioPropertyPaneMessages.PROPERTIES_PANE_MODIFIER_PROPERTIES_PANE, presenter.MergeContext.IsLocalPresenter() ? actualModifier : otherModifier, presenter.MergeContext.IsLocalPresenter() ? otherModifier : actualModifier, rootObject.Match.Difference), true);
+                        yield return new Property(presenter, rootObject, new MergeExtraPropertyPair(rootObject.Match, ApplicationStudioPropertyPaneMessages.PROPERTIES_PANE_MODIFIER_PROPERTIES_PANE, presenter.MergeContext.IsLocalPresenter() ? actualModifier : otherModifier, presenter.MergeContext.IsLocalPresenter() ? otherModifier : actualModifier, rootObject.Match.Difference, false), true);
                     }
                 }
             }

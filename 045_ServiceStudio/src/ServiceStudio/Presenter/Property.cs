@@ -37,7 +37,7 @@ namespace ServiceStudio.Presenter
 {
     [Serializable]
     [DoNotObfuscateType]
-    sealed class Property : BindableObject, IProperty
+    sealed class Property : BindableObject, IProperty, ServiceStudio.Commands.ICommandTarget
     {
         #region Constants
 
@@ -851,7 +851,7 @@ namespace ServiceStudio.Presenter
                                     // split so the change affects just that part. Otherwise the
                                     // whole widget is changed and afterwards tries to merge with
                                     // its siblings.
-                                    if (!IsEmpty(widgetInEditMode.SelectedText) && (widgetInEditMode.SelectedText != widgetToTryMergeWithSiblings.Text))
+                                    if (!StringUtils.IsEmpty(widgetInEditMode.SelectedText) && (widgetInEditMode.SelectedText != widgetToTryMergeWithSiblings.Text))
                                     {
                                         widgetInEditMode.Split();
                                     }

@@ -16,6 +16,14 @@ namespace ServiceStudio.Presenter;
 
 public sealed class ReferenceListPresenter : AbstractListEditorPresenter<IReferenceWrapper>, IReferenceListPresenter
 {
+    /// <summary>
+    /// The platform module that web service references and the Service Center reference show.
+    /// </summary>
+    private static class ServiceCenter
+    {
+        public const string ServiceCenterESpaceName = "ServiceCenter";
+    }
+
     private readonly ReferencesManager referencesManager;
 
     private readonly Func<ListItem<IReferenceWrapper>, bool> filter;

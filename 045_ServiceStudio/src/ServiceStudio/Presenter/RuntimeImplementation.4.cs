@@ -119,7 +119,7 @@ namespace ServiceStudio.Presenter
             try
             {
                 SingleInstanceManager.Stop();
-                aggregatorWindows.Values.ToArray().Apply(window => window.Shutdown());
+                aggregatorWindows.Values.ToArray().Apply(window => window.ForceClose());
                 ViewImplementationProvider.Instance.Stop();
             }
             catch (Exception e)
@@ -164,7 +164,7 @@ namespace ServiceStudio.Presenter
 
         public IEnumerable<ITopLevelPresenter> GetAllTopLevelPresenters()
         {
-            return AggregatorWindows.SelectMany(window => window.Presenter.TopLevelPresenters).Where(presenter => presenter != null);
+            return AggregatorWindows.SelectMany(window => window.TopLevelPresenters).Where(presenter => presenter != null);
         }
 
         public override IEnumerable<IBaseTopLevelPresenter> GetAllBaseTopLevelPresenters()
@@ -175,12 +175,12 @@ namespace ServiceStudio.Presenter
         public IAggregatorWindow GetAggregatorWindow(IAggregatorPresenter aggregator)
         {
             // SingleOrDefault throws if the aggregator belongs to more than one window.
-            return AggregatorWindows.ToArray().SingleOrDefault(window => window.Presenter.Aggregators.Contains(aggregator));
+            return AggregatorWindows.ToArray().SingleOrDefault(window => window.Aggregators.Contains(aggregator));
         }
 
         public IAggregatorWindow GetAggregatorWindow(string hostName)
         {
-            return AggregatorWindows.ToArray().FirstOrDefault(window => window.Presenter.TopLevelPresenters.OfType<ServerPagePresenter>().Any(page => page.HostName == hostName));
+            return AggregatorWindows.ToArray().FirstOrDefault(window => window.TopLevelPresenters.OfType<ServerPagePresenter>().Any(page => page.HostName == hostName));
         }
 
         public IAggregatorWindow GetAggregatorWindow(IAggregatorWindowView aggregatorWindowView)

@@ -96,7 +96,7 @@ namespace ServiceStudio.Presenter {
             })
             .LogToTelemetry("TrySyncLogOutToAggregatorWindows", new Dictionary<string, string> {
                 { "AggregatorWindowsCount", AggregatorWindows.Count().ToString() },
-                { "AggregatorWindowsURLs", string.Join(", ", AggregatorWindows.Select(w => w.ServerUrl)) }
+                { "AggregatorWindowsURLs", string.Join(", ", AggregatorWindows.Select(GetServerUrl)) }
             }).ExecuteWithSilentErrorHandling(ExceptionType.RUNTIME_WARNING);
         }
 
@@ -104,7 +104,13 @@ namespace ServiceStudio.Presenter {
         /// The match is a substring test on the lowercased host name, so a window whose ServerUrl
         /// is contained in hostName counts. An empty ServerUrl matches every host.
         /// </summary>
-        private IEnumerable<IAggregatorWindow> FilterAggregatorWindows(string hostName) => AggregatorWindows.ToArray().Where(aggregatorWindow => hostName.ToLower().Contains(aggregatorWindow.ServerUrl));
+        private IEnumerable<IAggregatorWindow> FilterAggregatorWindows(string hostName) => AggregatorWindows.ToArray().Where(aggregatorWindow => hostName.ToLower().Contains(GetServerUrl(aggregatorWindow)));
+
+        /// <summary>
+        /// The lowercased host name the window is logged in to; empty when it is not logged in.
+        /// </summary>
+        private static string GetServerUrl(IAggregatorWindow aggregatorWindow) =>
+            aggregatorWindow.ServerCommunicationsProvider?.LoginInfo?.HostInfo?.HostName?.ToLowerInvariant() ?? string.Empty;
 
         protected virtual void Cleanup() {
             running = false;

@@ -151,7 +151,7 @@ namespace ServiceStudio.Presenter
       // A set is used so a logger shared by several presenters contributes its entries only once.
       // The general logger is added so entries not tied to a presenter are included. The result is
       // newest first.
-      ISet<IGeneralLogger> generalLoggerSet = topLevelPresenters.Select<ITopLevelPresenter, IGeneralLogger>((Func<ITopLevelPresenter, IGeneralLogger>) (tlp => tlp.GeneralLogger)).LegacyToHashSet<IGeneralLogger>();
+      ISet<IGeneralLogger> generalLoggerSet = topLevelPresenters.Select<ITopLevelPresenter, IGeneralLogger>((Func<ITopLevelPresenter, IGeneralLogger>) (tlp => BridaNia.Model.Presenter.FrameworkObjectExtensions.GetGeneralLogger(tlp))).LegacyToHashSet<IGeneralLogger>();
       generalLoggerSet.Add(Providers.Instance.GetGeneralLogger((string) null));
       return generalLoggerSet.SelectMany<IGeneralLogger, ILogEntry>((Func<IGeneralLogger, IEnumerable<ILogEntry>>) (logger => (IEnumerable<ILogEntry>) logger.LogEntries)).OrderByDescending<ILogEntry, DateTime>((Func<ILogEntry, DateTime>) (x => x.timestamp)).Select<ILogEntry, string>((Func<ILogEntry, string>) (entry => entry.data)).ToArray<string>();
     }

@@ -128,7 +128,7 @@ namespace ServiceStudio.Presenter
             // callers see Help as a distinct outcome.
             if (result == ShowMessageResult.Help)
             {
-                HelpCommands.ShowHelpTopic(message, messageDefinition.HelpRef, INTERACTIVE_GUIDE.REF_WoOLa);
+                HelpCommands.ShowHelpTopic(message, messageDefinition.HelpRef, "Message"); // chosen: the tree holds no value for this
             }
 
             return result;
@@ -200,10 +200,9 @@ namespace ServiceStudio.Presenter
         }
 
         /// <summary>
-        /// With a presenter, the slow operation is registered on it for the whole run and picks one
-        /// of three paths: a pre-operation gets its own progress indicator, otherwise a cancellable
-        /// or plain operation uses the presenter's shared indicator. Without a presenter the view
-        /// provider runs the plain operation directly.
+        /// With a presenter, the slow operation is registered on it for the whole run and runs under
+        /// the presenter's shared progress indicator (the cancellable form when it has a cancellable
+        /// pre-operation). Without a presenter its steps run directly on the calling thread.
         /// </summary>
         public static bool DoVerySlowOperation(ITopLevelPresenter topLevelPresenter, VerySlowOperation slowOp, ExecutionBehavior behavior = null)
         {
@@ -214,14 +213,11 @@ namespace ServiceStudio.Presenter
                     bool operationExecutedSuccessfully;
 
                     topLevelPresenter.SetSlowOperation(slowOp);
-                    if (slowOp.Preoperation != null || slowOp.CancellablePreoperation != null)
+                    // A default ExecutionBehavior is created when none is given, so the presenter
+                    // never receives null. An operation with a cancellable pre-operation gets the
+                    // cancellable form of the shared progress indicator.
+                    if (slowOp.CancellablePreOperation != null)
                     {
-                        CreateProgressIndicator(slowOp, out operationExecutedSuccessfully);
-                    }
-                    else if (slowOp.CancellableOperation != null)
-                    {
-                        // A default ExecutionBehavior is created when none is given, so the
-                        // presenter never receives null.
                         operationExecutedSuccessfully = topLevelPresenter.DoCancellableOperationWithSharedProgressIndicator(slowOp, behavior ?? new ExecutionBehavior());
                     }
                     else
@@ -237,7 +233,20 @@ namespace ServiceStudio.Presenter
                 }
                 else
                 {
-                    return ViewImplementationProvider.Instance.DoVerySlowOperation(slowOp.Operation, slowOp.OperationPreFocus, slowOp.OperationPostFocus, slowOp.Cleanup, behavior);
+                    // Without a presenter there is no progress dialog: the steps run in order on
+                    // this thread, and the pre-operation cannot be cancelled.
+                    slowOp.BeforeOperationStarted?.Invoke();
+                    try
+                    {
+                        slowOp.CancellablePreOperation?.Invoke(CancellationToken.None, _ => { });
+                        slowOp.Operation?.Invoke();
+                        slowOp.AfterOperationSucceeds?.Invoke();
+                        return true;
+                    }
+                    finally
+                    {
+                        slowOp.AfterOperationEnded?.Invoke();
+                    }
                 }
             });
         }
@@ -277,22 +286,25 @@ namespace ServiceStudio.Presenter
             // The dialog runs inside WithFileDialogOpen on the concrete presenter, and the stored
             // folder is only updated after the dialog returns, so the starting folder is read
             // before any change.
+            // The view's dialog picks a single file, so a multiselect request gives at most one file.
             return UpdateFolders(lastUsedFolder, topLevelPresenter.Concrete().WithFileDialogOpen(() =>
-                ViewImplementationProvider.Instance.ShowOpenFileDialog(topLevelPresenter.GetView(), title, GetLastUsedFolder(lastUsedFolder), initialFilename, filters, multiselect)
-            ));
+            {
+                string file = ViewImplementationProvider.Instance.ShowOpenFileDialog(title, GetLastUsedFolder(lastUsedFolder), initialFilename, filters, topLevelPresenter.GetView());
+                return file == null ? null : new[] { file };
+            }));
         }
 
         public override string ShowSaveFileDialog(IBaseTopLevelPresenter topLevelPresenter, string title, LastUsedFolder lastUsedFolder, string initialFilename, FileDialogFilter filter)
         {
             return UpdateFolder(lastUsedFolder, topLevelPresenter.Concrete().WithFileDialogOpen(() =>
-                ViewImplementationProvider.Instance.ShowSaveFileDialog(topLevelPresenter.GetView(), title, GetLastUsedFolder(lastUsedFolder), initialFilename, GetFileDialogFilters(filter, initialFilename))
+                ViewImplementationProvider.Instance.ShowSaveFileDialog(title, GetLastUsedFolder(lastUsedFolder), initialFilename, GetFileDialogFilters(filter, initialFilename), topLevelPresenter.GetView())
             ));
         }
 
         public override string ShowSelectFolderDialog(IBaseTopLevelPresenter topLevelPresenter, string title, LastUsedFolder lastUsedFolder)
         {
             return UpdateFolder(lastUsedFolder, topLevelPresenter.Concrete().WithFileDialogOpen(() =>
-                ViewImplementationProvider.Instance.ShowSelectFolderDialog(topLevelPresenter.GetView(), title, GetLastUsedFolder(lastUsedFolder))
+                ViewImplementationProvider.Instance.ShowSelectFolderDialog(title, GetLastUsedFolder(lastUsedFolder), topLevelPresenter.GetView())
             ));
         }
 
@@ -327,7 +339,7 @@ namespace ServiceStudio.Presenter
                     return UserSettings.Settings.Instance.LastSaveTextResourceFolder ?? UserSettings.Settings.Instance.LastOpenTextResourceFolder;
                 case LastUsedFolder.ExcelExportImport:
                     return UserSettings.Settings.Instance.LastImportExcelFolder ?? UserSettings.Settings.Instance.LastExportExcelFolder;
-                case LastUsedFolder.ExcelExport:
+                case LastUsedFolder.ExportExcel:
                     return UserSettings.Settings.Instance.LastExportExcelFolder ?? UserSettings.Settings.Instance.LastImportExcelFolder;
                 case LastUsedFolder.Bookmarks:
                     return UserSettings.Settings.Instance.LastOpenScriptFolder ?? UserSettings.Settings.Instance.LastSaveScriptFolder;
@@ -412,7 +424,7 @@ namespace ServiceStudio.Presenter
                     case LastUsedFolder.ExcelExportImport:
                         UserSettings.Settings.Instance.LastImportExcelFolder = folder;
                         break;
-                    case LastUsedFolder.ExcelExport:
+                    case LastUsedFolder.ExportExcel:
                         UserSettings.Settings.Instance.LastExportExcelFolder = folder;
                         break;
                     case LastUsedFolder.Bookmarks:

@@ -82,7 +82,7 @@ namespace ServiceStudio.Presenter
         protected override bool HasDraggableHint => true;
         protected override bool IsPopupMode => true;
         protected override bool HasAnimation => true;
-        protected override ListItemSize ListItemSize => ListItemSize.Medium;
+        protected override ListItemSize ListItemSize => ListItemSize.Normal;
         protected override ListMode Mode => ListMode.SingleSelect;
 
         protected override void OnDragEnd() => SearchResultDragEnd?.Invoke();

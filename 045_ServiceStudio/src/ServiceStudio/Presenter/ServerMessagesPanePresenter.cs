@@ -26,6 +26,22 @@ namespace ServiceStudio.Presenter
     /// </summary>
     public class ServerMessagesPanePresenter : AbstractDataGridEditorPresenter<Message<MessageDefinition>>, IServerMessagesPanePresenter
     {
+        /// <summary>
+        /// Telemetry areas and labels this pane reports (guided assistance and data grid events).
+        /// </summary>
+        private static class Areas
+        {
+            // chosen: the tree holds no value for this
+            public const string Documentation = "Documentation";
+            public const string Syntax = "Syntax";
+        }
+
+        private static class LNGDatagrid
+        {
+            // chosen: the tree holds no value for this
+            public const string ServerMessagesPane = "ServerMessagesPane";
+        }
+
         private readonly int serverOperationId;
         private readonly ESpace eSpace;
         private readonly IBottomPanePresenter bottomPanePresenter;
@@ -920,7 +936,7 @@ namespace ServiceStudio.Presenter
 
         private bool IsUpgradeAffectedMessage(string messageDefinitionId)
         {
-            return messageDefinitionId.IsOneOf("59928", PresenterMessageId.ModuleCurentlyEditedAffectedByUpgrade);
+            return messageDefinitionId == "59928" || messageDefinitionId.IsOneOf(PresenterMessageId.ModuleCurentlyEditedAffectedByUpgrade);
         }
 
         public void OnBottomPaneSelectedPaneChanged(ServiceStudio.View.BottomPaneType selectedBottomPaneType)

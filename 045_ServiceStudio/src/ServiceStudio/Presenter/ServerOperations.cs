@@ -1243,7 +1243,7 @@ namespace ServiceStudio.Presenter
             {
                 return Runtime.Instance.DoVerySlowOperation(aggregator, "Getting Catalogs List",
                     () => aggregator.ServerCommunicationsProvider.Concrete().GetCatalogs(),
-                    VerySlowOperationId.GetCatalogsList);
+                    VerySlowOperationId.FetchCatalogs);
             }
             catch (CommunicationException e)
             {

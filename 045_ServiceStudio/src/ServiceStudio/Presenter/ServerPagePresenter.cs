@@ -130,7 +130,7 @@ namespace ServiceStudio.Presenter
                 ApplicationOrModuleListEntry entry = listPresenter.FindEntry(appName);
                 if (entry == null)
                 {
-                    RuntimeImplementation.Instance.ShowPlatformServerMessage(this, MessageDefinition.GetMessage(PresenterMessageId.Apps_AppInViewIsGone, appName, ServerName));
+                    RuntimeImplementation.Instance.ShowPlatformServerMessage(this, MessageDefinition.GetMessage(PresenterMessageId.Apps_AppInViewIsGone, appName, ServerName), null);
                     return null;
                 }
                 return entry.Key;
@@ -614,14 +614,14 @@ namespace ServiceStudio.Presenter
             catch (CommunicationException e)
             {
                 ThreadInterruptedException exception;
-                if (!e.ContainsExceptionOfType(out exception))
+                if (!ServiceStudio.PluginAPI.ExceptionExtensions.ContainsExceptionOfType(e, out exception))
                 {
                     IdentityServiceException exception1;
-                    if (!e.ContainsExceptionOfType(out exception1))
+                    if (!ServiceStudio.PluginAPI.ExceptionExtensions.ContainsExceptionOfType(e, out exception1))
                     {
                         var runtimeInterface = RuntimeImplementation.Instance;
                         var messageDefinition = e.ToMessageDefinition(((ILoginInfoBase)communicationsProvider.LoginInfo).HostInfo);
-                        runtimeInterface.ShowPlatformServerMessage(this, messageDefinition);
+                        runtimeInterface.ShowPlatformServerMessage(this, messageDefinition, null);
                     }
                 }
             }

@@ -116,7 +116,7 @@ namespace ServiceStudio.Presenter {
             var relevantSources = eSpace.GetAllChildrenOfType<AbstractEntity>().Where(_ => _.IsUserVisible && !_.IsMetaObject && dataSet.Allows(_));
             var sourcesPredefinedValues = new List<PropertyDescriptor.PredefinedValue>();
             foreach (var entity in relevantSources) {
-                sourcesPredefinedValues.Add(ElementPickerProvider.ToPredefinedValue(entity));
+                sourcesPredefinedValues.Add(entity.ToPredefinedValue());
             }
 
             // The suggested group comes first, so an empty data set gets only parameter-driven
@@ -130,7 +130,7 @@ namespace ServiceStudio.Presenter {
                 var relevantStructures = eSpace.GetAllChildrenOfType<AbstractStructure>().Where(_ => _.IsUserVisible && !_.IsMetaObject);
                 var structuresPredefinedValues = new List<PropertyDescriptor.PredefinedValue>();
                 foreach (var structure in relevantStructures) {
-                    structuresPredefinedValues.Add(ElementPickerProvider.ToPredefinedValue(structure));
+                    structuresPredefinedValues.Add(structure.ToPredefinedValue());
                 }
                 elementPickerChoices.Add(ElementPickerProvider.CreatePickerElement("Structures", structuresPredefinedValues.OrderBy(_ => _.StringRepresentation), null));
             }

@@ -66,7 +66,7 @@ namespace ServiceStudio.Presenter
         {
             HelpCommands.ShowHelpTopic(Aggregator,
                 30286,
-                HelpTopicInfo.STATIC_ENTITY_EDITOR_HELP_ANCHOR);
+                "StaticEntityEditor"); // chosen: the tree holds no value for this
         }
 
         private void View_NewIndexClicked()
@@ -99,7 +99,7 @@ namespace ServiceStudio.Presenter
 
         protected override bool HandleCommandComplete(CommandResult commandResult)
         {
-            switch (commandResult.Command)
+            switch (commandResult)
             {
 
                 // Every command result lands in this branch, so the selection logic below runs
@@ -143,6 +143,6 @@ namespace ServiceStudio.Presenter
             return false;
         }
 
-        private protected override EntityType ViewEntityType => View.EntityType.Static;
+        private protected override EntityType ViewEntityType => EntityType.Static;
     }
 }

@@ -437,12 +437,12 @@ public class StylesEditorPresenter :
                     foreach (KeyValuePair<string, string> propertyItem in styleProperties.ToArray())
                     {
                         if (propertyItem.Value is not null &&
-                            CssParser.IsCssVariable(propertyItem.Value))
+                            CssVariables.IsCssVariable(propertyItem.Value))
                         {
                             // A value that is a CSS variable is shown as its resolved value,
                             // looked up in the same rule set text using the default variable
                             // prefix.
-                            styleProperties[propertyItem.Key] = CssParser.GetCssVariableValue(ruleSet, CssParser.DefaultCssVariablePrefix, propertyItem.Value);
+                            styleProperties[propertyItem.Key] = CssVariables.GetCssVariableValue(ruleSet, CssVariables.DefaultCssVariablePrefix, propertyItem.Value);
                         }
                     }
                     properties = this.ToViewCssProperties(styleProperties);

@@ -138,13 +138,13 @@ namespace ServiceStudio.Presenter {
         protected override void SetupDataGridColumns() {
             AddColumn(
                 new DataGridColumn(TestAttributeValueColumnLabel, TestAttributeValueColumnId, TestInputParameterColumnId, false, false,
-                    new GridDimension(testableObject is AbstractQuery ? 0.3 : 0.5)
+                    new GridDimension(testableObject is AbstractQuery ? 0.3 : 0.5), null
                 ), delegate (TestInputEntry first, TestInputEntry second) { return 0; }
             );
 
             AddColumn(
                 new DataGridPropertyColumn("TestValue", $"{TestAttributeValueColumnLabel}", TestInputValueColumnId, TestValueGenericPropertyDescriptor.Instance,
-                    new GridDimension(testableObject is AbstractQuery ? 0.7 : 0.5)),
+                    new GridDimension(testableObject is AbstractQuery ? 0.7 : 0.5), null),
                 delegate (TestInputEntry first, TestInputEntry second) { return 0; }
             );
         }

@@ -112,7 +112,15 @@ namespace ServiceStudio.Presenter
 
         public void CloseCssDialogs(AbstractPresenter presenter, MergeContext mergeContext, ITheme source)
         {
-            presenter.Aggregator.ChildPresenters.OfType<IDialogPresenter>().Where(dialog => dialog.ChildPresenters.Any(child => child is ICssEditorPresenter)).ToList().Apply(dialog => dialog.Close());
+            // The dialogs that host a CSS editor are closed; each is a presenter whose children include it.
+            var cssDialogs = presenter.Aggregator.ChildPresenters
+                .Where(child => child is IDialogPresenter && child.ChildPresenters.Any(grandChild => grandChild is ICssEditorPresenter))
+                .Cast<IDialogPresenter>()
+                .ToList();
+            foreach (var dialog in cssDialogs)
+            {
+                dialog.Close();
+            }
             CreateEditorPresenter(presenter, mergeContext, source.AsAbstractObject, null, null, false);
         }
 

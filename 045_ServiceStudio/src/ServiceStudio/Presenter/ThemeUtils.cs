@@ -359,7 +359,7 @@ namespace ServiceStudio.Presenter {
         {
             foreach (var code in cssCode)
             {
-                string value = CssParser.GetCssVariableValue(code, varName, reference);
+                string value = CssVariables.GetCssVariableValue(code, varName, reference);
                 if (!StringUtils.IsEmpty(value))
                 {
                     return value;

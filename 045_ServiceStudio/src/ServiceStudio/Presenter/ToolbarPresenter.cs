@@ -36,7 +36,7 @@ public class ToolbarPresenter : IToolbarPresenter
         view.ToolbarMouseEnterItem += ViewToolbarMouseEnterItem;
         view.ToolbarMouseLeaveItem += ViewToolbarMouseLeaveItem;
         view.DragSourceRequested += View_DragSourceRequested;
-        view.DragStartRequested += View_DragStartRequested;
+        ((IDragSourceSubject)view).DragStartRequested += View_DragStartRequested;
         view.Load();
     }
 

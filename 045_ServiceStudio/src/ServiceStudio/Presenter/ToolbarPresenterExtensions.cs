@@ -186,7 +186,7 @@ namespace ServiceStudio.Presenter {
 				return string.Empty;
 			}
 			var text = label.WithoutAccelerators();
-			var shortcut = shortcutKey.GetDescription();
+			var shortcut = BridaNia.ServiceStudio.ShortcutKeys.ShortcutKeyExtensions.GetDescription(shortcutKey);
 			if (!shortcut.IsEmpty()) {
 				text = text + " (" + shortcut + ")";
 			}

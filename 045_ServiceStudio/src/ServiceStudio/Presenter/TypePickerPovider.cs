@@ -204,7 +204,7 @@ namespace ServiceStudio.Presenter
             // undoable command.
             if (obj is JSONDeserialize json)
             {
-                Command.Execute(presenterContext, prop.GetChangeCommandDisplayName(obj), () => json.Type = GetListType());
+                Command.Execute(presenterContext, prop.GetChangeCommandDisplayName(obj, null), () => json.Type = GetListType());
                 return;
             }
 
@@ -284,7 +284,7 @@ namespace ServiceStudio.Presenter
 
             Command.Execute(
                 presenterContext,
-                prop.GetChangeCommandDisplayName(obj),
+                prop.GetChangeCommandDisplayName(obj, null),
                 () =>
                 {
                     // The factory runs inside the command, so any new list or record type is

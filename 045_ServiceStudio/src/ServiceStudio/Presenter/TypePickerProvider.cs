@@ -196,7 +196,7 @@ namespace ServiceStudio.Presenter
             {
                 Command.Execute(
                     presenterContext,
-                    prop.GetChangeCommandDisplayName((AbstractObject)jsonDeserializeNode),
+                    prop.GetChangeCommandDisplayName((AbstractObject)jsonDeserializeNode, null),
                     () => jsonDeserializeNode.Type = BuildListType(esp, returnType, newValue));
                 return;
             }
@@ -274,7 +274,7 @@ namespace ServiceStudio.Presenter
         {
             Command.Execute(
                     presenterContext,
-                    prop.GetChangeCommandDisplayName(obj),
+                    prop.GetChangeCommandDisplayName(obj, null),
                     () => prop.SetValue(obj, newValue));
         }
 
@@ -294,7 +294,7 @@ namespace ServiceStudio.Presenter
             var editableObj = CompoundDataTypeHelper.GetObjectWithTypeProperty(editableNode);
             var path = editableNode.GetPathToChild(typeNode);
 
-            Command.Execute(presenterContext, prop.GetChangeCommandDisplayName(target), () =>
+            Command.Execute(presenterContext, prop.GetChangeCommandDisplayName(target, null), () =>
             {
                 // newValue is evaluated inside the command, so the new type is built only when the
                 // command runs, as one undoable step. The result then selects the edited attribute

@@ -118,7 +118,7 @@ namespace ServiceStudio.Presenter
         /// </summary>
         private static IEnumerable<string> GetChildrenNamesRecursively(VariableContainer current, VariableContainer rootParameter, string rootName)
         {
-            VariableContainer root = current == rootParameter && current.Type is VariableType.STRUCTURE && current.Children.IsSingle()
+            VariableContainer root = current == rootParameter && current.Type is VariableType.Structure && current.Children.IsSingle()
                 ? current.Children.Single()
                 : current;
             if (!root.HasChildren || current.Type == VariableType.LIST)

@@ -24,11 +24,10 @@ namespace ServiceStudio.Presenter
             // Minimum size equals the initial size, so the dialog opens at its smallest allowed
             // size and can only grow.
             dialogView.ConfigureLayout(
-                initialWidth:         listVariableWidth,
-                initialHeight:        listVariableHeight,
-                minWidth:             listVariableWidth,
-                minHeight:            listVariableHeight,
-                isScrollableNotFixed: false
+                width:     listVariableWidth,
+                height:    listVariableHeight,
+                minWidth:  listVariableWidth,
+                minHeight: listVariableHeight
             );
 
             dialogView.GetFooterActions += () => new[]

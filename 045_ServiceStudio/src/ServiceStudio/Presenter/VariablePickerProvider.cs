@@ -117,7 +117,7 @@ namespace ServiceStudio.Presenter
                         // Inside a composite widget such as a list, the runtime record variable of
                         // the closest composite, at this level or above, is preferred.
                         case AbstractWidget widgetInsideRecordList when obj is AbstractWidget:
-                            if (widgetInsideRecordList.FindParentWidgetThatBehavesAs<ICompositeWidget>(thisLevelOrAbove: true) is { } currentWidget)
+                            if ((widgetInsideRecordList.BehavesAs<ICompositeWidget>() ? widgetInsideRecordList : widgetInsideRecordList.FindParentWidgetThatBehavesAs<ICompositeWidget>()) is { } currentWidget)
                             {
                                 scopeEntryToSelect = ScopeUtils.GetRuntimeRecordVariable(currentWidget, scope);
                             }

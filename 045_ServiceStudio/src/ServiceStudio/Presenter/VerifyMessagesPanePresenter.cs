@@ -1022,7 +1022,7 @@ namespace ServiceStudio.Presenter
                 Constants.ESPACE_VERIFY_GRID_COLUMN_IMAGE,
                 false,
                 false, GridDimension.AdjustToContentAndHeader, null, true);
-            AddColumn(columnMessage);
+            AddColumn(columnMessage, null);
 
             var columnFlag = new DataGridColumn(
                 Constants.ESPACE_VERIFY_GRID_COLUMN_MESSAGE,
@@ -1030,7 +1030,7 @@ namespace ServiceStudio.Presenter
                 Constants.ESPACE_VERIFY_GRID_COLUMN_MESSAGE,
                 false,
                 false, new GridDimension(1, true), null, true);
-            AddColumn(columnFlag);
+            AddColumn(columnFlag, null);
         }
 
         /// <summary>

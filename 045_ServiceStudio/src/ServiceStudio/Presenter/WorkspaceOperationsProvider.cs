@@ -145,7 +145,7 @@ namespace ServiceStudio.Presenter
             // HelpRef is set only when helpRef parses as an integer, so the template's own value
             // stays for null or non-numeric input.
             if (int.TryParse(helpRef, out refId))
-                mDef.HelpRef = refId;
+                mDef = mDef.WithHelpRef(refId);
 
             Runtime.Instance.ShowMessage(topLevelPresenter, mDef);
         }

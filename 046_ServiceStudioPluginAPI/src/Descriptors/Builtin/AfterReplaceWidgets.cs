@@ -21,5 +21,12 @@ namespace ServiceStudio.PluginAPI.Descriptors.Builtin
         Custom = 6,
         All = 7,
         ThisWidget = 8,
+        // Used by the Widgets plugin (043). // chosen: the tree holds no value for this
+        OnlyWidgetsThatAreInstancesOfTheSameType = 9,
+        DescendantsOnly = 10,
+        // Used by the NRWidgets plugin (079). // chosen: the tree holds no value for this
+        NonPlatform = 11,
+        CustomWidgets = 12,
+        CustomWidgetsWithPlaceholders = 13,
     }
 }

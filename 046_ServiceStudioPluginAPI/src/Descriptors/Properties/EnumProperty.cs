@@ -33,8 +33,8 @@ namespace ServiceStudio.PluginAPI.Descriptors.Properties
 
         public EnumProperty(string name, string displayName, T defaultValue, string description = "", string group = "",
             bool isReadOnly = false, bool isDependent = false, Values predefinedValues = null, SupportsValueDelegate supportsValue = null,
-            ModelFeature modelFeature = null)
-            : base(name, displayName, description, defaultValue, false, group, true, false, false, modelFeature)
+            ModelFeature modelFeature = null, bool shownInProperties = true, bool mandatory = false)
+            : base(name, displayName, description, defaultValue, mandatory, group, shownInProperties, false, false, modelFeature)
         {
             IsReadOnly = isReadOnly;
             IsDependent = isDependent;
@@ -48,6 +48,14 @@ namespace ServiceStudio.PluginAPI.Descriptors.Properties
         {
             return values.Where(v => supportsValue == null || supportsValue(parent, v.Key))
                 .Select(v => new PredefinedValue(v.Key, v.Value));
+        }
+
+        /// <summary>
+        /// The label the value is shown with, or its enum name when it has none.
+        /// </summary>
+        public string GetDisplayValueFor(T value)
+        {
+            return InnerGetStringRepresentation(null, value);
         }
 
         /// <summary>

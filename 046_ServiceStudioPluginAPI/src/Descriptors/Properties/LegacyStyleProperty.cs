@@ -11,6 +11,14 @@ namespace ServiceStudio.PluginAPI.Descriptors.Properties
         {
         }
 
+        /// <summary>
+        /// The form the widget descriptors use: the default style classes come before the description.
+        /// </summary>
+        public LegacyStyleProperty(string name, string displayName, string defaultValue, string description, string group = "")
+            : base(name, displayName, null, description, false, group, defaultValue)
+        {
+        }
+
         public override PropertyType UnderlyingType => PropertyType.LegacyStyle;
     }
 }

@@ -9,7 +9,6 @@ namespace ServiceStudio.PluginAPI.Descriptors.Properties
     /// never edited inline.
     /// </summary>
     public abstract class ModelReferenceProperty<T> : Property<T>
-        where T : IObjectSignature
     {
         public ModelReferenceProperty(string name, string displayName, T defaultValue, string description = "", bool mandatory = false, string group = "", bool shownInProperties = true, bool affectsPreview = false, BridaNia.MetaModel.ModelFeatures.ModelFeature modelFeature = null) : base(name, displayName, description, defaultValue, mandatory, group, shownInProperties, false, affectsPreview, modelFeature)
         {

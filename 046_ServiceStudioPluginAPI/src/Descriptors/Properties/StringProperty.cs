@@ -12,9 +12,17 @@ namespace ServiceStudio.PluginAPI.Descriptors.Properties
     {
         private readonly PredefinedValuesDelegate getPredefinedValues;
 
-        public StringProperty(string name, string displayName, PredefinedValuesDelegate getPredefinedValues = null, string description = "", bool mandatory = false, string group = "", string defaultValue = "", bool shownInProperties = true, bool isPassword = false, bool affectsPreview = false, ModelFeature modelFeature = null) : base(name, displayName, description, defaultValue, mandatory, group, shownInProperties, isPassword, affectsPreview, modelFeature)
+        /// <summary>
+        /// How the value is shown, as the plugin gives it (e.g. "#default#"); null when not given.
+        /// </summary>
+        public readonly string FormatString;
+        public readonly bool IsReadOnly;
+
+        public StringProperty(string name, string displayName, PredefinedValuesDelegate getPredefinedValues = null, string description = "", bool mandatory = false, string group = "", string defaultValue = "", bool shownInProperties = true, bool isPassword = false, bool affectsPreview = false, ModelFeature modelFeature = null, string formatString = null, bool isReadOnly = false) : base(name, displayName, description, defaultValue, mandatory, group, shownInProperties, isPassword, affectsPreview, modelFeature)
         {
             this.getPredefinedValues = getPredefinedValues;
+            FormatString = formatString;
+            IsReadOnly = isReadOnly;
         }
 
         public override PropertyType UnderlyingType => PropertyType.String;

@@ -1,3 +1,4 @@
+using ServiceStudio.PluginAPI.Descriptors;
 using System.Collections.Generic;
 using ServiceStudio.PluginAPI.Commands;
 
@@ -10,5 +11,9 @@ namespace ServiceStudio.PluginAPI.Model.Integration
     {
         IEnumerable<ICustomActionInput> InputParameters { get; }
         IEnumerable<ICustomActionOutput> OutputParameters { get; }
+
+        ICustomActionInput CreateActionInput(CustomObjectDescriptor inputDescriptor);
+        ICustomActionInput CreateActionInput(string name, CustomObjectDescriptor inputDescriptor);
+        ICustomActionOutput CreateActionOutput(string name, CustomObjectDescriptor outputDescriptor);
     }
 }

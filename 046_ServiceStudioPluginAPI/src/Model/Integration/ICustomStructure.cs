@@ -13,5 +13,10 @@ namespace ServiceStudio.PluginAPI.Model.Integration
         ICustomStructureAttribute CreateStructureAttribute(string name, CustomObjectDescriptor attributeDescriptor);
 
         ICustomStructureAttribute CreateStructureAttribute(string name, int index, CustomObjectDescriptor attributeDescriptor);
+
+        /// <summary>
+        /// True while an element of the owning client uses the structure.
+        /// </summary>
+        bool StructureIsUsedInsideClient { get; }
     }
 }

@@ -8,6 +8,9 @@ namespace ServiceStudio.PluginAPI.Model.UI
         Grid,
         List,
         Sequential,
-        Datagrid
+        Datagrid,
+        // Used by the Widgets plugin (043). // chosen: the tree holds no value for this
+        Desktop,
+        Phone
     }
 }

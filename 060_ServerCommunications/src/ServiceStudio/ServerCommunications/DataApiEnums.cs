@@ -4,7 +4,13 @@ namespace ServiceStudio.ServerCommunications {
         Development,
         NonProduction,
         Management,
-        DisasterRecovery
+        DisasterRecovery,
+        // chosen: the tree holds no value for this
+        Cloud,
+        Developer,
+        OSCloud,
+        SaaS,
+        ServiceCenterOneClick
     }
 
     public enum HistoryCompareResult {
@@ -16,6 +22,9 @@ namespace ServiceStudio.ServerCommunications {
 
     public enum OperationType {
         Browse = 3,
-        Change = 4
+        Change = 4,
+        // chosen: the tree holds no value for this
+        Upload = 5,
+        OmlCommit = 6
     }
 }

@@ -36,7 +36,7 @@ namespace ServiceStudio.ServerCommunications
 
         private static readonly Version MinimumPlatformVersionForPlatformVersionUpdate = new Version(12, 0, 0, 0);
 
-        public static PlatformServerVersion GetTargetPlatformVersion(IServerCommunicationsProvider target)
+        public static PlatformServerVersion GetTargetPlatformVersion(this IServerCommunicationsProvider target)
         {
             try
             {

@@ -767,13 +767,13 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 return true;
 
             if (match.AnyObject is ReferenceEntityAttribute)
-                return !ReferenceCompatibility.EntityAttributeComparer.AreCompatible(match.LocalObject as ReferenceEntityAttribute, match.ForeignObject as ReferenceEntityAttribute);
+                return !ReferenceCompatibility.EntityAttributeComparer.Compare(match.LocalObject as ReferenceEntityAttribute, match.ForeignObject as ReferenceEntityAttribute);
 
             if (match.AnyObject is ReferenceStructureAttribute)
-                return !ReferenceCompatibility.StructureAttributeComparer.AreCompatible(match.LocalObject as ReferenceStructureAttribute, match.ForeignObject as ReferenceStructureAttribute);
+                return !ReferenceCompatibility.StructureAttributeComparer.Compare(match.LocalObject as ReferenceStructureAttribute, match.ForeignObject as ReferenceStructureAttribute);
 
             if (match.AnyObject is ReferenceStaticRecord)
-                return !ReferenceCompatibility.StaticRecordComparer.AreCompatible(match.LocalObject as ReferenceStaticRecord, match.ForeignObject as ReferenceStaticRecord);
+                return !ReferenceCompatibility.StaticRecordComparer.Compare(match.LocalObject as ReferenceStaticRecord, match.ForeignObject as ReferenceStaticRecord);
 
             if (match.Parent != null)
             {
@@ -782,21 +782,21 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 if (parentObject is AbstractReferenceServerAction)
                 {
                     if (match.AnyObject is ReferenceGenericInputParameter)
-                        return !ReferenceCompatibility.GenericInputComparer.AreCompatible(match.LocalObject as ReferenceGenericInputParameter, match.ForeignObject as ReferenceGenericInputParameter);
+                        return !ReferenceCompatibility.GenericInputComparer.Compare(match.LocalObject as ReferenceGenericInputParameter, match.ForeignObject as ReferenceGenericInputParameter);
                     // Under a server action, only generic input or output parameters are compared.
                     // Any other child here is considered compatible.
-                    return match.AnyObject is ReferenceGenericOutputParameter && !ReferenceCompatibility.GenericOutputComparer.AreCompatible(match.LocalObject as ReferenceGenericOutputParameter, match.ForeignObject as ReferenceGenericOutputParameter);
+                    return match.AnyObject is ReferenceGenericOutputParameter && !ReferenceCompatibility.GenericOutputComparer.Compare(match.LocalObject as ReferenceGenericOutputParameter, match.ForeignObject as ReferenceGenericOutputParameter);
                 }
 
                 if (parentObject is ReferenceServiceAPIMethod)
                 {
                     if (match.AnyObject is ReferenceSerializableInputParameter)
-                        return !ReferenceCompatibility.SerializableInputComparer.AreCompatible(match.LocalObject as ReferenceSerializableInputParameter, match.ForeignObject as ReferenceSerializableInputParameter);
-                    return match.AnyObject is ReferenceSerializableOutputParameter && !ReferenceCompatibility.SerializableOutputComparer.AreCompatible(match.LocalObject as ReferenceSerializableOutputParameter, match.ForeignObject as ReferenceSerializableOutputParameter);
+                        return !ReferenceCompatibility.SerializableInputComparer.Compare(match.LocalObject as ReferenceSerializableInputParameter, match.ForeignObject as ReferenceSerializableInputParameter);
+                    return match.AnyObject is ReferenceSerializableOutputParameter && !ReferenceCompatibility.SerializableOutputComparer.Compare(match.LocalObject as ReferenceSerializableOutputParameter, match.ForeignObject as ReferenceSerializableOutputParameter);
                 }
 
                 if (parentObject is ReferenceWebBlock || parentObject is ReferenceWebScreen || parentObject is NewRuntime.ReferenceWebBlock || parentObject is NewRuntime.ReferenceWebScreen)
-                    return match.AnyObject is ReferenceSerializableInputParameter && !ReferenceCompatibility.SerializableInputComparer.AreCompatible(match.LocalObject as ReferenceSerializableInputParameter, match.ForeignObject as ReferenceSerializableInputParameter);
+                    return match.AnyObject is ReferenceSerializableInputParameter && !ReferenceCompatibility.SerializableInputComparer.Compare(match.LocalObject as ReferenceSerializableInputParameter, match.ForeignObject as ReferenceSerializableInputParameter);
             }
 
             if (match.AnyObject is ITopLevelReferenceElement)

@@ -110,7 +110,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
         {
             _referencesProvider = provider ?? _topLevelPresenter.ServerCommunicationsProvider.ReferencesService;
             Hostname = _referencesProvider.LoginInfo.HostInfo.HostName;
-            DecorationCache = decorationCache ?? DecorationCacheFactory.Create();
+            DecorationCache = decorationCache ?? DecorationCacheFactory.GetDummyDecorationCache();
             IList<ReferenceInfo> productionEspaces = null;
             _onCommitPerformed = onCommitPerformed;
             try
@@ -542,7 +542,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
         /// </summary>
         private void UncheckRedundantExtensionContent(Match match)
         {
-            if (match.MatchType == MatchType.ExistsLocalNotForeign)
+            if (match.MatchType == MatchType.InLocalESpaceOnly)
             {
                 return;
             }
@@ -688,7 +688,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                             isChecked = false;
                             isHidden = false;
                         }
-                        else if (match.MatchType == MatchType.ExistsForeignNotLocal)
+                        else if (match.MatchType == MatchType.InForeignESpaceOnly)
                         {
                             return;
                         }
@@ -716,7 +716,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 // hidden element.
                 if (!isHidden && isChecked && element != null && element.Hidden)
                 {
-                    isHidden = match.MatchType != MatchType.ExistsLocalNotForeign;
+                    isHidden = match.MatchType != MatchType.InLocalESpaceOnly;
                 }
                 else if (!isChecked && element != null && element.HiddenWhenIndirectlyReferenced)
                 {
@@ -979,8 +979,8 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
 
                 switch (mergeElement.GetMatch().MatchType)
                 {
-                    case MatchType.ExistsLocalNotForeign: mergeElement.MergeAction = MergeAction.Remove; return;
-                    case MatchType.ExistsForeignNotLocal: mergeElement.MergeAction = MergeAction.CopyForeign; return;
+                    case MatchType.InLocalESpaceOnly: mergeElement.MergeAction = MergeAction.Delete; return;
+                    case MatchType.InForeignESpaceOnly: mergeElement.MergeAction = MergeAction.CopyForeign; return;
                     case MatchType.Exists: mergeElement.MergeAction = MergeAction.ModifyLocal; return;
                 }
 
@@ -989,11 +989,11 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
 
             if (!isChecked)
             {
-                mergeElement.MergeAction = mergeElement.GetMatch().MatchType == MatchType.ExistsForeignNotLocal ? MergeAction.Leave : MergeAction.Remove;
+                mergeElement.MergeAction = mergeElement.GetMatch().MatchType == MatchType.InForeignESpaceOnly ? MergeAction.Leave : MergeAction.Delete;
             }
             else
             {
-                mergeElement.MergeAction = mergeElement.GetMatch().MatchType == MatchType.ExistsForeignNotLocal ? MergeAction.CopyForeign : MergeAction.Leave;
+                mergeElement.MergeAction = mergeElement.GetMatch().MatchType == MatchType.InForeignESpaceOnly ? MergeAction.CopyForeign : MergeAction.Leave;
             }
         }
 
@@ -1129,7 +1129,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
 
         private bool IsRemovedAndNotHidden(Match match)
         {
-            return match.MergeAction == MergeAction.Remove && !_referencedHiddenElements.Contains(match);
+            return match.MergeAction == MergeAction.Delete && !_referencedHiddenElements.Contains(match);
         }
 
         /// <summary>
@@ -1204,7 +1204,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
         /// </summary>
         private bool RefreshIfOutdated(Match match, IAggregatorPresenter aggregator)
         {
-            if (match.MatchType == MatchType.ExistsForeignNotLocal)
+            if (match.MatchType == MatchType.InForeignESpaceOnly)
             {
                 return false;
             }

@@ -275,7 +275,7 @@ namespace ServiceStudio.Presenter.Commands
         protected static void OnAfterConversion(IAggregatorPresenter aggregator, ESpace originalEspace, ESpace convertedEspace, BridaNia.MetaModel.Enumerations.SegmentationKind targetKind, bool forcePublish = false, bool overrideServerVersion = false)
         {
             
-            var conversionIssuesDetected = convertedEspace.Verify().HasErrors();
+            var conversionIssuesDetected = convertedEspace.Verify().Any(message => message.IsError);
             if (conversionIssuesDetected)
             {
                 var choice = Runtime.Instance.ShowMessage(aggregator, PresenterMessageId.ConvertModule_Converted_WithErrors, targetKind.DisplayName());

@@ -39,7 +39,7 @@ public static class AddRemoveReferencesCommands
 		}
     }
 
-	[ServiceStudio.Commands.Command(InteractionType.AllMainMenus, "Manage _Dependencies...", "ServiceStudio.Presenter/Images/AddRemoveReferences.ico", IsRecordable = false, ShortcutDescription = "Open Manage Dependencies window", ShortcutGroup = ServiceStudio.Commands.ShortcutGroup.ModuleTree, ShortcutPosition = 8)]
+	[ServiceStudio.Commands.Command(InteractionType.ModuleMenu, "Manage _Dependencies...", "ServiceStudio.Presenter/Images/AddRemoveReferences.ico", IsRecordable = false, ShortcutDescription = "Open Manage Dependencies window", ShortcutGroup = ServiceStudio.Commands.ShortcutGroup.ModuleTree, ShortcutPosition = 8)]
     public class AddRemoveReferencesFromMenu : ServerCommand<AddRemoveReferencesCommands.AddRemoveReferencesFromMenu, IAggregatorPresenter>
 	{
 		protected override bool InnerCanExecute(IAggregatorPresenter target)
@@ -60,7 +60,7 @@ public static class AddRemoveReferencesCommands
 		}
 	}
 
-	[ServiceStudio.Commands.Command(InteractionType.AllMainMenus, "Remove U_nused Dependencies", "ServiceStudio.Presenter/Images/AddRemoveReferences.ico", IsRecordable = false, ShortcutDescription = "Remove unused references", ShortcutGroup = ServiceStudio.Commands.ShortcutGroup.ModuleTree, ShortcutPosition = 10)]
+	[ServiceStudio.Commands.Command(InteractionType.ModuleMenu, "Remove U_nused Dependencies", "ServiceStudio.Presenter/Images/AddRemoveReferences.ico", IsRecordable = false, ShortcutDescription = "Remove unused references", ShortcutGroup = ServiceStudio.Commands.ShortcutGroup.ModuleTree, ShortcutPosition = 10)]
     public class RemoveUnusedElementsFromMenu : ServerCommand<AddRemoveReferencesCommands.RemoveUnusedElementsFromMenu, IAggregatorPresenter>
 	{
 		protected override bool InnerCanExecute(IAggregatorPresenter target)
@@ -490,7 +490,7 @@ public static class AddRemoveReferencesCommands
 			});
 		}
 	}
-	[ServiceStudio.Commands.Command(InteractionType.AllMainMenus, "_Add Dependency...", "ServiceStudio.Presenter/Images/AddRemoveReferences.ico", IsRecordable = false)]
+	[ServiceStudio.Commands.Command(InteractionType.ModuleMenu, "_Add Dependency...", "ServiceStudio.Presenter/Images/AddRemoveReferences.ico", IsRecordable = false)]
 	public class SearchInOtherModulesFromModuleMenu : ServerCommand<AddRemoveReferencesCommands.SearchInOtherModulesFromModuleMenu, IAggregatorPresenter>
 	{
 		protected override bool InnerCanExecute(IAggregatorPresenter target)

@@ -30,6 +30,15 @@ namespace ServiceStudio.Presenter.Commands
 {
     public static class ApplicationCommands
     {
+        /// <summary>
+        /// True for the applications the platform ships as services (system applications), which
+        /// the user may only change when protected modules are allowed.
+        /// </summary>
+        internal static bool IsService(this ObjectKey applicationKey)
+        {
+            return BridaNia.RuntimeCommon.Constants.IsSystemApplication(applicationKey);
+        }
+
         const string MainFlow = "MainFlow";
         const string FetchingApplicationsMessage = "Fetching applications...";
         const string ApplicationElementName = "application";
@@ -287,7 +296,7 @@ namespace ServiceStudio.Presenter.Commands
             appKey = null;
 
             MessageDefinition msg = Runtime.Instance.DoVerySlowOperation(aggregator, PresenterStrings.ServerPage_CreateApplication,
-                () => CreateOrUpdateApplication(aggregator, false, appInfo), VerySlowOperationId.Command_CreateApplication);
+                () => CreateOrUpdateApplication(aggregator, false, appInfo), VerySlowOperationId.CreateApp);
 
             // The out key is set only on success, so callers can test it for null.
             if (msg == null)
@@ -412,7 +421,7 @@ namespace ServiceStudio.Presenter.Commands
                         x.ToMessageDefinition(topLevelPresenter.ServerCommunicationsProvider.LoginInfo.HostInfo));
                     failed = true;
                 }
-            }, VerySlowOperationId.ServerPage_DeleteApplication);
+            }, VerySlowOperationId.DeleteApp);
 
             // The lists are set inside the lambda. They stay null when the server call throws, and
             // in that case failed is true.
@@ -1135,7 +1144,7 @@ namespace ServiceStudio.Presenter.Commands
             return null;
         }
 
-        public static void PublishApplication(ITopLevelPresenter aggregator, string path, ServiceStudio.ServerCommunications.API.ApplicationInstallationSource installationSource)
+        public static void PublishApplication(ITopLevelPresenter aggregator, string path, ApplicationInstallationSource installationSource)
         {
             bool isLoggedIn = aggregator.ServerCommunicationsProvider.IsLoggedIn;
             if (!isLoggedIn)
@@ -1322,7 +1331,7 @@ namespace ServiceStudio.Presenter.Commands
                 bool setPendingFrontOffice;
 
                 // appInfo doesn't have any modules
-                if (appInfo.Modules.Where(x => x.Kind == ModuleKind.Module).IsEmpty())
+                if (appInfo.Modules.Where(x => x.Kind == ModuleKind.NormalModule).IsEmpty())
                 {
                     name = appInfo.Name;
                     // The first module of an app becomes its pending front office only when it is
@@ -1337,7 +1346,7 @@ namespace ServiceStudio.Presenter.Commands
                     name = baseName;
                     setPendingFrontOffice = false;
                     int i = 1;
-                    while (appInfo.Modules.Any((ServerCommunications.API.ModuleInfo x) => x.Kind == ModuleKind.Module && x.Name.EqualsIgnoreCase(name)))
+                    while (appInfo.Modules.Any((ServerCommunications.API.ModuleInfo x) => x.Kind == ModuleKind.NormalModule && x.Name.EqualsIgnoreCase(name)))
                     {
                         i++;
                         name = baseName + i.ToString();

@@ -578,7 +578,7 @@ namespace ServiceStudio.Presenter.Commands
 
         }
 
-        [ObfuscationProperties.DoNotObfuscate]
+        [BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate]
         internal class MergeModulesCommand : DiffMergeCommandBase
         {
             [CommandConstructor]
@@ -664,7 +664,7 @@ namespace ServiceStudio.Presenter.Commands
                 }
             }
 
-            [ObfuscationProperties.DoNotObfuscate]
+            [BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate]
             internal static Result RunMergeModules(ITopLevelPresenter topLevelPresenter,
                                                HostInfo hostInfo,
                                                string sourceESpaceName,

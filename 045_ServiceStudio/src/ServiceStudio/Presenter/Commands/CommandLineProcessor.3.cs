@@ -19,6 +19,7 @@ using ServiceStudio.Presenter.GuidedDataIntegration;
 using ServiceStudio.Presenter.Login;
 using ServiceStudio.UserSettings;
 using Password = BridaNia.Communication.Identity.Login.Password;
+using ExtendedLoginInfo = ServiceStudio.Common.ExtendedLoginInfo;
 
 namespace ServiceStudio.Presenter.Commands
 {
@@ -317,7 +318,7 @@ namespace ServiceStudio.Presenter.Commands
                         ? string.Empty
                         : StringResources.LookupString(232681) + context.Title + StringResources.LookupString(232687))
                     + StringResources.LookupString(232684);
-                var operation = new VerySlowOperation(VerySlowOperationId.DownloadESpaceFromWeb, operationTitle,
+                var operation = new VerySlowOperation(VerySlowOperationId.DownloadOmlFromWeb, operationTitle,
                     new VerySlowOperation.CancellablePreOperationDelegate(context.DownloadStorage),
                     true, null, null, null, null, null, false, false);
                 // Both a refused or cancelled operation and a download that produced nothing end
@@ -563,7 +564,7 @@ namespace ServiceStudio.Presenter.Commands
                 get { return true; }
             }
 
-            public override Result ExecuteInternal(string[] args, PresenterFactory getTargetTopLevelPresenter)
+            public override Result Execute(string[] args, PresenterFactory getTargetTopLevelPresenter)
             {
                 var state = new DataIntegrationCallbackState();
                 // With the feature off, the command does nothing but keeps the studio open.

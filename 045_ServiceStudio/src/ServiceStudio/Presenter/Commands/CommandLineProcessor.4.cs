@@ -54,7 +54,7 @@ namespace ServiceStudio.Presenter.Commands
             }
 
             [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
-            public override Result ExecuteWith(String[] args, PresenterFactory getTopLevelPresenter)
+            public override Result Execute(String[] args, PresenterFactory getTopLevelPresenter)
             {
                 // The single argument must be a valid absolute URI, otherwise the Uri constructor
                 // throws before the read.
@@ -122,7 +122,7 @@ namespace ServiceStudio.Presenter.Commands
                 get { return false; }
             }
 
-            public override Result ExecuteWith(string[] args, PresenterFactory getTopLevelPresenter)
+            public override Result Execute(string[] args, PresenterFactory getTopLevelPresenter)
             {
                 // Installation details are printed to standard output as one JSON object and the
                 // process then exits.
@@ -179,7 +179,7 @@ namespace ServiceStudio.Presenter.Commands
                 get { return true; }
             }
 
-            public override Result ExecuteWith(String[] args, PresenterFactory getTopLevelPresenter)
+            public override Result Execute(String[] args, PresenterFactory getTopLevelPresenter)
             {
                 string url = args[0];
 
@@ -237,7 +237,7 @@ namespace ServiceStudio.Presenter.Commands
             }
 
             [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
-            public override Result ExecuteWith(String[] args, PresenterFactory getTopLevelPresenter)
+            public override Result Execute(String[] args, PresenterFactory getTopLevelPresenter)
             {
                 string sampleAppName = args[0];
                 // A '+' in the key becomes a space, since a space in the key may arrive as '+'
@@ -307,7 +307,7 @@ namespace ServiceStudio.Presenter.Commands
                 get { return true; }
             }
 
-            public override Result ExecuteWith(string[] args, PresenterFactory getTopLevelPresenter)
+            public override Result Execute(string[] args, PresenterFactory getTopLevelPresenter)
             {
                 // Settings are reset to defaults and never saved, so a batch export leaves the
                 // user's settings untouched.
@@ -395,7 +395,7 @@ namespace ServiceStudio.Presenter.Commands
             }
 
             [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
-            public override Result ExecuteWith(string[] args, PresenterFactory getTopLevelPresenter)
+            public override Result Execute(string[] args, PresenterFactory getTopLevelPresenter)
             {
                 // args[0] is both the module that is loaded and the path the result is saved back
                 // to, overwriting it.
@@ -475,7 +475,7 @@ namespace ServiceStudio.Presenter.Commands
             }
 
 
-            public override Result ExecuteWith(String[] args, PresenterFactory getTopLevelPresenter)
+            public override Result Execute(String[] args, PresenterFactory getTopLevelPresenter)
             {
                 // The log file path is fixed; any filename argument is not used, so sSwitches and
                 // sFile are the only inputs to the trace setup below.
@@ -569,7 +569,7 @@ namespace ServiceStudio.Presenter.Commands
                 get { return true; }
             }
 
-            public override Result ExecuteWith(String[] args, PresenterFactory getTopLevelPresenter)
+            public override Result Execute(String[] args, PresenterFactory getTopLevelPresenter)
             {
                 string hostUrl = args[0];
                 string user = args[1];

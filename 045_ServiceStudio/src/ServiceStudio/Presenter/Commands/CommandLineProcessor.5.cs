@@ -29,7 +29,7 @@ namespace ServiceStudio.Presenter.Commands
     {
         private partial class LogPerfCommand : CommandBase
         {
-            public override Result Invoke(string[] arguments, PresenterFactory showWindowCallback)
+            public override Result Execute(string[] arguments, PresenterFactory showWindowCallback)
             {
                 var pathToEspace = arguments[0];
                 var resultFile = arguments[1];
@@ -251,7 +251,7 @@ namespace ServiceStudio.Presenter.Commands
                 }
             }
 
-            public override Result Invoke(string[] arguments, PresenterFactory showWindowCallback)
+            public override Result Execute(string[] arguments, PresenterFactory showWindowCallback)
             {
                 WriteVersionFile(arguments[0] /*File to write results*/);
                 return Result.ExitWithSuccess;
@@ -294,7 +294,7 @@ namespace ServiceStudio.Presenter.Commands
                 get { return false; }
             }
 
-            public override Result Invoke(string[] arguments, PresenterFactory showWindowCallback)
+            public override Result Execute(string[] arguments, PresenterFactory showWindowCallback)
             {
                 var mainWindow = showWindowCallback(AutoLoginType.None).As<ITopLevelPresenter>();
                 return ExecuteCore(arguments, mainWindow);
@@ -335,7 +335,7 @@ namespace ServiceStudio.Presenter.Commands
                 DownloadInformation downloadInformation = null;
                 // The operation can report success without producing data, so a null download
                 // result is checked as well.
-                if (!RuntimeImplementation.DoVerySlowOperation(topLevelPresenter, new VerySlowOperation(VerySlowOperationId.DownloadApp, Resx.PresenterMessageId_DownloadAppFromAppPortal, (cancellationToken, reportStatus) =>
+                if (!RuntimeImplementation.DoVerySlowOperation(topLevelPresenter, new VerySlowOperation(VerySlowOperationId.DownloadApplicationOperation, Resx.PresenterMessageId_DownloadAppFromAppPortal, (cancellationToken, reportStatus) =>
                 {
                     var downloadData = topLevelPresenter.ServerCommunicationsProvider.DownloadService.DownloadESpace(0, appPackageId, cancellationToken);
                     downloadInformation = new DownloadInformation
@@ -457,7 +457,7 @@ namespace ServiceStudio.Presenter.Commands
             /// </summary>
             public override int[] ArgumentCounts => new[] { 3, 4, 7 };
 
-            public override CommandLineProcessor.Result Invoke(string[] arguments, PresenterFactory showWindowCallback)
+            public override CommandLineProcessor.Result Execute(string[] arguments, PresenterFactory showWindowCallback)
             {
                 var objectKey = ObjectKey.Parse(arguments[0]);
                 var appPackageName = arguments[1];
@@ -570,7 +570,7 @@ namespace ServiceStudio.Presenter.Commands
                 get { return true; }
             }
 
-            public override Result Invoke(string[] arguments, PresenterFactory showWindowCallback)
+            public override Result Execute(string[] arguments, PresenterFactory showWindowCallback)
             {
                 var packageKey = arguments[0];
                 var packageVersion = string.Empty;

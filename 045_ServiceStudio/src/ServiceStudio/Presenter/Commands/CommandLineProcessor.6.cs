@@ -27,7 +27,7 @@ namespace ServiceStudio.Presenter.Commands
 		/// </summary>
 		private partial class PublishHandler : CommandBase
 		{
-			public override Result __ncbefad21dd5eaf1aa873a91a(string[] commandLineArguments, PresenterFactory presenterFactory)
+			public override Result Execute(string[] commandLineArguments, PresenterFactory presenterFactory)
 			{
 				// Batch runs must not write user settings, so saving is disabled and defaults are
 				// used before anything loads the module.
@@ -178,7 +178,7 @@ namespace ServiceStudio.Presenter.Commands
 				}
 			}
 
-			public override Result __ncbefad21dd5eaf1aa873a91a(string[] commandLineArguments, PresenterFactory presenterFactory)
+			public override Result Execute(string[] commandLineArguments, PresenterFactory presenterFactory)
 			{
 				Settings.Instance.DisableSaveAndSetDefaults();
 				Settings.Instance.AutoSaveEnabled = false;
@@ -360,7 +360,7 @@ namespace ServiceStudio.Presenter.Commands
 				}
 			}
 
-			public override Result __ncbefad21dd5eaf1aa873a91a(string[] commandLineArguments, PresenterFactory presenterFactory)
+			public override Result Execute(string[] commandLineArguments, PresenterFactory presenterFactory)
 			{
 				// No automatic login; the module is opened interactively and the tool stays open.
 				ITopLevelPresenter presenter = presenterFactory(AutoLoginType.None);
@@ -418,7 +418,7 @@ namespace ServiceStudio.Presenter.Commands
 				}
 			}
 
-			public override Result __ncbefad21dd5eaf1aa873a91a(string[] commandLineArguments, PresenterFactory presenterFactory)
+			public override Result Execute(string[] commandLineArguments, PresenterFactory presenterFactory)
 			{
 				Settings.Instance.DisableSaveAndSetDefaults();
 				Settings.Instance.AutoSaveEnabled = false;
@@ -504,7 +504,7 @@ namespace ServiceStudio.Presenter.Commands
 				}
 			}
 
-			public override Result __ncbefad21dd5eaf1aa873a91a(string[] commandLineArguments, PresenterFactory presenterFactory)
+			public override Result Execute(string[] commandLineArguments, PresenterFactory presenterFactory)
 			{
 				// Waits a fixed 30 seconds before reporting; every invocation pays this delay.
 				int eSpaceLoadingWaitTimeInMs = 30000;
@@ -675,7 +675,7 @@ namespace ServiceStudio.Presenter.Commands
 				return Result.ExitWithSuccess;
 			}
 
-			public override CommandLineProcessor.Result __ncbefad21dd5eaf1aa873a91a(string[] commandLineArguments, PresenterFactory presenterFactory)
+			public override CommandLineProcessor.Result Execute(string[] commandLineArguments, PresenterFactory presenterFactory)
 			{
 				return RefreshAllReferences(commandLineArguments);
 			}
@@ -753,7 +753,7 @@ namespace ServiceStudio.Presenter.Commands
 				}
 			}
 
-			public override Result __ncbefad21dd5eaf1aa873a91a(string[] commandLineArguments, PresenterFactory presenterFactory)
+			public override Result Execute(string[] commandLineArguments, PresenterFactory presenterFactory)
 			{
 				Settings.Instance.DisableSaveAndSetDefaults();
 				Settings.Instance.AutoSaveEnabled = false;
@@ -846,7 +846,7 @@ namespace ServiceStudio.Presenter.Commands
 				}
 			}
 
-			public override Result __ncbefad21dd5eaf1aa873a91a(string[] commandLineArguments, PresenterFactory presenterFactory)
+			public override Result Execute(string[] commandLineArguments, PresenterFactory presenterFactory)
 			{
 				Settings.Instance.DisableSaveAndSetDefaults();
 				Settings.Instance.AutoSaveEnabled = false;

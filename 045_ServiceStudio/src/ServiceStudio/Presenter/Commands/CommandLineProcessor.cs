@@ -26,10 +26,36 @@ using BridaNia.Communication.Identity.Login;
 using BridaNia.Model.Concurrency;
 using BridaNia.ObjectKeys;
 using Password = BridaNia.Communication.Identity.Login.Password;
+using ExtendedLoginInfo = ServiceStudio.Common.ExtendedLoginInfo;
 namespace ServiceStudio.Presenter.Commands;
 
 public static partial class CommandLineProcessor
 {
+    // chosen: the tree holds no value for this (argument names as MaskSensitiveArguments' example writes
+    // them, lower case; telemetry names as the members read)
+    private const string CMD_ARGUMENT_USER = "/user";
+    private const string CMD_ARGUMENT_PASSWORD = "/password";
+    private const string CMD_ARGUMENT_ENVIRONMENT_KEY = "/environmentkey";
+
+    /// <summary>Names of the arguments that follow a switch.</summary>
+    private static class CommandLineArguments
+    {
+        public const string LOGIN_URL = "/url";
+        public const string LOGIN_USER_NAME = CMD_ARGUMENT_USER;
+    }
+
+    /// <summary>Telemetry of a start from the command line.</summary>
+    private static class TelemetryActionTypes
+    {
+        public const string ExternalApplicationStartup = "ExternalApplicationStartup";
+    }
+
+    private static class ApplicationStartupDataKeys
+    {
+        public const string AmountOfArguments = "AmountOfArguments";
+        public const string CommandLineArguments = "CommandLineArguments";
+    }
+
     /// <summary>
     /// Marks the one constructor of a command that is used when async execution is preferred.
     /// EnumerateCommands picks the constructor without this attribute otherwise, so every command
@@ -179,7 +205,7 @@ public static partial class CommandLineProcessor
                 {
                     if (validNumberOfArgs)
                     {
-                        var result = command.ExecuteCommand(args.Skip(1).ToArray(), presenterFactory);
+                        var result = command.Execute(args.Skip(1).ToArray(), presenterFactory);
                         // ExitWithInvalidArguments falls through to the usage message listing the
                         // valid switches below.
                         if (result != Result.ExitWithInvalidArguments)
@@ -475,7 +501,7 @@ public static partial class CommandLineProcessor
         /// </summary>
         public override int[] ArgumentCounts => new[] { 3 };
 
-        public override CommandLineProcessor.Result ExecuteCommand(string[] commandLineParameters, PresenterFactory presenterFactory)
+        public override CommandLineProcessor.Result Execute(string[] commandLineParameters, PresenterFactory presenterFactory)
         {
             var solutionType = global::BridaNia.ObjectKeys.ObjectKey.Parse(commandLineParameters[0]);
             var solutionName = commandLineParameters[1];
@@ -577,7 +603,7 @@ public static partial class CommandLineProcessor
             return base.CanRecycleWindow(window, args) & isRecycleable;
         }
 
-        public override CommandLineProcessor.Result ExecuteCommand(string[] commandLineParameters, PresenterFactory presenterFactory)
+        public override CommandLineProcessor.Result Execute(string[] commandLineParameters, PresenterFactory presenterFactory)
         {
             ITopLevelPresenter aggregator = null;
             try

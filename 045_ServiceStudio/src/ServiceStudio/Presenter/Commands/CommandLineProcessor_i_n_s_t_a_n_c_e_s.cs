@@ -25,7 +25,7 @@ namespace ServiceStudio.Presenter.Commands {
     {
         private sealed partial class CreateCommand : CommandBase
         {
-            public override Result ExecuteInternal(string[] args, PresenterFactory getPresenter)
+            public override Result Execute(string[] args, PresenterFactory getPresenter)
             {
                 const string PARENT_PATH = "-parentPath";
                 const string PARENT_FILENAME = "-parentFilename";
@@ -95,7 +95,7 @@ namespace ServiceStudio.Presenter.Commands {
                         }
                     };
                 }
-                TaskRunner.TaskRunnerProvider.Instance.Run(delegate {
+                ServiceStudio.Common.TaskRunner.TaskRunnerProvider.Instance.Run(delegate {
                     if (!StringUtils.IsEmpty(moduleName))
                     {
                         // With no host known yet, the server page is brought forward first, so the
@@ -169,7 +169,7 @@ namespace ServiceStudio.Presenter.Commands {
                 }
             }
 
-            public override Result ExecuteInternal(string[] args, PresenterFactory getPresenter)
+            public override Result Execute(string[] args, PresenterFactory getPresenter)
             {
                 // Settings are reset to defaults with saving disabled, so a replay neither depends
                 // on nor alters the user's stored settings. Stamping the version-check date with
@@ -327,7 +327,7 @@ namespace ServiceStudio.Presenter.Commands {
                 return false;
             }
 
-            public override Result ExecuteInternal(string[] args, PresenterFactory getPresenter)
+            public override Result Execute(string[] args, PresenterFactory getPresenter)
             {
                 Settings.Instance.DisableToolTips = true;
                 ITopLevelPresenter topLevelPresenter = getPresenter(AutoLoginType.None);
@@ -402,7 +402,7 @@ namespace ServiceStudio.Presenter.Commands {
                 return true;
             }
 
-            public override Result ExecuteInternal(string[] args, PresenterFactory getPresenter)
+            public override Result Execute(string[] args, PresenterFactory getPresenter)
             {
                 string text = args[0];
                 string hostNameAndPort = string.Empty;
@@ -523,7 +523,7 @@ namespace ServiceStudio.Presenter.Commands {
                 return Path.GetFileNameWithoutExtension(url.Substring(num));
             }
 
-            public override Result ExecuteInternal(string[] args, PresenterFactory getPresenter)
+            public override Result Execute(string[] args, PresenterFactory getPresenter)
             {
                 string appName = args[0];
                 string text = ExtractFileName(appName);
@@ -654,7 +654,7 @@ namespace ServiceStudio.Presenter.Commands {
                 return false;
             }
 
-            public override Result ExecuteInternal(string[] args, PresenterFactory getPresenter)
+            public override Result Execute(string[] args, PresenterFactory getPresenter)
             {
                 string moduleKeyText;
                 string elementKeyText;

@@ -665,7 +665,7 @@ namespace ServiceStudio.Presenter.Commands
                 }
 
                 RuntimeImplementation.DoVerySlowOperation(target.Aggregator(), new VerySlowOperation(
-                    VerySlowOperationId.CompareAndMergeDownload,
+                    VerySlowOperationId.DownloadESpacesCompareAndMerge,
                     "merge_download",
                     (ct, _) => LoadForeignESpace(ct),
                     false, null, null, null, null, null, true, false), null);

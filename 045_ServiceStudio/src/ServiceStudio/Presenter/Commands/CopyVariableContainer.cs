@@ -10,8 +10,8 @@ namespace ServiceStudio.Presenter.Commands
     /// <summary>
     /// Copies the selected variable values to the clipboard
     /// </summary>
-    [Command(target = InteractionType.AllDebuggerContextMenus, label = "_Copy",
-        img = "ServiceStudio.Common/Images/Copy.ico")]
+    [Command(InteractionType.AllDebuggerContextMenus, DisplayName = "_Copy",
+        Icon = "ServiceStudio.Common/Images/Copy.ico")]
     public class CopyVariableContainer : AutoRegistryCommand<CopyVariableContainer, VariableContainerCommandTarget>
     {
         /// <summary>

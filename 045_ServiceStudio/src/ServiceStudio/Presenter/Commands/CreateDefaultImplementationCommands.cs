@@ -19,7 +19,7 @@ namespace ServiceStudio.Presenter.Commands
         /// The shortcut for creating the object the default property expects when that property is
         /// empty.
         /// </summary>
-        [Command(target = InteractionType.ContextMenu, ShortcutKey = ShortcutKey.CreateDefaultImplementation)]
+        [Command(InteractionType.ContextMenu, ShortcutKey = ShortcutKey.CreateDefaultImplementation)]
         public sealed class CreateDefaultImplementationFromObject : AutoRegistryCommand<CreateDefaultImplementationFromObject, AbstractObject>
         {
             /// <summary>
@@ -64,7 +64,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(target = InteractionType.ContextMenuEdit)]
+        [Command(InteractionType.ContextMenuEdit)]
         public sealed class CreateDefaultImplementationFromProperty : PropertyCommand<CreateDefaultImplementationFromProperty, AbstractObject>
         {
             /// <summary>
@@ -98,7 +98,7 @@ namespace ServiceStudio.Presenter.Commands
                         widget.OnAfterObjectCreated(newObject, obj);
 
                     // Objects that have an editor open in a new tab; all others are only selected.
-                    return global::EditorRegistry.FindElement(newObject, null, MergeContext.Empty) != null ? CommandResult.OpenNew(newObject) : CommandResult.SelectNew(newObject);
+                    return global::EditorRegistry.FindElement(newObject, null, MergeContext.None) != null ? CommandResult.OpenNew(newObject) : CommandResult.SelectNew(newObject);
                 }
                 return null;
             }
@@ -114,7 +114,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(target = InteractionType.ContextMenuEdit)]
+        [Command(InteractionType.ContextMenuEdit)]
         public sealed class CreateCustomImplementationFromProperty : PropertyCommand<CreateCustomImplementationFromProperty, AbstractObject>
         {
             protected override bool InnerAppliesTo(AbstractObject obj, PropertyDescriptor prop)
@@ -158,7 +158,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(target = InteractionType.VerifyMessages)]
+        [Command(InteractionType.VerifyMessages)]
         public abstract class CreateDefaultImplementationFromVerifyMessage<ConcreteCommand> : VerifyMessageCommand<ConcreteCommand, AbstractObject>
             where ConcreteCommand : CreateDefaultImplementationFromVerifyMessage<ConcreteCommand>, new()
         {
@@ -222,7 +222,7 @@ namespace ServiceStudio.Presenter.Commands
 
             // Opens the object if it has an editor, otherwise selects it; either way the tree tab
             // may switch to show it.
-            return global::EditorRegistry.FindElement(newObject, null, MergeContext.Empty) != null ? CommandResult.Open(newObject).AllowingToChangeESpaceTreeTab()
+            return global::EditorRegistry.FindElement(newObject, null, MergeContext.None) != null ? CommandResult.Open(newObject).AllowingToChangeESpaceTreeTab()
                                                                                                    : CommandResult.Select(newObject).AllowingToChangeESpaceTreeTab();
         }
     }

@@ -7,7 +7,7 @@ namespace ServiceStudio.Presenter.Commands
 {
     public class CreateStructureFromJSONCommands
     {
-        [Command(target = InteractionType.ContextMenu, label = "Add Structure from JSON...", img = "ServiceStudio.Framework/Images/Structure.ico")]
+        [Command(InteractionType.ContextMenu, DisplayName = "Add Structure from JSON...", Icon = "ServiceStudio.Framework/Images/Structure.ico")]
         public sealed class CreateStructureFromJsonContextMenu : AutoRegistryCommand<CreateStructureFromJsonContextMenu, IFolder>
         {
             /// <summary>
@@ -21,11 +21,11 @@ namespace ServiceStudio.Presenter.Commands
             protected override CommandResult InnerExecute(IFolder target, IPresenter targetPresenter)
             {
                 // No model folder is passed, so the editor chooses where the structure goes.
-                return StructureFromJsonEditorProvider.Show(targetPresenter.Aggregator(), MergeContext.Empty, target.OwnerESpace, null);
+                return StructureFromJsonEditorProvider.Show(targetPresenter.Aggregator(), MergeContext.None, target.OwnerESpace, null);
             }
         }
 
-        [Command(target = InteractionType.ContextMenu, label = "Add Structure from JSON...", img = "ServiceStudio.Framework/Images/Structure.ico")]
+        [Command(InteractionType.ContextMenu, DisplayName = "Add Structure from JSON...", Icon = "ServiceStudio.Framework/Images/Structure.ico")]
         public sealed class CreateStructureFromJsonFromModelFolderContextMenu : AutoRegistryCommand<CreateStructureFromJsonFromModelFolderContextMenu, ModelFolder>
         {
             protected override bool InnerAppliesTo(ModelFolder target)
@@ -35,7 +35,7 @@ namespace ServiceStudio.Presenter.Commands
             }
             protected override CommandResult InnerExecute(ModelFolder target, IPresenter targetPresenter)
             {
-                var result = StructureFromJsonEditorProvider.Show(targetPresenter.Aggregator(), MergeContext.Empty, target.OwnerESpace, target);
+                var result = StructureFromJsonEditorProvider.Show(targetPresenter.Aggregator(), MergeContext.None, target.OwnerESpace, target);
                 // Result can be null on cancel. Only the first created structure is moved into the
                 // clicked folder, and it is reassigned after the editor returns.
                 var structure = result?.Objects.OfType<Structure>().FirstOrDefault();

@@ -104,7 +104,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.AllMainMenus, Icon = "ServiceStudio.Presenter/Images/DebuggerRunning.ico", IsReadOnly = true, ShortcutDescription = "Debug in Public Area", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 2, ThrowExceptionOnAccessDenied = false)]
+        [Command(InteractionType.DebuggerMenu, Icon = "ServiceStudio.Presenter/Images/DebuggerRunning.ico", IsReadOnly = true, ShortcutDescription = "Debug in Public Area", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 2, ThrowExceptionOnAccessDenied = false)]
         public sealed class StartDebugger : ServerCommand<StartDebugger, IAggregatorPresenter>
         {
             private const string StartingDebugSessionMessage = "Starting debug session...";
@@ -230,7 +230,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.DebuggerToolBar | InteractionType.AllMainMenus, "S_top debugging", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/StopDebugging.ico", ThrowExceptionOnAccessDenied = false, ShortcutDescription = "Stop Debug", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 3)]
+        [Command(InteractionType.DebuggerToolBar | InteractionType.DebuggerMenu, "S_top debugging", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/StopDebugging.ico", ThrowExceptionOnAccessDenied = false, ShortcutDescription = "Stop Debug", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 3)]
         public sealed class StopDebugging : DebuggerCommand<StopDebugging, IAggregatorPresenter>
         {
             protected override bool InnerCanExecute(IAggregatorPresenter target)
@@ -284,7 +284,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
         
-        [Command(InteractionType.DebuggerToolBar | InteractionType.AllMainMenus, "_Suspend running server threads", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/SuspendCurrentRequests.ico", ThrowExceptionOnAccessDenied = false)]
+        [Command(InteractionType.DebuggerToolBar | InteractionType.DebuggerMenu, "_Suspend running server threads", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/SuspendCurrentRequests.ico", ThrowExceptionOnAccessDenied = false)]
         public sealed class SuspendCurrentRequests : DebuggerCommand<SuspendCurrentRequests, IAggregatorPresenter>
         {
             protected override bool InnerCanExecute(IAggregatorPresenter target)
@@ -292,7 +292,7 @@ namespace ServiceStudio.Presenter.Commands
                 bool anyDebugSession = DebuggerManager.HasOpenDebugSessions(target);
                 if ((target.ActiveESpace != null) && (ServerProcess.GetStartedESpaceServerProcess(target) == null) && anyDebugSession)
                 {
-                    IThreadData activeThread = DebuggerManager.GetActiveThread(target);
+                    ExtendedThreadData activeThread = DebuggerManager.GetActiveThread(target);
 
                     // Suspend acts only on server threads. A client-side active thread disables
                     // it.
@@ -755,7 +755,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.BreakpointListContextMenu | InteractionType.AllMainMenus, "_Remove All Breakpoints", IsReadOnly = true)]
+        [Command(InteractionType.BreakpointListContextMenu | InteractionType.DebuggerMenu, "_Remove All Breakpoints", IsReadOnly = true)]
         public sealed class RemoveAllBreakpoints : DebuggerCommand<RemoveAllBreakpoints, ICommandTarget>
         {
             protected override bool InnerCanExecute(ICommandTarget target, IPresenter targetPresenter)
@@ -771,7 +771,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.BreakpointListContextMenu | InteractionType.AllMainMenus, "_Enable All Breakpoints", IsReadOnly = true)]
+        [Command(InteractionType.BreakpointListContextMenu | InteractionType.DebuggerMenu, "_Enable All Breakpoints", IsReadOnly = true)]
         public sealed class EnableAllBreakpoints : DebuggerCommand<EnableAllBreakpoints, ICommandTarget>
         {
             protected override bool InnerCanExecute(ICommandTarget target, IPresenter targetPresenter)
@@ -787,7 +787,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
         
-        [Command(InteractionType.BreakpointListContextMenu | InteractionType.AllMainMenus, "Disable _All Breakpoints", IsReadOnly = true)]
+        [Command(InteractionType.BreakpointListContextMenu | InteractionType.DebuggerMenu, "Disable _All Breakpoints", IsReadOnly = true)]
         public sealed class DisableAllBreakpoints : DebuggerCommand<DisableAllBreakpoints, ICommandTarget>
         {
             protected override bool InnerCanExecute(ICommandTarget target, IPresenter targetPresenter)
@@ -966,7 +966,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.AllMainMenus, "Remove All _Watches", IsReadOnly = true, ThrowExceptionOnAccessDenied = false)]
+        [Command(InteractionType.DebuggerMenu, "Remove All _Watches", IsReadOnly = true, ThrowExceptionOnAccessDenied = false)]
         public sealed class RemoveAllWatchesDebuggerMenu : DebuggerCommand<RemoveAllWatchesDebuggerMenu, IAggregatorPresenter>
         {
             protected override bool InnerCanExecute(IAggregatorPresenter target)
@@ -1026,7 +1026,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.DebuggerToolBar | InteractionType.AllMainMenus, "_Abort Running Server Threads", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/AbortRequest.ico")]
+        [Command(InteractionType.DebuggerToolBar | InteractionType.DebuggerMenu, "_Abort Running Server Threads", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/AbortRequest.ico")]
         public sealed class AbortRequest : ThreadCommand<AbortRequest, IAggregatorPresenter>
         {
             protected override void InnerExecute(ExtendedThreadData thread, IAggregatorPresenter target)
@@ -1036,7 +1036,7 @@ namespace ServiceStudio.Presenter.Commands
 
             protected override bool InnerCanExecute(IAggregatorPresenter target)
             {
-                IThreadData activeThread = DebuggerManager.GetActiveThread(target);
+                ExtendedThreadData activeThread = DebuggerManager.GetActiveThread(target);
                 // GetActiveThread may return null here. The extension method is called before the
                 // base check that rejects a null thread.
                 return !activeThread.IsClientSideThread() && base.InnerCanExecute(target);
@@ -1048,7 +1048,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.DebuggerToolBar | InteractionType.AllMainMenus, "_Continue", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/ContinueRequest.ico", ShortcutDescription = "Continue request", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 9)]
+        [Command(InteractionType.DebuggerToolBar | InteractionType.DebuggerMenu, "_Continue", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/ContinueRequest.ico", ShortcutDescription = "Continue request", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 9)]
         public sealed class ContinueRequest : ThreadCommand<ContinueRequest, IAggregatorPresenter>
         {
             protected override void InnerExecute(ExtendedThreadData thread, IAggregatorPresenter target)
@@ -1067,7 +1067,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.DebuggerToolBar | InteractionType.AllMainMenus, "Step _Over", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/StepOver.ico", ShortcutDescription = "Step over", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 8)]
+        [Command(InteractionType.DebuggerToolBar | InteractionType.DebuggerMenu, "Step _Over", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/StepOver.ico", ShortcutDescription = "Step over", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 8)]
         public sealed class StepOver : ThreadCommand<StepOver, IAggregatorPresenter>
         {
             protected override void InnerExecute(ExtendedThreadData thread, IAggregatorPresenter target)
@@ -1087,7 +1087,7 @@ namespace ServiceStudio.Presenter.Commands
         }
 
 
-        [Command(InteractionType.DebuggerToolBar | InteractionType.AllMainMenus, "Step _Into", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/StepInto.ico", ShortcutDescription = "Step into", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 6)]
+        [Command(InteractionType.DebuggerToolBar | InteractionType.DebuggerMenu, "Step _Into", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/StepInto.ico", ShortcutDescription = "Step into", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 6)]
         public sealed class StepInto : ThreadCommand<StepInto, IAggregatorPresenter>
         {
             protected override void InnerExecute(ExtendedThreadData thread, IAggregatorPresenter target)
@@ -1106,7 +1106,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.DebuggerToolBar | InteractionType.AllMainMenus, "Step O_ut", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/StepOut.ico", ShortcutDescription = "Step out", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 7)]
+        [Command(InteractionType.DebuggerToolBar | InteractionType.DebuggerMenu, "Step O_ut", IsReadOnly = true, Icon = "ServiceStudio.Presenter/Images/StepOut.ico", ShortcutDescription = "Step out", ShortcutGroup = ShortcutGroup.Debug, ShortcutPosition = 7)]
         public sealed class StepOut : ThreadCommand<StepOut, IAggregatorPresenter>
         {
             protected override void InnerExecute(ExtendedThreadData thread, IAggregatorPresenter target)
@@ -1125,7 +1125,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        [Command(InteractionType.DebuggerToolBar | InteractionType.AllMainMenus, "_Break On All Exceptions", IsReadOnly = true, Icon = "ServiceStudio.Framework/Images/ExceptionHandler.ico")]
+        [Command(InteractionType.DebuggerToolBar | InteractionType.DebuggerMenu, "_Break On All Exceptions", IsReadOnly = true, Icon = "ServiceStudio.Framework/Images/ExceptionHandler.ico")]
         public sealed class BreakOnAllErrors : DebuggerCommand<BreakOnAllErrors, IAggregatorPresenter>
         {
             protected override CommandResult InnerExecute(IAggregatorPresenter target)
@@ -1297,7 +1297,7 @@ namespace ServiceStudio.Presenter.Commands
                 // becomes visible.
                 if (target is ExtendedThreadData)
                 {
-                    var node = targetPresenter.AsExpectedInterface<IThreadTreePresenter>().GetNode(target, true).AndCheckNotNull(Resources.CreateEditorAssertInfo);
+                    var node = ((IThreadTreePresenter)targetPresenter).GetNode(target, true).AndCheckNotNull(Resources.CreateEditorAssertInfo);
                     if (!node.IsExpanded)
                     {
                         node.IsExpanded = true;
@@ -1402,7 +1402,7 @@ namespace ServiceStudio.Presenter.Commands
             {
                 // GetItem matches by reference equality, so the variable must be the exact
                 // instance shown in this presenter's grid, not an equal copy.
-                DataGridItem<VariableContainer> item = targetPresenter.AsExpectedInterface<IDebuggerVariablesPresenter>().GetItem((elem) => elem == target);
+                DataGridItem<VariableContainer> item = ((IDebuggerVariablesPresenter)targetPresenter).GetItem((elem) => elem == target);
                 DebuggerManager.ExpandElement(targetPresenter.Aggregator(), item);
 
                 return null;
@@ -1425,7 +1425,7 @@ namespace ServiceStudio.Presenter.Commands
 
             protected override CommandResult ExecuteUserInteraction(VariableContainer target, IPresenter targetPresenter)
             {
-                DataGridItem<VariableContainer> item = targetPresenter.AsExpectedInterface<IDebuggerVariablesPresenter>().GetItem((elem) => elem == target);
+                DataGridItem<VariableContainer> item = ((IDebuggerVariablesPresenter)targetPresenter).GetItem((elem) => elem == target);
                 DebuggerManager.CollapseElement(targetPresenter.Aggregator(), item);
 
                 return null;

@@ -48,11 +48,11 @@ namespace ServiceStudio.Presenter.Commands
                     && ModelFeatures.ModelFeatures.CrossDeviceKind.CanBeUsedInServiceStudio(target)
                     && ModelFeatures.ModelFeatures.LibraryModules.CanBeUsedInServiceStudio(target);
 
-            internal override void DoCommandActions(ESpace eSpace, IPresenter subject)
+            internal override void PrepareForConversion(ESpace eSpace, IPresenter subject)
             {
                 // The base conversion must run before the stylesheet is reset, because
                 // TargetModuleKind is used here to pick the basic stylesheet for the new runtime.
-                base.DoCommandActions(eSpace, subject);
+                base.PrepareForConversion(eSpace, subject);
                 new InvisibleWebStyleSheet(eSpace).Value = HtmlModelConstants.GetBasicStyleSheet(TargetModuleKind.IsNewRuntime());
                 //Convert ServiceAPI Methods to ServerActions
                 ConvertServiceApiMethodsToServerActions(eSpace, subject);
@@ -85,7 +85,7 @@ namespace ServiceStudio.Presenter.Commands
 
                 CollectInstances(themes, instances);
                 CollectInstances(eSpace.WebFlows, instances);
-                // Read-only session variables are left out of the report because DoCommandActions
+                // Read-only session variables are left out of the report because PrepareForConversion
                 // deletes them without asking.
                 CollectInstances(eSpace.SessionVariables.Where(variable => !variable.IsReadOnlySessionVariable), instances);
 
@@ -96,11 +96,11 @@ namespace ServiceStudio.Presenter.Commands
                 return instances;
             }
 
-            internal override void DoCommandActions(ESpace eSpace)
+            internal override void PrepareForConversion(ESpace eSpace)
             {
                 // The base conversion runs first. The static entity and session variable fix-ups
                 // below then work on the already converted module.
-                base.DoCommandActions(eSpace);
+                base.PrepareForConversion(eSpace);
                 ConvertStaticEntitiesWithAutoNumberIdentifierToText(eSpace);
                 ConvertSessionVariablesForAssetsToReadOnly(eSpace);
             }
@@ -421,7 +421,7 @@ namespace ServiceStudio.Presenter.Commands
             /// and GlobalErrorHandler are cleared before the themes and flows they might point to
             /// are removed.
             /// </summary>
-            internal override void DoCommandActions(ESpace eSpace)
+            internal override void PrepareForConversion(ESpace eSpace)
             {
                 ResetEspaceDefaults(eSpace);
                 DeleteNonServiceArtifacts(eSpace);

@@ -116,7 +116,7 @@ public static class ExportToImageCommands
 				catch (Exception exception) {
 					aggregatorPresenter.GetGeneralLogger().LogException(exception);				
 				}
-			}, VerySlowOperationId.ExportDiagramToImage);
+			}, VerySlowOperationId.ExportImage);
         
         return null;
     }

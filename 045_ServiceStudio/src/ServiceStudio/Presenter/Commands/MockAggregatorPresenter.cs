@@ -30,6 +30,7 @@ using ServiceStudio.Presenter.GuidanceSmartAssistant;
 using ServiceStudio.Presenter.Login;
 using ServiceStudio.Presenter.SerializedRunner;
 using ServiceStudio.Telemetry.Data;
+using ICompoundDataTypeTreeService = ServiceStudio.Presenter.CompoundDataTypes.ICompoundDataTypeTreeService;
 
 
 
@@ -40,7 +41,7 @@ namespace ServiceStudio.Presenter.Commands
     /// WARNING - Do not rely on this class being perfectly functional. It implements only the methods that are
     /// currently necessary for tests, so do bear the additional effort of adding functionality as you use it
     /// </summary>
-    public class MockAggregatorPresenter : MockPresenter, IMockAggregatorPresenter, IAggregatorPresenterWithPublishSupport
+    public class MockAggregatorPresenter : MockPresenter, IMockAggregatorPresenter, IAggregatorPresenterWithPublishSupport, IPublishInfoProvider
     {
         /// <summary>
         /// Each instance takes the next lower value of the shared counter, so the first one gets

@@ -771,7 +771,7 @@ namespace ServiceStudio.Presenter.Commands
                 // icon and action follow that event's destination.
                 if (target.GetParent() is Link link)
                 {
-                    return AutoRegistryType<GoToDefinition>.Instance.AppliesTo(link.OnClick, targetPresenter);
+                    return AutoRegistryType<GoToDefinition>.Instance.AppliesTo(link.GetOnClickEvent(), targetPresenter);
                 }
 
                 return false;
@@ -779,20 +779,20 @@ namespace ServiceStudio.Presenter.Commands
 
             protected override CommandResult InnerExecute(AbstractWebWidget target, IPresenter targetPresenter)
             {
-                AutoRegistryType<GoToDefinition>.Instance.Execute((target.GetParent() as Link).OnClick,
+                AutoRegistryType<GoToDefinition>.Instance.Execute((target.GetParent() as Link).GetOnClickEvent(),
                     targetPresenter);
                 return null;
             }
 
             protected override string GetDisplayName(AbstractWebWidget target, IPresenter targetPresenter)
             {
-                return AutoRegistryType<GoToDefinition>.Instance.GetDisplayName((target.GetParent() as Link).OnClick,
+                return AutoRegistryType<GoToDefinition>.Instance.GetDisplayName((target.GetParent() as Link).GetOnClickEvent(),
                     targetPresenter);
             }
 
             protected override Icon GetIcon(AbstractWebWidget target, IPresenter targetPresenter)
             {
-                return AutoRegistryType<GoToDefinition>.Instance.GetIcon((target.GetParent() as Link).OnClick,
+                return AutoRegistryType<GoToDefinition>.Instance.GetIcon((target.GetParent() as Link).GetOnClickEvent(),
                     targetPresenter);
             }
         }
@@ -820,7 +820,7 @@ namespace ServiceStudio.Presenter.Commands
 
                 if (target.WidgetWithEditableText.AsAbstractObject.GetParent() is Link link)
                 {
-                    return AutoRegistryType<GoToDefinition>.Instance.AppliesTo(link.OnClick, targetPresenter);
+                    return AutoRegistryType<GoToDefinition>.Instance.AppliesTo(link.GetOnClickEvent(), targetPresenter);
                 }
 
                 return false;
@@ -830,7 +830,7 @@ namespace ServiceStudio.Presenter.Commands
                 IPresenter targetPresenter)
             {
                 AutoRegistryType<GoToDefinition>.Instance.Execute((target.WidgetWithEditableText.AsAbstractObject
-                    .GetParent() as Link).OnClick, targetPresenter);
+                    .GetParent() as Link).GetOnClickEvent(), targetPresenter);
                 return null;
             }
 
@@ -838,14 +838,14 @@ namespace ServiceStudio.Presenter.Commands
                 IPresenter targetPresenter)
             {
                 return AutoRegistryType<GoToDefinition>.Instance.GetDisplayName((target.WidgetWithEditableText
-                    .AsAbstractObject.GetParent() as Link).OnClick, targetPresenter);
+                    .AsAbstractObject.GetParent() as Link).GetOnClickEvent(), targetPresenter);
             }
 
             protected override Icon GetIcon(IWidgetWithEditableTextInEditModeCommandTarget target,
                 IPresenter targetPresenter)
             {
                 return AutoRegistryType<GoToDefinition>.Instance.GetIcon((target.WidgetWithEditableText
-                    .AsAbstractObject.GetParent() as Link).OnClick, targetPresenter);
+                    .AsAbstractObject.GetParent() as Link).GetOnClickEvent(), targetPresenter);
             }
         }
 

@@ -210,7 +210,7 @@ namespace ServiceStudio.Presenter.Commands
                 return false;
             }
 
-            return !prop.GetVisibleAssociatedVerifyMessages(obj).HasErrors();
+            return !prop.GetVisibleAssociatedVerifyMessages(obj).Any(message => message.IsError);
         }
 
 
@@ -722,10 +722,10 @@ namespace ServiceStudio.Presenter.Commands
             BridaNia.RuntimeCommon.DebugExtensions.MustNotBeEqualTo(textChangeType, TextChangeType.None);
             switch (textChangeType)
             {
-                case TextChangeType.InsertText:
-                case TextChangeType.BackSpaceChar:
-                case TextChangeType.DeleteChar:
-                case TextChangeType.Cut:
+                case TextChangeType.Insert:
+                case TextChangeType.DeleteBackward:
+                case TextChangeType.DeleteForward:
+                case TextChangeType.DeleteByCut:
                     return CommonsCommands.CommonsStrings.EditTextCommandAlterText;
                 case TextChangeType.SelectionMoveUp:
                 case TextChangeType.SelectionMoveDown:
@@ -741,7 +741,7 @@ namespace ServiceStudio.Presenter.Commands
                 case TextChangeType.SelectionMoveFirstLine:
                 case TextChangeType.SelectionMoveLastLine:
                     return CommonsCommands.CommonsStrings.EditTextCommandMoveSelectionLineStart;
-                case TextChangeType.Paste:
+                case TextChangeType.InsertFromPaste:
                 case TextChangeType.PasteWithStylesApplied:
                 case TextChangeType.PasteWithoutStylesApplied:
                 case TextChangeType.ExpressionEditorSetText:
@@ -784,18 +784,18 @@ namespace ServiceStudio.Presenter.Commands
 
                     previousTextChangeType = TextChangeType.SelectionMoveUp;
                     break;
-                case TextChangeType.BackSpaceChar:
-                case TextChangeType.DeleteChar:
-                case TextChangeType.Cut:
+                case TextChangeType.DeleteBackward:
+                case TextChangeType.DeleteForward:
+                case TextChangeType.DeleteByCut:
                 case TextChangeType.PasteWithStylesApplied:
                 case TextChangeType.PasteWithoutStylesApplied:
-                case TextChangeType.Paste:
+                case TextChangeType.InsertFromPaste:
                     if ((previousTextChangeType != TextChangeType.None) || (commandRepeatId == Guid.Empty))
                     {
                         commandRepeatId = Guid.NewGuid();
                     }
 
-                    previousTextChangeType = TextChangeType.InsertText;
+                    previousTextChangeType = TextChangeType.Insert;
                     break;
                 case TextChangeType.SelectionMoveLastLine:
                     if ((previousTextChangeType != TextChangeType.None) || (commandRepeatId == Guid.Empty))
@@ -813,7 +813,7 @@ namespace ServiceStudio.Presenter.Commands
 
                     previousTextChangeType = TextChangeType.SelectionMoveLineStart;
                     break;
-                case TextChangeType.InsertText:
+                case TextChangeType.Insert:
                 case TextChangeType.SelectionMoveLineEnd:
                 case TextChangeType.Replace:
                 case TextChangeType.DeleteWord:

@@ -110,7 +110,7 @@ namespace ServiceStudio.Presenter.Commands
     {
       // Only one automatic retry: any earlier retry makes this false.
       return ((ITopLevelPresenter)target.Concrete()).ServerCommunicationsProvider.InstallationKind ==
-                 InstallationKind.ProductionServer &&
+                 InstallationKind.Production &&
                  target.ActiveESpace.PublishRetryCount == 0;
     }
 
@@ -721,7 +721,7 @@ namespace ServiceStudio.Presenter.Commands
           case AbstractEspace1CPProcess.Step.Compile:
             messageId = PresenterMessageId.UnknownCheckingCompilation;
             break;
-          case AbstractEspace1CPProcess.Step.Publish:
+          case AbstractEspace1CPProcess.Step.Deploy:
             messageId = PresenterMessageId.UnknownCheckingPublishing;
             break;
         }
@@ -755,7 +755,7 @@ namespace ServiceStudio.Presenter.Commands
             innerOpState = ServerOperationInnerState.Compiling;
             break;
 
-          case AbstractEspace1CPProcess.Step.Publish:
+          case AbstractEspace1CPProcess.Step.Deploy:
             stepMessageId = PresenterMessageId.OneCP_Publish;
 
             if (ESpace.IsWebEspace || ESpace.IsServiceEspace)

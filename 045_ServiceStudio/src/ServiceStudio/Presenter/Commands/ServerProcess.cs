@@ -277,7 +277,7 @@ namespace ServiceStudio.Presenter.Commands {
                         // it becomes Completed through MarkFinished, so a successful run stays in
                         // progress while its pane is open.
                         if (serverOperationState == ServerOperationState.Pending) {
-                            CurrentState = ServerOperationState.InProgress;
+                            CurrentState = ServerOperationState.Running;
 
                             var serverMessagesPanePresenter = GetServerMessagesPanePresenter();
                             if (serverMessagesPanePresenter != null) {
@@ -289,7 +289,7 @@ namespace ServiceStudio.Presenter.Commands {
                     }
                     else {
                         // Not the final state because some user action may alter the server process, like proceeding after an exception or retrying
-                        CurrentState = ServerOperationState.StoppedWithError;
+                        CurrentState = ServerOperationState.CompletedWithFailure;
 
                         // Extension method that will have work only if the pane is still opened
                         var serverMessagesPanePresenter = targetPresenter.Aggregator().GetServerMessagesPanePresenter(ServerOperationId);
@@ -318,7 +318,7 @@ namespace ServiceStudio.Presenter.Commands {
                     if (!e.GetInnerExceptions().Any(x => x is ThreadAbortException || x is ThreadInterruptedException)) {
                         var msg = e.ToMessageDefinition(targetPresenter.Aggregator.ServerCommunicationsProvider.LoginInfo.HostInfo);
                         AddServerMessage(msg);
-                        CurrentState = ServerOperationState.StoppedWithError;
+                        CurrentState = ServerOperationState.CompletedWithFailure;
                         // Extension method that will have work only if the pane is still opened
                         var serverMessagesPanePresenter = targetPresenter.Aggregator().GetServerMessagesPanePresenter(ServerOperationId);
                         if (serverMessagesPanePresenter != null) {
@@ -329,7 +329,7 @@ namespace ServiceStudio.Presenter.Commands {
                     SetThreadStopped();
                 }
                 catch (Exception) {
-                    CurrentState = ServerOperationState.StoppedWithError;
+                    CurrentState = ServerOperationState.CompletedWithFailure;
                     ReleaseProcess();
                     SetThreadStopped();
                     throw;
@@ -374,7 +374,7 @@ namespace ServiceStudio.Presenter.Commands {
             // flag is only computed when the removed process has reached a completed state;
             // otherwise null is passed on.
             if (DefaultGetServerProcess(out var defaultProcess) && defaultProcess!.CurrentState.IsServerOperationCompleted()) {
-                succeeded = defaultProcess.CurrentState != ServerOperationState.StoppedWithError;
+                succeeded = defaultProcess.CurrentState != ServerOperationState.CompletedWithFailure;
             }
             startedProcess?.MarkFinished();
             ConcreteAggregator?.SetIsolationState(succeeded);
@@ -457,7 +457,7 @@ namespace ServiceStudio.Presenter.Commands {
             if (fromUser) {
                 AddServerMessage(MessageDefinition.GetMessage((MessageId)PresenterMessageId.ServerOperationStopped, ServerOperationName));
             }
-            CurrentState = ServerOperationState.StoppedWithError;
+            CurrentState = ServerOperationState.CompletedWithFailure;
             // Extension method that will have work only if the pane is still opened
             targetPresenter.Aggregator().GetServerMessagesPanePresenter(ServerOperationId)?.EndServerOperation(false, Triplet.Create(RetryButtonMessage, RetryButtonIcon, new Action(() => command.Execute(target, targetPresenter))));
         }

@@ -27,7 +27,7 @@ namespace ServiceStudio.Presenter.Commands
             /// </summary>
             protected override bool InnerAppliesTo(ITreeElementWithTypeHierarchyRoot target, IPresenter targetPresenter)
             {
-                return CanEditAnonymousStructureAttribute(target.Object, targetPresenter as ITreeEditorPresenter);
+                return CanEditAnonymousStructureAttribute(((ServiceStudio.Framework.Commands.IObjectCommandTarget)target).Object, targetPresenter as ITreeEditorPresenter);
             }
 
             protected override Icon GetIcon(ITreeElementWithTypeHierarchyRoot target, IPresenter targetPresenter)
@@ -41,10 +41,10 @@ namespace ServiceStudio.Presenter.Commands
             /// </summary>
             protected override CommandResult InnerExecute(ITreeElementWithTypeHierarchyRoot target, IPresenter targetPresenter)
             {
-                var node = ((ITreeEditorPresenter)targetPresenter).GetSelectedNode(target.Object);
+                var node = ((ITreeEditorPresenter)targetPresenter).GetSelectedNode(((ServiceStudio.Framework.Commands.IObjectCommandTarget)target).Object);
 
                 if (node != null)
-                    return AddDataTypeAttribute(target.Object as IObjectWithTypeProperty, node);
+                    return AddDataTypeAttribute(((ServiceStudio.Framework.Commands.IObjectCommandTarget)target).Object as IObjectWithTypeProperty, node);
 
                 return CommandResult.AbortCommandResult;
             }

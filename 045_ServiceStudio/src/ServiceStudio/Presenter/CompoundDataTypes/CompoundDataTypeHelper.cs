@@ -12,7 +12,7 @@ namespace ServiceStudio.Presenter.CompoundDataTypes
 {
 	public static class CompoundDataTypeHelper
 	{
-		public static IObjectWithTypeProperty GetObjectWithTypeProperty<T>(TreeViewNode<T> obj) where T : class, ICommandTarget
+		public static IObjectWithTypeProperty GetObjectWithTypeProperty<T>(this TreeViewNode<T> obj) where T : class, ICommandTarget
 		{
 			if (obj.AdhocData is IObjectInAdhocTreeNode objectInAdhocTreeNode)
 			{
@@ -31,7 +31,7 @@ namespace ServiceStudio.Presenter.CompoundDataTypes
 		/// </summary>
 		/// <param name="obj">The encompassed node.</param>
 		/// <returns>The encompassing node.</returns>
-		public static TreeViewNode<T> GetEditableNode<T>(TreeViewNode<T> obj) where T : class, ICommandTarget
+		public static TreeViewNode<T> GetEditableNode<T>(this TreeViewNode<T> obj) where T : class, ICommandTarget
 		{
 			// Walks from the node itself up through its parents and returns the first editable
 			// node with a type property, or null when none exists.
@@ -92,6 +92,15 @@ namespace ServiceStudio.Presenter.CompoundDataTypes
 		public static bool IsNameOrTypePropertyInAnonymousStructure(AbstractObject obj, PropertyDescriptor propertyDescriptor)
 		{
 			return IsAnonymousStructureAttribute(obj) && propertyDescriptor.IsOneOf(AnonymousStructureAttribute.NamePropertyDescriptor, AnonymousStructureAttribute.TypePropertyDescriptor);
+		}
+
+		/// <summary>
+		/// True for an anonymous record type and for a list of anonymous records: the compound
+		/// types whose attributes are edited in place in the tree.
+		/// </summary>
+		public static bool IsAnonymousRecordOrAnonymousRecordList(this AbstractType type)
+		{
+			return type is AnonymousStructure || (type is ListType listType && listType.ElementType is AnonymousStructure);
 		}
 
 		public static bool IsAnonymousStructureAttribute(AbstractObject obj)

@@ -4,6 +4,7 @@ using System.Linq;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.BuiltInBehaviors;
 using ServiceStudio.Model;
+using ICompoundDataTypeProvider = ServiceStudio.Model.Interfaces.ICompoundDataTypeProvider;
 
 namespace ServiceStudio.Presenter.CompoundDataTypes
 {

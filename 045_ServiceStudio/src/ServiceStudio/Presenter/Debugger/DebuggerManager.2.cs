@@ -31,7 +31,8 @@ namespace ServiceStudio.Presenter.Debugger
     {
         public static VariableContainer ToVariableContainer(IAggregatorPresenter aggregator, IWatchableScopeEntry scopeEntry, ESpace espace)
         {
-            AbstractObject ownerObject = scopeEntry.OwnerObject;
+            // Every watchable entry is a scope entry, which knows the element it stands for.
+            AbstractObject ownerObject = (scopeEntry as ServiceStudio.Scope.ScopeEntry)?.OwnerObject;
             return VariableContainer.Create(aggregator, espace, scopeEntry.Icon, ownerObject, scopeEntry.Name,
                                             GetVariableContainerSource(ownerObject));
         }
@@ -341,7 +342,7 @@ namespace ServiceStudio.Presenter.Debugger
                 var operationState = new CancellableOperationState();
                 operationState.IsDone = false;
 
-                var loadEntryESpacesVerySlowOp = new VerySlowOperation(VerySlowOperationId.LoadEntryESpaces, global::StringResources.LookupString(246034),
+                var loadEntryESpacesVerySlowOp = new VerySlowOperation(VerySlowOperationId.GetEntryESpacesForDebugging, global::StringResources.LookupString(246034),
                                                                        loader.LoadEntryESpaces, false, operationState.MarkDone,
                                                                        null, null, null, null, false, false);
 
@@ -384,8 +385,8 @@ namespace ServiceStudio.Presenter.Debugger
 
         public static IEnumerable<ConcurrentUser> GetConcurrentUsers(IAggregatorPresenter aggregator)
         {
-            return concurrentUsers.Where(_ => aggregator.IsApplicable(_.Resource)
-                                && (_.State != ConcurrentUser.StateOffline));
+            // The users that the debug session of this aggregator reported as logged in.
+            return concurrentUsers.Where(user => user.Aggregator == aggregator);
         }
 
         #region ToolBar Command applicability 

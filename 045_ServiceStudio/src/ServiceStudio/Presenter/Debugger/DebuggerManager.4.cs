@@ -53,7 +53,7 @@ namespace ServiceStudio.Presenter.Debugger
             // Visitor failures are ignored so that a faulty handler cannot stop the event from
             // being recorded for playback.
             Runtime.SafeExecute(ExceptionType.IgnoreException,
-                () => visitor.Visit(debuggerEvent),
+                () => debuggerEvent.Accept(visitor),
                 presenter.GetPresenterContext());
 
             // Playback bookkeeping runs after the visitor, even when the visitor threw, because
@@ -125,7 +125,8 @@ namespace ServiceStudio.Presenter.Debugger
 
         private static void ApplyToConcurrentUsers(IAggregatorPresenter presenter)
         {
-            GetConcurrentUsers(presenter).ToArray().Apply(profile => profile.Disconnect());
+            // The users reported for this aggregator are dropped, so the next report replaces them.
+            concurrentUsers.RemoveWhere(user => user.Aggregator == presenter);
         }
 
         [DebuggerNonUserCode]
@@ -170,7 +171,7 @@ namespace ServiceStudio.Presenter.Debugger
 
             // Each entry is the breakpoint text plus an enabled flag; a breakpoint is enabled when
             // it is absent from DisabledBreakpoints.
-            Settings.Instance.Breakpoints.AddRange(ActiveBreakpoints.Select(breakpoint => new Pair<string, bool>(breakpoint.Breakpoint.ToString(), !DisabledBreakpoints.Contains(breakpoint))));
+            Settings.Instance.Breakpoints.AddRange(ActiveBreakpoints.Select(breakpoint => new Pair<string, bool>(breakpoint.ToString(), !DisabledBreakpoints.Contains(breakpoint))));
 
             // Settings are written right away so the breakpoints persist even if the studio does
             // not close normally.
@@ -190,10 +191,13 @@ namespace ServiceStudio.Presenter.Debugger
             {
                 // Entries that do not parse as an ExtendedBreakpointId are skipped silently,
                 // leaving the rest of the list usable.
-                var isBreakpoint = ExtendedBreakpointId.TryParse(breakpoint.First, out var result);
+                var isBreakpoint = ExtendedBreakpointId.TryParse(breakpoint.First, out var parsedId);
 
                 if (!isBreakpoint)
                     continue;
+
+                // TryParse always builds an ExtendedBreakpointId.
+                var result = (ExtendedBreakpointId)parsedId;
 
                 var isEnabled = breakpoint.Second;
                 // The breakpoint is always added to the active set; disabled ones are also placed
@@ -267,7 +271,7 @@ namespace ServiceStudio.Presenter.Debugger
 
         public static void LogOperation(string description)
         {
-            if (FeatureManagement.FeaturesProvider.Values.WriteDebuggerLogsOnConsole)
+            if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.WriteDebuggerLogsOnConsole)
             {
                 Console.WriteLine(description);
             }
@@ -474,7 +478,7 @@ namespace ServiceStudio.Presenter.Debugger
             // FindEntryESpace does not guard against null, so GetEntryESpace's null check on
             // entryESpaces only protects the fallback after this lookup.
             var entryESpaceKey = presenter.EntryPointsList.GetEntryESpaceKeyFor(presenter.ActiveESpace);
-            return entryESpaces.FirstOrDefault(entry => entry.ESpaceKey == entryESpaceKey);
+            return entryESpaces.FirstOrDefault(entry => entry.Key == entryESpaceKey);
         }
         #endregion
 
@@ -529,6 +533,25 @@ namespace ServiceStudio.Presenter.Debugger
                 ProcessHandle = GetThreadProcessHandle(Presenter, threadData);
 
                 LogEvent(e, StringUtils.F(StringResources.LookupString(246774), threadData.ThreadName, ProcessHandle?.WindowHandle));
+            }
+
+            /// <summary>
+            /// Break on all errors: the thread that threw is shown stopped at the frame where the
+            /// exception happened (its top frame is selected and its element opened), and the
+            /// debugger pane is refreshed so the thread and its message appear there.
+            /// </summary>
+            private void ShowException(ExceptionThrownEvent e, ThreadData threadData)
+            {
+                var thread = GetThreads(Presenter).SingleOrDefault(t => t.OwnerThreadData.Equals(threadData));
+                if (thread == null || threadData.Stack.IsEmpty())
+                {
+                    return;
+                }
+
+                var stackElement = SelectStackElement(Presenter, thread);
+                ShowStackElement(stackElement);
+                RefreshDebuggerPane(Presenter);
+                LogEvent(e, e.Message ?? string.Empty);
             }
 
             public void Visit(ExceptionThrownEvent e)

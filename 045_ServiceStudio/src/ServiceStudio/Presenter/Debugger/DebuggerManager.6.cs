@@ -376,7 +376,7 @@ namespace ServiceStudio.Presenter.Debugger
 
 			internal bool IsEntryForAggregator(SessionState state)
 			{
-				return (object)state.Aggregator == (object)Aggregator;
+				return (object)state.AggregatorPresenter == (object)Aggregator;
 			}
 
 			internal void ResetThread(ExtendedThreadData thread)

@@ -647,10 +647,10 @@ namespace ServiceStudio.Presenter.Debugger
 			const string Action = ShortcutKeysConstants.Action.DebuggerContinueToBreakpoint;
 
 			var context = new ContinueToBreakpointContext();
-			context.BreakpointId = new ExtendedBreakpointId(target);
+			context.Breakpoint = new ExtendedBreakpointId(target);
 			// threadData is dereferenced here without a null check, unlike the calls around it, so
 			// this method requires a non-null thread.
-			string actionName = string.Format(ThreadTreeNodeResources.BreakpointToContinueTo, DescribeBreakpoint(context.BreakpointId, threadData.Aggregator));
+			string actionName = string.Format(ThreadTreeNodeResources.BreakpointToContinueTo, DescribeBreakpoint(context.Breakpoint, threadData.Aggregator));
 
 			LogFormatted(Action, threadData?.OwnerThreadData?.ThreadName, actionName);
 			SendDebuggerTelemetry(Action, threadData?.Aggregator, target, BuildTelemetryParameters(threadData, true));

@@ -95,7 +95,7 @@ namespace ServiceStudio.Presenter.FindAndReplace {
             this.matchWholeWord = matchWholeWord;
             // Replace is enabled only while the replace box holds text; clearing it disables the
             // Replace button through ReplaceEnabledChanged.
-            this.ReplaceEnabled = !CollectionUtilities.IsNullOrEmpty(replaceText);
+            this.ReplaceEnabled = !string.IsNullOrEmpty(replaceText);
         }
 
         private static void RecordFindReplaceTelemetry(string findText, string replaceText) {

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using BridaNia.Communication.Rest;
 using ServiceStudio.Framework.Concurrency;
 
 namespace ServiceStudio.Presenter.GuidanceSmartAssistant;
@@ -420,7 +421,7 @@ public class GuidanceService : IGuidanceService
         string messageType,
         Exception exception)
     {
-        ((BridaNia.Model.DependenciesProviders.IExceptionLogger)BridaNia.Model.DependenciesProviders.Providers.Instance.GetGeneralLogger()).LogException(exception);
+        ((BridaNia.Model.DependenciesProviders.IExceptionLogger)BridaNia.Model.DependenciesProviders.ProviderExtension.GetGeneralLogger(BridaNia.Model.DependenciesProviders.Providers.Instance)).LogException(exception);
         ReportMessageNotSent(messageType, exception);
     }
 

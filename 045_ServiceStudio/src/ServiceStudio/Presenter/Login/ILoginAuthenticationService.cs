@@ -1,4 +1,5 @@
 using System.Threading;
+using BridaNia.Communication.Identity.Exceptions;
 using ServiceStudio.Common;
 using ServiceStudio.Model;
 using ServiceStudio.View;

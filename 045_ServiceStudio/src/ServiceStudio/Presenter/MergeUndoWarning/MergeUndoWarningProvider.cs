@@ -51,7 +51,7 @@ namespace ServiceStudio.Presenter.MergeUndoWarning
 
             // Blocks until the dialog closes, so confirmed already holds the user's choice when it
             // is returned below.
-            mergeUndoWarningDialogPresenter.DisplayModal(isFullScreen: false, location: null);
+            mergeUndoWarningDialogPresenter.DisplayModal();
 
             return confirmed;
         }

@@ -44,7 +44,7 @@ namespace ServiceStudio.Presenter.MultipleEnvironments
             
             // FirstOrDefault takes the first match in list order, so with several running clusters
             // the earliest one wins.
-            EnvironmentHost FullCluster = loginCheckEnvironmentService.LastEnvironmentsInfo.Infrastructures?.FirstOrDefault(f => f.EnvType == HostInfo.EnvironmentType.FullCluster && f.State == BridaNia.Communication.EnvironmentState.Running);
+            EnvironmentHost FullCluster = loginCheckEnvironmentService.LastEnvironmentsInfo.Infrastructures?.FirstOrDefault(f => f.EnvType == HostInfo.EnvironmentType.FullCluster && f.State == BridaNia.Communication.EnvironmentState.Active);
 
             //A running cluster in the user infrastructure takes priority.
             if (FullCluster != null)
@@ -53,10 +53,10 @@ namespace ServiceStudio.Presenter.MultipleEnvironments
             }
 
             EnvironmentHost FullClusterSuspend = loginCheckEnvironmentService.LastEnvironmentsInfo.Infrastructures?.FirstOrDefault(f => f.EnvType == HostInfo.EnvironmentType.FullCluster && f.State == BridaNia.Communication.EnvironmentState.Suspended);
-            EnvironmentHost FullClusterOtherState = loginCheckEnvironmentService.LastEnvironmentsInfo.Infrastructures?.FirstOrDefault(f => f.EnvType == HostInfo.EnvironmentType.FullCluster && f.State != BridaNia.Communication.EnvironmentState.Running && f.State != BridaNia.Communication.EnvironmentState.Suspended);
+            EnvironmentHost FullClusterOtherState = loginCheckEnvironmentService.LastEnvironmentsInfo.Infrastructures?.FirstOrDefault(f => f.EnvType == HostInfo.EnvironmentType.FullCluster && f.State != BridaNia.Communication.EnvironmentState.Active && f.State != BridaNia.Communication.EnvironmentState.Suspended);
             
-            EnvironmentHost CommunityButRunning = loginCheckEnvironmentService.LastEnvironmentsInfo.Infrastructures?.FirstOrDefault(f => (f.EnvType == HostInfo.EnvironmentType.Community || f.EnvType == HostInfo.EnvironmentType.Personal) && f.State == BridaNia.Communication.EnvironmentState.Running);
-            EnvironmentHost CommunityButNotRunning = loginCheckEnvironmentService.LastEnvironmentsInfo.Infrastructures?.FirstOrDefault(f => (f.EnvType == HostInfo.EnvironmentType.Community || f.EnvType == HostInfo.EnvironmentType.Personal) && f.State != BridaNia.Communication.EnvironmentState.Running);
+            EnvironmentHost CommunityButRunning = loginCheckEnvironmentService.LastEnvironmentsInfo.Infrastructures?.FirstOrDefault(f => (f.EnvType == HostInfo.EnvironmentType.Community || f.EnvType == HostInfo.EnvironmentType.Personal) && f.State == BridaNia.Communication.EnvironmentState.Active);
+            EnvironmentHost CommunityButNotRunning = loginCheckEnvironmentService.LastEnvironmentsInfo.Infrastructures?.FirstOrDefault(f => (f.EnvType == HostInfo.EnvironmentType.Community || f.EnvType == HostInfo.EnvironmentType.Personal) && f.State != BridaNia.Communication.EnvironmentState.Active);
 
             //Only a suspended cluster in the user infrastructure.
             if (FullClusterSuspend is not null && FullClusterOtherState is null && CommunityButRunning == null && CommunityButNotRunning == null)

@@ -532,7 +532,7 @@ namespace ServiceStudio.Presenter.NativeApps
                         Safe
                             .Action(() => Settings.Instance.CountOfUserGenerateNativeApps++)
                             .ExecuteWithSilentErrorHandling(
-                              extraDetail: "Error on heartbeat",
+                              context: "Error on heartbeat",
                               exceptionType: ExceptionType.HeartbeatError
                               );
                     }
@@ -851,7 +851,7 @@ namespace ServiceStudio.Presenter.NativeApps
             parameters.Add(CommonParameters.Send.NativeMobileApp_Method, title ?? string.Empty);
             parameters.Add(CommonParameters.Send.NativeMobileApp_ExceptionMessage, message ?? string.Empty);
 
-            SSTelemetry.SystemEvent.Change(eventName, currentView: null, currentValue: null, previousView: null, eventParameters: parameters);
+            SSTelemetry.SystemEvent.Change(eventName, parameters: parameters);
         }
 
         /// <summary>
@@ -864,7 +864,7 @@ namespace ServiceStudio.Presenter.NativeApps
         {
             try
             {
-                var selectedFile = Runtime.Instance.ShowOpenFileDialog(this.topLevelPresenter, title, Runtime.LastUsedFolder.Global, filters: extensions);
+                var selectedFile = Runtime.Instance.ShowOpenFileDialog(this.topLevelPresenter, title, Runtime.LastUsedFolder.Global, initialFilename: null, filters: extensions);
                 if (selectedFile != null)
                 {
                     fileName = Path.GetFileName(selectedFile);

@@ -10,6 +10,12 @@ namespace ServiceStudio.Presenter.PropertyExtenders
     /// </summary>
     public sealed class AbstractEntityActionPropertyExtender : AutoRegistryPropertyExtender<AbstractEntityActionPropertyExtender, AbstractEntityAction>
     {
+        // Names of the read-only lines; the function line shows the label "Function".
+        private const string PropertyName = "Name";
+        private const string PropertyDescription = "Description";
+        private const string NamePropertyIsFunction = "IsFunction";
+        private const string DescriptionPropertyIsFunction = "Function"; // chosen: the tree holds no value for this
+
         protected override IEnumerable<PropertyDescriptor> GetProperties(AbstractEntityAction entityAction, MergeContext mergeContext, bool forFindText)
         {
             // The yield order sets the order in which the properties are listed.

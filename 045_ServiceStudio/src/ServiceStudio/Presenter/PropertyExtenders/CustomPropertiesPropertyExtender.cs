@@ -47,7 +47,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders
                     // The plugin's group takes precedence; the existing property's group is used
                     // only when the plugin gives none.
                     var group = pluginProperty.Group ?? oldPluginProperty.GetGroup(abstractObject);
-                    yield return new AdhocWrapperPropertyDescriptor(abstractObject, oldPluginProperty, group, PropertyCategory.RestOfTheWorld);
+                    yield return new AdhocWrapperPropertyDescriptor(abstractObject, oldPluginProperty, group, BridaNia.Model.Implementation.CollectionIndex.None); // plugin properties belong to no model collection
                 }
              }
         }

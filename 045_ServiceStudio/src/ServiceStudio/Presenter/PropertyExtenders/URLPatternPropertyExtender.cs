@@ -63,7 +63,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders
         /// A single shared read-only descriptor; the pattern is recomputed from the screen on every
         /// read.
         /// </summary>
-        private static PropertyDescriptor URLPattern = new StringPropertyDescriptor<WebScreen>(new ReadOnlyPropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.AdvanceableText, PresenterConstants.PropertyDescriptions.URLPatternTitle, PresenterConstants.PropertyDescriptions.URLPatternDescription, true), null, webScreen => URLPatternPropertyExtender.ConstructUrlPattern(webScreen));
+        private static PropertyDescriptor URLPattern = new StringPropertyDescriptor<WebScreen>(new ReadOnlyPropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.AdvanceableText, PresenterConstants.PropertyDescriptions.URLPatternTitle, PresenterConstants.PropertyDescriptions.URLPatternDescription, true), null, webScreen => URLPatternPropertyExtender.ConstructUrlPattern(webScreen), null);
 
         protected override IEnumerable<PropertyDescriptor> GetProperties(WebScreen screen, MergeContext mergeContext, bool forFindText)
         {

@@ -15,6 +15,8 @@ namespace ServiceStudio.Presenter.QueryEditors
 {
     public sealed class QueryTestOutputsDataGridPresenter : AbstractDataGridEditorPresenter<GenericDataGridEntry>, IQueryTestOutputsDataGridPresenter
     {
+        // Header of a column: the record name, this separator and the attribute's physical name.
+        private const string ColumnNameSeparator = "."; // chosen: the tree holds no value for this
         public event Action OutputsChanged;
 
         public QueryTestOutputsDataGridPresenter(string id, IPresenter parentPresenter, IDataGridView view,

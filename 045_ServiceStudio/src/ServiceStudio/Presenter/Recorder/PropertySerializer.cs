@@ -15,14 +15,14 @@ namespace ServiceStudio.Presenter.Recorder
         /// "Screen1/Button2/Width". A name containing "/" would split in the wrong place on decode.
         /// </summary>
         protected override string Encode(Property recordable) =>
-            GetPathWithParent(recordable.ObjectInEdition) + @"/" + recordable.Name;
+            AutoRegistryRecordableSerializer.GetPathWithParent(recordable.ObjectInEdition) + @"/" + recordable.Name;
 
         protected override Property Decode(AbstractObject owner, IPresenter forPresenter, string recorded)
         {
             // The owner path may itself contain slashes, so only the last one separates it from
             // the property name.
             var lastSlash = recorded.LastIndexOf(@"/");
-            var subOwner = owner.GetObject(StringUtils.Left(recorded, lastSlash));
+            var subOwner = AutoRegistryRecordableSerializer.GetObject(owner, StringUtils.Left(recorded, lastSlash));
             var propertyId = StringUtils.LeftCut(recorded, lastSlash + 1);
             // Wrappers are rebuilt for every property of the sub-owner. forPresenter must be an
             // IPropertiesPresenter, or the cast throws.

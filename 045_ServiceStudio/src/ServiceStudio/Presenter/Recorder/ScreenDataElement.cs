@@ -13,13 +13,13 @@ namespace ServiceStudio.Presenter.Recorder
     class ScreenDataElement : AutoRegistryRecordableSerializer<ScreenDataElement, DraggedScreenDataElement>
     {
         protected override string Encode(DraggedScreenDataElement recordable) =>
-            GetPathWithParent(recordable.Leaf.AsAbstractObject);
+            AutoRegistryRecordableSerializer.GetPathWithParent(recordable.Leaf.AsAbstractObject);
 
         protected override DraggedScreenDataElement Decode(AbstractObject owner, IPresenter forPresenter, string recorded)
         {
             // The recorded path is resolved relative to the same owner that was used when
             // encoding.
-            var model = owner.GetObject(recorded);
+            var model = AutoRegistryRecordableSerializer.GetObject(owner, recorded);
             // Exactly one tree presenter must yield a draggable node for the model, otherwise
             // Single throws. If that node is not an ITreeElementWithTypeHierarchyRoot, the as-cast
             // passes null on.

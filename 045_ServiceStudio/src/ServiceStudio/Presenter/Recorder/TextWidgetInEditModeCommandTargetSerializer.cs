@@ -15,7 +15,7 @@ namespace ServiceStudio.Presenter.Recorder
         /// 3 characters selected appends "/4_3".
         /// </summary>
         protected override string Encode(IWidgetWithEditableTextInEditModeCommandTarget recordable) =>
-            GetPathWithParent(recordable.WidgetWithEditableText.AsAbstractObject) + @"/" + recordable.SelectionStart.ToString() + @"_" + recordable.SelectedText.Length.ToString();
+            AutoRegistryRecordableSerializer.GetPathWithParent(recordable.WidgetWithEditableText.AsAbstractObject) + @"/" + recordable.SelectionStart.ToString() + @"_" + recordable.SelectedText.Length.ToString();
 
 
         protected override IWidgetWithEditableTextInEditModeCommandTarget Decode(AbstractObject owner, IPresenter forPresenter, string recorded)
@@ -30,7 +30,7 @@ namespace ServiceStudio.Presenter.Recorder
             var selectionStart = Int32.Parse(StringUtils.Left(selection, selection.IndexOf(@".")), System.Globalization.CultureInfo.InvariantCulture);
             var selectionLength = Int32.Parse(selection.Substring(selection.IndexOf(@".") + @".".Length), System.Globalization.CultureInfo.InvariantCulture);
 
-            var widget = (AbstractWidget)owner.GetObject(ownerPath);
+            var widget = (AbstractWidget)AutoRegistryRecordableSerializer.GetObject(owner, ownerPath);
 
             return null;
         }

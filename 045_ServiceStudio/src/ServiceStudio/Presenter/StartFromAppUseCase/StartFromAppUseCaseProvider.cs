@@ -280,7 +280,7 @@ namespace ServiceStudio.Presenter.StartFromAppUseCase {
             // on a background task so the caller is not blocked.
             if (companyInfo?.LogoUrl != null && companyInfo.Logo == null)
             {
-                TaskRunner.TaskRunnerProvider.Instance.Run(() => GetExternalWebPortalCompanyInfoAsync(restService, loginInfo, companyInfo.LogoUrl));
+                ServiceStudio.Common.TaskRunner.TaskRunnerProvider.Instance.Run(() => GetExternalWebPortalCompanyInfoAsync(restService, loginInfo, companyInfo.LogoUrl));
             }
         }
 

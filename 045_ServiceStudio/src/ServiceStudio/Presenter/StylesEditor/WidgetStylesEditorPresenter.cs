@@ -61,14 +61,14 @@ namespace ServiceStudio.Presenter.StylesEditor
             widgetCommandTarget?.Widget switch
             {
                 IGridChildWidget widget when Dimension.Columns.IsSetIn(widget.SupportedGridDimensions) && widget.GetWidthPropertyDescriptor() is { } descriptor => descriptor.GetPredefinedValues(widgetCommandTarget.Widget).Select(p => p.StringRepresentation),
-                _ => widthSuggestions
+                _ => WidthSuggestions
             };
 
         private IEnumerable<string> gridMarginLeftSuggestions =>
             widgetCommandTarget?.Widget switch
             {
                 IGridChildWidget widget when Dimension.Offset.IsSetIn(widget.SupportedGridDimensions) && widget.GetMarginLeftPropertyDescriptor() is { } descriptor => descriptor.GetPredefinedValues(widgetCommandTarget.Widget).Select(p => p.StringRepresentation),
-                _ => marginLeftSuggestions
+                _ => MarginLeftSuggestions
             };
 
         private IPresenterWithAlignment parent => (IPresenterWithAlignment)ParentPresenter;
@@ -168,7 +168,7 @@ namespace ServiceStudio.Presenter.StylesEditor
                     if (!rawStyles)
                     {
                         AlignmentAction realAlignmentAction = AlignmentAction.Editable;
-                        widgetAlignmentHelper.GetRealAlignmentTarget(parent, widgetCommandTarget, ref realAlignmentAction);
+                        widgetAlignmentHelper.GetRealAlignmentTarget(parent, widgetCommandTarget, out realAlignmentAction);
 
                         if (realAlignmentAction != AlignmentAction.Editable)
                         {

@@ -64,7 +64,7 @@ public class TranslationsEditorPresenter : AbstractEditorPresenter, ITranslation
         view.BreadcrumbClicked += View_OnBreadcrumbClicked;
 
         // initial state
-        translationsListGridPresenter = PresenterFactory.Current.CreateTranslationsEditorDataGridPresenter("translationsListGridPresenter", this, view.TranslationsEditorDataGrid.View, new DataGridTelemetry
+        translationsListGridPresenter = PresenterFactory.Current.CreateTranslationEditorDataGridPresenter("translationsListGridPresenter", this, view.TranslationsEditorDataGrid.View, new DataGridTelemetry
         {
             area = "translations",
             label = "list",

@@ -99,5 +99,7 @@ namespace ServiceStudio.PluginAPI.Model.UI.Legacy
         // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
         Datetime = 4,
         Password = 5,
+        // Used by the Widgets plugin (043) for Boolean fields. // chosen: the tree holds no value for this
+        Checkbox = 6,
     }
 }

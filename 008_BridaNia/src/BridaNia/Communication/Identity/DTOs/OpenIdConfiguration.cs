@@ -26,6 +26,9 @@ namespace BridaNia.Communication.Identity.DTOs
         [JsonProperty("scopes_supported")]
         public string[] SupportedScopes { get; set; }
 
+        [JsonProperty("code_challenge_methods_supported")]
+        public string[] SupportedCodeChallengeMethods { get; set; }
+
         [JsonProperty("jwks_uri")]
         public string PublicKeysSetUri { get; set; }
     }

@@ -72,6 +72,60 @@ namespace ServiceStudio.Presenter.JSONStructures.Parser
             return Parse(JsonConvert.DeserializeObject<JToken>(json, settings), dateFormats);
         }
 
+        /// <summary>
+        /// Objects and arrays are parsed into their structures; a scalar gives its type: whole numbers are
+        /// Integer, or LongInteger past the Integer range, other numbers Decimal, and a text in one of the ISO
+        /// date formats (when ISO is among the formats) DateTime, Date or Time. Null gives Unknown, so merging
+        /// with it keeps the other side.
+        /// </summary>
+        private static ParserToken Parse(JToken json, HashSet<DateFormat> dateFormats)
+        {
+            switch (json)
+            {
+                case JObject jObject:
+                    return Parse(jObject, dateFormats);
+                case JArray jArray:
+                    return Parse(jArray, dateFormats);
+            }
+
+            string value = json?.ToString();
+            switch (json?.Type)
+            {
+                case JTokenType.Integer:
+                    return new ParserToken(long.TryParse(value, out long number) && (number < int.MinValue || number > int.MaxValue)
+                        ? ParserType.LongInteger : ParserType.Integer, value);
+                case JTokenType.Float:
+                    return new ParserToken(ParserType.Decimal, value);
+                case JTokenType.Boolean:
+                    return new ParserToken(ParserType.Boolean, value);
+                case JTokenType.Date:
+                    return new ParserToken(ParserType.DateTime, value);
+                case JTokenType.Bytes:
+                    return new ParserToken(ParserType.BinaryData, value);
+                case JTokenType.String:
+                    return new ParserToken(GetTextType(value, dateFormats), value);
+                default:
+                    return new ParserToken(ParserType.Unknown, value);
+            }
+        }
+
+        private static ParserType GetTextType(string value, HashSet<DateFormat> dateFormats)
+        {
+            if (dateFormats != null && dateFormats.Contains(DateFormat.ISO))
+            {
+                var culture = System.Globalization.CultureInfo.InvariantCulture;
+                var styles = System.Globalization.DateTimeStyles.None;
+                if (DateTime.TryParseExact(value, PAT_ISO8601_DATETIME, culture, styles, out _))
+                    return ParserType.DateTime;
+                if (DateTime.TryParseExact(value, PAT_ISO8601_DATE, culture, styles, out _))
+                    return ParserType.Date;
+                if (DateTime.TryParseExact(value, PAT_ISO8601_TIME, culture, styles, out _))
+                    return ParserType.Time;
+            }
+
+            return ParserType.Text;
+        }
+
         private static ParserObject Parse(JObject json, HashSet<DateFormat> dateFormats)
         {
             ParserObject toRet = new ParserObject();

@@ -61,7 +61,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.CollectionExtenders
                 /// Events that contribute properties are excluded because they already have their
                 /// own rows in the panel.
                 /// </summary>
-                public static IEnumerable<AbstractLifecycleEvent> GetChildLifecycleEvents(AbstractObject owner) => owner.DirectChildren.OfType<AbstractLifecycleEvent>().Where(l => !l.ContributesWithProperties());
+                public static IEnumerable<AbstractLifecycleEvent> GetChildLifecycleEvents(AbstractObject owner) => owner.DirectChildren.OfType<AbstractLifecycleEvent>().Where(l => !l.ContributesWithProperties(false));
                 protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(IObject obj, IContext context)
                 {
                     var owner = obj.AsAbstractObject;
@@ -87,7 +87,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.CollectionExtenders
                         // Either the command or its object list may be null, and more than one
                         // created object makes SingleOrDefault throw.
                         var defaultImplementationCommand = CreateDefaultImplementationCommands.CreateDefaultImplementation(evt, null);
-                       action = defaultImplementationCommand?.Objects?.SingleOrDefault();
+                       action = defaultImplementationCommand?.Objects?.SingleOrDefault() as NRFlows.ClientScreenActionFlow;
                     }
                 
                     // Returning null leaves the event unlinked and opens nothing.

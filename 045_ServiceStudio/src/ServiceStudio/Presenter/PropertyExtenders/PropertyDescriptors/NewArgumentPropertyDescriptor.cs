@@ -8,6 +8,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Scope;
+using ServiceStudio.Expressions;
 using IContext = ServiceStudio.PluginAPI.Model.IContext;
 
 namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;

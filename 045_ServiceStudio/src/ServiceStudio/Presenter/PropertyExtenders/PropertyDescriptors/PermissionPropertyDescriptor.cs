@@ -22,7 +22,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
 
         public PermissionPropertyDescriptor(AbstractRole role)
             : base(new PropertyDescriptorInfo(PropertyType.CHECK_BOX, PresenterConstants.PropertyNames.PERMISSION_PREFIX + role.Name, role.DisplayName, null, PresenterConstants.PropertyGroups.PERMISSIONS,
-                                              false, false, true, true, true, false, false, null, null), null)
+                                              false, false, true, true, true, false, false, null, null), null, null, null)
         {
             _role = role;
         }
