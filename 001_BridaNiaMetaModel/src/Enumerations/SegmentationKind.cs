@@ -87,6 +87,13 @@ namespace BridaNia.MetaModel.Enumerations
         Workflow = 64,
         // chosen: the tree holds no value for this
         NativeReactiveLibrary = 65,
-        NativeReactiveMobile = 66
+        NativeReactiveMobile = 66,
+        // The model API's kinds that were missing here, with the model API's numbers (003 casts by number).
+        // chosen: the tree holds no value for this
+        ExtensibilityLibrary = 67,
+        UI = 68,
+        Traditional = 69,
+        PhoneGap = 70,
+        DesignPatterns = 71
     }
 }

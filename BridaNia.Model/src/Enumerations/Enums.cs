@@ -283,15 +283,17 @@ namespace BridaNia.Model.Enumerations {
         MobileLibrary,
         ReactiveLibrary,
         WebResponsiveLibrary,
-        ExtensibilityLibrary,
-        Library,
-        UI,
-        Web,
-        Tablet,
-        Traditional,
-        Reactive,
-        PhoneGap,
-        DesignPatterns,
+        // 003 casts this enum to 001's SegmentationKind by number: the names both hold share 001's values, the others
+        // follow 001's last value and stand in 001 with the same numbers.
+        ExtensibilityLibrary = 67,
+        Library = 45,
+        UI = 68,
+        Web = 63,
+        Tablet = 58,
+        Traditional = 69,
+        Reactive = 53,
+        PhoneGap = 70,
+        DesignPatterns = 71,
     }
 
     public enum Sort {
