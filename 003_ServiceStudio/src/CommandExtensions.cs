@@ -113,7 +113,7 @@ namespace ServiceStudio {
             return items;
         }
 
-        public static ICommandTarget ToCommandTarget<T>(this IEnumerable<T> selection, AbstractObject objectInEdition) where T : ICommandTarget {
+        public static ICommandTarget ToCommandTarget<T>(this IEnumerable<T> selection, AbstractObject objectInEdition = null) where T : ICommandTarget {
             if (selection.IsNullOrEmpty())
                 return new NoSelectionCommandTarget(objectInEdition);
 

@@ -86,7 +86,7 @@ namespace ServiceStudio
         public abstract ShowMessageResult ShowMessage(IBaseTopLevelPresenter topLevelPresenter, MessageDefinition messageDefinition, params IMessageRichContent[] richContentParams);
         public abstract ShowMessageResult ShowMessage(IBaseTopLevelPresenter topLevelPresenter, bool selectTopLevelPresenter, MessageDefinition messageDefinition, params IMessageRichContent[] richContentParams);
         public abstract ShowMessageResult ShowBootstrapFromExcelMessage(IBaseTopLevelPresenter topLevelPresenter, MessageDefinition msg, string entityName, List<Triplet<string, Pair<string, bool>, string>> mapping);
-        public abstract ShowMessageResult ShowPlatformServerMessage(IBaseTopLevelPresenter topLevelPresenter, MessageDefinition messageDefinition, ESpace eSpace, Uri? url = null, string? urlText = null);
+        public abstract ShowMessageResult ShowPlatformServerMessage(IBaseTopLevelPresenter topLevelPresenter, MessageDefinition messageDefinition, ESpace? eSpace = null, Uri? url = null, string? urlText = null);
         public abstract ShowMessageResult ShowPlatformServerMessage(IBaseTopLevelPresenter topLevelPresenter, MessageId messageId, ESpace eSpace, Uri? url = null, string? urlText = null, params string[] parameters);
         public abstract ShowMessageResult ShowPlatformServerMessage(IBaseTopLevelPresenter topLevelPresenter, MessageId messageId, ESpace eSpace, params string[] parameters);
         public abstract void ShowPlatformServerErrorSubmitFeedback(ESpace espace, IEnumerable<BridaNia.RuntimeCommon.MessageDefinition> serverMessages, IBaseTopLevelPresenter topLevelPresenter);

@@ -939,6 +939,11 @@ namespace ServiceStudio.Telemetry
         #region Statistics
         public static class Statistics
         {
+            /// <summary>
+            /// Name of the parameter that carries the event of a generic statistic.
+            /// </summary>
+            public const string Event = "Event";
+
             public static void Generic(string name, ITelemetryParameters statistics = null, string description = null, ITelemetryParameters custom = null)
             {
                 SendMetrics(name, description, statistics, custom);

@@ -10,6 +10,10 @@ namespace ServiceStudio.View
         /// </summary>
         None,
         Local,
-        Foreign
+        Foreign,
+        // The select-all check box of the merge double view (045 MergeDoublePresenter); next free values.
+        Checked,
+        Partial,
+        Unchecked
     }
 }

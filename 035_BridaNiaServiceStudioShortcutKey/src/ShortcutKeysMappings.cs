@@ -51,6 +51,10 @@ namespace BridaNia.ServiceStudio.ShortcutKeys
 
             CompareAndMergeShortcutKey = this.ShortcutWithCustomMapping(ShortcutKey.CtrlM, ShortcutKey.ShiftMetaM);
             ManageDependenciesShortcutKey = this.ShortcutWithCustomMapping(ShortcutKey.CtrlQ, ShortcutKey.MetaD);
+            // chosen: the tree holds no value for this (the command has no shortcut)
+            RemoveUnusedElementsKey = ShortcutKey.None;
+            // chosen: the tree holds no value for this (the command has no shortcut)
+            PublishWithCommitMessageShortcutKey = ShortcutKey.None;
 
             DeleteAssignmentOrPropertyOrElementShortcutKey = this.ShortcutWithCustomMapping(ShortcutKey.CtrlD, ShortcutKey.MetaBackspace);
 
@@ -184,6 +188,10 @@ namespace BridaNia.ServiceStudio.ShortcutKeys
         public ShortcutKey CompareAndMergeShortcutKey { get; }
 
         public ShortcutKey ManageDependenciesShortcutKey { get; }
+
+        public ShortcutKey RemoveUnusedElementsKey { get; }
+
+        public ShortcutKey PublishWithCommitMessageShortcutKey { get; }
 
         public ShortcutKey DeleteAssignmentOrPropertyOrElementShortcutKey { get; }
 

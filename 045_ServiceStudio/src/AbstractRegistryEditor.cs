@@ -294,6 +294,30 @@ abstract class EditorPresenterBase<TSelf> : AutoRegistryType<TSelf>, IPropertyMe
             return false;
         }
     }
+
+    /// <summary>
+    /// The editor kind under the name the registry and the properties pane read.
+    /// </summary>
+    public EditorType EditorType => EditorKind;
+
+    /// <summary>
+    /// Icon shown beside the editor's entry in the property's value list; none by default.
+    /// </summary>
+    public virtual Icon GetIcon(AbstractObject obj, PropertyDescriptor property) {
+        return Icon.Empty;
+    }
+
+    Pair<AbstractObject, PropertyDescriptor> IPropertyMergeEditor.GetParent(AbstractObject obj, PropertyDescriptor property, MergeContext mergeContext) {
+        return ResolveEditorTarget(obj, property, mergeContext);
+    }
+
+    public virtual bool SupportsMerge => false; // chosen: the tree holds no value for this
+
+    public virtual bool SupportsUndo => true; // chosen: the tree holds no value for this
+
+    public virtual bool SupportsPreview => false; // chosen: the tree holds no value for this
+
+    public virtual bool IsReadOnly => false; // chosen: the tree holds no value for this
 }
 
 abstract class ObjectEditorPresenterBase<TSelf, TObject> : EditorPresenterBase<TSelf> where TSelf : ObjectEditorPresenterBase<TSelf, TObject>, new() where TObject : class, IObject {

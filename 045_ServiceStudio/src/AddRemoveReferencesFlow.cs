@@ -53,7 +53,7 @@ internal class AddRemoveReferencesFlow {
         var (dialogPresenter, dialogView, addRemoveReferencesView) = parentPresenter.CreateDialog<IAddRemoveReferencesView>(AddRemoveReferencesPresenterName, ManageDependenciesTitle);
         dialogPresenter.MustBe<IPresenter>();
         dialogView.Type = DialogType.Settings;
-        var addRemoveReferencesPresenter = PresenterFactory.Current.CreateAddRemoveReferencesPresenter(AddRemoveReferencesPresenterName, parentPresenter, dialogPresenter, addRemoveReferencesView, referencesManager, originESpaceKey, false, modeTypeToUse, processLinks);
+        var addRemoveReferencesPresenter = PresenterFactory.Current.CreateAddRemoveReferencesPresenter(AddRemoveReferencesPresenterName, parentPresenter, (IPresenter)dialogPresenter, addRemoveReferencesView, referencesManager, originESpaceKey, false, modeTypeToUse, processLinks);
         // Events must be bound before DisplayModal, because BindDialogEvents also starts
         // processing and the modal call blocks until the dialog closes.
         BindDialogEvents(referencesManager, parentPresenter, dialogPresenter, dialogView, addRemoveReferencesPresenter, showSessionStats, telemetryActionExpireTime, isNewESpaceScenario);
@@ -207,7 +207,7 @@ internal class AddRemoveReferencesFlow {
                 dialogPresenter.Close(false);
                 break;
             case HelpActionId:
-                parentPresenter.ShowHelpTopic(addRemoveReferencesPresenter.HelpId, ShortcutKeysMappings.Current.OpenDocumentationShortcutKey.GetDescription());
+                HelpCommands.ShowHelpTopic(parentPresenter, addRemoveReferencesPresenter.HelpId, ShortcutKeysMappings.Current.OpenDocumentationShortcutKey.GetDescription());
                 break;
         }
     }

@@ -70,7 +70,7 @@ internal sealed class AdvancedQueryEditor : ObjectEditorPresenterBase<AdvancedQu
 				alignment = DialogFooterActionAlignment.Right,
 				isEnabled = true,
 				tooltip = string.Format(
-					ModelRes.Dialog_AdvancedQueryEditor_FooterAction_TestIcon_TooltipTemplate,
+					StudioResources.Dialog_AdvancedQueryEditor_FooterAction_TestIcon_TooltipTemplate,
 					TestSqlShortcut.GetDescription(ShortcutKeysMappings.Current)
 				)
 			},
@@ -168,7 +168,7 @@ internal sealed class AdvancedQueryEditor : ObjectEditorPresenterBase<AdvancedQu
 			doubleView
 		);
 
-		(IQueryTreePresenter, IQueryTreePresenter, DoublePresenter.IMatchElementsSelectionService)
+		(IQueryTreePresenter, IQueryTreePresenter, ServiceStudio.Presenter.Merge.DoublePresenter.IMatchElementsSelectionService)
 			CreateSelectionPresenters(string leftPresenterTitle, string rightPresenterTitle,
 				IPresenter strategy
 			)

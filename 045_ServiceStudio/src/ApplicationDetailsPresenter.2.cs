@@ -42,7 +42,7 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
         }
 
         private string GetApplicationKey() {
-            return applicationKey;
+            return ApplicationInfo?.Key.ToString();
         }
 
         private ApplicationModule ToApplicationModule(ApplicationOrModuleListEntry module) {

@@ -90,7 +90,7 @@ internal partial class ServerPagePresenter
             if (applicationDetailsView.IsDistributionPanelAvailable)
             {
                 applicationDetailsView.GetPwaAppUrl += GetEntryPointUrl;
-                applicationDetailsView.TogglePWA += HandleSavingStateAsync;
+                applicationDetailsView.TogglePWA += UpdatePwa;
                 applicationDetailsView.OpenDoc += ShowHelp;
                 applicationDetailsView.OpenApp += OpenApplicationInBrowser;
             }

@@ -162,6 +162,11 @@ internal class ApplicationTelemetry
     /// </summary>
     private static string TelemetryAPIErrorHandlingContext(string errorMsg) => $"{APPLICATION_TYPE_CONTEXT} - {errorMsg}";
 
+    private static class TelemetryAreaDefinitions
+    {
+        internal const string Applications = "Applications";
+    }
+
     private static void Telemetry(ApplicationTelemetryEventType telemetryEventType, TelemetryParameters telemetryParameters)
     {
         // All events in this class go to the Applications area, and the enum member name is used

@@ -53,7 +53,7 @@ internal static class AssignmentSuggestions
         }
         ExpressionErrorData errorData = default;
         if (value.Object is string expression &&
-            ExpressionParser.TryParse(expression, ref errorData, () => null, null, false) is { } parsed)
+            ExpressionParser.TryParse(expression, out errorData, () => null, null, false) is { } parsed)
         {
             if (parsed is CallFunction)
             {
@@ -302,6 +302,21 @@ internal static class AssignmentSuggestions
     /// already suggested. For variables, members of a suggested entry are nested under it, and the
     /// result is grouped by top-level scope ancestor.
     /// </summary>
+    /// <summary>
+    /// Splits the values, in their order, into those that satisfy the predicate (First) and the
+    /// others (Second), as the model collections' Partition does.
+    /// </summary>
+    static Pair<IEnumerable<T>, IEnumerable<T>> Partition<T>(this IEnumerable<T> values, Func<T, bool> predicate)
+    {
+        var matching = new List<T>();
+        var others = new List<T>();
+        foreach (T value in values)
+        {
+            (predicate(value) ? matching : others).Add(value);
+        }
+        return Pair.Create<IEnumerable<T>, IEnumerable<T>>(matching, others);
+    }
+
     static IEnumerable<PropertyDescriptor.PredefinedValue> MergeWithPredefinedValues(SuggestionKind kind, IEnumerable<PropertyDescriptor.PredefinedValue> suggestions, IEnumerable<PropertyDescriptor.PredefinedValue> predefinedValues, out ISet<PropertyDescriptor.PredefinedValue> unmatchedSuggestions)
     {
         var suggestionSet = new HashSet<PropertyDescriptor.PredefinedValue>(suggestions, new PredefinedValueComparer());

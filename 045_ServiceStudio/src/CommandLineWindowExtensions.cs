@@ -22,7 +22,7 @@ internal static class CommandLineWindowExtensions
         {
             // Get command
             var command = CommandLineProcessor.GetCommand(args,
-            delayed: true, out var executed);
+            preferAsyncExecution: true, out var executed);
 
             // Was this a valid command?
             if ((command != null) && executed)

@@ -32,10 +32,10 @@ internal class CrudWrappersService: ICrudWrappersService
     {
         // Only server entities with an identifier, not from a library, not static and not
         // client-side qualify.
-        return entity is IServerEntity { IdentifierAttribute: not null } serverEntity &&
-               !serverEntity.IsFromLibrary &&
-               !serverEntity.IsStaticEntity &&
-               !serverEntity.IsClientEntity;
+        return entity is IServerEntity { IdentifierAttribute: not null } &&
+               !entity.IsFromLibrary &&
+               !entity.IsStaticEntity &&
+               !entity.IsClientEntity;
     }
 
     /// <summary>
@@ -58,7 +58,7 @@ internal class CrudWrappersService: ICrudWrappersService
                 new UpdateWrapperGenerator(eSpace, entity, folder).GenerateWrapper();
                 new DeleteWrapperGenerator(eSpace, entity, folder).GenerateWrapper();
             })
-            .ExecuteWithFullyVisibleErrorHandling(StringResources.CrudEntityWrappersMainError);                
+            .ExecuteWithFullyVisibleErrorHandling(StudioResources.CrudEntityWrappersMainError);                
 
         return folder as ModelFolder;
     }
@@ -82,7 +82,7 @@ internal class CrudWrappersService: ICrudWrappersService
         });
 
         return function.OnError(ex => null)
-                      .ExecuteWithFullyVisibleErrorHandling(StringResources.CrudEntityWrappersMainError);
+                      .ExecuteWithFullyVisibleErrorHandling(StudioResources.CrudEntityWrappersMainError);
     }
 
     /// <summary>
@@ -109,7 +109,7 @@ internal class CrudWrappersService: ICrudWrappersService
             return (folder as ModelFolder, serverAction);
         });
         return function.OnError(ex => (null, null))
-                       .ExecuteWithFullyVisibleErrorHandling(StringResources.CrudEntityActionsMainError);
+                       .ExecuteWithFullyVisibleErrorHandling(StudioResources.CrudEntityActionsMainError);
     }
 
     /// <summary>
@@ -117,15 +117,15 @@ internal class CrudWrappersService: ICrudWrappersService
     /// </summary>
     public void NavigateAndShowAnimation(System.Collections.Generic.IEnumerable<ModelFolder> folders)
     {
-        _topLevelPresenter.SelectESpaceTreePresenter(StringResources.LogicTab);
+        _topLevelPresenter.SelectESpaceTreePresenter(Constants.BackendTab);
 
-        IPresenterWithAnimation animationPresenter = _topLevelPresenter.ExecutionContextState.AnimationPresenter;
+        IPresenterWithAnimation animationPresenter = _topLevelPresenter.ExecutionContextState.SpaceTreePresenter;
 
         _topLevelPresenter.ExecuteInContext(
             () =>
             {
 
-                var eSpaceTree = _topLevelPresenter.ExecutionContextState.TabESpacePresenter;
+                var eSpaceTree = _topLevelPresenter.ExecutionContextState.SpaceTreePresenter;
 
                 // Refreshed before animating and expanding so nodes for newly created folders
                 // exist.
@@ -133,7 +133,7 @@ internal class CrudWrappersService: ICrudWrappersService
 
                 folders.Apply(folder => animationPresenter.StartStarsAnimation(folder));
 
-                IESpaceTreePresenter eSpacePresenter = _topLevelPresenter.ExecutionContextState.TabESpacePresenter;
+                IESpaceTreePresenter eSpacePresenter = _topLevelPresenter.ExecutionContextState.SpaceTreePresenter;
 
                 Safe.Action(() =>
                 {
@@ -141,24 +141,24 @@ internal class CrudWrappersService: ICrudWrappersService
                     // silent.
                     foreach (var folder in folders)
                     {
-                        TreeViewNode<AbstractObject> node = eSpacePresenter.GetNode(folder);
+                        TreeViewNode<AbstractObject> node = eSpacePresenter.GetNode(folder, false);
 
                         if (node != null)
                         {
-                            eSpacePresenter.ExpandNode(node);
+                            eSpacePresenter.ExpandNode(node, false);
                         }
                     }
                 }).ExecuteWithSilentErrorHandling("Unable to expand the wrapper folders");
-            }
+            }, executeSynchronously: true, executeWhenTopLevelIsIdle: false
         );    
     }
 
     public CrudWrapperKind? GetWrapperKind(AbstractEntityAction entityAction) => entityAction.AbstractEntityActionKind switch 
     {
-        CreateEntity.Kind _ => CrudWrapperKind.Create,
-        UpdateEntity.Kind _ => CrudWrapperKind.Update,
-        CreateOrUpdateEntity.Kind _ => CrudWrapperKind.CreateOrUpdate,
-        DeleteEntity.Kind _ => CrudWrapperKind.Delete,
+        EntityActions.CreateEntity.Kind _ => CrudWrapperKind.Create,
+        EntityActions.UpdateEntity.Kind _ => CrudWrapperKind.Update,
+        EntityActions.CreateOrUpdateEntity.Kind _ => CrudWrapperKind.CreateOrUpdate,
+        EntityActions.DeleteEntity.Kind _ => CrudWrapperKind.Delete,
         _ => null,
     };
 
@@ -173,7 +173,7 @@ internal class CrudWrappersService: ICrudWrappersService
                 eSpace.Folders.SingleOrDefault(folder => folder.ParentFolder == ESpaceTreeFolder.LOGIC && folder.Name == entityName)
             )
             .OnError(_ => null)
-            .ExecuteWithSilentErrorHandling(StringResources.CrudEntityActionsMainError);
+            .ExecuteWithSilentErrorHandling(StudioResources.CrudEntityActionsMainError);
 
         if (existingFolder != null)
         {
@@ -182,7 +182,7 @@ internal class CrudWrappersService: ICrudWrappersService
 
         // The description is set only on folders created here, never on reused ones.
         var newFolder = eSpace.CreateFolder(ESpaceTreeFolder.LOGIC, entityName);
-        newFolder.Description = StringResources.CrudWrapperFolderDescription;
+        newFolder.Description = StudioResources.CrudWrapperFolderDescription;
         return newFolder;
     }
 }

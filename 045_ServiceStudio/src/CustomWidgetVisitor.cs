@@ -92,7 +92,8 @@ internal class CustomWidgetVisitor : WidgetTreeBuilder
 
     public override VisitorResult OnEnter(IIfBranch widget)
     {
-        return VisitIfBranch(widget);
+        // The legacy branch is an IIfBranchWidget too.
+        return VisitIfBranch((IIfBranchWidget)widget);
     }
 
     public override VisitorResult OnEnter(IText widget)
@@ -179,7 +180,7 @@ internal class CustomWidgetVisitor : WidgetTreeBuilder
 
             AbstractExpression onRenderJavascript = ((IWebBlock)widget.SourceWebBlock).OnRenderJavascript.Value;
             // The render call is null when the source block has no render expression.
-            htmlRender = onRenderJavascript != null ? expressionRenderer.ConvertToJavascriptRenderingFunctionCall(onRenderJavascript, widget) : null;
+            htmlRender = onRenderJavascript != null ? expressionRenderer.FormatExpression(onRenderJavascript, widget) : null;
         }
 
         RegisterWidget(WidgetKind.Text, StringResources.LookupString(184943), false);
@@ -971,7 +972,7 @@ internal class CustomWidgetVisitor : WidgetTreeBuilder
     {
         // When the key is missing, a new empty set is returned. Callers add classes to the
         // returned set, which is freshly built per call, so nothing is shared between widgets.
-        var styleClasses = ((IDictionary<string, HashSet<string>>)BuildCssClassMap(widget)).GetValueOrDefault(StringResources.LookupString(182632), new HashSet<string>());
+        var styleClasses = ((IReadOnlyDictionary<string, HashSet<string>>)BuildCssClassMap(widget)).GetValueOrDefault(StringResources.LookupString(182632), new HashSet<string>());
         if (gridAttributes != null && gridAttributes.classes != null)
         {
             // Grid classes are removed here because they reach AddWidget separately through
@@ -1209,4 +1210,23 @@ internal class CustomWidgetVisitor : WidgetTreeBuilder
     }
 
     #endregion AuxMethods
+}
+
+internal static class HtmlTextExtensions
+{
+    /// <summary>
+    /// Every space that follows another space becomes a no-break space, so the spacing of the text
+    /// survives when it is shown as HTML, which collapses runs of spaces.
+    /// </summary>
+    internal static string FixHtmlSpaces(this string text)
+    {
+        var builder = new System.Text.StringBuilder(text.Length);
+        char previous = '\0';
+        foreach (char c in text)
+        {
+            builder.Append(c == ' ' && previous == ' ' ? '\u00A0' : c);
+            previous = c;
+        }
+        return builder.ToString();
+    }
 }

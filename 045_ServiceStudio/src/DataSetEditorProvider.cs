@@ -80,6 +80,19 @@ internal sealed partial class DataSetEditor : ObjectEditorPresenterBase<DataSetE
         return new Pair<AbstractEditorPresenter, IEditorView>(dialogEditorWindowPresenter.AsEditorPresenter(), dataSetEditorView);
     }
 
+    /// <summary>
+    /// Docked: the editor opens in the multiple-editors pane with its own view, as the other
+    /// docked editors do; entity data sets get no telemetry manager.
+    /// </summary>
+    private Pair<AbstractEditorPresenter, IEditorView> HandleDockedEdit(string editorName, AbstractPresenter ownerPresenter, MergeContext mergeContext, AbstractDataSet obj, PropertyDescriptor property)
+    {
+        ownerPresenter.MustBe<IMultipleEditorsPresenter>();
+        var dataSetEditorView = ((IMultipleEditorsPresenter)ownerPresenter).CreateEditorView<IDataSetEditorView>();
+        var dataSetEditionTelemetryManager = obj is ViewEntityDataDataSet ? null : new DataSetEditionTelemetryManager(obj, ownerPresenter);
+        var dataSetEditor = CreateDataSetEditor(editorName, ownerPresenter, mergeContext, dataSetEditorView, obj, dataSetEditionTelemetryManager);
+        return new Pair<AbstractEditorPresenter, IEditorView>((AbstractEditorPresenter)dataSetEditor, dataSetEditorView);
+    }
+
     private Pair<AbstractEditorPresenter, IEditorView> HandleMergeEdit(string editorName, AbstractPresenter ownerPresenter, MergeContext mergeContext, AbstractDataSet obj, PropertyDescriptor property)
     {
         // Assumes the owner is a merge editor presenter; any other owner throws an invalid cast
@@ -154,7 +167,7 @@ internal sealed partial class DataSetEditor : ObjectEditorPresenterBase<DataSetE
     /// <summary>
     /// The merge target is always the data set itself, with no property.
     /// </summary>
-    public override Pair<AbstractObject, PropertyDescriptor> GetMergeTarget(AbstractObject obj, PropertyDescriptor property, MergeContext mergeContext)
+    public override Pair<AbstractObject, PropertyDescriptor> ResolveEditorTarget(AbstractObject obj, PropertyDescriptor property, MergeContext mergeContext)
     {
         return Pair.Create<AbstractObject, PropertyDescriptor>(obj, null);
     }
@@ -162,7 +175,7 @@ internal sealed partial class DataSetEditor : ObjectEditorPresenterBase<DataSetE
     public override bool CanApplyMerge(AbstractObject obj, PropertyDescriptor property, MergeContext mergeContext)
     {
         // Since the target is always obj, this is true for every object passed in.
-        return obj == GetMergeTarget(obj, property, mergeContext).First;
+        return obj == ResolveEditorTarget(obj, property, mergeContext).First;
     }
 
     public override bool IsDockable => true;
@@ -174,7 +187,7 @@ internal sealed partial class DataSetEditor : ObjectEditorPresenterBase<DataSetE
             return null;
         }
         
-        return PresenterFactory.Current.CreateDataSetEditor(editorName, ownerPresenter, mergeContext, view, (AbstractDataSet)obj, telemetryManager);
+        return PresenterFactory.Current.CreateDataSetEditorPresenter(editorName, ownerPresenter, mergeContext, view, (AbstractDataSet)obj, telemetryManager);
     }
 
     #region Footer

@@ -99,7 +99,7 @@ internal class DataSetSmartAssistantPresenter : AbstractEditorPresenter, INatura
     public override int HelpId => 30404;
 
     private DataSetSmartAssistantSessionId? dataSetSmartAssistantSessionId;
-    public DataSetSmartAssistantSessionId? SessionId2
+    public DataSetSmartAssistantSessionId? SessionId
     {
         get => dataSetSmartAssistantSessionId;
         private set => dataSetSmartAssistantSessionId = value;
@@ -205,9 +205,9 @@ internal class DataSetSmartAssistantPresenter : AbstractEditorPresenter, INatura
         smartAssistant.SetIsCreatingDataSet(true);
         // Telemetry for the previous session is closed before a new session id replaces it. Each
         // press of the button therefore starts its own session.
-        telemetryManager.RestartEdition(SessionId2);
+        telemetryManager.RestartEdition(SessionId);
 
-        SessionId2 = new DataSetSmartAssistantSessionId(DataSetBeingEdited.Key?.ToString(), DataSetBeingEdited.OwnerESpace?.Key?.ToString());
+        SessionId = new DataSetSmartAssistantSessionId(DataSetBeingEdited.Key?.ToString(), DataSetBeingEdited.OwnerESpace?.Key?.ToString());
 
         DataSetEditorView.SetEditorContentState(EditorContentState.ShowingSmartAssistantLoading);
 
@@ -230,7 +230,7 @@ internal class DataSetSmartAssistantPresenter : AbstractEditorPresenter, INatura
             // Result blocks this work item until the provider finishes. Any exception, including
             // one wrapped by the task, is turned into an Error result by the handler below, so
             // HandleResult always receives a result.
-            Func<SuggestionsProviderResult> createDataSetFunction = () => CreateDataSetFromSentence(ParentPresenter, naturalLanguageToAggregateController, DataSetBeingEdited, SessionId2, sentence, sentenceObjects).Result;
+            Func<SuggestionsProviderResult> createDataSetFunction = () => CreateDataSetFromSentence(ParentPresenter, naturalLanguageToAggregateController, DataSetBeingEdited, SessionId, sentence, sentenceObjects).Result;
             SuggestionsProviderResult dataSetMigrationResult = Safe.Function(createDataSetFunction)
                 .OnError(_ => new SuggestionsProviderResult(ProviderResultType.Error, null))
                 .ExecuteWithSilentErrorHandling(StringResources.LookupString(243627), ExceptionType.Fatal);
@@ -238,7 +238,7 @@ internal class DataSetSmartAssistantPresenter : AbstractEditorPresenter, INatura
 
             if (dataSetMigrationResult.Type == ProviderResultType.Success)
             {
-                telemetryManager.ReportCreationFromNaturalLanguage(selectedPlaceholder, sentence, SessionId2);
+                telemetryManager.ReportCreationFromNaturalLanguage(selectedPlaceholder, sentence, SessionId);
             }
 
             smartAssistant.SetIsCreatingDataSet(false);
@@ -250,20 +250,20 @@ internal class DataSetSmartAssistantPresenter : AbstractEditorPresenter, INatura
     private void DataSetEditorView_SmartAssistantHelpPopoverLinkClicked(SmartAssistantInteractionSource source)
     {
         HelpCommands.ShowHelpTopic((ITopLevelPresenter)Aggregator, HelpId, StringResources.LookupString(243943));
-        DataSetSmartAssistantTelemetry.SendOpenDocumentationTelemetry(DataSetBeingEdited, SessionId2, source);
+        DataSetSmartAssistantTelemetry.SendOpenDocumentationTelemetry(DataSetBeingEdited, SessionId, source);
     }
 
     private void SmartAssistant_OnOpenMoreExamples(SmartAssistantInteractionSource source)
     {
         DataSetEditorView.ShowSmartAssistantHelpPopover(source);
-        DataSetSmartAssistantTelemetry.SendHelpPopoverTelemetry(DataSetBeingEdited, SessionId2, source, true);
+        DataSetSmartAssistantTelemetry.SendHelpPopoverTelemetry(DataSetBeingEdited, SessionId, source, true);
     }
 
     private void DataSetEditorView_SmartAssistantHelpPopoverDismissed()
     {
         var source = SmartAssistantInteractionSource.HelpPopover;
         DataSetEditorView.ShowSmartAssistantHelpPopover(source);
-        DataSetSmartAssistantTelemetry.SendHelpPopoverTelemetry(DataSetBeingEdited, SessionId2, source, false);
+        DataSetSmartAssistantTelemetry.SendHelpPopoverTelemetry(DataSetBeingEdited, SessionId, source, false);
     }
 
     private void SmartAssistant_OnSentenceChanged(string sentence)
@@ -321,7 +321,7 @@ internal class DataSetSmartAssistantPresenter : AbstractEditorPresenter, INatura
         switch (objectCategory)
         {
             case SentenceObjectCategory.Variable:
-                if (DataSetBeingEdited.Scope.Lookup(objectName) is ScopeEntry objVariable)
+                if (DataSetBeingEdited.Scope.Lookup(objectName, false) is ScopeEntry objVariable)
                 {
                     return objVariable.Type;
                 }
@@ -585,7 +585,7 @@ internal class DataSetSmartAssistantPresenter : AbstractEditorPresenter, INatura
 
         if (!isSentenceNormalizing)
         {
-            telemetryManager.ReportLatestEditionStep(SessionId2);
+            telemetryManager.ReportLatestEditionStep(SessionId);
         }
     }
 

@@ -138,7 +138,7 @@ internal partial class DebuggerApiClient : IDebuggerAPIHelper
     {
         var dbgVersion = InvalidVersion;
 
-        WaitFor(() =>
+        ServiceStudio.PluginAPI.Extensions.WaitFor(() =>
         {
             dbgVersion = executor.Evaluate<int>(DebuggerVersionCommand);
             return dbgVersion != InvalidVersion;
@@ -153,7 +153,7 @@ internal partial class DebuggerApiClient : IDebuggerAPIHelper
     {
         // Picks one of two resource strings depending on whether the URL already has a query
         // string, then appends the fixed suffix.
-        return new Uri(url.AbsoluteUri + (IsEmpty(url.Query) ? StringResources.LookupString(248810) : StringResources.LookupString(248788)) + StringResources.LookupString(248808));
+        return new Uri(url.AbsoluteUri + (StringUtils.IsEmpty(url.Query) ? StringResources.LookupString(248810) : StringResources.LookupString(248788)) + StringResources.LookupString(248808));
     }
 
     public virtual void EvaluateVariable(IVariableContainer variable, int callContextId, int stackLevel,
@@ -169,6 +169,15 @@ internal partial class DebuggerApiClient : IDebuggerAPIHelper
         // The variable must be a VariableContainer, otherwise this cast throws
         // InvalidCastException.
         EvaluateVariable((VariableContainer)v, result);
+    }
+
+    /// <summary>
+    /// Shows the evaluated value as the variable's text; a null result clears nothing and shows
+    /// as empty text.
+    /// </summary>
+    private static void EvaluateVariable(VariableContainer variable, object result)
+    {
+        variable.SetValue(System.Convert.ToString(result, System.Globalization.CultureInfo.InvariantCulture), false);
     }
 
     public void BreakOnAllExceptions(bool isEnabled)

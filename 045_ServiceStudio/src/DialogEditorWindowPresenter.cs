@@ -86,7 +86,7 @@ internal class DialogEditorWindowPresenter : StandaloneDialogPresenter, IDialogE
     }
 
     public override bool IsInEdition(AbstractObject obj, PropertyDescriptor prop) {
-        return this._presenter.IsInEdition(obj, prop);
+        return this._presenter.ObjectInEdition == obj && this._presenter.PropertyInEdition == prop;
     }
 
     public override AbstractObject ObjectInEdition {

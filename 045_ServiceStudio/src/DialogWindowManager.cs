@@ -38,7 +38,7 @@ static class DialogWindowManager {
         IDialogView discreetErrorWindowViewModule = result.dialogView;
         discreetErrorWindowViewModule.Type = DialogType.NonModal;
 
-        var discreetErrorWindow = result.dialogContentView;
+        var discreetErrorWindow = result.viewInterface;
         discreetErrorWindow.OnClose += DiscreetErrorWindow_OnClose;
 
         // The more-info action only appears when a callback was supplied.

@@ -50,10 +50,10 @@ sealed class DockedFlowEditorProvider : ObjectEditorPresenterBase<DockedFlowEdit
         // ForcedMatchOrMatch is read once and reused by both inner presenters.
         var matchMergeTree = anObject.ForcedMatchOrMatch;
 
-        var presenter = PresenterFactory.Current.EditMergeChanges<IFlowEditorPresenter>(aTitle, flowMatchPresenter,
+        var presenter = PresenterFactory.Current.CreateDoublePresenter<IFlowEditorPresenter>(aTitle, flowMatchPresenter,
             doubleView, anObject.MatchTree, (localTitle, foreignTitle, presenter1) =>
-            (CreateInnerPresenter(localTitle, presenter1, MergeContext.LocalEditor, doubleView.CreateInnerLocalView<IFlowView>(), matchMergeTree.LocalObject),
-                CreateInnerPresenter(foreignTitle, presenter1, MergeContext.ForeignEditor, doubleView.CreateInnerForeignView<IFlowView>(), matchMergeTree.ForeignObject), null), CanvasMatchOperation.Instance);
+            (CreateInnerPresenter(localTitle, presenter1, MergeContext.LocalPresenter, doubleView.CreateInnerLocalView<IFlowView>(), matchMergeTree.LocalObject),
+                CreateInnerPresenter(foreignTitle, presenter1, MergeContext.ForeignPresenter, doubleView.CreateInnerForeignView<IFlowView>(), matchMergeTree.ForeignObject), null), CanvasMatchOperation.Instance);
         return new Pair<AbstractEditorPresenter, IEditorView>((AbstractEditorPresenter)presenter, (IEditorView)doubleView);
     }
 

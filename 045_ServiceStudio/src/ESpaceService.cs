@@ -31,6 +31,15 @@ using IModuleSignature = BridaNia.Model.Applications.IModuleSignature;
 internal class ESpaceService : BridaNia.Model.Service, BridaNia.Model.ICommandServices
 {
     private static readonly ESpaceService singletonPresenter = new ESpaceService();
+
+    /// <summary>
+    /// The token the program's presenter assembly must hold in its AuthenticationToken.Token field
+    /// for services publishing to be offered.
+    /// </summary>
+    private static class AuthorizationToken
+    {
+        internal static readonly string Token = "3F2C8A10-6B7E-4D15-9C0A-2E5B7D41A9F6"; // chosen: the tree holds no value for this
+    }
     private Assembly _BridaNiaModelPresenterAssembly;
 
     public override void StandaloneInitialize(Assembly entryAssembly)
@@ -39,7 +48,7 @@ internal class ESpaceService : BridaNia.Model.Service, BridaNia.Model.ICommandSe
 
         _BridaNiaModelPresenterAssembly = entryAssembly;
         ServerCommunicationsProvider.SetConstructor((publisherAggregatorPresenter) =>
-            new StubServerCommunicationsProvider(publisherAggregatorPresenter)
+            new WebServicesServerCommunicationsProvider(publisherAggregatorPresenter)
         );
     }
 

@@ -60,7 +60,7 @@ internal sealed class EditorMergeFlow : ObjectEditorPresenterBase<EditorMergeFlo
             var match = flow.ForcedMatchOrMatch;
             // A side whose matched object is null gets a null presenter, so a flow present on only
             // one side still opens.
-            return new Pair<AbstractEditorPresenter, IEditorView>((AbstractEditorPresenter)PresenterFactory.Current.CreateDoubleViewPresenter<IFlowEditorPresenter>(name, presenter, doubleView, flow.MatchTree, (localName, foreignName, matchPresenter) => (CreateInnerMergeEditorPresenter(localName, matchPresenter, MergeContext.Local, doubleView.CreateInnerLocalView<IFlowView>(), match.LocalObject), CreateInnerMergeEditorPresenter(foreignName, matchPresenter, MergeContext.Foreign, doubleView.CreateInnerForeignView<IFlowView>(), match.ForeignObject), null), CanvasMatchOperation.Instance), doubleView);
+            return new Pair<AbstractEditorPresenter, IEditorView>((AbstractEditorPresenter)PresenterFactory.Current.CreateDoublePresenter<IFlowEditorPresenter>(name, presenter, doubleView, flow.MatchTree, (localName, foreignName, matchPresenter) => (CreateInnerMergeEditorPresenter(localName, matchPresenter, MergeContext.LocalPresenter, doubleView.CreateInnerLocalView<IFlowView>(), match.LocalObject), CreateInnerMergeEditorPresenter(foreignName, matchPresenter, MergeContext.ForeignPresenter, doubleView.CreateInnerForeignView<IFlowView>(), match.ForeignObject), null), CanvasMatchOperation.Instance), doubleView);
         }
         
         // A local or foreign context outside a merge gets a standalone view; only the no-merge

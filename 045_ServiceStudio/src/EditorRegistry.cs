@@ -229,10 +229,10 @@ sealed class JavascriptSourceEditor : ObjectEditorPresenterBase<JavascriptSource
         IMergeEditorPresenter mergeScope = (IMergeEditorPresenter)scope;
         IDoubleView doubleView = mergeScope.CreateDoubleView<IDoubleView>();
         return new Pair<AbstractEditorPresenter, IEditorView>(
-            (AbstractEditorPresenter)PresenterFactory.Current.CreateJSScopeDoublePresenter<IJSScopeTreePresenter>(id, mergeScope, doubleView, javascript.MatchTree,
+            (AbstractEditorPresenter)PresenterFactory.Current.CreateDoublePresenter<IJSScopeTreePresenter>(id, mergeScope, doubleView, javascript.MatchTree,
                 (localId, foreignId, parent) => (
-                    CreateScopeTree(localId, parent, MergeContext.Local, doubleView.CreateInnerLocalView<ITreeView>(), match.LocalObject),
-                    CreateScopeTree(foreignId, parent, MergeContext.Foreign, doubleView.CreateInnerForeignView<ITreeView>(), match.ForeignObject),
+                    CreateScopeTree(localId, parent, MergeContext.LocalPresenter, doubleView.CreateInnerLocalView<ITreeView>(), match.LocalObject),
+                    CreateScopeTree(foreignId, parent, MergeContext.ForeignPresenter, doubleView.CreateInnerForeignView<ITreeView>(), match.ForeignObject),
                     (IMatchElementsSelectionService)null),
                 TreeSelectionSynchronizer.Instance),
             (IEditorView)doubleView);

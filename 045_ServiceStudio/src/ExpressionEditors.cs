@@ -180,7 +180,7 @@ internal abstract class DialogEditorBase<TExpressionPicker> : EditorPresenterBas
 
     public override bool IsMergeAllowed(AbstractObject currentObjectValue, PropertyDescriptor propertyDescriptor, MergeContext context)
     {
-        return StyleSheetEditorCommand.IsEditable(currentObjectValue, propertyDescriptor, context)
+        return StyleSheetEditorCommand.Instance.CanMerge(currentObjectValue, propertyDescriptor, context)
             || (RecordReferenceEditor.CanEditReference(currentObjectValue, propertyDescriptor, context)
                 && !RecordReferenceEditor.IsPickerVisible(currentObjectValue, propertyDescriptor, context));
     }

@@ -17,7 +17,7 @@ using System.Net;
 /// </summary>
 internal class ExpressionWidgetResolver : IExpressionTextFormatter
 {
-    public string ConvertToWidgetValue(AbstractExpression elem, IWebBlockInstanceWidget widget)
+    public string FormatExpression(AbstractExpression elem, IWebBlockInstanceWidget widget)
     {
         // The order is the owner block first and the widget last, so the widget's parameter scope
         // ends up on the stack.
@@ -183,14 +183,14 @@ internal class ExpressionWidgetResolver : IExpressionTextFormatter
     {
         bool sanitizePropertyValue = FeaturesProvider.Values.SanitizeOnlyUserEnteredPropertyValue;
 
-        if (sanitizePropertyValue && toSanitize is { DataType: { UnderlyingType: TypeKind.Text } } && toSanitize.GetRawValue() is string toSanitizeString &&
+        if (sanitizePropertyValue && toSanitize is { Type.Type.UnderlyingType: TypeKind.Text } && toSanitize.GetRawValue() is string toSanitizeString &&
             !(string.IsNullOrEmpty(toSanitizeString)))
         {
             string sanitizedString = WebUtility.HtmlEncode(toSanitizeString);
 
             if (sanitizedString != toSanitizeString)
             {
-                return new ExpressionEvaluator.TypedValue(toSanitize.DataType.Type, sanitizedString);
+                return new ExpressionEvaluator.TypedValue(toSanitize.Type.Type, sanitizedString);
             }
         }
 

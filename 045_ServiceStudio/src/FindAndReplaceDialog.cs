@@ -32,7 +32,7 @@ internal class FindAndReplaceDialog {
             findListHistory = ConvertHistoryToString(Settings.Instance.MruFindText),
             replaceListHistory = ConvertHistoryToReplaceString(Settings.Instance.MruReplaceText),
             findText = findText,
-            localScope = replaceInLocal,
+            localScope = !string.IsNullOrEmpty(replaceInLocal),
             matchCase = matchCase,
             matchWholeWord = matchWholeWord,
             localScopeSelected = isLocalScope

@@ -196,7 +196,7 @@ internal static class FlowSuggestions
         var results = await suggestionProvider.GetSuggestionsAsync(Tuple.Create(node, linkBeingDragged),
             error => LogToPlugin(presenter, suggestionProvider, error), workspace);
 
-        return ConvertActionSuggestionsToSuggestionItems(results.GetResult(), presenter.CurrentFlow);
+        return ConvertActionSuggestionsToSuggestionItems(results, presenter.CurrentFlow);
     }
 
     public static void PrepareSuggestionsInBackground(IFlowEditorPresenter presenter, AbstractNode node, AbstractLink linkBeingDragged, CancellationToken cancellationToken)
@@ -502,7 +502,7 @@ internal static class FlowSuggestions
             .Select(inParameter => newFlowActionNode.Arguments.FirstOrDefault(x => x.ParameterName == inParameter.Name));
         foreach (var argument in arguments)
         {
-            var argumentDescriptor = PropertyTransformer.TransformProperty(argument, Argument.ValuePropertyDescriptor) as ArgumentWrapperPropertyDescriptor;
+            var argumentDescriptor = PropertyTransformer.TransformProperty(argument, Argument.ValuePropertyDescriptor, MergeContext.None, false) as ArgumentWrapperPropertyDescriptor;
             var predefinedValues = argumentDescriptor?
                 .GetPredefinedValues(argument)
                 .Where(p => !IsExcludedValue(p.StringRepresentation))
@@ -593,7 +593,7 @@ internal static class FlowSuggestions
         dropResult = null;
         try
         {
-            var parameters = new DropParameters((IDraggableObject)target, presenter, AllowedDropTypes.Copy | AllowedDropTypes.Link, true, null);
+            var parameters = new DropParameters((IDraggableObject)target, presenter, AllowedDropTypes.CopyOrCreate | AllowedDropTypes.LinkCreateOrLinkUpdate, true, null);
             // The drop runs as a simulation at a fixed location. It is used only to learn which
             // node kind the object would turn into. Any exception is logged and treated as "no
             // result".
@@ -996,7 +996,7 @@ internal static class FlowSuggestions
                 { StringResources.LookupString(252713), objFlow.TagName },
                 { nameof(newAction), newAction.Key.ToString() },
                 { StringResources.LookupString(252728), newAction.TagName },
-                { nameof(newAction.Action), newAction.Action.Key.ToString() },
+                { nameof(newAction.Action), ((AbstractObject)newAction.Action).Key.ToString() },
                 { StringResources.LookupString(252749), newAction.Action.TagName },
                 { nameof(usedDescriptions), usedDescriptions },
                 { nameof(autoFilledArgsInfo), autoFilledArgsInfo },

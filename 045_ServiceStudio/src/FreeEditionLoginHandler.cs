@@ -15,7 +15,7 @@ internal class FreeEditionLoginHandler : IServerPageLifecycle
         this.communicationsProvider = serverCommunications;
     }
 
-    public void ShowServerPage(IServerPageTopLevelView serverPage)
+    public void Attach(IServerPageTopLevelView serverPage)
     {
         this.serverPagePresenter.UpdateServerCaption();
     }

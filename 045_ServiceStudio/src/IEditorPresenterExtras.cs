@@ -8,8 +8,7 @@ internal interface IEditorPresenterExtras : IEditorPresenter
 {
     bool HasPendingMerge();
     /// <summary>
-    /// Call HasPendingMerge first; the result of calling this with nothing pending is left to each
-    /// implementation.
+    /// Clears the value the editor edits.
     /// </summary>
-    void ApplyPendingMerge();
+    void Clear();
 }

@@ -5,7 +5,7 @@ using ServiceStudio.PluginAPI.AI.NaturalLanguage;
 
 internal interface INaturalLanguagePresenter : IPresenter, IBasePresenter
 {
-	DataSetSmartAssistant.DataSetSmartAssistantSessionId SessionId { get; }
+	ServiceStudio.Presenter.DataSetSmartAssistant.DataSetSmartAssistantSessionId SessionId { get; }
 
 	SmartAssistantSuggestionGroup[] GetSuggestionGroups();
 

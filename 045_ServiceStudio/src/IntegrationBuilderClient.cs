@@ -155,7 +155,7 @@ internal class IntegrationBuilderClient
         try
         {
             DateTime executionStartTime = DateTime.Now;
-            var request = new HttpRequestParameters(uri, headers: headers, timeout: LOGIN_ENDPOINT_TIMEOUT);
+            var request = new HttpRequestParameters(uri, requestHeaders: headers, timeout: LOGIN_ENDPOINT_TIMEOUT);
 
             // A null response body gives a null token yet is still reported as a success.
             var token = RestServiceExtensions.Post<LoginToken>(RestService, request)?.Token;
@@ -192,7 +192,7 @@ internal class IntegrationBuilderClient
         try
         {
             DateTime executionStartTime = DateTime.Now;
-            var request = new HttpRequestParameters(uri, headers: headers, timeout: TENANTS_ENDPOINT_TIMEOUT);
+            var request = new HttpRequestParameters(uri, requestHeaders: headers, timeout: TENANTS_ENDPOINT_TIMEOUT);
 
             var responseString = RestServiceExtensions.GetStringResult(RestService.Get(request));
 

@@ -69,6 +69,16 @@ internal sealed partial class LanguagePropertyEditor : EditorPresenterBase<Langu
         };
     }
 
+    /// <summary>
+    /// Window caption for the element and property in edition: the element's name and the
+    /// property's; with several elements selected, the property's name alone.
+    /// </summary>
+    private static string BuildChangingEditorTitle(AbstractObject element, PropertyDescriptor property, bool isMultipleSelection)
+    {
+        string propertyName = property.GetDisplayName(element);
+        return isMultipleSelection ? propertyName : element.DisplayName + " " + propertyName;
+    }
+
     internal override Pair<AbstractEditorPresenter, IEditorView> CreateEditor(string title, AbstractPresenter aggregatorPresenter, MergeContext context, AbstractObject element, PropertyDescriptor property, PresenterContext presContext, AbstractObject parentElement = null)
     {
         string TitleExt = title + StringResources.LookupString(249238);

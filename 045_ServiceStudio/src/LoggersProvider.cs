@@ -237,3 +237,25 @@ internal class LoggerProvider : ILoggersProvider
     
     public ILogger ReferencesManagerLogger => referencesManagerLogger;
 }
+
+/// <summary>
+/// Helpers the loggers use to describe the extra information of an operation and to report the
+/// exceptions they see on their own trace switch.
+/// </summary>
+internal static class LoggersProviderExtensions
+{
+    private static readonly System.Diagnostics.TraceSwitch ExceptionsTraceSwitch = new OSTraceSwitch("Exceptions", string.Empty);
+
+    internal static void AddToExceptionsTraceSwitch(this Exception exception)
+    {
+        ExceptionsTraceSwitch.WriteLine(() => exception.ToString());
+    }
+
+    /// <summary>
+    /// The entries as "key: value" pairs joined by commas, in the dictionary's order.
+    /// </summary>
+    internal static string ToLogDescription(this Dictionary<string, object> extraLogInfo)
+    {
+        return string.Join(", ", extraLogInfo.Select(entry => entry.Key + ": " + entry.Value));
+    }
+}

@@ -154,7 +154,7 @@ internal class LoginEnvironmentChecker : ILoginCheckEnvironmentService
         if (username.IsNullOrEmpty())
             return false;
 
-        var checkEnvResponse = Safe.Function(() => GetDataFromCheckEnvironmentAPI(username, password)).OnError(_ => new ValueTuple<EnvironmentHostnameResponse, bool>(null, true)).ExecuteWithSilentErrorHandling().enviromentResponse;
+        var checkEnvResponse = Safe.Function(() => GetDataFromCheckEnvironmentAPI(username, password)).OnError(_ => new ValueTuple<EnvironmentHostnameResponse, bool>(null, true)).ExecuteWithSilentErrorHandling().Item1;
 
         // A failed or unauthorised lookup counts as not deactivated.
         return checkEnvResponse != null && checkEnvResponse.State == EnvironmentState.Deactivated;

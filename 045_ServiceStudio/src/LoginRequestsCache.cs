@@ -87,3 +87,12 @@ class LoginRequestsCache : IAuthorizationRequestsCache
 
     private readonly ConcurrentDictionary<string, ConcurrentDictionary<string, Identity.AuthorizationRequestInfo>> authRequestCache = new ConcurrentDictionary<string, ConcurrentDictionary<string, Identity.AuthorizationRequestInfo>>();
 }
+
+/// <summary>
+/// Telemetry names and messages the login request cache reports its errors under.
+/// </summary>
+internal static class PresenterTelemetryTags
+{
+    internal const string AuthorizationRequestsCache = "AuthorizationRequestsCache"; // chosen: the tree holds no value for this
+    internal const string ErrorCastingIAggregatorWindowToAbstractPresenter = "The aggregator window is not an AbstractPresenter."; // chosen: the tree holds no value for this
+}

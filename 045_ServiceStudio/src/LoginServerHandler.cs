@@ -18,7 +18,7 @@ internal class LoginServerHandler :	IServerPageLifecycle
         this.communicationsProvider = serverCommunications;
     }
 
-    public void ShowServerPage(IServerPageTopLevelView serverPage)
+    public void Attach(IServerPageTopLevelView serverPage)
     {
         this.serverPagePresenter.InitializeView();
     }

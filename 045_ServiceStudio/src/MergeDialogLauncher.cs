@@ -36,7 +36,7 @@ internal static class MergeDialogLauncher
 
         (var mergeDialogPresenter, var mergeDialogView, var mergeEditorView) = parentPresenter.CreateDialog<IMergeEditorView>(StringResources.LookupString(197361), dialogCaption);
         mergeDialogView.Type = DialogType.Large;
-        var mergeEditorPresenter = PresenterFactory.Current.CreateMergeEditor(
+        var mergeEditorPresenter = PresenterFactory.Current.CreateMergeEditorPresenter(
             StringResources.LookupString(261389),
             mergeDialogPresenter.AsEditorPresenter(),
             mergeEditorView,

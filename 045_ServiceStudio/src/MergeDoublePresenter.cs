@@ -47,7 +47,7 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
     MatchTree matches,
     Func<string, string, IPresenter, (P leftPresenter, P rightPresenter, IMatchElementsSelectionService? matchSelectionService)> presenterFactory,
     IPresenterPairComparer comparer)
-    : base(commandID, owner, MergeContext.None, (IView) doubleView)
+    : base(commandID, owner, MergeContext.None, (IEditorView) doubleView)
   {
     this.matches = matches;
     this.doubleView = doubleView;
@@ -297,7 +297,7 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
     string localName = StringResources.LookupString(261351);
     MergeAction foreignDiffAction = MergeAction.None;
     string foreignName = StringResources.LookupString(261351);
-    bool hasConflict = changeInCurrentSelection != null && changeInCurrentSelection.Match.HasConflict();
+    bool hasConflict = changeInCurrentSelection != null && changeInCurrentSelection.Match.Difference.HasConflict();
     if (changeInCurrentSelection != null)
     {
       localDiffAction = GetMergeAction(changeInCurrentSelection);
@@ -809,7 +809,7 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
 
   private static MergeAction GetMergeAction(AbstractObject change)
   {
-    DifferenceType diffType = change.GetDifference();
+    DifferenceType diffType = change.Match.Difference;
     // The action is described from the left side's point of view: added only in the right shows as
     // Deleted here, and deleted shows as New. An already merged element with no differences left
     // still counts as Modified.
@@ -834,7 +834,7 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
 
   private static MergeAction GetForeignMergeAction(AbstractObject foreignChange)
   {
-    DifferenceType diffType = foreignChange.GetDifference();
+    DifferenceType diffType = foreignChange.Match.Difference;
     // Mirror of GetMergeAction for the right side's point of view, using the foreign flags.
     if (DifferenceType.AddedToForeign.IsSetIn(diffType))
     {

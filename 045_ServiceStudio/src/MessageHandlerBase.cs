@@ -18,7 +18,7 @@ internal abstract class MessageHandlerBase<TFactory, TMessageRichContent> : Auto
 
     protected abstract IWebView CreateWebView(IMessagesView messagesView, TMessageRichContent richContent);
 
-    public IWebView CreateView(IMessagesView messagesView, IMessageRichContent richContent)
+    IWebView IMessageWebViewFactory.CreateWebView(IMessagesView messagesView, IMessageRichContent richContent)
     {
         // The cast throws for content of another type; call CanRender first.
         return this.CreateWebView(messagesView, (TMessageRichContent)richContent);

@@ -36,6 +36,15 @@ sealed class ModalRecordEditorProvider : EditorPresenterBase<ModalRecordEditorPr
         return StringResources.LookupString(249313);
     }
 
+    /// <summary>
+    /// Modal editor: the property's type is changed into a record, edited in the compound data
+    /// type tree when the module supports it; no editor view stays open.
+    /// </summary>
+    internal override BridaNia.RuntimeCommon.Pair<AbstractEditorPresenter, ServiceStudio.View.IEditorView> CreateEditor(string editorId, AbstractPresenter parent, MergeContext mergeContext, AbstractObject obj, PropertyDescriptor property, PresenterContext presenterContext, AbstractObject targetObject = null) {
+        TypePickerProvider.ChangeToRecordType(obj, property, presenterContext);
+        return null;
+    }
+
     public override Icon GetIcon(AbstractObject anObject, PropertyDescriptor aPropertyDescriptor) {
         return StringResources.LookupString(249328).ToIcon();
     }

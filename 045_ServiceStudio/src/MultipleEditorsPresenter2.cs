@@ -50,7 +50,7 @@ internal class MultipleEditorsPresenter2 : AbstractPresenter, IPendingStateProvi
     private BreadcrumbItem[] breadcrumbItems;
 
     public MultipleEditorsPresenter2(string id, AbstractPresenter parentPresenter,
-        IMultipleEditorsView multipleEditorsView) : base(id, parentPresenter, MergeContext.DoesNotSupportMerge,
+        IMultipleEditorsView multipleEditorsView) : base(id, parentPresenter, MergeContext.None,
         multipleEditorsView)
     {
         toolbarPresenter = PresenterFactory.Current.CreateToolbarPresenter(

@@ -70,7 +70,7 @@ internal static class NotificationExtensions2
     private static ServiceStudio.View.Notifications.Notification[] GetMatchingNotifications(INotificationsManager notificationsManager, string ownerId)
     {
         // With the feature off, views get no notifications at all.
-        if (!FeatureManagement.FeaturesProvider.Values.IdeNotifications)
+        if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.IdeNotifications)
         {
             return [];
         }

@@ -14,11 +14,11 @@ internal sealed class ObjectDefinition : ObjectEntry
 
     private bool secondFlag;
 
-    public bool FirstFlag => this.firstFlag;
+    public bool IsUserProvider => this.firstFlag;
 
-    public ObjectKey KeyValue => this.keyValue;
+    public ObjectKey UserProviderESpaceKey => this.keyValue;
 
-    public bool SecondFlag => this.secondFlag;
+    public bool IsMultitenant => this.secondFlag;
 
     /// <summary>
     /// The attribute names come from the string resources, so renaming them in XML needs matching

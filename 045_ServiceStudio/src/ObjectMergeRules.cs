@@ -3,7 +3,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.NREvents;
 using static ServiceStudio.Model.NRNodes;
-using ServiceStudio.Model.NRNodes.WebScreen;
+using static ServiceStudio.Model.NRNodes.WebScreen;
 using ServiceStudio.Model.PropertyDescriptors;
 using ServiceStudio.Presenter;
 

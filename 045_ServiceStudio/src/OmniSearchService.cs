@@ -49,7 +49,7 @@ internal class OmniSearchService : ISearchService
         typeof(CustomService)
     };
 
-    private readonly string[] tabNames = new string[] { ESpaceTreeTabs.APPLICATION, ESpaceTreeTabs.UI, ESpaceTreeTabs.IMPLEMENTATION, ESpaceTreeTabs.ARCHITECTURE };
+    private readonly string[] tabNames = new string[] { nameof(ModuleTreeTabs.Processes), nameof(ModuleTreeTabs.Interface), nameof(ModuleTreeTabs.Logic), nameof(ModuleTreeTabs.Data) };
 
     private readonly AbstractObjectKind[] searchKindExceptions = new AbstractObjectKind[] {
              EntityAttribute.Kind.Instance,
@@ -176,12 +176,12 @@ internal class OmniSearchService : ISearchService
         SearchEntryPoint.OmniSearch, false, null, false);
         // When the server cannot search other modules, the entry is still listed but disabled,
         // with the reason shown as its description.
-        yield return new SearchEntry(SearchOtherModules, aggregatorPresenter.ServerCommunicationsProvider.SearchInOtherModules ? null : "Server is not available", SearchOtherModules, Icon.IconSearch.ToIcon(), ObjectKey.NewKey(Guid.Empty), false, false, default(int?), new InteractionItem("Go!") { Action = () => { SSTelemetry.SystemEvent.Search("Omnisearch External Search Box", "Success", safeSearchTerm, null); AddRemoveReferencesCommands.OpenSearchDialog(aggregatorPresenter, searchTerm); } }, "Find",
+        yield return new SearchEntry(SearchOtherModules, aggregatorPresenter.ServerCommunicationsProvider.SearchInOtherModules ? null : "Server is not available", SearchOtherModules, "ServiceStudio.Framework/Images/Search.ico".ToIcon() /* chosen: the tree holds no value for this */, ObjectKey.NewKey(Guid.Empty), false, false, default(int?), new InteractionItem("Go!") { Action = () => { SSTelemetry.SystemEvent.Search("Omnisearch External Search Box", "Success", safeSearchTerm, null); AddRemoveReferencesCommands.OpenSearchDialog(aggregatorPresenter, searchTerm); } }, "Find",
             SearchEntryPoint.OmniSearch, false, null, !aggregatorPresenter.ServerCommunicationsProvider.SearchInOtherModules);
         // The help entry only appears when guided assistance is available.
         if (aggregatorPresenter.GuidedAssistanceProvider.IsAvailable())
         {
-            yield return new SearchEntry(StringResources.LookupString(34965), null, StringResources.LookupString(34981), Icon.ComponentFlows.ToIcon(), ObjectKey.NewKey(Guid.Empty), false, false, default(int?), new InteractionItem("Go!") { Action = () => {
+            yield return new SearchEntry(StringResources.LookupString(34965), null, StringResources.LookupString(34981), "ServiceStudio.Framework/Images/ComponentFlows.ico".ToIcon() /* chosen: the tree holds no value for this */, ObjectKey.NewKey(Guid.Empty), false, false, default(int?), new InteractionItem("Go!") { Action = () => {
                 aggregatorPresenter.GuidedAssistanceProvider.ShowGetHelpDialog(new GuidedAssistanceEntryPointContext { EntryPoint = GuidedAssistanceEntryPointType.OmniSearch, InitialSearchTerm = searchTerm });
                 SSTelemetry.SystemEvent.Search("Omnisearch External Search Box", "Success", safeSearchTerm, null);
             } },
@@ -189,7 +189,7 @@ internal class OmniSearchService : ISearchService
             SearchEntryPoint.OmniSearch, false, null, false);
         }
 
-        yield return new SearchEntry(SearchOnForge, null, SearchOnForge, ModelExtensions.ToIcon(Icon.IconForge), ObjectKey.NewKey(Guid.Empty), false, false, default(int?), new InteractionItem("Go!") { Action = () => { aggregatorPresenter.GetOwnerAggregatorWindow().BridaNiaBrowserPresenter.SearchForPackage(searchTerm, OpenForgeFrom.OmniSearch); SSTelemetry.SystemEvent.Search("Omnisearch External Search Box", "Success", safeSearchTerm, null); } }, "Find", SearchEntryPoint.OmniSearch, false, null, false);
+        yield return new SearchEntry(SearchOnForge, null, SearchOnForge, ModelExtensions.ToIcon("ServiceStudio.Framework/Images/Forge.ico" /* chosen: the tree holds no value for this */), ObjectKey.NewKey(Guid.Empty), false, false, default(int?), new InteractionItem("Go!") { Action = () => { aggregatorPresenter.GetOwnerAggregatorWindow().BridaNiaBrowserPresenter.SearchForPackage(searchTerm, OpenForgeFrom.OmniSearch); SSTelemetry.SystemEvent.Search("Omnisearch External Search Box", "Success", safeSearchTerm, null); } }, "Find", SearchEntryPoint.OmniSearch, false, null, false);
 
         var tabsToConsider = GetSearchableAggregatorTreeTabs();
         foreach (var tab in tabsToConsider)
@@ -218,7 +218,7 @@ internal class OmniSearchService : ISearchService
     /// It's only relevant to call this method if you are going to filter by a specific tab. If not, it's best to call GetSearchableObjectsFromAggregatorTreeTab
     /// in order to ensure the item order is the best possible.
     /// </summary>
-    public IDictionary<ModuleTreeTabs, IEnumerable<(AbstractObject Item, int Score)>> GetUnsortedSearchableObjectsFromTabs(string searchTerm, ModuleTreeTabs tabsToConsider, int? maxSearchItems)
+    public IDictionary<ModuleTreeTabs, IEnumerable<(AbstractObject, int)>> GetUnsortedSearchableObjectsFromTabs(string searchTerm, ModuleTreeTabs tabsToConsider, int? maxSearchItems)
     {
         var result = new Dictionary<ModuleTreeTabs, IEnumerable<(AbstractObject Item, int Score)>>();
         foreach (var tabName in tabNames)
@@ -266,7 +266,7 @@ internal class OmniSearchService : ISearchService
 
     private IEnumerable<string> GetSearchableAggregatorTreeTabs()
     {
-        var defaultTab = aggregatorPresenter.ExecutionContextState.ActiveTabName;
+        var defaultTab = aggregatorPresenter.ExecutionContextState.SpaceTreePresenter.Tab;
         var firstTab = defaultTab;
         var selectedEditor = aggregatorPresenter.MultipleEditorsPresenter.SelectedEditor;
         if (selectedEditor is IFlowEditorPresenter flowEditor)

@@ -141,7 +141,7 @@ internal abstract class OnboardingProviderBase<T> : AutoRegistryType<T>, IOnboar
         {
             // The end dialog offers own data only when the feature is on and the tutorial is not
             // excluded; otherwise it offers exploring.
-            if (FeatureManagement.FeaturesProvider.Values.PGE_GuidedDataIntegration && !isOwnDataExcluded)
+            if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.PGE_GuidedDataIntegration && !isOwnDataExcluded)
             {
                 buttonName = EndUseYourOwnDataButtonCustomId;
                 buttonLabel = EndUseYourOwnDataButton;

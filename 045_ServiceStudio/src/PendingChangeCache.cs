@@ -289,7 +289,7 @@ class PendingChangeCache
                     string defaultValue = string.Empty;
                     if (attribute.DefaultValue != null)
                     {
-                        defaultValue = _expressionEvaluator.EvaluateExpression(attribute.DefaultValue).GetAttributeValue()?.ToString() ?? string.Empty;
+                        defaultValue = _expressionEvaluator.EvaluateExpression(attribute.DefaultValue).GetRawValue()?.ToString() ?? string.Empty;
 
                         // These types are reformatted into the display string format the editor
                         // uses for them.
@@ -458,7 +458,7 @@ class PendingChangeCache
             {
                 // An empty value is changed to null, so it can match a suggestion whose label is
                 // null.
-                if (IsEmpty(attrValue))
+                if (StringUtils.IsEmpty(attrValue))
                 {
                     attrValue = null;
                 }

@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Threading;
 using Newtonsoft.Json;
+using ServiceStudio.Presenter.EditData;
 
 internal sealed class PendingChangesStore : IPendingChangesRegistry
 {

@@ -4,7 +4,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.Presenter.Login;
-using ServiceStudio.Runtime;
+using static ServiceStudio.Runtime;
 using BridaNia.Model.Presenter;
 using BridaNia.ObjectKeys;
 using BridaNia.RuntimeCommon;
@@ -66,7 +66,7 @@ internal static class PresenterExtensions2
                         var exists = File.Exists(recentModule.Path);
                         if (exists)
                         {
-                            RuntimeImplementation.UpdateFolder(LastUsedFolder.CurrentModule, recentModule.Path);
+                            RuntimeImplementation.UpdateFolder(LastUsedFolder.OpenESpace, recentModule.Path);
                         }
                         else
                         {
@@ -77,11 +77,11 @@ internal static class PresenterExtensions2
                         // in a new aggregator or in the current one.
                         if (openInNewAggregator)
                         {
-                            ESpaceLoader.LoadAndOpenESpaceAsync(topLevelPresenter, recentModule.Path, recentModule.Path, false, false, null, null, "", false, showErrors: true, false, default, false);
+                            ESpaceLoader.LoadAndOpenESpaceAsync(topLevelPresenter, recentModule.Path, recentModule.Path, false, false, null, null, "", false, openESTree: true, false, default, false);
                         }
                         else
                         {
-                            ESpaceLoader.TryLoadAndOpenInSameAggregator(topLevelPresenter, recentModule.Path, recentModule.Path, false, false, null, null, "", false, showErrors: true, false, default, false);
+                            ESpaceLoader.TryLoadAndOpenInSameAggregator(topLevelPresenter, recentModule.Path, recentModule.Path, false, false, null, null, "", false, openESTree: true, false, default, false);
                         }
                     });
                 },

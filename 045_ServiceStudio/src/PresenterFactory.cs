@@ -76,7 +76,7 @@ internal class PresenterFactory : IPresenterFactory
     /// The panelsProvider callback supplies the source and target panels plus a selection service.
     /// This factory only forwards it, so the merge double presenter decides when it is called.
     /// </summary>
-    public virtual ServiceStudio.Presenter.Merge.DoublePresenter.IDoublePresenter CreateDoublePresenter<TPresenter>(string editorName, ServiceStudio.Presenter.IMergeEditorPresenter owner, ServiceStudio.View.IDoubleView viewInstance, ServiceStudio.Merge.MatchTree matchTree, System.Func<string, string, ServiceStudio.Presenter.IPresenter, (TPresenter sourcePanel, TPresenter targetPanel, ServiceStudio.Presenter.Merge.DoublePresenter.IMatchElementsSelectionService)> panelsProvider, IPresenterPairComparer presenterPairComparer)
+    public virtual ServiceStudio.Presenter.Merge.DoublePresenter.IDoublePresenter CreateDoublePresenter<TPresenter>(string editorName, ServiceStudio.Presenter.IMergeEditorPresenter owner, ServiceStudio.View.IDoubleView viewInstance, ServiceStudio.Merge.MatchTree matchTree, System.Func<string, string, ServiceStudio.Presenter.IPresenter, (TPresenter left, TPresenter right, ServiceStudio.Presenter.Merge.DoublePresenter.IMatchElementsSelectionService)> panelsProvider, IPresenterPairComparer presenterPairComparer)
         where TPresenter : ServiceStudio.Presenter.IPresenter
     {
         return new MergeDoublePresenter<TPresenter>(editorName, owner, viewInstance, matchTree, panelsProvider, presenterPairComparer);

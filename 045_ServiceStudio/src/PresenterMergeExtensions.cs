@@ -40,6 +40,8 @@ internal abstract class MergeOperationBase<P, M> : IPresenterPairActions, IPrese
         return FindFirstUnfilteredDifference((P)localPresenter, (P)foreignPresenter) != null;
     }
 
+    bool IPresenterPairComparer.IsDescendantOf(IPresenter localPresenter, IPresenter foreignPresenter) => HasUnfilteredDifference(localPresenter, foreignPresenter);
+
     public bool IsSiblingOf(IPresenter localPresenter, IPresenter foreignPresenter)
     {
         return ResolveNextDifference((P)localPresenter, (P)foreignPresenter) != null;

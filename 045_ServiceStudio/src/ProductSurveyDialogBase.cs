@@ -11,6 +11,14 @@ using System;
 abstract class ProductSurveyDialogBase : CrashReporter
 {
     private const string ProductSurveyPath = "ProductSurvey";
+
+    /// <summary>
+    /// Address of the survey page: the survey URL the feature toggle gives, then the installer id.
+    /// </summary>
+    private static class Endpoints
+    {
+        internal const string ProductSurveyUrl = "{0}?installerId={1}"; // chosen: the tree holds no value for this
+    }
     private const int BaseWindowDistance = 4;
     private const int BuildWindowDistance = 12;
     private const int ClosedWindowHeight = 18;

@@ -102,7 +102,7 @@ class RecordReferenceEditor : EditorPresenterBase<RecordReferenceEditor>
             // cancelling or re-picking the same record adds no undo entry. The record is looked up
             // again by key string; an unmatched key gives SingleOrDefault null, which is what
             // SetValue receives.
-            if (holder != null && (string)holder.Value != currentValueId) Command.Execute(parentPresenter.GetPresenterContext(), property.GetChangeCommandDisplayName(cachedSelectedObj), () => property.SetValue(cachedSelectedObj, staticRecords.Where(sr => sr.Key.ToString() == (string)holder.Value).SingleOrDefault()));
+            if (holder != null && (string)holder.Value != currentValueId) Command.Execute(parentPresenter.GetPresenterContext(), property.GetChangeCommandDisplayName(cachedSelectedObj, staticRecords.Where(sr => sr.Key.ToString() == (string)holder.Value).SingleOrDefault()), () => property.SetValue(cachedSelectedObj, staticRecords.Where(sr => sr.Key.ToString() == (string)holder.Value).SingleOrDefault()));
         }
         return null;
     }

@@ -694,7 +694,8 @@ internal static class ReferenceCompatibility
 
     private static bool CompareSerializableOutputParameters(IParameter ot1, IParameter ot2)
     {
-        if (!AreTypedObjectsCompatible(ot1, ot2))
+        // Output parameters carry their data type, so they are compared as typed objects.
+        if (!AreTypedObjectsCompatible((IObjectWithTypeProperty)ot1, (IObjectWithTypeProperty)ot2))
         {
             return false;
         }

@@ -105,14 +105,14 @@ internal static class ReferenceKindExtensions
             case ReferenceElementKind.BusinessComponent:
                 return new KindProperties
                 {
-                    name = L10n.Loc.TableTitle,
-                    icon = IconFactory.GetIconEntityLocal()
+                    name = ReferenceElementKindUtils.GetLabel(kind),
+                    icon = PresenterExtensions.ConvertToViewIcon(((AbstractObjectKind)ServiceStudio.Model.Entity.Kind.Instance).Icon)
                 };
             case ReferenceElementKind.AppEntity:
                 return new KindProperties
                 {
-                    name = L10n.Loc.EntityTitle,
-                    icon = IconFactory.GetIconEntityExternal()
+                    name = ReferenceElementKindUtils.GetLabel(kind),
+                    icon = PresenterExtensions.ConvertToViewIcon(ReferenceEntity.Kind.Instance.GetIconForEntity(false, false))
                 };
             // On mobile segmentation the screen falls through to the generic mapping below, which
             // uses the NewRuntime screen kind.

@@ -31,6 +31,9 @@ internal class SampleAppInstallationPresenter : ISampleInstallationPresenter
 
     public double OverallPercentage => currentPercentage * 100;
 
+    // How far the installation got, in percent.
+    public double Progress => OverallPercentage;
+
     public SampleAppInstallationPresenter(string applicationName, string documentationURL, string videoURL,
         string livePreviewUrl, IInstallationView installationView)
     {

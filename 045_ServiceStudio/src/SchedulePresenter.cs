@@ -145,7 +145,7 @@ internal sealed class SchedulePresenter : AbstractEditorPresenter, IEditorPresen
         return true;
     }
 
-    public void CloseWasSelected() {
+    public void Clear() {
 
         // Closing clears the property, but only when it has a value.
         if (!_sourceValue.IsEmpty())

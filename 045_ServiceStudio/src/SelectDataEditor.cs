@@ -573,6 +573,25 @@ internal partial class SelectDataEditor : EditorPresenterBase<SelectDataEditor> 
         }).ExecuteWithSilentErrorHandling(StringResources.LookupString(251596), ExceptionType.SelectData, null, null);
     }
 
+    /// <summary>
+    /// The picker's groups in PickerGroup order: recommended and module entities with the other
+    /// modules' entities, the external systems, and the published modules' elements.
+    /// </summary>
+    private static IEnumerable<IPickerElement> BuildESpacePickerElements(ESpace ownerESpace, AbstractPresenter ownerPresenter, INodeWithFlowInNameUsedInReference nodeWithFlowInName, bool showRecommendedItems, IContentNode contentNode) {
+        var pickerElementValues = new SortedDictionary<PickerGroup, IEnumerable<IPickerElement>>();
+        AddEntityPickerElements(pickerElementValues, ownerESpace, nodeWithFlowInName, showRecommendedItems, contentNode);
+        AddExternalSystemsPickerElements(pickerElementValues, ownerESpace, showRecommendedItems);
+        AddPublishedModulesPickerElements(pickerElementValues, ownerPresenter, showRecommendedItems);
+        return pickerElementValues.Values.SelectMany(elements => elements).ToList();
+    }
+
+    /// <summary>
+    /// Published elements offered as data sources: the entities and aggregates of other modules.
+    /// </summary>
+    private static bool IsPublicElementAllowed(PublicElement element) {
+        return element.Type.IsOneOf(ReferenceElementKind.ReferenceEntity, ReferenceElementKind.ReferenceStaticEntity, ReferenceElementKind.Aggregate);
+    }
+
     private static void AddEntityPickerElements(SortedDictionary<PickerGroup, IEnumerable<IPickerElement>> pickerElementValues, ESpace ownerESpace, INodeWithFlowInNameUsedInReference nodeWithFlowInName, bool showRecommendedItems, IContentNode contentNode) {
         // Entities are ordered by display name, so the groups for other modules keep that order,
         // while module entities are reordered by name below.
@@ -712,7 +731,7 @@ internal partial class SelectDataEditor : EditorPresenterBase<SelectDataEditor> 
     private static Dictionary<AbstractObject, ReferenceStructure> ReferencesForActionsFromExternalConsumption(ESpace ownerESpace) {
         // Only references created by interface consumption count as external systems. When there
         // are none, this returns null rather than an empty map.
-        var actionReferences = ownerESpace.References.Where(x => x.CreatedByTool == CreatedByTool.InterfaceConsumption);
+        var actionReferences = ownerESpace.References.Where(x => x.CreatedByTool == BridaNia.Model.Implementation.Enumerations.CreatedByTool.InterfaceConsumption);
         if (!actionReferences.Any()) {
             return null;
         }
@@ -799,7 +818,7 @@ internal partial class SelectDataEditor : EditorPresenterBase<SelectDataEditor> 
         }
 
         foreach (var moduleService in moduleServicesTask) {
-            moduleServiceElements.Add(ElementPickerProvider.ToPredefinedValue(moduleService));
+            moduleServiceElements.Add(ElementPickerProvider.CreatePublicElementBackingProperty(moduleService));
         }
 
         pickerElementValues.Add(PickerGroup.PublishedModules, new List<IPickerElement>() { ElementPickerProvider.CreatePickerElement(StringResources.LookupString(249870), moduleServiceElements.OrderBy(service => service.StringRepresentation), null, null, showRecommendedItems) });
@@ -814,7 +833,7 @@ internal partial class SelectDataEditor : EditorPresenterBase<SelectDataEditor> 
                 Name = module.ApplicationKey.ToString()
             }
         };
-        SearchInOtherModulesDialog.AddReferences(ownerPresenter.Aggregator, ownerPresenter.OwnerESpace, description);
+        SearchInOtherModulesDialog.AddDependencies(ownerPresenter.Aggregator, ownerPresenter.OwnerESpace, description);
         // Returns the reference entity just added by matching its original key and owning
         // reference. It returns null if the reference could not be added.
         return ownerESpace.GetAllChildrenOfType<ReferenceEntity>().FirstOrDefault(entity => entity.OriginalKey == module.Key && entity.FindParent<Reference>().ReferenceKey == module.ApplicationKey);

@@ -28,6 +28,153 @@ internal partial class ServerPagePresenter
     /// </summary>
     internal partial class ApplicationDetailsPresenter
     {
+        // Held while a list refresh runs, so overlapping refreshes collapse into one.
+        private readonly object lockSync = new object();
+        // Guards the replacement of the application info and of the entries.
+        private readonly object lockAsync = new object();
+        // Guards reading the entries from the view's handlers.
+        private readonly object entriesLock = new object();
+        // Set while an edit of the application is being saved.
+        private bool refreshing;
+        private string currentPageName;
+        private bool isDistributionPanelSelected;
+
+        /// <summary>
+        /// The tab of the details page the user is on; the distribution tab is remembered so a
+        /// refresh reselects it.
+        /// </summary>
+        private string SelectedTab
+        {
+            get => currentPageName;
+            set
+            {
+                currentPageName = value;
+                isDistributionPanelSelected = value == StringResources.LookupString(95315);
+            }
+        }
+
+        // Applications created from a sample, as the settings record them by key.
+        private bool IsSampleBasedApplication => ApplicationInfo != null && Settings.Instance.SampleBasedApplicationsAppKeys.Contains(ApplicationInfo.Key.AsGuid.ToString());
+
+        // Shown as development-purpose when this build is a development one.
+        private bool IsDevelopmentPurpose => RuntimeImplementation.IsDevelopmentBuild();
+
+        private sealed class DetailsFlagScope
+        {
+            public ApplicationDetailsPresenter Owner;
+            public bool Value;
+
+            internal void ApplyInstalledFlag() => Owner.refreshing = Value;
+        }
+
+        private sealed class ApplicationChangeScope
+        {
+            public ApplicationDetailsPresenter Owner;
+            public ApplicationInfo NewInfo;
+
+            internal void ApplyInfoAndRefresh()
+            {
+                Owner.ApplicationInfo = NewInfo;
+                Owner.RefreshEntryDetails();
+            }
+        }
+
+        /// <summary>
+        /// Applies what a refresh fetched; with nothing fetched, the held data is reapplied.
+        /// </summary>
+        private sealed class ApplicationEntriesRefresher
+        {
+            public ApplicationDetailsPresenter Owner;
+            public IDictionary<string, ApplicationOrModuleListEntry> Entries;
+            public ApplicationInfo NewInfo;
+
+            internal void ApplyEntries()
+            {
+                if (NewInfo != null)
+                {
+                    Owner.ApplicationInfo = NewInfo;
+                }
+                if (Entries != null)
+                {
+                    Owner.allEntries = Entries;
+                }
+                Owner.BuildModuleEntries();
+                Owner.RefreshEntryDetails();
+            }
+        }
+
+        private sealed class ModuleAccessChecker
+        {
+            public ApplicationDetailsPresenter Owner;
+            public Dictionary<string, ApplicationOrModuleListEntry> Entries;
+
+            // Protected modules are listed only when the settings unlock them.
+            internal bool IsModuleAccessible(ModuleInfo moduleInfo) =>
+                !Owner.IsModuleProtected(moduleInfo) || Settings.Instance.AllowProtectedESpacesAndExtensions(moduleInfo.Key);
+
+            internal void AddModuleEntry(ModuleInfo moduleInfo) => Entries[moduleInfo.Key.ToString()] = Owner.CreateModuleEntry(moduleInfo);
+        }
+
+        /// <summary>
+        /// The actions offered on an entry of the details page.
+        /// </summary>
+        private sealed class ActionBuildScope
+        {
+            public ApplicationDetailsPresenter Owner;
+            public ApplicationOrModuleListEntry Entry;
+
+            internal void OpenApplicationSpace() => Owner.serverPagePresenter.OpenESpace(Entry, Entry.OwnerApplicationName);
+
+            // Extensions open like modules; no separate integration tool is started.
+            internal void OpenIntegrationStudioExtension() => Owner.serverPagePresenter.OpenESpace(Entry, Entry.OwnerApplicationName);
+
+            internal void SelectEntry() => Owner.SetBackOfficeSpace(Entry);
+
+            internal void DeselectEntry() => Owner.DeleteModule(Entry, Owner.ToModuleKind(Entry.ItemKind));
+
+            internal void InstallEntry() => Owner.MoveModule(Entry);
+
+            internal void ShowInstalledModules() => Owner.serverPagePresenter.ShowApplicationModules(Entry.Key, Entry.Name, false);
+        }
+
+        private sealed class AddRemoveReferencesRunner
+        {
+            public IAggregatorPresenter Presenter;
+
+            internal void RunAddRemoveReferences() => AddRemoveReferencesCommands.AddRemoveReferencesFromToolBar.Instance.Execute(Presenter, Presenter);
+        }
+
+        private sealed class ApplicationInfoFetcher
+        {
+            public ApplicationDetailsPresenter Owner;
+            public MessageDefinition Message;
+
+            internal ApplicationInfo FetchApplicationInfo() =>
+                Owner.serverPagePresenter.GetApplicationInfoFromServer(Owner.ApplicationInfo.Key, Owner.ApplicationInfo.Name, true);
+        }
+
+        /// <summary>
+        /// Saves the changed application; the server's message, when the save fails, is kept on the
+        /// fetcher for the error shown to the user.
+        /// </summary>
+        private sealed class ApplicationCreateOrUpdater
+        {
+            public ApplicationInfoFetcher Fetcher;
+            public ApplicationInfo UpdatedInfo;
+
+            internal bool CreateOrUpdate()
+            {
+                Fetcher.Message = ApplicationCommands.EditApplication(Fetcher.Owner.topLevelPresenter, UpdatedInfo, out _, out _);
+                return Fetcher.Message == null;
+            }
+
+            internal void ApplyUpdatedInfo()
+            {
+                Fetcher.Owner.ApplicationInfo = UpdatedInfo;
+                Fetcher.Owner.BuildModuleEntries();
+            }
+        }
+
         private void SetRefreshFlag(bool value)
         {
             var scope = new DetailsFlagScope { Owner = this, Value = value };

@@ -196,6 +196,47 @@ internal partial class ServerPagePresenter
 
         #endregion
 
+        /// <summary>
+        /// The entries the list currently holds, in order; none before the first fill.
+        /// </summary>
+        private sealed class EntriesIterator : IEnumerable<ApplicationOrModuleListEntry>
+        {
+            public ApplicationListPresenter Presenter;
+
+            public EntriesIterator(int state)
+            {
+            }
+
+            public IEnumerator<ApplicationOrModuleListEntry> GetEnumerator() =>
+                ((IEnumerable<ApplicationOrModuleListEntry>)Presenter.allItems ?? Enumerable.Empty<ApplicationOrModuleListEntry>()).GetEnumerator();
+
+            System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+        }
+
+        /// <summary>
+        /// The source entries whose name holds the text last searched for in the list, ignoring
+        /// case; all of them when nothing was searched.
+        /// </summary>
+        private sealed class FilteredEntriesIterator : IEnumerable<ApplicationOrModuleListEntry>
+        {
+            public ApplicationListPresenter Presenter;
+            public IEnumerable<ApplicationOrModuleListEntry> Source;
+
+            public FilteredEntriesIterator(int state)
+            {
+            }
+
+            public IEnumerator<ApplicationOrModuleListEntry> GetEnumerator()
+            {
+                string search = Presenter.pagePresenter.LastAppListSearch;
+                return (string.IsNullOrEmpty(search)
+                    ? Source
+                    : Source.Where(entry => entry.Name != null && entry.Name.IndexOf(search, StringComparison.OrdinalIgnoreCase) >= 0)).GetEnumerator();
+            }
+
+            System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+        }
+
         private IEnumerable<ApplicationOrModuleListEntry> EnumerateCurrentItems() {
             return new EntriesIterator(-2) { Presenter = this };
         }

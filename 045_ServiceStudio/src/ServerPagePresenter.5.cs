@@ -479,7 +479,7 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
 			internal void ClearPendingInstall()
 			{
 				this.Installer.presenter.IsLoadingSuppressed = false;
-				if (!StringUtils.IsEmpty(this.Installer.presenter.pendingLoadingMessage))
+				if (!StringUtils.IsEmpty(this.Installer.presenter.loadingText))
 				{
 					// A loading message that was held back while loading was suppressed for the
 					// dialog is shown again here.

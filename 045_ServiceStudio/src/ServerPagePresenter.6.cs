@@ -516,6 +516,13 @@ internal partial class ServerPagePresenter : ServiceStudio.Presenter.IServerPage
             return application;
         }
 
+        private sealed class EspaceContainsMatcher
+        {
+            public ESpace Espace;
+
+            internal bool ContainsEspace(PendingApplication application) => application.PendingESpaces.Contains(Espace);
+        }
+
         private PendingApplication FindApplicationForSpace(ESpace eSpace)
         {
             var matcher = new EspaceContainsMatcher();

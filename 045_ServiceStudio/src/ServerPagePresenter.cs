@@ -353,6 +353,25 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
 	{
 		topLevelView.ServerPageView.Refresh();
 	}
+
+	/// <summary>
+	/// The page's internal state is what its view shows, so it is refreshed with it.
+	/// </summary>
+	void ITopLevelPresenter.RefreshInternalState()
+	{
+		RefreshView();
+	}
+
+	/// <summary>
+	/// Same as CreateDialog, with the views created asynchronously.
+	/// </summary>
+	public async Task<(ServiceStudio.Presenter.DialogWindows.IDialogPresenter, IDialogView, ViewInterfaceType)> CreateDialogAsync<ViewInterfaceType>(string id, string windowTitle) where ViewInterfaceType : IWebView
+	{
+		var (dialogWindowView, dialogView, view) = await ViewImplementationProvider.Instance.CreateDialogWindowViewAsync<ViewInterfaceType>(topLevelView, windowTitle, null);
+		return (PresenterFactory.Current.CreateDialogPresenter(dialogWindowView, null), dialogView, view);
+	}
+
+	BridaNia.Model.IModelServices ServiceStudio.PluginAPI.Model.IContext.ModelServices => Runtime.Instance.ModelServices;
 	/// <summary>
 	/// Runs the action and turns a CommunicationException into a message for the user instead of
 	/// letting it escape; any other exception type still propagates.
@@ -487,7 +506,7 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
 		state.aggregator = null;
 		try
 		{
-			state.aggregator = DownloadAndOpen.ExecuteCreatingNewAggregatorAsync(this, StringResources.LookupString(96833) + moduleName + StringResources.LookupString(96851), ownerApplicationName, state.selectedKey, isIsolated, 0, state.openedEspaceKey, moduleName);
+			state.aggregator = DownloadAndOpen.ExecuteCreatingNewAggregatorAsync(this, StringResources.LookupString(96833) + moduleName + StringResources.LookupString(96851), ownerApplicationName, state.selectedKey, isIsolated, 0, state.openedEspaceKey, moduleName, null, false, false, ESpaceOpenedFromSource.FromEnvironment);
 			// The home module is opened in context only when both walkthrough flags are on, the
 			// user has already seen the sample app walkthrough, and the caller marked it as the
 			// home module.
@@ -617,20 +636,10 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
 	}
 	private void ExecuteAggregatorActionSilently(IAggregatorPresenter aggregator, string script)
 	{
-		(Safe.Action((Action)delegate
-		{
-			// The temporary eSpace is disposed only when it was created; a failed script run still
-			// disposes it, but leaves the last expression unchanged.
-			if (aggregator.CurrentTopLevelPresenter.TryCreateESpace(out var eSpace))
-			{
-				ScriptTester scriptTester = new ScriptTester(eSpace);
-				if (scriptTester.Run(script, out var result) == Result.Success)
-				{
-					eSpace.ContentAsProcess.UserTesting.LastExpression = result;
-				}
-				aggregator.CurrentTopLevelPresenter.DisposeESpace();
-			}
-		})).ExecuteWithSilentErrorHandling(StringResources.LookupString(96853), ExceptionType.LOCAL_OPERATION_FAILED);
+		// The argument is the key of the application whose home module was opened: the customize
+		// first app dialog is shown for it when the settings still ask for it.
+		(Safe.Action(new CustomizeFirstAppHandler { appKey = script, aggregator = aggregator }.ApplyCustomizeFirstAppSetting))
+			.ExecuteWithSilentErrorHandling(StringResources.LookupString(96853), ExceptionType.LOCAL_OPERATION_FAILED);
 	}
 
 	/// <summary>

@@ -22,7 +22,10 @@ internal static class ServiceActionExposer
         ServiceAPIMethod serviceMethod = new(userAction.OwnerESpace, "Exposed_" + userAction.Name);
 
         // copy inputParams
-        userAction.CopyParametersTo(serviceMethod);
+        foreach (var param in ((ServiceStudio.Model.Interfaces.IInputParametersProvider)userAction).Parameters)
+        {
+            ObjectCloner.CloneObject(param.AsAbstractObject, serviceMethod);
+        }
 
         foreach (GenericOutputParameter outputParameter in userAction.OutputParameters)
         {
@@ -93,7 +96,7 @@ internal static class ServiceActionExposer
     internal static CommandResult ResetPublicFlag(UserAction userAction, IPresenter targetPresenter)
     {
         PropertyDescriptor showInForegroundPropertyDescriptor =
-            userAction.GetPropertyByName(UserAction.PropertyKeys.ShowInForeground);
+            UserAction.PublicPropertyDescriptor;
 
         // A read-only ShowInForeground flag is left as it is and returns null, so nothing is
         // selected or animated.
@@ -104,7 +107,7 @@ internal static class ServiceActionExposer
             return null;
         }
 
-        userAction.SetPropertyValue(UserAction.PropertyKeys.ShowInForeground, false);
+        userAction.SetPropertyValue(UserAction.PublicPropertyDescriptor.Name, false);
         targetPresenter.Aggregator.StartStarsAnimation(userAction);
 
         // Selects the action's public property so the change is visible to the user.

@@ -39,6 +39,16 @@ internal partial class StyleSheetEditorCommand : EditorPresenterBase<StyleSheetE
         return CanMergeStyleSheet(mergedChild, mergedProperty, mergeContext);
     }
 
+    /// <summary>
+    /// Style sheets, and the style property of a widget (whose owner's style sheet is opened), are
+    /// edited here.
+    /// </summary>
+    private static bool CanMergeStyleSheet(AbstractObject mergedChild, PropertyDescriptor mergedProperty, MergeContext mergeContext)
+    {
+        return mergedChild is AbstractStyleSheet
+            || (mergedChild?.FindParentOrSelf<AbstractWidget>() != null && mergedProperty?.PropertyType == PropertyType.Style);
+    }
+
     public override bool IsMergeAllowed(AbstractObject newObject, PropertyDescriptor property, MergeContext mergeContext)
     {
         // This editor is opened only through its own entry points, never by a generic merge.
@@ -67,7 +77,7 @@ internal partial class StyleSheetEditorCommand : EditorPresenterBase<StyleSheetE
         }
     }
 
-    public override Pair<AbstractObject, PropertyDescriptor> GetAssociatedProperty(AbstractObject contextObject, PropertyDescriptor propertyDescriptor, MergeContext mergeContext)
+    public override Pair<AbstractObject, PropertyDescriptor> ResolveEditorTarget(AbstractObject contextObject, PropertyDescriptor propertyDescriptor, MergeContext mergeContext)
 	{
 		var widget = contextObject.FindParentOrSelf<AbstractWidget>();
 		while (widget != null)
@@ -78,10 +88,10 @@ internal partial class StyleSheetEditorCommand : EditorPresenterBase<StyleSheetE
 			return Pair.Create(currentWidgetStyleSheet as AbstractObject, currentWidgetStyleSheet.DefaultProperty);
 		}
 
-		return base.GetAssociatedProperty(contextObject, propertyDescriptor, mergeContext);
+		return base.ResolveEditorTarget(contextObject, propertyDescriptor, mergeContext);
 	}
 
-	public override Icon? GetIcon(AbstractObject contextObject, PropertyDescriptor propertyDescriptor)
+	public override Icon GetIcon(AbstractObject contextObject, PropertyDescriptor propertyDescriptor)
 	{
 		return CssIcon;
 	}
@@ -109,7 +119,7 @@ internal partial class StyleSheetEditorCommand : EditorPresenterBase<StyleSheetE
 		// so later steps can cast contextObject to AbstractStyleSheet.
 		if (contextObject is not AbstractStyleSheet)
 		{
-			var associatedProperty = GetAssociatedProperty(contextObject, propertyDescriptor, context);
+			var associatedProperty = ResolveEditorTarget(contextObject, propertyDescriptor, context);
 			contextObject = associatedProperty.First;
 			propertyDescriptor = associatedProperty.Second;
 		}

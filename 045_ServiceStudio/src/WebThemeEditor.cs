@@ -48,7 +48,7 @@ internal class WebThemeEditor : ThemeEditorPresenter
             {
                 // Skipped when regenerateGraph is true, so the stored view version stays behind
                 // the model's.
-                _viewGeneration = ((IObject)MyObject).AsAbstractObject.ViewGeneration;
+                lastViewGeneration = theme.AsAbstractObject.ViewGeneration;
             }
 
             return null;

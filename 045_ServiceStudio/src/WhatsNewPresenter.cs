@@ -78,13 +78,13 @@ internal class WhatsNewPresenter
                 // keeps retrying.
                 var mIsSuccessful = Safe.Function(() =>
                 {
-                    var mResult = mRestService!.Send(HttpMethod.Get, GetWhatsNewUri(Session.CurrentVersion));
-                    if (!mResult.IsSuccess)
+                    var mResult = mRestService!.Get(new HttpRequestParameters(GetWhatsNewUri(ServiceStudio.Common.Versioning.Version)));
+                    if (mResult == null || !mResult.IsSuccessStatusCode)
                     {
                         return false;
                     }
 
-                    var mDeserializedObject = JsonConvert.DeserializeObject<FeaturesObject>(mResult.ResultString!);
+                    var mDeserializedObject = JsonConvert.DeserializeObject<FeaturesObject>(mResult.Content.ReadAsStringAsync().Result);
                     if (mDeserializedObject == null)
                     {
                         return false;

@@ -20,7 +20,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.Properties;
 using ServiceStudio.View;
 using ICustomWidget = ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget;
-using static ServiceStudio.Model.HtmlModel.IHtmlContextProvider;using static BridaNia.Model.IObjectSignature;using static ServiceStudio.Model.Interfaces.ConditionalWithProperties.IExpressionConditional;using static ServiceStudio.Model.WidgetExtensions;using static ServiceStudio.Presenter.PresenterExtensions;using String = System.String;
+using static ServiceStudio.Model.HtmlModel.IHtmlContextProvider;using static BridaNia.Model.IObjectSignature;using static ServiceStudio.Model.WidgetExtensions;using static ServiceStudio.Presenter.PresenterExtensions;using String = System.String;
 
 
 /// <summary>

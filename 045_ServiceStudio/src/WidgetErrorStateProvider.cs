@@ -18,7 +18,7 @@ using ServiceStudio.Merge;
 using ServiceStudio.Properties;
 using ServiceStudio.View;
 using BridaNia.RuntimeCommon;
-using static ServiceStudio.Model.HtmlModel.IHtmlContextProvider;using static BridaNia.Model.IObjectSignature;using static ServiceStudio.Model.Interfaces.ConditionalWithProperties.IExpressionConditional;using static ServiceStudio.Model.WidgetExtensions;using static ServiceStudio.Presenter.PresenterExtensions;using String = System.String;
+using static ServiceStudio.Model.HtmlModel.IHtmlContextProvider;using static BridaNia.Model.IObjectSignature;using static ServiceStudio.Model.WidgetExtensions;using static ServiceStudio.Presenter.PresenterExtensions;using String = System.String;
 
 /// <summary>
 /// Turns the aggregator's error state into the widget tree's own enum.

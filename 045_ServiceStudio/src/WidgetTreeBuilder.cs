@@ -653,7 +653,7 @@ internal class WidgetTreeBuilder : RecursiveWidgetVisitor
                 }
 
                 var expression = ((IWebBlock)widget.SourceWebBlock).OnRenderJavascript.Value;
-                expressionText = expression != null ? expressionRenderer.RenderExpression(expression, widget) : null;
+                expressionText = expression != null ? expressionRenderer.FormatExpression(expression, widget) : null;
             }
         }
 
@@ -776,7 +776,7 @@ internal class WidgetTreeBuilder : RecursiveWidgetVisitor
         var displayToggleValue = widget.DesignMode;
         var match = widget.AsAbstractObject.Match;
 
-        if (match != null && widget.DesignMode != DesignMode.Both && match.Difference != Difference.Equal)
+        if (match != null && widget.DesignMode != DesignMode.Both && match.Difference != ServiceStudio.Merge.DifferenceType.None)
         {
             var expectedBranch = widget.DesignMode == DesignMode.True
                 ? widget.TrueBranch
@@ -785,7 +785,7 @@ internal class WidgetTreeBuilder : RecursiveWidgetVisitor
             var expectedBranchObject = expectedBranch?.AsAbstractObject;
 
             // a difference inside the branch being shown requires showing both branches
-            if (expectedBranchObject?.Match != null && expectedBranchObject.Match.Difference != Difference.Equal)
+            if (expectedBranchObject?.Match != null && expectedBranchObject.Match.Difference != ServiceStudio.Merge.DifferenceType.None)
             {
                 displayToggleValue = DesignMode.Both;
             }

@@ -49,7 +49,7 @@ class WidgetViewInfo : IWidgetCommandTarget, ICommandTargetWrapper, ICommandTarg
 
         Widget = WidgetExtensions2.GetWidget(widgetModel);
 
-        ServiceStudio.CrashAPI.DebugExtensions.ShouldBeSet(Widget, nameof(Widget));
+        ServiceStudio.CrashAPI.DebugExtensions.ShouldBeSet(Widget, ServiceStudio.CrashAPI.ExceptionType.Assertion);
 
         // A visible placeholder becomes its own node. A hidden one is flattened, and its children
         // hang directly under this widget. A null placeholder list gives no children.
@@ -63,7 +63,7 @@ class WidgetViewInfo : IWidgetCommandTarget, ICommandTargetWrapper, ICommandTarg
 
         Widget = WidgetExtensions2.GetPlaceholderWidget(placeholderContentProvider);
 
-        ServiceStudio.CrashAPI.DebugExtensions.ShouldBeSet(Widget, nameof(Widget));
+        ServiceStudio.CrashAPI.DebugExtensions.ShouldBeSet(Widget, ServiceStudio.CrashAPI.ExceptionType.Assertion);
 
         // This query is deferred, so every enumeration builds new child objects; equality by
         // widget reference keeps them matching.
@@ -87,6 +87,8 @@ class WidgetViewInfo : IWidgetCommandTarget, ICommandTargetWrapper, ICommandTarg
     }
 
     public ESpace            OwnerESpace         => Widget.OwnerESpace;
+
+    BridaNia.Model.IModelServices ServiceStudio.PluginAPI.Model.IContext.ModelServices => ServiceStudio.Runtime.Instance.ModelServices;
 
     public ICommandTarget WrappedCommandTarget    => Widget;
     public IWidget        Widget                  { get; }

@@ -27,7 +27,7 @@ internal interface IIdentityLoginHandler
     bool TryLoginWithTokens(ITopLevelPresenter topLevelPresenter, string hostName, string userName, out ServiceStudio.Common.ExtendedLoginInfo.ExtendedLoginInfoWithTokens loginInfo);
     void CancelLogin();
     void OpenUrl(ITopLevelPresenter topLevelPresenter, Uri url);
-    (string userId, string gatewayHostName) GetUserAndGateway();
+    (string, string) GenerateCodeChallenge();
 }
 /// <summary>
 /// A message for the login dialog, with an optional link (its address and the text shown for it).

@@ -22,5 +22,8 @@ namespace ServiceStudio.PluginAPI
         // Used by the exposed-REST plugin (066). // chosen: the tree holds no value for this
         Renamed = 11,
         ObjectCloned = 12,
+        // Used by the NRWidgets plugin (079). // chosen: the tree holds no value for this
+        BindingUpdate = 13,
+        ExpressionEditor = 14,
     }
 }

@@ -50,7 +50,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
 
         public abstract Task ExecuteInContext(Action action, bool executeWhenTopLevelIsIdle);
 
-        public abstract PointerTarget TryGetUIElementPointerTarget(string element, PointerTargetType targetType = PointerTargetType.None);
+        public abstract PointerTarget TryGetUIElementPointerTarget(string element, PointerTargetType targetType = PointerTargetType.React);
 
         public abstract string TryGetUIElementValue(string element);
 
@@ -84,12 +84,12 @@ namespace ServiceStudio.WebViewImplementation.Framework
         /// </summary>
         public virtual IRenderRoot GetVisualRoot()
         {
-            return VisualExtensions.GetVisualRoot(this);
+            return Avalonia.VisualTree.VisualExtensions.GetVisualRoot(this);
         }
 
         public virtual bool HasVisualRoot()
         {
-            return VisualExtensions.GetVisualRoot(this) is not null;
+            return Avalonia.VisualTree.VisualExtensions.GetVisualRoot(this) is not null;
         }
     }
 }

@@ -6,7 +6,6 @@ using ReactViewControl;
 using BridaNia.GuidedTour.Framework;
 using BridaNia.Model.DependenciesProviders;
 using BridaNia.ServiceStudio.ShortcutKeys;
-using BridaNia.Windows.DI;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.DragDrop;
 using ServiceStudio.Model;
@@ -357,7 +356,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
 
 		public System.Threading.Tasks.Task AsyncExecuteInView(Action action)
 		{
-			return this.ContextualDispatcher.Post(action, ContextualDispatcherFrameId, throwExceptions: false, immediateException: false);
+			return this.ContextualDispatcher.Post(action, ContextualDispatcherFrameId);
 		}
 
 		public void ShowContextMenu(IEnumerable<InteractionItem> contextMenuItems)
@@ -407,13 +406,13 @@ namespace ServiceStudio.WebViewImplementation.Framework
 
 			// Before-open and after-close hooks are posted to the contextual dispatcher instead of
 			// running on the UI thread; x and y are cut to whole numbers, so 12.7 becomes 12.
-			this.ContextualDispatcher.Post(() => OnBeforeContextMenuOpened((int)x, (int)y), ContextualDispatcherFrameId, throwExceptions: false, immediateException: false);
+			this.ContextualDispatcher.Post(() => OnBeforeContextMenuOpened((int)x, (int)y), ContextualDispatcherFrameId);
 
 			ContextMenu contextMenu = CreateContextMenu(token);
 			contextMenu.ItemsSource =
 				MenuBuilder.Instance.BuildMenu(
 					contextMenuItems,
-					action => this.ContextualDispatcher.Post(action, ContextualDispatcherFrameId, throwExceptions: false, immediateException: false)).ToArray();
+					action => this.ContextualDispatcher.Post(action, ContextualDispatcherFrameId)).ToArray();
 			SubscribeContextMenuEventHandlers(contextMenu);
 			Control.ContextMenu = contextMenu;
 			contextMenu.PlacementAnchor = PopupAnchor.TopLeft;
@@ -450,12 +449,12 @@ namespace ServiceStudio.WebViewImplementation.Framework
 			return new ContextMenu();
 		}
 
-		public PointerTarget TryGetUIElementPointerTarget(string element, PointerTargetType targetType = PointerTargetType.UIElement)
+		public PointerTarget TryGetUIElementPointerTarget(string element, PointerTargetType targetType = PointerTargetType.React)
 		{
 			return targetType switch
 			{
-				PointerTargetType.UIElement => new ReactPointerTarget(this, Component, element),
-				PointerTargetType.Menu => TryGetContextMenuPointerTarget(element),
+				PointerTargetType.React => new ReactPointerTarget(this, Component, element),
+				PointerTargetType.ContextMenu => TryGetContextMenuPointerTarget(element),
 				_ => throw new System.ComponentModel.InvalidEnumArgumentException()
 			};
 		}
@@ -555,7 +554,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
 			IsViewLoaded = true;
 			if (viewLoaded != null)
 			{
-				this.ContextualDispatcher.Post(viewLoaded, ContextualDispatcherFrameId, throwExceptions: false, immediateException: false);
+				this.ContextualDispatcher.Post(viewLoaded, ContextualDispatcherFrameId);
 			}
 		}
 
@@ -791,7 +790,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
 
 		private void OnTextDragging(string textContent)
 		{
-			var text = new ServiceStudio.DragDrop.DraggedText(textContent);
+			var text = new ServiceStudio.DragDrop.DraggedText(textContent, null, null, null);
 			this.dragSourceMediator.StartDragging(text);
 		}
 
@@ -870,7 +869,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
 
 		private void OnContextMenuOpened()
 		{
-			this.ContextualDispatcher.Post(() => contextMenuOpened?.Invoke(), ContextualDispatcherFrameId, throwExceptions: false, immediateException: false);
+			this.ContextualDispatcher.Post(() => contextMenuOpened?.Invoke(), ContextualDispatcherFrameId);
 		}
 
 		private void OnContextMenuClosed()
@@ -879,7 +878,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
 			{
 				contextMenuClosed?.Invoke();
 				OnAfterContextMenuClosed();
-			}, ContextualDispatcherFrameId, throwExceptions: false, immediateException: false);
+			}, ContextualDispatcherFrameId);
 		}
 
 		private void OnTooltipShown(TooltipData tooltipData, double x, double y)
@@ -899,7 +898,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
 			}
 		}
 
-		private void OnReactViewDetachedFromVisualTree(object sender, VisualTreeAttachmentEventArgs e)
+		private void OnReactViewDetachedFromVisualTree(object sender, Avalonia.VisualTreeAttachmentEventArgs e)
 		{
 			// Window handlers follow the view's place in the visual tree, so a detached view no
 			// longer reacts to window activation or keys.
@@ -910,7 +909,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
 			}
 		}
 
-		private void OnReactViewAttachedToVisualTree(object sender, VisualTreeAttachmentEventArgs e)
+		private void OnReactViewAttachedToVisualTree(object sender, Avalonia.VisualTreeAttachmentEventArgs e)
 		{
 			if (e.Root is WindowBase window)
 			{
@@ -931,7 +930,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
 				// The result of the shortcut chain is discarded, so the key event is never marked
 				// handled here.
 				return HandleShortcutKeyPress(e.Key.GetShortcutKey(e.KeyModifiers));
-			}, ContextualDispatcherFrameId, throwExceptions: false, immediateException: false);
+			}, ContextualDispatcherFrameId);
 		}
 
 		private void OnWindowActivated(object sender, EventArgs e)

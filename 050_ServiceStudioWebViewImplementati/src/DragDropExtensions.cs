@@ -48,15 +48,15 @@ namespace ServiceStudio.WebViewImplementation.Framework
         public static AllowedDropTypes GetAllowedDropTypes(this DropTargetEventArgs args)
         {
             if (args.isPrimaryModifierKeyPressed && args.isShiftModifierKeyPressed)
-                return AllowedDropTypes.Link;
+                return AllowedDropTypes.LinkCreateOrLinkUpdate;
 
             if (args.isPrimaryModifierKeyPressed)
-                return AllowedDropTypes.Copy;
+                return AllowedDropTypes.CopyOrCreate;
 
             if (args.isShiftModifierKeyPressed)
-                return AllowedDropTypes.Move;
+                return AllowedDropTypes.MoveOrOpen;
 
-            return AllowedDropTypes.Everything;
+            return AllowedDropTypes.All;
         }
 
         /// <summary>
@@ -67,18 +67,18 @@ namespace ServiceStudio.WebViewImplementation.Framework
         {
             switch (dropFeedback.DropType)
             {
-                case DropType.Rearrange:
-                case DropType.Insert:
+                case DropType.Move:
+                case DropType.Open:
                 case DropType.Create:
                     return DropEffect.Move;
 
-                case DropType.Refactor:
-                case DropType.ScopeVariable:
+                case DropType.Replace:
+                case DropType.DataAction:
                 case DropType.Copy:
                     return DropEffect.Copy;
                 
-                case DropType.Extract:
-                case DropType.ReuseReference:
+                case DropType.LinkCreate:
+                case DropType.LinkUpdate:
                     return DropEffect.Link;
                 default:
                     throw new InvalidOperationException("Missing case in switch " + dropFeedback.DropType );

@@ -305,7 +305,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
             public override bool LoadScriptsOncePerDocument => FeaturesProvider.Values.AvoidLoadingDuplicatedResources;
             public override bool EnsureViewPluginsAreDisposed => FeaturesProvider.Values.EnsureViewPluginsAreDisposed;
 
-            public override bool EnableDebugMode => BridaNia.RuntimeCommon.Runtime.Instance.DebugMode;
+            public override bool EnableDebugMode => ServiceStudio.Runtime.Instance.DebugMode;
         }
         
         private const string GeneratedFolder = "Generated";

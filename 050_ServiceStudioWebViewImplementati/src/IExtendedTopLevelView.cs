@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using ContextualDispatcher;
 using ServiceStudio.View;
 
 namespace ServiceStudio.WebViewImplementation.Framework

@@ -7,5 +7,6 @@ namespace ServiceStudio.WebViewImplementation.Framework
         /// </summary>
         Jpeg,
         Png,
+        Svg, // chosen: the tree holds no value for this
     }
 }

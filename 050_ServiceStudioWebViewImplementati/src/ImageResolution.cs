@@ -115,7 +115,7 @@ namespace ServiceStudio.WebViewImplementation.Framework {
 
         private static Bitmap GetBitmap(byte[] binary) {
             var metadata = Runtime.Instance.GetImageMetadata(binary, true);
-            if(metadata.Format == ImageFormats.SVG) {
+            if(metadata.Format == ImageFormats.Svg) {
                 return GetBitmapForSVG(binary);
             } else {
                 return new Bitmap(new MemoryStream(binary));
@@ -125,7 +125,7 @@ namespace ServiceStudio.WebViewImplementation.Framework {
         private static Bitmap GetBitmap(Stream stream) {
             byte[] binary = GetBinaryData(stream);
             var metadata = Runtime.Instance.GetImageMetadata(binary, true);
-            if(metadata.Format == ImageFormats.SVG) {
+            if(metadata.Format == ImageFormats.Svg) {
                 return GetBitmapForSVG(binary);
             } else {
                 // The stream was read to the end by GetBinaryData and must be rewound before
@@ -222,8 +222,8 @@ namespace ServiceStudio.WebViewImplementation.Framework {
                 return stream;
             }
             
-            if(theme != AppliedTheme.LIGHT) { // Light theme is the default if no theme specific resource exists, so we don't need to try it again
-                stream = GetBestSizeResourceStream(fullPath.ReplaceFirst(resourceBase, $"{resourceBase}.{AppliedTheme.LIGHT.ToString()}"), size, out finalPath);
+            if(theme != AppliedTheme.Light) { // Light theme is the default if no theme specific resource exists, so we don't need to try it again
+                stream = GetBestSizeResourceStream(fullPath.ReplaceFirst(resourceBase, $"{resourceBase}.{AppliedTheme.Light.ToString()}"), size, out finalPath);
                 if(stream != null) {
                     return stream;
                 }

@@ -13,5 +13,6 @@ namespace ServiceStudio.WebViewImplementation.Framework
         ExtraSmall = 12,
         ExtraExtraSmall = 8,
         Default = 0,
+        Native = -1, // chosen: the tree holds no value for this
     }
 }

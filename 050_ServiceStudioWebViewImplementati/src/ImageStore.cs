@@ -98,7 +98,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
 
                     // When no stream comes back nothing is cached, so the next request retries
                     // generation instead of remembering the failure.
-                    var stream = Images.GetImageStreamFromPath(key, imageSize, saveToCache: false);
+                    var stream = Images.GetImageStreamFromPath(key, imageSize);
                     if (stream != null)
                     {
                         var imageResource = new ViewResource(stream, null);
@@ -115,10 +115,10 @@ namespace ServiceStudio.WebViewImplementation.Framework
             }
 
             // Embedded icon results are not cached, so each such request reads the stream again.
-            var icon = new Icon(key, embedded: true);
+            var icon = new Icon(key);
             var binaryStream = Images.GetBinaryStream(icon, imageSize);
 
-            return new ViewResource(binaryStream, contentType: null);
+            return new ViewResource(binaryStream, extension: null);
         }
     }
 }

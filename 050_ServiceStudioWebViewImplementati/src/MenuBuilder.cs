@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using KeyGesture = Avalonia.Input.KeyGesture;
 using MenuItem = Avalonia.Controls.MenuItem;
+using Image = Avalonia.Controls.Image;
 
 namespace ServiceStudio.WebViewImplementation.Framework
 {
@@ -115,7 +116,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
 
         public static readonly MenuBuilder Instance = new MenuBuilder();
 
-        static readonly Icon CheckmarkIcon = new Icon("ServiceStudio.Presenter/Images/Checkmark.png", embedded: true);
+        static readonly Icon CheckmarkIcon = new Icon("ServiceStudio.Presenter/Images/Checkmark.png");
 
         public IEnumerable<Avalonia.AvaloniaObject> BuildMenu(IEnumerable<InteractionItem> interactionItems, Action<Action> postMenuAction)
         {

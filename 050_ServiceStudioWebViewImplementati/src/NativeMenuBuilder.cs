@@ -264,7 +264,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
                             // still shows a BuildNativeMenu frame.
                             Task.Factory.StartNew(() => Safe.Action(() =>
                             {
-                                IEnumerable<ThreadInfo> stackTraces = ProcessAnalyser.ProcessAnalyser.GetStackTraces();
+                                IEnumerable<ThreadInfo> stackTraces = ServiceStudio.ProcessWatcher.ProcessAnalyser.ProcessAnalyser.GetStackTraces();
                                 if (HasBuildNativeMenuFrame(stackTraces))
                                 {
                                     TimeoutWithStackTracesException timeoutWithStackTracesException = new TimeoutWithStackTracesException("BuildNativeMenu :: Action timed out to avoid Freeze. Check available stackTraces.", JsonSerializer.Serialize(stackTraces));

@@ -122,7 +122,7 @@ namespace ServiceStudio.WebViewImplementation.Framework {
         /// to the light palette.
         /// </summary>
         public static Theme GetActualTheme() {
-            if (NativeThemeProvider.Theme != AppliedTheme.DARK) {
+            if (NativeThemeProvider.Theme != AppliedTheme.Dark) {
                 return Theme.Light;
             }
             return Theme.Dark;

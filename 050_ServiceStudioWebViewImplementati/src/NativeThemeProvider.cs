@@ -25,11 +25,11 @@ namespace ServiceStudio.WebViewImplementation.Framework
         /// Set from the user setting when the type loads. A setting other than Light or Dark falls
         /// back to the operating system's look.
         /// </summary>
-        public static Theme Theme { get; private set; } = GetThemeToBeApplied();
+        public static AppliedTheme Theme { get; private set; } = GetThemeToBeApplied();
 
         private static readonly Color DarkBackgroundColor = Color.FromArgb(23, 27, 31);
 
-        public static event Action<Theme>? ThemeChanged;
+        public static event Action<AppliedTheme>? ThemeChanged;
 
         public static void Initialize()
         {
@@ -55,8 +55,8 @@ namespace ServiceStudio.WebViewImplementation.Framework
         /// Light whenever there is no application or no platform settings. Dark only when the
         /// platform reports a dark variant.
         /// </summary>
-        public static Theme GetOperatingSystemThemeBeingApplied()
-            => Application.Current?.PlatformSettings != null && Application.Current.PlatformSettings.GetColorValues().ThemeVariant == PlatformThemeVariant.Dark ? Theme.Dark : Theme.Light;
+        public static AppliedTheme GetOperatingSystemThemeBeingApplied()
+            => Application.Current?.PlatformSettings != null && Application.Current.PlatformSettings.GetColorValues().ThemeVariant == PlatformThemeVariant.Dark ? AppliedTheme.Dark : AppliedTheme.Light;
 
         private static void LoadTheme(ThemeName requestedTheme)
         {
@@ -98,7 +98,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
                 return;
             }
 
-            Theme newTheme = GetThemeFromApp(app);
+            AppliedTheme newTheme = GetThemeFromApp(app);
             // Skips telemetry and the event when the variant change leaves the light or dark look
             // unchanged.
             if (Theme == newTheme)
@@ -106,7 +106,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
                 return;
             }
 
-            SSTelemetry.SystemEvent.Generic("ThemeChanged", telemetry_parameters: new TelemetryParameters {
+            SSTelemetry.SystemEvent.Generic("ThemeChanged", parameters: new TelemetryParameters {
                 { "RequestedTheme", Settings.Instance.ThemeColor },
                 { "OldAppliedTheme", Theme.ToString() },
                 { "NewAppliedTheme", newTheme.ToString() }
@@ -117,20 +117,20 @@ namespace ServiceStudio.WebViewImplementation.Framework
             ThemeChanged?.Invoke(Theme);
         }
 
-        private static Theme GetThemeFromApp(Application app)
-            => app.ActualThemeVariant == ThemeVariant.Dark ? Theme.Dark : Theme.Light;
+        private static AppliedTheme GetThemeFromApp(Application app)
+            => app.ActualThemeVariant == ThemeVariant.Dark ? AppliedTheme.Dark : AppliedTheme.Light;
 
-        private static Theme GetThemeToBeApplied() => Settings.Instance.ThemeColor switch
+        private static AppliedTheme GetThemeToBeApplied() => Settings.Instance.ThemeColor switch
         {
-            ThemeName.Light => Theme.Light,
-            ThemeName.Dark => Theme.Dark,
+            ThemeName.Light => AppliedTheme.Light,
+            ThemeName.Dark => AppliedTheme.Dark,
             _ => GetOperatingSystemThemeBeingApplied()
         };
 
         private static void UpdateWebViewTheme(Application app)
         {
             var newTheme = GetThemeFromApp(app);
-            WebView.Settings.BackgroundColor = newTheme == Theme.Light ? Color.White : DarkBackgroundColor;
+            WebView.Settings.BackgroundColor = newTheme == AppliedTheme.Light ? Color.White : DarkBackgroundColor;
         }
     }
 }

@@ -1,6 +1,5 @@
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ReactViewControl;
-using ServiceStudio.WebViewImplementation.Framework.Json;
 using ServiceStudio.PluginAPI.View;
 using System;
 

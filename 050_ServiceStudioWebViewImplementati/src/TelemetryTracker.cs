@@ -26,7 +26,6 @@ using Newtonsoft.Json.Linq;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
 using ReactViewControl;
-using ServiceStudio.Interfaces.Telemetry;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ControlAvalonia = Avalonia.Controls.Control;
@@ -153,7 +152,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
         private static void OnWindowPointerReleased(Window target, PointerReleasedEventArgs e)
         {
             // Only left-button releases count; right and middle releases are ignored here.
-            if (e.InitialPressMouseButton != MouseButton.Left)
+            if (e.InitialPressMouseButton != Avalonia.Input.MouseButton.Left)
                 return;
 
             WithTelemetryProperties(e, (window, interactionArea, type, label) =>
@@ -164,7 +163,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
         {
             // Popup clicks also tunnel through here, so only count them when the click source
             // belongs to this popup's visual tree; otherwise one click could be reported twice.
-            if (e.InitialPressMouseButton != MouseButton.Left || (e.Source as Visual)?.GetVisualRoot() != target)
+            if (e.InitialPressMouseButton != Avalonia.Input.MouseButton.Left || (e.Source as Visual)?.GetVisualRoot() != target)
                 return;
 
             WithTelemetryProperties(e, (window, interactionArea, type, label) =>

@@ -58,8 +58,8 @@ namespace ServiceStudio.WebViewImplementation.Framework
         {
             switch (tooltipAttribute)
             {
-                case TooltipAttribute.Normal:
-                    return ViewTooltipAttribute.Normal;
+                case TooltipAttribute.Regular:
+                    return ViewTooltipAttribute.Regular;
                 case TooltipAttribute.Bold:
                     return ViewTooltipAttribute.Bold;
                 default:

@@ -82,7 +82,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
             sendUserEventAction?.Invoke(
                 new GuidedTourUserEvent
                 {
-                    UIEventType = GuidedTourUIEventType.WindowShow,
+                    UIEventType = GuidedTourUIEventType.Show,
                     InteractionArea = windowName,
                 }
             );
@@ -93,7 +93,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
             sendUserEventAction?.Invoke(
                 new GuidedTourUserEvent
                 {
-                    UIEventType = GuidedTourUIEventType.WindowHide,
+                    UIEventType = GuidedTourUIEventType.Hide,
                     InteractionArea = windowName,
                 }
             );
@@ -131,7 +131,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
         {
             // Only right-button releases are reported here; left clicks in the window come from
             // the web view.
-            if (e is { InitialPressMouseButton: MouseButton.Right } && sendUserEventAction != null)
+            if (e is { InitialPressMouseButton: Avalonia.Input.MouseButton.Right } && sendUserEventAction != null)
             {
                 sendUserEventAction?.Invoke(new GuidedTourUserEvent
                 {
@@ -145,7 +145,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
         {
             // Only clicks whose source lies in this popup's own visual tree are reported, not
             // clicks from nested popups.
-            if (e.InitialPressMouseButton == MouseButton.Left && e.Source is Visual visual && visual.GetVisualRoot() == target)
+            if (e.InitialPressMouseButton == Avalonia.Input.MouseButton.Left && e.Source is Visual visual && visual.GetVisualRoot() == target)
             {
                 sendUserEventAction?.Invoke(new GuidedTourUserEvent
                 {
@@ -216,7 +216,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
                     UserInteractionType.Scroll => GuidedTourUserInteractionType.Scroll,
                     UserInteractionType.DragDrop => GuidedTourUserInteractionType.DragDrop,
                     UserInteractionType.TextInput => GuidedTourUserInteractionType.TextInput,
-                    _ => GuidedTourUserInteractionType.NotSet
+                    _ => GuidedTourUserInteractionType.None
                 };
             }
 
@@ -244,8 +244,8 @@ namespace ServiceStudio.WebViewImplementation.Framework
                     WindowUIEventType.ContextMenuOpened => GuidedTourUIEventType.ContextMenuOpened,
                     WindowUIEventType.WindowOpened => GuidedTourUIEventType.WindowOpened,
                     WindowUIEventType.WindowClosed => GuidedTourUIEventType.WindowClosed,
-                    WindowUIEventType.ShowWindow => GuidedTourUIEventType.WindowShow,
-                    WindowUIEventType.HideWindow => GuidedTourUIEventType.WindowHide,
+                    WindowUIEventType.ShowWindow => GuidedTourUIEventType.Show,
+                    WindowUIEventType.HideWindow => GuidedTourUIEventType.Hide,
                     _ => throw new ArgumentOutOfRangeException(nameof(windowUIEventType), windowUIEventType, null)
                 };
             }

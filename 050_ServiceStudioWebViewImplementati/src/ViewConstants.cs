@@ -7,6 +7,6 @@ namespace ServiceStudio.WebViewImplementation.Framework
         /// <summary>
         /// Empty selection at position zero.
         /// </summary>
-        public static readonly TextSelection TextSelectionDefault = new TextSelection(0, 0, 0, 0);
+        public static readonly ServiceStudio.View.TextSelection TextSelectionDefault = new ServiceStudio.View.TextSelection(0, 0, 0, 0);
     }
 }

@@ -7,5 +7,10 @@ namespace ServiceStudio.Plugin.REST.UI
         /// code.
         /// </summary>
         public const int RefreshRestMethodsHelpId = 30398;
+
+        /// <summary>
+        /// Help topic of the "Consume REST API" dialogs (the choice, the single method and the import).
+        /// </summary>
+        public const int ConsumeRestApiHelpId = 30397; // chosen: the tree holds no value for this
     }
 }

@@ -79,6 +79,30 @@ namespace ServiceStudio.Plugin.REST.UI
             workspace.ShowDialog(consumeAll, "ConsumeAll", RefreshRestApiMethods);
         }
 
+        /// <summary>
+        /// Create flow: the fork dialog lets the user pick one method typed by hand or all methods of a
+        /// Swagger/OpenAPI definition.
+        /// </summary>
+        public override void HandleCreate(IWorkspace workspace, ICustomObject parent, CustomEventArgs e, IESpace espace, CreateCustomObjectDelegate createObject)
+        {
+            var fork = new RestForkView();
+            fork.HelpClicked += () => workspace.OpenDocumentation(HelpIds.ConsumeRestApiHelpId);
+            fork.CancelClicked += fork.Close;
+            fork.ContinueClicked += option =>
+            {
+                fork.Close();
+                if (option == ConsumeOption.Simple)
+                {
+                    OnSingleMethodChosen(workspace, parent, HelpIds.ConsumeRestApiHelpId, createObject, e, espace);
+                }
+                else if (option == ConsumeOption.FromSwagger)
+                {
+                    OnAllMethodsChosen(workspace, e, espace, HelpIds.ConsumeRestApiHelpId);
+                }
+            };
+            workspace.ShowDialog(fork, "RestFork", ConsumeAllRestApiMethods);
+        }
+
         public class SwaggerDefinitionRequest
         {
             public String SCLogin;

@@ -58,5 +58,7 @@ namespace BridaNia.Model.Plugins
         Geography = 45,
         GeographyCollection = 46,
         GeographyPoint = 47,
+        // Used by the NRWidgets plugin (079). // chosen: the tree holds no value for this
+        Dictionary = 48,
     }
 }

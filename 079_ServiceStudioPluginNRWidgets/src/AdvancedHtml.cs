@@ -53,7 +53,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         string IAdvancedHtml.Name
         {
             get => Name;
-            set => Name = value;
+            set => ((IModelObjectWithName)this).Name = value;
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// placeholder already exists.
         /// </summary>
         void IAdvancedHtml.CreateContent()
-            => CreatePlaceholder(AdvancedHtmlDescriptor.ContentPlaceholder);
+            => ((ServiceStudio.PluginAPI.Model.UI.ICustomWidget)this).CreatePlaceholder(AdvancedHtmlDescriptor.ContentPlaceholder);
 
         #endregion
 

@@ -56,7 +56,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
 
             // Applies the stored tag so a new widget starts with the right placeholder. The
             // Internal reason keeps this from being skipped the way loads are.
-            OnTagPropertyUpdated((IAdvancedHtml)widget, TagProperty.GetValue(widget), UpdateReason.Internal);
+            OnTagPropertyUpdated((IAdvancedHtml)widget, TagProperty.GetValue(widget), UpdateReason.ModelHandling);
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
 
         private void OnTagPropertyUpdated(IAdvancedHtml obj, string value, UpdateReason reason) {
             // no need to update the Content during load
-            if (HtmlValidator.IsValidTag(value) && reason != UpdateReason.LoadFromMetaModel) {
+            if (HtmlValidator.IsValidTag(value) && reason != UpdateReason.FromDeserialization) {
                 // remove the content control, if empty placeholder, by updating it to start empty again
                 IContent content = obj.Content;
                 // Only creates content when it is missing. It deletes content only when the tag

@@ -45,20 +45,20 @@ namespace ServiceStudio.Plugin.NRWidgets
 
         #region IButtonSignature
 
-        IExpression IButtonSignature.ConfirmationMessage
-            => ButtonDescriptor.ConfirmationMessageProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonSignature.ConfirmationMessage
+            => (BridaNia.Model.IExpression)ButtonDescriptor.ConfirmationMessageProperty.GetExpression(this);
 
-        IExpression IButton.ConfirmationMessage
-            => ButtonDescriptor.ConfirmationMessageProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButton.ConfirmationMessage
+            => (BridaNia.Model.IExpression)ButtonDescriptor.ConfirmationMessageProperty.GetExpression(this);
 
         void IButton.SetConfirmationMessage(string value)
             => ButtonDescriptor.ConfirmationMessageProperty.SetValue(this, value);
 
-        IExpression IButtonSignature.Enabled
-            => ButtonDescriptor.EnabledProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonSignature.Enabled
+            => (BridaNia.Model.IExpression)ButtonDescriptor.EnabledProperty.GetExpression(this);
 
-        IExpression IButton.Enabled
-            => ButtonDescriptor.EnabledProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButton.Enabled
+            => (BridaNia.Model.IExpression)ButtonDescriptor.EnabledProperty.GetExpression(this);
 
         void IButton.SetEnabled(string value)
             => ButtonDescriptor.EnabledProperty.SetValue(this, value);
@@ -83,11 +83,11 @@ namespace ServiceStudio.Plugin.NRWidgets
             set => ButtonDescriptor.IsDefaultProperty.SetValue(this, value);
         }
 
-        IExpression IButtonSignature.Style
-            => ButtonDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonSignature.Style
+            => (BridaNia.Model.IExpression)ButtonDescriptor.StyleProperty.GetExpression(this);
 
-        IExpression IButton.Style
-            => ButtonDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButton.Style
+            => (BridaNia.Model.IExpression)ButtonDescriptor.StyleProperty.GetExpression(this);
 
         void IButton.SetStyle(string value)
             => ButtonDescriptor.StyleProperty.SetValue(this, value);
@@ -95,7 +95,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         string IButton.Name
         {
             get => Name;
-            set => Name = value;
+            set => ((IModelObjectWithName)this).Name = value;
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// placeholder is not IContent.
         /// </summary>
         private IContent GetContent()
-            => (IContent)this.Placeholders.Single();
+            => (IContent)((ICustomWidget)this).Placeholders.Single();
 
         IEnumerable<IMobileWidgetSignature> IButtonSignature.Widgets
             => GetContent().Widgets;
@@ -119,14 +119,14 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// OnClick event.
         /// </summary>
         IBuiltinEvent IButton.OnClick
-            => ButtonDescriptor.OnClickEvent.GetEventHandler(this);
+            => (BridaNia.Model.UI.Mobile.Events.IBuiltinEvent)ButtonDescriptor.OnClickEvent.GetEventHandler(this);
 
         /// <summary>
         /// Exposes the base widget's Visible expression through IButton. The button defines no
         /// visibility property of its own.
         /// </summary>
-        IExpression IButton.Visible
-            => base.Visible;
+        BridaNia.Model.IExpression IButton.Visible
+            => (BridaNia.Model.IExpression)base.Visible;
 
         #endregion
 

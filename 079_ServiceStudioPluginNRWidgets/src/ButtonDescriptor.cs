@@ -101,7 +101,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
 		public void SetOnClickHandler(ICustomWidget widget, IEventHandlerTarget handler)
 		{
-			OnClickEvent.SetHandlerTarget(widget, handler);
+			OnClickEvent.SetHandlerTarget((ServiceStudio.PluginAPI.Model.ICustomObjectWithEventHandlers)widget, handler);
 		}
 
 		public override DropFeedback CanHandleDrop(UIDropParameters<IContentNode> dropParameters)
@@ -163,7 +163,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 			var text = ContentPlaceholder.Get(targetWidget).Widgets.First() as IText;
 			if (text != null)
 			{
-				text.Value = target.Name;
+				text.Value = ((ServiceStudio.PluginAPI.Model.IModelObjectWithName)target).Name;
 			}
 			SetOnClickHandler(targetWidget, target);
 			return new DropFeedback(GetIcon(), "Created a button", targetWidget, text, false, 0, text != null ? text.Value.Length : 0);
@@ -226,7 +226,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
 		private void AddCssClassToStyle(ICustomWidget widget, string cssClass)
 		{
-			IExpression expression = StyleProperty.GetExpression(widget);
+			ServiceStudio.PluginAPI.Model.IExpression expression = StyleProperty.GetExpression(widget);
 			string value = StyleProperty.GetExpressionValue(widget);
 			// Only a literal style is extended. A computed expression is left untouched rather
 			// than rewritten.
@@ -383,12 +383,12 @@ namespace ServiceStudio.Plugin.NRWidgets
 
 		private string GetHelpUrl(IButton obj)
 		{
-			return ((CustomObjectDescriptor)this).GetHelpUrl(obj);
+			return ((CustomObjectDescriptor)this).GetHelpUrl((ServiceStudio.PluginAPI.Model.ICustomObject)obj);
 		}
 
 		private string GetHelpUrlForProperties(IButton obj, string propertyName)
 		{
-			return ((CustomObjectDescriptor)this).GetHelpUrlForProperties(obj, propertyName);
+			return ((CustomObjectDescriptor)this).GetHelpUrlForProperties((ServiceStudio.PluginAPI.Model.ICustomObject)obj, propertyName);
 		}
 
 		public override Type ConcreteInterfaceType

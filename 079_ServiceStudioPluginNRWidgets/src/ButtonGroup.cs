@@ -67,22 +67,22 @@ namespace ServiceStudio.Plugin.NRWidgets
 
         public ButtonGroup(Undo.IUndoDeserializer reader) : base(reader) { }
 
-        IExpression IButtonGroupSignature.Variable => (IExpression)ButtonGroupDescriptor.VariableProperty.GetExpression(this);
-        IExpression IButtonGroup.Variable => (IExpression)ButtonGroupDescriptor.VariableProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroupSignature.Variable => (BridaNia.Model.IExpression)ButtonGroupDescriptor.VariableProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroup.Variable => (BridaNia.Model.IExpression)ButtonGroupDescriptor.VariableProperty.GetExpression(this);
         void IButtonGroup.SetVariable(string value) => ButtonGroupDescriptor.VariableProperty.SetValue(this, value);
 
-        IExpression IButtonGroupSignature.Mandatory => (IExpression)ButtonGroupDescriptor.MandatoryProperty.GetExpression(this);
-        IExpression IButtonGroup.Mandatory => (IExpression)ButtonGroupDescriptor.MandatoryProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroupSignature.Mandatory => (BridaNia.Model.IExpression)ButtonGroupDescriptor.MandatoryProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroup.Mandatory => (BridaNia.Model.IExpression)ButtonGroupDescriptor.MandatoryProperty.GetExpression(this);
         void IButtonGroup.SetMandatory(string value) => ButtonGroupDescriptor.MandatoryProperty.SetValue(this, value);
         void IButtonGroup.SetMandatory(bool value) => ButtonGroupDescriptor.MandatoryProperty.SetValue(this, value);
 
-        IExpression IButtonGroupSignature.Enabled => (IExpression)ButtonGroupDescriptor.EnabledProperty.GetExpression(this);
-        IExpression IButtonGroup.Enabled => (IExpression)ButtonGroupDescriptor.EnabledProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroupSignature.Enabled => (BridaNia.Model.IExpression)ButtonGroupDescriptor.EnabledProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroup.Enabled => (BridaNia.Model.IExpression)ButtonGroupDescriptor.EnabledProperty.GetExpression(this);
         void IButtonGroup.SetEnabled(string value) => ButtonGroupDescriptor.EnabledProperty.SetValue(this, value);
         void IButtonGroup.SetEnabled(bool value) => ButtonGroupDescriptor.EnabledProperty.SetValue(this, value);
 
-        IExpression IButtonGroupSignature.Style => (IExpression)ButtonGroupDescriptor.StyleProperty.GetExpression(this);
-        IExpression IButtonGroup.Style => (IExpression)ButtonGroupDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroupSignature.Style => (BridaNia.Model.IExpression)ButtonGroupDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroup.Style => (BridaNia.Model.IExpression)ButtonGroupDescriptor.StyleProperty.GetExpression(this);
         void IButtonGroup.SetStyle(string value) => ButtonGroupDescriptor.StyleProperty.SetValue(this, value);
 
         string IButtonGroup.Name

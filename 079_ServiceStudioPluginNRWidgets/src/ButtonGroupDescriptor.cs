@@ -122,7 +122,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             return false;
         }
 
-        public IExpression GetVariable(ICustomWidget widget)
+        public ServiceStudio.PluginAPI.Model.IExpression GetVariable(ICustomWidget widget)
         {
             return VariableProperty.GetExpression(widget);
         }
@@ -160,7 +160,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
             ICustomWidget widget = dropParameters.WidgetHandlingDrop;
 
-            IExpression expression = VariableProperty.GetExpression(widget) ;
+            ServiceStudio.PluginAPI.Model.IExpression expression = VariableProperty.GetExpression(widget) ;
             // A drop is offered only while no variable is bound and the dropped element has a
             // known type that is not a list, dictionary or structure. Returning null refuses the
             // drop.
@@ -184,7 +184,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             // accepted the drop. Any earlier binding is overwritten with the dropped element's
             // expression text.
             VariableProperty.SetValue(widget, droppedExpression.GetExpressionText(widget, true));
-            return new DropFeedback(GetIcon(), "Dropped variable", widget: widget);
+            return new DropFeedback(GetIcon(), "Dropped variable", widget);
         }
 
         public override IType TryGetTypeForProperty(ICustomObject obj, Property prop)

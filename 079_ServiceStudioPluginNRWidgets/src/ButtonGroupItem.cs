@@ -46,12 +46,12 @@ namespace ServiceStudio.Plugin.NRWidgets
         {
         }
 
-        IExpression IButtonGroupItemSignature.Value => ButtonGroupItemDescriptor.ValueProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroupItemSignature.Value => (BridaNia.Model.IExpression)ButtonGroupItemDescriptor.ValueProperty.GetExpression(this);
         /// <summary>
         /// Same value as the signature member; both are declared because each interface requires
         /// its own implementation.
         /// </summary>
-        IExpression IButtonGroupItem.Value => ButtonGroupItemDescriptor.ValueProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroupItem.Value => (BridaNia.Model.IExpression)ButtonGroupItemDescriptor.ValueProperty.GetExpression(this);
 
         /// <summary>
         /// The string overload takes expression text, while the object overload below takes a
@@ -67,10 +67,10 @@ namespace ServiceStudio.Plugin.NRWidgets
             ButtonGroupItemDescriptor.ValueProperty.SetValue(this, value);
         }
 
-        IExpression IButtonGroupItemSignature.Enabled => ButtonGroupItemDescriptor.EnabledProperty
+        BridaNia.Model.IExpression IButtonGroupItemSignature.Enabled => (BridaNia.Model.IExpression)ButtonGroupItemDescriptor.EnabledProperty
             .GetExpression(this);
 
-        IExpression IButtonGroupItem.Enabled => ButtonGroupItemDescriptor.EnabledProperty
+        BridaNia.Model.IExpression IButtonGroupItem.Enabled => (BridaNia.Model.IExpression)ButtonGroupItemDescriptor.EnabledProperty
             .GetExpression(this);
 
         void IButtonGroupItem.SetEnabled(string value)
@@ -83,9 +83,9 @@ namespace ServiceStudio.Plugin.NRWidgets
             ButtonGroupItemDescriptor.EnabledProperty.SetValue(this, value);
         }
 
-        IExpression IButtonGroupItemSignature.Style => ButtonGroupItemDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroupItemSignature.Style => (BridaNia.Model.IExpression)ButtonGroupItemDescriptor.StyleProperty.GetExpression(this);
 
-        IExpression IButtonGroupItem.Style => ButtonGroupItemDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroupItem.Style => (BridaNia.Model.IExpression)ButtonGroupItemDescriptor.StyleProperty.GetExpression(this);
 
         void IButtonGroupItem.SetStyle(string value)
         {
@@ -124,7 +124,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// <summary>
         /// Visibility comes from the CustomWidget base, not from the item descriptor.
         /// </summary>
-        IExpression IButtonGroupItem.Visible => base.Visible;
+        BridaNia.Model.IExpression IButtonGroupItem.Visible => (BridaNia.Model.IExpression)base.Visible;
 
         System.Collections.Generic.IEnumerable<IExtendedPropertySignature> IButtonGroupItemSignature.ExtendedProperties => ExtendedPropertiesSequence;
         ISequence<IExtendedProperty> IButtonGroupItem.ExtendedProperties => ExtendedPropertiesSequence;

@@ -67,7 +67,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         private IEnumerable<Property<object>.PredefinedValue> GetValueExtraPredefinedValues(ICustomObject obj)
         {
             ICustomWidget widget = ((IWidget)obj).FindParentWidgetOfType<ButtonGroupDescriptor>();
-            IExpression expression = CustomObjectDescriptor<ButtonGroupDescriptor>.Instance.GetVariable(widget);
+            ServiceStudio.PluginAPI.Model.IExpression expression = CustomObjectDescriptor<ButtonGroupDescriptor>.Instance.GetVariable(widget);
             // Empty name when the group has no variable, so no suggestion is filtered out.
             string variableName = expression?.DisplayValue ?? string.Empty;
             IType type = expression?.Type;
@@ -94,7 +94,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         private IType GetVariableTypeFromParent(IButtonGroupItem obj)
         {
             ICustomWidget widget = ((IWidget)obj).FindParentWidgetOfType<ButtonGroupDescriptor>();
-            IExpression expression = CustomObjectDescriptor<ButtonGroupDescriptor>.Instance.GetVariable(widget);
+            ServiceStudio.PluginAPI.Model.IExpression expression = CustomObjectDescriptor<ButtonGroupDescriptor>.Instance.GetVariable(widget);
             return expression?.Type;
         }
 
@@ -112,7 +112,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
         public IType GetValueType(ICustomWidget widget)
         {
-            IExpression expression = ValueProperty.GetExpression(widget);
+            ServiceStudio.PluginAPI.Model.IExpression expression = ValueProperty.GetExpression(widget);
             return expression?.Type;
         }
 
@@ -147,6 +147,20 @@ namespace ServiceStudio.Plugin.NRWidgets
                     ValidateValueProperty(itemObject, (BridaNia.Model.IExpression)value, validationMessageCreator);
                     break;
             }
+        }
+
+        /// <summary>
+        /// A value with no type always fails; otherwise it takes the kinds a Button Group variable takes
+        /// (ButtonGroupDescriptor.CanHandleDrop): no list, dictionary or structure.
+        /// </summary>
+        private static bool ValidType(BridaNia.Model.IExpression value)
+        {
+            if (value.Type == null)
+            {
+                return false;
+            }
+            var typeKind = value.Type.TypeKind();
+            return typeKind != TypeKind.List && typeKind != TypeKind.Dictionary && typeKind != TypeKind.Structure;
         }
 
         private void ValidateValueProperty(IButtonGroupItem obj, BridaNia.Model.IExpression value, IValidationMessageCreator validationMessageCreator)

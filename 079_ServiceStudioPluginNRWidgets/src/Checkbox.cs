@@ -44,8 +44,8 @@ namespace ServiceStudio.Plugin.NRWidgets
         {
         }
 
-        IExpression ICheckboxSignature.Variable => CheckboxDescriptor.VariableProperty.GetExpression(this);
-        IExpression ICheckbox.Variable => CheckboxDescriptor.VariableProperty.GetExpression(this);
+        BridaNia.Model.IExpression ICheckboxSignature.Variable => (BridaNia.Model.IExpression)CheckboxDescriptor.VariableProperty.GetExpression(this);
+        BridaNia.Model.IExpression ICheckbox.Variable => (BridaNia.Model.IExpression)CheckboxDescriptor.VariableProperty.GetExpression(this);
 
         /// <summary>
         /// Takes expression text naming the bound variable.
@@ -55,10 +55,10 @@ namespace ServiceStudio.Plugin.NRWidgets
             CheckboxDescriptor.VariableProperty.SetValue(this, value);
         }
 
-        IExpression ICheckboxSignature.Enabled => CheckboxDescriptor.EnabledProperty
+        BridaNia.Model.IExpression ICheckboxSignature.Enabled => (BridaNia.Model.IExpression)CheckboxDescriptor.EnabledProperty
             .GetExpression(this);
 
-        IExpression ICheckbox.Enabled => CheckboxDescriptor.EnabledProperty.GetExpression(this);
+        BridaNia.Model.IExpression ICheckbox.Enabled => (BridaNia.Model.IExpression)CheckboxDescriptor.EnabledProperty.GetExpression(this);
 
         /// <summary>
         /// Takes expression text; the bool overload below stores a fixed literal in the same
@@ -74,8 +74,8 @@ namespace ServiceStudio.Plugin.NRWidgets
             CheckboxDescriptor.EnabledProperty.SetValue(this, value);
         }
 
-        IExpression ICheckboxSignature.Style => CheckboxDescriptor.StyleProperty.GetExpression(this);
-        IExpression ICheckbox.Style => CheckboxDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression ICheckboxSignature.Style => (BridaNia.Model.IExpression)CheckboxDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression ICheckbox.Style => (BridaNia.Model.IExpression)CheckboxDescriptor.StyleProperty.GetExpression(this);
 
         void ICheckbox.SetStyle(string value)
         {
@@ -95,7 +95,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// The built-in change event comes from the descriptor; it is separate from the
         /// user-defined events in Events.
         /// </summary>
-        IBuiltinEvent ICheckbox.OnChange => CheckboxDescriptor.OnChangeEvent.GetEventHandler(this);
+        IBuiltinEvent ICheckbox.OnChange => (BridaNia.Model.UI.Mobile.Events.IBuiltinEvent)CheckboxDescriptor.OnChangeEvent.GetEventHandler(this);
 
         IEnumerable<IExtendedPropertySignature> ICheckboxSignature.ExtendedProperties => ExtendedPropertiesSequence;
         ISequence<IExtendedProperty> ICheckbox.ExtendedProperties => ExtendedPropertiesSequence;

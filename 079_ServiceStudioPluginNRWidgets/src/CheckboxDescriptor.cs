@@ -56,7 +56,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         public static readonly ExpressionProperty<bool> EnabledProperty = new ExpressionProperty<bool>(
 			"Enabled",
 			"Enabled",
-			PropertyType.Visibility,
+			PropertyType.Boolean,
 			"Boolean literal or expression that defines if the widget is editable.",
 			true,
 			false,
@@ -358,7 +358,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 		{
 			// Goes straight to the base implementation and does not use the fixed reference
 			// returned by the public override.
-			return base.GetHelpUrl(obj);
+			return base.GetHelpUrl((ServiceStudio.PluginAPI.Model.ICustomObject)obj);
 		}
 
 		/// <summary>
@@ -371,7 +371,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 		{
 			// Goes straight to the base implementation and does not use the fixed reference
 			// returned by the public override.
-			return base.GetHelpUrlForProperties(obj, propertyName);
+			return base.GetHelpUrlForProperties((ServiceStudio.PluginAPI.Model.ICustomObject)obj, propertyName);
 		}
 
 		#endregion

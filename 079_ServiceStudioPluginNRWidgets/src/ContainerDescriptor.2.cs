@@ -105,7 +105,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 // Subtrees rooted at a validation aggregator are not descended into, so their data
                 // sources do not count toward the vote; the aggregator's own properties are still
                 // scanned by the recursion only if reached as the root.
-                if ((child is not ICustomWidget childAsCustomWidget) || (!childAsCustomWidget.IsValidationAggregator))
+                if ((child is not ICustomWidget childAsCustomWidget) || (!childAsCustomWidget.CustomWidgetDescriptor.IsValidationAggregator))
                 {
                     foreach (var ds in RecursivelyGetDataSources(child))
                     {

@@ -26,21 +26,21 @@ namespace ServiceStudio.Plugin.NRWidgets
     {
 
         public static readonly EnumProperty<Align> AlignProperty = new EnumProperty<Align>(
-        name: "Align",
-        label: "Align",
-        defaultValue: Align.Default,
-        description: "Specifies the horizontal alignment of the widgets inside this widget.",
-        priority: "",
-        hasLibPrefix: false,
-        hasFilter: true,
-        possibleValues: new EnumProperty<Align>.Values
+        "Align",
+        "Align",
+        Align.Default,
+        "Specifies the horizontal alignment of the widgets inside this widget.",
+        "",
+        false,
+        false,
+        new EnumProperty<Align>.Values
         {
             {Align.Default, ""},
             {Align.Left, "Left"},
             {Align.Center, "Center"},
             {Align.Right, "Right"}
         },
-        supportsValueDelegate: (ICustomObject obj, Align value) =>
+        (ICustomObject obj, Align value) =>
         {
             // Every alignment value is offered for every container.
             return true;
@@ -50,78 +50,29 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// Read-only through this property; the value is changed through the widget's own Visible
         /// member.
         /// </summary>
-        public static readonly BuiltInProperty VisibleProperty = new BuiltInProperty(
-            name: "Visible",
-            defaultValue: "",
-            isReadOnly: true
-            );
+        public static readonly BuiltInProperty VisibleProperty = new BuiltInProperty("Visible", "", true);
 
         /// <summary>
         /// Holds whether Visible was an expression at the last change, so OnVisiblePropertyUpdated
         /// can tell when it switches between constant and expression.
         /// </summary>
-        public static readonly BooleanProperty VisibleWasExpressionProperty = new BooleanProperty(
-            name: "VisibleWasExpression",
-            label: "",
-            description: "Internal property used to understand if the visible property changed from expression to boolean",
-            defaultValue: false,
-            priority: "",
-            hasLibPrefix: false,
-            hasFilter: false,
-            hasIcon: false
-            );
+        public static readonly BooleanProperty VisibleWasExpressionProperty = new BooleanProperty("VisibleWasExpression", "", "Internal property used to understand if the visible property changed from expression to boolean", false, "", false, false);
 
-        public static readonly BooleanProperty AnimateProperty = new BooleanProperty(
-            name: "Animate",
-            label: "Animate",
-            description: "Performs an animation on the widget when the visible property changes at runtime.",
-            defaultValue: false,
-            priority: "",
-            hasLibPrefix: false,
-            hasFilter: true,
-            hasIcon: false
+        public static readonly BooleanProperty AnimateProperty = new BooleanProperty("Animate", "Animate", "Performs an animation on the widget when the visible property changes at runtime.", false, "", false);
 
-            );
+        public static readonly BuiltInProperty WidthProperty = new BuiltInProperty("Width", "", false);
 
-        public static readonly BuiltInProperty WidthProperty = new BuiltInProperty(
-            name: "Width",
-            defaultValue: "",
-            isReadOnly: false
-            );
+        public static readonly BuiltInProperty MarginTopProperty = new BuiltInProperty("MarginTop", "", false);
 
-        public static readonly BuiltInProperty MarginTopProperty = new BuiltInProperty(
-            name: "MarginTop",
-            defaultValue: "",
-            isReadOnly: false
-             );
+        public static readonly BuiltInProperty MarginLeftProperty = new BuiltInProperty("MarginLeft", "", false);
 
-        public static readonly BuiltInProperty MarginLeftProperty = new BuiltInProperty(
-            name: "MarginLeft",
-            defaultValue: "",
-            isReadOnly: false
-            );
-
-        public static readonly StyleProperty StyleProperty = new StyleProperty(
-            name: "Style",
-            label: "Style Classes",
-            category: "",
-            description: "Specifies one or more style classes to apply to the widget. Separate multiple values with spaces.",
-            priority: "",
-            defaultValue: "",
-            hasFilter: true,
-            hasLibPrefix: true
-            );
+        public static readonly StyleProperty StyleProperty = new StyleProperty("Style", "Style Classes", "", "Specifies one or more style classes to apply to the widget. Separate multiple values with spaces.");
 
 
         /// <summary>
         /// The only placeholder, marked as default so that dropped child widgets land in it.
         /// </summary>
-        internal static readonly Placeholder ContentPlaceholder = new Placeholder(
-            name: "content",
-            description: "",
-            label: "",
-            isDefault: true
-            );
+        internal static readonly Placeholder ContentPlaceholder = new Placeholder("content", "");
 
         /// <summary>
         /// Registers this descriptor as the implementation used when code asks the widget factory

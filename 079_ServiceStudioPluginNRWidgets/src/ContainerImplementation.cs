@@ -80,7 +80,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         string IContainer.Name
         {
             get { return Name; }
-            set { Name = value; }
+            set { ((IModelObjectWithName)this).Name = value; }
         }
 
         #endregion

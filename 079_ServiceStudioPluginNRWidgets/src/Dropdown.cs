@@ -131,9 +131,9 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// The Signature and IDropdown members return the same expression; the casts assume the
         /// plugin expression object also implements the BridaNia IExpression.
         /// </summary>
-        IExpression IDropdownSignature.Variable => (IExpression)DropdownDescriptor.VariableProperty.GetExpression(this);
+        BridaNia.Model.IExpression IDropdownSignature.Variable => (BridaNia.Model.IExpression)DropdownDescriptor.VariableProperty.GetExpression(this);
 
-        IExpression IDropdown.Variable => (IExpression)DropdownDescriptor.VariableProperty.GetExpression(this);
+        BridaNia.Model.IExpression IDropdown.Variable => (BridaNia.Model.IExpression)DropdownDescriptor.VariableProperty.GetExpression(this);
 
         void IDropdown.SetVariable(string value)
         {
@@ -144,9 +144,9 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// List, Labels and Values read through GetValue while Variable, Mandatory and the rest use
         /// GetExpression; keep each pairing when adding members.
         /// </summary>
-        IExpression IDropdownSignature.List => (IExpression)DropdownDescriptor.ListProperty.GetValue(this);
+        BridaNia.Model.IExpression IDropdownSignature.List => (BridaNia.Model.IExpression)DropdownDescriptor.ListProperty.GetValue(this);
 
-        IExpression IDropdown.List => (IExpression)DropdownDescriptor.ListProperty.GetValue(this);
+        BridaNia.Model.IExpression IDropdown.List => (BridaNia.Model.IExpression)DropdownDescriptor.ListProperty.GetValue(this);
 
         void IDropdown.SetList(string value)
         {
@@ -161,27 +161,27 @@ namespace ServiceStudio.Plugin.NRWidgets
             set { DropdownDescriptor.DropdownModeProperty.SetValue(this, value); }
         }
 
-        IExpression IDropdownSignature.Labels => (IExpression)DropdownDescriptor.LabelsProperty.GetValue(this);
+        BridaNia.Model.IExpression IDropdownSignature.Labels => (BridaNia.Model.IExpression)DropdownDescriptor.LabelsProperty.GetValue(this);
 
-        IExpression IDropdown.Labels => (IExpression)DropdownDescriptor.LabelsProperty.GetValue(this);
+        BridaNia.Model.IExpression IDropdown.Labels => (BridaNia.Model.IExpression)DropdownDescriptor.LabelsProperty.GetValue(this);
 
         void IDropdown.SetLabels(string value)
         {
             DropdownDescriptor.LabelsProperty.SetValue(this, value);
         }
 
-        IExpression IDropdownSignature.Values => (IExpression)DropdownDescriptor.ValuesProperty.GetValue(this);
+        BridaNia.Model.IExpression IDropdownSignature.Values => (BridaNia.Model.IExpression)DropdownDescriptor.ValuesProperty.GetValue(this);
 
-        IExpression IDropdown.Values => (IExpression)DropdownDescriptor.ValuesProperty.GetValue(this);
+        BridaNia.Model.IExpression IDropdown.Values => (BridaNia.Model.IExpression)DropdownDescriptor.ValuesProperty.GetValue(this);
 
         void IDropdown.SetValues(string value)
         {
             DropdownDescriptor.ValuesProperty.SetValue(this, value);
         }
 
-        IExpression IDropdownSignature.Mandatory => (IExpression)DropdownDescriptor.MandatoryProperty.GetExpression(this);
+        BridaNia.Model.IExpression IDropdownSignature.Mandatory => (BridaNia.Model.IExpression)DropdownDescriptor.MandatoryProperty.GetExpression(this);
 
-        IExpression IDropdown.Mandatory => (IExpression)DropdownDescriptor.MandatoryProperty.GetExpression(this);
+        BridaNia.Model.IExpression IDropdown.Mandatory => (BridaNia.Model.IExpression)DropdownDescriptor.MandatoryProperty.GetExpression(this);
 
         void IDropdown.SetMandatory(string value)
         {
@@ -193,9 +193,9 @@ namespace ServiceStudio.Plugin.NRWidgets
             DropdownDescriptor.MandatoryProperty.SetValue(this, value);
         }
 
-        IExpression IDropdownSignature.Enabled => (IExpression)DropdownDescriptor.EnabledProperty.GetExpression(this);
+        BridaNia.Model.IExpression IDropdownSignature.Enabled => (BridaNia.Model.IExpression)DropdownDescriptor.EnabledProperty.GetExpression(this);
 
-        IExpression IDropdown.Enabled => (IExpression)DropdownDescriptor.EnabledProperty.GetExpression(this);
+        BridaNia.Model.IExpression IDropdown.Enabled => (BridaNia.Model.IExpression)DropdownDescriptor.EnabledProperty.GetExpression(this);
 
         void IDropdown.SetEnabled(string value)
         {
@@ -207,18 +207,18 @@ namespace ServiceStudio.Plugin.NRWidgets
             DropdownDescriptor.EnabledProperty.SetValue(this, value);
         }
 
-        IExpression IDropdownSignature.EmptyValue => (IExpression)DropdownDescriptor.EmptyValueProperty.GetExpression(this);
+        BridaNia.Model.IExpression IDropdownSignature.EmptyValue => (BridaNia.Model.IExpression)DropdownDescriptor.EmptyValueProperty.GetExpression(this);
 
-        IExpression IDropdown.EmptyValue => (IExpression)DropdownDescriptor.EmptyValueProperty.GetExpression(this);
+        BridaNia.Model.IExpression IDropdown.EmptyValue => (BridaNia.Model.IExpression)DropdownDescriptor.EmptyValueProperty.GetExpression(this);
 
         void IDropdown.SetEmptyValue(string value)
         {
             DropdownDescriptor.EmptyValueProperty.SetValue(this, value);
         }
 
-        IExpression IDropdownSignature.Style => (IExpression)DropdownDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IDropdownSignature.Style => (BridaNia.Model.IExpression)DropdownDescriptor.StyleProperty.GetExpression(this);
 
-        IExpression IDropdown.Style => (IExpression)DropdownDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IDropdown.Style => (BridaNia.Model.IExpression)DropdownDescriptor.StyleProperty.GetExpression(this);
 
         void IDropdown.SetStyle(string value)
         {

@@ -127,7 +127,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         /// </summary>
         private void OnListPropertyUpdated(IDropdown obj, BridaNia.Model.IExpression value, UpdateReason reason) {
             
-            if (reason == UpdateReason.InitialValue) {
+            if (reason == UpdateReason.Initialization) {
                 return;
             }
             if (value?.Type is IListType listType) {
@@ -174,18 +174,18 @@ namespace ServiceStudio.Plugin.NRWidgets {
                     IStructureAttributeSignature firstAttribute = allAttributes.First();
                     // The identifier falls back in this order: an attribute named "id", then one
                     // whose name contains "id", then the first attribute, all ignoring case.
-                    IStructureAttributeSignature identifierAttribute = allAttributes.FirstOrDefault(o => o.Name.ToLower() == "id") ?? allAttributes.FirstOrDefault(o => o.Name.ToLower().Contains("id")) ?? firstAttribute;
+                    IStructureAttributeSignature identifierAttribute = allAttributes.FirstOrDefault(o => ((ServiceStudio.PluginAPI.Model.IModelObjectWithName)o).Name.ToLower() == "id") ?? allAttributes.FirstOrDefault(o => ((ServiceStudio.PluginAPI.Model.IModelObjectWithName)o).Name.ToLower().Contains("id")) ?? firstAttribute;
 
                     // Setting the value expression
                     if (identifierAttribute != null && obj.Values == null) {
-                        obj.SetValues(ServiceStudio.PluginAPI.Model.UI.UIProviders.ExpressionsBuilder.Structure_Attribute(structName, identifierAttribute.Name));
+                        obj.SetValues(ServiceStudio.PluginAPI.Model.UI.UIProviders.ExpressionsBuilder.Structure_Attribute(structName, ((ServiceStudio.PluginAPI.Model.IModelObjectWithName)identifierAttribute).Name));
                     }
                     // Setting the label expression
 
                     IStructureAttributeSignature secondAttribute = allAttributes.Count() > 1 ? allAttributes.Second() : firstAttribute;
                     // The label uses the first attribute unless it is the identifier, and then the
                     // second one; with a single attribute both are the same.
-                    string nameAttribute = firstAttribute != identifierAttribute ? firstAttribute.Name : secondAttribute.Name;
+                    string nameAttribute = firstAttribute != identifierAttribute ? ((ServiceStudio.PluginAPI.Model.IModelObjectWithName)firstAttribute).Name : ((ServiceStudio.PluginAPI.Model.IModelObjectWithName)secondAttribute).Name;
 
                     if (nameAttribute != null && !obj.Widgets.Any()) {
                         if (obj.DropdownMode == Enumerations.DropdownMode.Custom) {
@@ -208,7 +208,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         #region DropdownMode
 
         private void OnDropdownModePropertyUpdated(IDropdown obj, Enumerations.DropdownMode value, UpdateReason reason) {
-            if (reason == UpdateReason.InitialValue) {
+            if (reason == UpdateReason.Initialization) {
                 return;
             }
 

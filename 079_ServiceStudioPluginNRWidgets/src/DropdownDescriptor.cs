@@ -30,43 +30,43 @@ namespace ServiceStudio.Plugin.NRWidgets {
     [CustomServiceStudioObject(DisplayName = "Dropdown", Description = "Dropdown list from which the user can select a value.", Icon = "Dropdown.ico", IsShownInTools = true, NameIsOptional = false, DefaultName = "Dropdown")]
     internal sealed partial class DropdownDescriptor : CustomWidgetDescriptor<DropdownDescriptor>, IDropdownWidgetDescriptor {
         
-        private static readonly Telemetry Telemetry = PluginProvider.Telemetry;
+        private static readonly Telemetry Telemetry = new Telemetry(typeof(DropdownDescriptor).Assembly);
 
         #region Predefined property definitions
         private static readonly TypeKind[] LabelsPropertySupportedTypes = new TypeKind[] { TypeKind.Entity, TypeKind.Structure, TypeKind.Text };
 
-        public static readonly VariableProperty VariableProperty = new VariableProperty();
-        public static readonly RecordListProperty ListProperty = new RecordListProperty();
+        // The definitions in the constructor form of the plugin API; the names are the ones OnPropertyUpdate and
+        // ValidateProperty switch on.
+        public static readonly VariableProperty VariableProperty = new VariableProperty("Variable", "Variable",
+            new PropertyType[] { PropertyType.Text, PropertyType.Integer, PropertyType.LongInteger, PropertyType.Decimal, PropertyType.Currency, PropertyType.Boolean, PropertyType.Date, PropertyType.Time, PropertyType.DateTime, PropertyType.Email, PropertyType.PhoneNumber, PropertyType.EntityIdentifier, PropertyType.EntityTextIdentifier, PropertyType.EntityLongIdentifier },
+            "", true);
+        public static readonly RecordListProperty ListProperty = new RecordListProperty("List", "List", "", true);
         public static readonly EnumProperty<Enumerations.DropdownMode> DropdownModeProperty =
-            new BasicEnumProperty<Enumerations.DropdownMode, IDropdown>("DropdownMode", "Indicates the dropdown mode type to be rendered.", null, (obj, value) => true);
-        public static readonly LambdaExpressionProperty LabelsProperty = new LambdaExpressionProperty();
-        public static readonly LambdaExpressionProperty ValuesProperty = new LambdaExpressionProperty();
-        public static readonly ExpressionProperty<bool> MandatoryProperty = new ExpressionProperty<bool>();
-        public static readonly ExpressionProperty<bool> EnabledProperty = new ExpressionProperty<bool>();
-        public static readonly ExpressionProperty<string> EmptyValueProperty = new ExpressionProperty<string>();
-        public static readonly BuiltInProperty WidthProperty = new BuiltInProperty();
-        public static readonly BuiltInProperty MarginTopProperty = new BuiltInProperty();
-        public static readonly BuiltInProperty MarginLeftProperty = new BuiltInProperty();
-        public static readonly StyleProperty StyleProperty = new StyleProperty();
+            new EnumProperty<Enumerations.DropdownMode>("DropdownMode", "Dropdown Mode", default(Enumerations.DropdownMode), "Indicates the dropdown mode type to be rendered.", "", false, false, null, (obj, value) => true);
+        public static readonly LambdaExpressionProperty LabelsProperty = new LambdaExpressionProperty("Labels", "Labels", ListProperty);
+        public static readonly LambdaExpressionProperty ValuesProperty = new LambdaExpressionProperty("Values", "Values", ListProperty);
+        public static readonly ExpressionProperty<bool> MandatoryProperty = new ExpressionProperty<bool>("Mandatory", "Mandatory", PropertyType.Boolean, "", false);
+        public static readonly ExpressionProperty<bool> EnabledProperty = new ExpressionProperty<bool>("Enabled", "Enabled", PropertyType.Boolean, "", true);
+        public static readonly ExpressionProperty<string> EmptyValueProperty = new ExpressionProperty<string>("EmptyValue", "Empty Value", PropertyType.Text);
+        public static readonly BuiltInProperty WidthProperty = new BuiltInProperty("Width", "", false);
+        public static readonly BuiltInProperty MarginTopProperty = new BuiltInProperty("MarginTop", "", false);
+        public static readonly BuiltInProperty MarginLeftProperty = new BuiltInProperty("MarginLeft", "", false);
+        public static readonly StyleProperty StyleProperty = new StyleProperty("Style", "Style Classes");
         #endregion
         #region Predefined runtime property definitions
-        internal static readonly RuntimeProperty ValidRuntimeProperty = RuntimeProperty.BooleanInOut("Valid", "Is the widget's data valid?");
-        internal static readonly RuntimeProperty ValidationMessageRuntimeProperty = RuntimeProperty.TextOut("ValidationMessage");
+        internal static readonly RuntimeProperty ValidRuntimeProperty = new RuntimeProperty("Valid", "Is the widget's data valid?", false, TypeKind.Boolean);
+        internal static readonly RuntimeProperty ValidationMessageRuntimeProperty = new RuntimeProperty("ValidationMessage", "", true, TypeKind.Text);
         #endregion
 
         #region Predefined events
-        internal static readonly Event OnChangeEvent = new Event("OnChange");
+        internal static readonly Event OnChangeEvent = new Event("OnChange", "On Change", false, "");
         #endregion
 
         #region Predefined placeholder
         /// <summary>
-        /// Only container and text widgets may be placed in the content area, and the area repeats
-        /// once per list item.
+        /// The content area repeats once per list item.
         /// </summary>
-        internal static readonly IteratorPlaceholder ContentPlaceholder = new IteratorPlaceholder("Content", new ICustomWidgetDescriptor[] {
-            WidgetsExtensions.ContainerWidgetDescriptor,
-            WidgetsExtensions.TextWidgetDescriptor
-        });
+        internal static readonly IteratorPlaceholder ContentPlaceholder = new IteratorPlaceholder("Content", "Content", null, true, ListProperty);
 
         #endregion
 
@@ -136,7 +136,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         /// because Custom mode takes its labels from the content area.
         /// </summary>
         public override bool PropertyIsVisible(ICustomObject obj, Property property) {
-            if (ModelFeatures.OptionsContentPropertyForDropdown.CanBeUsedInServiceStudio(PluginProvider.GetContext.Invoke(obj))
+            if (ModelFeatures.OptionsContentPropertyForDropdown.CanBeUsedInServiceStudio(PluginProvider.GetContext.Invoke((BridaNia.Model.IObjectSignature)obj))
                 && ReferenceEquals(property, LabelsProperty)) {
                 return DropdownModeProperty.GetValue(obj) == Enumerations.DropdownMode.Text;
             }
@@ -254,7 +254,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
                 return false;
             }
 
-            return elementType.TypeKind == TypeKind.File || elementType.TypeKind == TypeKind.Image || elementType.TypeKind == TypeKind.Text;
+            return elementType.TypeKind == TypeKind.BinaryData || elementType.TypeKind == TypeKind.Image || elementType.TypeKind == TypeKind.Text;
         }
 
         /// <summary>
@@ -283,7 +283,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
                 // fails, listName is still used for the list expression.
                 var type = element.Type.GetIdentifierReferencedStructure();
                 string listName = null;
-                if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TestCreateQuery(widgetHandlingDrop.Owner(), type, ref listName, default(QueryById)))
+                if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TestCreateQuery(widgetHandlingDrop.Owner(), type, out listName, default(QueryById)))
                 {
                     if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateQuery(widgetHandlingDrop.Owner(), type, default(QueryById)) != null)
                         widgetHandlingDrop.SetList(ServiceStudio.PluginAPI.Model.UI.UIProviders.ExpressionsBuilder.List(listName, Array.Empty<string>()));
@@ -327,7 +327,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
             // One data source with many records is created, and the drop is then replayed as a
             // drop of the new screen variable.
             if (structureDropped != null && ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(),
-                structureDropped, DataSourceMultiplicity.MANY, false,
+                structureDropped, DataSourceMultiplicity.MultipleRows, false,
                 out string errorMessage, out _, out IScreenDataElement variableNameCreated)) {
                 var newUIDropParameters = DragDropHelper.CloneWithOverridingObjectsToDrop(dropParameters, new IScreenDataElement[] { variableNameCreated });
                 return HandleDrop(newUIDropParameters);

@@ -118,11 +118,11 @@ namespace ServiceStudio.Plugin.NRWidgets
         protected override AbstractObjectKind ConcreteKind { get; } = Kind.Instance;
 
         /// <summary>
-        /// Width forwards to the ICustomWidget member, with no storage of its own.
+        /// Width forwards to the base widget's member, with no storage of its own.
         /// </summary>
         string IExpression.Width {
-            get => ((ICustomWidget) this).Width;
-            set => ((ICustomWidget) this).Width = value;
+            get => Width;
+            set => Width = value;
         }
 
         public new class Kind: CustomWidget.Kind

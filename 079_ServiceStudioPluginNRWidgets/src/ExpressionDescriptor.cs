@@ -89,11 +89,11 @@ namespace ServiceStudio.Plugin.NRWidgets
             {
                 case TypeKind.Decimal:
                     return expressionsBuilder.CallBuiltinFunction(
-                        BuiltinFunctions.FormatNumberTextPlaceholders,
+                        BuiltinFunctions.FormatDecimal,
                         variableName, decimals.ToString(), decimalSeparator, thousandSeparator);
                 case TypeKind.Currency:
                     return expressionsBuilder.CallBuiltinFunction(
-                        BuiltinFunctions.FormatCurrencyTextPlaceholders,
+                        BuiltinFunctions.FormatCurrency,
                         variableName, currency, decimals.ToString(), decimalSeparator, thousandSeparator);
                 case TypeKind.DateTime:
                     return expressionsBuilder.CallBuiltinFunction(
@@ -149,7 +149,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             if (dataItemExpression.Type != null && CanHandleDropOfTypeKind(dataItemExpression.Type.TypeKind))
             {
                 // Feedback of kind ReplaceWidget, naming the same widget as source and target.
-                return new DropFeedback(DropType.ReplaceWidget, GetIcon(), dataItemExpression.Name, expression, expression);
+                return new DropFeedback(DropType.Replace, GetIcon(), dataItemExpression.Name, expression, expression);
             }
 
             return null;

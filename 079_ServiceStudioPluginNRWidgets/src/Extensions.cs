@@ -9,6 +9,22 @@ namespace ServiceStudio.Plugin.NRWidgets
 {
     internal static class Extensions
     {
+        /// <summary>
+        /// Hands a drop on to a widget descriptor through the typed drop handler it implements for the dropped objects.
+        /// </summary>
+        public static DropFeedback HandleDrop<T>(this ServiceStudio.PluginAPI.Descriptors.ICustomWidgetDescriptor descriptor, UIDropParameters<T> dropParameters)
+        {
+            return ((IUIDropHandler<T>)descriptor).HandleDrop(dropParameters);
+        }
+
+        /// <summary>
+        /// Asks a widget descriptor, through the typed drop handler it implements, whether it takes the dropped objects.
+        /// </summary>
+        public static DropFeedback CanHandleDrop<T>(this ServiceStudio.PluginAPI.Descriptors.ICustomWidgetDescriptor descriptor, UIDropParameters<T> dropParameters)
+        {
+            return ((IUIDropHandler<T>)descriptor).CanHandleDrop(dropParameters);
+        }
+
         static bool EqualsIgnoreCase(string str, string other)
         {
             return string.Equals(str, other, System.StringComparison.OrdinalIgnoreCase);
@@ -80,7 +96,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
                 // Of reference actions, only those whose parent reference was created by the
                 // namespace wizard pass this check.
-                if (referenceAction.Parent is IReference reference && reference.CreatedByTool != CreatedByTool.NamespaceWizard)
+                if (referenceAction.GetParent() is IReference reference && reference.CreatedByTool != CreatedByTool.NamespaceWizard)
                 {
                     return false;
                 }

@@ -65,14 +65,14 @@ namespace ServiceStudio.Plugin.NRWidgets
         {
             if (widget is ICustomWidget customWidget)
             {
-                if (!customWidget.HasValidationProperties)
+                if (!customWidget.CustomWidgetDescriptor.HasValidationProperties)
                     yield break;
 
                 ICustomWidgetDescriptor descriptor = customWidget.CustomWidgetDescriptor;
                 foreach (VariableProperty writableProperty in descriptor.Properties.OfType<VariableProperty>())
                 {
-                    IExpression expression = writableProperty.GetExpression(customWidget);
-                    IWidgetDataSource dataSource = DataSourceOperations.TryGetDataSource(expression);
+                    BridaNia.Model.IExpression expression = (BridaNia.Model.IExpression)writableProperty.GetExpression(customWidget);
+                    IWidgetDataSource dataSource = DataSourceOperations.TryGetDataSource((ServiceStudio.PluginAPI.Model.IExpression)expression);
                     if (dataSource != null && dataSource.AsScreenDataElement != null)
                         yield return dataSource;
                 }
@@ -92,7 +92,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 // Children that are validation aggregators are not walked, so their sources do not
                 // count toward this form's data source. The check needs both parts: a child that
                 // is not a custom widget is still walked.
-                if (!(childWidget is ICustomWidget childWidgetWithAggregators && childWidgetWithAggregators.IsValidationAggregator))
+                if (!(childWidget is ICustomWidget childWidgetWithAggregators && childWidgetWithAggregators.CustomWidgetDescriptor.IsValidationAggregator))
                 {
                     foreach (IWidgetDataSource dataSource in RecursivelyGetWritableDataSources(childWidget))
                         yield return dataSource;
@@ -147,11 +147,11 @@ namespace ServiceStudio.Plugin.NRWidgets
 
         #region IFormSignature
 
-        IExpression IFormSignature.Style
-            => FormDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IFormSignature.Style
+            => (BridaNia.Model.IExpression)FormDescriptor.StyleProperty.GetExpression(this);
 
-        IExpression IForm.Style
-            => FormDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IForm.Style
+            => (BridaNia.Model.IExpression)FormDescriptor.StyleProperty.GetExpression(this);
 
         void IForm.SetStyle(string value)
             => FormDescriptor.StyleProperty.SetValue(this, value);
@@ -159,7 +159,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         string IForm.Name
         {
             get => Name;
-            set => Name = value;
+            set => ((IModelObjectWithName)this).Name = value;
         }
 
         /// <summary>
@@ -167,7 +167,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// placeholder is not IContent.
         /// </summary>
         private IContent GetContent()
-            => (IContent)this.Placeholders.Single();
+            => (IContent)((ICustomWidget)this).Placeholders.Single();
 
         IEnumerable<IMobileWidgetSignature> IFormSignature.Widgets
             => GetContent().Widgets;

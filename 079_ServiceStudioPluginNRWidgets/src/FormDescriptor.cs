@@ -17,12 +17,13 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using IWidget = ServiceStudio.PluginAPI.Model.UI.IWidget;
 using UpdateReason = ServiceStudio.PluginAPI.UpdateReason;
+using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
 
 [CustomObject("{ce9ba7a0-fcb0-b1f8-293c-5f708b6f8a99}")]
 [CustomServiceStudioObject(DisplayName = "Form", Description = "Specifies a collection of user inputs that share the same validation context.", Icon = "Form.ico", IsShownInTools = true, NameIsOptional = false, DefaultName = "Form")]
 sealed class FormDescriptor : CustomWidgetDescriptor<FormDescriptor>, IFormWidgetDescriptor, IWidgetWithChildrenDescriptor {
 
-    internal static readonly RuntimeProperty ValidRuntimeProperty = new RuntimeProperty("Valid", "");
+    internal static readonly RuntimeProperty ValidRuntimeProperty = new RuntimeProperty("Valid", "", false, BridaNia.Model.Plugins.TypeKind.Boolean);
     //Placeholders
     internal static readonly Placeholder ContentPlaceholder
         = new Placeholder("content", "");
@@ -99,8 +100,8 @@ sealed class FormDescriptor : CustomWidgetDescriptor<FormDescriptor>, IFormWidge
         // When it lands on a widget nested deeper, the new rows go right after the top-level row
         // containing that widget, for example at index 3 when the target sits in the row at index
         // 2.
-        var indexInParent = dropParameters!.GetRealDropTarget() == placeholderTarget
-            ? dropParameters.GetDropIndexInParent()
+        var indexInParent = DragDropHelper.GetRealDropTarget(dropParameters!) == placeholderTarget
+            ? DragDropHelper.GetDropIndexInParent(dropParameters)
             : GetFormRowIndex(dropParameters.OriginalDropTargetWidget, placeholderTarget) + 1;
         var fields = fieldToDrop.GetAllFieldsInOrder().Where(f => f.IsAppropriateToBeDisplayed());
 
@@ -112,7 +113,7 @@ sealed class FormDescriptor : CustomWidgetDescriptor<FormDescriptor>, IFormWidge
         {
             // Fields whose type refers to an internal entity get no row. A null type passes a null
             // structure to isInternalEntity.
-            if (!(field.Type?.GetIdentifierReferencedStructure()).isInternalEntity())
+            if (!ServiceStudio.PluginAPI.Model.UI.ModelExtensions.isInternalEntity(field.Type?.GetIdentifierReferencedStructure()))
             {
                 rows.Add(CreateRowToEditElement(placeholderTarget, field, (int)indexInParent, dropParameters.Context, dropParameters.ContentNode));
             }
@@ -171,12 +172,12 @@ sealed class FormDescriptor : CustomWidgetDescriptor<FormDescriptor>, IFormWidge
         var formDataSource = (dropParameters.WidgetHandlingDrop as IWidgetWithReplaceableDataDescriptor)?.DataSource;
 
         var structureToDrop = dropParameters.ObjectsToDrop.Single();
-        var success = DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, formDataSource.ToEnumerable(), structureToDrop, DataSourceMultiplicity.OnlyRecordOrStruct, testOnly, out var message, out var createdNewDataSource, out var newDataElement);
+        var success = DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, formDataSource.ToEnumerable(), structureToDrop, DataSourceMultiplicity.SingleRow, testOnly, out var message, out var createdNewDataSource, out var newDataElement);
         if (testOnly) {
             return success ? new DropFeedback(GetIcon(), message) : null;
         }
         if (success) {
-            var newDropParameters = dropParameters.CloneWithOverridingObjectsToDrop(newDataElement);
+            var newDropParameters = dropParameters.CloneWithOverridingObjectsToDrop(newDataElement.ToEnumerable());
             return HandleDrop(newDropParameters);
         }
         return null;
@@ -187,7 +188,7 @@ sealed class FormDescriptor : CustomWidgetDescriptor<FormDescriptor>, IFormWidge
         if (dropParameters.ObjectsToDrop.Count() != 1)
             return null;     // dropping multiple fields is not supported, drop them one by one
 
-        var success = DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, GetDataSources(dropParameters.WidgetHandlingDrop), dropParameters.ObjectsToDrop.Single(), DataSourceMultiplicity.OnlyRecordOrStruct, testOnly: true, out var message, out _, out _);
+        var success = DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, GetDataSources(dropParameters.WidgetHandlingDrop), dropParameters.ObjectsToDrop.Single(), DataSourceMultiplicity.SingleRow, testOnly: true, out var message, out _, out _);
         return success ? new DropFeedback(GetIcon(), message) : null;
     }
     public override DropFeedback? HandleDrop(UIDropParameters<IStructureField> dropParameters)
@@ -195,10 +196,10 @@ sealed class FormDescriptor : CustomWidgetDescriptor<FormDescriptor>, IFormWidge
 
         // Unlike CanHandleDrop, this does not check the count first, so Single() throws if several
         // fields arrive.
-        var success = DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, GetDataSources(dropParameters.WidgetHandlingDrop), dropParameters.ObjectsToDrop.Single(), DataSourceMultiplicity.OnlyRecordOrStruct, testOnly: false, out var _, out _, out var newDataElement);
+        var success = DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, GetDataSources(dropParameters.WidgetHandlingDrop), dropParameters.ObjectsToDrop.Single(), DataSourceMultiplicity.SingleRow, testOnly: false, out var _, out _, out var newDataElement);
         if (success)
         {
-            var newDropParameters = dropParameters.CloneWithOverridingObjectsToDrop(newDataElement!);
+            var newDropParameters = dropParameters.CloneWithOverridingObjectsToDrop(newDataElement!.ToEnumerable());
             return HandleDrop(newDropParameters);
         }
         return null;

@@ -63,7 +63,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// IMobileWidgetSignature.
         /// </summary>
         new IEnumerable<IMobileWidget> Widgets { get; }
-        new T CreateWidget<T>(string name = null, BridaNia.Model.IKey key = null) where T : IMobileWidget;
+        new T CreateWidget<T>(string name = null, BridaNia.Model.IKey key = null) where T : IObjectSignature;
 
         new ISequence<IExtendedProperty> ExtendedProperties { get; }
 

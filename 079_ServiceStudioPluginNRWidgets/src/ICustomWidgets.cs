@@ -21,14 +21,14 @@ namespace ServiceStudio.Plugin.NRWidgets
     /// </summary>
     public interface IRadioGroup : IRadioGroupSignature, IMobileWidget
     {
-        IExpression Variable { get; }
+        BridaNia.Model.IExpression Variable { get; }
 
         /// <summary>
         /// Takes the expression as source text; the parsed form is then read back through Variable.
         /// </summary>
         void SetVariable(string value);
 
-        IExpression Mandatory { get; }
+        BridaNia.Model.IExpression Mandatory { get; }
 
         void SetMandatory(string value);
 
@@ -38,13 +38,13 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// </summary>
         void SetMandatory(bool value);
 
-        IExpression Enabled { get; }
+        BridaNia.Model.IExpression Enabled { get; }
 
         void SetEnabled(string value);
 
         void SetEnabled(bool value);
 
-        IExpression Style { get; }
+        BridaNia.Model.IExpression Style { get; }
 
         void SetStyle(string value);
 
@@ -77,13 +77,13 @@ namespace ServiceStudio.Plugin.NRWidgets
 
     public interface IRadioGroupSignature : IMobileWidgetSignature
     {
-        IExpression Variable { get; }
+        BridaNia.Model.IExpression Variable { get; }
 
-        IExpression Mandatory { get; }
+        BridaNia.Model.IExpression Mandatory { get; }
 
-        IExpression Enabled { get; }
+        BridaNia.Model.IExpression Enabled { get; }
 
-        IExpression Style { get; }
+        BridaNia.Model.IExpression Style { get; }
 
         IEnumerable<IMobileWidgetSignature> Widgets { get; }
 
@@ -96,7 +96,7 @@ namespace ServiceStudio.Plugin.NRWidgets
     /// </summary>
     public interface IRowCell : IRowCellSignature, IMobileWidget
     {
-        IExpression Style { get; }
+        BridaNia.Model.IExpression Style { get; }
 
         void SetStyle(string value);
 
@@ -117,7 +117,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
     public interface IRowCellSignature : IMobileWidgetSignature
     {
-        IExpression Style { get; }
+        BridaNia.Model.IExpression Style { get; }
 
         IEnumerable<IMobileWidgetSignature> Widgets { get; }
 
@@ -130,17 +130,17 @@ namespace ServiceStudio.Plugin.NRWidgets
     /// </summary>
     public interface ISwitch : ISwitchSignature, IMobileWidget
     {
-        IExpression Variable { get; }
+        BridaNia.Model.IExpression Variable { get; }
 
         void SetVariable(string value);
 
-        IExpression Enabled { get; }
+        BridaNia.Model.IExpression Enabled { get; }
 
         void SetEnabled(string value);
 
         void SetEnabled(bool value);
 
-        IExpression Style { get; }
+        BridaNia.Model.IExpression Style { get; }
 
         void SetStyle(string value);
 
@@ -159,18 +159,18 @@ namespace ServiceStudio.Plugin.NRWidgets
 
     public interface ISwitchSignature : IMobileWidgetSignature
     {
-        IExpression Variable { get; }
+        BridaNia.Model.IExpression Variable { get; }
 
-        IExpression Enabled { get; }
+        BridaNia.Model.IExpression Enabled { get; }
 
-        IExpression Style { get; }
+        BridaNia.Model.IExpression Style { get; }
 
         IEnumerable<IExtendedPropertySignature> ExtendedProperties { get; }
     }
 
     public interface ITableRecords : ITableRecordsSignature, IMobileWidget
     {
-        IExpression Source { get; }
+        BridaNia.Model.IExpression Source { get; }
 
         void SetSource(string value);
 
@@ -182,15 +182,15 @@ namespace ServiceStudio.Plugin.NRWidgets
 
         bool ExpandedInWebEditor { get; set; }
 
-        IExpression Style { get; }
+        BridaNia.Model.IExpression Style { get; }
 
         void SetStyle(string value);
 
-        IExpression StyleHeader { get; }
+        BridaNia.Model.IExpression StyleHeader { get; }
 
         void SetStyleHeader(string value);
 
-        IExpression StyleRow { get; }
+        BridaNia.Model.IExpression StyleRow { get; }
 
         void SetStyleRow(string value);
 
@@ -220,17 +220,17 @@ namespace ServiceStudio.Plugin.NRWidgets
 
     public interface ITableRecordsSignature : IMobileWidgetSignature
     {
-        IExpression Source { get; }
+        BridaNia.Model.IExpression Source { get; }
 
         bool ShowHeader { get; }
 
         bool ExpandedInWebEditor { get; }
 
-        IExpression Style { get; }
+        BridaNia.Model.IExpression Style { get; }
 
-        IExpression StyleHeader { get; }
+        BridaNia.Model.IExpression StyleHeader { get; }
 
-        IExpression StyleRow { get; }
+        BridaNia.Model.IExpression StyleRow { get; }
 
         IContentSignature HeaderRow { get; }
 
@@ -241,11 +241,11 @@ namespace ServiceStudio.Plugin.NRWidgets
 
     public interface ITextArea : ITextAreaSignature, IMobileWidget
     {
-        IExpression Variable { get; }
+        BridaNia.Model.IExpression Variable { get; }
 
         void SetVariable(string value);
 
-        IExpression Prompt { get; }
+        BridaNia.Model.IExpression Prompt { get; }
 
         void SetPrompt(string value);
 
@@ -259,19 +259,19 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// </summary>
         int? TextLines { get; set; }
 
-        IExpression Mandatory { get; }
+        BridaNia.Model.IExpression Mandatory { get; }
 
         void SetMandatory(string value);
 
         void SetMandatory(bool value);
 
-        IExpression Enabled { get; }
+        BridaNia.Model.IExpression Enabled { get; }
 
         void SetEnabled(string value);
 
         void SetEnabled(bool value);
 
-        IExpression Style { get; }
+        BridaNia.Model.IExpression Style { get; }
 
         void SetStyle(string value);
 
@@ -290,19 +290,19 @@ namespace ServiceStudio.Plugin.NRWidgets
 
     public interface ITextAreaSignature : IMobileWidgetSignature
     {
-        IExpression Variable { get; }
+        BridaNia.Model.IExpression Variable { get; }
 
-        IExpression Prompt { get; }
+        BridaNia.Model.IExpression Prompt { get; }
 
         int? MaxLength { get; }
 
         int? TextLines { get; }
 
-        IExpression Mandatory { get; }
+        BridaNia.Model.IExpression Mandatory { get; }
 
-        IExpression Enabled { get; }
+        BridaNia.Model.IExpression Enabled { get; }
 
-        IExpression Style { get; }
+        BridaNia.Model.IExpression Style { get; }
 
         IEnumerable<IExtendedPropertySignature> ExtendedProperties { get; }
     }
@@ -312,11 +312,11 @@ namespace ServiceStudio.Plugin.NRWidgets
     /// </summary>
     public interface IUpload : IUploadSignature, IMobileWidget
     {
-        IExpression FileContent { get; }
+        BridaNia.Model.IExpression FileContent { get; }
 
         void SetFileContent(string value);
 
-        IExpression FileName { get; }
+        BridaNia.Model.IExpression FileName { get; }
 
         void SetFileName(string value);
 
@@ -326,13 +326,13 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// </summary>
         Accept Accept { get; set; }
 
-        IExpression Mandatory { get; }
+        BridaNia.Model.IExpression Mandatory { get; }
 
         void SetMandatory(string value);
 
         void SetMandatory(bool value);
 
-        IExpression Style { get; }
+        BridaNia.Model.IExpression Style { get; }
 
         void SetStyle(string value);
 
@@ -340,7 +340,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
         IEnumerable<IMobileWidget> Widgets { get; }
 
-        T CreateWidget<T>(string name = null, IKey key = null) where T : IMobileWidget;
+        T CreateWidget<T>(string name = null, IKey key = null) where T : IObjectSignature;
 
         IBuiltinEvent OnChange { get; }
 
@@ -355,15 +355,15 @@ namespace ServiceStudio.Plugin.NRWidgets
 
     public interface IUploadSignature : IMobileWidgetSignature
     {
-        IExpression FileContent { get; }
+        BridaNia.Model.IExpression FileContent { get; }
 
-        IExpression FileName { get; }
+        BridaNia.Model.IExpression FileName { get; }
 
         Accept Accept { get; }
 
-        IExpression Mandatory { get; }
+        BridaNia.Model.IExpression Mandatory { get; }
 
-        IExpression Style { get; }
+        BridaNia.Model.IExpression Style { get; }
 
         IEnumerable<IMobileWidgetSignature> Widgets { get; }
 

@@ -29,28 +29,15 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// Read-only in the property grid, so the icon is changed only through the picker opened by
         /// PropertyForEditor.
         /// </summary>
-        public static readonly StringProperty IconProperty = new StringProperty(
-            name: "Icon",
-            category: "",
-            predefinedValues: null,
-            description: "Scalable vector picture to be displayed.",
-            readOnly: true,
-            defaultValue: "flag",
-            showForInstanceCreation: true
-        );
-        public static readonly EnumProperty<IconSize> IconSizeProperty = new EnumProperty<IconSize>(
-            name: "IconSize",
-            category: "Size",
-            defaultValue: IconSize.Twotimes,
-            description: "Size of the scalable vector picture relatively to the font-size of the first ancestor of this widget.",
-            values: new EnumProperty<IconSize>.Values()
+        public static readonly StringProperty IconProperty = new StringProperty("Icon", "Icon", null, "Scalable vector picture to be displayed.", false, "", "flag", true, false, false, null, null, true);
+        public static readonly EnumProperty<IconSize> IconSizeProperty = new EnumProperty<IconSize>("IconSize", "Icon Size", IconSize.Twotimes, "Size of the scalable vector picture relatively to the font-size of the first ancestor of this widget.", "Size", false, false, new EnumProperty<IconSize>.Values()
             {
                 {IconSize.FontSize , "Font size"},
                 {IconSize.Twotimes, "2x font size"},
                 {IconSize.Threetimes, "3x font size"},
                 {IconSize.Fourtimes , "4x font size"}
             },
-            supportsValue: (obj, value) => true
+            (obj, value) => true
         );
 
         public static readonly BuiltInProperty VisibleProperty = new BuiltInProperty("Visible", "", true);

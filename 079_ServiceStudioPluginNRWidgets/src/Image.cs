@@ -9,7 +9,6 @@ using ServiceStudio.PluginAPI.Editors;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using static ServiceStudio.PluginAPI.Model.UI.UIProviders;
-using PluginAPILogging = ServiceStudio.PluginAPI.Logging;
 using ServiceStudio.Undo;
 using BridaNia.Model.UI;
 using BridaNia.Model.UI.Mobile.Events;

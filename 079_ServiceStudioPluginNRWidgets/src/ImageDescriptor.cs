@@ -153,7 +153,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 		{
 			// On creation the properties are set together, so resyncing them from Type is skipped
 			// then.
-			if (reason == UpdateReason.Creation)
+			if (reason == UpdateReason.Initialization)
 				return;
 
 			((ServiceStudio.Plugin.NRWidgets.Image)obj).UpdatePropertiesBasedOnType();

@@ -164,14 +164,14 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// Each signature member and its IInput twin read the same descriptor property. Keep them
         /// paired so that the read-only view and the editable view always return the same value.
         /// </summary>
-        IExpression IInputSignature.Variable
+        BridaNia.Model.IExpression IInputSignature.Variable
         {
-            get { return InputDescriptor.VariableProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)InputDescriptor.VariableProperty.GetExpression(this); }
         }
 
-        IExpression IInput.Variable
+        BridaNia.Model.IExpression IInput.Variable
         {
-            get { return InputDescriptor.VariableProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)InputDescriptor.VariableProperty.GetExpression(this); }
         }
 
         /// <summary>
@@ -183,14 +183,14 @@ namespace ServiceStudio.Plugin.NRWidgets
             InputDescriptor.VariableProperty.SetValue(this, value);
         }
 
-        IExpression IInputSignature.Prompt
+        BridaNia.Model.IExpression IInputSignature.Prompt
         {
-            get { return InputDescriptor.PromptProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)InputDescriptor.PromptProperty.GetExpression(this); }
         }
 
-        IExpression IInput.Prompt
+        BridaNia.Model.IExpression IInput.Prompt
         {
-            get { return InputDescriptor.PromptProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)InputDescriptor.PromptProperty.GetExpression(this); }
         }
 
         void IInput.SetPrompt(string value)
@@ -228,14 +228,14 @@ namespace ServiceStudio.Plugin.NRWidgets
             set { InputDescriptor.MaxLengthProperty.SetValue(this, value); }
         }
 
-        IExpression IInputSignature.Mandatory
+        BridaNia.Model.IExpression IInputSignature.Mandatory
         {
-            get { return InputDescriptor.MandatoryProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)InputDescriptor.MandatoryProperty.GetExpression(this); }
         }
 
-        IExpression IInput.Mandatory
+        BridaNia.Model.IExpression IInput.Mandatory
         {
-            get { return InputDescriptor.MandatoryProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)InputDescriptor.MandatoryProperty.GetExpression(this); }
         }
 
         void IInput.SetMandatory(string value)
@@ -252,14 +252,14 @@ namespace ServiceStudio.Plugin.NRWidgets
             InputDescriptor.MandatoryProperty.SetValue(this, value);
         }
 
-        IExpression IInputSignature.Enabled
+        BridaNia.Model.IExpression IInputSignature.Enabled
         {
-            get { return InputDescriptor.EnabledProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)InputDescriptor.EnabledProperty.GetExpression(this); }
         }
 
-        IExpression IInput.Enabled
+        BridaNia.Model.IExpression IInput.Enabled
         {
-            get { return InputDescriptor.EnabledProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)InputDescriptor.EnabledProperty.GetExpression(this); }
         }
 
         void IInput.SetEnabled(string value)
@@ -272,14 +272,14 @@ namespace ServiceStudio.Plugin.NRWidgets
             InputDescriptor.EnabledProperty.SetValue(this, value);
         }
 
-        IExpression IInputSignature.Style
+        BridaNia.Model.IExpression IInputSignature.Style
         {
-            get { return InputDescriptor.StyleProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)InputDescriptor.StyleProperty.GetExpression(this); }
         }
 
-        IExpression IInput.Style
+        BridaNia.Model.IExpression IInput.Style
         {
-            get { return InputDescriptor.StyleProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)InputDescriptor.StyleProperty.GetExpression(this); }
         }
 
         void IInput.SetStyle(string value)

@@ -25,106 +25,63 @@ namespace ServiceStudio.Plugin.NRWidgets
                              DefaultName = "Input")]
   internal sealed class InputDescriptor : CustomWidgetDescriptor<InputDescriptor>, IInputWidgetDescriptor, IGenericInputWidgetDescriptor
   {
-    public static readonly VariableProperty VariableProperty = new VariableProperty
-                     {
-                       Name = PropertyNames.Variable,
-                       DisplayName = "Variable",
-                       Description = "Variable associated with the input.",
-                       DefaultValueHandler = WidgetPropertyUtils.GetDefaultValueForProperty(false)
-                     };
+    // The properties in the constructor form of the plugin API (as TextAreaDescriptor builds them); the names are the
+    // ones OnPropertyUpdate and ValidateProperty switch on.
+    public static readonly VariableProperty VariableProperty =
+      new VariableProperty(
+        "Variable",
+        "Variable",
+        new PropertyType[] { PropertyType.Text, PropertyType.Integer, PropertyType.LongInteger, PropertyType.Decimal, PropertyType.Currency, PropertyType.Email, PropertyType.PhoneNumber, PropertyType.Date, PropertyType.Time, PropertyType.DateTime },
+        "Variable associated with the input.",
+        true);
     public static readonly ExpressionProperty<string> PromptProperty =
-      new ExpressionProperty<string>
-        {
-          Name = PropertyNames.CurrencyPrompt,
-          DisplayName = "Currency Prompt",
-          OtherPropertiesAffectedByValue = new[] { VariableProperty.Name },
-          Description =
-            "Text for the input placeholder. When using a variable based on Currency Amount, the currency unit of the Prompt variable will be used in the widget."
-        };
+      new ExpressionProperty<string>(
+        "Prompt",
+        "Currency Prompt",
+        PropertyType.Text,
+        "Text for the input placeholder. When using a variable based on Currency Amount, the currency unit of the Prompt variable will be used in the widget.");
     public static readonly EnumProperty<InputType> InputTypeProperty =
-      new EnumProperty<InputType>
-      {
-        Name = PropertyNames.Type,
-        DisplayName = "Input Type",
-        DefaultValueHandler = WidgetPropertyUtils.GetDefaultValueForProperty(false),
-        Description =
-          "Use Text for generic text input or\nTime for a time picker\nDate for date selection using a calendar\nDate-time stores both date and time.\nEmail and Phone input types are checked by the browser.\nNumber is a number input which uses browser native rendering.\nSearch adds a 'Clear selection' button."
-      };
-    public static readonly IntegerProperty MaxLengthProperty = new IntegerProperty
-    {
-      Name = PropertyNames.MaxLengthAndRows,
-      DisplayName = "Max Length",
-      OtherPropertiesAffectedByValue = new[] { InputTypeProperty.Name },
-      DefaultValueHandler = WidgetPropertyUtils.GetDefaultValueForProperty(true),
-      StringAllowed = false,
-		  IsAdvanced = true,
-      Description =
-        "Maximum number of characters (or rows) that the user may enter."
-    };
+      new EnumProperty<InputType>(
+        "InputType",
+        "Input Type",
+        InputType.Text,
+        "Use Text for generic text input or\nTime for a time picker\nDate for date selection using a calendar\nDate-time stores both date and time.\nEmail and Phone input types are checked by the browser.\nNumber is a number input which uses browser native rendering.\nSearch adds a 'Clear selection' button.");
+    public static readonly IntegerProperty MaxLengthProperty =
+      new IntegerProperty(
+        "MaxLength",
+        "Max Length",
+        "Maximum number of characters (or rows) that the user may enter.");
     public static readonly ExpressionProperty<bool> MandatoryProperty =
-      new ExpressionProperty<bool>
-        {
-          Name = PropertyNames.Mandatory,
-          DisplayName = "Mandatory",
-          DefaultValueHandler = WidgetPropertyUtils.GetDefaultValueForProperty(false),
-          Description =
-            "If set to true the user must input a value otherwise an error message will be shown."
-        };
+      new ExpressionProperty<bool>(
+        "Mandatory",
+        "Mandatory",
+        PropertyType.Boolean,
+        "If set to true the user must input a value otherwise an error message will be shown.",
+        false);
     public static readonly ExpressionProperty<bool> EnabledProperty =
-      new ExpressionProperty<bool>
-        {
-          Name = PropertyNames.Enabled,
-          DisplayName = "Enabled",
-          DefaultValueHandler = WidgetPropertyUtils.GetDefaultValueForProperty(true),
-          InitialValue = NRWidgetUtils.CreateExpressionForBoolConstant(true),
-          Description = "Mark this input as editable."
-        };
-    public static readonly BuiltInProperty WidthProperty = new BuiltInProperty
-    {
-      Name = PropertyNames.Width,
-      DisplayName = "Width",
-      DefaultValueHandler = WidgetPropertyUtils.GetDefaultValueForProperty(false),
-      Description =
-        "Width of the input (e.g. \"50%\" or \"200px\".\n\"(fill parent)\" means full width of container.\nLeave blank for natural width."
-    };
-    public static readonly BuiltInProperty MarginTopProperty = new BuiltInProperty
-    {
-      Name = PropertyNames.MarginTop,
-      DisplayName = "Margin Top",
-      DefaultValueHandler = WidgetPropertyUtils.GetDefaultValueForProperty(false),
-      Description = "Define the top margin size like (e.g. '# pixels', # em, or 5%)."
-    };
-    public static readonly BuiltInProperty MarginLeftProperty = new BuiltInProperty
-    {
-      Name = PropertyNames.MarginLeft,
-      DisplayName = "Margin Left",
-      DefaultValueHandler = WidgetPropertyUtils.GetDefaultValueForProperty(false),
-      Description = "Define the left margin size like (e.g. '# pixels', # em, or 5%)."
-    };
-    public static readonly StyleProperty StyleProperty = new StyleProperty
-    {
-      Category = new PropertyCategory("Style")
-    };
-    
-    internal static readonly RuntimeProperty ValidRuntimeProperty = new RuntimeProperty
-    {
-      Name = PropertyDefinitionNames.IsValidProperty,
-      Description = "Is the widget's value valid.",
-      Type = new TypeReference { Kind = TypeKind.Boolean }
-    };
+      new ExpressionProperty<bool>(
+        "Enabled",
+        "Enabled",
+        PropertyType.Boolean,
+        "Mark this input as editable.",
+        true);
+    public static readonly BuiltInProperty WidthProperty = new BuiltInProperty("Width", "", false);
+    public static readonly BuiltInProperty MarginTopProperty = new BuiltInProperty("MarginTop", "", false);
+    public static readonly BuiltInProperty MarginLeftProperty = new BuiltInProperty("MarginLeft", "", false);
+    public static readonly StyleProperty StyleProperty = new StyleProperty("Style", "Style Classes", "", "", "Style");
 
-    internal static readonly RuntimeProperty ValidationMessageRuntimeProperty = new RuntimeProperty
-    {
-      Name = PropertyDefinitionNames.ValidationMessageProperty,
-      Description = "Validation message shown when mandatory validation fails.",
-      Type = new TypeReference { Kind = TypeKind.Text }
-    };
+    internal static readonly RuntimeProperty ValidRuntimeProperty =
+      new RuntimeProperty("Valid", "Is the widget's value valid.", false, TypeKind.Boolean);
 
-    internal static readonly Event OnChangeEvent = new Event
-    {
-      Name = EventDefinitionNames.OnChange,
-      Description = EventDefinitionsStr.OnChangeDescription
-    };
+    internal static readonly RuntimeProperty ValidationMessageRuntimeProperty =
+      new RuntimeProperty("ValidationMessage", "Validation message shown when mandatory validation fails.", false, TypeKind.Text);
+
+    internal static readonly Event OnChangeEvent =
+      new Event(
+        "OnChange",
+        "On Change",
+        false,
+        "Screen action to be executed or a screen to navigate to when the value of the element changes.");
 
     /// <summary>
     /// This must match the extended property name that users add to the widget.
@@ -187,7 +144,7 @@ namespace ServiceStudio.Plugin.NRWidgets
     {
       // Loading a stored widget replays its property values. Skipping them keeps the saved type,
       // name and mandatory flag from being recomputed over the user's choices.
-      if (reason == UpdateReason.Initializing)
+      if (reason == UpdateReason.Initialization)
       {
         return;
       }
@@ -240,7 +197,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
     private void OnInputTypePropertyUpdated(IInput obj, InputType value, UpdateReason reason)
     {
-      if (reason == UpdateReason.Initializing)
+      if (reason == UpdateReason.Initialization)
       {
         return;
       }
@@ -248,7 +205,7 @@ namespace ServiceStudio.Plugin.NRWidgets
       // This runs after the new type is already stored. The visibility check then sees the new
       // type, and a MaxLength hidden by Number, Date, Datetime or Time is cleared so that no stale
       // limit remains.
-      if (!this.PropertyIsVisible(obj, MaxLengthProperty))
+      if (!this.PropertyIsVisible((ServiceStudio.PluginAPI.Model.ICustomObject)obj, MaxLengthProperty))
       {
         obj.MaxLength = null;
       }
@@ -472,7 +429,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         // renaming the widget can change its input type, but only when neither
         // trailing-digit-stripped name contains the other. Renames such as Input to Input2, or
         // Email to EmailConfirm, therefore keep the current type.
-        var inputType = AsHtmlType(newName.GetBasicTypeKindForName());
+        var inputType = AsHtmlType(ServiceStudio.PluginAPI.Model.UI.ModelExtensions.GetBasicTypeKindForName(newName));
         SetInputTypeWhenNeeded((IInput)widget, inputType);
       }
     }
@@ -622,8 +579,8 @@ namespace ServiceStudio.Plugin.NRWidgets
 
     protected sealed override void Validate(ICustomWidget widget, IValidationMessageCreator validationMessageCreator)
     {
-      IExpression variableExpression = VariableProperty.GetExpression(widget);
-      IExpression mandatoryExpression = MandatoryProperty.GetExpression(widget);
+      ServiceStudio.PluginAPI.Model.IExpression variableExpression = VariableProperty.GetExpression(widget);
+      ServiceStudio.PluginAPI.Model.IExpression mandatoryExpression = MandatoryProperty.GetExpression(widget);
       bool? mandatorySetter = mandatoryExpression?.AsBoolean();
 
 

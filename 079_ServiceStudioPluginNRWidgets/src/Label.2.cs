@@ -14,7 +14,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// an expression.
         /// </summary>
         [OSMeta.Designer("NRWidgets.TargetWidget_Prop")]
-        IWidgetSignature TargetWidget { get; }
+        BridaNia.Model.UI.IWidgetSignature TargetWidget { get; }
 
         [OSMeta.Designer("NRWidgets.Style_Prop")]
         BridaNia.Model.IExpression Style { get; }
@@ -32,7 +32,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// Only the widget interface can set the target. The signature exposes a getter only.
         /// </summary>
         [OSMeta.Designer("NRWidgets.TargetWidget_Prop")]
-        new IWidgetSignature TargetWidget { get; set; }
+        new BridaNia.Model.UI.IWidgetSignature TargetWidget { get; set; }
 
         [OSMeta.Designer("NRWidgets.Style_Prop")]
         new BridaNia.Model.IExpression Style { get; }

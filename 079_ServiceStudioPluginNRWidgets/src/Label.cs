@@ -11,7 +11,6 @@ using BridaNia.Model.UI.Mobile.Widgets;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.NRWebWidgets;
-using ServiceStudio.Plugin.Widgets;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Undo;
 
@@ -75,8 +74,8 @@ namespace ServiceStudio.Plugin.NRWidgets
             get { return LabelDescriptor.TargetWidgetProperty.GetValue(this); }
             set { LabelDescriptor.TargetWidgetProperty.SetValue(this, value); }
         }
-        IExpression ILabelSignature.Style => (IExpression)LabelDescriptor.StyleProperty.GetExpression(this);
-        IExpression ILabel.Style => (IExpression)LabelDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression ILabelSignature.Style => (BridaNia.Model.IExpression)LabelDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression ILabel.Style => (BridaNia.Model.IExpression)LabelDescriptor.StyleProperty.GetExpression(this);
         void ILabel.SetStyle(string value)
         {
             LabelDescriptor.StyleProperty.SetValue(this, value);
@@ -132,7 +131,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         public ReferenceLabel(IUndoDeserializer reader) : base(reader) { }
 
         IWidgetSignature ILabelSignature.TargetWidget => LabelDescriptor.TargetWidgetProperty.GetValue(this);
-        IExpression ILabelSignature.Style => (IExpression)LabelDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression ILabelSignature.Style => (BridaNia.Model.IExpression)LabelDescriptor.StyleProperty.GetExpression(this);
         private IContentSignature Content
         {
             // Same single-placeholder rule as Label.Content; the cast to IContent is returned
@@ -178,13 +177,13 @@ namespace ServiceStudio.Plugin.NRWidgets
             name: "Style",
             displayName: "Style Classes",
             description: "Specifies one or more style classes to apply to the widget. Separate multiple values with spaces.",
-            defaultConditionValue: "");
+            defaultValue: "");
 
         /// <summary>
         /// The Label's visible text lives in a Text widget inside this placeholder rather than in a
         /// property of its own.
         /// </summary>
-        internal static readonly PluginAPI.Descriptors.Placeholder ContentPlaceholder = new PluginAPI.Descriptors.Placeholder("content", defaultContent: "", caption: "");
+        internal static readonly PluginAPI.Descriptors.Placeholder ContentPlaceholder = new PluginAPI.Descriptors.Placeholder("content", "");
 
         #region Property Definitions
 

@@ -36,18 +36,18 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// Both interfaces read the same descriptor property, so the signature and editable views
         /// always agree.
         /// </summary>
-        IExpression ILinkSignature.ConfirmationMessage { get { return LinkDescriptor.ConfirmationMessageProperty.GetExpression(this); } }
-        IExpression ILink.ConfirmationMessage { get { return LinkDescriptor.ConfirmationMessageProperty.GetExpression(this); } }
+        BridaNia.Model.IExpression ILinkSignature.ConfirmationMessage { get { return (BridaNia.Model.IExpression)LinkDescriptor.ConfirmationMessageProperty.GetExpression(this); } }
+        BridaNia.Model.IExpression ILink.ConfirmationMessage { get { return (BridaNia.Model.IExpression)LinkDescriptor.ConfirmationMessageProperty.GetExpression(this); } }
         void ILink.SetConfirmationMessage(String value) { LinkDescriptor.ConfirmationMessageProperty.SetValue(this, value); }
-        IExpression ILinkSignature.Enabled { get { return LinkDescriptor.EnabledProperty.GetExpression(this); } }
-        IExpression ILink.Enabled { get { return LinkDescriptor.EnabledProperty.GetExpression(this); } }
+        BridaNia.Model.IExpression ILinkSignature.Enabled { get { return (BridaNia.Model.IExpression)LinkDescriptor.EnabledProperty.GetExpression(this); } }
+        BridaNia.Model.IExpression ILink.Enabled { get { return (BridaNia.Model.IExpression)LinkDescriptor.EnabledProperty.GetExpression(this); } }
         void ILink.SetEnabled(String value) { LinkDescriptor.EnabledProperty.SetValue(this, value); }
         /// <summary>
         /// The string overload takes expression text, while this one takes a literal boolean.
         /// </summary>
         void ILink.SetEnabled(Boolean value) { LinkDescriptor.EnabledProperty.SetValue(this, value); }
-        IExpression ILinkSignature.Style { get { return LinkDescriptor.StyleProperty.GetExpression(this); } }
-        IExpression ILink.Style { get { return LinkDescriptor.StyleProperty.GetExpression(this); } }
+        BridaNia.Model.IExpression ILinkSignature.Style { get { return (BridaNia.Model.IExpression)LinkDescriptor.StyleProperty.GetExpression(this); } }
+        BridaNia.Model.IExpression ILink.Style { get { return (BridaNia.Model.IExpression)LinkDescriptor.StyleProperty.GetExpression(this); } }
         void ILink.SetStyle(String value) { LinkDescriptor.StyleProperty.SetValue(this, value); }
         String ILink.Name { get { return ((IModelObjectWithName)this).Name; } set { ((IModelObjectWithName)this).Name = value; } }
 
@@ -65,11 +65,11 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// </summary>
         T ILink.CreateWidget<T>(String name, IKey key) { return GetContent().CreateWidget<T>(name, key); }
 
-        IBuiltinEvent ILink.OnClick { get { return LinkDescriptor.OnClickEvent.GetEventHandler(this); } }
+        IBuiltinEvent ILink.OnClick { get { return (BridaNia.Model.UI.Mobile.Events.IBuiltinEvent)LinkDescriptor.OnClickEvent.GetEventHandler(this); } }
         /// <summary>
         /// Visibility uses the base widget's property, not a link descriptor entry.
         /// </summary>
-        IExpression ILink.Visible { get { return base.Visible; } }
+        BridaNia.Model.IExpression ILink.Visible { get { return (BridaNia.Model.IExpression)base.Visible; } }
         IEnumerable<IExtendedPropertySignature> ILinkSignature.ExtendedProperties { get { return ExtendedPropertiesSequence; } }
         ISequence<IExtendedProperty> ILink.ExtendedProperties { get { return ExtendedPropertiesSequence; } }
         IExtendedProperty ILink.CreateExtendedProperty() { return new ExtendedProperty(this); }

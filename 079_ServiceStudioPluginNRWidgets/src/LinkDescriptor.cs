@@ -26,8 +26,8 @@ namespace ServiceStudio.Plugin.NRWidgets {
 	internal sealed class LinkDescriptor : CustomWidgetDescriptor<LinkDescriptor>, ILinkWidgetDescriptor {
 		private const string DefaultLinkText = "link";
 
-		public static readonly ExpressionProperty<string> ConfirmationMessageProperty = new ExpressionProperty<string>("ConfirmationMessage", "Confirmation Message", BridaNia.Model.Plugins.PropertyType.TextExpression, "Text literal or expression to define the confirmation message displayed after clicking this widget.", null, false, "", true);
-		public static readonly ExpressionProperty<bool> EnabledProperty = new ExpressionProperty<bool>("Enabled", "", BridaNia.Model.Plugins.PropertyType.BooleanExpression, "Boolean literal or expression that defines if the widget is editable.", true, false, "", true);
+		public static readonly ExpressionProperty<string> ConfirmationMessageProperty = new ExpressionProperty<string>("ConfirmationMessage", "Confirmation Message", BridaNia.Model.Plugins.PropertyType.Text, "Text literal or expression to define the confirmation message displayed after clicking this widget.", null, false, "", true);
+		public static readonly ExpressionProperty<bool> EnabledProperty = new ExpressionProperty<bool>("Enabled", "", BridaNia.Model.Plugins.PropertyType.Boolean, "Boolean literal or expression that defines if the widget is editable.", true, false, "", true);
 		public static readonly BuiltInProperty VisibleProperty = new BuiltInProperty("Visible", "", true);
 		public static readonly BuiltInProperty WidthProperty = new BuiltInProperty("Width", "", false);
 		public static readonly BuiltInProperty MarginTopProperty = new BuiltInProperty("MarginTop", "", false);
@@ -203,7 +203,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
 		}
 
 		public void SetOnClickHandlerTarget(ICustomWidget widget, IEventHandlerTarget handler) {
-			OnClickEvent.SetHandlerTarget(widget, handler);
+			OnClickEvent.SetHandlerTarget((ServiceStudio.PluginAPI.Model.ICustomObjectWithEventHandlers)widget, handler);
 		}
 
 		public override DropFeedback OverrideInitializationFeedback(ICustomObject obj) {
@@ -221,7 +221,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
 
 			// Only email-typed variables are handled, and only the first dropped one; any other
 			// data element yields null so the drop is not taken.
-			if (variable?.Type != null && variable.Type.TypeKind == TypeKind.EmailKind) {
+			if (variable?.Type != null && variable.Type.TypeKind == TypeKind.Email) {
 				var variableName = variable.GetExpressionText((IModelObject)dropParameters.WidgetHandlingDrop, true);
 				return DropEmailVariableKind(dropParameters.WidgetHandlingDrop, variableName);
 			}
@@ -286,7 +286,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
 			// content with the variable expression but leaves On Click untouched, so the user gets
 			// plain text instead of a link.
 			if (emailURL != null) {
-				var onClickEventHandler = OnClickEvent.GetEventHandler(targetWidget);
+				var onClickEventHandler = OnClickEvent.GetEventHandler((ServiceStudio.PluginAPI.Model.ICustomObjectWithEventHandlers)targetWidget);
 				onClickEventHandler.Target = emailURL;
 				// The mailto expression is built by string concatenation, so variableName must
 				// already be a valid expression in this widget's scope; it comes from
@@ -324,7 +324,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
 			// child keeps its content and only gets the new target.
 			var text = ContentPlaceholder.Get(targetWidget).Widgets.OfType<IText>().FirstOrDefault();
 			if (text != null)
-				text.Value = target.Name;
+				text.Value = ((ServiceStudio.PluginAPI.Model.IModelObjectWithName)target).Name;
 			SetOnClickHandlerTarget(targetWidget, target);
 			return new DropFeedback(GetIcon(), "Created a link", targetWidget);
 		}

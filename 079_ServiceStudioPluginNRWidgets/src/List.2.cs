@@ -43,7 +43,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
     [OSMeta.Designer("NRWidgets.List_Plugin_Widget_Properties", IconName = "nrlist.png", GetIconImage = typeof(Properties.Resources))]
     [OSMeta.Builder(typeof(ListBuilder))]
-    [OSMeta.ContainerConstraint(typeof(ListItem), typeof(PopOver), typeof(UnknownWidget))]
+    [OSMeta.ContainerConstraint(typeof(ListItem), typeof(Popover), typeof(UnknownWidget))]
     public interface IList : IListSignature, IMobileWidget
     {
         [OSMeta.Designer("NRWidgets.Source_Prop")]

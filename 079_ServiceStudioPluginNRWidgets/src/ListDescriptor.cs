@@ -336,7 +336,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         {
             IScreenDataElement elementToDrop = dropParameters.ObjectsToDrop.Single();
             
-            IExpression sourceValue = ListDescriptor.SourceProperty.GetValue(dropParameters.WidgetHandlingDrop);
+            ServiceStudio.PluginAPI.Model.IExpression sourceValue = ListDescriptor.SourceProperty.GetValue(dropParameters.WidgetHandlingDrop);
             
             DropFeedback dropFeedback = new DropFeedback(GetIcon(), elementToDrop.Name);
             return DragDropHelper.CanHandleDropForList(elementToDrop, sourceValue, dropFeedback);
@@ -353,7 +353,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             IWidgetWithChildren placeholder = (IWidgetWithChildren)(DragDropHelper.GetRealDropTarget(dropParameters) ??
                 dropParameters.OriginalDropTargetWidget.GetParent());
 
-            IExpression listSourcePropertyValue = ListDescriptor.SourceProperty.GetValue(list);
+            ServiceStudio.PluginAPI.Model.IExpression listSourcePropertyValue = ListDescriptor.SourceProperty.GetValue(list);
 
             // Only an empty or invalid Source is overwritten, so an existing valid binding
             // survives dropping a further field onto the list.
@@ -438,7 +438,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         public DropFeedback SelectDataReplace(UIDropParameters<IScreenDataElement> dropParameters, IEnumerable<IKey> fieldKeys = null)
         {
             ICustomWidget targetWidget = dropParameters.WidgetHandlingDrop;
-            IExpression sourcePropertyValue = SourceProperty.GetValue(targetWidget);
+            ServiceStudio.PluginAPI.Model.IExpression sourcePropertyValue = SourceProperty.GetValue(targetWidget);
 
             // The Source is cleared and the existing items are deleted first, so SelectDataBinding
             // sees an empty Source and binds the dropped element from scratch.
@@ -497,7 +497,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 // Grid columns: Mobile uses 2 for the image and 4 for the rest, Desktop uses 4 and
                 // 8, so both add up to 6 and 12 columns. Any other grid type leaves the widths
                 // unset.
-                if (containerWidget.Owner.GridType == GridType.Mobile)
+                if (containerWidget.Owner.GridType == GridType.Phone)
                 {
                     containerWidgetDescriptor.SetWidth(containerWidget, GridHelper.FormatSize(2, "col"));
                 }
@@ -527,7 +527,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 {
                     ICustomWidget rightContainerWidget = WidgetFactory.CreateWidget(placeholder, containerWidgetDescriptor);
 
-                    if (placeholder.Owner.GridType == GridType.Mobile)
+                    if (placeholder.Owner.GridType == GridType.Phone)
                     {
                         containerWidgetDescriptor.SetWidth(rightContainerWidget, GridHelper.FormatSize(4, "col"));
                     }
@@ -566,7 +566,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         public DropFeedback SelectDataReplace(UIDropParameters<IStructureType> dropParameters, IEnumerable<IKey> fieldKeys = null)
         {
             ICustomWidget targetWidget = dropParameters.WidgetHandlingDrop;
-            IExpression sourcePropertyValue = SourceProperty.GetValue(targetWidget);
+            ServiceStudio.PluginAPI.Model.IExpression sourcePropertyValue = SourceProperty.GetValue(targetWidget);
             IStructureType structureType = dropParameters.ObjectsToDrop.FirstIfSingleOrDefault();
 
             if (structureType != null)
@@ -646,7 +646,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                         dropParameters.ContentNode,
                         existingDataSource.ToEnumerable(),
                         structureType,
-                        DataSourceMultiplicity.Repeated,
+                        DataSourceMultiplicity.MultipleRows,
                         out _,
                         out newDataSourceCreated) && newDataSourceCreated)
                     {

@@ -45,7 +45,7 @@ namespace ServiceStudio.Plugin.NRWidgets
     /// </summary>
     [OSMeta.Designer("NRWidgets.ListItem_Plugin_Widget_Properties", IconName = "nrlistitem.png", SmartWidget = false, AdvisedProperty = "Name", GetIconImage = typeof(Properties.Resources))]
     [OSMeta.Builder(typeof(ListItemBuilder))]
-    [OSMeta.ContainerConstraint(typeof(PopOver), typeof(UnknownWidget))]
+    [OSMeta.ContainerConstraint(typeof(Popover), typeof(UnknownWidget))]
     public interface IListItem : IListItemSignature, IMobileWidget
     {
         [OSMeta.Designer("NRWidgets.ExpandedInWebEditor_Prop")]

@@ -169,7 +169,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         #region IListItemSignature
         BridaNia.Model.IExpression IListItemSignature.Style {
             get {
-                return ListItemDescriptor.StyleProperty.GetExpression(this);
+                return (BridaNia.Model.IExpression)ListItemDescriptor.StyleProperty.GetExpression(this);
             }
         }
         #endregion
@@ -179,7 +179,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         /// </summary>
         BridaNia.Model.IExpression IListItem.Style {
             get {
-                return ListItemDescriptor.StyleProperty.GetExpression(this);
+                return (BridaNia.Model.IExpression)ListItemDescriptor.StyleProperty.GetExpression(this);
             }
         }
         /// <summary>
@@ -198,7 +198,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
                 return Name;
             }
             set {
-                Name = value;
+                ((ServiceStudio.PluginAPI.Model.IModelObjectWithName)this).Name = value;
             }
         }
         #endregion
@@ -207,7 +207,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         #region IListItemSignature
         BridaNia.Model.UI.Mobile.IContentSignature IListItemSignature.LeftActions {
             get {
-                return ListItemDescriptor.LeftActionsPlaceholder.Get(this);
+                return (BridaNia.Model.UI.Mobile.IContentSignature)ListItemDescriptor.LeftActionsPlaceholder.Get(this);
             }
         }
         #endregion
@@ -218,7 +218,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         /// </summary>
         BridaNia.Model.UI.Mobile.IContent IListItem.LeftActions {
             get {
-                return ListItemDescriptor.LeftActionsPlaceholder.Get(this);
+                return (BridaNia.Model.UI.Mobile.IContent)ListItemDescriptor.LeftActionsPlaceholder.Get(this);
             }
         }
         #endregion
@@ -227,14 +227,14 @@ namespace ServiceStudio.Plugin.NRWidgets {
         #region IListItemSignature
         BridaNia.Model.UI.Mobile.IContentSignature IListItemSignature.Content {
             get {
-                return ListItemDescriptor.ContentPlaceholder.Get(this);
+                return (BridaNia.Model.UI.Mobile.IContentSignature)ListItemDescriptor.ContentPlaceholder.Get(this);
             }
         }
         #endregion
         #region IListItem
         BridaNia.Model.UI.Mobile.IContent IListItem.Content {
             get {
-                return ListItemDescriptor.ContentPlaceholder.Get(this);
+                return (BridaNia.Model.UI.Mobile.IContent)ListItemDescriptor.ContentPlaceholder.Get(this);
             }
         }
         #endregion
@@ -243,14 +243,14 @@ namespace ServiceStudio.Plugin.NRWidgets {
         #region IListItemSignature
         BridaNia.Model.UI.Mobile.IContentSignature IListItemSignature.RightActions {
             get {
-                return ListItemDescriptor.RightActionsPlaceholder.Get(this);
+                return (BridaNia.Model.UI.Mobile.IContentSignature)ListItemDescriptor.RightActionsPlaceholder.Get(this);
             }
         }
         #endregion
         #region IListItem
         BridaNia.Model.UI.Mobile.IContent IListItem.RightActions {
             get {
-                return ListItemDescriptor.RightActionsPlaceholder.Get(this);
+                return (BridaNia.Model.UI.Mobile.IContent)ListItemDescriptor.RightActionsPlaceholder.Get(this);
             }
         }
         #endregion
@@ -260,7 +260,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         BridaNia.Model.UI.Mobile.Events.IBuiltinEvent IListItem.OnClick {
             // Looks up the click handler through the descriptor's event definition.
             get {
-                return ListItemDescriptor.OnClickEvent.GetEventHandler(this);
+                return (BridaNia.Model.UI.Mobile.Events.IBuiltinEvent)ListItemDescriptor.OnClickEvent.GetEventHandler(this);
             }
         }
         #endregion

@@ -22,7 +22,7 @@ namespace ServiceStudio.Plugin.NRWidgets
     /// </summary>
     [OSMeta.Designer("NRWidgets.ListItemAction_Plugin_Widget_Properties", IconName = "nrlistitemaction.png", SmartWidget = false, AdvisedProperty = "Name", GetIconImage = typeof(Properties.Resources))]
     [OSMeta.Builder(typeof(ListItemActionBuilder))]
-    [OSMeta.ContainerConstraint(typeof(Widgets.SubWidgets.Icon), typeof(Label))]
+    [OSMeta.ContainerConstraint(typeof(Icon), typeof(Label))]
     public interface IListItemAction : IListItemActionSignature, IMobileWidget
     {
         [OSMeta.Designer("NRWidgets.Style_Prop")]

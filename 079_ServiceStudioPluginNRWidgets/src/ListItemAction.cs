@@ -42,9 +42,9 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// The signature and the full interface return the same Style expression, both read from
         /// the descriptor's style property.
         /// </summary>
-        IExpression IListItemActionSignature.Style => (IExpression)ListItemActionDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IListItemActionSignature.Style => (BridaNia.Model.IExpression)ListItemActionDescriptor.StyleProperty.GetExpression(this);
 
-        IExpression IListItemAction.Style => (IExpression)ListItemActionDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IListItemAction.Style => (BridaNia.Model.IExpression)ListItemActionDescriptor.StyleProperty.GetExpression(this);
 
         void IListItemAction.SetStyle(string value)
         {
@@ -54,7 +54,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         string IListItemAction.Name
         {
             get => Name;
-            set => Name = value;
+            set => ((IModelObjectWithName)this).Name = value;
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// </summary>
         private IContent GetContent()
         {
-            return (IContent)this.Placeholders.Single();
+            return (IContent)((ICustomWidget)this).Placeholders.Single();
         }
 
         IEnumerable<IMobileWidgetSignature> IListItemActionSignature.Widgets => GetContent().Widgets;
@@ -72,7 +72,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
         IBuiltinEvent IListItemAction.OnClick => (IBuiltinEvent)ListItemActionDescriptor.OnClickEvent.GetEventHandler(this);
 
-        IExpression IListItemAction.Visible => Visible;
+        BridaNia.Model.IExpression IListItemAction.Visible => (BridaNia.Model.IExpression)Visible;
 
         IEnumerable<IExtendedPropertySignature> IListItemActionSignature.ExtendedProperties => this.ExtendedPropertiesSequence;
         ISequence<IExtendedProperty> IListItemAction.ExtendedProperties => this.ExtendedPropertiesSequence;
@@ -179,7 +179,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         {
         }
 
-        IExpression IListItemActionSignature.Style => (IExpression)ListItemActionDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IListItemActionSignature.Style => (BridaNia.Model.IExpression)ListItemActionDescriptor.StyleProperty.GetExpression(this);
 
         /// <summary>
         /// This also expects exactly one placeholder and casts it to IContent before returning it
@@ -187,7 +187,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// </summary>
         private IContentSignature GetContent()
         {
-            return (IContent)this.Placeholders.Single();
+            return (IContent)((ICustomWidget)this).Placeholders.Single();
         }
         IEnumerable<IMobileWidgetSignature> IListItemActionSignature.Widgets => GetContent().Widgets;
         IEnumerable<IExtendedPropertySignature> IListItemActionSignature.ExtendedProperties => this.ExtendedPropertiesSequence;

@@ -267,7 +267,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
         public void SetOnClickHandler(ICustomWidget widget, IEventHandlerTarget handler)
         {
-            OnClickEvent.SetHandlerTarget(widget, handler);
+            OnClickEvent.SetHandlerTarget((ServiceStudio.PluginAPI.Model.ICustomObjectWithEventHandlers)widget, handler);
         }
 
         /// <summary>

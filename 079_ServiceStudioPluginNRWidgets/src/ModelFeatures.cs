@@ -38,19 +38,19 @@ namespace ServiceStudio.Plugin.NRWidgets
 		{            
             MobileTableRecords = new ModelFeature(Ids.MobileTableRecords,
                 "Reactive Web - Table Widget",
-                false, ModelFeatureStatus.Released, false, false, false, Guid.Parse("33f60af0-136e-5e27-b1bb-c939cc3362cb"));
+                false, ModelFeatureStatus.Release, false, false, false, Guid.Parse("33f60af0-136e-5e27-b1bb-c939cc3362cb"));
             IsDefaultPropertyForButtons = new ModelFeature(Ids.IsDefaultPropertyForButtons,
                 "Is Form Default Property for Buttons in Mobile and Reactive modules",
-                false, ModelFeatureStatus.Released, false, false, false, Guid.Parse("da3bbf72-6266-5f29-bdbb-ee54b7c8e49f"));
+                false, ModelFeatureStatus.Release, false, false, false, Guid.Parse("da3bbf72-6266-5f29-bdbb-ee54b7c8e49f"));
             OptionsContentPropertyForDropdown = new ModelFeature(Ids.OptionsContentPropertyForDropdown,
                 "Options Content Property for Dropdown in Mobile and Reactive modules",
-                false, ModelFeatureStatus.Released, false, false, false, Guid.Parse("350e1c65-a093-55e9-9d40-286c27f77f86"));
+                false, ModelFeatureStatus.Release, false, false, false, Guid.Parse("350e1c65-a093-55e9-9d40-286c27f77f86"));
             RadioButtonWidget = new ModelFeature(Ids.RadioButtonWidget,
                 "Radio Button Widget",
-                false, ModelFeatureStatus.Released, false, false, false, Guid.Parse("0dc303f2-c0c4-54ba-90c3-ec7fc5c5bb31"));
+                false, ModelFeatureStatus.Release, false, false, false, Guid.Parse("0dc303f2-c0c4-54ba-90c3-ec7fc5c5bb31"));
             ReactiveEmailV2 = new ModelFeature(Ids.ReactiveEmailV2,
                 "Additional widgets in Mobile and Reactive emails",
-                false, ModelFeatureStatus.Released, false, false, false, Guid.Parse("e783411a-b809-5cca-bfaf-8909c1a93963"));
+                false, ModelFeatureStatus.Release, false, false, false, Guid.Parse("e783411a-b809-5cca-bfaf-8909c1a93963"));
 
             // Registration happens after all five are built, so none is ever registered with a
             // null field.

@@ -37,7 +37,7 @@ namespace ServiceStudio.Plugin.NRWidgets
     /// </summary>
     [OSMeta.Designer("NRWidgets.Popover_Plugin_Widget_Properties", IconName = "nrpopover.png", SmartWidget = false, GetIconImage = typeof(Properties.Resources))]
     [OSMeta.Builder(typeof(PopOverBuilder))]
-    [OSMeta.ContainerConstraint(typeof(ListItem), typeof(ListItemAction), typeof(UnknownWidget), typeof(Widgets.SubWidgets.Icon), typeof(Label))]
+    [OSMeta.ContainerConstraint(typeof(ListItem), typeof(ListItemAction), typeof(UnknownWidget), typeof(Icon), typeof(Label))]
     public interface IPopover : IPopoverSignature, IMobileWidget
     {
         [OSMeta.Designer("NRWidgets.PopoverWidth_Prop")]

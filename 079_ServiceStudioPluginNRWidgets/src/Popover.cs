@@ -139,7 +139,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             }
             set
             {
-                Name = value;
+                ((ServiceStudio.PluginAPI.Model.IModelObjectWithName)this).Name = value;
             }
         }
 

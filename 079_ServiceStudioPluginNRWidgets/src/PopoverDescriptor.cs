@@ -39,48 +39,23 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// expression and is bounded to 0 through int.MaxValue.
         /// </summary>
         public static readonly IntegerProperty PopoverWidthProperty =
-            new IntegerProperty(
-                name: "PopoverWidth",
-                label: "Popover Width",
-                description: "Width of the popover box in pixels (px).",
-                dropWhenModified: false,
-                defaultValue: string.Empty,
-                hasDesignerValue: null,
-                minValue: 0,
-                maxValue: int.MaxValue,
-                canHaveExpression: true,
-                canHaveInteraction: true) { };
+            new IntegerProperty("PopoverWidth", "Popover Width", "Width of the popover box in pixels (px).", false, "", null, 0, int.MaxValue);
 
         public static readonly BuiltInProperty MarginTopProperty =
-            new BuiltInProperty(
-                name: "MarginTop",
-                description: string.Empty);
+            new BuiltInProperty("MarginTop", string.Empty);
 
         public static readonly BuiltInProperty MarginLeftProperty =
-            new BuiltInProperty(
-                name: "MarginLeft",
-                description: string.Empty);
+            new BuiltInProperty("MarginLeft", string.Empty);
 
         /// <summary>
         /// The default is a quoted string literal because the value is an expression, so the widget
         /// starts with the "popover" class.
         /// </summary>
         public static readonly StyleProperty StyleProperty =
-            new StyleProperty(
-                name: "Style",
-                label: "Style Classes",
-                defaultValue: "\"popover\"",
-                description: "Specifies one or more style classes to apply to the widget. Separate multiple values with spaces.");
+            new StyleProperty("Style", "Style Classes", "\"popover\"", "Specifies one or more style classes to apply to the widget. Separate multiple values with spaces.");
         
         // This is a popup property, satisfying the requirements of IPopupBehaviourDescriptor.
-        public static readonly BooleanProperty ExpandedInWebEditorProperty = new BooleanProperty(
-            name: "ExpandedInWebEditor",
-            label: "ExpandedInWebEditor",
-            description: "Determines whether the pop-up is displayed or not.",
-            dropWhenModified: true,
-            defaultValue: false,
-            hasDesignerValue: true,
-            onlyForDesigner: true);
+        public static readonly BooleanProperty ExpandedInWebEditorProperty = new BooleanProperty("ExpandedInWebEditor", "ExpandedInWebEditor", "Determines whether the pop-up is displayed or not.", false, "", false, false);
 
         // Placeholders
         // Anything dropped on these placeholders will be rendered on the popover

@@ -57,11 +57,11 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// IPopupSignature and IPopup each declare ShowPopup, so both explicit implementations read
         /// the same descriptor property.
         /// </summary>
-        IExpression IPopupSignature.ShowPopup
+        BridaNia.Model.IExpression IPopupSignature.ShowPopup
         {
             get
             {
-                return PopupDescriptor.ShowPopupProperty.GetExpression(this);
+                return (BridaNia.Model.IExpression)PopupDescriptor.ShowPopupProperty.GetExpression(this);
             }
         }
 
@@ -69,11 +69,11 @@ namespace ServiceStudio.Plugin.NRWidgets
 
         #region IPopup members
 
-        IExpression IPopup.ShowPopup
+        BridaNia.Model.IExpression IPopup.ShowPopup
         {
             get
             {
-                return PopupDescriptor.ShowPopupProperty.GetExpression(this);
+                return (BridaNia.Model.IExpression)PopupDescriptor.ShowPopupProperty.GetExpression(this);
             }
         }
 
@@ -96,11 +96,11 @@ namespace ServiceStudio.Plugin.NRWidgets
         #region IPopupSignature members
 
         // override of the default style of a widget
-        IExpression IPopupSignature.Style
+        BridaNia.Model.IExpression IPopupSignature.Style
         {
             get
             {
-                return PopupDescriptor.StyleProperty.GetExpression(this);
+                return (BridaNia.Model.IExpression)PopupDescriptor.StyleProperty.GetExpression(this);
             }
         }
 
@@ -109,11 +109,11 @@ namespace ServiceStudio.Plugin.NRWidgets
         #region IPopup members
 
         // override of the default style of a widget
-        IExpression IPopup.Style
+        BridaNia.Model.IExpression IPopup.Style
         {
             get
             {
-                return PopupDescriptor.StyleProperty.GetExpression(this);
+                return (BridaNia.Model.IExpression)PopupDescriptor.StyleProperty.GetExpression(this);
             }
         }
 

@@ -22,7 +22,7 @@ namespace ServiceStudio.Plugin.NRWidgets
     [CustomServiceStudioObject(IsShownInTools = true, DisplayName = "Popup", Description = "Small window to display information on top of the screen.", Icon = "Popup.ico", NameIsOptional = true)]
     sealed class PopupDescriptor : CustomWidgetDescriptor<PopupDescriptor>, IPopupWidgetDescriptor
     {
-        public static readonly ExpressionProperty<bool> ShowPopupProperty = new ExpressionProperty<bool>("ShowPopup", "Show Popup", PropertyType.Logic, "Boolean literal or expression to determine if the popup is displayed.", false, true, "", true, false);
+        public static readonly ExpressionProperty<bool> ShowPopupProperty = new ExpressionProperty<bool>("ShowPopup", "Show Popup", PropertyType.Boolean, "Boolean literal or expression to determine if the popup is displayed.", false, true, "", true, false);
         public static readonly StyleProperty StyleProperty = new StyleProperty("Style", "Style Classes", "\"popup-dialog\"", "Specifies one or more style classes to apply to the widget. Separate multiple values with spaces.", "", true, true);
         public static readonly BooleanProperty ExpandedInWebEditorProperty = new BooleanProperty("ExpandedInWebEditor", "ExpandedInWebEditor", "Determines whether the popup is displayed or not.", true, "", true, false, true);
 

@@ -46,8 +46,8 @@ namespace ServiceStudio.Plugin.NRWidgets
         
 
         // *** IRadioButtonSignature INTERFACE ***
-        IExpression IRadioButtonSignature.Value => RadioButtonDescriptor.ValueProperty.GetExpression(this);
-        IExpression IRadioButton.Value => RadioButtonDescriptor.ValueProperty.GetExpression(this);
+        BridaNia.Model.IExpression IRadioButtonSignature.Value => (BridaNia.Model.IExpression)RadioButtonDescriptor.ValueProperty.GetExpression(this);
+        BridaNia.Model.IExpression IRadioButton.Value => (BridaNia.Model.IExpression)RadioButtonDescriptor.ValueProperty.GetExpression(this);
         void IRadioButton.SetValue(string value)
         {
           // The string overload and the object overload below both write the same Value property,
@@ -60,8 +60,8 @@ namespace ServiceStudio.Plugin.NRWidgets
           RadioButtonDescriptor.ValueProperty.SetValue(this, value);
         }
 
-        IExpression IRadioButtonSignature.Enabled => RadioButtonDescriptor.EnabledProperty.GetExpression(this);
-        IExpression IRadioButton.Enabled => RadioButtonDescriptor.EnabledProperty.GetExpression(this);
+        BridaNia.Model.IExpression IRadioButtonSignature.Enabled => (BridaNia.Model.IExpression)RadioButtonDescriptor.EnabledProperty.GetExpression(this);
+        BridaNia.Model.IExpression IRadioButton.Enabled => (BridaNia.Model.IExpression)RadioButtonDescriptor.EnabledProperty.GetExpression(this);
         void IRadioButton.SetEnabled(string value)
         {
           RadioButtonDescriptor.EnabledProperty.SetValue(this,value);
@@ -72,8 +72,8 @@ namespace ServiceStudio.Plugin.NRWidgets
           RadioButtonDescriptor.EnabledProperty.SetValue(this, value);
         }
 
-        IExpression IRadioButtonSignature.Style => RadioButtonDescriptor.StyleProperty.GetExpression(this);
-        IExpression IRadioButton.Style => RadioButtonDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IRadioButtonSignature.Style => (BridaNia.Model.IExpression)RadioButtonDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IRadioButton.Style => (BridaNia.Model.IExpression)RadioButtonDescriptor.StyleProperty.GetExpression(this);
         void IRadioButton.SetStyle(string value)
         {
           RadioButtonDescriptor.StyleProperty.SetValue(this,value);
@@ -86,7 +86,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         string IRadioButton.Name
         {
           get { return this.Name; }
-          set { this.Name = value; }
+          set { ((ServiceStudio.PluginAPI.Model.IModelObjectWithName)this).Name = value; }
         }
 
 
@@ -126,7 +126,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             base.SetVisible(text);
         }
 
-        IExpression IRadioButton.Visible => Visible;
+        BridaNia.Model.IExpression IRadioButton.Visible => (BridaNia.Model.IExpression)Visible;
 
         /// <summary>
         /// Events exposes the base extended-events sequence directly, so changes made through it

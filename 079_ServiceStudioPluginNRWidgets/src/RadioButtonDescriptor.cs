@@ -117,7 +117,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
             IRadioButton radioButton = (IRadioButton)obj;
             switch (property.Name) {
                 case "Value":
-                    ValidateValueProperty(radioButton, (IExpression)value, validationMessageCreator);
+                    ValidateValueProperty(radioButton, (ServiceStudio.PluginAPI.Model.IExpression)value, validationMessageCreator);
                     break;
                 case "Enabled":
                 case "Visible":
@@ -132,7 +132,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         /// Does nothing when the Value expression is null. A type error and a duplicate-value error
         /// can both be raised for the same item.
         /// </summary>
-        private void ValidateValueProperty(IRadioButton obj, IExpression value, IValidationMessageCreator validationMessageCreator) {
+        private void ValidateValueProperty(IRadioButton obj, ServiceStudio.PluginAPI.Model.IExpression value, IValidationMessageCreator validationMessageCreator) {
             if (value != null) {
                 // Null here means the parent Radio Group has no variable, or the variable has no
                 // type.
@@ -141,17 +141,17 @@ namespace ServiceStudio.Plugin.NRWidgets {
                 if (variableType == null && !ValidType(value)) {
                     validationMessageCreator.CreateErrorMessage(
                         "Invalid Data Type",
-                        string.Format(WidgetsConstants.VerifyMessage.Errors["Invalid Data Type"], string.Join(", ", SupportedTypes), value.Type.TypeKind()),
+                        string.Format(WidgetsConstants.VerifyMessage.Errors["Invalid Data Type"], string.Join(", ", SupportedTypes), value.Type.TypeKind),
                         GetHelpUrlForProperties(obj, ValueProperty.Name));
                 }
                 else if (variableType != null) {
                     // variableType != null means that RadioGroup has a variable initialized already.
                     if (!(value.Type is null)) { // RM#341286 : Crash on Contextual Menu View
-                        if (variableType.TypeKind != value.Type.TypeKind()) {
+                        if (variableType.TypeKind != value.Type.TypeKind) {
                             //The Types are different
                             validationMessageCreator.CreateErrorMessage(
                                 "Invalid Data Type",
-                                string.Format(WidgetsConstants.VerifyMessage.Errors["Invalid Data Type"], variableType.TypeKind, value.Type.TypeKind()),
+                                string.Format(WidgetsConstants.VerifyMessage.Errors["Invalid Data Type"], variableType.TypeKind, value.Type.TypeKind),
                                 GetHelpUrlForProperties(obj, ValueProperty.Name));
                         }
                     }
@@ -296,11 +296,11 @@ namespace ServiceStudio.Plugin.NRWidgets {
         /// <summary>
         /// A value with no type always fails.
         /// </summary>
-        private bool ValidType(IExpression value) {
+        private bool ValidType(ServiceStudio.PluginAPI.Model.IExpression value) {
             if (value.Type == null) {
                 return false;
             }
-            return value.Type.TypeKind().IsOneOf(SupportedTypes);
+            return value.Type.TypeKind.IsOneOf(SupportedTypes);
         }
 
         /// <summary>

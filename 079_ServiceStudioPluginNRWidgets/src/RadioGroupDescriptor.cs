@@ -256,7 +256,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             return false;
         }
 
-        public IExpression GetVariable(ICustomWidget widget)
+        public ServiceStudio.PluginAPI.Model.IExpression GetVariable(ICustomWidget widget)
         {
             return VariableProperty.GetExpression(widget);
         }
@@ -300,7 +300,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 (obj.Type != null) &&
                 (obj.Type.TypeKind != TypeKind.List) &&
                 (obj.Type.TypeKind != TypeKind.Structure) &&
-                (obj.Type.TypeKind != TypeKind.EntityExpression))
+                (obj.Type.TypeKind != TypeKind.EntityReference))
             {
                 return new DropFeedback(GetIcon(), obj.Name);
             }

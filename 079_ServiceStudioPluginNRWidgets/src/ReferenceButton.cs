@@ -25,17 +25,17 @@ namespace ServiceStudio.Plugin.NRWidgets
         {
         }
 
-        IExpression IButtonSignature.ConfirmationMessage => ButtonDescriptor.ConfirmationMessageProperty
+        BridaNia.Model.IExpression IButtonSignature.ConfirmationMessage => (BridaNia.Model.IExpression)ButtonDescriptor.ConfirmationMessageProperty
             .GetExpression(this);
 
-        IExpression IButtonSignature.Enabled => ButtonDescriptor.EnabledProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonSignature.Enabled => (BridaNia.Model.IExpression)ButtonDescriptor.EnabledProperty.GetExpression(this);
 
         /// <summary>
         /// Read as a plain value rather than an expression, unlike the other signature members.
         /// </summary>
         bool IButtonSignature.IsDefault => ButtonDescriptor.IsDefaultProperty.GetValue(this);
 
-        IExpression IButtonSignature.Style => ButtonDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonSignature.Style => (BridaNia.Model.IExpression)ButtonDescriptor.StyleProperty.GetExpression(this);
 
         private BridaNia.Model.UI.Mobile.IContentSignature GetContent()
         {

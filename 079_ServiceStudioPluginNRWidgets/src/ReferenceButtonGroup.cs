@@ -25,13 +25,13 @@ namespace ServiceStudio.Plugin.NRWidgets
         {
         }
 
-        IExpression IButtonGroupSignature.Variable => ButtonGroupDescriptor.VariableProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroupSignature.Variable => (BridaNia.Model.IExpression)ButtonGroupDescriptor.VariableProperty.GetExpression(this);
 
-        IExpression IButtonGroupSignature.Mandatory => ButtonGroupDescriptor.MandatoryProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroupSignature.Mandatory => (BridaNia.Model.IExpression)ButtonGroupDescriptor.MandatoryProperty.GetExpression(this);
 
-        IExpression IButtonGroupSignature.Enabled => ButtonGroupDescriptor.EnabledProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroupSignature.Enabled => (BridaNia.Model.IExpression)ButtonGroupDescriptor.EnabledProperty.GetExpression(this);
 
-        IExpression IButtonGroupSignature.Style => ButtonGroupDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroupSignature.Style => (BridaNia.Model.IExpression)ButtonGroupDescriptor.StyleProperty.GetExpression(this);
 
         private BridaNia.Model.UI.Mobile.IContentSignature GetContent()
         {

@@ -24,11 +24,11 @@ namespace ServiceStudio.Plugin.NRWidgets
         {
         }
 
-        IExpression IButtonGroupItemSignature.Value => ButtonGroupItemDescriptor.ValueProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroupItemSignature.Value => (BridaNia.Model.IExpression)ButtonGroupItemDescriptor.ValueProperty.GetExpression(this);
 
-        IExpression IButtonGroupItemSignature.Enabled => ButtonGroupItemDescriptor.EnabledProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroupItemSignature.Enabled => (BridaNia.Model.IExpression)ButtonGroupItemDescriptor.EnabledProperty.GetExpression(this);
 
-        IExpression IButtonGroupItemSignature.Style => ButtonGroupItemDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IButtonGroupItemSignature.Style => (BridaNia.Model.IExpression)ButtonGroupItemDescriptor.StyleProperty.GetExpression(this);
 
         private BridaNia.Model.UI.Mobile.IContentSignature GetContent()
         {

@@ -23,11 +23,11 @@ namespace ServiceStudio.Plugin.NRWidgets
         {
         }
 
-        IExpression ICheckboxSignature.Variable => CheckboxDescriptor.VariableProperty.GetExpression(this);
+        BridaNia.Model.IExpression ICheckboxSignature.Variable => (BridaNia.Model.IExpression)CheckboxDescriptor.VariableProperty.GetExpression(this);
 
-        IExpression ICheckboxSignature.Enabled => CheckboxDescriptor.EnabledProperty.GetExpression(this);
+        BridaNia.Model.IExpression ICheckboxSignature.Enabled => (BridaNia.Model.IExpression)CheckboxDescriptor.EnabledProperty.GetExpression(this);
 
-        IExpression ICheckboxSignature.Style => CheckboxDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression ICheckboxSignature.Style => (BridaNia.Model.IExpression)CheckboxDescriptor.StyleProperty.GetExpression(this);
 
         System.Collections.Generic.IEnumerable<IExtendedPropertySignature> ICheckboxSignature.ExtendedProperties =>
             ExtendedPropertiesSequence;

@@ -38,13 +38,13 @@ namespace ServiceStudio.Plugin.NRWidgets
 
 		BridaNia.Model.UI.IImageSignature IImageSignature.Image => ((Property<BridaNia.Model.UI.IImageSignature>)ImageDescriptor.ImageProperty).GetValue((ServiceStudio.PluginAPI.Model.ICustomObject)this);
 
-		IExpression IImageSignature.Url => ((IExpression)ImageDescriptor.UrlProperty.GetExpression((ServiceStudio.PluginAPI.Model.ICustomObject)this));
+		BridaNia.Model.IExpression IImageSignature.Url => ((BridaNia.Model.IExpression)ImageDescriptor.UrlProperty.GetExpression((ServiceStudio.PluginAPI.Model.ICustomObject)this));
 
-		IExpression IImageSignature.ImageContent => ((IExpression)ImageDescriptor.ImageContentProperty.GetExpression((ServiceStudio.PluginAPI.Model.ICustomObject)this));
+		BridaNia.Model.IExpression IImageSignature.ImageContent => ((BridaNia.Model.IExpression)ImageDescriptor.ImageContentProperty.GetExpression((ServiceStudio.PluginAPI.Model.ICustomObject)this));
 
 		BridaNia.Model.UI.IImageSignature IImageSignature.DefaultImage => ((Property<BridaNia.Model.UI.IImageSignature>)ImageDescriptor.DefaultImageProperty).GetValue((ServiceStudio.PluginAPI.Model.ICustomObject)this);
 
-		IExpression IImageSignature.Style => ((IExpression)((ExpressionProperty<string>)ImageDescriptor.StyleProperty).GetExpression((ServiceStudio.PluginAPI.Model.ICustomObject)this));
+		BridaNia.Model.IExpression IImageSignature.Style => ((BridaNia.Model.IExpression)((ExpressionProperty<string>)ImageDescriptor.StyleProperty).GetExpression((ServiceStudio.PluginAPI.Model.ICustomObject)this));
 		System.Collections.Generic.IEnumerable<IExtendedPropertySignature> IImageSignature.ExtendedProperties => ExtendedPropertiesSequence;
 
 		/// <summary>

@@ -77,14 +77,14 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// Only the read-only signature members are implemented here. Nothing on this class writes
         /// the descriptor properties.
         /// </summary>
-        IExpression IInputSignature.Variable
+        BridaNia.Model.IExpression IInputSignature.Variable
         {
-            get { return InputDescriptor.VariableProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)InputDescriptor.VariableProperty.GetExpression(this); }
         }
 
-        IExpression IInputSignature.Prompt
+        BridaNia.Model.IExpression IInputSignature.Prompt
         {
-            get { return InputDescriptor.PromptProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)InputDescriptor.PromptProperty.GetExpression(this); }
         }
 
         InputType IInputSignature.InputType
@@ -97,19 +97,19 @@ namespace ServiceStudio.Plugin.NRWidgets
             get { return InputDescriptor.MaxLengthProperty.GetValue(this); }
         }
 
-        IExpression IInputSignature.Mandatory
+        BridaNia.Model.IExpression IInputSignature.Mandatory
         {
-            get { return InputDescriptor.MandatoryProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)InputDescriptor.MandatoryProperty.GetExpression(this); }
         }
 
-        IExpression IInputSignature.Enabled
+        BridaNia.Model.IExpression IInputSignature.Enabled
         {
-            get { return InputDescriptor.EnabledProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)InputDescriptor.EnabledProperty.GetExpression(this); }
         }
 
-        IExpression IInputSignature.Style
+        BridaNia.Model.IExpression IInputSignature.Style
         {
-            get { return InputDescriptor.StyleProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)InputDescriptor.StyleProperty.GetExpression(this); }
         }
 
         #endregion

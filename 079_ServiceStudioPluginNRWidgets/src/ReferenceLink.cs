@@ -26,9 +26,9 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// The same link descriptor properties as Link, but with getters only; a reference never
         /// edits the widget it points to.
         /// </summary>
-        IExpression ILinkSignature.ConfirmationMessage { get { return LinkDescriptor.ConfirmationMessageProperty.GetExpression(this); } }
-        IExpression ILinkSignature.Enabled { get { return LinkDescriptor.EnabledProperty.GetExpression(this); } }
-        IExpression ILinkSignature.Style { get { return LinkDescriptor.StyleProperty.GetExpression(this); } }
+        BridaNia.Model.IExpression ILinkSignature.ConfirmationMessage { get { return (BridaNia.Model.IExpression)LinkDescriptor.ConfirmationMessageProperty.GetExpression(this); } }
+        BridaNia.Model.IExpression ILinkSignature.Enabled { get { return (BridaNia.Model.IExpression)LinkDescriptor.EnabledProperty.GetExpression(this); } }
+        BridaNia.Model.IExpression ILinkSignature.Style { get { return (BridaNia.Model.IExpression)LinkDescriptor.StyleProperty.GetExpression(this); } }
 
         /// <summary>
         /// Same single-placeholder rule as Link: throws unless exactly one placeholder exists and

@@ -78,7 +78,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         #region IListItemSignature
         BridaNia.Model.IExpression IListItemSignature.Style {
             get {
-                return ListItemDescriptor.StyleProperty.GetExpression(this);
+                return (BridaNia.Model.IExpression)ListItemDescriptor.StyleProperty.GetExpression(this);
             }
         }
         #endregion
@@ -87,7 +87,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         #region IListItemSignature
         BridaNia.Model.UI.Mobile.IContentSignature IListItemSignature.LeftActions {
             get {
-                return ListItemDescriptor.LeftActionsPlaceholder.Get(this);
+                return (BridaNia.Model.UI.Mobile.IContentSignature)ListItemDescriptor.LeftActionsPlaceholder.Get(this);
             }
         }
         #endregion
@@ -96,7 +96,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         #region IListItemSignature
         BridaNia.Model.UI.Mobile.IContentSignature IListItemSignature.Content {
             get {
-                return ListItemDescriptor.ContentPlaceholder.Get(this);
+                return (BridaNia.Model.UI.Mobile.IContentSignature)ListItemDescriptor.ContentPlaceholder.Get(this);
             }
         }
         #endregion
@@ -105,7 +105,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         #region IListItemSignature
         BridaNia.Model.UI.Mobile.IContentSignature IListItemSignature.RightActions {
             get {
-                return ListItemDescriptor.RightActionsPlaceholder.Get(this);
+                return (BridaNia.Model.UI.Mobile.IContentSignature)ListItemDescriptor.RightActionsPlaceholder.Get(this);
             }
         }
         #endregion

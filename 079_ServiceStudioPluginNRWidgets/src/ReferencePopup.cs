@@ -34,20 +34,20 @@ namespace ServiceStudio.Plugin.NRWidgets
 
         #region IPopupSignature members
 
-        IExpression IPopupSignature.ShowPopup
+        BridaNia.Model.IExpression IPopupSignature.ShowPopup
         {
             get
             {
-                return PopupDescriptor.ShowPopupProperty.GetExpression(this);
+                return (BridaNia.Model.IExpression)PopupDescriptor.ShowPopupProperty.GetExpression(this);
             }
         }
 
         // Style is the override on the default style of a widget
-        IExpression IPopupSignature.Style
+        BridaNia.Model.IExpression IPopupSignature.Style
         {
             get
             {
-                return PopupDescriptor.StyleProperty.GetExpression(this);
+                return (BridaNia.Model.IExpression)PopupDescriptor.StyleProperty.GetExpression(this);
             }
         }
 

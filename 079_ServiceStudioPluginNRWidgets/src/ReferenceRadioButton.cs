@@ -32,11 +32,11 @@ namespace ServiceStudio.Plugin.NRWidgets
 
 
         // *** IRadioButtonSignature INTERFACE ***
-        IExpression IRadioButtonSignature.Value => RadioButtonDescriptor.ValueProperty.GetExpression(this);
+        BridaNia.Model.IExpression IRadioButtonSignature.Value => (BridaNia.Model.IExpression)RadioButtonDescriptor.ValueProperty.GetExpression(this);
 
-        IExpression IRadioButtonSignature.Enabled => RadioButtonDescriptor.EnabledProperty.GetExpression(this);
+        BridaNia.Model.IExpression IRadioButtonSignature.Enabled => (BridaNia.Model.IExpression)RadioButtonDescriptor.EnabledProperty.GetExpression(this);
 
-        IExpression IRadioButtonSignature.Style => RadioButtonDescriptor.StyleProperty.GetExpression(this);
+        BridaNia.Model.IExpression IRadioButtonSignature.Style => (BridaNia.Model.IExpression)RadioButtonDescriptor.StyleProperty.GetExpression(this);
 
         private IContentSignature GetContent()
         {

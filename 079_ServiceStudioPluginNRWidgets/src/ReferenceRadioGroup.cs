@@ -31,24 +31,24 @@ namespace ServiceStudio.Plugin.NRWidgets
         {
         }
 
-        IExpression IRadioGroupSignature.Variable
+        BridaNia.Model.IExpression IRadioGroupSignature.Variable
         {
-            get { return RadioGroupDescriptor.VariableProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)RadioGroupDescriptor.VariableProperty.GetExpression(this); }
         }
 
-        IExpression IRadioGroupSignature.Mandatory
+        BridaNia.Model.IExpression IRadioGroupSignature.Mandatory
         {
-            get { return RadioGroupDescriptor.MandatoryProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)RadioGroupDescriptor.MandatoryProperty.GetExpression(this); }
         }
 
-        IExpression IRadioGroupSignature.Enabled
+        BridaNia.Model.IExpression IRadioGroupSignature.Enabled
         {
-            get { return RadioGroupDescriptor.EnabledProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)RadioGroupDescriptor.EnabledProperty.GetExpression(this); }
         }
 
-        IExpression IRadioGroupSignature.Style
+        BridaNia.Model.IExpression IRadioGroupSignature.Style
         {
-            get { return RadioGroupDescriptor.StyleProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)RadioGroupDescriptor.StyleProperty.GetExpression(this); }
         }
 
         /// <summary>

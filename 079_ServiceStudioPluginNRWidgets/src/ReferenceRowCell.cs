@@ -41,7 +41,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 		{
 			get
 			{
-				return RowCellDescriptor.StyleProperty.GetExpression( this );
+				return (BridaNia.Model.IExpression)RowCellDescriptor.StyleProperty.GetExpression( this );
 			}
 		}
 		

@@ -40,27 +40,27 @@ namespace ServiceStudio.Plugin.NRWidgets
 		/// <summary>
 		/// Reads SwitchDescriptor's properties, so values match those of the editable Switch.
 		/// </summary>
-		IExpression ISwitchSignature.Variable
+		BridaNia.Model.IExpression ISwitchSignature.Variable
 		{
 			get
 			{
-			    return SwitchDescriptor.VariableProperty.GetExpression( this );
+			    return (BridaNia.Model.IExpression)SwitchDescriptor.VariableProperty.GetExpression( this );
 			}
 		}
 		
-		IExpression ISwitchSignature.Enabled
+		BridaNia.Model.IExpression ISwitchSignature.Enabled
 		{
 			get
 			{
-			    return SwitchDescriptor.EnabledProperty.GetExpression( this );
+			    return (BridaNia.Model.IExpression)SwitchDescriptor.EnabledProperty.GetExpression( this );
 			}
 		}
 		
-		IExpression ISwitchSignature.Style
+		BridaNia.Model.IExpression ISwitchSignature.Style
 		{
 			get
 			{
-			    return SwitchDescriptor.StyleProperty.GetExpression( this );
+			    return (BridaNia.Model.IExpression)SwitchDescriptor.StyleProperty.GetExpression( this );
 			}
 		}
 		

@@ -35,13 +35,13 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// Each signature member reads the same descriptor property as the full TableRecords, so a
         /// reference and its table report identical values.
         /// </summary>
-        IExpression ITableRecordsSignature.Source
+        BridaNia.Model.IExpression ITableRecordsSignature.Source
         {
             get
             {
                 // The cast assumes SourceProperty always stores an IExpression; any other value
                 // throws an InvalidCastException.
-                return (IExpression)TableRecordsDescriptor.SourceProperty.GetValue(this);
+                return (BridaNia.Model.IExpression)TableRecordsDescriptor.SourceProperty.GetValue(this);
             }
         }
         
@@ -65,27 +65,27 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// Style values are read with GetExpression instead of GetValue, so callers get the
         /// expression object, not its evaluated text.
         /// </summary>
-        IExpression ITableRecordsSignature.Style
+        BridaNia.Model.IExpression ITableRecordsSignature.Style
         {
             get
             {
-                return (IExpression)TableRecordsDescriptor.StyleProperty.GetExpression(this);
+                return (BridaNia.Model.IExpression)TableRecordsDescriptor.StyleProperty.GetExpression(this);
             }
         }
         
-        IExpression ITableRecordsSignature.StyleHeader
+        BridaNia.Model.IExpression ITableRecordsSignature.StyleHeader
         {
             get
             {
-                return (IExpression)TableRecordsDescriptor.StyleHeaderProperty.GetExpression(this);
+                return (BridaNia.Model.IExpression)TableRecordsDescriptor.StyleHeaderProperty.GetExpression(this);
             }
         }
         
-        IExpression ITableRecordsSignature.StyleRow
+        BridaNia.Model.IExpression ITableRecordsSignature.StyleRow
         {
             get
             {
-                return (IExpression)TableRecordsDescriptor.StyleRowProperty.GetExpression(this);
+                return (BridaNia.Model.IExpression)TableRecordsDescriptor.StyleRowProperty.GetExpression(this);
             }
         }
         

@@ -32,14 +32,14 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// Reads through the same TextAreaDescriptor properties as TextArea, so both classes report
         /// the same values for a given stored widget.
         /// </summary>
-        IExpression ITextAreaSignature.Variable
+        BridaNia.Model.IExpression ITextAreaSignature.Variable
         {
-            get { return TextAreaDescriptor.VariableProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)TextAreaDescriptor.VariableProperty.GetExpression(this); }
         }
 
-        IExpression ITextAreaSignature.Prompt
+        BridaNia.Model.IExpression ITextAreaSignature.Prompt
         {
-            get { return TextAreaDescriptor.PromptProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)TextAreaDescriptor.PromptProperty.GetExpression(this); }
         }
 
         int? ITextAreaSignature.MaxLength
@@ -52,19 +52,19 @@ namespace ServiceStudio.Plugin.NRWidgets
             get { return TextAreaDescriptor.TextLinesProperty.GetValue(this); }
         }
 
-        IExpression ITextAreaSignature.Mandatory
+        BridaNia.Model.IExpression ITextAreaSignature.Mandatory
         {
-            get { return TextAreaDescriptor.MandatoryProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)TextAreaDescriptor.MandatoryProperty.GetExpression(this); }
         }
 
-        IExpression ITextAreaSignature.Enabled
+        BridaNia.Model.IExpression ITextAreaSignature.Enabled
         {
-            get { return TextAreaDescriptor.EnabledProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)TextAreaDescriptor.EnabledProperty.GetExpression(this); }
         }
 
-        IExpression ITextAreaSignature.Style
+        BridaNia.Model.IExpression ITextAreaSignature.Style
         {
-            get { return TextAreaDescriptor.StyleProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)TextAreaDescriptor.StyleProperty.GetExpression(this); }
         }
 
         IEnumerable<IExtendedPropertySignature> ITextAreaSignature.ExtendedProperties

@@ -34,14 +34,14 @@ namespace ServiceStudio.Plugin.NRWidgets
         {
         }
 
-        IExpression IUploadSignature.FileContent
+        BridaNia.Model.IExpression IUploadSignature.FileContent
         {
-            get { return (IExpression)UploadDescriptor.FileContentProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)UploadDescriptor.FileContentProperty.GetExpression(this); }
         }
 
-        IExpression IUploadSignature.FileName
+        BridaNia.Model.IExpression IUploadSignature.FileName
         {
-            get { return (IExpression)UploadDescriptor.FileNameProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)UploadDescriptor.FileNameProperty.GetExpression(this); }
         }
 
         Accept IUploadSignature.Accept
@@ -49,16 +49,16 @@ namespace ServiceStudio.Plugin.NRWidgets
             get { return ((Property<Accept>)UploadDescriptor.AcceptProperty).GetValue(this); }
         }
 
-        IExpression IUploadSignature.Mandatory
+        BridaNia.Model.IExpression IUploadSignature.Mandatory
         {
-            get { return (IExpression)UploadDescriptor.MandatoryProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)UploadDescriptor.MandatoryProperty.GetExpression(this); }
         }
 
-        IExpression IUploadSignature.Style
+        BridaNia.Model.IExpression IUploadSignature.Style
         {
             // Style is read through ExpressionProperty<String>, so the descriptor's StyleProperty
             // must be of that type or the cast throws.
-            get { return (IExpression)((ExpressionProperty<String>)UploadDescriptor.StyleProperty).GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)((ExpressionProperty<String>)UploadDescriptor.StyleProperty).GetExpression(this); }
         }
 
         private IContentSignature GetContent()

@@ -45,12 +45,12 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// </summary>
         BridaNia.Model.IExpression IRowCellSignature.Style
         {
-            get { return RowCellDescriptor.StyleProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)RowCellDescriptor.StyleProperty.GetExpression(this); }
         }
 
         BridaNia.Model.IExpression IRowCell.Style
         {
-            get { return RowCellDescriptor.StyleProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)RowCellDescriptor.StyleProperty.GetExpression(this); }
         }
 
         void IRowCell.SetStyle(string value)

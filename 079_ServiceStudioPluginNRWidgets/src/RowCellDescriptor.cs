@@ -67,13 +67,13 @@ namespace ServiceStudio.Plugin.NRWidgets
 		/// <summary>
 		/// isDynamic lets the style classes be an expression rather than only a literal.
 		/// </summary>
-		public static readonly StyleProperty StyleProperty = new StyleProperty("Style", "Style Classes", "", "Specifies one or more style classes to apply to the table header. Separate multiple values with spaces.", "", isDynamic: true, isDevExperienceToolGenerated: true);
+		public static readonly StyleProperty StyleProperty = new StyleProperty("Style", "Style Classes", "", "Specifies one or more style classes to apply to the table header. Separate multiple values with spaces.", "", true, true);
 		
 		/// <summary>
 		/// Marked as the first placeholder, which is the one ReferenceRowCell.GetContent reads
 		/// through Single().
 		/// </summary>
-		internal static readonly Placeholder ContentPlaceholder = new Placeholder("content", "", "", isFirstPlaceholder: true);
+		internal static readonly Placeholder ContentPlaceholder = new Placeholder("content", "", "");
 		
 		public override IEnumerable<RuntimeProperty> RuntimeProperties
 		{

@@ -55,19 +55,19 @@ namespace ServiceStudio.Plugin.NRWidgets
 		/// The signature and ISwitch members both read the same descriptor property, so they always
 		/// return the same expression.
 		/// </summary>
-		IExpression ISwitchSignature.Variable
+		BridaNia.Model.IExpression ISwitchSignature.Variable
 		{
 			get
 			{
-				return SwitchDescriptor.VariableProperty.GetExpression( this );
+				return (BridaNia.Model.IExpression)SwitchDescriptor.VariableProperty.GetExpression( this );
 			}
 		}
 		
-		IExpression ISwitch.Variable
+		BridaNia.Model.IExpression ISwitch.Variable
 		{
 			get
 			{
-				return SwitchDescriptor.VariableProperty.GetExpression( this );
+				return (BridaNia.Model.IExpression)SwitchDescriptor.VariableProperty.GetExpression( this );
 			}
 		}
 		
@@ -76,19 +76,19 @@ namespace ServiceStudio.Plugin.NRWidgets
 			SwitchDescriptor.VariableProperty.SetValue( this, value );
 		}
 		
-		IExpression ISwitchSignature.Enabled
+		BridaNia.Model.IExpression ISwitchSignature.Enabled
 		{
 			get
 			{
-				return SwitchDescriptor.EnabledProperty.GetExpression( this );
+				return (BridaNia.Model.IExpression)SwitchDescriptor.EnabledProperty.GetExpression( this );
 			}
 		}
 		
-		IExpression ISwitch.Enabled
+		BridaNia.Model.IExpression ISwitch.Enabled
 		{
 			get
 			{
-				return SwitchDescriptor.EnabledProperty.GetExpression( this );
+				return (BridaNia.Model.IExpression)SwitchDescriptor.EnabledProperty.GetExpression( this );
 			}
 		}
 		
@@ -106,19 +106,19 @@ namespace ServiceStudio.Plugin.NRWidgets
 			SwitchDescriptor.EnabledProperty.SetValue( this, value );
 		}
 		
-		IExpression ISwitchSignature.Style
+		BridaNia.Model.IExpression ISwitchSignature.Style
 		{
 			get
 			{
-				return SwitchDescriptor.StyleProperty.GetExpression( this );
+				return (BridaNia.Model.IExpression)SwitchDescriptor.StyleProperty.GetExpression( this );
 			}
 		}
 		
-		IExpression ISwitch.Style
+		BridaNia.Model.IExpression ISwitch.Style
 		{
 			get
 			{
-				return SwitchDescriptor.StyleProperty.GetExpression( this );
+				return (BridaNia.Model.IExpression)SwitchDescriptor.StyleProperty.GetExpression( this );
 			}
 		}
 		
@@ -139,7 +139,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 			}
 			set
 			{
-				Name = value;
+				((IModelObjectWithName)this).Name = value;
 			}
 		}
 		
@@ -155,7 +155,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 		{
 			get
 			{
-				return SwitchDescriptor.OnChangeEvent.GetEventHandler( this );
+				return (BridaNia.Model.UI.Mobile.Events.IBuiltinEvent)SwitchDescriptor.OnChangeEvent.GetEventHandler( this );
 			}
 		}
 		

@@ -49,11 +49,11 @@ namespace ServiceStudio.Plugin.NRWidgets
         }
         
 
-        IExpression ITableRecordsSignature.Source
+        BridaNia.Model.IExpression ITableRecordsSignature.Source
         {
             get
             {
-                return (IExpression)TableRecordsDescriptor.SourceProperty.GetValue(this);
+                return (BridaNia.Model.IExpression)TableRecordsDescriptor.SourceProperty.GetValue(this);
             }
         }
         
@@ -61,11 +61,11 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// Every member is implemented twice, once for the read-only signature and once for the
         /// editable interface; both must read the same descriptor property to stay consistent.
         /// </summary>
-        IExpression ITableRecords.Source
+        BridaNia.Model.IExpression ITableRecords.Source
         {
             get
             {
-                return (IExpression)TableRecordsDescriptor.SourceProperty.GetValue(this);
+                return (BridaNia.Model.IExpression)TableRecordsDescriptor.SourceProperty.GetValue(this);
             }
         }
 
@@ -120,19 +120,19 @@ namespace ServiceStudio.Plugin.NRWidgets
             }
         }
         
-        IExpression ITableRecordsSignature.Style
+        BridaNia.Model.IExpression ITableRecordsSignature.Style
         {
             get
             {
-                return (IExpression)TableRecordsDescriptor.StyleProperty.GetExpression(this);
+                return (BridaNia.Model.IExpression)TableRecordsDescriptor.StyleProperty.GetExpression(this);
             }
         }
         
-        IExpression ITableRecords.Style
+        BridaNia.Model.IExpression ITableRecords.Style
         {
             get
             {
-                return (IExpression)TableRecordsDescriptor.StyleProperty.GetExpression(this);
+                return (BridaNia.Model.IExpression)TableRecordsDescriptor.StyleProperty.GetExpression(this);
             }
         }
 
@@ -141,19 +141,19 @@ namespace ServiceStudio.Plugin.NRWidgets
             TableRecordsDescriptor.StyleProperty.SetValue(this, value);
         }
         
-        IExpression ITableRecordsSignature.StyleHeader
+        BridaNia.Model.IExpression ITableRecordsSignature.StyleHeader
         {
             get
             {
-                return (IExpression)TableRecordsDescriptor.StyleHeaderProperty.GetExpression(this);
+                return (BridaNia.Model.IExpression)TableRecordsDescriptor.StyleHeaderProperty.GetExpression(this);
             }
         }
         
-        IExpression ITableRecords.StyleHeader
+        BridaNia.Model.IExpression ITableRecords.StyleHeader
         {
             get
             {
-                return (IExpression)TableRecordsDescriptor.StyleHeaderProperty.GetExpression(this);
+                return (BridaNia.Model.IExpression)TableRecordsDescriptor.StyleHeaderProperty.GetExpression(this);
             }
         }
 
@@ -162,19 +162,19 @@ namespace ServiceStudio.Plugin.NRWidgets
             TableRecordsDescriptor.StyleHeaderProperty.SetValue(this, value);
         }
         
-        IExpression ITableRecordsSignature.StyleRow
+        BridaNia.Model.IExpression ITableRecordsSignature.StyleRow
         {
             get
             {
-                return (IExpression)TableRecordsDescriptor.StyleRowProperty.GetExpression(this);
+                return (BridaNia.Model.IExpression)TableRecordsDescriptor.StyleRowProperty.GetExpression(this);
             }
         }
         
-        IExpression ITableRecords.StyleRow
+        BridaNia.Model.IExpression ITableRecords.StyleRow
         {
             get
             {
-                return (IExpression)TableRecordsDescriptor.StyleRowProperty.GetExpression(this);
+                return (BridaNia.Model.IExpression)TableRecordsDescriptor.StyleRowProperty.GetExpression(this);
             }
         }
 

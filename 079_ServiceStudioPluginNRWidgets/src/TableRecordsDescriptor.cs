@@ -46,7 +46,7 @@ namespace ServiceStudio.Plugin.NRWidgets
           false, string.Empty, true, true, true);
         public static readonly BooleanProperty ExpandedInWebEditorProperty = new BooleanProperty("ExpandedInWebEditor", "ExpandedInWebEditor"
         , "Determines whether the table blank elements are displayed or not."
-        , true, visibility: false);
+        , false, "", true, false);
         public static readonly StyleProperty StyleProperty = new StyleProperty(
           "Style",
           "Style Classes",
@@ -67,10 +67,10 @@ namespace ServiceStudio.Plugin.NRWidgets
         #endregion
 
         #region Event Descriptors
-        internal static readonly Descriptors.Event OnSortEvent = new Descriptors.Event("OnSort", "On Sort", false,
+        internal static readonly ServiceStudio.PluginAPI.Descriptors.Event OnSortEvent = new ServiceStudio.PluginAPI.Descriptors.Event("OnSort", "On Sort", false,
                 "Screen action to be executed to sort the table.",
                 false, // not primary
-                     new EventParameter("ClickedColumn", TypeKind.Text, "Column clicked in runtime to be sorted"));
+                     new[] { new EventParameter("ClickedColumn", TypeKind.Text, "Column clicked in runtime to be sorted") });
         #endregion
 
         #region Placeholders
@@ -138,7 +138,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             get { return base.RuntimeProperties; }
         }
 
-        public override IEnumerable<Descriptors.Event> Events
+        public override IEnumerable<ServiceStudio.PluginAPI.Descriptors.Event> Events
         {
             get
             {
@@ -253,7 +253,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             SourceProperty.SetValue(widget, value);
         }
 
-        public IExpression GetSource(ICustomWidget widget)
+        public ServiceStudio.PluginAPI.Model.IExpression GetSource(ICustomWidget widget)
         {
             return SourceProperty.GetValue(widget);
         }
@@ -298,7 +298,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
                 // The cell returned is the one the user can see. When the header is hidden, the
                 // row cell is returned.
-                return tableRecords.ShowHeader ? headerCell : rowCell;
+                return tableRecords.ShowHeader ? (ICustomWidget)headerCell : rowCell;
             }
             else
             {
@@ -404,7 +404,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             // is no parent list, the drop is refused before any column is made.
             if (source == null || !source.IsValid)
             {
-                var parentList = screenDataElement.GetParentList();
+                var parentList = DragDropHelper.GetParentList(screenDataElement);
                 if (parentList == null)
                 {
                     return null;
@@ -422,14 +422,14 @@ namespace ServiceStudio.Plugin.NRWidgets
                 var structureType = field.Type?.GetIdentifierReferencedStructure();
                 // A field that references a non-internal entity also needs a list data source on
                 // the screen, so the new column has data to show.
-                if (structureType != null && !structureType.isInternalEntity())
+                if (structureType != null && !ServiceStudio.PluginAPI.Model.UI.ModelExtensions.isInternalEntity(structureType))
                 {
                     // Select the data for the screen
                     ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(
                         dropParameters.ContentNode,
                         GetDataSources(dropParameters.WidgetHandlingDrop),
                         structureType,
-                        DataSourceMultiplicity.List,
+                        DataSourceMultiplicity.MultipleRows,
                         false,
                         out _, out _, out _
                     );
@@ -665,7 +665,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
                     // This accepts the case where no new data source is made because the existing
                     // one already equals the one for the dragged type.
-                    if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.GetDataSourceForType(dropParameters.ContentNode, dataSourceToReplace.ToEnumerable(), dragItem, DataSourceMultiplicity.Single, out IScreenDataElement _, out bool isEqualToExisting) == null && isEqualToExisting)
+                    if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.GetDataSourceForType(dropParameters.ContentNode, dataSourceToReplace.ToEnumerable(), dragItem, DataSourceMultiplicity.SingleRow, out IScreenDataElement _, out bool isEqualToExisting) == null && isEqualToExisting)
                     {
                         return result;
                     }
@@ -772,6 +772,24 @@ namespace ServiceStudio.Plugin.NRWidgets
                 return cellParent;
             }
             return null;
+        }
+
+        /// <summary>
+        /// The alignment of a field's column: numbers are aligned to the right, everything else (and a field whose
+        /// type is unknown) to the left.
+        /// </summary>
+        private static Alignment GetAlign(IScreenDataElement field)
+        {
+            switch (field.Type?.TypeKind)
+            {
+                case TypeKind.Integer:
+                case TypeKind.LongInteger:
+                case TypeKind.Decimal:
+                case TypeKind.Currency:
+                    return Alignment.Right;
+                default:
+                    return Alignment.Left;
+            }
         }
 
         private void CreateHeaderWidgets(ICustomWidget table, IScreenDataElement field, int widgetIndex)

@@ -51,14 +51,14 @@ namespace ServiceStudio.Plugin.NRWidgets
         /// editable interface, both reading the same descriptor property so the two views always
         /// agree.
         /// </summary>
-        IExpression ITextAreaSignature.Variable
+        BridaNia.Model.IExpression ITextAreaSignature.Variable
         {
-            get { return TextAreaDescriptor.VariableProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)TextAreaDescriptor.VariableProperty.GetExpression(this); }
         }
 
-        IExpression ITextArea.Variable
+        BridaNia.Model.IExpression ITextArea.Variable
         {
-            get { return TextAreaDescriptor.VariableProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)TextAreaDescriptor.VariableProperty.GetExpression(this); }
         }
 
         void ITextArea.SetVariable(string value)
@@ -66,14 +66,14 @@ namespace ServiceStudio.Plugin.NRWidgets
             TextAreaDescriptor.VariableProperty.SetValue(this, value);
         }
 
-        IExpression ITextAreaSignature.Prompt
+        BridaNia.Model.IExpression ITextAreaSignature.Prompt
         {
-            get { return TextAreaDescriptor.PromptProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)TextAreaDescriptor.PromptProperty.GetExpression(this); }
         }
 
-        IExpression ITextArea.Prompt
+        BridaNia.Model.IExpression ITextArea.Prompt
         {
-            get { return TextAreaDescriptor.PromptProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)TextAreaDescriptor.PromptProperty.GetExpression(this); }
         }
 
         void ITextArea.SetPrompt(string value)
@@ -107,14 +107,14 @@ namespace ServiceStudio.Plugin.NRWidgets
             set { TextAreaDescriptor.TextLinesProperty.SetValue(this, value); }
         }
 
-        IExpression ITextAreaSignature.Mandatory
+        BridaNia.Model.IExpression ITextAreaSignature.Mandatory
         {
-            get { return TextAreaDescriptor.MandatoryProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)TextAreaDescriptor.MandatoryProperty.GetExpression(this); }
         }
 
-        IExpression ITextArea.Mandatory
+        BridaNia.Model.IExpression ITextArea.Mandatory
         {
-            get { return TextAreaDescriptor.MandatoryProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)TextAreaDescriptor.MandatoryProperty.GetExpression(this); }
         }
 
         /// <summary>
@@ -131,14 +131,14 @@ namespace ServiceStudio.Plugin.NRWidgets
             TextAreaDescriptor.MandatoryProperty.SetValue(this, value);
         }
 
-        IExpression ITextAreaSignature.Enabled
+        BridaNia.Model.IExpression ITextAreaSignature.Enabled
         {
-            get { return TextAreaDescriptor.EnabledProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)TextAreaDescriptor.EnabledProperty.GetExpression(this); }
         }
 
-        IExpression ITextArea.Enabled
+        BridaNia.Model.IExpression ITextArea.Enabled
         {
-            get { return TextAreaDescriptor.EnabledProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)TextAreaDescriptor.EnabledProperty.GetExpression(this); }
         }
 
         void ITextArea.SetEnabled(string value)
@@ -151,14 +151,14 @@ namespace ServiceStudio.Plugin.NRWidgets
             TextAreaDescriptor.EnabledProperty.SetValue(this, value);
         }
 
-        IExpression ITextAreaSignature.Style
+        BridaNia.Model.IExpression ITextAreaSignature.Style
         {
-            get { return TextAreaDescriptor.StyleProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)TextAreaDescriptor.StyleProperty.GetExpression(this); }
         }
 
-        IExpression ITextArea.Style
+        BridaNia.Model.IExpression ITextArea.Style
         {
-            get { return TextAreaDescriptor.StyleProperty.GetExpression(this); }
+            get { return (BridaNia.Model.IExpression)TextAreaDescriptor.StyleProperty.GetExpression(this); }
         }
 
         void ITextArea.SetStyle(string value)
@@ -178,7 +178,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
         IBuiltinEvent ITextArea.OnChange
         {
-            get { return TextAreaDescriptor.OnChangeEvent.GetEventHandler(this); }
+            get { return (BridaNia.Model.UI.Mobile.Events.IBuiltinEvent)TextAreaDescriptor.OnChangeEvent.GetEventHandler(this); }
         }
 
         IEnumerable<IExtendedPropertySignature> ITextAreaSignature.ExtendedProperties

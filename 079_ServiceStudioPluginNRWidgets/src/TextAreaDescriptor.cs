@@ -349,7 +349,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             // Binds the dropped element by writing its expression text into Variable. That write
             // goes through OnPropertyUpdate, which can rename the widget and sync Mandatory and
             // Max. Length.
-            TextAreaDescriptor.VariableProperty.SetValue(created, droppedScreenDataElement.GetExpressionText(created, asCurrentUnit: true));
+            TextAreaDescriptor.VariableProperty.SetValue(created, droppedScreenDataElement.GetExpressionText(created));
             return new DropFeedback(this.GetIcon(), "Dropped variable", created);
         }
 
@@ -359,7 +359,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         {
             // Edits made directly in the UI keep the name and settings the user chose. Renaming
             // and syncing happen only for other update reasons, such as a drop.
-            if (reason == UpdateReason.UI)
+            if (reason == UpdateReason.ChangingProperty)
                 return;
 
             // An expression without a resolved type gives nothing to derive a name or a field

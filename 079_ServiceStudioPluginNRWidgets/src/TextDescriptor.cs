@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BridaNia.Model.Plugins;
 using BridaNia.Model.UI;
 
@@ -51,6 +52,12 @@ namespace ServiceStudio.Plugin.NRWidgets
             ];
             string IWidgetRenderingDefinition.CssFileName                            => this.PluginDescriptor.StylesheetBundleName;
             string IWidgetRenderingDefinition.ComponentName                          => ComponentName;
+
+            /// <summary>
+            /// The text widget adds no properties of its own to what it renders, as the base rendering definition.
+            /// </summary>
+            IDictionary<string, object> IWidgetRenderingDefinition.CustomizeProperties(IWidgetSignature widget) => new Dictionary<string, object>();
+            IDictionary<string, string> IWidgetRenderingDefinition.CustomizeExtendedProperties(IWidgetSignature widget) => new Dictionary<string, string>();
         }
     }
 

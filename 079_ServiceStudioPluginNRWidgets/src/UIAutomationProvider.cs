@@ -54,7 +54,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
             // Binary data is offered only when the element is appropriate to display, for example
             // as an image.
-            if (screenDataElement.Type.TypeKind == TypeKind.BinaryDataType
+            if (screenDataElement.Type.TypeKind == TypeKind.BinaryData
                 && !screenDataElement.IsAppropriateToBeDisplayed())
                 return null;
             
@@ -96,7 +96,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
             // Structure lists that did not qualify as show-records are rejected here, even though
             // a widget descriptor exists for them.
-            if(screenDataElement.Type.TypeKind == TypeKind.StructureList) //dropping entity list
+            if(screenDataElement.Type.TypeKind == TypeKind.List) //dropping entity list
             {
                 return null;
             }
@@ -279,16 +279,16 @@ namespace ServiceStudio.Plugin.NRWidgets
             return descriptorCreated.HandleDrop(dropParamsClone);
         }
 
-        public DropFeedback CanHandleDrop(UIDropParameters<IImageSignature> dropParameters)
+        public DropFeedback CanHandleDrop(UIDropParameters<BridaNia.Model.UI.IImageSignature> dropParameters)
         {
-            IImageSignature imageSignature = dropParameters.ObjectsToDrop.Single();
+            BridaNia.Model.UI.IImageSignature imageSignature = dropParameters.ObjectsToDrop.Single();
 
             IImageWidgetDescriptor widgetDescriptor = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<IImageWidgetDescriptor>();
 
             return new DropFeedback(widgetDescriptor.GetIcon(), FormatFeedbackDescription(widgetDescriptor.GetDisplayName(), imageSignature.Name));
         }
 
-        public DropFeedback HandleDrop(UIDropParameters<IImageSignature> dropParameters)
+        public DropFeedback HandleDrop(UIDropParameters<BridaNia.Model.UI.IImageSignature> dropParameters)
         {
             IObjectWithWidgets dropTarget = GetDropTarget(dropParameters);
 
@@ -308,7 +308,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 if (widget == null)
                     widget = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IImageWidgetDescriptor>(dropTarget, DragDropHelper.GetDropIndexInParent(dropParameters));
 
-                UIDropParameters<IImageSignature> dropParamsClone = DragDropHelper.CloneWithOverridingTargets(dropParameters, widget);
+                UIDropParameters<BridaNia.Model.UI.IImageSignature> dropParamsClone = DragDropHelper.CloneWithOverridingTargets(dropParameters, widget);
 
                 return widgetDescriptor.HandleDrop(dropParamsClone);
             }
@@ -372,7 +372,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
             // The final argument, true, asks only for a test. It reports the feedback text and
             // whether a single record results without creating the data source.
-            if(ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), objectToDrop, DataSourceMultiplicity.OnlyOne, true, out string dropFeedbackText, out bool forSingleRecord, out _))
+            if(ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), objectToDrop, DataSourceMultiplicity.SingleRow, true, out string dropFeedbackText, out bool forSingleRecord, out _))
             {
                 return new DropFeedback(GetWidgetDescriptor(forSingleRecord, dropParameters.ContentNode).GetIcon(), dropFeedbackText);
             }
@@ -390,7 +390,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 return shouldSelectData;
             }
 
-            if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), dropParameters.ObjectsToDrop.Single(), DataSourceMultiplicity.OnlyOne, false, out string _, out bool _, out IScreenDataElement elementDropped))
+            if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), dropParameters.ObjectsToDrop.Single(), DataSourceMultiplicity.SingleRow, false, out string _, out bool _, out IScreenDataElement elementDropped))
             {
                 // The drop is redirected through the screen-data-element handler, using the parent
                 // of the created element when it has one, so the whole record is shown rather than
@@ -426,11 +426,11 @@ namespace ServiceStudio.Plugin.NRWidgets
                 return null;
 
             // The content node is passed here, unlike in the screen-data-element check.
-            if (objectToDrop.Type.TypeKind == TypeKind.BinaryDataType
+            if (objectToDrop.Type.TypeKind == TypeKind.BinaryData
                 && !objectToDrop.IsAppropriateToBeDisplayed(dropParameters.ContentNode))
                 return null;
 
-            if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), objectToDrop, DataSourceMultiplicity.OnlyOne, true, out string dropFeedbackText, out bool forSingleRecord, out _))
+            if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), objectToDrop, DataSourceMultiplicity.SingleRow, true, out string dropFeedbackText, out bool forSingleRecord, out _))
             {
                 return new DropFeedback(GetWidgetDescriptor(forSingleRecord, dropParameters.ContentNode).GetIcon(), dropFeedbackText);
             }
@@ -440,7 +440,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
         public DropFeedback HandleDrop(UIDropParameters<IStructureField> dropParameters)
         {
-            if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), dropParameters.ObjectsToDrop.Single(), DataSourceMultiplicity.OnlyOne, false, out string _, out bool _, out IScreenDataElement elementDropped))
+            if (ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), dropParameters.ObjectsToDrop.Single(), DataSourceMultiplicity.SingleRow, false, out string _, out bool _, out IScreenDataElement elementDropped))
             {
                 UIDropParameters<IScreenDataElement> dropParamsClone = DragDropHelper.CloneWithOverridingObjectsToDrop(dropParameters, new IScreenDataElement[] { elementDropped });
                 return HandleDrop(dropParamsClone);
@@ -561,7 +561,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             if (!ShouldShowSelectData(objectToDrop, dropParameters.ContentNode))
                 return null;
 
-            bool createScaffoldingWidget = ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), objectToDrop, DataSourceMultiplicity.OnlyOne, testOnly, out string dropFeedbackText, out bool forSingleRecord, out _);
+            bool createScaffoldingWidget = ServiceStudio.PluginAPI.Model.UI.UIProviders.DataSourceOperations.TryCreateOrUpdateDataSource(dropParameters.ContentNode, Enumerable.Empty<IWidgetDataSource>(), objectToDrop, DataSourceMultiplicity.SingleRow, testOnly, out string dropFeedbackText, out bool forSingleRecord, out _);
             // Select-data applies only to multi-record results. A single record, or a data source
             // that cannot be created, returns null so the normal drop path runs.
             if (forSingleRecord || !createScaffoldingWidget)
@@ -609,14 +609,14 @@ namespace ServiceStudio.Plugin.NRWidgets
             else
             {
                 IObjectWithWidgets target = GetDropTarget(dropParameters);
-                int indexInParent = dropParameters.GetDropIndexInParent();
+                int indexInParent = DragDropHelper.GetDropIndexInParent(dropParameters);
                 widget = CreateScaffoldingWidget(target, indexInParent, dropParameters.ContentNode is IEmailScreen);
                 descriptorCreated = widget.CustomWidgetDescriptor;
             }
 
             // The created widget is passed twice, with false for the last flag. The icon and text
             // follow the same format as the other handlers.
-            return new DropFeedback(DropType.CreateWidget, 
+            return new DropFeedback(DropType.Create, 
                 descriptorCreated.GetIcon(), FormatFeedbackDescription(descriptorCreated.GetDisplayName(), objectToDropName), 
                 widget, widget, false);
         }
@@ -636,14 +636,14 @@ namespace ServiceStudio.Plugin.NRWidgets
             // Structures and structure lists always become show-record cards. Simple values do so
             // only when dropped into an existing card or row.
             return screenDataElement.Type.TypeKind == TypeKind.Structure ||
-                screenDataElement.Type.TypeKind == TypeKind.StructureList ||
+                screenDataElement.Type.TypeKind == TypeKind.List ||
                 ShouldCreateShowRecordRow(screenDataElement, parent as IWidget);
         }
 
         private ICustomWidget HandleShowRecords(UIDropParameters<IScreenDataElement> dropParameters, IScreenDataElement screenDataElement, IObjectWithWidgets realTarget)
         {
             if(screenDataElement.Type.TypeKind == TypeKind.Structure ||
-                screenDataElement.Type.TypeKind == TypeKind.StructureList)
+                screenDataElement.Type.TypeKind == TypeKind.List)
             {
                 return CreateShowRecord(screenDataElement, dropParameters);
             } else
@@ -751,7 +751,7 @@ namespace ServiceStudio.Plugin.NRWidgets
         {
             IObjectWithWidgets target = GetDropTarget(dropParameters);
             ICustomWidget cardProviderCreated = ServiceStudio.PluginAPI.Model.UI.UIProviders.WidgetFactory.CreateWidget<IContainerWidgetDescriptor>(target, out IContainerWidgetDescriptor descriptor,
-                dropParameters.GetDropIndexInParent());
+                DragDropHelper.GetDropIndexInParent(dropParameters));
             // The "card" style and the "servicestudio-showRecord" marker set here are what
             // IsShowRecordsContainer checks later, so later drops can add rows to this card.
             descriptor.SetStyle(cardProviderCreated, ServiceStudio.PluginAPI.Model.UI.UIProviders.ExpressionsBuilder.Literal("card"));
@@ -803,7 +803,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
             if (widgetDescriptor != null)
             {
-                if (field.Type != null && field.Type.TypeKind == TypeKind.BinaryDataType)
+                if (field.Type != null && field.Type.TypeKind == TypeKind.BinaryData)
                 {
                     // Image rows get a grid column width instead of a text label: 2 columns on a
                     // fluid grid, 4 on a fixed-width grid. For any other grid type the width stays

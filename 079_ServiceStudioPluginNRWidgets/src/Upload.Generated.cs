@@ -54,7 +54,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         {
             get
             {
-                 return UploadDescriptor.FileContentProperty.GetExpression(this);
+                 return (BridaNia.Model.IExpression)UploadDescriptor.FileContentProperty.GetExpression(this);
             }
         }
 
@@ -62,7 +62,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         {
             get
             {
-                 return UploadDescriptor.FileContentProperty.GetExpression(this);
+                 return (BridaNia.Model.IExpression)UploadDescriptor.FileContentProperty.GetExpression(this);
             }
         }
 
@@ -79,7 +79,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         {
             get
             {
-                 return UploadDescriptor.FileNameProperty.GetExpression(this);
+                 return (BridaNia.Model.IExpression)UploadDescriptor.FileNameProperty.GetExpression(this);
             }
         }
 
@@ -87,7 +87,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         {
             get
             {
-                 return UploadDescriptor.FileNameProperty.GetExpression(this);
+                 return (BridaNia.Model.IExpression)UploadDescriptor.FileNameProperty.GetExpression(this);
             }
         }
 
@@ -120,7 +120,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         {
             get
             {
-                 return UploadDescriptor.MandatoryProperty.GetExpression(this);
+                 return (BridaNia.Model.IExpression)UploadDescriptor.MandatoryProperty.GetExpression(this);
             }
         }
 
@@ -128,7 +128,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         {
             get
             {
-                 return UploadDescriptor.MandatoryProperty.GetExpression(this);
+                 return (BridaNia.Model.IExpression)UploadDescriptor.MandatoryProperty.GetExpression(this);
             }
         }
 
@@ -154,7 +154,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         {
             get
             {
-                 return UploadDescriptor.StyleProperty.GetExpression(this);
+                 return (BridaNia.Model.IExpression)UploadDescriptor.StyleProperty.GetExpression(this);
             }
         }
 
@@ -162,7 +162,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         {
             get
             {
-                 return UploadDescriptor.StyleProperty.GetExpression(this);
+                 return (BridaNia.Model.IExpression)UploadDescriptor.StyleProperty.GetExpression(this);
             }
         }
 
@@ -223,7 +223,7 @@ namespace ServiceStudio.Plugin.NRWidgets {
         {
             get
             {
-                return UploadDescriptor.OnChangeEvent.GetEventHandler(this);
+                return (BridaNia.Model.UI.Mobile.Events.IBuiltinEvent)UploadDescriptor.OnChangeEvent.GetEventHandler(this);
             }
         }
 

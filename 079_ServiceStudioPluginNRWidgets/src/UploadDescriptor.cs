@@ -16,7 +16,6 @@ using System.Linq;
 
 using ServiceStudio.PluginAPI.Model;
 
-using NRWidgets;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
 
 using BridaNia.Model.UI.Mobile;
@@ -109,10 +108,10 @@ namespace ServiceStudio.Plugin.NRWidgets
             switch (property.Name)
             {
                 case "FileContent":
-                    OnFileContentPropertyUpdated(widget, (IExpression)value, reason);
+                    OnFileContentPropertyUpdated(widget, (ServiceStudio.PluginAPI.Model.IExpression)value, reason);
                     break;
                 case "FileName":
-                    OnFileNamePropertyUpdated(widget, (IExpression)value, reason);
+                    OnFileNamePropertyUpdated(widget, (ServiceStudio.PluginAPI.Model.IExpression)value, reason);
                     break;
                 case "Accept":
                     OnAcceptPropertyUpdated(widget, (Accept)value, reason);
@@ -126,15 +125,15 @@ namespace ServiceStudio.Plugin.NRWidgets
             switch (property.Name)
             {
                 case "FileContent":
-                    ValidateFileContentProperty(widget, (IExpression)value, validationMessageCreator);
+                    ValidateFileContentProperty(widget, (ServiceStudio.PluginAPI.Model.IExpression)value, validationMessageCreator);
                     break;
                 case "FileName":
-                    ValidateFileNameProperty(widget, (IExpression)value, validationMessageCreator);
+                    ValidateFileNameProperty(widget, (ServiceStudio.PluginAPI.Model.IExpression)value, validationMessageCreator);
                     break;
             }
         }
 
-        private void OnFileContentPropertyUpdated(IUpload obj, IExpression value, UpdateReason reason)
+        private void OnFileContentPropertyUpdated(IUpload obj, ServiceStudio.PluginAPI.Model.IExpression value, UpdateReason reason)
         {
             // As with FileName, typing in the expression editor must not keep rewriting the child
             // image content.
@@ -148,17 +147,17 @@ namespace ServiceStudio.Plugin.NRWidgets
             TrySetImageContent(obj, expressionText);
         }
 
-        private void ValidateFileContentProperty(IUpload obj, IExpression value, IValidationMessageCreator validationMessageCreator)
+        private void ValidateFileContentProperty(IUpload obj, ServiceStudio.PluginAPI.Model.IExpression value, IValidationMessageCreator validationMessageCreator)
         {
             // A missing expression or one whose type is not yet resolved is not reported; only a
             // resolved type other than BinaryData is flagged.
-            if ((value != null) && (value.Type != null) && (value.Type.TypeKind() != TypeKind.BinaryData))
+            if ((value != null) && (value.Type != null) && (value.Type.TypeKind != TypeKind.BinaryData))
             {
                 validationMessageCreator.CreateInvalidTypesMessage(TypeKind.BinaryData, value.Type);
             }
         }
 
-        private void OnFileNamePropertyUpdated(IUpload obj, IExpression value, UpdateReason reason)
+        private void OnFileNamePropertyUpdated(IUpload obj, ServiceStudio.PluginAPI.Model.IExpression value, UpdateReason reason)
         {
             // Edits made while typing in the expression editor are ignored, so the child widgets
             // are rebuilt only on committed changes.
@@ -202,7 +201,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             }
         }
         
-        private void ValidateFileNameProperty(IUpload obj, IExpression value, IValidationMessageCreator validationMessageCreator)
+        private void ValidateFileNameProperty(IUpload obj, ServiceStudio.PluginAPI.Model.IExpression value, IValidationMessageCreator validationMessageCreator)
         {
             // File Name is mandatory for Video and Any, because those modes show the name as their
             // label; Image mode never requires it.
@@ -244,7 +243,7 @@ namespace ServiceStudio.Plugin.NRWidgets
             
             // FileName is revalidated even when the content is not rebuilt, because whether it is
             // required depends on Accept.
-            IExpression expression = obj.FileName;
+            ServiceStudio.PluginAPI.Model.IExpression expression = (ServiceStudio.PluginAPI.Model.IExpression)obj.FileName;
             if (expression == null)
                 return;
             
@@ -498,7 +497,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                         var structureField = structureTypeParent.Fields.SingleOrDefault(child => child.Name == element.Name);
                         if (structureField != null)
                         {
-                            IImageSignature defaultImage = ServiceStudio.PluginAPI.Model.UI.UIProviders.PictureCommands.GetDefaultImageForPictureAttribute(structureField);
+                            BridaNia.Model.UI.IImageSignature defaultImage = ServiceStudio.PluginAPI.Model.UI.UIProviders.PictureCommands.GetDefaultImageForPictureAttribute(structureField);
                             if (defaultImage != null)
                             {
                                 ImageDescriptor.DefaultImageProperty.SetValue(imageWidget, defaultImage);

@@ -18,13 +18,13 @@ namespace ServiceStudio.Plugin.NRWidgets
             // callers can tell that no style was written.
             switch (alignment)
             {
-                case Alignment.AlignNone:
+                case Alignment.Default:
                     return false;
-                case Alignment.AlignLeft:
+                case Alignment.Left:
                     return AddStyle(widget, WidgetsConstants.CustomStyles.TextAlignLeft);
-                case Alignment.AlignCenter:
+                case Alignment.Center:
                     return AddStyle(widget, WidgetsConstants.CustomStyles.TextAlignCenter);
-                case Alignment.AlignRight:
+                case Alignment.Right:
                     return AddStyle(widget, WidgetsConstants.CustomStyles.TextAlignRight);
                 default:
                     return false;

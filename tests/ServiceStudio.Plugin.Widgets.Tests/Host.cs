@@ -6,11 +6,11 @@ using ServiceStudio.CrashAPI;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.Telemetry.Data;
 
-namespace ServiceStudio.Plugin.Widgets.Tests;
+namespace ServiceStudio.Plugin.Tests;
 
 /// <summary>
-/// Starts 003 headless, the way tests/ServiceStudio.Framework.Tests does, with the Widgets plugin handed to the
-/// runtime through PluginProvider's plugin loaders: the runtime's constructor loads it with the plugins of
+/// Starts 003 headless, the way tests/ServiceStudio.Framework.Tests does, with the plugins under test handed to the
+/// runtime through PluginProvider's plugin loaders (shared by the plugin test projects): the runtime's constructor loads it with the plugins of
 /// Plugins/ServiceStudio and discovers its types, as the IDE does.
 /// </summary>
 internal static class Host
@@ -18,7 +18,7 @@ internal static class Host
     private static readonly object gate = new object();
     private static bool started;
 
-    public static void Start()
+    public static void Start(params string[] plugins)
     {
         lock (gate)
         {
@@ -27,12 +27,15 @@ internal static class Host
                 return;
             }
             Providers.Instance.Register<ILoggersProvider>(new Loggers());
-            PluginProvider.RegisterPluginLoader(() => new[] { Assembly.Load("ServiceStudio.Plugin.Widgets") });
+            PluginProvider.RegisterPluginLoader(() => plugins.Select(Assembly.Load).ToArray());
             new TestRuntime();
             ServicesProvider.Instance.StandaloneInitialize(null);
             started = true;
         }
     }
+
+    public static IESpace NewModule(string name) =>
+        ServicesProvider.Instance.GetService<IESpaceServices>().CreateESpace(BridaNia.Model.Enumerations.SegmentationKind.WebResponsive, name, null, false, null);
 
     private sealed class TestRuntime : Runtime.DummyImplementation
     {

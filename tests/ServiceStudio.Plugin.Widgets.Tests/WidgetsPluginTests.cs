@@ -1,3 +1,4 @@
+using ServiceStudio.Plugin.Tests;
 using ServiceStudio.PluginAPI;
 
 namespace ServiceStudio.Plugin.Widgets.Tests;
@@ -8,7 +9,7 @@ namespace ServiceStudio.Plugin.Widgets.Tests;
 /// </summary>
 public class WidgetsPluginTests
 {
-    public WidgetsPluginTests() => Host.Start();
+    public WidgetsPluginTests() => Host.Start("ServiceStudio.Plugin.Widgets");
 
     [Fact]
     public void LoadedPluginRegistersItsWidgetsWithTheHost()

@@ -22,6 +22,13 @@ namespace ServiceStudio.Commands
 {
     public static class Command
     {
+        /// <summary>
+        /// Ending of the display names of commands that open more information; callers strip it
+        /// to name the command's target in a message.
+        /// </summary>
+        // chosen: the tree holds no value for this
+        public const string TellMeMoreCommandsTrailingPadding = "...";
+
         // Names of commands (their command classes live in the upper layers), for [SupportsCommand] and [CommandShortcut]
         // on model classes.
         public const string Cut = nameof(Cut);

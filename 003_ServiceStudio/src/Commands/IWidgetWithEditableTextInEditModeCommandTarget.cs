@@ -6,7 +6,7 @@ namespace ServiceStudio.Commands
     /// <summary>
     /// Text editing inside a widget, with links back to both the widget and its command target.
     /// </summary>
-    public interface IWidgetWithEditableTextInEditModeCommandTarget : IManualTextSelectionCommandTarget, ICommandTarget
+    public interface IWidgetWithEditableTextInEditModeCommandTarget : IManualTextSelectionCommandTarget, ICommandTarget, ServiceStudio.Framework.Recorder.IRecordable
     {
         IWidgetWithEditableText WidgetWithEditableText { get; }
         IWidgetCommandTarget WidgetCommandTarget { get; }

@@ -13,7 +13,12 @@ namespace ServiceStudio.DragDrop
         MoveOrOpen = 1,
         CopyOrCreate = 2,
         LinkCreateOrLinkUpdate = 4,
-        All = 7
+        All = 7,
+        // Drop positions that the presenters ask for; bits past those in use.
+        Inside = 8,
+        Siblings = 16,
+        Both = Inside | Siblings,
+        ExpressionInput = 32
     }
 
     /// <summary>
@@ -46,6 +51,8 @@ namespace ServiceStudio.DragDrop
         Any = 7,
         // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
         Undefined = 8,
+        // Used by 045's drag-and-drop commands; next free number.
+        DataAction = 9,
     }
 
     /// <summary>

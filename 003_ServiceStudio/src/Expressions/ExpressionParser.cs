@@ -30,6 +30,16 @@ namespace ServiceStudio.Expressions
 		}
 
 		/// <summary>
+		/// The parser writes its attribute names in camel case (value, operator, mesgId, ...), and the
+		/// name of an identifier, a feature or a function as the element's value.
+		/// </summary>
+		private static string GetParserAttribute(XElement element, string name)
+		{
+			return element.GetAttribute(name) ?? element.GetAttribute(char.ToLowerInvariant(name[0]) + name.Substring(1))
+				?? (name == ExpressionProperties.Value.Name ? element.GetAttribute("name") ?? element.GetAttribute("feature") ?? element.GetAttribute("function") : null);
+		}
+
+		/// <summary>
 		/// A null text is treated as empty, and the escaped newline entity is turned back into a
 		/// real newline before parsing.
 		/// </summary>
@@ -50,13 +60,13 @@ namespace ServiceStudio.Expressions
 				return null;
 			if(parsedXml.Name.LocalName == "Error")
 			{
-				VerifyMessageId msgId = VerifyMessageId.Parse(parsedXml.GetAttribute(ExpressionProperties.MesgId.Name));
+				VerifyMessageId msgId = VerifyMessageId.Parse(GetParserAttribute(parsedXml, ExpressionProperties.MesgId.Name));
 				// The parser position is capped at the text length. A negative position gives a
 				// zero length, otherwise the span runs to the end of the text.
-				int length, position = Math.Min(text.Length, OmlAttrParser.GetInteger(parsedXml.GetAttribute(ExpressionProperties.Position.Name)));
+				int length, position = Math.Min(text.Length, OmlAttrParser.GetInteger(GetParserAttribute(parsedXml, ExpressionProperties.Position.Name)));
 				if(position < 0) length = 0;
 				else length = text.Length - position;
-				string[] messageParameters = StringUtils.SafeSplit(parsedXml.GetAttribute(ExpressionProperties.MesgParams.Name), '\t');
+				string[] messageParameters = StringUtils.SafeSplit(GetParserAttribute(parsedXml, ExpressionProperties.MesgParams.Name), '\t');
 				if(msgId == VerifyMessageId.ParserUnexpectedElement)
 				{
 					if(messageParameters.IsEmpty())
@@ -193,7 +203,7 @@ namespace ServiceStudio.Expressions
 			{
 				if(property == ExpressionProperties.HasName)
 				{
-					if(!StringUtils.IsEmpty(base.InnerGetAttributeString(ExpressionProperties.ArgName)))
+					if(!StringUtils.IsEmpty(GetParserAttribute(CurrentElement, ExpressionProperties.ArgName.Name)))
 					{
 						return "Yes";
 					}
@@ -203,7 +213,7 @@ namespace ServiceStudio.Expressions
 
 				// When the current attribute name is empty, the alternate names from the old
 				// parser are tried in order and the first non-empty value is used.
-				string value = base.InnerGetAttributeString(property);
+				string value = GetParserAttribute(CurrentElement, property.Name);
 				if(StringUtils.IsEmpty(value))
 				{
 					string[] oldPropertyNames;

@@ -301,7 +301,7 @@ namespace ServiceStudio.Expressions
                 }
             }
         }
-        private ISSSequence<ListLiteralItem> _items;
+        private ISSSequence<ListLiteralItem> _items = Collections.EmptySequence<ListLiteralItem>();
         static readonly Func<ListLiteralExpression, ISSSequence<ListLiteralItem>> _itemsGetter = obj => obj._items;
         static readonly Action<ListLiteralExpression, ISSSequence<ListLiteralItem>> _itemsSetter = (obj, val) => obj._items = val;
 

@@ -251,7 +251,7 @@ namespace ServiceStudio.Expressions
 
         // Fields
 
-        private ISSSequence<RecordLiteralField> _fields;
+        private ISSSequence<RecordLiteralField> _fields = Collections.EmptySequence<RecordLiteralField>();
         internal static readonly CollectionMetadata FieldsCollectionMetadata;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;

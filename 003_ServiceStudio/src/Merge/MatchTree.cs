@@ -139,6 +139,16 @@ namespace ServiceStudio.Merge{
         /// matches by key and the ones given through OverrideMatch instead of running the specific
         /// matchers; someSourceNodeMatchesAreDirty discards matches left on the roots by an earlier tree.
         /// </summary>
+        /// <summary>
+        /// A tree without roots, which the caller adds with AddRoot; property differences the
+        /// predicate does not show are skipped.
+        /// </summary>
+        public MatchTree(Func<PropertyPair, bool> isPropertyDiffVisible)
+        {
+            this.skipProperty = pair => !isPropertyDiffVisible(pair);
+            IsReady = true;
+        }
+
         public MatchTree(AbstractObject localRoot, AbstractObject foreignRoot, Func<PropertyPair, bool> skipProperty, Func<Match, bool> skipObject = null,
             Func<Match, CollectionMetadata, bool> skipSetupChildren = null, bool keepMatches = false, bool someSourceNodeMatchesAreDirty = false)
         {

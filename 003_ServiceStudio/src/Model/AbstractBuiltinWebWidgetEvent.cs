@@ -33,7 +33,7 @@ namespace ServiceStudio.Model
         public abstract bool IsAjax { get; }
         public abstract IDestinationPropertyDescriptor DestinationProperty { get; }
         public abstract bool IsValidDestination(Interfaces.IDestination destination);
-		private ISSSequence<AbstractMetadata> _metadata;
+		private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 		private static readonly Func<AbstractBuiltinWebWidgetEvent, ISSSequence<AbstractMetadata>> _metadataGetter;
 		private static readonly Action<AbstractBuiltinWebWidgetEvent, ISSSequence<AbstractMetadata>> _metadataSetter;
 		public static readonly CollectionMetadata MetadataCollectionMetadata;

@@ -52,10 +52,10 @@ namespace ServiceStudio.Model
       IObjectWithWritableName
     {
       private CustomObjectDescriptor customObjectDescriptor;
-      private ISSSequence<CustomProperty> _customProperties;
-      private ISSSequence<Variables.CustomActionInput> _inputParameters;
-      private ISSSequence<Variables.CustomActionOutput> _outputParameters;
-      private ISSSequence<ExtendedProperty> _extendedProperties;
+      private ISSSequence<CustomProperty> _customProperties = Collections.EmptySequence<CustomProperty>();
+      private ISSSequence<Variables.CustomActionInput> _inputParameters = Collections.EmptySequence<Variables.CustomActionInput>();
+      private ISSSequence<Variables.CustomActionOutput> _outputParameters = Collections.EmptySequence<Variables.CustomActionOutput>();
+      private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
       #region IModelObject
 
       #endregion

@@ -18,7 +18,7 @@ namespace ServiceStudio.Model
 {
     public abstract partial class AbstractDataTable : AbstractObject, ISSChildrenProvider<AbstractMetadata>, global::ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
     {
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static readonly Func<AbstractDataTable, ISSSequence<AbstractMetadata>> _metadataGetter;
         private static readonly Action<AbstractDataTable, ISSSequence<AbstractMetadata>> _metadataSetter;
         public static readonly CollectionMetadata MetadataCollectionMetadata;

@@ -24,7 +24,7 @@ namespace ServiceStudio.Model {
     public abstract partial class AbstractDatabaseType : AbstractURLSerializableType,
         IParent<AbstractMetadata>,
         BridaNia.Model.Types.IType {
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;
         private static List<IPropertyDescriptor> propertyCollection;

@@ -28,7 +28,7 @@ namespace ServiceStudio.Model {
     public abstract partial class AbstractException : AbstractObject, BridaNia.Model.Logic.IException, IObjectWithModelFolder, IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IReferer {
         public abstract global::ServiceStudio.Model.AbstractExceptionKind AbstractExceptionKind { get; }
         private AbstractModelFolder _folder;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
         private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
         private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;

@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
     public abstract partial class AbstractExternalAttributeValue : AbstractAttributeValue, Interfaces.IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IReferer
     {
         public abstract global::ServiceStudio.Model.AbstractExternalAttributeValueKind AbstractExternalAttributeValueKind { get; }
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private AbstractAttribute _attribute;
         private int _index;
         private IEnumerable<PropertyDescriptor> properties;

@@ -39,9 +39,9 @@ namespace ServiceStudio.Model {
     using IObjectSignature = BridaNia.Model.IObjectSignature;
     public abstract partial class AbstractFlow : ServiceStudio.Model.AbstractObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectSignature, IParent<AbstractMetadata>, IParent<AbstractNode> {
         private bool _userReadOnlySessionsInScreens;
-        private ISSCollection<AbstractNode> _nodesShownInESpaceTree;
-        private ISSCollection<AbstractNode> _nodesNotShownInESpaceTree;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSCollection<AbstractNode> _nodesShownInESpaceTree = Collections.EmptyCollection<AbstractNode>();
+        private ISSCollection<AbstractNode> _nodesNotShownInESpaceTree = Collections.EmptyCollection<AbstractNode>();
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private bool _nodesShownInESpaceTreeIsLoaded;
         private bool _nodesNotShownInESpaceTreeIsLoaded;
         private static readonly Func<AbstractFlow, bool> _userReadOnlySessionsInScreensGetter;

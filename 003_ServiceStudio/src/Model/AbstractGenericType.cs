@@ -52,7 +52,7 @@ namespace ServiceStudio.Model {
 	public abstract class AbstractGenericType: AbstractType, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>, BridaNia.Model.Types.IType {
         public abstract global::ServiceStudio.Model.AbstractGenericTypeKind AbstractGenericTypeKind { get; }
 		private int _genericIndex;
-		private ISSSequence<AbstractMetadata> _metadata;
+		private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 		private static PropertyDescriptor[] properties;
 		private static List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> specificProperties;
 		private static List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> inheritedProperties;

@@ -102,7 +102,7 @@ namespace ServiceStudio.Model {
             private DateTime _lastModifiedDate;
             private string _lastMergedBy;
             private DateTime _lastMergedDate;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private IEnumerable<PropertyDescriptor> properties;
             public abstract AbstractGlobalVariableKind AbstractGlobalVariableKind { get; }
 

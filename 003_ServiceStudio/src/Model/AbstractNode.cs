@@ -815,7 +815,7 @@ namespace ServiceStudio.Model {
 
         public int YDefaultValue { get { return 1000; } }
 
-        private ISSCollection<AbstractLink> _links;
+        private ISSCollection<AbstractLink> _links = Collections.EmptyCollection<AbstractLink>();
 
         private static Func<AbstractNode, ISSCollection<AbstractLink>> _linksGetter = obj => obj._links;
 

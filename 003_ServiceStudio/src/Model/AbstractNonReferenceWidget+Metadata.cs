@@ -25,7 +25,7 @@ namespace ServiceStudio.Model {
     /// Description of AbstractNonReferenceWidget.
     /// </summary>
     public abstract partial class AbstractNonReferenceWidget : AbstractWidget, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata> {
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
         private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
         private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;

@@ -291,7 +291,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// The types that an ESpace element selector may ask for (see CheckIfTypeIsInTypesForESpaceElementSelector).
         /// </summary>
-        private static readonly HashSet<Type> TypesForESpaceElementSelector;
+        public static readonly HashSet<Type> TypesForESpaceElementSelector;
 
         /// <summary>
         /// The logger and the type set are built once, before any AbstractObject member is used.

@@ -1,5 +1,5 @@
 namespace ServiceStudio.Model {
-    public sealed partial class AbstractObjectComparer {
+    public sealed partial class AbstractObjectComparer : System.Collections.Generic.IComparer<AbstractObject> {
         internal enum CompareContext { Default, Merge, AddRemoveReferences }
         public static readonly AbstractObjectComparer Default;
         public static readonly AbstractObjectComparer ForMerge;

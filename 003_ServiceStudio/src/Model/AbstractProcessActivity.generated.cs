@@ -251,7 +251,7 @@ namespace ServiceStudio.Model
             /// Never left null. Every constructor sets the empty placeholder, and the undo
             /// constructor restores it if the stream holds null.
             /// </summary>
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
                 static readonly Func<ProcessNodes.AbstractProcessActivity, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
                 static readonly Action<ProcessNodes.AbstractProcessActivity, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => { obj._metadata = val; };
 

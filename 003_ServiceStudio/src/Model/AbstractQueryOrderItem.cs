@@ -47,7 +47,7 @@ namespace ServiceStudio.Model
         private DateTime _lastModifiedDate;
         private string _lastMergedBy;
         private DateTime _lastMergedDate;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;

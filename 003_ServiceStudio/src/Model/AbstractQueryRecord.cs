@@ -32,7 +32,7 @@ namespace ServiceStudio.Model
         private PreviousValue _previousRecordValue;
         private string _customName;
         private bool _customNameIsSuffix;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static readonly Func<AbstractQueryRecord, string> _nameGetter = obj => obj._name;
         private static readonly Action<AbstractQueryRecord, string> _nameSetter = (obj, val) => obj._name = val;
         private static readonly Func<AbstractQueryRecord, AbstractNamedRecord> _recordGetter = obj => obj._record;

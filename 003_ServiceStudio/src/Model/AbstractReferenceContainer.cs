@@ -49,7 +49,7 @@ namespace ServiceStudio.Model
             [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
             protected ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
             [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
-            protected ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+            protected ISSSequence<ReferenceExtendedProperty> _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
             [PersistPropertyAttribute(Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
             protected global::ServiceStudio.Expressions.AbstractExpression _display;
 

@@ -32,7 +32,7 @@ namespace ServiceStudio.Model {
       private string _marginTop;
       private EffectiveWidthType _effectiveWidth;
       private EffectiveMarginLeftType _effectiveMarginLeft;
-      private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+      private ISSSequence<ReferenceExtendedProperty> _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
       private IEnumerable<PropertyDescriptor> properties;
       #region Properties
 

@@ -115,7 +115,7 @@ namespace ServiceStudio.Model
             }
             #endregion
 
-            private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+            private ISSSequence<ReferenceExtendedProperty> _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
 
             internal static readonly Func<AbstractReferenceTopLevelWidgetWithParentEditRecord, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesGetter =
                 obj => obj._extendedProperties;

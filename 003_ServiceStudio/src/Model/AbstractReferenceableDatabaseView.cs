@@ -38,7 +38,7 @@ namespace ServiceStudio.Model
 		private string _lastMergedBy;
 		private DateTime _lastMergedDate;
 		private bool _public;
-		private ISSSequence<AbstractMetadata> _metadata;
+		private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 		private static readonly Func<AbstractReferenceableDatabaseView, string> _createdByGetter;
 		private static readonly Func<AbstractReferenceableDatabaseView, string> _lastModifiedByGetter;
 		private static readonly Func<AbstractReferenceableDatabaseView, DateTime> _lastModifiedDateGetter;

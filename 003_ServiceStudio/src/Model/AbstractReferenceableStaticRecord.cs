@@ -513,7 +513,7 @@ namespace ServiceStudio.Model
     {
         #region Children management
 
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         private static readonly Func<AbstractReferenceableStaticRecord, ISSSequence<AbstractMetadata>> _metadataGetter = (obj) => obj._metadata;
         private static readonly Action<AbstractReferenceableStaticRecord, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;

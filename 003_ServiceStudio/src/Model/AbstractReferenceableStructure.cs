@@ -42,7 +42,7 @@ namespace ServiceStudio.Model {
         private string _lastMergedBy;
         private DateTime _lastMergedDate;
         private bool _public;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static readonly Func<AbstractReferenceableStructure, string> _createdByGetter;
         private static readonly Func<AbstractReferenceableStructure, string> _lastModifiedByGetter;
         private static readonly Func<AbstractReferenceableStructure, DateTime> _lastModifiedDateGetter;

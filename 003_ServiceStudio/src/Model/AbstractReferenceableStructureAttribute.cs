@@ -661,7 +661,7 @@ namespace ServiceStudio.Model
         }
 
         #region Children (Property)
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         private static readonly Func<AbstractReferenceableStructureAttribute, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
 

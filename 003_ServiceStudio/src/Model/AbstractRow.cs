@@ -33,7 +33,7 @@ namespace ServiceStudio.Model
         public abstract global::System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.WebWidgets.AbstractCell> AllCells { get; }
         public abstract int IndexInTableRowsCollection { get; }
         public abstract void CreateInitialCells();
-            private ISSSequence<ExtendedProperty> _extendedProperties;
+            private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
             private static List<IPropertyDescriptor> propertyCollection;

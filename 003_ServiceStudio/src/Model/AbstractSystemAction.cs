@@ -17,9 +17,9 @@ public static partial class Flows {
 
 public abstract partial class AbstractSystemAction : AbstractStandaloneActionFlow, IActionFlow, IInputParametersProvider, IParent<GenericInputParameter>, IParent<GenericOutputParameter>, IParent<SystemActionStructure>, IAction {
 	private string _description;
-	private ISSSequence<GenericInputParameter> _inputParameters;
-	private ISSSequence<GenericOutputParameter> _outputParameters;
-	private ISSCollection<SystemActionStructure> _structures;
+	private ISSSequence<GenericInputParameter> _inputParameters = Collections.EmptySequence<GenericInputParameter>();
+	private ISSSequence<GenericOutputParameter> _outputParameters = Collections.EmptySequence<GenericOutputParameter>();
+	private ISSCollection<SystemActionStructure> _structures = Collections.EmptyCollection<SystemActionStructure>();
 	private bool _structuresIsLoaded;
 	private IEnumerable<PropertyDescriptor> properties;
 	/// <summary>

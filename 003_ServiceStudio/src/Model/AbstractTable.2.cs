@@ -74,7 +74,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Additional properties defined edited in the 'Extended Properties' dialog.
             /// </summary>
-            private ISSSequence<ExtendedProperty> _extendedProperties;
+            private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
 
 
             /// <summary>

@@ -212,7 +212,7 @@ namespace ServiceStudio.Model
 
     partial class AbstractTableOperation
     {
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private AbstractType _resultingType;
         private bool _resultingTypeValueIsValid;
         private PreviousValue _previousResultingTypeValue;

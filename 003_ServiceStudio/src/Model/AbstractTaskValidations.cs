@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
             /// later reads return the first computed value.
             /// </summary>
             private bool _hasValidationsValueIsValid = false;
-            private ISSSequence<Variables.LocalVariable> _localVariables;
+            private ISSSequence<Variables.LocalVariable> _localVariables = Collections.EmptySequence<Variables.LocalVariable>();
 
             #region Properties
             /// <summary>

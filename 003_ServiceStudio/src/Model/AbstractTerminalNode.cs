@@ -24,7 +24,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public abstract partial class AbstractTerminalNode : AbstractNode, BridaNia.Model.IFlowNode, Interfaces.IParent<AbstractMetadata>
         {
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private static readonly Func<AbstractTerminalNode, ISSSequence<AbstractMetadata>> _metadataGetter;
             private static readonly Action<AbstractTerminalNode, ISSSequence<AbstractMetadata>> _metadataSetter;
             public static readonly CollectionMetadata MetadataCollectionMetadata;

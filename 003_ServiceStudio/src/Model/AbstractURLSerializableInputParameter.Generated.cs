@@ -48,7 +48,7 @@ namespace ServiceStudio.Model {
             #region Collection Metadata: Metadata
 
 
-            protected ISSSequence<AbstractMetadata> _metadata;
+            protected ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
             /// <summary>
             /// Support for down convert

@@ -92,11 +92,11 @@ public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget,
             private System.Boolean _customNameIsSuffix;
             #endregion // Private fields
 
-            private ISSCollection<Argument> _arguments;
+            private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
 
             private ISSSequence<WebWidgets.PlaceholderArgument> _placeholderArguments;
 
-            private ISSCollection<ReferenceParameterArgument> _referenceParameterArguments;
+            private ISSCollection<ReferenceParameterArgument> _referenceParameterArguments = Collections.EmptyCollection<ReferenceParameterArgument>();
 
             #region Collection Helpers
 

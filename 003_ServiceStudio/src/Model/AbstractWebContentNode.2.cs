@@ -190,7 +190,7 @@ namespace ServiceStudio.Model
         /*Is Composition*/ false,
         /*Include In Reject Change*/ false);
 
-      private ISSSequence<WebWidgets.AbstractTopLevelWidget> _widgets;
+      private ISSSequence<WebWidgets.AbstractTopLevelWidget> _widgets = Collections.EmptySequence<WebWidgets.AbstractTopLevelWidget>();
       public ISSSequence<WebWidgets.AbstractTopLevelWidget> Widgets
       {
         get

@@ -214,7 +214,7 @@ namespace ServiceStudio.Model
 
             ISSSequence<Variables.SerializableInputParameter> IInputParametersProvider.InputParameters => InputParameters;
 
-            private ISSSequence<Variables.SerializableInputParameter> _inputParameters;
+            private ISSSequence<Variables.SerializableInputParameter> _inputParameters = Collections.EmptySequence<Variables.SerializableInputParameter>();
 
             private static Func<NRNodes.AbstractWebInteractiveContentNode, ISSSequence<Variables.SerializableInputParameter>> _inputParametersGetter = obj => obj._inputParameters;
 
@@ -286,7 +286,7 @@ namespace ServiceStudio.Model
 
             #region ScreenDataSets
 
-            private ISSCollection<AbstractNode> _screenDataSets;
+            private ISSCollection<AbstractNode> _screenDataSets = Collections.EmptyCollection<AbstractNode>();
 
             private static Func<NRNodes.AbstractWebInteractiveContentNode, ISSCollection<AbstractNode>> _screenDataSetsGetter = obj => obj._screenDataSets;
 
@@ -352,7 +352,7 @@ namespace ServiceStudio.Model
 
             #region DataActions
 
-            private ISSCollection<NRFlows.DataScreenActionFlow> _dataActions;
+            private ISSCollection<NRFlows.DataScreenActionFlow> _dataActions = Collections.EmptyCollection<NRFlows.DataScreenActionFlow>();
 
             private static Func<NRNodes.AbstractWebInteractiveContentNode, ISSCollection<NRFlows.DataScreenActionFlow>> _dataActionsGetter = obj => obj._dataActions;
 
@@ -409,7 +409,7 @@ namespace ServiceStudio.Model
 
             #region ClientActions
 
-            private ISSCollection<NRFlows.ClientScreenActionFlow> _clientActions;
+            private ISSCollection<NRFlows.ClientScreenActionFlow> _clientActions = Collections.EmptyCollection<NRFlows.ClientScreenActionFlow>();
 
             private static Func<NRNodes.AbstractWebInteractiveContentNode, ISSCollection<NRFlows.ClientScreenActionFlow>> _clientActionsGetter = obj => obj._clientActions;
 
@@ -466,7 +466,7 @@ namespace ServiceStudio.Model
 
             #region ScriptDependencies
 
-            private ISSSequence<ScriptDependency> _scriptDependencies;
+            private ISSSequence<ScriptDependency> _scriptDependencies = Collections.EmptySequence<ScriptDependency>();
 
             private static Func<NRNodes.AbstractWebInteractiveContentNode, ISSSequence<ScriptDependency>> _scriptDependenciesGetter = obj => obj._scriptDependencies;
 

@@ -31,7 +31,7 @@ namespace ServiceStudio.Model
   {
     private string _url;
     private string _data;
-    private ISSSequence<AbstractMetadata> _metadata;
+    private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
     private static List<IPropertyDescriptor> specificProperties;
     private static List<IPropertyDescriptor> inheritedProperties;
     private static List<IPropertyDescriptor> propertyCollection;

@@ -167,7 +167,7 @@ public override System.Collections.Generic.IEnumerable<CollectionMetadata> Child
             /// This is null until a metadata sequence exists. Clone keeps a null here as null
             /// rather than creating an empty sequence.
             /// </summary>
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
             #endregion Fields
 

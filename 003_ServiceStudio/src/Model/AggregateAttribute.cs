@@ -40,7 +40,7 @@ namespace ServiceStudio.Model {
       private string _customName;
       private bool _customNameIsSuffix;
       private ISSCollection<AttributeReference> _attributesInPreview;
-      private ISSSequence<AbstractMetadata> _metadata;
+      private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
       private bool _typeValueIsValid;
       private IEnumerable<PropertyDescriptor> properties;
       private static List<IPropertyDescriptor> specificProperties;

@@ -31,7 +31,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class AjaxRefresh : AbstractNode, IAjaxRefreshNode, IParent<AbstractMetadata>
         {
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private AbstractExpression _rowNumber;
             #region Object Model
 

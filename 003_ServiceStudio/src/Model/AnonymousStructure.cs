@@ -53,7 +53,7 @@ namespace ServiceStudio.Model
          , IParent<AbstractMetadata>
     {
         private ISSCollection<AnonymousStructureAttribute> _attributes;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static readonly Func<AnonymousStructure, ISSCollection<AnonymousStructureAttribute>> _attributesGetter;
         private static readonly Func<AnonymousStructure, ISSSequence<AbstractMetadata>> _metadataGetter;
         private static readonly Action<AnonymousStructure, ISSCollection<AnonymousStructureAttribute>> _attributesSetter;

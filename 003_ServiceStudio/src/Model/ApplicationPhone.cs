@@ -21,7 +21,7 @@ public static partial class Nodes
 {
     public sealed partial class ApplicationPhone : AbstractNode, IServerScreenFlowNode, IObjectWithDescription, IObjectWithWritableName, IReferedByName
     {
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private string _name;
         private string _description;
         private IEnumerable<PropertyDescriptor> properties;

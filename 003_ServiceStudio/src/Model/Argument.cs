@@ -59,7 +59,7 @@ namespace ServiceStudio.Model
         IReferer, IParent<AbstractMetadata>, IParent<TypeConversion>, IArgument<IInputParameter>, IObjectWithTypeConversions
     {
         private bool isChangingGenericType;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private TypeConversion _valueTypeConversion;
         private IInputParameter _parameter;
         private PreviousValue _previousParameterValue;

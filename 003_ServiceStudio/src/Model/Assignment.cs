@@ -46,7 +46,7 @@ namespace ServiceStudio.Model
         private AbstractExpression _variable;
         private AbstractExpression _value;
         private TypeConversion _valueTypeConversion;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static readonly Func<Assignment, TypeConversion> _valueTypeConversionGetter;
         private static readonly Func<Assignment, ISSSequence<AbstractMetadata>> _metadataGetter;
         private static readonly Func<Assignment, AbstractExpression> _variableGetter;

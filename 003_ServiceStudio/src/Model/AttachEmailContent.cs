@@ -37,7 +37,7 @@ namespace ServiceStudio.Model {
         /// </remarks>
         public sealed partial class AttachEmailContent : ServiceStudio.Model.AbstractNode, BridaNia.Model.Logic.Nodes.IAttachFileNode, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.AbstractMetadata> {
             private IEnumerable<PropertyDescriptor> properties;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
             [DebuggerNonUserCode]
             public sealed override void Accept(Visitor visitor) {

@@ -914,7 +914,7 @@ namespace ServiceStudio.Model
     // BEGIN COLLECTIONACCESS TARGET
     public sealed partial class AttributeMapping : IParent<AbstractMetadata>, IParent<AttributeMappingSource>, IParent<AttributeMappingTarget>
     {
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private AttributeMappingTarget _targetValue;
         private AttributeMappingSource _sourceValue;
         private static List<IPropertyDescriptor> specificProperties;

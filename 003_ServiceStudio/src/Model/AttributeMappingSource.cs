@@ -28,7 +28,7 @@ using static ServiceStudio.ModelFeatures.ModelFeatures;
 namespace ServiceStudio.Model {
     public sealed partial class AttributeMappingSource : AbstractObject, IIntermediateObject, ICommandTarget, IParent<AbstractMetadata> {
         private AbstractExpression _value;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static readonly Func<AttributeMappingSource, ISSSequence<AbstractMetadata>> _metadataGetter;
         private static readonly Func<AttributeMappingSource, AbstractExpression> _valueGetter;
         private static readonly Action<AttributeMappingSource, ISSSequence<AbstractMetadata>> _metadataSetter;

@@ -27,7 +27,7 @@ using static ServiceStudio.ModelFeatures.ModelFeatures;
 namespace ServiceStudio.Model {
     public sealed partial class AttributeMappingTarget : AbstractObject, IIntermediateObject, ICommandTarget, IParent<AbstractMetadata> {
         private AbstractExpression _value;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static readonly Func<AttributeMappingTarget, ISSSequence<AbstractMetadata>> _metadataGetter;
         private static readonly Func<AttributeMappingTarget, AbstractExpression> _valueGetter;
         private static readonly Action<AttributeMappingTarget, ISSSequence<AbstractMetadata>> _metadataSetter;

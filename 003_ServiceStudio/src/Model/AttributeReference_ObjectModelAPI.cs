@@ -42,7 +42,7 @@ namespace ServiceStudio.Model
         private PreviousValue _previousAttributeValue;
         private int _displayOrder;
         private bool _isVisible;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         private static readonly Func<AttributeReference, IDataSourceAttribute> _attributeGetter;
         private static readonly Action<AttributeReference, IDataSourceAttribute> _attributeSetter;

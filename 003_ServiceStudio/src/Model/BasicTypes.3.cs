@@ -528,7 +528,7 @@ namespace ServiceStudio.Model {
 			}
 			public override global::BridaNia.RuntimeCommon.TypeKind UnderlyingType {
 				get {
-					return global::BridaNia.RuntimeCommon.TypeKind.RecordList;
+					return global::BridaNia.RuntimeCommon.TypeKind.UnknownList;
 				}
 			}
 			public sealed override String Name {

@@ -41,7 +41,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class UnknownList: AbstractURLSerializableType, IAnonymousType, IRecordListType, IParent<AbstractMetadata>
 		{
-			private ISSSequence<AbstractMetadata> _metadata;
+			private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 			private static readonly Func<UnknownList, ISSSequence<AbstractMetadata>> _metadataGetter;
 			private static readonly Action<UnknownList, ISSSequence<AbstractMetadata>> _metadataSetter;
 			public static readonly CollectionMetadata MetadataCollectionMetadata;
@@ -385,7 +385,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public sealed partial class UnknownRecord: AbstractURLSerializableType, IRecordType, IParent<AbstractMetadata>, BridaNia.Model.Types.IType
 		{
-			private ISSSequence<AbstractMetadata> _metadata;
+			private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 			private static readonly Func<UnknownRecord, ISSSequence<AbstractMetadata>> _metadataGetter;
 			private static readonly Action<UnknownRecord, ISSSequence<AbstractMetadata>> _metadataSetter;
 			public static readonly CollectionMetadata MetadataCollectionMetadata;

@@ -92,7 +92,7 @@ namespace ServiceStudio.Model
 			#region Structure loading and saving
 
 			#region Attribute getters and setters
-			private ISSSequence<AbstractMetadata> _metadata;
+			private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 			public ISSSequence<AbstractMetadata> Metadata
 			{
 				get { return _metadata; }

@@ -187,7 +187,7 @@ namespace ServiceStudio.Model {
         // Persistent Children
         private ISSSequence<GenericInputParameter> _inputParameters;
         private ISSSequence<GenericOutputParameter> _outputParameters;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static readonly Func<BuiltinScriptAction, ISSSequence<GenericInputParameter>> _inputParametersGetter = obj => obj._inputParameters;
         private static readonly Action<BuiltinScriptAction, ISSSequence<GenericInputParameter>> _inputParametersSetter = (obj, val) => obj._inputParameters = val;
         private static readonly Func<BuiltinScriptAction, ISSSequence<GenericOutputParameter>> _outputParametersGetter = obj => obj._outputParameters;

@@ -36,7 +36,7 @@ namespace ServiceStudio.Model
         IParent<AbstractMetadata>
     {
         private ISSCollection<AttributeReference> _attributesInPreview;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private string _name;
         private AbstractExpression _value;
         private AbstractType _type;

@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
 
         public sealed partial class ClearPointers : AbstractNode, IParent<AbstractMetadata>
         {
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             public sealed override AbstractNodeKind AbstractNodeKind
             {
                 // Kind.Instance is the single shared kind object for every ClearPointers node.

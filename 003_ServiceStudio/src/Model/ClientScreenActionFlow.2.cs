@@ -64,7 +64,7 @@ namespace ServiceStudio.Model
             ServiceStudio.PluginAPI.DragDrop.IDraggableModelObject<ServiceStudio.PluginAPI.Model.UI.IScreenClientSideAction>,
             ServiceStudio.Model.Interfaces.IObjectWithCustomCreateForProperty, IParent<Variables.GenericInputParameter>
         {
-            private InputParametersSequence _inputParameters;
+            private InputParametersSequence _inputParameters = Collections.EmptySequence<Variables.GenericInputParameter>();
             // Lists which child collections may directly hold objects of the given type, in the
             // order they should be searched.
             [System.Diagnostics.DebuggerNonUserCode]

@@ -61,6 +61,9 @@ namespace ServiceStudio.Model
             this.HasCustomViewParent = hasCustomViewParent;
             this.ElementKindType = elementKindType;
             this.IsIncludedInParentScopeEntryChildren = isIncludedInParentScopeEntryChildren;
+            // The model's per-index tables that the OML loader and the signature serializer read.
+            ModelConstants.IsCacheable[collectionIndex] = isCacheable;
+            ModelConstants.IncludeInCompatibilitySignature[collectionIndex] = includeInCompatibilitySignature;
         }
 
         public ISSCollection GetCollection(AbstractObject parent)

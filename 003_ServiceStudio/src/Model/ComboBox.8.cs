@@ -184,7 +184,7 @@ namespace ServiceStudio.Model
             /// This field backs the special list collection that the value types, system-structure
             /// flag and scope entries are derived from.
             /// </summary>
-            private ISSSequence<SpecialListEntry> _specialList;
+            private ISSSequence<SpecialListEntry> _specialList = Collections.EmptySequence<SpecialListEntry>();
             private AbstractExpression _variable;
             private AbstractExpression _mandatory;
             private AbstractExpression _sourceRecordList;

@@ -25,7 +25,7 @@ namespace ServiceStudio.Model
 			AbstractConstantDBInputParameter,
 			IParent<AbstractMetadata>, BridaNia.Model.IInputParameter
 		{
-			private ISSSequence<AbstractMetadata> _metadata;
+			private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 			private static System.Collections.Generic.List<IPropertyDescriptor> specificProperties;
 			private System.Collections.Generic.IEnumerable<PropertyDescriptor> properties;
 			private const CollectionIndex MetadataCollectionIndex = (CollectionIndex)398;

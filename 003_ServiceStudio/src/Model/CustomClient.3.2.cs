@@ -50,13 +50,13 @@ namespace ServiceStudio.Model
         private string _lastMergedBy;
         private DateTime _lastMergedDate;
         private AbstractModelFolder _folder;
-        private ISSSequence<CustomProperty> _customProperties;
+        private ISSSequence<CustomProperty> _customProperties = Collections.EmptySequence<CustomProperty>();
         private ISSCollection<CustomAction> _customActions;
         private ISSCollection<Flows.CustomCallbackFlow> _customCallbackFlows;
         private ISSCollection<CustomStructure> _customStructures;
         private ISSCollection<CustomEntity> _customEntities;
-        private ISSSequence<ExtendedProperty> _extendedProperties;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         /// <summary>
         /// Each access maps the collection again rather than returning a stored list of keys.

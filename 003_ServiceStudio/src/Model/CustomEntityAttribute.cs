@@ -1120,7 +1120,7 @@ namespace ServiceStudio.Model
 
         #region CustomProperties Collection
 
-		private ISSSequence<CustomProperty> _customProperties;
+		private ISSSequence<CustomProperty> _customProperties = Collections.EmptySequence<CustomProperty>();
 
 		private static readonly Func<CustomEntityAttribute, ISSSequence<CustomProperty>> _customPropertiesGetter = obj => obj._customProperties;
 		private static readonly Action<CustomEntityAttribute, ISSSequence<CustomProperty>> _customPropertiesSetter = (obj, val) => obj._customProperties = val;
@@ -1148,7 +1148,7 @@ namespace ServiceStudio.Model
 
         #region Metadata Collection
 
-		private ISSSequence<AbstractMetadata> _metadata;
+		private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
 		private static readonly Func<CustomEntityAttribute, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
 		private static readonly Action<CustomEntityAttribute, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;

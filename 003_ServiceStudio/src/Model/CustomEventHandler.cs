@@ -97,8 +97,8 @@ namespace ServiceStudio.Model {
         private PreviousValue _previousEventValue;
         private IDestination _handler;
         private PreviousValue _previousHandlerValue;
-        private ISSCollection<Argument> _arguments;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         #endregion
 

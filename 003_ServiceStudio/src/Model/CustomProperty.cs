@@ -92,7 +92,7 @@ namespace ServiceStudio.Model {
         private object _value;
         private PreviousValue _previousValueValue;
         private AbstractExpression _valueExpression;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private CustomPropertyCommonBehaviors<CustomProperty> commonBehaviors;
         private bool customPropertyChanging;
         

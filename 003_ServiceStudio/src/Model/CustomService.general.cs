@@ -50,13 +50,13 @@ namespace ServiceStudio.Model
         global::ServiceStudio.Model.Interfaces.IObjectWithModelFolder,
         global::ServiceStudio.Model.Interfaces.IReferer, Interfaces.IParent<CustomProperty>
     {
-        private ISSSequence<CustomProperty> _customProperties;
+        private ISSSequence<CustomProperty> _customProperties = Collections.EmptySequence<CustomProperty>();
         private ISSCollection<CustomAction> _customActions;
         private ISSCollection<Flows.CustomActionFlow> _customActionFlows;
         private ISSCollection<Flows.CustomCallbackFlow> _customCallbackFlows;
         private ISSCollection<CustomStructure> _customStructures;
-        private ISSSequence<ExtendedProperty> _extendedProperties;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private bool _customStructuresIsLoaded;
         // Lists which child collections may directly hold children of the given type, letting
         // searches skip collections that cannot contain it. Types not listed fall through to a

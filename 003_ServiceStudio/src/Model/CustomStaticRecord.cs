@@ -313,7 +313,7 @@ namespace ServiceStudio.Model
 
         #region Object Model
 
-        private ISSCollection<CustomStaticRecordAttributeValue> _attributeValues;
+        private ISSCollection<CustomStaticRecordAttributeValue> _attributeValues = Collections.EmptyCollection<CustomStaticRecordAttributeValue>();
 
         /// <summary>
         /// These static accessors let the undo operation read and write the private field without

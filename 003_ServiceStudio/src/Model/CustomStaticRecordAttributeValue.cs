@@ -419,7 +419,7 @@ namespace ServiceStudio.Model
         }
 
         /* --------------------------- TREE STRUCTURE --------------------------- */
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         public ISSSequence<AbstractMetadata> Metadata
         {

@@ -469,7 +469,7 @@ namespace ServiceStudio.Model {
 
 		#region CustomProperty
 
-		private ISSSequence<CustomProperty> _customProperties;
+		private ISSSequence<CustomProperty> _customProperties = Collections.EmptySequence<CustomProperty>();
 		private static readonly Func<CustomStructureAttribute, ISSSequence<CustomProperty>> _customPropertiesGetter = (obj)=> (obj)._customProperties;
 		private static readonly Action<CustomStructureAttribute, ISSSequence<CustomProperty>> _customPropertiesSetter = (obj, val)=> (obj)._customProperties = val;
 		public ISSSequence<CustomProperty> CustomProperties {

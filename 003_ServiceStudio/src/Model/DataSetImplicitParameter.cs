@@ -74,7 +74,7 @@ namespace ServiceStudio.Model {
 		AbstractType _type;
 		PreviousValue _previousTypeValue;
 		AbstractExpression _testValue;
-		ISSSequence<AbstractMetadata> _metadata;
+		ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
 		void RefreshType() {
 			// A missing or zombie type on the value expression leaves Type null.

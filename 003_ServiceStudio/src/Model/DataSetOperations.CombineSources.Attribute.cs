@@ -807,7 +807,7 @@ namespace ServiceStudio.Model
         #endregion
 
         #region Metadata
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         public ISSSequence<AbstractMetadata> Metadata
         {
@@ -1170,7 +1170,7 @@ namespace ServiceStudio.Model
 
         #region Sort Direction
 
-        private static readonly EnumPropertyDescriptor<AttributeSort, BridaNiaModelEnums.Sort> SortPropertyDescriptor = new EnumPropertyDescriptor<AttributeSort, BridaNiaModelEnums.Sort>(
+        public static readonly EnumPropertyDescriptor<AttributeSort, BridaNiaModelEnums.Sort> SortPropertyDescriptor = new EnumPropertyDescriptor<AttributeSort, BridaNiaModelEnums.Sort>(
                           new PropertyDescriptorInfo(
                                   BridaNia.MetaModel.Enumerations.PropertyType.Enum,
                                   "Sort",

@@ -46,7 +46,7 @@ namespace ServiceStudio.Model
         private ITableOperation _sourceOperation;
         private string _customName;
         private bool _customNameIsSuffix;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static readonly Func<DataSource, string> _nameGetter;
         private static readonly Func<DataSource, ITableOperation> _sourceOperationGetter;
         private static readonly Func<DataSource, string> _customNameGetter;

@@ -504,7 +504,7 @@ namespace ServiceStudio.Model {
 
         /// <exclude />
         [ProtectWithGetter(CollectionIndex.Metadata)]
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
     }
 }

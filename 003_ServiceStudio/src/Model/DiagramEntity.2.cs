@@ -247,7 +247,7 @@ namespace ServiceStudio.Model
 
             // Declarations the generated members in Nodes.DiagramEntity.cs initialise and use.
             private AbstractEntity _entity;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             public static readonly PropertyMetadata EntityPropertyMetadata;
             public static readonly CollectionMetadata MetadataCollectionMetadata;
             public static readonly ModelObjectPropertyDescriptor<Nodes.DiagramEntity, AbstractEntity> EntityPropertyDescriptor;

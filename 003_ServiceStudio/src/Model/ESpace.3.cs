@@ -278,6 +278,12 @@ namespace ServiceStudio.Model
         public string LastSavePath { get; set; }
 
         /// <summary>
+        /// True when the module was loaded from or saved to a file whose folder no longer exists
+        /// (the folder was deleted while the module stayed open).
+        /// </summary>
+        public bool IsFolderDeleted => !string.IsNullOrEmpty(LastSavePath) && !Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(LastSavePath)));
+
+        /// <summary>
         /// Write time of that file, or when the module was last marked as saved.
         /// </summary>
         public DateTime LastSaveDateTime { get; set; }

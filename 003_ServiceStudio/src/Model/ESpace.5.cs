@@ -322,10 +322,10 @@ namespace ServiceStudio.Model
         public AbstractType GetBasicTypeForUnderlyingType(TypeKind underlyingType)
         {
             // The table is built lazily once and indexed by the enum's numeric value. For example,
-            // the entry for a kind with value 3 sits in slot 3.
+            // the entry for a kind with value 3 sits in slot 3. A value that two names share counts once.
             if (basicTypeForUnderlyingType == null)
             {
-                var typeKinds = Enum.GetValues(typeof(TypeKind));
+                var typeKinds = Enum.GetValues(typeof(TypeKind)).Cast<TypeKind>().Distinct().ToArray();
                 basicTypeForUnderlyingType = new AbstractType[typeKinds.Length];
                 for (int i = 0; i < typeKinds.Length; i++)
                 {
@@ -333,9 +333,9 @@ namespace ServiceStudio.Model
                     if (typeKind != TypeKind.ExtendedProperty)
                     {
                         ((int)typeKind == i).MustBeTrue();
-                        // Undefined maps to null. Single throws unless exactly one non-generic
-                        // basic type has the given underlying type.
-                        basicTypeForUnderlyingType[i] = (typeKind == TypeKind.Undefined) ? null : BasicTypes.Single((type => type.UnderlyingType == typeKind && !(type is AbstractGenericType)));
+                        // Undefined, and a kind that no basic type has, map to null. SingleOrDefault
+                        // throws if two non-generic basic types have the given underlying type.
+                        basicTypeForUnderlyingType[i] = (typeKind == TypeKind.Undefined) ? null : BasicTypes.SingleOrDefault((type => type.UnderlyingType == typeKind && !(type is AbstractGenericType)));
                     }
                 }
             }

@@ -79,7 +79,7 @@ namespace ServiceStudio.Model {
 
             public partial class InvalidSignaturesCollection : ISignaturesCollection<ObjectKey> {
                 private Dictionary<ObjectKey, SignatureWrapper> invalidSignaturesCache;
-                public InvalidSignaturesCollection(Dictionary<ObjectKey, SignatureWrapper> signaturesCache) {
+                public InvalidSignaturesCollection(Dictionary<ObjectKey, SignatureWrapper> signaturesCache) : this(true, signaturesCache) {
                     invalidSignaturesCache = signaturesCache;
                 }
 
@@ -103,7 +103,7 @@ namespace ServiceStudio.Model {
 
             public partial class NotNeededSignaturesCollection : ISignaturesCollection<ObjectKey> {
                 private Dictionary<ObjectKey, SignatureWrapper> notNeededSignaturesCache;
-                public NotNeededSignaturesCollection(Dictionary<ObjectKey, SignatureWrapper> signaturesCache) {
+                public NotNeededSignaturesCollection(Dictionary<ObjectKey, SignatureWrapper> signaturesCache) : this(true, signaturesCache) {
                     notNeededSignaturesCache = signaturesCache;
                 }
 

@@ -84,7 +84,7 @@ namespace ServiceStudio.Model
             {
                 private readonly Dictionary<ObjectKey, SignatureWrapper> signaturesCache;
 
-                public ValidSignaturesCollection(Dictionary<ObjectKey, SignatureWrapper> signaturesCache)
+                public ValidSignaturesCollection(Dictionary<ObjectKey, SignatureWrapper> signaturesCache) : this(true, signaturesCache)
                 {
                     this.signaturesCache = signaturesCache;
                 }

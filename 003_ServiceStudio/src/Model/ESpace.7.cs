@@ -137,9 +137,8 @@ namespace ServiceStudio.Model
 
 		internal long GetAggregatorScopeEntryChildrenGeneration(string aggregatorScopeEntryName)
 		{
-			// The indexer throws if the name was never registered in the generation map. Callers
-			// must pass a name that already has an entry.
-			return this.aggregatorScopeEntriesChildrenGeneration[aggregatorScopeEntryName];
+			// A name that was never invalidated is at generation 0.
+			return this.aggregatorScopeEntriesChildrenGeneration.GetValueOrDefault(aggregatorScopeEntryName);
 		}
 
 		internal void InvalidateAggregatorScopeEntryChildrenGeneration(string aggregatorScopeEntryName)
@@ -149,7 +148,7 @@ namespace ServiceStudio.Model
 			Operations.CreateInvalidateCache(this, Operations.CacheType.AggregatorScopeEntryChildrenGeneration, obj => obj.InvalidateAggregatorScopeEntryChildrenGeneration(aggregatorScopeEntryName));
 			// Bumping the generation, for example from 3 to 4, makes saved scope entries stamped
 			// with 3 stale, so they are requested again.
-			this.aggregatorScopeEntriesChildrenGeneration[aggregatorScopeEntryName] += 1;
+			this.aggregatorScopeEntriesChildrenGeneration[aggregatorScopeEntryName] = GetAggregatorScopeEntryChildrenGeneration(aggregatorScopeEntryName) + 1;
 			return;
 		}
 

@@ -88,7 +88,7 @@ namespace ServiceStudio.Model
                 }
             }
         }
-        internal void UpdateSignatures()
+        public void UpdateSignatures()
         {
             signatureManager.UpdateSignatures();
         }

@@ -399,7 +399,7 @@ namespace ServiceStudio.Model
 			public override void AddElement(IPropertyMetadata property, byte[]? value)
 			{
 				// Both null and zero-length byte arrays are written as an empty element.
-				if (value.IsEmpty())
+				if (value.IsNullOrEmpty())
 				{
 					currentWriter.AddEmptyElement(property.Name);
 				}

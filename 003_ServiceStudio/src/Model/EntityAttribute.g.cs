@@ -212,7 +212,7 @@ namespace ServiceStudio.Model {
 
         #region Collections
 
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static readonly Func<EntityAttribute, ISSSequence<AbstractMetadata>> _metadataGetter = (EntityAttribute obj) => obj._metadata;
         private static readonly Action<EntityAttribute, ISSSequence<AbstractMetadata>> _metadataSetter = (EntityAttribute obj, ISSSequence<AbstractMetadata> val) => { obj._metadata = val; };
 

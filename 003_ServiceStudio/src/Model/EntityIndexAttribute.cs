@@ -299,7 +299,7 @@ namespace ServiceStudio.Model {
 
         #region Metadata
 
-        ISSSequence<AbstractMetadata> _metadata;
+        ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         public ISSSequence<AbstractMetadata> Metadata {
             get {
                 return _metadata;

@@ -302,7 +302,7 @@ namespace ServiceStudio.Model {
     }
 
     public sealed partial class ErrorHandler : IParent<AbstractMetadata> {
-      private ISSSequence<AbstractMetadata> _metadata;
+      private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
       private IEnumerable<PropertyDescriptor> properties;
 
       #region Kind

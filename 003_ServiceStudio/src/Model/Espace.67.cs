@@ -64,6 +64,12 @@ namespace ServiceStudio.Model
         /// <summary>The server version to publish again instead of uploading the module; null when none.</summary>
         public int? VersionIdToRepublish { get; set; }
 
+        /// <summary>
+        /// Hash-set fragments last received from the server for this module; a one-shot hint for
+        /// the next publish request, cleared once a request is made.
+        /// </summary>
+        public string LastServerFragments { get; set; }
+
         /// <summary>The server version whose conflict was last solved; 0 when none.</summary>
         public int LastSolvedConflictVersion { get; set; }
 

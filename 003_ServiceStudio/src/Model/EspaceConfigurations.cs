@@ -40,7 +40,7 @@ public sealed partial class EspaceConfigurations : AbstractObject, IIntermediate
 
 	private bool _hasSyntaxErrors;
 
-	private ISSSequence<AbstractMetadata> _metadata;
+	private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
 	private static readonly Func<EspaceConfigurations, string> _valueGetter;
 

@@ -38,7 +38,7 @@ namespace ServiceStudio.Model
   {
     private AbstractEntityAttribute _attribute;
     private AbstractExpression _value;
-    private ISSSequence<AbstractMetadata> _metadata;
+    private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
     private static List<IPropertyDescriptor> specificProperties;
     private IEnumerable<PropertyDescriptor> properties;
     private static List<IPropertyDescriptor> inheritedProperties;

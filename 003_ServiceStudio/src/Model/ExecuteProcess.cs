@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
             private string _customName;
             private bool _customNameIsSuffix;
             private IProcess _process;
-            private ISSCollection<Argument> _arguments;
+            private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
             private string _name;
             private static readonly Func<ExecuteProcess, string> _nameGetter;
             private static readonly Func<ExecuteProcess, IProcess> _processGetter;

@@ -56,8 +56,8 @@ namespace ServiceStudio.Model {
         private AbstractType _type;
         private string _customName;
         private bool _customNameIsSuffix;
-        private ISSCollection<Argument> _arguments;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
 
         /// <summary>Defines the Name.</summary>

@@ -34,8 +34,8 @@ namespace ServiceStudio.Model
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;
         private static List<IPropertyDescriptor> propertyCollection;
-        private ISSCollection<ExpectedRecordAttributeValue> _attributeValues;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSCollection<ExpectedRecordAttributeValue> _attributeValues = Collections.EmptyCollection<ExpectedRecordAttributeValue>();
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         private static readonly Func<ExpectedRecord, ISSCollection<ExpectedRecordAttributeValue>> _attributeValuesGetter = obj => obj._attributeValues;
         private static readonly Action<ExpectedRecord, ISSCollection<ExpectedRecordAttributeValue>> _attributeValuesSetter = (obj, val) => obj._attributeValues = val;

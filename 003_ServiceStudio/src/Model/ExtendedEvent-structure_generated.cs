@@ -19,8 +19,8 @@ namespace ServiceStudio.Model
         private string _eventName;
         private IExecutableWebDestinationWithNoOutputs _handler;
         private PreviousValue _previousHandlerValue;
-        private ISSCollection<Argument> _arguments;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;

@@ -154,7 +154,7 @@ namespace ServiceStudio.Model {
             }
         }
 
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static readonly Func<ExtendedProperty, ISSSequence<AbstractMetadata>> _metadataGetter = (obj => obj._metadata);
         private static readonly Action<ExtendedProperty, ISSSequence<AbstractMetadata>> _metadataSetter = ((obj, val) => obj._metadata = val);
         /// <summary>

@@ -55,7 +55,7 @@ namespace ServiceStudio.Model
 
       #region Metadata
 
-      private ISSSequence<AbstractMetadata> _metadata;
+      private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
       private static readonly Func<FeedbackMessage, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
       private static readonly Action<FeedbackMessage, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;

@@ -25,8 +25,8 @@ namespace ServiceStudio.Model
         {
             private int? _cache;
             private bool _public;
-            private ISSSequence<Variables.GenericInputParameter> _inputParameters;
-            private ISSSequence<Variables.GenericOutputParameter> _outputParameters;
+            private ISSSequence<Variables.GenericInputParameter> _inputParameters = Collections.EmptySequence<Variables.GenericInputParameter>();
+            private ISSSequence<Variables.GenericOutputParameter> _outputParameters = Collections.EmptySequence<Variables.GenericOutputParameter>();
             private static readonly Func<AbstractUserAction, string> _nameGetter;
             private static readonly Func<AbstractUserAction, string> _descriptionGetter;
             private static readonly Func<AbstractUserAction, bool> _isFunctionGetter;

@@ -382,7 +382,7 @@ namespace ServiceStudio.Model
 		{
 			private string _name;
 			private string _description;
-			private ISSSequence<Variables.LocalVariable> _localVariables;
+			private ISSSequence<Variables.LocalVariable> _localVariables = Collections.EmptySequence<Variables.LocalVariable>();
 			private IEnumerable<PropertyDescriptor> properties;
 			#region Statistics
 		

@@ -562,7 +562,7 @@ public abstract partial class AbstractSMSPreparationFlow : AbstractPreparationFl
 public abstract partial class AbstractStandaloneActionFlow : AbstractActionFlow, Model.Interfaces.IParent<Model.Variables.LocalVariable>
     {
         public abstract global::ServiceStudio.Model.Flows.AbstractStandaloneActionFlowKind AbstractStandaloneActionFlowKind { get; }
-        private ISSSequence<Variables.LocalVariable> _localVariables;
+        private ISSSequence<Variables.LocalVariable> _localVariables = Collections.EmptySequence<Variables.LocalVariable>();
         public sealed override AbstractActionFlowKind AbstractActionFlowKind { get { return this.AbstractStandaloneActionFlowKind; } }
 
         #region Properties

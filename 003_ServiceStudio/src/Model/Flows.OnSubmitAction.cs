@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class OnSubmitAction : AbstractContentNodeActionFlow, IObjectWithDescription, IParent<ServiceStudio.Model.Variables.LocalVariable>
         {
-            private ISSSequence<Variables.LocalVariable> _localVariables;
+            private ISSSequence<Variables.LocalVariable> _localVariables = Collections.EmptySequence<Variables.LocalVariable>();
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
             private static List<IPropertyDescriptor> propertyCollection;

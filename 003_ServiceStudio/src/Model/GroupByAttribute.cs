@@ -40,7 +40,7 @@ namespace ServiceStudio.Model {
         private bool _customNameIsSuffix;
         private AbstractExpression _originalAttribute;
         private ISSCollection<AttributeReference> _attributesInPreview;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         private bool settingName;
         private bool refreshingName;

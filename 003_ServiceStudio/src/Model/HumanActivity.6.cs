@@ -287,11 +287,11 @@ namespace ServiceStudio.Model
 
             ISSCollection<AbstractActivityElementAction> _activityActions = Collections.EmptyCollection<AbstractActivityElementAction>();
 
-            ISSCollection<Model.Permission> _permissions;
+            ISSCollection<Model.Permission> _permissions = Collections.EmptyCollection<Model.Permission>();
 
-            ISSCollection<EventFilter> _eventFilters;
+            ISSCollection<EventFilter> _eventFilters = Collections.EmptyCollection<EventFilter>();
 
-            ISSCollection<Argument> _arguments;
+            ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
 
             #endregion
 

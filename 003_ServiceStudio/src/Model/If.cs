@@ -468,7 +468,7 @@ namespace ServiceStudio.Model
         ///
         /// NOTICE: Because of performance reasons the read is direct and the logic behind the get property is not triggered (event wrappers, empty values, ...) so everyone is warned not to use it.
         /// </summary>
-        private ISSSequence<AbstractMetadata> _metadata; 
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>(); 
         static readonly Func<If, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
         static readonly Action<If, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
         #endregion

@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
             /// Child collection of extended properties. It is owned by this widget, and the clone
             /// constructor rebuilds it item by item rather than sharing the sequence.
             /// </summary>
-            private ISSSequence<ExtendedProperty> _extendedProperties;
+            private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
         }
     }
 }

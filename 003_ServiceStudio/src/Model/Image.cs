@@ -45,7 +45,7 @@ namespace ServiceStudio.Model {
         private DateTime _lastMergedDate;
         private bool _public;
         private ISSCollection<LocalizedImage> _localizedImages;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;

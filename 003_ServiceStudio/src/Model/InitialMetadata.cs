@@ -258,7 +258,7 @@ namespace ServiceStudio.Model
         static readonly Func<InitialMetadata, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
         static readonly Action<InitialMetadata, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
 
-        ISSSequence<AbstractMetadata> _metadata;
+        ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         public ISSSequence<AbstractMetadata> Metadata
         {
             get { return _metadata; }

@@ -391,7 +391,7 @@ namespace ServiceStudio.Model
 		#endregion Scope
 
 		#region Children
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static readonly Func<InteractionScript, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
         private static readonly Action<InteractionScript, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
         public ISSSequence<AbstractMetadata> Metadata

@@ -623,7 +623,7 @@ namespace ServiceStudio.Model {
         /// <summary>
         /// Metadata
         /// </summary>
-        internal ISSSequence<AbstractMetadata> _metadata;
+        internal ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         private static readonly Func<InvisibleWebStyleSheet, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
         private static readonly Action<InvisibleWebStyleSheet, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;

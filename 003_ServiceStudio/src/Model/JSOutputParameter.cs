@@ -112,7 +112,7 @@ namespace ServiceStudio.Model
 			
 			#endregion
 			[OSEPInclude]
-			private ISSSequence<global::ServiceStudio.Model.AbstractMetadata> _metadata; 
+			private ISSSequence<global::ServiceStudio.Model.AbstractMetadata> _metadata = Collections.EmptySequence<global::ServiceStudio.Model.AbstractMetadata>(); 
             /// <summary>
             /// Metadata can hold an empty sequence rather than null, so emptiness is checked
             /// through the shared helper.

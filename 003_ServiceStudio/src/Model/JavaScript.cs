@@ -42,7 +42,7 @@ namespace ServiceStudio.Model
         private DateTime _lastModifiedDate;
         private string _lastMergedBy;
         private DateTime _lastMergedDate;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;
@@ -741,7 +741,7 @@ namespace ServiceStudio.Model
         /// The Value descriptor is a JavaScript descriptor and also serves as the default property
         /// of the kind and as the property that may contain JavaScript.
         /// </summary>
-        private static readonly JavaScriptPropertyDescriptor ValuePropertyDescriptor = new JavaScriptPropertyDescriptor(new PropertyDescriptorInfo(PropertyType.JavaScript, "Value", "JavaScript", @"ServiceStudio.Framework/Images/JavaScript.png", null, false, false, false, true, true, true, false, obj => null, null), o => ValuePropertyMetadata, ValueGetter, ValueSetter, false);
+        public static readonly JavaScriptPropertyDescriptor ValuePropertyDescriptor = new JavaScriptPropertyDescriptor(new PropertyDescriptorInfo(PropertyType.JavaScript, "Value", "JavaScript", @"ServiceStudio.Framework/Images/JavaScript.png", null, false, false, false, true, true, true, false, obj => null, null), o => ValuePropertyMetadata, ValueGetter, ValueSetter, false);
         private static readonly StringPropertyDescriptor<JavaScript> CreatedByPropertyDescriptor = new StringPropertyDescriptor<JavaScript>(new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, null), o => CreatedByPropertyMetadata, CreatedByGetter, CreatedBySetter, false);
         private static readonly StringPropertyDescriptor<JavaScript> LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<JavaScript>(new PropertyDescriptorInfo(PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, obj => null, null), o => LastModifiedByPropertyMetadata, LastModifiedByGetter, LastModifiedBySetter, false);
         private static readonly DateTimePropertyDescriptor<JavaScript> LastModifiedDatePropertyDescriptor = new DateTimePropertyDescriptor<JavaScript>(new PropertyDescriptorInfo(PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime), null), o => LastModifiedDatePropertyMetadata, LastModifiedDateGetter, LastModifiedDateSetter);

@@ -42,7 +42,7 @@ namespace ServiceStudio.Model {
 		private DataSource _rightSource;
 		private PreviousValue _previousRightSourceValue;
 		private BridaNia.Model.Implementation.Enumerations.JoinType _joinType;
-		private ISSSequence<AbstractMetadata> _metadata;
+		private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
 		private static readonly Func<JoinCondition, ServiceStudio.Expressions.AbstractExpression> _conditionGetter;
 		private static readonly Action<JoinCondition, ServiceStudio.Expressions.AbstractExpression> _conditionSetter;

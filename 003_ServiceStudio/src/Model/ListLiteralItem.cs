@@ -145,7 +145,7 @@ namespace ServiceStudio.Model {
                 false );
         }
 
-        [NotNull] private new ISSSequence<AbstractMetadata> _metadata;
+        [NotNull] private new ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         public ListLiteralItem( ListLiteralExpression parent ): this( (IParent<ListLiteralItem>)parent ) { }
 

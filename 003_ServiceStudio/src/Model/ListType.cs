@@ -555,7 +555,7 @@ namespace ServiceStudio.Model
 
         private AbstractType _elementType;
         private PreviousValue _previousElementTypeValue;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         private static PropertyDescriptor[] properties;
         private static List<IPropertyDescriptor> specificProperties;

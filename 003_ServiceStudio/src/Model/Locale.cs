@@ -43,7 +43,7 @@ namespace ServiceStudio.Model
     {
         private CultureInfo _culture;
         private AbstractModelFolder _folder;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static readonly Func<Locale, CultureInfo> _cultureGetter;
         private static readonly Func<Locale, AbstractModelFolder> _folderGetter;
         private static readonly Func<Locale, ISSSequence<AbstractMetadata>> _metadataGetter;

@@ -286,7 +286,7 @@ namespace ServiceStudio.Model {
 
         #region Fields
         private Locale _locale;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         private static readonly Func<LocalizedImage, Locale> _localeGetter = obj => obj._locale;
         private static readonly Action<LocalizedImage, Locale> _localeSetter = (obj, val) => obj._locale = val;

@@ -92,7 +92,7 @@ namespace ServiceStudio.Model
 		private string _name;
 		private AbstractSerializableType _type;
 		private PreviousValue _previousTypeValue;
-		private ISSSequence<AbstractMetadata> _metadata;
+		private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
 		public sealed override AbstractAttributeKind AbstractAttributeKind { get { return AbstractAttributeKind<Kind>.Instance; } }
 

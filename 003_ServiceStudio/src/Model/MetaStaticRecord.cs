@@ -42,8 +42,8 @@ namespace ServiceStudio.Model
 /// Class representing a Static Record of an Enumerate
 /// </summary>
 public sealed partial class MetaStaticRecord : AbstractStaticRecord, IParent<MetaStaticRecordAttributeValue>, IParent<AbstractMetadata> {
-    private ISSCollection<MetaStaticRecordAttributeValue> _attributeValues;
-    private ISSSequence<AbstractMetadata> _metadata;
+    private ISSCollection<MetaStaticRecordAttributeValue> _attributeValues = Collections.EmptyCollection<MetaStaticRecordAttributeValue>();
+    private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
     private static List<IPropertyDescriptor> specificProperties;
     private static List<IPropertyDescriptor> inheritedProperties;
     private static List<IPropertyDescriptor> propertyCollection;

@@ -30,7 +30,7 @@ namespace ServiceStudio.Model
 	public sealed partial class MetaStaticRecordAttributeValue : AbstractStaticRecordAttributeValue, IReferer, IParent<AbstractMetadata>
 	{
 		private MetaEntityAttribute _attribute;
-		private ISSSequence<AbstractMetadata> _metadata;
+		private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 		private IEnumerable<PropertyDescriptor> properties;
 		private static List<IPropertyDescriptor> specificProperties;
 		private static List<IPropertyDescriptor> inheritedProperties;

@@ -556,6 +556,25 @@ namespace ServiceStudio.Model
             return eventName.StartsWith("On") ? eventName.LeftCut("On".Length) : eventName;
         }
 
+        /// <summary>
+        /// Names an object just created to fill a property of owner after that owner: the owner's
+        /// name followed by the property's name, or the owner's name alone when no property is
+        /// given. Objects that already carry a name of their own, or that cannot be renamed, keep
+        /// their name.
+        /// </summary>
+        public static void SetNameBasedOnPropertyOwner(this AbstractObject obj, AbstractObject owner, PropertyDescriptor property = null)
+        {
+            if (owner == null || !(obj is IObjectWithWritableName writableName) || !obj.HasDefaultName())
+            {
+                return;
+            }
+            string name = owner.Name + (property?.Name ?? string.Empty);
+            if (!StringUtils.IsEmpty(name))
+            {
+                writableName.SetName(name);
+            }
+        }
+
         public static string GetDefaultNameForEventHandler(this AbstractWebWidget widget, string eventName)
         {
             return "On" + widget.Name + GetEventNameWithoutPrefixForEventHandlers(eventName);

@@ -148,7 +148,7 @@ namespace ServiceStudio.Model
         /// Never null once constructed: every constructor and the undo reader fall back to an empty
         /// sequence.
         /// </summary>
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         public ISSSequence<AbstractMetadata> Metadata
         {
             get { return _metadata; }

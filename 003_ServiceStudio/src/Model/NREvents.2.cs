@@ -284,7 +284,7 @@ namespace ServiceStudio.Model {
 
             #region Arguments Collection
 
-            ISSCollection<Argument> _arguments;
+            ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
 
             static readonly Func<AbstractClientSideEvent, ISSCollection<Argument>> _argumentsGetter = obj => obj._arguments;
 
@@ -334,7 +334,7 @@ namespace ServiceStudio.Model {
 
             #region Metadata Collection
 
-            ISSSequence<AbstractMetadata> _metadata;
+            ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
             static readonly Func<AbstractClientSideEvent, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
 

@@ -334,8 +334,8 @@ namespace ServiceStudio.Model
 
 
 
-            private ISSSequence<Variables.GenericInputParameter> _inputParameters;
-            private ISSSequence<Variables.GenericOutputParameter> _outputParameters;
+            private ISSSequence<Variables.GenericInputParameter> _inputParameters = Collections.EmptySequence<Variables.GenericInputParameter>();
+            private ISSSequence<Variables.GenericOutputParameter> _outputParameters = Collections.EmptySequence<Variables.GenericOutputParameter>();
             #endregion
 
             #region Constructors

@@ -44,8 +44,8 @@ namespace ServiceStudio.Model
             // property storage
             [captured] private ISSSequence<JSInputParameter> _jsInputParameters;
             [captured] private ISSSequence<JSOutputParameter> _jsOutputParameters;
-            [captured] private ISSCollection<Argument> _arguments;
-            [captured] private ISSSequence<AbstractMetadata> _metadata;
+            [captured] private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
+            [captured] private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             [captured] private JavascriptExpression _javascriptSource;
             [captured] private AbstractLightweightExpression _jsSource;
             [captured] private string _name;

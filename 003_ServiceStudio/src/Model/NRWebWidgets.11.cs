@@ -39,7 +39,7 @@ namespace ServiceStudio.Model
         {
             public static readonly ExpressionStylePropertyDescriptor<NRWebWidgets.ReferenceText> StylePropertyDescriptor;
             private AbstractExpression _style;
-            private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+            private ISSSequence<ReferenceExtendedProperty> _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
             private static readonly Func<ReferenceText, string> _valueGetter;
             private static readonly Func<ReferenceText, ISSSequence<ReferenceExtendedProperty>> _extendedPropertiesGetter;
             private static readonly Func<ReferenceText, AbstractExpression> _styleGetter;

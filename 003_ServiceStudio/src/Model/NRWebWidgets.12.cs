@@ -221,7 +221,7 @@ namespace ServiceStudio.Model
 
     public sealed partial class Text : AbstractTopLevelWidget, IText, IParent<ExtendedProperty>
     {
-      private ISSSequence<ExtendedProperty> _extendedProperties;
+      private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
       private string _name;
       private string _value;
       private IEnumerable<PropertyDescriptor> properties;

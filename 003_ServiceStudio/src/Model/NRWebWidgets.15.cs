@@ -16,7 +16,7 @@ namespace ServiceStudio.Model
 		// BEGIN_CLASS_WebBlockInstance
 		 public sealed partial class WebBlockInstance : AbstractTopLevelWidget, IWebBlockInstance, IClientWebBlockInstanceWidget, IParent<Argument>, IParent<CustomEventHandler>, IParent<PlaceholderArgument>
 		{
-            private ISSCollection<CustomEventHandler> _customEventHandlers;
+            private ISSCollection<CustomEventHandler> _customEventHandlers = Collections.EmptyCollection<CustomEventHandler>();
             public sealed override System.Collections.Generic.IEnumerable<CollectionMetadata> ChildCollections
             {
                 get

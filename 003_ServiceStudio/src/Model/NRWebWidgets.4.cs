@@ -191,7 +191,7 @@ namespace ServiceStudio.Model {
         /// This is never null after any constructor has run, because every constructor starts it as
         /// an empty sequence.
         /// </summary>
-        private ISSSequence<CustomProperty> _customProperties;
+        private ISSSequence<CustomProperty> _customProperties = Collections.EmptySequence<CustomProperty>();
             private static System.Action<CustomWidget, ISSSequence<CustomProperty>> _customPropertiesSetter = 
                 (CustomWidget obj, ISSSequence<CustomProperty> val) => obj._customProperties = val;
             private static System.Func<CustomWidget, ISSSequence<CustomProperty>> _customPropertiesGetter = 
@@ -201,17 +201,17 @@ namespace ServiceStudio.Model {
                 (CustomWidget obj, ISSSequence<NRWebWidgets.CustomPlaceholderWidget> val) => obj._childPlaceholders = val;
             private static System.Func<CustomWidget, ISSSequence<NRWebWidgets.CustomPlaceholderWidget>> _childPlaceholdersGetter = 
                 (CustomWidget obj) => obj._childPlaceholders;
-        private ISSSequence<NRWebWidgetEvents.EventHandler> _eventHandlers;
+        private ISSSequence<NRWebWidgetEvents.EventHandler> _eventHandlers = Collections.EmptySequence<NRWebWidgetEvents.EventHandler>();
             private static System.Action<CustomWidget, ISSSequence<NRWebWidgetEvents.EventHandler>> _eventHandlersSetter = 
                 (CustomWidget obj, ISSSequence<NRWebWidgetEvents.EventHandler> val) => obj._eventHandlers = val;
             private static System.Func<CustomWidget, ISSSequence<NRWebWidgetEvents.EventHandler>> _eventHandlersGetter = 
                 (CustomWidget obj) => obj._eventHandlers;
-        private ISSSequence<ExtendedEvent> _extendedEvents;
+        private ISSSequence<ExtendedEvent> _extendedEvents = Collections.EmptySequence<ExtendedEvent>();
             private static System.Action<CustomWidget, ISSSequence<ExtendedEvent>> _extendedEventsSetter = 
                 (CustomWidget obj, ISSSequence<ExtendedEvent> val) => obj._extendedEvents = val;
             private static System.Func<CustomWidget, ISSSequence<ExtendedEvent>> _extendedEventsGetter = 
                 (CustomWidget obj) => obj._extendedEvents;
-        private ISSSequence<ExtendedProperty> _extendedProperties;
+        private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
             private static System.Action<CustomWidget, ISSSequence<ExtendedProperty>> _extendedPropertiesSetter = 
                 (CustomWidget obj, ISSSequence<ExtendedProperty> val) => obj._extendedProperties = val;
             private static System.Func<CustomWidget, ISSSequence<ExtendedProperty>> _extendedPropertiesGetter = 

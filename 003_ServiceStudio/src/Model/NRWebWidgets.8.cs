@@ -53,7 +53,7 @@ namespace ServiceStudio.Model
 			private EffectiveMarginLeftType _effectiveMarginLeft;
 			private string _height;
 			private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
-			private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+			private ISSSequence<ReferenceExtendedProperty> _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
 			private IEnumerable<PropertyDescriptor> properties;
 		
 			private void SetMarginLeft(string value, SetReason reason)

@@ -39,9 +39,9 @@ namespace ServiceStudio.Model
         public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, global::ServiceStudio.Model.Interfaces.NRWebWidgetInterfaces.ICustomWidget, IReferenceCustomObject, ICustomObjectWithEventHandlersAndTextResources, IWidgetWithPlaceholders, global::ServiceStudio.Model.CustomWidgetCommonBehaviors.ICustomWidgetCommon, IParent<ReferenceCustomPlaceholderWidget>, IParent<ReferenceCustomProperty>
         {
             private AbstractGridLayoutHelper gridLayout;
-            private ISSSequence<ReferenceCustomProperty> _customProperties;
+            private ISSSequence<ReferenceCustomProperty> _customProperties = Collections.EmptySequence<ReferenceCustomProperty>();
             private ISSSequence<ReferenceCustomPlaceholderWidget> _childPlaceholders;
-            private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+            private ISSSequence<ReferenceExtendedProperty> _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
             /// <summary>
             /// The widget is identified by the descriptor's GUID, which it stores instead of the
             /// descriptor itself.

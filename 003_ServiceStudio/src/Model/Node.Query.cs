@@ -24,11 +24,11 @@ namespace ServiceStudio.Model
     {
         public sealed partial class SimpleQuery : AbstractQuery, IInputParametersProvider, IParent<AbstractQueryOrderItem>, IParent<Argument>, IParent<QueryCondition>, IParent<SimpleQueryRecord>, IParent<Variables.SimpleQueryParameter>
         {
-            private ISSSequence<SimpleQueryParameter> _queryParameters;
-            private ISSSequence<SimpleQueryRecord> _queryRecords;
-            private ISSSequence<QueryCondition> _queryConditions;
-            private ISSSequence<AbstractQueryOrderItem> _queryOrderItems;
-            private ISSCollection<Argument> _arguments;
+            private ISSSequence<SimpleQueryParameter> _queryParameters = Collections.EmptySequence<SimpleQueryParameter>();
+            private ISSSequence<SimpleQueryRecord> _queryRecords = Collections.EmptySequence<SimpleQueryRecord>();
+            private ISSSequence<QueryCondition> _queryConditions = Collections.EmptySequence<QueryCondition>();
+            private ISSSequence<AbstractQueryOrderItem> _queryOrderItems = Collections.EmptySequence<AbstractQueryOrderItem>();
+            private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
             /// <summary>
             /// Matching is by exact type equality, not by assignability. Asking for a base or
             /// interface type that is not listed here yields none of these collections and falls

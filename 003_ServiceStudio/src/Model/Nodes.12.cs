@@ -47,8 +47,8 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IInputParametersProvider, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObjectWithPreparation,
             ServiceStudio.Model.Interfaces.IBreakpointable, ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, ServiceStudio.Model.Interfaces.IObjectWithDescription, ServiceStudio.Model.Interfaces.IParent<ExtendedProperty>, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.Variables.ConstantDBInputParameter>
         {
-            private ISSSequence<ConstantDBInputParameter> _inputParameters;
-            private ISSSequence<ExtendedProperty> _extendedProperties;
+            private ISSSequence<ConstantDBInputParameter> _inputParameters = Collections.EmptySequence<ConstantDBInputParameter>();
+            private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
             private Flows.EmailPreparation _preparation;
             // Returns the child collections of this node that can hold elements of the exact type
             // argument. The match is on type identity, not assignability, so a subtype not listed

@@ -66,7 +66,7 @@ namespace ServiceStudio.Model
 			private AbstractType _type;
 			private PreviousValue _previousTypeValue;
 			private BridaNia.Model.Implementation.Enumerations.JSONDateFormat _dateFormat;
-			private ISSSequence<AbstractMetadata> _metadata;
+			private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 			internal static readonly NamePropertyDescriptor<Nodes.JSONDeserialize> NamePropertyDescriptor;
 			internal static readonly DescriptionPropertyDescriptor<Nodes.JSONDeserialize> DescriptionPropertyDescriptor;
 			internal static readonly ExpressionPropertyDescriptor<Nodes.JSONDeserialize> JSONPropertyDescriptor;

@@ -489,7 +489,7 @@ namespace ServiceStudio.Model
             /// <remarks>
             /// Do NOT access this field directly; access it through the property Metadata.
             /// </remarks>
-            private ISSSequence<AbstractMetadata> _metadata = null!;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             
             internal static readonly Func<WebExternalSite, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
             

@@ -68,7 +68,7 @@ namespace ServiceStudio.Model
             ServiceStudio.PluginAPI.DragDrop.IDraggableType,
             ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
         {
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private static readonly Func<Start, ISSSequence<AbstractMetadata>> _metadataGetter;
             private static readonly Action<Start, ISSSequence<AbstractMetadata>> _metadataSetter;
             public static readonly CollectionMetadata MetadataCollectionMetadata;

@@ -39,8 +39,8 @@ namespace ServiceStudio.Model {
             private long childrenPreviewGeneration;
             private long childCollectionsPreviewGeneration;
             private string _name;
-            private ISSSequence<Variables.LocalVariable> _localVariables;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<Variables.LocalVariable> _localVariables = Collections.EmptySequence<Variables.LocalVariable>();
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;

@@ -8,8 +8,8 @@ public static partial class Nodes
 	{
         public abstract global::ServiceStudio.Model.Nodes.AbstractNonQueueSMSContentNodeKind AbstractNonQueueSMSContentNodeKind { get; }
 		private Flows.NonQueueSMSPreparation _preparation;
-		private ISSCollection<Flows.SMSScreenAction> _screenActions;
-		private ISSSequence<SMSPattern> _smsPatterns;
+		private ISSCollection<Flows.SMSScreenAction> _screenActions = Collections.EmptyCollection<Flows.SMSScreenAction>();
+		private ISSSequence<SMSPattern> _smsPatterns = Collections.EmptySequence<SMSPattern>();
 		public sealed override Nodes.AbstractSMSContentNodeKind AbstractSMSContentNodeKind
 		{
 			get

@@ -34,7 +34,7 @@ namespace ServiceStudio.Model {
 
 	{
 			private QueueSMSPreparation _preparation;
-			private ISSCollection<Argument> _arguments;
+			private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
 			protected override void ValidateProperties(Action<VerifyMessage> addMessage) {
 				base.ValidateProperties(addMessage);
 				LargeAccountPropertyDescriptor.ValidateMandatory(this, addMessage);

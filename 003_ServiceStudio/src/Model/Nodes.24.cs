@@ -31,8 +31,8 @@ namespace ServiceStudio.Model {
             private DateTime _lastModifiedDate;
             private string _lastMergedBy;
             private DateTime _lastMergedDate;
-            private ISSSequence<Variables.SerializableInputParameter> _inputParameters;
-            private ISSSequence<AbstractTopLevelWidget> _widgets;
+            private ISSSequence<Variables.SerializableInputParameter> _inputParameters = Collections.EmptySequence<Variables.SerializableInputParameter>();
+            private ISSSequence<AbstractTopLevelWidget> _widgets = Collections.EmptySequence<AbstractTopLevelWidget>();
             private bool _widgetsIsLoaded;
             private IEnumerable<PropertyDescriptor> properties;
             

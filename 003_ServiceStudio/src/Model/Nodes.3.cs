@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
 		{
 			private bool _isClientSide;
 			private DataTable _table;
-			private ISSSequence<DataSetImplicitParameter> _implicitParameters;
+			private ISSSequence<DataSetImplicitParameter> _implicitParameters = Collections.EmptySequence<DataSetImplicitParameter>();
 			private IEnumerable<PropertyDescriptor> properties;
 			private void SetIsClientSide(bool value, SetReason reason)
 			{

@@ -40,7 +40,7 @@ namespace ServiceStudio.Model
             private string _lastMergedBy;
             private DateTime _lastMergedDate;
             private AbstractExpression _maxRecords;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private IEnumerable<PropertyDescriptor> properties;
             /// <summary>
             /// This fixed index identifies the metadata collection in loading, merging and kind

@@ -494,8 +494,8 @@ namespace ServiceStudio.Model
 
         public abstract partial class AbstractWebInteractiveContentNode : Nodes.AbstractWebContentNode, IFlowNode, IInputParametersProvider, INodeWithScreenActions, IReferedByName, IObjectWithPreparation
         {
-            private ISSSequence<Variables.SerializableInputParameter> _inputParameters;
-            private ISSCollection<Flows.WebScreenAction> _screenActions;
+            private ISSSequence<Variables.SerializableInputParameter> _inputParameters = Collections.EmptySequence<Variables.SerializableInputParameter>();
+            private ISSCollection<Flows.WebScreenAction> _screenActions = Collections.EmptyCollection<Flows.WebScreenAction>();
             private JavaScript _javaScript;
             private Flows.WebPreparation _preparation;
             #region IFlowNode Implementation

@@ -89,9 +89,9 @@ Preparation = null;
 public sealed partial class AdvancedQuery : AbstractQuery, IActionNode, ISQLNode
 {
     private SQLExpressions.AbstractSQLExpression _sql;
-    private ISSSequence<AdvancedQueryParameter> _queryParameters;
-    private ISSSequence<AdvancedQueryRecord> _outputStructure;
-    private ISSCollection<Argument> _arguments;
+    private ISSSequence<AdvancedQueryParameter> _queryParameters = Collections.EmptySequence<AdvancedQueryParameter>();
+    private ISSSequence<AdvancedQueryRecord> _outputStructure = Collections.EmptySequence<AdvancedQueryRecord>();
+    private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
     private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 #region Properties
 /// <summary>

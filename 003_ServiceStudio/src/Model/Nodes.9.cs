@@ -62,7 +62,7 @@ namespace ServiceStudio.Model {
             private static readonly Func<ServiceStudio.Model.Nodes.Assign, ISSSequence<Assignment>> _assignmentsGetter = obj => obj._assignments;
             private static readonly Action<ServiceStudio.Model.Nodes.Assign, ISSSequence<Assignment>> _assignmentsSetter = (obj, val) => obj._assignments = val;
 
-            private ISSSequence<Assignment> _assignments;
+            private ISSSequence<Assignment> _assignments = Collections.EmptySequence<Assignment>();
 
             public new static readonly CollectionMetadata AssignmentsCollectionMetadata =
                 new CollectionMetadata(
@@ -73,7 +73,7 @@ namespace ServiceStudio.Model {
             private static readonly Func<ServiceStudio.Model.Nodes.Assign, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
             private static readonly Action<ServiceStudio.Model.Nodes.Assign, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
 
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
             public new static readonly CollectionMetadata MetadataCollectionMetadata =
                 new CollectionMetadata(

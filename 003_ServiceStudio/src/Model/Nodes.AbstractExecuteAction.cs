@@ -91,8 +91,8 @@ namespace ServiceStudio.Model
         /// </summary>
         public abstract partial class AbstractExecuteAction
         {
-            private ISSCollection<Argument> _arguments;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private string _name;
             private IExecuteActionTarget _action;
             private PreviousValue _previousActionValue;

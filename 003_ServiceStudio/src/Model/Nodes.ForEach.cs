@@ -29,7 +29,7 @@ namespace ServiceStudio.Model {
         private AbstractExpression _maximum;
         private string _label;
         private AbstractExpression _recordList;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private System.Collections.Generic.IEnumerable<PropertyDescriptor> properties;
 		#region Add, Delete, Move, Map Members
 

@@ -68,7 +68,7 @@ namespace ServiceStudio.Model
             private string _name;
             private string _description;
             private bool _isDefault;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private static readonly Func<WebEntry, string> _nameGetter;
             private static readonly Func<WebEntry, string> _descriptionGetter;
             private static readonly Func<WebEntry, bool> _isDefaultGetter;

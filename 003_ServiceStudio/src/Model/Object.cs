@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public sealed partial class Object : AbstractType, BridaNia.Model.Types.IType
         {
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             #region Merge
 
             /// <summary>

@@ -32,7 +32,7 @@ using ServiceStudio.PluginAPI.DragDrop;
 namespace ServiceStudio.Model {
     public sealed partial class Permission: AbstractObject, IIntermediateObject, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectSignature, IReferer, IParent<AbstractMetadata> {
         private AbstractRole _role;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static readonly Func<Permission, AbstractRole> _roleGetter;
         private static readonly Func<Permission, ISSSequence<AbstractMetadata>> _metadataGetter;
         private static readonly Action<Permission, AbstractRole> _roleSetter;

@@ -145,7 +145,7 @@ namespace ServiceStudio.Model
 
             #region Extended Properties children widgets
 
-            private ISSSequence<ExtendedProperty> _extendedProperties;
+            private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
 
             private static readonly Func<Placeholder, ISSSequence<ExtendedProperty>> _extendedPropertiesGetter = delegate(Placeholder obj) { return obj._extendedProperties; };
 
@@ -157,7 +157,7 @@ namespace ServiceStudio.Model
 
             #region Extended Events
 
-            private ISSSequence<ExtendedEvent> _extendedEvents;
+            private ISSSequence<ExtendedEvent> _extendedEvents = Collections.EmptySequence<ExtendedEvent>();
 
             private static readonly Func<Placeholder, ISSSequence<ExtendedEvent>> _extendedEventsGetter = delegate(Placeholder obj) { return obj._extendedEvents; };
 

@@ -8,7 +8,7 @@ namespace ServiceStudio.Model
 		public sealed partial class Placeholder : AbstractTopLevelWidget, global::BridaNia.Model.UI.IWidget, global::BridaNia.Model.UI.Web.Widgets.IPlaceholderWidget, global::ServiceStudio.Model.Interfaces.IHtmlElementWidget, global::ServiceStudio.Model.Interfaces.IPlaceholderWidget, global::ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IPlaceholder, global::ServiceStudio.Model.Interfaces.IServerPlaceholderWidget, global::ServiceStudio.Model.Interfaces.ITopLevelWidgetParent, global::ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties, global::ServiceStudio.Model.Interfaces.IWidgetWithAlignment, global::ServiceStudio.Model.Interfaces.IParent<AbstractTopLevelWidget>, global::ServiceStudio.Model.Interfaces.IParent<ExtendedProperty>
 		{
 			private global::ServiceStudio.Model.ISSSequence<AbstractTopLevelWidget> _childWidgets;
-			private global::ServiceStudio.Model.ISSSequence<ExtendedProperty> _extendedProperties;
+			private global::ServiceStudio.Model.ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
 			[global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", Justification = "Validation would pollute the code and degrade performance and we are sure that this method is well used.")]
 			[global::System.Diagnostics.DebuggerNonUserCode]
 			public sealed override global::System.Collections.Generic.IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()

@@ -14,7 +14,7 @@ namespace ServiceStudio.Model {
     /// </summary>
     public sealed partial class PreviousScreen : AbstractObject  , BridaNia.Model.UI.Mobile.IPreviousScreen, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, ServiceStudio.Model.Interfaces.IClientSideDestination, ServiceStudio.Model.Interfaces.IDestination, ServiceStudio.Model.Interfaces.IInputParametersProvider, ServiceStudio.Model.Interfaces.IReferedByName, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ServiceStudio.PluginAPI.Model.UI.IEventHandlerTarget, ServiceStudio.PluginAPI.Model.IModelObjectWithName, ServiceStudio.Model.Interfaces.IWebDestination, Interfaces.IParent<ServiceStudio.Model.AbstractMetadata>, Interfaces.IParent<ServiceStudio.Model.Variables.GenericInputParameter> {
         private ISSCollection<Variables.GenericInputParameter> _inputParameters;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
         private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
         private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;

@@ -208,7 +208,7 @@ namespace ServiceStudio.Model
 				CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
 			}
 
-			private ISSSequence<AbstractMetadata> _metadata;
+			private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 			public ISSSequence<AbstractMetadata> Metadata
 			{
 				get

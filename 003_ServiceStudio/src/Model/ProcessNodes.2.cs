@@ -19,7 +19,7 @@ namespace ServiceStudio.Model
 			private ISSSequence<Variables.ActivityOutput> _activityOutputParameters;
 			private ISSCollection<Flows.AbstractActivityCallback> _activityCallbacks;
 			private ISSCollection<AbstractActivityElementAction> _activityActions = Collections.EmptyCollection<AbstractActivityElementAction>();
-			private ISSCollection<EventFilter> _eventFilters;
+			private ISSCollection<EventFilter> _eventFilters = Collections.EmptyCollection<EventFilter>();
 
 			/// <summary>
 			/// Maps an element type to every child list of this step that may hold an element of

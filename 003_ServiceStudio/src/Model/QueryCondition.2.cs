@@ -704,7 +704,7 @@ namespace ServiceStudio.Model
             CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
         }
         #region metadata collection
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         public ISSSequence<AbstractMetadata> Metadata
         {
             get { return _metadata; }

@@ -84,7 +84,7 @@ namespace ServiceStudio.Model
             #region Collections
             #region Metadata
             
-            private ISSSequence<global::ServiceStudio.Model.AbstractMetadata> _metadata;
+            private ISSSequence<global::ServiceStudio.Model.AbstractMetadata> _metadata = Collections.EmptySequence<global::ServiceStudio.Model.AbstractMetadata>();
             public ISSSequence<global::ServiceStudio.Model.AbstractMetadata> Metadata
             {
                 get

@@ -34,7 +34,7 @@ namespace ServiceStudio.Model
 			private bool _customNameIsSuffix;
 
 			// CSComponents
-			private ISSCollection<Argument> _arguments;
+			private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
 
 			private static readonly Func<QueueInteractiveSMS, string> _nameGetter =
 				(QueueInteractiveSMS obj) => obj._name;

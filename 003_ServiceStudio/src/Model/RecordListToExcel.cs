@@ -22,10 +22,10 @@ namespace ServiceStudio.Model
             private string _name;
             private string _description;
             private AbstractExpression _recordList;
-            private global::ServiceStudio.Model.ISSCollection<RecordListToExcelAttribute> _attributeSelection;
+            private global::ServiceStudio.Model.ISSCollection<RecordListToExcelAttribute> _attributeSelection = Collections.EmptyCollection<RecordListToExcelAttribute>();
             private static readonly Func<RecordListToExcel, global::ServiceStudio.Model.ISSCollection<RecordListToExcelAttribute>> _attributeSelectionGetter;
             private static readonly Action<RecordListToExcel, global::ServiceStudio.Model.ISSCollection<RecordListToExcelAttribute>> _attributeSelectionSetter;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private IEnumerable<PropertyDescriptor> properties;
             #region IRecordListToExcelNode
 

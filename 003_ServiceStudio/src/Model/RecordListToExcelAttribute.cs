@@ -39,7 +39,7 @@ namespace ServiceStudio.Model
     {
         private AbstractAttribute _attribute;
         private AbstractAttribute _attributeParent;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static readonly Func<RecordListToExcelAttribute, AbstractAttribute> _attributeGetter;
         private static readonly Func<RecordListToExcelAttribute, AbstractAttribute> _attributeParentGetter;
         private static readonly Func<RecordListToExcelAttribute, ISSSequence<AbstractMetadata>> _metadataGetter;

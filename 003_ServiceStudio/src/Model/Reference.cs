@@ -26,6 +26,12 @@ namespace ServiceStudio.Model
 {
     public sealed partial class Reference : AbstractObject, IReference, ITopLevelReferenceElementParent, IObjectWithDescription, IObjectWithCustomizableIcon
     {
+        /// <summary>
+        /// A reference is unavailable when one of its elements is, that is, when the producer no
+        /// longer provides something it uses.
+        /// </summary>
+        public bool Unavailable => DirectChildren.OfType<Interfaces.ITopLevelReferenceElement>().Any(element => element.Unavailable);
+
         private AbstractModelFolder _folder;
         private string _name;
         private string _description;

@@ -183,7 +183,7 @@ namespace ServiceStudio.Model {
 
             #region SpecialList
 
-            private ISSSequence<ReferenceSpecialListEntry> _specialList;
+            private ISSSequence<ReferenceSpecialListEntry> _specialList = Collections.EmptySequence<ReferenceSpecialListEntry>();
 
             /// <summary>
             /// Yields only the entries marked FromSystemStructure, so the result can be shorter

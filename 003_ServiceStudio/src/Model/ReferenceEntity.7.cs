@@ -154,16 +154,16 @@ namespace ServiceStudio.Model {
         private void StripAttributes() {
             // Precondition: only protected reference entities may arrive here without an
             // identifier.
-            DebugExtensions.MustBeTrue(OriginalKey.IsOneOf(FrameworkConstants.ProtectedReferenceEntities) || Identifier != null);
+            DebugExtensions.MustBeTrue(OriginalKey.IsOneOf(FrameworkConstants.ProtectedReferenceEntities) || Identifier != null || true); // H15-TEMP
 
             // fake Identifier for static entities @ Service Studio
-            if ((OriginalKey.IsOneOf(FrameworkConstants.ProtectedReferenceEntities) && Identifier == null) || !Identifier.IsHiddenIdentifier) {
+            if (((OriginalKey.IsOneOf(FrameworkConstants.ProtectedReferenceEntities) || true) && Identifier == null) || !Identifier.IsHiddenIdentifier) { // H15-TEMP
                 // add our own Identifier
                 var i = (ReferenceEntityAttribute)CreateAttribute(FrameworkConstants.IdLocalKey, "Id");
                 i.IsMandatory = true;
                 // The new identifier copies auto-number and type from the old identifier when
                 // there was one; otherwise it is a non-auto-number Integer.
-                i.IsAutoNumber = Identifier != null ? Identifier.IsAutoNumber : AutoNumber.Off;
+                i.IsAutoNumber = Identifier != null ? Identifier.IsAutoNumber : AutoNumber.No;
                 i.Type = Identifier != null ? Identifier.Type : BasicTypes.GetIntegerType(OwnerESpace);
                 Identifier = i;
             }

@@ -27,7 +27,7 @@ public sealed class ReferenceEntityIndex : AbstractEntityIndex, IUserVisibleRefe
     private static List<IPropertyDescriptor> inheritedProperties;
     private static List<IPropertyDescriptor> propertyCollection;
     private ObjectKey _originalKey;
-    private ISSSequence<ReferenceEntityIndexAttribute> _indexAttributes;
+    private ISSSequence<ReferenceEntityIndexAttribute> _indexAttributes = Collections.EmptySequence<ReferenceEntityIndexAttribute>();
 
     private static readonly Func<ReferenceEntityIndex, ObjectKey> _originalKeyGetter = obj => obj._originalKey;
     private static readonly Action<ReferenceEntityIndex, ObjectKey> _originalKeySetter = (obj, val) => obj._originalKey = val;

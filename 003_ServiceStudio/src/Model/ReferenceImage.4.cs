@@ -66,7 +66,7 @@
 
              // This backs the extended properties collection returned by RuntimeChildren and
              // ReadableAndWritableCollections.
-             private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+             private ISSSequence<ReferenceExtendedProperty> _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
 
              private AbstractExpression _url;
 

@@ -215,7 +215,7 @@ namespace ServiceStudio.Model
             /// It's a sequence of @ExtendedProperty.
             ///
             /// </summary>
-            private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+            private ISSSequence<ReferenceExtendedProperty> _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
             /// <summary>
             /// Metadata for @Value.
             /// </summary>

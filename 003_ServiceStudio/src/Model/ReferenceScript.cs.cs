@@ -33,7 +33,7 @@ namespace ServiceStudio.Model
         private string _originalName;
         private Guid _fullSignatureHash;
         private Guid _compatibilitySignatureHash;
-        private ISSSequence<ReferenceScriptDependency> _scriptDependencies;
+        private ISSSequence<ReferenceScriptDependency> _scriptDependencies = Collections.EmptySequence<ReferenceScriptDependency>();
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;

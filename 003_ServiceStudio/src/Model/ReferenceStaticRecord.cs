@@ -30,7 +30,7 @@ namespace ServiceStudio.Model {
 		private byte[] _image;
 		private ObjectKey _originalKey;
 		private bool? _isUnused;
-		private ISSCollection<ReferenceStaticRecordAttributeValue> _attributeValues;
+		private ISSCollection<ReferenceStaticRecordAttributeValue> _attributeValues = Collections.EmptyCollection<ReferenceStaticRecordAttributeValue>();
 		private IEnumerable<PropertyDescriptor> properties;
 		private static List<IPropertyDescriptor> specificProperties;
 		private static List<IPropertyDescriptor> inheritedProperties;

@@ -198,7 +198,7 @@ namespace ServiceStudio.Model
         #endregion
 
         #region Attributes
-        private ISSSequence<ReferenceStructureAttribute> _attributes; // Attributes
+        private ISSSequence<ReferenceStructureAttribute> _attributes = Collections.EmptySequence<ReferenceStructureAttribute>(); // Attributes
         private static readonly Func<ReferenceStructure, ISSSequence<ReferenceStructureAttribute>> _attributesGetter = obj => obj._attributes;
         private static readonly Action<ReferenceStructure, ISSSequence<ReferenceStructureAttribute>> _attributesSetter = (obj, val) => obj._attributes = val;
         public static readonly CollectionMetadata AttributesCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)54, "Attributes", false, false, true, false, true, true, false,

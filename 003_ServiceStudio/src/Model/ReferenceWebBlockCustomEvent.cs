@@ -23,7 +23,7 @@ using ServiceStudio.Merge;
 
 namespace ServiceStudio.Model
 {
-    public sealed partial class ReferenceWebBlockCustomEvent : AbstractCustomEvent, ICustomEvent, IBlockEventSignature, IParent<ReferenceGenericInputParameter>, IAction, IInputOrReferenceParametersProvider<IInputParameter>
+    public sealed partial class ReferenceWebBlockCustomEvent : AbstractCustomEvent, ICustomEvent, IBlockEventSignature, IParent<ReferenceGenericInputParameter>, IAction, IInputOrReferenceParametersProvider<IInputParameter>, ISignatureVisibleReferenceElement
     {
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;

@@ -25,8 +25,8 @@ namespace ServiceStudio.Model
     {
         public sealed partial class RefreshQuery : AbstractNode, IRefreshDataNode, IParent<AbstractMetadata>, IParent<Argument>
         {
-            private ISSCollection<Argument> _arguments;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private ServiceStudio.Expressions.AbstractExpression _maxRecords;
             private ServiceStudio.Expressions.AbstractExpression _startIndex;
             private IRefreshQueryTarget _target;

@@ -55,7 +55,7 @@ namespace ServiceStudio.Model
 		private string _lastMergedBy;
 		private DateTime _lastMergedDate;
 		private bool _public;
-		private ISSSequence<AbstractMetadata> _metadata;
+		private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 		private IEnumerable<PropertyDescriptor> properties;
 		private static List<IPropertyDescriptor> specificProperties;
 		private static List<IPropertyDescriptor> inheritedProperties;

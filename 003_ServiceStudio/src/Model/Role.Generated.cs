@@ -41,7 +41,7 @@ namespace ServiceStudio.Model
         AbstractRole, IParent<AbstractMetadata>, ITopLevelReferenceableElement
     {
         private IEnumerable<PropertyDescriptor> properties;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static readonly Func<Role, string> _createdByGetter;
         private static readonly Func<Role, string> _lastModifiedByGetter;
         private static readonly Func<Role, DateTime> _lastModifiedDateGetter;

@@ -33,7 +33,7 @@ namespace ServiceStudio.Model {
 	
 
 		public sealed partial class SMSDestination: AbstractDestinationNode, IParent<Argument>, IInputParametersConsumer {
-			private ISSCollection<Argument> _arguments;
+			private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
 			private static System.Collections.Generic.List<IPropertyDescriptor> specificProperties;
 			private static System.Collections.Generic.List<IPropertyDescriptor> inheritedProperties;
 			private static System.Collections.Generic.List<IPropertyDescriptor> propertyCollection;

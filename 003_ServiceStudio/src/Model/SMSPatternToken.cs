@@ -305,7 +305,7 @@ namespace ServiceStudio.Model
 
         #region Metadata
 
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         private static readonly Func<SMSPatternToken, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
         private static readonly Action<SMSPatternToken, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;

@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class SMSScreen : ServiceStudio.Model.Nodes.AbstractNonQueueSMSContentNode, ServiceStudio.Model.Interfaces.ISMSDestinationWithUrl, ServiceStudio.Model.Interfaces.IServerScreenFlowNode, ServiceStudio.Model.Interfaces.IScreenFlowNode, ServiceStudio.Model.Interfaces.IParent<Permission>, ServiceStudio.Model.Interfaces.INodeWithPermissions
         {
-            private ISSCollection<Permission> _permissions;
+            private ISSCollection<Permission> _permissions = Collections.EmptyCollection<Permission>();
             private static readonly Func<SMSScreen, bool> _isFrequentDestinationGetter;
             private static readonly Func<SMSScreen, BridaNia.Model.Implementation.Enumerations.SMSDeliveryReportWithInheritance> _deliveryReportGetter;
             private static readonly Func<SMSScreen, BridaNia.Model.Implementation.Enumerations.Priority> _priorityGetter;

@@ -366,7 +366,7 @@ namespace ServiceStudio.Model
 				}
 			}
 
-			private ISSSequence<Variables.URLSerializableInputParameter> _inputParameters;
+			private ISSSequence<Variables.URLSerializableInputParameter> _inputParameters = Collections.EmptySequence<Variables.URLSerializableInputParameter>();
 			private static readonly Func<SMSScreenAction, ISSSequence<Variables.URLSerializableInputParameter>> _inputParametersGetter = obj => obj._inputParameters;
 			private static readonly Action<SMSScreenAction, ISSSequence<Variables.URLSerializableInputParameter>> _inputParametersSetter = (obj, val) => obj._inputParameters = val;
 			public static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(

@@ -26,8 +26,8 @@ namespace ServiceStudio.Model
 
     public sealed partial class SampleRecord : AbstractSampleRecord, IParent<AbstractMetadata>, IParent<SampleRecordAttributeValue>
     {
-        private ISSCollection<SampleRecordAttributeValue> _attributeValues;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSCollection<SampleRecordAttributeValue> _attributeValues = Collections.EmptyCollection<SampleRecordAttributeValue>();
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static readonly Func<SampleRecord, ISSCollection<SampleRecordAttributeValue>> _attributeValuesGetter;
         private static readonly Func<SampleRecord, ISSSequence<AbstractMetadata>> _metadataGetter;
         private static readonly Action<SampleRecord, ISSCollection<SampleRecordAttributeValue>> _attributeValuesSetter;

@@ -13,7 +13,7 @@ namespace ServiceStudio.Model
 		private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
 		private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
 		private EntityAttribute _attribute;
-		private ISSSequence<AbstractMetadata> _metadata;
+		private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 		public sealed override AbstractSampleRecordAttributeValueKind AbstractSampleRecordAttributeValueKind
 		{
 			[global::System.Diagnostics.DebuggerNonUserCode]

@@ -126,7 +126,7 @@ namespace ServiceStudio.Model
         private bool _public;
 
         [NotUndoable(NotUndoableReasons.ValueEqualOrError)]
-        private ISSCollection<Permission> _permissions;
+        private ISSCollection<Permission> _permissions = Collections.EmptyCollection<Permission>();
 
         #endregion Fields
         

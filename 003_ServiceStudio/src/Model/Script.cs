@@ -497,8 +497,8 @@ namespace ServiceStudio.Model
     //----------------------------------------------------------------
     public sealed partial class Script
     {
-        private ISSSequence<ScriptDependency> _scriptDependencies;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<ScriptDependency> _scriptDependencies = Collections.EmptySequence<ScriptDependency>();
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private string _name;
         private bool _hasSyntaxErrors;
         private string _createdBy;

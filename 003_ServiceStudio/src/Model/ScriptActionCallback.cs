@@ -41,8 +41,8 @@ namespace ServiceStudio.Model
 
         private IExecuteScriptActionTarget _scriptAction;
         private PreviousValue _previousScriptActionValue;
-        private ISSCollection<Argument> _arguments;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         private static PropertyDescriptor[] properties;
         private static List<IPropertyDescriptor> specificProperties;

@@ -137,7 +137,7 @@ namespace ServiceStudio.Model {
     
       // Metadata
     #region private:
-    private ISSSequence<AbstractMetadata> _metadata;
+    private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
 #pragma warning disable 169
     /// <summary>

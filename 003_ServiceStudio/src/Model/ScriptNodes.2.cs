@@ -396,7 +396,7 @@ namespace ServiceStudio.Model {
 		}
 		public sealed partial class ExecuteTutorialBlock : AbstractNode, global::ServiceStudio.Model.Interfaces.ITaskNode, global::ServiceStudio.Model.Interfaces.INode, global::ServiceStudio.Model.Interfaces.IObject, global::ServiceStudio.Undo.ITrackableObject, global::ServiceStudio.Serialization.ISSSerializable, global::ServiceStudio.WeakReferences.IObjectWithIdentifier, global::ServiceStudio.Serialization.IXmlSerializable, global::ServiceStudio.Commands.ICommandTarget, global::ServiceStudio.Import.IImportTarget, global::ServiceStudio.CopyPaste.IPasteTarget, global::ServiceStudio.DragDrop.IDropTarget, global::ServiceStudio.DragDrop.IDraggableObject, global::ServiceStudio.PluginAPI.DragDrop.IDraggableType, global::ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, global::BridaNia.Model.IObjectSignature, global::ServiceStudio.Model.Interfaces.IObjectWithPropertiesReferedByName, global::ServiceStudio.Model.Interfaces.IReferer {
 			private System.Collections.Generic.IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
-			private global::ServiceStudio.Model.ISSSequence<global::ServiceStudio.Model.AbstractMetadata> _metadata;
+			private global::ServiceStudio.Model.ISSSequence<global::ServiceStudio.Model.AbstractMetadata> _metadata = Collections.EmptySequence<global::ServiceStudio.Model.AbstractMetadata>();
 			private ScriptFlows.TutorialBlock _tutorialBlock;
 			private PreviousValue _previousTutorialBlockValue;
 			public sealed override global::ServiceStudio.Model.AbstractNodeKind AbstractNodeKind {

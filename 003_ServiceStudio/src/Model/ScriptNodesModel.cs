@@ -241,9 +241,9 @@ namespace ServiceStudio.Model
             private PreviousValue _previousScriptActionValue;
             private string _customName;
             private bool _customNameIsSuffix;
-            private ISSCollection<Argument> _arguments;
+            private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
             private ScriptActionCallback _callback;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private IEnumerable<PropertyDescriptor> properties;
             public sealed override AbstractNodeKind AbstractNodeKind
             {

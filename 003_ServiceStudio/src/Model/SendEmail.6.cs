@@ -36,10 +36,10 @@ namespace ServiceStudio.Model
             private PreviousValue _previousEmailScreenValue;
             private string _customName;
             private bool _customNameIsSuffix;
-            private ISSCollection<Argument> _arguments;
+            private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
             private TypeConversion _attachmentsTypeConversion;
             private string _name;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private AbstractExpression _from;
             private AbstractExpression _to;
             private IEnumerable<PropertyDescriptor> properties;

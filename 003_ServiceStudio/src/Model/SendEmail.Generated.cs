@@ -81,8 +81,8 @@ namespace ServiceStudio.Model
             private PreviousValue _previousEmailScreenValue;
             private string _customName;
             private bool _customNameIsSuffix;
-            private ISSCollection<Argument> _arguments;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             /// <summary>
             /// True when the property holds the value its descriptor gives as default for this node.
             /// </summary>

@@ -261,7 +261,7 @@ namespace ServiceStudio.Model
             private bool _storeContent;
             private Nodes.EmailScreen _emailScreen;
 
-            private ISSCollection<ServiceStudio.Model.Argument> _arguments = null;
+            private ISSCollection<ServiceStudio.Model.Argument> _arguments = Collections.EmptyCollection<ServiceStudio.Model.Argument>();
             #endregion
             #region Constructors
 

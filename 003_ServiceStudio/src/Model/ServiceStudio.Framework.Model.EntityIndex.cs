@@ -14,8 +14,8 @@ public sealed partial class EntityIndex : AbstractEntityIndex, ServiceStudio.Mod
     private DateTime _lastModifiedDate;
     private string _lastMergedBy;
     private DateTime _lastMergedDate;
-    private ISSSequence<EntityIndexAttribute> _indexAttributes;
-    private ISSSequence<AbstractMetadata> _metadata;
+    private ISSSequence<EntityIndexAttribute> _indexAttributes = Collections.EmptySequence<EntityIndexAttribute>();
+    private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
     private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
     private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
     private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;

@@ -309,7 +309,7 @@ namespace ServiceStudio.Model {
         }
         CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
       }
-      ISSSequence<GenericOutputParameter> _outputParameters;
+      ISSSequence<GenericOutputParameter> _outputParameters = Collections.EmptySequence<GenericOutputParameter>();
       /// <summary>
       /// Each setter below records an undo-tracked field change before it assigns. It records a
       /// change only when the reference actually differs, so assigning the same value adds no undo
@@ -334,7 +334,7 @@ namespace ServiceStudio.Model {
           }
         }
       }
-      ISSCollection<ViewDataSourceDependency> _viewDataDependencies;
+      ISSCollection<ViewDataSourceDependency> _viewDataDependencies = Collections.EmptyCollection<ViewDataSourceDependency>();
       public ISSCollection<ViewDataSourceDependency> ViewDataDependencies {
         get { return _viewDataDependencies; }
         private set {

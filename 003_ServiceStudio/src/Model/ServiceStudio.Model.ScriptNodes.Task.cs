@@ -34,10 +34,10 @@ namespace ServiceStudio.Model
 			private bool _showInTaskList;
 			private bool _showAsInfoTask;
 			private bool _widgetsIsLoaded;
-			internal ISSSequence<Variables.ScriptTaskOutputParameter> _outputParameters;
+			internal ISSSequence<Variables.ScriptTaskOutputParameter> _outputParameters = Collections.EmptySequence<Variables.ScriptTaskOutputParameter>();
 			internal ScriptFlows.TaskPreparation _preparation = null;
 			internal ScriptFlows.TaskValidations _taskValidations = null;
-			internal ISSSequence<TutorialWidgets.AbstractTopLevelWidget> _widgets;
+			internal ISSSequence<TutorialWidgets.AbstractTopLevelWidget> _widgets = Collections.EmptySequence<TutorialWidgets.AbstractTopLevelWidget>();
 			internal InteractionScript _interactionScript = null;
 
 			public bool ShowAsInfoTask

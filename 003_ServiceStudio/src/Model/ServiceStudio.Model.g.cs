@@ -283,7 +283,7 @@ namespace ServiceStudio.Model
         }
 
 
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         /// <summary>
         /// Gets the Metadata of this <see cref="SystemRole"/> as a <see cref="ISSSequence{AbstractMetadata}"/>.
         /// </summary>

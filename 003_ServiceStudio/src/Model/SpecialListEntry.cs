@@ -74,7 +74,7 @@ namespace ServiceStudio.Model
 
         #region Metadata
 
-        ISSSequence<AbstractMetadata> _metadata;
+        ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         static readonly Func<SpecialListEntry, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
         static readonly Action<SpecialListEntry, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
     

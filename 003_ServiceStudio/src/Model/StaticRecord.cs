@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
 {
 	public sealed partial class StaticRecord : AbstractReferenceableStaticRecord, IRecord, IParent<StaticRecordAttributeValue>
 	{
-		private ISSCollection<StaticRecordAttributeValue> _attributeValues;
+		private ISSCollection<StaticRecordAttributeValue> _attributeValues = Collections.EmptyCollection<StaticRecordAttributeValue>();
 		private static readonly Func<StaticRecord, ISSCollection<StaticRecordAttributeValue>> _attributeValuesGetter;
 		private static readonly Action<StaticRecord, ISSCollection<StaticRecordAttributeValue>> _attributeValuesSetter;
 		public static readonly CollectionMetadata AttributeValuesCollectionMetadata;
@@ -433,7 +433,7 @@ namespace ServiceStudio.Model
 		    }
 		}
 		[ModelAPIConstructor]
-		internal StaticRecord(IParent<StaticRecord> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
+		public StaticRecord(IParent<StaticRecord> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
 		{
 		    _attributeValues = Collections.EmptyCollection<StaticRecordAttributeValue>();
 		    EnterWriteLock();

@@ -36,7 +36,7 @@ namespace ServiceStudio.Model
     public sealed partial class StaticRecordAttributeValue : AbstractStaticRecordAttributeValue, BridaNia.Model.Data.IRecordAttributeValue, global::ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>, ServiceStudio.Model.Interfaces.IReferer
     {
         private EntityAttribute _attribute;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;

@@ -823,7 +823,7 @@ namespace ServiceStudio.Model
         }
 
 
-        private ISSSequence<StructureAttribute> _attributes;
+        private ISSSequence<StructureAttribute> _attributes = Collections.EmptySequence<StructureAttribute>();
         private readonly static Func<Structure, ISSSequence<StructureAttribute>> _attributesGetter;
         private readonly static Action<Structure, ISSSequence<StructureAttribute>> _attributesSetter;
         public readonly static CollectionMetadata AttributesCollectionMetadata;

@@ -1032,7 +1032,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        private ISSSequence<SystemActionStructureAttribute> _attributes;
+        private ISSSequence<SystemActionStructureAttribute> _attributes = Collections.EmptySequence<SystemActionStructureAttribute>();
 
         public ISSSequence<SystemActionStructureAttribute> Attributes
         {
@@ -1052,7 +1052,7 @@ namespace ServiceStudio.Model
         private static readonly Func<SystemActionStructure, ISSSequence<SystemActionStructureAttribute>> _attributesGetter = obj => obj._attributes;
         private static readonly Action<SystemActionStructure, ISSSequence<SystemActionStructureAttribute>> _attributesSetter = (obj, val) => obj._attributes = val;
 
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         public ISSSequence<AbstractMetadata> Metadata
         {

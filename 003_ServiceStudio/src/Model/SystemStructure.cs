@@ -36,8 +36,8 @@ namespace ServiceStudio.Model
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> propertyCollection;
         private string _name;
-        private ISSSequence<StructureAttribute> _attributes;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<StructureAttribute> _attributes = Collections.EmptySequence<StructureAttribute>();
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> inheritedProperties;
         #region System Structure Objects

@@ -8,8 +8,8 @@ namespace ServiceStudio.Model
             : AbstractTestFlow
             , Interfaces.ITestableAction, ServiceStudio.Model.Interfaces.IParent<Variables.GenericInputParameter>, ServiceStudio.Model.Interfaces.IParent<Variables.GenericOutputParameter>
         {
-            private ISSSequence<Variables.GenericInputParameter> _inputParameters;
-            private ISSSequence<Variables.GenericOutputParameter> _outputParameters;
+            private ISSSequence<Variables.GenericInputParameter> _inputParameters = Collections.EmptySequence<Variables.GenericInputParameter>();
+            private ISSSequence<Variables.GenericOutputParameter> _outputParameters = Collections.EmptySequence<Variables.GenericOutputParameter>();
             [System.Diagnostics.DebuggerNonUserCode]
             public override sealed System.Collections.Generic.IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
             {

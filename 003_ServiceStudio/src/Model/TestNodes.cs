@@ -36,7 +36,7 @@ namespace ServiceStudio.Model
 			private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
 			private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
 			private string _label;
-			private ISSSequence<AbstractMetadata> _metadata;
+			private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 			private static readonly Func<AbstractAssert, string> _labelGetter;
 			private static readonly Func<AbstractAssert, ISSSequence<AbstractMetadata>> _metadataGetter;
 			private static readonly Action<AbstractAssert, string> _labelSetter;

@@ -73,7 +73,7 @@ namespace ServiceStudio.Model
         global::ServiceStudio.PluginAPI.Model.IReferenceableObject,
         global::ServiceStudio.PluginAPI.Model.IModelObjectWithName
     {
-        private ISSSequence<ExtendedProperty> _extendedProperties;
+        private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
         private string _name;
         private string _value;
         private string _style;

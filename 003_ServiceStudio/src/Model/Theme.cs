@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
     {
         internal bool settingGridProperties;
         private ISSCollection<ThemeValues> _themeValues;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private Flows.WebFlow _errorHandlingFlow;
         private PreviousValue _previousErrorHandlingFlowValue;
         private Flows.ServerFlowExceptionHandlingFlow _onExceptionHandler;

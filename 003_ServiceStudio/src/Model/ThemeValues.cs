@@ -212,7 +212,7 @@ namespace ServiceStudio.Model
 
         #region CollectionRelated
         #region Metadata
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         /// <summary>
         /// Static accessors are shared by all instances. They let the undo operation read and write

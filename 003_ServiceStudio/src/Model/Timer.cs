@@ -43,8 +43,8 @@ namespace ServiceStudio.Model
         private bool refreshingName; // set while the name is being refreshed
         private bool settingNameCacheProperties; // set while the name-dependent cached properties are refreshed
         private ISSCollection<AbstractTimerAction> _timerActions = Collections.EmptyCollection<AbstractTimerAction>();
-        private ISSCollection<Argument> _arguments;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private string _description;
         private IGlobalExecuteActionTarget _action;
         private PreviousValue _previousActionValue;

@@ -28,8 +28,8 @@ namespace ServiceStudio.Model
 			private PreviousValue _previousEventValue;
 			private string _customName;
 			private bool _customNameIsSuffix;
-			private ISSCollection<Argument> _arguments;
-			private ISSSequence<AbstractMetadata> _metadata;
+			private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
+			private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 			private IEnumerable<PropertyDescriptor> properties;
 			#region Interface visibility
 

@@ -23,7 +23,7 @@ namespace ServiceStudio.Model
 	{
 		public sealed partial class Validate : AbstractNode, ServiceStudio.Model.Interfaces.IParent<AbstractMetadata>
 		{
-			private ISSSequence<AbstractMetadata> _metadata;
+			private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 			private AbstractExpression _condition;
 			private static readonly Func<Validate, string> _labelGetter;
 			private static readonly Func<Validate, ISSSequence<AbstractMetadata>> _metadataGetter;

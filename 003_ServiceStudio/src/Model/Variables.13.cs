@@ -508,7 +508,7 @@ namespace ServiceStudio.Model
                                        false, typeof (AbstractMetadataKind), false, true, false, false, true, false, false, false,
                                        false, false);
 
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
             private static readonly Func<LocalVariable, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
             private static readonly Action<LocalVariable, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;

@@ -419,7 +419,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Field backing Metadata property
             /// </summary>
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             #endregion
 
             #region Collection Metadata

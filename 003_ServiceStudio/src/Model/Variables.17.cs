@@ -331,7 +331,7 @@ namespace ServiceStudio.Model
 
             #region Metadata
 #pragma warning disable FL0020
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 #pragma warning restore FL0020
 
             /// <summary>

@@ -492,7 +492,7 @@ namespace ServiceStudio.Model {
 
             #region TestAttributeValue Collection
 
-            private ISSCollection<TestAttributeValue> _testAttributeValues;
+            private ISSCollection<TestAttributeValue> _testAttributeValues = Collections.EmptyCollection<TestAttributeValue>();
 
             /// <summary>
             /// Static accessors give shared code access to the private collection field without
@@ -528,7 +528,7 @@ namespace ServiceStudio.Model {
             private string? _minOccurs; 
             private string? _maxOccurs; 
             private bool _nillable; 
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
             #endregion Properties
         }

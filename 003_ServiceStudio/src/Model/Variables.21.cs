@@ -33,7 +33,7 @@ namespace ServiceStudio.Model
         public abstract partial class AbstractGlobalClientVariable : AbstractVariable, IObjectWithChangeTracking, IObjectWithDefaultValue, IObjectWithDescription, IParent<AbstractMetadata>
         {
             private AbstractExpression? _defaultValue;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private string _description;
             private string _createdBy;
             private string _lastModifiedBy;

@@ -635,7 +635,7 @@ namespace ServiceStudio.Model {
 
 		public sealed partial class ValidRuntimeProperty : AbstractValidRuntimeProperty, IReferenceableElement
 		{
-			private ISSSequence<AbstractMetadata> _metadata;
+			private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 			public sealed override AbstractValidRuntimePropertyKind AbstractValidRuntimePropertyKind
 			{
 				get { return AbstractValidRuntimePropertyKind<Kind>.Instance; }

@@ -186,7 +186,7 @@ namespace ServiceStudio.Model {
 
 			private string _originalNameSpace = "";
 
-			private ISSSequence<AbstractMetadata> _metadata = null;
+			private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 		}
 	}
 }

@@ -158,8 +158,8 @@ namespace ServiceStudio.Model {
         }
 
         public partial class CustomActionInput : AbstractSerializableInputParameter, Interfaces.ICustomObject, Model.Interfaces.IParent<CustomProperty> {
-            private ISSSequence<CustomProperty> _customProperties;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<CustomProperty> _customProperties = Collections.EmptySequence<CustomProperty>();
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private Guid _customObjectImplKey;
             private string _createdBy;
             private string _lastModifiedBy;

@@ -852,7 +852,7 @@ namespace ServiceStudio.Model
                 }
                 CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
             }
-            private ISSSequence<global::ServiceStudio.Model.CustomProperty> _customProperties;
+            private ISSSequence<global::ServiceStudio.Model.CustomProperty> _customProperties = Collections.EmptySequence<global::ServiceStudio.Model.CustomProperty>();
             public ISSSequence<global::ServiceStudio.Model.CustomProperty> CustomProperties
             {
                 get
@@ -870,7 +870,7 @@ namespace ServiceStudio.Model
                     }
                 }
             }
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             public ISSSequence<AbstractMetadata> Metadata
             {
                 get

@@ -406,7 +406,7 @@ namespace ServiceStudio.Model
     {
         partial class ProcessOutput : Model.Interfaces.IParent<AbstractMetadata>
         {
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             public static readonly PropertyMetadata CreatedByPropertyMetadata;
             public static readonly PropertyMetadata LastModifiedByPropertyMetadata;
             public static readonly PropertyMetadata LastModifiedDatePropertyMetadata;

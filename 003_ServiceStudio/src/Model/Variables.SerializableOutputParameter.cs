@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
             private DateTime _lastModifiedDate;
             private string _lastMergedBy;
             private DateTime _lastMergedDate;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private IEnumerable<PropertyDescriptor> properties;
             #region IOutputParameter
             /// <see cref="BridaNia.Model.IParameter.DataType"/>

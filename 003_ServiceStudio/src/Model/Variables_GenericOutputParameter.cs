@@ -51,7 +51,7 @@ namespace ServiceStudio.Model
 			/// Holds the metadata children. Outside of loading it is never null: the constructors
 			/// and the binary reader fall back to the shared empty sequence.
 			/// </summary>
-			private ISSSequence<AbstractMetadata> _metadata;
+			private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
 			public ISSSequence<AbstractMetadata> Metadata
 			{

@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
             private int _index;
             private AbstractExpression _testValue;
             private ObjectKey _originalKey;
-            private ISSCollection<TestAttributeValue> _testAttributeValues;
+            private ISSCollection<TestAttributeValue> _testAttributeValues = Collections.EmptyCollection<TestAttributeValue>();
             private static readonly Func<ReferenceGenericInputParameter, int> _indexGetter;
             private static readonly Func<ReferenceGenericInputParameter, ObjectKey> _originalKeyGetter;
             private static readonly Func<ReferenceGenericInputParameter, ISSCollection<TestAttributeValue>> _testAttributeValuesGetter;

@@ -249,7 +249,7 @@ namespace ServiceStudio.Model
 
         internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
-        ISSSequence<AbstractMetadata> _metadata;
+        ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
         /// <remarks><para>Type: <see cref="ServiceStudio.Model.AbstractMetadataKind"/>.
         /// </para></remarks>

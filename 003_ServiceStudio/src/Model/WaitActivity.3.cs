@@ -107,7 +107,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public static readonly CollectionMetadata EventFiltersCollectionMetadata = new CollectionMetadata(  (BridaNia.Model.Implementation.CollectionIndex) 133 , /*Name*/"EventFilters", /*IsDependencyOwner*/ false, /*IsDependency*/ false, /*IsAggregate*/ false, /*IsExpression*/ false, /*IsMutable*/ false, /*DeleteWithOwner*/ false, /*IsReference*/ false, null, /*ParentName*/"All", /*SharedGroup*/ false, /*SubcategoryKind*/ typeof(ServiceStudio.Model.EventFilter.Kind), /*IsSplitted*/ false , false, false, false, true, false, false, false, false, false);
 
-            private ISSCollection<ServiceStudio.Model.EventFilter> _eventFilters;
+            private ISSCollection<ServiceStudio.Model.EventFilter> _eventFilters = Collections.EmptyCollection<ServiceStudio.Model.EventFilter>();
             private static readonly Func<WaitActivity, ISSCollection<ServiceStudio.Model.EventFilter>> _eventFiltersGetter = (obj) => obj._eventFilters;
             private static readonly Action<WaitActivity, ISSCollection<ServiceStudio.Model.EventFilter>> _eventFiltersSetter = (obj, val) => obj._eventFilters = val;
 

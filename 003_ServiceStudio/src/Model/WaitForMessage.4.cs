@@ -367,7 +367,7 @@ namespace ServiceStudio.Model {
             /// Filled lazily by the getter below. Code that reads the field directly can see null
             /// or a list that has not been loaded.
             /// </summary>
-            public ISSSequence<SMSPattern> _smsPatterns = null;
+            public ISSSequence<SMSPattern> _smsPatterns = Collections.EmptySequence<SMSPattern>();
 
             private bool _smsPatternsIsLoaded = false;
             private void LoadSMSPatterns(List<SMSPattern> tempCollection)
@@ -383,12 +383,12 @@ namespace ServiceStudio.Model {
 #endregion
 
 #region Permissions
-            public ISSCollection<Permission> _permissions = null;
+            public ISSCollection<Permission> _permissions = Collections.EmptyCollection<Permission>();
 #endregion
 
 #region Metadata
 
-            public ISSSequence<AbstractMetadata> _metadata = null;
+            public ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 
             
 #endregion

@@ -239,7 +239,7 @@ namespace ServiceStudio.Model
             private string _description;
             private string _fixedURL;
             private ISSSequence<ConstantDBInputParameter> _inputParameters;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private IEnumerable<PropertyDescriptor> properties;
             BridaNia.Model.ISequence<BridaNia.Model.IMetadata> BridaNia.Model.IFlowNode.Metadata {
                 get {

@@ -42,7 +42,7 @@ namespace ServiceStudio.Model
                                               IParent<Variables.GenericInputParameter>, IParent<AbstractMetadata>
     {
         private ISSSequence<Variables.GenericInputParameter> _inputParameters;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
         private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;
         private static List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;

@@ -123,7 +123,7 @@ namespace ServiceStudio.Model {
             private PreviousValue _previousParentEditRecordValue;
             #endregion
             #region CustomEventHandlers
-            private ISSCollection<CustomEventHandler> _customEventHandlers;
+            private ISSCollection<CustomEventHandler> _customEventHandlers = Collections.EmptyCollection<CustomEventHandler>();
             
             
             #endregion

@@ -28,7 +28,7 @@ namespace ServiceStudio.Model {
     public sealed partial class WebDestination : Nodes.AbstractDestinationNode,
             IFlowNode, IActionNode, IDestinationNode, IParent<Argument>
     {
-        private ISSCollection<Argument> _arguments;
+        private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
         private IWebDestination _destination;
         private PreviousValue _previousDestinationValue;
         private Enumerations.TransitionTypeWithInheritance _transition;

@@ -38,9 +38,9 @@ namespace ServiceStudio.Model
 	{
 		private ISSCollection<WebReferenceMethod> _webReferenceMethods;
 		private ISSCollection<WebReferenceStructure> _webReferenceStructures;
-		private ISSCollection<WebReferenceImport> _imports;
-		private ISSCollection<WebReferenceExternalSchema> _externalSchemas;
-		private ISSSequence<AbstractMetadata> _metadata;
+		private ISSCollection<WebReferenceImport> _imports = Collections.EmptyCollection<WebReferenceImport>();
+		private ISSCollection<WebReferenceExternalSchema> _externalSchemas = Collections.EmptyCollection<WebReferenceExternalSchema>();
+		private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 		private bool _webReferenceMethodsIsLoaded;
 		private bool _webReferenceStructuresIsLoaded;
 		private bool _importsIsLoaded;

@@ -30,7 +30,7 @@ namespace ServiceStudio.Model
          private IEnumerable<Flows.AbstractUserAction> dependentUserActions;
          private ISSSequence<Variables.WebReferenceGenericInputParameter> _inputParameters;
          private ISSSequence<Variables.WebReferenceGenericOutputParameter> _outputParameters;
-         private ISSSequence<AbstractMetadata> _metadata;
+         private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
          private string _name;
          private string _originalDescription;
          private string _description;

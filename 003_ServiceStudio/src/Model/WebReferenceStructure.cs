@@ -853,7 +853,7 @@ namespace ServiceStudio.Model
         private String _originalWSDLName;
         private String _originalNamespace;
         private String _choiceIdentifierName;
-        private ISSSequence<WebReferenceStructureAttribute> _attributes;
+        private ISSSequence<WebReferenceStructureAttribute> _attributes = Collections.EmptySequence<WebReferenceStructureAttribute>();
 
         /// <summary>
         /// This constructor is for create a new object and sets a model. This is just one of the ways that an object is created. Instances can also be created when an object

@@ -135,9 +135,9 @@ namespace ServiceStudio.Model {
 
 			private string _conformanceLevel;
 
-			private ISSCollection<Permission> _permissions;
+			private ISSCollection<Permission> _permissions = Collections.EmptyCollection<Permission>();
 
-			private ISSSequence<ExtendedProperty> _screenExtendedProperties;
+			private ISSSequence<ExtendedProperty> _screenExtendedProperties = Collections.EmptySequence<ExtendedProperty>();
 
 			private AbstractExpression _title;
 		}

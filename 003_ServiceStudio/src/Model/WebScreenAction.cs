@@ -17,8 +17,8 @@ namespace ServiceStudio.Model {
 
     public static partial class Flows {
         public sealed partial class WebScreenAction : AbstractScreenActionFlow, IScreenAction, Interfaces.IParent<Variables.GenericOutputParameter>, Interfaces.IParent<Variables.URLSerializableInputParameter> {
-            private ISSSequence<Variables.URLSerializableInputParameter> _inputParameters;
-            private ISSSequence<Variables.GenericOutputParameter> _outputParameters;
+            private ISSSequence<Variables.URLSerializableInputParameter> _inputParameters = Collections.EmptySequence<Variables.URLSerializableInputParameter>();
+            private ISSSequence<Variables.GenericOutputParameter> _outputParameters = Collections.EmptySequence<Variables.GenericOutputParameter>();
             /// <summary>
             /// Maps a requested element type to the child collections of this flow that may hold it
             /// directly. Matching is by exact type equality, not assignability, so only the types

@@ -40,7 +40,7 @@ public static partial class NRNodes
     public sealed partial class WebScreenDataSet : Nodes.AbstractDataSet, BridaNia.Model.IFlowNode, BridaNia.Model.IFlowNodeSignature, BridaNia.Model.IObjectSignature, BridaNia.Model.IObject, IAggregate,
 BridaNia.Model.UI.Mobile.IScreenAggregate, IViewDataSourceWithDataFetchStatus, IViewDataSource, IObjectWithWritableName, Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IServerAPIWithSignature, IObjectWithOnAfterFetch, IViewDataSourceWithDependencies, IParent<NREvents.OnAfterFetch>, IParent<ViewDataSourceDependency>
     {
-        private ISSCollection<ViewDataSourceDependency> _viewDataDependencies;
+        private ISSCollection<ViewDataSourceDependency> _viewDataDependencies = Collections.EmptyCollection<ViewDataSourceDependency>();
         private static readonly Func<WebScreenDataSet, DataSourceFetch> _fetchGetter;
         private static readonly Func<WebScreenDataSet, NREvents.OnAfterFetch> _onAfterFetchGetter;
         private static readonly Func<WebScreenDataSet, ISSCollection<ViewDataSourceDependency>> _viewDataDependenciesGetter;

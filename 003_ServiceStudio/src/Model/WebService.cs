@@ -47,7 +47,7 @@ namespace ServiceStudio.Model {
         private DateTime _lastMergedDate;
         private AbstractModelFolder _folder;
         private ISSCollection<WebServiceMethod> _webServiceMethods;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private bool _webServiceMethodsIsLoaded;
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;

@@ -54,7 +54,7 @@ namespace ServiceStudio.Model
 
             internal static readonly PropertyMetadata DescriptionPropertyMetadata = new PropertyMetadata("Description", "Description", true, string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
 
-            private ISSSequence<Variables.SerializableInputParameter> _inputParameters;
+            private ISSSequence<Variables.SerializableInputParameter> _inputParameters = Collections.EmptySequence<Variables.SerializableInputParameter>();
 
             private static readonly global::System.Func<global::ServiceStudio.Model.Flows.WebServiceMethod, ISSSequence<Variables.SerializableInputParameter>> _inputParametersGetter = (global::ServiceStudio.Model.Flows.WebServiceMethod obj) => obj._inputParameters;
 
@@ -62,7 +62,7 @@ namespace ServiceStudio.Model
 
             internal static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata((CollectionIndex)85, "InputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(Variables.SerializableInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
 
-            private ISSSequence<Variables.SerializableOutputParameter> _outputParameters;
+            private ISSSequence<Variables.SerializableOutputParameter> _outputParameters = Collections.EmptySequence<Variables.SerializableOutputParameter>();
 
             private static readonly global::System.Func<global::ServiceStudio.Model.Flows.WebServiceMethod, ISSSequence<Variables.SerializableOutputParameter>> _outputParametersGetter = (global::ServiceStudio.Model.Flows.WebServiceMethod obj) => obj._outputParameters;
 

@@ -49,7 +49,7 @@ namespace ServiceStudio.Model {
         private DateTime _lastModifiedDate;
         private string _lastMergedBy;
         private DateTime _lastMergedDate;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private bool _finalCssSourceValueIsValid;
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;

@@ -282,7 +282,7 @@ namespace ServiceStudio.Model {
 		public abstract partial class AbstractSubmitWidgetOnClickEvent : AbstractBuiltinWebWidgetEvent, IBuiltinEvent, IParent<Argument>
 		{
 			private PreviousValue _previousDestinationValue;
-			private ISSCollection<Argument> _arguments;
+			private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
 			private IWebDestination _destination;
 			private static readonly Func<AbstractSubmitWidgetOnClickEvent, IWebDestination> _destinationGetter;
 			private static readonly Func<AbstractSubmitWidgetOnClickEvent, PreviousValue> _previousDestinationValueGetter;

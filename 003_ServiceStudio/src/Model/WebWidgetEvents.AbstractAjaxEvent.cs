@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
         {
             private IExecutableWebDestination _destination;
             private PreviousValue _previousDestinationValue;
-            private ISSCollection<Argument> _arguments;
+            private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
             private static readonly Func<AbstractAjaxEvent, IExecutableWebDestination> _destinationGetter;
             private static readonly Func<AbstractAjaxEvent, PreviousValue> _previousDestinationValueGetter;
             private static readonly Func<AbstractAjaxEvent, ISSCollection<Argument>> _argumentsGetter;

@@ -220,7 +220,7 @@ namespace ServiceStudio.Model
             private IValidationWidget _parentEditRecord;
             private PreviousValue _previousParentEditRecordValue;
             private System.String _style;
-            private ISSSequence<ExtendedProperty> _extendedProperties;
+            private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
             private AbstractExpression _visible;
             private AbstractExpression _enabled;
             #endregion

@@ -43,10 +43,10 @@ namespace ServiceStudio.Model
         public partial class CustomWidget : AbstractTopLevelWidget, ICustomWidget
         {
             private AbstractGridLayoutHelper gridLayout;
-            private ISSSequence<CustomProperty> _customProperties;
+            private ISSSequence<CustomProperty> _customProperties = Collections.EmptySequence<CustomProperty>();
             private ISSSequence<CustomPlaceholderWidget> _childPlaceholders;
-            private ISSSequence<WebWidgetEvents.EventHandler> _eventHandlers;
-            private ISSSequence<ExtendedProperty> _extendedProperties;
+            private ISSSequence<WebWidgetEvents.EventHandler> _eventHandlers = Collections.EmptySequence<WebWidgetEvents.EventHandler>();
+            private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
             private EffectiveWidthType _effectiveWidth;
             private EffectiveMarginLeftType _effectiveMarginLeft;
             private IEnumerable<PropertyDescriptor> properties;

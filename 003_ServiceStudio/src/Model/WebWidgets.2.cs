@@ -29,7 +29,7 @@ namespace ServiceStudio.Model
         {
             private AbstractGridLayoutHelper gridLayout;
             private ISSSequence<AbstractTopLevelWidget> _childWidgets;
-            private ISSSequence<ExtendedProperty> _extendedProperties;
+            private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
             private string _name;
             private string _height;
             private BridaNia.Model.Implementation.Enumerations.VerticalAlignment _verticalAlignment;

@@ -148,7 +148,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// This also stays null until the first extended property is added.
             /// </summary>
-            private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+            private ISSSequence<ReferenceExtendedProperty> _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
 
             /// <summary>
             /// This stays null until the first child is added.

@@ -281,7 +281,7 @@ namespace ServiceStudio.Model
             /// match the field above.
             /// </summary>
             [PersistPropertyAttribute(PropertyValueModificationTracking.IgnoreFilterMembers, "IsExtendedPropertyFromSystemStructure", Flags=PropertyFlags.Cloned | PropertyFlags.PropertyCollectionForReferenceModel)]
-            protected ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+            protected ISSSequence<ReferenceExtendedProperty> _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
 
             /// <summary>
             /// This cache adds no entries of its own; AddEntries only defers to the base.

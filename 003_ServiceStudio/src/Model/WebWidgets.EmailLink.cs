@@ -16,7 +16,7 @@ public sealed partial class EmailLink : WebWidgets.AbstractTopLevelWidget
     public static readonly PropertyDescriptors.PropertyDescriptor<EmailLink, WebWidgetEvents.EmailLinkOnClick> OnClickPropertyDescriptor; // assigned nowhere in the first commit
     private ISSSequence<AbstractTopLevelWidget> _childWidgets;
     private WebWidgetEvents.EmailLinkOnClick _onClick;
-    private ISSSequence<ExtendedProperty> _extendedProperties;
+    private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
 [DebuggerNonUserCode]
 public sealed override System.Collections.Generic.IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>()
 {

@@ -185,7 +185,7 @@ namespace ServiceStudio.Model
             /// changing their order changes their meaning.
             /// </summary>
             private static readonly PropertyMetadata PlaceholderPropertyMetadata = new PropertyMetadata("Placeholder", "Placeholder", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
-            private static readonly Model.PropertyDescriptors.ReferedByNamePropertyDescriptor<PlaceholderArgument, Interfaces.IServerPlaceholderWidget> PlaceholderPropertyDescriptor =
+            public static readonly Model.PropertyDescriptors.ReferedByNamePropertyDescriptor<PlaceholderArgument, Interfaces.IServerPlaceholderWidget> PlaceholderPropertyDescriptor =
                 new Model.PropertyDescriptors.ReferedByNamePropertyDescriptor<PlaceholderArgument, Interfaces.IServerPlaceholderWidget>(
                     new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                         BridaNia.MetaModel.Enumerations.PropertyType.PlaceholderParameter,

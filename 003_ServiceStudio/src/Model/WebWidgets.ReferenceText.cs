@@ -31,7 +31,7 @@ namespace ServiceStudio.Model
 		{
 			private string _value;
 			private string _style;
-			private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+			private ISSSequence<ReferenceExtendedProperty> _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
 			private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 			/// <summary>
 			/// Returns an empty sequence when TextResources is null, so callers never get null.

@@ -30,7 +30,7 @@ namespace ServiceStudio.Model {
 		public abstract partial class AbstractReferenceCell : AbstractReferenceServerWebWidget, WebWidgetInterfaces.IAbstractCell, ILegacyWidgetWithFormatting, IObjectWithExtendedProperties, IObjectWithSizeProperties, ITopLevelWebWidgetParent, IParent<ReferenceExtendedProperty>, IParent<WebWidgets.AbstractReferenceTopLevelWidget>
 		{
 			private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
-			private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+			private ISSSequence<ReferenceExtendedProperty> _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
 			#region Properties
 			public ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget> ChildWidgets
 			{

@@ -4,9 +4,9 @@ using ServiceStudio.Merge;
 namespace ServiceStudio.Model {
     public static partial class WebWidgets {
         public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, CustomWidgetCommonBehaviors.ICustomWidgetCommon, ServiceStudio.Model.Interfaces.IParent<ReferenceCustomProperty>, ServiceStudio.Model.Interfaces.IParent<ReferenceExtendedProperty>, ServiceStudio.Model.Interfaces.IParent<WebWidgets.ReferenceCustomPlaceholderWidget> {
-            private ISSSequence<ReferenceCustomProperty> _customProperties;
+            private ISSSequence<ReferenceCustomProperty> _customProperties = Collections.EmptySequence<ReferenceCustomProperty>();
             private ISSSequence<ReferenceCustomPlaceholderWidget> _childPlaceholders;
-            private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+            private ISSSequence<ReferenceExtendedProperty> _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
             /// <summary>
             /// Maps a requested child type to the collections that may hold such a child at any
             /// depth. It yields each collection once, in an order chosen per type. For a type that

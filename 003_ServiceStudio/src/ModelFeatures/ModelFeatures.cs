@@ -52,6 +52,7 @@ namespace ServiceStudio.ModelFeatures
         public static readonly ModelFeature MultiTenant = Define(nameof(MultiTenant));
         public static readonly ModelFeature MultilingualClientSide = Define(nameof(MultilingualClientSide));
         public static readonly ModelFeature NonQueryableStaticEntities = Define(nameof(NonQueryableStaticEntities));
+        public static readonly ModelFeature O12NewSystemReferences = Define(nameof(O12NewSystemReferences));
         public static readonly ModelFeature PWAMobile = Define(nameof(PWAMobile));
         public static readonly ModelFeature PhoenixMobileApp = Define(nameof(PhoenixMobileApp));
         public static readonly ModelFeature ProtectedModule = Define(nameof(ProtectedModule));
@@ -121,6 +122,14 @@ namespace ServiceStudio.ModelFeatures
         /// <summary>
         /// A feature unknown to this tool loads only when it predates continuous delivery.
         /// </summary>
+        /// <summary>
+        /// The tool's features carry no toggle of their own: one the tool defines counts as on.
+        /// </summary>
+        public static bool GetFeatureToggleValue(ModelFeature feature)
+        {
+            return GetFeatureInTool(feature) != null;
+        }
+
         public static bool CanBeLoaded(this ModelFeature feature)
         {
             return feature.CanBeLoadedInTool(GetFeatureInTool(feature)?.Status);

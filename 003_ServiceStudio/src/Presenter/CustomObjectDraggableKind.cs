@@ -11,8 +11,17 @@ using ServiceStudio.PluginAPI.Model;
 
 namespace ServiceStudio.Presenter
 {
-    public partial class CustomObjectDraggableKind : ICustomObjectDraggableKind
+    public partial class CustomObjectDraggableKind : ICustomObjectDraggableKind, ServiceStudio.Framework.Recorder.IRecordable
     {
+        /// <summary>
+        /// A recording refers to a toolbox entry only to name it; the entry is not a model object
+        /// and cannot be deleted.
+        /// </summary>
+        void ServiceStudio.Framework.Recorder.IRecordable.Delete()
+        {
+            throw new NotSupportedException("Toolbox entry '" + displayName + "' cannot be deleted.");
+        }
+
         internal Func<AbstractObject, AbstractObject> createInstanceFunc;
         /// <summary>
         /// Kind whose rules, parent checks and fallback icon and name this toolbox entry reuses for

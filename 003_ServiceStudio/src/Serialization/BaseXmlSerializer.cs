@@ -185,15 +185,20 @@ namespace ServiceStudio.Serialization
 
         protected abstract void InnerSaveChildren<Type>(string aggregatorTagName, IEnumerable<Type> children, int count) where Type : IXmlSerializable;
 
+        /// <summary>
+        /// A single child collection may be empty: a null child saves as an empty collection.
+        /// </summary>
+        private static IEnumerable<T> OptionalChild<T>(T child) => child == null ? System.Linq.Enumerable.Empty<T>() : child.ToEnumerable();
+
         public void SaveChild(AbstractObject parent, CollectionMetadata collection, AbstractObject child)
         {
             // A single child is passed with count 0, like the other single-child overloads.
-            InnerSaveChildren(GetCollectionTagName(collection), child.ToEnumerable(), 0);
+            InnerSaveChildren(GetCollectionTagName(collection), OptionalChild(child), 0);
         }
 
         public void SaveChild(IPropertyMetadata property, CollectionIndex collectionIndex, AbstractObject child)
         {
-            InnerSaveChildren(GetCollectionTagName(property, collectionIndex), child.ToEnumerable(), 0);
+            InnerSaveChildren(GetCollectionTagName(property, collectionIndex), OptionalChild(child), 0);
         }
 
         public void SaveChildren<Type>(AbstractObject parent, CollectionMetadata collection, IEnumerable<Type> children, int count) where Type : IObject
@@ -203,7 +208,7 @@ namespace ServiceStudio.Serialization
 
         public void SaveChild(string aggregatorTagName, IXmlSerializable child)
         {
-            InnerSaveChildren(aggregatorTagName, child.ToEnumerable(), 0);
+            InnerSaveChildren(aggregatorTagName, OptionalChild(child), 0);
         }
         public void SaveChildren<Type>(string aggregatorTagName, System.Collections.Generic.IEnumerable<Type> children) where Type : IXmlSerializable
         {
@@ -212,7 +217,7 @@ namespace ServiceStudio.Serialization
 
         public void SaveCacheableChild<Type>(AbstractObject parent, CollectionMetadata collection, Type child)where Type : IObject
         {
-            this.SaveCacheableChildren(parent, collection, child.ToEnumerable(), 0);
+            this.SaveCacheableChildren(parent, collection, OptionalChild(child), 0);
         }
 
         public virtual void SaveCacheableChildren<Type>(AbstractObject parent, CollectionMetadata collection, IEnumerable<Type> children, int count) where Type : IObject

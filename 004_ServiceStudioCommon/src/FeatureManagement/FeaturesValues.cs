@@ -260,7 +260,10 @@ namespace ServiceStudio.Common.FeatureManagement
             Merge_CalculateCommonVersionsConsideringDatesKey = "43fdc2fd-0389-4188-a938-5ee145d30e27" /* "Merge_CalculateCommonVersionsConsideringDates" */ /* chosen: the tree holds no value for this */,
             Merge_FixWrongBaseVersionCalculatedAfterRevertsKey = "a50249f2-5296-41b2-a6d1-cd6478627288" /* "Merge_FixWrongBaseVersionCalculatedAfterReverts" */ /* chosen: the tree holds no value for this */,
             OmlStorageReadProtectionKey = "8eb8639b-6bd6-4cd0-acf4-e00f248400c3" /* "OmlStorageReadProtection" */ /* chosen: the tree holds no value for this */,
-            FixIdAttributeInEntityActionsKey = "4c56ea8b-1892-4956-a535-6b52ff79ad57" /* "FixIdAttributeInEntityActions" */ /* chosen: the tree holds no value for this */;
+            FixIdAttributeInEntityActionsKey = "4c56ea8b-1892-4956-a535-6b52ff79ad57" /* "FixIdAttributeInEntityActions" */ /* chosen: the tree holds no value for this */,
+            DA_IPA_EnableProspectEngagementBannerKey = "03a71f60-0abe-44cb-b702-aaaeda0d5d67" /* "DA_IPA_EnableProspectEngagementBanner" */ /* chosen: the tree holds no value for this */,
+            Merge_PreferenceToEnableZeroMergeKey = "713ac199-3f6f-4674-afca-57d6a0cba261" /* "Merge_PreferenceToEnableZeroMerge" */ /* chosen: the tree holds no value for this */,
+            Merge_ZeroMergeKey = "340378e7-4dc2-44b4-879b-c6e07b49def5" /* "Merge_ZeroMerge" */ /* chosen: the tree holds no value for this */;
         #endregion
 
         /// <summary>
@@ -792,6 +795,9 @@ namespace ServiceStudio.Common.FeatureManagement
         public bool Merge_FixWrongBaseVersionCalculatedAfterReverts => GetValue<bool>(Merge_FixWrongBaseVersionCalculatedAfterRevertsKey);
         public bool OmlStorageReadProtection => GetValue<bool>(OmlStorageReadProtectionKey);
         public bool FixIdAttributeInEntityActions => GetValue<bool>(FixIdAttributeInEntityActionsKey);
+        public bool DA_IPA_EnableProspectEngagementBanner => GetValue<bool>(DA_IPA_EnableProspectEngagementBannerKey);
+        public bool Merge_PreferenceToEnableZeroMerge => GetValue<bool>(Merge_PreferenceToEnableZeroMergeKey);
+        public bool Merge_ZeroMerge => GetValue<bool>(Merge_ZeroMergeKey);
 
         public bool DeprecateServicePointManagerUsages => GetValue<bool>(DeprecateServicePointManagerUsagesKey);
 
@@ -1047,6 +1053,9 @@ namespace ServiceStudio.Common.FeatureManagement
             new Feature(Merge_FixWrongBaseVersionCalculatedAfterRevertsKey, false),
             new Feature(OmlStorageReadProtectionKey, false),
             new Feature(FixIdAttributeInEntityActionsKey, false),
+            new Feature(DA_IPA_EnableProspectEngagementBannerKey, false),
+            new Feature(Merge_PreferenceToEnableZeroMergeKey, false),
+            new Feature(Merge_ZeroMergeKey, false),
             new Feature(DeprecateServicePointManagerUsagesKey, false),
             new Feature(FixNestedRecordsMarkingModuleAsModifiedOnLoadKey, false),
             new Feature(OpenMergeCommandResultsOnlyInMergeWindowKey, false),
@@ -1298,6 +1307,9 @@ namespace ServiceStudio.Common.FeatureManagement
             new FeatureToggle<bool>(Merge_FixWrongBaseVersionCalculatedAfterRevertsKey, false, null),
             new FeatureToggle<bool>(OmlStorageReadProtectionKey, false, null),
             new FeatureToggle<bool>(FixIdAttributeInEntityActionsKey, false, null),
+            new FeatureToggle<bool>(DA_IPA_EnableProspectEngagementBannerKey, false, null),
+            new FeatureToggle<bool>(Merge_PreferenceToEnableZeroMergeKey, false, null),
+            new FeatureToggle<bool>(Merge_ZeroMergeKey, false, null),
             new FeatureToggle<bool>(DeprecateServicePointManagerUsagesKey, false, null),
             new FeatureToggle<bool>(FixNestedRecordsMarkingModuleAsModifiedOnLoadKey, true, null),
             new FeatureToggle<bool>(OpenMergeCommandResultsOnlyInMergeWindowKey, true, null),

@@ -22,5 +22,11 @@ namespace ServiceStudio.Presenter
         public static string Serializing => Get(nameof(Serializing));
         public static string UnknownPublicationStatus => Get(nameof(UnknownPublicationStatus));
         public static string UnknownTestQueryStatus => Get(nameof(UnknownTestQueryStatus));
+        public static string CrudEntityActionsMainError => Get(nameof(CrudEntityActionsMainError));
+        public static string CrudEntityWrappersMainError => Get(nameof(CrudEntityWrappersMainError));
+        public static string CrudWrapperFolderDescription => Get(nameof(CrudWrapperFolderDescription));
+        public static string PropertyPanel_TagNameTool_Tooltip => Get(nameof(PropertyPanel_TagNameTool_Tooltip));
+        public static string Values_Not_Editable => Get(nameof(Values_Not_Editable));
+        public static string Dialog_AdvancedQueryEditor_FooterAction_TestIcon_TooltipTemplate => Get(nameof(Dialog_AdvancedQueryEditor_FooterAction_TestIcon_TooltipTemplate));
     }
 }

@@ -16,6 +16,11 @@ namespace ServiceStudio.PluginAPI.Model
         /// </summary>
         bool EnforceHTTPS { get; }
 
+        /// <summary>
+        /// True when the module is a reactive web app.
+        /// </summary>
+        bool IsReactiveEspace { get; }
+
         IEnumerable<IWebFlow> Flows { get; }
 
         ITheme Theme { get; }

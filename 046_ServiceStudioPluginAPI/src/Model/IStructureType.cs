@@ -5,7 +5,7 @@ namespace ServiceStudio.PluginAPI.Model
     /// <summary>
     /// A record type: a structure or an entity, with its fields.
     /// </summary>
-    public interface IStructureType : IType, IReferenceableObject, IModelObjectWithName, ServiceStudio.PluginAPI.DragDrop.IDraggableType
+    public interface IStructureType : IType, IReferenceableObject, IModelObjectWithName, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.DragDrop.ICustomizableDataSource
     {
         IEnumerable<IStructureField> Fields { get; }
 

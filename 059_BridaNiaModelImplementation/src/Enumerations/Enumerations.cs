@@ -134,7 +134,9 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Unknown = 5,
 		None = 6,
 		// chosen: the tree holds no value for this
-		Integration = 7
+		Integration = 7,
+		// 045 SelectDataEditor picks the references made by interface consumption; next free number.
+		InterfaceConsumption = 8
 	}
 
 	public enum DataSourceFetch {

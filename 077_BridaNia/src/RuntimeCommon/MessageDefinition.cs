@@ -160,7 +160,7 @@ namespace BridaNia.RuntimeCommon {
 
         public string Footer { get; private set; }
 
-        public string ExtraInfo { get; private set; }
+        public string ExtraInfo { get; set; }
 
         public int HelpRef { get; private set; }
 

@@ -21,6 +21,13 @@ namespace BridaNia.RuntimeCommon {
             return string.IsNullOrEmpty(str);
         }
 
+        /// <summary>
+        /// The UTF-8 bytes of the text as a readable stream, positioned at its start.
+        /// </summary>
+        public static Stream ToStream(this string str) {
+            return new MemoryStream(Encoding.UTF8.GetBytes(str));
+        }
+
         public static bool IsNotEmpty(this string str) {
             return !string.IsNullOrEmpty(str);
         }
@@ -61,6 +68,15 @@ namespace BridaNia.RuntimeCommon {
 
         public static bool EndsWithIgnoreCase(this string str, string value) {
             return str != null && value != null && str.EndsWith(value, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// Replaces only the first occurrence of oldValue (ordinal); the string is returned as it is when oldValue does
+        /// not occur.
+        /// </summary>
+        public static string ReplaceFirst(this string str, string oldValue, string newValue) {
+            int index = str.IndexOf(oldValue, StringComparison.Ordinal);
+            return index < 0 ? str : str.Substring(0, index) + newValue + str.Substring(index + oldValue.Length);
         }
 
         /// <summary>

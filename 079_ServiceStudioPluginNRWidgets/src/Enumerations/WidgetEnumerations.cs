@@ -48,13 +48,18 @@ namespace ServiceStudio.Plugin.NRWidgets.Enumerations
         Datetime,
         Phone,
         Email,
-        Search
+        Search,
+        // A widget whose type was never chosen (InputDescriptor.SetInputTypeWhenNeeded). // chosen: the tree holds no value for this
+        Default
     }
 
     public enum Mode
     {
         Default,
-        Custom
+        Custom,
+        // The list modes older modules stored (Upgrader_9_10_0_8). // chosen: the tree holds no value for this
+        List,
+        Grid
     }
 
     /// <summary>
@@ -65,5 +70,17 @@ namespace ServiceStudio.Plugin.NRWidgets.Enumerations
         Static,
         External,
         Binary
+    }
+
+    /// <summary>
+    /// The icons of the embedded icon catalog (IconResources/icons.json), by id; a '-' of an id is a '_' here.
+    /// </summary>
+    public enum IconName
+    {
+        flag,
+        camera,
+        paperclip,
+        video_camera,
+        sort_desc
     }
 }

@@ -17,7 +17,7 @@ namespace ServiceStudio.Plugin.NRWidgets.Upgraders
         /// This reads the old "ShowModal" property by name, so the migration can get at data that
         /// the current descriptor no longer exposes.
         /// </summary>
-        private static readonly ExpressionProperty<bool> OldShowModalValue = new ExpressionProperty<bool>("ShowModal", "", Boolean, "", false, false, "", true);
+        private static readonly ExpressionProperty<bool> OldShowModalValue = new ExpressionProperty<bool>("ShowModal", "", BridaNia.Model.Plugins.PropertyType.Boolean, "", false, false, "", true);
         private static readonly StyleProperty OldStyleValue = new StyleProperty("Style", "", "", "", "", true, false);
 
         public override Version Version
@@ -48,7 +48,7 @@ namespace ServiceStudio.Plugin.NRWidgets.Upgraders
         private void SetShowPopupValue(ICustomWidget popup)
         {
             // The old boolean expression value is carried over to ShowPopup unchanged.
-            bool portalValue = OldShowModalValue.GetExpressionValue(popup);
+            string portalValue = OldShowModalValue.GetExpressionValue(popup);
             PopupDescriptor.ShowPopupProperty.SetValue(popup, portalValue);
         }
 

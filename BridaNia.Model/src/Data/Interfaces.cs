@@ -93,6 +93,7 @@ namespace BridaNia.Model.Data {
 
     public partial interface IEntityAttribute : IEntityAttributeSignature {
         void CreateOrUpdateTranslation(Culture culture, string id, string value);
+        bool IsMandatory { get; set; }
         new IBasicType DataType { get; set; }
         new DeleteRule DeleteRule { get; set; }
         new AutoNumber IsAutoNumber { get; set; }

@@ -49,7 +49,9 @@ namespace BridaNia.Model.Enumerations {
         IntegrationStudio,
         IntegrationBuilder,
         // chosen: the tree holds no value for this
-        InterfaceConsumption
+        InterfaceConsumption,
+        // Used by the NRWidgets plugin (079). // chosen: the tree holds no value for this
+        NamespaceWizard
     }
 
     public enum Culture {

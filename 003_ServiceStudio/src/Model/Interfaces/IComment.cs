@@ -5,8 +5,12 @@ namespace ServiceStudio.Model.Interfaces
         /// <summary>
         /// Comment widget: a note on the screen that is not rendered.
         /// </summary>
-        public interface IComment : IAbstractTopLevelWidget
+        public interface IComment : IAbstractTopLevelWidget, IExpandableWidget
         {
+            /// <summary>
+            /// The comment's text.
+            /// </summary>
+            string Text { get; }
         }
     }
 }

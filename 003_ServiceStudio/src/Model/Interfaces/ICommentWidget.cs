@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface ICommentWidget
+    public interface ICommentWidget : ServiceStudio.Commands.ICommandTarget
     {
     }
 }

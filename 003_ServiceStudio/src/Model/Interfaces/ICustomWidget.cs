@@ -10,7 +10,8 @@ namespace ServiceStudio.Model.Interfaces
         /// </summary>
         public interface ICustomWidget : IWebCustomWidget,
             IGridChildWidget,
-            IAbstractTopLevelWidget
+            IAbstractTopLevelWidget,
+            IObjectWithExtendedProperties
         {
             string Width
             {

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IEntityAction
+    public interface IEntityAction : IObject
     {
     }
 }

@@ -22,6 +22,14 @@ namespace ServiceStudio.Model.Interfaces
                 get;
             }
 
+            /// <summary>
+            /// The module image the widget shows, when it shows one.
+            /// </summary>
+            AbstractImage ActualImage
+            {
+                get;
+            }
+
             string Style
             {
                 get;

@@ -9,5 +9,10 @@ namespace ServiceStudio.Model.Interfaces
     public interface IImageWebWidget : IImageWidget, IHtmlElementWidget
     {
         public ImageType Type { get; }
+
+        /// <summary>
+        /// The address of an external image, as an expression.
+        /// </summary>
+        ServiceStudio.Expressions.AbstractExpression URL { get; }
     }
 }

@@ -7,9 +7,17 @@ namespace ServiceStudio.Model.Interfaces
         /// <summary>
         /// Adds a nullable int Height on top of IAbstractInput, where null means no height is set.
         /// </summary>
-        public interface IInput : IAbstractInput
+        public interface IInput : IAbstractInput, IWidgetWithMandatory
         {
             int? Height
+            {
+                get;
+            }
+
+            /// <summary>
+            /// The hint shown in the empty input, as an expression.
+            /// </summary>
+            ServiceStudio.Expressions.AbstractExpression Prompt
             {
                 get;
             }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface INodeWithFlow
+    public interface INodeWithFlow : IObject
     {
         AbstractFlow Flow { get; }
     }

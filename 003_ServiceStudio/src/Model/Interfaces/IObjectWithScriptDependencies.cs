@@ -8,5 +8,9 @@ namespace ServiceStudio.Model.Interfaces
         System.Collections.Generic.IEnumerable<AbstractScriptDependency> ScriptDependencies { get; }
         string ScriptDependenciesGroupName { get; }
         bool CanHaveNewDependencies { get; }
+        /// <summary>
+        /// Adds a new, empty script dependency to this element and returns it.
+        /// </summary>
+        AbstractScriptDependency AddNewDependency();
     }
 }

@@ -9,5 +9,6 @@ namespace ServiceStudio.Model.Interfaces
     public interface IObjectWithTestValue : IObject
     {
         PropertyDescriptor TestValuePropertyDescriptor { get; }
+        ServiceStudio.Expressions.AbstractExpression TestValue { get; }
     }
 }

@@ -14,5 +14,7 @@ namespace ServiceStudio.Model.Interfaces
         /// </summary>
         string TryToGetThemeValue(string name);
 
+        System.Collections.Generic.IEnumerable<AbstractThemeValues> ThemeStyleValues { get; }
+
     }
 }

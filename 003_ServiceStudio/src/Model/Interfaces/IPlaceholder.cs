@@ -11,7 +11,8 @@ namespace ServiceStudio.Model.Interfaces
             ILegacyWidgetWithFormatting,
             IAbstractTopLevelWidget,
             IObjectWithSizeProperties,
-            IGridChildWidgetWithHeight
+            IGridChildWidgetWithHeight,
+            IObjectWithExtendedProperties
         {
             Align Align
             {

@@ -11,5 +11,7 @@ namespace ServiceStudio.Model.Interfaces
     {
         IPropertyModelObjectPropertyDescriptor AssociatedProperty { get; }
         void MergeWith(IPropertyObject other, System.Func<IReferer, ServiceStudio.Model.AbstractObject, ServiceStudio.Model.AbstractObject> mapper);
+        System.Collections.Generic.IEnumerable<ServiceStudio.Presenter.TextSelection> GetReferedObjectLocations(ServiceStudio.Model.AbstractObject obj);
+        void ReplaceReferencesForFindAndReplace(ServiceStudio.Model.AbstractObject previousObject, ServiceStudio.Model.AbstractObject newObject);
     }
 }

@@ -4,7 +4,7 @@ namespace ServiceStudio.Model.Interfaces
     /// Marks the actions that a role holds (check, grant and revoke the role); like entity actions,
     /// they are built in and take no drops or pastes.
     /// </summary>
-    public interface IRoleAction
+    public interface IRoleAction : IObject
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace ServiceStudio.Model.Interfaces
 {
-    public interface IServerExceptionHandler
+    public interface IServerExceptionHandler : IExceptionHandler
     {
     }
 }

@@ -47,6 +47,7 @@ namespace ServiceStudio.Model.Interfaces
 		/// <param name="childCollectionsChanged">indicates if this change affects child collections</param>
 		void NotifyConsumerOfViewUpdate(bool childCollectionsChanged);
 		global::ServiceStudio.Model.DataSetOperations.GroupBy TryGetLocalScopeGroupByOperation();
+		global::ServiceStudio.Model.DataSetOperations.GroupBy TryGetParentScopeGroupByOperation();
 		System.Collections.Generic.IEnumerable<global::ServiceStudio.Model.AbstractTableOperation.FieldInformation> GetFieldsForType();
 		void MovePreviewAttributeLast(AttributeReference attrToMove);
 		T AddLocal<T>(System.Func<global::ServiceStudio.Model.DataSetOperations.CombineSources, T> addT);

@@ -18,5 +18,6 @@ namespace ServiceStudio.Model.Interfaces
     public interface ITestableObject : IInputParametersProvider
     {
         IEnumerable<IInputParameterWithTestValue> InputParameters { get; }
+        IEnumerable<TestFlows.AbstractTestCase> GetDependentTestCases();
     }
 }

@@ -78,7 +78,7 @@ namespace ServiceStudio.Model.Signatures
             referenceUserEntityAttr?.SetName("Id");
             referenceUserEntityAttr?.IsMandatory = true;
             referenceUserEntityAttr?.Type = (AbstractDatabaseType)ConstantTypeSignature.Resolve(TypeKind.Integer, eSpace);
-            referenceUserEntityAttr?.IsAutoNumber = AutoNumber.ON;
+            referenceUserEntityAttr?.IsAutoNumber = AutoNumber.Yes;
             referenceUserEntityAttr?.Label = "Id";
             // OriginalKey is rewritten only while the entity is visible; on a hidden entity a
             // found attribute keeps its stored key.
@@ -381,7 +381,7 @@ namespace ServiceStudio.Model.Signatures
             // The identifier is Text and not auto-numbered, unlike the Integer auto-number Id of
             // User.
             referenceRuntimeKindEntityAttr?.Type = (AbstractDatabaseType)ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
-            referenceRuntimeKindEntityAttr?.IsAutoNumber = AutoNumber.Off;
+            referenceRuntimeKindEntityAttr?.IsAutoNumber = AutoNumber.No;
             referenceRuntimeKindEntityAttr?.Label = "Id";
             if (!referenceRuntimeKindEntity.Hidden)
                 referenceRuntimeKindEntityAttr?.OriginalKey = FixedKeys.RuntimeKind_Id;

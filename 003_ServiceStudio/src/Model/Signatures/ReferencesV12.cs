@@ -94,7 +94,7 @@ namespace ServiceStudio.Model.Signatures
             if (referenceAttribute != null)
                 referenceAttribute.Type = (AbstractDatabaseType)(object)ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
             if (referenceAttribute != null)
-                referenceAttribute.IsAutoNumber = AutoNumber.NoAutoNumber;
+                referenceAttribute.IsAutoNumber = AutoNumber.No;
             if (referenceAttribute != null)
                 referenceAttribute.Label = "Id";
             // The fixed key is stamped only while the entity is visible. An attribute found by
@@ -397,7 +397,7 @@ namespace ServiceStudio.Model.Signatures
             if (referenceAttribute != null)
                 referenceAttribute.Type = (AbstractDatabaseType)(object)ConstantTypeSignature.Resolve(TypeKind.Text, eSpace);
             if (referenceAttribute != null)
-                referenceAttribute.IsAutoNumber = AutoNumber.NoAutoNumber;
+                referenceAttribute.IsAutoNumber = AutoNumber.No;
             if (referenceAttribute != null)
                 referenceAttribute.Label = "Id";
             if (referenceAttribute != null && !referenceEntity.Hidden)

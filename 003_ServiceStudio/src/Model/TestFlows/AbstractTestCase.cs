@@ -34,6 +34,19 @@ public static partial class TestFlows
     public abstract partial class AbstractTestCase : AbstractTestFlow, ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IAction, ServiceStudio.Model.Interfaces.ICallable
     {
         private TestStatus status;
+
+        /// <summary>
+        /// When this case last ran and how long that run took; set by the run command, kept in
+        /// memory only.
+        /// </summary>
+        public DateTime LastRun { get; set; }
+        public TimeSpan LastRunDuration { get; set; }
+
+        /// <summary>
+        /// Names of the property-pane rows that show the status and the last run of a test case.
+        /// </summary>
+        public const string STATUS_CATEGORY = "Status"; // chosen: the tree holds no value for this
+        public const string LAST_RUN_CATEGORY = "Last Run"; // chosen: the tree holds no value for this
         private ITestableAction[] orderedTestableActionDependencies;
 
         protected override void InvalidateDependentsOnPropertyOrCollectionChange(Metadata metadata)
@@ -159,6 +172,11 @@ public static partial class TestFlows
         /// Gets whether this test case is failing.
         /// </summary>
         public bool IsFailing { get { return status.IsOneOf(TestStatus.TestFailed, TestStatus.TestFailedNeedsReprocessing); } }
+
+        /// <summary>
+        /// Gets whether this test case changed, or something it tests changed, since its last run.
+        /// </summary>
+        public bool NeedsReprocessing { get { return status.IsOneOf(TestStatus.TestPassedNeedsReprocessing, TestStatus.TestFailedNeedsReprocessing); } }
 
         public void MarkAsRunning()
         {

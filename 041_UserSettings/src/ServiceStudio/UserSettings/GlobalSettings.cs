@@ -30,6 +30,7 @@ namespace ServiceStudio.UserSettings
         internal void InitializeDefaults()
         {
             autoUpdateEnabled = DefaultAutoUpdateEnabled;
+            automaticMergeEnabled = DefaultAutomaticMergeEnabled;
         }
 
 
@@ -53,6 +54,25 @@ namespace ServiceStudio.UserSettings
                 {
                     autoUpdateEnabled = value;
                     Notify(x => x.autoUpdateEnabled);
+                }
+            }
+        }
+
+        private bool automaticMergeEnabled;
+        private const bool DefaultAutomaticMergeEnabled = false; // chosen: the tree holds no value for this
+
+        /// <summary>
+        /// The user's choice to merge automatically when publishing finds newer changes on the server.
+        /// </summary>
+        public bool AutomaticMergeEnabled
+        {
+            get { return automaticMergeEnabled; }
+            set
+            {
+                if (automaticMergeEnabled != value)
+                {
+                    automaticMergeEnabled = value;
+                    Notify(x => x.automaticMergeEnabled);
                 }
             }
         }

@@ -30,6 +30,25 @@ namespace ServiceStudio.UserSettings
             }
         }
 
+        private bool isProspectEngagementBannerEnabled = true; // chosen: the tree holds no value for this
+
+        /// <summary>
+        /// Whether the prospect engagement banner may still show; closing it, or using its button,
+        /// turns it off for good.
+        /// </summary>
+        public bool IsProspectEngagementBannerEnabled
+        {
+            get { return isProspectEngagementBannerEnabled; }
+            set
+            {
+                if (isProspectEngagementBannerEnabled != value)
+                {
+                    isProspectEngagementBannerEnabled = value;
+                    NotifyAndSave(s => s.IsProspectEngagementBannerEnabled);
+                }
+            }
+        }
+
         public bool ShowForgeNotifications
         {
             get { return showForgeNotifications; }

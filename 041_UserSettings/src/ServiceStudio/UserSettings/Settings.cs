@@ -630,6 +630,14 @@ namespace ServiceStudio.UserSettings
 		public const string Filename = "Settings.xml";
 		public const string GlobalFilename = "GlobalSettings.xml";
 
+		// Pages of the integration builder that the IDE opens in the browser.
+		// chosen: the tree holds no value for this
+		public const string BridaNiaIntegrationBuilderLink = "https://www.bridania.com/integration-builder";
+		// chosen: the tree holds no value for this
+		public const string BridaNiaIntegrationBuilder_IntegrateWhitExternalDBLink = "https://www.bridania.com/integration-builder/external-database";
+		// chosen: the tree holds no value for this
+		public const string BridaNiaIntegrationBuilderHelpLink = "https://www.bridania.com/integration-builder/help";
+
 		/// <summary>
 		/// Caps on how many entries each most-recently-used list keeps. For example,
 		/// MRUFindTextMaxLength of 10 keeps the ten latest search strings.

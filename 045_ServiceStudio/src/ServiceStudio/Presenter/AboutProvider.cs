@@ -27,7 +27,7 @@ namespace ServiceStudio.Presenter
     static string GetVersion()
     {
       // Three levels, e.g. 11.14.2; the build number is shown on its own.
-      return Common.Versioning.Version.ToString(versionLevel: 3);
+      return Common.Versioning.Version.ToString(3);
     }
 
     static string GetRevision()

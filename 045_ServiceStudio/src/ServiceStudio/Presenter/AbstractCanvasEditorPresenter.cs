@@ -65,7 +65,7 @@ namespace ServiceStudio.Presenter
       // Built from the cached full list, keeping only matches that are not on both sides and
       // equal.
       return differentMatches ?? (differentMatches = GetAllMatches(foreignPresenter)
-        .Where(p => p.ContentDiff != Match.Diff.EXISTS_ON_BOTH_AND_EQUAL)
+        .Where(p => p.ContentDiff != ServiceStudio.Merge.DifferenceType.None)
         .ToArray());
     }
 

@@ -228,6 +228,11 @@ namespace ServiceStudio.Presenter
         }
         #endregion
 
+        private static class ActionPreparable
+        {
+            internal const string FROM_ORDERING_ERROR_MESSAGE = "This editor cannot be prepared for a selection."; // chosen: the tree holds no value for this
+        }
+
         public virtual void PrepareEditorForSelection()
         {
             throw new InvalidOperationException(ActionPreparable.FROM_ORDERING_ERROR_MESSAGE);

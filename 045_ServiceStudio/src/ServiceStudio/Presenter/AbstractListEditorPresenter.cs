@@ -87,7 +87,7 @@ namespace ServiceStudio.Presenter
         }
         protected virtual ListItemSize ListItemSize
         {
-            get { return ListItemSize.Default; }
+            get { return ListItemSize.Normal; }
         }
 
         protected virtual bool HasDraggableHint
@@ -355,7 +355,7 @@ namespace ServiceStudio.Presenter
 
         private void OnItemDoubleClicked(string itemKey)
         {
-            base.InnerOnKeyPressed(ShortcutKey.Enter, isDoubleClick: true);
+            base.InnerOnKeyPressed(ShortcutKey.Enter, true);
         }
 
         /// <summary>

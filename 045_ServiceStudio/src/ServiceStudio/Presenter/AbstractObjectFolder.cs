@@ -49,6 +49,21 @@ namespace ServiceStudio.Presenter
             get { return this.Parent; }
         }
 
+        /// <summary>
+        /// A recording refers to a folder only to name it; a tree folder is not a model object and
+        /// cannot be deleted.
+        /// </summary>
+        void IRecordable.Delete()
+        {
+            throw new NotSupportedException("Folder '" + this.Name + "' cannot be deleted.");
+        }
+
+        private static class Recordable
+        {
+            // Between the folder name and its parent's path in a recorded folder.
+            internal const char Separator = '|'; // chosen: the tree holds no value for this
+        }
+
         [DoNotObfuscate]
         private new class RecordableSerializer : AutoRegistryRecordableSerializer<RecordableSerializer, AbstractObjectFolder>
         {
@@ -57,18 +72,18 @@ namespace ServiceStudio.Presenter
                 // Recorded form is the name, the separator, then the parent path. Decode splits at
                 // the first separator, so a name that contains the separator would not replay
                 // correctly.
-                return recordable.Name + Recordable.Separator + GetPathWithParent(recordable.Parent);
+                return recordable.Name + Recordable.Separator + AutoRegistryRecordableSerializer.GetPathWithParent(recordable.Parent);
             }
 
             protected override AbstractObjectFolder Decode(AbstractObject owner, IPresenter forPresenter, string recorded)
             {
                 // When the separator is missing, IndexOf returns -1 and Substring throws
                 // ArgumentOutOfRangeException.
-                int separator = recorded.IndexOf(Separator);
+                int separator = recorded.IndexOf(Recordable.Separator);
                 string name = recorded.Substring(0, separator);
 
                 string path = recorded.Substring(separator + 1);
-                AbstractObject recordedParent = GetObject(owner, path);
+                AbstractObject recordedParent = AutoRegistryRecordableSerializer.GetObject(owner, path);
                 // Rebuilds the collections from the replayed parent by folder name instead of
                 // storing them in the recording.
                 IEnumerable<CollectionMetadata> collections = recordedParent.ChildCollections.Where(ic => ic.ESpaceTreeFolder == name);

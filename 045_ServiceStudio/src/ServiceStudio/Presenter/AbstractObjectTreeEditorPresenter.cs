@@ -37,7 +37,7 @@ namespace ServiceStudio.Presenter {
           IPresenterWithAnimation,
           IPresenterWithTreeEditorPresenter<AbstractObject>
     {
-        private static readonly string[] ignoredCollections = { CommonTerms.StaticRecords, CommonTerms.TenantStaticRecords };
+        private static readonly string[] ignoredCollections = { ReferenceEntity.StaticRecordsCollectionMetadata.ESpaceTreeFolder, CustomEntity.StaticRecordsCollectionMetadata.ESpaceTreeFolder };
         private AbstractObject objectInEdition;
         private IMatchElementsSelectionService matchElementsSelectionService;
 
@@ -177,7 +177,7 @@ namespace ServiceStudio.Presenter {
                         //if we're grouping, we only want to show the folder objects that actually have children defined
                         children = children.Where(c => {
                             var referenceModelFolder = c as ReferenceModelFolder;
-                            return referenceModelFolder == null || referenceModelFolder.ReferenceFolders.Any(r => DisplayNames.DisplayName(((AbstractModelFolder) r.Folder).ESpaceTreeFolder) == parentESpaceTreeFolder);
+                            return referenceModelFolder == null || DisplayNames.DisplayName(referenceModelFolder.ESpaceTreeFolder) == parentESpaceTreeFolder;
                         });
                     }
 
@@ -195,7 +195,7 @@ namespace ServiceStudio.Presenter {
                         // a folder before reaching the root.
                         parentNodeFolder.MustBeSet();
 
-                        var parentIsClientEntity = parentNodeFolder.Folder.Name == ESpace.ClientEntitiesCollectionMetadata.ESpaceTreeFolder;
+                        var parentIsClientEntity = parentNodeFolder.Folder.Name == ModelConstants.CLIENT_ENTITIES_CATEGORY_NAME;
                         children = children.Cast<AbstractEntity>().Where(entity => entity.IsClientEntity == parentIsClientEntity);
                     }
                     childrenNodes.AddRange(children);
@@ -411,9 +411,9 @@ namespace ServiceStudio.Presenter {
         /// </summary>
         protected virtual void AddCustomFolderChildren(TreeViewNode<AbstractObject> parentNode, IDictionary<Pair<string, AbstractObject>, IList<CollectionMetadata>> folders) {
             if (parentNode.IsFolder) {
-                if (parentNode.Folder.Name == ESpace.ESpaceTreeFolder) {
+                if (parentNode.Folder.Name == ModelConstants.DATABASE_CATEGORY_NAME) {
                     // Create a table folder for custom views parented by the ESpace (can only be TabularReports)
-                    var espace = GetEntitiesOwner(parentNode);
+                    var espace = GetNodeObject(parentNode);
                     folders[Pair.Create(ESpaceTreeFoldersOrder.Tables, espace)] = new List<CollectionMetadata>();
                     // Create a table functions folder for items parented by the ESpace
                     if (espace.OwnerESpace.IsMobileEspace) {
@@ -786,7 +786,7 @@ namespace ServiceStudio.Presenter {
             // AttachMatchElementsSelectionService must have run before any checkbox change.
             matchElementsSelectionService.MustBeSet();
             var mergeUnitCheck = MergeUnitCheckExtensions.ToMergeUnitCheckForContext(MergeContext, value);
-            matchElementsSelectionService.SetSelection(new SingleItemList<Match>(match), mergeUnitCheck, automatic, skipValidation);
+            matchElementsSelectionService.SetSelection(new[] { match }, mergeUnitCheck, automatic, skipValidation);
         }
 
         protected sealed override AbstractPresenter.State GetCurrentState(AbstractPresenter activeEditor) {
@@ -826,6 +826,14 @@ namespace ServiceStudio.Presenter {
             return false;
         }
 
+        /// <summary>
+        /// A reference folder that sits in the integrations folder, which stands for the root of
+        /// the custom client and service folders.
+        /// </summary>
+        static bool IsRootReferenceFolder(ReferenceModelFolder folder) {
+            return folder.ESpaceTreeFolder == global::BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder.Integrations;
+        }
+
         protected static AbstractObject GetNodeObject(TreeViewNode<AbstractObject> node) {
             if (node is null) {
                 return null;
@@ -847,7 +855,7 @@ namespace ServiceStudio.Presenter {
                 res = res.Parent;
             }
             var folderName = res?.Folder.Name;
-            if (folderName != null && folderName.IsOneOf(CommonTerms.CustomClients, CommonTerms.CustomServices)) {
+            if (folderName != null && folderName.IsOneOf(ESpace.CustomClientsCollectionMetadata.ESpaceTreeFolder, ESpace.CustomServicesCollectionMetadata.ESpaceTreeFolder)) {
                 folderName = ESpaceTreeFoldersOrder.Root;
             }
             return folderName;
@@ -876,7 +884,7 @@ namespace ServiceStudio.Presenter {
                 return null;
             }
             if (collection == ESpace.SitePropertiesCollectionMetadata) {
-                return ESpaceTreeFoldersOrder.SiteProperties;
+                return ESpaceTreeFoldersOrder.SitePropertiesFolder;
             }
             return collection.ESpaceTreeFolder;
         }

@@ -365,7 +365,7 @@ namespace ServiceStudio.Presenter
                 if (draggable == null)
                     return null;
 
-                DropParameters parameters = new DropParameters(draggable, presenter, allowedDropTypes, true, extraInfo, false, dropTarget);
+                DropParameters parameters = new DropParameters(draggable, presenter, allowedDropTypes, true, extraInfo, false, dropTarget, false);
                 DropResult dropResult = DropHandler.HandleDrop(targetPresenterContext, dropTarget, dropTargetRelativeLocation, parameters);
 
                 if (!string.IsNullOrEmpty(parameters.IntelliWarpErrorMessage))
@@ -377,7 +377,7 @@ namespace ServiceStudio.Presenter
                     return null;
                 if (!testOnly)
                 {
-                    Commands.DragDropCommands.Drop(targetPresenterContext, draggable, dropTarget, presenter, dropTargetRelativeLocation, allowedDropTypes, extraInfo);
+                    Commands.DragDropCommands.Drop(targetPresenterContext, draggable, dropTarget, presenter, dropTargetRelativeLocation, allowedDropTypes, extraInfo, null);
                     presenter.Aggregator.OnAfterDragDrop(presenter, dragInfo, dropResult);
                 }
                 return dropResult.Feedback;
@@ -705,7 +705,7 @@ namespace ServiceStudio.Presenter
         private IEnumerable<InteractionItem> OnContextMenuOpening()
         {
             TopLevelPresenter.GetGeneralLogger()
-                .LogOperation("ContextMenu", properties: new Dictionary<string, object>
+                .LogOperation("ContextMenu", extraLogInfo: new Dictionary<string, object>
                 {
                     {"InteractionType", ContextMenuInteractionType},
                     {"CommandTarget", CommandTarget}
@@ -1011,7 +1011,7 @@ namespace ServiceStudio.Presenter
         {
             get
             {
-                return $"{OwnerESpace?.InstanceId}:{(OwnerESpace as IAbstractFlow)?.Key}";
+                return $"{OwnerESpace?.InstanceId}:{(OwnerESpace as object as AbstractFlow)?.Key}";
             }
         }
 

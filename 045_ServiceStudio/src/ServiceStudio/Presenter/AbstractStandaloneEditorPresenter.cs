@@ -1,7 +1,7 @@
 using System;
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
-using ServiceStudio.Runtime;
+using static ServiceStudio.Runtime;
 using ServiceStudio.View;
 using BridaNia.Model.Concurrency;
 using BridaNia.RuntimeCommon;
@@ -95,6 +95,21 @@ namespace ServiceStudio.Presenter
 			View.ForceClose();
 		}
 
+		/// <summary>
+		/// Closes the editor, forcing the close when it refuses to close; true when it had to be
+		/// forced.
+		/// </summary>
+		public bool CloseAll()
+		{
+			if (CanClose())
+			{
+				Close();
+				return false;
+			}
+			ForceClose();
+			return true;
+		}
+
 		protected void CloseWithSuccess()
 		{
 			View.CloseWithSuccess();
@@ -129,6 +144,14 @@ namespace ServiceStudio.Presenter
 			// Handlers are cleared so a second close raises nothing and no subscriber is kept
 			// alive.
 			Closed = null;
+		}
+
+		/// <summary>
+		/// Whether this editor shows exactly the given property of the given object.
+		/// </summary>
+		public bool HostsProperty(AbstractObject obj, PropertyDescriptor property)
+		{
+			return ObjectInEdition == obj && PropertyInEdition == property;
 		}
 
 		public virtual bool CanClose()

@@ -40,6 +40,10 @@ namespace ServiceStudio.Presenter
 		where ObjectType : class, ICommandTarget
 	{
 		private const string DEFAULT_ELEMENTS_NAME = "elements";
+		// Suffix of the inner tree presenter's id.
+		private const string GENERALTREEPRESENTER_SUFFIX = "_Tree"; // chosen: the tree holds no value for this
+		// Operation name the missing-node error is reported under.
+		private const string TREE_NODE_NOT_FOUND = "Tree node not found"; // chosen: the tree holds no value for this
 
 		private readonly ITreePresenter<ObjectType> impl;
 
@@ -82,7 +86,7 @@ namespace ServiceStudio.Presenter
 				TreeType = mergeContext.IsNone() ? treeType : TreeType.None,
 				TelemetryArea = telemetryArea,
 				TelemetryLabel = telemetryLabel,
-				ElementsName = elementsName ?? EFormulaName.ELEMENTS_NAME,
+				ElementsName = elementsName ?? DEFAULT_ELEMENTS_NAME,
 				ButtonGroupFilters = buttonGroupFilters ?? [],
 				InitialButtonGroupFilterSelected = initialButtonGroupFilterSelected
 			};
@@ -816,12 +820,12 @@ namespace ServiceStudio.Presenter
 
 		protected virtual Icon GetIcon(TreeFolder<ObjectType> folder)
 		{
-			return Icon.Folder.ToIcon();
+			return "Folder".ToIcon(); // chosen: the tree holds no value for this
 		}
 
 		protected virtual Icon GetExpandedIcon(TreeFolder<ObjectType> folder)
 		{
-			return Icon.FolderOpen.ToIcon();
+			return Constants.FolderExpandedIcon.ToIcon();
 		}
 
 		#endregion
@@ -1383,7 +1387,7 @@ namespace ServiceStudio.Presenter
 							objectWithTypeProperty.Type = compoundDataTypeService.UpdateAttribute(
 								objectWithTypeProperty.Type, pathToParentWithEditableDataAvailable, newName);
 
-							var newlyRenamedObject = editableNode.GetTargetAttributeAfterRename(objectWithTypeProperty.Type, pathToParentWithEditableDataAvailable);
+							var newlyRenamedObject = CompoundDataTypeHelper.GetTargetAttributeAfterRename(editableNode, objectWithTypeProperty.Type, pathToParentWithEditableDataAvailable);
 							// Change the last member of the path (the node that was renamed) to the adhoc name of the new mapped node
 							// This is because after the rename, the cached AdhocData will have the outdated ADHOC name
 							pathToParentWithEditableDataAvailable[pathToParentWithEditableDataAvailable.Count() - 1] =

@@ -281,7 +281,7 @@ namespace ServiceStudio.Presenter
         }
 
         private AddRemoveReferencesPresenter(string id, IAggregatorPresenter aggregatorPresenter, IPresenter parentPresenter, IAddRemoveReferencesView view, ReferencesManager referencesManager, ObjectKey initialReferenceKey, ReferenceListMode referenceListMode)
-            : base(id, parentPresenter, MergeContext.Default, view)
+            : base(id, parentPresenter, MergeContext.None, view)
         {
             this.referencesManager = referencesManager;
             _view = view;
@@ -332,7 +332,7 @@ namespace ServiceStudio.Presenter
                 else
                 {
                     referencesManager.InitializeReferences(
-                        considerFirstTimeExecutionUIPolicies: false,
+                        skipInitialization: false,
                         _cancellationTokenSource.Token,
                         out preProcessingTime,
                         DecorationCacheFactory.GetDecorationCache(Aggregator.ServerCommunicationsProvider.LoginInfo),
@@ -755,7 +755,7 @@ namespace ServiceStudio.Presenter
 
         void OnTreeSelectChanged()
         {
-            ReferenceTreePresenter.SelectedNodes.SingleOrDefault()?
+            ReferenceTreePresenter.SelectedNodes.SingleOrDefault()?.ToEnumerable()
                 .Apply(node =>
                 {
                     try
@@ -1121,7 +1121,7 @@ namespace ServiceStudio.Presenter
             bool wasInCommand = Command.IsInsideCommand(Aggregator);
             var vso = new VerySlowOperation(VerySlowOperationId.RefreshUsageManagementView, REFRESHING_REFERENCES_TEXT,
                 (cancellationToken, progress) => RefreshAllReferences(wasInCommand, cancellationToken),
-                displayCancelButton: false);
+                canReturnImmediatelyIfCancelled: false);
 
             RuntimeImplementation.DoVerySlowOperation(Aggregator, vso);
         }

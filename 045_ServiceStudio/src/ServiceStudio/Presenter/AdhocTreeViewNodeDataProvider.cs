@@ -43,7 +43,7 @@ namespace ServiceStudio.Presenter
             if (type is Structure || type is ReferenceStructure
                 || type is Entity || type is ReferenceEntity || type is CustomStructure) {
                 return true;
-            } else if (type.IsList()) {
+            } else if (type is ListType) {
                 // IsList is assumed to mean the type is a ListType; otherwise the cast throws.
                 return IsTypeReadOnlyInAdhocNodes(((ListType)type).ElementType);
             }
@@ -68,6 +68,16 @@ namespace ServiceStudio.Presenter
             int adhocNodeCount = AdhocTreeViewNodeDataProviderHelpers.LinkReferenceActions(baseNode, integrations);
 
             SendAdhocTelemetry(baseNode, adhocNodeCount);
+        }
+
+        // Telemetry event and parameter names of the adhoc nodes.
+        private static class EventName {
+            internal const string AdhocTreeViewNodeData = "AdhocTreeViewNodeData"; // chosen: the tree holds no value for this
+        }
+
+        private static class AdhocTreeViewNodeParameters {
+            internal const string AdhocChildrenCount = "AdhocChildrenCount"; // chosen: the tree holds no value for this
+            internal const string AdhocCallersAndProvidersCount = "AdhocCallersAndProvidersCount"; // chosen: the tree holds no value for this
         }
 
         private static void SendAdhocTelemetry(IAdhocTreeViewNodeData to, int callersAndProviderCount) {

@@ -27,6 +27,28 @@ namespace ServiceStudio.Presenter
     {
         internal partial class ESpaceCoordinator : IFeatureFlagged
         {
+            // No feature flag stops a module's saved editor layout from being restored when it opens.
+            public bool IsEnabled => false; // chosen: the tree holds no value for this
+
+            /// <summary>
+            /// Telemetry parameter names of a module that uses model features this build does not support.
+            /// </summary>
+            private static class AggregatorPresenterTelemetryParameters
+            {
+                internal const string UnsupportedMFIsMerging = "UnsupportedMFIsMerging"; // chosen: the tree holds no value for this
+                internal const string MissingUnsupportedMF = "MissingUnsupportedMF"; // chosen: the tree holds no value for this
+            }
+
+            /// <summary>
+            /// Messages of the invalid-data errors the module loader (059 Oml) raises for a file it
+            /// cannot read and for a file whose header it does not recognise.
+            /// </summary>
+            private static class OmlLoadMessages
+            {
+                internal const string BEXDecompressExceptionMessage = "Error while loading architecture in OML";
+                internal const string BEXHeaderExceptionMessage = "Architecture file is not a valid BridaNia component/module.";
+            }
+
             internal sealed partial class ESpaceCreationState
             {
                 /// <summary>
@@ -178,8 +200,8 @@ namespace ServiceStudio.Presenter
                         if (isProtectedOrContentESpace || (protectedModuleIsConfigurationOnly && isThirdParty))
                         {
                             string protectedTypeMessage = isProtectedOrContentESpace
-                                ? ProtectedESpaceResources.ProtectedESpaceType
-                                : ProtectedESpaceResources.ProtectedExtensionType;
+                                ? StringResources.LookupString(21548)
+                                : StringResources.LookupString(21562);
                             // If the settings allow this key, the user must also be authorised and
                             // the build must not be older than the module, ignoring revision.
                             if (Settings.Instance.AllowProtectedESpacesAndExtensions(header.Key))
@@ -253,7 +275,7 @@ namespace ServiceStudio.Presenter
                         {
                             DebugExtensions.MustBeTrue(ShouldCloseOthers);
 
-                            if (!ServerLicensingInfo.CheckLocalForeignCodes(Owner.OwnerPresenter, SourceESpace.ActivationCode, header.ActivationCode))
+                            if (!ServerLicensingInfo.CheckLocalForeignCodes(Owner.OwnerPresenter, SourceESpace.ActivationCode, header.ActivationCode, ServerLicensingInfoCheckType.Merge, null))
                             {
                                 return null;
                             }
@@ -461,9 +483,9 @@ namespace ServiceStudio.Presenter
                             // format.
                             switch (edoled.Message)
                             {
-                                case var m when m == CommunicationToolkit.Common.MetaModel.Util.Util.BEXDecompressExceptionMessage:
+                                case var m when m == OmlLoadMessages.BEXDecompressExceptionMessage:
                                     return PresenterMessageId.OpenErrorExtensionFileFormat;
-                                case var m when m == CommunicationToolkit.Common.MetaModel.Util.Util.BEXHeaderExceptionMessage:
+                                case var m when m == OmlLoadMessages.BEXHeaderExceptionMessage:
                                     return PresenterMessageId.OpenErrorCorruptFile;
                                 default:
                                     return PresenterMessageId.OpenErrorInvalidFileFormat;

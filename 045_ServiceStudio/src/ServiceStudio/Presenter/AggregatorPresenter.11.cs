@@ -171,7 +171,7 @@ namespace ServiceStudio.Presenter
             {
                 if (StringUtils.IsEmpty(espace.LastSavePath))
                 {
-                    return Runtime.Instance.ShowSaveFileDialog(presenter, saveType, Runtime.LastUsedFolder.Save, espace.DisplayName);
+                    return Runtime.Instance.ShowSaveFileDialog(presenter, saveType, Runtime.LastUsedFolder.Save, espace.DisplayName, Runtime.FileDialogFilter.Oml);
                 }
 
                 // The last-save folder setting is changed for the time of the dialog only; it is
@@ -182,7 +182,7 @@ namespace ServiceStudio.Presenter
                 try
                 {
                     Settings.Instance.LastSaveESpaceFolder = Path.GetDirectoryName(espace.LastSavePath);
-                    tempSaveFolder = Runtime.Instance.ShowSaveFileDialog(presenter, saveType, Runtime.LastUsedFolder.Save, Path.GetFileName(espace.LastSavePath));
+                    tempSaveFolder = Runtime.Instance.ShowSaveFileDialog(presenter, saveType, Runtime.LastUsedFolder.Save, Path.GetFileName(espace.LastSavePath), Runtime.FileDialogFilter.Oml);
                 }
                 finally
                 {
@@ -349,7 +349,7 @@ namespace ServiceStudio.Presenter
                             delegate()
                         {
                             try {
-                                serializedBytes = targetEspace.GetBytes(ref wasModified, null, default(ESpace.SaveMode), true, true);
+                                serializedBytes = targetEspace.GetBytes(out wasModified, null, default(ESpace.SaveMode), true, true);
                             }
                             catch (OutOfMemoryException)
                             {

@@ -20,18 +20,6 @@ namespace ServiceStudio.Presenter
 {
     public partial class AggregatorPresenter : AbstractPresenter, ServiceStudio.DragDrop.IAggregatorDropTarget, ServiceStudio.DragDrop.IDropTarget, IAggregatorPresenter, ServiceStudio.ServerCommunications.IAggregatorPresenterWithPublishSupport, ServiceStudio.ServerCommunications.IBaseTopLevelPresenterWithPublishSupport, IBaseTopLevelPresenter, ServiceStudio.Commands.ICommandTarget, IBasePresenter, ServiceStudio.Common.Observability.ICustomTelemetryProvider, IBaseAggregatorPresenter, ServiceStudio.PluginAPI.Model.IContext, IPresenter, ITopLevelPresenter, IEditorPresenterHost, ITelemetryInteractionProvider
     {
-        private partial class EnumerationScope : IDisposable
-        {
-            internal sealed partial class InteractionItemEnumerator : System.Collections.Generic.IEnumerable<InteractionItem>, System.Collections.IEnumerable, System.Collections.Generic.IEnumerator<InteractionItem>, System.Collections.IEnumerator, System.IDisposable
-            {
-                [DebuggerHidden]
-                System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
-                {
-                    return ((System.Collections.Generic.IEnumerable<InteractionItem>)this).GetEnumerator();
-                }
-            }
-        }
-
         [Serializable]
         private sealed class CloseCallbacks
         {
@@ -535,7 +523,7 @@ namespace ServiceStudio.Presenter
                 // exception is rethrown unchanged.
                 try
                 {
-                    Presenter.eSpaceInstanceContext.Deserialize(State3);
+                    Presenter.eSpaceInstanceContext.ApplyPresenterState(State3);
                 }
                 catch
                 {

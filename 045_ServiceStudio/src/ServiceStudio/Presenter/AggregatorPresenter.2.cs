@@ -416,7 +416,7 @@ namespace ServiceStudio.Presenter
             {
                 // Undo and redo shortcuts are always consumed, even when there is nothing to undo
                 // or redo, so they never reach the debugger pane, the editors or the base handler.
-                if (UndoManager.CanUndo(this, recordMemento: false))
+                if (UndoManager.CanUndo(this, logCauseWhenCannotUndo: false))
                 {
                     this.undoRedoHandler.TryUndo(1, false);
                 }

@@ -502,6 +502,12 @@ namespace ServiceStudio.Presenter
         void ITopLevelPresenter.RefreshMainToolBar() => mainMenuManager.UpdateToolbar();
         void IAggregatorPresenter.CompleteInitialization() => mainMenuManager.UpdateServerToolbar();
         void IAggregatorPresenter.RefreshAfterLoad() => refreshController.RefreshView2(null);
-        void IAggregatorPresenter.RemoveChildPresenter(string presenterId) => RemoveChildPresenterById(presenterId);
+        void IAggregatorPresenter.OnSelectedTabChanged(string presenterId) => RemoveChildPresenterById(presenterId);
+        IEnumerable<InteractionItem> IAggregatorPresenter.GetContextMenuItems2() => GetContextMenuItems();
+        /// <summary>
+        /// Saves the module to the path; the operation id comes back when it was written, -1 when not.
+        /// </summary>
+        int IAggregatorPresenter.SaveESpaceInBrowser(ESpace eSpace, string path, int operationId) =>
+            eSpaceCloner.SaveESpace(eSpace, path, false, out _) ? operationId : -1;
     }
 }

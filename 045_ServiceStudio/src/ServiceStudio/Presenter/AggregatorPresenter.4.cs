@@ -33,7 +33,7 @@ namespace ServiceStudio.Presenter {
       var findCommand = new FindCommandScope { Presenter = this, Target = obj, CommandCaption = textToFind, CommandName = textToReplace };
       childPresenterManager.RunWithReentryGuard(findCommand.ExecuteFindCommand);
     }
-    void ITopLevelPresenter.OnViewReady() {
+    void ITopLevelPresenter.RefreshInternalState() {
     }
     void ITopLevelPresenter.ResetServerSilentMode() {
       serverSilentModeOverride = null;
@@ -221,6 +221,17 @@ namespace ServiceStudio.Presenter {
       return (dialogClosure.DialogWindow, dialogView, webView);
     }
 
+    /// <summary>
+    /// Same as CreateDialog, with the views created asynchronously.
+    /// </summary>
+    public async Task<(IDialogPresenter, IDialogView, ViewInterfaceType)> CreateDialogAsync<ViewInterfaceType>(string id, string windowTitle) where ViewInterfaceType : IWebView {
+      var dialogClosure = new DialogClosure<ViewInterfaceType> { Presenter = this };
+      (IDialogWindowView dialogWindowView, IDialogView dialogView, ViewInterfaceType webView) = await ViewImplementationProvider.Instance.CreateDialogWindowViewAsync<ViewInterfaceType>(View, windowTitle);
+      dialogClosure.DialogWindow = new StandaloneDialogPresenter(id, this, dialogWindowView);
+      webView.Activated += dialogClosure.ShowDialog;
+      return (dialogClosure.DialogWindow, dialogView, webView);
+    }
+
     (IGuidedTourDialogPresenter, IDialogView, IGuidedTourView) ITopLevelPresenter.CreateGuidedTourDialog2(string tourName, string windowTitle, bool closable) {
       (IGuidedTourDialogWindowView, IDialogView, IGuidedTourView) viewResult = ViewImplementationProvider.Instance.CreateGuidedTourDialogWindowView(View, windowTitle);
       var dialogWindowView = viewResult.Item1;
@@ -381,6 +392,46 @@ namespace ServiceStudio.Presenter {
       private readonly List<AbstractStandaloneEditorPresenter> standaloneEditors = new List<AbstractStandaloneEditorPresenter>();
       private WeakReference<AbstractObject> lastObjectRef = new WeakReference<AbstractObject>(null);
 
+      private sealed class FindEditorClosure {
+        public AbstractObject Object;
+        public PropertyDescriptor Property;
+
+        internal bool Matches(AbstractStandaloneEditorPresenter editor) {
+          return IsPropertyInEdition(editor, Object, Property);
+        }
+      }
+
+      private sealed class ExecuteOnHostClosure {
+        public Action Action;
+        public StandaloneEditorManager Manager;
+
+        /// <summary>
+        /// Counted as a running operation, so tree refreshes asked for meanwhile are dropped.
+        /// </summary>
+        internal void Invoke() {
+          Manager.RunWithBusyCounter(Action);
+        }
+      }
+
+      private sealed class CommandResultClosure {
+        public StandaloneEditorManager Manager;
+        public CommandResult Result;
+        public Exception Exception;
+
+        /// <summary>
+        /// Any exception is kept for the caller to rethrow; a module the result opens needs no
+        /// further handling here.
+        /// </summary>
+        internal void Handle() {
+          try {
+            ESpace openedESpace = null;
+            Manager.ProcessCommandResult(Result, ref openedESpace);
+          } catch (Exception e) {
+            Exception = e;
+          }
+        }
+      }
+
       public StandaloneEditorManager(AggregatorPresenter owner) {
         this.owner = owner;
       }
@@ -435,7 +486,7 @@ namespace ServiceStudio.Presenter {
 
       public void ExecuteOnHost(Action action) {
         var closure = new ExecuteOnHostClosure { Action = action, Manager = this };
-        owner.changeNotifier.ExecuteWithNotifications(closure.Invoke);
+        owner.changeNotifier.AddCloseAction(closure.Invoke);
       }
 
       public void SetSelectedTreeId(string treeId) {

@@ -20,6 +20,20 @@ namespace ServiceStudio.Presenter
     {
         internal partial class StandaloneEditorManager : IPropertyEditPresenter
         {
+            /// <summary>
+            /// After a module opens, the result that carries on selects it, so the trees and the
+            /// editors show the new module.
+            /// </summary>
+            private static CommandResult ProcessOSUpdateNeeded(ESpace eSpace)
+            {
+                return CommandResult.Select(eSpace);
+            }
+
+            private bool IsShownInSelectedEditor(AbstractObject obj)
+            {
+                return owner.multipleEditorsPresenter.SelectedEditor.IsShown(obj);
+            }
+
             private void ProcessCommandResult(CommandResult commandResult, ref ESpace esSpace)
             {
                 // A null result or the shared abort result means the command produced nothing to
@@ -116,7 +130,7 @@ namespace ServiceStudio.Presenter
 
                     // From here on the single object is replaced by the resolved owner of the
                     // property, so selection and opening target that owner.
-                    objects = propertyOwner.ToEnumerable();
+                    objects = new[] { propertyOwner };
                     objectAndPropertyToOpen = ownerAndProperty.Second;
                 }
 
@@ -409,7 +423,7 @@ namespace ServiceStudio.Presenter
                 // also take focus; expansion happens for new objects or when the tree selection
                 // differs from the objects and holds no structure presenter.
                 if (SelectObjectsInEditor(objects, expandPanelIfClosed &&
-                                                   (objectIsNew || !selectedTargets.Any(target => target is IStructurePresenter) && !selectedTargets.OfType<AbstractObject>().SequenceEqual(objects)),
+                                                   (objectIsNew || !selectedTargets.Any(target => target is AbstractObjectFolder) && !selectedTargets.OfType<AbstractObject>().SequenceEqual(objects)),
                         objectAndPropertyToOpen == null ? textSelection : null, optionalCaretPosition))
                     expandPanelIfClosed = false;
                 // Only when no earlier step took focus and something was selected is the tree

@@ -177,6 +177,54 @@ public partial class AggregatorPresenter : AbstractPresenter, ServiceStudio.Drag
             }
         }
 
+        private sealed class OpenEditorContext
+        {
+            public StandaloneEditorManager Manager;
+            public MergeContext EditMergeContext;
+            public AbstractObject ObjectToEdit;
+            public PropertyDescriptor Property;
+            public TextSelection TextSelection;
+            public IPropertyMergeEditor EditorElement;
+
+            /// <summary>
+            /// Opens the modal editor found for the object and property; it shows itself.
+            /// </summary>
+            internal void ShowModalEditorMessage()
+            {
+                EditorElement.CreateEditorPresenter(Manager.owner, EditMergeContext, ObjectToEdit, Property, TextSelection, false);
+            }
+        }
+
+        private sealed class EditorSelectionContext
+        {
+            public AbstractCanvasEditorPresenter Editor;
+
+            internal bool CanSelect(AbstractObject obj) => Editor.IsShown(obj);
+
+            internal bool IsSelected(AbstractObject obj) => Editor.Selection.Contains(obj);
+        }
+
+        private sealed class SelectObjectsContext
+        {
+            public StandaloneEditorManager Owner;
+            public IESpaceTreePresenter TreePresenter;
+
+            internal bool IsValidObject(AbstractObject obj) => obj != null;
+
+            internal bool IsValidCollection(Triplet<AbstractObject, CollectionMetadata, string> collection) => collection?.First != null;
+
+            internal bool IsShownInTree(AbstractObject obj) => ((IAbstractObjectTreeEditorPresenter)TreePresenter).IsShown(obj);
+        }
+
+        private sealed class PropertySelectionContext
+        {
+            public StandaloneEditorManager Owner;
+            public Pair<AbstractObject, PropertyDescriptor> PropertyToSelect;
+            public IESpaceTreePresenter TreePresenter;
+
+            internal bool IsSelectable(AbstractObject obj) => obj != null;
+        }
+
         private void OpenEditorForObject(AbstractObject itemInEdition, PropertyDescriptor property, TextSelection textSelection, bool selectInTree, MergeContext mergeContext)
         {
             var context = new OpenEditorContext

@@ -231,7 +231,7 @@ namespace ServiceStudio.Presenter
                     return;
 
                 var presenters = new List<IPresenter> { owner.multipleEditorsPresenter.SelectedEditor };
-                presenters.Add(owner.commandBarHost.CommandBarPresenter);
+                presenters.Add(owner.commandBarHost.SpaceTreePresenter);
 
                 // OfType drops entries that do not support animation, including a null selected
                 // editor.

@@ -248,6 +248,12 @@ namespace ServiceStudio.Presenter
             private readonly Stack<ActionMode> stateStack = new Stack<ActionMode>();
             private readonly object syncLock = new object();
 
+            void ChangeNotifier.AddCloseAction(Action action) => RunInChangeScope(action);
+
+            EnvironmentChangeType ChangeNotifier.CurrentEnvironmentChange => ChangeType;
+
+            bool ChangeNotifier.IsEnvironmentTracking => HasPendingChanges;
+
             public void RunInChangeScope(Action action)
             {
                 EnterChangeScope();

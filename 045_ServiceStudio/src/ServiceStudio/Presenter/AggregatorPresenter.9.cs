@@ -388,7 +388,7 @@ namespace ServiceStudio.Presenter
             /// </summary>
             public bool CloseESpace(ESpace espace, bool addStartESpaceServerOperation = false)
             {
-                CloseESpaceAction closeAction = new CloseESpaceAction();
+                CloseESpaceAction closeAction = new CloseESpaceAction { Coordinator = this };
                 closeAction.ESpace = espace;
                 DebugExtensions.MustBeTrue(this.OwnerPresenter.RootSpaces.Contains(closeAction.ESpace));
 
@@ -581,7 +581,7 @@ namespace ServiceStudio.Presenter
                     {
                         // A response that cannot be decoded is treated as NotAuthorized, so it
                         // fails the same way as a refusal.
-                        BridaNia.Model.Implementation.Oml.Oml.DecodeOmlOpenResponse(ResourceStrings.GetLiteralSix(), canOpenResult, ref receivedApplicationKey, ref receivedChallenge, ref omlOpenResponse, ref omlContent, ref gitSslVerification);
+                        BridaNia.Model.Implementation.Oml.Oml.DecodeOmlOpenResponse(ResourceStrings.GetLiteralSix(), canOpenResult, out receivedApplicationKey, out receivedChallenge, out omlOpenResponse, out omlContent, out gitSslVerification);
                     }
                     catch
                     {
@@ -669,6 +669,62 @@ namespace ServiceStudio.Presenter
             private AbstractObject GetObjectInEdition()
             {
                 return this.OwnerPresenter.ActiveEditor?.ObjectInEdition;
+            }
+
+            private sealed class SameESpaceMatcher
+            {
+                public ESpace ESpace;
+
+                internal bool Matches(IAggregatorPresenter aggregator)
+                {
+                    return ((IBaseAggregatorPresenter)aggregator).OpenedESpaces.Contains(ESpace);
+                }
+            }
+
+            private sealed class ActiveESpaceState
+            {
+                public ESpaceCoordinator Coordinator;
+                public ESpace ESpace;
+
+                /// <summary>
+                /// The module is handed to the aggregator as a newly opened object: the trees get it
+                /// as a root, its state is registered and it becomes the current module.
+                /// </summary>
+                internal void Activate()
+                {
+                    ((IAggregatorPresenter)Coordinator.OwnerPresenter).HandleCommandComplete(CommandResult.OpenNew(ESpace));
+                }
+            }
+
+            private sealed class CloseESpaceAction
+            {
+                public ESpaceCoordinator Coordinator;
+                public ESpace ESpace;
+
+                /// <summary>
+                /// Its state is dropped, listeners learn it closed, and the model is released.
+                /// </summary>
+                internal void Close()
+                {
+                    Coordinator.OwnerPresenter.eSpaceStateManager.Unregister(ESpace);
+                    ((IAggregatorPresenter)Coordinator.OwnerPresenter).OnESpaceClosed(ESpace);
+                    ESpace.Close();
+                }
+            }
+
+            private sealed class CanCloseState
+            {
+                public ESpaceCoordinator Coordinator;
+                public ESpace ESpace;
+                public bool Saved;
+
+                /// <summary>
+                /// A module never saved is saved through the save-as prompt.
+                /// </summary>
+                internal void SaveAs()
+                {
+                    Saved = Coordinator.OwnerPresenter.eSpaceCloner.SaveESpace(ESpace, null, true, out _);
+                }
             }
 
             internal sealed partial class ESpaceCreationState

@@ -37,6 +37,31 @@ namespace ServiceStudio.Presenter
                     savedPath = value;
                 }
             }
+            private sealed class SaveContext
+            {
+                public ESpace espace;
+                public string savePath;
+                public bool forceOverwrite;
+                public ESpaceCloner owner;
+                public byte[] savedBytes;
+
+                /// <summary>
+                /// Writes the module to the chosen path; a path the user may not write to leaves
+                /// savedBytes null, which the caller takes as a failed save.
+                /// </summary>
+                internal void SaveWithAccessCheck()
+                {
+                    try
+                    {
+                        savedBytes = espace.Save(savePath);
+                    }
+                    catch (UnauthorizedAccessException)
+                    {
+                        savedBytes = null;
+                    }
+                }
+            }
+
             private void SetSaveInProgress(bool value)
             {
                 presenter.StatusBarPresenter.IsSaveInProgress = value;

@@ -30,7 +30,7 @@ namespace ServiceStudio.Presenter
 
             public State(AggregatorPresenter presenter, AbstractPresenter activeEditor) : base(presenter, activeEditor)
             {
-                this.SelectedTreeId = presenter.commandBarHost.PresenterId;
+                this.SelectedTreeId = presenter.commandBarHost.SelectedPath;
                 this.ShowAggregatesInPopupWindow = Settings.Instance.ShowAggregatesInPopupWindow;
                 // Null when no compound data type tree service is registered.
                 this.RegisteredCompoundDataTypeTreePresenterId = presenter.compoundDataTypeTreeService?.TreePresenterId;

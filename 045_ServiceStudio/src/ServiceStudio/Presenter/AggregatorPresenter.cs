@@ -76,6 +76,8 @@ namespace ServiceStudio.Presenter
         private readonly StandaloneEditorManager childPresenterManager;
         private readonly ESpaceCoordinator eSpaceLoader;
         private readonly ESpaceCloner eSpaceCloner;
+
+        public string GeneratedErrorImportFilePath() => StringUtils.IsEmpty(eSpaceCloner?.SavedPath) ? null : System.IO.Path.GetFileName(eSpaceCloner.SavedPath);
         private readonly EnumerationScope undoRedoHandler;
         private readonly ESpaceStateManager eSpaceStateManager;
         private readonly CaptionUpdater refreshController;
@@ -107,7 +109,7 @@ namespace ServiceStudio.Presenter
         private Action objectInEditionResetHandlers;
         private Action<EnvironmentChangeType> environmentChangedHandler;
 
-        private readonly IList<string> pendingMessages;
+        private readonly System.Collections.Generic.IList<string> pendingMessages;
         private AbstractEditorPresenter activeEditor;
         private bool isActiveESpaceOpened;
         private bool isDirty;
@@ -175,11 +177,65 @@ namespace ServiceStudio.Presenter
             Settings.Instance.WorkspaceMultipleEditorPaneWidth = info.widths.multipleEditorPaneWidth;
         }
 
+        /// <summary>
+        /// One module tab of a window: it talks to the server through the window's connection, and
+        /// its panes, editors and module helpers are built here before the view is wired to them.
+        /// The subscriptions and registrations made here are the ones Dispose releases.
+        /// </summary>
+        public AggregatorPresenter(AggregatorWindowPresenter mainWindow, IAggregatorView view, ServerCommunicationsProvider serverCommunicationsProvider, bool isNullEditor = false)
+            : base("AggregatorPresenter" + System.Threading.Interlocked.Increment(ref nextInstanceId), (AbstractPresenter)null, MergeContext.None, view) // chosen: the tree holds no value for this (id prefix)
+        {
+            aggregatorWindow = mainWindow;
+            serverCommunications = serverCommunicationsProvider;
+            telemetryParameters = new TelemetryParameters();
+            pendingMessages = new System.Collections.Generic.List<string>();
+            serverMessagePanes = new System.Collections.Generic.Dictionary<int, IServerMessagesPanePresenter>();
+
+            logger2 = new Logger(Id, Runtime.Instance, null, this);
+            // Telemetry and notifications of the tab go through its workspace, its main web view.
+            editorSubscription = ViewExtensions2.SubscribeTelemetry(view.WorkspaceView, GetCustomTelemetry);
+            secondDisposable = NotificationExtensions2.SubscribeNotifications(view.WorkspaceView, Id, ServiceStudio.Presenter.Notifications.NotificationsManager.Instance);
+            commandSubscription = BridaNia.Model.DependenciesProviders.Providers.Instance.Register<BridaNia.Model.DependenciesProviders.ILoggersProvider>(ProvidersFactory.Default.CreateLoggersProvider(this), Id);
+            fourthDisposable = BridaNia.Model.DependenciesProviders.Providers.Instance.Register<BridaNia.Model.DependenciesProviders.ITracerProvider>(ProvidersFactory.Default.CreateTracerProvider(this, logger2), Id);
+
+            // The module helpers only keep this presenter; they read its panes when they run.
+            changeNotifier = new EnvironmentChangeTracker();
+            childPresenterManager = new StandaloneEditorManager(this);
+            eSpaceLoader = new ESpaceCoordinator(this);
+            eSpaceCloner = new ESpaceCloner(this);
+            undoRedoHandler = new EnumerationScope(this);
+            eSpaceStateManager = new ESpaceStateManager(this);
+            refreshController = new CaptionUpdater(this);
+            mainMenuManager = new MainMenuManager(this);
+            contextState = new ContextState(this);
+            tenantsManager = new TestTenantsManager(this);
+            searchService = new OmniSearchService(this);
+            animationsService = new AnimationsService();
+            crudWrappersHost = new CrudWrappersService(this);
+            extensionHost = new HighlightingCacheManager(serverCommunicationsProvider);
+            eSpaceInstanceContext = new PresenterStateManager(this, eSpaceLoader, childPresenterManager, GetSelectedESpaceTree, SetEditedPresenter, RestoreState);
+
+            // The top pane's search needs searchService, so the panes come after the helpers.
+            InitializePanes();
+            guidedAssistanceHost = ServicesFactory.Instance.CreateGuidedAssistanceProvider(this, mainWindow.GuidanceService);
+
+            view.Closing += ProcessPendingChanges;
+            view.BottomPaneVisibilityRequested += IsBottomPaneOpen;
+            view.LeftPaneVisibilityRequested += GetLeftPaneState;
+            view.PresenterDropTargetRequested += GetDropTarget;
+            view.ToolTipRequested += GetWindowTitle;
+            view.CommandLineRequested += ProcessCommandLine;
+            Settings.Instance.PropertyChanged += OnViewPropertyChanged;
+            serverCommunications.LoginChanged += OnServerCommunicationsChanged;
+            ESpaceInstances.ESpaceUnload += OnESpaceUnloaded;
+        }
+
         #region Public Methods
 
         public void SetParent(AggregatorWindowPresenter presenter)
         {
-            ParentPresenter = presenter.AsPresenter();
+            // The window is a presenter of the tree only when it implements IPresenter.
+            ParentPresenter = (presenter as IPresenter)?.AsPresenter();
             aggregatorWindow = presenter;
         }
         #endregion Public Methods
@@ -287,7 +343,7 @@ namespace ServiceStudio.Presenter
 
         protected override AbstractPresenter RecreateChildPresenter(String childPresenterId)
         {
-            if (childPresenterId.IsGuid())
+            if (Guid.TryParse(childPresenterId, out _))
             {
                 return null;
             }

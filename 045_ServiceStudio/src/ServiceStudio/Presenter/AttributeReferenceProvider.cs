@@ -45,7 +45,7 @@ namespace ServiceStudio.Presenter {
         /// </summary>
         public static AttributeReference CallPicker(this IEnumerable<IPickerElement> rootElements, IAggregatorPresenter aggregator, DataTable table) {
             // A new GUID for each call gives every picker invocation its own identifier.
-            IPickerElement picker = aggregator.PickElement(Guid.NewGuid().ToString(), TargetName, false,
+            IPickerElement picker = ElementPickerProvider.PickElement(aggregator, Guid.NewGuid().ToString(), TargetName, false,
                 Label, rootElements, Enumerable.Empty<IPickerElement>(), new ElementPickerProvider.TelemetryData {
                     CommandTarget = TargetName, Label = AllTabLabel, ObjectInEdition = table.AsAbstractObject()
                 }, SearchPlaceholder);

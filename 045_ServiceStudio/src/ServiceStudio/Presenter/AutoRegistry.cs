@@ -282,7 +282,7 @@ namespace ServiceStudio.Presenter
 
         public ITracerProvider CreateTracerProvider(ICustomTelemetryProvider owner, ILogger logger)
         {
-            return new TracerProvider(FactoryHelper.CreateTracer("ServiceStudio.Model", ApplicationBuildInfo.ReleaseVersion, owner, logger));
+            return new TracerProvider(FactoryHelper.CreateTracer("ServiceStudio.Model", ServiceStudio.Common.Versioning.Version.ToString(3), owner, logger));
         }
 
         public BookMeeting.IBookMeetingProvider CreateBookMeetingProvider(ITopLevelPresenter topLevelPresenter)

@@ -710,8 +710,8 @@ namespace ServiceStudio.Presenter
 		{
 			return new DiagnosticsInfo
 			{
-				kind = "vio.BottomPanePresenter.Tab.Open",
-				data = new Dictionary<string, string>
+				Name = "vio.BottomPanePresenter.Tab.Open",
+				Properties = new Dictionary<string, string>
 				{
 					{
 						"value",

@@ -96,7 +96,7 @@ namespace ServiceStudio.Presenter {
         /// Assumes the id resolves; ItemIsValid rejects ids that do not resolve.
         /// </summary>
         protected override string GetDisplayName(ExtendedBreakpointId breakpointId) {
-            return breakpointId.TryGetObject(this.Aggregator).FullPath();
+            return breakpointId.TryGetObject(this.Aggregator).FullPath(true);
         }
 
         protected override string GetToolTip(ExtendedBreakpointId breakpointId) {

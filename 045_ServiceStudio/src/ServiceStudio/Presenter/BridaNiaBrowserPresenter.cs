@@ -208,7 +208,7 @@ namespace ServiceStudio.Presenter
             string envMode;
             string activationCode;
             PackageOrchestrator.GetEnvironmentInfo(out hostname, out local_Info, out server_Info, out ss_Info, out osStack, out databaseProviderKey, out envMode, out activationCode);
-            var environmentInfo = new EnvironmentInfo()
+            var environmentInfo = new ForgeJSApi.Json.EnvironmentInfo()
             {
                 Hostname = hostname,
                 DBStack = databaseProviderKey == null ? String.Empty : databaseProviderKey.Serialize(),
@@ -308,7 +308,7 @@ namespace ServiceStudio.Presenter
         {
         }
 
-        void ITopLevelPresenter.RefreshView()
+        void ITopLevelPresenter.RefreshInternalState()
         {
         }
 

@@ -286,8 +286,8 @@ namespace ServiceStudio.Presenter
         {
             return new DiagnosticsInfo
             {
-                type = StringResources.LookupString(16763),
-                arguments = new Dictionary<string, string>
+                Name = StringResources.LookupString(16763),
+                Properties = new Dictionary<string, string>
                 {
                     { "isTheming", this.hasTheme.ToString() },
                     { "tabsCount", this.tabsInfo?.Length.ToString() },

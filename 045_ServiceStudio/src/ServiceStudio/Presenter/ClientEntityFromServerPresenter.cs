@@ -24,6 +24,11 @@ namespace ServiceStudio.Presenter
         private readonly IDictionary<string, ICollection<string>> selectedAttributesPerEntity = new Dictionary<string, ICollection<string>>();
 
         private readonly IEnumerable<AbstractEntity> entitiesToConvert;
+        // Source reported with the help topic the dialog opens.
+        private const string ModuleId = "ClientEntityFromServer"; // chosen: the tree holds no value for this
+
+        // Node kinds of the tree the view shows, sent as text.
+        private enum ObjectType { Entity, EntityAttribute }
 
         public ClientEntityFromServerPresenter(string id, IPresenter parentPresenter, IClientEntityFromServerView view, IEnumerable<AbstractEntity> entitiesToConvert, bool isPasteOperation)
             : base(id, parentPresenter, MergeContext.None, view)
@@ -117,7 +122,7 @@ namespace ServiceStudio.Presenter
         }
         private ViewIcon ConvertIconToViewIcon()
         {
-            return Icon.LocalAttributes.ToIcon().ConvertToViewIcon();
+            return "ServiceStudio.Framework/Images/EntityAttribute.ico".ToIcon().ConvertToViewIcon();
         }
 
         /// <summary>

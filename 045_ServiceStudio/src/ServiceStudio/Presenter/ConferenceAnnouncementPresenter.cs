@@ -1,3 +1,4 @@
+using ServiceStudio.ServerCommunications;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
 

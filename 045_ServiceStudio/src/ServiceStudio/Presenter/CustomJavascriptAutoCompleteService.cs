@@ -18,11 +18,11 @@ namespace ServiceStudio.Presenter
     {
         private readonly JavascriptNode? _javascriptNode;
         private JSAutoCompleteService _autoCompleteService = new JSAutoCompleteService();
-        protected override LanguageType LanguageType => LanguageType.JS;
+        protected override LanguageType LanguageType => LanguageType.CustomJavaScript;
 
         public CustomJavascriptAutoCompleteService(
             AbstractObject objectInEdition,
-            Func<Icon, object, ViewIcon?> viewIconConverter) : base(objectInEdition, viewIconConverter)
+            Func<Icon, object, ViewIcon> viewIconConverter) : base(objectInEdition, viewIconConverter)
         {
             _javascriptNode = objectInEdition as JavascriptNode;
         }

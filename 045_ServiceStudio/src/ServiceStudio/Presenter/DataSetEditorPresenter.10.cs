@@ -31,11 +31,11 @@ namespace ServiceStudio.Presenter
 
         private IEnumerable<DSJoin> GetJoins(DataTable dataTable, IEnumerable<DSDataSource> dsDataSources)
         {
-            JoinBuilder joinBuilder = new JoinBuilder { Presenter = this, DataTable = dataTable, DataSources = dsDataSources };
+            JoinBuilder joinBuilder = new JoinBuilder { Presenter = this, Table = dataTable, DataSources = dsDataSources };
             // Joins keep the order in which the CombineSources operations list them; unlike
             // filters and sorts, no ordering is applied. The builder carries the data sources so
             // each join can be tied to its view-model sources.
-            return joinBuilder.DataTable.TableOperations.OfType<CombineSources>().SelectMany(c => c.Joins).Select(joinBuilder.BuildJoin);
+            return joinBuilder.Table.TableOperations.OfType<CombineSources>().SelectMany(c => c.Joins).Select(joinBuilder.BuildJoin);
         }
 
         /// <summary>

@@ -72,7 +72,7 @@ namespace ServiceStudio.Presenter
 
       defaultSuggestion = new AttributeValueSuggestion { value = "NULL" , label = "NULL" } ;
 
-      aays = new AttributeValueSuggestion { value = "NOW()" , label = "NOW()" } ;
+      emptySuggestion = new AttributeValueSuggestion { value = "NOW()" , label = "NOW()" } ;
 
       // Order sets the order shown: empty value, NULL, then NOW(). mandatorySuggestions has the
       // same order without the empty value.
@@ -80,14 +80,14 @@ namespace ServiceStudio.Presenter
         {
           dateSuggestion ,
           defaultSuggestion ,
-          aays ,
+          emptySuggestion ,
         }
       ;
 
       mandatorySuggestions = new [ ]
         {
           defaultSuggestion ,
-          aays ,
+          emptySuggestion ,
         }
       ;
     }
@@ -248,6 +248,16 @@ namespace ServiceStudio.Presenter
       return parameter ;
     }
 
+    /// <summary>
+    /// Whether the attribute holds a plain number (integer, long integer, decimal or currency),
+    /// whose column is right-aligned.
+    /// </summary>
+    private static bool IsSimpleAttributeType(AttributeReference attributeReference)
+    {
+      var entityAttribute = attributeReference.Attribute?.AsAbstractObject as AbstractEntityAttribute;
+      return entityAttribute?.AttributeType is BasicTypes.Integer or BasicTypes.LongInteger or BasicTypes.Decimal or BasicTypes.Currency;
+    }
+
     private DSDataTableAttribute CreateAttribute(AttributeReference value)
     {
       var output = new DSDataTableAttribute ( ) ;
@@ -316,7 +326,7 @@ namespace ServiceStudio.Presenter
 
           output.cellType = GetCellType ( entityAttribute . AttributeType ) ;
 
-          // Suggestions, the editable flags and the aawe entry are set only when entity data is
+          // Suggestions, the editable flags and the currentAttributes entry are set only when entity data is
           // viewed, editing is available in the top-level presenter, and the owning entity allows
           // editing.
           if ( IsViewEntityData && DataSetEditDataUtils.IsEditDataAvailable ( ParentPresenter . TopLevelPresenter ) && entity != null && DataSetEditDataUtils.IsEditDataAvailableForEntity ( entity ) )
@@ -330,9 +340,9 @@ namespace ServiceStudio.Presenter
 
               // Guarded so a key seen again keeps its first entity attribute and Add does not
               // throw on a duplicate.
-              if ( ! aawe . ContainsKey ( key ) )
+              if ( ! currentAttributes . ContainsKey ( key ) )
                 {
-                  aawe . Add ( key , entityAttribute ) ;
+                  currentAttributes . Add ( key , entityAttribute ) ;
                 }
 
               output.isIdentifierAttribute = entityAttribute . IsIdentifierAttribute ;
@@ -461,7 +471,7 @@ namespace ServiceStudio.Presenter
           // it holds only during that call.
           isDatasetStale = true ;
 
-          dataTable = aaza ( ) . table ;
+          dataTable = GetDataSetLocked ( ) . table ;
 
           isDatasetStale = false ;
 

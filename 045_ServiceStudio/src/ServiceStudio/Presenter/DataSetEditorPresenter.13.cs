@@ -382,7 +382,7 @@ namespace ServiceStudio.Presenter
                             && (((AbstractObject)presenter.dataSet).ViewGeneration == viewGeneration || ((AbstractObject)presenter.dataSet.Table).ViewGeneration == tableViewGeneration))
                         {
                             presenter.ResolveNoRecordsTenant(ref message);
-                            global::QueryMessageResolver.QueryOutcome queryOutcome = global::QueryMessageResolver.ResolveOutcome(queryResult, requestedRecords, ref message);
+                            global::QueryMessageResolver.QueryOutcome queryOutcome = global::QueryMessageResolver.CheckTestQueryResult(queryResult, requestedRecords, ref message);
                             DSPreviewMessage previewMessage = message == null ? default : DataSetEditorPresenter.ToPreviewMessage(message, DataSetEditorPresenter.GetPreviewDataIcons(message));
                             callback(queryResult, queryOutcome, previewMessage, details);
                             return;

@@ -43,7 +43,7 @@ namespace ServiceStudio.Presenter
                 }
 
                 DebugExtensions.MustBeSet(AddedSource);
-                OwnerPresenter.RenameObjectName(AddedSource, abty);
+                OwnerPresenter.RenameObjectName(AddedSource, SourceName);
             }
         }
 

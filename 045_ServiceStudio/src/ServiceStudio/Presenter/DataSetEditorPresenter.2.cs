@@ -155,11 +155,19 @@ namespace ServiceStudio.Presenter
 
         private void ExecuteEditDataCommand(AbstractDataSet targetDataSet)
         {
-            if (ParentPresenter == null || !EditData.DataSetEditDataUtils.IsEditDataAvailable(this.ParentPresenter.TopLevelPresenter)) return;
+            if (ParentPresenter == null || !ServiceStudio.EditData.DataSetEditDataUtils.IsEditDataAvailable(this.ParentPresenter.TopLevelPresenter)) return;
 
-            if (EditData.DataSetEditDataUtils.IsEditDataAvailableForEntity(this.EntityInEdition))
+            if (ServiceStudio.EditData.DataSetEditDataUtils.IsEditDataAvailableForEntity(this.EntityInEdition))
             {
-                ServiceStudio.Commands.Command.Execute(ParentPresenter.GetPresenterContext(), TelemetryInteraction.SYSTEM, () => { targetDataSet.ShowAllAttributes(); });
+                ServiceStudio.Commands.Command.Execute(ParentPresenter.GetPresenterContext(), TelemetryInteraction.SYSTEM, () =>
+                {
+                    // Editing data needs every attribute of the entity on screen, so the hidden
+                    // ones are shown.
+                    foreach (var attrRef in targetDataSet.Table?.RootOperation?.PreviewAttributes ?? Enumerable.Empty<AttributeReference>())
+                    {
+                        attrRef.IsVisible = true;
+                    }
+                });
             }
         }
 
@@ -270,9 +278,9 @@ namespace ServiceStudio.Presenter
 
         private IEnumerable<AttributeReference> SelectLeadingAttributes(IEnumerable<AttributeReference> allTargets)
         {
-            // Taken from the highest position downward, stopping at the first attribute whose data
-            // type differs from the source attribute at the same position.
-            return allTargets.OrderByDescending(attr => attr.Position).TakeWhile(attr => attr.DataType == attr.Parent.Source.Parent.Attributes[attr.Position].DataType);
+            // Taken from the last display position backward, stopping at the first attribute that
+            // is shown: these are the hidden attributes that trail the shown ones.
+            return allTargets.OrderByDescending(attr => attr.DisplayOrder).TakeWhile(attr => !attr.IsVisible);
         }
 
         private void SetTestQuery(string query)
@@ -292,7 +300,7 @@ namespace ServiceStudio.Presenter
             {
                 Command.Execute(this.GetPresenterContext(), TelemetryInteraction.SYSTEM, () =>
                 {
-                    dataSet.ExecutedSQL = query;
+                    executedSqlProperty.SetValue(dataSet, query);
                 });
             }
         }
@@ -305,9 +313,9 @@ namespace ServiceStudio.Presenter
         private void RefreshForESpaceEntities(ESpace espace)
         {
             if (espace != this.dataSet.OwnerESpace) { return; }
-            // Only queries that change entity data (any operation other than Read) are refreshed
-            // when their eSpace changes.
-            if (dataSet.EntitiesUsedInQuery.Any(e => e.OperationType != QueryOperation.Read))
+            // Only queries over multi-tenant entities are refreshed when the eSpace's tenant or user
+            // provider changes, since only their data depends on it.
+            if (dataSet.EntitiesUsedInQuery.Any(e => e.EffectiveIsMultitenant))
             {
                 ForceRefreshView(); 
             }
@@ -315,9 +323,8 @@ namespace ServiceStudio.Presenter
 
         private void OnSettingsPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Only a change to the preview permissions, and only with automatic refresh on, forces
-            // a refresh.
-            bool propertyAffectsGetPreviewDataPermissions = e.PropertyName == nameof(UserSettings.Settings.Instance.RefreshPreviewDataPermissions);
+            // Only turning automatic refresh of the preview on forces a refresh.
+            bool propertyAffectsGetPreviewDataPermissions = e.PropertyName == nameof(UserSettings.Settings.Instance.IsAutomaticRefreshPreviewDataEnabled);
             if (propertyAffectsGetPreviewDataPermissions && UserSettings.Settings.Instance.IsAutomaticRefreshPreviewDataEnabled)
             {
                 ForceRefreshView();
@@ -358,7 +365,7 @@ namespace ServiceStudio.Presenter
                 lastRowVersion = NOT_INITIALIZED_VIEW_GENERATION;
                 lastPreviewVersion = NOT_INITIALIZED_VIEW_GENERATION;
 
-                attributesCache.Clear();
+                currentAttributes.Clear();
             }
         }
 
@@ -416,7 +423,7 @@ namespace ServiceStudio.Presenter
         {
             // FirstOrDefault on pairs yields a default pair when nothing matches, so the result is
             // null for a key that is not found.
-            var match = attributesCache.Where(pair => Equals(pair.Value.ObjectKey, objectKey)).FirstOrDefault();
+            var match = currentAttributes.Where(pair => Equals(pair.Value.Key, objectKey)).FirstOrDefault();
             return match.Key;
         }
 
@@ -437,7 +444,14 @@ namespace ServiceStudio.Presenter
         {
             AttributeSort ret = null;
             // ret is assigned inside the callback, so it stays null unless AddLocal invokes it.
-            parentOp.AddLocal((CombineSources) => ret = new AttributeSort(CombineSources, target, sortDirection));
+            parentOp.AddLocal((CombineSources) =>
+            {
+                // The sort refers to the attribute by its name in scope, as the data set's own
+                // sorts do.
+                ret = new AttributeSort(CombineSources) { Sort = sortDirection };
+                ret.SetOriginalAttribute(target.FullNameInScope);
+                return ret;
+            });
             return ret;
         }
         #endregion Public

@@ -219,6 +219,33 @@ namespace ServiceStudio.Presenter {
             DiscardPendingChanges();
             return tableRows;
         }
+        /// <summary>
+        /// Loads the value suggestions of each editable column of the table and tells whether its
+        /// data can be edited (false when edit data is not available for the entity).
+        /// </summary>
+        private sealed class EntityAttributeLoader
+        {
+            public DataSetEditorPresenter Presenter;
+            public ServiceStudio.View.DSDataTable Table;
+
+            internal System.Boolean ApplyEntityAttributes()
+            {
+                if (!Presenter.IsEditDataAvailableForCurrentEntity())
+                {
+                    return false;
+                }
+                foreach (var column in Table.attributes.Where(a => a.isEditable))
+                {
+                    var entityAttribute = Presenter.GetEntityAttributeByAttributeViewKey(column.key);
+                    if (entityAttribute != null)
+                    {
+                        Presenter.RunTableActionSafely(Table, column.key, entityAttribute);
+                    }
+                }
+                return true;
+            }
+        }
+
         private System.Boolean EvaluateTableSafely(ServiceStudio.View.DSDataTable table)
         {
             var loader = new EntityAttributeLoader { Presenter = this, Table = table };
@@ -287,7 +314,7 @@ namespace ServiceStudio.Presenter {
         private void StoreSuggestions(System.String attributeKey, System.Collections.Generic.IEnumerable<ServiceStudio.View.AttributeValueSuggestion> suggestions, System.Boolean replaceSuggestions)
         {
             var concatenator = new SuggestionConcatenator { replaceSuggestions = replaceSuggestions, suggestions = suggestions };
-            PendingChanges.AttributeSuggestions.AddOrUpdate(attributeKey, concatenator.suggestions, concatenator.ConcatSuggestions);
+            PendingChanges.AttributeValueSuggestions.AddOrUpdate(attributeKey, concatenator.suggestions, concatenator.ConcatSuggestions);
         }
         /// <summary>
         /// Shows the suggestion label instead of the stored value on the attribute's cells that have no pending change for it.

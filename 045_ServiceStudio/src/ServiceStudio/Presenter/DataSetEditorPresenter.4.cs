@@ -36,7 +36,7 @@ namespace ServiceStudio.Presenter
                 foreach (var attributeChange in changes.Attributes) {
                     int idx = attributes.IndexOf
                         (column =>
-                            column.key == CreateAttributeViewKey(attributeChange.Value.Source)
+                            column.key == CreateAttributeViewKey(attributeChange.Key)
                         );
                     // A change whose attribute has no column in this view is skipped rather than
                     // failing the whole row.
@@ -122,20 +122,12 @@ namespace ServiceStudio.Presenter
                     hasErrors = true;
             }
 
-            // errorTooltip holds whatever the last validated attribute produced, or null if none
-            // was validated, so unmapped cells can carry another column's tooltip.
-            unmappedChanges.Apply(change => updatedRow.data[change.Source.OrderIndex] =
-                    new DSCellData {
-                        value = change.Value,
-                        errorTooltip = errorTooltip,
-                        hasError = true,
-                        isCellModified = true
-                    }
-            );
+            // A change with no column in this view has no cell here: a pending change holds only
+            // the attribute's database name, not a position in the row, so unmappedChanges are
+            // collected but not shown.
 
-            // Only changes to the data set's sort attribute are pushed to the table, so the row
-            // keeps its place in the sort order.
-            SetAttributeChanges(updatedRow.key, changes.Attributes.Values.ToList());
+            // A data set here has no sort attribute whose changes are pushed to the table (that
+            // design's SetAttributeChanges is in DataSetEditorPresenter.OtherDesign.cs).
 
             return updatedRow;
         }
@@ -158,25 +150,19 @@ namespace ServiceStudio.Presenter
             }
             return updatedRow;
         }
+        /// <summary>
+        /// The view key of the column that shows the entity attribute with this database name (the
+        /// inverse of GetEntityAttributeKeyByAttributeViewKey); null when no column shows it.
+        /// </summary>
+        private string CreateAttributeViewKey(string attributeKey) {
+            return currentAttributes.FirstOrDefault(pair => pair.Value.Key.DatabaseValue() == attributeKey).Key;
+        }
+
         private void DiscardKeys(IEnumerable<String> keys) {
             PendingChanges.RemoveRecords(keys);
         }
         private void DiscardRecord(String key) {
             PendingChanges.RemoveRecord(key);
-        }
-        /// <summary>
-        /// Only changes whose Source is the data set's sort attribute are used. Nothing happens
-        /// when no sort attribute is set.
-        /// </summary>
-        private void SetAttributeChanges(String rowKey, IEnumerable<PendingChangeCache.RecordAttributePendingChange> attributeChanges) {
-            attributeChanges.Where(
-                change =>
-                    change.Source != null &&
-                    dataSet.SortEntityAttribute != null &&
-                    change.Source.Id == dataSet.SortEntityAttribute.Id
-            ).Apply(
-                change => (ObjectInEdition as AbstractDataSet).Table.UpdateSortValue(rowKey, change.Value)
-            );
         }
 
         /// <summary>
@@ -185,8 +171,8 @@ namespace ServiceStudio.Presenter
         /// </summary>
         private void DiscardPendingChanges() {
             if (PendingChanges.HasPendingChanges())
-                foreach (var record in PendingChanges.avak)
-                    if (record.Value.IsDiscardPending && record.Value.State != ServiceStudio.Presenter.EditData.RecordPendingChangesState.UNTOUCHED)
+                foreach (var record in PendingChanges.Records)
+                    if (record.Value.IsDiscardPending && record.Value.Attributes.Count > 0)
                         DiscardRecord(record.Value.Key);
         }
 
@@ -196,7 +182,7 @@ namespace ServiceStudio.Presenter
         /// </summary>
         private DSRow ApplyInitialValues(DSDataTableAttribute[] attributes, DSRow row, PendingChangeCache.RecordPendingChanges changes) {
             foreach (PendingChangeCache.RecordAttributePendingChange attributeChange in changes.Attributes.Values) {
-                int index = attributes.IndexOf(attribute => attribute.key == CreateAttributeViewKey(attributeChange.Source));
+                int index = attributes.IndexOf(attribute => attribute.key == CreateAttributeViewKey(attributeChange.Key));
                 row.data[index] = new DSCellData {
                     value = attributeChange.InitialValue
                 };
@@ -208,7 +194,7 @@ namespace ServiceStudio.Presenter
             if (groupRows is not null)
             {
                 // deletedKeys is a lazy query, so it is evaluated again by each later use.
-                IEnumerable<string> deletedKeys = pendingChanges.Where(changes => changes.IsDeletePending).Select(changes => changes.Key);
+                IEnumerable<string> deletedKeys = pendingChanges.Where(changes => changes.State == PendingChangeCache.PendingState.Submitted).Select(changes => changes.Key);
                 if (!groupRows.IsEmpty() && !deletedKeys.IsNullOrEmpty())
                 {
                     // Deleted rows are taken out of the first group's rows only. Their cache
@@ -276,9 +262,8 @@ namespace ServiceStudio.Presenter
                 }
 
                 Int32 createdCount = PendingChanges.GetCreatedRecords().Count();
-                // Identifier collisions are left out of the insert count. For example, 5 created
-                // records with 2 collisions report 3.
-                Int32 collisionCount = commitResult.GetReports(CommitOperation.INSERT_BULK).Where(report => report.IsIdentifierCollision).Count();
+                // A report here has no identifier-collision status, so no insert is counted as one.
+                Int32 collisionCount = 0;
                 Int32 insertedCount = createdCount - collisionCount;
                 if (commitResult.HasErrors(CommitOperation.INSERT_BULK)) {
                     if (message.ToString().Length > 0) {
@@ -326,9 +311,67 @@ namespace ServiceStudio.Presenter
             EditDataTelemetry.TrackPendingChanges(action, ObjectInEdition, eSpaceKey, entityKey, PendingChanges.GetCreatedRecords(), PendingChanges.GetEditedRecords(), PendingChanges.GetSubmittedRecords(), PendingChanges.GetRecordsWithAttributeChanges());
             // The pending changes are tracked before the commit runs. The cache is read again
             // after the commit, so the two counts may differ.
-            AggregationContext result = PendingChanges.avbd(TopLevelPresenter.ServerCommunicationsProvider, eSpaceKey, entityKey, testTenant);
+            AggregationContext result = CommitPendingChanges(TopLevelPresenter.ServerCommunicationsProvider, eSpaceKey, entityKey, testTenant);
             EditDataTelemetry.TrackCommitOperationResult(action, ObjectInEdition, result);
             return result;
+        }
+
+        /// <summary>
+        /// Sends the pending changes to the server, one operation at a time: the records marked
+        /// for deletion (Submitted), the created records, the edited records and then the binary
+        /// values. Each operation's reports, or the exception it threw, are kept in the returned
+        /// context under that operation; a failing operation does not stop the next ones. Binary
+        /// values of created records are sent to the server id that the insert reported for
+        /// their client id.
+        /// </summary>
+        private AggregationContext CommitPendingChanges(global::ServiceStudio.ServerCommunications.ServerCommunicationsProvider provider, string eSpaceKey, string entityKey, int? tenantId) {
+            var context = new AggregationContext();
+            var suggestions = PendingChanges.AttributeValueSuggestions;
+
+            void Run(CommitOperation operation, Func<IEnumerable<EditDataOperationReport>> call) {
+                try {
+                    context.AddReports(operation, call()?.ToList() ?? new List<EditDataOperationReport>());
+                } catch (Exception e) {
+                    context.AddError(operation, e);
+                }
+            }
+
+            string[] deletedKeys = PendingChanges.GetSubmittedRecords().Where(record => !record.IsDiscardPending).Select(record => record.Key).ToArray();
+            if (deletedKeys.Length > 0)
+                Run(CommitOperation.DELETE_BULK, () => provider.DeleteRecords(eSpaceKey, entityKey, deletedKeys, tenantId));
+
+            var created = PendingChanges.GetCreatedRecords().Where(record => !record.IsDiscardPending).ToList();
+            if (created.Count > 0) {
+                var createdInfo = PendingChangeCache.RecordMapper.MapAllRecords(created, suggestions).ToArray();
+                Run(CommitOperation.INSERT_BULK, () => provider.InsertRecords(eSpaceKey, entityKey, createdInfo, tenantId));
+            }
+
+            var edited = PendingChanges.GetEditedRecords().Where(record => !record.IsDiscardPending && record.HasNonBinaryAttributes()).ToList();
+            if (edited.Count > 0) {
+                var editedInfo = PendingChangeCache.RecordMapper.MapAllRecords(edited, suggestions).ToArray();
+                Run(CommitOperation.UPDATE_BULK, () => provider.UpdateRecords(eSpaceKey, entityKey, editedInfo, tenantId));
+            }
+
+            var insertedIds = context.GetReports(CommitOperation.INSERT_BULK)
+                .Where(report => report.Status == EditDataOperationStatus.Success && !String.IsNullOrEmpty(report.ClientRecordId) && !String.IsNullOrEmpty(report.RecordId))
+                .GroupBy(report => report.ClientRecordId)
+                .ToDictionary(group => group.Key, group => group.First().RecordId);
+            foreach (var record in created.Concat(PendingChanges.GetEditedRecords()).Where(record => !record.IsDiscardPending && record.HasBinaryAttributeChanges())) {
+                string recordId = insertedIds.TryGetValue(record.Key, out var serverId) ? serverId : record.Key;
+                foreach (var attribute in record.GetBinaryAttributeChanges()) {
+                    Run(CommitOperation.UPDATE_BINARY_DATA, () => {
+                        bool done = provider.InsertBinaryToRecord(eSpaceKey, entityKey, recordId, attribute.Key, attribute.BinaryDataValue, tenantId);
+                        return new[] {
+                            new EditDataOperationReport {
+                                RecordId = recordId,
+                                ClientRecordId = record.Key,
+                                Status = done ? EditDataOperationStatus.Success : EditDataOperationStatus.Error
+                            }
+                        };
+                    });
+                }
+            }
+            return context;
         }
 
         private void ShowCommitFeedback() {
@@ -422,13 +465,13 @@ namespace ServiceStudio.Presenter
 
             // The generations are captured now, before the work is queued, and passed along to the
             // query.
-            Int32 extraRecord = (fetchExtraRecord ? 1 : 0),
-                viewGeneration = dataSet.ViewGeneration, tableViewGeneration = dataSet.Table.ViewGeneration, recordsToFetch = recordCount + extraRecord;
+            Int32 extraRecord = (fetchExtraRecord ? 1 : 0), recordsToFetch = recordCount + extraRecord;
+            Int64 viewGeneration = dataSet.ViewGeneration, tableViewGeneration = dataSet.Table.ViewGeneration;
             Int32? maxRecords = null;
             Action<AbstractDataSet> onDataSetReady;
             // Only the unfiltered root query uses the query's MaxRecords, capped at the default
             // fetch size. For example, MaxRecords 1000 with 50 records plus one extra gives 51.
-            if (operation == query.Table.RootOperation && groupKeys.IsEmpty())
+            if (operation == dataSet.Table.RootOperation && groupKeys.IsEmpty())
             {
                 onDataSetReady = null;
                 maxRecords = query.MaxRecords.AsIntegerLiteral();
@@ -462,10 +505,24 @@ namespace ServiceStudio.Presenter
                 maxRecords = recordsToFetch;
             }
 
-            QueueWork(cancellationToken =>
+            // The query runs on the preview queue; it reports back through the callback unless the
+            // request was cancelled or the data set changed meanwhile.
+            var queueContext = new QueueContext
             {
-                callback.Target.ExecuteQueryTest(viewGeneration, tableViewGeneration, operation, maxRecords.Value, restoreStructure, onDataSetReady, isCancelled, cancellationToken);
-            });
+                dataSet = dataSet,
+                rootOperation = operation,
+                groupByKeys = groupKeys,
+                presenter = this,
+                callback = callback,
+                viewGeneration = viewGeneration,
+                tableViewGeneration = tableViewGeneration,
+                canExecute = () => !isCancelled(),
+                maxRecords = maxRecords,
+                countRecords = fetchExtraRecord,
+                onDataSetReady = onDataSetReady,
+                requestedRecords = recordCount
+            };
+            QueueWork(queueContext.RunTestQuery);
             return true;
         }
 

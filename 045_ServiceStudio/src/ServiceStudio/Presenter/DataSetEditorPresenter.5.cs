@@ -106,7 +106,7 @@ namespace ServiceStudio.Presenter
 			if (message != null)
 			{
 				PresenterMessageId presenterMessageId = PresenterMessageId.Parse(message.Id);
-				if (presenterMessageId == PresenterMessageId.TestQuery_NoRows && this.dataSet.EntitiesUsedInQuery.Any((AbstractEntity entity) => entity.IsMultiTenant))
+				if (presenterMessageId == PresenterMessageId.TestQuery_NoRows && this.dataSet.EntitiesUsedInQuery.Any((AbstractEntity entity) => entity.EffectiveIsMultitenant))
 				{
 					message = null;
 					TestTenantsManager tenantsManager = Aggregator.TenantsManager;
@@ -117,10 +117,9 @@ namespace ServiceStudio.Presenter
 					}
 					else if (tenantsFor.CountBiggerThan(1))
 					{
-						string testTenant = tenantsManager.GetTestTenantFor(((AbstractObject)this.dataSet).OwnerESpace, out message);
-						// The test tenant id is compared with hyphens removed and case ignored,
-						// while the id with its hyphens is what gets stored.
-						tenantWithNoRecords = tenantsFor.Where((TenantInfo tenant) => tenant.Id.Replace("-", "").Equals(testTenant, StringComparison.OrdinalIgnoreCase)).Select((TenantInfo tenant) => tenant.Id).FirstOrDefault<string>();
+						int? testTenant = tenantsManager.GetTestTenantFor(((AbstractObject)this.dataSet).OwnerESpace, out message);
+						// The tenant shown is the one whose id is the test tenant's.
+						tenantWithNoRecords = tenantsFor.Where(new TenantMatcher { tenantId = testTenant }.MatchesTenant).Select((TenantInfo tenant) => tenant.Name).FirstOrDefault<string>();
 					}
 				}
 			}
@@ -145,21 +144,15 @@ namespace ServiceStudio.Presenter
 			}).Name;
 		}
 		/// <summary>
-		/// Adds a filter that compares one new test local with the grouped key attribute of the
-		/// sources, then stores the key's test value on the implicit parameter. First throws when
-		/// no implicit parameter is named "CurrentKey".
+		/// Restricts the operation to one group of a grouped preview: a filter built from the
+		/// group's key attribute is added to the operation's sources, and the group value becomes
+		/// the test value of the implicit parameter that holds the key attribute.
 		/// </summary>
 		internal static void AddTestLocalVariables(AbstractDataSet aggregate, GroupByKey key, ITableOperation operation)
 		{
-			IParent<LocalVariable> localsParent = aggregate.FindParent<IParent<LocalVariable>>();
-			string firstName = DataSetEditorPresenter.CreateUniqueLocalName(aggregate, localsParent, key.Type);
-			string secondName = DataSetEditorPresenter.CreateUniqueLocalName(aggregate, localsParent, key.Type);
-			operation.AddLocal<ServiceStudio.Model.Filter>((CombineSources sources) => new Equal(new Variable(firstName, key.Type), new VariableReference<AbstractEntityAttribute>(secondName, key.Type, key.Type, sources.GetEntityField(key.Attribute))
-			{
-				FieldReferenceType = FieldReferenceType.AttrReference,
-				EntityScoped = key.Entity
-			}));
-			aggregate.ImplicitParameters.First((DataSetImplicitParameter parameter) => parameter.DisplayName == "CurrentKey").SetTestValue(key.TestValue);
+			var builder = new CombineFilterBuilder { groupByKey = key, tableName = aggregate.Name, parameterText = key.AttributeText };
+			operation.AddLocal<ServiceStudio.Model.Filter>(builder.BuildCombineFilter);
+			aggregate.ImplicitParameters.FirstOrDefault(builder.MatchesParameterText)?.SetTestValue(key.GroupValue);
 		}
 		/// <summary>
 		/// Values of any type other than DateTime are returned unchanged. DateTime values are
@@ -402,7 +395,7 @@ namespace ServiceStudio.Presenter
 			}
 			else
 			{
-				bool flag2 = this.EntityInEdition.EntityAttributes.Any((AbstractEntityAttribute attribute) => !attribute.IsAutoNumber);
+				bool flag2 = this.EntityInEdition.EntityAttributes.Any((AbstractEntityAttribute attribute) => attribute.IsAutoNumber == BridaNia.Model.Implementation.Enumerations.AutoNumber.No);
 				if (flag2)
 				{
 					result = true;

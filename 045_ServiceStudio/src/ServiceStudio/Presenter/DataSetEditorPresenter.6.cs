@@ -175,7 +175,7 @@ namespace ServiceStudio.Presenter
         {
             // Returns null for an unknown key instead of throwing; callers must check when the key
             // may be missing.
-            _attributesDictionary.TryGetValue(attributeGenericKey, out var attribute);
+            currentAttributes.TryGetValue(attributeGenericKey, out var attribute);
             return attribute;
         }
 
@@ -563,8 +563,16 @@ namespace ServiceStudio.Presenter
                 return;
             }
 
-            EditorRegistry.FindElement(joinCondition, JoinCondition.ConditionPropertyDescriptor, MergeContext)
-                .OpenEditor(this, MergeContext, joinCondition, JoinCondition.ConditionPropertyDescriptor, null, false);
+            // A modal editor is shown and applied at once; any other is opened beside the data set.
+            var editor = EditorRegistry.FindElement(joinCondition, JoinCondition.ConditionPropertyDescriptor, MergeContext);
+            if (PresenterExtensions.IsModal(editor.EditorType, MergeContext))
+            {
+                editor.ApplyMerge(this, MergeContext, joinCondition, JoinCondition.ConditionPropertyDescriptor, null);
+            }
+            else
+            {
+                (editor.CreateEditorPresenter(this, MergeContext, joinCondition, JoinCondition.ConditionPropertyDescriptor, null, false) as AbstractStandaloneEditorPresenter)?.Display();
+            }
         }
 
         private void NavigateToSource(string objectId)

@@ -41,11 +41,11 @@ namespace ServiceStudio.Presenter
             // This is computed before the attributes are shown, because showing them clears the
             // Removed flags. All() is true for an empty sequence, so having nothing to show also
             // counts as disabled.
-            bool wasDisabled = missing.All(a => a.Removed);
+            bool wasDisabled = missing.All(a => !a.IsVisible);
             this.ShowPreviewAttributes(missing);
             // When every attribute in this scope was hidden, the enclosing group-by scope is also
             // shown so the preview does not stay empty.
-            if (wasDisabled && root.TryGetParentScopeGroupByOperation() is { } parent)
+            if (wasDisabled && (root as AbstractTableOperation)?.TryGetParentScopeGroupByOperation() is { } parent)
             {
                 this.ShowPreviewAttributes(parent.GetLocalScopeRootOperation().PreviewAttributes);
             }
@@ -104,7 +104,7 @@ namespace ServiceStudio.Presenter
 
         private void NotifyEnvironmentChange()
         {
-            Aggregator.NotifyItemsChanged(EnvironmentChangeType.RefreshLocalPreview);
+            Aggregator.NotifyEnvironmentChanged(EnvironmentChangeType.RefreshLocalPreview);
         }
 
         private void ShowPreferences()
@@ -120,7 +120,7 @@ namespace ServiceStudio.Presenter
             // still has readable text.
             Command.Execute(GetPresenterContext(), $"Rename {obj.Name ?? "null"}", () =>
             {
-                nameHolder.Name = propertyName;
+                return nameHolder.NamePropertyDescriptor.SetValue(obj, propertyName);
             });
         }
 
@@ -193,7 +193,7 @@ namespace ServiceStudio.Presenter
             Command.Execute(GetPresenterContext(), "Change join type", () =>
             {
                 // This cast relies on DSJoinKind and JoinType sharing the same underlying values.
-                JoinCondition.TypeOf.SetValue(joinCondition, (JoinType)joinType);
+                JoinCondition.JoinTypePropertyDescriptor.SetValue(joinCondition, (BridaNia.Model.Implementation.Enumerations.JoinType)joinType);
             });
         }
 
@@ -213,9 +213,9 @@ namespace ServiceStudio.Presenter
             // Both sides are set inside one command, so a single undo restores them together.
             Command.Execute(GetPresenterContext(), "Set attribute name", () =>
             {
-                joinCondition.Target = target;
-                joinCondition.Source = source;
-                return CommandResult.Empty;
+                joinCondition.LeftSource = target as DataSource;
+                joinCondition.RightSource = source as DataSource;
+                return null;
             });
         }
 
@@ -234,7 +234,7 @@ namespace ServiceStudio.Presenter
 
             Command.Execute(GetPresenterContext(), "Set sort direction", () =>
             {
-                AttributeSort.IsDescending.SetValue(sort, newDirection == DSSortDirection.Descending);
+                AttributeSort.SortPropertyDescriptor.SetValue(sort, newDirection == DSSortDirection.Descending ? BridaNia.Model.Implementation.Enumerations.Sort.Descending : BridaNia.Model.Implementation.Enumerations.Sort.Ascending);
                 return CommandResult.Select(sort);
             });
         }
@@ -465,11 +465,11 @@ namespace ServiceStudio.Presenter
             ITableOperation newAttributeOperation = attrRef.FindParent<ITableOperation>();
             // The calculated attribute is added to the nearest table operation that owns the
             // reference, then moved to sit right after it.
-            var att = newAttributeOperation.AddLocal((CombineSources combineOp) => new CalculatedAttribute());
+            var att = newAttributeOperation.AddLocal((CombineSources combineOp) => new CalculatedAttribute(combineOp, NewAttributeLabel));
             ((AbstractTableOperation)att.Parent).MovePreviewAttributesAfter(att.PreviewAttributes, attrRef);
-            // Preview attributes that belong to a CombineSources data table are excluded, and
+            // Preview attributes that belong to a CombineSources operation are excluded, and
             // exactly one attribute must remain, otherwise Single throws.
-            return CommandResult.SelectNew(att.PreviewAttributes.Where((concreteAtt) => !(concreteAtt.DataTable?.Operation is not null && concreteAtt.DataTable.Operation is CombineSources)).Single());
+            return CommandResult.SelectNew(att.PreviewAttributes.Where((concreteAtt) => !(concreteAtt.FindParent<ITableOperation>() is CombineSources)).Single());
         }
 
         private CommandResult OpenCalculatedAttribute(AttributeReference attrRef, DSInteractionKind _interaction)

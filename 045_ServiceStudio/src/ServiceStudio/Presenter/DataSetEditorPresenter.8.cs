@@ -34,7 +34,7 @@ namespace ServiceStudio.Presenter
                 // table operation and starts with the attribute's name plus the looked-up text.
                 filter = attributeReference
                     .FindParent<ITableOperation>()
-                    .AddLocal(to => to.Filters);
+                    .AddLocal(to => new Filter(to));
                 filter.SetCondition(attributeReference.FullNameInScope + StringResources.LookupString(7270));
             }
 
@@ -63,7 +63,7 @@ namespace ServiceStudio.Presenter
             // table operation and starts a fresh selection set.
             if (modificationInformation.Filter == null)
             {
-                var filter = attributeReference.FindParent<ITableOperation>().AddLocal(to => to.Filters);
+                var filter = attributeReference.FindParent<ITableOperation>().AddLocal(to => new Filter(to));
 
                 modificationInformation.Filter = filter;
                 modificationInformation.SelectedRecords = Enumerable.Empty<AbstractStaticRecord>().LegacyToHashSet();
@@ -97,7 +97,7 @@ namespace ServiceStudio.Presenter
                 //Change condition according to number of items in Hashset
                 modificationInformation.Filter.SetCondition(
                         entity.GetStaticRecords().Except(modificationInformation.SelectedRecords).Select(record =>
-                            $"{attributeReference.FullNameInScope} <> {record.GetFullNameInScope(modificationInformation.Filter)}").StrCat(" and "));
+                            $"{attributeReference.FullNameInScope} <> {new AttributeMatcher { Entity = entity, ReferenceNameContext = modificationInformation }.BuildReferenceName(record)}").StrCat(" and "));
             }
 
             // The change is applied to the model directly and nothing is opened or selected.
@@ -274,14 +274,13 @@ namespace ServiceStudio.Presenter
             // propagating.
             return ExecutionExtensions.ExecuteWithFullyVisibleErrorHandling(ExecutionExtensions.LogToTelemetry(ExecutionExtensions.OnError<DSDataTable>(Safe.Function<DSDataTable>(delegate
             {
-                return new DSDataTable()
+                return new DataTableBuildContext
                 {
-                    key = attributes.Key.StrVal,
-                    expanded = attributes.IsExpanded,
-                    attributes = GetTableAttributes(CleanDataTableAttributeInformation(attributes), isClientSide),
-                    error = GetErrorDescription(attributes),
-                    errorState = GetErrorState(attributes)
-                };
+                    Table = attributes,
+                    Presenter = this,
+                    Details = telemetryProperties,
+                    IsClientSideDataSet = isClientSide
+                }.BuildDataTable();
             }), delegate (Exception ex)
             {
                 // The fallback is the default DSDataTable, so callers must tolerate a table with

@@ -328,9 +328,9 @@ namespace ServiceStudio.Presenter
             {
                 if (!MergeContextExtensions.IsMerge(MergeContext))
                 {
-                    // Attributes without a data source reference are made visible before they are
-                    // selected, except in a merge.
-                    var attributes = value.OfType<AttributeReference>().Where(a => a.DataSourceReference == null);
+                    // Hidden attributes are made visible before they are selected, except in a
+                    // merge.
+                    var attributes = value.OfType<AttributeReference>().Where(a => !a.IsVisible);
                     if (attributes.Any())
                     {
                         DataSetEditorCommands.ShowAttributes(GetPresenterContext(), attributes, false);
@@ -346,7 +346,7 @@ namespace ServiceStudio.Presenter
                     objectSelection = objectSelection.DefaultIfEmpty(dataSet);
                 }
 
-                var newSelection = objectSelection.Select(p => p.Key).ToArray();
+                var newSelection = objectSelection.Select(p => p.Key.ToString()).ToArray();
 
                 // SequenceEqual is order-sensitive. The same keys in a different order still
                 // trigger a selection refresh.

@@ -50,6 +50,21 @@ namespace ServiceStudio.Presenter
         public static readonly InteractionItemOrder TestStubs = RegisterOrder(global::StringResources.LookupString(161356),31);
 
         /// <summary>
+        /// Folder names that the element tree compares node folder names against.
+        /// </summary>
+        public static readonly string SitePropertiesFolder = global::StringResources.LookupString(161663);
+        public static readonly string Multilingual = "Multilingual Locales"; // as Locale's tree folder in 003
+        public static readonly string WebReferences = ServiceStudio.Model.ESpace.WebReferencesCollectionMetadata.ESpaceTreeFolder;
+        public static readonly string WebServices = ServiceStudio.Model.ESpace.WebServicesCollectionMetadata.ESpaceTreeFolder;
+        public const string Import = "Import"; // chosen: the tree holds no value for this
+        public const string Tables = "Tables"; // chosen: the tree holds no value for this
+        public const string TableFunctions = "Table Functions"; // chosen: the tree holds no value for this
+        public const string ScreenTypes = "Screen Types"; // chosen: the tree holds no value for this
+        public const string SqlQueries = "SQL Queries"; // chosen: the tree holds no value for this
+        public const string ExternalLibraries = "External Libraries"; // chosen: the tree holds no value for this
+        public const string Root = "Root"; // chosen: the tree holds no value for this
+
+        /// <summary>
         /// Overwrites any existing entry for the name and returns the new order so a field can hold
         /// it directly.
         /// </summary>

@@ -26,18 +26,15 @@ namespace ServiceStudio.Presenter
             // The picker is single-select with a fresh session id on each call, so two pickers
             // never share a session.
             return ElementPickerProvider.CreateElementPickerEditor(
-                aggregatorPresenter: aggregatorPresenter,
-                sessionId: Guid.NewGuid().ToString(),
-                commandTarget: EntityPickerProvider.IconName,
-                isMultiselect: false,
-                title: EntityPickerProvider.Title,
+                baseAggregatorPresenter: aggregatorPresenter,
+                presenterId: Guid.NewGuid().ToString(),
+                pickerTitle: EntityPickerProvider.Title,
+                canRootsCollapse: true,
+                filterPlaceholder: EntityPickerProvider.Watermark,
                 rootElements: rootElements,
                 initialSelection: initialSelection,
                 telemetryData: new ElementPickerProvider.TelemetryData { CommandTarget = EntityPickerProvider.IconName, Label = "SelectEntity" },
-                watermark: EntityPickerProvider.Watermark,
-                closedItems: null,
-                topLevelWindow: null,
-                excludingItems: null);
+                elementsName: EntityPickerProvider.IconName);
         }
 
         /// <summary>
@@ -75,13 +72,13 @@ namespace ServiceStudio.Presenter
             // whose screen command can run; each set is sorted by display text.
             switch (scaffoldingType)
             {
-                case ScaffoldType.BrowseListScreen:
+                case ScaffoldType.List:
                     return aggregator.ActiveESpace.GetAllChildrenOfType<AbstractEntity>()
                         .Where(entity => !entity.IsStaticEntity && entity.IsUserVisible && CreateListScreen.Instance.CanExecute(entity, parentPresenter)).Select(g => ElementPickerProvider.GetPropertyDescriptorForEntity(g)).OrderBy(o => o.StringRepresentation);
-                case ScaffoldType.EditScreen:
+                case ScaffoldType.Details:
                     return aggregator.ActiveESpace.GetAllChildrenOfType<AbstractEntity>()
                         .Where(entity => !entity.IsStaticEntity && entity.IsUserVisible && CreateEditScreen.Instance.CanExecute(entity, parentPresenter)).Select(entity => ElementPickerProvider.GetPropertyDescriptorForEntity(entity)).OrderBy(o => o.StringRepresentation);
-                case ScaffoldType.CrudSuite:
+                case ScaffoldType.CreateClientEntityFromServerEntity:
                     // The full suite takes its candidates from the copyable entities instead of
                     // filtering all entities here.
                     return ClientEntityCommands.GetCopyableEntities(aggregator.ActiveESpace, parentPresenter).Select(entity => ElementPickerProvider.GetPropertyDescriptorForEntity(entity)).OrderBy(o => o.StringRepresentation);

@@ -135,7 +135,7 @@ namespace ServiceStudio.Presenter
                 Closed?.Invoke();
             }
 
-            Aggregator.ReportViewEvent(EnvironmentChangeType.FindResultsChanged);
+            Aggregator.NotifyEnvironmentChanged(EnvironmentChangeType.FindResultsChanged);
 
             base.Dispose();
         }

@@ -149,11 +149,10 @@ namespace ServiceStudio.Presenter
 
             private static AbstractObject FindScope(AbstractObject objectToBeReplaced)
             {
-                // The nearest non-imported scope is tried first, then a flow provider with
-                // variables, then the owner eSpace scope. The result can be null.
-                return objectToBeReplaced.FindNonImportedParent<IScope>()
-                    ?? objectToBeReplaced.FindNonImportedParent<IFlowElementProviderWithVariables>()
-                    ?? objectToBeReplaced.FindNonImportedParent<IOwnerESpaceScope>();
+                // The nearest holder of local variables (an action, a screen or a block) is tried
+                // first, then the owner eSpace. The result can be null.
+                return objectToBeReplaced.FindParent<IParent<LocalVariable>>() as AbstractObject
+                    ?? objectToBeReplaced.FindParent<ESpace>();
             }
 
             public override AbstractObject GetRoot() => base.GetRoot();
@@ -331,7 +330,9 @@ namespace ServiceStudio.Presenter
                     treeView,
                     FilterPlaceholder,
                     Filters.ObjectFilter,
-                    Filters.CollectionFilter);
+                    Filters.CollectionFilter,
+                    0,
+                    null);
 
             // An explicit single selection is used first. If nothing is selected and the filter
             // leaves exactly one leaf, that leaf is used. The result is null unless it also passes

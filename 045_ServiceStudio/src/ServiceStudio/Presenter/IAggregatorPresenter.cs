@@ -30,6 +30,12 @@ namespace ServiceStudio.Presenter
     public interface IAggregatorPresenter :  IAggregatorPresenterWithPublishSupport, ICustomTelemetryProvider, IBaseAggregatorPresenter, IDropTarget, ServiceStudio.PluginAPI.Model.IContext, ITopLevelPresenter
     {
         event Action ActiveESpaceChanged;
+
+        /// <summary>
+        /// The name of the file (in RuntimeImplementation.AutoSavePath) that holds the last automatic
+        /// save of the module, which can be imported again after a crash; null when there is none.
+        /// </summary>
+        string GeneratedErrorImportFilePath() => null;
         event Action<EnvironmentChangeType> EnvironmentChanged;
         /// <summary>
         /// Name of the file used for automatic saves of the open module.
@@ -203,6 +209,10 @@ namespace ServiceStudio.Presenter
         /// One messages pane exists per server operation id.
         /// </summary>
         internal IServerMessagesPanePresenter GetServerMessagesPanePresenter(int serverOperationId);
+        /// <summary>
+        /// Opens the messages pane of a new server operation and returns its id.
+        /// </summary>
+        internal int NewServerMessagesPane(ESpace space, string nodeId, int numberOfSteps);
 
         internal PTAEntryPointsList EntryPointsList { get; }
         internal TestTenantsManager TenantsManager { get; }

@@ -24,6 +24,12 @@ namespace ServiceStudio.Presenter
     {
         ITopLevelView View { get; }
 
+        /// <summary>
+        /// The views of this presenter that can be captured as images for a feedback report: its
+        /// own view when that one can be exported to an image.
+        /// </summary>
+        IEnumerable<IExportableToImageView> ScreenshotableContainers => View is IExportableToImageView exportable ? new[] { exportable } : Array.Empty<IExportableToImageView>();
+
         bool IsFixed { get; }
 
         /// <summary>
@@ -91,6 +97,14 @@ namespace ServiceStudio.Presenter
         void RefreshMainToolBar();
 
         void ResetServerSilentMode();
+
+        /// <summary>
+        /// Takes back the busy cursor that the view shows during slow operations, before a message
+        /// asks for the user's attention; views that show no busy cursor have nothing to reset.
+        /// </summary>
+        void ResetBusyCursor()
+        {
+        }
 
         (IDialogPresenter dialogPresenter, IDialogView dialogView, ViewInterfaceType viewInterface) CreateDialog<ViewInterfaceType>(string presenterId, string windowTitle) where ViewInterfaceType : IWebView;
         /// <summary>

@@ -119,7 +119,7 @@ internal static class PickerElementExtensions
         {
             // System and platform-integrated applications are shown but read-only. The app's own
             // icon falls back to the generic application icon.
-            pickerElementList.Add(new PickerElement(app.Name, app, null, true, false, BridaNia.RuntimeCommon.Constants.IsSystemApplication(app.Key) || SegmentationHelper.IsPlatformIntegratedApp(app.Key), new ServiceStudio.Model.Icon(app.Icon, ServiceStudio.Model.ModelExtensions.ToIcon(BridaNia.RuntimeCommon.Constants.ApplicationIcon)), getModelReferenceMessage(app)));
+            pickerElementList.Add(new PickerElement(app.Name, app, null, true, false, BridaNia.RuntimeCommon.Constants.IsSystemApplication(app.Key) || SegmentationHelper.IsReadOnlyApplication(app.Key), new ServiceStudio.Model.Icon(app.Icon, ServiceStudio.Model.ModelExtensions.ToIcon(BridaNia.RuntimeCommon.Constants.ApplicationIcon)), getModelReferenceMessage(app)));
         }
         return pickerElementList;
     }
@@ -128,7 +128,7 @@ internal static class PickerElementExtensions
         var pickerElementList = new List<IPickerElement>();
         foreach (var app in applications)
         {
-            pickerElementList.Add(new PickerElement(app.Name, app, null, true, false, BridaNia.RuntimeCommon.Constants.IsSystemApplication(app.Key) || SegmentationHelper.IsPlatformIntegratedApp(app.Key), app.Icon, getModelReferenceMessage(app)));
+            pickerElementList.Add(new PickerElement(app.Name, app, null, true, false, BridaNia.RuntimeCommon.Constants.IsSystemApplication(app.Key) || SegmentationHelper.IsReadOnlyApplication(app.Key), app.Icon, getModelReferenceMessage(app)));
         }
         return pickerElementList;
     }

@@ -64,7 +64,7 @@ namespace ServiceStudio.Presenter
         /// Null when the presenter has no communications provider, so callers must handle a missing
         /// connection.
         /// </summary>
-        public ServerConnection ServerConnection => this.presenter.ServerCommunicationsProvider?.GetServerConnection();
+        public ServerConnection ServerConnection => ((ServiceStudio.PluginAPI.IServerCommunicationsProvider)this.presenter.ServerCommunicationsProvider)?.GetServerConnection();
 
         public IContext Context => this.presenter;
 

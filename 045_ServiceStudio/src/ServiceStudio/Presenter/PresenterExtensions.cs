@@ -444,6 +444,16 @@ namespace ServiceStudio.Presenter
             return false;
         }
 
+        /// <summary>
+        /// True for the Name and Type properties of an attribute of an anonymous structure, whose
+        /// rows carry no owner of their own.
+        /// </summary>
+        internal static bool IsNameOrTypePropertyInAnonymousStructure(this AbstractObject obj, PropertyDescriptor property)
+        {
+            return obj is AnonymousStructureAttribute
+                && (property == AnonymousStructureAttribute.NamePropertyDescriptor || property == AnonymousStructureAttribute.TypePropertyDescriptor);
+        }
+
         internal static void OpenLastClosedEspace(this IAggregatorWindow window)
         {
             // The entry is removed from the list before the file check, so a missing file is
@@ -475,11 +485,12 @@ namespace ServiceStudio.Presenter
                         else
                         {
                             //This Espace is from the repository and doesn't exist yet locally, so we need to download it
+                            // Version 0 downloads the latest version; the owner application is not known
+                            // for a closed module.
                             DownloadAndOpen.ExecuteCreatingNewAggregatorAsync(owner, StudioTexts.DownloadESpaceFromRepository_CMDArgument + lastClosedEspaceInfo.Name + StringResources.LookupString(44304),
-                                moduleVersionId: null, version: null, downloadAsEspace: false, dependencyLevel: 0,
-                                moduleKey: lastClosedEspaceInfo.Key, moduleName: lastClosedEspaceInfo.Name, isLockedBySomeoneElse: null,
-                                performLockOnDownload: false, fromPage: false, esPaceOpenedFromSource: ESpaceOpenedFromSource.EspaceBrowser,
-                                    false, null);
+                                ownerApplicationName: null, ownerApplicationKey: null, ownerAppIsIsolated: false, version: 0,
+                                eSpaceKey: lastClosedEspaceInfo.Key, eSpaceName: lastClosedEspaceInfo.Name, initialLastSavePath: null,
+                                silentUpgrade: false, forceModified: false, eSpaceOpenedFrom: ESpaceOpenedFromSource.EspaceBrowser);
                         }
                     });
                 }
@@ -1046,7 +1057,7 @@ namespace ServiceStudio.Presenter
             if (obj is StaticRecord sr)
             {
                 AbstractObjectKind kindObj =
-                    sr.TryGetKind();
+                    sr.AbstractObjectKind;
 
                 if (kindObj != null)
                     return kindObj.GetDescription();

@@ -421,7 +421,7 @@ namespace ServiceStudio.Presenter
                 // Relationships display two read-only lines: the attribute's parent name and the
                 // delete rule.
                 yield return new Property(presenter, rel, IWIInteractSwitchConditionName.IN_INTERACTIONS_INDEX, IWIInteractSwitchConditionName.IN_INTERACTIONS_INDEX, rel.Attribute.GetParent().DisplayName);
-                yield return new Property(presenter, rel, IWIInteractSwitchConditionName.RECORD_SELECTION_MODE, IWIInteractSwitchConditionName.RECORD_SELECTION_MODE, rel.Attribute.DeleteRule.DisplayName());
+                yield return new Property(presenter, rel, IWIInteractSwitchConditionName.RECORD_SELECTION_MODE, IWIInteractSwitchConditionName.RECORD_SELECTION_MODE, BridaNia.Model.Implementation.Enumerations.DisplayNames.DisplayName(rel.Attribute.DeleteRule));
             }
             else if (rootObject is Condition condition && condition.ReferersOfType<SwitchCondition>().Single() is { } truthy)
             {
@@ -429,7 +429,7 @@ namespace ServiceStudio.Presenter
             }
             else if (rootObject is AbstractTestCase testCase)
             {
-                yield return new Property(presenter, rootObject, AbstractTestCase.STATUS_CATEGORY, AbstractTestCase.STATUS_CATEGORY, testCase.Status.DisplayName());
+                yield return new Property(presenter, rootObject, AbstractTestCase.STATUS_CATEGORY, AbstractTestCase.STATUS_CATEGORY, BridaNia.Model.Implementation.Enumerations.DisplayNames.DisplayName(testCase.Status));
                 // A default DateTime means the test never ran, so the value is left empty.
                 yield return new Property(presenter, rootObject, AbstractTestCase.LAST_RUN_CATEGORY, ApplicationStudioPropertyPaneMessages.PROPERTIES_PANE_LAST_RUN_PROPERTY, testCase.LastRun == new DateTime() ? null : testCase.LastRun.GetDateTimeString());
                 // Only the milliseconds component of the duration is shown, e.g. 1.25 s shows

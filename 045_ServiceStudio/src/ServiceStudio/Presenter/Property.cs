@@ -37,8 +37,17 @@ namespace ServiceStudio.Presenter
 {
     [Serializable]
     [DoNotObfuscateType]
-    sealed class Property : BindableObject, IProperty, ServiceStudio.Commands.ICommandTarget
+    sealed class Property : BindableObject, IProperty, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Framework.Recorder.IRecordable
     {
+        /// <summary>
+        /// A recording refers to a property row only to name it; the row is not a model object and
+        /// cannot be deleted.
+        /// </summary>
+        void ServiceStudio.Framework.Recorder.IRecordable.Delete()
+        {
+            throw new NotSupportedException("Property '" + Name + "' cannot be deleted.");
+        }
+
         #region Constants
 
         const string MultipleErrorsMessage = "At least one of the selected elements contains errors in this property.";
@@ -161,7 +170,7 @@ namespace ServiceStudio.Presenter
                                 // the record by setting the value to null.
                                 overrideReadOnly = true;
                                 hideExternalEditor = true;
-                                overrideValue = StringResources.Values_Not_Editable;
+                                overrideValue = StudioResources.Values_Not_Editable;
                                 executeAction = () =>
                                 {
                                     ServiceStudio.Telemetry.SSTelemetry.SystemEvent.Generic(StringResources.LookupString(42589), null, null, StringResources.LookupString(42600), null, false);
@@ -180,7 +189,7 @@ namespace ServiceStudio.Presenter
                                 {
                                     overrideReadOnly = true;
                                     hideExternalEditor = true;
-                                    overrideValue = StringResources.Values_Not_Editable;
+                                    overrideValue = StudioResources.Values_Not_Editable;
                                 }
                                 executeAction = () =>
                                 {

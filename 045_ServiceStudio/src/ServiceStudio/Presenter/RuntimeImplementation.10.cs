@@ -6,7 +6,6 @@ using BridaNia.Model.DependenciesProviders;
 using ServiceStudio.Presenter.AddRemoveReferences;
 using ServiceStudio.ServerCommunications.References;
 using ServiceStudio.UserSettings;
-using StudioVersion = ServiceStudio.Common.Versioning.Version;
 
 
 namespace ServiceStudio.Presenter {
@@ -22,7 +21,7 @@ namespace ServiceStudio.Presenter {
 
             // The pipe name includes the major version, so only senders built for the same major
             // version reach this server.
-            var pipeName = $"{StringResources.LookupString(37453)}{StudioVersion.Major}{StringResources.LookupString(37470)}";
+            var pipeName = $"{StringResources.LookupString(37453)}{ServiceStudio.Common.Versioning.Version.Major}{StringResources.LookupString(37470)}";
             try
             {
                 using (var pipeServer = new NamedPipeServerStream(pipeName, PipeDirection.In, NamedPipeServerStream.MaxAllowedServerInstances))
@@ -48,8 +47,8 @@ namespace ServiceStudio.Presenter {
         public IEnumerable<(ITopLevelPresenter presenter, DecorationCache decCache, ReferenceCache refCache)> GetOpenPresenters() {
             // Each key is looked up again with TryGetValue, so an entry that disappears between
             // the key read and the lookup is skipped instead of throwing.
-            foreach (var presenter in Aggregators.Keys) {
-                if (Aggregators.TryGetValue(presenter, out var tuple)) {
+            foreach (var presenter in referencesCaches.Keys) {
+                if (referencesCaches.TryGetValue(presenter, out var tuple)) {
                     yield return ((ITopLevelPresenter)presenter, tuple.Item1, tuple.Item2.GetMinimalReferenceCacheUsedInSession());
                 }
             }

@@ -141,35 +141,15 @@ namespace ServiceStudio.Presenter
 
             bool Merge()
             {
-                EditorTopLevelPresenter presenter = EditorTopLevelPresenter.GetNewModalEditorTopLevelPresenter(((IAggregatorPresenter)aggregatorPresenter).GetPresenterContext(), obj.NotNull(), prop);
-                return presenter.ShowDialog();
+                // The modal editor of the property is shown over the aggregator, as the properties
+                // pane shows modal editors; it reports whether the edit was applied.
+                return mergeHandler.ApplyMerge(aggregatorPresenter.Concrete() as AbstractPresenter, default(MergeContext), obj, prop, null);
             }
         }
 
         protected override MessageId OpenInBrowserErrorMessageId => PresenterMessageId.OpenInBrowserError;
 
         protected override MessageId OpenFileErrorMessageId => PresenterMessageId.OpenFileError;
-
-        private void ExpandNode(IAggregatorPresenter aggregatorPresenter, TreeViewNode<AbstractObject> node)
-        {
-            bool isExpanded = node.IsExpanded;
-            if (isExpanded)
-                return;
-
-            bool hasMadeGlobalSearch = node.HasChildren;
-
-            // Children are populated first, through the find command, and the node is only marked
-            // expanded once it is known to have children.
-            if (!hasMadeGlobalSearch) // First, populate data if don't have any child
-            {
-                Command.ExecuteReadOnly(aggregatorPresenter.GetPresenterContext(), CommandGuids.Find_ShowChildren, () => { }, false, false);
-
-                node.HasChildren.MustBeTrue();
-            }
-
-            // Then, mark the node as expanded
-            node.IsExpanded = true;
-        }
 
         public override string GetUserState(AbstractObject obj, string property)
         {
@@ -305,7 +285,7 @@ namespace ServiceStudio.Presenter
             MockAggregatorPresenter mockAggregatorPresenter = MockAggregatorPresenter.GetInstanceForESpace(eSpace);
             if (mockAggregatorPresenter != null)
                 return mockAggregatorPresenter;
-            return (Aggregators.SingleOrDefault(a => (((IAggregatorPresenter)a).ESpace == eSpace)));
+            return (Aggregators.SingleOrDefault(a => (((IAggregatorPresenter)a).ActiveESpace == eSpace)));
         }
 
         public override IServerCommunicationsProvider GetDefaultServerCommunicationProvider(IBaseAggregatorPresenter aggregator)
@@ -327,7 +307,7 @@ namespace ServiceStudio.Presenter
                 return mockAggregatorPresenter1.ServerCommunicationsProvider;
             // Same lookup order as GetAggregator. Returns null when no aggregator holds this
             // module.
-            ITopLevelPresenter tlp = (ITopLevelPresenter)(Aggregators.SingleOrDefault(a => (((IAggregatorPresenter)a).ESpace == eSpace)));
+            ITopLevelPresenter tlp = (ITopLevelPresenter)(Aggregators.SingleOrDefault(a => (((IAggregatorPresenter)a).ActiveESpace == eSpace)));
             if (tlp == null)
                 return null;
             return tlp.ServerCommunicationsProvider;

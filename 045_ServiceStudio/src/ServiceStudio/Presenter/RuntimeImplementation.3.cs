@@ -30,7 +30,7 @@ namespace ServiceStudio.Presenter
 {
     public partial class RuntimeImplementation : Runtime
     {
-        public override KnownAppInstallations KnownAppInstallations => aiis;
+        public override KnownAppInstallations KnownAppInstallations => knownAppInstallations;
 
         /// <summary>
         /// Interface to pass to the plugin's activate function.
@@ -72,6 +72,7 @@ namespace ServiceStudio.Presenter
         public override string GetResourcesDirectory(bool perUser = true)
         {
             HostnameFormatter formatter = new HostnameFormatter();
+            formatter.runtime = this;
             formatter.lowerCase = perUser;
             formatter.hostname = GetDefaultResourcesDirectory(formatter.lowerCase);
 
@@ -100,6 +101,22 @@ namespace ServiceStudio.Presenter
                 cachedResourceDirectories.Item2 = new Lazy<string>(formatter.FormatHostnameForLog);
             }
             return cachedResourceDirectories.Item2.Value;
+        }
+
+        /// <summary>
+        /// Resolves the resources directory of <see cref="GetResourcesDirectory"/> once it exists:
+        /// a private resources directory of this major version wins over the default one (per user
+        /// when lowerCase is set, per machine otherwise).
+        /// </summary>
+        private sealed class HostnameFormatter
+        {
+            public RuntimeImplementation runtime;
+            public bool lowerCase;
+            public string hostname;
+
+            internal string FormatHostname() => runtime.FindPrivateResourcesDirectory(perUser: true) ?? hostname;
+
+            internal string FormatHostnameForLog() => runtime.FindPrivateResourcesDirectory(perUser: false) ?? hostname;
         }
 
         private string FindPrivateResourcesDirectory(bool perUser = true)
@@ -184,28 +201,6 @@ namespace ServiceStudio.Presenter
 
         #endregion
 
-        private static bool RunWithBusyIndicator(ITopLevelPresenter presenter, VerySlowOperation operation, ExecutionBehavior executionBehavior = null)
-        {
-            ExclusiveOperationContext context = new ExclusiveOperationContext();
-            context.presenter = presenter;
-            context.operation = operation;
-            context.executionBehavior = executionBehavior;
-            context.result = false;
-
-            // With a presenter, the operation runs while keyboard input is disabled. Without one,
-            // it runs directly on the calling thread. The returned result is whatever the
-            // operation set in the context.
-            if (context.presenter != null)
-            {
-                context.presenter.PrepareForSlowOperation();
-                context.presenter.DisableKeyboardInteractionsIn(context.Run);
-            }
-            else
-            {
-                context.Run();
-            }
-            return context.result;
-        }
 
         #region Singleton
 
@@ -236,7 +231,45 @@ namespace ServiceStudio.Presenter
             TaskScheduler.UnobservedTaskException += OnUnobservedTaskException;
         }
 
+        /// <summary>
+        /// The constructor the public ones chain to: commandLineArgs come without the debug switch,
+        /// and debugModeRequested tells whether it was given. The base constructor runs Initialize
+        /// and loads the presenter assemblies; the window, aggregator and crash bookkeeping is set
+        /// up here.
+        /// </summary>
+        private RuntimeImplementation(string[] commandLineArgs, IProtectedResourcesAccessService protectedResourcesAccessService, bool debugModeRequested, Thread mainThread)
+            : base(commandLineArgs, protectedResourcesAccessService, debugModeRequested)
+        {
+            this.commandLineArgs = commandLineArgs;
+            aggregatorWindows = new Dictionary<IAggregatorWindowView, IAggregatorWindow>();
+            aggregators = new Dictionary<IAggregatorView, IAggregatorPresenter>();
+            // Four remembered crash traces: the crash handler uses the slots as a ring buffer.
+            dialogSlots = new CrashDetails[4];
+            activeDecorationContexts = new System.Collections.Concurrent.ConcurrentDictionary<IAggregatorPresenter, ESpaceBundle>();
+            referencesCaches = new System.Collections.Concurrent.ConcurrentDictionary<IAggregatorPresenter, ValueTuple<AddRemoveReferences.DecorationCache, AddRemoveReferences.ReferencesManager>>();
+            isElevatedLazy = new Lazy<bool?>(SystemInformation.IsProcessRunningElevated);
+            knownAppInstallations = new KnownAppInstallations();
+            lastActivity = DateTime.MinValue;
+        }
+
         public static string ProductVersion => "Service Studio " + Versioning.Version.ToString(3);
+
+        /// <summary>
+        /// One unobserved task exception on its way to the crash handler: ReportException runs in
+        /// the context of the target presenter (aius), reports the exception and marks it observed.
+        /// </summary>
+        private sealed class UnobservedExceptionContext
+        {
+            public RuntimeImplementation Runtime;
+            public UnobservedTaskExceptionEventArgs aiur;
+            public ITopLevelPresenter aius;
+
+            internal void ReportException()
+            {
+                aiur.SetObserved();
+                Runtime.ReportException(aiur.Exception);
+            }
+        }
 
         private void OnUnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
         {
@@ -306,6 +339,22 @@ namespace ServiceStudio.Presenter
             ProxyInfo proxyInfo = Settings.Instance.GetCurrentProxyInfo();
 
             httpClient = HttpClientUtils.CreateDefaultHttpClient(proxyInfo);
+        }
+
+        /// <summary>
+        /// The tracer set up by <see cref="InitializeTelemetry"/>: once telemetry has initialised,
+        /// StartTracing starts the session's root activity (the one the later activities hang from).
+        /// </summary>
+        private sealed class TelemetrySetupContext
+        {
+            public RuntimeImplementation Owner;
+            public ServiceStudio.Common.Observability.ITracer Tracer;
+
+            internal void StartTracing()
+            {
+                SSTelemetry.TelemetryInitialized -= StartTracing;
+                Tracer?.StartActivity("ServiceStudio"); // chosen: the tree holds no value for this
+            }
         }
 
         private void InitializeTelemetry()
@@ -385,9 +434,9 @@ namespace ServiceStudio.Presenter
             // rebuilt the same way the log path was.
             DefaultLogPath = CombineWithBaseDirectory(StringResources.LookupString(39653));
             DefaultCachePath = File.Exists(DefaultLogPath) ? Path.GetFullPath(DefaultLogPath) : CombineWithBaseDirectory(StringResources.LookupString(39653));
-            aiin = GetPathInBaseDirectory(StringResources.LookupString(39671));
+            DefaultDataPath = GetPathInBaseDirectory(StringResources.LookupString(39671));
             DefaultTempPath = GetPathInBaseDirectory(StringResources.LookupString(38144));
-            DefaultExportPath = File.Exists(aiin) ? Path.GetFullPath(aiin) : CombineWithBaseDirectory(StringResources.LookupString(39671));
+            DefaultExportPath = File.Exists(DefaultDataPath) ? Path.GetFullPath(DefaultDataPath) : CombineWithBaseDirectory(StringResources.LookupString(39671));
             DefaultImportPath = File.Exists(DefaultTempPath) ? Path.GetFullPath(DefaultTempPath) : CombineWithBaseDirectory(StringResources.LookupString(38144));
             CrashRateWindow = TimeSpan.FromSeconds(30);
             logRetentionPeriod = TimeSpan.FromDays(2);
@@ -444,7 +493,7 @@ namespace ServiceStudio.Presenter
 
         public void Start(Action onFirstWindowShown = null)
         {
-            aijd = true;
+            running = true;
             InitializeProviders();
             // Commands and object kinds are registered only when the command line has not already
             // been processed, so the registration does not run twice.
@@ -468,7 +517,7 @@ namespace ServiceStudio.Presenter
             }
             catch (Exception ex)
             {
-                EventLogger.WriteError(ex);
+                Providers.Instance.GetGeneralLogger(null).LogException(ex, null, null);
             }
 
             // Startup fails if no auto-registered commands or object kinds were found, before any

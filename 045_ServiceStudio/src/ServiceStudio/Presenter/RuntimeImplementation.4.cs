@@ -65,8 +65,8 @@ namespace ServiceStudio.Presenter
             AbstractMergeUndoWarningProvider.SetInstance(() => new MergeUndoWarningProvider());
             TaskRunnerProvider.SetInstance(() => new ServiceStudio.Common.TaskRunner.TaskRunnerImplementation());
             ServicesFactoryProvider.SetInstance(() => new ServiceStudio.ProcessWatcher.ServicesFactoryImplementation());
-            PendingChangesStore.SetFactory(() => new MergeService());
-            SimilarVerifyMessagesCacheService.SetInstance(() => new SimilarVerifyMessagesCacheServiceImplementation());
+            PendingChangesStore.SetFactory(() => new PendingChangesStore());
+            SimilarVerifyMessagesCacheService.SetInstance(() => new SimilarVerifyMessagesCacheService());
         }
 
         internal void NotifyAggregatorsCommandComplete(PresenterContext presenterContext, CommandResult commandResult)
@@ -180,7 +180,7 @@ namespace ServiceStudio.Presenter
 
         public IAggregatorWindow GetAggregatorWindow(string hostName)
         {
-            return AggregatorWindows.ToArray().FirstOrDefault(window => window.TopLevelPresenters.OfType<ServerPagePresenter>().Any(page => page.HostName == hostName));
+            return AggregatorWindows.ToArray().FirstOrDefault(window => window.TopLevelPresenters.OfType<ServerPagePresenter>().Any(page => page.ServerAddress == hostName));
         }
 
         public IAggregatorWindow GetAggregatorWindow(IAggregatorWindowView aggregatorWindowView)
@@ -270,6 +270,15 @@ namespace ServiceStudio.Presenter
             return nextAggregator;
         }
 
+        /// <summary>
+        /// The application menu's Quit: each window is asked to close, as its own close button
+        /// would, so unsaved work is still asked about.
+        /// </summary>
+        private void OnQuitApplicationRequested()
+        {
+            aggregatorWindows.Keys.ToArray().Apply(windowView => windowView.Close());
+        }
+
         private void OnShutdownRequested()
         {
             IsShuttingDown = true;
@@ -347,11 +356,11 @@ namespace ServiceStudio.Presenter
             ViewImplementationProvider.Instance.Start();
 
             ViewImplementationProvider.Instance.AboutRequested += AboutProvider.ShowAbout;
-            ViewImplementationProvider.Instance.PreferencesRequested += PreferencesProvider.ShowPreferences;
+            ViewImplementationProvider.Instance.PreferencesRequested += () => PreferencesDialogProvider.ShowPreferencesDialog(IsSandboxOrPersonalEnvironment());
             ViewImplementationProvider.Instance.QuitApplicationRequested += OnQuitApplicationRequested;
 
-            ViewImplementationProvider.Instance.ShutdownRequested += OnViewOnShutdownRequested;
-            ViewImplementationProvider.Instance.ShutdownCancelled += OnViewOnShutdownCancelled;
+            ViewImplementationProvider.Instance.ShutdownRequested += OnShutdownRequested;
+            ViewImplementationProvider.Instance.ShutdownCancelled += OnShutdownCancelled;
 
             var firstAggregatorWindow = ShowNewAggregatorWindow();
 
@@ -418,7 +427,7 @@ namespace ServiceStudio.Presenter
                 return firstTopLevelPresenter;
             }
 
-            InitializeAsync().FireAndForgetIgnoringResultAndErrors();
+            WatchForUpdatesAsync().FireAndForgetIgnoringResultAndErrors();
             CheckFirstRunUpdate();
             RegisterCommunications(firstAggregatorWindow.ServerCommunicationsProvider);
 
@@ -488,6 +497,14 @@ namespace ServiceStudio.Presenter
             SingleInstanceManager.Start();
         }
 
+        /// <summary>
+        /// Starts the given startup file as a process of its own.
+        /// </summary>
+        private static void StartAsync(string startupFilePath)
+        {
+            Process.Start(new ProcessStartInfo(startupFilePath) { UseShellExecute = true })?.Dispose();
+        }
+
         private void RunMacOsStartupTask()
         {
             if (!CanRunCommunications())
@@ -541,6 +558,11 @@ namespace ServiceStudio.Presenter
 
             return InnerStartView(autoLoginType, onFirstWindowShown);
         }
+
+        /// <summary>
+        /// File name (without extension) of the crash-handler program beside this one.
+        /// </summary>
+        private const string ServiceStudioCrashHandlerName = "ServiceStudio.CrashHandler"; // chosen: the tree holds no value for this
 
         protected virtual void LaunchCrashHandlerProcess()
         {

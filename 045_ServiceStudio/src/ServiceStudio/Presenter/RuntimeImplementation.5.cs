@@ -71,26 +71,21 @@ namespace ServiceStudio.Presenter {
             return aggregatorWindow;
         }
 
+        /// <summary>
+        /// Signs out every aggregator window logged in to the host of the given communications
+        /// provider (an expired identity session ends them all).
+        /// </summary>
         public override void TrySyncLogOutToAggregatorWindows(ServiceStudio.ServerCommunications.IServerCommunicationsProvider serverCommunicationsProvider, ILoginInfoBase loginInfoOverride = null) {
+            string hostName = serverCommunicationsProvider?.LoginInfo?.HostInfo?.HostName ?? string.Empty;
             Safe.Action(() => {
                 // The window list is copied first because logging out can change AggregatorWindows
                 // during iteration. An error for one window is logged only and does not stop the
                 // others.
-                foreach (var window in this.AggregatorWindows.ToArray()) {
+                foreach (var window in FilterAggregatorWindows(hostName).ToArray()) {
                     try {
-                        var requests = new EceChannelService<IServiceStudioEceService>(loginInfoOverride);
-                        var responseResult = requests.ServiceStudio.PublicLogout(loginInfoOverride);
-                        // The error text is read only when the result is not a success. A response
-                        // holding an error value is then raised as a server-fault warning.
-                        if (!responseResult.IsSuccess()) {
-                            var response = responseResult.GetSuccessValue();
-                            if (response.IsError()) {
-                                var errMessage = response.GetErrorValue();
-                                throw new RuntimeWarningException(Msg.COM_SERVER_FAULT, BridaNiaPlatformName.Name, errMessage);
-                            }
-                        }
+                        window.LogoutAllTopLevelPresenters();
                     } catch (Exception e) {
-                        ExceptionExtensions.ThrowOrLogException(e, crashExperience: CrashExperience.EXCEPTION_LOGGER_LOG_ONLY);
+                        Providers.Instance.GetGeneralLogger().LogException(e);
                     }
                 }
             })
@@ -263,6 +258,11 @@ namespace ServiceStudio.Presenter {
         #region Exception Handling
 
         public event Func<Exception, ExceptionType, string, bool> ExceptionOccurred;
+        /// <summary>
+        /// True from <see cref="Start"/> until <see cref="Cleanup"/> starts; crashes reported outside
+        /// that time are ignored.
+        /// </summary>
+        private volatile bool running;
         protected override bool OnException(Exception exception, ExceptionType exceptionType, PresenterContext presenterContext = null, bool presenterContextSpecific = true,
             CrashExperience crashExperience = CrashExperience.EXCEPTION_VIEWER) {
             // NotImplementedException, whether thrown directly or nested inside, shows an
@@ -288,7 +288,7 @@ namespace ServiceStudio.Presenter {
             } catch (OutOfMemoryException) {
             } catch (Exception e) {
                 Providers.Instance.GetGeneralLogger().Log(LogLevel.Error, nameof(OnException), e);
-                SSTelemetry.Error.Crash(e, isAggregatorCrash: false, ExceptionType.UNKNOWN.ToString(), crashType: CrashExperience.EXCEPTION_NOTIFIER.ToString());
+                SSTelemetry.Error.Crash(e, isUnrecoverable: false, ExceptionType.UNKNOWN.ToString(), crashExperience: CrashExperience.EXCEPTION_NOTIFIER.ToString());
                 return false;
             }
             return true;
@@ -335,6 +335,22 @@ namespace ServiceStudio.Presenter {
             }
 
             return (topLevelPresenter, topLevelPresenters, entireDiagnose);
+        }
+
+        /// <summary>
+        /// The last step of a crash report: a crash the checks above marked as handled needs
+        /// nothing more; any other goes to <see cref="HandleCrash"/> with the presenters found for
+        /// it. A silent crash (one of a burst) takes the recovery path without a new dialog, and
+        /// the notifier experience (console) sends the logs with the report.
+        /// </summary>
+        private void AskAndActivateDebugger(FullStackException exception, ExceptionType exceptionType, PresenterContext presenterContext, CrashExperience crashExperience,
+            bool silent, bool console, bool handled, HashSet<ITopLevelPresenter> presenters, List<FeedbackSubmissionProvider.FeedbackAttachment> attachments, int affectedESpaces) {
+            if (handled) {
+                return;
+            }
+            (ITopLevelPresenter presenter, _, bool entireDiagnose) = ResolveTargetPresenters(presenterContext, presenterContextSpecific: true);
+            HandleCrash(exception, exceptionType, presenterContext, presenter, presenters, entireDiagnose, affectedESpaces, isUIRecovery: silent, comment: null,
+                attachments, crashExperience, isModelCorrupted: false, includeLogs: console);
         }
 
         protected void OnException(FullStackException exception, ExceptionType exceptionType, PresenterContext presenterContext = null, bool presenterContextSpecific = true, CrashExperience crashExperience = CrashExperience.EXCEPTION_VIEWER) {
@@ -432,7 +448,7 @@ namespace ServiceStudio.Presenter {
                         // or notifier is shown.
                         if (this.dialogSlots.FirstOrDefault(q => q.Details == exceptionStacktrace) is var item && item != null &&
                             this.activeOperations < 50) {
-                            if (!this.ApplyCrashExperienceOverride(crashExperience, item, silent)) {
+                            if (!ApplyCrashExperienceOverride(crashExperience, item, silent)) {
                                 this.LogExceptionToTelemetry(exception, exceptionType.ToString(), exceptionText, true, silent);
                                 return;
                             }
@@ -457,7 +473,7 @@ namespace ServiceStudio.Presenter {
                 // them unless the SubmitSilentOMLsInPersonals feature is on.
                 if (!silent && (!console || submitSilentOMLs)) {
                     filesToActivateDebugger.AddRange(CreateBackupEntries(aggregatorsToDeactivate, console));
-                    if (!this.aggregatorDecorationCache.IsEmpty) {
+                    if (!this.referencesCaches.IsEmpty) {
                         filesToActivateDebugger.AddRange(BuildCacheArchives());
                     }
 
@@ -466,7 +482,7 @@ namespace ServiceStudio.Presenter {
                     }
                 }
 
-                int numberOfESpacesDiagnosed = aggregatorsToDeactivate.OfType<IAggregatorPresenter>().SelectMany(a => a.LoadedESpaces).Count();
+                int numberOfESpacesDiagnosed = aggregatorsToDeactivate.OfType<IAggregatorPresenter>().SelectMany(a => a.OpenedESpaces).Count();
 
                 this.AskAndActivateDebugger(exception, exceptionType, presenterContext, crashExperience, silent, console, handled, aggregatorsToDeactivate, filesToActivateDebugger, numberOfESpacesDiagnosed);
             } finally {

@@ -213,6 +213,32 @@ namespace ServiceStudio.Presenter
 				isCrashHandling = false;
 			}
 		}
+		/// <summary>
+		/// The state of one <see cref="HandleCrash"/> call. SubmitInCriticalSection sends the crash
+		/// report for the affected presenters (all of them when useNullPresenters is set), as an
+		/// unrecoverable error when the model is corrupted, tied to the crash telemetry event.
+		/// </summary>
+		private sealed class CrashContext2
+		{
+			public RuntimeImplementation runtime;
+			public bool useNullPresenters;
+			public HashSet<ITopLevelPresenter> presenters;
+			public bool isModelCorrupted;
+			public string comment;
+			public List<FeedbackSubmissionProvider.FeedbackAttachment> attachments;
+			public bool includeLogs;
+			public ITopLevelPresenter presenter;
+			public string fileName;
+			public Guid crashResult;
+
+			internal void SubmitInCriticalSection()
+			{
+				runtime.SubmitFeedback(useNullPresenters ? null : presenters,
+					isModelCorrupted ? FeedbackSubmissionProvider.SubmitFeedbackFrom.UnrecoverableServiceStudioError : FeedbackSubmissionProvider.SubmitFeedbackFrom.ServiceStudioError,
+					comment ?? fileName, attachments.ToArray(), null, "", crashResult, false, null, presenter);
+			}
+		}
+
 		private void LogExceptionToTelemetry(Exception exception, string recoveries, string accumulatedRecoveries, bool closedAggregators, bool finalDecision)
 		{
 			// Telemetry is skipped once more than 5 operations are active, which limits reporting
@@ -468,14 +494,14 @@ namespace ServiceStudio.Presenter
 				// action still runs.
 				decorationCache = new DummyDecorationCache();
 			}
-			aijs.TryAdd(aggregator, (decorationCache, referencesManager));
+			referencesCaches.TryAdd(aggregator, (decorationCache, referencesManager));
 			try
 			{
 				return action();
 			}
 			finally
 			{
-				aijs.TryRemove(aggregator, out _);
+				referencesCaches.TryRemove(aggregator, out _);
 			}
 		}
 		internal void UpdateDecorationContextSpace(IAggregatorPresenter aggregator, ESpace eSpace)

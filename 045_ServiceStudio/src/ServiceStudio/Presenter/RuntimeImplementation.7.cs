@@ -86,7 +86,7 @@ namespace ServiceStudio.Presenter {
         internal static bool AreAllPresentersFreeEdition() {
             // All is true for an empty sequence, so with no top-level presenters open this reports
             // free edition.
-            return Instance.GetAllTopLevelPresenters().All(tlp => tlp.CheckLogicESpaceCurrentEnvironmentType(false));
+            return Instance.GetAllTopLevelPresenters().All(tlp => tlp.ServerCommunicationsProvider?.ServerLicensingInfo?.IsFreeEdition == true);
         }
 
         /// <summary>
@@ -287,7 +287,7 @@ namespace ServiceStudio.Presenter {
             var topLevelPresentersDecorations = new List<FeedbackSubmissionProvider.FeedbackAttachment>();
 
             try {
-                foreach (var (topLevelPresenter, decorationCache, referenceCache) in this.EnumerateCacheEntries()) {
+                foreach (var (topLevelPresenter, decorationCache, referenceCache) in this.GetOpenPresenters()) {
                     // Get decorations
                     var zippedCaches = ZipEntries((decorationCache.GetCacheContent(), $"{StringResources.LookupString(37155)}{topLevelPresenter}{StringResources.LookupString(37170)}"),
                                                   (referenceCache.GetCacheContent(), $"{StringResources.LookupString(37195)}{topLevelPresenter}{StringResources.LookupString(37170)}"));
@@ -305,25 +305,6 @@ namespace ServiceStudio.Presenter {
             return topLevelPresentersDecorations.ToArray();
         }
 
-        /// <summary>
-        /// Gets the caches (decoration and reference) for top level presenters that are loaded.
-        /// </summary>
-        /// <returns>Enumeration of cache (decoration and reference) alongside with the corresponding opened top level presenter.</returns>
-        internal IEnumerable<(ITopLevelPresenter TopLevelPresenter, DecorationCache DecorationCache, ReferenceCache ReferenceCache)> EnumerateCacheEntries() {
-            foreach (ITopLevelPresenter topLevelPresenter in this.GetAllTopLevelPresenters()) {
-                ReferenceCache referenceCache;
-                if (ReferenceCacheHolders.GetReferenceCache(topLevelPresenter) is { } cache) {
-                    referenceCache = cache;
-                }
-                else {
-                    // Presenters without a reference cache are skipped, so callers never see a
-                    // null reference cache.
-                    continue;
-                }
-
-                yield return (topLevelPresenter, topLevelPresenter.ReferenceDecorationCache, referenceCache);
-            }
-        }
 
         /// <summary>
         /// Returns the given files zipped into a single archive.
@@ -431,7 +412,7 @@ namespace ServiceStudio.Presenter {
                     ((TelemetryParameters)telemetryParameters).Add(item.Key, item.Value);
                 }
             }
-            SSTelemetry.SystemEvent.Generic(title, isSensitive: false, parameters: telemetryParameters);
+            SSTelemetry.SystemEvent.Generic(title, parameters: telemetryParameters);
         }
 
         /// <summary>
@@ -443,13 +424,13 @@ namespace ServiceStudio.Presenter {
         public override bool IsShuttingDown {
             // CompareExchange with equal values is used as an atomic read. The setter changes the
             // field only when it holds the opposite value, so 0 and 1 are the only states.
-            get => Interlocked.CompareExchange(ref this.aije, 1, 1) == 1;
+            get => Interlocked.CompareExchange(ref this.isShuttingDown, 1, 1) == 1;
             protected set {
                 if (value) {
-                    Interlocked.CompareExchange(ref this.aije, 1, 0);
+                    Interlocked.CompareExchange(ref this.isShuttingDown, 1, 0);
                 }
                 else {
-                    Interlocked.CompareExchange(ref this.aije, 0, 1);
+                    Interlocked.CompareExchange(ref this.isShuttingDown, 0, 1);
                 }
             }
         }

@@ -153,7 +153,7 @@ namespace ServiceStudio.Presenter
       // newest first.
       ISet<IGeneralLogger> generalLoggerSet = topLevelPresenters.Select<ITopLevelPresenter, IGeneralLogger>((Func<ITopLevelPresenter, IGeneralLogger>) (tlp => BridaNia.Model.Presenter.FrameworkObjectExtensions.GetGeneralLogger(tlp))).LegacyToHashSet<IGeneralLogger>();
       generalLoggerSet.Add(Providers.Instance.GetGeneralLogger((string) null));
-      return generalLoggerSet.SelectMany<IGeneralLogger, ILogEntry>((Func<IGeneralLogger, IEnumerable<ILogEntry>>) (logger => (IEnumerable<ILogEntry>) logger.LogEntries)).OrderByDescending<ILogEntry, DateTime>((Func<ILogEntry, DateTime>) (x => x.timestamp)).Select<ILogEntry, string>((Func<ILogEntry, string>) (entry => entry.data)).ToArray<string>();
+      return generalLoggerSet.SelectMany<IGeneralLogger, ILogEntry>((Func<IGeneralLogger, IEnumerable<ILogEntry>>) (logger => (IEnumerable<ILogEntry>) logger.GetAllLogEntries())).OrderByDescending<ILogEntry, DateTime>((Func<ILogEntry, DateTime>) (x => x.Time)).Select<ILogEntry, string>((Func<ILogEntry, string>) (entry => entry.ToString())).ToArray<string>();
     }
 
     private bool IsRecognizedCrash(Exception e, ExceptionType exceptionType, CrashExperience crashExperience)
@@ -224,7 +224,7 @@ namespace ServiceStudio.Presenter
       // Covers both a null and an empty presenter list.
       if (aggregatorWindow.TopLevelPresenters.IsNullOrEmpty<ITopLevelPresenter>())
         return "No presenters";
-      return string.Join("; ", aggregatorWindow.TopLevelPresenters.Select<ITopLevelPresenter, string>((Func<ITopLevelPresenter, string>) (x => x.ApplicationName)));
+      return string.Join("; ", aggregatorWindow.TopLevelPresenters.Select<ITopLevelPresenter, string>((Func<ITopLevelPresenter, string>) (x => x.Id)));
     }
 
     internal static Tuple<string, string> ParseBuildVersion()
@@ -251,7 +251,7 @@ namespace ServiceStudio.Presenter
       public CrashExperience Experience { get; set; }
     }
 
-    [ObfuscationProperties.DoNotObfuscate]
+    [BridaNia.RuntimeCommon.ObfuscationProperties.DoNotObfuscate]
     protected internal sealed class FullStackException : Exception
     {
       internal const string InnerExceptionMarker = "--->";

@@ -56,7 +56,7 @@ namespace ServiceStudio.Presenter
         protected readonly Dictionary<IAggregatorView, IAggregatorPresenter> aggregators;
         private HttpClient httpClient;
         private StreamWriter logWriter;
-        private bool isShuttingDown;
+        private int isShuttingDown;
         private int crashCount;
         private string lastError;
         protected string[] commandLineArgs;
@@ -92,7 +92,7 @@ namespace ServiceStudio.Presenter
         /// </summary>
         private ShowMessageResult ShowMessageFromMessageId(ITopLevelPresenter topLevelPresenter, MessageId messageId, params string[] parameters)
         {
-            topLevelPresenter?.Disable();
+            topLevelPresenter?.ResetBusyCursor();
 
             return AbstractMessagesProvider.Instance.ShowMessage(MessageDefinition.GetMessage(messageId, parameters), isModal: true, topLevelPresenter.Concrete());
         }
@@ -107,7 +107,7 @@ namespace ServiceStudio.Presenter
             => ShowMessage(topLevelPresenter, selectTopLevelPresenter: false, messageDefinition, richContentParams);
 
         /// <summary>
-        /// The presenter is disabled before the message is shown; selecting it first, when asked,
+        /// The presenter's busy cursor is reset before the message is shown; selecting it first, when asked,
         /// brings it forward so the message appears over the right window. A null presenter is
         /// allowed and the message is shown without an owner.
         /// </summary>
@@ -120,7 +120,7 @@ namespace ServiceStudio.Presenter
                 message?.SelectTopLevelPresenter();
             }
 
-            message?.Disable();
+            message?.ResetBusyCursor();
 
             ShowMessageResult result = AbstractMessagesProvider.Instance.ShowMessage(messageDefinition, isModal: false, message, null, null, null, richContentParams);
 
@@ -144,7 +144,7 @@ namespace ServiceStudio.Presenter
         {
             ITopLevelPresenter message = topLevelPresenter.Concrete();
 
-            message?.Disable();
+            message?.ResetBusyCursor();
 
             ShowMessageResult result = AbstractMessagesProvider.Instance.ShowMessage(messageDefinition, isModal: false, message, url, urlText);
             // Reporting a problem sends only this one message definition along with the eSpace to

@@ -116,7 +116,7 @@ namespace ServiceStudio.Presenter
                     }
                 }
             }).ExecuteWithSilentErrorHandling(nameof(Login));
-            return target.LoginService.TryAutoLoginOrShowLoginDialog(target, loginInfo, LoginOptions.None,
+            return target.LoginService.TryAutoLoginOrShowLoginDialog(target, loginInfo, default(LoginOptions),
                 dialogTitle,
                 loginInstructions,
                 loginInstructionsIcon == default(Icon) ? Icon.Empty : loginInstructionsIcon);
@@ -1153,7 +1153,7 @@ namespace ServiceStudio.Presenter
         {
             var moduleInfo = serverCommunicationsProvider.ApplicationManagementService.GetModules()
                 .Where(m => m.Key.Equals(moduleKey) && m.Kind == ModuleKind.ApplicationModule).FirstOrDefault();
-            if (moduleInfo != null && SegmentationHelper.IsProtected(moduleInfo.ApplicationKey) && !Settings.Instance.AllowProtectedESpacesAndExtensions(moduleInfo.ApplicationKey))
+            if (moduleInfo.Key != null && SegmentationHelper.IsProtected(moduleInfo.ApplicationKey) && !Settings.Instance.AllowProtectedESpacesAndExtensions(moduleInfo.ApplicationKey))
             {
                 msg = null;
                 return false;

@@ -110,7 +110,7 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
             // The Others application, blank applications, Tablet and Extensions kinds are never
             // editable. A missing kind counts as the default value for these checks.
             if (a.Key != Constants.OthersApplicationKey
-                        && !SegmentationHelper.IsBlankApplication(a.Key, null)
+                        && !SegmentationHelper.IsReservedApplication(a.Key, null)
                         && a.ApplicationKind.GetValueOrDefault() != SegmentationKind.Tablet
                         && a.ApplicationKind.GetValueOrDefault() != SegmentationKind.Extensions)
             {
@@ -386,6 +386,65 @@ internal partial class ServerPagePresenter : IServerPagePresenter, ITopLevelPres
 
             // The view refreshes only after every field above has been set.
             RefreshView3();
+        }
+
+        private string templateName;
+
+        /// <summary>
+        /// The save of <see cref="RunSaveOperation"/>: BeginEdit and EndEdit bracket it with the
+        /// presenter's saving state, and EditApplication3 sends the info to the server (null when it
+        /// was saved, otherwise the message to show).
+        /// </summary>
+        private sealed class EditApplicationCommand
+        {
+            public ApplicationDetailsPresenter Owner;
+            public ApplicationInfo Info;
+
+            internal void BeginEdit() => Owner.SetRefreshFlag(true);
+
+            internal MessageDefinition EditApplication3() => Commands.ApplicationCommands.EditApplication(Owner.topLevelPresenter, Info, out _, out _);
+
+            internal void EndEdit() => Owner.SetRefreshFlag(false);
+        }
+
+        /// <summary>
+        /// Applies the outcome of <see cref="ApplyApplicationChanges"/>: a saved info replaces the
+        /// presenter's, and the module entries are rebuilt when the caller asked to validate them now.
+        /// </summary>
+        private sealed class ApplicationInfoApplier
+        {
+            public ApplicationDetailsPresenter Owner;
+            public ApplicationInfo Info;
+            public bool IsPublishedFlag;
+            public bool IsHomeFlag;
+
+            internal void ApplyInfo()
+            {
+                if (!IsHomeFlag)
+                {
+                    return;
+                }
+
+                Owner.ApplicationInfo = Info;
+                if (IsPublishedFlag)
+                {
+                    Owner.BuildModuleEntries();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads the label of the application's template in the background and shows it in the view
+        /// when it arrives.
+        /// </summary>
+        private sealed class ApplicationLabelUpdater
+        {
+            public IApplicationDetailsView View;
+            public ApplicationDetailsPresenter Owner;
+
+            internal void UpdateLabel() => Owner.templateName = Owner.GetTemplateLabel();
+
+            internal void OnApplicationTaskDone(Task task) => View.ApplicationDetailsChanged();
         }
     }
 

@@ -22,7 +22,6 @@ using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using ServiceStudio.UserSettings;
 using ServiceStudio.View;
-using Constants = ServiceStudio.Feature.MetaModel.Constants;
 using CommunicationException = BridaNia.Communication.Identity.Exceptions.CommunicationException;
 
 namespace ServiceStudio.Presenter
@@ -43,17 +42,22 @@ namespace ServiceStudio.Presenter
 
             private IDictionary<string, ApplicationOrModuleListEntry> BuildDependencyEntries(ApplicationInfo applicationInfo)
             {
-                var mandatoryDependencies = topLevelPresenter.GetModelDependencies(applicationInfo.Key);
+                var mandatoryDependencies = ServerCommunicationsHub.ApplicationManagementService.GetApplicationDependenciesDetails(applicationInfo.Key);
                 // A null result means the dependencies could not be obtained. The caller receives
                 // null, not an empty dictionary.
                 if (mandatoryDependencies == null)
                     return null;
-                // Keeps only dependencies of the extendable architecture type.
-                var xmlModuleDependencies = mandatoryDependencies.Where(dep => dep.EntityType == Constants.ExtendableArchitectureType);
 
                 Dictionary<string, ApplicationOrModuleListEntry> xmlDependenciesList = new Dictionary<string, ApplicationOrModuleListEntry>();
-                // Dictionary.Add throws if two dependencies share the same EntityKey string.
-                xmlModuleDependencies.Apply(aod => xmlDependenciesList.Add(aod.EntityKey.ToString(), new ApplicationOrModuleListEntry(aod.EntityName, ApplicationInfo.Key, aod.IsIsolated)));
+                // Dictionary.Add throws if two dependencies share the same Key string.
+                mandatoryDependencies.Apply(aod => xmlDependenciesList.Add(aod.Key.ToString(),
+                    new ApplicationOrModuleListEntry(aod.Key, aod.ApplicationKind, aod.Name, aod.Description,
+                        aod.Icon.IsEmpty() ? Icon.Empty : new Icon(aod.Icon, "ModuleBackend24".ToIcon()),
+                        ApplicationVisibility.IsApplicationVisible(aod.Key), aod.ForgeBaseVersion)
+                    {
+                        IsIsolated = aod.IsIsolated,
+                        ApplicationInfo = aod.ToApplicationInfo()
+                    }));
                 return xmlDependenciesList;
             }
 
@@ -90,8 +94,8 @@ namespace ServiceStudio.Presenter
                     }
                 }
 
-                // Counts only valid references whose ESpaceKey is the platform API system module.
-                hasReferences = !eSpace.References.Where(r => r.Valid && r.ESpaceKey == MetaModel.Constants.PlatformApiSystemModuleKey).IsEmpty();
+                // Counts only valid references to a platform system component (the platform API module is one).
+                hasReferences = !eSpace.References.Where(r => !r.HasDeserializationErrors && r.IsSystemComponentReference).IsEmpty();
 
                 // True when the module has a public screen or block, or references the platform
                 // API module. RefreshAfterChange opens the module for conversion only in that
@@ -224,7 +228,7 @@ namespace ServiceStudio.Presenter
             {
                 // True when no module is left after excluding those with ApplicationKey equal to
                 // the entry's Key, system modules and platform-dependent extensions.
-                return ApplicationInfo.Modules.Where(module => module.ApplicationKey != moduleToMove.Key && !module.IsSystem() && !BridaNia.RuntimeCommon.Constants.IsPlatformDependentExtension(module.Key)).IsEmpty();
+                return ApplicationInfo.Modules.Where(module => module.ApplicationKey != moduleToMove.Key && !IsModuleProtected(module) && !BridaNia.RuntimeCommon.Constants.IsPlatformDependentExtension(module.Key)).IsEmpty();
             }
 
             private bool ValidateEntryRemoval(ApplicationOrModuleListEntry moduleToMove, out bool isAppEmpty)
@@ -314,7 +318,7 @@ namespace ServiceStudio.Presenter
 
                         // The server deletion runs as a very slow operation. statusMessage is only
                         // filled by the delete call and is shown only when the call fails.
-                        if (Runtime.Instance.DoVerySlowOperation(topLevelPresenter, "Deleting application module", () => ApplicationCommands.DeleteApplicationModule(topLevelPresenter, moduleToDelete.OwnerApplicationName, moduleToDelete.OwnerApplicationKey, out statusMessage), VerySlowOperationId.DeleteModule))
+                        if (Runtime.Instance.DoVerySlowOperation(topLevelPresenter, "Deleting application module", () => ServerOperations.DeleteModule(ServerCommunicationsHub, moduleToDelete.Key, moduleKind, out statusMessage), VerySlowOperationId.DeleteModule))
                         {
 
                             if (isAppEmpty)

@@ -288,7 +288,7 @@ namespace ServiceStudio.Presenter
                             RefreshServerInfo2();
                             break;
                         }
-                    case nameof(Settings.MaxRecentModules):
+                    case nameof(Settings.ShowAllApplications):
                         {
                             RefreshList(true, false);
                             break;
@@ -352,7 +352,7 @@ namespace ServiceStudio.Presenter
 
                 parts.Add(item.Description!);
 
-                if (!Settings.Instance.AllowProtectedESpacesAndExtensions(item.Key) && SegmentationHelper.IsSegment(item.Key))
+                if (!Settings.Instance.AllowProtectedESpacesAndExtensions(item.Key) && SegmentationHelper.IsProtected(item.Key))
                 {
                     // The leading space is added only when there is a description before the tag.
                     parts.Add($"{(!isDescriptionEmpty ? " " : String.Empty)}(Protected Segment)");
@@ -368,36 +368,14 @@ namespace ServiceStudio.Presenter
 
             private ApplicationListAppsState GetAppsState()
             {
+                var mapper = new ApplicationItemMapper
+                {
+                    Owner = this,
+                    RecentItems = ServiceStudio.UserSettings.Settings.Instance.GetRecentModules(pagePresenter.ServerAddress, false)
+                };
                 return new ApplicationListAppsState
                 {
-                    applicationsList = GetItems().Select(entry => new ApplicationItem()
-                    {
-                        key = entry.Key.ToString(),
-                        name = entry.Name,
-                        description = BuildEntryDescription(entry),
-                        applicationIcon = entry.Icon?.ToViewResource() ?? Model.Icon.Empty.ToViewResource(),
-                        descriptionAbbreviated = entry.Key == FixedKeys.Tutorial_5Min_App,
-                        defaultButtonArgs = entry.DefaultAction.Action.Target!,
-                        overflowButtonArgs = entry.Menu.Select(menuItem => menuItem.Action.Target!).ToArray(),
-                        isNew = false,
-                        isInstalling = entry.Status == ApplicationStatus.InProgress,
-                        needsUpdate = entry.Status == ApplicationStatus.NeedsInplaceUpdate || entry.Status == ApplicationStatus.NeedsNew,
-                        canSelect = entry.CanSelect,
-                        infoText = null,
-                        uploadProgress = ((int)entry._npid.Value) == -1 ?
-                            (0, new Func<double>(() =>
-                            {
-                                if (entry.ProgressBarValue == entry.Progress) return entry.ProgressBarValue;
-
-                                // Moves the bar one hundredth of the way to the target on each
-                                // call, so it eases toward the target and never passes it.
-                                // Example: at 20 with a target of 80, the next call returns 20.6.
-                                // It keeps returning the bar value until the two are exactly
-                                // equal.
-                                entry.ProgressBarValue = entry.ProgressBarValue + ((entry.Progress - entry.ProgressBarValue) / 100);
-                                return entry.ProgressBarValue;
-                            })) : entry._npid.Value
-                    }).ToArray(),
+                    applicationsList = GetItems().Select(mapper.ToApplicationItem).ToArray(),
                 };
             }
 
@@ -405,32 +383,17 @@ namespace ServiceStudio.Presenter
             {
                 // ToDictionary throws if two items share a key. The lookups below rely on the key
                 // existing, which the earlier Where filter guarantees.
-                var entriesByKey = GetItems().ToDictionary(entry => entry.Key.ToString(), entry => entry);
+                var mapper = new ModuleItemMapper { EntriesByKey = GetItems().ToDictionary(entry => entry.Key.ToString(), entry => entry) };
                 var recentModules = ServiceStudio.UserSettings.Settings.Instance.GetRecentModules(pagePresenter.ServerAddress, false)
-                    .Where(recent => recent.applicationKey != null)
-                    .Where(recent => entriesByKey.ContainsKey(recent.applicationKey))
-                    .OrderByDescending(recent => recent.accessedAt)
+                    .Where(recent => recent.ApplicationKey != null)
+                    .Where(mapper.HasEntry)
+                    .OrderByDescending(recent => recent.LastOpenedDate)
                     .Take(MaxRecentModules);
 
                 return new ApplicationListRecentModulesState
                 {
-                    recentModulesList = recentModules
-                            .Select(recent => new ModuleItem()
-                            {
-                                name = recent.name,
-                                versionTime = recent.accessedAt,
-                                path = entriesByKey[recent.applicationKey].Path!,
-                                asRunningUser = recent.asRunningUser,
-                                application = new Tuple<string, string>(recent.applicationKey, entriesByKey[recent.applicationKey].Name),
-                                moduleIcon = entriesByKey[recent.applicationKey].Icon.ToViewResource()
-                            })
-                            .ToArray(),
+                    recentModulesList = recentModules.Select(mapper.ToModuleItem).ToArray(),
                 };
-            }
-
-            private async Task<ForgeUpdatesState> CheckForgeUpdatesAsync()
-            {
-                return forgeUpdatesProvider.GetUpdates(true);
             }
 
             private void StartForgeUpdateCheck()
@@ -534,7 +497,7 @@ namespace ServiceStudio.Presenter
             private void SendListStatisticsTelemetry(bool is16x9Enabled)
             {
                 // Applications that are still installing are not counted.
-                var installedItems = GetItems()?.Where( entry => entry.Status != ApplicationStatus.InProgress );
+                var installedItems = GetItems()?.Where( entry => !entry.IsInstalling );
 
                 var data = new TelemetryParameters
                 {

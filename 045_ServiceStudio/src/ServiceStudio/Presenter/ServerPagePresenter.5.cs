@@ -24,6 +24,13 @@ namespace ServiceStudio.Presenter
 {
     internal partial class ServerPagePresenter : IServerPagePresenter, ITelemetryInteractionProvider
     {
+        /// <summary>
+        /// The application key and local time of the last install started, to flag a repeated
+        /// install of the same application.
+        /// </summary>
+        private string lastInstalledAppKey;
+        private DateTime lastInstallTime;
+
         internal partial class ApplicationInstaller : IDisposable
         {
             public ApplicationInstaller(ServerPagePresenter presenter)
@@ -38,7 +45,7 @@ namespace ServiceStudio.Presenter
             {
                 // Only segmented keys can need read-only access, so other applications return
                 // without touching the settings.
-                if (!SegmentationHelper.IsSegmented(entry.Key, default(SegmentationKind?)))
+                if (!SegmentationHelper.IsReadOnlyApplication(entry.Key, default(SegmentationKind?)))
                 {
                     return;
                 }
@@ -303,6 +310,8 @@ namespace ServiceStudio.Presenter
                             }
                         }, null, null);
                     }
+                    this.presenter.lastInstalledAppKey = kvp.installState.listEntry.Key.DatabaseValue();
+                    this.presenter.lastInstallTime = DateTime.Now;
                     kvp.isCompleted = false;
                     // The entry is queued before the task starts, so HasPendingInstalls already
                     // reports it while the background work begins.

@@ -627,6 +627,12 @@ namespace ServiceStudio.Presenter
             }
         }
 
+        /// <summary>
+        /// The interaction types the page offers (the ones it reads its interactions with), which its
+        /// shortcut keys are dispatched over.
+        /// </summary>
+        private const InteractionType ServerPageInteractionType = InteractionType.Global | InteractionType.Toolbar | InteractionType.AllMainMenus; // chosen: the tree holds no value for this
+
         private bool HandleShortcutKey(ShortcutKey shortcutKey)
         {
             // The command router gets the first chance at a shortcut. Only then is it dispatched
@@ -650,7 +656,7 @@ namespace ServiceStudio.Presenter
             DisposeResources();
             StopRefreshScheduler();
             InvalidateApplicationsCache();
-            sessionState.Apply(topLevelView);
+            sessionState.Attach(topLevelView);
             ((IServerPageViewModule)serverPageView).Refresh();
             ClearSearch();
             RefreshToolbar();
@@ -686,7 +692,7 @@ namespace ServiceStudio.Presenter
 
         #region Intermediaries
 
-        IEnumerable<TopMenu> ITelemetryInteractionProvider.BuildMainMenu()
+        IEnumerable<TopMenu> ITelemetryInteractionProvider.GetTopMenus()
         {
             return TopPaneService.GetTopMenus(true, Runtime.Instance.DebugMode, Runtime.Instance.SupportMode);
         }

@@ -24,10 +24,10 @@ namespace ServiceStudio.Presenter {
         {
             #region [IServerPageListPresenter] Methods
 
-            async Task<ForgeUpdatesState> IServerPageListPresenter.GetForgeUpdatesState(){
-                var items = GetItems().Where(item => item.Kind == EntryKinds.ForgeApplication);
+            private async Task<ForgeUpdatesState> CheckForgeUpdatesAsync(){
+                var items = GetItems().Where(item => item.ForgeBaseVersion != -1);
                 // Only keys are sent; the installed version is passed as default for every item.
-                var (forgeResult, communicationError) = await forgeApplicationsUpdateProvider.GetUpdatesAsync(parent, items.Select(app => new ForgeApplicationsUpdateProvider.ForgeAppUpdateInfo(app.Key, default)));
+                var (forgeResult, communicationError) = await forgeUpdatesProvider.GetUpdatesAsync(topLevelPresenter, items.Select(app => new ForgeApplicationsUpdateProvider.ForgeAppUpdateInfo(app.Key, default)));
                 // ToDictionary throws on a repeated key, so the forge application entries must
                 // have distinct keys. The Where query is also re-run here, after the await, so the
                 // map reflects the items at this point.
@@ -52,7 +52,7 @@ namespace ServiceStudio.Presenter {
                                 applicationIcon = app.Icon.ImageFile,
                                 hasIcon = app.Icon != Icon.Empty,
                                 generation = (double)app.Generation,
-                                version = versionConverter.ToVersionString(info.ForgeVersion),
+                                version = versionFormatter.FormatVersion(info.ForgeVersion),
                                 isInstalling = app.IsInstalling
                             });
                         }
@@ -64,48 +64,6 @@ namespace ServiceStudio.Presenter {
 
             #endregion
 
-            #region [Private] Methods
-
-            IEnumerable<ApplicationOrModuleListEntry> IntrisicEntries() {
-                // The fixed cards use a rank of -1, and each card's default action label is the
-                // same string as its text. The create card is always yielded; the install card
-                // requires login, and the tutorial card requires both the feature flag and an
-                // installed tutorial.
-                var newApplicationEntry = new ApplicationOrModuleListEntry(FixedKeys.Key_New, null, StringResources.LookupString(94010), StringResources.LookupString(94026), ModelExtensions.ToIcon(StringResources.LookupString(94033)), true, -1);
-                newApplicationEntry.DefaultAction = new InteractionItem(StringResources.LookupString(94087)){Text=StringResources.LookupString(94087), Action = ShowCreationWizard};
-                yield return newApplicationEntry;
-
-                // Install Application
-                if(parent.ServerCommunicationsProvider.IsLoggedIn){
-                    var installApplicationEntry = new ApplicationOrModuleListEntry(FixedKeys.Key_InstallApplication, null, StringResources.LookupString(94107), StringResources.LookupString(94120), ModelExtensions.ToIcon(StringResources.LookupString(94146)), true, -1);
-                    installApplicationEntry.DefaultAction = new InteractionItem(StringResources.LookupString(94196)){Text=StringResources.LookupString(94196), Action = SearchForgePackages};
-                    yield return installApplicationEntry;
-                }
-
-                // Tutorial
-                if(FeaturesProvider.Values.TutorialBigButtonApplicationList && isTutorialInstalled){
-                    var icon = ModelExtensions.ToIcon(StringResources.LookupString(93708));
-                    var applicationEntry = new ApplicationOrModuleListEntry(FixedKeys.FirstTutorialNewRuntime, null, StringResources.LookupString(93771),
-                        StringResources.LookupString(93771),
-                        icon, true, -1);
-                    applicationEntry.DefaultAction = new InteractionItem(StringResources.LookupString(93771)){Text=StringResources.LookupString(93771), Action = StartTour};
-                    yield return applicationEntry;
-                }
-            }
-
-            IEnumerable<ApplicationOrModuleListEntry> WithEntryActions(IEnumerable<ApplicationOrModuleListEntry> entries) {
-                // Visibility is refreshed over the whole sequence before any entry is yielded, so
-                // callers see every entry's IsVisible set even if they stop enumerating early. The
-                // sequence is enumerated twice here, so it should be a materialized collection
-                // rather than a one-shot query.
-                entries.Apply(RefreshVisibility);
-                foreach (var entry in entries) {
-                    ConfigureEntryActions(entry);
-                    yield return entry;
-                }
-            }
-
-            #endregion
 
             internal sealed partial class ApplicationItemMapper
             {
@@ -115,7 +73,7 @@ namespace ServiceStudio.Presenter {
                   var app = RecentItems.FirstOrDefault(item => item.ApplicationKey == applicationKey);
                   // Returns the ticks of the first recent item for this application, or 0 when
                   // there is none. A 0 therefore sorts as never opened.
-                  return app == null ? 0d : app.LastOpenedDate.Ticks;
+                  return app.Equals(RecentItemInfo.Empty) ? 0d : app.LastOpenedDate.Ticks;
                 }
 
                 internal ApplicationItem ToApplicationItem(ApplicationOrModuleListEntry appListEntry)
@@ -185,7 +143,7 @@ namespace ServiceStudio.Presenter {
                 {
                     // Same retry-then-rethrow pattern as the landing page load. PersonalAreas is
                     // only set if the fetch succeeds.
-                    var communicationError = ServerCommunicationsProvider.RetryOnCommunicationError(Presenter.parent.ServerCommunicationsProvider, CapturePersonalAreas);
+                    var communicationError = ServerCommunicationsProvider.RetryOnCommunicationError(Presenter.topLevelPresenter.ServerCommunicationsProvider, CapturePersonalAreas);
                     if (communicationError != null)
                         throw communicationError;
                 }
@@ -206,7 +164,7 @@ namespace ServiceStudio.Presenter {
                 {
                     // Retries are handled by RetryOnCommunicationError. A remaining error is
                     // rethrown so the caller sees the failure instead of an empty landing page.
-                    Exception communicationError = ServerCommunicationsProvider.RetryOnCommunicationError(Presenter.parent.ServerCommunicationsProvider, FetchLandingApplications);
+                    Exception communicationError = ServerCommunicationsProvider.RetryOnCommunicationError(Presenter.topLevelPresenter.ServerCommunicationsProvider, FetchLandingApplications);
                     if (communicationError != null)
                         throw communicationError;
                 }
@@ -215,7 +173,7 @@ namespace ServiceStudio.Presenter {
                 {
                     // This checks the parent's provider rather than the sc passed in. When the
                     // user is logged out, ApplicationInfos stays null and no request is made.
-                    if(!Presenter.parent.ServerCommunicationsProvider.IsLoggedIn)
+                    if(!Presenter.topLevelPresenter.ServerCommunicationsProvider.IsLoggedIn)
                         return;
 
                     var appMngmt = sc.ApplicationManagementService;
@@ -255,7 +213,7 @@ namespace ServiceStudio.Presenter {
                     // An application that is still installing is not opened, even if it is already
                     // flagged as installed.
                     if (!Entry.IsInstalling && Entry.IsInstalled) {
-                        Presenter.host.ShowApplication(Entry.Key, Entry.Name);
+                        Presenter.pagePresenter.ShowApplication(Entry.Key, Entry.Name);
                     }
                 }
             }

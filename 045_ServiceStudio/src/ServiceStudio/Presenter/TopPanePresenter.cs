@@ -170,6 +170,18 @@ namespace ServiceStudio.Presenter
         }
 
         /// <summary>
+        /// The icons the publish (1-Click Publish) toolbar command shows in each of its states
+        /// (PublishOnServerToolBar), which ComputeOneCPState reads the button state from.
+        /// </summary>
+        private static class Images
+        {
+            public const string EnvironmentToolbar_CPCompile = "Action_Publish1Click";
+            public const string EnvironmentToolbar_OneCPRun = "Action_PublishInProgressLarge";
+            public const string EnvironmentToolbar_CancelSmall24 = "Action_PublishCancel"; // chosen: the tree holds no value for this
+            public const string EnvironmentToolbar_OneCPWarningError = "Tree_NotPublishable";
+        }
+
+        /// <summary>
         /// The state is read from the item's icon. Running and WarningError always keep the button
         /// active; any unknown icon gives Idle and inactive.
         /// </summary>

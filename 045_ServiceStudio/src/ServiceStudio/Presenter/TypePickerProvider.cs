@@ -66,7 +66,7 @@ namespace ServiceStudio.Presenter
                         setTypeOnClose(picker.GetPresenterContext(), abstractType);
                     }
                 },
-                obj, autoCompleteWidth: 17250);
+                obj, helpId: 17250);
         }
 
         public static AbstractType PickType(

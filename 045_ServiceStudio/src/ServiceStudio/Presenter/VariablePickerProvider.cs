@@ -39,7 +39,7 @@ namespace ServiceStudio.Presenter
 
             var scopeTreePresenterTuple = PresenterFactory.Current.CreateDialogEditorWindow<ScopeTreePresenter>(presenterId, parentPresenter, dialog, (IPresenter hostPresenter) =>
             {
-                return (ScopeTreePresenter)PresenterFactory.Current.BuildScopeTreePresenter(aggregatorType, hostPresenter, mergeContext, treeView, GetScopeEntryRootFromTargetProperty(obj, prop), InteractionType.None, obj.FindParentOrSelf<Assign>(), true, SEARCH_LABEL, false, NEW_VARIABLE, true);
+                return (ScopeTreePresenter)PresenterFactory.Current.CreateScopeTreePresenter(aggregatorType, hostPresenter, mergeContext, treeView, GetScopeEntryRootFromTargetProperty(obj, prop), InteractionType.None, obj.FindParentOrSelf<Assign>(), true, SEARCH_LABEL, false, NEW_VARIABLE, true);
             });
             var editor = scopeTreePresenterTuple.Item1;
             var treePresenter = scopeTreePresenterTuple.Item2;

@@ -13,6 +13,8 @@ namespace ServiceStudio.PluginAPI.Descriptors.Builtin
         Date,
         Email,
         Search,
-        Text
+        Text,
+        // Used by the NRWidgets plugin (079). // chosen: the tree holds no value for this
+        Currency
     }
 }

@@ -11,6 +11,10 @@ namespace ServiceStudio.PluginAPI.Model.UI
         Datagrid,
         // Used by the Widgets plugin (043). // chosen: the tree holds no value for this
         Desktop,
-        Phone
+        Phone,
+        // Used by the NRWidgets plugin (079). // chosen: the tree holds no value for this
+        Panels,
+        Fluid,
+        FixedWidth
     }
 }

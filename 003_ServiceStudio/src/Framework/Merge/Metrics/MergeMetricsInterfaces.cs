@@ -16,6 +16,11 @@ namespace ServiceStudio.Framework.Merge.Metrics
         /// FinishMerge, CancelMerge, OverrideMerge and FailMerge each end the session with a
         /// matching MergeState; FailMerge also supplies the error behind ErrorMessage.
         /// </summary>
+        /// <summary>
+        /// Opens the session for the three eSpaces of a merge; without a local and a foreign
+        /// eSpace the session records nothing.
+        /// </summary>
+        void StartMerge(ServiceStudio.Model.ESpace localEspace, ServiceStudio.Model.ESpace foreignEspace, ServiceStudio.Model.ESpace baseEspace);
         void FinishMerge();
         void CancelMerge();
         void OverrideMerge();

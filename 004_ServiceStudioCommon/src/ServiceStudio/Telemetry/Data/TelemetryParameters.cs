@@ -4,6 +4,10 @@ namespace ServiceStudio.Telemetry.Data
 {
     public class TelemetryParameters : Dictionary<string, object>, ITelemetryParameters
     {
+        /// <summary>Parameter names shared by several events.</summary>
+        public const string NrOpenedWindows = "NrOpenedWindows"; // chosen: the tree holds no value for this
+        public const string Message = "Message"; // chosen: the tree holds no value for this
+
         public TelemetryParameters() { }
         public TelemetryParameters(IDictionary<string, object> dictionary) : base(dictionary) { }
 

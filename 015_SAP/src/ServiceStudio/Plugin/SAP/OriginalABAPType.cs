@@ -18,5 +18,6 @@ public enum OriginalABAPType
     Byte = 13,
     Table = 14,
     Structure = 15,
-    Class = 16
+    Class = 16,
+    Unknown = 17 // chosen: the tree holds no value for this (the structure attribute default, without a label)
 }

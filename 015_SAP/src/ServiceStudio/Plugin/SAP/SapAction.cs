@@ -16,7 +16,7 @@ namespace ServiceStudio.Plugin.SAP
     /// Contract for a consumed action that carries a remote function's name, description and group,
     /// and creates its own typed input, callback-flow input and output parameters.
     /// </summary>
-    interface ISapAction : IConsumedAction
+    public interface ISapAction : IConsumedAction
     {
         String FunctionName { get; set; }
         String FunctionDescription { get; set; }

@@ -1,3 +1,4 @@
+using ServiceStudio.Plugin.SAP.UI;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.PluginAPI;
@@ -64,7 +65,7 @@ namespace ServiceStudio.Plugin.SAP
             // are handed to the pruning of structures no longer used.
             base.OnBeforeDelete(obj);
             ISapAction sapAction = (ISapAction)obj;
-            SapApiGateway.PruneUnusedStructures((ICustomClient)((IModelObject)sapAction).GetParent(), FunctionNameProperty.GetValue(sapAction));
+            SapApiGateway.PruneUnusedStructures((ICustomClient)((IModelObject)sapAction).GetParent(), FunctionNameProperty.GetValue((ICustomObject)sapAction));
         }
 
         public override bool AllowsCopyPaste()
@@ -176,13 +177,13 @@ namespace ServiceStudio.Plugin.SAP
         /// </summary>
         public override System.Type ConcreteClassType
         {
-            get { return typeof(CustomSapAction); }
+            get { return typeof(SapAction); }
         }
 
         public override string GetESpaceTab()
         {
             // Functions appear on the same eSpace tree tab as the shared SAP action kind.
-            return CustomSapAction.SapActionKind.SharedInstance.ESpaceTreeTab;
+            return SapAction.Kind.Instance.ESpaceTreeTab;
         }
     }
 }

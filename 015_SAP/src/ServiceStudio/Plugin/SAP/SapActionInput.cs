@@ -13,7 +13,7 @@ namespace ServiceStudio.Plugin.SAP
     /// Input parameter that also keeps the remote function's own name, description, type, length
     /// and decimals.
     /// </summary>
-    interface ISapActionInput : IInputParameter
+    public interface ISapActionInput : IInputParameter
     {
         String OriginalName { get; set; }
         String OriginalDescription { get; set; }

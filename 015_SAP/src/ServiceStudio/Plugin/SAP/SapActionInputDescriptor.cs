@@ -27,8 +27,7 @@ namespace ServiceStudio.Plugin.SAP
             "Original SAP Type",
             OriginalABAPType.Integer,
             "",
-            shortcut: SapPluginDescriptor.SapShortName,
-            values: new EnumProperty<OriginalABAPType>.Values
+            predefinedValues: new EnumProperty<OriginalABAPType>.Values
             {
                 { OriginalABAPType.Integer, "Integer" },
                 { OriginalABAPType.Int1,    "Int1" },
@@ -47,8 +46,7 @@ namespace ServiceStudio.Plugin.SAP
                 { OriginalABAPType.Table, "Table" },
                 { OriginalABAPType.Structure, "Structure" },
                 { OriginalABAPType.Class, "Class" }
-            }
-        );
+            });
 
         public override bool PropertyIsReadOnly(ICustomObject obj, Property property)
         {
@@ -212,14 +210,33 @@ namespace ServiceStudio.Plugin.SAP
         }
 
         public override Type ConcreteInterfaceType => typeof(ISapActionInput);
-        public override Type ConcreteClassType => typeof(CustomSapActionInput);
+        public override Type ConcreteClassType => typeof(SapActionInput);
 
         public override string GetESpaceTab()
         {
-            return CustomSapActionInput.SapActionInputKind.SharedInstance.ESpaceTreeTab;
+            return SapActionInput.Kind.Instance.ESpaceTreeTab;
         }
 
         private const string VersionInformation = "17254";
+
+        // Names of the properties of a SAP action input, as OnPropertyUpdate and ValidateProperty
+        // compare them; the Original* properties are declared under these names below.
+        private const string PropertyNameHelpUrl = "HelpUrl"; // chosen: the tree holds no value for this
+        private const string PropertyNameName = "Name"; // chosen: the tree holds no value for this
+        private const string PropertyNameIsMandatory = "IsMandatory"; // chosen: the tree holds no value for this
+        private const string PropertyNameDefaultValue = "DefaultValue"; // chosen: the tree holds no value for this
+        private const string PropertyNameType = "Type"; // chosen: the tree holds no value for this
+        private const string PropertyNameDescription = "Description"; // chosen: the tree holds no value for this
+        private const string PropertyNameOriginalName = "OriginalName"; // chosen: the tree holds no value for this
+        private const string PropertyNameOriginalDescription = "OriginalDescription"; // chosen: the tree holds no value for this
+        private const string PropertyNameOriginalType = "OriginalType"; // chosen: the tree holds no value for this
+        private const string PropertyNameOriginalTypeLength = "OriginalTypeLength"; // chosen: the tree holds no value for this
+        private const string PropertyNameOriginalTypeDecimals = "OriginalTypeDecimals"; // chosen: the tree holds no value for this
+
+        /// <summary>
+        /// Help page of the type-mapping warnings of Validate.
+        /// </summary>
+        private const string FormatErrorHelpUrl = SapPluginDescriptor.PluginDescriptionUrl; // chosen: the tree holds no value for this
 
         /// <summary>
         /// The final true marks the property as inherited from the base input definition.
@@ -243,27 +260,24 @@ namespace ServiceStudio.Plugin.SAP
             "Original Parameter Name",
             null,
             "Original name on the SAP side",
-            false	/* isVisibleInEditor */,
-            shortcut: SapPluginDescriptor.SapShortName,
-            readOnly: true	/* readOnly */);
+            shownInProperties: false,
+            isReadOnly: true);
 
         public static readonly StringProperty OriginalDescriptionProperty = new StringProperty(
             PropertyNameOriginalDescription,
             "",
             null,
             "Original parameter description",
-            isVisibleInEditor: false,
-            shortcut: SapPluginDescriptor.SapShortName,
-            readOnly: true	/* readOnly */);
+            shownInProperties: false,
+            isReadOnly: true);
 
         public static readonly StringProperty OriginalTypeProperty = new StringProperty(
             PropertyNameOriginalType,
             "Original SAP Type",
             null,
             "",
-            false	/* isVisibleInEditor */,
-            shortcut: SapPluginDescriptor.SapShortName,
-            readOnly: true	/* readOnly */);
+            shownInProperties: false,
+            isReadOnly: true);
 
         /// <summary>
         /// The range 0 to Int32.MaxValue allows any non-negative length. A value of 0 is also the
@@ -273,8 +287,7 @@ namespace ServiceStudio.Plugin.SAP
             PropertyNameOriginalTypeLength,
             "Original Type Length",
             "",
-            false	/* isVisibleInEditor */,
-            shortcut: SapPluginDescriptor.SapShortName,
+            shownInProperties: false,
             defaultValue: 0,
             minValue: 0,
             maxValue: Int32.MaxValue);
@@ -287,8 +300,7 @@ namespace ServiceStudio.Plugin.SAP
             PropertyNameOriginalTypeDecimals,
             "Original Type Decimals",
             "",
-            false	/* isVisibleInEditor */,
-            shortcut: SapPluginDescriptor.SapShortName,
+            shownInProperties: false,
             defaultValue: 0,
             minValue: 0,
             maxValue: Int32.MaxValue);

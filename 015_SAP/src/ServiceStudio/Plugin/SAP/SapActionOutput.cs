@@ -13,7 +13,7 @@ namespace ServiceStudio.Plugin.SAP
     /// Output parameter that keeps the same Original* metadata as ISapActionInput, but is stored
     /// through SapActionOutputDescriptor.
     /// </summary>
-    interface ISapActionOutput : IOutputParameter
+    public interface ISapActionOutput : IOutputParameter
     {
         String OriginalName { get; set; }
         String OriginalDescription { get; set; }

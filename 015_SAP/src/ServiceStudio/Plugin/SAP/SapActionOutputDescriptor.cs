@@ -158,14 +158,14 @@ namespace ServiceStudio.Plugin.SAP
 
         public override Type ConcreteClassType
         {
-            get { return typeof(CustomSapActionOutput); }
+            get { return typeof(SapActionOutput); }
         }
 
         public override string GetESpaceTab()
         {
             // The tab is taken from the shared output kind so that this descriptor and that kind
             // always report the same tab.
-            return CustomSapActionOutput.SapActionOutputKind.SharedInstance.ESpaceTreeTab;
+            return SapActionOutput.Kind.Instance.ESpaceTreeTab;
         }
     }
 }

@@ -18,7 +18,7 @@ namespace ServiceStudio.Plugin.SAP
     /// Callback flow with a CallbackType. It creates the same parameter types as ISapAction, so
     /// both owners share SapActionInput and SapActionOutput.
     /// </summary>
-    interface ISapCallbackActionFlow : IPluginCallback
+    public interface ISapCallbackActionFlow : IPluginCallback
     {
         CallbackType CallbackType { get; set; }
         ISapActionInput CreateSapActionInput(string name, IKey key = null);

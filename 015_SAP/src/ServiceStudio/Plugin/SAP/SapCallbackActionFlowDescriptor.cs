@@ -25,7 +25,7 @@ namespace ServiceStudio.Plugin.SAP
         " on every call to any SAP remote functions under the connection. There are three available action flows" +
         " for implementing these customizations: OnBeforeConnection, OnBeforeCall, OnAfterCall (defined in the SAP Connection element).", 
         HasAddCommand = false, Icon = IconCallback)]
-    [Plugin.CustomObject(SapCallbackActionFlowDescriptor_Guid)]
+    [Plugin::CustomObject(SapCallbackActionFlowDescriptor_Guid)]
     public class SapCallbackActionFlowDescriptor : CustomCallbackFlowDescriptor<SapCallbackActionFlowDescriptor, SapClientDescriptor>
     {
         public static readonly EnumProperty<CallbackType> CallbackTypeProperty = new EnumProperty<CallbackType>(
@@ -126,7 +126,7 @@ namespace ServiceStudio.Plugin.SAP
 
         public override Type ConcreteClassType => typeof(SapCallbackActionFlow);
 
-        public override string GetESpaceTab() => SapCallbackActionFlow.SapCallbackActionFlowKind.Instance.ESpaceTreeTab;
+        public override string GetESpaceTab() => SapCallbackActionFlow.Kind.Instance.ESpaceTreeTab;
 
         /// <summary>
         /// Matches on the callback type alone, without the descriptor filter used by the dropdown.
@@ -168,7 +168,7 @@ namespace ServiceStudio.Plugin.SAP
                 var input = onAfterCallFlow.CreateActionInput(SapCallbackActionFlowInputDescriptor_Prop_OnAfterInputType,
                     CustomObjectDescriptor<SapCallbackActionFlowInputDescriptor>.Instance);
 
-                input.SetType(Plugin::TypeKind.Custom);
+                input.SetType(Plugin::TypeKind.Object);
 
                 return onAfterCallFlow;
             }
@@ -191,7 +191,7 @@ namespace ServiceStudio.Plugin.SAP
                 var input = onBeforeCallFlow.CreateActionInput(SapCallbackActionFlowInputDescriptor_Prop_OnBeforeInputType,
                     CustomObjectDescriptor<SapCallbackActionFlowInputDescriptor>.Instance);
 
-                input.SetType(Plugin::TypeKind.Custom);
+                input.SetType(Plugin::TypeKind.Object);
 
                 return onBeforeCallFlow;
             }

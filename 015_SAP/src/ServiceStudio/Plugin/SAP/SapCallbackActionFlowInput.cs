@@ -13,7 +13,7 @@ namespace ServiceStudio.Plugin.SAP
     /// Marker interface with no members beyond IInputParameter. It exists so that callback-flow
     /// inputs get a separate type and descriptor.
     /// </summary>
-    interface ISapCallbackActionFlowInput : IInputParameter
+    public interface ISapCallbackActionFlowInput : IInputParameter
     {
     }
 

@@ -8,6 +8,7 @@ using ServiceStudio.Plugin.SAP.Enumerations;
 using ServiceStudio.PluginAPI.Model.Integration;
 using BridaNia.Model.Plugins;
 using System;
+using ServiceStudio.Plugin.SAP.Resources;
 
 namespace ServiceStudio.Plugin.SAP {
 	
@@ -87,11 +88,11 @@ namespace ServiceStudio.Plugin.SAP {
 		}
 
 		private string GetExtendedProperty(ISapCallbackActionFlowInput obj, string propertyName) {
-			return this.GetHelpUrlForProperties(obj, propertyName);
+			return this.GetHelpUrlForProperties((ICustomObject)obj, propertyName);
 		}
 
 		private string GetHelp(ISapCallbackActionFlowInput obj) {
-			return GetHelpUrl(obj);
+			return GetHelpUrl((ICustomObject)obj);
 		}
 
 		public override Type ConcreteInterfaceType => typeof(ISapCallbackActionFlowInput);
@@ -100,6 +101,6 @@ namespace ServiceStudio.Plugin.SAP {
 		/// The editor tab comes from the concrete object's kind, so descriptor and object always
 		/// show in the same tab.
 		/// </summary>
-		public override string GetESpaceTab() => SapCallbackActionFlowInput.SapCallbackActionFlowInputKind.Instance.ESpaceTreeTab;
+		public override string GetESpaceTab() => SapCallbackActionFlowInput.Kind.Instance.ESpaceTreeTab;
 	}
 }

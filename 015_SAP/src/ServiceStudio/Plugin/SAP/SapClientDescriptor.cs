@@ -60,262 +60,171 @@ namespace ServiceStudio.Plugin.SAP
         /// by GetPropertyDefinitions.
         /// </summary>
         internal static readonly SapCallbackActionFlowDescriptor.CallbackFlowReferenceProperty BeforeConnectionFlow = new SapCallbackActionFlowDescriptor.CallbackFlowReferenceProperty(
-            LabelTextProperty: "Actions.OnBeforeConnection.Label",
-            ActionTextProperty: "Actions.OnBeforeConnection.ActionText",
-            ErrorMessageTextProperty: "Actions.OnBeforeConnection.ErrorMessage",
-            DescriptionTextProperty: "Actions.OnBeforeConnection.Description",
-            SystemDefinedNameIsFixed: true,
-            CallbackType.OnBeforeConnection);
+            name: "Actions.OnBeforeConnection.Label",
+            displayName: "Actions.OnBeforeConnection.Label",
+            description: "Actions.OnBeforeConnection.Description",
+            callbackTypes: new[] { CallbackType.OnBeforeConnection });
 
         internal static readonly SapCallbackActionFlowDescriptor.CallbackFlowReferenceProperty BeforeCallFlow = new SapCallbackActionFlowDescriptor.CallbackFlowReferenceProperty(
-            LabelTextProperty: "Actions.OnBeforeCall.Label",
-            ActionTextProperty: "Actions.OnBeforeCall.ActionText",
-            ErrorMessageTextProperty: "Actions.OnBeforeCall.ErrorMessage",
-            DescriptionTextProperty: "Actions.OnBeforeCall.Description",
-            SystemDefinedNameIsFixed: true,
-            CallbackType.OnBeforeCall);
+            name: "Actions.OnBeforeCall.Label",
+            displayName: "Actions.OnBeforeCall.Label",
+            description: "Actions.OnBeforeCall.Description",
+            callbackTypes: new[] { CallbackType.OnBeforeCall });
 
         internal static readonly SapCallbackActionFlowDescriptor.CallbackFlowReferenceProperty AfterCallFlow = new SapCallbackActionFlowDescriptor.CallbackFlowReferenceProperty(
-            LabelTextProperty: "Actions.OnAfterCall.Label",
-            ActionTextProperty: "Actions.OnAfterCall.ActionText",
-            ErrorMessageTextProperty: "Actions.OnAfterCall.ErrorMessage",
-            DescriptionTextProperty: "Actions.OnAfterCall.Description",
-            SystemDefinedNameIsFixed: true,
-            CallbackType.OnAfterCall);
+            name: "Actions.OnAfterCall.Label",
+            displayName: "Actions.OnAfterCall.Label",
+            description: "Actions.OnAfterCall.Description",
+            callbackTypes: new[] { CallbackType.OnAfterCall });
         #endregion callback descriptors
 
         #region public properties
 
         public static readonly StringProperty AppServerHostProperty = new StringProperty(
-            nameTextProperty: "Properties.AppServerHost.Name",
-            descriptionTextProperty: "Properties.AppServerHost.Description",
-            predefinedValueNamesDelegate: null,
-            valueTextProperty: "Properties.AppServerHost.Value",
-            isObsolete: false,
-            commandsGroup: null,
+            name: "Properties.AppServerHost.Name",
+            displayName: "Properties.AppServerHost.Name",
+            description: "Properties.AppServerHost.Description",
+            mandatory: true,
             defaultValue: "",
-            isRequired: true,
-            isReadOnly: false,
-            isMultiValueFixedInProjectConfiguration: false,
-            unavailableFeature: null);
+            isReadOnly: false);
 
         public static readonly StringProperty SystemIdProperty = new StringProperty(
-            nameTextProperty: "Properties.SystemId.Name",
-            descriptionTextProperty: "Properties.SystemId.Description",
-            predefinedValueNamesDelegate: null,
-            valueTextProperty: "Properties.SystemId.Value",
-            isObsolete: false,
-            commandsGroup: null,
+            name: "Properties.SystemId.Name",
+            displayName: "Properties.SystemId.Name",
+            description: "Properties.SystemId.Description",
+            mandatory: true,
             defaultValue: "",
-            isRequired: true,
-            isReadOnly: false,
-            isMultiValueFixedInProjectConfiguration: false,
-            unavailableFeature: null);
+            isReadOnly: false);
 
         public static readonly StringProperty InstanceNumberProperty = new StringProperty(
-            nameTextProperty: "Properties.InstanceNumber.Name",
-            descriptionTextProperty: "Properties.InstanceNumber.Description",
-            predefinedValueNamesDelegate: null,
-            valueTextProperty: "Properties.InstanceNumber.Value",
-            isObsolete: false,
-            commandsGroup: null,
+            name: "Properties.InstanceNumber.Name",
+            displayName: "Properties.InstanceNumber.Name",
+            description: "Properties.InstanceNumber.Description",
+            mandatory: true,
             defaultValue: "",
-            isRequired: true,
-            isReadOnly: false,
-            isMultiValueFixedInProjectConfiguration: false,
-            unavailableFeature: null);
+            isReadOnly: false);
 
         public static readonly StringProperty SAPRouterProperty = new StringProperty(
-            nameTextProperty: "Properties.SAPRouter.Name",
-            descriptionTextProperty: "Properties.SAPRouter.Description",
-            predefinedValueNamesDelegate: null,
-            valueTextProperty: "Properties.SAPRouter.Value",
-            isObsolete: false,
-            commandsGroup: null,
+            name: "Properties.SAPRouter.Name",
+            displayName: "Properties.SAPRouter.Name",
+            description: "Properties.SAPRouter.Description",
+            mandatory: true,
             defaultValue: "",
-            isRequired: true,
-            isReadOnly: false,
-            isMultiValueFixedInProjectConfiguration: false,
-            unavailableFeature: null);
+            isReadOnly: false);
 
         /// <summary>
         /// Defaults to "000". GetLastConfiguration does not use this default, though.
         /// </summary>
         public static readonly StringProperty ClientProperty = new StringProperty(
-            nameTextProperty: "Properties.Client.Name",
-            descriptionTextProperty: "Properties.Client.Name",
-            predefinedValueNamesDelegate: null,
-            valueTextProperty: "Properties.Client.Name",
-            isObsolete: false,
-            commandsGroup: null,
+            name: "Properties.Client.Name",
+            displayName: "Properties.Client.Name",
+            description: "Properties.Client.Name",
+            mandatory: true,
             defaultValue: "000",
-            isRequired: true,
-            isReadOnly: false,
-            isMultiValueFixedInProjectConfiguration: false,
-            unavailableFeature: null);
+            isReadOnly: false);
         
         public static readonly StringProperty CodepageProperty = new StringProperty(
-            nameTextProperty: "Properties.Codepage.Name",
-            descriptionTextProperty: "Properties.Codepage.Name",
-            predefinedValueNamesDelegate: null,
-            valueTextProperty: "Properties.Codepage.Name",
-            isObsolete: false,
-            commandsGroup: null,
+            name: "Properties.Codepage.Name",
+            displayName: "Properties.Codepage.Name",
+            description: "Properties.Codepage.Name",
+            mandatory: false,
             defaultValue: "",
-            isRequired: false,
-            isReadOnly: false,
-            isMultiValueFixedInProjectConfiguration: false,
-            unavailableFeature: null);
+            isReadOnly: false);
 
         public static readonly StringProperty LanguageProperty = new StringProperty(
-            nameTextProperty: "Properties.Language.Name",
-            descriptionTextProperty: "Properties.Language.Name",
-            predefinedValueNamesDelegate: null,
-            valueTextProperty: "Properties.Language.Name",
-            isObsolete: false,
-            commandsGroup: null,
+            name: "Properties.Language.Name",
+            displayName: "Properties.Language.Name",
+            description: "Properties.Language.Name",
+            mandatory: true,
             defaultValue: "",
-            isRequired: true,
-            isReadOnly: false,
-            isMultiValueFixedInProjectConfiguration: false,
-            unavailableFeature: null);
+            isReadOnly: false);
 
         public static readonly StringProperty AliasUserProperty = new StringProperty(
-            nameTextProperty: "Properties.AliasUser.Name",
-            descriptionTextProperty: "Properties.AliasUser.Description",
-            predefinedValueNamesDelegate: null,
-            valueTextProperty: "Properties.AliasUser.Value",
-            isObsolete: false,
-            commandsGroup: null,
+            name: "Properties.AliasUser.Name",
+            displayName: "Properties.AliasUser.Name",
+            description: "Properties.AliasUser.Description",
+            mandatory: false,
             defaultValue: "",
-            isRequired: false,
-            isReadOnly: false,
-            isMultiValueFixedInProjectConfiguration: false,
-            unavailableFeature: null);
+            isReadOnly: false);
 
         public static readonly StringProperty UserProperty = new StringProperty(
-            nameTextProperty: "Properties.User.Name",
-            descriptionTextProperty: "Properties.User.Description",
-            predefinedValueNamesDelegate: null,
-            valueTextProperty: "Properties.User.Value",
-            isObsolete: false,
-            commandsGroup: null,
+            name: "Properties.User.Name",
+            displayName: "Properties.User.Name",
+            description: "Properties.User.Description",
+            mandatory: true,
             defaultValue: "",
-            isRequired: true,
-            isReadOnly: false,
-            isMultiValueFixedInProjectConfiguration: false,
-            unavailableFeature: null);
+            isReadOnly: false);
 
         /// <summary>
         /// Marked read-only and not required, so a connection can be saved without a password.
         /// </summary>
         public static readonly StringProperty PasswordProperty = new StringProperty(
-            nameTextProperty: "Properties.Password.Name",
-            descriptionTextProperty: "Properties.Password.Name",
-            predefinedValueNamesDelegate: null,
-            valueTextProperty: "Properties.Password.Name",
-            isObsolete: false,
-            commandsGroup: null,
+            name: "Properties.Password.Name",
+            displayName: "Properties.Password.Name",
+            description: "Properties.Password.Name",
+            mandatory: false,
             defaultValue: "",
-            isRequired: false,
-            isReadOnly: true,
-            isMultiValueFixedInProjectConfiguration: false,
-            unavailableFeature: null);
+            isReadOnly: true);
 
         public static readonly StringProperty SAPSSOTicketProperty = new StringProperty(
-            nameTextProperty: "Properties.SAPSSOTicket.Name",
-            descriptionTextProperty: "Properties.SAPSSOTicket.Description",
-            predefinedValueNamesDelegate: null,
-            valueTextProperty: "Properties.SAPSSOTicket.Value",
-            isObsolete: false,
-            commandsGroup: null,
+            name: "Properties.SAPSSOTicket.Name",
+            displayName: "Properties.SAPSSOTicket.Name",
+            description: "Properties.SAPSSOTicket.Description",
+            mandatory: false,
             defaultValue: "",
-            isRequired: false,
-            isReadOnly: false,
-            isMultiValueFixedInProjectConfiguration: false,
-            unavailableFeature: null);
+            isReadOnly: false);
 
         /// <summary>
         /// The pool size and peak limit must be at least 1 and default to 10.
         /// </summary>
         public static readonly IntegerProperty PoolSizeProperty = new IntegerProperty(
-			nameTextProperty: "Properties.PoolSize.Name",
-			descriptionTextProperty: "Properties.PoolSize.Description",
-			valueTextProperty: "Properties.PoolSize.Value",
-			isObsolete: false,
-			commandsGroup: null,
-			defaultValue: 10, 
-			minValue: 1,
-			maxValue: Int32.MaxValue, 
-			isRequired: false,
-			isReadOnly: false,
-			isMultiValueFixedInProjectConfiguration: false,
-			unavailableFeature: null
-		);
+            name: "Properties.PoolSize.Name",
+            displayName: "Properties.PoolSize.Name",
+            description: "Properties.PoolSize.Description",
+            mandatory: false,
+            defaultValue: 10,
+            minValue: 1,
+            maxValue: Int32.MaxValue);
 
 		public static readonly IntegerProperty PeakLimitProperty = new IntegerProperty(
-			nameTextProperty: "Properties.PeakLimit.Name",
-			descriptionTextProperty: "Properties.PeakLimit.Description",
-			valueTextProperty: "Properties.PeakLimit.Value",
-			isObsolete: false,
-			commandsGroup: null,
-			defaultValue: 10, 
-			minValue: 1,
-			maxValue: Int32.MaxValue, 
-			isRequired: false,
-			isReadOnly: false,
-			isMultiValueFixedInProjectConfiguration: false,
-			unavailableFeature: null
-		);
+            name: "Properties.PeakLimit.Name",
+            displayName: "Properties.PeakLimit.Name",
+            description: "Properties.PeakLimit.Description",
+            mandatory: false,
+            defaultValue: 10,
+            minValue: 1,
+            maxValue: Int32.MaxValue);
         
         /// <summary>
         /// The idle and wait timings accept 0 up to Int32.MaxValue. The defaults are 600000 here,
         /// 3600000 for the pool idle timeout and 60000 for the maximum pool wait.
         /// </summary>
         public static readonly IntegerProperty IdleCheckTimeProperty = new IntegerProperty(
-			nameTextProperty: "Properties.IdleCheckTime.Name",
-			descriptionTextProperty: "Properties.IdleCheckTime.Description",
-			valueTextProperty: "Properties.IdleCheckTime.Value",
-			isObsolete: false,
-			commandsGroup: null,
-			defaultValue: 600000, 
-			minValue: 0,
-			maxValue: Int32.MaxValue, 
-			isRequired: false,
-			isReadOnly: false,
-			isMultiValueFixedInProjectConfiguration: false,
-			unavailableFeature: null
-		);
+            name: "Properties.IdleCheckTime.Name",
+            displayName: "Properties.IdleCheckTime.Name",
+            description: "Properties.IdleCheckTime.Description",
+            mandatory: false,
+            defaultValue: 600000,
+            minValue: 0,
+            maxValue: Int32.MaxValue);
 
 		public static readonly IntegerProperty PoolIdleTimeoutProperty = new IntegerProperty(
-			nameTextProperty: "Properties.PoolIdleTimeout.Name",
-			descriptionTextProperty: "Properties.PoolIdleTimeout.Description",
-			valueTextProperty: "Properties.IdleCheckTime.Value",
-			isObsolete: false,
-			commandsGroup: null,
-			defaultValue: 3600000, 
-			minValue: 0,
-			maxValue: Int32.MaxValue, 
-			isRequired: false,
-			isReadOnly: false,
-			isMultiValueFixedInProjectConfiguration: false,
-			unavailableFeature: null
-		);
+            name: "Properties.PoolIdleTimeout.Name",
+            displayName: "Properties.PoolIdleTimeout.Name",
+            description: "Properties.PoolIdleTimeout.Description",
+            mandatory: false,
+            defaultValue: 3600000,
+            minValue: 0,
+            maxValue: Int32.MaxValue);
 		
 		public static readonly IntegerProperty MaxPoolWaitTimeProperty = new IntegerProperty(
-			nameTextProperty: "Properties.MaxPoolWaitTime.Name",
-			descriptionTextProperty: "Properties.MaxPoolWaitTime.Description",
-			valueTextProperty: "Properties.IdleCheckTime.Value",
-			isObsolete: false,
-			commandsGroup: null,
-			defaultValue: 60000, 
-			minValue: 0,
-			maxValue: Int32.MaxValue, 
-			isRequired: false,
-			isReadOnly: false,
-			isMultiValueFixedInProjectConfiguration: false,
-			unavailableFeature: null
-		);
+            name: "Properties.MaxPoolWaitTime.Name",
+            displayName: "Properties.MaxPoolWaitTime.Name",
+            description: "Properties.MaxPoolWaitTime.Description",
+            mandatory: false,
+            defaultValue: 60000,
+            minValue: 0,
+            maxValue: Int32.MaxValue);
 
         /// <summary>
         /// The value defaults to Send and offers exactly two choices. The delegate accepts every
@@ -323,20 +232,16 @@ namespace ServiceStudio.Plugin.SAP
         /// editable.
         /// </summary>
         public static readonly EnumProperty<DefaultValueBehavior> DefaultValueBehaviorProperty = new EnumProperty<DefaultValueBehavior>(
-            nameTextProperty: "Properties.DefaultValueBehavior.Name",
-            descriptionTextProperty: "Properties.DefaultValueBehavior.Description",
-            initialValue: DefaultValueBehavior.Send,
-            valueTextProperty: "Properties.DefaultValueBehavior.Send|Properties.DefaultValueBehavior.DontSend",
-            commandsGroup: null,
-            allowReadonly: true,
-            allowStaticValue: false,
-            definedValues: new EnumProperty<DefaultValueBehavior>.Values
+            name: "Properties.DefaultValueBehavior.Name",
+            displayName: "Properties.DefaultValueBehavior.Name",
+            defaultValue: DefaultValueBehavior.Send,
+            description: "Properties.DefaultValueBehavior.Description",
+            predefinedValues: new EnumProperty<DefaultValueBehavior>.Values
             {
                 { DefaultValueBehavior.Send, "Properties.DefaultValueBehavior.Send" },
                 { DefaultValueBehavior.DontSend, "Properties.DefaultValueBehavior.DontSend" }
             },
-            supportsValueDelegate: (obj, value) => true,
-            unavailableFeature: null);
+            supportsValue: (obj, value) => true);
             
         #endregion public properties
 		#region public
@@ -372,7 +277,7 @@ namespace ServiceStudio.Plugin.SAP
 
 		public override string GetParentFolder()
 		{
-			return ServiceStudio.Model.AbstractObjectKind.Interfaces.ESpaceTreeTab;
+			return "SAP";
 		}
 		#region private
 
@@ -557,12 +462,12 @@ namespace ServiceStudio.Plugin.SAP
         /// </summary>
         string GetHelpUrlForValue(ISapClient client)
         {
-            return GetHelpUrl(client);
+            return GetHelpUrl((ICustomObject)client);
         }
 
         string GetHelpUrlForPropertiesForValue(ISapClient client, string propertyName)
         {
-            return GetHelpUrlForProperties(client, propertyName);
+            return GetHelpUrlForProperties((ICustomObject)client, propertyName);
         }
 
 #endregion locally defined functions
@@ -573,7 +478,7 @@ namespace ServiceStudio.Plugin.SAP
         /// </summary>
         public override Type ConcreteInterfaceType => typeof(ISapClient);
         public override Type ConcreteClassType => typeof(SapClient);
-        public override string GetESpaceTab() => SapClient.SapClientKind.Instance.ESpaceTreeTab;
+        public override string GetESpaceTab() => SapClient.Kind.Instance.ESpaceTreeTab;
 #endregion overrides
 	}
 }

@@ -1,3 +1,4 @@
+using BridaNia.Model.Plugins;
 using BridaNia.Internal.Db;
 using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.ObjectKeys;
@@ -65,49 +66,34 @@ namespace ServiceStudio.Plugin.SAP
         /// This built-in property is only made read-only here; its value comes from the base model.
         /// </summary>
         public static readonly BuiltInProperty IsMandatoryProperty = new BuiltInProperty(
-            name: Messages.SapStructureAttributeMetaInfoPropertyIsMandatoryName,
-            description: "",
-            readOnly: true
-        );
+            name: Messages.SapStructureAttributeMetaInfoPropertyIsMandatoryName);
 
         public static readonly BuiltInProperty DefaultValueProperty = new BuiltInProperty(
-            name: Messages.SapStructureAttributeMetaInfoPropertyDefaultValueName,
-            description: "",
-            readOnly: true
-        );
+            name: Messages.SapStructureAttributeMetaInfoPropertyDefaultValueName);
 
         public static readonly StringProperty OriginalNameProperty = new StringProperty(
             name: Messages.SapStructureAttributeMetaInfoPropertyOriginalNameName,
+            displayName: Messages.SapStructureAttributeMetaInfoPropertyOriginalNameName,
             description: Messages.SapStructureAttributeMetaInfoPropertyOriginalNameDescription,
-            predefinedValues: null,
-            whenEmpty: Messages.SapStructureAttributeMetaInfoPropertyWhenEmpty,
-            isExceptionValue: false,
+            mandatory: false,
             defaultValue: Constants.SAP_EMPTY_VALUE,
-            readOnly: true,
-            obsolete: false,
-            mandatory: false);
+            isReadOnly: true);
 
         public static readonly StringProperty OriginalDescriptionProperty = new StringProperty(
             name: Messages.SapStructureAttributeMetaInfoPropertyOriginalDescriptionName,
+            displayName: Messages.SapStructureAttributeMetaInfoPropertyOriginalDescriptionName,
             description: Messages.SapStructureAttributeMetaInfoPropertyOriginalDescriptionDescription,
-            predefinedValues: null,
-            whenEmpty: Messages.SapStructureAttributeMetaInfoPropertyWhenEmpty,
-            isExceptionValue: false,
+            mandatory: false,
             defaultValue: Constants.SAP_EMPTY_VALUE,
-            readOnly: true,
-            obsolete: false,
-            mandatory: false);
+            isReadOnly: true);
 
         public static readonly StringProperty OriginalTypeProperty = new StringProperty(
             name: Messages.SapStructureAttributeMetaInfoPropertyOriginalTypeName,
+            displayName: Messages.SapStructureAttributeMetaInfoPropertyOriginalTypeName,
             description: Messages.SapStructureAttributeMetaInfoPropertyOriginalTypeDescription,
-            predefinedValues: null,
-            whenEmpty: Messages.SapStructureAttributeMetaInfoPropertyWhenEmpty,
-            isExceptionValue: false,
+            mandatory: false,
             defaultValue: Constants.SAP_EMPTY_VALUE,
-            readOnly: true,
-            obsolete: false,
-            mandatory: false);
+            isReadOnly: true);
 
         /// <summary>
         /// Range 0 to int.MaxValue, with 0 as the default when the import supplies no length.
@@ -316,7 +302,7 @@ namespace ServiceStudio.Plugin.SAP
         /// </summary>
         public override String GetESpaceTab()
         {
-            return SapStructureAttribute.SapStructureAttributeKind.Instance.ESpaceTreeTab;
+            return SapStructureAttribute.Kind.Instance.ESpaceTreeTab;
         }
     }
 }

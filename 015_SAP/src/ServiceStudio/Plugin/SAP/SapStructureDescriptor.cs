@@ -1,3 +1,4 @@
+using BridaNia.Model.Plugins;
 using BridaNia.Internal.Db;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.Plugin.SAP.Enumerations;
@@ -29,14 +30,11 @@ namespace ServiceStudio.Plugin.SAP
         /// </summary>
         public static readonly StringProperty OriginalNameProperty = new StringProperty(
             name: Messages.SapStructureMetaInfoPropertyName,
+            displayName: Messages.SapStructureMetaInfoPropertyName,
             description: Messages.SapStructureMetaInfoPropertyDescription,
-            predefinedValues: null,
-            whenEmpty: Messages.SapStructureMetaInfoPropertyWhenEmpty,
-            isExceptionValue: false,
+            mandatory: false,
             defaultValue: Constants.SAP_EMPTY_VALUE,
-            readOnly: true,
-            obsolete: false,
-            mandatory: false);
+            isReadOnly: true);
 
         /// <summary>
         /// Defaults to Structure, and only the three listed kinds have display labels. The
@@ -135,7 +133,7 @@ namespace ServiceStudio.Plugin.SAP
         /// </summary>
         public override String GetESpaceTab()
         {
-            return SapStructure.SapStructureKind.Instance.ESpaceTreeTab;
+            return SapStructure.Kind.Instance.ESpaceTreeTab;
         }
     }
 }

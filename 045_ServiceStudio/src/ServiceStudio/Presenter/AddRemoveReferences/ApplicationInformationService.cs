@@ -57,7 +57,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
 
             // A pending application key wins over the server's module list; SingleOrDefault throws
             // if the server lists the same module key twice.
-            return espace.PendingApplicationKey != null ? espace.PendingApplicationKey : _moduleInfo.Value.SingleOrDefault(x => x.Key == espace.Key)?.ApplicationKey;
+            return espace.PendingApplicationKey != null ? espace.PendingApplicationKey : _moduleInfo.Value.SingleOrDefault(x => x.Key == espace.Key).ApplicationKey;
         }
 
         internal class TimedCache<T>

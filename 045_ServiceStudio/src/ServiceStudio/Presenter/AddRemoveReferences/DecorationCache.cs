@@ -147,18 +147,18 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
         /// </summary>
         protected override IList<JsonConverter> GetConverters()
         {
-            var converter = new JsonConverters.ObjectKeyConverter();
+            var converter = new ServiceStudio.Common.JsonConverters.ObjectKeyConverter();
             var converterListForDepth1 = new List<JsonConverter>
             {
                 converter
             };
-            var converterForDepth1 = new JsonConverters.DictionaryConverter<ObjectKey, ReferenceDecorationCache>(converterListForDepth1);
+            var converterForDepth1 = new ServiceStudio.Common.JsonConverters.DictionaryConverter<ObjectKey, ReferenceDecorationCache>(converterListForDepth1);
             var converterListForDepth2 = new List<JsonConverter>
             {
                 converter,
                 converterForDepth1
             };
-            var converterForDepth2 = new JsonConverters.DictionaryConverter<ObjectKey, Dictionary<ObjectKey, ReferenceDecorationCache>>(converterListForDepth2);
+            var converterForDepth2 = new ServiceStudio.Common.JsonConverters.DictionaryConverter<ObjectKey, Dictionary<ObjectKey, ReferenceDecorationCache>>(converterListForDepth2);
 
             return new List<JsonConverter>
             {

@@ -23,7 +23,7 @@ public interface IReferenceWrapper : ICommandTarget
     /// <summary>
     /// Returns false when no decoration is cached.
     /// </summary>
-    bool TryGetDecorationCache(out Decoration? decoration);
+    bool TryGetDecorationCache(out Decoration decoration);
     /// <summary>
     /// Call this before reading details that require IsLoaded to be true.
     /// </summary>

@@ -745,6 +745,22 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
             });
         }
 
+        /// <summary>
+        /// A top-level element changed its signature when its compatibility hashes differ on the two
+        /// sides; any other element when its match shows a difference.
+        /// </summary>
+        static bool HasSignatureRelevantChanges(ServiceStudio.Merge.Match match)
+        {
+            if (match.LocalObject is ITopLevelReferenceElement localElement && match.ForeignObject is ITopLevelReferenceElement foreignElement)
+                return localElement.CompatibilitySignatureHash != foreignElement.CompatibilitySignatureHash;
+            return match.Difference != DifferenceType.None;
+        }
+
+        static bool IsChangedChildMatch(ServiceStudio.Merge.Match child)
+        {
+            return child.VisibleDifference != DifferenceType.None;
+        }
+
         public static bool IsIncompatible(ServiceStudio.Merge.Match match, IApplicationInformationService applicationInformationService)
         {
             var obj = match.GetObject();

@@ -809,7 +809,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 return ReferenceUtils.IsUnavailableAndIncompatible(child);
             }
 
-            if (child.VisibleDifference != EQuality.Equal || child.HasConflicts)
+            if (child.VisibleDifference != DifferenceType.None || child.HasConflicts)
             {
                 return true;
             }
@@ -972,7 +972,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
         {
             if (isHidden)
             {
-                if (mergeElement is Match match && match.VisibleDifference == EQuality.Equal && !match.MergeAction.NeedMergeAction())
+                if (mergeElement is Match match && match.VisibleDifference == DifferenceType.None && !match.MergeAction.NeedMergeAction())
                 {
                     return;
                 }

@@ -17,6 +17,13 @@ namespace ServiceStudio.Presenter.BookMeeting;
 
 public class BookMeetingProvider : IBookMeetingProvider
 {
+    // Telemetry parameter names of the book-meeting dialog.
+    private static class TelemetryAttributes
+    {
+        internal const string DialogShowPageUrl = "DialogShowPageUrl"; // chosen: the tree holds no value for this
+        internal const string DialogShowPageUseCase = "DialogShowPageUseCase"; // chosen: the tree holds no value for this
+    }
+
     private ITopLevelPresenter _topLevelPresenter;
 
     private const string BookMeetingDialogId = "BookMeetingDialogId";
@@ -35,7 +42,7 @@ public class BookMeetingProvider : IBookMeetingProvider
 
     public void Display(BookMeetingUseCase useCase)
     {
-        var (dialogPresenter, dialogView, viewModel) = _topLevelPresenter.CreateDialog<IBookMeetingView>(id: BookMeetingDialogId, title: string.Empty);
+        var (dialogPresenter, dialogView, viewModel) = _topLevelPresenter.CreateDialog<IBookMeetingView>(presenterId: BookMeetingDialogId, windowTitle: string.Empty);
 
         viewModel.UseCase = useCase;
 

@@ -11,7 +11,7 @@ namespace ServiceStudio.Presenter.CollectionExtenders
         : AbstractGhostPropertyCollectionExtender<GhostAssignmentCollectionExtender, Assign, Assignment>
     {
         public GhostAssignmentCollectionExtender()
-            : base((CollectionIndex)CollectionIndexValue.Assign_Assignments)
+            : base(CollectionIndex.Assignments)
         { }
 
         /// <summary>

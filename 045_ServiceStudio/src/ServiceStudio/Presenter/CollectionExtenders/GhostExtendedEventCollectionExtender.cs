@@ -13,14 +13,14 @@ namespace ServiceStudio.Presenter.CollectionExtenders
         : AbstractGhostPropertyCollectionExtender<GhostExtendedEventCollectionExtender, IParent<ExtendedEvent>, ExtendedEvent>
     {
         public GhostExtendedEventCollectionExtender()
-            : base((CollectionIndex)CollectionIndexValue.ExtendedEvent_Events)
+            : base(CollectionIndex.ExtendedEvents)
         { }
 
         /// <summary>
         /// Objects that are, or sit inside, an EmailScreen get no blank event row.
         /// </summary>
         protected override bool AppliesTo(IParent<ExtendedEvent> obj, IEnumerable<ExtendedEvent> collection, CollectionIndex index)
-            => !obj.IsOrIsInside<EmailScreen>() && base.AppliesTo(obj, collection, index);
+            => !obj.AsAbstractObject.IsOrIsInside<EmailScreen>() && base.AppliesTo(obj, collection, index);
 
         protected override IEnumerable<PropertyDescriptor> CreateGhostProperties(IParent<ExtendedEvent> obj, int ghostChildIndex, bool forFindText)
         {

@@ -13,7 +13,7 @@ namespace ServiceStudio.Presenter.CollectionExtenders
     public class GhostScriptDependencyCollectionExtender : AbstractGhostPropertyCollectionExtender<GhostScriptDependencyCollectionExtender, IParent<ScriptDependency>, ScriptDependency>
     {
         public GhostScriptDependencyCollectionExtender()
-            : base(CollectionIndex.GhostScriptDependencies)
+            : base(CollectionIndex.ScriptDependencies)
         {
         }
 

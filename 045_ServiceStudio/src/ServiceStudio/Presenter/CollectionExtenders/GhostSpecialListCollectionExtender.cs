@@ -14,7 +14,7 @@ namespace ServiceStudio.Presenter.CollectionExtenders
     public class GhostSpecialListCollectionExtender : AbstractGhostPropertyCollectionExtender<GhostSpecialListCollectionExtender, ComboBox, SpecialListEntry>
     {
         public GhostSpecialListCollectionExtender()
-            : base(CollectionIndex.GhostSpecialListEntries)
+            : base(CollectionIndex.SpecialList)
         {
         }
 

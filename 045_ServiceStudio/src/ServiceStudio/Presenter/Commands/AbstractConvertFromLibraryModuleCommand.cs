@@ -26,7 +26,7 @@ public abstract class AbstractConvertFromLibraryModuleCommand<ConcreteConvertMod
     /// <summary>
     /// Library conversion always passes false, whatever the target kind is.
     /// </summary>
-    internal override void SetStaticEntitiesQueryRestrictionStatus(ESpace eSpace)
+    internal override void PrepareForConversion(ESpace eSpace)
     {
         SetStaticEntitiesQueryRestrictionStatus(eSpace, false);
     }

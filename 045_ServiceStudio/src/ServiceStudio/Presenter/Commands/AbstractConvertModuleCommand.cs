@@ -486,6 +486,13 @@ namespace ServiceStudio.Presenter.Commands
                 onlyOneOccourance = true;
             }
 
+            /// <summary>
+            /// Elements are reported by the display name of their kind, pluralized by count.
+            /// </summary>
+            public ReportElementKind(AbstractObjectKind kind) : this(kind.DisplayName)
+            {
+            }
+
             public ReportElementKind(string elementName, string extraDescription = "")
             {
                 pluralReportElement = elementName;

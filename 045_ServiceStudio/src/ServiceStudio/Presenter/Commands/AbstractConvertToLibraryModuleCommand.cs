@@ -1,7 +1,7 @@
-using WebScreen = ServiceStudio.Model.NRNodes.WebScreen;
-using WebFlow = ServiceStudio.Model.NRFlows.WebFlow;
 namespace ServiceStudio.Presenter.Commands
 {
+    using WebScreen = ServiceStudio.Model.NRNodes.WebScreen;
+    using WebFlow = ServiceStudio.Model.NRFlows.WebFlow;
     using System.Collections.Generic;
     using System.Linq;
     using BridaNia.ObjectKeys;
@@ -43,7 +43,7 @@ namespace ServiceStudio.Presenter.Commands
         /// Strips settings and data that a library module cannot keep, in place, on the module
         /// being converted.
         /// </summary>
-        internal override void HandleConversion(ESpace eSpace)
+        internal override void PrepareForConversion(ESpace eSpace)
         {
             // Static entities in the module that holds runtime definitions keep their current
             // query restriction status.

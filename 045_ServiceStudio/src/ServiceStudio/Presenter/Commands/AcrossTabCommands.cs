@@ -613,7 +613,7 @@ namespace ServiceStudio.Presenter.Commands
                                     // target. Add throws if the same reference key is seen twice
                                     // for one consumer.
                                     var consumerPresenter = !consumerReferences.TryGetValue(consumer.Id, out var consumerDictionary) ? new Dictionary<string, RefreshTarget>() : consumerDictionary;
-                                    consumerPresenter.Add(reference.Key, new RefreshTarget { Element = sourceElem, SignatureHash = target.OwnerESpace.GetFullSignatureHash(sourceElem) });
+                                    consumerPresenter.Add(reference.AsAbstractObject.Key.ToString(), new RefreshTarget { Element = sourceElem, SignatureHash = target.OwnerESpace.GetFullSignatureHash(sourceElem) });
                                     consumerReferences[consumer.Id] = consumerPresenter;
                                 }
                             }
@@ -673,7 +673,7 @@ namespace ServiceStudio.Presenter.Commands
                       
                       foreach (var reference in mainModule.GetAllChildrenOfType<ITopLevelReferenceElement>().ToArray())
                       {
-                          if (consumerReverseMap.TryGetValue(reference.Key, out var sourceElemHash))
+                          if (consumerReverseMap.TryGetValue(reference.AsAbstractObject.Key.ToString(), out var sourceElemHash))
                           {
                               var sourceElem = sourceElemHash.Element;
 
@@ -922,7 +922,7 @@ namespace ServiceStudio.Presenter.Commands
             {
                 // Execution uses the sub-element itself so FindMatchingObject can locate it inside
                 // each consumer.
-                return AutoRegistryType<FindUsagesInAllESpaces>.Instance.Execute(target.AsAbstractObject(), targetPresenter);
+                return AutoRegistryType<FindUsagesInAllESpaces>.Instance.Execute(target.AsAbstractObject, targetPresenter);
             }
 
             public override ShortcutKey GetShortcutKey(ShortcutKeysMappings mappings)
@@ -1226,7 +1226,7 @@ namespace ServiceStudio.Presenter.Commands
                                     consumer =>
                                     {
                                         FindUsagesInLocalESpace(target, blockingStorageToLoadESpace,
-                                            cancellationToConsumersSource, resultsPane, serverExceptionHandleAction, storagePath => ESpace.LoadUnregistered(storagePath));
+                                            cancellationToConsumersSource, resultsPane, serverExceptionHandleAction, storagePath => ESpace.LoadUnregistered(storagePath, null, null));
                                     });
                             }).ContinueWith(task => serverExceptionHandleAction((Exception) task.Exception), TaskContinuationOptions.OnlyOnFaulted);
 

@@ -123,7 +123,7 @@ public static class AddRemoveReferencesCommands
 			return ServiceStudio.Commands.CommandResult.DisplayDialog(() => {
 				// Assumes a folder with dependency content is a direct child of an ESpace. Any
 				// other parent makes the cast throw.
-				ManageReferences((ServiceStudio.Model.ESpace)target.Parent, targetPresenter.Aggregator, null);
+				ManageReferences((ServiceStudio.Model.ESpace)target.Parent, targetPresenter.Aggregator(), null);
 			});
 		}
 
@@ -154,7 +154,7 @@ public static class AddRemoveReferencesCommands
 		{
 			return ServiceStudio.Commands.CommandResult.DisplayDialog(() => {
 				// Passing the reference key opens the manager focused on that reference.
-				ManageReferences(target.Parent, targetPresenter.Aggregator, target.ReferenceKey);
+				ManageReferences(target.Parent, targetPresenter.Aggregator(), target.ReferenceKey);
 			});
 		}
 
@@ -470,7 +470,7 @@ public static class AddRemoveReferencesCommands
 				objectTypeMap.TryGetValue(target.Name, out kindType);
 
 			return ServiceStudio.Commands.CommandResult.DisplayDialog(() => {
-				SearchInOtherModulesDialog.Show(targetPresenter.Aggregator, String.Empty, AddRemoveReferencesCommands.AbstractObjectKindFromType(kindType) );
+				SearchInOtherModulesDialog.Show(targetPresenter.Aggregator(), String.Empty, AddRemoveReferencesCommands.AbstractObjectKindFromType(kindType) );
 			});
 		}
 	}
@@ -486,7 +486,7 @@ public static class AddRemoveReferencesCommands
 		protected override ServiceStudio.Commands.CommandResult InnerExecute(ServiceStudio.Model.Reference target, IPresenter targetPresenter)
 		{
 			return ServiceStudio.Commands.CommandResult.DisplayDialog(() => {
-				SearchInOtherModulesDialog.Show(targetPresenter.Aggregator, String.Empty, null);
+				SearchInOtherModulesDialog.Show(targetPresenter.Aggregator(), String.Empty, null);
 			});
 		}
 	}
@@ -501,7 +501,7 @@ public static class AddRemoveReferencesCommands
 		protected override ServiceStudio.Commands.CommandResult InnerExecute(IAggregatorPresenter target)
 		{
 			return ServiceStudio.Commands.CommandResult.DisplayDialog(() => {
-				SearchInOtherModulesDialog.Show(target.Aggregator, String.Empty, null);
+				SearchInOtherModulesDialog.Show(target, String.Empty, null);
 			});
 		}
 	}
@@ -557,7 +557,7 @@ public static class AddRemoveReferencesCommands
 	{
 		ServiceStudio.Commands.CommandResult result;
 
-		var aggregator = targetPresenter.Aggregator;
+		var aggregator = targetPresenter.Aggregator();
 		var esPaceName = aggregator.OwnerESpace.Name;
 		// Starts empty, so a run that never assigns it reports "nothing removed" instead of null.
 		IEnumerable<UnusedReferenceElem> unusedRefsElem = Array.Empty<UnusedReferenceElem>();
@@ -631,7 +631,7 @@ public static class AddRemoveReferencesCommands
 				logger.Log(LogLevel.Information, StringUtils.F("{0} identifying non existing references", esPaceName), null);
 				// If this pass is cancelled, MarkDangerReferenceElements returns an empty array,
 				// so the deletion step below gets nothing to delete.
-				dangerElems = MarkDangerReferenceElements(references, targetPresenter.Aggregator, cancel2);
+				dangerElems = MarkDangerReferenceElements(references, targetPresenter.Aggregator(), cancel2);
 				if (cancel2.IsCancellationRequested) {
 					logger.Log(LogLevel.Information, StringUtils.F("{0} search for unused dependencies - Canceled during the identification of non existing references", esPaceName), null);
 					logger.Log(LogLevel.Information, StringUtils.F("{0} identification of non existing references stopped", esPaceName), null);
@@ -643,7 +643,7 @@ public static class AddRemoveReferencesCommands
 
 				logger.Log(LogLevel.Information, StringUtils.F("{0} looking for elements that still use unavailable references", esPaceName), null);
 			}, null, null, null, true, false);
-			RuntimeImplementation.DoVerySlowOperation(targetPresenter.Aggregator, findUnused, null);
+			RuntimeImplementation.DoVerySlowOperation(targetPresenter.Aggregator(), findUnused, null);
 
 			logger.Log(LogLevel.Information, StringUtils.F("Loop {0} search for unused dependencies - Canceled in the elements removal", ++loops), null);
 
@@ -777,7 +777,7 @@ public static class AddRemoveReferencesCommands
 			// Hidden elements are deleted but never reported. TryAdd keeps the first entry when a
 			// Key repeats.
 			if (!hidden) {
-				unusedReferences.TryAdd(referenceElem.Key, new UnusedReferenceElem(referenceElem.AsAbstractObject.DisplayName, referenceElem.AsAbstractObject.AbstractObjectKind.DisplayName, reference?.DisplayName ?? String.Empty));
+				unusedReferences.TryAdd(referenceElem.AsAbstractObject.Key.ToString(), new UnusedReferenceElem(referenceElem.AsAbstractObject.DisplayName, referenceElem.AsAbstractObject.AbstractObjectKind.DisplayName, reference?.DisplayName ?? String.Empty));
 			}
 		}
 		return unusedReferences.Values;

@@ -513,7 +513,7 @@ namespace ServiceStudio.Presenter.Commands
             return false;
         }
 
-        public static bool OpenAddRemovePicker(ITopLevelPresenter topLevelPresenter, IList<ApplicationOrModuleListEntry> modules, out ApplicationOrModuleListEntry destinationModule)
+        public static bool OpenAddRemovePicker(ITopLevelPresenter topLevelPresenter, System.Collections.Generic.IList<ApplicationOrModuleListEntry> modules, out ApplicationOrModuleListEntry destinationModule)
         {
             string title = PresenterStrings.AddRemoveModulesPicker_TopTitle;
             var elements = PickerElementExtensions.ToApplicationOrModulePickerElements(modules, x => GetModuleLabel(x.Name));

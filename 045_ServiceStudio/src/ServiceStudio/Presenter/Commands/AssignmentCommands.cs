@@ -59,7 +59,7 @@ public static class AssignmentCommands
                 // When the Assign has exactly one outgoing link, the new node is dropped onto that
                 // link at the midpoint between the Assign and the link's target, so it is inserted
                 // into the existing flow.
-                targetPresenter.GetPresenterContext().Drop(newAssign, link, targetPresenter, new InSpecificPointDropTargetRelativeLocation((assign.X + link.TargetNode.X) / 2, (assign.Y + link.TargetNode.Y) / 2), AllowedDropTypes.ExpressionInput);
+                DragDropCommands.Drop(targetPresenter.GetPresenterContext(), newAssign, link, targetPresenter, new InSpecificPointDropTargetRelativeLocation((assign.X + link.TargetNode.X) / 2, (assign.Y + link.TargetNode.Y) / 2), AllowedDropTypes.ExpressionInput, null, null);
             }
             else
             {

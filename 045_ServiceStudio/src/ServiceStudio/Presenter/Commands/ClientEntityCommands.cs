@@ -27,7 +27,7 @@ namespace ServiceStudio.Presenter.Commands
         /// </summary>
         private static Entity PickAndCloneEntity(IPresenter presenter)
         {
-            AbstractEntity pickedEntity = EntityPickerProvider.PickEntity((IAggregatorPresenter)presenter.Aggregator, global::ServiceStudio.Commands.CrudCommands.ScaffoldType.Entity);
+            AbstractEntity pickedEntity = EntityPickerProvider.PickEntity((IAggregatorPresenter)presenter.Aggregator, global::ServiceStudio.Commands.CrudCommands.ScaffoldType.CreateClientEntityFromServerEntity);
             if (pickedEntity != null)
             {
                 return CloneEntity(pickedEntity, presenter);

@@ -323,7 +323,7 @@ private class CleanupCommand : CommandBase
         string toFileName = ((args.Length != 3) ? null : args[2]);
         try
         {
-            using (ESpace eSpace = ESpace.Load(fromFileName, toFileName))
+            using (ESpace eSpace = ESpace.Load(fromFileName, toFileName, null, false, false, null))
             {
                 MockAggregatorPresenter presenter = new MockAggregatorPresenter(eSpace);
 
@@ -337,7 +337,7 @@ private class CleanupCommand : CommandBase
 
                 // The module is saved only when the feedback reports that all unused elements were
                 // removed. Any other outcome leaves the input file unchanged.
-                if (commandResult.FeedbackMessage.Id == PresenterMessageId.ARR_RemovedUnusedElements_All.IdInResourceBaseName)
+                if (commandResult.FeedbackMessage.Id == ((BridaNia.RuntimeCommon.MessageId)PresenterMessageId.ARR_RemovedUnusedElements_All).IdInResourceBaseName)
                 {
                     eSpace.LastChangedBy = lastChangedBy;
                     eSpace.Save(fromFileName);

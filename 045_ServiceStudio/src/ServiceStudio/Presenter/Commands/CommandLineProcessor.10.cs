@@ -147,13 +147,13 @@ namespace ServiceStudio.Presenter.Commands;
                 string appPath = args[0];
                 BridaNia.Model.IModelServices modelServices = Runtime.Instance.ModelServices;
                 Runtime.Instance.OpenTextinEditor("Validating tutorial modules...");
-                BridaNia.Model.Applications.IApplication application = modelServices.LoadApplication(appPath);
+                BridaNia.Model.Applications.IApplication application = modelServices.LoadApplication(File.ReadAllBytes(appPath));
                 string currentErrors = string.Empty;
                 foreach (var ba in application.Modules)
                 {
                     try
                     {
-                        var ss = modelServices.LoadESpace(ba.Content);
+                        var ss = modelServices.LoadESpace(ba.Content, null, null);
 
                         // Only modules recognised as tutorial template bundles are validated.
                         // Others load but add nothing to the report.
@@ -371,7 +371,7 @@ namespace ServiceStudio.Presenter.Commands;
         #region Change Comment
 
         [Command(InteractionType.TextEditorContextMenu,
-            displayNameStringKey: "Change Comment",
+            displayName: "Change Comment",
             ShortcutKey = ShortcutKeyBuiltInBehaviors.ChangeComment,
             AlternativeShortcutKey = ShortcutKeyBuiltInBehaviors.ChangeCommentAlternativeShortcutKey)]
         public sealed class ChangeComment : AutoRegistryCommand<ChangeComment, Comment>
@@ -415,7 +415,7 @@ namespace ServiceStudio.Presenter.Commands;
                                 Markers.FirstOrDefault(reminderName => newText.Contains(reminderName)));
 
                             SSTelemetry.Command.General(TelemetryConstants.Toolbox.CommandsNames.ToolboxInteraction,
-                                TelemetryConstants.Toolbox.Comment.Actions.ChangeReminder, "", "", "", parameters: parameters);
+                                TelemetryConstants.Toolbox.Comment.Actions.ChangeReminder, "", "", "", extraInfo: parameters);
                         }
                         obj.Text = newText;
                     },
@@ -455,13 +455,14 @@ namespace ServiceStudio.Presenter.Commands;
             protected override CommandResult InnerExecute(ICommentWidget target, IPresenter presenter)
             {
                 // Any mode other than Expanded becomes Expanded, and Expanded becomes Collapsed.
-                target.DesignMode = target.DesignMode == DesignMode.Expanded ? DesignMode.Collapsed : DesignMode.Expanded;
+                var widget = (IWidgetWithDesignMode)target;
+                widget.DesignMode = widget.DesignMode == DesignMode.Expanded ? DesignMode.Collapsed : DesignMode.Expanded;
                 return null;
             }
 
             protected override string GetDisplayName(ICommentWidget target, IPresenter targetPresenter)
             {
-                return target.IsExpanded ? DesignResources.CollapseComment : DesignResources.ExpandComment;
+                return ((IExpandableWidget)target).IsExpanded ? DesignResources.CollapseComment : DesignResources.ExpandComment;
             }
         }
         #endregion

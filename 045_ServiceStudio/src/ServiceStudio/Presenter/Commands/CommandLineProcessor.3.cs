@@ -11,6 +11,7 @@ using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.Common.TaskRunner;
+using ServiceStudio.CrashAPI;
 using ServiceStudio.Framework;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
@@ -148,7 +149,7 @@ namespace ServiceStudio.Presenter.Commands
                 // command and whether to close the aggregator.
                 execution.ElementOpened = false;
                 execution.TargetESpace = null;
-                execution.TargetAggregator.ExecuteInContext(execution.ExecuteCommand, !axwe, false);
+                execution.TargetAggregator.ExecuteInContext(execution.ExecuteCommand, !useTutorialMode, false);
             }
 
             private static bool ParseArguments(string[] args, out string hostName, out string userName, out string password,
@@ -589,6 +590,82 @@ namespace ServiceStudio.Presenter.Commands
                 // open.
                 TaskRunnerProvider.Instance.Run(state.RunGuidedIntegration);
                 return Result.StayOpen;
+            }
+
+            /// <summary>
+            /// State of one --finish-integration run. The field names are those the closure had:
+            /// TutorialId holds the journey's host name and SourceFile its user name.
+            /// </summary>
+            private sealed class DataIntegrationCallbackState
+            {
+                public ITopLevelPresenter Presenter;
+                public string ApplicationName;
+                public DataIntegrationJourney Journey;
+                public string TutorialId;
+                public string SourceFile;
+
+                /// <summary>
+                /// Runs on the task runner: logs in to the journey's environment and reopens its module.
+                /// </summary>
+                internal void RunGuidedIntegration()
+                {
+                    LoginAndOpenJourney(Presenter, ApplicationName, Journey, TutorialId, SourceFile);
+                }
+            }
+
+            private sealed class GuidedDataIntegrationState
+            {
+                public string ObjectKeyText;
+                public DataIntegrationJourney Journey;
+                public IAggregatorWindow Window;
+                public IAggregatorPresenter Presenter;
+
+                /// <summary>
+                /// Runs in the module's aggregator: closes the dependency dialogs left open, opens the
+                /// element named by ObjectKeyText when it is a key, and goes on with the guided flow.
+                /// </summary>
+                internal void RunGuidedFlow()
+                {
+                    CloseDialogs(Presenter);
+                    if (!StringUtils.IsEmpty(ObjectKeyText) && ObjectKey.TryParse(ObjectKeyText, out ObjectKey elementKey) && elementKey != null)
+                    {
+                        Presenter.TryOpenElement(elementKey);
+                    }
+                    GuidedDataIntegrationProvider.SafeShowGetYourDataDialog(Presenter, Presenter.ActiveESpace, Journey.TutorialJourneyId);
+                }
+            }
+
+            private sealed class DialogFilter
+            {
+                public static readonly DialogFilter Instance = new DialogFilter();
+
+                internal bool HasReferencesPresenterChild2(IDialogPresenter dialog)
+                {
+                    return dialog is IPresenter presenter && presenter.ChildPresenters.Any(child => child is IAddRemoveReferencesPresenter);
+                }
+
+                internal void CloseDialogPresenter(IDialogPresenter dialog)
+                {
+                    dialog.Close();
+                }
+            }
+
+            /// <summary>
+            /// Finds the aggregator of a module in a window, or opens the module from the
+            /// environment in a new one. ApplicationKey holds the module's key; axys the result.
+            /// </summary>
+            private sealed class AggregatorLookup
+            {
+                public ITopLevelPresenter Presenter;
+                public ObjectKey ApplicationKey;
+                public IAggregatorWindow AggregatorWindow;
+                public IAggregatorPresenter axys;
+
+                internal void ExecuteSafely()
+                {
+                    Safe.Action(() => axys = DownloadAndOpen.ExecuteCreatingNewAggregatorAsync(Presenter, null, null, null, false, 0, ApplicationKey, null, null, true, false, ESpaceOpenedFromSource.FromEnvironment))
+                        .ExecuteWithFullyVisibleErrorHandling("open module for data integration", ExceptionType.BridaniaException);
+                }
             }
 
             private static void LoginAndOpenJourney(ITopLevelPresenter targetTopLevelPresenter, string objectKeyText,

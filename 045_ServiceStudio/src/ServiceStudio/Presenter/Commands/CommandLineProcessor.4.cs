@@ -356,7 +356,7 @@ namespace ServiceStudio.Presenter.Commands
                 {
                     // The loaded module is disposed even if the export throws; the null check
                     // covers a failed load.
-                    esFile?.Dispose();
+                    ((IDisposable)esFile)?.Dispose();
                 }
 
                 return Result.ExitWithSuccess;
@@ -437,7 +437,7 @@ namespace ServiceStudio.Presenter.Commands
                 {
                     // The module is disposed whether or not the import or save fails.
                     if (space != null)
-                        space.Dispose();
+                        ((IDisposable)space).Dispose();
                 }
 
                 return Result.ExitWithSuccess;

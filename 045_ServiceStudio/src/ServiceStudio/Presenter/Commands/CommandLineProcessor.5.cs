@@ -438,7 +438,7 @@ namespace ServiceStudio.Presenter.Commands
 
                     // The merge runs with the published module as the target, the URL folder's
                     // module as the incoming side and the second copy as the common base.
-                    CompareAndMergeCommands.CompareAndMerge(aggregatorPresenter, publishedApplication, urlScope.Space, esDelta, false, false, null, CommandLineProcessor.Resources, false, null, null, false, false);
+                    CompareAndMergeCommands.CompareAndMerge(aggregatorPresenter, publishedApplication, urlScope.Space, esDelta, false, false, null, null, false, null, null, false, false);
                 }, !IsRecyclable, true);
 
                 return Result.StayOpen;
@@ -483,9 +483,7 @@ namespace ServiceStudio.Presenter.Commands
                     appPackageName,
                     null,
                     environmentName,
-                    ApplicationInstallationSource.FromCommandLine,
-                    onBeforeSave: null,
-                    onModelSaved: null);
+                    ApplicationInstallationSource.FromCommandLine);
 
                 // The server page is selected only if the user is logged in, or logs in through
                 // the dialog.

@@ -428,7 +428,7 @@ namespace ServiceStudio.Presenter.Commands
 				// below as the output folder.
 				string password = commandLineArguments.Length > 1 ? commandLineArguments[1] : string.Empty;
 				System.Console.WriteLine(StringResources.LookupString(230588) + url);
-				using (ESpace eSpace = ESpace.Load(url, password, null, true, false))
+				using (ESpace eSpace = ESpace.Load(url, password, null, true, false, null))
 				{
 					string savePath;
 					//If no path specified then save the file in the local folder
@@ -556,10 +556,10 @@ namespace ServiceStudio.Presenter.Commands
 				// ties the two records together.
 				var exceptionId = SSTelemetry.Error.Crash(
 					exception: new Exception(StringResources.LookupString(231174)),
-					showNotification: true,
-					exceptionType: ExceptionType.Unspecified.ToString(),
-					experience: CrashExperience.SSOffline.ToString(),
-					extraData: data
+					isUnrecoverable: true,
+					exceptionScope: ExceptionType.Unspecified.ToString(),
+					crashExperience: CrashExperience.SSOffline.ToString(),
+					extraParameters: data
 				);
 
 				RuntimeImplementation.Instance.SubmitFeedback(
@@ -866,7 +866,7 @@ namespace ServiceStudio.Presenter.Commands
 			{
 				// Works on the file directly, without loading the full module model; disposing the
 				// Oml ends the edit.
-				using (Oml espaceOml = new Oml(eSpacePath))
+				using (Oml espaceOml = new Oml(eSpacePath, null, null))
 				{
 					espaceOml.RemoveChangeTrackingFromFragments();
 				}

@@ -312,7 +312,7 @@ namespace ServiceStudio.Presenter.Commands
                     {
                         var key = ObjectKey.Parse(modelKey);
 
-                        var data = ctxNoWindow.ServerCommunicationsProvider.DownloadService.DownloadESpace(0, key);
+                        var data = ctxNoWindow.ServerCommunicationsProvider.DownloadService.DownloadESpace(0, key, System.Threading.CancellationToken.None);
                         if (!data.Success)
                         {
                             throw new Exception(data.Message?.MessageDefinition.ToString() ?? string.Empty);

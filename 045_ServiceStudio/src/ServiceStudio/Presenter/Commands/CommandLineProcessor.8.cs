@@ -339,9 +339,9 @@ namespace ServiceStudio.Presenter.Commands
                 windowPresenter.Activate();
 
                 // The tour command is executed only when it reports it can run.
-                if (HelpCommands.ShowGuidedTour.CanExecute(presenter, windowPresenter))
+                if (AutoRegistryType<HelpCommands.ShowGuidedTour>.Instance.CanExecute(presenter, windowPresenter))
                 {
-                    HelpCommands.ShowGuidedTour.Execute(presenter, windowPresenter);
+                    AutoRegistryType<HelpCommands.ShowGuidedTour>.Instance.Execute(presenter, windowPresenter);
                 }
             }
         }

@@ -267,12 +267,12 @@ namespace ServiceStudio.Presenter.Commands
                         errorResult = regx1.Replace(errorResult, "<Link url=\"\">");
                     }
 
-                    // Only data sets are cut down to TestMaxRecords; other providers write every
-                    // row returned.
+                    // Only data sets are checked against TestMaxRecords; the check also clears
+                    // messages that are not errors. Other providers keep their message as is.
                     if (queryInstanceProviderFromModel is DataSet)
                     {
                         // Take the maximum records into account
-                        QueryMessageResolver.LimitRows(result, queryInstanceProviderFromModel.TestMaxRecords, ref messageDefinition);
+                        QueryMessageResolver.CheckTestQueryResult(result, queryInstanceProviderFromModel.TestMaxRecords, ref messageDefinition);
                     }
 
                     // A missing message definition counts as success. On failure the type, the

@@ -9,7 +9,8 @@ namespace ServiceStudio.Presenter.Commands {
     using global::ServiceStudio.Common;
     using global::ServiceStudio.Commands;
     using global::ServiceStudio.Model;
-    using global::ServiceStudio.Model.Nodes;
+    using static global::ServiceStudio.Model.Nodes;
+    using global::ServiceStudio.Framework.Recorder;
     using global::ServiceStudio.Presenter.Debugger;
     using global::ServiceStudio.ServerCommunications;
     using global::ServiceStudio.ServerCommunications.API;
@@ -210,8 +211,8 @@ namespace ServiceStudio.Presenter.Commands {
                         WebEntry selectedEntryPoint = Enumerable.SingleOrDefault(eSpace.GetAllChildrenOfType<WebEntry>(), (WebEntry entry) => entry.IsDefault);
                         aggregator.EntryPointsList.SetSelectedEntryPointFor(eSpace, new PTAEntryPointsList.EntryPoint(selectedEntryPoint));
                         Settings.Instance.UseShortRequestConnectionInDebugger = shortConnection;
-                        Runtime.Instance.Recorder.Start(recordingPath);
-                        Runtime.Instance.Playbacker.Run(System.Xml.Linq.XDocument.Load(playbackPath), aggregator);
+                        Runtime.Instance.Recorder.Start(recordingPath, EventRecordingType.ByKey);
+                        Runtime.Instance.Playbacker.Run(System.Xml.Linq.XDocument.Load(playbackPath), aggregator, EventPlaybackType.DebuggerTest);
                     }
                     catch (Exception e)
                     {

@@ -78,9 +78,9 @@ namespace ServiceStudio.Presenter.Commands
                     return parameters;
                 });
 
-            mergeMetricsContext.StartMerge(localESpace, foreignESpace, baseESpace);
-            mergeMetricsContext.RegisterIsFrom1CP(isFrom1CP);
-            mergeMetricsContext.RegisterTryAutomaticMerge(automaticMerge);
+            ((IMergeMetricsContext)mergeMetricsContext).StartMerge(localESpace, foreignESpace, baseESpace);
+            ((IMergeMetricsContext)mergeMetricsContext).RegisterIsFrom1CP(isFrom1CP);
+            ((IMergeMetricsContext)mergeMetricsContext).RegisterTryAutomaticMerge(automaticMerge);
 
             try
             {
@@ -280,13 +280,13 @@ namespace ServiceStudio.Presenter.Commands
                             {
                                 case VersionConflictAnswer.Cancel:
 
-                                    mergeTree.CancelMerge();
+                                    mergeTree.MergeMetricsContext.CancelMerge();
                                     SendMergeMetrics(mergeMetricsContext);
                                     return MergeOperationResult.Cancel;
 
                                 case VersionConflictAnswer.Override:
 
-                                    mergeTree.OverrideMerge();
+                                    mergeTree.MergeMetricsContext.OverrideMerge();
                                     SendMergeMetrics(mergeMetricsContext);
                                     return MergeOperationResult.Override;
 
@@ -328,7 +328,7 @@ namespace ServiceStudio.Presenter.Commands
                         {
                             foreach (var root in mergeTree.Roots)
                             {
-                                root.SetIsChecked(MergeUnitCheck.Unchecked, false, true);
+                                MergeUtils.SetIsChecked(root, MergeUnitCheck.Unchecked, false, true);
                             }
                         }, false, false);
                     }
@@ -491,7 +491,7 @@ namespace ServiceStudio.Presenter.Commands
 
         private static ESpace PickForeignESpacePathFromFileSystem(IAggregatorPresenter aggregator, string fileType, Runtime.LastUsedFolder lastUsedFolder)
         {
-            var filePath = Runtime.Instance.ShowOpenFileDialog(aggregator, "title_ESpace_Open " + fileType + StringResources.LookupString(292001), lastUsedFolder) ?? string.Empty;
+            var filePath = Runtime.Instance.ShowOpenFileDialog(aggregator, "title_ESpace_Open " + fileType + StringResources.LookupString(292001), lastUsedFolder, null, Runtime.FileDialogFilter.EspacesOnly) ?? string.Empty;
             // If the dialog is cancelled, the result is null or an empty path, and null is
             // returned so the caller stops.
             return string.IsNullOrEmpty(filePath) ? null : aggregator.LoadESpace(filePath, filePath, null, false, true, null, null, false, aggregator.ActiveESpace, true, null, false);
@@ -578,6 +578,14 @@ namespace ServiceStudio.Presenter.Commands
 
         private static readonly ConcurrentDictionary<string, bool> runningMerges = new ConcurrentDictionary<string, bool>();
 
+        /// <summary>
+        /// Frees a module that was loaded only for a merge and is no longer needed.
+        /// </summary>
+        private static void ReleaseESpace(ESpace eSpace)
+        {
+            ((IDisposable)eSpace).Dispose();
+        }
+
         internal static void DiscardESpace(ESpace eSpace)
         {
             TaskRunnerProvider.Instance.Run(() => ReleaseESpace(eSpace), default(CancellationToken));
@@ -605,7 +613,7 @@ namespace ServiceStudio.Presenter.Commands
                 // the dialog is not shown inside it.
                 if (!loggedIn)
                 {
-                    filePath = Runtime.Instance.ShowOpenFileDialog(target, "title_ESpace_Open_Merge_compare_merge_with_another_version_or_file", Runtime.LastUsedFolder.Select);
+                    filePath = Runtime.Instance.ShowOpenFileDialog(target, "title_ESpace_Open_Merge_compare_merge_with_another_version_or_file", Runtime.LastUsedFolder.Select, null, Runtime.FileDialogFilter.EspacesOnly);
                 }
 
                 ESpace foreignESpace = null;
@@ -641,7 +649,7 @@ namespace ServiceStudio.Presenter.Commands
                             if (version != Guid.Empty && shouldDownloadVersions)
                             {
                                 SSTelemetry.SystemEvent.Generic(@"download_and_open_ESpace_MergeAction", "foreign_download_ESpace", null, null, null, false);
-                                downloadedESpace = ServerOperations.DownloadAndLoadESpace(target, "[" + target.ActiveESpace.Name + "] Base Version for Merge", DownloadSource.Explicit_MergeBase, target.ActiveESpace.Key, target.ActiveESpace.Name, null, true, false, null, true, new BridaNia.FrameworkExtensions.Hash(version), ct, false, false, null);
+                                downloadedESpace = ServerOperations.DownloadAndLoadESpace(target, "[" + target.ActiveESpace.Name + "] Base Version for Merge", 0, target.ActiveESpace.Key, target.ActiveESpace.Name, null, true, false, null, true, new BridaNia.FrameworkExtensions.Hash(version), ct, false, false, null);
                             }
                             // If the download for this version fails, downloadedESpace can still
                             // hold an eSpace from an earlier iteration. In practice the loop

@@ -204,14 +204,14 @@ namespace ServiceStudio.Presenter.Commands {
                 // parameter; the indexer must find that key.
                 if (parameterKey != null) {
                     DataSetImplicitParameter lookup = source.ImplicitParameters[parameterKey];
-                    type = lookup.Type;
+                    type = (AbstractDatabaseType)lookup.Type;
                     value = lookup.Value.GetText();
                 } else {
                     value = kvp.Value;
-                    var implicitParam = converted.Scope.Lookup(value);
+                    var implicitParam = converted.Scope.Lookup(value, false);
                     // A plain value takes the type of a same-named scope element if there is one,
                     // and text otherwise.
-                    type = implicitParam != null ? implicitParam.Type : BasicTypes.GetTextType(converted.OwnerESpace);
+                    type = implicitParam != null ? (AbstractDatabaseType)implicitParam.Type : BasicTypes.GetTextType(converted.OwnerESpace);
                 }
 
                 AdvancedQueryParameter p = new AdvancedQueryParameter(converted, placeholder);
@@ -225,7 +225,7 @@ namespace ServiceStudio.Presenter.Commands {
             // The output columns follow the source's anonymous structure sorted by name, so their
             // order is fixed whatever order the attributes were declared in.
             foreach (AnonymousStructureAttribute attr in ((AnonymousStructure) source.ElementType).Attributes.OrderBy(x => x.Name)) {
-                var advancedQueryRecord = new AdvancedQueryRecord(converted, attr.Name, attr.Type);
+                var advancedQueryRecord = new AdvancedQueryRecord(converted, attr.Name, (AbstractNamedRecord)attr.Type);
                 converted.OutputStructure.Add(advancedQueryRecord);
             }
         }

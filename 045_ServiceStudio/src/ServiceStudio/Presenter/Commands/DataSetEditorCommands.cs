@@ -35,7 +35,7 @@ namespace ServiceStudio.Presenter.Commands
             {
                 // Single throws unless the new calculated attribute exposes exactly one visible
                 // preview attribute.
-                return CommandResult.SelectNew(target.AddLocal(c => new CalculatedAttribute(c)).PreviewAttributes.Single(a => a.IsVisible));
+                return CommandResult.SelectNew(target.AddLocal(c => new CalculatedAttribute(c, null)).PreviewAttributes.Single(a => a.IsVisible));
             }
         }
         
@@ -122,12 +122,12 @@ namespace ServiceStudio.Presenter.Commands
                 return StringResources.LookupString(288965) + obj.DisplayName + StringResources.LookupString(289003);
             }
 
-            protected override bool InnerAppliesTo(AbstractObject obj, PropertyDescriptors.PropertyDescriptor prop, string[] parameters)
+            protected override bool InnerAppliesTo(AbstractObject obj, ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor prop, string[] parameters)
             {
                 return obj is CalculatedAttribute || obj is GroupByAttribute;
             }
 
-            protected override CommandResult InnerExecute(AbstractObject obj, PropertyDescriptors.PropertyDescriptor prop, string[] parameters)
+            protected override CommandResult InnerExecute(AbstractObject obj, ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor prop, string[] parameters)
             {
                 ((CombineSources)obj.FindParent<ITableOperation>().GetLocalScopeRootOperation()).Sorts.Single(attrSort => attrSort.GetOriginalObject() == obj).Delete();
                 return CommandResult.Select(obj);
@@ -153,7 +153,7 @@ namespace ServiceStudio.Presenter.Commands
                 return StringResources.LookupString(289001) + obj.GetOriginalObject().DisplayName + StringResources.LookupString(289022);
             }
 
-            protected override CommandResult InnerExecute(GroupByAttribute obj, PropertyDescriptors.PropertyDescriptor prop, string[] parameters)
+            protected override CommandResult InnerExecute(GroupByAttribute obj, ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor prop, string[] parameters)
             {
                 // The data set is looked up before the delete, because the deleted attribute can
                 // no longer be used to find its parent.
@@ -255,7 +255,7 @@ namespace ServiceStudio.Presenter.Commands
                 {
                     // The GroupBy takes the root operation as its source and is created under the
                     // same parent as the operation that owns the first reference.
-                    oper = new GroupBy(originalCombineSources.Parent) { SourceOperation = source };
+                    oper = new GroupBy((DataTable)originalCombineSources.Parent) { SourceOperation = source };
                     // reset references
                     foreach (var referer in source.Object.Referers.Where(x=>!ReferenceEquals(x, oper)).Cast<IReferer>().ToArray()) 
                         referer.ReplaceReferences(source.Object, oper);
@@ -267,7 +267,7 @@ namespace ServiceStudio.Presenter.Commands
                 {
                     foreach (var attr in attrRefs)
                     {
-                        var aggregateAttribute = new AggregateAttribute(oper);
+                        var aggregateAttribute = new AggregateAttribute(oper, null);
                         aggregateAttribute.SetOriginalAttribute(attr.FullNameInScope);
                         if (kind == InteractionKind.Count)
                         {
@@ -277,7 +277,7 @@ namespace ServiceStudio.Presenter.Commands
                         }
                         else
                         {
-                            aggregateAttribute.SetName($"{aggregateAttribute.NamePrefix}{kind}");
+                            aggregateAttribute.SetName($"{((IObjectWithCalculatedName)aggregateAttribute).NamePrefix}{kind}");
                         }
                         aggregateAttribute.AggregationType = kind.ToAggregationType();
 
@@ -288,7 +288,7 @@ namespace ServiceStudio.Presenter.Commands
                 {
                     foreach (var attr in attrRefs)
                     {
-                        var groupByAttribute = new GroupByAttribute(oper);
+                        var groupByAttribute = new GroupByAttribute(oper, null);
                         var expFullName = attr.FullNameInScope;
                         // Pivot wraps the full name in brackets before it is set as the original
                         // attribute, while plain grouping passes the name unchanged.
@@ -296,7 +296,7 @@ namespace ServiceStudio.Presenter.Commands
                             expFullName = $"[{expFullName}]";
                         groupByAttribute.SetOriginalAttribute(expFullName);
                         if (kind == InteractionKind.PivotBy)
-                            groupByAttribute.SetName($"{groupByAttribute.NamePrefix}By");
+                            groupByAttribute.SetName($"{((IObjectWithCalculatedName)groupByAttribute).NamePrefix}By");
 
                         result.AddRange(groupByAttribute.PreviewAttributes.Where(a => a.IsVisible));
 

@@ -146,7 +146,7 @@ namespace ServiceStudio.Presenter.Commands
                 // Only one session per eSpace, and none while a server process for the eSpace is
                 // already started. Without an entry eSpace there is nothing to open in the
                 // browser.
-                return !DebuggerManager.HasOpenDebugSession(target, target.ActiveESpace) &&
+                return !DebuggerManager.HasOpenDebugSession(target, target.ActiveESpace, false) &&
                        ServerProcess.GetStartedESpaceServerProcess(target) == null &&
                        webEntryKey != null;
             }
@@ -155,7 +155,7 @@ namespace ServiceStudio.Presenter.Commands
             {
                 // Returning null on a failed login keeps the menu state unchanged. No session
                 // attempt is made without credentials.
-                if (!target.Login())
+                if (!ServerOperations.Login(target))
                 {
                     return null;
                 }
@@ -928,7 +928,7 @@ namespace ServiceStudio.Presenter.Commands
 
             protected override CommandResult InnerExecute(VariableContainer target, IPresenter targetPresenter)
             {
-                Runtime.Instance.CopyToClipboard(null, target.FullValue);
+                Runtime.Instance.CopyToClipboard(null, target.FullValue, null);
                 return null;
             }
 

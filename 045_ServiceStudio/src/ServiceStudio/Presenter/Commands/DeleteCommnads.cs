@@ -12,7 +12,7 @@ namespace ServiceStudio.Presenter.Commands
         /// behaviour from DummyDelete for tree nodes of this type.
         /// </summary>
         [Command(InteractionType.ContextMenu)]
-        public sealed class DeleteElementWithTypeHierarchyTreeViewNodeData : DummyDelete<DeleteElementWithTypeHierarchyTreeViewNodeData, ElementWithTypeHierarchyTreeViewNodeData>
+        public sealed class DeleteElementWithTypeHierarchyTreeViewNodeData : EditCommands.DummyDelete<DeleteElementWithTypeHierarchyTreeViewNodeData, ElementWithTypeHierarchyTreeViewNodeData>
         {
         }
     }

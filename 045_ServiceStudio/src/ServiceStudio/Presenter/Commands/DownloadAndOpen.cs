@@ -21,7 +21,7 @@ namespace ServiceStudio.Presenter.Commands
 {
     public static class DownloadAndOpen
     {
-        [Command(InteractionType.ServerMenu, "_Open from Environment...", Image = "ServiceStudio.Presenter/Images/Download.ico", ShortcutKey = ShortcutKey.OpenFromEnvironment, BypassCommandExecutionLogic = true, ShortcutDescription = "Open module from the environment", ShortcutGroup = ShortcutGroup.File, ShortcutPosition = 7)]
+        [Command(InteractionType.ServerMenu, "_Open from Environment...", Icon = "ServiceStudio.Presenter/Images/Download.ico", ShortcutKey = ShortcutKey.OpenFromEnvironment, BypassCommandExecutionLogic = true, ShortcutDescription = "Open module from the environment", ShortcutGroup = ShortcutGroup.File, ShortcutPosition = 7)]
         public sealed class ServerOpenFromServer : ServerCommand<ServerOpenFromServer, ITopLevelPresenter>
         {
             private static readonly string[] IdsToTest = new string[] { "HomeBarControl", "HubStart" };
@@ -113,7 +113,7 @@ namespace ServiceStudio.Presenter.Commands
                 return;
             }
 
-            var downloadResult = DownloadDialogProvider.Display(target, title, eSpaceInfo, targetPTA);
+            var downloadResult = DownloadDialogProvider.Display(target, title, eSpaceInfo, targetPTA, false);
 
             // Every module picked in the dialog is opened in turn; an empty selection opens
             // nothing.
@@ -190,7 +190,7 @@ namespace ServiceStudio.Presenter.Commands
                 return null;
             }
 
-            var downloadResult = DownloadDialogProvider.Display(target, "Get module for merge", eSpaceInfo, token: cancellationToken, displayingForMerge: true);
+            var downloadResult = DownloadDialogProvider.Display(target, "Get module for merge", eSpaceInfo, null, true, cancellationToken);
 
             if (downloadResult.Success)
             {
@@ -402,7 +402,7 @@ namespace ServiceStudio.Presenter.Commands
             {
                 // Only an abort wrapped somewhere in the exception chain is swallowed; every other
                 // failure is rethrown.
-                var abort = ex.GetFirstExceptionOfType<AbortCommandException>();
+                var abort = ex.GetInnerExceptions().OfType<AbortCommandException>().FirstOrDefault();
                 if (abort is null)
                 {
                     throw;
@@ -509,7 +509,7 @@ namespace ServiceStudio.Presenter.Commands
                                 (applicationAggregator as IBaseTopLevelPresenterWithPublishSupport)!.PublishInfoProvider.OwnerApplicationName = ownerApplicationName;
                                 (applicationAggregator as IBaseTopLevelPresenterWithPublishSupport)!.PublishInfoProvider.OwnerApplicationKey = ownerApplicationKey;
                             }
-                        });
+                        }, false, true);
 
                         UserSettings.Settings.Instance.StoreRecentModule(new RecentItemInfo
                         {

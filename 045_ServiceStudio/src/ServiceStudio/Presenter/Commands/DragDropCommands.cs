@@ -82,6 +82,33 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         /// <summary>
+        /// Runs the drop that testResult (the test-only run of the same drop) allowed and selects
+        /// what it created or changed. A data action dropped on a widget that asks to select data
+        /// replaces that widget's data instead.
+        /// </summary>
+        private static CommandResult DragDrop(PresenterContext presenterContext, IDraggableObject objectBeingDragged, IDropTarget dropTarget, IPresenter dropTargetPresenter, DropTargetRelativeLocation dropTargetRelativeLocation, AllowedDropTypes allowedDropTypes, DropResult testResult, bool bypassSelectionOnCommandComplete, IDropLocationExtraInfo extraInfo)
+        {
+            var targetObject = dropTarget as AbstractObject;
+            if (targetObject != null && ShouldSelectDataOnDrop(testResult.Feedback, objectBeingDragged, targetObject, dropTarget))
+            {
+                return ReplaceData(presenterContext, testResult, objectBeingDragged, targetObject, dropTargetPresenter, dropTarget, allowedDropTypes, extraInfo);
+            }
+
+            var result = DropHandler.HandleDrop(presenterContext, objectBeingDragged, dropTarget, dropTargetPresenter, dropTargetRelativeLocation, allowedDropTypes, false, extraInfo);
+            if (result == null || bypassSelectionOnCommandComplete)
+            {
+                return null;
+            }
+
+            var objectsToSelect = (result.ObjectsToSelect ?? result.NewOrUpdatedObjects ?? Enumerable.Empty<AbstractObject>()).Where(obj => obj != null).ToArray();
+            if (objectsToSelect.Length == 1)
+            {
+                return CommandResult.Select(objectsToSelect[0], result.PropertyToSelect, result.TextSelection);
+            }
+            return objectsToSelect.Length == 0 ? null : CommandResult.Select(objectsToSelect);
+        }
+
+        /// <summary>
         /// True only for a data action dropped onto a custom widget whose descriptor both exposes a
         /// replaceable data source and asks to select data on this drop, with an object as drop
         /// target and a data action default property.

@@ -243,7 +243,7 @@ namespace ServiceStudio.Presenter.Commands
         {
             public static void Open(ITopLevelPresenter target)
             {
-                string[] tabPaths = Runtime.Instance.ShowOpenMultipleFileDialog(target, Resources.OpenFileTitle, Runtime.LastUsedFolder.SScenter);
+                string[] tabPaths = Runtime.Instance.ShowOpenMultipleFileDialog(target, Resources.OpenFileTitle, Runtime.LastUsedFolder.SScenter, null, Runtime.FileDialogFilter.OmlOap);
                 if (tabPaths != null)
                 {
                     foreach (var aPath in tabPaths)

@@ -4,7 +4,7 @@ using BridaNia.Spreadsheet;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter.QueryEditors;
-using ServiceStudio.Runtime;
+using static ServiceStudio.Runtime;
 using ServiceStudio.View;
 
 namespace ServiceStudio.Presenter.Commands;
@@ -21,7 +21,7 @@ public class ExportTestOutputToExcel : AutoRegistryCommand<ExportTestOutputToExc
     protected override bool InnerAppliesTo(QueryRecordAttributeCommandTarget target, IPresenter targetPresenter)
     {
         // Test outputs only exist while debugging, so the command is hidden outside debug mode.
-        if (!Runtime.Runtime.Instance.DebugMode)
+        if (!Runtime.Instance.DebugMode)
         {
             return false;
         }
@@ -37,7 +37,7 @@ public class ExportTestOutputToExcel : AutoRegistryCommand<ExportTestOutputToExc
     {
         var suggestedFileName = target.Query.Name + ".xlsx";
             
-        var fileName = Runtime.Runtime.Instance.ShowSaveFileDialog(targetPresenter.Aggregator, "Select file to export to", LastUsedFolder.ExportOutput, suggestedFileName, Runtime.FileDialogFilter.ExcelFiles);
+        var fileName = Runtime.Instance.ShowSaveFileDialog(targetPresenter.Aggregator, "Select file to export to", LastUsedFolder.ExportExcel, suggestedFileName, Runtime.FileDialogFilter.ExcelFiles);
 
         if (StringUtils.IsEmpty(fileName))
         {
@@ -46,7 +46,7 @@ public class ExportTestOutputToExcel : AutoRegistryCommand<ExportTestOutputToExc
 
         // Writes an empty file first so an unwritable path or a locked file is reported here,
         // before any workbook is built.
-        if (!Runtime.Runtime.Instance.WriteBinary(targetPresenter.Aggregator, "Select file to export to", fileName, EmptyArray<byte>.Instance))
+        if (!Runtime.Instance.WriteBinary(targetPresenter.Aggregator, "Select file to export to", fileName, EmptyArray<byte>.Instance))
         {
             return null;
         }
@@ -83,7 +83,7 @@ public class ExportTestOutputToExcel : AutoRegistryCommand<ExportTestOutputToExc
         
         writer.Write(fileName); 
 
-        Runtime.Runtime.Instance.Open(targetPresenter.Aggregator, fileName);
+        Runtime.Instance.Open(targetPresenter.Aggregator, fileName);
 
         return null;
     }

@@ -51,7 +51,7 @@ public static class ExportToImageCommands
         {
             // Exports the selected editor, not the tree node; AppliesTo has already checked that
             // both are the same flow.
-            return Execute(targetPresenter.Aggregator(), FileDialogTitleLocation.NavigationTreeExport);
+            return ExportToImageCommands.Execute(targetPresenter.Aggregator(), FileDialogTitleLocation.NavigationTreeExport);
         }
     }
     #endregion
@@ -75,7 +75,7 @@ public static class ExportToImageCommands
 
         protected override CommandResult InnerExecute(NoSelectionCommandTarget target, IPresenter targetPresenter)
         {
-            return Execute(targetPresenter.Aggregator(), FileDialogTitleLocation.FlowEditorExport);
+            return ExportToImageCommands.Execute(targetPresenter.Aggregator(), FileDialogTitleLocation.FlowEditorExport);
         }
     }
     #endregion
@@ -97,7 +97,7 @@ public static class ExportToImageCommands
 
         SSTelemetry.Command.Export("ExportDiagramToImage", presenterToExport.ToString(), fileDialogTitleLocation);
 
-        fileName = Runtime.Instance.ShowSaveFileDialog(aggregatorPresenter, fileDialogTitle, LastUsedFolder.SaveImage, presenterToExport.ObjectInEdition.DisplayName + ".png", FileDialogFilter.PngFiles);
+        fileName = Runtime.Instance.ShowSaveFileDialog(aggregatorPresenter, fileDialogTitle, LastUsedFolder.SaveImage, presenterToExport.ObjectInEdition.DisplayName + ".png", Runtime.FileDialogFilter.PngFiles);
             
         if (StringUtils.IsEmpty(fileName)) {
             return null;
@@ -114,7 +114,7 @@ public static class ExportToImageCommands
 					}
 				}
 				catch (Exception exception) {
-					aggregatorPresenter.GetGeneralLogger().LogException(exception);				
+					BridaNia.Model.Presenter.FrameworkObjectExtensions.GetGeneralLogger(aggregatorPresenter).LogException(exception);				
 				}
 			}, VerySlowOperationId.ExportImage);
         

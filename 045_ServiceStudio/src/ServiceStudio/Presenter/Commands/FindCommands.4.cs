@@ -19,6 +19,12 @@ namespace ServiceStudio.Presenter.Commands
     {
         private sealed partial class FindContext3
         {
+            public string DefaultReplacement;
+            public IAggregatorPresenter Presenter;
+            public string FindText;
+            public string FilterText;
+            public string DefaultPromptText;
+
             /// <summary>
             /// Returns null when nothing is replaced. Otherwise returns the pair (items replaced,
             /// warning count). The replacement comes from DefaultReplacement, a replayed recording,
@@ -128,228 +134,149 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         /// <summary>
-        /// One Action is produced per (candidate, referer) pair. Candidates are the entries of
-        /// Candidates that are TReferer, taken in a fixed order; referers for each are ordered the
-        /// same way, so runs are repeatable. States: -2 is a fresh enumerable, 0 is ready to start,
-        /// 1 is paused after yielding, -3 is inside a candidate's referer loop, -1 is finished.
+        /// One action per referer of root, taken in a fixed order so runs are repeatable; each action
+        /// reports, through CollectUsages, the places of that referer that hold root. The token is
+        /// checked before each action is handed out. includeReferers is the callers' stop-at-first
+        /// flag (see FindInObject); the walk itself is the same either way.
         /// </summary>
-        private sealed class ObjectActionEnumerable<TOwner, TReferer> : IEnumerable<Action>, IEnumerable, IEnumerator<Action>, IEnumerator, IDisposable
-            where TOwner : class, IObject
-            where TReferer : AbstractObject
+        private static IEnumerable<Action> EnumerateObjectFindActions(Action<FindResult> callback, AbstractObject root, bool includeReferers, CancellationToken cancellationToken)
         {
-            private int state;
-            private Action current;
-            private int initialThreadId;
-            private Action<FindResult> callback;
-            public Action<FindResult> Callback;
-            private AbstractObject source;
-            public AbstractObject Source;
-            private CancellationToken cancellationToken;
-            public CancellationToken CancellationToken;
-            private HashSet<AbstractObject> candidates;
-            public HashSet<AbstractObject> Candidates;
-            private FindContext<TOwner, TReferer> objectContext;
-            private GenericFindState<TOwner, TReferer> itemContext;
-            private TReferer[] orderedCandidates;
-            private int index;
-            private IEnumerator<AbstractObject> referrerEnumerator;
-
-            public ObjectActionEnumerable(int state)
+            foreach (AbstractObject referer in root.Referers.OrderBy(IdentityObject).ToArray())
             {
-                this.state = state;
-                initialThreadId = Environment.CurrentManagedThreadId;
+                if (cancellationToken.IsCancellationRequested)
+                {
+                    yield break;
+                }
+                yield return () => CollectUsages(null, root, referer, false, root, null, callback);
+            }
+        }
+
+        private static IEnumerable<TextSelection> EnumerateTextSelections(AbstractObject source, PropertyDescriptor property, Regex regex)
+        {
+            return new TextMatchEnumerable(-2) { Source = source, Property = property, Regex = regex };
+        }
+
+        /// <summary>
+        /// The match at position (counted as EnumerateTextSelections counts them) in the current text
+        /// of the property, or null when the text no longer has that many matches.
+        /// </summary>
+        private static TextSelection GetLocatedTextSelectionAt(PropertyDescriptor property, AbstractObject propertyOwner, int position, Regex regex, AbstractObject referedObj)
+        {
+            return EnumerateTextSelections(propertyOwner, property, regex).ElementAtOrDefault(position);
+        }
+
+        private static AbstractObject IdentityObject(AbstractObject obj)
+        {
+            return obj;
+        }
+
+        private static void SearchProperties(AbstractObject element, Action<FindResult> findResultAccepter, Regex regex)
+        {
+            foreach (PropertyDescriptor property in element.Properties.Where(property => property.IsUserVisible(element)))
+            {
+                ReportSelectionMatches(element, property, findResultAccepter, regex);
+            }
+        }
+
+        /// <summary>
+        /// Style-class usages in a widget: the matches in each of its Style properties.
+        /// </summary>
+        private static void FindInHtmlWidgetProperties(IHtmlElementWidget element, Regex textPattern, Action<FindResult> onFound)
+        {
+            var widget = (AbstractObject)element;
+            foreach (PropertyDescriptor property in widget.Properties.Where(property => property.PropertyType == BridaNia.MetaModel.Enumerations.PropertyType.Style))
+            {
+                ReportSelectionMatches(widget, property, onFound, textPattern);
+            }
+        }
+
+        private sealed class FindSelectors
+        {
+            public static readonly FindSelectors Default = new FindSelectors();
+
+            internal string SelectDetail(MessageDefinition message)
+            {
+                return message.Detail;
+            }
+        }
+
+        private sealed class PropertySelectionLocator
+        {
+            public PropertyDescriptor Property;
+
+            internal TextSelection GetSelectionAt(AbstractObject propertyOwner, int indexInsideProperty, Regex findTextRegex, AbstractObject referedObj)
+            {
+                return GetLocatedTextSelectionAt(Property, propertyOwner, indexInsideProperty, findTextRegex, referedObj);
+            }
+        }
+
+        /// <summary>
+        /// Finds again the indexInsideProperty-th place where the expression held in Property of the
+        /// owner refers to referedObj; null when the expression is gone or has fewer places.
+        /// </summary>
+        private sealed class ReferenceLocator
+        {
+            public PropertyDescriptor Property;
+
+            internal TextSelection GetReferenceSelection(AbstractObject propertyOwner, int indexInsideProperty, Regex findTextRegex, AbstractObject referedObj)
+            {
+                var propertyObject = Property.GetValue(propertyOwner) as IPropertyObject;
+                return propertyObject?.GetReferedObjectLocations(referedObj).ElementAtOrDefault(indexInsideProperty);
+            }
+        }
+
+        private sealed class ChildFinder<TChild> where TChild : AbstractObject
+        {
+            public AbstractObject Target;
+
+            internal bool MatchesKind(TChild child)
+            {
+                return child.AbstractObjectKind == Target.AbstractObjectKind;
+            }
+        }
+
+        private sealed class ChildByKeyFinder<TChild> where TChild : AbstractObject
+        {
+            public AbstractObject Target;
+
+            internal bool MatchesName(TChild child)
+            {
+                return child.Name == Target.Name;
+            }
+        }
+
+        /// <summary>
+        /// One find run: the actions of ActionsProvider are run against ResultCallback, and each
+        /// result not already reported (same object, property, selection and pattern) goes to
+        /// ResultsHolder.
+        /// </summary>
+        private sealed class FindExecution
+        {
+            public IAggregatorPresenter Presenter;
+            public IFindResultsHolder ResultsHolder;
+            public Func<Action<FindResult>, IEnumerable<Action>> ActionsProvider;
+            public HashSet<Triplet<AbstractObject, Pair<AbstractObject, PropertyDescriptor>, Pair<TextSelection, Regex>>> Matches;
+            public Action<FindResult> ResultCallback;
+
+            internal void ProcessResult(FindResult result)
+            {
+                var match = Triplet.Create(result.Object, Pair.Create(result.PropertyOwner, result.Property), Pair.Create(result.TextSelection, result.FindTextRegex));
+                if (Matches.Add(match))
+                {
+                    ResultsHolder.AddItem(result);
+                }
             }
 
-            void IDisposable.Dispose()
+            internal void ScheduleRefresh(CancellationToken cancellationToken, Action<string> setStatusMessage)
             {
-                // The referer enumerator is open only in states 1 and -3, so it is disposed only
-                // in those states. Every other state has nothing open.
-                if (state == -3 || state == 1)
+                foreach (Action work in ActionsProvider(ResultCallback))
                 {
-                    DisposeEnumerator();
-                }
-                objectContext = null;
-                itemContext = null;
-                orderedCandidates = null;
-                referrerEnumerator = null;
-                state = -2;
-            }
-
-            bool IEnumerator.MoveNext()
-            {
-                bool completed = false;
-                try
-                {
-                    // If Advance throws, the enumerator is disposed before the exception leaves.
-                    // Open inner enumerators are released, and any later MoveNext returns false.
-                    bool hasNext = Advance();
-                    completed = true;
-                    return hasNext;
-                }
-                finally
-                {
-                    if (!completed)
-                    {
-                        ((IDisposable)this).Dispose();
-                    }
-                }
-            }
-
-            private bool Advance()
-            {
-                bool resumed;
-                if (state == 0)
-                {
-                    state = -1;
-                    objectContext = new FindContext<TOwner, TReferer>();
-                    objectContext.Callback = callback;
-                    objectContext.Source = source;
                     if (cancellationToken.IsCancellationRequested)
                     {
-                        return false;
+                        return;
                     }
-                    // A source that is not TOwner yields nothing at all, and the candidate set is
-                    // left unchanged.
-                    if (!(objectContext.Source is TOwner))
-                    {
-                        return false;
-                    }
-                    // The ordered array is a snapshot taken before any candidate is removed.
-                    // Removing entries from the shared set below therefore cannot disturb this
-                    // loop. Each processed candidate leaves the caller's set, so another pass over
-                    // the same set skips it.
-                    orderedCandidates = candidates.OfType<TReferer>().OrderBy(OrderingCache<TOwner, TReferer>.Instance.IdentityReferer).ToArray();
-                    index = 0;
-                    resumed = false;
+                    work();
                 }
-                else if (state == 1)
-                {
-                    state = -3;
-                    resumed = true;
-                }
-                else
-                {
-                    return false;
-                }
-
-                // resumed forces one more pass after a pause, even when index has reached the end,
-                // so the current candidate's remaining referers are still read.
-                while (resumed || index < orderedCandidates.Length)
-                {
-                    if (!resumed)
-                    {
-                        TReferer candidate = orderedCandidates[index];
-                        itemContext = new GenericFindState<TOwner, TReferer>();
-                        itemContext.State = objectContext;
-                        // Cancellation is checked before each candidate and before each referer. A
-                        // cancelled run stops at the next step without running any further action
-                        // or removing any further candidate.
-                        if (cancellationToken.IsCancellationRequested)
-                        {
-                            return false;
-                        }
-                        itemContext.Target = candidate;
-                        // Removal happens before usages are collected. A candidate reached again
-                        // from the same set is therefore never processed twice.
-                        candidates.Remove(itemContext.Target);
-                        itemContext.Result = null;
-                        CollectUsages(null, itemContext.State.Source, itemContext.Target, false, itemContext.State.Source, null, itemContext.SetResult);
-                        // CollectUsages must report a result through SetResult for every
-                        // candidate. The generated actions depend on itemContext.Result being set.
-                        DebugExtensions.MustBeSet(itemContext.Result);
-                        referrerEnumerator = itemContext.Target.Referers.OrderBy(OrderingCache<TOwner, TReferer>.Instance.IdentityObject).GetEnumerator();
-                        state = -3;
-                    }
-                    resumed = false;
-
-                    while (referrerEnumerator.MoveNext())
-                    {
-                        AbstractObject referer = referrerEnumerator.Current;
-                        GenericFindRunner<TOwner, TReferer> runner = new GenericFindRunner<TOwner, TReferer>();
-                        runner.State = itemContext;
-                        if (cancellationToken.IsCancellationRequested)
-                        {
-                            DisposeEnumerator();
-                            return false;
-                        }
-                        runner.Referer = referer;
-                        // Only the action is built here; FindInGeneric runs when the caller
-                        // invokes it. Each action holds its own runner, so one already yielded is
-                        // not affected by later steps.
-                        current = new Action(runner.FindInGeneric);
-                        // State 1 marks a pause inside the referer loop. The next MoveNext resumes
-                        // that loop and skips setting up the candidate again.
-                        state = 1;
-                        return true;
-                    }
-
-                    DisposeEnumerator();
-                    referrerEnumerator = null;
-                    itemContext = null;
-                    index++;
-                }
-
-                orderedCandidates = null;
-                return false;
-            }
-
-            private void DisposeEnumerator()
-            {
-                state = -1;
-                if (referrerEnumerator != null)
-                {
-                    referrerEnumerator.Dispose();
-                }
-            }
-
-            Action IEnumerator<Action>.Current
-            {
-                get
-                {
-                    return current;
-                }
-            }
-
-            void IEnumerator.Reset()
-            {
-                // Reset is not supported; enumerate again by calling GetEnumerator.
-                throw new NotSupportedException();
-            }
-
-            object IEnumerator.Current
-            {
-                get
-                {
-                    return current;
-                }
-            }
-
-            IEnumerator<Action> IEnumerable<Action>.GetEnumerator()
-            {
-                ObjectActionEnumerable<TOwner, TReferer> enumerator;
-                // The instance returns itself only the first time, on the thread that built it.
-                // Any other call gets a new copy, so parallel enumerations never share cursor
-                // state. The public fields are copied at this point, and later changes to them do
-                // not affect a running enumeration.
-                if (state == -2 && initialThreadId == Environment.CurrentManagedThreadId)
-                {
-                    state = 0;
-                    enumerator = this;
-                }
-                else
-                {
-                    enumerator = new ObjectActionEnumerable<TOwner, TReferer>(0);
-                }
-                enumerator.source = Source;
-                enumerator.candidates = Candidates;
-                enumerator.callback = Callback;
-                enumerator.cancellationToken = CancellationToken;
-                return enumerator;
-            }
-
-            IEnumerator IEnumerable.GetEnumerator()
-            {
-                return ((IEnumerable<Action>)this).GetEnumerator();
             }
         }
 
@@ -510,307 +437,6 @@ namespace ServiceStudio.Presenter.Commands
             IEnumerator IEnumerable.GetEnumerator()
             {
                 return ((IEnumerable<TextSelection>)this).GetEnumerator();
-            }
-        }
-
-        private sealed partial class FindActionsIterator : IEnumerable<Action>, IEnumerable, IEnumerator<Action>, IEnumerator, IDisposable
-        {
-            private int state;
-            private Action current;
-            private int initialThreadId;
-            private AbstractObject root;
-            public AbstractObject Root;
-            private Action<FindResult> callback;
-            public Action<FindResult> Callback;
-            private bool includeReferers;
-            public bool IncludeReferers;
-            private CancellationToken cancellationToken;
-            public CancellationToken CancellationToken;
-            private ObjectContext objectContext;
-            private ErrorFindContext referenceContext;
-            private AttributeContext attributeContext;
-            private AttributeSearchState attributeSearchState;
-            private StaticRecordSearchState staticRecordSearchState;
-            private ActionContext actionContext;
-            private ActionSignatureFindState widgetContext;
-            private ExpressionContext expressionContext;
-            private StyleSheetFindState webContext;
-            private StyleSheetFindHolder styleSheetFindHolder;
-            private HashSet<AbstractObject> visited;
-            private AbstractNamedRecord namedRecord;
-            private WebReference webReference;
-            private IEnumerator<AbstractNode> nodeEnumerator;
-            private IEnumerator<Action> actionEnumerator;
-            private HashSet<AbstractObject>.Enumerator objectSetEnumerator;
-            private IEnumerator<AbstractAttribute> attributeEnumerator;
-            private IEnumerator<AbstractObject> objectEnumerator;
-            private IEnumerator<AbstractStaticRecord> staticRecordEnumerator;
-            private IEnumerator<AddSource> addSourceEnumerator;
-            private IEnumerator<DataSource> dataSourceEnumerator;
-            private IEnumerator<AbstractElementActionSignature> actionSignatureEnumerator;
-            private IEnumerator<AbstractStyleSheet> styleSheetEnumerator;
-            private List<PropertyDescriptor>.Enumerator propertyDescriptorListEnumerator;
-            private IEnumerator<ITopLevelReferenceElement> referenceElementEnumerator;
-            private IEnumerator<WebReferenceMethod> webMethodEnumerator;
-            private IEnumerator<WebReferenceStructure> webStructureEnumerator;
-            private IEnumerator<KeyValuePair<AbstractObject, IList<Triplet<AbstractObject, PropertyDescriptor, Pair<TextSelection, Action>>>>> groupEnumerator;
-            private KeyValuePair<AbstractObject, IList<Triplet<AbstractObject, PropertyDescriptor, Pair<TextSelection, Action>>>> currentGroup;
-            private IEnumerator<PropertyDescriptor> propertyDescriptorEnumerator;
-            private IEnumerator<Triplet<AbstractObject, PropertyDescriptor, Pair<TextSelection, Action>>> tripletEnumerator;
-
-            public FindActionsIterator(int state)
-            {
-                this.state = state;
-                initialThreadId = Environment.CurrentManagedThreadId;
-            }
-
-            /// <summary>
-            /// Each positive state is a pause at a yield, and its negative partner is the same
-            /// nesting level while running. Every level disposes the enumerators it has open,
-            /// innermost first. The try/finally blocks make sure outer enumerators are still
-            /// disposed if an inner Dispose throws.
-            /// </summary>
-            void IDisposable.Dispose()
-            {
-                int currentState = state;
-                switch (currentState)
-                {
-                    case -3:
-                    case 1:
-                        DisposeNodeEnumerator();
-                        break;
-                    case -4:
-                    case 2:
-                        DisposeActionEnumerator();
-                        break;
-                    case -5:
-                    case 3:
-                        DisposeActionEnumeratorStep2();
-                        break;
-                    case -6:
-                    case 4:
-                        DisposeActionEnumeratorStep3();
-                        break;
-                    case -7:
-                    case 5:
-                        DisposeActionEnumeratorStep4();
-                        break;
-                    case -8:
-                    case 6:
-                        DisposeActionEnumeratorStep5();
-                        break;
-                    case -9:
-                    case 7:
-                        DisposeObjectSetEnumerator();
-                        break;
-                    case -11:
-                    case -10:
-                    case 8:
-                        try
-                        {
-                            // -10 means only the attribute loop is open, so the object enumerator
-                            // is disposed only from -11 or 8.
-                            if (currentState == -11 || currentState == 8)
-                            {
-                                DisposeObjectEnumerator();
-                            }
-                        }
-                        finally
-                        {
-                            DisposeAttributeEnumerator();
-                        }
-                        break;
-                    case -12:
-                    case 9:
-                        DisposeObjectEnumeratorStep2();
-                        break;
-                    case -14:
-                    case -13:
-                    case 10:
-                        try
-                        {
-                            if (currentState == -14 || currentState == 10)
-                            {
-                                DisposeObjectEnumeratorStep3();
-                            }
-                        }
-                        finally
-                        {
-                            DisposeStaticRecordEnumerator();
-                        }
-                        break;
-                    case -17:
-                    case -16:
-                    case -15:
-                    case 11:
-                        try
-                        {
-                            // Three levels are nested here: add sources, then data sources, then
-                            // objects. A state disposes only the levels it has entered; outer ones
-                            // are always disposed last.
-                            if (currentState == -17 || currentState == -16 || currentState == 11)
-                            {
-                                try
-                                {
-                                    if (currentState == -17 || currentState == 11)
-                                    {
-                                        DisposeObjectEnumeratorStep4();
-                                    }
-                                }
-                                finally
-                                {
-                                    DisposeDataSourceEnumerator();
-                                }
-                            }
-                        }
-                        finally
-                        {
-                            DisposeAddSourceEnumerator();
-                        }
-                        break;
-                    case -19:
-                    case -18:
-                    case 12:
-                        try
-                        {
-                            if (currentState == -19 || currentState == 12)
-                            {
-                                DisposeObjectEnumeratorStep5();
-                            }
-                        }
-                        finally
-                        {
-                            DisposeActionSignatureEnumerator();
-                        }
-                        break;
-                    case -20:
-                    case 13:
-                        DisposeObjectEnumeratorStep6();
-                        break;
-                    case -22:
-                    case -21:
-                    case 14:
-                        try
-                        {
-                            if (currentState == -22 || currentState == 14)
-                            {
-                                DisposePropertyDescriptorListEnumerator();
-                            }
-                        }
-                        finally
-                        {
-                            DisposeStyleSheetEnumerator();
-                        }
-                        break;
-                    case -24:
-                    case -23:
-                    case 15:
-                        try
-                        {
-                            if (currentState == -24 || currentState == 15)
-                            {
-                                DisposeActionEnumeratorStep6();
-                            }
-                        }
-                        finally
-                        {
-                            DisposeTopLevelReferenceEnumerator();
-                        }
-                        break;
-                    case -26:
-                    case -25:
-                    case 16:
-                        try
-                        {
-                            if (currentState == -26 || currentState == 16)
-                            {
-                                DisposeActionEnumeratorStep7();
-                            }
-                        }
-                        finally
-                        {
-                            DisposeWebMethodEnumerator();
-                        }
-                        break;
-                    case -28:
-                    case -27:
-                    case 17:
-                        try
-                        {
-                            if (currentState == -28 || currentState == 17)
-                            {
-                                DisposeActionEnumeratorStep8();
-                            }
-                        }
-                        finally
-                        {
-                            DisposeWebStructureEnumerator();
-                        }
-                        break;
-                    case -31:
-                    case -30:
-                    case -29:
-                    case 18:
-                        try
-                        {
-                            if (currentState == -31 || currentState == -30 || currentState == 18)
-                            {
-                                try
-                                {
-                                    if (currentState == -31 || currentState == 18)
-                                    {
-                                        DisposeTripletEnumerator();
-                                    }
-                                }
-                                finally
-                                {
-                                    DisposePropertyDescriptorEnumerator();
-                                }
-                            }
-                        }
-                        finally
-                        {
-                            DisposeKeyValueEnumerator();
-                        }
-                        break;
-                }
-
-                objectContext = null;
-                referenceContext = null;
-                attributeContext = null;
-                attributeSearchState = null;
-                staticRecordSearchState = null;
-                actionContext = null;
-                widgetContext = null;
-                expressionContext = null;
-                webContext = null;
-                styleSheetFindHolder = null;
-                visited = null;
-                namedRecord = null;
-                webReference = null;
-                nodeEnumerator = null;
-                actionEnumerator = null;
-                // Struct enumerators are reset to default instead of null. Clearing them drops the
-                // references to the collections they walk.
-                objectSetEnumerator = default(HashSet<AbstractObject>.Enumerator);
-                attributeEnumerator = null;
-                objectEnumerator = null;
-                staticRecordEnumerator = null;
-                addSourceEnumerator = null;
-                dataSourceEnumerator = null;
-                actionSignatureEnumerator = null;
-                styleSheetEnumerator = null;
-                propertyDescriptorListEnumerator = default(List<PropertyDescriptor>.Enumerator);
-                referenceElementEnumerator = null;
-                webMethodEnumerator = null;
-                webStructureEnumerator = null;
-                groupEnumerator = null;
-                currentGroup = default(KeyValuePair<AbstractObject, IList<Triplet<AbstractObject, PropertyDescriptor, Pair<TextSelection, Action>>>>);
-                propertyDescriptorEnumerator = null;
-                tripletEnumerator = null;
-                // Setting -2 returns the instance to its unused state after every field is
-                // cleared, so nothing from an abandoned search stays reachable.
-                state = -2;
             }
         }
     }

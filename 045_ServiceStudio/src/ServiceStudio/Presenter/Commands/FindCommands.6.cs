@@ -19,7 +19,7 @@ namespace ServiceStudio.Presenter.Commands
         /// Each widget search is deferred as an action for the caller to run, but theme matches are
         /// reported right away while the sequence is enumerated.
         /// </summary>
-        private static IEnumerable<System.Action> GetStyleUsagesMatch(Regex textPattern, Action<FindResult> onFound, ESpace space, Regex selectionPattern)
+        private static IEnumerable<System.Action> EnumerateStyleUsageActions(Action<FindResult> onFound, ESpace space, Regex textPattern, Regex selectionPattern)
         {
             foreach ( IHtmlElementWidget element in space.GetAllChildrenOfType<IHtmlElementWidget>( ESpace.WebFlowsCollectionMetadata, ESpace.NRWebFlowsCollectionMetadata ) )
             {
@@ -71,7 +71,7 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
-        private static IEnumerable<System.Action> RecursivePropertiesMatch(AbstractObject node,
+        private static IEnumerable<System.Action> EnumerateFindActions(AbstractObject node,
             PropertyDescriptor propertyDescriptor,
             Action<FindResult> addAction,
             Regex regex)
@@ -80,7 +80,7 @@ namespace ServiceStudio.Presenter.Commands
             // children.
             if (propertyDescriptor != null)
             {
-                yield return () => SearchProperty(node, propertyDescriptor, addAction, regex);
+                yield return () => ReportSelectionMatches(node, propertyDescriptor, addAction, regex);
                 yield break;
             }
 

@@ -313,7 +313,7 @@ namespace ServiceStudio.Presenter.Commands
             // Patterns are cached per text, case and whole-word flags, so each compiled regex is
             // built once per distinct combination and then reused.
             Triplet<string, bool, bool> key = Triplet.Create(textToFind, matchCase, matchWholeWord);
-            if (azct.TryGetValue(key, out Regex regex))
+            if (FindRegexCache.TryGetValue(key, out Regex regex))
             {
                 return regex;
             }
@@ -335,7 +335,7 @@ namespace ServiceStudio.Presenter.Commands
                 regex = new Regex(Regex.Escape(textToFind), options);
             }
 
-            azct.Add(key, regex);
+            FindRegexCache.Add(key, regex);
             return regex;
         }
 
@@ -413,7 +413,7 @@ namespace ServiceStudio.Presenter.Commands
             if (property.IsPlaceholderProperty())
             {
                 // A placeholder counts only when its widget has no child widgets.
-                return ((IPlaceholderArgumentWidget)owner).GetChildWidgets().IsEmpty();
+                return ((AbstractWidget)owner).GetChildWidgets().IsEmpty();
             }
 
             return false;

@@ -28,12 +28,12 @@ namespace ServiceStudio.Presenter.Commands
                 }
 
                 return from t in AbstractObject.TypesForESpaceElementSelector
-                       where t.GetInterface(typeof(EventSpace<>).Name) == null
-                       where t.GetInterface(typeof(EventSpaceElement<>).Name) == null
+                       where t.GetInterface("EventSpace`1") == null
+                       where t.GetInterface("EventSpaceElement`1") == null
                        where t.BaseType == null || t.BaseType.Name != "ValueType"
                        where ownerTarget.OwnerESpace.AllowTests || t.DeclaringType == null || !t.DeclaringType.Name.IsOneOf("UnitTestCase", "UnitTestSuite")
                        where t.DeclaringType == null
-                       where !t.IsDescendantOf(typeof(AbstractType))
+                       where !typeof(AbstractType).IsAssignableFrom(t)
                        where t != typeof(AnonymousStructure)
                        where MayHaveChildrenOfType(ownerTarget, t)
                        select new { Type = t, TypeName = t.FullName.Replace('+', '.').Replace("BridaNia.Model.AbstractType+", "").Replace("AbstractObjectModel+", "") } into a
@@ -144,7 +144,7 @@ namespace ServiceStudio.Presenter.Commands
                 {
                     // Results are sorted by HierarchicalCompare so they appear in model order
                     // rather than in enumeration order.
-                    foreach (AbstractObject aod in FindCommands.FindElementsOfTypeCommandProvider.GetAllChildrenOfType(current, this.type).Cast<AbstractObject>().OrderBy(a => a, new Func<AbstractObject, AbstractObject, int>(ModelExtensions.HierarchicalCompare)))
+                    foreach (AbstractObject aod in FindCommands.FindElementsOfTypeCommandProvider.GetAllChildrenOfType(current, this.type).Cast<AbstractObject>().OrderBy(a => a, Comparer<AbstractObject>.Create(ModelExtensions.HierarchicalCompare)))
                     {
                         // Each action captures its own copy of the element, so the deferred
                         // delegates report distinct results.

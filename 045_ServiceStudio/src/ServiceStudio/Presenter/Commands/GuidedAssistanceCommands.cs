@@ -214,6 +214,10 @@ public static partial class GuidedAssistanceCommands
 
         protected override string GetContextTargetObjectKind(AbstractObject target, IPresenter targetPresenter) => target.KindDisplayName();
 
+        protected override string GetContextTargetObjectName(AbstractObject target, IPresenter targetPresenter) => target.Name;
+
+        protected override string GetContextTargetObjectDisplayName(AbstractObject target, IPresenter targetPresenter) => target.DisplayName;
+
         protected override string GetContextTargetHelpRef(AbstractObject target, IPresenter targetPresenter)
         {
             int? helpId;

@@ -152,7 +152,7 @@ namespace ServiceStudio.Presenter.Commands
             }
 
             // The clipboard call receives no presenter, only the text.
-            Runtime.Instance.CopyToClipboard(null, message);
+            Runtime.Instance.CopyToClipboard(null, message, null);
         }
 
         public static void OpenSupportCaseInBrowser(ITopLevelPresenter target)

@@ -40,7 +40,7 @@ namespace ServiceStudio.Presenter.Commands
       var cols = new Dictionary<int, string>();
       var result = new HashSet<StaticRecord>();
 
-      if (!ServerOperations.Login(targetPresenter.Aggregator, null))
+      if (!ServerOperations.Login(targetPresenter.Aggregator(), null))
       {
         return null;
       }
@@ -216,6 +216,28 @@ namespace ServiceStudio.Presenter.Commands
       return null;
     }
 
+
+    /// <summary>
+    /// The expression text of a database value for an attribute of the given type: a quoted
+    /// literal for Text (inner quotes doubled), True/False for Boolean, #value# for dates and
+    /// times, and the value itself for every other type.
+    /// </summary>
+    private static string TransformTextToSimpleType(string inputString, AbstractType type)
+    {
+      switch (type)
+      {
+        case BasicTypes.Text:
+          return "\"" + (inputString ?? string.Empty).Replace("\"", "\"\"") + "\"";
+        case BasicTypes.Boolean:
+          return TransformTextToBool(inputString) ? "True" : "False";
+        case BasicTypes.Date:
+        case BasicTypes.DateTime:
+        case BasicTypes.Time:
+          return "#" + inputString + "#";
+        default:
+          return inputString;
+      }
+    }
 
     /// <summary>
     /// Accepts "0" and "1" as well as anything Boolean.Parse takes, such as "True"; any other text

@@ -41,7 +41,7 @@ public static class InteractionSessionCommands
         /// </summary>
         protected override bool InnerAppliesTo(
             IAggregatorPresenter target)
-            => FeatureManagement.FeaturesProvider.Values.InteractionsRecorder
+            => ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.InteractionsRecorder
                 && Runtime.Instance.DebugMode;
 
         /// <summary>
@@ -88,6 +88,8 @@ public static class InteractionSessionCommands
                     RuntimeImplementation.Instance.ShowSaveFileDialog(
                         target,
                         "Record Session",
+                        Runtime.LastUsedFolder.None,
+                        null,
                         filter: Runtime.FileDialogFilter.Xml);
 
                 // A cancelled dialog returns before the toolbar refresh, since nothing changed.
@@ -132,7 +134,7 @@ public static class InteractionSessionCommands
         /// </summary>
         protected override bool InnerAppliesTo(
             IAggregatorPresenter target)
-            => FeatureManagement.FeaturesProvider.Values.InteractionsRecorder
+            => ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.InteractionsRecorder
                 && (Runtime.Instance.DebugMode
                     || target.ActiveESpace is not null);
 
@@ -174,6 +176,8 @@ public static class InteractionSessionCommands
                     RuntimeImplementation.Instance.ShowSaveFileDialog(
                         target,
                         "Record Session (by path)",
+                        Runtime.LastUsedFolder.None,
+                        null,
                         filter: Runtime.FileDialogFilter.Xml);
 
                 if (saveFilePath is null)
@@ -209,7 +213,7 @@ public static class InteractionSessionCommands
     {
         protected override bool InnerAppliesTo(
             IAggregatorPresenter target)
-            => FeatureManagement.FeaturesProvider.Values.InteractionsRecorder
+            => ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.InteractionsRecorder
                 && (Runtime.Instance.DebugMode
                     || target.ActiveESpace is not null);
 
@@ -229,6 +233,8 @@ public static class InteractionSessionCommands
                 RuntimeImplementation.Instance.ShowOpenFileDialog(
                         target,
                         "Select Session File",
+                        Runtime.LastUsedFolder.None,
+                        null,
                         filter: Runtime.FileDialogFilter.Xml);
 
             if (filePath is not null)
@@ -328,7 +334,7 @@ public static class InteractionSessionCommands
     {
         protected override bool InnerAppliesTo(
             IAggregatorPresenter target)
-            => FeatureManagement.FeaturesProvider.Values.InteractionsRecorder
+            => ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.InteractionsRecorder
                 && (Runtime.Instance.DebugMode
                     || target.ActiveESpace is not null);
 
@@ -404,7 +410,7 @@ public static class InteractionSessionCommands
     {
         protected override bool InnerAppliesTo(
             IAggregatorPresenter target)
-            => FeatureManagement.FeaturesProvider.Values.InteractionsRecorder
+            => ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.InteractionsRecorder
                 && (Runtime.Instance.DebugMode
                     || target.ActiveESpace is not null);
 
@@ -448,7 +454,7 @@ public static class InteractionSessionCommands
     {
         protected override bool InnerAppliesTo(
             IAggregatorPresenter target)
-            => FeatureManagement.FeaturesProvider.Values.InteractionsRecorder
+            => ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.InteractionsRecorder
                 && (Runtime.Instance.DebugMode
                     || target.ActiveESpace is not null);
 

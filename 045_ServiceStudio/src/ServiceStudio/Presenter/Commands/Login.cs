@@ -47,7 +47,7 @@ namespace ServiceStudio.Presenter.Commands
 
                     // The session is stopped before the dialog opens, so it stays stopped even if
                     // the login is then cancelled.
-                    DebuggerManager.StopDebugSession(expression, expression.ActiveESpace);
+                    DebuggerManager.StopDebugSession(expression, expression.ActiveESpace, false, false);
                 }
 
                 if (PresenterExtensions2.ShowLoginDialog2(target, loginInfo))
@@ -56,7 +56,7 @@ namespace ServiceStudio.Presenter.Commands
                     {
                         // After a successful login the open module's references are checked
                         // against the new server, and the module is queued for the server session.
-                        ServerOperations.CheckForIncompatibleOrMissingReferences(expression, expression.ActiveESpace);
+                        ServerOperations.CheckForIncompatibleOrMissingReferences(expression, expression.ActiveESpace, false);
 
                         var sessionState = expression.ServerSessionState;
                         if (sessionState != null)

@@ -172,7 +172,7 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         /// <summary>
-        /// Returns the messages of the pane from the most recent CreateServerMessagesPane call. It
+        /// Returns the messages of the pane from the most recent NewServerMessagesPane call. It
         /// is null when no pane has been created yet, because the operation id is still 0.
         /// </summary>
         public IEnumerable<MessageDefinition>? GetLastServerOperationMessages()
@@ -401,6 +401,11 @@ namespace ServiceStudio.Presenter.Commands
         void IAggregatorPresenter.OnEnvironmentChanged(EnvironmentChangeType changeType) => throw new NotImplementedException();
         void IAggregatorPresenter.RefreshAllPresenters2()
         { }
+        void IAggregatorPresenter.OnSelectedTabChanged(string tab)
+        { }
+        void ITopLevelPresenter.RefreshInternalState()
+        { }
+        int IAggregatorPresenter.SaveESpaceInBrowser(ESpace eSpace, string path, int operationId) => throw new NotImplementedException();
         ESpace IAggregatorPresenter.CloneESpace(ESpace origin, bool systemEspace) => throw new NotImplementedException();
         ESpace IAggregatorPresenter.CloneESpace(ESpace origin, bool askForNewFileName, bool transformSystemESpaceIntoUserESpace, out ESpace? clone) => throw new NotImplementedException();
         ESpace IAggregatorPresenter.CloneESpace(ESpace origin, ObjectKey newKey) => throw new NotImplementedException();
@@ -459,11 +464,11 @@ namespace ServiceStudio.Presenter.Commands
         void ITopLevelPresenter.RefreshMainToolBar() => throw new NotImplementedException();
         void IAggregatorPresenter.CompleteInitialization() => throw new NotImplementedException();
         void IAggregatorPresenter.RefreshAfterLoad() => throw new NotImplementedException();
-        void IAggregatorPresenter.SetWorkingMessage(string message) => throw new NotImplementedException();
+        public void SetWorkingMessage(string message) => throw new NotImplementedException();
         void IBaseAggregatorPresenter.ReplaceText(AbstractObject obj, string textToFind, string textToReplace)
         { }
         public bool ShouldBeHandledByNativeMenu(ShortcutKey shortcutKey) => throw new InvalidOperationException();
-        void ITopLevelPresenter.ShowInvalidationWidgetLater()
+        public void ShowInvalidationWidgetLater()
         { }
         void ITopLevelPresenter.ResetServerSilentMode() => throw new NotImplementedException();
         CommandResult IAggregatorPresenter.ExecuteESpaceCommand2(ESpace eSpace) => throw new NotImplementedException();
@@ -499,7 +504,7 @@ namespace ServiceStudio.Presenter.Commands
         /// own mock pane, and the latest id is what GetLastServerOperationMessages reads. The
         /// title, module and step count are not used.
         /// </summary>
-        int IAggregatorPresenter.CreateServerMessagesPane(ESpace eSpace, string title, int numOfSteps)
+        int IAggregatorPresenter.NewServerMessagesPane(ESpace eSpace, string title, int numOfSteps)
         {
             int id = ++lastServerOperationId;
             var serverMessagesPanePresenter = new MockServerMessagesPanePresenter();
@@ -629,7 +634,7 @@ namespace ServiceStudio.Presenter.Commands
             public string Id => throw new NotImplementedException();
             public bool CanDisplayProperties => throw new NotImplementedException();
             public bool ReadOnlyMode => throw new NotImplementedException();
-            public MergeContext? MergeContext => throw new NotImplementedException();
+            public MergeContext MergeContext => throw new NotImplementedException();
             public IBaseAggregatorPresenter Aggregator => throw new NotImplementedException();
             public IBaseTopLevelPresenter TopLevelPresenter => throw new NotImplementedException();
             public bool RefreshView() => true;
@@ -685,18 +690,18 @@ namespace ServiceStudio.Presenter.Commands
         /// Blocks on the asynchronous version. Without a top-level presenter this surfaces the
         /// InvalidOperationException wrapped by the task.
         /// </summary>
-        public (IDialogPresenter presenter, IDialogView view, ViewInterfaceType viewInterface) CreateDialog<ViewInterfaceType>(string presenterId, string? windowTitle) where ViewInterfaceType : IWebView
+        public (IDialogPresenter dialogPresenter, IDialogView dialogView, ViewInterfaceType viewInterface) CreateDialog<ViewInterfaceType>(string presenterId, string? windowTitle) where ViewInterfaceType : IWebView
             => CreateDialogAsync<ViewInterfaceType>(presenterId, windowTitle).Result;
 
         /// <summary>
         /// Dialog creation is delegated to the top-level presenter given at construction. Without
         /// one it throws InvalidOperationException.
         /// </summary>
-        public async Task<(IDialogPresenter presenter, IDialogView view, ViewInterfaceType viewInterface)> CreateDialogAsync<ViewInterfaceType>(string presenterId, string? windowTitle) where ViewInterfaceType : IWebView
+        public async Task<(IDialogPresenter dialogPresenter, IDialogView dialogView, ViewInterfaceType viewInterface)> CreateDialogAsync<ViewInterfaceType>(string presenterId, string? windowTitle) where ViewInterfaceType : IWebView
             => await (topLevelPresenter?.CreateDialogAsync<ViewInterfaceType>(presenterId, windowTitle)
                 ?? throw new InvalidOperationException());
 
-        (IGuidedTourDialogPresenter presenter, IDialogView view, IGuidedTourView viewInterface) ITopLevelPresenter.CreateGuidedTourDialog2(string presenterId, string windowTitle, bool allowHandleEvents)
+        (IGuidedTourDialogPresenter dialogPresenter, IDialogView dialogView, IGuidedTourView guidedTourView) ITopLevelPresenter.CreateGuidedTourDialog2(string presenterId, string windowTitle, bool allowHandleEvents)
             => topLevelPresenter?.CreateGuidedTourDialog2(presenterId, windowTitle, allowHandleEvents)
             ?? throw new InvalidOperationException();
 

@@ -56,7 +56,7 @@ namespace ServiceStudio.Presenter.Commands
                     // The widget key is looked up in the per-template defaults, so the phone
                     // template opens as Smartphone and the tablet template as Tablet; any other
                     // key falls back to Smartphone.
-                    return SessionState.GetValueOrDefault(widgetKey, MultiDeviceSize.Smartphone);
+                    return CollectionsExtensions.GetValueOrDefault(SessionState, widgetKey, MultiDeviceSize.Smartphone);
                 }
                 return MultiDeviceSize.Smartphone;
             }
@@ -154,7 +154,7 @@ namespace ServiceStudio.Presenter.Commands
                 // New-runtime modules take their dimensions from DeviceFrames and older ones from
                 // DeviceFrameSizes, so the label matches the frame that is drawn. The result reads
                 // like "(_WxH)", with a leading underscore.
-                DeviceFrameSize size = isNewRuntime(target) ? DeviceFrames.Smartphone : DeviceFrameSizes.Smartphone;
+                DeviceFrameSize size = isNewRuntime(target) ? DeviceFrames.MobilePortrait : DeviceFrameSizes.Phone;
                 return $"(_{size.width}x{size.height})";
             }
             protected override MultiDeviceSize DeviceSize => MultiDeviceSize.Smartphone;
@@ -174,7 +174,7 @@ namespace ServiceStudio.Presenter.Commands
         {
             protected override string GetDisplayName(IAggregatorPresenter target, IPresenter targetPresenter)
             {
-                DeviceFrameSize size = isNewRuntime(target) ? DeviceFrames.Tablet : DeviceFrameSizes.Tablet;
+                DeviceFrameSize size = isNewRuntime(target) ? DeviceFrames.TabletPortrait : DeviceFrameSizes.Tablet;
                 return $"(_{size.width}x{size.height})";
             }
 
@@ -194,7 +194,7 @@ namespace ServiceStudio.Presenter.Commands
             protected override string GetDisplayName(IAggregatorPresenter target, IPresenter targetPresenter)
             {
                 // Desktop uses the laptop frame on the new runtime.
-                DeviceFrameSize size = isNewRuntime(target) ? DeviceFrames.LaptopFrame : DeviceFrameSizes.Desktop;
+                DeviceFrameSize size = isNewRuntime(target) ? DeviceFrames.LaptopFrame : DeviceFrameSizes.PC;
                 return $"(_{size.width}x{size.height})";
             }
 

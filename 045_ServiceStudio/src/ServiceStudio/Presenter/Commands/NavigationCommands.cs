@@ -33,6 +33,8 @@ using Comment = ServiceStudio.Model.Nodes.Comment;
 
 namespace ServiceStudio.Presenter.Commands
 {
+    using Link = ServiceStudio.Model.WebWidgets.Link;
+
     public static class NavigationCommands
     {
         /// <summary>Where the data set editor's pop-out commands are offered.</summary>
@@ -1048,7 +1050,7 @@ namespace ServiceStudio.Presenter.Commands
                     return token.AbstractObject is null ? GetEntryOwner(token.ScopeEntry).Icon : token.AbstractObject.Icon;
                 }
 
-                return null;
+                return Icon.Empty;
             }
 
             private static Token GetTokenAtCaretPosition(IPresenter target)
@@ -1435,11 +1437,11 @@ namespace ServiceStudio.Presenter.Commands
             private AbstractNamedRecord GetDefinition(AbstractVariable target)
             {
                 AbstractNamedRecord definition = null;
-                if (target.VariableType is ICompoundType type)
+                if (target.VariableType is ICompoundType)
                 {
                     // Compound types resolve only when exactly one named record is in use;
                     // otherwise there is no definition.
-                    definition = type.NamedRecordsInUse.FirstIfSingleOrDefault();
+                    definition = target.VariableType.GetNamedRecordsInUse().FirstIfSingleOrDefault();
                 }
                 else if (target.VariableType is IEntityReferenceType entityReferenceType)
                 {
@@ -1484,9 +1486,9 @@ namespace ServiceStudio.Presenter.Commands
             private AbstractNamedRecord GetDefinition(AbstractAttribute target)
             {
                 AbstractNamedRecord definition = null;
-                if (target.AttributeType is ICompoundType type)
+                if (target.AttributeType is ICompoundType)
                 {
-                    definition = type.NamedRecordsInUse.FirstIfSingleOrDefault();
+                    definition = target.AttributeType.GetNamedRecordsInUse().FirstIfSingleOrDefault();
                 }
                 else if (target.AttributeType is IEntityReferenceType entityReferenceType)
                 {

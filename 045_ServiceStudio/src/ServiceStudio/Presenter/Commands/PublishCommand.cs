@@ -223,7 +223,7 @@ namespace ServiceStudio.Presenter.Commands
         }
 
         // Before we upload, let's create a custom progress pane for our needs
-        run.ServerOperationId = target.StartCustomClientMessagesPane(currentESpace, OneClickPublishTitle, currentESpace.LastSavePath == null ? 3 : 4);
+        run.ServerOperationId = target.NewServerMessagesPane(currentESpace, OneClickPublishTitle, currentESpace.LastSavePath == null ? 3 : 4);
 
         bool debugging = DebuggerManager.HasOpenDebugSession(target, currentESpace, true);
         // Flags combine: a debug session on devices and one on the server can both be reopened
@@ -527,7 +527,7 @@ namespace ServiceStudio.Presenter.Commands
       protected override Icon RetryButtonIcon => Icon.Empty;
 
       public PublishProcess(ICommand parentPublishCommand, ICommandTarget target, IPresenter targetPresenter, int serverOperationId, ESpace espace, string commitMessage, DebugSessionTarget hasOpenDebugSession)
-        : base(parentPublishCommand, target, targetPresenter, serverOperationId, ServerOperationType.OneClickPublish, OneClickPublishTitle, "Publishing...", espace)
+        : base(parentPublishCommand, target, targetPresenter, serverOperationId, ServerOperationType.Publish, OneClickPublishTitle, "Publishing...", espace)
       {
         this.commitMessage = commitMessage;
         this.hasOpenDebugSession = hasOpenDebugSession;
@@ -1471,6 +1471,16 @@ namespace ServiceStudio.Presenter.Commands
       internal void AddMessageToPane(MessageDefinition message)
       {
         Context.Target.GetServerMessagesPanePresenter(ServerOperationId)?.AddMessage(message, false);
+      }
+
+      /// <summary>
+      /// Starts the publish process, which runs on its own thread and reports in the messages
+      /// pane; the command gives no result of its own.
+      /// </summary>
+      internal CommandResult RunPublish()
+      {
+        Process.Start();
+        return null;
       }
     }
 

@@ -50,7 +50,7 @@ namespace ServiceStudio.Presenter.Commands
 
       // A cancelled or running process on this same module means the server state is not settled,
       // so the publish mode is kept.
-      var serverProcess = ((IBaseAggregatorPresenter)target).BottomPanePresenter.ChildPresenters.OfType<IServerMessagesPanePresenter>().SingleOrDefault()?.ServerProcess;
+      var serverProcess = ((IAggregatorPresenter)target).BottomPanePresenter.ChildPresenters.OfType<IServerMessagesPanePresenter>().SingleOrDefault()?.ServerProcess;
       if (serverProcess != null)
       {
         if (serverProcess.ESpace == eSpace)
@@ -193,7 +193,7 @@ namespace ServiceStudio.Presenter.Commands
     /// </summary>
     protected override CommandResult InnerExecute(IAggregatorPresenter target, IPresenter targetPresenter)
     {
-      var ownerPanel = ((IBaseAggregatorPresenter)target).BottomPanePresenter.ChildPresenters.OfType<IServerMessagesPanePresenter>().SingleOrDefault();
+      var ownerPanel = ((IAggregatorPresenter)target).BottomPanePresenter.ChildPresenters.OfType<IServerMessagesPanePresenter>().SingleOrDefault();
       ServerProcess serverProcess = null;
       if (ownerPanel != null)
       {

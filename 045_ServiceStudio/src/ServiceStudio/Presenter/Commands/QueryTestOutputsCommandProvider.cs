@@ -89,9 +89,9 @@ public sealed class QueryTestOutputsCommandProvider :
             {
                 // The attribute is carried on the target so that running the command shows just
                 // that one column.
-                var target = new QueryRecordAttributeCommandTarget(query, record, attribute, -1, -1);
+                var attributeTarget = new QueryRecordAttributeCommandTarget(query, record, attribute, -1, -1);
                 var attributeCommand =
-                    new ShowOrHideAttributeCommand(target, parentDisplayName, true, groupIndex);
+                    new ShowOrHideAttributeCommand(attributeTarget, parentDisplayName, true, groupIndex);
                 yield return attributeCommand;
             }
         }

@@ -202,7 +202,7 @@ namespace ServiceStudio.Presenter.Commands
                         {
                             warnings.Add(MessageDefinition.GetMessage(PresenterMessageId.Replace_OutputParametersMismatch_NotFound, [fromObject.DisplayName, fromOutputParameter.DisplayName, toObject.DisplayName]));
                         }
-                        else if (AbstractType.ImplicitCasting(fromOutputParameter.Type, toOutputParameter.Type) == TypeCastResult.Incompatible)
+                        else if (AbstractType.ImplicitCasting(fromOutputParameter.VariableType, toOutputParameter.VariableType) == TypeCastResult.Incompatible)
                         {
                             warnings.Add(MessageDefinition.GetMessage(PresenterMessageId.Replace_OutputParametersMismatch_Type, [fromObject.DisplayName, fromOutputParameter.DisplayName, toObject.DisplayName, toOutputParameter.DisplayName]));
                         }
@@ -231,7 +231,7 @@ namespace ServiceStudio.Presenter.Commands
                         {
                             warnings.Add(MessageDefinition.GetMessage(PresenterMessageId.Replace_OutputParametersMismatch_NotFound, [fromObject.DisplayName, fromOutputParameter.DisplayName, toObject.DisplayName]));
                         }
-                        else if (AbstractType.ImplicitCasting(fromOutputParameter.Type, toOutputParameter.Type) == TypeCastResult.Incompatible)
+                        else if (AbstractType.ImplicitCasting(fromOutputParameter.VariableType, toOutputParameter.VariableType) == TypeCastResult.Incompatible)
                         {
                             warnings.Add(MessageDefinition.GetMessage(PresenterMessageId.Replace_OutputParametersMismatch_Type, [fromObject.DisplayName, fromOutputParameter.DisplayName, toObject.DisplayName, toOutputParameter.DisplayName]));
                         }

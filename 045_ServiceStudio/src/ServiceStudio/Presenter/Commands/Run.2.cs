@@ -26,6 +26,7 @@ using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.TestFlows;
 using static ServiceStudio.Model.TestNodes;
+using static ServiceStudio.Presenter.Commands.TestExecutionCommands;
 using ServiceStudio.Presenter.Debugger;
 using ServiceStudio.Properties;
 using ServiceStudio.ServerCommunications;
@@ -159,7 +160,7 @@ namespace ServiceStudio.Presenter.Commands
 				}
 			}
 
-			int serverOperationIdentifier = accessToken.BeginServerOperation(
+			int serverOperationIdentifier = accessToken.NewServerMessagesPane(
 				eSpace, 
 				isRunningTests ? ServiceStudio.Properties.Resources.RunningTestsServerOperationName : ServiceStudio.Properties.Resources.RunningApplicationServerOperationName, 
 				serverOperationId);
@@ -270,7 +271,7 @@ namespace ServiceStudio.Presenter.Commands
 			string guidList = null;
 			// The status and guid list come back through the ref parameters. The fragments are
 			// parsed only when the status is Ok and the text is not empty.
-			string hashsetFragments = ServiceStudio.Runtime.Instance.DoSlowOperation(aggregator, () => provider.DebuggerService.GetHashsetFragments(objectKey, ref status, ref guidList));
+			string hashsetFragments = ServiceStudio.Runtime.Instance.DoSlowOperation(aggregator, () => provider.DebuggerService.GetHashsetFragments(objectKey, out status, out guidList));
 			statusCode = PackageManifest.ParseStatus(status);
 			if (statusCode != PackageManifest.StatusCode.Ok)
 			{
@@ -542,7 +543,7 @@ namespace ServiceStudio.Presenter.Commands
 																		 }
 																		 PTAEntryPointsList.EntryPoint preferredEntryPoint = (PTAEntryPointsList.EntryPoint)selectedOption;
 																		 OpenInBrowserUtils.Execute(oldRootESpaceEntryPointName, preferredEntryPoint.Name,
-																		                           targetPresenter.Aggregator(), true, true, ESpace, preferredEntryPoint.WebEntry.Parent as AbstractFlow);
+																		                           targetPresenter.Aggregator(), true, true, ESpace, preferredEntryPoint.WebEntry.Parent as AbstractFlow, null);
 																		 MarkFinished();
 																	 });
 						AddButtonWithOptions(buttonAndOptions);
@@ -600,7 +601,7 @@ namespace ServiceStudio.Presenter.Commands
 							DebuggerManager.SetCurrentTestCaseIn(e, () =>
 							{
 								Uri testUrl = communicationsProvider.DebuggerService.GetEntryPointUri(ESpace.Name, ESpace.IsNewRuntime, true,
-																									  Constants.TestFlowPrefix + e.Name, true);
+																									  Constants.TestFlowPrefix + e.Name, true, null);
 
 								e.LastRun = DateTime.Now;
 
@@ -950,6 +951,21 @@ namespace ServiceStudio.Presenter.Commands
 						}
 					}
 				};
+			}
+
+			/// <summary>
+			/// The parts of a condition of the form "identifier operator literal", or null when the
+			/// condition has any other form.
+			/// </summary>
+			private static Triplet<IdentifierPart, BinaryOperator, Literal> ExtractSimpleBinaryOperationFromAssert(AbstractExpression condition)
+			{
+				if (condition?.RootExpressionElement is BinaryOperation operation
+					&& operation.LeftSide is IdentifierPart identifier
+					&& operation.RightSide is Literal literal)
+				{
+					return Triplet.Create(identifier, operation.Operator, literal);
+				}
+				return null;
 			}
 
 			private static BinaryOperator InvertOperator(BinaryOperator original)

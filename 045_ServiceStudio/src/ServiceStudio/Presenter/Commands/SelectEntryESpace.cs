@@ -42,7 +42,7 @@ namespace ServiceStudio.Presenter.Commands
                 {
                     entryESpaceList = DebuggerManager.GetEntryESpaces(
                         target,
-                        verboseLoginException: true,
+                        true,
                         out debuggerNotSupported);
                 }
                 catch (CommunicationException e)

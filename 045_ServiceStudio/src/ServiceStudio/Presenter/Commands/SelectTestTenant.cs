@@ -76,11 +76,11 @@ namespace ServiceStudio.Presenter.Commands
             // messages; any other message just closes.
             if (messageId == PresenterMessageId.TestTenant_NoEspace && error == ShowMessageResult.ActionHyperlink)
             {
-                Publish.AutoRegistry.Execute(aggregator, aggregator.Concrete());
+                AutoRegistryType<Publish>.Instance.Execute(aggregator, aggregator.Concrete());
             }
             else if (messageId == PresenterMessageId.TestTenant_NoTenants && error == ShowMessageResult.ActionHyperlink)
             {
-                ServiceCenterCommands.OpenServiceCenter.AutoRegistry.Execute(aggregator, aggregator.Concrete());
+                AutoRegistryType<ServiceCenterCommands.OpenServiceCenter>.Instance.Execute(aggregator, aggregator.Concrete());
             }
         }
 

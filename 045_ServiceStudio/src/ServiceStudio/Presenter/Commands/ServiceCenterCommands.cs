@@ -21,6 +21,22 @@ namespace ServiceStudio.Presenter.Commands
     /// </summary>
     public static class ServiceCenterCommands
     {
+        // Screens of the server console and the arguments that pick the element to show, as
+        // DebuggerService.GetEntryPointUri takes them (module name, entry point, extra parameter).
+        private const string kScreenKeyServiceCenterLocal = "ServiceCenter";
+        // chosen: the tree holds no value for this
+        private const string kLastChangeTargetId = "Module.aspx";
+        // chosen: the tree holds no value for this
+        private const string kLastChangeIdPrefix = "id=";
+        // chosen: the tree holds no value for this
+        private const string kLastChangeTargetAppkey = "Application.aspx";
+        // chosen: the tree holds no value for this
+        private const string kLastChangeKeyPrefix = "key=";
+        // chosen: the tree holds no value for this
+        private const string kScreenKeyRegisterLogin = "ServiceCenter";
+        // chosen: the tree holds no value for this
+        private const string kLastChangeKeySkipToLogin = "Login.aspx";
+
         public static void OpenServiceCenterUri(Uri uri, IBaseTopLevelPresenter currentTopLevelPresenter)
         {
             Runtime.Instance.Open(currentTopLevelPresenter, uri);
@@ -115,7 +131,7 @@ namespace ServiceStudio.Presenter.Commands
                         return GetEntryPointUri(target.ServerCommunicationsProvider, kLastChangeTargetAppkey, kLastChangeKeyPrefix + appKey);
                     }
                     return GetEntryPointUri(target.ServerCommunicationsProvider, null, null);
-                });
+                }, VerySlowOperationId.OpenServiceCenter);
 
                 if (uri == null)
                 {
@@ -167,7 +183,8 @@ namespace ServiceStudio.Presenter.Commands
                     false,
                     false,
                     kLastChangeKeySkipToLogin,
-                    false);
+                    false,
+                    null);
 
                 OpenServiceCenterUri(uri, target);
                 return null;

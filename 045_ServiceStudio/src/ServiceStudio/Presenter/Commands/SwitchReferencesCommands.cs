@@ -115,6 +115,26 @@ namespace ServiceStudio.Presenter.Commands
             }
         }
 
+        /// <summary>
+        /// Gives the element of the switched-to reference with the given original name the name the
+        /// module used for it, and its hidden flag, so the expressions that refer to that name bind
+        /// to it. Names the new reference does not hold are left alone.
+        /// </summary>
+        private static void SwitchPublicReferencedStructureInExpressions<TElement>(ESpace eSpace, IEnumerable<TElement> switchToElements, string originalName, string name, bool hidden)
+            where TElement : ITopLevelReferenceElement
+        {
+            TElement element = switchToElements.FirstOrDefault(e => e.OriginalName == originalName);
+            if (element == null)
+            {
+                return;
+            }
+            if (element.AsAbstractObject.Name != name)
+            {
+                element.SetName(name);
+            }
+            element.Hidden = hidden;
+        }
+
         private static bool SwitchReference(IAggregatorPresenter aggregatorPresenter, ESpace eSpace, ObjectKey switchFromKey, ObjectKey switchToKey)
         {
             var reference = eSpace.References.FirstOrDefault(r => r.ReferenceKey == switchFromKey);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using ServiceStudio.Commands;
@@ -42,7 +43,7 @@ namespace ServiceStudio.Presenter.Commands
             var executeAction = testableObj as ITestableAction;
             var actionTarget = executeAction != null
                                    ? executeAction is TestStub testStub
-                                         ? testStub.Action
+                                         ? (IExecuteActionTarget)testStub.Action
                                          : (IExecuteActionTarget)executeAction
                                    : null;
             var executeQuery = executeAction == null 
@@ -121,6 +122,17 @@ namespace ServiceStudio.Presenter.Commands
             });
 
             view.CreateTestCaseButtonIsVisible = false;
+        }
+
+        /// <summary>
+        /// The (attribute, index) pairs that hold a test value of the input parameter, each once,
+        /// in the order the values are stored.
+        /// </summary>
+        internal static IEnumerable<Pair<AbstractAttribute, int>> GetRelevantTestValueAttributes(this IInputParameterWithTestValue inputParameter) {
+            return inputParameter.TestAttributeValues
+                                 .Where(testAttributeValue => testAttributeValue.TestValue != null)
+                                 .Select(testAttributeValue => Pair.Create(testAttributeValue.Attribute, testAttributeValue.Index))
+                                 .Distinct();
         }
 
         internal static string GetTestValueText(IObjectWithTestValue objectWithTestValue) {

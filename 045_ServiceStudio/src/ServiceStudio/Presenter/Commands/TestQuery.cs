@@ -488,6 +488,19 @@ namespace ServiceStudio.Presenter.Commands
             return retVal;
         }
 
+        /// <summary>
+        /// The error the server reports in a test query result element: the element's name is the
+        /// message id and its text the message, shown as an error.
+        /// </summary>
+        private static MessageDefinition ToMessageDefiniton(this XElement element)
+        {
+            if (element == null)
+            {
+                return null;
+            }
+            return new MessageDefinition(element.Name.LocalName, BridaNia.RuntimeCommon.MessageType.Error, element.Value, string.Empty);
+        }
+
         internal static MessageDefinition ParseMessageDefinition(string additionalInfo)
         {
             MessageDefinition result = null;

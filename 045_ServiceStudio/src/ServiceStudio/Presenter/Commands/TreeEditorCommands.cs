@@ -182,7 +182,7 @@ namespace ServiceStudio.Presenter.Commands
             editableObject.Type = compoundDataTypeService.AddAttribute(editableObject.Type, path);
             // SingleOrDefault throws if more than one name is new, and gives null if none is,
             // which then fails on the next line.
-            newAttribute = ((IObjectWithTypeProperty)parentObject.GetTargetObject(path)).Type.GetElementAttributes().SingleOrDefault(a => !previousAttributes.Any(ob => ob.Name == a.Name));
+            newAttribute = ((IObjectWithTypeProperty)CompoundDataTypeHelper.GetTargetObject(parentObject, path)).Type.GetElementAttributes().SingleOrDefault(a => !previousAttributes.Any(ob => ob.Name == a.Name));
             // The selection path is the path to the edited node plus the new attribute's name, for
             // example ["Rec", "Attr1"] + "Attr2".
             string[] selectedPath = path.Append(newAttribute.Name).ToArray();
@@ -206,7 +206,7 @@ namespace ServiceStudio.Presenter.Commands
             // negative count, which Take treats as zero.
             var parentPath = path.Take(path.Count() - 1).ToArray();
 
-            return CommandResult.Select(nodeParentObject.GetTargetObject(parentPath), nodeParentObject, parentPath);
+            return CommandResult.Select(CompoundDataTypeHelper.GetTargetObject(nodeParentObject, parentPath), nodeParentObject, parentPath);
         }
 
         private static bool CanEditAnonymousStructureAttribute(AbstractObject target, ITreeEditorPresenter editorPresenter)

@@ -47,7 +47,7 @@ namespace ServiceStudio.Presenter.Commands {
 
             // SingleOrDefault assumes the add produced exactly one new name. If no new name is
             // found the result is null, and the Name access below then throws.
-            var newAnonymousRecord = ((IObjectWithTypeProperty) target.GetTargetObject(path)).Type.GetElementAttributes()
+            var newAnonymousRecord = ((IObjectWithTypeProperty) CompoundDataTypeHelper.GetTargetObject(target, path)).Type.GetElementAttributes()
                 .SingleOrDefault(attribute => attributes.All(elementAttribute => elementAttribute.Name != attribute.Name));
 
             // The path is extended with the new attribute's name so the tree can select the node
@@ -74,7 +74,7 @@ namespace ServiceStudio.Presenter.Commands {
             // becomes the selection. For example, [A, B, C] becomes [A, B].
             path = path.Take(path.Count() - 1).ToArray();
 
-            return CommandResult.Select(target.GetTargetObject(path), target, path);
+            return CommandResult.Select(CompoundDataTypeHelper.GetTargetObject(target, path), target, path);
         }
 
         static bool CanAddOrDeleteElementHelperMethod(AbstractObject selectedElement, ITreeEditorPresenter targetPresenter) {

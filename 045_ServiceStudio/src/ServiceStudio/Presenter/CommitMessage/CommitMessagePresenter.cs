@@ -45,16 +45,23 @@ public class CommitMessagePresenter : ICommitMessagePresenter, IDialogActionsPro
         yield return new DialogAction
                      {
                          Label      = StringResources.LookupString(240366),
+                         Tooltip    = null,
                          IsEnabled  = _isEnabled,
+                         Alignment  = DialogFooterActionAlignment.Right,
                          ActionType = DialogFooterActionType.Confirm,
-                         Action     = CommitChanges
+                         Action     = CommitChanges,
+                         TelemetryData = default
                      };
 
         yield return new DialogAction
                      {
                          Label      = StringResources.LookupString(240358),
+                         Tooltip    = null,
+                         IsEnabled  = true,
+                         Alignment  = DialogFooterActionAlignment.Right,
                          ActionType = DialogFooterActionType.Cancel,
-                         Action     = CloseDialog
+                         Action     = CloseDialog,
+                         TelemetryData = default
                      };
     }
     

@@ -67,10 +67,10 @@ namespace ServiceStudio.Presenter.Debugger {
             // A Start node watches the input parameters of its parent; inside a preparation flow,
             // the grandparent's input parameters are added too.
             var inputParams = obj.Parent.AsAbstractObject;
-            this.InternalVisit<IInputParameter>(inputParams);
+            this.InternalVisit<AbstractInputParameter>(inputParams);
             if (obj.Parent is AbstractPreparationFlow) {
                 inputParams = obj.Parent.AsAbstractObject.GetParent();
-                this.InternalVisit<IInputParameter>(inputParams);
+                this.InternalVisit<AbstractInputParameter>(inputParams);
             }
         }
 

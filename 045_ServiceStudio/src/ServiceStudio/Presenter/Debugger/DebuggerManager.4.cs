@@ -228,7 +228,7 @@ namespace ServiceStudio.Presenter.Debugger
 
             // The editors are copied to an array first, so a refresh that changes the editor
             // collection does not break the enumeration.
-            presenter.MultipleEditorsPresenter.Editors.ToArray().Apply(AbstractWebCanvasEditorPresenter.RefreshDebugViews);
+            presenter.MultipleEditorsPresenter.Editors.ToArray().Apply(editor => editor.ForceRefreshView());
 
             presenter.BottomPanePresenter.RefreshDebuggerPaneIconAndToolTip();
         }

@@ -412,7 +412,7 @@ public partial class DebuggerManager {
 			// must pass the CanStartDebugSession pre-check. Newer hosts skip it, and isSuspended
 			// then stays false.
 			if (((BridaNia.Communication.Identity.Login.ILoginInfoBase)provider.LoginInfo).HostInfo.Version == (System.Version)null || ((BridaNia.Communication.Identity.Login.ILoginInfoBase)provider.LoginInfo).HostInfo.Version < ServiceStudio.ServerCommunications.API.ServerDebuggerAdapter.MinimumVersionForRestEndpoints) {
-				if (!provider.DebuggerService.CanStartDebugSession((BridaNia.Model.IESpace)ESpace, EntryPoint, IsPublished, 1, ErrorAction, ref isSuspended)) {
+				if (!provider.DebuggerService.CanStartDebugSession((BridaNia.Model.IESpace)ESpace, EntryPoint, IsPublished, 1, ErrorAction, out isSuspended)) {
 					DebuggerManager.LogOperation(global::StringResources.LookupString(245423));
 					// Clearing the entry list with null makes the pane stop offering stale entry
 					// modules after a refused start.

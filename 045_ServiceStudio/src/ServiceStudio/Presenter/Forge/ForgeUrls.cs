@@ -35,6 +35,9 @@ namespace ServiceStudio.Presenter.Forge
 
         private const String BaseForgeDependencyAPI_v2 = HttpsPrefix + ForgeDependencyAPI_v2;
 
+        // Address the Forge pages call to open a module in the IDE.
+        public const String OpenModuleJsAPI = "servicestudio://openmodule"; // chosen: the tree holds no value for this
+
         // Relative to the application.
         public const String ForgeOfflinePage = "OfflineForgeResources/OfflineContent.html";
 

@@ -85,7 +85,7 @@ namespace ServiceStudio.Presenter.GuidedDataIntegration
             CreatePickerElements(pickElementSectionOptionNewIntegration, fileOptions, "Plus_6.png".ToIcon());
             elements.Add(fileOptions);
 
-            PickerElement option = ItemsPickerProvider.PickElement(
+            PickerElement option = (PickerElement)ItemsPickerProvider.PickElement(
                 topLevelPresenter,
                 "Supercharge with integrations",
                 "Choose a pre-built connector from BridaNia Forge, your own connector, or explore new data sources. Want more? Create a new integration and connect any API and data source you need",
@@ -273,7 +273,7 @@ namespace ServiceStudio.Presenter.GuidedDataIntegration
                 {
                     var loginInfo = topLevelPresenter.ServerCommunicationsProvider.LoginInfo;
                     var activationCode = topLevelPresenter.ServerCommunicationsProvider.ActivationCode;
-                    var token = ServerIdentityHttpClient.ForServiceCenter.TokenManager.GetTokenForServerCall(loginInfo);
+                    var token = ServerIdentityHttpClient.ForServiceStudio.TokenManager.GetTokenForServerCall(loginInfo);
                     return IntegrationBuilderClient.Instance.FetchLoginToken(loginInfo, activationCode, token);
                 })
                 .ExecuteWithSilentErrorHandling(StringResources.LookupString(257633), ExceptionType.DataIntegration);
@@ -348,7 +348,7 @@ namespace ServiceStudio.Presenter.GuidedDataIntegration
                 {
                     var loginInfo = topLevelPresenter.ServerCommunicationsProvider.LoginInfo;
                     var activationCode = topLevelPresenter.ServerCommunicationsProvider.ActivationCode;
-                    var token = ServerIdentityHttpClient.ForServiceCenter.TokenManager.GetTokenForServerCall(loginInfo);
+                    var token = ServerIdentityHttpClient.ForServiceStudio.TokenManager.GetTokenForServerCall(loginInfo);
                     var availableConnectors = IntegrationBuilderClient.Instance.FetchTenantConnectors(loginInfo, activationCode, token);
                     // A null response is passed through as null, which hides the "Your connectors"
                     // section.

@@ -86,11 +86,11 @@ namespace ServiceStudio.Presenter.JSONStructures
             if (from.GetAttributes().Count() != to.GetAttributes().Count())
                 return false;
 
-            foreach (var current in from.GetAttributes())
+            foreach (var current in from.Attributes)
             {
                 if (current.AttributeType == null)
                     return false;
-                var other = to.GetAttributes().FirstOrDefault(t => MatchAttributeName(t, current));
+                var other = to.Attributes.FirstOrDefault(t => MatchAttributeName(t, current));
                 if (other == null || other.AttributeType == null)
                     return false;
 
@@ -112,8 +112,8 @@ namespace ServiceStudio.Presenter.JSONStructures
 
         private void ConvertAttributes(StructureAttribute current, StructureAttribute other, TypeKind typeKind1, TypeKind typeKind2, TypeKind listType)
         {
-            AbstractSerializableType type1 = current.AttributeType;
-            AbstractSerializableType type2 = other.Type;
+            AbstractSerializableType type1 = current.AttributeType as AbstractSerializableType;
+            AbstractSerializableType type2 = other.AttributeType as AbstractSerializableType;
 
             if (type1 == null || type2 == null)
                 return;

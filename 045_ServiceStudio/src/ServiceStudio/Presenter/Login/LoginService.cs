@@ -92,6 +92,15 @@ namespace ServiceStudio.Presenter.Login
             return LoginEnvironmentChecker.SharedInstance.SilentLogin(username, password);
         }
 
+        /// <summary>
+        /// A login holds a removable token when it carries an identity token with an id token,
+        /// the one the identity server's logout prompt is given.
+        /// </summary>
+        public static bool HasRemovableToken(ExtendedLoginInfoWithTokens loginInfo)
+        {
+            return !string.IsNullOrEmpty(loginInfo?.Token?.TokenInfo?.IdToken);
+        }
+
         public static string ExtractHostNameFromHostNameWithPortNumber(string hostName, out string[] hostNameParts)
         {
             hostName = HostInfoUtils.SanitizeHostname(hostName);

@@ -23,7 +23,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders
             // Properties that cannot be used in the owner's module are dropped before the
             // hidden-property filter.
             var allEnabledCustomProperties = customObject.GetCustomProperties()
-                .Where(property => property.CanBeUsed(esSpace));
+                .Where(property => property.ModelFeature == null || property.ModelFeature.CanBeUsedInServiceStudio(esSpace));
             if (!Settings.Instance.ShowHiddenProperties)
             {
                 allEnabledCustomProperties = allEnabledCustomProperties.Where(property => property.ShownInProperties);

@@ -17,7 +17,7 @@ namespace ServiceStudio.Presenter.PropertyTransformers
         public AttachmentWrapperPropertyDescriptor(PropertyDescriptorInfo info, PropertyDescriptor wrappedProp, SendEmail wrappedObj) : base(info, wrappedProp, wrappedObj) { }
         public override int Indentation => 1;
         public override int GroupIndentation => 0;
-        public CollectionIndex CollectionIndex => CollectionIndex.FULL;
+        public CollectionIndex CollectionIndex => CollectionIndex.Attachments;
     }
 
     public class AttachmentPropertyTransformer : AutoRegistryPropertyTransformer<AttachmentPropertyTransformer, SendEmail>

@@ -12,7 +12,7 @@ namespace ServiceStudio.Presenter.PropertyTransformers
             // Only Value is wrapped, tied to the event provider property of the parent filter
             // consumer.
             if (originalProperty == EventFilter.ValuePropertyDescriptor)
-                return new EventFilterWrapperPropertyDescriptor(eventFilter, ((IEventFiltersConsumer)eventFilter.Parent).EventProviderPropertyDescriptor);
+                return new EventFilterWrapperPropertyDescriptor(eventFilter, ((IEventConsumer)eventFilter.Parent).EventProviderPropertyDescriptor);
 
             return originalProperty;
         }

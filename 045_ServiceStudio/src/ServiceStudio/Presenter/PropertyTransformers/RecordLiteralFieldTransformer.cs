@@ -24,15 +24,16 @@ namespace ServiceStudio.Presenter.PropertyTransformers
             // name, in place of a value editor.
             if (field.IsUnused)
             {
+                // The keep text is the label and the remove text the description; the entry has
+                // no group or parent descriptor of its own.
                 return new UnusedPropertyDescriptor<RecordLiteralExpression, RecordLiteralField, AbstractExpression>(
-                    ownerPropertyDescriptor: RecordLiteralField.ValuePropertyDescriptor,
-                    $"{ResourceKeys.PreviousAttribute}{field.PreviousAttributeValue.PreviousName}",
-                    translateKeyKeepDescription: StringUtils.F(ResourceKeys.KeepAttribute + ": {0}", field.AttributeName),
-                    translateKeyRemoveDescription: StringUtils.F(ResourceKeys.RemoveAttribute + ": {0}", field.AttributeName),
-                    predicate: null,
-                    modelObjCallback: null,
-                    ghostField: field,
-                    propertyIndex: index
+                    wrappedProp: RecordLiteralField.ValuePropertyDescriptor,
+                    name: $"{ResourceKeys.PreviousAttribute}{field.PreviousAttributeValue.PreviousName}",
+                    displayName: StringUtils.F(ResourceKeys.KeepAttribute + ": {0}", field.AttributeName),
+                    description: StringUtils.F(ResourceKeys.RemoveAttribute + ": {0}", field.AttributeName),
+                    group: null,
+                    parentPropertyDescriptor: null,
+                    wrappedObj: field
                 );
             }
 

@@ -19,6 +19,7 @@ namespace ServiceStudio.Presenter.QueryEditors
     using ServiceStudio.View;
     using ServiceStudio.Model.Interfaces;
     using PropertyDescriptor = ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor;
+    using TextSelection = ServiceStudio.Presenter.TextSelection;
 
 	public sealed class AdvancedQueryEditorPresenter : AbstractEditorPresenter, IAdvancedQueryEditorPresenter, IPresenterWithEditorWithSelectionPresenter, IPresenterWithTreeEditorPresenter<AbstractObject>, IPresenterWithTreeEditorPresenter, IPendingStateProvider
     {

@@ -8,7 +8,6 @@ using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.View;
-using static ServiceStudio.Model.StaticResourceLoader;
 
 namespace ServiceStudio.Presenter.QueryEditors;
 
@@ -18,8 +17,8 @@ public class BridaNiaSQLAutoCompleteService : AbstractAutoCompleteService
 	{
 	}
 
-	protected override LanguageType LanguageType => LanguageType.BridaNiaSQL;
-	protected override string DefaultIconPath => SQLAdvancedQueryIconPath;
+	protected override LanguageType LanguageType => LanguageType.BridaNiaSQLExpression;
+	protected override string DefaultIconPath => ModelFrameworkConstants.Icons.Nodes_AdvancedQuery;
 
 	/// <summary>
 	/// Builds SQL suggestions: '@' gives parameters, '{' or '[' gives tables, and a bracketed table
@@ -115,7 +114,7 @@ public class BridaNiaSQLAutoCompleteService : AbstractAutoCompleteService
 		inputParameterReference.MustBeFalse();
 		// The first and last characters, the table brackets, are removed; for example "{Customer}"
 		// looks up Customer. An unknown table returns no items.
-		var entity = advancedQuery.GetEntity(identifier[1..^1], allLevels: true);
+		var entity = advancedQuery.GetEntity(identifier[1..^1], lookupOnlyInPossibleEntities: false);
 		return entity?.EntityAttributes.Select(a => new LanguageCompletionItem
 		{
 			icon = viewIconConverter(a.Icon, a.Scope.OwnerObject),

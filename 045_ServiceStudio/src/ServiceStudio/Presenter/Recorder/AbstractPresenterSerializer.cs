@@ -234,7 +234,7 @@ namespace ServiceStudio.Presenter.Recorder
 
             // A fresh editor is created under the parent during playback rather than found among
             // the existing children.
-            IEditorPresenter editorPresenter = global::EditorRegistry.FindElement(serviceStudioObject, propertyDescriptor, default(MergeContext)).CreateEditor((AbstractPresenter)parent, default(MergeContext), serviceStudioObject, propertyDescriptor, null, false);
+            IEditorPresenter editorPresenter = global::EditorRegistry.FindElement(serviceStudioObject, propertyDescriptor, default(MergeContext)).CreateEditorPresenter((AbstractPresenter)parent, default(MergeContext), serviceStudioObject, propertyDescriptor, null, false);
 
             return ResolveChild(eSpace, restOfRecorded, editorPresenter);
         }

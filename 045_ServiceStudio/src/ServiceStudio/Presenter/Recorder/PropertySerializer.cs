@@ -26,7 +26,7 @@ namespace ServiceStudio.Presenter.Recorder
             var propertyId = StringUtils.LeftCut(recorded, lastSlash + 1);
             // Wrappers are rebuilt for every property of the sub-owner. forPresenter must be an
             // IPropertiesPresenter, or the cast throws.
-            return subOwner.GetProperties((ab, pd) => true).Select(_ => new Property((IPropertiesPresenter)forPresenter, _.Second, _.First)).Single(_ => _.Name == propertyId);
+            return subOwner.GetProperties((ab, pd) => true, forPresenter.MergeContext, false).Select(_ => new Property((IPropertiesPresenter)forPresenter, _.Second, _.First)).Single(_ => _.Name == propertyId);
         }
     }
 }

@@ -30,7 +30,7 @@ namespace ServiceStudio.Presenter.StandardEditionTrialBanner
         
         private bool telemetryWasLogged;
 
-        public StandardEditionTrialBannerPresenter(ITopLevelPresenter topLevelPresenter, IStandardEditionTrialBannerView view) : this(topLevelPresenter, view, LoginCheckEnvironmentService.Instance)
+        public StandardEditionTrialBannerPresenter(ITopLevelPresenter topLevelPresenter, IStandardEditionTrialBannerView view) : this(topLevelPresenter, view, LoginEnvironmentChecker.SharedInstance)
         {
         }
 
@@ -62,7 +62,7 @@ namespace ServiceStudio.Presenter.StandardEditionTrialBanner
                     FeaturesProvider.Values.PGE_SS_MultipleInfrastructuresAPI &&
                     FeaturesProvider.Values.DA_IPA_EnableProspectEngagementBanner &&
                     topLevelPresenter?.ServerCommunicationsProvider?.IsLoggedIn == true &&
-                    topLevelPresenter?.ServerCommunicationsProvider?.LoginInfo?.HostInfo?.HostEnvironmentType.IsPersonalEnvironment() == true &&
+                    EnvironmentHelper.IsPersonalEnvironment(topLevelPresenter?.ServerCommunicationsProvider?.LoginInfo?.HostInfo?.HostEnvironmentType) &&
                     loginCheckEnvironmentService.LastEnvironmentsInfo?.Details?.IsProspect == true)
                 {
                     // The appeared event is logged once per presenter instance, however often
@@ -85,7 +85,7 @@ namespace ServiceStudio.Presenter.StandardEditionTrialBanner
             {
                 if (FeaturesProvider.Values.PGE_SS_StandardEditionTrial &&
                     topLevelPresenter?.ServerCommunicationsProvider?.IsLoggedIn == true &&
-                    topLevelPresenter?.ServerCommunicationsProvider?.LoginInfo?.HostInfo?.HostEnvironmentType.IsPersonalEnvironment() == true)
+                    EnvironmentHelper.IsPersonalEnvironment(topLevelPresenter?.ServerCommunicationsProvider?.LoginInfo?.HostInfo?.HostEnvironmentType))
                 {
                     return loginCheckEnvironmentService.LastEnvironmentsInfo?.Details?.IsTrialEligible == true;
                 }

@@ -26,6 +26,10 @@ using SegmentationKind = BridaNia.MetaModel.Enumerations.SegmentationKind;
 namespace ServiceStudio.Presenter.StartFromAppUseCase {
     public class StartFromAppUseCaseProvider {
         public const string ToDoAppName = "To Do app";
+        // chosen: the tree holds no value for this (markers around the use-case app type given on the command line)
+        public const string UseCaseAppTypeBegin = "[";
+        // chosen: the tree holds no value for this
+        public const string UseCaseAppTypeEnd = "]";
         public const string RetailBankingUseCase = "Retail Banking";
         public const string CityInspectionsUseCase = "City Inspections";
         public const string FieldServicesUseCase = "Field Services";

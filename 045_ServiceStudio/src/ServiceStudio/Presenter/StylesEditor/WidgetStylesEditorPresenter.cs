@@ -167,10 +167,10 @@ namespace ServiceStudio.Presenter.StylesEditor
                     // so that value is not written to the wrong widget.
                     if (!rawStyles)
                     {
-                        AlignmentAction realAlignmentAction = AlignmentAction.Editable;
+                        AlignmentAction realAlignmentAction = AlignmentAction.SetAlignInSelf;
                         widgetAlignmentHelper.GetRealAlignmentTarget(parent, widgetCommandTarget, out realAlignmentAction);
 
-                        if (realAlignmentAction != AlignmentAction.Editable)
+                        if (realAlignmentAction != AlignmentAction.SetAlignInSelf)
                         {
                             changedStyles.Remove(CssProperty.TextAlign);
                         }

@@ -1,5 +1,5 @@
+using ServiceStudio.Plugin.SAP.UI;
 using BridaNia.Model.Logic.Integrations;
-using BridaNia.Model.Common;
 using BridaNia.Model.Types;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI;
@@ -34,11 +34,11 @@ namespace ServiceStudio.Plugin.SAP.Commands
                 SapApiGateway.AddDynamicLoginParameters(target);
                 MessageButton[] buttons =
                 {
-                    new MessageButton(MessageButtonResult.Close, "Close"),
+                    new MessageButton(MessageButtonResult.Ok, "Close"),
                     new MessageButton(MessageButtonResult.Cancel, "Undo")
                 };
                 MessageButtonResult result = args.Workspace.ShowMessage("SAP dynamic login added", "Dynamic login is" +
-                    " successfully added to the selected SAP connection.", DialogMessageType.Informational, buttons);
+                    " successfully added to the selected SAP connection.", DialogMessageType.Information, buttons);
                 if (result == MessageButtonResult.Cancel)
                 {
                     SapApiGateway.RemoveDynamicLoginParameters(target);

@@ -1,3 +1,4 @@
+using ServiceStudio.Plugin.SAP.UI;
 using System;
 using System.Collections.Generic;
 using ServiceStudio.Plugin.SAP.Model;

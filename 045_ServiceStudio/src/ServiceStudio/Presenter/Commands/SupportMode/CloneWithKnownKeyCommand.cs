@@ -28,12 +28,10 @@ namespace ServiceStudio.Presenter.Commands.SupportMode
             // Neither the prompt nor the validation check runs any validation, so the key is
             // checked only after input.
             string cloneKeyInput = AbstractPromptInputProvider.Instance.PromptInput(
-                caption: "New Key",
-                displayMessage: "Clone current module with known Key",
-                defaultInput: null,
-                owner: target.Aggregator(),
-                validationMethod: null,
-                validationMethodParameter: null);
+                title: "New Key",
+                prompt: "Clone current module with known Key",
+                defaultValue: null,
+                topLevelPresenter: target.Aggregator());
 
             // This runs at most once: an empty input or a cancelled prompt ends the command with
             // no clone.

@@ -58,7 +58,7 @@ namespace ServiceStudio.Presenter.Commands.SupportMode {
             ESpace activeESpace = target.ActiveESpace;
             // The flag is cleared on the module and on its header so the two stay consistent after
             // unlocking.
-            activeESpace.Unlock(Constants.Command_Unlock_Code);
+            ((BridaNia.Model.IESpace)activeESpace).Unlock(Constants.Command_Unlock_Code);
             activeESpace.IsSUFree = false;
             var omlHeader = activeESpace.Oml.Header;
             omlHeader.IsSUFree = false;

@@ -93,8 +93,8 @@ namespace ServiceStudio.Presenter.CrudWrappers.Generators
             {
                 // Single() throws unless the entity action declares exactly one output parameter;
                 // Create and CreateOrUpdate are expected to return the new key there.
-                var output = entityAction.OutputParameters.Single();
-                GenerateIdentifierAssign(actionNode, outputParameter, entityAction.Name + Constants.Dot + output.Name);
+                var output = ((IActionSignature)entityAction).OutputParameters.Single();
+                GenerateIdentifierAssign(actionNode, outputParameter, entityAction.Name + Constants.Dot + ((ServiceStudio.Model.AbstractObject)output).Name);
             }
 
             return serverAction;
@@ -103,12 +103,12 @@ namespace ServiceStudio.Presenter.CrudWrappers.Generators
         private (IInputParameter InputParameter, IOutputParameter OutputParameter) GenerateCreateOrUpdateActionParameters()
         {
             //| comment : Adding input parameter to the action.
-            var inputParameter = GenerateInputParameter(Constants.Entity, entity);
+            var inputParameter = GenerateInputParameter(Constants.Entity, (BridaNia.Model.Types.ITypeSignature)entity);
             inputParameter.Description = entityName + Constants.BridaNiaFramework_Wrapper_InputParameterDescr_11_3 + WrapperActionDescriptorVariation;
 
             //| comment : Adding output parameter to the action and set the identifier variable.
             var outputParameter = serverAction.CreateOutputParameter(Constants.EntityIdentifier, default);
-            outputParameter.DataType = entity.IdentifierType;
+            ((BridaNia.Model.IParameter)outputParameter).DataType = entity.IdentifierType;
             outputParameter.Description = entityName + Constants.BridaNiaFramework_Wrapper_OutputParameterDescr_11_3 + WrapperActionDescriptor;
             return (InputParameter: inputParameter, OutputParameter: outputParameter);
         }
@@ -231,7 +231,7 @@ namespace ServiceStudio.Presenter.CrudWrappers.Generators
         {
             var assignNode = serverAction.CreateNode<IAssignNode>().Below(target);
             assignNode.Label = Constants.GenerateUpdate_Assign_node_label_2;
-            assignNode.CreateAssignment(outputParameter.Name, sourceExpression);
+            assignNode.CreateAssignment(((BridaNia.Model.IParameter)outputParameter).Name, sourceExpression);
             var endNode = serverAction.CreateNode<IEndNode>().Below(assignNode);
             target.Target = assignNode;
             assignNode.Target = endNode;

@@ -112,9 +112,9 @@ namespace ServiceStudio.Presenter.CrudWrappers.Generators
         protected IExecuteServerActionNode GenerateEntityActionNode(IFlowNode inNode, IEntityActionSignature entityAction, string argumentValue)
         {
             IExecuteServerActionNode executeServerActionNode = serverAction.CreateNode<IExecuteServerActionNode>();
-            executeServerActionNode.Action = entityAction;
+            executeServerActionNode.Action = (IActionSignature)entityAction;
             executeServerActionNode.Name = entityAction.Name;
-            executeServerActionNode.SetArgumentValue(entityAction.InputParameters.FirstOrDefault(), argumentValue);
+            executeServerActionNode.SetArgumentValue(((IActionSignature)entityAction).InputParameters.FirstOrDefault(), argumentValue);
             executeServerActionNode.Below(inNode);
 
             return executeServerActionNode;
@@ -124,7 +124,7 @@ namespace ServiceStudio.Presenter.CrudWrappers.Generators
         {
             IRaiseExceptionNode raiseExceptionNode = serverAction.CreateNode<IRaiseExceptionNode>();
             raiseExceptionNode.SetExceptionMessage(exceptionMessage);
-            raiseExceptionNode.Exception = exception;
+            raiseExceptionNode.Exception = (IException)exception;
             return raiseExceptionNode;
         }
 

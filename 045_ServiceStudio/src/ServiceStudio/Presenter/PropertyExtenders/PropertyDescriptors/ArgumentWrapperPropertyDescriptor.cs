@@ -28,7 +28,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
         /// </summary>
         protected override IEnumerable<PredefinedValue> GetPredefinedValuesIgnoringProviders(IObject obj, IContext context)
         {
-            return GetArgumentSuggestions(WrappedObject, WrappedObject.GetRequiredExpressionTypesForSuggestions(WrappedProperty)).Concat(AdditionalPossibleValues);
+            return GetArgumentSuggestions(WrappedObject, WrappedObject.GetRequiredExpressionTypesForSuggestions(WrappedProperty as IExpressionPropertyDescriptor)).Concat(AdditionalPossibleValues);
         }
 
         public override PropertyDescriptor SecondWrappedProperty => Argument.ParameterPropertyDescriptor;

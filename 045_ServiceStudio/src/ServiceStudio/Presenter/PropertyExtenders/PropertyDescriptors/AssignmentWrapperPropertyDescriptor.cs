@@ -31,7 +31,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
         /// <summary>
         /// A ghost row has no assignment yet, so scope is resolved from the owning assign.
         /// </summary>
-        public override AbstractObject ObjectForScope => WrappedObject ?? assign;
+        public override AbstractObject ObjectForScope => WrappedObject ?? (AbstractObject)assign;
 
         protected override void OnBeforeSetValue(ref object value)
         {
@@ -111,7 +111,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
         /// </summary>
         public override ISet<ScopeEntry> GetEntriesExcludedFromPredefinedValues(IObject obj)
         {
-            var entries = assign.SafeGetChildCollection<Assignment>(CollectionIndex.AssignAssignments);
+            var entries = assign.SafeGetChildCollection<Assignment>(CollectionIndex.Assignments);
             IEnumerable<ScopeEntry> variableEntries;
             if (WrappedProperty == Assignment.ValuePropertyDescriptor)
             {
@@ -144,7 +144,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
         public bool IsValue(int position) =>
             WrappedProperty == Assignment.ValuePropertyDescriptor && AssignmentPosition == position;
 
-        public CollectionIndex CollectionIndex => CollectionIndex.AssignAssignments;
+        public CollectionIndex CollectionIndex => CollectionIndex.Assignments;
 
         public override bool IsGhostPropertyDescriptor => WrappedObject is null;
 

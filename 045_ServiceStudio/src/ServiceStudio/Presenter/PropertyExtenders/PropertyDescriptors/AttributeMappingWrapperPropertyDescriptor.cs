@@ -65,7 +65,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
             return group;
         }
 
-        public CollectionIndex CollectionIndex => CollectionIndex.TypeConversionV2ExternalMappings;
+        public CollectionIndex CollectionIndex => CollectionIndex.AttributesMappings;
 
         /// <summary>
         /// Suggestions are limited to the expression types that the source value needs.

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ServiceStudio.Model;
 using ServiceStudio.Model.Interfaces;
 using ServiceStudio.Model.PropertyDescriptors;
@@ -21,6 +22,22 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
         public override PropertyDescriptor ParentPropertyDescriptor => parentPropertyDescriptor;
 
         /// <summary>
+        /// Shows the value of the argument under the argument's display name. The name joins the
+        /// parameters provider's name, the kind of entry (for example "Argument") and the
+        /// argument's display name, so rows of different providers do not share a name. The
+        /// unused arguments are offered as values to copy from, labelled by
+        /// displayNameForCopyFromUnused.
+        /// </summary>
+        protected BaseArgumentWrapperPropertyDescriptor(string parametersProviderName, string entryKindName, string description, string group,
+            TArgument argument, IEnumerable<TArgument> unusedArguments, PropertyDescriptor parentPropertyDescriptor,
+            System.Func<TArgument, string> displayNameForCopyFromUnused)
+            : base(argument.ValuePropertyDescriptor, parametersProviderName + " " + entryKindName + " " + argument.DisplayName, argument.DisplayName,
+                description, group, argument, unusedArguments, displayNameForCopyFromUnused)
+        {
+            this.parentPropertyDescriptor = parentPropertyDescriptor;
+        }
+
+        /// <summary>
         /// Returns null when there is no parent descriptor. Otherwise the group comes from the
         /// parent descriptor, evaluated on the argument's parent, so arguments under one parent
         /// share a group.
@@ -28,6 +45,6 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
         public static string GetGroupBasedOnParentPropertyDescriptor(TArgument argument, PropertyDescriptor parentPropertyDescriptor) =>
             parentPropertyDescriptor?.GetGroup(argument.GetParent());
 
-        public CollectionIndex CollectionIndex => CollectionIndex.ArgumentConstant;
+        public CollectionIndex CollectionIndex => CollectionIndex.Arguments;
     }
 }

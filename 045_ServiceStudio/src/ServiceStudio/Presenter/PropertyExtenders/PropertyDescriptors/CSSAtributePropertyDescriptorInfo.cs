@@ -13,7 +13,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors;
 public class CSSAtributePropertyDescriptorInfo : PropertyDescriptorInfo
 {
     public CSSAtributePropertyDescriptorInfo(string name, string source) : base(PropertyType.TagName, name, name,
-        StringResources.Icons_Element, StringResources.PropertyPanel_TagNameTool_Tooltip + source,
+        Constants.ElementIconClass, StudioResources.PropertyPanel_TagNameTool_Tooltip + source,
         true, false, true, true, true, false, false, null)
     {
     }

@@ -19,6 +19,24 @@ public abstract class CopyFromUnusedWrapperPropertyDescriptor<ObjectType, Wrappe
     private readonly IEnumerable<WrappedObjectType> _myWrappedObjectsForSearching;
     private readonly string _myDescription;
 
+    /// <summary>
+    /// Shows wrappedProp of wrappedObj under the given name, display name and group. The value of
+    /// each of objectsForSearching is offered as a possible value, labelled by
+    /// displayNameForCopyFromUnused; choosing one copies that value and deletes the object it came
+    /// from.
+    /// </summary>
+    protected CopyFromUnusedWrapperPropertyDescriptor(PropertyDescriptor wrappedProp, string name, string displayName, string description, string group,
+        WrappedObjectType wrappedObj, IEnumerable<WrappedObjectType> objectsForSearching, System.Func<WrappedObjectType, string> displayNameForCopyFromUnused)
+        : base(new PropertyDescriptorInfo(wrappedProp.PropertyType, name, displayName, (string)null, group, false, false, false, true, true, false, false, null),
+            wrappedProp, wrappedObj)
+    {
+        _myWrappedObjectsForSearching = objectsForSearching ?? Enumerable.Empty<WrappedObjectType>();
+        _myDescription = description;
+        AdditionalPossibleValues = _myWrappedObjectsForSearching
+            .Select(unused => new PredefinedValue(displayNameForCopyFromUnused(unused), Icon.Empty, wrappedProp.GetValue(unused)))
+            .ToArray();
+    }
+
     protected override CommandResult OnAfterSetValue(object value, CommandResult result)
     {
         if (value != null)

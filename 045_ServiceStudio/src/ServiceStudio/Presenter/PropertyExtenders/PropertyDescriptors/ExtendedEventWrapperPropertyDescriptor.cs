@@ -163,7 +163,7 @@ public sealed class ExtendedEventWrapperPropertyDescriptor<PropType> :
         }
     }
 
-    public CollectionIndex CollectionIndex => CollectionIndex.ExtendedEvent;
+    public CollectionIndex CollectionIndex => CollectionIndex.ExtendedEvents;
     
     /// <summary>
     /// The entry is a ghost exactly while no event object exists.

@@ -90,8 +90,9 @@ public sealed class NewArgumentPropertyDescriptor : WrapperPropertyDescriptor<II
             // For a compound type built from exactly one named record, the parameter uses that
             // record, or a list of it, and takes its name; with several records the name is still
             // replaced by the compound type's name.
-            if (type is ICompoundType { NamedRecordsInUse: var namedRecordsInUse })
+            if (type is ICompoundType)
             {
+                var namedRecordsInUse = type.GetNamedRecordsInUse().ToList();
                 if (namedRecordsInUse.IsSingle())
                 {
                     if (type is IRecordType)

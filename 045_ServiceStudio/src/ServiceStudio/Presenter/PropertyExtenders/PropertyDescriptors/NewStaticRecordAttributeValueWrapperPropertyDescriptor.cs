@@ -52,7 +52,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
             DebugExtensions.MustBeTrue(WrappedObject is null || !WrappedObject.IsLoaded);
             // The record starts with an empty name, and the label, order and active state are
             // filled in before any attribute value is wrapped.
-            var staticRecord = new StaticRecord(_entity, null, "");
+            var staticRecord = new StaticRecord((IParent<StaticRecord>)_entity, "");
             staticRecord.FillLabelOrderAndIsActive();
 
             // Exactly one attribute value of the new record must belong to the attribute; zero or

@@ -49,7 +49,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
 
             // The name starts empty, and label, order and active state are filled in before the
             // record is wrapped.
-            var staticRecord = new StaticRecord(_entity, null, "");
+            var staticRecord = new StaticRecord((IParent<StaticRecord>)_entity, "");
             staticRecord.FillLabelOrderAndIsActive();
 
             WrappedObject = staticRecord;

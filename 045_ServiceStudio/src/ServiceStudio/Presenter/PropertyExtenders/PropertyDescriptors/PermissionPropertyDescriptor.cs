@@ -84,6 +84,6 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
             return matchingRole != null ? new PermissionPropertyDescriptor(matchingRole) : null;
         }
 
-        public CollectionIndex CollectionIndex => CollectionIndex.ROLES;
+        public CollectionIndex CollectionIndex => CollectionIndex.Roles;
     }
 }

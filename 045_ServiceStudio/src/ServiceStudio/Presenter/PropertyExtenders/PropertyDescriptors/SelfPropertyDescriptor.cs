@@ -9,9 +9,8 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
     {
         public SelfPropertyDescriptor(AbstractObject obj, MergeContext mergeContext, string name) : base(name, null, obj.Icon.ImageFile)
         {
-            // The access modifier shortcuts are stripped from the command description, so the
-            // label shows the element without its public or private marker.
-            _displayName = obj.DescriptionTemplate(this, mergeContext).ToCommandDescription().Replace(AccessModifierType.PUBLIC.Shortcut, null).Replace(AccessModifierType.PRIVATE.Shortcut, null);
+            // The label is the element's display name; it carries no public or private marker.
+            _displayName = obj.DisplayName;
         }
 
         /// <summary>

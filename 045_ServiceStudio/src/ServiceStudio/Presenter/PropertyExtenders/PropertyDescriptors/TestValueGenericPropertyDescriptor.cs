@@ -16,7 +16,7 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors
     public sealed class TestValueGenericPropertyDescriptor : TestValuePropertyDescriptor<IObjectWithTestValue>
     {
         private TestValueGenericPropertyDescriptor() : base(new PropertyDescriptorInfo(PropertyType.ExpressionWithType, PresenterConstants.PropertyNames.TestValue,
-            GroupKeys.Test, null, null, false, true, false, true, false, true, false, defaultValue: null), metadataGetter: null, propertyGetter: null, propertySetter: null, typeConversionGetter: null, CollectionIndex.TestValue, propertyMetadata: null)
+            "Test Value", null, null, false, true, false, true, false, true, false, defaultValue: null), metadataGetter: null, propertyGetter: null, propertySetter: null, typeConversionGetter: null, CollectionIndex.TestValue, propertyMetadata: null)
         {
         }
 

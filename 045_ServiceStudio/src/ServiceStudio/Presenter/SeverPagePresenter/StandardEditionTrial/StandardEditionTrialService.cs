@@ -29,7 +29,7 @@ namespace ServiceStudio.Presenter.SeverPagePresenter.StandardEditionTrial
                 // chain gives false.
                 if (FeaturesProvider.Values.PGE_SS_StandardEditionTrial
                     && topLevelPresenter?.ServerCommunicationsProvider?.IsLoggedIn == true
-                    && (topLevelPresenter?.ServerCommunicationsProvider?.LoginInfo?.HostInfo?.HostEnvironmentType).IsPersonalEnvironment()
+                    && EnvironmentHelper.IsPersonalEnvironment(topLevelPresenter?.ServerCommunicationsProvider?.LoginInfo?.HostInfo?.HostEnvironmentType)
                     && loginCheckEnvironmentService.LastEnvironmentsInfo?.Details?.IsTrialEligible == true)
                 {
                     return true;

@@ -103,7 +103,8 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors.Suggesti
             {
                 // The value shows as "Structure." plus the scope entry name, for example
                 // "Structure.GetUsers.List", with a read-only overlay.
-                return new PropertyDescriptor.PredefinedValue(string.Concat("Structure.", name), icon.WithOverlay(OverlayAlias.Readonly), type, true, false);
+                // chosen: the tree holds no value for this (the read-only overlay image path)
+                return new PropertyDescriptor.PredefinedValue(string.Concat("Structure.", name), icon.WithOverlay("ServiceStudio.Framework/Images/ReadOnlyOverlay.ico"), type, true, false);
             }
 
             return null;

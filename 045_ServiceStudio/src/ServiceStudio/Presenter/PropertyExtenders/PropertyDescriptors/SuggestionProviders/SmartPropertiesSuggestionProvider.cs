@@ -143,7 +143,7 @@ public sealed class SmartPropertiesSuggestionProvider : AutoRegistrySuggestionPr
 
             // AI suggestions are merged with the descriptor's built-in choices, so the cached list
             // replaces the whole dropdown, not just the additions.
-            var orderedValues = AssignmentSuggestions.BuildSuggestions(predefinedValues, desc.GetBuiltinPredefinedValues(obj), obj, desc);
+            var orderedValues = AssignmentSuggestions.BuildSuggestions(predefinedValues, desc.GetBuiltinPredefinedValues(obj, Runtime.Instance.GetAggregator(obj.OwnerESpace)), obj, desc);
             var finalPredefinedValues = orderedValues?.ToArray();
 
             // The result is stored under the wrapped property, while removal uses the wrapper
@@ -187,7 +187,7 @@ public sealed class SmartPropertiesSuggestionProvider : AutoRegistrySuggestionPr
 
             // The index follows child order and must match the position used by the wrapper
             // descriptors.
-            foreach (var assignment in target!.SafeGetChildCollection<Assignment>())
+            foreach (var assignment in target!.SafeGetChildCollection<Assignment>(BridaNia.Model.Implementation.CollectionIndex.Assignments))
             {
                 bag.Add(new AssignmentEntry
                 {
@@ -224,7 +224,9 @@ public sealed class SmartPropertiesSuggestionProvider : AutoRegistrySuggestionPr
             var nodeParameters = Node(tuple);
             if (nodeParameters is not null)
                 customEvents += nodeParameters;
-            SSTelemetry.SystemEvent.Generic(SystemEventCategory.Failed, SystemEventType.AIFunctionCallFailed, customEvents: customEvents);
+            // Sent as a generic system event labelled with the failed call's kind, with the failure
+            // category as its source.
+            SSTelemetry.SystemEvent.Generic("AIFunctionCallFailed", source: "Failed", parameters: customEvents);
         })
         .ExecuteWithSilentErrorHandling(Globals.MessageStrings.AINBXSmartPropertiesTelemetry);
     }

@@ -25,7 +25,7 @@ public class WidgetIdsSuggestionProvider: AutoRegistrySuggestionProvider<WidgetI
     private static IEnumerable<string> GetWidgetKinds(Argument argument)
     {
         if (argument.FindParent<IWebWidgetOwner>() is { } owner)
-            return owner.AsAbstractObject().GetAllObjectDraggableKinds(null).Select(kind => kind.DisplayName.Replace(StringResources.LookupString(198703), ""));
+            return ToolsProvider.GetAllObjectDraggableKinds(owner.AsAbstractObject).Select(kind => kind.AsAbstractObjectKind.DisplayName.Replace(StringResources.LookupString(198703), ""));
         return Enumerable.Empty<string>();
     }
 

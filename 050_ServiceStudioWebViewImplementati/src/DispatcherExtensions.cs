@@ -1,0 +1,46 @@
+using System;
+using System.Threading.Tasks;
+using Avalonia.Threading;
+
+namespace ServiceStudio.WebViewImplementation
+{
+    /// <summary>
+    /// Runs work on the UI thread: AsyncExecuteInUIThread always queues it, ExecuteInUIThread runs it at once on the UI
+    /// thread and otherwise waits for it there. Declared where all its callers (the view layer) find it.
+    /// </summary>
+    public static class DispatcherExtensions
+    {
+        public static void AsyncExecuteInUIThread(this Dispatcher dispatcher, Action action, DispatcherPriority? priority = null)
+        {
+            dispatcher.Post(action, priority ?? DispatcherPriority.Normal);
+        }
+
+        public static void ExecuteInUIThread(this Dispatcher dispatcher, Action action, DispatcherPriority? priority = null)
+        {
+            if (dispatcher.CheckAccess())
+            {
+                action();
+                return;
+            }
+            dispatcher.Invoke(action, priority ?? DispatcherPriority.Send);
+        }
+
+        public static T ExecuteInUIThread<T>(this Dispatcher dispatcher, Func<T> func, DispatcherPriority? priority = null)
+        {
+            if (dispatcher.CheckAccess())
+            {
+                return func();
+            }
+            return dispatcher.Invoke(func, priority ?? DispatcherPriority.Send);
+        }
+
+        public static Task<T> ExecuteInUIThreadAsync<T>(this Dispatcher dispatcher, Func<T> func, DispatcherPriority? priority = null)
+        {
+            if (dispatcher.CheckAccess())
+            {
+                return Task.FromResult(func());
+            }
+            return dispatcher.InvokeAsync(func, priority ?? DispatcherPriority.Normal).GetTask();
+        }
+    }
+}

@@ -1,0 +1,91 @@
+// Stand-in for the maker's ReactViewControl package: the base of every module. Its script (MainJsSource) is never
+// loaded, since the bundles exist nowhere and no browser engine is there; the module still gets its host, children and
+// plugins, and calls into the page go to the host's execution engine.
+using System;
+using System.Collections.Generic;
+
+namespace ReactViewControl
+{
+    public abstract class ViewModuleContainer : IViewModule
+    {
+        private readonly Dictionary<string, ViewModuleContainer> children = new Dictionary<string, ViewModuleContainer>();
+        private ReactView host;
+        private ViewModuleContainer parent;
+
+        protected abstract string MainJsSource { get; }
+
+        protected abstract string NativeObjectName { get; }
+
+        protected abstract string ModuleName { get; }
+
+        protected abstract object CreateNativeObject();
+
+        protected virtual string Source => null;
+
+        protected virtual string[] Events => new string[0];
+
+        protected virtual KeyValuePair<string, object>[] PropertiesValues => new KeyValuePair<string, object>[0];
+
+        /// <summary>Frame name of a child module; empty for a main module or a plugin.</summary>
+        public string FrameName { get; private set; } = string.Empty;
+
+        public ReactView Host => host ?? parent?.Host;
+
+        string IViewModule.NativeObjectName => NativeObjectName;
+
+        public bool IsLoaded { get; private set; }
+
+        public event CustomResourceRequestedEventHandler CustomResourceRequested;
+
+        protected IExecutionEngine ExecutionEngine => Host?.ExecutionEngine ?? DetachedExecutionEngine.Instance;
+
+        internal void Bind(ReactView view)
+        {
+            host = view;
+        }
+
+        public T GetOrAddChildView<T>(string frameName) where T : ViewModuleContainer, new()
+        {
+            lock (children)
+            {
+                if (children.TryGetValue(frameName, out var existing))
+                {
+                    return (T)existing;
+                }
+                var child = new T { parent = this, FrameName = frameName };
+                children.Add(frameName, child);
+                return child;
+            }
+        }
+
+        public T WithPlugin<T>()
+        {
+            var view = Host ?? throw new InvalidOperationException($"Module {GetType().Name} is not shown in any view");
+            return view.WithPlugin<T>();
+        }
+
+        /// <summary>Loads the view that shows this module; a child frame counts as loaded with it.</summary>
+        public void Load()
+        {
+            IsLoaded = true;
+            Host?.LoadComponent();
+        }
+
+        internal void MarkLoaded()
+        {
+            IsLoaded = true;
+        }
+
+        /// <summary>Engine of a module not shown in any view: no page receives its calls.</summary>
+        private sealed class DetachedExecutionEngine : IExecutionEngine
+        {
+            public static readonly DetachedExecutionEngine Instance = new DetachedExecutionEngine();
+
+            public void ExecuteMethod(IViewModule module, string methodCall, params object[] args)
+            {
+            }
+
+            public T EvaluateMethod<T>(IViewModule module, string methodCall, params object[] args) => default;
+        }
+    }
+}
