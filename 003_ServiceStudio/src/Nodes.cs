@@ -28,7 +28,7 @@ namespace ServiceStudio
                 /// Shared kind for every aggregate. The nested Kind hides the base Kind name inside
                 /// DataSet, so code here that says Kind means this type.
                 /// </summary>
-                public static Kind DataSetObjectKind = new Kind();
+                public static Kind DataSetObjectKind = AbstractDataSetKind<Kind>.Instance;
                 public sealed partial class Kind : AbstractDataSetKind<Kind>
                 {
                     public override string TagName { get { return "Nodes.DataSet"; } }

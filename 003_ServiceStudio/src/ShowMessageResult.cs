@@ -36,6 +36,11 @@ namespace ServiceStudio
         Permanent,
         Precond,
         PublishQuery,
-        ReportProblemToBridaNia
+        ReportProblemToBridaNia,
+        // The answers of a binary question (MessageDefinition.ButtonType.Positive/Negative): 045 MessagesProvider parses
+        // the pressed button's name into this enum. 048 MessageBoxMcpConnectionPrompt reads the positive one.
+        Positive,
+        Negative,
+        BinaryPositiveResult = Positive
     }
 }

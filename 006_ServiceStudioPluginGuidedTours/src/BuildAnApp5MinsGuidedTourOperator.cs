@@ -4,7 +4,7 @@ using BridaNia.GuidedTour.Framework.Model;
 
 namespace ServiceStudio.Plugin.GuidedTours{
     class BuildAnAppIn5MinsWalktorialOperator : GuidedTourOperator<BuildAnAppIn5MinsWalktorialOperator>{
-        public override GuidedTourType GuidedTourType => GuidedTourType.Walktorial;
+        public override GuidedTourType GuidedTourType => GuidedTourType.BuildAnAppIn5MinsWalktorial;
         /// <summary>
         /// Builds a fresh tour each call; the workspace and parameters are not used.
         /// </summary>

@@ -22,8 +22,8 @@ namespace ServiceStudio.Plugin.GuidedTours{
 
         private static IGuidedTourActionResult ExecuteCreateScreensContinuationStepCompletionAction()
         {
-            // Null carries no payload with the Next action.
-            return new GuidedTourActionResult(GuidedTourAction.Next, null);
+            // Null carries no payload with the no-op None action.
+            return new GuidedTourActionResult(GuidedTourAction.None, null);
         }
     }
 }

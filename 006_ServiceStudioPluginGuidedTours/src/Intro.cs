@@ -22,7 +22,7 @@ namespace ServiceStudio.Plugin.GuidedTours
         /// </summary>
         public override IGuidedTourActionResult ExecuteStepStartAction()
         {
-            return new GuidedTourActionResult(GuidedTourAction.OpenApplicationCreationExperience);
+            return new GuidedTourActionResult(GuidedTourAction.NavigateToApplicationList);
         }
     }
 }

@@ -9,7 +9,7 @@ namespace ServiceStudio.Plugin.GuidedTours
     /// </summary>
     internal class MockedGuidedTourOperator : GuidedTourOperator<MockedGuidedTourOperator>
     {
-        public override GuidedTourType GuidedTourType => GuidedTourType.MockGuidedTour;
+        public override GuidedTourType GuidedTourType => GuidedTourType.MockedGuidedTour;
 
         public override BridaNia.GuidedTour.Framework.Model.IGuidedTour CreateGuidedTour(IWorkspace workspace, GuidedTourParameters tourParameters)
         {

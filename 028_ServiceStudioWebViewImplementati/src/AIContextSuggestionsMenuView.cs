@@ -6,6 +6,13 @@ using ServiceStudio.View;
 namespace ServiceStudio.WebViewImplementation
 {
 	/// <summary>
+	/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+	/// </summary>
+	public interface IAIContextSuggestionsMenuViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IAIContextSuggestionsMenuViewModule
+	{
+	}
+
+	/// <summary>
 	/// Bridges the AI suggestions menu panel: the panel asks for entries and reports clicks, and
 	/// this module raises matching events for the tool.
 	/// </summary>

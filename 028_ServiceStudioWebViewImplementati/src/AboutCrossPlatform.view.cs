@@ -42,6 +42,13 @@ namespace ServiceStudio.WebViewImplementation
 {
     // <view>
 
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IAboutCrossPlatformViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IAboutCrossPlatformViewModule
+    {
+    }
+
     public class AboutCrossPlatformViewModule : ViewModuleContainer, IAboutCrossPlatformViewModuleReact, IAboutCrossPlatformViewModule
     {
         private IAboutCrossPlatformView? view;

@@ -76,6 +76,13 @@ namespace ServiceStudio.WebViewImplementation
 {
     // <view>
 
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IAddRemoveReferencesViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IAddRemoveReferencesViewModule
+    {
+    }
+
     public class AddRemoveReferencesViewModule : ViewModuleContainer, IAddRemoveReferencesViewModuleReact, IAddRemoveReferencesViewModule
     {
         private IAddRemoveReferencesView? view;

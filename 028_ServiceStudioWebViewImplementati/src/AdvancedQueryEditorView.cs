@@ -5,6 +5,13 @@ using ServiceStudio.View;
 namespace ServiceStudio.WebViewImplementation
 {
 	/// <summary>
+	/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+	/// </summary>
+	public interface IAdvancedQueryEditorViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IAdvancedQueryEditorViewModule
+	{
+	}
+
+	/// <summary>
 	/// Bridges the advanced query editor's web panel to the tool: web-side calls arrive through the
 	/// native object and surface as the events below, while the Refresh methods push requests back
 	/// to the panel.

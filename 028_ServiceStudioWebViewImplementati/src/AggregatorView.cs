@@ -93,7 +93,7 @@ namespace ServiceStudio.WebViewImplementation
     /// queries to it or to its adapter. Editor-only members of IWebView and IEditorView are fixed
     /// stubs: the getters return constants and the setters and subscriptions are ignored.
     /// </summary>
-    internal class AggregatorView : AbstractExtendedTopLevelView, IAggregatorView
+    internal class AggregatorView : AbstractExtendedTopLevelView, IAggregatorView, IWebView, IDragSourceSubject, IExportableToImageView
     {
         public TabHeaderInfo TabHeader { get; }
 

@@ -5,6 +5,13 @@ namespace ServiceStudio.WebViewImplementation
     using ServiceStudio.View;
 
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IApplicationDetailsViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IApplicationDetailsViewModule
+    {
+    }
+
+    /// <summary>
     /// Application Details
     /// </summary>
     public class ApplicationDetailsViewModule : ViewModuleContainer, IApplicationDetailsViewModuleReact, ServiceStudio.View.IApplicationDetailsViewModule

@@ -8,6 +8,13 @@ using ServiceStudio.Common;
 namespace ServiceStudio.WebViewImplementation
 {
   /// <summary>
+  /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+  /// </summary>
+  public interface IApplicationListViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IApplicationListViewModule
+  {
+  }
+
+  /// <summary>
   /// Native side of the application list screen. The screen raises the events below and reads the
   /// properties below; native code pushes updates back through the Refresh and ScrollToHome calls.
   /// </summary>

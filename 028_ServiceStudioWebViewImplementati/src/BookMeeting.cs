@@ -32,6 +32,13 @@ namespace ServiceStudio.WebViewImplementation
   }
 
   /// <summary>
+  /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+  /// </summary>
+  public interface IBookMeetingViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IBookMeetingViewModule
+  {
+  }
+
+  /// <summary>
   /// Booking screen module. It has no events, so the screen cannot call into native code, and
   /// UseCase is its only input.
   /// </summary>

@@ -26,6 +26,13 @@ namespace ServiceStudio.WebViewImplementation
   }
 
   /// <summary>
+  /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+  /// </summary>
+  public interface IBootstrapDataFromExcelViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IBootstrapDataFromExcelViewModule
+  {
+  }
+
+  /// <summary>
   /// Seeding screen module. Its one event lets the screen ask native code for starting data, and it
   /// sends no properties.
   /// </summary>

@@ -4,6 +4,13 @@ using ServiceStudio.View;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IBottomPaneViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IBottomPaneViewModule
+    {
+    }
+
+    /// <summary>
     /// Bridges the bottom pane to its script module. Commands go out by method name, and script
     /// events come back through the Properties object.
     /// </summary>

@@ -4,6 +4,13 @@ using ServiceStudio.View;
 namespace ServiceStudio.WebViewImplementation;
 
 /// <summary>
+/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+/// </summary>
+public interface IBridaNiaBrowserLoadingViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IBridaNiaBrowserLoadingViewModule
+{
+}
+
+/// <summary>
 /// Module for the loading screen web view, which names the script to load and receives the "dummy"
 /// event from it.
 /// </summary>

@@ -4,6 +4,13 @@ using ServiceStudio.View;
 namespace ServiceStudio.WebViewImplementation;
 
 /// <summary>
+/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+/// </summary>
+public interface IBridaNiaBrowserNotFoundViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IBridaNiaBrowserNotFoundViewModule
+{
+}
+
+/// <summary>
 /// Module for the "browser not found" web view, which receives the refresh button click from its
 /// script.
 /// </summary>

@@ -1,6 +1,13 @@
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ICSATAutomaticFeedbackFirstStepViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ICSATAutomaticFeedbackFirstStepViewModule
+    {
+    }
+
+    /// <summary>
     /// CSAT Automatic Feedback - First step
     /// </summary>
     public class CSATAutomaticFeedbackFirstStepViewModule : ReactViewControl.ViewModuleContainer, ICSATAutomaticFeedbackFirstStepViewModuleReact, global::ServiceStudio.View.ICSATAutomaticFeedbackFirstStepViewModule

@@ -4,6 +4,13 @@ namespace ServiceStudio.WebViewImplementation
     
     
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ICSATAutomaticFeedbackSecondStepViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ICSATAutomaticFeedbackSecondStepViewModule
+    {
+    }
+
+    /// <summary>
     /// CSAT Automatic Feedback - Second step
     /// </summary>
     public class CSATAutomaticFeedbackSecondStepViewModule : ReactViewControl.ViewModuleContainer, ICSATAutomaticFeedbackSecondStepViewModuleReact, global::ServiceStudio.View.ICSATAutomaticFeedbackSecondStepViewModule

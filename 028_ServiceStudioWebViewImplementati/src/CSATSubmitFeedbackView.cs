@@ -79,6 +79,13 @@ namespace ServiceStudio.WebViewImplementation
     }
 
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ICSATSubmitFeedbackViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ICSATSubmitFeedbackViewModule
+    {
+    }
+
+    /// <summary>
     /// Bridge between the JavaScript bundle and .NET: events raised by the page arrive through
     /// Properties, and property values are sent out through PropertiesValues.
     /// </summary>

@@ -30,6 +30,13 @@ namespace ServiceStudio.WebViewImplementation
     }
 
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ICSATThankYouViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ICSATThankYouViewModule
+    {
+    }
+
+    /// <summary>
     /// Module with a single close event and no properties, so it does not override
     /// PropertiesValues.
     /// </summary>

@@ -67,6 +67,13 @@ namespace ServiceStudio.WebViewImplementation
         public IStylesEditorViewModule StylesEditor => MainModule.StylesEditor;
     }
 
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ICSSEditorViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ICSSEditorViewModule
+    {
+    }
+
     public class CSSEditorViewModule : ViewModuleContainer, ICSSEditorViewModuleReact
     {
         private ICSSEditorView? view;

@@ -5,6 +5,13 @@ using System.Collections.Generic;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IClientEntityFromServerViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IClientEntityFromServerViewModule
+    {
+    }
+
+    /// <summary>
     /// Bridges the entity picker to its script module. The two properties are sent as initial
     /// values, and the four events are raised from script calls.
     /// </summary>

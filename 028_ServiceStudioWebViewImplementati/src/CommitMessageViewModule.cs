@@ -5,6 +5,13 @@ using System.Collections.Generic;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ICommitMessageViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ICommitMessageViewModule
+    {
+    }
+
+    /// <summary>
     /// Bridges the commit editor. GetMessage evaluates a script function and waits for its result,
     /// while SetMessage only runs one.
     /// </summary>

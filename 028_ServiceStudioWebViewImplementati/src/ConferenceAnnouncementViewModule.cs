@@ -4,6 +4,13 @@ using ServiceStudio.View;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IConferenceAnnouncementViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IConferenceAnnouncementViewModule
+    {
+    }
+
+    /// <summary>
     /// Bridges the announcement panel. Its three events come from script calls, and refreshViewInfo
     /// goes out.
     /// </summary>

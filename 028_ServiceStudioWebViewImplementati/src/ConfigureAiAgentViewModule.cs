@@ -4,6 +4,13 @@ namespace ServiceStudio.WebViewImplementation
     
     
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IConfigureAiAgentViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IConfigureAiAgentViewModule
+    {
+    }
+
+    /// <summary>
     /// Configure AI Agent
     /// </summary>
     public class ConfigureAiAgentViewModule : ReactViewControl.ViewModuleContainer, IConfigureAiAgentViewModuleReact, global::ServiceStudio.View.IConfigureAiAgentViewModule

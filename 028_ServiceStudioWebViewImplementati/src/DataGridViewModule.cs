@@ -5,6 +5,13 @@ using System.Collections.Generic;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IDataGridViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IDataGridViewModule
+    {
+    }
+
+    /// <summary>
     /// The module is the bridge between host and grid script. Event names, property keys and method
     /// names given as strings must match the grid script exactly, or calls fail to bind.
     /// </summary>

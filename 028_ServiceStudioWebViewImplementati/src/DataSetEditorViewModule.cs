@@ -3,6 +3,13 @@ using System.Collections.Generic;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IDataSetEditorViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IDataSetEditorViewModule
+    {
+    }
+
+    /// <summary>
     /// Module that bridges the data set editor front end and the host: front-end calls arrive
     /// through Properties and are raised as events, and host commands go out through
     /// ExecutionEngine by method name.

@@ -5,6 +5,13 @@ using System.Collections.Generic;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IDataSetSmartAssistantViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IDataSetSmartAssistantViewModule
+    {
+    }
+
+    /// <summary>
     /// Bridge between native code and the page script: outgoing calls go through ExecutionEngine by
     /// JavaScript method name, incoming calls arrive through the Properties object.
     /// </summary>

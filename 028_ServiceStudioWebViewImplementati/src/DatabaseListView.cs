@@ -37,6 +37,13 @@ namespace ServiceStudio.WebViewImplementation
     }
 
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IDatabaseListViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IDatabaseListViewModule
+    {
+    }
+
+    /// <summary>
     /// Module without properties; the page pulls the list through GetDatabaseListInformation and
     /// reports the choice through SelectedDatabaseChanged.
     /// </summary>

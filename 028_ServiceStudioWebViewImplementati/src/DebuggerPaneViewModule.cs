@@ -4,6 +4,13 @@ using ServiceStudio.View;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IDebuggerPaneViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IDebuggerPaneViewModule
+    {
+    }
+
+    /// <summary>
     /// Bridge for the debugger pane: commands go to the page by method name, page calls come back
     /// through Properties, and child grids are named sub-views.
     /// </summary>

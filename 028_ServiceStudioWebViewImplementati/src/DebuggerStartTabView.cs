@@ -144,6 +144,13 @@ namespace ServiceStudio.WebViewImplementation
     }
 
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IDebuggerStartTabViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IDebuggerStartTabViewModule
+    {
+    }
+
+    /// <summary>
     /// Module that binds the start tab script to .NET. Names in Events and PropertiesValues must
     /// match the script's camelCase names, or calls from the page find no handler.
     /// </summary>

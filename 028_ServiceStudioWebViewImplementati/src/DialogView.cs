@@ -113,6 +113,13 @@ namespace ServiceStudio.WebViewImplementation
     }
 
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IDialogViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IDialogViewModule
+    {
+    }
+
+    /// <summary>
     /// Module that binds the dialog script to .NET. Event and property names must match the
     /// script's camelCase names.
     /// </summary>

@@ -6,6 +6,13 @@ namespace ServiceStudio.WebViewImplementation
   using global::ServiceStudio.WebViewImplementation.Framework;
 
   /// <summary>
+  /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+  /// </summary>
+  public interface IDiscreetErrorViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IDiscreetErrorViewModule
+  {
+  }
+
+  /// <summary>
   /// Module describing the error notice web component. Its script path, native object name, event
   /// names and property names must match the JavaScript side.
   /// </summary>

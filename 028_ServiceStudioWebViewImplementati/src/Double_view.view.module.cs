@@ -7,6 +7,13 @@ namespace ServiceStudio.WebViewImplementation
   using global::ServiceStudio.WebViewImplementation.Framework;
 
   /// <summary>
+  /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+  /// </summary>
+  public interface IDoubleViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IDoubleViewModule
+  {
+  }
+
+  /// <summary>
   /// Module for the comparison component. Child panel names, event names and property names must
   /// match the JavaScript side.
   /// </summary>

@@ -4,6 +4,13 @@ using ServiceStudio.WebViewImplementation.Framework;
 
 namespace ServiceStudio.WebViewImplementation
 {
+	/// <summary>
+	/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+	/// </summary>
+	public interface IDriftChatViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IDriftChatViewModule
+	{
+	}
+
 	public class DriftChatViewModule : ViewModuleContainer, IDriftChatViewModuleReact
 	{
 		IDriftChatView view;

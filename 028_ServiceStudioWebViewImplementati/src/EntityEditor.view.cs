@@ -3,6 +3,13 @@ namespace ServiceStudio.WebViewImplementation
     using ReactViewControl;
     using ServiceStudio.View;
 
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IEntityEditorViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IEntityEditorViewModule
+    {
+    }
+
     public class EntityEditorViewModule : ViewModuleContainer, IEntityEditorViewModuleReact
     {
         private IEntityEditorView view;

@@ -3,6 +3,13 @@ namespace ServiceStudio.WebViewImplementation
     using ReactViewControl;
     using ServiceStudio.View;
 
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IExecutedSQLViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IExecutedSQLViewModule
+    {
+    }
+
     public class ExecutedSQLViewModule : ViewModuleContainer, IExecutedSQLViewModuleReact
     {
         private IExecutedSQLView view;

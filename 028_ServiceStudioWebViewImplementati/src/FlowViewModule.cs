@@ -4,6 +4,13 @@ using ServiceStudio.View;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IFlowViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IFlowViewModule
+    {
+    }
+
+    /// <summary>
     /// Host side of the flow canvas module: methods here run script functions in the page by name,
     /// and page events arrive through the native object built in CreateNativeObject.
     /// </summary>

@@ -6,6 +6,13 @@ using ServiceStudio.View;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IFreeEditionViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IFreeEditionViewModule
+    {
+    }
+
+    /// <summary>
     /// Host side of the invite dialog. It pushes two properties to the page and takes three events
     /// back.
     /// </summary>

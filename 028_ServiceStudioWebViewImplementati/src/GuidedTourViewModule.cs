@@ -4,6 +4,13 @@ using System.Collections.Generic;
 
 namespace ServiceStudio.WebViewImplementation
 {
+	/// <summary>
+	/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+	/// </summary>
+	public interface IGuidedTourViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IGuidedTourViewModule
+	{
+	}
+
 	public class GuidedTourViewModule: ViewModuleContainer, IGuidedTourViewModuleReact
 	{
 		#region Events declarations

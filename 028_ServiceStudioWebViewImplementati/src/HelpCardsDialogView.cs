@@ -56,6 +56,13 @@ namespace ServiceStudio.WebViewImplementation
     }
 
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IHelpCardsDialogViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IHelpCardsDialogViewModule
+    {
+    }
+
+    /// <summary>
     /// Module side of the help cards dialog: holds the property values sent to the script and
     /// raises the .NET events when the script calls back.
     /// </summary>

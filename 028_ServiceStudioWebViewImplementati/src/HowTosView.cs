@@ -34,6 +34,13 @@ namespace ServiceStudio.WebViewImplementation
         }
     }
 
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IHowTosViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IHowTosViewModule
+    {
+    }
+
     public class HowTosViewModule : ReactViewControl.ViewModuleContainer, IHowTosViewModuleReact
     {
         private IHowTosView view;

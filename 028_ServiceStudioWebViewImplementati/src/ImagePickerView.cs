@@ -47,6 +47,13 @@ namespace ServiceStudio.WebViewImplementation
     }
 
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IImagePickerViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IImagePickerViewModule
+    {
+    }
+
+    /// <summary>
     /// Module side of the image picker. GetItems and GetSelectedItem are queries the script makes,
     /// so their handlers supply return values.
     /// </summary>

@@ -3,6 +3,13 @@ using ServiceStudio.View;
 
 namespace ServiceStudio.WebViewImplementation
 {
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IInstallationViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IInstallationViewModule
+    {
+    }
+
     public partial class InstallationViewModule : ViewModuleContainer, IInstallationViewModuleReact
     {
         /// <summary>

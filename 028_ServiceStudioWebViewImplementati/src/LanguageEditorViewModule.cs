@@ -3,6 +3,13 @@ using ServiceStudio.View;
 
 namespace ServiceStudio.WebViewImplementation
 {
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ILanguageEditorViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ILanguageEditorViewModule
+    {
+    }
+
     public partial class LanguageEditorViewModule : ViewModuleContainer, ILanguageEditorViewModuleReact
     {
         private ILanguageEditorView view;

@@ -9,6 +9,13 @@ using BridaNia.GuidedTour.Framework;
 namespace ServiceStudio.WebViewImplementation
 {
 	/// <summary>
+	/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+	/// </summary>
+	public interface ILicenseMessagesViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ILicenseMessagesViewModule
+	{
+	}
+
+	/// <summary>
 	/// Bridge between .NET and the licence messages script module. The web side calls the
 	/// Properties object, which raises the .NET events.
 	/// </summary>

@@ -5,6 +5,13 @@ namespace ServiceStudio.WebViewImplementation
     using ServiceStudio.WebViewImplementation.Framework;
     using ServiceStudio.View;
 
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ILockModuleViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ILockModuleViewModule
+    {
+    }
+
     public class LockModuleViewModule : ViewModuleContainer, ILockModuleViewModuleReact
     {
         private ILockModuleView view;

@@ -129,6 +129,13 @@ namespace ServiceStudio.WebViewImplementation
     }
 
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ILoginLegacyViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ILoginLegacyViewModule
+    {
+    }
+
+    /// <summary>
     /// The module holds the handlers and display values for the page, and the view and adapters
     /// forward to it.
     /// </summary>

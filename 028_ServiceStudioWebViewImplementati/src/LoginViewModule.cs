@@ -2,6 +2,13 @@ using System.Collections.Generic;
 
 namespace ServiceStudio.WebViewImplementation
 {
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ILoginViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ILoginViewModule
+    {
+    }
+
     public partial class LoginViewModule : ReactViewControl.ViewModuleContainer, ILoginViewModuleReact
     {
         private ServiceStudio.View.ILoginView view;

@@ -4,6 +4,13 @@ using ServiceStudio.WebViewImplementation.Framework;
 
 namespace ServiceStudio.WebViewImplementation
 {
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IMergeEditorViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IMergeEditorViewModule
+    {
+    }
+
     public partial class MergeEditorViewModule : ReactViewControl.ViewModuleContainer, IMergeEditorViewModuleReact
     {
         private ServiceStudio.View.IMergeEditorView view;

@@ -3,6 +3,13 @@ using ServiceStudio.WebViewImplementation.Framework;
 
 namespace ServiceStudio.WebViewImplementation
 {
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IMergeUndoWarningViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IMergeUndoWarningViewModule
+    {
+    }
+
     public partial class MergeUndoWarningViewModule : ReactViewControl.ViewModuleContainer, IMergeUndoWarningViewModuleReact
     {
         private ServiceStudio.View.IMergeUndoWarningView view;

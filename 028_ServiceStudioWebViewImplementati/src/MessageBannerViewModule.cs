@@ -5,6 +5,13 @@ using BridaNia.Internal.Db;
 namespace ServiceStudio.WebViewImplementation 
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IMessageBannerViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IMessageBannerViewModule
+    {
+    }
+
+    /// <summary>
     /// Bridges the banner screen script and the application: script calls land on Properties and
     /// are raised as the events below.
     /// </summary>

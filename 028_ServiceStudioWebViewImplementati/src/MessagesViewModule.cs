@@ -6,6 +6,13 @@ using BridaNia.Internal.Db;
 namespace ServiceStudio.WebViewImplementation 
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IMessagesViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IMessagesViewModule
+    {
+    }
+
+    /// <summary>
     /// Bridges the message list script: one request for the initial data plus a telemetry property
     /// passed to the screen.
     /// </summary>

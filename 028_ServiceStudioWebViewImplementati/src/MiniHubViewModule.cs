@@ -5,6 +5,13 @@ using BridaNia.Internal.Db;
 namespace ServiceStudio.WebViewImplementation 
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IMiniHubViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IMiniHubViewModule
+    {
+    }
+
+    /// <summary>
     /// Bridges the help mini hub script: close and link clicks come in as events, and content is
     /// fetched on demand.
     /// </summary>

@@ -5,6 +5,13 @@ using BridaNia.Internal.Db;
 namespace ServiceStudio.WebViewImplementation 
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IMobileAppLicenseMessageViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IMobileAppLicenseMessageViewModule
+    {
+    }
+
+    /// <summary>
     /// Bridges the licence notice script; its only traffic is the acknowledgement state.
     /// </summary>
     public class MobileAppLicenseMessageViewModule : ViewModuleContainer, IMobileAppLicenseMessageViewModuleReact

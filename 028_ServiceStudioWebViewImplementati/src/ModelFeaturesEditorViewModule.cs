@@ -5,6 +5,13 @@ using BridaNia.Internal.Db;
 namespace ServiceStudio.WebViewImplementation 
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IModelFeaturesEditorViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IModelFeaturesEditorViewModule
+    {
+    }
+
+    /// <summary>
     /// Bridges the model features editor script: it reads the feature list and warning flag and
     /// reports Ok or Cancel.
     /// </summary>

@@ -3,6 +3,13 @@ using ServiceStudio.View;
 
 namespace ServiceStudio.WebViewImplementation
 {
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface INativeAppsViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.INativeAppsViewModule
+    {
+    }
+
     public class NativeAppsViewModule : ViewModuleContainer, INativeAppsViewModuleReact
     {
         private INativeAppsView view;

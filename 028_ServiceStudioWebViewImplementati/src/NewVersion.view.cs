@@ -124,6 +124,13 @@ namespace ServiceStudio.WebViewImplementation
     }
   }
   
+  /// <summary>
+  /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+  /// </summary>
+  public interface INewVersionViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.INewVersionViewModule
+  {
+  }
+
   /// <summary>New Version web view</summary>
   public class NewVersionViewModule : ViewModuleContainer, INewVersionViewModuleReact
   {

@@ -70,6 +70,13 @@ namespace ServiceStudio.WebViewImplementation
     }
   }
   
+  /// <summary>
+  /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+  /// </summary>
+  public interface INotificationsHubViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.INotificationsHubViewModule
+  {
+  }
+
   /// <summary>Notifications hub dialog.</summary>
   public class NotificationsHubViewModule : ViewModuleContainer, INotificationsHubViewModuleReact
   {

@@ -203,6 +203,13 @@ namespace ServiceStudio.WebViewImplementation
     }
   }
   
+  /// <summary>
+  /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+  /// </summary>
+  public interface IOnboardingDialogViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IOnboardingDialogViewModule
+  {
+  }
+
   /// <summary>Onboarding Dialog</summary>
   public class OnboardingDialogViewModule : ViewModuleContainer, IOnboardingDialogViewModuleReact
   {

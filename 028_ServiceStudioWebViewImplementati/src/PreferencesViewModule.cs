@@ -4,6 +4,13 @@ using ServiceStudio.View;
 namespace ServiceStudio.WebViewImplementation;
 
 /// <summary>
+/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+/// </summary>
+public interface IPreferencesViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IPreferencesViewModule
+{
+}
+
+/// <summary>
 /// Module for the preferences web view; it maps calls from the script to events and sends
 /// RefreshDefaultInfo back to it.
 /// </summary>

@@ -66,6 +66,13 @@ namespace ServiceStudio.WebViewImplementation
 	}
 	
 	/// <summary>
+	/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+	/// </summary>
+	public interface IProductSurveyViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IProductSurveyViewModule
+	{
+	}
+
+	/// <summary>
 	/// Module bound to ProductSurvey.view.js; the page calls back through the Properties object and
 	/// reads its initial props from PropertiesValues.
 	/// </summary>

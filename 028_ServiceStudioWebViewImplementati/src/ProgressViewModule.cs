@@ -91,6 +91,13 @@ namespace ServiceStudio.WebViewImplementation
 	}
 	
 	/// <summary>
+	/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+	/// </summary>
+	public interface IProgressViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IProgressViewModule
+	{
+	}
+
+	/// <summary>
 	/// Module bound to Progress.view.js, exposing cancel and progress queries to the page.
 	/// </summary>
 	public class ProgressViewModule: ViewModuleContainer, IProgressViewModuleReact, IProgressViewModule

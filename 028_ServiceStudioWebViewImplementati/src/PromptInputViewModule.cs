@@ -133,6 +133,13 @@ namespace ServiceStudio.WebViewImplementation
 	}
 	
 	/// <summary>
+	/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+	/// </summary>
+	public interface IPromptInputViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IPromptInputViewModule
+	{
+	}
+
+	/// <summary>
 	/// Module bound to PromptInput.view.js; the page reports button clicks and asks for prompt
 	/// info.
 	/// </summary>

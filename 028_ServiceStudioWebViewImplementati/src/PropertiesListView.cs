@@ -153,6 +153,13 @@ public  void EnsurePropertyIsVisible(System.String propertyId) {
 }
 }
 
+/// <summary>
+/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+/// </summary>
+public interface IPropertiesListViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IPropertiesListViewModule
+{
+}
+
 public partial class PropertiesListViewModule : ViewModuleContainer, IPropertiesListViewModuleReact {
 
 /// <summary>

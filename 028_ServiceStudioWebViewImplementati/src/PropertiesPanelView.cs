@@ -112,6 +112,13 @@ public IPropertiesListViewModule PropertiesList {
 }
 }
 
+/// <summary>
+/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+/// </summary>
+public interface IPropertiesPanelViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IPropertiesPanelViewModule
+{
+}
+
 public partial class PropertiesPanelViewModule : ViewModuleContainer, IPropertiesPanelViewModuleReact {
 
 public virtual IPropertiesPanelView View {

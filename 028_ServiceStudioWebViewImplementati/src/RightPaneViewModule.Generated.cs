@@ -5,6 +5,13 @@ using System;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IRightPaneViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IRightPaneViewModule
+    {
+    }
+
+    /// <summary>
     /// Module that ties the right pane's JavaScript view to native handlers and exposes its tree
     /// aggregator and properties panel as child views.
     /// </summary>

@@ -5,6 +5,13 @@ using System;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IScheduleEditorViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IScheduleEditorViewModule
+    {
+    }
+
+    /// <summary>
     /// Module that links the schedule editor script to native handlers for reading and saving a
     /// schedule.
     /// </summary>

@@ -6,6 +6,13 @@ using System.Collections.Generic;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ISearchBarViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ISearchBarViewModule
+    {
+    }
+
+    /// <summary>
     /// Module for the search bar script: it passes search text and expand or collapse state to
     /// native code and holds the results list as a child view.
     /// </summary>

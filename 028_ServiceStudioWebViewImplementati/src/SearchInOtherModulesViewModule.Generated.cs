@@ -6,6 +6,13 @@ using System.Collections.Generic;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ISearchInOtherModulesViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ISearchInOtherModulesViewModule
+    {
+    }
+
+    /// <summary>
     /// Module for searching public elements in other modules; the script pulls the elements, kinds
     /// and filters from native handlers and reports clicks and result counts back.
     /// </summary>

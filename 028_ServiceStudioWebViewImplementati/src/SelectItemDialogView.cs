@@ -29,6 +29,13 @@ namespace ServiceStudio.WebViewImplementation
         public ISelectItemViewModule SelectItemView => MainModule.SelectItemView;
     }
 
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ISelectItemDialogViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ISelectItemDialogViewModule
+    {
+    }
+
     public class SelectItemDialogViewModule : ReactViewControl.ViewModuleContainer, ISelectItemDialogViewModuleReact
     {
         private ISelectItemDialogView view = null!;

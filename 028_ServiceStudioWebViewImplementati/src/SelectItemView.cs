@@ -91,6 +91,13 @@ namespace ServiceStudio.WebViewImplementation
         }
     }
 
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ISelectItemViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ISelectItemViewModule
+    {
+    }
+
     public class SelectItemViewModule : ReactViewControl.ViewModuleContainer, ISelectItemViewModuleReact
     {
         private ISelectItemView view = null!;

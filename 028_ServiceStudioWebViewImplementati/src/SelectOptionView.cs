@@ -30,6 +30,13 @@ namespace ServiceStudio.WebViewImplementation
         }
     }
 
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ISelectOptionViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ISelectOptionViewModule
+    {
+    }
+
     public class SelectOptionViewModule : ReactViewControl.ViewModuleContainer, ISelectOptionViewModuleReact
     {
         private ISelectOptionView view = null!;

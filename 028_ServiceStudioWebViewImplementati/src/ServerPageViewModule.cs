@@ -5,6 +5,13 @@ using System.Collections.Generic;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IServerPageViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IServerPageViewModule
+    {
+    }
+
+    /// <summary>
     /// Module half of the server page bridge: holds the events and properties the script side
     /// reads, and forwards method calls to it by name.
     /// </summary>

@@ -4,6 +4,13 @@ using ServiceStudio.View;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IShortcutKeysViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IShortcutKeysViewModule
+    {
+    }
+
+    /// <summary>
     /// Module half of the shortcut reference bridge; the script side pulls groups and reports close
     /// and filter changes.
     /// </summary>

@@ -4,6 +4,13 @@ using ServiceStudio.View;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ISnakeGameViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ISnakeGameViewModule
+    {
+    }
+
+    /// <summary>
     /// Module half of the snake game bridge, with one event and no properties or methods.
     /// </summary>
     public class SnakeGameViewModule : ViewModuleContainer, ISnakeGameViewModuleReact

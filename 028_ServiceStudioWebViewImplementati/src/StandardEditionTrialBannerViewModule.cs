@@ -9,6 +9,13 @@ using BridaNia.GuidedTour.Framework;
 namespace ServiceStudio.WebViewImplementation
 {
 	/// <summary>
+	/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+	/// </summary>
+	public interface IStandardEditionTrialBannerViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IStandardEditionTrialBannerViewModule
+	{
+	}
+
+	/// <summary>
 	/// Bridge between .NET and the trial banner script module. Button clicks from the web side
 	/// reach the .NET events through Properties.
 	/// </summary>

@@ -5,6 +5,13 @@ using System.Collections.Generic;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IStandardEditionTrialPopupViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IStandardEditionTrialPopupViewModule
+    {
+    }
+
+    /// <summary>
     /// Module half of the trial popup bridge.
     /// </summary>
     public class StandardEditionTrialPopupViewModule : ViewModuleContainer, IStandardEditionTrialPopupViewModuleReact

@@ -4,6 +4,13 @@ using ServiceStudio.View;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IStatusBarViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IStatusBarViewModule
+    {
+    }
+
+    /// <summary>
     /// Module half of the status bar bridge. The page pulls project, login and status through
     /// getter events, and the desktop side triggers refreshes by method name.
     /// </summary>

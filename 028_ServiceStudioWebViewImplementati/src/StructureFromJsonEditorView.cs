@@ -45,6 +45,13 @@ namespace ServiceStudio.WebViewImplementation
     }
 
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IStructureFromJsonEditorViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IStructureFromJsonEditorViewModule
+    {
+    }
+
+    /// <summary>
     /// Implementation of <see cref="IStructureFromJsonEditorViewModuleReact"/>
     /// </summary>
     public class StructureFromJsonEditorViewModule : ViewModuleContainer, IStructureFromJsonEditorViewModuleReact

@@ -91,6 +91,13 @@ namespace ServiceStudio.WebViewImplementation
     }
 
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IStylesEditorViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IStylesEditorViewModule
+    {
+    }
+
+    /// <summary>
     /// Implementation of <see cref="IStylesEditorViewModuleReact"/>
     /// </summary>
     public class StylesEditorViewModule : ViewModuleContainer, IStylesEditorViewModuleReact

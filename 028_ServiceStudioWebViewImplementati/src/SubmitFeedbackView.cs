@@ -92,6 +92,13 @@ namespace ServiceStudio.WebViewImplementation
     }
 
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ISubmitFeedbackViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ISubmitFeedbackViewModule
+    {
+    }
+
+    /// <summary>
     /// Implementation of <see cref="ISubmitFeedbackViewModuleReact"/>
     /// </summary>
     public class SubmitFeedbackViewModule : ViewModuleContainer, ISubmitFeedbackViewModuleReact

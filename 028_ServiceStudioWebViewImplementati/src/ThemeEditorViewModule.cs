@@ -6,6 +6,13 @@ using ServiceStudio.View;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IThemeEditorViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IThemeEditorViewModule
+    {
+    }
+
+    /// <summary>
     /// Bridges the ThemeEditor script module and .NET: script events arrive through the Properties
     /// native object and raise the events below, and the bool properties go out through
     /// PropertiesValues.

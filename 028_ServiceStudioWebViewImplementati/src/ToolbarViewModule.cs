@@ -6,6 +6,13 @@ using ServiceStudio.View;
 namespace ServiceStudio.WebViewImplementation;
 
 /// <summary>
+/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+/// </summary>
+public interface IToolbarViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IToolbarViewModule
+{
+}
+
+/// <summary>
 /// Bridge between the toolbar script module and .NET. Events listed in Events are received through
 /// the Properties object, and Size, Type and MenuPosition are sent as initial properties.
 /// </summary>

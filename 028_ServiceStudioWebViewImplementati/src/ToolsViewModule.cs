@@ -6,6 +6,13 @@ using ServiceStudio.View;
 namespace ServiceStudio.WebViewImplementation;
 
 /// <summary>
+/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+/// </summary>
+public interface IToolsViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IToolsViewModule
+{
+}
+
+/// <summary>
 /// Bridge between the tools script module and .NET: GetTools and SearchOtherModules come in from
 /// the script, and IsCollapsed and SearchInputShortcut go out as properties.
 /// </summary>

@@ -68,3 +68,36 @@ public void RefreshTooltip() => Component.RefreshTooltip();
 #endregion
 string IWebView.ViewName => ViewName;
 }
+/// <summary>
+/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+/// </summary>
+public interface ITooltipViewModuleReact: IViewModule, ITooltipViewModule {}
+/// <summary>
+/// Bridge between .NET and the tooltip script module: the script pulls the content through GetTooltip.
+/// </summary>
+public class TooltipViewModule: ViewModuleContainer, ITooltipViewModuleReact {
+private ITooltipView view;
+public virtual ITooltipView View => GetViewAdapter("");
+internal ITooltipView GetViewAdapter(string viewName) => view != null ? view : (view = new TooltipViewAdapter(this, viewName));
+#region JS events
+public event TooltipViewGetTooltipEventHandler GetTooltip;
+#endregion
+#region JS methods
+public void RefreshTooltip() => ExecutionEngine.ExecuteMethod(this, "refreshTooltip");
+#endregion
+protected override string MainJsSource => "/ServiceStudio.WebViewImplementation/Generated/Tooltip.view.js";
+protected override string NativeObjectName => "TooltipView";
+protected override string ModuleName => "Tooltip.view";
+protected override object CreateNativeObject() => new Properties(this);
+protected override string[] Events => new[] { "getTooltip" };
+internal interface IProperties {
+ViewTooltipData GetTooltip();
+}
+private class Properties: IProperties {
+protected TooltipViewModule Owner { get; }
+public Properties(TooltipViewModule owner) {
+Owner = owner;
+}
+public ViewTooltipData GetTooltip() => Owner.GetTooltip?.Invoke();
+}
+}

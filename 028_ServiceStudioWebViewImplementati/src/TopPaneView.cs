@@ -58,6 +58,13 @@ public ISearchBarViewModule SearchBar => MainModule.SearchBar;
 #endregion
 }
 /// <summary>
+/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+/// </summary>
+public interface ITopPaneViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ITopPaneViewModule
+{
+}
+
+/// <summary>
 /// <see cref="ITopPaneViewModule"/> implementation class.
 /// </summary>
 public class TopPaneViewModule: ViewModuleContainer, ITopPaneViewModuleReact {

@@ -55,6 +55,13 @@ public IDataGridViewModule TranslationsEditorDataGrid => MainModule.Translations
 #endregion
 }
 /// <summary>
+/// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+/// </summary>
+public interface ITranslationsEditorViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ITranslationsEditorViewModule
+{
+}
+
+/// <summary>
 /// <see cref="ITranslationsEditorViewModule"/> implementation class.
 /// </summary>
 public class TranslationsEditorViewModule: ViewModuleContainer, ITranslationsEditorViewModuleReact {

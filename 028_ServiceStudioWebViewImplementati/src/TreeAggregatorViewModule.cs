@@ -6,6 +6,13 @@ using ServiceStudio.WebViewImplementation.Framework;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ITreeAggregatorViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ITreeAggregatorViewModule
+    {
+    }
+
+    /// <summary>
     /// Module behind the aggregator; commands run script methods by name, and script calls come
     /// back through Properties.
     /// </summary>

@@ -259,6 +259,13 @@ namespace ServiceStudio.WebViewImplementation
     }
 
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ITreeViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ITreeViewModule
+    {
+    }
+
+    /// <summary>
     /// Script module for the tree: methods become calls into the script side through
     /// ExecutionEngine, and calls from the script side arrive through Properties and raise the
     /// events below.

@@ -3,6 +3,13 @@ namespace ServiceStudio.WebViewImplementation {
   using System.Collections.Generic;
   using ServiceStudio.View;
   
+  /// <summary>
+  /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+  /// </summary>
+  public interface IUIEditorViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IUIEditorViewModule
+  {
+  }
+
   public class UIEditorViewModule : ReactViewControl.ViewModuleContainer, IUIEditorViewModuleReact, ServiceStudio.View.IUIEditorViewModule {
     
     ServiceStudio.View.IUIEditorView view;

@@ -37,6 +37,13 @@ namespace ServiceStudio.WebViewImplementation {
     }
   }
   
+  /// <summary>
+  /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+  /// </summary>
+  public interface IVersionConflictViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IVersionConflictViewModule
+  {
+  }
+
   public class VersionConflictViewModule : ReactViewControl.ViewModuleContainer, IVersionConflictViewModuleReact, ServiceStudio.View.IVersionConflictViewModule {
     
     ServiceStudio.View.IVersionConflictView view;

@@ -5,6 +5,13 @@ using ReactViewControl;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IWalkthroughStepViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IWalkthroughStepViewModule
+    {
+    }
+
+    /// <summary>
     /// Module that binds the walkthrough step script bundle to .NET: properties go to the script,
     /// and script callbacks raise the events below.
     /// </summary>

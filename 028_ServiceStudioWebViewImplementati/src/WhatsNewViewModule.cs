@@ -5,6 +5,13 @@ using ReactViewControl;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IWhatsNewViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IWhatsNewViewModule
+    {
+    }
+
+    /// <summary>
     /// Module binding the what's new script bundle: it passes the two checkbox flags to the script
     /// and answers its content and toggle callbacks.
     /// </summary>

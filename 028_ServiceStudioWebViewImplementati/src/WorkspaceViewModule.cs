@@ -4,6 +4,13 @@ using ReactViewControl;
 namespace ServiceStudio.WebViewImplementation
 {
     /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface IWorkspaceViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.IWorkspaceViewModule
+    {
+    }
+
+    /// <summary>
     /// Workspace module: it owns the pane child views, runs script refresh methods, and answers the
     /// script's pane queries.
     /// </summary>

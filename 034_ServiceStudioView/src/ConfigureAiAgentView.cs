@@ -1,32 +1,28 @@
 namespace ServiceStudio.View
 {
-    /// <summary>
-    /// The flag is the new permission itself.
-    /// </summary>
-    public delegate void ConfigureAiAgentViewAutoMergeAndPublishSelectedEventHandler(bool allowed);
+    // Events of the "MCP Server" dialog (048 ConfigureAiAgentProvider); the page raises them through the 028 module.
 
-    public delegate void ConfigureAiAgentViewAutoStartToggledEventHandler(bool enabled);
-
+    /// <summary>Raised when the user copies the server URL; carries the URL as the page shows it.</summary>
     public delegate void ConfigureAiAgentViewCopyUrlClickedEventHandler(string url);
+
+    /// <summary>Raised when the user starts the server; carries the port as typed.</summary>
+    public delegate void ConfigureAiAgentViewStartServerClickedEventHandler(string port);
+
+    public delegate void ConfigureAiAgentViewStopServerClickedEventHandler();
 
     public delegate void ConfigureAiAgentViewDoneClickedEventHandler();
 
     public delegate void ConfigureAiAgentViewHelpClickedEventHandler();
 
-    /// <summary>
-    /// The seconds arrive as raw text; the controller must parse and validate them, and the text
-    /// may not be a number.
-    /// </summary>
-    public delegate void ConfigureAiAgentViewReadTimeoutChangedEventHandler(string seconds);
-
     public delegate void ConfigureAiAgentViewSetUpAgentClickedEventHandler();
 
-    /// <summary>
-    /// The port arrives as a string and may not be numeric.
-    /// </summary>
-    public delegate void ConfigureAiAgentViewStartServerClickedEventHandler(string port);
+    public delegate void ConfigureAiAgentViewAutoStartToggledEventHandler(bool enabled);
 
-    public delegate void ConfigureAiAgentViewStopServerClickedEventHandler();
+    public delegate void ConfigureAiAgentViewAutoMergeAndPublishSelectedEventHandler(bool allowed);
 
+    /// <summary>Raised when the read timeout changes; carries the seconds as typed.</summary>
+    public delegate void ConfigureAiAgentViewReadTimeoutChangedEventHandler(string seconds);
+
+    /// <summary>Raised when the write timeout changes; carries the seconds as typed.</summary>
     public delegate void ConfigureAiAgentViewWriteTimeoutChangedEventHandler(string seconds);
 }

@@ -16,7 +16,7 @@ namespace ServiceStudio.View
     /// </summary>
     public enum DialogPointerPosition { TopRight, TopLeft, BottomRight, BottomLeft, UpperLeft, LowerLeft, UpperRight, LowerRight, OffTop, OffTopLeft, OffTopRight /* chosen: the tree holds no value for this */ }
 
-    public enum DialogType { Standard, Surface1, Surface2, Transparent, Recessed, AdvancedQueryEditor, BridaNiaDesign, Confirmation, ControlBox, Custom, Default, Details, DialogCancelConfirmExtra, EDITOR, ElementPicker, ExpressionDialog, Feedback, FooteredModal, GoTo, Info, InfoBalloon, Information, Installation, InstantApp, Large, Left, MediumNoMinSize, Minimal, Modal, Modeless, ModelessContentDialog, ModelessWindow, NonModal, None, PopUp, Popup, Preferences, PromptInput, SearchDialog, SearchReferences, Settings, Tool, Toolbar, Tooltip, Update, WithDynamicHeaderAndDynamicFooter /* chosen: the tree holds no value for this */ }
+    public enum DialogType { Standard, Surface1, Surface2, Transparent, Recessed, AdvancedQueryEditor, BridaNiaDesign, Confirmation, ControlBox, Custom, Default, Details, DialogCancelConfirmExtra, EDITOR, ElementPicker, ExpressionDialog, Feedback, FooteredModal, GoTo, Info, InfoBalloon, Information, Installation, InstantApp, Large, Left, MediumNoMinSize, Minimal, Modal, Modeless, ModelessContentDialog, ModelessWindow, NonModal, None, PopUp, Popup, Preferences, PromptInput, SearchDialog, SearchReferences, Settings, Tool, Toolbar, Tooltip, Update, WithDynamicHeaderAndDynamicFooter /* chosen: the tree holds no value for this */, ConfigureAiAgent /* chosen: the tree holds no value for this (048 ConfigureAiAgentProvider) */ }
 
     public delegate void DialogViewBannerDismissedEventHandler();
     /// <summary>

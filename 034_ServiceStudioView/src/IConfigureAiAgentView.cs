@@ -1,9 +1,10 @@
 namespace ServiceStudio.View
 {
     /// <summary>
-    /// The ConfigureAiAgentView screen as the presenters see it: its module contract plus the web view members.
+    /// The "MCP Server" dialog (048 ConfigureAiAgentProvider) as the presenters see it: its module contract plus the web
+    /// view members. 028 ConfigureAiAgentViewAdapter implements it.
     /// </summary>
-    public interface IConfigureAiAgentView : IConfigureAiAgentViewModule, IWebView, IEditorWithSelectionView, IDragSourceSubject, IDropTargetSubject
+    public interface IConfigureAiAgentView : IConfigureAiAgentViewModule, IWebView
     {
     }
 }

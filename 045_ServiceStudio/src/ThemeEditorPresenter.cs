@@ -577,7 +577,7 @@ internal abstract class ThemeEditorPresenter : AbstractEditorPresenter, IThemeEd
         var additionalFontsProperty = ThemeProperty.AdditionalFonts.ToString();
         var additionalFontsRuntimeProperty = ThemeProperty.AdditionalFontsRuntimeValue.ToString();
         var fontProperties = new HashSet<string> { fontFamilyProperty, additionalFontsProperty, additionalFontsRuntimeProperty };
-        var fontThemeValues = theme.GetThemeValuesByProps(fontProperties);
+        var fontThemeValues = theme.ThemeStyleValues.Where(themeValue => fontProperties.Contains(themeValue.PropertyName));
         var fontFamilyThemeValue = fontThemeValues.FirstOrDefault(themeValue => themeValue.PropertyName == fontFamilyProperty);
 
         var previousFontFamily = StyleSheetGenerator.FontFamily.SystemFont;

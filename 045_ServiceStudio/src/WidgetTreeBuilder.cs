@@ -653,7 +653,9 @@ internal class WidgetTreeBuilder : RecursiveWidgetVisitor
                 }
 
                 var expression = ((IWebBlock)widget.SourceWebBlock).OnRenderJavascript.Value;
-                expressionText = expression != null ? expressionRenderer.FormatExpression(expression, widget) : null;
+                // Only instances that are also block instance widgets (the module's own instances)
+                // carry the parameters the expression is evaluated with.
+                expressionText = expression != null && widget is IWebBlockInstanceWidget blockInstanceWidget ? expressionRenderer.FormatExpression(expression, blockInstanceWidget) : null;
             }
         }
 

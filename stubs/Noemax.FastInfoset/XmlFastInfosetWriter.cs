@@ -81,6 +81,7 @@ namespace Noemax.FastInfoset
         public override void WriteChars(char[] buffer, int index, int count) => builder.WriteChars(buffer, index, count);
         public override void WriteRaw(char[] buffer, int index, int count) => builder.WriteRaw(buffer, index, count);
         public override void WriteRaw(string data) => builder.WriteRaw(data);
-        public override void WriteBase64(byte[] buffer, int index, int count) => builder.WriteBase64(buffer, index, count);
+        // The document the nodes are gathered in holds text only: binary content is kept as its Base64 text.
+        public override void WriteBase64(byte[] buffer, int index, int count) => builder.WriteString(Convert.ToBase64String(buffer, index, count));
     }
 }

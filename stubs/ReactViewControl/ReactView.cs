@@ -16,6 +16,7 @@ namespace ReactViewControl
     {
         private readonly IViewModule[] plugins;
         private ReactViewFactory factory;
+        private ResourceUrl defaultStyleSheet;
         private bool isLoaded;
         private bool isDisposed;
 
@@ -40,12 +41,7 @@ namespace ReactViewControl
 
         internal IExecutionEngine ExecutionEngine { get; }
 
-        /// <summary>The style sheet in use, as the factory gave it at loading or at the last refresh.</summary>
-        public ResourceUrl DefaultStyleSheet { get; private set; }
-
         public bool IsReady { get; private set; }
-
-        public bool IsDisposing => isDisposed;
 
         public EditCommands EditCommands { get; } = new EditCommands();
 
@@ -82,8 +78,7 @@ namespace ReactViewControl
                 return;
             }
             isLoaded = true;
-            DefaultStyleSheet = ViewFactory.DefaultStyleSheet;
-            (MainModule as ViewModuleContainer)?.MarkLoaded();
+            defaultStyleSheet = ViewFactory.DefaultStyleSheet;
             Dispatcher.UIThread.Post(() =>
             {
                 if (isDisposed)
@@ -95,9 +90,10 @@ namespace ReactViewControl
             });
         }
 
+        /// <summary>Takes the factory's style sheet again (it follows the theme); no page is there to apply it to.</summary>
         protected void RefreshDefaultStyleSheet()
         {
-            DefaultStyleSheet = ViewFactory.DefaultStyleSheet;
+            defaultStyleSheet = ViewFactory.DefaultStyleSheet;
         }
 
         /// <summary>There are no developer tools without a browser engine.</summary>

@@ -26,14 +26,9 @@ namespace ReactViewControl
 
         protected virtual KeyValuePair<string, object>[] PropertiesValues => new KeyValuePair<string, object>[0];
 
-        /// <summary>Frame name of a child module; empty for a main module or a plugin.</summary>
-        public string FrameName { get; private set; } = string.Empty;
-
         public ReactView Host => host ?? parent?.Host;
 
         string IViewModule.NativeObjectName => NativeObjectName;
-
-        public bool IsLoaded { get; private set; }
 
         public event CustomResourceRequestedEventHandler CustomResourceRequested;
 
@@ -52,7 +47,7 @@ namespace ReactViewControl
                 {
                     return (T)existing;
                 }
-                var child = new T { parent = this, FrameName = frameName };
+                var child = new T { parent = this };
                 children.Add(frameName, child);
                 return child;
             }
@@ -64,16 +59,10 @@ namespace ReactViewControl
             return view.WithPlugin<T>();
         }
 
-        /// <summary>Loads the view that shows this module; a child frame counts as loaded with it.</summary>
+        /// <summary>Loads the view that shows this module; a child frame is loaded with it.</summary>
         public void Load()
         {
-            IsLoaded = true;
             Host?.LoadComponent();
-        }
-
-        internal void MarkLoaded()
-        {
-            IsLoaded = true;
         }
 
         /// <summary>Engine of a module not shown in any view: no page receives its calls.</summary>

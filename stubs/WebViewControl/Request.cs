@@ -12,7 +12,7 @@ namespace WebViewControl
 
         public string Url { get; }
 
-        public bool IsCancelled { get; private set; }
+        internal bool IsCancelled { get; private set; }
 
         public void Cancel()
         {
@@ -27,13 +27,10 @@ namespace WebViewControl
         {
         }
 
-        public Stream Response { get; private set; }
-
-        public bool Handled => Response != null;
-
+        /// <summary>The answer to the request. No page is there to read it, so the stream handed over is closed.</summary>
         public void RespondWith(Stream stream)
         {
-            Response = stream;
+            stream?.Dispose();
         }
     }
 }

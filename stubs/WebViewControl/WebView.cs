@@ -21,12 +21,13 @@ namespace WebViewControl
     public class WebView : Control, IDisposable
     {
         /// <summary>Error code reported by LoadFailed: no engine is there to load the address.</summary>
-        public const int NoEngineErrorCode = -2; // chosen: the tree holds no value for this
+        private const int NoEngineErrorCode = -2; // chosen: the tree holds no value for this
 
         private readonly Dictionary<string, object> javascriptObjects = new Dictionary<string, object>();
         private string address;
         private bool navigationPending;
         private bool isAttached;
+        private bool isDisposing;
 
         public static GlobalSettings Settings { get; } = new GlobalSettings();
 
@@ -44,13 +45,9 @@ namespace WebViewControl
             GlobalWebViewInitialized?.Invoke(this);
         }
 
-        public EditCommands EditCommands { get; } = new EditCommands();
-
         public ProxyAuthentication ProxyAuthentication { get; set; }
 
         public bool AllowDeveloperTools { get; set; }
-
-        public bool IsDisposing { get; private set; }
 
         public string Address
         {
@@ -100,7 +97,7 @@ namespace WebViewControl
 
         private void Navigate()
         {
-            if (!navigationPending || IsDisposing)
+            if (!navigationPending || isDisposing)
             {
                 return;
             }
@@ -117,7 +114,7 @@ namespace WebViewControl
 
         public void Dispose()
         {
-            IsDisposing = true;
+            isDisposing = true;
             navigationPending = false;
             javascriptObjects.Clear();
         }
@@ -134,15 +131,12 @@ namespace WebViewControl
 
     public class UnhandledAsyncExceptionEventArgs : EventArgs
     {
-        public UnhandledAsyncExceptionEventArgs(Exception exception, string frameName = null)
+        public UnhandledAsyncExceptionEventArgs(Exception exception)
         {
             Exception = exception;
-            FrameName = frameName;
         }
 
         public Exception Exception { get; }
-
-        public string FrameName { get; }
 
         public bool Handled { get; set; }
     }

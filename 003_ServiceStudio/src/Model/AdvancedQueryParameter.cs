@@ -56,6 +56,11 @@ namespace ServiceStudio.Model
     {
         public sealed partial class AdvancedQueryParameter : AbstractQueryParameter
         {
+        /// <summary>
+        /// The mark that starts a parameter's name in the SQL text, as in @CustomerId.
+        /// </summary>
+        public const string Prefix = "@";
+
         public sealed partial class Kind : AbstractQueryParameterKind<Kind>
         {
             #region Kind Enumerations

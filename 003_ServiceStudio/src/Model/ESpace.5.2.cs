@@ -74,7 +74,7 @@ namespace ServiceStudio.Model
                         {
                             saverTraceSwitch.StartOperation(() => "Save fragment " + parent.GetTraceMessage(collection.Index));
 
-                            try { InnerSaveChildren(null, children, count); } catch (System.Exception h15e) { System.IO.File.AppendAllText("/work/tmp-core/h15/ex.txt", h15e + "\n-----\n"); throw; } // H15-TEMP
+                            InnerSaveChildren(null, children, count);
 
                             // The cache is acknowledged only after a real save of a non-test
                             // model, so a test-query subset is never cached as the full

@@ -232,7 +232,7 @@ namespace ServiceStudio.Model
 
         [DebuggerNonUserCode]
         [DoNotObfuscate]
-        internal void DisableReadOnlyModeIn(Action action)
+        public void DisableReadOnlyModeIn(Action action)
         {
             EnterLockESpace();
             try

@@ -43,7 +43,8 @@ namespace ServiceStudio.Model
         BridaNia.Model.Data.IServerEntitySignature,
         BridaNia.Model.Data.IClientEntitySignature,
         BridaNia.Model.Data.IStaticEntitySignature,
-        IObjectWithModelFolder, BridaNia.Model.Types.IRecordType, ServiceStudio.Model.Interfaces.IReferer
+        IObjectWithModelFolder, BridaNia.Model.Types.IRecordType, ServiceStudio.Model.Interfaces.IReferer,
+        BridaNia.Model.Logic.Aggregates.IDataSource
     {
         private long maxId;
         private bool maxIdInitialized;

@@ -46,7 +46,7 @@ namespace ServiceStudio.Model {
 			private partial class ErrorHandlerScopeEntry : AbstractNodeScopeEntry {
 			}
 
-			public static Kind ErrorHandlerKind = new Kind();
+			public static Kind ErrorHandlerKind = AbstractNodeKind<Kind>.Instance;
 
 			/// Return TRUE if it can be a default label (e.g. "&lt;Expression&gt;");  otherwise, returns FALSE.
 			protected override bool ShouldTreatDefaultLabelAsDefault(string label) {

@@ -39,7 +39,7 @@ namespace ServiceStudio.Model {
 			/// A single shared instance describes every node of this kind, so it must hold no
 			/// per-node state.
 			/// </summary>
-			public static Kind ExcelToRecordListKind = new Kind();
+			public static Kind ExcelToRecordListKind = AbstractNodeKind<Kind>.Instance;
 		}
 	}
 }

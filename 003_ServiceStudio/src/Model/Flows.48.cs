@@ -330,7 +330,7 @@ namespace ServiceStudio.Model
 			/// </summary>
 			public IEnumerable<AbstractNode> GetVisibleNodeListForNode(AbstractNode node) {
 				return this.GetVisibleNodeKeyListForNode(node).
-					Select(key => NodesNotShownInESpaceTree.GetValueOrDefault(key) ?? NodesShownInESpaceTree.GetValueOrDefault(key)).
+					Select(key => base.NodesNotShownInESpaceTree.GetValueOrDefault(key) ?? base.NodesShownInESpaceTree.GetValueOrDefault(key)).
 					Where(n => n != null);
 			}
 

@@ -154,10 +154,10 @@ namespace ServiceStudio.Model {
         private void StripAttributes() {
             // Precondition: only protected reference entities may arrive here without an
             // identifier.
-            DebugExtensions.MustBeTrue(OriginalKey.IsOneOf(FrameworkConstants.ProtectedReferenceEntities) || Identifier != null || true); // H15-TEMP
+            DebugExtensions.MustBeTrue(OriginalKey.IsOneOf(FrameworkConstants.ProtectedReferenceEntities) || Identifier != null);
 
             // fake Identifier for static entities @ Service Studio
-            if (((OriginalKey.IsOneOf(FrameworkConstants.ProtectedReferenceEntities) || true) && Identifier == null) || !Identifier.IsHiddenIdentifier) { // H15-TEMP
+            if ((OriginalKey.IsOneOf(FrameworkConstants.ProtectedReferenceEntities) && Identifier == null) || !Identifier.IsHiddenIdentifier) {
                 // add our own Identifier
                 var i = (ReferenceEntityAttribute)CreateAttribute(FrameworkConstants.IdLocalKey, "Id");
                 i.IsMandatory = true;

@@ -22,7 +22,7 @@ using BridaNia.Model.Implementation;
 using BridaNia.MetaModel.Enumerations;
 using IDataSource = ServiceStudio.Model.Interfaces.IDataSource;
 namespace ServiceStudio.Model {
-	public sealed partial class ReferenceEntity : AbstractEntity, ServiceStudio.Model.Interfaces.ITopLevelReferenceElement, ITypeSignature, IRecordTypeSignature, IEntitySignature, IDataSource, IServerEntitySignature, IClientEntitySignature, IStaticEntitySignature, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ICustomCommandTarget {
+	public sealed partial class ReferenceEntity : AbstractEntity, ServiceStudio.Model.Interfaces.ITopLevelReferenceElement, ITypeSignature, IRecordTypeSignature, IEntitySignature, IDataSource, BridaNia.Model.Logic.Aggregates.IDataSource, IServerEntitySignature, IClientEntitySignature, IStaticEntitySignature, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ICustomCommandTarget {
 
 		/// <summary>
 		/// <para>

@@ -187,11 +187,6 @@ public static partial class Variables
         public sealed partial class AdvancedQueryParameter : Variables.AbstractQueryParameter, ISQLInputParameter
         {
             /// <summary>
-            /// The mark that starts a parameter's name in the SQL text, as in @CustomerId.
-            /// </summary>
-            public const string Prefix = "@";
-
-            /// <summary>
             /// This kind lists no collection descriptors of its own; only its properties are
             /// overridden here.
             /// </summary>

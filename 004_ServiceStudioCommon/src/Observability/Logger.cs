@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ServiceStudio.Telemetry.Data;
 
 namespace ServiceStudio.Common.Observability
@@ -7,13 +8,15 @@ namespace ServiceStudio.Common.Observability
 	/// <summary>
 	/// An <see cref="ILogger"/> that writes each entry, under the logger's id, to the internal telemetry
 	/// (<see cref="ITelemetryLogger"/>, which the runtime implements): the level, the message, the exception if any, the
-	/// entry's parameters and the custom telemetry of the owner. Entries below <see cref="Verbosity"/> are skipped.
+	/// entry's parameters and the custom telemetry of the owner; and to each given <see cref="ILoggerSource"/>. Entries below
+	/// <see cref="Verbosity"/> are skipped.
 	/// </summary>
 	public class Logger : ILogger
 	{
 		private readonly string id;
 		private readonly ITelemetryLogger? telemetryLogger;
 		private readonly ICustomTelemetryProvider? customTelemetry;
+		private readonly ILoggerSource[] sources = new ILoggerSource[0];
 		private bool disposed;
 
 		/// <param name="id">The logger's id (a class id or a category); it titles every entry.</param>
@@ -28,6 +31,13 @@ namespace ServiceStudio.Common.Observability
 			Verbosity = verbosity ?? LogLevel.Information;
 		}
 
+		/// <param name="sources">Further places every written entry goes to (a log file, ...), beside the telemetry.</param>
+		public Logger(string id, ITelemetryLogger? telemetryLogger, IEnumerable<ILoggerSource> sources)
+			: this(id, telemetryLogger)
+		{
+			this.sources = sources?.Where(source => source != null).ToArray() ?? new ILoggerSource[0];
+		}
+
 		public LogLevel Verbosity { get; }
 
 		public void Log(LogLevel logLevel, string message, Func<TelemetryParameters>? getParameters = null)
@@ -37,7 +47,7 @@ namespace ServiceStudio.Common.Observability
 
 		public void Log(LogLevel logLevel, string message, Exception? exception, Func<TelemetryParameters>? getParameters = null)
 		{
-			if (disposed || telemetryLogger == null || logLevel == LogLevel.None || logLevel < Verbosity)
+			if (disposed || (telemetryLogger == null && sources.Length == 0) || logLevel == LogLevel.None || logLevel < Verbosity)
 			{
 				return;
 			}
@@ -53,7 +63,11 @@ namespace ServiceStudio.Common.Observability
 			AddParameters(data, customTelemetry?.GetCustomTelemetry());
 			// The parameters are only built here, once the entry is known to be written.
 			AddParameters(data, getParameters?.Invoke());
-			telemetryLogger.LogToTelemetry(id, data);
+			telemetryLogger?.LogToTelemetry(id, data);
+			foreach (var source in sources)
+			{
+				source.Log(id, data);
+			}
 		}
 
 		private static void AddParameters(Dictionary<string, string> data, TelemetryParameters? parameters)

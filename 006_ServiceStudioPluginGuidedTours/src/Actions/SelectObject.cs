@@ -7,4 +7,4 @@ namespace ServiceStudio.Plugin.GuidedTours.Actions;
 /// Action that selects the object-tree element with the given key.
 /// </summary>
 public class SelectObject(string objectKey)
-    : GuidedTourActionResult(GuidedTourAction.SelectObjectTreeElement, objectKey);
+    : GuidedTourActionResult(GuidedTourAction.SelectObject, objectKey);

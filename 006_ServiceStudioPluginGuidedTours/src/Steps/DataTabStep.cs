@@ -51,7 +51,7 @@ namespace ServiceStudio.Plugin.GuidedTours.Steps
         /// </summary>
         private static IGuidedTourActionResult ExecuteDataTabStepCompletionAction()
         {
-            return new GuidedTourActionResult(GuidedTourAction.OpenTabInESpaceTree, 
+            return new GuidedTourActionResult(GuidedTourAction.OpenESpaceTreeTab, 
                 OpenESpaceTreeTabAction.ESpaceTreeTab.LogicTab);
         }
 

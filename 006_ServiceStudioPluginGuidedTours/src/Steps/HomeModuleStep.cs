@@ -52,7 +52,7 @@ namespace ServiceStudio.Plugin.GuidedTours.Steps
         /// </summary>
         private static IGuidedTourActionResult ExecuteHomeModuleStepCompletionAction()
         {
-            return new GuidedTourActionResult(GuidedTourAction.ExpandHomeModule);
+            return new GuidedTourActionResult(GuidedTourAction.OpenApplicationModule);
         }
 
         /// <summary>

@@ -52,8 +52,8 @@ namespace ServiceStudio.Plugin.GuidedTours.Steps
         /// </summary>
         internal static IGuidedTourActionResult ExecuteInterfaceTabStepCompletionAction()
         {
-            return new GuidedTourActionResult(GuidedTourAction.OpenTabInESpaceTree, 
-                OpenESpaceTreeTabAction.ESpaceTreeTab.UserInterfaceTab);
+            return new GuidedTourActionResult(GuidedTourAction.OpenESpaceTreeTab, 
+                OpenESpaceTreeTabAction.ESpaceTreeTab.InterfaceTab);
         }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace ServiceStudio.Plugin.GuidedTours.Steps
 
         private static IGuidedTourActionResult StepStartAction()
         {
-            return new GuidedTourActionResult(GuidedTourAction.OpenScreenTemplateDialog, "key");
+            return new GuidedTourActionResult(GuidedTourAction.OpenDialog, "key");
         }
 
         /// <summary>

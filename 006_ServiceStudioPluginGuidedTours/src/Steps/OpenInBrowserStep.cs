@@ -52,7 +52,7 @@ namespace ServiceStudio.Plugin.GuidedTours.Steps
         /// </summary>
         private static IGuidedTourActionResult ExecuteOpenInBrowserStepCompletionAction()
         {
-            return new GuidedTourActionResult(GuidedTourAction.OpenTabInESpaceTree, OpenESpaceTreeTabAction.ESpaceTreeTab.ModelTab);
+            return new GuidedTourActionResult(GuidedTourAction.OpenESpaceTreeTab, OpenESpaceTreeTabAction.ESpaceTreeTab.DataTab);
         }
 
         /// <summary>

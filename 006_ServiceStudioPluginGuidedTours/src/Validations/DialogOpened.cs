@@ -17,6 +17,6 @@ namespace ServiceStudio.Plugin.GuidedTours.Validations
             NewScreen
         }
 
-        public DialogOpened(DialogTitle dialogTitle) : base(GuidedTourValidation.DialogOpened, EnumHelper.GetEnumDescription(dialogTitle)) { }
+        public DialogOpened(DialogTitle dialogTitle) : base(GuidedTourValidation.DialogIsOpened, EnumHelper.GetEnumDescription(dialogTitle)) { }
     }
 }

@@ -7,6 +7,6 @@ namespace ServiceStudio.Plugin.GuidedTours.Validations
         /// <summary>
         /// Uses the FromWidgetDragged validation with the element label it is given.
         /// </summary>
-        public ElementDragged(string elementLabel) : base(GuidedTourValidation.FromWidgetDragged, elementLabel) { }
+        public ElementDragged(string elementLabel) : base(GuidedTourValidation.ElementDragged, elementLabel) { }
     }
 }

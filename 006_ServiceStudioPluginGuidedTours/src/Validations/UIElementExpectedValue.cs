@@ -9,6 +9,6 @@ namespace ServiceStudio.Plugin.GuidedTours.Validations
         /// <summary>
         /// Passes the whole UI element object through for value validation.
         /// </summary>
-        public UIElementExpectedValue(UIElement uiElement) : base(GuidedTourValidation.UIElementValueValidation, uiElement) { }
+        public UIElementExpectedValue(UIElement uiElement) : base(GuidedTourValidation.UIElementHasExpectedValue, uiElement) { }
     }
 }

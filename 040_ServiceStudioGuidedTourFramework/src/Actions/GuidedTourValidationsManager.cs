@@ -25,16 +25,16 @@ public class GuidedTourValidationsManager : IGuidedTourValidationsManager
   {
     innerModelEventValidations = new Dictionary<GuidedTourValidation, IGuidedTourEventValidation<IGuidedTourModelEvent>>
     {
-      { GuidedTourValidation.ExpressionInserted, new AcceleratorInstantiated() },
-      { GuidedTourValidation.WidgetInserted, new WidgetInstantiated() },
-      { GuidedTourValidation.ServerOperationExpectedState, new ServerOperationReachedState() },
+      { GuidedTourValidation.AcceleratorInstantiated, new AcceleratorInstantiated() },
+      { GuidedTourValidation.WidgetInstantiated, new WidgetInstantiated() },
+      { GuidedTourValidation.ServerOperationReachedState, new ServerOperationReachedState() },
       { GuidedTourValidation.ScreenCreated, new ScreenCreated() },
     };
 
     innerUserEventValidations = new Dictionary<GuidedTourValidation, IGuidedTourEventValidation<IGuidedTourUserEvent>>
     {
       { GuidedTourValidation.ElementClicked, new ElementClicked() },
-      { GuidedTourValidation.DialogOpened, new DialogOpened() },
+      { GuidedTourValidation.DialogIsOpened, new DialogOpened() },
       { GuidedTourValidation.ElementDragged, new ElementDragged() },
       { GuidedTourValidation.UIElementNotEmpty, new UIElementNotEmpty() },
       { GuidedTourValidation.UIElementHasExpectedValue, new UIElementHasExpectedValue() },

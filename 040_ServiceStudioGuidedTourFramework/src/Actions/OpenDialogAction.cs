@@ -29,7 +29,12 @@ public sealed class OpenDialogAction : AbstractGuidedTourAction<ITopLevelPresent
     /// <summary>
     /// Dialog shown at the end of the tutorial with the next steps
     /// </summary>
-    NextStepsDialog
+    NextStepsDialog,
+
+    /// <summary>
+    /// Search dialog, asked for when the sample apps walkthrough ends
+    /// </summary>
+    Search // chosen: the tree holds no value for this
   }
 
   /// <summary>

@@ -35,7 +35,7 @@ namespace ServiceStudio.GuidedTourFramework.Controller
                 return true;
             }
             // Opening a module changes the active presenter, so it goes through the switch path.
-            bool executedCorrect = actionResult.InnerAction == GuidedTourAction.OpenModule
+            bool executedCorrect = actionResult.InnerAction == GuidedTourAction.OpenApplicationModule
                                    ? SwitchGuidedTourParentPresenter(guidedTourSession, actionResult)
                                    : ExecuteGuidedTourAction(guidedTourSession, actionResult);
             if (!executedCorrect)

@@ -3,6 +3,7 @@ using ServiceStudio.Common.Observability;
 using ServiceStudio.Mcp.Common;
 using ServiceStudio.Mcp.Model;
 using ServiceStudio.Mcp.Tools;
+using DataSource = ServiceStudio.Mcp.Tools.DataSource;
 using ServiceStudio.Model;
 using BridaNia.Model;
 using BridaNia.Model.Data;

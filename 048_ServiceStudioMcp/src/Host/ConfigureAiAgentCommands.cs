@@ -6,13 +6,13 @@ namespace ServiceStudio.Mcp.Host
 {
   /// <summary>
   /// Registers the "_MCP Server" command in the top bar menu
-  /// (<see cref="InteractionType.TopBarMenu"/>). Gated by the EnableExternalAIAgentAccess feature flag.
+  /// (the Edit menu of the top bar, <see cref="InteractionType.EditMenu"/>, beside Preferences). Gated by the EnableExternalAIAgentAccess feature flag.
   /// </summary>
   public static class ConfigureAiAgentCommands
   {
     internal static bool IsAvailable => FeaturesProvider.Values.EnableExternalAIAgentAccess;
 
-    [CommandAttribute(InteractionType.TopBarMenu, "_MCP Server", IsReadOnly = true)]
+    [CommandAttribute(InteractionType.EditMenu, "_MCP Server", IsReadOnly = true)]
     public class ShowConfigureAiAgent
       : AutoRegistryCommand<ShowConfigureAiAgent, ITopLevelPresenter>
     {

@@ -161,7 +161,7 @@ namespace ServiceStudio.Mcp.Host
         {
             // The URL is copied exactly as the page sends it and is not rebuilt from the host
             // state.
-            Runtime.Instance.CopyToClipboard(null, url);
+            Runtime.Instance.CopyToClipboard(null, url, null);
             SSTelemetry.SystemEvent.Generic(TelemetryCopyUrl);
         }
 

@@ -338,7 +338,7 @@ namespace ServiceStudio.Mcp.Host
             app = builtApp;
             boundPort = port;
 
-            logger.Log(LogLevel.Info, "MCP server started");
+            logger.Log(LogLevel.Information, "MCP server started");
             ServiceStudio.Telemetry.SSTelemetry.SystemEvent.Generic(ServerStartedLabel);
         }
 
@@ -466,7 +466,7 @@ namespace ServiceStudio.Mcp.Host
                 if (current is not null)
                 {
                     await current.DisposeAsync();
-                    logger.Log(LogLevel.Info, "MCP server stopped");
+                    logger.Log(LogLevel.Information, "MCP server stopped");
                 }
             }
             finally

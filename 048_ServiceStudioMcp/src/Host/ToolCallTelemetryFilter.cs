@@ -74,7 +74,7 @@ namespace ServiceStudio.Mcp.Host
                     return parameters;
                 }
 
-                SafeLog(logger, LogLevel.Info, StartedMessage, () => BuildParameters());
+                SafeLog(logger, LogLevel.Information, StartedMessage, () => BuildParameters());
 
                 try
                 {
@@ -86,7 +86,7 @@ namespace ServiceStudio.Mcp.Host
                     bool succeeded = result is { IsError: not true };
                     SafeLog(
                         logger,
-                        succeeded ? LogLevel.Info : LogLevel.Warning,
+                        succeeded ? LogLevel.Information : LogLevel.Warning,
                         FinishedMessage,
                         () => BuildParameters(durationMs: stopwatch.ElapsedMilliseconds, success: succeeded),
                         afterLog: () => EmitToolInvoked(toolName, clientName, sessionToken, eSpaceName, stopwatch.ElapsedMilliseconds, succeeded));
@@ -98,7 +98,7 @@ namespace ServiceStudio.Mcp.Host
                     stopwatch.Stop();
                     // Cancellation only logs and sends no usage event, so cancelled calls never
                     // show up in Mcp.ToolInvoked.
-                    SafeLog(logger, LogLevel.Info, CancelledMessage, () => BuildParameters(durationMs: stopwatch.ElapsedMilliseconds));
+                    SafeLog(logger, LogLevel.Information, CancelledMessage, () => BuildParameters(durationMs: stopwatch.ElapsedMilliseconds));
                     throw;
                 }
                 catch (Exception ex)

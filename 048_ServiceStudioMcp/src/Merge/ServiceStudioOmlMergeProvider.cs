@@ -165,7 +165,7 @@ namespace ServiceStudio.Mcp.Merge
       {
         if (unattended)
         {
-          SSTelemetry.SystemEvent.Generic(MergeAutoAcceptedLabel, eventData: null);
+          SSTelemetry.SystemEvent.Generic(MergeAutoAcceptedLabel);
         }
 
         return new OmlMergeOutcome { Success = true, Message = MergedMessage };

@@ -42,7 +42,7 @@ namespace ServiceStudio.Mcp.Model
       return kind switch
       {
         BridaNia.MetaModel.Enumerations.SegmentationKind.Traditional => Traditional,
-        BridaNia.MetaModel.Enumerations.SegmentationKind.TraditionalLibrary => TraditionalLibrary,
+        BridaNia.MetaModel.Enumerations.SegmentationKind.WebResponsiveLibrary => TraditionalLibrary,
         BridaNia.MetaModel.Enumerations.SegmentationKind.Mobile => Mobile,
         BridaNia.MetaModel.Enumerations.SegmentationKind.MobileLibrary => MobileLibrary,
         BridaNia.MetaModel.Enumerations.SegmentationKind.Reactive => Reactive,

@@ -22,7 +22,7 @@ namespace ServiceStudio.Mcp.Oml
         void EvictClosedModules(IReadOnlySet<Guid> openModuleInstanceIds);
         bool Reset(Guid moduleInstanceId);
         bool Open(Guid moduleInstanceId, string inputPath, long generation);
-        (bool Acknowledged, bool WasClosing) Close(Guid moduleInstanceId);
+        (bool Found, bool HasUnmergedChanges) Close(Guid moduleInstanceId);
     }
 
     public interface IOmlSnapshotSink

@@ -73,7 +73,7 @@ namespace ServiceStudio.Mcp.Publish
             var (aggregator, eSpace) = CommonUtils.GetAggregatorAndESpace(moduleInstanceId, "MCP publish", logger);
             if (aggregator == null || eSpace == null)
             {
-                logger.LogInformation($"No open module matches instance id '{moduleInstanceId}' for MCP publish");
+                logger.Log(LogLevel.Information, $"No open module matches instance id '{moduleInstanceId}' for MCP publish");
                 return Blocked(NoActiveModuleReason);
             }
 
@@ -81,7 +81,7 @@ namespace ServiceStudio.Mcp.Publish
             // queueing behind another publish.
             if (CommonUtils.IsTopLevelBusy(aggregator))
             {
-                logger.LogInformation(BusyLogMessage);
+                logger.Log(LogLevel.Information, BusyLogMessage);
                 return Blocked("Service Studio is busy — a dialog may be open or an operation may be in progress. Close any open dialog and try again.");
             }
 
@@ -260,7 +260,7 @@ namespace ServiceStudio.Mcp.Publish
 
             // Only a successful conclusion counts as published; otherwise the server Messages say what
             // blocked the publish, so they are reported along with the verdict.
-            var published = process.CurrentState is ServerOperationState.Success or ServerOperationState.SuccessWithWarnings;
+            var published = process.CurrentState is ServerOperationState.CompletedWithSuccessNotOpenedInBrowser or ServerOperationState.CompletedWithSuccessOpenedInBrowserOrClosed or ServerOperationState.Completed;
 
             // Starts empty so that, if no matching pane is found, the result still carries a
             // non-null Messages list.

@@ -77,7 +77,7 @@ namespace ServiceStudio.Mcp.Session {
                     "MCP connection auto-rejected: too many attempts",
                     () => new() { { "clientName", name } });
                 SSTelemetry.SystemEvent.Generic(ConnectionFatigueRejectedLabel,
-                    telemetryParams: new TelemetryParameters { { "clientName", name } });
+                    parameters: new TelemetryParameters { { "clientName", name } });
                 return false;
             }
 
@@ -94,7 +94,7 @@ namespace ServiceStudio.Mcp.Session {
                 : ConnectionRejectedLabel;
 
             SSTelemetry.SystemEvent.Generic(label,
-                telemetryParams: new TelemetryParameters { { "clientName", name } });
+                parameters: new TelemetryParameters { { "clientName", name } });
 
             return approved;
         }

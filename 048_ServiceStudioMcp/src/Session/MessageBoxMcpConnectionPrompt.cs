@@ -25,16 +25,10 @@ namespace ServiceStudio.Mcp.Session {
         public bool AskUserToAllow(string clientName) {
             // Both buttons are marked pressed. Dismissing the dialog maps to Negative, so closing
             // it without choosing denies the connection.
-            var message = new MessageDefinition(dialogId: DialogId,
-                messageType: MessageType.BinaryQuestion,
-                title: DialogTitle,
+            var message = new MessageDefinition(id: DialogId,
+                type: MessageType.BinaryQuestion,
+                message: DialogTitle,
                 detail: BuildDetail(clientName),
-                secondDetail: string.Empty,
-                positiveLink: string.Empty,
-                negativeLink: string.Empty,
-                helpLink: string.Empty,
-                ignoredResponse: 0,
-                addCheckbox: false,
                 buttons: [
                     new MessageDefinition.Button(buttonType: MessageDefinition.ButtonType.Positive,
                         caption: AllowButtonCaption,
@@ -46,9 +40,7 @@ namespace ServiceStudio.Mcp.Session {
                         isPressed: true),
                 ],
                 defaultButton: MessageDefinition.ButtonType.Positive,
-                dismissButton: MessageDefinition.ButtonType.Negative,
-                showValidationMessages: false,
-                st: null);
+                cancelButton: MessageDefinition.ButtonType.Negative);
             // This runs before ShowMessage so the dialog is owned by the foreground main window,
             // as the class summary states.
             var presenter = attentionService.BringMainWindowToForegroundAndGetPresenter();

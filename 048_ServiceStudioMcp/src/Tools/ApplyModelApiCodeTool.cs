@@ -252,7 +252,7 @@ public class ApplyModelApiCodeTool : ToolBase
         {
             // ToolException marks an expected rejection such as validation or a missing session;
             // it is logged as a warning with its code and rethrown unchanged.
-            logger.Log(LogLevel.Warn, "Model API code call rejected", () => new TelemetryParameters
+            logger.Log(LogLevel.Warning, "Model API code call rejected", () => new TelemetryParameters
             {
                 { "codeHash", codeHash },
                 { "errorCode", ex.Code }
@@ -307,7 +307,7 @@ public class ApplyModelApiCodeTool : ToolBase
         IReadOnlyDictionary<string, JsonElement> agentArgs = ParseAgentArgs(input);
         IReadOnlyDictionary<string, object> processArgs = BuildArgs(agentArgs, snapshot);
         // The process runs without cancellation; only ProcessTimeout bounds it.
-        string processResponse =
+        JsonElement processResponse =
             await processWrapper.InvokeAsync(VerbName, processArgs, ProcessTimeout, CancellationToken.None, true);
         // A null deserialization (the JSON literal 'null') becomes an empty output, so the save
         // check below still runs.

@@ -11,6 +11,7 @@ using ServiceStudio.Mcp.Common;
 using ServiceStudio.Mcp.Model;
 using ServiceStudio.Mcp.Oml;
 using System.Text.Json.Serialization;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 
 namespace ServiceStudio.Mcp.Tools
 {

@@ -36,7 +36,7 @@ public class RunQueryTool : ToolBase
         // A SHA-256 of the UTF-8 bytes, hex-encoded, gives a stable 64-character key that ties the
         // attempted, finished, rejected and failed entries for one query together.
         string queryHash = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(input.Query)));
-        logger.Log(LogLevel.Info, "ModelQL query attempted", () => new TelemetryParameters
+        logger.Log(LogLevel.Information, "ModelQL query attempted", () => new TelemetryParameters
         {
             { "eSpaceName", input.ESpaceName },
             { "queryHash", queryHash },
@@ -48,7 +48,7 @@ public class RunQueryTool : ToolBase
         try
         {
             QueryESpaceOutput result = await ExecuteValidatedAsync(input);
-            logger.Log(LogLevel.Info, "ModelQL query finished", () => new TelemetryParameters
+            logger.Log(LogLevel.Information, "ModelQL query finished", () => new TelemetryParameters
             {
                 { "queryHash", queryHash }
             });

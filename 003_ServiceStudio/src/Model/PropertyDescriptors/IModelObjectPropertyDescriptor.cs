@@ -21,5 +21,10 @@ namespace ServiceStudio.Model.PropertyDescriptors
         /// this object.
         /// </summary>
         bool ExcludeFromPicker(IObject obj, IObject value);
+        /// <summary>
+        /// The object under which the candidate values for obj are looked for (by default obj's
+        /// module).
+        /// </summary>
+        AbstractObject GetPredefinedValuesRoot(IObject obj);
     }
 }

@@ -20,5 +20,9 @@ namespace ServiceStudio.Model.PropertyDescriptors
         /// </summary>
         IWrapperPropertyDescriptor TopWrapperPropertyDescriptor { get; }
         bool IsGhostPropertyDescriptor { get; }
+        /// <summary>
+        /// The object whose scope the wrapped value is edited in.
+        /// </summary>
+        ServiceStudio.Model.AbstractObject ObjectForScope { get; }
     }
 }

@@ -37,6 +37,6 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
         /// Passes the use case and app type on to the create action, so the app matches what the
         /// tutorial later expects.
         /// </summary>
-        public override IGuidedTourActionResult ExecuteStepStartAction() => new GuidedTourActionResult(GuidedTourAction.CreateAppFromUsecase, useCaseAppType);
+        public override IGuidedTourActionResult ExecuteStepStartAction() => new GuidedTourActionResult(GuidedTourAction.OpenSimplifiedApplicationWizard, useCaseAppType);
     }
 }

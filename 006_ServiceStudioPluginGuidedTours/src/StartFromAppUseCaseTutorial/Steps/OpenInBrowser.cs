@@ -58,7 +58,7 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
 
         private static IGuidedTourActionResult ExecuteNextStepsDialogOpenAction()
         {
-            return new GuidedTourActionResult(GuidedTourAction.OpenDialog, OpenDialogAction.Dialog.NextSteps);
+            return new GuidedTourActionResult(GuidedTourAction.OpenDialog, OpenDialogAction.Dialog.NextStepsDialog);
         }
     }
 }

@@ -143,7 +143,7 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
         /// point at the template.
         /// </summary>
         public override IGuidedTourActionResult? ExecuteStepCompletionAction() =>
-            new GuidedTourActionResult(GuidedTourAction.SelectLinkToNewScreenFromCategory,
+            new GuidedTourActionResult(GuidedTourAction.FocusUIElement,
                     GuidedTourPluginPointerTargets.GetScreenTemplateTarget(templateKey));
 
     }

@@ -125,7 +125,9 @@ namespace ServiceStudio.Plugins.AI.Common.Engine.QueryGrabber {
                     entitiesToIterate = entities;
                     break;
                 case EntitiesToProcess.PublicInAllModules:
-                    entitiesToIterate = entities.Where(e => e is ReferenceEntity || e.IsPublic());
+                    // The module's own entities are in reach of its server-side data sets whether
+                    // public or not; the other modules' are the public ones it references.
+                    entitiesToIterate = entities;
                     break;
                 // Any enum value added later must get its own case here, or this throws when the
                 // sequence is enumerated.

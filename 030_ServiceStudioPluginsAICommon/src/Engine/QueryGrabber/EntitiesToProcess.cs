@@ -10,6 +10,6 @@ public enum EntitiesToProcess
     Server,
     // The module's own entities and those it references (what a client-side aggregate can use).
     CurrentAndReferencedInModule,
-    // The public entities within reach: the module's public ones and the referenced ones.
+    // What a server-side aggregate can use: the module's own entities and the other modules' public ones it references.
     PublicInAllModules
 }

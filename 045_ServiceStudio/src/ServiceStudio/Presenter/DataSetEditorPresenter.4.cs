@@ -468,34 +468,20 @@ namespace ServiceStudio.Presenter
             Int32 extraRecord = (fetchExtraRecord ? 1 : 0), recordsToFetch = recordCount + extraRecord;
             Int64 viewGeneration = dataSet.ViewGeneration, tableViewGeneration = dataSet.Table.ViewGeneration;
             Int32? maxRecords = null;
-            Action<AbstractDataSet> onDataSetReady;
+            // Nothing runs when the data set is ready: a data set here keeps no details
+            // filter to rebuild, its details filters are read from the table's details operation
+            // when asked for.
+            Action<AbstractDataSet> onDataSetReady = null;
             // Only the unfiltered root query uses the query's MaxRecords, capped at the default
             // fetch size. For example, MaxRecords 1000 with 50 records plus one extra gives 51.
             if (operation == dataSet.Table.RootOperation && groupKeys.IsEmpty())
             {
-                onDataSetReady = null;
                 maxRecords = query.MaxRecords.AsIntegerLiteral();
                 // If MaxRecords is greater then the number of records fetched by default, don't use it
                 if (maxRecords.HasValue && maxRecords > recordsToFetch)
                 {
                     maxRecords = recordsToFetch;
                 }
-            }
-            else if (FeaturesProvider.Values.AlwaysOn_DeadLocks_DataSetEditor_BuildDetailsFilter)
-            {
-                onDataSetReady = readyDataSet =>
-                {
-                    readyDataSet.RecalculateAttributesInWhere();
-                    readyDataSet.BuildDetailsFilter();
-                };
-            }
-            else
-            {
-                onDataSetReady = readyDataSet =>
-                {
-                    readyDataSet.Details.RecalculateAttributesInWhere();
-                    readyDataSet.Details.BuildDetailsFilter();
-                };
             }
 
             // If MaxRecords is not a literal, or the operation is not the root query, the default

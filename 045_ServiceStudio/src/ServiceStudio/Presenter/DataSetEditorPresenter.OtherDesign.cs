@@ -1,5 +1,6 @@
 // Left out of the build (see the Compile Remove line in ServiceStudio.Presenter.csproj): members of another
-// design moved here from DataSetEditorPresenter.5.cs; nothing built calls them and they need names declared nowhere.
+// design moved here from DataSetEditorPresenter.5.cs and .4.cs (each block names its file); nothing built calls them
+// (the one call of SetAttributeChanges was replaced by a note) and they need names declared nowhere.
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
 using ServiceStudio.CrashAPI;

@@ -232,32 +232,6 @@ public class ESpaceTreePresenter : AbstractObjectTreeEditorPresenter, IESpaceTre
         return base.IsFakeFolder(node);
     }
 
-    protected sealed override TreeFolder<AbstractObject> GetFolder(AbstractObject obj)
-    {
-        if (IsMerge &&
-            (obj is IThemeElement || obj is Theme))
-        {
-            // In merge, theme elements and themes are placed in the themes folder under the
-            // nearest Themes ancestor. Without such an ancestor or folder the object gets no
-            // folder.
-            var themeOrThemes = obj.GetParent();
-            while (themeOrThemes is not null and not Themes)
-            {
-                themeOrThemes = themeOrThemes.GetParent();
-            }
-
-            if (themeOrThemes is not null &&
-                GetNode(themeOrThemes, true).Children.FirstOrDefault(child => (child.Folder as AbstractObjectFolder)?.IsListOf<Theme>() == true) is { } themesFolder)
-            {
-                return themesFolder.Folder;
-            }
-
-            return null;
-        }
-
-        return base.GetFolder(obj);
-    }
-
     protected override void OnNodeExpanded(TreeViewNode<AbstractObject> node)
     {
         base.OnNodeExpanded(node);
@@ -609,18 +583,9 @@ public class ESpaceTreePresenter : AbstractObjectTreeEditorPresenter, IESpaceTre
                 children = children.Concat(AdhocTreeViewNodeDataProvider.GetAdhocChildren(root, parentNode.IsReadOnly));
             }
 
-            if (FeaturesProvider.Values.ShowIntegrationBuilderElement && parentNode.IsFolder && parentNode.Folder.Name == CollectionsMetadata.IntegrationsCollection.ESpaceTreeFolder)
-            {
-                // The integration builder node is added under the Integrations folder behind a
-                // feature flag. Its server-action children are added by a second flag.
-                var ibNode = PlatformElementAdhocTreeNodeData.GetIntegrationBuilderPlatformElementNode(GetSpaceFromCio(parentNode));
-                children = children.Concat(new IAdhocTreeViewNodeData[] { ibNode });
-
-                if (FeaturesProvider.Values.PGE_DisplayIBServerActionsUnderIntegrations)
-                {
-                    AdhocTreeViewNodeDataProvider.AddIntegrationAdhocNodes(ibNode);
-                }
-            }
+            // The integration builder node under the Integrations folder (behind the
+            // ShowIntegrationBuilderElement flag) needs PlatformElementAdhocTreeNodeData, which is
+            // not in the tree; that step is kept in ESpaceTreePresenter.OtherDesign.cs.
 
             if (!children.IsNullOrEmpty())
             {

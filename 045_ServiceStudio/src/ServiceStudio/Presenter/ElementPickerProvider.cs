@@ -425,6 +425,11 @@ public static class ElementPickerProvider
     /// Id of opscreens action, to identify the Cancel action
     /// </summary>
     public const string FooterActionCancelId = "cancel";
+    /// <summary>
+    /// The target presenter named in the picker's command telemetry when the picker opens.
+    /// </summary>
+    // chosen: the tree holds no value for this
+    private const string OpenCommand = "Open";
 
     internal static void OpenEditor(string label, AbstractEditorPresenter presenter, EditorType type, AbstractObject? objectInEdition, PropertyDescriptor? propertyInEdition)
     {

@@ -286,7 +286,7 @@ namespace ServiceStudio.Presenter
             {
                 return new DataGridNotice
                 {
-                    icon = Icon.Alert.URL,
+                    icon = new Icon(ModelFrameworkConstants.Icons.VerifyWarning).URL,
                     message = string.Format(ForFindUsages ? Resources.TableFindUsagesPanelTooManyMessage : Resources.TableFindResultsPanelTooManyMessage, MaxVisibleRows.Value)
                 };
             }
@@ -568,7 +568,7 @@ namespace ServiceStudio.Presenter
         {
             footerFindMessage = footer;
             // Sends the same text to the pane status and the grid footer, so both stay in step.
-            parentPresenter.SetPaneStatus(View, Icon.ToolFindResultsText, footer, null);
+            parentPresenter.SetPaneStatus(View, new Icon("ServiceStudio.Presenter/Images/Find.ico"), footer, null);
             RefreshFooter();
         }
 

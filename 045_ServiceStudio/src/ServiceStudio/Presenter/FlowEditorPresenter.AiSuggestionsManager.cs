@@ -214,7 +214,7 @@ namespace ServiceStudio.Presenter
 
                 _currentSuggestionsPopup = ViewImplementationProvider.Instance.OpenPopup(aiContextSuggestionsMenuView, _view, (int)horizontalOffset, (int)verticalOffset,
                     () => HandleOnClose(parentNodeKey, linkKey, aiContextSuggestionsMenuView), 
-                    _view.TelemetryInteractionArea, nameof(AIContextSuggestionsMenuView));
+                    _view.TelemetryInteractionArea, "AIContextSuggestionsMenuView");
             }
 
             private void HandleOnClose(string parentNodeKey, string linkKey, IAIContextSuggestionsMenuView aiContextSuggestionsMenuView)

@@ -598,9 +598,12 @@ namespace ServiceStudio.Presenter
             this.flowView.CanDropNodeOverLink += this.OnCanDropNodeOverLink;
             this.flowView.DropNodeOverLink += this.OnDropNodeOverLink;
 
-            // drop target
-            this.flowView.PresenterDropTargetRequested += this.OnPresenterDropTargetRequested;
-            this.flowView.ViewDropTargetRequested += this.OnViewDropTargetRequested;
+            // drop target: only a flow view that is also a drop target subject raises these
+            if (this.flowView is IDropTargetSubject dropTargetSubject)
+            {
+                dropTargetSubject.PresenterDropTargetRequested += this.OnPresenterDropTargetRequested;
+                dropTargetSubject.ViewDropTargetRequested += this.OnViewDropTargetRequested;
+            }
 
             // stars animation
             this.flowView.GetNodeKeyForStarsAnimation += this.GetNodeKeyForStarsAnimation;

@@ -67,18 +67,17 @@ namespace ServiceStudio.Presenter
       abstractObject = jsNode.AndCheckNotNull();
       propertyDescriptor = JavascriptNode.JavascriptSourcePropertyDescriptor;
 
-      this.jsScopeTreePresenter = this.CreatePresenterForView<IJSScopeTreePresenter>(view.JsScopeTree.View, jsNode);
+      this.jsScopeTreePresenter = PresenterFactory.Current.CreateJSScopeTreePresenter(id + ".JSScopeTree", this, MergeContext.None, view.JsScopeTree.View, jsNode);
       jsScopeTreePresenter.SelectionChangedByUser += BubleUpSelection;
       jsScopeTreePresenter.DoubleClick += OnDoubleClickShowDataTextInJS;
 
-      jsPresenter = CreatePresenterForView<ILanguageInputPresenter>(view.JsInput.View, this, abstractObject,
+      jsPresenter = PresenterFactory.Current.CreateLanguageInputPresenter(id + ".JSInput", view.JsInput.View, this, abstractObject,
         propertyDescriptor,
-        autoCompleteService: new CustomJavascriptAutoCompleteService(abstractObject, PresenterUtils.GetViewIconConverter(view)),
-        validator: LanguageValidatorHelper.GetDefaultValidator(propertyDescriptor));
+        setNewText: null,
+        autoComplete: new CustomJavascriptAutoCompleteService(abstractObject, PresenterUtils.GetViewIconConverter(view)),
+        languageValidator: LanguageValidatorHelper.GetDefaultValidator(propertyDescriptor));
 
-      this.propertiesPresenter = this.CreatePresenterForView<IPropertiesPresenter>(
-        view.PropertiesPanel.View,
-        validChildKinds: null);
+      this.propertiesPresenter = PresenterFactory.Current.CreatePropertiesPresenter(id + ".Properties", this, MergeContext.None, view.PropertiesPanel.View);
 
       view.GetDimensions += OnGetDimensions;
       view.HeightsChanged += OnHeightsChanged;

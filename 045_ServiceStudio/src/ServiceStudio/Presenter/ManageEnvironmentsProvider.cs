@@ -24,6 +24,11 @@ namespace ServiceStudio.Presenter
         const int DialogWidth = 683;
         const int DialogHeight = 406;
 
+        /// <summary>
+        /// Id of the dialog opened from the login dialog to add an environment.
+        /// </summary>
+        // chosen: the tree holds no value for this
+        internal const string AddEnvironmentView = "Add_Environment";
         internal const string DialogTitle = "Manage Environments";        
 
         internal const string CloseAction = "close";

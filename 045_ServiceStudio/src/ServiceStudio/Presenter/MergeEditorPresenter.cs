@@ -81,7 +81,7 @@ namespace ServiceStudio.Presenter
 			EditorStackEntry initialNode = new EditorStackEntry(tree.RootAtESpace, () =>
 			{
 				IDoubleView doubleView = this.CreateDoubleView<IDoubleView>();
-				return PresenterFactory.Current.CreateDoubleEditor<IESpaceTreePresenter>(
+				return PresenterFactory.Current.CreateDoublePresenter<IESpaceTreePresenter>(
 					StringResources.LookupString(55119),
 					this,
 					doubleView,

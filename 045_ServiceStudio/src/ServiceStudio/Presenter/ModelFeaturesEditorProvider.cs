@@ -20,7 +20,7 @@ namespace ServiceStudio.Presenter
         {
             // The dialog view and the editor view are wired separately, the modal dialog is the
             // host and the editor raises the events.
-            var (dialogPresenter, dialogView, modelFeaturesEditorView) = topLevelPresenter.CreateDialog<IModelFeaturesEditorView>(Labels.SettingsModelFeaturesItem, Icons.ModelFeatures);
+            var (dialogPresenter, dialogView, modelFeaturesEditorView) = topLevelPresenter.CreateDialog<IModelFeaturesEditorView>("ModelFeatures", "Model Features");
             dialogView.Type = DialogType.ControlBox;
             modelFeaturesEditorView.GetModelFeatures += () => GetModelFeatureInfos(topLevelPresenter).ToArray();
             // Shows the warning only when an aggregator presenter has an active eSpace open.
@@ -136,7 +136,7 @@ namespace ServiceStudio.Presenter
                     id = feature.Id,
                     name = feature.Name,
                     serviceStudioStatus = ToStatus(feature.Status),
-                    overridenByFeatureToggle = ServiceStudio.ModelFeatures.ModelFeatures.GetFeatureToggleValue(feature) != FeatureToggleStatus.InUse,
+                    overridenByFeatureToggle = !ServiceStudio.ModelFeatures.ModelFeatures.GetFeatureToggleValue(feature),
                     serverStatus = status,
                     enabled = featureInfo?.Enabled ?? false,
                 };

@@ -40,7 +40,7 @@ namespace ServiceStudio.Presenter
 }
 
 /// <summary>
-/// Supplies tutorial videos for the FirstSteps tour on a first session, only while both onboarding
+/// Supplies tutorial videos for the Onboarding tour on a first session, only while both onboarding
 /// feature flags are on.
 /// </summary>
 internal class TutorialOnboardingProvider : OnboardingProviderBase<TutorialOnboardingProvider>
@@ -74,7 +74,7 @@ internal class TutorialOnboardingProvider : OnboardingProviderBase<TutorialOnboa
         if (usesBridaniaHost &&
             FeaturesProvider.Values.PGE_SAUCE_Tutorial && Runtime.Instance.IsFirstSession)
         {
-            return guidedTourType is GuidedTourType.FirstSteps;
+            return guidedTourType is GuidedTourType.Onboarding;
         }
 
         return false;

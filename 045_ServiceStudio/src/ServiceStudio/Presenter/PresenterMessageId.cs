@@ -77,6 +77,7 @@ namespace ServiceStudio.Presenter
         public static readonly PresenterMessageId CommandLineModeGenericError = new PresenterMessageId("CommandLineModeGenericError");
         public static readonly PresenterMessageId CommandLineModeInvalidArguments = new PresenterMessageId("CommandLineModeInvalidArguments");
         public static readonly PresenterMessageId ProtectedResourcesInvalidPassword = new PresenterMessageId("ProtectedResourcesInvalidPassword");
+        public static readonly PresenterMessageId ProtectedResourcesAuthorizedSuccessfully = new PresenterMessageId("ProtectedResourcesAuthorizedSuccessfully");
         public static readonly PresenterMessageId RoleNotFound = new PresenterMessageId("RoleNotFound");
         public static readonly PresenterMessageId AllowProtectedInvalid = new PresenterMessageId("AllowProtectedInvalid");
         public static readonly PresenterMessageId ElementNotFoundInESpace = new PresenterMessageId("ElementNotFoundInESpace");
@@ -323,6 +324,7 @@ namespace ServiceStudio.Presenter
         public static readonly PresenterMessageId CustomObject_Error = new PresenterMessageId("CustomObject_Error");
         public static readonly PresenterMessageId VersionUpToDate = new PresenterMessageId("VersionUpToDate");
         public static readonly PresenterMessageId ServerError = new PresenterMessageId("ServerError");
+        public static readonly PresenterMessageId ErrorProcessinessServer = new PresenterMessageId("ErrorProcessinessServer");
         public static readonly PresenterMessageId NavigateToHiddenProperty = new PresenterMessageId("NavigateToHiddenProperty");
         public static readonly PresenterMessageId AjaxRefreshTargetSelector_Info = new PresenterMessageId("AjaxRefreshTargetSelector_Info");
         public static readonly PresenterMessageId ModelFeaturesUsages = new PresenterMessageId("ModelFeaturesUsages");
@@ -458,6 +460,7 @@ namespace ServiceStudio.Presenter
                 case "CommandLineModeGenericError": return CommandLineModeGenericError;
                 case "CommandLineModeInvalidArguments": return CommandLineModeInvalidArguments;
                 case "ProtectedResourcesInvalidPassword": return ProtectedResourcesInvalidPassword;
+                case "ProtectedResourcesAuthorizedSuccessfully": return ProtectedResourcesAuthorizedSuccessfully;
                 case "RoleNotFound": return RoleNotFound;
                 case "AllowProtectedInvalid": return AllowProtectedInvalid;
                 case "ElementNotFoundInESpace": return ElementNotFoundInESpace;
@@ -700,6 +703,7 @@ namespace ServiceStudio.Presenter
                 case "CustomObject_Error": return CustomObject_Error;
                 case "VersionUpToDate": return VersionUpToDate;
                 case "ServerError": return ServerError;
+                case "ErrorProcessinessServer": return ErrorProcessinessServer;
                 case "NavigateToHiddenProperty": return NavigateToHiddenProperty;
                 case "AjaxRefreshTargetSelector_Info": return AjaxRefreshTargetSelector_Info;
                 case "ModelFeaturesUsages": return ModelFeaturesUsages;

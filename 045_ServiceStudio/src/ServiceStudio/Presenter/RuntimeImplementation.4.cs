@@ -431,43 +431,9 @@ namespace ServiceStudio.Presenter
             CheckFirstRunUpdate();
             RegisterCommunications(firstAggregatorWindow.ServerCommunicationsProvider);
 
-            // When the process was launched with command-line arguments, the check for earlier
-            // socket crashes is skipped.
-            if (commandLineArgs.Length != 0)
-            {
-                return firstTopLevelPresenter;
-            }
-
-
-            // This runs on the task runner so the blocking wait on GetCrashesAsync does not hold
-            // up startup. Any failure is logged and sent to telemetry and is never rethrown.
-            TaskRunnerProvider.Instance.Run(() =>
-            {
-                try
-                {
-                    var crashHandler = new DistributedPackaging.Crash.CrashHandler();
-                    crashHandler.Initialize();
-                    var crashes = crashHandler.GetCrashesAsync().Result;
-                    var socketsCrashes = crashes.Where(c => c is DistributedPackaging.Crash.SocketCrash).ToList();
-                    if (socketsCrashes.Count > 0)
-                    {
-                        var socketClientHandler = new ServiceStudioSocketClientHandler();
-                        foreach (DistributedPackaging.Crash.SocketCrash crash in socketsCrashes)
-                        {
-                            var socketCrashParameters = new SocketCrashParameters(crash.Timestamp, crash.Event);
-                            socketClientHandler.ReportSocketCrash(socketCrashParameters);
-                        }
-                    }
-                }
-                catch (Exception e)
-                {
-                    Providers.Instance.GetGeneralLogger().LogException(e);
-
-                    this.LogToTelemetry(
-                        TelemetryEvents.SocketCrashesMonitoringException,
-                        new Dictionary<string, string> { { TelemetryParameters.Message, e.Message } });
-                }
-            });
+            // The check for earlier socket crashes (ReportSocketCrashes in
+            // RuntimeImplementation.OtherDesign.cs) needs the DistributedPackaging crash handler and
+            // the socket client, which are not in the tree, so nothing more runs here.
 
             return firstTopLevelPresenter;
         }

@@ -1,5 +1,6 @@
 // Left out of the build (see the Compile Remove line in ServiceStudio.Presenter.csproj): members of another
-// design moved here from RuntimeImplementation.*.cs; nothing built calls them and they need names declared nowhere.
+// design moved here from RuntimeImplementation.*.cs; nothing built calls them (the startup's socket-crash check was
+// replaced by a note in RuntimeImplementation.4.cs) and they need names declared nowhere.
 using System;
 using System.Collections.Generic;
 using System.IO.Pipes;
@@ -104,6 +105,50 @@ namespace ServiceStudio.Presenter {
 
             // Then, mark the node as expanded
             node.IsExpanded = true;
+        }
+
+        // from RuntimeImplementation.4.cs (the tail of the startup, after RegisterCommunications)
+        private IAggregatorPresenter ReportSocketCrashes(string[] commandLineArgs, IAggregatorPresenter firstTopLevelPresenter)
+        {
+            // When the process was launched with command-line arguments, the check for earlier
+            // socket crashes is skipped.
+            if (commandLineArgs.Length != 0)
+            {
+                return firstTopLevelPresenter;
+            }
+
+
+            // This runs on the task runner so the blocking wait on GetCrashesAsync does not hold
+            // up startup. Any failure is logged and sent to telemetry and is never rethrown.
+            TaskRunnerProvider.Instance.Run(() =>
+            {
+                try
+                {
+                    var crashHandler = new DistributedPackaging.Crash.CrashHandler();
+                    crashHandler.Initialize();
+                    var crashes = crashHandler.GetCrashesAsync().Result;
+                    var socketsCrashes = crashes.Where(c => c is DistributedPackaging.Crash.SocketCrash).ToList();
+                    if (socketsCrashes.Count > 0)
+                    {
+                        var socketClientHandler = new ServiceStudioSocketClientHandler();
+                        foreach (DistributedPackaging.Crash.SocketCrash crash in socketsCrashes)
+                        {
+                            var socketCrashParameters = new SocketCrashParameters(crash.Timestamp, crash.Event);
+                            socketClientHandler.ReportSocketCrash(socketCrashParameters);
+                        }
+                    }
+                }
+                catch (Exception e)
+                {
+                    Providers.Instance.GetGeneralLogger().LogException(e);
+
+                    this.LogToTelemetry(
+                        TelemetryEvents.SocketCrashesMonitoringException,
+                        new Dictionary<string, string> { { TelemetryParameters.Message, e.Message } });
+                }
+            });
+
+            return firstTopLevelPresenter;
         }
 
 // ---- end of moved members ----

@@ -25,9 +25,10 @@ namespace ServiceStudio.Presenter
         #region Properties
 
         /// <summary>
-        /// Two extra assemblies are loaded on top of those the base runtime lists.
+        /// Three extra assemblies are loaded on top of those the base runtime lists; ServiceStudio.Mcp (048, the MCP server
+        /// and its "_MCP Server" command) is named without ".dll" so that its auto-registry types are scanned.
         /// </summary>
-        protected override IEnumerable<string> AssembliesToLoad => base.AssembliesToLoad.Concat("BridaNia.ES.Parser.dll", "BridaNia.IR.IRTypes.dll");
+        protected override IEnumerable<string> AssembliesToLoad => base.AssembliesToLoad.Concat("BridaNia.ES.Parser.dll", "BridaNia.IR.IRTypes.dll", "ServiceStudio.Mcp");
 
         private ValueTuple<Lazy<string>, Lazy<string>> cachedResourceDirectories;
         private bool isInitialized;

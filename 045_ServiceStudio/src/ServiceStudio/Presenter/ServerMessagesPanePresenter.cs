@@ -434,7 +434,10 @@ namespace ServiceStudio.Presenter
             if (TopLevelPresenter.GuidedAssistanceProvider.IsAvailable())
             {
                 string objectName = message.Header;
-                string suggestGuidedAssistanceId = GuidedAssistanceProvider2.GetHelpTitle + Labels.Messages_GuidedAssistance + objectName + StringResources.LookupString(34590);
+                // chosen: the tree holds no value for this (the text between the help title and
+                // the message's object name)
+                const string guidedAssistanceForObject = " for ";
+                string suggestGuidedAssistanceId = GuidedAssistanceProvider2.GetHelpTitle + guidedAssistanceForObject + objectName + StringResources.LookupString(34590);
                 interactionItems.Add(new InteractionItem(InteractionType.ServerMessages, suggestGuidedAssistanceId)
                 {
                     Text = suggestGuidedAssistanceId,

@@ -452,16 +452,9 @@ namespace ServiceStudio.Presenter
                 async Task WaitForValidationResults(bool isApplicationMigrated)
                 {
                     var isValidSettingsChanged = await RunInBackgroundAsync(isApplicationMigrated);
-                    if (isValidSettingsChanged)
-                    {
-                        applicationDetailsView.MobileSettingsValidationSucceeded();
-                    }
-                    else
-                    {
-                        // Only the failure path sets the status here. The success path leaves it
-                        // to the view callback.
-                        pwaStatus = PwaStatus.Error;
-                    }
+                    // The view here has no validation-succeeded callback, so both outcomes set
+                    // the status: Loaded when the settings were applied, Error otherwise.
+                    pwaStatus = isValidSettingsChanged ? PwaStatus.Loaded : PwaStatus.Error;
 
                     // Reset after every validation, so IsTemplateUpdatable skips the
                     // CanUseMobileScreens check until isHomePublished is set again.

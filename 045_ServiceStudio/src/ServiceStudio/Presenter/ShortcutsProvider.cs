@@ -8,7 +8,6 @@ using ServiceStudio.View;
 using ServiceStudio.Telemetry;
 using ServiceStudio.Telemetry.Data;
 using static BridaNia.Telemetry.Constants;
-using static ServiceStudio.Presenter.IdeBl;
 
 namespace ServiceStudio.Presenter {
     public static class ShortcutsProvider {
@@ -123,11 +122,10 @@ namespace ServiceStudio.Presenter {
         }
 
         /// <summary>
-        /// Keyboard settings are refreshed first so the listing reflects the current mappings.
+        /// The listing shows ShortcutKeysMappings.Current, which is fixed for the platform when it
+        /// is first used, so there are no keyboard settings to refresh first.
         /// </summary>
         public static void ShowShortcutKeysDialog(IBaseTopLevelPresenter target) {
-
-            RefreshKeyboardSettings(target);
 
             // If the dialog is already open it is brought forward instead of opening a second
             // copy.

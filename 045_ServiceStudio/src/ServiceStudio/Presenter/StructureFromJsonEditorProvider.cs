@@ -20,8 +20,8 @@ namespace ServiceStudio.Presenter {
             ModelFolder targetFolder) {
 
             var (dialogPresenter, dialogView, structureFromJsonEditorView) = ((ITopLevelPresenter)target).CreateDialog<IStructureFromJsonEditorView>(
-                I18NSR.Strings.Dialogs_StructureFromJsonEditor_Title,
-                Help.StructureFromJsonEditorAndCreationHelp);
+                "StructureFromJsonEditor",
+                I18NSR.Strings.Dialogs_StructureFromJsonEditor_Title);
 
             dialogView.Type = DialogType.None;
 

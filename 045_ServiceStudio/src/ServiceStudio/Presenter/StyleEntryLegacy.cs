@@ -22,7 +22,7 @@ namespace ServiceStudio.Presenter
         public StyleEntryLegacy(StyleEntryLegacy parent, string style)
         {
             this.DisplayName = style;
-            this.Icon = Icon.Condition.ToIcon();
+            this.Icon = new Icon(ModelFrameworkConstants.Icons.QueryCondition);
             this.Style = style;
             this.Parent = parent;
             this.Children = new StyleEntryLegacy[0];
@@ -31,7 +31,7 @@ namespace ServiceStudio.Presenter
         public StyleEntryLegacy(IEnumerable<string> styles)
         {
             this.DisplayName = I18NSR.Strings.BlockProperties_Categories_StyleSheets;
-            this.Icon = Icon.Style.ToIcon();
+            this.Icon = new Icon(ModelFrameworkConstants.Icons.CSS);
             this.Style = null;
             this.Parent = null;
             // Each child keeps the root as its parent; leaves always have an empty child array.

@@ -683,7 +683,7 @@ namespace ServiceStudio.Presenter {
 
         private string LightenColor(string colorCode) => AdjustHexLuminosity(colorCode, PrimaryLightestLuminosityVariation);
 
-        private static readonly ObjectKey MobileGlobalKey = ObjectKey.Parse(WellKnownReferenceKeys.Silk.Mobile);
+        private static readonly ObjectKey MobileGlobalKey = BridaNia.RuntimeCommon.Constants.SilkMobile;
 
         // This method not only checks if spaceType is Mobile!!!
         private static bool CheckIsMobileLegacyTheme(SegmentationKind spaceType, ITheme theme)

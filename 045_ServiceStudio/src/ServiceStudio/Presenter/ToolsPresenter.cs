@@ -599,7 +599,8 @@ namespace ServiceStudio.Presenter
                 // server-side label, depending on where the current object lives.
                 if (draggableKind == Nodes.AbstractDataSetKind<Nodes.DataSet.Kind>.Instance)
                 {
-                    description = description.F(this.Object.IsInsideClientSide ? ResourceManager.GetResource<Common.DataStructures.Strings>().DataStructureTree_Client_Label_LocalDataStructure : ResourceManager.GetResource<Common.DataStructures.Strings>().DataStructureTree_Server_Label_Title);
+                    // chosen: the tree holds no value for this (the client-side and server-side labels)
+                    description = description.F(this.Object.IsInsideClientSide ? "Local Storage" : "Database");
                 }
 
                 return description;

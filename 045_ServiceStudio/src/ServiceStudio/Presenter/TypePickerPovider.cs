@@ -291,7 +291,7 @@ namespace ServiceStudio.Presenter
                     // created as part of the same undoable step.
                     objectWithTypeProperty.Type = compoundDataTypeService.UpdateAttribute(objectWithTypeProperty.Type, path, typeFactory());
 
-                    return CommandResult.Select(editableNode.Object.GetTargetObject(path), editableNode.Object, prop, path);
+                    return CommandResult.Select(CompoundDataTypeHelper.GetTargetObject(editableNode.Object, path), editableNode.Object, prop, path);
                 });
         }
 

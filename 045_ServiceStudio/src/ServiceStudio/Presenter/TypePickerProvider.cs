@@ -138,18 +138,24 @@ namespace ServiceStudio.Presenter
         {
             if (isAttribute)
             {
-                // Attributes without a name fall back to the localized parameter label.
+                // Attributes without a name fall back to the parameter label.
                 // Non-attribute titles format a null name as empty.
-                return string.Format(ATTRIBUTE_DATATYPE_PICKER_TITLE, varName ?? LocalizationContext.BuiltInBehaviors.Parameter);
+                return string.Format(ATTRIBUTE_DATATYPE_PICKER_TITLE, varName ?? UnnamedAttributeLabel);
             }
             return string.Format(DATATYPE_PICKER_TITLE, varName);
         }
+
+        /// <summary>
+        /// The name shown in an attribute picker title when the attribute has no name.
+        /// </summary>
+        // chosen: the tree holds no value for this
+        private const string UnnamedAttributeLabel = "Parameter";
 
         public static string GetTitleForListElementTypePicker(string varName, bool isAttribute)
         {
             if (isAttribute)
             {
-                return string.Format(ATTRIBUTE_ELEMENT_TYPE_PICKER_TITLE, varName ?? LocalizationContext.BuiltInBehaviors.Parameter);
+                return string.Format(ATTRIBUTE_ELEMENT_TYPE_PICKER_TITLE, varName ?? UnnamedAttributeLabel);
             }
             return string.Format(ELEMENT_TYPE_PICKER_TITLE, varName);
         }

@@ -204,7 +204,7 @@ namespace ServiceStudio.Presenter
 
                 // The undo label reads as the create label followed by the element kind, for
                 // example "Create Local Variable".
-                Command.Execute(treePresenter.GetPresenterContext(), (newElementToCreate.LabelOverrideForCreateOperation ?? BridaNiaRes.CreateElement) + " " + newElementToCreate.DisplayName, () =>
+                Command.Execute(treePresenter.GetPresenterContext(), (newElementToCreate.LabelOverrideForCreateOperation ?? "Create") + " " + newElementToCreate.DisplayName, () =>
                 {
                     AbstractObject objToSetInProperty = obj.CreateNewObjectToSetInProperty(prop, newElementToCreate, treePresenter);
 

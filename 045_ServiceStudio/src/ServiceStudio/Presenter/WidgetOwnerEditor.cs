@@ -28,12 +28,12 @@ namespace ServiceStudio.Presenter
             var match = ((IObject)source).AsAbstractObject.ForcedMatchOrMatch;
             var mergePresenter = (IMergeEditorPresenter)presenter;
             var mergeView = mergePresenter.CreateDoubleView<IDoubleView>();
-            return new Pair<AbstractEditorPresenter, IEditorView>((AbstractEditorPresenter)PresenterFactory.Current.CreateMergeDockedUIEditor<IUIEditorPresenter>(title, mergePresenter, mergeView, ((IObject)source).AsAbstractObject.MatchTree, (_, __, childPresenter) =>
+            return new Pair<AbstractEditorPresenter, IEditorView>((AbstractEditorPresenter)PresenterFactory.Current.CreateDoublePresenter<IUIEditorPresenter>(title, mergePresenter, mergeView, ((IObject)source).AsAbstractObject.MatchTree, (_, __, childPresenter) =>
             {
                 var localView = mergeView.CreateInnerLocalView<IUIEditorView>();
-                var localEditorPresenter = CreateUIEditorPresenter(_, childPresenter, MergeContext.Local, localView, (IWidgetOwner)match.LocalObject);
+                var localEditorPresenter = CreateUIEditorPresenter(_, childPresenter, MergeContext.LocalPresenter, localView, (IWidgetOwner)match.LocalObject);
                 var foreignView = mergeView.CreateInnerForeignView<IUIEditorView>();
-                var foreignEditorPresenter = CreateUIEditorPresenter(__, childPresenter, MergeContext.Foreign, foreignView, (IWidgetOwner)match.ForeignObject);
+                var foreignEditorPresenter = CreateUIEditorPresenter(__, childPresenter, MergeContext.ForeignPresenter, foreignView, (IWidgetOwner)match.ForeignObject);
                 return (localEditorPresenter, foreignEditorPresenter, null);
             }, CanvasMatchOperation.Instance), mergeView);
         }

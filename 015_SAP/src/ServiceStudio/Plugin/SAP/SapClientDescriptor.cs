@@ -45,7 +45,7 @@ namespace ServiceStudio.Plugin.SAP
 		/// values from.
 		/// </summary>
 		internal const string LastConfigKey = "SapLastConfig";
-        internal const string LicenseAcknowledgeServersKey = "SapRFCLicenseAcknowledgeServers";
+        public const string LicenseAcknowledgeServersKey = "SapRFCLicenseAcknowledgeServers";
         #endregion consts
 		#region fields
 

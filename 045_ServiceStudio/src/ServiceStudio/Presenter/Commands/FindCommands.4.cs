@@ -127,7 +127,7 @@ namespace ServiceStudio.Presenter.Commands
 
             internal IEnumerable<Action> CreateObjectActions(Action<FindResult> callback)
             {
-                // References are followed only when IncludeReferers is true. The token is checked
+                // IncludeReferers is the caller's stop-at-first-result flag. The token is checked
                 // between steps, not during a step that is already running.
                 return EnumerateObjectFindActions(callback, Root, IncludeReferers, CancellationToken);
             }

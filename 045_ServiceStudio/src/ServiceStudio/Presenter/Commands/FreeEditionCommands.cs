@@ -22,7 +22,7 @@ namespace ServiceStudio.Presenter.Commands {
             protected override CommandResult InnerExecute(IAggregatorPresenter target) {
                 // The dialog opens in its invite-teammates scenario and is deferred through the
                 // command result.
-                return CommandResult.DisplayDialog(() => FreeEditionDialogProvider.ShowDialog(target, OpenInviteTeammates));
+                return CommandResult.DisplayDialog(() => FreeEditionDialogProvider.ShowDialog(target, InviteTeam));
             }
         }
     }

@@ -165,10 +165,10 @@ namespace ServiceStudio.Presenter.Commands
                 MainTopLevelPresenter = target
             };
 
-            // Custom context data is gathered from the presenter before submission and passed
-            // along with the support-type feedback details.
-            string customContextInfo = FeedbackSubmissionProvider.Instance.QueryFeedbackCustomData(target);
-            FeedbackSubmissionProvider.Instance.SubmitFeedback(target, feedbackDetails, customContextInfo, string.Empty, false);
+            // The case is opened with the e-mail of the presenter's login and the support-type
+            // feedback details, without a comment.
+            string email = FeedbackSubmissionProvider.Instance.GetReportIssueEmail(target);
+            ((SubmitFeedbackService)FeedbackSubmissionProvider.Instance).OpenSupportCase(target, feedbackDetails, email, string.Empty, false);
         }
 
         private static bool ShowGetHelpDialog(ITopLevelPresenter topLevelPresenter, int helpTopic, string source)

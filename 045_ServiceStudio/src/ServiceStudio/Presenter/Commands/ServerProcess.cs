@@ -142,7 +142,7 @@ namespace ServiceStudio.Presenter.Commands {
         /// </summary>
         void HandleOrchestrationMessage(MessageDefinition messageDefinition) {
             AddServerMessage(messageDefinition);
-            if (messageDefinition.Id == PresenterMessageId.ErrorProcessinessServer) {
+            if (messageDefinition.Id == PresenterMessageId.ErrorProcessinessServer.Id) {
                 AddPublishButton();
             }
         }

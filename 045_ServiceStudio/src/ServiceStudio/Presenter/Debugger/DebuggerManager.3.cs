@@ -272,9 +272,10 @@ namespace ServiceStudio.Presenter.Debugger
 
                 if (clientFrames.Any())
                 {
-                    // Client-side frames already on the server stack are dropped before the client
-                    // frames are put in front, so no frame appears twice.
-                    var serverFrames = threadData.Stack.Where(frame => !(frame.IsClientSideFrame()));
+                    // Client-side frames already on the server stack (frames whose function, as
+                    // loaded in this aggregator, is inside client-side code) are dropped before the
+                    // client frames are put in front, so no frame appears twice.
+                    var serverFrames = threadData.Stack.Where(frame => !(frame.FunctionId?.TryGetObject(presenter)?.IsInsideClientSide ?? false));
                     threadData.Stack = clientFrames.Concat(serverFrames);
 
                     // Assign thread name of transactional thread (it is usually closer to the semantics of the call context)

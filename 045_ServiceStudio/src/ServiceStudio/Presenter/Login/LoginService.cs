@@ -101,6 +101,17 @@ namespace ServiceStudio.Presenter.Login
             return !string.IsNullOrEmpty(loginInfo?.Token?.TokenInfo?.IdToken);
         }
 
+        /// <summary>
+        /// A login holds a valid token when its identity token carries a refresh token, so it can
+        /// be renewed, and the login names a host and a user.
+        /// </summary>
+        public static bool HasValidToken(ExtendedLoginInfoWithTokens loginInfo)
+        {
+            return !string.IsNullOrEmpty(loginInfo?.Token?.TokenInfo?.RefreshToken)
+                && !string.IsNullOrEmpty(loginInfo.HostInfo?.HostName)
+                && !string.IsNullOrEmpty(loginInfo.UserName);
+        }
+
         public static string ExtractHostNameFromHostNameWithPortNumber(string hostName, out string[] hostNameParts)
         {
             hostName = HostInfoUtils.SanitizeHostname(hostName);
@@ -572,6 +583,22 @@ namespace ServiceStudio.Presenter.Login
         /// Any identity-service failure yields false, which makes the caller fall back to password
         /// login. Server-API-not-found errors are logged and reported but not shown.
         /// </summary>
+        /// <summary>
+        /// The login service that fits the environment of the given login: the identity-service
+        /// login when that environment supports identity-service authentication, the legacy
+        /// password login otherwise. Null when the login names no host.
+        /// </summary>
+        private IBaseLoginService GetServiceWithEnvironmentSupportValidation(ITopLevelPresenter topLevelPresenter, ILoginInfoBase loginInfo)
+        {
+            string hostname = loginInfo?.HostInfo?.HostName;
+            if (hostname.IsNullOrEmpty())
+                return null;
+
+            return IsIdentityServiceAuthenticationSupported(topLevelPresenter, hostname)
+                ? _identityLoginService
+                : _loginLegacyService;
+        }
+
         private bool IsIdentityServiceAuthenticationSupported(ITopLevelPresenter topLevelPresenter, string hostname)
         {
             if (!Common.FeatureManagement.FeaturesProvider.Values.IdentityServiceIntegration_EAP)

@@ -96,13 +96,13 @@ namespace ServiceStudio.Presenter.StandardEditionTrialBanner
         public void StartTrial()
         {
             // If the trial URL is not a valid absolute URI, nothing happens. On success, the
-            // browser opens, the user is logged out, and the sign-up login dialog is shown, in
-            // that order.
+            // browser opens, the user is logged out, and the login dialog is shown with an empty
+            // password login, in that order (the login dialog here has no sign-up mode).
             if (Uri.TryCreate(CallHomeCommunications.StandardFreeTrialUrl, UriKind.Absolute, out var uri))
             {
                 Runtime.Instance.Open(topLevelPresenter, uri);
-                LoginService.Instance.Logout(topLevelPresenter);
-                LoginService.Instance.ShowLoginDialog(topLevelPresenter, new ExtendedLoginInfo.ExtendedLoginInfoWithPassword(), loginMethod: LoginMethod.SignUp);
+                topLevelPresenter.LoginService.Logout(topLevelPresenter);
+                topLevelPresenter.LoginService.ShowLoginDialog(topLevelPresenter, new ServiceStudio.Common.ExtendedLoginInfo.ExtendedLoginInfoWithPassword());
             }
         }
 

@@ -254,14 +254,14 @@ namespace ServiceStudio.Presenter.StandardEditionTrialPopup
             var telemetryParameters = new TelemetryParameters();
             telemetryParameters.Add("LocationSelected", actionType.ToString());
 
-            SSTelemetry.Statistics.Generic($"{StatisticsGroup.StandardEditionTrial}_{actionName}", ConvertToExpectedFormat(daysLeft, telemetryParameters), null, null);
+            SSTelemetry.Statistics.Generic($"StandardEditionTrial_{actionName}", ConvertToExpectedFormat(daysLeft, telemetryParameters), null, null);
         }
 
         private void SendTelemetryEventLogPopupShown(int daysLeft)
         {
             string actionName = "StandardTrialPlanPopup_Seen";
 
-            SSTelemetry.Statistics.Generic($"{StatisticsGroup.StandardEditionTrial}_{actionName}", ConvertToExpectedFormat(daysLeft), null, null);
+            SSTelemetry.Statistics.Generic($"StandardEditionTrial_{actionName}", ConvertToExpectedFormat(daysLeft), null, null);
         }
 
         /// <summary>

@@ -33,6 +33,10 @@ using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using BridaNia.Model.Implementation.Oml.Upgrader;
 using BridaNia.MetaModel.ModelFeatures;
 using ServiceStudio.ServerCommunications;
+using NRReferenceWebFlow = ServiceStudio.Model.NewRuntime.ReferenceWebFlow;
+using NRReferenceWebBlock = ServiceStudio.Model.NewRuntime.ReferenceWebBlock;
+using NRReferenceTheme = ServiceStudio.Model.NewRuntime.ReferenceTheme;
+using NRClientActionFlow = ServiceStudio.Model.NRFlows.ClientActionFlow;
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands;
 
 internal static class ESpaceConverter

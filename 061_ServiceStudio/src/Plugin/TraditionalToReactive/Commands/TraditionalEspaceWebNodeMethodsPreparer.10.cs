@@ -9,7 +9,6 @@ using ServiceStudio.Presenter.Commands;
 using ServiceStudio.ServerCommunications;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {

@@ -22,10 +22,6 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
     /// </summary>
     internal static partial class TraditionalEspaceWebNodeMethodsPreparer
     {
-        private const string LocalPrefix = "Local_";
-        private const string AggregateAssignName = "Set Aggregate Inputs";
-        private const string NotifyEventName = "Notify";
-
         /// <summary>
         /// Prepares an <see cref="WebScreenAction"/> for conversion from Traditional UI to Reactive UI.
         /// </summary>

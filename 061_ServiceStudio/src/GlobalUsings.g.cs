@@ -1,0 +1,5 @@
+// Global usings for 061 alone: ESpaceConverter and the widget converters use the base System types without usings of their own.
+global using System;
+global using System.Collections.Generic;
+global using System.Linq;
+global using System.Threading;
