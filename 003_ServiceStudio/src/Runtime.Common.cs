@@ -867,6 +867,8 @@ namespace ServiceStudio
         #region Analytics
 
         public abstract void LogToTelemetry(string title, Dictionary<string, string>? data = null);
+        public void LogException(IBaseTopLevelPresenter? topLevelPresenter, Exception ex) =>
+            (topLevelPresenter?.GetLoggers().GeneralLogger ?? Providers.Instance.GetGeneralLogger()).LogException(ex);
         public virtual void TrySyncLogOutToAggregatorWindows(global::ServiceStudio.ServerCommunications.IServerCommunicationsProvider serverCommunications, InfClient.Login.ILoginInfoBase? loginInfoOverride = null) { }
 
         #endregion

@@ -9,7 +9,7 @@ namespace ServiceStudio.Plugin.GuidedTours
     /// </summary>
     public class Intro : GuidedTourStep
     {
-        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.Sticky;
+        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.Center;
 
         public override object CreateStepView()
         {

@@ -8,7 +8,7 @@ namespace ServiceStudio.Plugin.GuidedTours
     /// </summary>
     public class NewApp : GuidedTourStep
     {
-        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.Sticky;
+        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.Center;
 
         public override object CreateStepView()
         {

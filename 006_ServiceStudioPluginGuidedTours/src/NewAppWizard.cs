@@ -8,7 +8,7 @@ namespace ServiceStudio.Plugin.GuidedTours
     /// </summary>
     public class NewAppWizard : GuidedTourStep
     {
-        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.Sticky;
+        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.Center;
 
         public override object CreateStepView()
         {

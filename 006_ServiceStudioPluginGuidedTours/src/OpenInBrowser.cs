@@ -7,7 +7,7 @@ namespace ServiceStudio.Plugin.GuidedTours
     /// </summary>
     public class OpenInBrowser : GuidedTourStep
     {
-        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.BelowPointer;
+        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.None;
 
         public override object CreateStepView()
         {

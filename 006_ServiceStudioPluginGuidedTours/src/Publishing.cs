@@ -7,7 +7,7 @@ namespace ServiceStudio.Plugin.GuidedTours
     /// </summary>
     public class Publishing : GuidedTourStep
     {
-        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.BelowPointer;
+        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.None;
 
         public override object CreateStepView()
         {

@@ -74,8 +74,8 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
                 }
                 .AssignNewPointer(new GuidedTourPointer()
                 {
-                    PointerType = GuidedTourPointer.GuidedTourPointerType.Arrow,
-                    PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.RightNearMiddle,
+                    PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.ArrowPointerWithDialogAttached,
+                    PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.Right,
                     PointerPositionLeftOffset = acceleratorParameter.DragPointerPositionLeftOffset,
                     PointerPositionTopOffset = acceleratorParameter.DragPointerPositionTopOffset
                 });
@@ -89,8 +89,8 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
         {
             return GuidedTourPointerTargets.MainContent.AssignNewPointer(new GuidedTourPointer()
             {
-                PointerType = GuidedTourPointer.GuidedTourPointerType.Drop,
-                PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.InsideTopLeft,
+                PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.ArrowFloatingPointer,
+                PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.TopLeft,
                 PointerPositionLeftOffset = acceleratorParameter.DragPointerPositionLeftOffset,
                 PointerPositionTopOffset = acceleratorParameter.DragPointerPositionTopOffset
             });
@@ -148,7 +148,7 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
 
         private static IGuidedTourActionResult GetPreDragAction()
         {
-            return new MainContentPointerSetup();
+            return new Actions.MainContentPointerSetup();
         }
     }
 }

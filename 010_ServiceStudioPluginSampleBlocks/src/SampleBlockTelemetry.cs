@@ -17,7 +17,7 @@ namespace ServiceStudio.Plugin.SampleBlocks
         /// <summary>
         /// Telemetry instance.
         /// </summary>
-        private static readonly Telemetry Telemetry = new Telemetry(typeof(SampleBlockTelemetry).Assembly);
+        private static readonly ServiceStudio.PluginAPI.Telemetry.Telemetry Telemetry = new ServiceStudio.PluginAPI.Telemetry.Telemetry(typeof(SampleBlockTelemetry).Assembly);
 
         /// <summary>
         /// Used both as the event name passed to Telemetry.Event and as the "eventName" parameter,

@@ -15,22 +15,22 @@ namespace ServiceStudio.Telemetry {
         /// <returns>THe string representation of the espace type for telemetry purposes.</returns>
         public static string GetSSTelemetryEspaceType(this SegmentationKind espaceType) {
             // The returned labels are what telemetry reports, and they differ from the enum names
-            // (ReactiveWeb is reported as "NewRuntime", Advanced as "CrossDevice"), so changing a
+            // (WebResponsive is reported as "Classic", ReactiveWeb as "NewRuntime"), so changing a
             // label changes the data consumers see.
             switch (espaceType) {
-                case SegmentationKind.Classic:
+                case SegmentationKind.WebResponsive:
                     return "Classic";
                 case SegmentationKind.ReactiveWeb:
                     return "NewRuntime";
-                case SegmentationKind.Advanced:
+                case SegmentationKind.CrossDevice:
                     return "CrossDevice";
-                case SegmentationKind.WebServicesClient:
+                case SegmentationKind.Service:
                     return "Service";
                 case SegmentationKind.Mobile:
                     return "MobileLibrary";
-                case SegmentationKind.ReactiveWebLibrary:
+                case SegmentationKind.ReactiveLibrary:
                     return "ReactiveLibrary";
-                case SegmentationKind.ReactiveWebInterfaces:
+                case SegmentationKind.WebResponsiveLibrary:
                     return "WebResponsiveLibrary";
                 default:
                     // A kind without a case throws instead of reporting a guessed label, so every

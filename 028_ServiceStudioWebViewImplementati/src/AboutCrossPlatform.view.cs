@@ -135,4 +135,9 @@ namespace ServiceStudio.WebViewImplementation
         string IWebView.ViewName => ViewName;
     }
     // </view>
+
+    /// <summary>
+    /// Simple dialog configuration.
+    /// </summary>
+    internal class AboutCrossPlatformViewDialogConfiguration : Framework.DialogConfiguration { }
 }

@@ -305,4 +305,9 @@ namespace ServiceStudio.WebViewImplementation
         string IWebView.ViewName => ViewName;
     }
     // </view>
+
+    /// <summary>
+    /// Simple dialog configuration.
+    /// </summary>
+    internal class AddRemoveReferencesViewDialogConfiguration : Framework.DialogConfiguration { }
 }

@@ -153,4 +153,9 @@ namespace ServiceStudio.WebViewImplementation
 		public IDataGridViewModule TestOutputDataGrid => Component.TestOutputDataGrid;
 		string IWebView.ViewName => ViewName;
 	}
+
+	/// <summary>
+	/// Simple dialog configuration.
+	/// </summary>
+	internal class AdvancedQueryEditorViewDialogConfiguration : Framework.DialogConfiguration { }
 }

@@ -151,7 +151,7 @@ namespace ServiceStudio.WebViewImplementation
             // Closing runs through the task runner, so the tab header's close request returns
             // before any Closing subscriber runs, and those subscribers run off the caller's
             // thread.
-            tabHeaderInfo.SetCloseHandler(() => TaskRunner.TaskRunnerProvider.Instance.Run(CloseHandler));
+            tabHeaderInfo.SetCloseHandler(() => ServiceStudio.Common.TaskRunner.TaskRunnerProvider.Instance.Run(CloseHandler));
             tabHeaderInfo.SetToolTipRequestedHandler(() => toolTipRequested?.Invoke());
         }
 
@@ -234,7 +234,7 @@ namespace ServiceStudio.WebViewImplementation
                     {
                         // Bitmap lookup failures are swallowed and reported as UI exceptions
                         // rather than thrown to the caller of the setter.
-                        TabHeader.ImageSource = Safe.Function(() => Images.GetBitmap(value)).ExecuteWithSilentErrorHandling(
+                        TabHeader.ImageSource = Safe.Function(() => Images.GetBitmap(value, ImageSize.Default)).ExecuteWithSilentErrorHandling(
                             "AggregatorView::Icon - GetBitmap", ExceptionType.UI);
                     }
                     else
@@ -654,7 +654,7 @@ namespace ServiceStudio.WebViewImplementation
             contextualDispatcher.Post(() =>
             {
                 commandLineRequested?.Invoke(args);
-            }, contextualDispatcher.CurrentFrameId, executeWhenTopLevelIsIdle: false, treatExceptionsInSynchronousPost: false);
+            }, contextualDispatcher.CurrentFrameId);
         }
 
         public override void ExecuteInContext(Action action, bool executeSynchronously, bool executeWhenTopLevelIsIdle)

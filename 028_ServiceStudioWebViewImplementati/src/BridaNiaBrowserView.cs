@@ -100,8 +100,8 @@ internal class BridaNiaBrowserView : AbstractExtendedTopLevelView, IBridaNiaBrow
 
     private void CleanNativeMenu(object sender, VisualTreeAttachmentEventArgs e)
     {
-        NativeMenu nativeMenu = NativeMenu.GetMenu(GetVisualRoot());
-        NativeMenuBuilder.Instance.ClearNativeMenuItems(nativeMenu);
+        NativeMenu nativeMenu = NativeMenu.GetMenu((AvaloniaObject)GetVisualRoot());
+        NativeMenuBuilder.Instance.ClearNativeMenuItems(nativeMenu, false);
     }
 
     private void OnAttachedToVisualTree(object sender, VisualTreeAttachmentEventArgs e)
@@ -366,12 +366,12 @@ internal class BridaNiaBrowserView : AbstractExtendedTopLevelView, IBridaNiaBrow
         /// </summary>
         public void InstallApplication(string applicationDataInstall)
         {
-            bridaNiaPage.contextualDispatcher.Post(() => bridaNiaPage.installApplicationRequested?.Invoke(applicationDataInstall), bridaNiaPage.contextualDispatcherFrameId, forcePost: false, executeWhenTopLevelIsIdle: false);
+            bridaNiaPage.contextualDispatcher.Post(() => bridaNiaPage.installApplicationRequested?.Invoke(applicationDataInstall), bridaNiaPage.contextualDispatcherFrameId);
         }
 
         public void OpenModuleFromUrl(string url)
         {
-            bridaNiaPage.contextualDispatcher.Post(() => bridaNiaPage.openModuleFromUrlRequested?.Invoke(url), bridaNiaPage.contextualDispatcherFrameId, forcePost: false, executeWhenTopLevelIsIdle: false);
+            bridaNiaPage.contextualDispatcher.Post(() => bridaNiaPage.openModuleFromUrlRequested?.Invoke(url), bridaNiaPage.contextualDispatcherFrameId);
         }
 
         public void BackToApplicationList()
@@ -387,17 +387,17 @@ internal class BridaNiaBrowserView : AbstractExtendedTopLevelView, IBridaNiaBrow
         /// </summary>
         public Task<string> GetApplicationStatus(string appKey, float version, string callbackName)
         {
-            return bridaNiaPage.contextualDispatcher.Post(() => bridaNiaPage.applicationStatusRequested?.Invoke(appKey, version) ?? "", bridaNiaPage.contextualDispatcherFrameId, forcePost: false, executeWhenTopLevelIsIdle: false);
+            return bridaNiaPage.contextualDispatcher.Post(() => bridaNiaPage.applicationStatusRequested?.Invoke(appKey, version) ?? "", bridaNiaPage.contextualDispatcherFrameId);
         }
 
         public Task<string> GetDependencyStatus(string applicationData, string callbackName)
         {
-            return bridaNiaPage.contextualDispatcher.Post(() => bridaNiaPage.dependencyStatusRequested?.Invoke(applicationData) ?? "", bridaNiaPage.contextualDispatcherFrameId, forcePost: false, executeWhenTopLevelIsIdle: false);
+            return bridaNiaPage.contextualDispatcher.Post(() => bridaNiaPage.dependencyStatusRequested?.Invoke(applicationData) ?? "", bridaNiaPage.contextualDispatcherFrameId);
         }
 
         public Task<string> DoSynchronization(string sync, string callbackName)
         {
-            return bridaNiaPage.contextualDispatcher.Post(() => bridaNiaPage.synchronizationRequested?.Invoke(sync) ?? "", bridaNiaPage.contextualDispatcherFrameId, forcePost: false, executeWhenTopLevelIsIdle: false);
+            return bridaNiaPage.contextualDispatcher.Post(() => bridaNiaPage.synchronizationRequested?.Invoke(sync) ?? "", bridaNiaPage.contextualDispatcherFrameId);
         }
     }
 
@@ -602,6 +602,20 @@ internal class BridaNiaBrowserView : AbstractExtendedTopLevelView, IBridaNiaBrow
     }
 
     public override bool IsGrayedOut { get; set; }
+
+    /// <summary>
+    /// The Forge page is a plain web page: it has no presenter context (PresenterContextRequested keeps no handler
+    /// either) and none of the IDE's named UI elements, so these lookups find nothing.
+    /// </summary>
+    public override PresenterContext GetPresenterContext() => null;
+
+    public override PointerTarget TryGetUIElementPointerTarget(string element, BridaNia.GuidedTour.Framework.PointerTargetType targetType) => null;
+
+    public override string TryGetUIElementValue(string element) => null;
+
+    public override void FocusUIElement(string element)
+    {
+    }
 
     #endregion
 }

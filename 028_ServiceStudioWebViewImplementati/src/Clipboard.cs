@@ -123,6 +123,11 @@ namespace ServiceStudio.WebViewImplementation
             return this.omlDataCache;
         }
 
+        /// <summary>
+        /// The cached value is only read, never consumed, so peeking is the same as reading it.
+        /// </summary>
+        public byte[] PeekClipboardOmlData() => GetClipboardOmlData();
+
         public string GetClipboardTextData()
         {
             return this.textCache;

@@ -2,6 +2,7 @@ using System;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Threading;
+using BridaNia.RuntimeCommon;
 using ServiceStudio.CopyPaste;
 using ServiceStudio.Common.FeatureManagement;
 using ServiceStudio.WebViewImplementation.CopyPaste;
@@ -16,7 +17,7 @@ namespace ServiceStudio.WebViewImplementation
     {
         public static ServiceStudio.CopyPaste.ClipboardImplementation Implementation { get; } =
             FeaturesProvider.Values.UseNewSystemTrackedClipboard
-            ? ServiceStudio.CopyPaste.ClipboardImplementation.NewSystemTracked
+            ? ServiceStudio.CopyPaste.ClipboardImplementation.SystemTracked
             : ServiceStudio.CopyPaste.ClipboardImplementation.Legacy;
 
         public static ServiceStudio.View.IClipboard Instance { get; } = Create();

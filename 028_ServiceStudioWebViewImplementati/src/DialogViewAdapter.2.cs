@@ -65,7 +65,7 @@ namespace ServiceStudio.WebViewImplementation
     public T CreateInnerView<T>() where T : IWebView
     {
       const string innerViewName = "dialog-inner-view";
-      T innerView = this.ViewRegistry.NewModule<T>(this.Component, innerViewName);
+      T innerView = ViewRegistry.NewModule<T>(this.Component, innerViewName);
       this.Component.SetInnerView(innerViewName);
       this.InnerViewId = innerView.ComponentName;
 

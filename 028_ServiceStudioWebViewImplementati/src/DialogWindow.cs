@@ -134,7 +134,7 @@ internal class DialogWindow : BaseWindow, IDialogWindowView, IStandaloneEditorVi
             {
                 Icon = Safe.Function(() =>
                 {
-                    var iconStream = Images.GetBinaryStream(value);
+                    var iconStream = Images.GetBinaryStream(value, ImageSize.Default);
                     return new WindowIcon(iconStream);
                 }).ExecuteWithSilentErrorHandling("DialogWindow::Icon - GetBinaryStream");
             });
@@ -258,7 +258,7 @@ internal class DialogWindow : BaseWindow, IDialogWindowView, IStandaloneEditorVi
     bool IStandaloneEditorView.DisplayModal(bool isTrueModal, ExecutionBehavior behavior)
     {
         if (!Runtime.Instance.RunningUnitTests)
-            global::DebugExtensions.MustBeFalse(Dispatcher.UIThread.CheckAccess(), "Cannot execute in UI thread");
+            global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(Dispatcher.UIThread.CheckAccess(), "Cannot execute in UI thread");
 
         // An explicit behavior takes precedence over the dialog configuration for both frame
         // properties.
@@ -572,7 +572,7 @@ internal class DialogWindow : BaseWindow, IDialogWindowView, IStandaloneEditorVi
 
         // Showing must go through SafeShow, SafeShowWithoutParent or SafeShowModal, which set
         // showCalled. Those paths also register the window in the per-view lists.
-        global::DebugExtensions.MustBeTrue(showCalled, $"Show or ShowDialog cannot be called directly");
+        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(showCalled, $"Show or ShowDialog cannot be called directly");
 
         base.OnOpened(e);
 
@@ -1107,7 +1107,7 @@ internal class DialogWindow : BaseWindow, IDialogWindowView, IStandaloneEditorVi
         Window ownerWindow = null;
 
         // A true modal shows exactly once, through ShowDialog. It is never re-shown after a hide.
-        global::DebugExtensions.MustBeFalse(showCalled, "A true modal window must be called once.");
+        global::BridaNia.RuntimeCommon.DebugExtensions.MustBeFalse(showCalled, "A true modal window must be called once.");
 
         if (topLevelView != null)
         {
@@ -1315,10 +1315,10 @@ internal class DialogWindow : BaseWindow, IDialogWindowView, IStandaloneEditorVi
 
     private void SetWindowPositionToCenterOfActiveScreen()
     {
-        var aggregatorWindow = ViewImplementationProvider.Instance.LastActivatedWindow;
+        var aggregatorWindow = ServiceStudio.View.ViewImplementationProvider.Instance.LastActivatedWindow;
         if (aggregatorWindow != null)
         {
-            var screen = ViewImplementationProvider.Instance.GetScreens()?.ScreenFromWindow((Window)aggregatorWindow);
+            var screen = ServiceStudio.View.ViewImplementationProvider.Instance.GetScreens()?.ScreenFromWindow((Window)aggregatorWindow);
             if (screen != null)
             {
                 WindowStartupLocation = WindowStartupLocation.Manual;

@@ -103,7 +103,7 @@ namespace ServiceStudio.WebViewImplementation
     /// </summary>
     private T CreateInnerView<T>(string viewName) where T : IWebView
     {
-      return this.ViewRegistry.NewModule<T>(this.Component, viewName);
+      return ViewRegistry.NewModule<T>(this.Component, viewName);
     }
 
     string IWebView.ViewName

@@ -14,7 +14,7 @@ namespace ServiceStudio.WebViewImplementation
         /// The view hosts exactly one module, which becomes MainModule; the cast below relies on
         /// this being a ExtendedSelectDataViewModule.
         /// </summary>
-        public ExtendedSelectDataView() : base(new ReactViewControl.IViewModule[] { new ExtendedSelectDataViewModule() })
+        public ExtendedSelectDataView() : base(new ExtendedSelectDataViewModule())
         {
         }
 

@@ -47,6 +47,13 @@ namespace ServiceStudio.WebViewImplementation
         public ServiceStudio.View.ITreeViewModule ElementsPickerTree => this.GetOrAddChildView<TreeViewModule>("elementsPickerTree");
 
         /// <summary>
+        /// The members the script side calls back into: none for this module.
+        /// </summary>
+        internal interface IProperties
+        {
+        }
+
+        /// <summary>
         /// Instances are handed to the script side through CreateNativeObject; Owner ties callbacks
         /// back to this module.
         /// </summary>

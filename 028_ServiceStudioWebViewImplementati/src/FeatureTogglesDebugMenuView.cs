@@ -6,7 +6,7 @@ namespace ServiceStudio.WebViewImplementation
 
         public ServiceStudio.View.IFeatureTogglesDebugMenuView View => this.view ?? (this.view = new FeatureTogglesDebugMenuViewAdapter(this));
 
-        public FeatureTogglesDebugMenuView() : base(new ReactViewControl.IViewModule[] { new FeatureTogglesDebugMenuViewModule() })
+        public FeatureTogglesDebugMenuView() : base(new FeatureTogglesDebugMenuViewModule())
         {
         }
 

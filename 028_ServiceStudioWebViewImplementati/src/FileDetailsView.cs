@@ -6,7 +6,7 @@ namespace ServiceStudio.WebViewImplementation
 
         public ServiceStudio.View.IFileDetailsView View => this.view ?? (this.view = new FileDetailsViewAdapter(this));
 
-        public FileDetailsView() : base(new ReactViewControl.IViewModule[] { new FileDetailsViewModule() })
+        public FileDetailsView() : base(new FileDetailsViewModule())
         {
         }
 

@@ -6,7 +6,7 @@ namespace ServiceStudio.WebViewImplementation
 
         public ServiceStudio.View.IFindAndReplaceView View => this.view ?? (this.view = new FindAndReplaceViewAdapter(this));
 
-        public FindAndReplaceView() : base(new ReactViewControl.IViewModule[] { new FindAndReplaceViewModule() })
+        public FindAndReplaceView() : base(new FindAndReplaceViewModule())
         {
         }
 

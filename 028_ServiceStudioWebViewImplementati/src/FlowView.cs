@@ -12,7 +12,7 @@ namespace ServiceStudio.WebViewImplementation
         /// <summary>
         /// Single main module; the MainModule cast depends on it being a FlowViewModule.
         /// </summary>
-        public FlowView() : base(new ReactViewControl.IViewModule[] { new FlowViewModule() })
+        public FlowView() : base(new FlowViewModule())
         {
         }
 

@@ -62,7 +62,7 @@ internal class GuidedTourDialogWindow : BaseGuidedTourDialogWindow, IGuidedTourD
     /// </summary>
     public GuidedTourDialogWindow(IExtendedWebView dialogView, AbstractExtendedTopLevelView topLevelView, string windowTitle, IDialogConfiguration dialogConfiguration)
         : this(topLevelView.GetLogicalAncestors().OfType<AggregatorWindow>().FirstOrDefault(),
-              ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.PGE_GuidedTourArrowPointersDefault ? GuidedTourPointerType.Arrows : GuidedTourPointerType.Outline)
+              ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.PGE_GuidedTourArrowPointersDefault ? GuidedTourPointerType.ArrowPointerWithDialogAttached : GuidedTourPointerType.CoachMarkDialogPointer)
 #pragma warning restore IDE0060 // Remove unused parameter
     {
         parentView = topLevelView;
@@ -258,8 +258,8 @@ internal class GuidedTourDialogWindow : BaseGuidedTourDialogWindow, IGuidedTourD
             {
                 UIThread.AsyncExecuteInUIThread(() =>
                     this.Icon = Safe
-                        .Function(() => new WindowIcon(Images.GetBinaryStream(value, ImageSize.Size32)))
-                        .ExecuteWithSilentErrorHandling("GuidedTourDialogWindow::Icon - GetBinaryStream", OtherException)!
+                        .Function(() => new WindowIcon(Images.GetBinaryStream(value, ImageSize.Large)))
+                        .ExecuteWithSilentErrorHandling("GuidedTourDialogWindow::Icon - GetBinaryStream", UI)!
                 );
             }
         }

@@ -8,6 +8,13 @@ namespace ServiceStudio.WebViewImplementation
     {
         public LanguageInputView() : base(new LanguageInputViewModule()) { }
 
+        private ILanguageInputView view;
+
+        /// <summary>
+        /// Created on first access and then reused, so every caller shares one adapter.
+        /// </summary>
+        public ILanguageInputView View => view ??= new LanguageInputViewAdapter(this);
+
         protected new LanguageInputViewModule MainModule => (LanguageInputViewModule)base.MainModule;
 
         #region Events

@@ -79,7 +79,7 @@ internal class Popup : IPopup
             {
                 window.ShowPopup();
                 TelemetryTracker.TriggerShow(TelemetryProperties.GetInteractionArea(window, true), telemetryArea, telemetryLabel);
-            })).ExecuteWithDiscreetErrorHandling("Popups");
+            })).ExecuteWithDiscreetErrorHandling("Popups", ExceptionType.UI);
         }
 
         if (ReactView.IsLayoutReady)

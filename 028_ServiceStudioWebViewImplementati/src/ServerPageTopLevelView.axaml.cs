@@ -10,6 +10,7 @@ using ContextualDispatcher;
 using BridaNia.GuidedTour.Framework;
 using BridaNia.RuntimeCommon;
 using BridaNia.ServiceStudio.ShortcutKeys;
+using ServiceStudio.Common;
 using ServiceStudio.Model;
 using ServiceStudio.Presenter;
 using ServiceStudio.UserSettings;
@@ -112,14 +113,14 @@ namespace ServiceStudio.WebViewImplementation
 
         public override event DragStartRequestedEventHandler DragStartRequested
         {
-            add { this.serverPageView.View!.DragStartRequested += value; }
-            remove { this.serverPageView.View!.DragStartRequested -= value; }
+            add { ((IView)this.serverPageView.View!).DragStartRequested += value; }
+            remove { ((IView)this.serverPageView.View!).DragStartRequested -= value; }
         }
 
         public override event DragDropRequestedEventHandler DragDropRequested
         {
-            add { this.serverPageView.View!.DragDropRequested += value; }
-            remove { this.serverPageView.View!.DragDropRequested -= value; }
+            add { ((IView)this.serverPageView.View!).DragDropRequested += value; }
+            remove { ((IView)this.serverPageView.View!).DragDropRequested -= value; }
         }
 
         public override event Func<PresenterContext> PresenterContextRequested

@@ -41,6 +41,13 @@ namespace ServiceStudio.WebViewImplementation
 
 namespace ServiceStudio.WebViewImplementation
 {
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ISystemEntitiesFeedbackViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ISystemEntitiesFeedbackViewModule
+    {
+    }
+
     public class SystemEntitiesFeedbackViewModule : ReactViewControl.ViewModuleContainer, ServiceStudio.WebViewImplementation.ISystemEntitiesFeedbackViewModuleReact
     {
         private ServiceStudio.View.ISystemEntitiesFeedbackView view;
@@ -113,5 +120,9 @@ namespace ServiceStudio.WebViewImplementation
             void Cancel();
         }
     }
+    /// <summary>
+    /// Simple dialog configuration.
+    /// </summary>
+    internal class SystemEntitiesFeedbackViewDialogConfiguration : Framework.DialogConfiguration { }
 }
 #pragma warning restore 1591

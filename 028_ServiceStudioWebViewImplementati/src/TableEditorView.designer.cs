@@ -46,6 +46,13 @@ namespace ServiceStudio.WebViewImplementation
 
 namespace ServiceStudio.WebViewImplementation
 {
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ITableEditorViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ITableEditorViewModule
+    {
+    }
+
     public class TableEditorViewModule : ReactViewControl.ViewModuleContainer, ServiceStudio.WebViewImplementation.ITableEditorViewModuleReact
     {
         private ServiceStudio.View.ITableEditorView view;

@@ -41,6 +41,13 @@ namespace ServiceStudio.WebViewImplementation
 
 namespace ServiceStudio.WebViewImplementation
 {
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ITeamEditionViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ITeamEditionViewModule
+    {
+    }
+
     public class TeamEditionViewModule : ReactViewControl.ViewModuleContainer, ServiceStudio.WebViewImplementation.ITeamEditionViewModuleReact
     {
         private ServiceStudio.View.ITeamEditionView view;

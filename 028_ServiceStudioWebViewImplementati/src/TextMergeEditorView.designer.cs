@@ -126,6 +126,13 @@ namespace ServiceStudio.WebViewImplementation
 
 namespace ServiceStudio.WebViewImplementation
 {
+    /// <summary>
+    /// The script side of the module as the adapters see it: the view module contract of ServiceStudio.View.
+    /// </summary>
+    public interface ITextMergeEditorViewModuleReact : ReactViewControl.IViewModule, global::ServiceStudio.View.ITextMergeEditorViewModule
+    {
+    }
+
     public class TextMergeEditorViewModule : ReactViewControl.ViewModuleContainer, ServiceStudio.WebViewImplementation.ITextMergeEditorViewModuleReact
     {
         private ServiceStudio.View.ITextMergeEditorView view;

@@ -98,6 +98,6 @@ protected TooltipViewModule Owner { get; }
 public Properties(TooltipViewModule owner) {
 Owner = owner;
 }
-public ViewTooltipData GetTooltip() => Owner.GetTooltip?.Invoke();
+public ViewTooltipData GetTooltip() => Owner.GetTooltip?.Invoke() ?? default;
 }
 }

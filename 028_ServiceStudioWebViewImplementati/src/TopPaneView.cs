@@ -229,12 +229,12 @@ switch(e.Key){
 case Key.Left:{
 // open previous menu
 // (if not sub-menu)
-if (((e.Source as MenuItem)?.Parent as MenuItem) == null) Component.ShowMenuToThe(MenuRelativePosition.Before);
+if (((e.Source as MenuItem)?.Parent as MenuItem) == null) Component.ShowMenuToThe(MenuRelativePosition.Left);
 break;
 }case Key.Right:{
 // open next menu
 // (if leaf-menu)
-if (!(e.Source as MenuItem)?.HasSubMenu ?? true) Component.ShowMenuToThe(MenuRelativePosition.After);
+if (!(e.Source as MenuItem)?.HasSubMenu ?? true) Component.ShowMenuToThe(MenuRelativePosition.Right);
 break;
 }
 }
@@ -267,5 +267,20 @@ base.InnerDispose();
 Control.AttachedToVisualTree-=OnAttachedToVisualTree;
 }
 public void RefreshNativeTopMenus() => BuildNativeTopMenus();
+/// <summary>
+/// Puts the top menus (from GetNativeTopMenus, else TopMenus) in the window's native menu bar; their items are
+/// read through GetMenuItems when a menu opens, and are disabled while a modal dialog is open.
+/// </summary>
+void CreateNativeTopMenus(IRenderRoot root){
+if (root is not AvaloniaObject window) return;
+var nativeMenu = NativeMenu.GetMenu(window);
+if (nativeMenu == null) {
+nativeMenu = new NativeMenu();
+NativeMenu.SetMenu(window, nativeMenu);
+}
+var topMenus = getNativeTopMenus?.Invoke() ?? TopMenus ?? Enumerable.Empty<TopMenu>();
+NativeMenuBuilder.Instance.BuildNativeTopMenus(nativeMenu, topMenus, menu => getMenuItems?.Invoke(menu) ?? Enumerable.Empty<InteractionItem>(),
+ContextualDispatcher, ContextualDispatcherFrameId, () => Application.Current.HasOpenedModalDialogs());
+}
 string IWebView.ViewName => ViewName;
 }

@@ -1,5 +1,4 @@
 using ReactViewControl;
-using ReactViewControl.Avalonia;
 using ServiceStudio.View;
 using ServiceStudio.WebViewImplementation.Framework;
 using System.Collections.Generic;
@@ -484,7 +483,7 @@ namespace ServiceStudio.WebViewImplementation
 
             public TelemetryInfoLegacy GetTelemetryInfo()
             {
-                return Owner.GetTelemetryInfo?.Invoke() ?? null;
+                return Owner.GetTelemetryInfo?.Invoke() ?? default;
             }
             public void NodeCheckChanged(string nodeKey)
             {

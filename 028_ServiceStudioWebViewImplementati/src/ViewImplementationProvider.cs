@@ -99,7 +99,7 @@ namespace ServiceStudio.WebViewImplementation
                 ContextualDispatcherFactory.CreateDispatcher("app", DispatcherProps.Instance));
 
             var appContextualDispatcherFrameId = new Lazy<Guid>(() => appContextualDispatcher.Value.CurrentFrameId);
-            var windowsEventsServices = new WindowsEventsServices();
+            IWindowsEventsServices windowsEventsServices = new WindowsEventsServices();
             var classicDesktopStyleApp = ((App)app).GetApplicationLifetime();
 
             Action initializeApplication = () =>
@@ -482,23 +482,23 @@ namespace ServiceStudio.WebViewImplementation
         {
             var screens = GetScreens();
             var resStudioScreenCount =
-                new Pair<SystemProperties, string>(SystemProperties.ServiceStudioScreenCount,
+                new Pair<SystemProperties, string>(SystemProperties.NumberOfScreens,
                     screens.ScreenCount.ToString());
             var resStudioPrimaryScreenResolution =
-                new Pair<SystemProperties, string>(SystemProperties.ServiceStudioPrimaryScreenResolution,
+                new Pair<SystemProperties, string>(SystemProperties.PrimaryScreenResolution,
                     $"{screens.Primary.Bounds.Size.Width}x{screens.Primary.Bounds.Size.Height}");
             // Screens after the primary one are taken in enumeration order. The secondary and
             // tertiary values are null when there are fewer screens.
             var screenResolutions = screens.All.Where(s => !s.IsPrimary).ToArray();
             var secondaryScreenResolution = screenResolutions.ElementAtOrDefault(0);
             var resStudioSecondaryScreenResolution =
-                new Pair<SystemProperties, string?>(SystemProperties.ServiceStudioSecondaryScreenResolution,
+                new Pair<SystemProperties, string?>(SystemProperties.SecondScreenResolution,
                     secondaryScreenResolution is not null
                         ? $"{secondaryScreenResolution.Bounds.Size.Width}x{secondaryScreenResolution.Bounds.Size.Height}"
                         : null);
             var tertiaryScreenResolution = screenResolutions.ElementAtOrDefault(1);
             var resStudioTertiaryScreenResolution =
-                new Pair<SystemProperties, string?>(SystemProperties.ServiceStudioTertiaryScreenResolution,
+                new Pair<SystemProperties, string?>(SystemProperties.ThirdScreenResolution,
                     tertiaryScreenResolution is not null
                         ? $"{tertiaryScreenResolution.Bounds.Size.Width}x{tertiaryScreenResolution.Bounds.Size.Height}"
                         : null);
@@ -532,7 +532,7 @@ namespace ServiceStudio.WebViewImplementation
 
         public bool IsMock => false;
 
-        public AppliedTheme AppliedTheme => NativeThemeProvider.Theme;
+        public AppliedTheme AppliedTheme => NativeThemeProvider.Theme == ThemeName.Dark ? AppliedTheme.Dark : AppliedTheme.Light;
 
         public IAggregatorWindowView? LastActivatedWindow => LastActivatedWindows.FirstOrDefault();
 
@@ -969,7 +969,7 @@ namespace ServiceStudio.WebViewImplementation
                 WatchDog.UnsubscribeHangProbe(new ContextualDispatcherSynchronizableElement(cd));
             };
 
-            ProcessAnalyser.ErrorOccurred += LogError;
+            ServiceStudio.ProcessWatcher.ProcessAnalyser.ProcessAnalyser.ErrorOccurred += LogError;
         }
         
         private void TryTeardownWatchDog()

@@ -13,6 +13,7 @@ namespace BridaNia.GuidedTour.Framework
         BottomLeft,
         Center,
         CenterLeft,
-        CenterRight
+        CenterRight,
+        BottomCenter // chosen: the tree holds no value for this
     }
 }

@@ -26,7 +26,8 @@ namespace BridaNia.GuidedTour.Framework
             LeftBottom,
             BottomLeft,
             Bottom,
-            BottomRight
+            BottomRight,
+            Center // chosen: the tree holds no value for this
         }
 
         /// <summary>

@@ -15,7 +15,8 @@ namespace ServiceStudio.View
         Continue,
         // chosen: the tree holds no value for this
         ExploreServiceStudioRedirect,
-        GetStartedRedirect
+        GetStartedRedirect,
+        ConnectData // chosen: the tree holds no value for this
     }
 
     // Telemetry enums -------------------------------------------------------------------------------

@@ -106,6 +106,8 @@ namespace BridaNia.ServiceStudio.ShortcutKeys
             ZoomResetShortcutKey = this.MapShortcutToPlatform(ShortcutKey.Ctrl0);
 
             PrimaryActionShortcutKey = this.ShortcutWithCustomMapping(ShortcutKey.CtrlEnter, ShortcutKey.MetaEnter);
+            // chosen: the tree holds no value for this (the CSS editor turns the primary action into Enter too)
+            CodeShortcutKey = ShortcutKey.Enter;
 
             OpenDeveloperToolsShortcutKey = this.ShortcutWithCustomMapping(ShortcutKey.CtrlAltI, ShortcutKey.AltMetaI);
 
@@ -264,6 +266,8 @@ namespace BridaNia.ServiceStudio.ShortcutKeys
         public ShortcutKey ZoomResetShortcutKey { get; }
 
         public ShortcutKey PrimaryActionShortcutKey { get; }
+
+        public ShortcutKey CodeShortcutKey { get; }
 
         public ShortcutKey OpenDeveloperToolsShortcutKey { get; }
 

@@ -68,6 +68,6 @@ public class GuidedTourPointerTargets
     {
         ElementName = "Link to-(New Screen)",
         ElementPath = "ServiceStudio.WebViewImplementation.UIEditorViewAdapter",
-        TargetType = PointerTargetType.ContextMenuItem
+        TargetType = PointerTargetType.ContextMenu
     };
 }

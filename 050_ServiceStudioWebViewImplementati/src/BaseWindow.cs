@@ -17,7 +17,8 @@ namespace ServiceStudio.WebViewImplementation.Framework
         public static readonly StyledProperty<bool> ShowCloseProperty = AvaloniaProperty.Register<BaseWindow, bool>(nameof(ShowClose), true);
         public static readonly StyledProperty<bool> ShowPopInProperty = AvaloniaProperty.Register<BaseWindow, bool>(nameof(ShowPopIn));
 
-        private readonly ServiceStudio.UserSettings.WindowState savedWindowState;
+        /// <summary>The saved state restored on opening and updated on closing; null for none.</summary>
+        protected readonly ServiceStudio.UserSettings.WindowState windowState;
 
         /// <summary>Raised when the user asks to dock this window back into the main one.</summary>
         protected Action popInClicked;
@@ -29,7 +30,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
         /// <param name="windowState">The saved state to restore on opening and to update on closing; null for none.</param>
         public BaseWindow(ServiceStudio.UserSettings.WindowState windowState)
         {
-            savedWindowState = windowState;
+            this.windowState = windowState;
         }
 
         public bool AllowMinimize
@@ -77,9 +78,9 @@ namespace ServiceStudio.WebViewImplementation.Framework
 
         protected override void OnOpened(EventArgs e)
         {
-            if (savedWindowState != null)
+            if (windowState != null)
             {
-                this.ApplyWindowState(savedWindowState);
+                this.ApplyWindowState(windowState);
             }
             base.OnOpened(e);
         }
@@ -91,9 +92,9 @@ namespace ServiceStudio.WebViewImplementation.Framework
                 e.Cancel = true;
             }
             base.OnClosing(e);
-            if (!e.Cancel && savedWindowState != null)
+            if (!e.Cancel && windowState != null)
             {
-                this.SaveWindowState(savedWindowState);
+                this.SaveWindowState(windowState);
             }
         }
     }

@@ -42,5 +42,26 @@ namespace ServiceStudio.WebViewImplementation
             }
             return dispatcher.InvokeAsync(func, priority ?? DispatcherPriority.Normal).GetTask();
         }
+
+        /// <summary>
+        /// Runs the action once on the UI thread after the delay.
+        /// </summary>
+        public static void DelayedExecute(this Dispatcher dispatcher, Action action, TimeSpan delay)
+        {
+            dispatcher.Post(() => DispatcherTimer.RunOnce(action, delay));
+        }
+
+        /// <summary>
+        /// Hands each exception that escapes work run on this dispatcher to the handler, and marks it handled so the
+        /// UI thread keeps running.
+        /// </summary>
+        public static void AddUnhandledExceptionHandler(this Dispatcher dispatcher, Action<Exception> handler)
+        {
+            dispatcher.UnhandledException += (_, e) =>
+            {
+                handler(e.Exception);
+                e.Handled = true;
+            };
+        }
     }
 }

@@ -17,6 +17,7 @@ using BridaNia.RuntimeCommon.ObfuscationProperties;
 using ServiceStudio.Common;
 using ServiceStudio.FeatureManagement;
 using ServiceStudio.Presenter;
+using ServiceStudio.ServerCommunications;
 using ServiceStudio.FeatureManagement.FeatureManagement;
 namespace ServiceStudio.FeatureManagement {
     [DoNotObfuscateType]
@@ -129,7 +130,7 @@ namespace ServiceStudio.FeatureManagement {
                 // error is logged and nothing changes.
                 hasUpdates = communicationsProvider.GetFeaturesList(
                         Features.Instance.FeaturesHash,
-                        BridaNiaInstallation.ActivationCode != "000.000.000.000.000.000.000.000" ? BridaNiaInstallation.ActivationCode : string.Empty,
+                        EnvironmentInfo.LastActivationCode != EnvironmentInfo.DefaultActivationCode ? EnvironmentInfo.LastActivationCode : string.Empty,
                         BridaNiaInstallation.InstallerId,
                         Versioning.Version.VersionString(),
                         LastUpgradeVersion.Value.ToString(),

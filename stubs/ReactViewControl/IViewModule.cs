@@ -15,6 +15,9 @@ namespace ReactViewControl
         /// <summary>The child module shown in the frame of that name, created on first use.</summary>
         T GetOrAddChildView<T>(string frameName) where T : ViewModuleContainer, new();
 
+        /// <summary>Shows the given module in the frame of that name, in place of any module shown there.</summary>
+        void AddChildView(IViewModule childView, string frameName);
+
         /// <summary>The host's plugin of type T.</summary>
         T WithPlugin<T>();
 

@@ -53,6 +53,19 @@ namespace ReactViewControl
             }
         }
 
+        public void AddChildView(IViewModule childView, string frameName)
+        {
+            if (childView is not ViewModuleContainer child)
+            {
+                throw new ArgumentException($"{childView?.GetType().Name} is not a module container", nameof(childView));
+            }
+            lock (children)
+            {
+                child.parent = this;
+                children[frameName] = child;
+            }
+        }
+
         public T WithPlugin<T>()
         {
             var view = Host ?? throw new InvalidOperationException($"Module {GetType().Name} is not shown in any view");

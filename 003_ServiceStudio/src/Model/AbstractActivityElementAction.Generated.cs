@@ -29,7 +29,7 @@ namespace ServiceStudio.Model
 {
     public abstract partial class AbstractActivityElementAction : AbstractElementActionSignature, IActionSignature, BridaNia.Model.IFlowSignature, IInputParametersProvider, IParent<Variables.SyntheticInputParameter>
     {
-        private ISSSequence<Variables.SyntheticInputParameter> _syntheticInputParameters;
+        private ISSSequence<Variables.SyntheticInputParameter> _syntheticInputParameters = Collections.EmptySequence<Variables.SyntheticInputParameter>();
         private static readonly Func<AbstractActivityElementAction, ISSSequence<Variables.SyntheticInputParameter>> _syntheticInputParametersGetter;
         private static readonly Action<AbstractActivityElementAction, ISSSequence<Variables.SyntheticInputParameter>> _syntheticInputParametersSetter;
         public static readonly CollectionMetadata SyntheticInputParametersCollectionMetadata;

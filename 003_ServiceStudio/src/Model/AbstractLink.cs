@@ -79,8 +79,11 @@ namespace ServiceStudio.Model {
     ///</summary>
     public abstract partial class AbstractLink : AbstractObject, IConnector, IActionConnector, IProcessConnector, IIgnoredInMultipleSelection, IReferer, IParent
     {
-        public static readonly ModelObjectPropertyDescriptor<AbstractLink, AbstractNode> TargetNodePropertyDescriptor; // assigned nowhere in the first commit
-        private ISSSequence<AbstractMetadata> _metadata;
+        // chosen: the tree holds no value for this (the descriptor's flags); the name and label are TargetNodePropertyMetadata's.
+        public static readonly ModelObjectPropertyDescriptor<AbstractLink, AbstractNode> TargetNodePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.TargetNodePropertyDescriptor(
+            new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, "TargetNode", "Target", null, null, false, false, false, true, true, false, false, obj => null),
+            obj => TargetNodePropertyMetadata, obj => obj.TargetNode, (obj, val) => obj.TargetNode = val);
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private AbstractNode _targetNode;
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;

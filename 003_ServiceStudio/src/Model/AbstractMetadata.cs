@@ -22,6 +22,14 @@ namespace ServiceStudio.Model
     /// </summary>
     public abstract partial class AbstractMetadata : AbstractObject, IMetadata
     {
+        /// <summary>
+        /// Every metadata kind hangs in a parent's metadata collection (an IParent of AbstractMetadata).
+        /// </summary>
+        public override void Execute(ParentDependentAction action)
+        {
+            action.Execute((IParent<AbstractMetadata>)GetParent(), this);
+        }
+
         #region IMetadata
 
         string IMetadata.Name {

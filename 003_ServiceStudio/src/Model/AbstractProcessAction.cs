@@ -44,7 +44,7 @@ public abstract class AbstractProcessAction: AbstractElementActionSignature, Bri
             typeof(SyntheticInputParameter.Kind),
             false);
 
-    private ISSSequence<SyntheticInputParameter> _syntheticInputParameters;
+    private ISSSequence<SyntheticInputParameter> _syntheticInputParameters = Collections.EmptySequence<SyntheticInputParameter>();
 
 
     public ISSSequence<SyntheticInputParameter> SyntheticInputParameters

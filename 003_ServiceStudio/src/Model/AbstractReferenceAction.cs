@@ -826,7 +826,7 @@ namespace ServiceStudio.Model {
 
 		#endregion
 
-		ISSSequence<ReferenceGenericInputParameter> _inputParameters;
+		ISSSequence<ReferenceGenericInputParameter> _inputParameters = Collections.EmptySequence<ReferenceGenericInputParameter>();
 		public ISSSequence<ReferenceGenericInputParameter> InputParameters
 		{
 			get
@@ -843,7 +843,7 @@ namespace ServiceStudio.Model {
 			}
 		}
 
-		ISSSequence<ReferenceGenericOutputParameter> _outputParameters;
+		ISSSequence<ReferenceGenericOutputParameter> _outputParameters = Collections.EmptySequence<ReferenceGenericOutputParameter>();
 		public ISSSequence<ReferenceGenericOutputParameter> OutputParameters
 		{
 			get

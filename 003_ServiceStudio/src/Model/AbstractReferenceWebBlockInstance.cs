@@ -45,8 +45,8 @@ namespace ServiceStudio.Model
         /// </summary>
         public abstract partial class AbstractReferenceWebBlockInstance : AbstractReferenceTopLevelWidget, IServerWebBlockInstanceWidget, IParent<ReferenceArgument>, IParent<ReferencePlaceholderArgument>
         {
-            private ISSCollection<ReferenceArgument> _arguments;
-            private ISSSequence<ReferencePlaceholderArgument> _placeholderArguments;
+            private ISSCollection<ReferenceArgument> _arguments = Collections.EmptyCollection<ReferenceArgument>();
+            private ISSSequence<ReferencePlaceholderArgument> _placeholderArguments = Collections.EmptySequence<ReferencePlaceholderArgument>();
             private IServerWebBlock _sourceWebBlock;
             private PreviousValue _previousSourceWebBlockValue;
             private Enumerations.DesignMode _designMode;

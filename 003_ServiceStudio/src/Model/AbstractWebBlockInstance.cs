@@ -94,7 +94,7 @@ public abstract partial class AbstractWebBlockInstance : AbstractTopLevelWidget,
 
             private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
 
-            private ISSSequence<WebWidgets.PlaceholderArgument> _placeholderArguments;
+            private ISSSequence<WebWidgets.PlaceholderArgument> _placeholderArguments = Collections.EmptySequence<WebWidgets.PlaceholderArgument>();
 
             private ISSCollection<ReferenceParameterArgument> _referenceParameterArguments = Collections.EmptyCollection<ReferenceParameterArgument>();
 

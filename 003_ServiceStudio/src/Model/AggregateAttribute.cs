@@ -39,7 +39,7 @@ namespace ServiceStudio.Model {
       private PreviousValue _previousTypeValue;
       private string _customName;
       private bool _customNameIsSuffix;
-      private ISSCollection<AttributeReference> _attributesInPreview;
+      private ISSCollection<AttributeReference> _attributesInPreview = Collections.EmptyCollection<AttributeReference>();
       private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
       private bool _typeValueIsValid;
       private IEnumerable<PropertyDescriptor> properties;

@@ -868,6 +868,15 @@ namespace ServiceStudio.Model
             : this((IParent<Assignment>)parent)
         {
         }
+        /// <summary>
+        /// An assignment of the value expression to the variable expression, both given as text.
+        /// </summary>
+        public Assignment(IParent<Assignment> parent, string variable, string value)
+            : this(parent)
+        {
+            SetVariable(variable);
+            SetValue(value);
+        }
         public Assignment(IParent<Assignment> parent) : base(parent.AsAbstractObject)
         {
             _metadata = Collections.EmptySequence<AbstractMetadata>();

@@ -185,8 +185,8 @@ namespace ServiceStudio.Model {
         private static readonly Action<BuiltinScriptAction, AbstractModelFolder> _folderSetter = (obj, val) => obj._folder = val;
 
         // Persistent Children
-        private ISSSequence<GenericInputParameter> _inputParameters;
-        private ISSSequence<GenericOutputParameter> _outputParameters;
+        private ISSSequence<GenericInputParameter> _inputParameters = Collections.EmptySequence<GenericInputParameter>();
+        private ISSSequence<GenericOutputParameter> _outputParameters = Collections.EmptySequence<GenericOutputParameter>();
         private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static readonly Func<BuiltinScriptAction, ISSSequence<GenericInputParameter>> _inputParametersGetter = obj => obj._inputParameters;
         private static readonly Action<BuiltinScriptAction, ISSSequence<GenericInputParameter>> _inputParametersSetter = (obj, val) => obj._inputParameters = val;

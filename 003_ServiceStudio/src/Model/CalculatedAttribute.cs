@@ -35,7 +35,7 @@ namespace ServiceStudio.Model
         IParent<AttributeReference>,
         IParent<AbstractMetadata>
     {
-        private ISSCollection<AttributeReference> _attributesInPreview;
+        private ISSCollection<AttributeReference> _attributesInPreview = Collections.EmptyCollection<AttributeReference>();
         private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private string _name;
         private AbstractExpression _value;

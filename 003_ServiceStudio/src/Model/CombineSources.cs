@@ -28,11 +28,11 @@ namespace ServiceStudio.Model
     {
         public sealed partial class CombineSources : IParent<DataSource>, IParent<JoinCondition>
         {
-            private ISSCollection<DataSource> _sources;
-            private ISSSequence<JoinCondition> _joins;
-            private ISSCollection<CalculatedAttribute> _calculatedAttributes;
-            private ISSSequence<Filter> _filters;
-            private ISSSequence<AttributeSort> _sorts;
+            private ISSCollection<DataSource> _sources = Collections.EmptyCollection<DataSource>();
+            private ISSSequence<JoinCondition> _joins = Collections.EmptySequence<JoinCondition>();
+            private ISSCollection<CalculatedAttribute> _calculatedAttributes = Collections.EmptyCollection<CalculatedAttribute>();
+            private ISSSequence<Filter> _filters = Collections.EmptySequence<Filter>();
+            private ISSSequence<AttributeSort> _sorts = Collections.EmptySequence<AttributeSort>();
             private string _name;
             private IEnumerable<PropertyDescriptor> properties;
             #region Utility methods
@@ -553,7 +553,7 @@ namespace ServiceStudio.Model
                 Debug.Assert(Match.ForeignObject is CombineSources);
                 var combine = (CombineSources)Match.ForeignObject;
 
-                if (!Match.SkipProperty(CollectionIndex.OrderedLeftRightCollection4) && Joins != null)
+                if (!Match.SkipProperty(CollectionIndex.Joins) && Joins != null)
                 {
                     // A change notice is raised only when merging actually moved a child.
                     if (Joins.MergeOrderWith(combine.Joins))
@@ -562,7 +562,7 @@ namespace ServiceStudio.Model
                     }
                 }
 
-                if (!Match.SkipProperty(CollectionIndex.OrderedLeftRightCollection5) && Filters != null)
+                if (!Match.SkipProperty(CollectionIndex.Filters) && Filters != null)
                 {
                     if (Filters.MergeOrderWith(combine.Filters))
                     {
@@ -570,7 +570,7 @@ namespace ServiceStudio.Model
                     }
                 }
 
-                if (!Match.SkipProperty(CollectionIndex.OrderedLeftRightCollection6) && Sorts != null)
+                if (!Match.SkipProperty(CollectionIndex.Sorts) && Sorts != null)
                 {
                     if (Sorts.MergeOrderWith(combine.Sorts))
                     {
@@ -608,15 +608,15 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.OrderedLeftRightCollection1:
+                    case CollectionIndex.Sources:
                         return childKind == AbstractObjectKind<DataSource.Kind>.Instance && childKind.IsAllowedIn(this);
-                    case CollectionIndex.OrderedLeftRightCollection4:
+                    case CollectionIndex.Joins:
                         return childKind == AbstractObjectKind<JoinCondition.Kind>.Instance && childKind.IsAllowedIn(this);
-                    case CollectionIndex.OrderedLeftRightCollection3:
+                    case CollectionIndex.CalculatedAttributes:
                         return childKind == AbstractObjectKind<CalculatedAttribute.Kind>.Instance && childKind.IsAllowedIn(this);
-                    case CollectionIndex.OrderedLeftRightCollection5:
+                    case CollectionIndex.Filters:
                         return childKind == AbstractObjectKind<Filter.Kind>.Instance && childKind.IsAllowedIn(this);
-                    case CollectionIndex.OrderedLeftRightCollection6:
+                    case CollectionIndex.Sorts:
                         return childKind == AbstractObjectKind<AttributeSort.Kind>.Instance && childKind.IsAllowedIn(this);
                     default:
                         return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -627,15 +627,15 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.OrderedLeftRightCollection1:
+                    case CollectionIndex.Sources:
                         return _sources;
-                    case CollectionIndex.OrderedLeftRightCollection4:
+                    case CollectionIndex.Joins:
                         return _joins;
-                    case CollectionIndex.OrderedLeftRightCollection3:
+                    case CollectionIndex.CalculatedAttributes:
                         return _calculatedAttributes;
-                    case CollectionIndex.OrderedLeftRightCollection5:
+                    case CollectionIndex.Filters:
                         return _filters;
-                    case CollectionIndex.OrderedLeftRightCollection6:
+                    case CollectionIndex.Sorts:
                         return _sorts;
                     default:
                         return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -650,7 +650,7 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.OrderedLeftRightCollection1:
+                    case CollectionIndex.Sources:
                         if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             DebugExtensions.MustBeTrue(_sources.IsReadOnly);
@@ -680,7 +680,7 @@ namespace ServiceStudio.Model
                             _sources.AddAll(existingCollection);
                         }
                         break;
-                    case CollectionIndex.OrderedLeftRightCollection4:
+                    case CollectionIndex.Joins:
                         if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             DebugExtensions.MustBeTrue(_joins.IsReadOnly);
@@ -710,7 +710,7 @@ namespace ServiceStudio.Model
                             _joins.AddAll(existingCollection);
                         }
                         break;
-                    case CollectionIndex.OrderedLeftRightCollection3:
+                    case CollectionIndex.CalculatedAttributes:
                         if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             DebugExtensions.MustBeTrue(_calculatedAttributes.IsReadOnly);
@@ -740,7 +740,7 @@ namespace ServiceStudio.Model
                             _calculatedAttributes.AddAll(existingCollection);
                         }
                         break;
-                    case CollectionIndex.OrderedLeftRightCollection5:
+                    case CollectionIndex.Filters:
                         if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             DebugExtensions.MustBeTrue(_filters.IsReadOnly);
@@ -770,7 +770,7 @@ namespace ServiceStudio.Model
                             _filters.AddAll(existingCollection);
                         }
                         break;
-                    case CollectionIndex.OrderedLeftRightCollection6:
+                    case CollectionIndex.Sorts:
                         if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             DebugExtensions.MustBeTrue(_sorts.IsReadOnly);
@@ -810,15 +810,15 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case CollectionIndex.OrderedLeftRightCollection1:
+                    case CollectionIndex.Sources:
                         return Sources.IsEmpty();
-                    case CollectionIndex.OrderedLeftRightCollection4:
+                    case CollectionIndex.Joins:
                         return Joins.IsEmpty();
-                    case CollectionIndex.OrderedLeftRightCollection3:
+                    case CollectionIndex.CalculatedAttributes:
                         return CalculatedAttributes.IsEmpty();
-                    case CollectionIndex.OrderedLeftRightCollection5:
+                    case CollectionIndex.Filters:
                         return Filters.IsEmpty();
-                    case CollectionIndex.OrderedLeftRightCollection6:
+                    case CollectionIndex.Sorts:
                         return Sorts.IsEmpty();
                     default:
                         return base.ChildCollectionIsEmpty(collectionIndex);

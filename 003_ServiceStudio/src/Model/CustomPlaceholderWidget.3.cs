@@ -64,7 +64,7 @@ namespace ServiceStudio.Model
         public sealed partial class CustomPlaceholderWidget : AbstractServerWebWidget, global::BridaNia.Model.UI.IWidget, global::BridaNia.Model.IObject, global::BridaNia.Model.IObjectSignature, global::BridaNia.Model.UI.IWidgetSignature, global::BridaNia.Model.UI.Web.IContent, global::BridaNia.Model.UI.Web.IContentSignature, global::BridaNia.Model.UI.Web.Widgets.IWebWidget, global::BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature, ITopLevelWebWidgetParent, ITopLevelWidgetParent, IObject, global::ServiceStudio.Undo.ITrackableObject, global::ServiceStudio.Serialization.ISSSerializable, IObjectWithIdentifier, IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ICustomCommandTarget, ICustomPlaceholderWidget, IAbstractServerWebWidget, IServerWidget, IWidget, IContentObject, IAbstractWebWidget, ServiceStudio.PluginAPI.Model.IReferenceableObject, ServiceStudio.PluginAPI.Model.IModelObjectWithName, IObjectWithWidgets, IWidgetThatCanHandleDrop, IWebCustomPlaceholderWidget, IParent<AbstractTopLevelWidget>
 
         {
-            private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+            private ISSSequence<AbstractTopLevelWidget> _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
 
             /// <summary>
             /// Returns the collections of this widget that may hold, at any depth, elements of the

@@ -51,10 +51,10 @@ namespace ServiceStudio.Model
         global::ServiceStudio.Model.Interfaces.IReferer, Interfaces.IParent<CustomProperty>
     {
         private ISSSequence<CustomProperty> _customProperties = Collections.EmptySequence<CustomProperty>();
-        private ISSCollection<CustomAction> _customActions;
-        private ISSCollection<Flows.CustomActionFlow> _customActionFlows;
-        private ISSCollection<Flows.CustomCallbackFlow> _customCallbackFlows;
-        private ISSCollection<CustomStructure> _customStructures;
+        private ISSCollection<CustomAction> _customActions = Collections.EmptyCollection<CustomAction>();
+        private ISSCollection<Flows.CustomActionFlow> _customActionFlows = Collections.EmptyCollection<Flows.CustomActionFlow>();
+        private ISSCollection<Flows.CustomCallbackFlow> _customCallbackFlows = Collections.EmptyCollection<Flows.CustomCallbackFlow>();
+        private ISSCollection<CustomStructure> _customStructures = Collections.EmptyCollection<CustomStructure>();
         private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
         private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private bool _customStructuresIsLoaded;

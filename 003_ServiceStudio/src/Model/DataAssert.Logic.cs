@@ -37,7 +37,7 @@ namespace ServiceStudio.Model
             private AbstractExpression _obtained;
             private AbstractRecord _recordDefinition;
             private bool _ignoreExtraRecords;
-            private ISSSequence<ExpectedRecord> _expectedRecords;
+            private ISSSequence<ExpectedRecord> _expectedRecords = Collections.EmptySequence<ExpectedRecord>();
             private IEnumerable<PropertyDescriptor> properties;
             #region Modelling utilities
 

@@ -21,6 +21,11 @@ public static partial class DataSetOperations
     public sealed partial class CombineSources : AbstractTableOperation, ICombineSourcesOperation
     {
         internal bool refreshTypeOnCollectionUpdateDeferred;
+
+        /// <summary>
+        /// Whether this is the operation its data table is rooted in: the data set's main source.
+        /// </summary>
+        public bool IsMainDataSetSource => GetParent() is DataTable table && (object)table.RootOperation == this;
         protected override void OnAfterCollectionUpdate(CollectionMetadata collection, UpdateReason reason)
         {
             if (collection.Index.IsOneOf(CollectionIndex.Sources, CollectionIndex.Joins))

@@ -59,7 +59,7 @@ namespace ServiceStudio.Model
             private AttributesInPreviewWrapper attributesInPreviewWrapper;
             private IDataSource _source;
             private PreviousValue _previousSourceValue;
-            private ISSCollection<AttributeReference> _attributesInPreview;
+            private ISSCollection<AttributeReference> _attributesInPreview = Collections.EmptyCollection<AttributeReference>();
             private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
 #region ShadowConstructor
 

@@ -49,7 +49,7 @@ namespace ServiceStudio.Model
         private DateTime _lastModifiedDate;
         private string _lastMergedBy;
         private DateTime _lastMergedDate;
-        private ISSCollection<AbstractTableOperation> _tableOperations;
+        private ISSCollection<AbstractTableOperation> _tableOperations = Collections.EmptyCollection<AbstractTableOperation>();
         private bool _typeValueIsValid;
         private static readonly Func<DataTable, AbstractType> _typeGetter;
         private static readonly Func<DataTable, PreviousValue> _previousTypeValueGetter;

@@ -358,6 +358,11 @@ namespace ServiceStudio.Model
         /// </summary>
         public bool IsPreviewModeActive { get; set; }
 
+        /// <summary>
+        /// Whether this is the module a test host keeps open while the runtime closes the others.
+        /// </summary>
+        public bool IsMainESpace { get; set; }
+
         public void Close()
         {
             // Closing twice is a no-op. The flag is set first so that code reached during teardown

@@ -164,7 +164,7 @@ namespace ServiceStudio.Model
 
         [DebuggerNonUserCode]
         [DoNotObfuscate]
-        internal void DoWithoutTrackingChanges(Action action)
+        public void DoWithoutTrackingChanges(Action action)
         {
             // Wraps the action as a Func returning false so there is a single implementation of
             // the tracking scope.

@@ -59,7 +59,7 @@ namespace ServiceStudio.Model {
             private string _style = null;
             private string _defaultCaptionStyle = null;
             private string _defaultValueStyle = null;
-            internal ISSSequence<EditRecordRow> _rows;
+            internal ISSSequence<EditRecordRow> _rows = Collections.EmptySequence<EditRecordRow>();
             public AbstractExpression SourceRecord {
                 get { return _sourceRecord; }
                 set { SetSourceRecord(value, SetReason.PropertyChanged); }

@@ -45,7 +45,7 @@ namespace ServiceStudio.Model
             private string _description;
             private ListType _type;
             private PreviousValue _previousTypeValue;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private IEnumerable<PropertyDescriptor> properties;
             #region "Wrappers upgrade"
 

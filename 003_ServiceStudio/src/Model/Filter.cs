@@ -53,7 +53,7 @@ public sealed partial class Filter : AbstractObject,
     public static readonly CollectionMetadata MetadataCollectionMetadata; // assigned nowhere in the first commit
     public static readonly ExpressionPropertyDescriptor<Filter> ConditionPropertyDescriptor; // assigned nowhere in the first commit
     private AbstractExpression _condition;
-    private ISSSequence<AbstractMetadata> _metadata;
+    private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
     private IEnumerable<PropertyDescriptor> properties;
     private static List<IPropertyDescriptor> specificProperties;
     private static List<IPropertyDescriptor> inheritedProperties;

@@ -301,8 +301,8 @@ namespace ServiceStudio.Model
             /// Backing fields for the metadata above. Each collection field pairs with a
             /// CollectionMetadata, and each scalar with a PropertyMetadata and descriptor.
             /// </summary>
-            private ISSSequence<Variables.ProcessInput> _inputParameters;
-            private ISSSequence<Variables.ProcessOutput> _outputParameters;
+            private ISSSequence<Variables.ProcessInput> _inputParameters = Collections.EmptySequence<Variables.ProcessInput>();
+            private ISSSequence<Variables.ProcessOutput> _outputParameters = Collections.EmptySequence<Variables.ProcessOutput>();
             private ISSCollection<AbstractProcessCallback> _processCallbacks;
             private ISSCollection<AbstractProcessAction> _processActions = Collections.EmptyCollection<AbstractProcessAction>();
             private ISSCollection<SyntheticEntity> _processEntities;

@@ -20,8 +20,8 @@ namespace ServiceStudio.Model
         public sealed partial class GroupBy : AbstractTableOperation, BridaNia.Model.Logic.Aggregates.Full.IGroupByOperation, ServiceStudio.Model.Interfaces.IParent<AggregateAttribute>, ServiceStudio.Model.Interfaces.IParent<DetailsAttribute>, ServiceStudio.Model.Interfaces.IParent<GroupByAttribute>
         {
             private ITableOperation _sourceOperation;
-            private ISSCollection<GroupByAttribute> _groupByAttributes;
-            private ISSCollection<AggregateAttribute> _aggregateAttributes;
+            private ISSCollection<GroupByAttribute> _groupByAttributes = Collections.EmptyCollection<GroupByAttribute>();
+            private ISSCollection<AggregateAttribute> _aggregateAttributes = Collections.EmptyCollection<AggregateAttribute>();
             private DetailsAttribute _detailsAttribute;
             private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;
             #region Implementation of IGroupByOperation

@@ -281,9 +281,9 @@ namespace ServiceStudio.Model
             /// Output parameters form an ordered sequence, while the other child collections are
             /// unordered collections.
             /// </summary>
-            ISSSequence<Variables.ActivityOutput> _activityOutputParameters;
+            ISSSequence<Variables.ActivityOutput> _activityOutputParameters = Collections.EmptySequence<Variables.ActivityOutput>();
 
-            ISSCollection<Flows.AbstractActivityCallback> _activityCallbacks;
+            ISSCollection<Flows.AbstractActivityCallback> _activityCallbacks = Collections.EmptyCollection<Flows.AbstractActivityCallback>();
 
             ISSCollection<AbstractActivityElementAction> _activityActions = Collections.EmptyCollection<AbstractActivityElementAction>();
 

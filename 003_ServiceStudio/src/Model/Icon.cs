@@ -87,7 +87,7 @@ namespace ServiceStudio.Model
 
         public bool IsEmpty()
         {
-            return ImageFile.IsEmpty() && Binary.IsEmpty();
+            return ImageFile.IsEmpty() && Binary.IsNullOrEmpty();
         }
 
         public override bool Equals(object obj)

@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
         {
             private AbstractExpression _condition;
             private BridaNia.Model.Implementation.Enumerations.DesignMode _designMode;
-            private ISSSequence<IfBranch> _branches;
+            private ISSSequence<IfBranch> _branches = Collections.EmptySequence<IfBranch>();
             private static readonly Func<If, BridaNia.Model.Implementation.Enumerations.DesignMode> _designModeGetter;
             private static readonly Func<If, ISSSequence<IfBranch>> _branchesGetter;
             private static readonly Func<If, AbstractExpression> _conditionGetter;

@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
         public sealed partial class If : AbstractTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IIfWidget, ServiceStudio.Model.Interfaces.IParent<IfBranch>
         {
             private EXPR.AbstractExpression _condition;
-            private ISSSequence<IfBranch> _branches;
+            private ISSSequence<IfBranch> _branches = Collections.EmptySequence<IfBranch>();
             private string _name;
             private BridaNia.Model.Implementation.Enumerations.DesignMode _designMode;
             private IEnumerable<PropertyDescriptors.PropertyDescriptor> properties;

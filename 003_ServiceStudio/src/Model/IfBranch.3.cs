@@ -30,7 +30,7 @@ namespace ServiceStudio.Model
             ServiceStudio.PluginAPI.Model.UI.IObjectWithWidgets
         {
             private AbstractGridLayoutHelper gridLayout;
-            private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+            private ISSSequence<AbstractTopLevelWidget> _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
             /// <summary>
             /// Every type that may appear anywhere below ChildWidgets, including nested objects
             /// such as arguments and properties. It must be kept in step with what child widgets

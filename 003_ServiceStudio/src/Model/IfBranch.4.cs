@@ -251,7 +251,7 @@ public static partial class SMSWidgets
 
     public sealed partial class IfBranch : AbstractSMSWidget, ITopLevelSMSWidgetParent, IParent<AbstractTopLevelWidget>
     {
-        private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+        private ISSSequence<AbstractTopLevelWidget> _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;
         private static List<IPropertyDescriptor> propertyCollection;

@@ -32,7 +32,7 @@ namespace ServiceStudio.Model
             #region Parenting
             #region Collections
 
-            private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+            private ISSSequence<AbstractTopLevelWidget> _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
 
             // ChildWidgets
             private static readonly Func<IfBranch, ISSSequence<AbstractTopLevelWidget>> _childWidgetsGetter = obj => obj._childWidgets;

@@ -44,7 +44,7 @@ namespace ServiceStudio.Model {
         private string _lastMergedBy;
         private DateTime _lastMergedDate;
         private bool _public;
-        private ISSCollection<LocalizedImage> _localizedImages;
+        private ISSCollection<LocalizedImage> _localizedImages = Collections.EmptyCollection<LocalizedImage>();
         private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;

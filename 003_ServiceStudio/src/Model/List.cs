@@ -12,7 +12,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class List : TutorialWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IParent<TutorialWidgets.ListItem>
         {
-            private ISSSequence<ListItem> _items;
+            private ISSSequence<ListItem> _items = Collections.EmptySequence<ListItem>();
             private static readonly System.Func<List, ISSSequence<ListItem>> _itemsGetter;
             private static readonly System.Action<List, ISSSequence<ListItem>> _itemsSetter;
             public static readonly CollectionMetadata ItemsCollectionMetadata;

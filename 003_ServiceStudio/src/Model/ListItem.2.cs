@@ -33,7 +33,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ListItem : AbstractTutorialWidget, IHtmlElementWidget, ITopLevelTutorialWidgetParent, IParent<AbstractTopLevelWidget>
         {
-            private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+            private ISSSequence<AbstractTopLevelWidget> _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
             private static readonly Func<ListItem, ISSSequence<AbstractTopLevelWidget>> _childWidgetsGetter;
             private static readonly Action<ListItem, ISSSequence<AbstractTopLevelWidget>> _childWidgetsSetter;
             public static readonly CollectionMetadata ChildWidgetsCollectionMetadata;

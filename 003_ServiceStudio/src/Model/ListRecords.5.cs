@@ -23,7 +23,7 @@ namespace ServiceStudio.Model {
             private AbstractExpression _startIndex;
             private ListType _type;
             private AbstractEntity _masterEntity;
-            private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+            private ISSSequence<AbstractTopLevelWidget> _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
             private string _name;
             private string _emptyMessage;
             private global::BridaNia.Model.Implementation.Enumerations.SMSListRecordsLineSeparator _lineSeparator;

@@ -546,7 +546,7 @@ public static partial class NRWebWidgetEvents {
             }
         }
         
-        private ISSSequence<Variables.GenericInputParameter> _inputParameters;
+        private ISSSequence<Variables.GenericInputParameter> _inputParameters = Collections.EmptySequence<Variables.GenericInputParameter>();
         private static readonly System.Func<NRWebWidgetEvents.EventHandler, ISSSequence<Variables.GenericInputParameter>> _inputParametersGetter = (System.Func<NRWebWidgetEvents.EventHandler, ISSSequence<Variables.GenericInputParameter>>)((NRWebWidgetEvents.EventHandler obj) => obj._inputParameters);
         private static readonly System.Action<NRWebWidgetEvents.EventHandler, ISSSequence<Variables.GenericInputParameter>> _inputParametersSetter = (System.Action<NRWebWidgetEvents.EventHandler, ISSSequence<Variables.GenericInputParameter>>)((NRWebWidgetEvents.EventHandler obj,ISSSequence<Variables.GenericInputParameter> val) => obj._inputParameters = val);
         public ISSSequence<Variables.GenericInputParameter> InputParameters {

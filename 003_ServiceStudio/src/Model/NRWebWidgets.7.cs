@@ -172,7 +172,7 @@ namespace ServiceStudio.Model
             }
 
 
-            private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
+            private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets = Collections.EmptySequence<AbstractReferenceTopLevelWidget>();
 
             public ISSSequence<AbstractReferenceTopLevelWidget> ChildWidgets
             {

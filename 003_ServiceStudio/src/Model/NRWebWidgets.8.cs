@@ -52,7 +52,7 @@ namespace ServiceStudio.Model
 		{
 			private EffectiveMarginLeftType _effectiveMarginLeft;
 			private string _height;
-			private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
+			private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets = Collections.EmptySequence<AbstractReferenceTopLevelWidget>();
 			private ISSSequence<ReferenceExtendedProperty> _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
 			private IEnumerable<PropertyDescriptor> properties;
 		

@@ -31,6 +31,11 @@ namespace ServiceStudio.Model
         public abstract partial class AbstractWebInteractiveContentNode : AbstractWebContentNode,
                 IInputParametersProvider, IReferedByName, IParent<JavaScript>, IParent<SerializableInputParameter>, IParent<WebPreparation>, IParent<WebScreenAction>
         {
+            /// <summary>
+            /// Gives the screen or block a new (empty) preparation flow.
+            /// </summary>
+            public WebPreparation CreatePreparation() => new WebPreparation(this);
+
             private static List<IPropertyDescriptor> specificProperties;
             /// <summary>
             /// After the base merge, adopts the foreign version's order of input parameters and

@@ -41,7 +41,7 @@ namespace ServiceStudio.Model {
 			
 			private PreviousValue _previousPlaceholderValue;
 			
-			private ISSSequence< NRWebWidgets.AbstractTopLevelWidget > _childWidgets;
+			private ISSSequence< NRWebWidgets.AbstractTopLevelWidget > _childWidgets = Collections.EmptySequence< NRWebWidgets.AbstractTopLevelWidget >();
 			
 			public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
 				if (collectionIndex == CollectionIndex.Widgets) {

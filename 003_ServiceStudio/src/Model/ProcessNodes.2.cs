@@ -16,8 +16,8 @@ namespace ServiceStudio.Model
 
 		public sealed partial class ConditionalStart : AbstractNamedProcessActivity, IConditionalStartNode, IConditionalStartNodeSignature, ITriggerWithFiltersOwner, IEventFiltersConsumer
 		{
-			private ISSSequence<Variables.ActivityOutput> _activityOutputParameters;
-			private ISSCollection<Flows.AbstractActivityCallback> _activityCallbacks;
+			private ISSSequence<Variables.ActivityOutput> _activityOutputParameters = Collections.EmptySequence<Variables.ActivityOutput>();
+			private ISSCollection<Flows.AbstractActivityCallback> _activityCallbacks = Collections.EmptyCollection<Flows.AbstractActivityCallback>();
 			private ISSCollection<AbstractActivityElementAction> _activityActions = Collections.EmptyCollection<AbstractActivityElementAction>();
 			private ISSCollection<EventFilter> _eventFilters = Collections.EmptyCollection<EventFilter>();
 

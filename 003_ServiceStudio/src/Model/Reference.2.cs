@@ -19,24 +19,24 @@ namespace ServiceStudio.Model
 
     public sealed partial class Reference : AbstractObject, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, IDraggableType, ICustomCommandTarget, IObjectWithDescription, IObjectWithExtendedActions, IObjectWithChangeTracking, IObjectWithCustomizableIcon, IObjectWithTopLevelJsModel, IObjectWithTopLevelJsController, IObjectWithClientEntities, IObjectWithClientVariables, IReferedInScope, IReferedByName, IObjectWithEntities, IObjectWithModelFolder, ITopLevelReferenceElementParent, IReferer
     {
-        private ISSCollection<ReferenceProcess> _referenceProcesses;
-        private ISSCollection<ReferenceWebFlow> _referenceWebFlows;
-        private ISSCollection<NewRuntime.ReferenceWebFlow> _referenceNRWebFlows;
-        private ISSCollection<ReferenceAction> _referenceActions;
-        private ISSCollection<ReferenceServiceAPIMethod> _referenceServiceAPIMethods;
-        private ISSCollection<ReferenceClientAction> _referenceClientActions;
-        private ISSCollection<ReferenceEntity> _referenceEntities;
-        private ISSCollection<ReferenceStructure> _referenceStructures;
-        private ISSCollection<ReferenceRole> _referenceRoles;
-        private ISSCollection<ReferenceImage> _referenceImages;
+        private ISSCollection<ReferenceProcess> _referenceProcesses = Collections.EmptyCollection<ReferenceProcess>();
+        private ISSCollection<ReferenceWebFlow> _referenceWebFlows = Collections.EmptyCollection<ReferenceWebFlow>();
+        private ISSCollection<NewRuntime.ReferenceWebFlow> _referenceNRWebFlows = Collections.EmptyCollection<NewRuntime.ReferenceWebFlow>();
+        private ISSCollection<ReferenceAction> _referenceActions = Collections.EmptyCollection<ReferenceAction>();
+        private ISSCollection<ReferenceServiceAPIMethod> _referenceServiceAPIMethods = Collections.EmptyCollection<ReferenceServiceAPIMethod>();
+        private ISSCollection<ReferenceClientAction> _referenceClientActions = Collections.EmptyCollection<ReferenceClientAction>();
+        private ISSCollection<ReferenceEntity> _referenceEntities = Collections.EmptyCollection<ReferenceEntity>();
+        private ISSCollection<ReferenceStructure> _referenceStructures = Collections.EmptyCollection<ReferenceStructure>();
+        private ISSCollection<ReferenceRole> _referenceRoles = Collections.EmptyCollection<ReferenceRole>();
+        private ISSCollection<ReferenceImage> _referenceImages = Collections.EmptyCollection<ReferenceImage>();
         private ReferenceExtensionContent _referenceExtensionContent;
-        private ISSCollection<ReferenceTheme> _referenceThemes;
-        private ISSCollection<NewRuntime.ReferenceTheme> _nrReferenceThemes;
-        private ISSCollection<ReferenceScript> _referenceScripts;
-        private ISSCollection<ReferenceResource> _referenceResources;
+        private ISSCollection<ReferenceTheme> _referenceThemes = Collections.EmptyCollection<ReferenceTheme>();
+        private ISSCollection<NewRuntime.ReferenceTheme> _nrReferenceThemes = Collections.EmptyCollection<NewRuntime.ReferenceTheme>();
+        private ISSCollection<ReferenceScript> _referenceScripts = Collections.EmptyCollection<ReferenceScript>();
+        private ISSCollection<ReferenceResource> _referenceResources = Collections.EmptyCollection<ReferenceResource>();
         private ReferenceSentinel _sentinel;
-        private ISSCollection<ReferenceModelFolder> _referenceFolders;
-        private ISSCollection<ReferenceDatabaseView> _referenceDatabaseViews;
+        private ISSCollection<ReferenceModelFolder> _referenceFolders = Collections.EmptyCollection<ReferenceModelFolder>();
+        private ISSCollection<ReferenceDatabaseView> _referenceDatabaseViews = Collections.EmptyCollection<ReferenceDatabaseView>();
 
         #region Collections
 

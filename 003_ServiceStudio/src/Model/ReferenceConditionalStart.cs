@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
 {
     public sealed class ReferenceConditionalStart : AbstractReferenceActivity, IConditionalStartNodeSignature, IInputParametersProvider, IParent<ReferenceActivityOutput>, IProcessNodeSignature
     {
-        private ISSSequence<ReferenceActivityOutput> _activityOutputParameters;
+        private ISSSequence<ReferenceActivityOutput> _activityOutputParameters = Collections.EmptySequence<ReferenceActivityOutput>();
         private static readonly Func<ReferenceConditionalStart, ISSSequence<ReferenceActivityOutput>> _activityOutputParametersGetter;
         private static readonly Action<ReferenceConditionalStart, ISSSequence<ReferenceActivityOutput>> _activityOutputParametersSetter;
         public static readonly CollectionMetadata ActivityOutputParametersCollectionMetadata;

@@ -19,7 +19,7 @@ namespace ServiceStudio.Model
             , ServiceStudio.Model.Interfaces.IWebCustomPlaceholderWidget, Model.Interfaces.IParent<WebWidgets.AbstractReferenceTopLevelWidget>
         {
             private string _templateName;
-            private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
+            private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets = Collections.EmptySequence<AbstractReferenceTopLevelWidget>();
             private System.Collections.Generic.IEnumerable<PropertyDescriptor> properties;
             #region BridaNia.Model.UI.IWidgetSignature
             /// <summary>

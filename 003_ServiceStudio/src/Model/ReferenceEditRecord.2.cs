@@ -36,7 +36,7 @@ namespace ServiceStudio.Model
             Interfaces.WebWidgetInterfaces.IEditRecord, IParent<ReferenceEditRecordRow>
         {
             private string _defaultValueStyle;
-            private ISSSequence<ReferenceEditRecordRow> _rows;
+            private ISSSequence<ReferenceEditRecordRow> _rows = Collections.EmptySequence<ReferenceEditRecordRow>();
             private string _style;
             private string _defaultCaptionStyle;
             private IEnumerable<PropertyDescriptor> properties;

@@ -34,7 +34,7 @@ namespace ServiceStudio.Model
         private AbstractExpression _inboxLabel;
         private string _inboxInstructions;
         private bool _skippable;
-        private ISSSequence<ReferenceActivityOutput> _activityOutputParameters;
+        private ISSSequence<ReferenceActivityOutput> _activityOutputParameters = Collections.EmptySequence<ReferenceActivityOutput>();
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;

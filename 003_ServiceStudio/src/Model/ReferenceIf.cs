@@ -52,7 +52,7 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IAbstractWebWidget, IParent<ReferenceIfBranch>
         {
             private AbstractExpression _condition;
-            private ISSSequence<ReferenceIfBranch> _branches;
+            private ISSSequence<ReferenceIfBranch> _branches = Collections.EmptySequence<ReferenceIfBranch>();
             private IEnumerable<PropertyDescriptor> properties;
             // A widget with no text resources yields an empty sequence, never null, so callers can
             // enumerate without checking.

@@ -34,7 +34,7 @@ namespace ServiceStudio.Model {
         private string _originalName;
         private Guid _fullSignatureHash;
         private Guid _compatibilitySignatureHash;
-        private ISSCollection<ReferenceLocalizedImage> _localizedImages;
+        private ISSCollection<ReferenceLocalizedImage> _localizedImages = Collections.EmptyCollection<ReferenceLocalizedImage>();
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;

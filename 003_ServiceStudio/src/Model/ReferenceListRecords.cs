@@ -16,8 +16,8 @@ namespace ServiceStudio.Model
     {
         public sealed partial class ReferenceListRecords : AbstractReferenceTopLevelWidget, BridaNia.Model.UI.Web.Widgets.IListRecordsWidgetSignature, IListRecords, ILegacyWidgetWithFormatting, IObjectWithExtendedProperties, ITopLevelWidgetParent
         {
-            private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
-            private ISSSequence<ReferenceExtendedProperty> _extendedProperties;
+            private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets = Collections.EmptySequence<AbstractReferenceTopLevelWidget>();
+            private ISSSequence<ReferenceExtendedProperty> _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
             private BridaNia.Model.Implementation.Enumerations.ListRecordsLineSeparator _lineSeparator;
             private string _style;
             private BridaNia.Model.Implementation.Enumerations.DesignMode _designMode;

@@ -39,10 +39,10 @@ namespace ServiceStudio.Model {
         private System.Guid _fullSignatureHash;
         private System.Guid _compatibilitySignatureHash;
         private AbstractModelFolder _folder;
-        private ISSSequence<Variables.ReferenceProcessInput> _inputParameters;
-        private ISSSequence<Variables.ReferenceProcessOutput> _outputParameters;
+        private ISSSequence<Variables.ReferenceProcessInput> _inputParameters = Collections.EmptySequence<Variables.ReferenceProcessInput>();
+        private ISSSequence<Variables.ReferenceProcessOutput> _outputParameters = Collections.EmptySequence<Variables.ReferenceProcessOutput>();
         private ISSCollection<AbstractProcessAction> _processActions = Collections.EmptyCollection<AbstractProcessAction>();
-        private ISSCollection<AbstractReferenceActivity> _referenceActivities;
+        private ISSCollection<AbstractReferenceActivity> _referenceActivities = Collections.EmptyCollection<AbstractReferenceActivity>();
         #region IProcessSignature
 
         string IProcessSignature.CreatedBy {

@@ -93,7 +93,7 @@ namespace ServiceStudio.Model
                 }
             }
         }
-        private ISSCollection<ReferenceSampleRecordAttributeValue> _attributeValues;
+        private ISSCollection<ReferenceSampleRecordAttributeValue> _attributeValues = Collections.EmptyCollection<ReferenceSampleRecordAttributeValue>();
         private static readonly Func<ReferenceSampleRecord, ISSCollection<ReferenceSampleRecordAttributeValue>> _attributeValuesGetter = obj => obj._attributeValues;
         private static readonly Action<ReferenceSampleRecord, ISSCollection<ReferenceSampleRecordAttributeValue>> _attributeValuesSetter = (obj, val) => obj._attributeValues = val;
 

@@ -72,8 +72,8 @@ namespace ServiceStudio.Model
         private Guid _fullSignatureHash;
         private Guid _compatibilitySignatureHash;
         private AbstractModelFolder _folder;
-        private ISSSequence<Variables.ReferenceSerializableInputParameter> _inputParameters;
-        private ISSSequence<Variables.ReferenceSerializableOutputParameter> _outputParameters;
+        private ISSSequence<Variables.ReferenceSerializableInputParameter> _inputParameters = Collections.EmptySequence<Variables.ReferenceSerializableInputParameter>();
+        private ISSSequence<Variables.ReferenceSerializableOutputParameter> _outputParameters = Collections.EmptySequence<Variables.ReferenceSerializableOutputParameter>();
         private static readonly Func<ReferenceServiceAPIMethod, string> _nameGetter;
         private static readonly Func<ReferenceServiceAPIMethod, string> _descriptionGetter;
         private static readonly Func<ReferenceServiceAPIMethod, byte[]> _imageGetter;

@@ -25,7 +25,7 @@ namespace ServiceStudio.Model
         // Null means that no timeout expression is set.
         private ServiceStudio.Expressions.AbstractExpression _timeout;
         private bool _skippable;
-        private ISSSequence<Variables.ReferenceActivityOutput> _activityOutputParameters;
+        private ISSSequence<Variables.ReferenceActivityOutput> _activityOutputParameters = Collections.EmptySequence<Variables.ReferenceActivityOutput>();
 
         // These lazy caches are static, so they are shared across all instances.
         private static PropertyDescriptors.PropertyDescriptor[] properties;

@@ -21,14 +21,14 @@ namespace ServiceStudio.Model
    public sealed partial class ReferenceWebBlock : AbstractReferenceWebBlock,
       ServiceStudio.Model.Interfaces.IReferenceWebBlock
    {
-      private ISSSequence<Variables.ReferenceSerializableInputParameter> _inputParameters;
-      private ISSSequence<Variables.ReferenceReferenceParameter> _referenceParameters;
-      private ISSCollection<Variables.ReferenceCustomRuntimeProperty> _customRuntimeProperties;
+      private ISSSequence<Variables.ReferenceSerializableInputParameter> _inputParameters = Collections.EmptySequence<Variables.ReferenceSerializableInputParameter>();
+      private ISSSequence<Variables.ReferenceReferenceParameter> _referenceParameters = Collections.EmptySequence<Variables.ReferenceReferenceParameter>();
+      private ISSCollection<Variables.ReferenceCustomRuntimeProperty> _customRuntimeProperties = Collections.EmptyCollection<Variables.ReferenceCustomRuntimeProperty>();
       private Variables.ReferenceValidRuntimeProperty _validRuntimeProperty;
       private JavaScript _javaScript;
       private ReferenceWebStyleSheet _styleSheet;
-      private ISSSequence<AbstractReferenceTopLevelWidget> _referenceWidgets;
-      private ISSCollection<ReferenceWebBlockCustomEvent> _customEvents;
+      private ISSSequence<AbstractReferenceTopLevelWidget> _referenceWidgets = Collections.EmptySequence<AbstractReferenceTopLevelWidget>();
+      private ISSCollection<ReferenceWebBlockCustomEvent> _customEvents = Collections.EmptyCollection<ReferenceWebBlockCustomEvent>();
       private RichJavaScript _onRenderJavascript;
       #region IChildParent
       

@@ -30,7 +30,7 @@ namespace ServiceStudio.Model
         private static List<IPropertyDescriptor> inheritedProperties;
         private static List<IPropertyDescriptor> propertyCollection;
         private ObjectKey _originalKey;
-        private ISSSequence<ReferenceGenericInputParameter> _inputParameters;
+        private ISSSequence<ReferenceGenericInputParameter> _inputParameters = Collections.EmptySequence<ReferenceGenericInputParameter>();
         private static readonly Func<ReferenceWebBlockCustomEvent, ObjectKey> _originalKeyGetter;
         private static readonly Func<ReferenceWebBlockCustomEvent, ISSSequence<ReferenceGenericInputParameter>> _inputParametersGetter;
         private static readonly Action<ReferenceWebBlockCustomEvent, ObjectKey> _originalKeySetter;

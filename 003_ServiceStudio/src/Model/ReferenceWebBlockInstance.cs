@@ -40,8 +40,8 @@ namespace ServiceStudio.Model
 			private IClientWebBlock _sourceWebBlock;
 			private PreviousValue _previousSourceWebBlockValue;
 			private DesignMode _designMode;
-			private ISSCollection<ReferenceArgument> _arguments;
-			private ISSSequence<ReferencePlaceholderArgument> _placeholderArguments;
+			private ISSCollection<ReferenceArgument> _arguments = Collections.EmptyCollection<ReferenceArgument>();
+			private ISSSequence<ReferencePlaceholderArgument> _placeholderArguments = Collections.EmptySequence<ReferencePlaceholderArgument>();
 			private IEnumerable<PropertyDescriptor> properties;		
 	
 			#region IWidgetSignature

@@ -30,8 +30,8 @@ namespace ServiceStudio.Model {
     
     public sealed partial class ReferenceWebFlow : AbstractObject, IPassiveTopLevelReferenceElement,
         IReferenceWebFlow, IObjectWithDescription, IObjectWithModelFolder {
-        private ISSCollection<ReferenceWebScreen> _referenceWebScreens;
-        private ISSCollection<ReferenceWebBlock> _referenceWebBlocks;
+        private ISSCollection<ReferenceWebScreen> _referenceWebScreens = Collections.EmptyCollection<ReferenceWebScreen>();
+        private ISSCollection<ReferenceWebBlock> _referenceWebBlocks = Collections.EmptyCollection<ReferenceWebBlock>();
         private ReferenceFlowExceptionHandlingFlow _flowExceptionHandler;
         
         /// <summary>

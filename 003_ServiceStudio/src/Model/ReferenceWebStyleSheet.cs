@@ -45,8 +45,8 @@ namespace ServiceStudio.Model
         private string _value;
         private string _userValue;
         private string _generatedValue;
-        private ISSSequence<ReferenceStyleSheetImage> _referenceStyleSheetImages;
-        private ISSSequence<ReferenceStyleSheetResource> _referenceStyleSheetResources;
+        private ISSSequence<ReferenceStyleSheetImage> _referenceStyleSheetImages = Collections.EmptySequence<ReferenceStyleSheetImage>();
+        private ISSSequence<ReferenceStyleSheetResource> _referenceStyleSheetResources = Collections.EmptySequence<ReferenceStyleSheetResource>();
         private static readonly Func<ReferenceWebStyleSheet, string> _valueGetter;
         private static readonly Func<ReferenceWebStyleSheet, string> _userValueGetter;
         private static readonly Func<ReferenceWebStyleSheet, string> _generatedValueGetter;

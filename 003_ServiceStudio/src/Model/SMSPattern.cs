@@ -572,7 +572,7 @@ namespace ServiceStudio.Model
     private ISSCollection<Argument> _arguments = Collections.EmptyCollection<Argument>();
     private static readonly Func<SMSPattern, ISSCollection<Argument>> _argumentsGetter = obj => obj._arguments;
     private static readonly Action<SMSPattern, ISSCollection<Argument>> _argumentsSetter = (obj, val) => obj._arguments = val;
-    private ISSSequence<SMSPatternToken> _patternTokens;
+    private ISSSequence<SMSPatternToken> _patternTokens = Collections.EmptySequence<SMSPatternToken>();
     private static readonly Func<SMSPattern, ISSSequence<SMSPatternToken>> _patternTokensGetter = obj => obj._patternTokens;
     private static readonly Action<SMSPattern, ISSSequence<SMSPatternToken>> _patternTokensSetter = (obj, val) => obj._patternTokens = val;
     private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();

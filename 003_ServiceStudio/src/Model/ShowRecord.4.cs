@@ -29,7 +29,7 @@ namespace ServiceStudio.Model
       ServiceStudio.Model.Interfaces.IRecordCompositeWidget,
       ServiceStudio.Model.Interfaces.IObjectWithTypeDependentOnRecordDefinition, IParent<AbstractTopLevelWidget>
     {
-      private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+      private ISSSequence<AbstractTopLevelWidget> _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
       private AbstractExpression _sourceRecord;
       [DebuggerNonUserCode]
       public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()

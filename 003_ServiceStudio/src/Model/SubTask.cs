@@ -14,10 +14,10 @@ namespace ServiceStudio.Model
         public sealed partial class SubTask : AbstractTutorialWidget, IReferedInScope, IReferedByName, ITopLevelTutorialWidgetParent, IObjectWithPreparation, IObjectWithTaskValidations, IObjectWithWritableName, IParent<Variables.LocalVariable>
         {
             private string _name;
-            private ISSSequence<Variables.LocalVariable> _localVariables;
+            private ISSSequence<Variables.LocalVariable> _localVariables = Collections.EmptySequence<Variables.LocalVariable>();
             private ScriptFlows.TaskPreparation _preparation;
             private ScriptFlows.TaskValidations _taskValidations;
-            private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+            private ISSSequence<AbstractTopLevelWidget> _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
             private IEnumerable<PropertyDescriptor> properties;
             public sealed override AbstractTutorialWidgetKind AbstractTutorialWidgetKind
             {

@@ -29,7 +29,7 @@ namespace ServiceStudio.Model
             private static readonly Action<Switch, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
             public static readonly CollectionMetadata ConditionsCollectionMetadata; // assigned nowhere in the first commit
             public static readonly CollectionMetadata MetadataCollectionMetadata; // assigned nowhere in the first commit
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
             private static List<IPropertyDescriptor> propertyCollection;
@@ -106,7 +106,7 @@ namespace ServiceStudio.Model
                     yield return LinksCollectionMetadata;
                 }
             }
-            private ISSCollection<SwitchCondition> _conditions;
+            private ISSCollection<SwitchCondition> _conditions = Collections.EmptyCollection<SwitchCondition>();
             
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {

@@ -68,7 +68,7 @@ namespace ServiceStudio.Model
             ServiceStudio.Model.Interfaces.IAbstractWebWidget,
             ServiceStudio.Model.Interfaces.IObjectWithWritableName, ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.WebWidgets.TableRow>
         {
-            private ISSSequence<TableRow> _rows;
+            private ISSSequence<TableRow> _rows = Collections.EmptySequence<TableRow>();
             // This lists the child collections that may hold objects of type Type at any depth,
             // including objects nested inside rows. Types are matched by exact equality, not by
             // assignability, so a subtype missing from the list yields nothing. Because this is an

@@ -128,7 +128,7 @@ namespace ServiceStudio.Model {
 				if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWidget)) { yield return CellsCollectionMetadata; yield break; }
 				AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
 			}
-			private  ISSSequence<TableRecordsDataCell> _cells;
+			private  ISSSequence<TableRecordsDataCell> _cells = Collections.EmptySequence<TableRecordsDataCell>();
 			public ISSSequence<TableRecordsDataCell> Cells {
 				get {
 					return _cells;

@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
     public sealed partial class Theme : AbstractTheme, BridaNia.Model.UI.ITheme, BridaNia.Model.IObject, BridaNia.Model.IObjectSignature, BridaNia.Model.UI.IThemeSignature, BridaNia.Model.IShareable<BridaNia.Model.UI.ITheme, BridaNia.Model.UI.IThemeSignature>, BridaNia.Model.IShareable, BridaNia.Model.UI.Web.IWebTheme, BridaNia.Model.UI.Web.IWebThemeSignature, BridaNia.Model.IShareable<BridaNia.Model.UI.Web.IWebTheme, BridaNia.Model.UI.Web.IWebThemeSignature>, ITopLevelReferenceableElement, IUserVisibleReferenceableElement, IReferenceableElement, IObject, ITrackableObject, ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, IXmlSerializable, ServiceStudio.Commands.ICommandTarget, IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, IObjectWithWritableName, IObjectWithDescription, IDownloadAndOpenTarget, IObjectWithChangeTracking, IReferer, IObjectWithWebStyleSheet, IObjectWithInvisibleWebStyleSheet, IParent<AbstractMetadata>, IParent<InvisibleWebStyleSheet>, IParent<ThemeValues>, IParent<WebStyleSheet>
     {
         internal bool settingGridProperties;
-        private ISSCollection<ThemeValues> _themeValues;
+        private ISSCollection<ThemeValues> _themeValues = Collections.EmptyCollection<ThemeValues>();
         private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private Flows.WebFlow _errorHandlingFlow;
         private PreviousValue _previousErrorHandlingFlowValue;

@@ -335,7 +335,7 @@ namespace ServiceStudio.Model
 
             private AbstractExpression _condition;
             private DesignMode _designMode;
-            private ISSSequence<IfBranch> _branches;
+            private ISSSequence<IfBranch> _branches = Collections.EmptySequence<IfBranch>();
 
             private static readonly Func<If, AbstractExpression> _conditionGetter = obj => obj._condition;
             private static readonly Action<If, AbstractExpression> _conditionSetter = (obj, val) => obj._condition = val;
@@ -900,7 +900,7 @@ namespace ServiceStudio.Model
         {
             #region Sequences
 
-            private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+            private ISSSequence<AbstractTopLevelWidget> _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
             private static readonly System.Func<IfBranch, ISSSequence<AbstractTopLevelWidget>> _childWidgetsGetter =
                 obj => obj._childWidgets;
             private static readonly System.Action<IfBranch, ISSSequence<AbstractTopLevelWidget>> _childWidgetsSetter =

@@ -30,7 +30,7 @@ namespace ServiceStudio.Model
     {
     public sealed partial class SubTasksContainer : TutorialWidgets.AbstractTopLevelWidget, ServiceStudio.Model.Interfaces.IHtmlElementWidget, ServiceStudio.Model.Interfaces.IWidget, ServiceStudio.Model.Interfaces.IContentObject, ServiceStudio.Model.Interfaces.IObject, ServiceStudio.Undo.ITrackableObject, ServiceStudio.Serialization.ISSSerializable, ServiceStudio.WeakReferences.IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ServiceStudio.Commands.ICommandTarget, ServiceStudio.Import.IImportTarget, ServiceStudio.CopyPaste.IPasteTarget, ServiceStudio.DragDrop.IDropTarget, ServiceStudio.DragDrop.IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, BridaNia.Model.IObjectSignature, ServiceStudio.Model.HtmlModel.IHtmlElement, IParent<TutorialWidgets.SubTask>
     {
-    private ISSSequence<SubTask> _subTasks;
+    private ISSSequence<SubTask> _subTasks = Collections.EmptySequence<SubTask>();
     private static readonly Func<SubTasksContainer, ISSSequence<SubTask>> _subTasksGetter;
     private static readonly Action<SubTasksContainer, ISSSequence<SubTask>> _subTasksSetter;
     public static readonly CollectionMetadata SubTasksCollectionMetadata;

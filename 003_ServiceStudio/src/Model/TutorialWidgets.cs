@@ -64,7 +64,7 @@ using ServiceStudio.UserSettings;
 
             public sealed override AbstractTopLevelWidgetKind AbstractTopLevelWidgetKind { get { return AbstractContainerKind; } }
         
-            private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+            private ISSSequence<AbstractTopLevelWidget> _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
             /// <summary>
             /// The static delegates let the undo machinery read and write the private field without
             /// reflection, and without a closure per instance.

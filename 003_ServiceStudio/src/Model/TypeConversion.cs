@@ -80,8 +80,8 @@ namespace ServiceStudio.Model {
         private PreviousValue _previousSourceElementTypeValue;
         private AbstractType _targetElementType;
         private PreviousValue _previousTargetElementTypeValue;
-        private ISSSequence<AttributeMapping> _attributesMappings;
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AttributeMapping> _attributesMappings = Collections.EmptySequence<AttributeMapping>();
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private IEnumerable<PropertyDescriptor> properties;
         private static List<IPropertyDescriptor> specificProperties;
         private static List<IPropertyDescriptor> inheritedProperties;

@@ -41,7 +41,7 @@ namespace ServiceStudio.Model
                                               IEventHandlerTarget, IModelObjectWithName,
                                               IParent<Variables.GenericInputParameter>, IParent<AbstractMetadata>
     {
-        private ISSSequence<Variables.GenericInputParameter> _inputParameters;
+        private ISSSequence<Variables.GenericInputParameter> _inputParameters = Collections.EmptySequence<Variables.GenericInputParameter>();
         private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private static List<PropertyDescriptors.IPropertyDescriptor> specificProperties;
         private static List<PropertyDescriptors.IPropertyDescriptor> inheritedProperties;

@@ -36,8 +36,8 @@ namespace ServiceStudio.Model
 {
 	public sealed partial class WebReference : AbstractObject, IObjectWithOriginalName, IReadOnlyObjectWithMutableName, IObjectWithWritableName, IObjectWithExtendedActions, IObjectWithChangeTracking, IObjectWithOriginalDescription, IObjectWithDescription, IObjectWithModelFolder, IReferer, IParent<WebReferenceExternalSchema>, IParent<WebReferenceImport>, IParent<WebReferenceMethod>, IParent<WebReferenceStructure>
 	{
-		private ISSCollection<WebReferenceMethod> _webReferenceMethods;
-		private ISSCollection<WebReferenceStructure> _webReferenceStructures;
+		private ISSCollection<WebReferenceMethod> _webReferenceMethods = Collections.EmptyCollection<WebReferenceMethod>();
+		private ISSCollection<WebReferenceStructure> _webReferenceStructures = Collections.EmptyCollection<WebReferenceStructure>();
 		private ISSCollection<WebReferenceImport> _imports = Collections.EmptyCollection<WebReferenceImport>();
 		private ISSCollection<WebReferenceExternalSchema> _externalSchemas = Collections.EmptyCollection<WebReferenceExternalSchema>();
 		private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();

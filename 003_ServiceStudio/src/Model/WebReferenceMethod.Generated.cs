@@ -28,8 +28,8 @@ namespace ServiceStudio.Model
     {
          private IEnumerable<TestFlows.AbstractTestCase> dependentTestCases;
          private IEnumerable<Flows.AbstractUserAction> dependentUserActions;
-         private ISSSequence<Variables.WebReferenceGenericInputParameter> _inputParameters;
-         private ISSSequence<Variables.WebReferenceGenericOutputParameter> _outputParameters;
+         private ISSSequence<Variables.WebReferenceGenericInputParameter> _inputParameters = Collections.EmptySequence<Variables.WebReferenceGenericInputParameter>();
+         private ISSSequence<Variables.WebReferenceGenericOutputParameter> _outputParameters = Collections.EmptySequence<Variables.WebReferenceGenericOutputParameter>();
          private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
          private string _name;
          private string _originalDescription;

@@ -46,7 +46,7 @@ namespace ServiceStudio.Model {
         private string _lastMergedBy;
         private DateTime _lastMergedDate;
         private AbstractModelFolder _folder;
-        private ISSCollection<WebServiceMethod> _webServiceMethods;
+        private ISSCollection<WebServiceMethod> _webServiceMethods = Collections.EmptyCollection<WebServiceMethod>();
         private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private bool _webServiceMethodsIsLoaded;
         private IEnumerable<PropertyDescriptor> properties;

@@ -36,7 +36,7 @@ namespace ServiceStudio.Model
 		
 		public sealed partial class EditRecordRow : AbstractSingleRecordRow, IEditRecordRow, IParent<WebWidgets.EditRecordCell>, BridaNia.Model.UI.IWidget, IWidgetSignature, IRowWidget, IRowWidgetSignature
 		{
-			private ISSSequence<EditRecordCell> _cells;
+			private ISSSequence<EditRecordCell> _cells = Collections.EmptySequence<EditRecordCell>();
 			private static readonly System.Func<EditRecordRow, ISSSequence<EditRecordCell>> _cellsGetter;
 			private static readonly System.Action<EditRecordRow, ISSSequence<EditRecordCell>> _cellsSetter;
 			public static readonly CollectionMetadata CellsCollectionMetadata;

@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
         public abstract partial class AbstractCell : AbstractServerWebWidget, IParent<AbstractTopLevelWidget>, IParent<ExtendedProperty>
         {
             private AbstractGridLayoutHelper gridLayout;
-            private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+            private ISSSequence<AbstractTopLevelWidget> _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
             private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
             private string _name;
             private string _height;

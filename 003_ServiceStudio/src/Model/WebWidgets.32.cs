@@ -35,7 +35,7 @@ namespace ServiceStudio.Model {
     using global::ServiceStudio.Common.FeatureManagement;
     public static partial class WebWidgets {
         public sealed partial class ReferenceEditRecordRow : WebWidgets.AbstractReferenceSingleRecordRow, BridaNia.Model.UI.IWidgetSignature, BridaNia.Model.UI.Web.Widgets.IRowWidgetSignature, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IEditRecordRow, ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IAbstractRow, ServiceStudio.Model.Interfaces.IParent<WebWidgets.ReferenceEditRecordCell> {
-            private ISSSequence<ReferenceEditRecordCell> _cells;
+            private ISSSequence<ReferenceEditRecordCell> _cells = Collections.EmptySequence<ReferenceEditRecordCell>();
             private static readonly Func<ReferenceEditRecordRow, ISSSequence<ReferenceEditRecordCell>> _cellsGetter;
             private static readonly Action<ReferenceEditRecordRow, ISSSequence<ReferenceEditRecordCell>> _cellsSetter;
             public static readonly CollectionMetadata CellsCollectionMetadata;

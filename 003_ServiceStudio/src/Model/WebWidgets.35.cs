@@ -30,7 +30,7 @@ namespace ServiceStudio.Model
           , BridaNia.Model.UI.IWidgetSignature
         , ServiceStudio.Model.Interfaces.WebWidgetInterfaces.IIf, Interfaces.IParent<WebWidgets.ReferenceIfBranch>
     {
-      private ISSSequence<ReferenceIfBranch> _branches;
+      private ISSSequence<ReferenceIfBranch> _branches = Collections.EmptySequence<ReferenceIfBranch>();
       private static List<IPropertyDescriptor> specificProperties;
       private static List<IPropertyDescriptor> inheritedProperties;
       private static List<IPropertyDescriptor> propertyCollection;

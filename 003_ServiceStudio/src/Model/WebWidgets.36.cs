@@ -174,7 +174,7 @@ namespace ServiceStudio.Model
       /// <summary>
       /// Fixed representation of the field <see cref="ChildWidgets"/>.
       /// </summary>
-      private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
+      private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets = Collections.EmptySequence<AbstractReferenceTopLevelWidget>();
 
       /// <summary>
       /// Gets or sets the value of the property <see cref="ChildWidgets"/>.

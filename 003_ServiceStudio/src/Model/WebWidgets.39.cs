@@ -153,7 +153,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// This stays null until the first child is added.
             /// </summary>
-            private ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget> _childWidgets;
+            private ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget> _childWidgets = Collections.EmptySequence<WebWidgets.AbstractReferenceTopLevelWidget>();
 
             public override bool IsMergeUnit => false;
             public override bool SupportsReplace => false;

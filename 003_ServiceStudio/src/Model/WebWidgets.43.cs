@@ -710,7 +710,7 @@ namespace ServiceStudio.Model
                 public ReferenceTableRecordsDataRowScopeEntry(ServiceStudio.Scope.ScopeEntry parent, AbstractObject context, ReferenceTableRecordsDataRow owner) : base(parent, context, owner) { }
             }
 
-            private ISSSequence<WebWidgets.ReferenceTableRecordsDataCell> _cells;
+            private ISSSequence<WebWidgets.ReferenceTableRecordsDataCell> _cells = Collections.EmptySequence<WebWidgets.ReferenceTableRecordsDataCell>();
             #region ExpressionReferenceableProperties
             /// <summary>
             /// Lists the child collections of this row that can hold elements of type TElement, for

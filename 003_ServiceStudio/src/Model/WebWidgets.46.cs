@@ -457,7 +457,7 @@ namespace ServiceStudio.Model
                 ServiceStudio.Model.AbstractObject.CheckIfTypeIsInTypesForESpaceElementSelector(typeof(Type));
             }
 
-            private ISSSequence<ServiceStudio.Model.WebWidgets.ShowRecordCell> _cells;
+            private ISSSequence<ServiceStudio.Model.WebWidgets.ShowRecordCell> _cells = Collections.EmptySequence<ServiceStudio.Model.WebWidgets.ShowRecordCell>();
             public ISSSequence<ServiceStudio.Model.WebWidgets.ShowRecordCell> Cells
             {
                 get { return _cells; }

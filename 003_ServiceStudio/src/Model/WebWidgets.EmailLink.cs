@@ -14,7 +14,7 @@ public sealed partial class EmailLink : WebWidgets.AbstractTopLevelWidget
     public static readonly PropertyDescriptors.PropertyDescriptor<EmailLink, ISSSequence<AbstractTopLevelWidget>> ChildWidgetsPropertyDescriptor; // assigned nowhere in the first commit
     public static readonly PropertyDescriptors.PropertyDescriptor<EmailLink, ISSSequence<ExtendedProperty>> ExtendedPropertiesPropertyDescriptor; // assigned nowhere in the first commit
     public static readonly PropertyDescriptors.PropertyDescriptor<EmailLink, WebWidgetEvents.EmailLinkOnClick> OnClickPropertyDescriptor; // assigned nowhere in the first commit
-    private ISSSequence<AbstractTopLevelWidget> _childWidgets;
+    private ISSSequence<AbstractTopLevelWidget> _childWidgets = Collections.EmptySequence<AbstractTopLevelWidget>();
     private WebWidgetEvents.EmailLinkOnClick _onClick;
     private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
 [DebuggerNonUserCode]

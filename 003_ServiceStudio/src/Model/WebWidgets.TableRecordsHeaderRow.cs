@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class TableRecordsHeaderRow : IParent<TableRecordsHeaderCell>
         {
-            private ISSSequence<TableRecordsHeaderCell> _cells;
+            private ISSSequence<TableRecordsHeaderCell> _cells = Collections.EmptySequence<TableRecordsHeaderCell>();
             private static readonly Func<TableRecordsHeaderRow, ISSSequence<TableRecordsHeaderCell>> _cellsGetter;
             private static readonly Action<TableRecordsHeaderRow, ISSSequence<TableRecordsHeaderCell>> _cellsSetter;
             public static readonly CollectionMetadata CellsCollectionMetadata;

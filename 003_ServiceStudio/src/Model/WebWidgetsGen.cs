@@ -29,7 +29,7 @@ namespace ServiceStudio.Model {
 		#region AbstractReferenceCell
 		public abstract partial class AbstractReferenceCell : AbstractReferenceServerWebWidget, WebWidgetInterfaces.IAbstractCell, ILegacyWidgetWithFormatting, IObjectWithExtendedProperties, IObjectWithSizeProperties, ITopLevelWebWidgetParent, IParent<ReferenceExtendedProperty>, IParent<WebWidgets.AbstractReferenceTopLevelWidget>
 		{
-			private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets;
+			private ISSSequence<AbstractReferenceTopLevelWidget> _childWidgets = Collections.EmptySequence<AbstractReferenceTopLevelWidget>();
 			private ISSSequence<ReferenceExtendedProperty> _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
 			#region Properties
 			public ISSSequence<WebWidgets.AbstractReferenceTopLevelWidget> ChildWidgets

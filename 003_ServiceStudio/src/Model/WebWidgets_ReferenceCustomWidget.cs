@@ -5,7 +5,7 @@ namespace ServiceStudio.Model {
     public static partial class WebWidgets {
         public partial class ReferenceCustomWidget : AbstractReferenceTopLevelWidget, CustomWidgetCommonBehaviors.ICustomWidgetCommon, ServiceStudio.Model.Interfaces.IParent<ReferenceCustomProperty>, ServiceStudio.Model.Interfaces.IParent<ReferenceExtendedProperty>, ServiceStudio.Model.Interfaces.IParent<WebWidgets.ReferenceCustomPlaceholderWidget> {
             private ISSSequence<ReferenceCustomProperty> _customProperties = Collections.EmptySequence<ReferenceCustomProperty>();
-            private ISSSequence<ReferenceCustomPlaceholderWidget> _childPlaceholders;
+            private ISSSequence<ReferenceCustomPlaceholderWidget> _childPlaceholders = Collections.EmptySequence<ReferenceCustomPlaceholderWidget>();
             private ISSSequence<ReferenceExtendedProperty> _extendedProperties = Collections.EmptySequence<ReferenceExtendedProperty>();
             /// <summary>
             /// Maps a requested child type to the collections that may hold such a child at any

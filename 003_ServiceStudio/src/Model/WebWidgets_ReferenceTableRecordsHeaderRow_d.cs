@@ -43,7 +43,7 @@ namespace ServiceStudio.Model
         /// <seealso cref="global::System.Collections.Generic.IEnumerable{BridaNia.Model.IExtendedPropertySignature}"/>
         public sealed partial class ReferenceTableRecordsHeaderRow
         {
-            private ISSSequence<ReferenceTableRecordsHeaderCell> _cells;
+            private ISSSequence<ReferenceTableRecordsHeaderCell> _cells = Collections.EmptySequence<ReferenceTableRecordsHeaderCell>();
             /// <summary>
             /// Gets the kind of this specific abstract reference table records row.
             /// </summary>

@@ -31,8 +31,8 @@ namespace ServiceStudio.Plugin.GuidedTours.Steps
             {
                 return new GuidedTourPointer
                 {
-                    PointerType = GuidedTourPointer.GuidedTourPointerType.Builtin,
-                    PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.Bottom,
+                    PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.CoachMarkDialogPointer,
+                    PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.Bottom,
                     PointerPositionLeftOffset = 30,
                     PointerPositionTopOffset = 10
                 };
@@ -41,8 +41,8 @@ namespace ServiceStudio.Plugin.GuidedTours.Steps
             {
                 return new GuidedTourPointer
                 {
-                    PointerType = GuidedTourPointer.GuidedTourPointerType.Manual,
-                    PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.Bottom
+                    PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.CoachMarkDialogPointer,
+                    PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.Bottom
                 };
             }
         }

@@ -31,8 +31,8 @@ namespace ServiceStudio.Plugin.GuidedTours.Steps
             {
                 return new GuidedTourPointer
                 {
-                    PointerType = GuidedTourPointer.GuidedTourPointerType.Builtin,
-                    PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.Left,
+                    PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.CoachMarkDialogPointer,
+                    PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.Left,
                     PointerPositionLeftOffset = -21,
                 };
             }
@@ -40,8 +40,8 @@ namespace ServiceStudio.Plugin.GuidedTours.Steps
             {
                 return new GuidedTourPointer
                 {
-                    PointerType = GuidedTourPointer.GuidedTourPointerType.Manual,
-                    PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.Left
+                    PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.CoachMarkDialogPointer,
+                    PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.Left
                 };
             }
         }

@@ -37,8 +37,8 @@ namespace ServiceStudio.Plugin.GuidedTours.Steps
             ElementName = "dummyElemment",
             PointerInfo = new GuidedTourPointer
             {
-                PointerType = GuidedTourPointer.GuidedTourPointerType.Manual,
-                PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.Left
+                PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.CoachMarkDialogPointer,
+                PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.Left
             }
         };
     }

@@ -31,8 +31,8 @@ namespace ServiceStudio.Plugin.GuidedTours.Steps
             {
                 return new GuidedTourPointer
                 {
-                    PointerType = GuidedTourPointer.GuidedTourPointerType.Builtin,
-                    PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.TopRight,
+                    PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.CoachMarkDialogPointer,
+                    PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.TopRight,
                     PointerPositionTopOffset = 36
                 };
             }
@@ -40,8 +40,8 @@ namespace ServiceStudio.Plugin.GuidedTours.Steps
             {
                 return new GuidedTourPointer
                 {
-                    PointerType = GuidedTourPointer.GuidedTourPointerType.Manual,
-                    PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.TopRight,
+                    PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.CoachMarkDialogPointer,
+                    PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.TopRight,
                     PointerPositionTopOffset = 36
                 };
             }

@@ -6,6 +6,7 @@ using BridaNia.RuntimeCommon;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model;
+using ServiceStudio.Presenter;
 
 using OSModel = BridaNia.Model;
 
@@ -36,7 +37,7 @@ namespace ServiceStudio.Plugin.SampleBlocks.Commands
 
 		public override IEnumerable<InteractionType> AllowedInteractionTypes
 		{
-			get { yield return InteractionType.CONTEXTUAL; }
+			get { yield return InteractionType.ContextMenu; }
 		}
 
 		protected override Boolean IsVisible(ICustomCommandTarget target)

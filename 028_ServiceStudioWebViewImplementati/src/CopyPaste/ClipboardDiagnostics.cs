@@ -77,17 +77,17 @@ internal sealed class ClipboardDiagnostics : IClipboardDiagnostics
 
     public void LogChangeDetectionRecovered(ClipboardChangeTrackerResult previousReason)
     {
-        Log(LogLevel.Info, "ClipboardChangeDetectionRecovered", "ChangeDetection", $"previous reason: {previousReason}", isThrottled: false);
+        Log(LogLevel.Information, "ClipboardChangeDetectionRecovered", "ChangeDetection", $"previous reason: {previousReason}", isThrottled: false);
     }
 
     public void LogPasteEnabledFromStaleSnapshot()
     {
-        Log(LogLevel.Info, "PasteEnabledFromStaleSnapshot", "Read");
+        Log(LogLevel.Information, "PasteEnabledFromStaleSnapshot", "Read");
     }
 
     public void LogOmlDataPeekedFromStaleSnapshot()
     {
-        Log(LogLevel.Info, "OmlDataPeekedFromStaleSnapshot", "Read");
+        Log(LogLevel.Information, "OmlDataPeekedFromStaleSnapshot", "Read");
     }
 
     /// <summary>
@@ -97,7 +97,7 @@ internal sealed class ClipboardDiagnostics : IClipboardDiagnostics
     public void LogCacheRefreshed(int textLength, int omlLength)
     {
         Interlocked.Increment(ref successfulReads);
-        Log(LogLevel.Info, "CacheRefreshed", "RefreshCache", $"text: {textLength}, oml: {omlLength}", isThrottled: false);
+        Log(LogLevel.Information, "CacheRefreshed", "RefreshCache", $"text: {textLength}, oml: {omlLength}", isThrottled: false);
     }
 
     public void CountCacheGuessResult(ClipboardCacheGuessResult result)
@@ -108,13 +108,13 @@ internal sealed class ClipboardDiagnostics : IClipboardDiagnostics
     }
 
     /// <summary>
-    /// An exception raises the level from Error to Exception; otherwise both go through the same
+    /// An exception raises the level from Error to Critical; otherwise both go through the same
     /// throttling.
     /// </summary>
     public void LogAnomaly(string kind, string operation, string? description, Exception? exception = null)
     {
         Log(
-            exception is null ? LogLevel.Error : LogLevel.Exception,
+            exception is null ? LogLevel.Error : LogLevel.Critical,
             kind,
             operation,
             description,
@@ -175,7 +175,7 @@ internal sealed class ClipboardDiagnostics : IClipboardDiagnostics
         };
 
         // Adds one count per guess result, with zero for results never counted.
-        if (implementation is ClipboardImplementation.CacheRefreshOnUpdate)
+        if (implementation is ClipboardImplementation.SystemTracked)
         {
             foreach (var guessResult in Enum.GetValues<ClipboardCacheGuessResult>())
             {

@@ -3,6 +3,7 @@ using ServiceStudio.CrashAPI;
 using ServiceStudio.GuidedTourFramework.Model;
 using ServiceStudio.GuidedTourFramework.Validations;
 using ServiceStudio.Presenter;
+using ServiceStudio.Model;
 
 namespace ServiceStudio.GuidedTourFramework.Actions;
 
@@ -55,7 +56,7 @@ internal class ExpressionInAcceleratorPointerSetup : AbstractGuidedTourAction<IT
                 
                 ValidationUtils.SafeSelect(
                     expressionWidget,
-                    nameof(ExpressionInAcceleratorPointerSetup) + "-" + nameof(ValidationParameters.SelectExpressionInAccelerator));
+                    nameof(ExpressionInAcceleratorPointerSetup) + "-" + "SelectExpressionInAccelerator");
             }
         }
     }

@@ -19,6 +19,7 @@ using ServiceStudio.Presenter.DialogWindows;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.View;
 using APIApplicationInfo = ServiceStudio.ServerCommunications.API.ApplicationInfo;
+using UseCaseAppType = ServiceStudio.PluginAPI.Workspace.UseCaseAppType;
 
 namespace ServiceStudio.GuidedTourFramework.Actions;
 
@@ -94,7 +95,7 @@ public sealed class OpenSimplifiedApplicationWizard : AbstractGuidedTourAction<I
     var editorInfo = new ApplicationInfo
     {
       TemplateKey = appKindAndTemplateKey.appTemplateKey.DatabaseValue(),
-      ApplicationKind = appKindAndTemplateKey.appKind,
+      ApplicationKind = (BridaNia.Model.Plugins.SegmentationKind)appKindAndTemplateKey.appKind,
       Name = loggedUserResult?.CompanyInfo?.Name,
       Description = "",
       PrimaryColor = "#DC3023",
@@ -205,7 +206,7 @@ public sealed class OpenSimplifiedApplicationWizard : AbstractGuidedTourAction<I
       if (appInfo != null && appInfo.Name != aggregator.ActiveESpace.DisplayName)
       {
 
-        aggregator.GetPresenterContext().Execute("Rename Module", () =>
+        Command.Execute(aggregator.GetPresenterContext(), "Rename Module", () =>
         {
           aggregator.ActiveESpace.SetName(appInfo.Name);
         });
@@ -225,7 +226,7 @@ public sealed class OpenSimplifiedApplicationWizard : AbstractGuidedTourAction<I
 
       if (mainFlow != null)
       {
-        aggregator.GetPresenterContext().Execute("Select a Screen Template", () =>
+        Command.Execute(aggregator.GetPresenterContext(), "Select a Screen Template", () =>
         {
           // The command is looked up by its display name; if it is not registered, the step does
           // nothing.

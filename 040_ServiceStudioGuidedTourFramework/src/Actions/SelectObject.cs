@@ -23,7 +23,7 @@ namespace ServiceStudio.GuidedTourFramework.Actions
             {
                 // The action parameters hold an object key; keys are compared as strings, and the
                 // first match in the module is used.
-                var objToSelect = TopLevelPresenter.OwnerESpace.GetAllDescendantsOfType<ServiceStudio.Model.AbstractObject>().FirstOrDefault(o => o.Key.ToString() == ActionParameters.ToString());
+                var objToSelect = ((BridaNia.Model.IObjectSignature)TopLevelPresenter.OwnerESpace).GetAllDescendantsOfType<ServiceStudio.Model.AbstractObject>().FirstOrDefault(o => o.Key.ToString() == ActionParameters.ToString());
                 // An unknown key selects nothing and the action still succeeds.
                 if (objToSelect != null)
                 {

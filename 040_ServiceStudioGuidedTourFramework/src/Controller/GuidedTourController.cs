@@ -72,7 +72,7 @@ namespace ServiceStudio.GuidedTourFramework.Controller
             // in.
             ITopLevelPresenter parentPresenter = topLevelPresenter.GetOwnerAggregatorWindow().SelectedTopLevelPresenter;
             // Only a debug check, so a second tour in the same window still proceeds.
-            ShouldBeFalse(IsGuidedTourRunning(parentPresenter), F(GuidedTourIsAlreadyRunningError, guidedTourType, topLevelPresenter));
+            IsGuidedTourRunning(parentPresenter).ShouldBeFalse(GuidedTourIsAlreadyRunningError.F(guidedTourType, topLevelPresenter), ExceptionType.GuidedTour);
             GuidedTourOperator? guidedTourOperator = PluginProvider.GetGuidedTourOperator(guidedTourType);
             IWorkspace? pluginWorkspace = Runtime.Instance.GetPluginWorkspace(topLevelPresenter);
             IGuidedTour? guidedTour = guidedTourOperator?.CreateGuidedTour(pluginWorkspace, tourParameters);
@@ -134,7 +134,7 @@ namespace ServiceStudio.GuidedTourFramework.Controller
         {
             // Validation only moves to the next step when the step's finish mode includes the
             // user-validation flag.
-            if (guidedTourSession.CurrentStep.FinishStepMode.HasFlag(GuidedTourFinishStepMode.WhenUserValidationIsSuccessful))
+            if (guidedTourSession.CurrentStep.FinishStepMode.HasFlag(GuidedTourFinishStepMode.Automatic))
             {
                 viewActions.OnNextButtonClicked(guidedTourSession, viewManager);
             }

@@ -156,7 +156,7 @@ namespace ServiceStudio.GuidedTourFramework.Controller
                 // Either value can be null here. Execute is still called with whatever was
                 // resolved.
                 var eSpaceDefaultTheme = aggregator?.OwnerESpace?.EffectiveDefaultTheme;
-                OpenThemeEditorFromCtxMnu.Instance.Execute(eSpaceDefaultTheme, aggregator);
+                ThemeEditorCommands.OpenThemeEditorFromCtxMnu.Instance.Execute(eSpaceDefaultTheme, aggregator);
             }
 
             var telemetryParameters = new Dictionary<string, object> { { "action", action.ToString() } };

@@ -1,4 +1,5 @@
 using BridaNia.GuidedTour.Framework;
+using BridaNia.GuidedTour.Framework.Model;
 using BridaNia.RuntimeCommon;
 using ServiceStudio.PluginAPI.View;
 using ServiceStudio.Common.FeatureManagement;
@@ -20,9 +21,9 @@ namespace ServiceStudio.GuidedTourFramework.Controller
     {
         private static readonly BuiltInImage[] BuiltInImages =
         {
-            new() { image = GuidedTourBuiltInImages.OpenInBrower, path = "ServiceStudio.Presenter/Images/OpenInBrowser.png" },
+            new() { image = GuidedTourBuiltInImages.OpenInBrowser, path = "ServiceStudio.Presenter/Images/OpenInBrowser.png" },
             new() { image = GuidedTourBuiltInImages.Publish, path = "ServiceStudio.Presenter/Images/Publish.png" },
-            new() { image = GuidedTourBuiltInImages.Data_ON, path = "ServiceStudio.Presenter/Images/Data_On.png" },
+            new() { image = GuidedTourBuiltInImages.Data, path = "ServiceStudio.Presenter/Images/Data_On.png" },
             new() { image = GuidedTourBuiltInImages.Help, path = "ServiceStudio.Presenter/Images/Help32.png" },
             new() { image = GuidedTourBuiltInImages.PopOut, path = "ServiceStudio.Presenter/Images/pop-out.png" },
             new() { image = GuidedTourBuiltInImages.ThemeEditor, path = "ServiceStudio.Framework/Images/ThemeEditor.png" }
@@ -61,8 +62,8 @@ namespace ServiceStudio.GuidedTourFramework.Controller
                 if (!FeaturesProvider.Values.PGE_SAUCE_Tutorial)
                 {
                     var currentStepView = currentStep.CreateStepView() as IViewHost;
-                    // The last argument is true unless FinishStepMode includes NONE.
-                    guidedTourSession.GuidedTourView.AddStepView(currentStepView, stepNumber, null, 0, !currentStep.FinishStepMode.HasFlag(GuidedTourFinishStepMode.NONE));
+                    // The last argument (the Next button) is true when the step can be finished manually.
+                    guidedTourSession.GuidedTourView.AddStepView(currentStepView, stepNumber, null, 0, currentStep.FinishStepMode.HasFlag(GuidedTourFinishStepMode.Manual));
                 }
                 else
                 {
@@ -75,7 +76,7 @@ namespace ServiceStudio.GuidedTourFramework.Controller
                     var mainStepView = mainStep.CreateStepView() as IViewHost;
                     var substepsViews = GetSubstepViews(mainStep).Cast<IViewHost>();
                     
-                    guidedTourSession.GuidedTourView.AddStepView(mainStepView, stepNumber, substepsViews, substepNumber, !currentStep.FinishStepMode.HasFlag(GuidedTourFinishStepMode.NONE));
+                    guidedTourSession.GuidedTourView.AddStepView(mainStepView, stepNumber, substepsViews, substepNumber, currentStep.FinishStepMode.HasFlag(GuidedTourFinishStepMode.Manual));
                     
                     // The pointer stays shown only while this exact step is current and the tour
                     // is running. Once navigation moves on, a pointer from an old step is hidden.

@@ -15,7 +15,7 @@ internal class DialogOpened : AbstractEndingStepValidation<IGuidedTourUserEvent>
 {
     protected override bool InnerValidate(IGuidedTourUserEvent userEvent)
     {
-        return userEvent.UIEventType == GuidedTourUIEventType.DialogOpen &&
+        return userEvent.UIEventType == GuidedTourUIEventType.WindowOpened &&
                userEvent.Label == ValidationParameters.ToString();
     }
 

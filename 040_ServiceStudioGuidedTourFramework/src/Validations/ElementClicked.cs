@@ -13,7 +13,7 @@ internal class ElementClicked : AbstractEndingStepValidation<IGuidedTourUserEven
 {
     protected override bool InnerValidate(IGuidedTourUserEvent userEvent)
     {
-        return userEvent.InteractionType == GuidedTourUserInteractionType.Clicked &&
+        return userEvent.InteractionType == GuidedTourUserInteractionType.LeftClick &&
                userEvent.Label == ValidationParameters.ToString();
     }
 }

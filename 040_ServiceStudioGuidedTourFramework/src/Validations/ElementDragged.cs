@@ -13,7 +13,7 @@ internal class ElementDragged : AbstractEndingStepValidation<IGuidedTourUserEven
     protected override bool InnerValidate(IGuidedTourUserEvent userEvent)
     {
 
-        if (userEvent.InteractionType == GuidedTourUserInteractionType.StopedDragging)
+        if (userEvent.InteractionType == GuidedTourUserInteractionType.DragDrop)
         {
             var draggedLabel = userEvent.Label;
             var expectedLabel = ValidationParameters.ToString();

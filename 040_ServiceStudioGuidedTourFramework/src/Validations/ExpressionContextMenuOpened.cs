@@ -22,7 +22,7 @@ internal class ExpressionContextMenuOpened : AbstractEndingStepValidation<IGuide
     {
         // Reads the selected presenter of the first aggregator window, so only that window is
         // considered.
-        if (userEvent.UIEventType == GuidedTourUIEventType.ContextMenuOpen &&
+        if (userEvent.UIEventType == GuidedTourUIEventType.ContextMenuOpened &&
             userEvent.InteractionArea == InterfaceEditorArea &&
             RuntimeImplementation.Instance.AggregatorWindows.First().SelectedTopLevelPresenter is IAggregatorPresenter aggregator &&
             aggregator.OwnerESpace.ObjectInEdition is ICustomWidget widget &&

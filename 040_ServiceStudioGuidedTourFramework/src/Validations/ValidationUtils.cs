@@ -8,6 +8,7 @@ using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.PluginAPI.Model.UI;
 using ServiceStudio.Presenter;
 using System.Linq;
+using IWidget = BridaNia.Model.UI.IWidget;
 
 namespace ServiceStudio.GuidedTourFramework.Validations;
 

@@ -21,7 +21,7 @@ internal class WidgetContextMenuOpened : AbstractEndingStepValidation<IGuidedTou
     protected override bool InnerValidate(IGuidedTourUserEvent userEvent)
     {
         // Uses only the first aggregator window's selected presenter.
-        if (userEvent.UIEventType == GuidedTourUIEventType.ContextMenuOpen &&
+        if (userEvent.UIEventType == GuidedTourUIEventType.ContextMenuOpened &&
             userEvent.InteractionArea == InterfaceEditorArea &&
             RuntimeImplementation.Instance.AggregatorWindows.First().SelectedTopLevelPresenter is IAggregatorPresenter aggregator &&
             aggregator.OwnerESpace.ObjectInEdition is ICustomWidget widget)

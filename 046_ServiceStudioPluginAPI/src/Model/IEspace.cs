@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using BridaNia.Model.Plugins;
+using ServiceStudio.PluginAPI.Commands;
 using ServiceStudio.PluginAPI.Model.UI;
 
 namespace ServiceStudio.PluginAPI.Model
@@ -7,7 +8,7 @@ namespace ServiceStudio.PluginAPI.Model
     /// <summary>
     /// The module (eSpace) as the plugin model sees it.
     /// </summary>
-    public interface IEspace : IModelObject, IModelObjectWithName
+    public interface IEspace : IModelObject, IModelObjectWithName, ICustomCommandTarget
     {
         SegmentationKind ESpaceType { get; }
 

@@ -80,7 +80,7 @@ namespace ServiceStudio.Mcp.Common
         {
             // The probe is queued behind whatever holds the UI loop, so its completion means the
             // loop drained.
-            var probe = topLevel.ExecuteInContext(() => { }, suppressHistory : true);
+            var probe = topLevel.ExecuteInContext(() => { }, executeWhenTopLevelIsIdle: false);
             // A probe that is still pending after the timeout is left running and completes later
             // on its own.
             return !probe.Wait(BusyProbeTimeout);

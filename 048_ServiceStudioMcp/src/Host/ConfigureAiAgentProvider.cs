@@ -237,7 +237,7 @@ namespace ServiceStudio.Mcp.Host
                 {
                     RefreshServerState(view);
                     NotifyServerStateChanged(presenter, isStarting);
-                }, executeNonBlocking: false, retryRequest: false);
+                }, executeSynchronously: true, executeWhenTopLevelIsIdle: false);
             }, System.Threading.Tasks.TaskScheduler.Default);
 
             // The event is logged as soon as the request is issued, before the task completes, so

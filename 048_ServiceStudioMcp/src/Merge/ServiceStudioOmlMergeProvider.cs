@@ -117,14 +117,14 @@ namespace ServiceStudio.Mcp.Merge
       // its modules and references against the target's.
       ESpace foreignESpace = aggregator.LoadESpace(
         omlBytes,
-        eSpaceToOpenOrLoad: null,
-        notifyNoBlockingAction: null,
-        loadExtensions: true,
-        resetInstanceId: false,
-        localESpace: null,
-        attemptUnfoldESpace: true,
-        isVersionProtectionEnabled: null,
-        attemptErrorRecovery: true);
+        initialLastSavePath: null,
+        onErrorFeedback: null,
+        silentUpgrade: true,
+        forceModified: false,
+        localESpaceToCheckIPP: null,
+        readOnlyMode: false,
+        isIsolated: null,
+        isMergeContext: true);
 
       if (foreignESpace == null)
       {
@@ -150,18 +150,17 @@ namespace ServiceStudio.Mcp.Merge
         aggregator,
         localESpace,
         foreignESpace,
-        targetESpace: null,
-        isReadOnly: false,
-        isPublishModule: false,
-        isModuleVersionUpgrade: false,
+        baseESpace: null,
+        matchByStructureInsteadOfIdentity: false,
+        automaticMerge: true,
+        isFrom1CP: false,
         publishVersionComparison: null,
         automaticMergeHandler: null,
-        applyAutomatically: true,
         unattended: unattended);
 
-      // A window the user closed also counts as success, together with a normal completion. Any
-      // other result means nothing was merged.
-      if (result is MergeOperationResult.Completed or MergeOperationResult.WindowClosedByUser)
+      // Every result that applied the foreign module (a merge, an override, a merge then publish)
+      // counts as success. Cancel and Skip mean nothing was merged.
+      if (result is MergeOperationResult.Merge or MergeOperationResult.Override or MergeOperationResult.MergeAndPublish)
       {
         if (unattended)
         {

@@ -24,7 +24,7 @@ using System.Linq;
 
 namespace ServiceStudio.Commands;
 
-[Command(InteractionType.ServiceStudio, DisplayName = "Convert to Reactive...", ParentDisplayName = "Convert")]
+[Command(InteractionType.ModuleMenu, DisplayName = "Convert to Reactive...", ParentDisplayName = "Convert")]
 public sealed class ConvertToReactiveCommand : AutoRegistryCommand<ConvertToReactiveCommand, IAggregatorPresenter>, IDiscoverable
 {
     private const string PublishingMigrationModuleTitle = "Publishing BridaNiaReactiveMigration module to the server";
@@ -57,7 +57,7 @@ public sealed class ConvertToReactiveCommand : AutoRegistryCommand<ConvertToReac
     protected override CommandResult InnerExecute(IAggregatorPresenter target)
     {
         var originalESpace = target.ActiveESpace;
-        const ShowMessageResult Yes = ShowMessageResult.OK_OR_YES;
+        const ShowMessageResult Yes = ShowMessageResult.Yes;
 
         // Any answer other than OK or Yes, including closing the dialog, cancels the conversion
         // before any server contact.
@@ -108,7 +108,7 @@ public sealed class ConvertToReactiveCommand : AutoRegistryCommand<ConvertToReac
 
                 // Declining the prompt aborts the whole conversion, because the conversion needs
                 // the migration module to be present and current.
-                if (Runtime.Instance.ShowMessage(aggregator, reason, "v1.14.0") == ShowMessageResult.OK_OR_YES)
+                if (Runtime.Instance.ShowMessage(aggregator, reason, "v1.14.0") == ShowMessageResult.Yes)
                 {
                     return PublishBridaNiaReactiveMigrationToServer(aggregator);
                 }
@@ -119,7 +119,7 @@ public sealed class ConvertToReactiveCommand : AutoRegistryCommand<ConvertToReac
             {
                 var reason = TraditionalToReactiveMessageId.ModuleBridaNiaReactiveMigrationOutdated;
 
-                if (Runtime.Instance.ShowMessage(aggregator, reason, reference!.Description!, "v1.14.0") == ShowMessageResult.OK_OR_YES)
+                if (Runtime.Instance.ShowMessage(aggregator, reason, reference!.Description!, "v1.14.0") == ShowMessageResult.Yes)
                 {
                     return PublishBridaNiaReactiveMigrationToServer(aggregator);
                 }
@@ -453,7 +453,7 @@ public sealed class ConvertToReactiveCommand : AutoRegistryCommand<ConvertToReac
     }
 }
 
-[Command(InteractionType.NetlinksAggregator, "Create Exposed to Client-Side Actions")]
+[Command(InteractionType.ESpaceTreeContextMenu, "Create Exposed to Client-Side Actions")]
 public sealed class CreateExposedToClientSideActions : AutoRegistryCommand<CreateExposedToClientSideActions, IFolder>
 {
     protected override bool InnerAppliesTo(IFolder target, IPresenter targetPresenter)
@@ -475,7 +475,7 @@ public sealed class CreateExposedToClientSideActions : AutoRegistryCommand<Creat
 
     protected override CommandResult InnerExecute(IFolder target, IPresenter targetPresenter)
     {
-        IAggregatorPresenter aggregator = targetPresenter.Aggregator();
+        IAggregatorPresenter aggregator = (IAggregatorPresenter)targetPresenter.Aggregator;
         ESpace eSpace = target.OwnerESpace;
 
         CreateUiExposedServerActionWrappers.Execute(aggregator, eSpace);

@@ -16,6 +16,10 @@ using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
+using WebFlow = ServiceStudio.Model.NRFlows.WebFlow;
+using WebScreen = ServiceStudio.Model.NRNodes.WebScreen;
+using WebBlock = ServiceStudio.Model.NRNodes.WebBlock;
+using AbstractWebInteractiveContentNode = ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode;
 
 namespace ServiceStudio.Commands
 {
@@ -310,13 +314,13 @@ namespace ServiceStudio.Commands
 
         internal static ModelFolder GetOrCreateUiExposedFolder(ESpace eSpace)
         {
-            var folder = eSpace.Folders.FirstOrDefault(f => f.ESpaceTreeFolder == ESpaceTreeFolder.UserActions && f.Name == ExposedFolderName);
+            var folder = eSpace.Folders.FirstOrDefault(f => f.ESpaceTreeFolder == ESpaceTreeFolder.ServerActions && f.Name == ExposedFolderName);
             if (folder != null)
             {
                 return folder;
             }
 
-            return new ModelFolder(eSpace, ExposedFolderName, ESpaceTreeFolder.UserActions);
+            return new ModelFolder(eSpace, ExposedFolderName, ESpaceTreeFolder.ServerActions);
         }
 
         private static Dictionary<(ObjectKey OriginalActionKey, string LiteralsFingerprint), UserAction> BuildExistingWrapperCache(ESpace eSpace, ModelFolder uiExposedFolder)
@@ -464,7 +468,7 @@ namespace ServiceStudio.Commands
 
             // Folders are matched by tree section and name rather than by reference. An action
             // sitting in any user-actions folder with the same name counts as exposed.
-            return action.Folder.ESpaceTreeFolder == ESpaceTreeFolder.UserActions
+            return action.Folder.ESpaceTreeFolder == ESpaceTreeFolder.ServerActions
                    && string.Equals(action.Folder.Name, uiExposedFolder.Name, StringComparison.Ordinal);
         }
 

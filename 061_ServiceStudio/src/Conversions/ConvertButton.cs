@@ -11,6 +11,7 @@ using ServiceStudio.Plugin.NRWidgets.Enumerations;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using BridaNia.RuntimeCommon;
 using ButtonWidget = ServiceStudio.Plugin.NRWidgets.Button;
+using CustomPlaceholderWidget = ServiceStudio.Model.NRWebWidgets.CustomPlaceholderWidget;
 
 namespace ServiceStudio.Conversions
 {

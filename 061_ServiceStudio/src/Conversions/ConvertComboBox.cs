@@ -9,6 +9,7 @@ using ServiceStudio.Plugin.NRWidgets;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
 using BridaNia.RuntimeCommon;
 using DropdownWidget = ServiceStudio.Plugin.NRWidgets.Dropdown;
+using CustomPlaceholderWidget = ServiceStudio.Model.NRWebWidgets.CustomPlaceholderWidget;
 
 namespace ServiceStudio.Conversions
 {

@@ -8,6 +8,7 @@ using ServiceStudio.Plugin.NRWidgets;
 using ServiceStudio.Clone;
 using ServiceStudio.Import;
 using BridaNia.RuntimeCommon;
+using CustomPlaceholderWidget = ServiceStudio.Model.NRWebWidgets.CustomPlaceholderWidget;
 
 namespace ServiceStudio.Conversions
 {

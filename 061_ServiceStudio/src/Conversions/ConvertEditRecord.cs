@@ -52,7 +52,7 @@ internal sealed class ConvertEditRecord : CustomWidgetAbstractConverter<ConvertE
         // it its "tr" tag.
         foreach (var child in this.originalObject.GetChildWidgets())
         {
-            child.CloneObject(tCotentPlaceholder);
+            ObjectCloner.CloneObject(child, tCotentPlaceholder);
         }
     }
 }

@@ -39,7 +39,7 @@ internal sealed class ConvertEditRecordCell : CustomWidgetAbstractConverter<Conv
         // AbstractTopLevelWidget.
         foreach (Model.WebWidgets.AbstractTopLevelWidget child in this.originalObject.ChildWidgets)
         {
-            child.CloneObject(contentPlaceholder);
+            ObjectCloner.CloneObject(child, contentPlaceholder);
         }
     }
 }

@@ -36,7 +36,7 @@ internal sealed class ConvertEditRecordRow : CustomWidgetAbstractConverter<Conve
 
         foreach (AbstractWidget child in originalObject.GetChildWidgets())
         {
-            child.CloneObject(contentPlaceholder);
+            ObjectCloner.CloneObject(child, contentPlaceholder);
         }
     }
 }

@@ -47,7 +47,7 @@ internal sealed class ConvertForm : CustomWidgetAbstractConverter<ConvertForm, P
             {
                 // Widgets from every source placeholder are flattened into the single "content"
                 // placeholder.
-                childWidget.CloneObject(contentPlaceholder);
+                ObjectCloner.CloneObject(childWidget, contentPlaceholder);
             }
         }
     }

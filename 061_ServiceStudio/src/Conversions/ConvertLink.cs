@@ -61,7 +61,7 @@ namespace ServiceStudio.Conversions {
             // Copy original children into link
             foreach (var childWidget in originalObject.ChildWidgets.ToArray())
             {
-                childWidget.CloneObject(childPlaceholder);
+                ObjectCloner.CloneObject(childWidget, childPlaceholder);
             }
         }
     }

@@ -114,7 +114,7 @@ namespace ServiceStudio.Conversions
                 // Copy original children into newHTML
                 foreach (WebWidgets.AbstractTopLevelWidget childWidget in originalObject.ChildWidgets)
                 {
-                    childWidget.CloneObject(childPlaceholderAdvHTML);
+                    ObjectCloner.CloneObject(childWidget, childPlaceholderAdvHTML);
                 }
                 ((AbstractObject)newList).Delete();
                 newAdvancedHtml.SetName(listName);
@@ -126,7 +126,7 @@ namespace ServiceStudio.Conversions
             // Copy original children into List
             foreach (WebWidgets.AbstractTopLevelWidget childWidget in originalObject.ChildWidgets)
             {
-                childWidget.CloneObject(childPlaceholder);
+                ObjectCloner.CloneObject(childWidget, childPlaceholder);
             }
 
             // Line separator: an empty container is added after the children, inside each item, to

@@ -30,7 +30,7 @@ namespace ServiceStudio.Conversions
             // Here obj is the converted target, and the classic source is fetched from the
             // additional data.
             var webPlaceholder = obj as ServiceStudio.Model.NRWebWidgets.Placeholder;
-            ServiceStudio.Model.WebWidgets.Placeholder originalPlaceholder = sourceAdditionalData.Get().GetSourceObject() as ServiceStudio.Model.WebWidgets.Placeholder;
+            ServiceStudio.Model.WebWidgets.Placeholder originalPlaceholder = ObjectOriginAdditionalData.Get(sourceAdditionalData).GetSourceObject() as ServiceStudio.Model.WebWidgets.Placeholder;
             // An empty style is skipped so the target keeps its default; the style is written as a
             // quoted expression.
             if (!originalPlaceholder.Style.IsNullOrEmpty())

@@ -28,7 +28,7 @@ namespace ServiceStudio.Conversions
             base.Convert(obj, converter, sourceAdditionalData, warnings);
             
             // The source object is fetched but its result is not used.
-            sourceAdditionalData.Get().GetSourceObject();
+            ObjectOriginAdditionalData.Get(sourceAdditionalData).GetSourceObject();
         }
     }
 }

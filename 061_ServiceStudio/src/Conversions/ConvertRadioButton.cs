@@ -9,6 +9,7 @@ using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CustomPlaceholderWidget = ServiceStudio.Model.NRWebWidgets.CustomPlaceholderWidget;
 
 namespace ServiceStudio.Conversions
 {
@@ -58,7 +59,7 @@ namespace ServiceStudio.Conversions
 
             // Removes the default children added by the synchronization, leaving the first
             // placeholder empty.
-            foreach (ServiceStudio.Model.NRWebWidgets.AbstractTopLevelWidget abstractTopLevelWidget in radioButton.ChildPlaceholders.First.ChildWidgets)
+            foreach (ServiceStudio.Model.NRWebWidgets.AbstractTopLevelWidget abstractTopLevelWidget in radioButton.ChildPlaceholders.First().ChildWidgets)
             {
                 abstractTopLevelWidget.Delete();
             }

@@ -9,6 +9,7 @@ using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CustomPlaceholderWidget = ServiceStudio.Model.NRWebWidgets.CustomPlaceholderWidget;
 
 namespace ServiceStudio.Conversions
 {
@@ -65,7 +66,7 @@ namespace ServiceStudio.Conversions
             
             foreach (ShowRecordRow shr in rows)
             {
-                shr.CloneObject(placeholderCustom);
+                ObjectCloner.CloneObject(shr, placeholderCustom);
             }
         }
     }

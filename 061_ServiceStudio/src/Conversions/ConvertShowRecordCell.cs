@@ -9,6 +9,7 @@ using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CustomPlaceholderWidget = ServiceStudio.Model.NRWebWidgets.CustomPlaceholderWidget;
 
 namespace ServiceStudio.Conversions
 {
@@ -51,7 +52,7 @@ namespace ServiceStudio.Conversions
             // Each child is cloned into the td element's "content" placeholder, in source order.
             foreach (ServiceStudio.Model.WebWidgets.AbstractTopLevelWidget atlw in originalObject.ChildWidgets)
             {
-                atlw.CloneObject(placeholder);
+                ObjectCloner.CloneObject(atlw, placeholder);
             }
         }
     }

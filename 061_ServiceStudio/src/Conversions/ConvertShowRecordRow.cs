@@ -8,6 +8,7 @@ using ServiceStudio.Plugin.NRWidgets;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CustomPlaceholderWidget = ServiceStudio.Model.NRWebWidgets.CustomPlaceholderWidget;
 
 namespace ServiceStudio.Conversions
 {
@@ -46,7 +47,7 @@ namespace ServiceStudio.Conversions
             // conversion.
             foreach (AbstractWidget aw in originalObject.GetChildWidgets())
             {
-                aw.CloneObject(placeholder);
+                ObjectCloner.CloneObject(aw, placeholder);
             }
         }
     }

@@ -8,6 +8,7 @@ using ServiceStudio.Plugin.NRWidgets;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CustomPlaceholderWidget = ServiceStudio.Model.NRWebWidgets.CustomPlaceholderWidget;
 
 namespace ServiceStudio.Conversions
 {
@@ -45,7 +46,7 @@ namespace ServiceStudio.Conversions
             // Children keep their source order inside the table element.
             foreach (AbstractWidget aw in originalObject.GetChildWidgets())
             {
-                aw.CloneObject(placeholder);
+                ObjectCloner.CloneObject(aw, placeholder);
             }
         }
     }

@@ -11,6 +11,7 @@ using static ServiceStudio.Model.NRWebWidgets;
 using ServiceStudio.Plugin.NRWidgets;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
+using CustomPlaceholderWidget = ServiceStudio.Model.NRWebWidgets.CustomPlaceholderWidget;
 
 
 namespace ServiceStudio.Conversions {

@@ -15,16 +15,16 @@ namespace ServiceStudio.Conversions
     /// </summary>
     internal sealed class ConvertWebBlock : CustomAutoRegistryKindConversion<ConvertWebBlock>
     {
-        public override AbstractObjectKind SourceKind => Node::AbstractWebInteractiveContentNodeKind<Node::WebBlock.Kind>.Instance;
-        public override AbstractObjectKind TargetKind => NRScript::AbstractWebInteractiveContentNodeKind<NRScript::WebBlock.Kind>.Instance;
+        public override AbstractObjectKind SourceKind => Node.AbstractWebInteractiveContentNodeKind<Node.WebBlock.Kind>.Instance;
+        public override AbstractObjectKind TargetKind => NRScript.AbstractWebInteractiveContentNodeKind<NRScript.WebBlock.Kind>.Instance;
 
         public override void Convert(AbstractObject obj, IObjectConverter converter, Func<string, IImportAdditionalData> sourceAdditionalData, ICollection<string> warnings)
         {
             base.Convert(obj, converter, sourceAdditionalData, warnings);
             
-            var nrObj = obj as NRScript::WebBlock;
+            var nrObj = obj as NRScript.WebBlock;
             var sourceObject = ObjectOriginAdditionalData.Get(sourceAdditionalData);
-            var originalObject = sourceObject.GetSourceObject() as Node::WebBlock;
+            var originalObject = sourceObject.GetSourceObject() as Node.WebBlock;
             
             if (originalObject!.JavaScript != null && !originalObject.JavaScript.Value.IsNullOrEmpty())
             {

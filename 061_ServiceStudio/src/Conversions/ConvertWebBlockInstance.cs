@@ -17,16 +17,16 @@ namespace ServiceStudio.Conversions
     /// </summary>
     internal sealed class ConvertWebBlockInstance : CustomAutoRegistryKindConversion<ConvertWebBlockInstance>
     {
-        public override AbstractObjectKind SourceKind => ParentWidget::AbstractWebBlockInstanceKind<ParentWidget::WebBlockInstance.Kind>.Instance;
-        public override AbstractObjectKind TargetKind => NRParentWidget::AbstractTopLevelWidgetKind<NRParentWidget::WebBlockInstance.Kind>.Instance;
+        public override AbstractObjectKind SourceKind => ParentWidget.AbstractWebBlockInstanceKind<ParentWidget.WebBlockInstance.Kind>.Instance;
+        public override AbstractObjectKind TargetKind => NRParentWidget.AbstractTopLevelWidgetKind<NRParentWidget.WebBlockInstance.Kind>.Instance;
 
         public override void Convert(AbstractObject obj, IObjectConverter converter, Func<string, IImportAdditionalData> sourceAdditionalData, ICollection<string> warnings)
         {
             base.Convert(obj, converter, sourceAdditionalData, warnings);
 
             var sourceObject = ObjectOriginAdditionalData.Get(sourceAdditionalData);
-            var originalObject = sourceObject.GetSourceObject() as ParentWidget::WebBlockInstance;
-            var nrObj = obj as NRParentWidget::WebBlockInstance;
+            var originalObject = sourceObject.GetSourceObject() as ParentWidget.WebBlockInstance;
+            var nrObj = obj as NRParentWidget.WebBlockInstance;
             
             nrObj.SetName(originalObject.Name);
             

@@ -7,6 +7,7 @@ using ServiceStudio.Model.NewRuntime;
 using static ServiceStudio.Model.NRWebWidgets;
 using static ServiceStudio.Model.Variables;
 using static ServiceStudio.Plugin.TraditionalToReactive.MigrationConstants;
+using ReferenceWebBlock = ServiceStudio.Model.NewRuntime.ReferenceWebBlock;
 
 namespace ServiceStudio.Conversions
 {

@@ -50,8 +50,8 @@ namespace ServiceStudio.Model.NewRuntime {
 		private Guid _fullSignatureHash;
 		private Guid _compatibilitySignatureHash;
 		private AbstractModelFolder _folder;
-		private ISSCollection<ReferenceWebScreen> _referenceWebScreens;
-		private ISSCollection<ReferenceWebBlock> _referenceWebBlocks;
+		private ISSCollection<ReferenceWebScreen> _referenceWebScreens = Collections.EmptyCollection<ReferenceWebScreen>();
+		private ISSCollection<ReferenceWebBlock> _referenceWebBlocks = Collections.EmptyCollection<ReferenceWebBlock>();
 		private ReferenceFlowExceptionHandlingFlow _flowExceptionHandler;
 
 		/// <summary>

@@ -48,7 +48,7 @@ namespace ServiceStudio.Model.NewRuntime
         private string _originalName;
         private Guid _fullSignatureHash;
         private Guid _compatibilitySignatureHash;
-        private ISSSequence<ReferenceSerializableInputParameter> _inputParameters;
+        private ISSSequence<ReferenceSerializableInputParameter> _inputParameters = Collections.EmptySequence<ReferenceSerializableInputParameter>();
         private static readonly Func<ReferenceWebScreen, string> _nameGetter;
         private static readonly Func<ReferenceWebScreen, string> _descriptionGetter;
         private static readonly Func<ReferenceWebScreen, byte[]> _imageGetter;

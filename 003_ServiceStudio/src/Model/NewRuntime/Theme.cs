@@ -1646,7 +1646,7 @@ namespace ServiceStudio.Model.NewRuntime
         #endregion
 
         #region ThemeValues
-        private ISSCollection<ThemeValues> _themeValues;
+        private ISSCollection<ThemeValues> _themeValues = Collections.EmptyCollection<ThemeValues>();
         private readonly static Func<Theme, ISSCollection<ThemeValues>> _themeValuesGetter =
             (Theme obj) => { return obj._themeValues; };
         private readonly static Action<Theme, ISSCollection<ThemeValues>> _themeValuesSetter =
@@ -1654,7 +1654,7 @@ namespace ServiceStudio.Model.NewRuntime
         #endregion
 
         #region Metadata
-        private ISSSequence<AbstractMetadata> _metadata;
+        private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
         private readonly static Func<Theme, ISSSequence<AbstractMetadata>> _metadataGetter =
             (Theme obj) => { return obj._metadata; };
         private readonly static Action<Theme, ISSSequence<AbstractMetadata>> _metadataSetter =

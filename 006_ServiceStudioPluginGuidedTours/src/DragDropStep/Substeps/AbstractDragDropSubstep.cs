@@ -29,7 +29,7 @@ namespace ServiceStudio.Plugin.GuidedTours.DragDropStep.Substeps
         /// Resolved on every read, so the target always reflects the stored accelerator parameter.
         /// </summary>
         public override GuidedTourStepTarget GuidedTourPointer => getTarget(acceleratorParameter);
-        public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.ValidationStep;
+        public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.Automatic;
         /// <summary>
         /// Null means the substep shows no view of its own.
         /// </summary>

@@ -24,8 +24,8 @@ namespace ServiceStudio.Plugin.GuidedTours.HelpBox.Steps
             {
                 return new GuidedTourPointer
                 {
-                    PointerType = GuidedTourPointer.GuidedTourPointerType.Builtin,
-                    PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.Bottom,
+                    PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.CoachMarkDialogPointer,
+                    PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.Bottom,
                     PointerPositionLeftOffset = +10,
                 };
             }
@@ -33,8 +33,8 @@ namespace ServiceStudio.Plugin.GuidedTours.HelpBox.Steps
             {
                 return new GuidedTourPointer
                 {
-                    PointerType = GuidedTourPointer.GuidedTourPointerType.Manual,
-                    PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.Bottom
+                    PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.CoachMarkDialogPointer,
+                    PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.Bottom
                 };
 
             }

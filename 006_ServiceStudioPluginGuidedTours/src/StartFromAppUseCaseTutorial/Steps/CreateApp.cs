@@ -15,8 +15,8 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
         private readonly UseCaseAppType useCaseAppType;
         public override GuidedTourStepTarget GuidedTourPointer { get; } = GuidedTourPluginPointerTargets.Elements.GetElementTarget("CreateAppButton").AssignNewPointer(new GuidedTourPointer
         {
-            PointerType = GuidedTourPointer.GuidedTourPointerType.Top,
-            PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.MiddleCenter,
+            PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.ArrowFloatingPointer,
+            PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.Center,
             PointerPositionLeftOffset = 0,
             PointerPositionTopOffset = -25
         });
@@ -27,9 +27,9 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
 
         public override object CreateStepView() => new CreateAppView();
 
-        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.HubPageLeft;
+        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.CenterLeft;
 
-        public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.User;
+        public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.Automatic;
 
         public override IGuidedTourValidationResult GetValidationForEndingStep() => new DialogOpened(DialogOpened.DialogTitle.NewScreen);
 

@@ -13,8 +13,8 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
         private readonly string? ValidatePropertyValue;
         public override GuidedTourStepTarget GuidedTourPointer { get; } = GuidedTourPluginPointerTargets.Elements.GetElementTarget("ScreenTemplateDialogCreateScreenButton").AssignNewPointer(new GuidedTourPointer
         {
-            PointerType = GuidedTourPointer.GuidedTourPointerType.Bottom,
-            PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.Center,
+            PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.ArrowFloatingPointer,
+            PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.Center,
             PointerPositionLeftOffset = 0,
             PointerPositionTopOffset = -25
         });
@@ -25,9 +25,9 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
 
         public override object CreateStepView() => new CreateScreenView();
 
-        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.DevPane;
+        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.CenterRight;
 
-        public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.User;
+        public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.Automatic;
 
         public override IGuidedTourValidationResult? GetValidationForEndingStep() => new ScreenCreated(ValidatePropertyValue);
     }

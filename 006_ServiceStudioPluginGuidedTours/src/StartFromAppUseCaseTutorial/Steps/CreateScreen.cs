@@ -17,7 +17,7 @@ public class CreateScreen : GuidedTourStep
         return new CreateScreenView();
     }
 
-    public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.EndingStep;
+    public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.Manual | GuidedTourFinishStepMode.Automatic;
 
     public override IGuidedTourValidationResult GetValidationForEndingStep()
     {
@@ -31,8 +31,8 @@ public class CreateScreen : GuidedTourStep
     public override GuidedTourStepTarget GuidedTourPointer { get; } =
         GuidedTourPluginPointerTargets.Elements.GetElementTarget("ScreenTemplateDialogCreateScreenButton").AssignNewPointer(new GuidedTourPointer
         {
-            PointerType = GuidedTourPointer.GuidedTourPointerType.Arrow,
-            PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.Right,
+            PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.ArrowPointerWithDialogAttached,
+            PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.Right,
             PointerPositionLeftOffset = 0,
             PointerPositionTopOffset = -25
         });

@@ -19,7 +19,7 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
         /// The widget name is fixed here for the drop validation, while drag and drop targets are
         /// built from the parameter when the substeps run.
         /// </summary>
-        public DragDropWidget(WidgetParameter widgetParameter) : base(GetDragTarget, GetDropTarget, GetPreDragAction, widgetParameter, GetDropValidation(widgetParameter.Name), GuidedTourDialogPosition.DevPane, GuidedTourDialogPosition.HubPageLeft)
+        public DragDropWidget(WidgetParameter widgetParameter) : base(GetDragTarget, GetDropTarget, GetPreDragAction, widgetParameter, GetDropValidation(widgetParameter.Name), GuidedTourDialogPosition.CenterRight, GuidedTourDialogPosition.CenterLeft)
         {
             this.widgetParameter = widgetParameter;
         }
@@ -42,8 +42,8 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
                 ElementPath = GuidedTourPointerTargets.WidgetToDrag.ElementPath
             }.AssignNewPointer(new GuidedTourPointer
             {
-                PointerType = GuidedTourPointer.GuidedTourPointerType.Bottom,
-                PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.MiddleRight,
+                PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.ArrowFloatingPointer,
+                PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.Right,
                 PointerPositionLeftOffset = 0,
                 PointerPositionTopOffset = 0
             });
@@ -56,8 +56,8 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
         {
             return GuidedTourPointerTargets.ActionsPlaceholder.AssignNewPointer(new GuidedTourPointer
             {
-                PointerType = GuidedTourPointer.GuidedTourPointerType.Bottom,
-                PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.BottomRight,
+                PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.ArrowFloatingPointer,
+                PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.BottomRight,
                 PointerPositionLeftOffset = 0,
                 PointerPositionTopOffset = 20
             });

@@ -11,7 +11,7 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
     /// </summary>
     public class OneClickPublish : GuidedTourStep
     {
-        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.MiddleRight;
+        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.CenterRight;
 
         public override object CreateStepView()
         {
@@ -30,12 +30,12 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
                 }
                 .AssignNewPointer(new GuidedTourPointer()
                 {
-                    PointerType = GuidedTourPointer.GuidedTourPointerType.Arrow,
-                    PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.LeftNearBottom,
+                    PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.ArrowPointerWithDialogAttached,
+                    PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.LeftBottom,
                     PointerPositionTopOffset = 36
                 });
 
-        public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.EndingStep;
+        public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.Manual | GuidedTourFinishStepMode.Automatic;
 
         /// <summary>
         /// Completion rests on the server operation state, not on the click, so a click that never
@@ -43,7 +43,7 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
         /// </summary>
         public override IGuidedTourValidationResult GetValidationForEndingStep()
         {
-            return new ServerOperationReachedState(ServiceStudio.GuidedTourFramework.Validations.ServerOperationReachedState.OperationState.Publish);
+            return new ServerOperationReachedState(ServiceStudio.GuidedTourFramework.Validations.ServerOperationReachedState.OperationState.Running);
         }
     }
 }

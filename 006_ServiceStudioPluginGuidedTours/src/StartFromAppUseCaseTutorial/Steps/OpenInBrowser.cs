@@ -14,7 +14,7 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
     public class OpenInBrowser : GuidedTourStep
     {
 
-        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.MiddleRight;
+        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.CenterRight;
 
         /// <summary>
         /// Runs when the step completes; it opens the next-steps dialog instead of leaving the user
@@ -38,22 +38,22 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
                 }
                 .AssignNewPointer(new GuidedTourPointer()
                 {
-                    PointerType = GuidedTourPointer.GuidedTourPointerType.Arrow,
-                    PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.LeftNearBottom,
+                    PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.ArrowPointerWithDialogAttached,
+                    PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.LeftBottom,
                     PointerPositionTopOffset = 36
                 });
 
         /// <summary>
-        /// Auto mode lets the step finish on its own when validation passes, unlike the earlier
-        /// steps, which use EndingStep.
+        /// Automatic alone lets the step finish only on its own when validation passes, unlike the
+        /// earlier steps, which can also be finished manually.
         /// </summary>
-        public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.Auto;
+        public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.Automatic;
 
         public override IGuidedTourValidationResult GetValidationForEndingStep()
         {
-            // AppReady comes after Publish, so this step only passes once the published app can be
+            // The completed state comes after Running, so this step only passes once the published app can be
             // opened.
-            return new ServerOperationReachedState(ServiceStudio.GuidedTourFramework.Validations.ServerOperationReachedState.OperationState.AppReady);
+            return new ServerOperationReachedState(ServiceStudio.GuidedTourFramework.Validations.ServerOperationReachedState.OperationState.CompletedWithSuccessNotOpenedInBrowser);
         }
 
         private static IGuidedTourActionResult ExecuteNextStepsDialogOpenAction()

@@ -66,13 +66,13 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
             ElementPath = GuidedTourPointerTargets.ExpressionToLinkDetailsScreen.ElementPath
         }.AssignNewPointer(new GuidedTourPointer
         {
-            PointerType = GuidedTourPointer.GuidedTourPointerType.Bottom,
-            PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.EndCenter,
+            PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.ArrowFloatingPointer,
+            PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.Right,
             PointerPositionTopOffset = 42
         });
 
-        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.DevPane;
-        public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.User;
+        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.CenterRight;
+        public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.Automatic;
 
         /// <summary>
         /// Sets up the pointer on the expression in the named container before the user
@@ -101,14 +101,14 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
 
         public override GuidedTourStepTarget GuidedTourPointer => GuidedTourPointerTargets.WidgetToLinkDetailsScreen.AssignNewPointer(new GuidedTourPointer
         {
-            PointerType = GuidedTourPointer.GuidedTourPointerType.Bottom,
-            PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.TopCenter,
+            PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.ArrowFloatingPointer,
+            PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.Top,
             PointerPositionLeftOffset = -25
         });
 
-        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.DevPane;
+        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.CenterRight;
 
-        public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.User;
+        public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.Automatic;
 
         public override IGuidedTourValidationResult? GetValidationForEndingStep() => new WidgetContextMenuOpened(widgetName);
     }
@@ -120,8 +120,8 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
         private readonly string? templateKey;
         public override GuidedTourStepTarget GuidedTourPointer { get; } = GuidedTourPointerTargets.LinkToNewScreen.AssignNewPointer(new GuidedTourPointer
         {
-            PointerType = GuidedTourPointer.GuidedTourPointerType.Bottom,
-            PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.MiddleStart,
+            PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.ArrowFloatingPointer,
+            PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.Left,
             PointerPositionLeftOffset = 32,
             PointerPositionTopOffset = 0
         });
@@ -133,8 +133,8 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
 
         public override object? CreateStepView() => null;
 
-        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.DevPane;
-        public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.User;
+        public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.CenterRight;
+        public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.Automatic;
 
         public override IGuidedTourValidationResult? GetValidationForEndingStep() => new DialogOpened(DialogOpened.DialogTitle.NewScreen);
 

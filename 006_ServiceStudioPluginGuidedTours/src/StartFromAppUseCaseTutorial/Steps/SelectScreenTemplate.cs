@@ -25,13 +25,13 @@ namespace ServiceStudio.Plugin.GuidedTours.StartFromAppUseCaseTutorial.Steps
         public override GuidedTourStepTarget GuidedTourPointer =>
             GuidedTourPluginPointerTargets.GetScreenTemplateTarget(templateKey).AssignNewPointer(new GuidedTourPointer()
             {
-                PointerType = GuidedTourPointer.GuidedTourPointerType.Drop,
-                PointerPosition = GuidedTourPointer.GuidedTourPointerPosition.RightNearBottom
+                PointerType = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerType.ArrowFloatingPointer,
+                PointerPosition = BridaNia.GuidedTour.Framework.GuidedTourPointer.GuidedTourPointerPosition.RightBottom
             });
 
         public override GuidedTourDialogPosition DialogPosition => GuidedTourDialogPosition.TopRight;
 
-        public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.EndingStep;
+        public override GuidedTourFinishStepMode FinishStepMode => GuidedTourFinishStepMode.Manual | GuidedTourFinishStepMode.Automatic;
 
         public override object CreateStepView()
         {

@@ -6,9 +6,9 @@ namespace ServiceStudio.WebViewImplementation.DriftChats.DisplayMode;
 internal class Open : BaseDisplayMode
 {
     /// <summary>
-    /// Opening with no playbook given defaults to SendFeedback.
+    /// Opening with no playbook given uses the default playbook.
     /// </summary>
-    public Open(PlaybookId playbookId = PlaybookId.SendFeedback)
+    public Open(PlaybookId playbookId = PlaybookId.Default)
     {
         PlaybookId = playbookId;
     }

@@ -440,7 +440,7 @@ namespace ServiceStudio.Presenter {
                     return dataTable.TableOperations
                         .OfType<DataSetOperations.CombineSources>()
                         .Where(cs => cs.IsMainDataSetSource == false)
-                        .SelectMany(cs => cs.DataSourcesInReversePreOrder)
+                        .SelectMany(cs => cs.Sources)
                         .OrderBy(ds => ds)
                         .ToList()
                         .Select(ToDataSource);

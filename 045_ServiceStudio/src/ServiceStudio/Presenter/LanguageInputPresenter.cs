@@ -288,8 +288,9 @@ namespace ServiceStudio.Presenter {
         /// The offset is 1-based. When null, -1 is passed to the view.
         /// </summary>
         public void ReplaceSelectedTextAndSetNewCursorPosition(string text, /*1-based*/ int? cursorOffset) {
-            string normalizedText = ReplaceStyleReferenceToken(text);
-            LanguageInputView.ReplaceSelectedText(normalizedText, cursorOffset.GetValueOrDefault(-1));
+            // Text is passed as given: this tree has no style-reference prefix to rewrite (the
+            // other design's ReplaceStyleReferenceToken is in LanguageInputPresenter.OtherDesign.cs).
+            LanguageInputView.ReplaceSelectedText(text, cursorOffset.GetValueOrDefault(-1));
         }
 
         public void SetText(string newText, bool fromUser) {
@@ -300,9 +301,9 @@ namespace ServiceStudio.Presenter {
                 newText = string.Empty;
             }
 
-            // The prefix is rewritten to "{Sty}." before the text is stored and shown, so the view
-            // and the cached text always use the same form.
-            text = ReplaceStyleReferenceToken(newText);
+            // The text is stored and shown as given, so the view and the cached text always use
+            // the same form.
+            text = newText;
             if (!ReadOnlyMode) {
                 // Detaching the view handler before pushing text stops the view's change event
                 // from re-entering OnViewTextChanged and committing a programmatic update as a
@@ -623,9 +624,6 @@ namespace ServiceStudio.Presenter {
             OnViewTextChanged(newText, changeKind);
         }
 
-        private static string ReplaceStyleReferenceToken(string text) {
-            return text?.Replace(StyleReferences.StyleReferencePrefix, "{Sty}.");
-        }
         private static bool SelectionIsValid(ServiceStudio.View.TextSelection textSelection) {
             return textSelection.RowStart > 0 && textSelection.RowEnd > 0 && textSelection.ColumnStart > 0 && textSelection.ColumnEnd > 0;
         }

@@ -25,38 +25,48 @@ namespace ServiceStudio.Presenter
 {
   public partial class RuntimeImplementation : Runtime
   {
+    /// <summary>
+    /// Offers to recover the autosaved modules (each autosave file holds a whole module, written by
+    /// the aggregator's autosave as "process id-random name.config" in AutoSavePath). When the user
+    /// accepts (or forceRecover is set), each file is copied as a ".oml" module into a recovery
+    /// folder and opened from there: next to the autosave folder for fewer than five files, in a
+    /// folder the user picks for five or more. The autosave files are deleted afterwards, and also
+    /// when nothing was recovered.
+    /// </summary>
     public virtual void CheckForPendingAutoSavedFilesToRecover(ITopLevelPresenter topLevelPresenter, IEnumerable<string> fileNamesToRecover, bool forceRecover = false)
     {
       IEnumerable<FileInfo> source = FindAutoSavedFiles(fileNamesToRecover);
       if (source.Any<FileInfo>())
       {
-        // The original path is the file name with the temp-file prefix cut off. For a prefix of
-        // length 3, the original name starts at the fourth character. The package server
-        // configuration file is never offered for recovery. Sorting keeps the prompt list and the
-        // processing order stable.
-        var array = source.Select<FileInfo, RecoveredFile>((Func<FileInfo, RecoveredFile>) (fileInfo => new RecoveredFile()
-        {
-          RecoveredFilePath = fileInfo.FullName,
-          OriginalFilePath = fileInfo.Name.Substring(TempFolder.TempFilenameIndicatorPrefix.Length)
-        })).Where<RecoveredFile>((Func<RecoveredFile, bool>) (recoveredFile => recoveredFile.OriginalFilePath != Utils.PackageServerConfigurationFileName)).OrderBy<RecoveredFile, string>((Func<RecoveredFile, string>) (x => x.OriginalFilePath)).ToArray<RecoveredFile>();
+        // Sorting keeps the prompt list and the processing order stable.
+        var array = source.OrderBy(fileInfo => fileInfo.Name)
+          .Select(fileInfo => new RecoveredFile(fileInfo.Name, fileInfo.FullName, null, fileInfo.LastWriteTime))
+          .ToArray();
         bool flag;
         // An Abort result from this prompt is the answer that means recover. Any other result
-        // leaves flag false, so nothing is reopened and the temp files are removed below.
+        // leaves flag false, so nothing is reopened and the autosave files are removed below.
         if (!forceRecover)
-          flag = Runtime.Instance.ShowMessage((IBaseTopLevelPresenter) topLevelPresenter, MessageDefinition.GetMessage((MessageId) PresenterMessageId.AutoRecoverEspace, CollectionsExtensions.StrCat(((IEnumerable<RecoveredFile>) array).Select<RecoveredFile, string>((Func<RecoveredFile, string>) (currentRecoveredFile => currentRecoveredFile.OriginalFilePath)), Environment.NewLine)), Array.Empty<IMessageRichContent>()) == ShowMessageResult.Abort;
+          flag = Runtime.Instance.ShowMessage((IBaseTopLevelPresenter) topLevelPresenter, MessageDefinition.GetMessage((MessageId) PresenterMessageId.AutoRecoverEspace, CollectionsExtensions.StrCat(array.Select(currentRecoveredFile => currentRecoveredFile.Name + " (" + currentRecoveredFile.ModifiedDate + ")"), Environment.NewLine)), Array.Empty<IMessageRichContent>()) == ShowMessageResult.Abort;
         else
           flag = true;
-        // The repair steps fill this map with aggregators and module paths. If it is still empty
-        // at the end, every auto-saved file in the array is deleted. That includes the case where
-        // the user declined recovery.
-        Dictionary<IAggregatorPresenter, string> repairedEspacesMap = new Dictionary<IAggregatorPresenter, string>();
+        // The copies that were made, to be opened at the end.
+        List<string> recoveredPaths = new List<string>();
         if (flag)
         {
-          // Fewer than five files are repaired and reopened in place. Five or more are copied into
-          // a folder the user picks instead.
           if (array.Length < 5)
           {
-            ((IEnumerable<RecoveredFile>) array).Apply<RecoveredFile>((Action<RecoveredFile>) (foundFile => this.RepairEspaceTempFiles((IBaseTopLevelPresenter) topLevelPresenter, foundFile, repairedEspacesMap)));
+            // Fewer than five files are copied next to the autosave folder and reopened.
+            // chosen: the tree holds no value for this (where fewer than five recovered modules go)
+            string folderPath = Path.Combine(Path.GetDirectoryName(AutoSavePath.TrimEnd(Path.DirectorySeparatorChar)) ?? AutoSavePath, Resources.RecoveredEspacesSufix + StringUtils.WithoutInvalidChars(DateTime.Now.ToString()));
+            try
+            {
+              Directory.CreateDirectory(folderPath);
+              this.DoSlowOperation<bool>((IBaseTopLevelPresenter) topLevelPresenter, (Func<bool>) (() => this.CopyRecoveredFilesToFolder((IBaseTopLevelPresenter) topLevelPresenter, array, recoveredPaths, folderPath)));
+            }
+            catch (Exception ex)
+            {
+              Runtime.Instance.ShowMessage((IBaseTopLevelPresenter) topLevelPresenter, (MessageId) PresenterMessageId.AutoRecoverEspaceAccessDenied, ex.Message);
+            }
           }
           else
           {
@@ -86,25 +96,69 @@ namespace ServiceStudio.Presenter
                   continue;
                 }
                 // A false result from the copy also sends the user back to the folder picker.
-                if (this.DoSlowOperation<bool>((IBaseTopLevelPresenter) topLevelPresenter, (Func<bool>) (() => this.CopyRecoveredFilesToAnotherFolder((IBaseTopLevelPresenter) topLevelPresenter, array, repairedEspacesMap, folderPath))))
+                if (this.DoSlowOperation<bool>((IBaseTopLevelPresenter) topLevelPresenter, (Func<bool>) (() => this.CopyRecoveredFilesToFolder((IBaseTopLevelPresenter) topLevelPresenter, array, recoveredPaths, folderPath))))
                   break;
               }
               else
               {
                 // Cancelling the picker asks whether to dismiss. Only a No answer reopens the
-                // picker. Any other answer ends the loop, leaving the map as the copy left it.
+                // picker. Any other answer ends the loop, leaving the copies made so far.
                 if (Runtime.Instance.ShowMessage((IBaseTopLevelPresenter) topLevelPresenter, MessageDefinition.GetMessage((MessageId) PresenterMessageId.AutoRecoverEspaceDismiss), Array.Empty<IMessageRichContent>()) != ShowMessageResult.No)
                   break;
               }
             }
           }
         }
-        // Recovered modules are opened. When nothing was repaired, all recovered temp files are
-        // deleted instead.
-        if (!repairedEspacesMap.IsEmpty<KeyValuePair<IAggregatorPresenter, string>>())
-          repairedEspacesMap.Apply<KeyValuePair<IAggregatorPresenter, string>>((Action<KeyValuePair<IAggregatorPresenter, string>>) (aggregatorAndEspacePath => OpenEspaceFromPathAfterFileRecovery(topLevelPresenter, aggregatorAndEspacePath.Key, aggregatorAndEspacePath.Value)));
-        else
-          this.DoSlowOperation((IBaseTopLevelPresenter) topLevelPresenter, (Action) (() => this.RemoveAllFilesToRecover((IBaseTopLevelPresenter) topLevelPresenter, array)));
+        // The recovered copies are opened. The autosave files are deleted in every case: what was
+        // recovered now lives in the copies, and an opened module autosaves again under a new
+        // name.
+        recoveredPaths.Apply(path => ESpaceLoader.LoadAndOpenESpaceAsync(topLevelPresenter, path, path, false, false, null, null, "", false, true, false, null, false));
+        this.DoSlowOperation((IBaseTopLevelPresenter) topLevelPresenter, (Action) (() => RemoveAllFilesToRecover(array)));
+      }
+    }
+
+    /// <summary>
+    /// Copies every autosave file into folderPath as "name.oml" and adds each copy to
+    /// recoveredPaths. False, after showing the error, when a copy fails; the copies made before
+    /// the failure stay in recoveredPaths.
+    /// </summary>
+    private bool CopyRecoveredFilesToFolder(IBaseTopLevelPresenter topLevelPresenter, IEnumerable<RecoveredFile> recoveredFiles, List<string> recoveredPaths, string folderPath)
+    {
+      foreach (RecoveredFile recoveredFile in recoveredFiles)
+      {
+        string copyPath = Path.Combine(folderPath, Path.GetFileNameWithoutExtension(recoveredFile.Name) + ".oml");
+        try
+        {
+          File.Copy(recoveredFile.Path, copyPath, true);
+        }
+        catch (Exception ex)
+        {
+          Runtime.Instance.ShowMessage(topLevelPresenter, (MessageId) PresenterMessageId.AutoRecoverEspaceAccessDenied, ex.Message);
+          return false;
+        }
+        if (!recoveredPaths.Contains(copyPath))
+          recoveredPaths.Add(copyPath);
+      }
+      return true;
+    }
+
+    /// <summary>
+    /// Deletes the autosave files; a file that cannot be deleted is left in place.
+    /// </summary>
+    private static void RemoveAllFilesToRecover(IEnumerable<RecoveredFile> recoveredFiles)
+    {
+      foreach (RecoveredFile recoveredFile in recoveredFiles)
+      {
+        try
+        {
+          File.Delete(recoveredFile.Path);
+        }
+        catch (IOException)
+        {
+        }
+        catch (UnauthorizedAccessException)
+        {
+        }
       }
     }
 

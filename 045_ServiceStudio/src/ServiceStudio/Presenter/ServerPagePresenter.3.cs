@@ -378,16 +378,9 @@ namespace ServiceStudio.Presenter
                             {
                                 if (GetMobileEspaceFlags(eSpace, out var publicScreens, out var hasReferences))
                                 {
-                                    SpecialOpen specialOpen = serverPagePresenter.OpenESpace(movedModule.Key, movedModule.Name, movedModule.Key, newApplicationInfo.Name, movedModule.IsIsolated, null, false);
-
-                                    // ExecuteInContext runs only if OpenESpace returned a
-                                    // SpecialOpen. The conversion settings are set on that object.
-                                    specialOpen?.ExecuteInContext(() =>
-                                    {
-                                        specialOpen.NewModuleType = NewModuleType.Convert;
-                                        specialOpen.ImportingPublicScreens = publicScreens;
-                                        specialOpen.ImportingReferences = hasReferences;
-                                    }, false, true);
+                                    // The conversion flags of the reopened module (SpecialOpen: NewModuleType.Convert, the public
+                                    // screens and references found here) belong to another design; see ServerPagePresenter.OtherDesign.cs.
+                                    serverPagePresenter.OpenESpace(movedModule.Key, movedModule.Name, movedModule.Key, newApplicationInfo.Name, movedModule.IsIsolated, null, false);
                                 }
                             }
                         }

@@ -27,4 +27,20 @@ internal partial class ServerPagePresenter
 			}
 		})).ExecuteWithSilentErrorHandling(StringResources.LookupString(96853), ExceptionType.LOCAL_OPERATION_FAILED);
 	}
+
+	// Moved from ServerPagePresenter.3.cs (RefreshAfterChange): the reopened module is marked for conversion on a
+	// SpecialOpen, which OpenESpace does not return in this tree.
+	private static void OpenForConversion(IServerPagePresenter serverPagePresenter, ApplicationOrModuleListEntry movedModule, ApplicationInfo newApplicationInfo, bool publicScreens, bool hasReferences)
+	{
+                                    SpecialOpen specialOpen = serverPagePresenter.OpenESpace(movedModule.Key, movedModule.Name, movedModule.Key, newApplicationInfo.Name, movedModule.IsIsolated, null, false);
+
+                                    // ExecuteInContext runs only if OpenESpace returned a
+                                    // SpecialOpen. The conversion settings are set on that object.
+                                    specialOpen?.ExecuteInContext(() =>
+                                    {
+                                        specialOpen.NewModuleType = NewModuleType.Convert;
+                                        specialOpen.ImportingPublicScreens = publicScreens;
+                                        specialOpen.ImportingReferences = hasReferences;
+                                    }, false, true);
+	}
 }

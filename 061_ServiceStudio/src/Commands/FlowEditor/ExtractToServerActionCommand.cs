@@ -16,6 +16,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static ServiceStudio.Commands.CommandMessageId;
+using AbstractWebInteractiveContentNode = ServiceStudio.Model.Nodes.AbstractWebInteractiveContentNode;
 
 namespace ServiceStudio.Commands.FlowEditor
 {
@@ -51,7 +52,7 @@ namespace ServiceStudio.Commands.FlowEditor
         }
     }
 
-    [Command(InteractionType.Flow, "Extract to Server Action")]
+    [Command(InteractionType.FlowEditorContextMenu, "Extract to Server Action")]
     public sealed class ExtractToServerActionSingleNode : AutoRegistryCommand<ExtractToServerActionSingleNode, AbstractNode>
     {
         protected override bool InnerAppliesTo(AbstractNode target)
@@ -81,7 +82,7 @@ namespace ServiceStudio.Commands.FlowEditor
         }
     }
 
-    [Command(InteractionType.Flow, "Extract to Server Action")]
+    [Command(InteractionType.FlowEditorContextMenu, "Extract to Server Action")]
     public sealed class ExtractToServerActionMultipleNodes : AutoRegistryCommand<ExtractToServerActionMultipleNodes, MultipleSelectionCommandTarget>
     {
         protected override bool InnerAppliesTo(MultipleSelectionCommandTarget target)
@@ -162,7 +163,7 @@ namespace ServiceStudio.Commands.FlowEditor
             // Any exception inside this block is handled silently, so when extraction throws, the
             // caller gets null or a partial result and no success event is reported.
             Safe.Action(() => {
-                actionResult = new ExtractToServerAction(rootNode, leafNodes, selection, targetPresenter, rootNode.Parent.SafeDisplayName()).Execute(ref inputs, ref outputs);
+                actionResult = new ExtractToServerAction(rootNode, leafNodes, selection, targetPresenter, rootNode.Parent.SafeDisplayName()).Execute(out inputs, out outputs);
 
                 // An extraction that yields no objects is turned into an exception so it takes the
                 // same failure path as any other error in this block.

@@ -1,16 +1,15 @@
 using System.IO;
-using System.IO.Compression;
+using System;
 
 /// <summary>
-/// Helper of AesStreamDecryptor: a compressed resource body is a deflate stream.
+/// The helper that <see cref="AesStreamDecryptor"/> calls for a compressed body. Its only callers read the hidden string
+/// tables, which are not decoded in this build (their resources are absent, and no decoder is written for them),
+/// so it refuses.
 /// </summary>
 internal static class ob
 {
 	public static void aag(Stream compressed, Stream target)
 	{
-		using (var inflater = new DeflateStream(compressed, CompressionMode.Decompress, true))
-		{
-			inflater.CopyTo(target);
-		}
+		throw new NotSupportedException("The compressed bodies of hidden string tables are not decoded.");
 	}
 }

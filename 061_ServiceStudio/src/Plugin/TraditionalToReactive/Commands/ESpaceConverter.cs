@@ -3,7 +3,6 @@ using BridaNia.MetaModel.Enumerations;
 using BridaNia.ObjectKeys;
 using BridaNia.Model;
 using BridaNia.Model.Implementation.Enumerations;
-using BridaNia.Model.Common;
 using BridaNia.Model.Data;
 using BridaNia.Model.Logic;
 using BridaNia.Model.Presenter;
@@ -27,7 +26,6 @@ using ServiceStudio.Presenter.AddRemoveReferences;
 using ServiceStudio.Verify;
 using ServiceStudio.Common;
 using ServiceStudio.View;
-using ServiceStudio.Model.Extensions;
 using ServiceStudio.Plugin.TraditionalToReactive.Commands;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using BridaNia.Model.Implementation.Oml.Upgrader;
@@ -37,6 +35,11 @@ using NRReferenceWebFlow = ServiceStudio.Model.NewRuntime.ReferenceWebFlow;
 using NRReferenceWebBlock = ServiceStudio.Model.NewRuntime.ReferenceWebBlock;
 using NRReferenceTheme = ServiceStudio.Model.NewRuntime.ReferenceTheme;
 using NRClientActionFlow = ServiceStudio.Model.NRFlows.ClientActionFlow;
+using RaiseError = ServiceStudio.Model.Nodes.RaiseError;
+using IUserRaisableException = ServiceStudio.Model.Interfaces.IUserRaisableException;
+using Interfaces = ServiceStudio.Model.Interfaces;
+using ITopLevelReferenceElement = ServiceStudio.Model.Interfaces.ITopLevelReferenceElement;
+using NRWebBlock = ServiceStudio.Model.NRNodes.WebBlock;
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands;
 
 internal static class ESpaceConverter
@@ -1001,18 +1004,18 @@ internal static class ESpaceConverter
     /// ConvertedWidgets. Any other reference theme maps to a local theme named
     /// "&lt;Reference&gt;_&lt;Theme&gt;" in the "ToBeFixed" folder.
     /// </summary>
-    private static void HandleTheme(Action<AbstractTheme> setTheme, AbstractTheme theme, ESpace newESpace, TraditionalEspacePreparer preProcess)
+    private static void HandleTheme(Action<ServiceStudio.Model.NewRuntime.AbstractTheme> setTheme, ServiceStudio.Model.AbstractTheme theme, ESpace newESpace, TraditionalEspacePreparer preProcess)
     {
         switch (theme)
         {
-            case Theme wt:
+            case ServiceStudio.Model.Theme wt:
                 setTheme(newESpace.NRThemes.FirstOrDefault(nrt => nrt.Name == wt.Name));
                 break;
 
-            case ReferenceTheme rf when preProcess.MigratedElementsMap.TryGetValue((rf.Parent.ReferenceKey, rf.OriginalKey), out var nrTr):
+            case ServiceStudio.Model.ReferenceTheme rf when preProcess.MigratedElementsMap.TryGetValue((rf.Parent.ReferenceKey, rf.OriginalKey), out var nrTr):
                 setTheme(newESpace.References.SelectMany(r => r.NRReferenceThemes).FirstOrDefault(a => a.OriginalKey == nrTr));
                 break;
-            case ReferenceTheme rf:
+            case ServiceStudio.Model.ReferenceTheme rf:
             {
                 if (MigrationConstants.ConvertedWidgets.TryGetValue(rf.OriginalKey, out var convertedThemeKey))
                 {

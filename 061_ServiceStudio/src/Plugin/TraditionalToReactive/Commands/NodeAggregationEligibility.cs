@@ -104,11 +104,11 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
         private static bool IsEligibleForExtraction(AbstractNode node)
         {
             string failureReason;
-            // failureReason from the first check is passed by ref to the last; the result only
+            // failureReason from the first check is overwritten by the last; the result only
             // depends on the three booleans.
             return !ExtractToActionCommand.IsNotApplicableNode(node, out failureReason)
                 && ExtractToActionCommand.IsConvertibleNode(node)
-                && !ExtractToActionCommand.IsInvalidExecuteAction(node, ref failureReason);
+                && !ExtractToActionCommand.IsInvalidExecuteAction(node, out failureReason);
         }
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                 {
                     Found = true;
                     // Stops the walk at the first match, since one reference is enough.
-                    return VisitorResult.Stop;
+                    return VisitorResult.Abort;
                 }
 
                 return base.OnEnterReferenceExpressionElement(element);

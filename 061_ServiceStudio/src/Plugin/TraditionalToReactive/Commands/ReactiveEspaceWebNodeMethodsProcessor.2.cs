@@ -14,6 +14,7 @@ using BridaNia.Model.Implementation.Enumerations;
 using BridaNia.RuntimeCommon;
 using NRFlows = ServiceStudio.Model.NRFlows;
 using NRNodes = ServiceStudio.Model.NRNodes;
+using Comment = ServiceStudio.Model.Links.Comment;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {

@@ -36,7 +36,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             var advancedQuery = node as AdvancedQuery;
             var newAdvancedQuery = new DataScreenActionFlow(newWebNode, null);
             newAdvancedQuery.SetName(name);
-            newAdvancedQuery.Fetch = DataSourceFetch.FetchOnlyOnStart;
+            newAdvancedQuery.Fetch = DataSourceFetch.AtStart;
             var advancedQueryOutputPar = newAdvancedQuery.OutputParameters.FirstOrDefault();
             if (advancedQueryOutputPar != null)
             {
@@ -143,7 +143,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             }
             var newSiteProperties = new DataScreenActionFlow(newWebNode, null)
             {
-                Fetch = DataSourceFetch.FetchOnlyOnStart
+                Fetch = DataSourceFetch.AtStart
             };
             // The default output parameter is removed, because one output per site attribute is
             // added below.

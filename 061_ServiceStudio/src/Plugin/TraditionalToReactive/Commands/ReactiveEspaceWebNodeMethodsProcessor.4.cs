@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model;
 using BridaNia.RuntimeCommon;
+using WebScreen = ServiceStudio.Model.NRNodes.WebScreen;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {

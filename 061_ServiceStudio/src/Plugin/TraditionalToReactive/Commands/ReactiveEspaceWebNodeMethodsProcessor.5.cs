@@ -27,6 +27,8 @@ using static ServiceStudio.Plugin.TraditionalToReactive.Helpers.ExtensionMethods
 using AbstractWebInteractiveContentNode = ServiceStudio.Model.Nodes.AbstractWebInteractiveContentNode;
 using ComboBox = ServiceStudio.Model.WebWidgets.ComboBox;
 using WebBlockInstance = ServiceStudio.Model.NRWebWidgets.WebBlockInstance;
+using Boolean = System.Boolean;
+using Text = ServiceStudio.Model.BasicTypes.Text;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {
@@ -132,12 +134,12 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
         /// </summary>
         internal static void ProcessDropDown(AbstractWebInteractiveContentNode originalWebNode, ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode newWebNode)
         {
-            var newDropDowns = newWebNode.GetAllDescendantsOfType<ServiceStudio.Plugin.NRWidgets.Dropdown>().ToArray();
+            var newDropDowns = newWebNode.GetAllChildrenOfType<ServiceStudio.Plugin.NRWidgets.Dropdown>().ToArray();
             foreach (var dropDown in newDropDowns)
             {
                 // The first combo box with that name is used. With no match, widget is null and
                 // only the last branch is reached.
-                var widget = originalWebNode.GetAllDescendantsOfType<ComboBox>()?.FirstOrDefault(x => x.Name == dropDown.Name);
+                var widget = originalWebNode.GetAllChildrenOfType<ComboBox>()?.FirstOrDefault(x => x.Name == dropDown.Name);
 
                 var typeReferenceSource = widget?.SourceAttributeParent?.AttributeType;
                 // A record list already set as source is not replaced by a fetch, so this branch
@@ -388,7 +390,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
         /// </summary>
         internal static void RemoveSortColumnMarkerExtendedProperties(ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode newWebNode)
         {
-            var newHeaderCells = newWebNode.GetAllDescendantsOfType<HeaderCell>().ToArray();
+            var newHeaderCells = newWebNode.GetAllChildrenOfType<HeaderCell>().ToArray();
             foreach (var headerCell in newHeaderCells)
             {
                 // The properties are copied to an array first because deleting while enumerating

@@ -26,6 +26,7 @@ using Container = ServiceStudio.Plugin.NRWidgets.Container;
 using Placeholder = ServiceStudio.Model.NRWebWidgets.Placeholder;
 using WebWidgets = ServiceStudio.Model.WebWidgets;
 using ICustomWidget = ServiceStudio.PluginAPI.Model.UI.ICustomWidget;
+using ReferenceImage = ServiceStudio.Model.ReferenceImage;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {
@@ -38,7 +39,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             // Deepest containers are replaced first, so a nested tagged container is rebuilt
             // inside its parent before that parent's children are moved; replacing the outer one
             // first would move descendants that are still to be processed.
-            var containersWithOsTagName = newWebNode.GetAllDescendantsOfType<Container>()
+            var containersWithOsTagName = newWebNode.GetAllChildrenOfType<Container>()
                 .Where(HasOsTagNameTextLiteral)
                 .OrderByDescending(GetWidgetDepth)
                 .ToArray();
@@ -217,7 +218,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
         /// </summary>
         private static void WrapOsTagNameWidgets<TWidget>(IWidgetOwner owner) where TWidget : AbstractObject
         {
-            var widgets = owner.GetAllDescendantsOfType<TWidget>()
+            var widgets = owner.AsAbstractObject.GetAllChildrenOfType<TWidget>()
                 .Where(HasOsTagNameTextLiteral)
                 .OrderByDescending(GetWidgetDepth)
                 .ToArray();
@@ -261,7 +262,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 
         internal static void ProcessImageWidgets(ServiceStudio.Model.Nodes.AbstractWebInteractiveContentNode originalWebNode, AbstractWebInteractiveContentNode newWebNode, TraditionalEspacePreparer preProcess)
         {
-            var imageWidgets = newWebNode.GetAllDescendantsOfType<PluginWidgets.Image>().ToArray();
+            var imageWidgets = newWebNode.GetAllChildrenOfType<PluginWidgets.Image>().ToArray();
 
             foreach (var imageWidget in imageWidgets)
             {
@@ -275,7 +276,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                     continue;
                 }
                 ObjectKey originalKey = ObjectKey.Parse(originalKeyStr);
-                var originalImage = originalWebNode?.GetAllDescendantsOfType<WebWidgets.Image>()?
+                var originalImage = originalWebNode?.GetAllChildrenOfType<WebWidgets.Image>()?
                     .Where(x => x.Key == originalKey)?.SingleOrDefault();
                 if (originalImage == null)
                 {
@@ -326,8 +327,8 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             GetImageFromLocalOrReference(originalObject, imageWidget, preProcess, out Model.Image localImage, out ReferenceImage referenceImage);
             switch (originalObject.Type)
             {
-                case Enumerations.ImageType.Image:
-                    imageWidget.Type = PluginEnums.Type.Image;
+                case Enumerations.ImageType.Static:
+                    imageWidget.Type = PluginEnums.Type.Static;
                     // A reference image takes priority over a local image of the same name.
                     if (referenceImage is not null)
                     {
@@ -339,15 +340,15 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                     }
 
                     break;
-                case Enumerations.ImageType.Url:
-                    imageWidget.Type = PluginEnums.Type.Url;
+                case Enumerations.ImageType.External:
+                    imageWidget.Type = PluginEnums.Type.External;
                     if (originalObject.URL is not null)
                     {
                         imageWidget.SetUrl(originalObject.URL.GetText());
                     }
                     break;
-                case Enumerations.ImageType.Attribute:
-                    imageWidget.Type = PluginEnums.Type.Attribute;
+                case Enumerations.ImageType.Database:
+                    imageWidget.Type = PluginEnums.Type.Binary;
                     if (referenceImage is not null)
                     {
                         imageWidget.DefaultImage = referenceImage;
@@ -438,7 +439,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 
         internal static void ProcessInputWidgets(ServiceStudio.Model.Nodes.AbstractWebInteractiveContentNode originalWebNode, AbstractWebInteractiveContentNode newWebNode, TraditionalEspacePreparer preProcess)
         {
-            var inputWidgets = newWebNode.GetAllDescendantsOfType<PluginWidgets.Input>().ToArray();
+            var inputWidgets = newWebNode.GetAllChildrenOfType<PluginWidgets.Input>().ToArray();
 
             foreach (var inputWidget in inputWidgets)
             {
@@ -457,7 +458,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                     continue;
                 }
                 ObjectKey originalKey = ObjectKey.Parse(originalKeyStr);
-                var originalInput = originalWebNode?.GetAllDescendantsOfType<WebWidgets.Input>()?
+                var originalInput = originalWebNode?.GetAllChildrenOfType<WebWidgets.Input>()?
                     .Where(x => x.Key == originalKey)?.SingleOrDefault();
                 if (originalInput == null)
                 {
@@ -473,10 +474,10 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                 {
                     Enumerations.InputType.DataTypeDefault => originalInput.Variable?.Type?.Type switch
                     {
-                        ServiceStudio.Model.BasicTypes.DateTime _ => PluginEnums.InputType.DateTime,
+                        ServiceStudio.Model.BasicTypes.DateTime _ => PluginEnums.InputType.Datetime,
                         ServiceStudio.Model.BasicTypes.Date _ => PluginEnums.InputType.Date,
                         ServiceStudio.Model.BasicTypes.Time _ => PluginEnums.InputType.Time,
-                        ServiceStudio.Model.BasicTypes.PhoneNumber _ => PluginEnums.InputType.PhoneNumber,
+                        ServiceStudio.Model.BasicTypes.PhoneNumber _ => PluginEnums.InputType.Phone,
                         _ => PluginEnums.InputType.Text
                     },
                     Enumerations.InputType.CheckBox => PluginEnums.InputType.CheckBox,

@@ -12,6 +12,7 @@ using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using System.Linq;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
+using EventHandler = ServiceStudio.Model.NRWebWidgetEvents.EventHandler;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {
@@ -27,7 +28,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
         {
             // The loop adds handlers and metadata and removes metadata on these widgets, so it
             // walks a copied array and not the live descendant sequence.
-            foreach (var newInput in newWebNode.GetAllDescendantsOfType<Plugin.NRWidgets.Input>().ToArray())
+            foreach (var newInput in newWebNode.GetAllChildrenOfType<Plugin.NRWidgets.Input>().ToArray())
             {
                 // Only password inputs are handled here; any other input type keeps its linking
                 // metadata untouched.
@@ -42,14 +43,14 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 
                         // SingleOrDefault gives null when no password input has the key, so the
                         // plain input lookup can try next; two widgets with the same key throw.
-                        var traditionalInputPassword = originalWebNode.GetAllDescendantsOfType<InputPassword>()?.Where(x => x.Key == originalKey).SingleOrDefault();
+                        var traditionalInputPassword = originalWebNode.GetAllChildrenOfType<InputPassword>()?.Where(x => x.Key == originalKey).SingleOrDefault();
                         if (traditionalInputPassword != null)
                         {
                             ProcessInputOnChangeHandler(newInput, traditionalInputPassword.OnChange, preProcess);
                         }
                         else
                         {
-                            var traditionalInput = originalWebNode.GetAllDescendantsOfType<ServiceStudio.Model.WebWidgets.Input>()?.Where(x => x.Key == originalKey).SingleOrDefault();
+                            var traditionalInput = originalWebNode.GetAllChildrenOfType<ServiceStudio.Model.WebWidgets.Input>()?.Where(x => x.Key == originalKey).SingleOrDefault();
                             if (traditionalInput != null)
                             {
                                 ProcessInputOnChangeHandler(newInput, traditionalInput.OnChange, preProcess);
@@ -102,7 +103,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                                                 ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode newWebNode,
                                                 TraditionalEspacePreparer preProcess)
         {
-            foreach (var newLink in newWebNode.GetAllDescendantsOfType<Plugin.NRWidgets.Link>().ToArray())
+            foreach (var newLink in newWebNode.GetAllChildrenOfType<Plugin.NRWidgets.Link>().ToArray())
             {
                 string? originalKeyString = (newLink.Metadata.FirstOrDefault(metadata => metadata.Name == "OriginalObjectKey") as TextMetadata)?.MetadataValue;
                 if (originalKeyString != null)
@@ -111,7 +112,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 
                     // Single expects exactly one original link with this key; none or duplicates
                     // throw.
-                    var linkTraditional = originalWebNode.GetAllDescendantsOfType<ServiceStudio.Model.WebWidgets.Link>()?.Where(x => x.Key == originalKey).Single();
+                    var linkTraditional = originalWebNode.GetAllChildrenOfType<ServiceStudio.Model.WebWidgets.Link>()?.Where(x => x.Key == originalKey).Single();
                     if (linkTraditional != null)
                     {
                         if (linkTraditional.OnClick?.Destination != null)
@@ -155,7 +156,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                                                       ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode newWebNode,
                                                       TraditionalEspacePreparer preProcess)
         {
-            foreach (var newRadioGroup in newWebNode.GetAllDescendantsOfType<RadioGroup>().ToArray())
+            foreach (var newRadioGroup in newWebNode.GetAllChildrenOfType<RadioGroup>().ToArray())
             {
                 string? originalKeyString = (newRadioGroup.Metadata.FirstOrDefault(metadata => metadata.Name == "OriginalObjectKey") as TextMetadata)?.MetadataValue;
                 if (originalKeyString != null)
@@ -164,7 +165,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 
                     // Single expects exactly one original radio button with this key; none or
                     // duplicates throw.
-                    var radioButtonTraditional = originalWebNode.GetAllDescendantsOfType<RadioButton>()?.Where(x => x.Key == originalKey).Single();
+                    var radioButtonTraditional = originalWebNode.GetAllChildrenOfType<RadioButton>()?.Where(x => x.Key == originalKey).Single();
                     if (radioButtonTraditional != null)
                     {
                         if (radioButtonTraditional.OnChange?.Destination != null)
@@ -196,7 +197,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                                                   ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode newWebNode,
                                                   TraditionalEspacePreparer preProcess)
         {
-            foreach (var newButton in newWebNode.GetAllDescendantsOfType<Plugin.NRWidgets.Button>().ToArray())
+            foreach (var newButton in newWebNode.GetAllChildrenOfType<Plugin.NRWidgets.Button>().ToArray())
             {
                 string? originalKeyString = (newButton.Metadata.FirstOrDefault(metadata => metadata.Name == "OriginalObjectKey") as TextMetadata)?.MetadataValue;
                 if (originalKeyString != null)
@@ -205,7 +206,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 
                     // Single expects exactly one original button with this key; none or duplicates
                     // throw.
-                    var buttonTraditional = originalWebNode.GetAllDescendantsOfType<ServiceStudio.Model.WebWidgets.Button>()?.Where(x => x.Key == originalKey).Single();
+                    var buttonTraditional = originalWebNode.GetAllChildrenOfType<ServiceStudio.Model.WebWidgets.Button>()?.Where(x => x.Key == originalKey).Single();
                     if (buttonTraditional != null)
                     {
                         if (buttonTraditional.OnClick?.Destination != null)
@@ -222,9 +223,9 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                                 );
                             // Any validation mode other than none maps to VALIDATE; with none, the
                             // handler's validation is left as it was.
-                            if (buttonTraditional.OnClick.Validation != Validation.WITHOUT_VALIDATION)
+                            if (buttonTraditional.OnClick.Validation != Validation.None)
                             {
-                                eventHandler.Validation = ValidationBehavior.VALIDATE;
+                                eventHandler.Validation = ValidationBehavior.ValidateAndContinue;
                             }
 
                             // The partial-refresh flag is kept as hidden metadata, as it is for
@@ -253,7 +254,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                                                   ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode newWebNode,
                                                   TraditionalEspacePreparer preProcess)
         {
-            foreach (var newCheckbox in newWebNode.GetAllDescendantsOfType<Checkbox>().ToArray())
+            foreach (var newCheckbox in newWebNode.GetAllChildrenOfType<Checkbox>().ToArray())
             {
                 string? originalKeyString = (newCheckbox.Metadata.FirstOrDefault(metadata => metadata.Name == "OriginalObjectKey") as TextMetadata)?.MetadataValue;
                 if (originalKeyString != null)
@@ -262,7 +263,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 
                     // Single expects exactly one original checkbox with this key; none or
                     // duplicates throw.
-                    var checkBoxTraditional = originalWebNode.GetAllDescendantsOfType<CheckBox>()?.Where(x => x.Key == originalKey).Single();
+                    var checkBoxTraditional = originalWebNode.GetAllChildrenOfType<CheckBox>()?.Where(x => x.Key == originalKey).Single();
                     if (checkBoxTraditional != null)
                     {
                         if (checkBoxTraditional.OnChange?.Destination != null)

@@ -1,3 +1,4 @@
+using BridaNia.RuntimeCommon;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
 using static ServiceStudio.Model.NRFlows;
@@ -20,6 +21,8 @@ using TWComboBox = ServiceStudio.Model.WebWidgets.ComboBox;
 using TWContainer = ServiceStudio.Model.WebWidgets.Container;
 using TWWebInteractiveContentNode = ServiceStudio.Model.Nodes.AbstractWebInteractiveContentNode;
 using NRWebInteractiveContentNode = ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode;
+using IExecutableWebDestinationWithNoOutputs = ServiceStudio.Model.Interfaces.IExecutableWebDestinationWithNoOutputs;
+using IClientSideDestination = ServiceStudio.Model.Interfaces.IClientSideDestination;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {
@@ -32,7 +35,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
         #region Container
         internal static void ProcessContainerWidgets(TWWebInteractiveContentNode originalWebNode, NRWebInteractiveContentNode newWebNode, TraditionalEspacePreparer preProcess)
         {
-            var convertedContainers = newWebNode.GetAllDescendantsOfType<NRContainer>().ToArray();
+            var convertedContainers = newWebNode.GetAllChildrenOfType<NRContainer>().ToArray();
             foreach (var container in convertedContainers)
             {
                 var originalKeyValue = (container.Metadata.FirstOrDefault(metadata => metadata.Name == "OriginalObjectKey") as TextMetadata)?.MetadataValue;
@@ -42,7 +45,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                     var originalKey = ObjectKey.Parse(originalKeyValue);
                     // Single throws when no traditional container or more than one carries the
                     // key, so each key must identify exactly one container in the original node.
-                    TWContainer? containerTraditional = originalWebNode.GetAllDescendantsOfType<TWContainer>()?.Where(x => x.Key == originalKey).Single();
+                    TWContainer? containerTraditional = originalWebNode.GetAllChildrenOfType<TWContainer>()?.Where(x => x.Key == originalKey).Single();
                     if (containerTraditional != null)
                     {
                         if (containerTraditional.OnClick?.Destination != null)
@@ -69,7 +72,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
         #region ComboBox
         internal static void ProcessDropDownOnChange(TWWebInteractiveContentNode originalWebNode, NRWebInteractiveContentNode newWebNode, TraditionalEspacePreparer preProcess)
         {
-            var convertedComboBoxes = newWebNode.GetAllDescendantsOfType<NRWidgets.Dropdown>().ToArray();
+            var convertedComboBoxes = newWebNode.GetAllChildrenOfType<NRWidgets.Dropdown>().ToArray();
             foreach (var comboBox in convertedComboBoxes)
             {
                 var originalKeyValue = (comboBox.Metadata.FirstOrDefault(metadata => metadata.Name == "OriginalObjectKey") as TextMetadata)?.MetadataValue;
@@ -79,7 +82,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                     var originalKey = ObjectKey.Parse(originalKeyValue);
                     // Same uniqueness rule as for containers: Single throws unless exactly one
                     // combo box matches the key.
-                    TWComboBox? comboBoxTraditional = originalWebNode.GetAllDescendantsOfType<TWComboBox>()?.Where(x => x.Key == originalKey).Single();
+                    TWComboBox? comboBoxTraditional = originalWebNode.GetAllChildrenOfType<TWComboBox>()?.Where(x => x.Key == originalKey).Single();
                     if (comboBoxTraditional != null)
                     {
                         if (comboBoxTraditional.OnChange?.Destination != null)

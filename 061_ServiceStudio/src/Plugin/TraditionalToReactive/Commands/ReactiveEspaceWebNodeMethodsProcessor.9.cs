@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using ServiceStudio.Conversions;
+using IInputParameter = ServiceStudio.Model.Interfaces.IInputParameter;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {
@@ -49,7 +50,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                                                            .Where(w => w.SourceWebBlock == popupEditor)
                                                            .ToArray())
                 {
-                    var placeHolder = block.PlaceholderArguments.First?.ChildWidgets?.OfType<Link>()
+                    var placeHolder = block.PlaceholderArguments.FirstOrDefault()?.ChildWidgets?.OfType<Link>()
                         .FirstOrDefault();
 
                     NRWebWidgets.CustomWidget widget = block.InputArguments
@@ -136,10 +137,10 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
         {
             processedWebBlocks ??= new();
 
-            if (widgetOwner.GetAllDescendantsOfType<Form>().Any())
+            if (widgetOwner.AsAbstractObject.GetAllChildrenOfType<Form>().Any())
                 return true;
 
-            foreach (WebBlockInstance blockInstance in widgetOwner.GetAllDescendantsOfType<WebBlockInstance>())
+            foreach (WebBlockInstance blockInstance in widgetOwner.AsAbstractObject.GetAllChildrenOfType<WebBlockInstance>())
             {
                 // Instances whose source is not a WebBlock, or whose block has already been
                 // visited, are skipped.
@@ -149,7 +150,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 
                 processedWebBlocks.Add(sourceBlock);
 
-                if (sourceBlock.GetAllDescendantsOfType<Form>().Any())
+                if (sourceBlock.GetAllChildrenOfType<Form>().Any())
                     return true;
 
                 if (HasFormsIncludingWebBlocks(sourceBlock, processedWebBlocks))

@@ -195,7 +195,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             if (originalWebNode.LocalVariables.Any(v => v.Name == "IsLoadingScreen" && v.Type == v.OwnerESpace.GetBooleanType()))
             {
                 var assignIsLoading = new Assign(newScreenAction);
-                assignIsLoading.CreateAssignment("IsLoadingScreen", "false");
+                new Assignment(assignIsLoading, "IsLoadingScreen", "false");
                 FlowArrange.PlaceNodeInLink(node.Links.First(), assignIsLoading);
                 node = assignIsLoading;
             }
@@ -268,7 +268,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             var lastAssign = new Assign(postbackHandlerFlow);
             // This is assigned unconditionally, unlike in the submit flow, so it assumes an
             // IsLoadingScreen variable exists.
-            lastAssign.CreateAssignment("IsLoadingScreen", "false");
+            new Assignment(lastAssign, "IsLoadingScreen", "false");
             // The order here differs from submit flows: Start, assign, Preparation, then the
             // Postback trigger.
             FlowArrange.PlaceNodeInLink(node.Links.First(), lastAssign);

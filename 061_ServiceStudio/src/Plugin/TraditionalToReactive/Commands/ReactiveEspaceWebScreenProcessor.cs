@@ -2,11 +2,9 @@ using BridaNia.Internal.Db;
 using ServiceStudio.Clone;
 using ServiceStudio.Commands;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Expressions;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.NRFlows;
 using static ServiceStudio.Model.NRNodes;
-using static ServiceStudio.Model.NRNodes.InlineWidgets.RichText;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {

@@ -68,7 +68,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             targetTheme.MaxWidth = originalTheme.MaxWidth;
 
             // With no layout name, the clone keeps whatever layout cloning gave it.
-            var normalPageLayout = originalTheme.NormalPageLayout?.Name;
+            var normalPageLayout = ((ServiceStudio.Model.Interfaces.IWebBlock)originalTheme.NormalPageLayout)?.Name;
             if (string.IsNullOrEmpty(normalPageLayout))
             {
                 return;

@@ -87,7 +87,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                 IsStructured = structured,
                 Disposition = (sensitive || IsUsedOnlyOnServer(sessionVar))
                     ? SessionVariableDisposition.ServerDbBacked
-                    : (structured ? SessionVariableDisposition.ClientSerialized : SessionVariableDisposition.Primitive)
+                    : (structured ? SessionVariableDisposition.ClientSerialized : SessionVariableDisposition.ClientParameter)
             };
         }
 
@@ -158,8 +158,8 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             newESpace.RebuildRebindData();
             // Reuses an existing SessionMigration actions folder so repeated runs don't create a
             // duplicate folder.
-            ModelFolder folder = newESpace.Folders.FirstOrDefault(f => f.ESpaceTreeFolder == BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder.Actions && f.Name == FolderName)
-                ?? new ModelFolder(newESpace, FolderName, BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder.Actions);
+            ModelFolder folder = newESpace.Folders.FirstOrDefault(f => f.ESpaceTreeFolder == BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder.ServerActions && f.Name == FolderName)
+                ?? new ModelFolder(newESpace, FolderName, BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder.ServerActions);
 
             CreateGetSessionValueServerAction(newESpace, sessionStateEntity, folder);
             UserAction setSessionValue = CreateSetSessionValueServerAction(newESpace, sessionStateEntity, folder);
@@ -486,7 +486,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                 StringComparer.Ordinal);
 
             // Nothing is generated when every classified variable is DB-backed.
-            if (!classifications.Values.Any(c => c.Disposition == SessionVariableDisposition.Primitive || c.Disposition == SessionVariableDisposition.ClientSerialized))
+            if (!classifications.Values.Any(c => c.Disposition == SessionVariableDisposition.ClientParameter || c.Disposition == SessionVariableDisposition.ClientSerialized))
                 return;
 
             // Generate page-local GetSessionData/SetSessionData client actions from the Client.* values.

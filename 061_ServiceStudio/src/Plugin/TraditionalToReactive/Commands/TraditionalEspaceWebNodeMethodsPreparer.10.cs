@@ -1,9 +1,7 @@
 #nullable disable
 using ServiceStudio.Model;
-using ServiceStudio.Model.Expressions;
 using static ServiceStudio.Model.Flows;
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Properties;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Presenter.Commands;
 using ServiceStudio.ServerCommunications;

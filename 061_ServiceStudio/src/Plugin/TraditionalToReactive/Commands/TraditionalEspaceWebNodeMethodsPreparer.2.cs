@@ -11,6 +11,7 @@ using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Image = ServiceStudio.Model.WebWidgets.Image;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {

@@ -146,7 +146,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                 if (blockInstance.OnNotify?.Destination != null ||
                     (blockInstance.CustomEventHandlers != null && blockInstance.CustomEventHandlers.Count > 0))
                 {
-                    blockInstance.SetName(blockInstance.SourceWebBlock.Name);
+                    blockInstance.SetName(((ServiceStudio.Model.Interfaces.IWebBlock)blockInstance.SourceWebBlock).Name);
                 }
             }
         }
@@ -190,7 +190,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 
         internal static void PrepareCheckRoleExpression(AbstractWebInteractiveContentNode webNode)
         {
-            foreach (ParsedExpression parsedExpression in webNode.GetAllDescendantsOfType<ParsedExpression>().ToArray())
+            foreach (ParsedExpression parsedExpression in webNode.GetAllChildrenOfType<ParsedExpression>().ToArray())
             {
                 foreach (CallFunction callFunction in parsedExpression.ExpressionElements
                                                                       .OfType<CallFunction>()

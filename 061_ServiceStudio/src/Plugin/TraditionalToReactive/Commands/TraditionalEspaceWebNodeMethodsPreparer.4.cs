@@ -13,6 +13,9 @@ using static ServiceStudio.Model.NRNodes;
 using static ServiceStudio.Model.Variables;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using ReferenceExpressionElement = ServiceStudio.Expressions.ExpressionElements.ReferenceExpressionElement;
+using AbstractWebInteractiveContentNode = ServiceStudio.Model.Nodes.AbstractWebInteractiveContentNode;
+using WebBlock = ServiceStudio.Model.Nodes.WebBlock;
+using IRecordAttributeValueSignature = BridaNia.Model.Data.IRecordAttributeValueSignature;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {
@@ -201,7 +204,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             var sitePropertyAttribute = new Dictionary<SiteProperty, AnonymousStructureAttribute>();
 
             // Foreach Expression containing ref to Site Property in the target
-            foreach (var expression in target.GetAllDescendantsOfType<AbstractExpression>().ToArray())
+            foreach (var expression in target.GetAllChildrenOfType<AbstractExpression>().ToArray())
             {
                 // Ignore Assigned Site properties
                 var parent = expression.FindParent<Assignment>();
@@ -373,7 +376,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             // 3 is "Admin", 4 is "Record" and 5 is "Label". Group 4 is matched but not used.
             var regex = new Regex(@"(\w+)\s*\(\s*Entities\.(\w+)\.(\w+)\s*\)\.(\w+)\.(\w+)", RegexOptions.Compiled);
 
-            foreach (AbstractExpression expr in target.GetAllDescendantsOfType<AbstractExpression>().ToArray())
+            foreach (AbstractExpression expr in target.GetAllChildrenOfType<AbstractExpression>().ToArray())
             {
                 foreach (Match match in regex.Matches(expr.DisplayName).ToArray())
                 {

@@ -11,7 +11,6 @@ using ServiceStudio.Model;
 using static ServiceStudio.Model.Variables;
 using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.PluginAPI;
-using static ServiceStudio.Plugin.TraditionalToReactive.Commands.MigrateToReactive;
 using Activity = ServiceStudio.Model.Flows.Activity;
 using BridaNia.Model.Implementation;
 using BridaNia.Model.Implementation.Enumerations;
@@ -20,6 +19,8 @@ using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.ProcessNodes;
 using static ServiceStudio.Model.ActivityElementActions;
 using static ServiceStudio.Model.ProcessActions;
+using Comment = ServiceStudio.Model.Nodes.Comment;
+using Start = ServiceStudio.Model.Nodes.Start;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {
@@ -400,10 +401,10 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
         private static ModelFolder GetOrCreateBptFolder(ESpace eSpace)
         {
             const string folderName = "BPT";
-            var folder = eSpace.Folders.Where(f => f.ESpaceTreeFolder == ESpaceTreeFolder.Actions && f.Name == folderName).FirstOrDefault();
+            var folder = eSpace.Folders.Where(f => f.ESpaceTreeFolder == ESpaceTreeFolder.ServerActions && f.Name == folderName).FirstOrDefault();
             // An existing Actions folder named "BPT" is reused, so running this more than once
             // does not add a duplicate folder.
-            folder ??= new ModelFolder(eSpace, folderName, ESpaceTreeFolder.Actions);
+            folder ??= new ModelFolder(eSpace, folderName, ESpaceTreeFolder.ServerActions);
             return folder;
         }
 

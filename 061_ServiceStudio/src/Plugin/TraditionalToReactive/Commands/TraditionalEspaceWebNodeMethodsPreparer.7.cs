@@ -13,6 +13,8 @@ using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using System;
 using ServiceStudio.Commands;
 using ServiceStudio.Presenter;
+using Comment = ServiceStudio.Model.Nodes.Comment;
+using If = ServiceStudio.Model.Nodes.If;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {

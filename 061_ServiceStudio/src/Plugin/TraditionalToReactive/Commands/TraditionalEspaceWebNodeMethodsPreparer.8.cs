@@ -10,7 +10,6 @@ using ServiceStudio.Presenter.Commands;
 using ServiceStudio.Clone;
 using ServiceStudio.Model.Interfaces;
 using static ServiceStudio.Model.Variables;
-using ServiceStudio.Model.Actions;
 using static ServiceStudio.Model.Flows;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands

@@ -9,6 +9,7 @@ using static ServiceStudio.Model.Nodes;
 using static ServiceStudio.Model.Variables;
 using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
+using If = ServiceStudio.Model.Nodes.If;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {

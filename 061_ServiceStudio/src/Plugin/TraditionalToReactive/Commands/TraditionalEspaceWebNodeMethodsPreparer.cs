@@ -1,9 +1,8 @@
+using BridaNia.RuntimeCommon;
 using BridaNia.ObjectKeys;
 using ServiceStudio.Expressions;
 using ServiceStudio.Expressions.Visitors;
 using ServiceStudio.Model;
-using ServiceStudio.Model.Actions;
-using ServiceStudio.Model.Expressions;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Model.PropertyDescriptors;
 using static ServiceStudio.Model.Variables;
@@ -14,8 +13,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static ServiceStudio.Model.Argument;
-using Expression = BridaNia.ObjectKeys.Expression;
 using ExtensionMethods = ServiceStudio.Plugin.TraditionalToReactive.Helpers.ExtensionMethods;
+using Image = ServiceStudio.Model.WebWidgets.Image;
+using IObjectWithExtendedProperties = ServiceStudio.Model.Interfaces.IObjectWithExtendedProperties;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {

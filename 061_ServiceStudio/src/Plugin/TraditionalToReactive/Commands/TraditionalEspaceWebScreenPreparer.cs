@@ -1,6 +1,5 @@
 #nullable disable
 using static ServiceStudio.Model.Nodes;
-using ServiceStudio.Model.Properties;
 using ServiceStudio.Presenter.Commands;
 using System.Collections.Generic;
 

@@ -54,8 +54,8 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
 
             // If the argument is missing, tableName is null and no widget with a non-null name
             // matches.
-            return target.Owner
-                .GetAllDescendantsOfType<CustomWidget>()
+            return target.Owner.AsAbstractObject
+                .GetAllChildrenOfType<CustomWidget>()
                 .FirstOrDefault(w => w.Name == tableName);
         }
     }

@@ -18,6 +18,7 @@ using ServiceStudio.Plugin.TraditionalToReactive.Commands;
 using ServiceStudio.PluginAPI.Model;
 
 using static ServiceStudio.Plugin.TraditionalToReactive.Helpers.ExtensionMethods;
+using IType = ServiceStudio.PluginAPI.Model.IType;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
 {

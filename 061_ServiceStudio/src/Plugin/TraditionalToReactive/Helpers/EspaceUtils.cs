@@ -17,6 +17,7 @@ using BridaNia.RuntimeCommon;
 using BridaNia.MetaModel.Enumerations;
 using ObjectKey = BridaNia.ObjectKeys.ObjectKey;
 using BridaNia.Model.Implementation;
+using Comment = ServiceStudio.Model.Nodes.Comment;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
 {
@@ -44,7 +45,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
         
         private const int OffsetDefaultValue = 2000;
 
-        internal static void CopyNodeCoordinates(AbstractNode originalNode, AbstractNode targetNode, bool usesXCoordOffset)
+        internal static void CopyNodeCoordinates(this AbstractNode originalNode, AbstractNode targetNode, bool usesXCoordOffset = false)
         {
             if (originalNode == null || targetNode == null)
             {
@@ -138,7 +139,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
             };
         }
 
-        internal static void CreatePreparationWithReminder(AbstractWebInteractiveContentNode newWebContentNode, string webBlockPath)
+        internal static void CreatePreparationWithReminder(this AbstractWebInteractiveContentNode newWebContentNode, string webBlockPath)
         {
             // Creates a preparation in case the replaced Traditional Web node is an HTML Block
             // A preparation is a flow that will run before the block loads
@@ -205,7 +206,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
             
             var placeholderImage = new ServiceStudio.Model.WebWidgets.Image(newWebContentNode, "ToBeFixedImage")
             {
-                Type = ImageType.FromFile,
+                Type = ImageType.Static,
                 ActualImage = mockImage
             };
             placeholderImage.SetHeight("30");

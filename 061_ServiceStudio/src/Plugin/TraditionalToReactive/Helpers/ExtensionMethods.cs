@@ -278,11 +278,11 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
             // still read, so a null target throws there.
             var folderName = target != null ? target.GetParent().Name + "_" + target.Name : ScreenNotFound;
             var folder = target.OwnerESpace.Folders
-                .Where(f => f.ESpaceTreeFolder == BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder.Actions && f.Name == folderName)
+                .Where(f => f.ESpaceTreeFolder == BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder.ServerActions && f.Name == folderName)
                 .FirstOrDefault();
             if (folder == null)
             {
-                folder = new SSModel.ModelFolder(target.OwnerESpace, folderName, BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder.Actions);
+                folder = new SSModel.ModelFolder(target.OwnerESpace, folderName, BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder.ServerActions);
             }
             return folder;
         }
@@ -299,11 +299,11 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
             }
             var folderName = target.GetParent().Name + "_" + target.Name;
             var folder = target.OwnerESpace.Folders
-                .Where(f => f.ESpaceTreeFolder == BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder.Actions && f.Name == folderName)
+                .Where(f => f.ESpaceTreeFolder == BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder.ServerActions && f.Name == folderName)
                 .FirstOrDefault();
             if (folder == null)
             {
-                folder = new SSModel.ModelFolder(target.OwnerESpace, folderName, BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder.Actions);
+                folder = new SSModel.ModelFolder(target.OwnerESpace, folderName, BridaNia.Model.Implementation.Enumerations.ESpaceTreeFolder.ServerActions);
             }
             return folder;
         }
