@@ -33,7 +33,7 @@ public class ModuleTests
 
     private static string GetName(IObjectSignature obj) => ((AbstractObject)obj).Name;
 
-    [Fact(Skip = "Open fault: a new module stops in ESpace.GetBasicTypeForUnderlyingType, which needs exactly one basic type per TypeKind value; the TypeKind of 077 holds some 80 values that no basic type has, and two basic types return RecordList")]
+    [Fact(Skip = "Open fault: a new module stops in ReferenceEntity.StripAttributes, whose first-commit precondition refuses the hidden system reference entities (Tenant, Activity, Role, ...) that References.Create makes without an identifier")]
     public void ModuleSavedThenLoadedKeepsItsElements()
     {
         var eSpace = NewModule("Shop");
@@ -47,7 +47,7 @@ public class ModuleTests
         Assert.Contains(((IESpace)loaded).GetAllDescendantsOfType<BridaNia.Model.Logic.IServerAction>(), a => GetName(a) == "PlaceOrder");
     }
 
-    [Fact(Skip = "Open fault: a new module stops in ESpace.GetBasicTypeForUnderlyingType, which needs exactly one basic type per TypeKind value; the TypeKind of 077 holds some 80 values that no basic type has, and two basic types return RecordList")]
+    [Fact(Skip = "Open fault: a new module stops in ReferenceEntity.StripAttributes, whose first-commit precondition refuses the hidden system reference entities (Tenant, Activity, Role, ...) that References.Create makes without an identifier")]
     public void VerifyReportsSyntaxAndTypeErrorsOfExpressions()
     {
         var eSpace = NewModule("Checks");
@@ -64,7 +64,7 @@ public class ModuleTests
         Assert.NotEmpty(Errors());
     }
 
-    [Fact(Skip = "Open fault: a new module stops in ESpace.GetBasicTypeForUnderlyingType, which needs exactly one basic type per TypeKind value; the TypeKind of 077 holds some 80 values that no basic type has, and two basic types return RecordList")]
+    [Fact(Skip = "Open fault: a new module stops in ReferenceEntity.StripAttributes, whose first-commit precondition refuses the hidden system reference entities (Tenant, Activity, Role, ...) that References.Create makes without an identifier")]
     public void ThreeWayMergeJoinsChangesOfBothSidesAndRefusesConflicts()
     {
         var bytes = NewModule("Base").Save(false);
@@ -87,7 +87,7 @@ public class ModuleTests
         Assert.Equal("Sum", Attribute(mine2, "Order", "Total").Label);
     }
 
-    [Fact(Skip = "Open fault: a new module stops in ESpace.GetBasicTypeForUnderlyingType, which needs exactly one basic type per TypeKind value; the TypeKind of 077 holds some 80 values that no basic type has, and two basic types return RecordList")]
+    [Fact(Skip = "Open fault: a new module stops in ReferenceEntity.StripAttributes, whose first-commit precondition refuses the hidden system reference entities (Tenant, Activity, Role, ...) that References.Create makes without an identifier")]
     public void CloneOfAnEntityIsANewEntityWithItsAttributes()
     {
         var eSpace = (ESpace)NewModule("Clones");

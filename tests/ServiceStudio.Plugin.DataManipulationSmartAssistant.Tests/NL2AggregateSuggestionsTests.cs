@@ -18,7 +18,7 @@ public class NL2AggregateSuggestionsTests
 {
     private sealed record Request(string Id, string Sentence, IEnumerable<ISentenceObject> MentionedObjects, IObject TargetObject) : INaturalLanguageRequest;
 
-    [Fact(Skip = "Open fault: a new module stops in ESpace.GetBasicTypeForUnderlyingType (see ServiceStudio.Framework.Tests), so no flow can be built headless yet")]
+    [Fact(Skip = "Open fault: a new module stops in ReferenceEntity.StripAttributes, whose first-commit precondition refuses the hidden system reference entities (Tenant, Activity, Role, ...) that References.Create makes without an identifier")]
     public async Task SentenceNamingAnEntityGivesAnAggregateOverIt()
     {
         PluginHost.Start(System.Reflection.Assembly.Load("ServiceStudio.Plugin.DataManipulationSmartAssistant"), "DataManipulationSmartAssistant", "ServiceStudio.Plugin.DataManipulationSmartAssistant.config");

@@ -13,7 +13,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Tests;
 /// </summary>
 public class NextNodeSuggestionsTests
 {
-    [Fact(Skip = "Open fault: a new module stops in ESpace.GetBasicTypeForUnderlyingType (see ServiceStudio.Framework.Tests), so no flow can be built headless yet")]
+    [Fact(Skip = "Open fault: a new module stops in ReferenceEntity.StripAttributes, whose first-commit precondition refuses the hidden system reference entities (Tenant, Activity, Role, ...) that References.Create makes without an identifier")]
     public async Task LinkAfterStartGetsAnAssignOfTheUnassignedVariable()
     {
         PluginHost.Start(typeof(NextNodeSuggestionsProvider).Assembly, "FlowsSmartAssistant", "ServiceStudio.Plugin.FlowsSmartAssistant.config");

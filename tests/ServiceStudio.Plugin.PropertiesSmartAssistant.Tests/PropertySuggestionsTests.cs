@@ -16,7 +16,7 @@ namespace ServiceStudio.Plugin.PropertiesSmartAssistant.Tests;
 /// </summary>
 public class PropertySuggestionsTests
 {
-    [Fact(Skip = "Open fault: a new module stops in ESpace.GetBasicTypeForUnderlyingType (see ServiceStudio.Framework.Tests), so no flow can be built headless yet")]
+    [Fact(Skip = "Open fault: a new module stops in ReferenceEntity.StripAttributes, whose first-commit precondition refuses the hidden system reference entities (Tenant, Activity, Role, ...) that References.Create makes without an identifier")]
     public async Task AssignGetsTheFlowsUnassignedVariableSuggested()
     {
         PluginHost.Start(System.Reflection.Assembly.Load("ServiceStudio.Plugin.PropertiesSmartAssistant"), "PropertiesSmartAssistant", "ServiceStudio.Plugin.PropertiesSmartAssistant.config");

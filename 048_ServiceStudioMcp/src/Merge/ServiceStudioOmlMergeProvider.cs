@@ -113,8 +113,8 @@ namespace ServiceStudio.Mcp.Merge
 
     private OmlMergeOutcome TryMerge(byte[] omlBytes, string foreignOmlPath, IAggregatorPresenter aggregator, ESpace localESpace, bool unattended)
     {
-      // The foreign eSpace keeps its InstanceIds (resetInstanceId: false) so the compare can match
-      // its modules and references against the target's.
+      // The foreign eSpace is loaded as a merge side (isMergeContext) so the compare can match its
+      // modules and references against the target's.
       ESpace foreignESpace = aggregator.LoadESpace(
         omlBytes,
         initialLastSavePath: null,

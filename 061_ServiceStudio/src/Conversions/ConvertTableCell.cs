@@ -12,6 +12,7 @@ using ServiceStudio.Plugin.NRWidgets;
 using static ServiceStudio.Model.Nodes;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
 using CustomPlaceholderWidget = ServiceStudio.Model.NRWebWidgets.CustomPlaceholderWidget;
+using AbstractCell = ServiceStudio.Model.WebWidgets.AbstractCell;
 
 
 namespace ServiceStudio.Conversions {

@@ -11,6 +11,7 @@ using static ServiceStudio.Model.Nodes;
 using ModelNRWebWidgets = ServiceStudio.Model.NRWebWidgets;
 using static ServiceStudio.Model.WebWidgets;
 using ServiceStudio.Plugin.TraditionalToReactive.Helpers;
+using AbstractCell = ServiceStudio.Model.WebWidgets.AbstractCell;
 
 
 namespace ServiceStudio.Conversions {

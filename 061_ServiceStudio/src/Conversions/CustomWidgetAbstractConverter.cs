@@ -5,6 +5,7 @@ using ServiceStudio.Plugin.NRWidgets;
 using System;
 using System.Collections.Generic;
 using BridaNia.ObjectKeys;
+using Image = ServiceStudio.Plugin.NRWidgets.Image;
 
 namespace ServiceStudio.Conversions;
 

@@ -13,6 +13,7 @@ using System.Linq;
 using BridaNia.Model.Implementation.Enumerations;
 using ServiceStudio.Plugin.NRWidgets.Enumerations;
 using EventHandler = ServiceStudio.Model.NRWebWidgetEvents.EventHandler;
+using RadioButton = ServiceStudio.Model.WebWidgets.RadioButton;
 
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 {

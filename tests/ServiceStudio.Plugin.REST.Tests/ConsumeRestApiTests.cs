@@ -1,0 +1,67 @@
+using BridaNia.Model;
+using ServiceStudio.Plugin.REST;
+using ServiceStudio.Plugin.Tests;
+using ServiceStudio.PluginAPI;
+
+namespace ServiceStudio.Plugin.REST.Tests;
+
+/// <summary>
+/// Consuming a REST API as the IDE's REST editor does it: the plugin, loaded by the host, offers its
+/// IRestPluginService, which turns a Swagger definition into a REST client of the module.
+/// </summary>
+public class ConsumeRestApiTests
+{
+    private const string Swagger = """
+        {
+          "swagger": "2.0",
+          "info": { "title": "Orders", "version": "1.0" },
+          "host": "localhost",
+          "basePath": "/api",
+          "schemes": [ "http" ],
+          "paths": {
+            "/orders/{id}": {
+              "get": {
+                "operationId": "GetOrder",
+                "parameters": [ { "name": "id", "in": "path", "required": true, "type": "integer" } ],
+                "responses": { "200": { "description": "ok", "schema": { "$ref": "#/definitions/Order" } } }
+              }
+            },
+            "/orders": {
+              "post": {
+                "operationId": "AddOrder",
+                "parameters": [ { "name": "body", "in": "body", "required": true, "schema": { "$ref": "#/definitions/Order" } } ],
+                "responses": { "200": { "description": "ok" } }
+              }
+            }
+          },
+          "definitions": {
+            "Order": { "type": "object", "properties": { "Id": { "type": "integer" }, "Total": { "type": "number" } } }
+          }
+        }
+        """;
+
+    public ConsumeRestApiTests() => Host.Start("ServiceStudio.Plugin.REST");
+
+    private static IRestPluginService Service => ModelServices.Instance.GetPluginService<IRestPluginService>();
+
+    [Fact(Skip = "Open fault: a new module stops in ReferenceEntity.StripAttributes, whose first-commit precondition refuses the hidden system reference entities (Tenant, Activity, Role, ...) that References.Create makes without an identifier")]
+    public void SwaggerWithTwoMethodsBecomesAClientWithTheirActionsAndStructure()
+    {
+        var eSpace = Host.NewModule("Shop");
+
+        var client = Service.CreateRestClientFromSwagger(eSpace, Swagger, key: null);
+
+        Assert.NotNull(client);
+        Assert.Equal(new[] { "AddOrder", "GetOrder" }, client.Actions.Select(a => a.Name).OrderBy(n => n));
+        Assert.Contains(client.Structures, s => s.Name == "Order");
+    }
+
+    [Fact(Skip = "Open fault: a new module stops in ReferenceEntity.StripAttributes, whose first-commit precondition refuses the hidden system reference entities (Tenant, Activity, Role, ...) that References.Create makes without an identifier")]
+    public void MalformedDefinitionGivesNoClientAndAnErrorStatus()
+    {
+        var eSpace = Host.NewModule("Broken");
+
+        Assert.Null(Service.CreateRestClientFromSwagger(eSpace, "{ \"swagger\": \"2.0\", \"paths\": ", key: null));
+        Assert.False(Service.GetSwaggerInfo(eSpace, "not json at all").IsValid);
+    }
+}

@@ -1,0 +1,43 @@
+using BridaNia.Model;
+using ServiceStudio.Plugin.SOAP;
+using ServiceStudio.Plugin.SOAP.Parser;
+using ServiceStudio.Plugin.Tests;
+using ServiceStudio.PluginAPI.Model.Integration;
+
+namespace ServiceStudio.Plugin.SOAP.Tests;
+
+/// <summary>
+/// Consuming a SOAP web service as the plugin's wizard does once the user has chosen a WSDL file: the
+/// WSDL is read and imported, a SOAP client is created in the module and filled from it.
+/// </summary>
+public class ConsumeSoapServiceTests
+{
+    private static readonly string DataFolder = Path.Combine(AppContext.BaseDirectory, "Data");
+
+    public ConsumeSoapServiceTests() => Host.Start("ServiceStudio.Plugin.SOAP");
+
+    [Fact(Skip = "Open fault: a new module stops in ReferenceEntity.StripAttributes, whose first-commit precondition refuses the hidden system reference entities (Tenant, Activity, Role, ...) that References.Create makes without an identifier")]
+    public void WsdlWithTwoOperationsBecomesAClientWithTheirActionsAndStructure()
+    {
+        var eSpace = Host.NewModule("People");
+        var imported = new ImportedWSDL(null, new Uri(Path.Combine(DataFolder, "Directory.wsdl")), null);
+        Assert.False(imported.HasErrors);
+
+        var client = (ICustomClient)eSpace.CreateIntegration<ISOAPClient>();
+        SOAPClientEditor.ImportFromWSDLDefinition(client, imported);
+
+        Assert.Equal(new[] { "CountPeople", "FindPerson" }, client.Actions.Select(a => a.Name).OrderBy(n => n));
+        Assert.Contains(client.Structures, s => s.Name == "Person");
+    }
+
+    [Fact]
+    public void FileThatIsNoWsdlIsReportedAsAnError()
+    {
+        var notWsdl = Path.Combine(Path.GetTempPath(), "not-a-wsdl.wsdl");
+        File.WriteAllText(notWsdl, "<html><body>not a service</body></html>");
+
+        var imported = new ImportedWSDL(null, new Uri(notWsdl), null);
+
+        Assert.True(imported.HasErrors);
+    }
+}
