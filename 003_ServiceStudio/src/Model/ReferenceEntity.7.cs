@@ -152,12 +152,13 @@ namespace ServiceStudio.Model {
         /// entities.
         /// </summary>
         private void StripAttributes() {
-            // Precondition: only protected reference entities may arrive here without an
-            // identifier.
-            DebugExtensions.MustBeTrue(OriginalKey.IsOneOf(FrameworkConstants.ProtectedReferenceEntities) || Identifier != null);
+            // Precondition: only protected reference entities, and new ones that have no attributes
+            // yet (the hidden platform entities References.Create makes), may arrive here without
+            // an identifier.
+            DebugExtensions.MustBeTrue(OriginalKey.IsOneOf(FrameworkConstants.ProtectedReferenceEntities) || Identifier != null || Attributes.IsEmpty());
 
             // fake Identifier for static entities @ Service Studio
-            if ((OriginalKey.IsOneOf(FrameworkConstants.ProtectedReferenceEntities) && Identifier == null) || !Identifier.IsHiddenIdentifier) {
+            if (((OriginalKey.IsOneOf(FrameworkConstants.ProtectedReferenceEntities) || Attributes.IsEmpty()) && Identifier == null) || !Identifier.IsHiddenIdentifier) {
                 // add our own Identifier
                 var i = (ReferenceEntityAttribute)CreateAttribute(FrameworkConstants.IdLocalKey, "Id");
                 i.IsMandatory = true;
