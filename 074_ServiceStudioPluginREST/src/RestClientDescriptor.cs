@@ -739,9 +739,8 @@ namespace ServiceStudio.Plugin.REST
             // building it resolves the Lazy entries that fetch them.
             LoadExternalSwaggerDefinitions(swaggerParser, (json, uri) => new SwaggerParser20(json, uri), getExternalJson, isRefresh);
 
-            // workspace is dereferenced without a null check here, so this path requires a
-            // workspace even though the parameter is declared optional.
-            ClientDefinition clientDefinition = swaggerParser.CreateClientDefinitionFromSwagger(workspace!.RestService);
+            // Without a workspace (the model API's plugin service) there is no REST service to fetch the API's favicon with.
+            ClientDefinition clientDefinition = swaggerParser.CreateClientDefinitionFromSwagger(workspace?.RestService);
             int methodsCount = clientDefinition.Methods.Count();
 
             // The stopwatch is paused while the method picker may be waiting on the user, so the
@@ -852,7 +851,7 @@ namespace ServiceStudio.Plugin.REST
 
                     LoadExternalSwaggerDefinitions(swaggerParser30, (json, uri) => new SwaggerParser30(json, uri), getExternalJson, isRefresh);
 
-                    ClientDefinition clientDefinition = CreateElementsFromDefinition(workspace.RestService, swaggerParser30);
+                    ClientDefinition clientDefinition = CreateElementsFromDefinition(workspace?.RestService, swaggerParser30);
                     int methodsCount = clientDefinition.Methods.Count();
 
                     stopWatch.Stop();

@@ -37,6 +37,27 @@ namespace ServiceStudio.Plugin.NRWidgets
         internal static readonly Placeholder ContentPlaceholder;
 
         /// <summary>
+        /// The values of the fields above, which the type declares and never set: written as the sibling input
+        /// descriptors (Dropdown, Checkbox, Switch) declare theirs, with the items in a "content" placeholder.
+        /// </summary>
+        static RadioGroupDescriptor()
+        {
+            VariableProperty = new VariableProperty("Variable", "Variable",
+                new[] { BridaNia.Model.Plugins.PropertyType.Text, BridaNia.Model.Plugins.PropertyType.Integer, BridaNia.Model.Plugins.PropertyType.LongInteger, BridaNia.Model.Plugins.PropertyType.Decimal, BridaNia.Model.Plugins.PropertyType.Currency, BridaNia.Model.Plugins.PropertyType.Boolean, BridaNia.Model.Plugins.PropertyType.Date, BridaNia.Model.Plugins.PropertyType.Time, BridaNia.Model.Plugins.PropertyType.DateTime, BridaNia.Model.Plugins.PropertyType.Email, BridaNia.Model.Plugins.PropertyType.PhoneNumber, BridaNia.Model.Plugins.PropertyType.EntityIdentifier, BridaNia.Model.Plugins.PropertyType.EntityTextIdentifier, BridaNia.Model.Plugins.PropertyType.EntityLongIdentifier },
+                "", true);
+            MandatoryProperty = new ExpressionProperty<bool>("Mandatory", "Mandatory", BridaNia.Model.Plugins.PropertyType.Boolean, "", false);
+            EnabledProperty = new ExpressionProperty<bool>("Enabled", "Enabled", BridaNia.Model.Plugins.PropertyType.Boolean, "", true);
+            WidthProperty = new BuiltInProperty("Width", "", false);
+            MarginTopProperty = new BuiltInProperty("MarginTop", "", false);
+            MarginLeftProperty = new BuiltInProperty("MarginLeft", "", false);
+            StyleProperty = new StyleProperty("Style", "Style Classes");
+            ValidRuntimeProperty = new RuntimeProperty("Valid", "Is the widget's data valid?", false, BridaNia.Model.Plugins.TypeKind.Boolean);
+            ValidationMessageRuntimeProperty = new RuntimeProperty("ValidationMessage", "", true, BridaNia.Model.Plugins.TypeKind.Text);
+            OnChangeEvent = new Event("OnChange", "On Change", false, "");
+            ContentPlaceholder = new Placeholder("content", "", "", true);
+        }
+
+        /// <summary>
         /// The order of these yields is the order in which the properties are defined for the
         /// widget.
         /// </summary>

@@ -2,15 +2,17 @@ using BridaNia.Model;
 using BridaNia.Model.Data;
 using BridaNia.Model.Enumerations;
 using ServiceStudio.Clone;
+using ServiceStudio.Import;
 using ServiceStudio.Merge.LCS;
 using ServiceStudio.Model;
+using ServiceStudio.Verify;
 
 namespace ServiceStudio.Framework.Tests;
 
 /// <summary>
 /// The jobs of the module model (003) as a headless user drives them: a module created through the model
 /// API's IESpaceServices, its elements added, saved to the module file format and loaded back, verified,
-/// merged.
+/// merged, cloned and moved.
 /// </summary>
 public class ModuleTests
 {
@@ -62,6 +64,42 @@ public class ModuleTests
 
         total.SetDefaultValue("\"abc\" - 1");
         Assert.NotEmpty(Errors());
+    }
+
+    [Fact]
+    public void ModuleVerifyReportsTheRuleBreaksOfItsElementsUntilTheyAreMended()
+    {
+        var eSpace = (ESpace)NewModule("Verified");
+        var customer = ((IESpace)eSpace).CreateServerEntity("Customer");
+        ((IESpace)eSpace).CreateProcess("Shipping");
+        ((IESpace)eSpace).GetAllDescendantsOfType<BridaNia.Model.Logic.IServerAction>().Single()
+            .CreateNode<BridaNia.Model.Logic.Nodes.IJSONSerializeNode>("ToJson");
+        List<(string Id, string Object)> Messages() => eSpace.Verify(null)
+            .Select(m => (m.MessageId.Id, m.ObjectIdentifier.TryGetAbstractObject()?.Name)).ToList();
+
+        Assert.Contains((VerifyMessageId.InvalidEntity_OneAttr.Id, "Customer"), Messages());
+        Assert.Contains((VerifyMessageId.InvalidFlow_NoStart.Id, "PlaceOrder"), Messages());
+        Assert.Contains((VerifyMessageId.ProcessMissingInboxDetail.Id, "Shipping"), Messages());
+        Assert.Contains((VerifyMessageId.RequiredPropertyValue_PropertyIn.Id, "ToJson"), Messages());
+        Assert.DoesNotContain(Messages(), e => e.Object == "Order" || e.Object == "Total");
+
+        customer.CreateAttribute("Email");
+        Assert.DoesNotContain(Messages(), e => e.Object == "Customer");
+    }
+
+    [Fact]
+    public void MovedAttributeLeavesItsEntityForTheNewOne()
+    {
+        var eSpace = (ESpace)NewModule("Moves");
+        ((IESpace)eSpace).CreateServerEntity("Customer");
+        var customer = eSpace.Entities.Single(e => e.Name == "Customer");
+        var total = (AbstractObject)Attribute(eSpace, "Order", "Total");
+
+        var moved = ObjectCloner.MoveObject(total, (IImportTarget)customer);
+
+        Assert.Equal("Total", moved.Name);
+        Assert.Contains(customer.Attributes, a => ReferenceEquals(a, moved));
+        Assert.DoesNotContain(eSpace.Entities.Single(e => e.Name == "Order").Attributes, a => a.Name == "Total");
     }
 
     [Fact(Skip = "Loading a module file reads its booleans through the hidden string table of BridaNia.Model.Implementation (OmlAttrParser.GetBoolean), whose resource is not in the tree")]

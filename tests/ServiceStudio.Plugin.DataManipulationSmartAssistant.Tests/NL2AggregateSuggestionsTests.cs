@@ -1,6 +1,7 @@
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;
 using BridaNia.Model.Logic.Aggregates.Database;
+using BridaNia.Model.Logic.Nodes;
 using ServiceStudio.Model;
 using ServiceStudio.Plugin.AI.Tests;
 using ServiceStudio.PluginAPI;
@@ -18,14 +19,16 @@ public class NL2AggregateSuggestionsTests
 {
     private sealed record Request(string Id, string Sentence, IEnumerable<ISentenceObject> MentionedObjects, IObject TargetObject) : INaturalLanguageRequest;
 
-    [Fact(Skip = "Open fault: a new module stops in ReferenceEntity.StripAttributes, whose first-commit precondition refuses the hidden system reference entities (Tenant, Activity, Role, ...) that References.Create makes without an identifier")]
+    [Fact]
     public async Task SentenceNamingAnEntityGivesAnAggregateOverIt()
     {
         PluginHost.Start(System.Reflection.Assembly.Load("ServiceStudio.Plugin.DataManipulationSmartAssistant"), "DataManipulationSmartAssistant", "ServiceStudio.Plugin.DataManipulationSmartAssistant.config");
         var eSpace = PluginHost.ESpaces.CreateESpace(SegmentationKind.WebResponsive, "Shop", null, false, null);
         eSpace.CreateServerEntity("Order").CreateAttribute("Total");
         eSpace.CreateServerEntity("Customer");
-        var aggregate = eSpace.CreateServerAction("ListOrders").CreateNode<IDatabaseAggregate>();
+        // The model API creates flow nodes by their node interface (IAggregateNode); IDatabaseAggregate is shared by the
+        // server, screen and view aggregates, so ModelFactory holds no single class for it.
+        var aggregate = (IDatabaseAggregate)eSpace.CreateServerAction("ListOrders").CreateNode<IAggregateNode>();
 
         var provider = PluginProvider.GetActionSuggestionsProvider<INaturalLanguageRequest, IDatabaseAggregate>();
         Assert.NotNull(provider);

@@ -13,7 +13,7 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Tests;
 /// </summary>
 public class NextNodeSuggestionsTests
 {
-    [Fact(Skip = "Open fault: a new module stops in ReferenceEntity.StripAttributes, whose first-commit precondition refuses the hidden system reference entities (Tenant, Activity, Role, ...) that References.Create makes without an identifier")]
+    [Fact]
     public async Task LinkAfterStartGetsAnAssignOfTheUnassignedVariable()
     {
         PluginHost.Start(typeof(NextNodeSuggestionsProvider).Assembly, "FlowsSmartAssistant", "ServiceStudio.Plugin.FlowsSmartAssistant.config");
@@ -21,6 +21,7 @@ public class NextNodeSuggestionsTests
         var action = eSpace.CreateServerAction("Checkout");
         action.CreateLocalVariable("IsPaid").DataType = ((ESpace)eSpace).GetBooleanType();
         var flow = (AbstractFlow)action;
+        flow.CreateStandardNodes(); // the model API hands back an empty flow; the IDE adds Start and End when it creates an action (044 ModelAPI)
         var start = flow.Nodes.OfType<Nodes.Start>().Single();
 
         var provider = PluginProvider.GetActionSuggestionsProvider<Tuple<AbstractNode, AbstractLink>, AbstractNode>();

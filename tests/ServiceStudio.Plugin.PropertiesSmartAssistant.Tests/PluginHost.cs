@@ -5,6 +5,7 @@ using BridaNia.MetaModel.ModelFeatures;
 using BridaNia.Model;
 using BridaNia.Model.DependenciesProviders;
 using ServiceStudio.Common.Observability;
+using ServiceStudio.Common.TaskRunner;
 using ServiceStudio.CrashAPI;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Features;
@@ -39,6 +40,12 @@ internal static class PluginHost
             Register<IResourcesProvider>(new Resources(resources));
             Register<IFeaturesProvider>(new Features());
             Register<ISettingsProvider>(new Settings());
+            // As the IDE's start does (045 RuntimeImplementation): the task runner the engines ping on, and a
+            // subscriber for the plugins' telemetry events (Telemetry.Event raises EventAdded unchecked).
+            TaskRunnerProvider.SetInstance(() => new TaskRunnerImplementation());
+            var eventAdded = typeof(ServiceStudio.PluginAPI.Telemetry.Telemetry).GetEvent("EventAdded", BindingFlags.Static | BindingFlags.NonPublic)!;
+            eventAdded.GetAddMethod(nonPublic: true)!.Invoke(null, new object[] {
+                Delegate.CreateDelegate(eventAdded.EventHandlerType!, typeof(PluginHost).GetMethod(nameof(TelemetryEvent), BindingFlags.Static | BindingFlags.NonPublic)!) });
 
             service = new AIServicesHost(AIServicesHost.FreePort());
             Directory.CreateDirectory(Path.Combine(resources, settingsFolder));
@@ -57,6 +64,8 @@ internal static class PluginHost
         for (int i = 0; i < 100 && !condition(); i++) Thread.Sleep(100);
         return condition();
     }
+
+    private static void TelemetryEvent(string pluginId, string eventName, string eventEmitter, ServiceStudio.PluginAPI.Telemetry.TelemetryParameters parameters) { }
 
     private static void Register<T>(T service) =>
         typeof(WorkspaceProvider).Assembly.GetType("ServiceStudio.PluginAPI.Services.ServicesRegistry", throwOnError: true)

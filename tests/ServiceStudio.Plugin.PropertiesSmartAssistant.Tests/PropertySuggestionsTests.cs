@@ -16,7 +16,7 @@ namespace ServiceStudio.Plugin.PropertiesSmartAssistant.Tests;
 /// </summary>
 public class PropertySuggestionsTests
 {
-    [Fact(Skip = "Open fault: a new module stops in ReferenceEntity.StripAttributes, whose first-commit precondition refuses the hidden system reference entities (Tenant, Activity, Role, ...) that References.Create makes without an identifier")]
+    [Fact]
     public async Task AssignGetsTheFlowsUnassignedVariableSuggested()
     {
         PluginHost.Start(System.Reflection.Assembly.Load("ServiceStudio.Plugin.PropertiesSmartAssistant"), "PropertiesSmartAssistant", "ServiceStudio.Plugin.PropertiesSmartAssistant.config");
@@ -27,6 +27,7 @@ public class PropertySuggestionsTests
         var paid = action.CreateLocalVariable("IsPaid");
         paid.DataType = ((ESpace)eSpace).GetBooleanType();
         var flow = (AbstractFlow)action;
+        flow.CreateStandardNodes(); // the model API hands back an empty flow; the IDE adds Start and End when it creates an action (044 ModelAPI)
         var start = (IStartNode)flow.Nodes.OfType<Nodes.Start>().Single();
         var end = start.Target;
         var assign = action.CreateNode<IAssignNode>();

@@ -40,11 +40,14 @@ public class ConsumeRestApiTests
         }
         """;
 
-    public ConsumeRestApiTests() => Host.Start("ServiceStudio.Plugin.REST");
+    /// <summary>The plugins the host loads for this project's tests (the runtime starts once per process).</summary>
+    internal static readonly string[] Plugins = { "ServiceStudio.Plugin.REST", "ServiceStudio.Plugin.RESTService" };
+
+    public ConsumeRestApiTests() => Host.Start(Plugins);
 
     private static IRestPluginService Service => ModelServices.Instance.GetPluginService<IRestPluginService>();
 
-    [Fact(Skip = "Open fault: a new module stops in ReferenceEntity.StripAttributes, whose first-commit precondition refuses the hidden system reference entities (Tenant, Activity, Role, ...) that References.Create makes without an identifier")]
+    [Fact]
     public void SwaggerWithTwoMethodsBecomesAClientWithTheirActionsAndStructure()
     {
         var eSpace = Host.NewModule("Shop");
@@ -56,7 +59,7 @@ public class ConsumeRestApiTests
         Assert.Contains(client.Structures, s => s.Name == "Order");
     }
 
-    [Fact(Skip = "Open fault: a new module stops in ReferenceEntity.StripAttributes, whose first-commit precondition refuses the hidden system reference entities (Tenant, Activity, Role, ...) that References.Create makes without an identifier")]
+    [Fact]
     public void MalformedDefinitionGivesNoClientAndAnErrorStatus()
     {
         var eSpace = Host.NewModule("Broken");

@@ -8,7 +8,7 @@ namespace ServiceStudio.Plugin.SOAP.Tests;
 
 /// <summary>
 /// Consuming a SOAP web service as the plugin's wizard does once the user has chosen a WSDL file: the
-/// WSDL is read and imported, a SOAP client is created in the module and filled from it.
+/// WSDL is read, its binding chosen and imported, a SOAP client is created in the module and filled from it.
 /// </summary>
 public class ConsumeSoapServiceTests
 {
@@ -16,12 +16,15 @@ public class ConsumeSoapServiceTests
 
     public ConsumeSoapServiceTests() => Host.Start("ServiceStudio.Plugin.SOAP");
 
-    [Fact(Skip = "Open fault: a new module stops in ReferenceEntity.StripAttributes, whose first-commit precondition refuses the hidden system reference entities (Tenant, Activity, Role, ...) that References.Create makes without an identifier")]
+    [Fact(Skip = "Open fault: the imported WSDL gets no structures — the types of an imported XSD are not compiled (039 ConvertForkToSystem) and the action parameters keep the default Text type, so RemoveUnusedStructures deletes every structure (011 ImportedWSDL.13.cs)")]
     public void WsdlWithTwoOperationsBecomesAClientWithTheirActionsAndStructure()
     {
         var eSpace = Host.NewModule("People");
         var imported = new ImportedWSDL(null, new Uri(Path.Combine(DataFolder, "Directory.wsdl")), null);
         Assert.False(imported.HasErrors);
+        // The WSDL has three bindings, so the wizard's binding step picks the service and port before the import.
+        var service = imported.GetServices().Single();
+        imported.SetContract(service, service.Ports.Single(p => p.Name == "DirectorySoap"));
 
         var client = (ICustomClient)eSpace.CreateIntegration<ISOAPClient>();
         SOAPClientEditor.ImportFromWSDLDefinition(client, imported);

@@ -389,7 +389,6 @@ namespace BridaNia.MetaModel.Enumerations
         Unset,
         UserDefined,
         Value,
-        Variable,
         VerticalAlignment,
         VideoFile,
         Web,
@@ -494,6 +493,10 @@ namespace BridaNia.MetaModel.Enumerations
         TagName,
         ExpressionWithType,
         UpdatedHtmlContentWithUpdatedWidget,
-        UpdatedUrlHtmlContentWithUpdatedWidget
+        UpdatedUrlHtmlContentWithUpdatedWidget,
+        /// <summary>
+        /// 003's name for the variable expression (its descriptors are VariableExpressionPropertyDescriptors).
+        /// </summary>
+        Variable = VariableExpression
     }
 }

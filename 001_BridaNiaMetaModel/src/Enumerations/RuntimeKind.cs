@@ -67,7 +67,6 @@ namespace BridaNia.MetaModel.Enumerations
         Interface = 1L << 14,
         ReferenceWebFlow = 1L << 15,
         ReferenceWebScreen = 1L << 16,
-        Web = 1L << 17,
         DotNet = 1L << 18,
         SendEmail = 1L << 19,
         TriggerEvent = 1L << 20,
@@ -81,7 +80,10 @@ namespace BridaNia.MetaModel.Enumerations
         Phone = 1L << 28,
         Server = 1L << 29,
         Tablet = 1L << 30,
-        Traditional = 1L << 31,
+        /// <summary>
+        /// The traditional web runtime, another name for WebResponsive (003 InitialObjects gives its modules the system roles).
+        /// </summary>
+        Traditional = WebResponsive,
         TV = 1L << 32,
         Watch = 1L << 33,
         SMSDestination = 1L << 34,
@@ -100,17 +102,23 @@ namespace BridaNia.MetaModel.Enumerations
         SynchronousServerOnly = 1L << 47,
         ScreenOnly = 1L << 48,
         /// <summary>
+        /// The traditional web runtime, another name for WebResponsive (Web | WebResponsiveLibrary adds its libraries).
+        /// </summary>
+        Web = WebResponsive,
+        /// <summary>
         /// The reactive web runtime, another name for Reactive.
         /// </summary>
         ReactiveWeb = Reactive,
         /// <summary>
-        /// The web runtimes that are not reactive: web responsive applications and libraries.
+        /// The runtimes of 003's NR (new runtime) web widgets (AbstractNRWebWidgetKind): they sit on the NR screens and
+        /// blocks, whose flows take (RuntimeKind)58 (NRFlows), the reactive and mobile applications and libraries.
         /// </summary>
-        NonReactiveWEB = AnyWeb,
+        NonReactiveWEB = AnyMobileOrReactive,
         /// <summary>
-        /// Every runtime whose front end runs in a web browser (see SupportsWebBrowser).
+        /// The browser channel of the traditional web (003 Flows.WebFlow, beside the SMS flows' Channel | SMS): web
+        /// responsive applications and libraries. Reactive and mobile modules get NRFlows.WebFlow instead (ESpace.CreateUIFlow).
         /// </summary>
-        RuntimeKind_Browser = AnyWebOrMobileOrReactive,
+        RuntimeKind_Browser = AnyWeb,
         /// <summary>
         /// The runtimes with client-side logic: mobile and reactive, applications and libraries.
         /// </summary>
@@ -124,9 +132,15 @@ namespace BridaNia.MetaModel.Enumerations
         /// </summary>
         SessionVariable = AnyWeb,
         ServiceStudio = 1L << 49,
-        Platform = 1L << 50,
+        /// <summary>
+        /// The application runtimes (libraries aside), where the platform's users and roles live (003 AbstractRoleKind).
+        /// </summary>
+        Platform = WebResponsive | Mobile | Service | Reactive,
         Image = 1L << 51,
-        JavaScript = 1L << 52,
+        /// <summary>
+        /// Scripts run in every runtime with a web browser front end (each such screen gets one, see SupportsWebBrowser).
+        /// </summary>
+        JavaScript = AnyWebOrMobileOrReactive,
         Container = 1L << 53,
         ReferenceFlowExceptionHandling = 1L << 54,
         OnPremiseServer = 1L << 55,
@@ -135,7 +149,14 @@ namespace BridaNia.MetaModel.Enumerations
         RefreshQuery = 1L << 58,
         GenericWebhookActionsRuntime = 1L << 59,
         Transition = 1L << 60,
-        WebFlow = 1L << 61,
-        CUSTOM_SERVICE = 1L << 62,
+        /// <summary>
+        /// The runtimes of 003's NRFlows.WebFlow (the reactive and mobile UI flow), as NRFlows' client action flows ((RuntimeKind)58).
+        /// </summary>
+        WebFlow = AnyMobileOrReactive,
+        /// <summary>
+        /// The runtimes of 003 CustomService (the plugins' exposed REST/SOAP APIs): the application runtimes, libraries
+        /// aside (was a free bit that no module has, so every exposed API was refused). chosen: the tree holds no value for this
+        /// </summary>
+        CUSTOM_SERVICE = WebResponsive | Mobile | Service | Reactive,
     }
 }

@@ -97,7 +97,7 @@ namespace ServiceStudio.CopyPaste
         {
             // An empty clipboard yields null rather than a manager, so callers must check for null
             // before asking about versions or kinds.
-            return !clipboardOmlData.IsEmpty() ? For(clipboardOmlData) : null;
+            return !clipboardOmlData.IsNullOrEmpty() ? For(clipboardOmlData) : null;
         }
         
         /// <summary>
@@ -331,9 +331,12 @@ namespace ServiceStudio.CopyPaste
         public static byte[] ToClipboardFormat(XStreamingElement xml)
         {
             using(var ms = new MemoryStream())
-            using(var writer = Oml.CreateXmlWriter(ms))
             {
-                xml.Save(writer);
+                // The writer is disposed before ToArray so all buffered output reaches the stream.
+                using(var writer = Oml.CreateXmlWriter(ms))
+                {
+                    xml.Save(writer);
+                }
                 return ms.ToArray();
             }
         }
@@ -698,7 +701,7 @@ namespace ServiceStudio.CopyPaste
                     // Objects whose original key is listed as unavailable in the new runtime are
                     // rejected when the target eSpace uses it, even if the kind would import.
                     canBePastedIntoTarget &= !target.Object.OwnerESpace.IsNewRuntime
-                    || !FixedKeys.ObjectsNonAvailableInNewRuntime.Contains(ObjectKey.Parse(objElem.GetAttribute("OriginalKey")));
+                    || !FixedKeys.ObjectsNonAvailableInNewRuntime.Contains(OmlAttrParser.GetKey(objElem.GetAttribute("OriginalKey")));
                     
                     if (canBePastedIntoTarget)
                     {
@@ -1392,7 +1395,7 @@ namespace ServiceStudio.CopyPaste
                         CurrentElement = objElem;
                         AbstractObjectKind kind = AbstractObjectKind.WithTagName(CurrentElementTagName);
                         ObjectKey objKey = GetOwnKey();
-                        var originalKey = ObjectKey.Parse(GetString(FrameworkConstants.Properties.OriginalKey));
+                        var originalKey = OmlAttrParser.GetKey(GetString(FrameworkConstants.Properties.OriginalKey));
 
                         // The same new-runtime and paste-support filters as
                         // InnerCanPasteObjectsInto are applied again here so skipped objects are

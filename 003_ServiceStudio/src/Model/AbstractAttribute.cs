@@ -246,8 +246,9 @@ namespace ServiceStudio.Model
 			// if type was set...
 			if (AttributeTypePropertyMetadata != null && wasSet(AttributeTypePropertyMetadata))
 			{
-				// check if object can have default value according refreshed type
-				if (!AttributeType.CanHaveDefaultValue(this.AbstractObjectKind))
+				// check if object can have default value according refreshed type (a type set to null — Undefined, or a
+				// deleted structure whose references are replaced — leaves the default as it is)
+				if (AttributeType != null && !AttributeType.CanHaveDefaultValue(this.AbstractObjectKind))
 					SetDefaultValue((string)null); // remove default value
 				// Excel-to-record-list importers reach this field indirectly, through anonymous
 				// structure attributes whose parent list type refers to this record. Each importer

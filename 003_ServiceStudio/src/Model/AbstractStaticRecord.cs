@@ -301,6 +301,9 @@ namespace ServiceStudio.Model
 
         static AbstractStaticRecord()
         {
+            // The name is set like an entity attribute's, the folder like every model folder property.
+            NamePropertyMetadata = new PropertyMetadata("Name", "Name", true, string.Empty, false, false, false, false, false, true, false, true, false, false, false, true, false, false, null);
+            FolderPropertyMetadata = new PropertyMetadata("Folder", "Folder", true, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
             NamePropertyDescriptor = new NamePropertyDescriptor<AbstractStaticRecord>(
                 new PropertyDescriptorInfo(PropertyType.Identifier, "Name", ModelFrameworkConstants.PropertyDisplayNames.AbstractStaticRecord_Name, null, null, false, false, false, true, true, false, false, obj => null, null),
                 o => NamePropertyMetadata,

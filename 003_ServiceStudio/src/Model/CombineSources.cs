@@ -214,7 +214,7 @@ namespace ServiceStudio.Model
                 // differs by newlines is not treated as a change.
                 value = value.FixEmptyStringAndRemoveNewLines();
 
-                if (reason == SetReason.Parsing)
+                if (reason == SetReason.PropertyChanged)
                 {
                     // In case we have a name clash
                     value = NameClash(this, value);

@@ -290,24 +290,24 @@ namespace ServiceStudio.Model {
     /// </summary>
     public static AbstractSerializableType ToAbstractTypeType(this ESpace eSpace, AbstractSerializableType currentType, TypeKind type, TypeKind elementType, IStructureType recordElementType) {
 
-      if (type == TypeKind.List || type == TypeKind.Record) {
+      if (type == TypeKind.List || type == TypeKind.Structure) {
         if (elementType == TypeKind.List) {
           throw new ArgumentException("Element Type cannot be set to " + elementType);
         }
         if (recordElementType == null) {
-          if (elementType == TypeKind.Undefined || elementType == TypeKind.Record) {
+          if (elementType == TypeKind.Undefined || elementType == TypeKind.Structure) {
             throw new ArgumentException("Element Type must be set to change type to " + type);
           }
         }
         var namedRecord = recordElementType as AbstractNamedRecord;
-        if (namedRecord == null && elementType == TypeKind.Record) {
+        if (namedRecord == null && elementType == TypeKind.Structure) {
           throw new ArgumentException("Invalid Record Type Owner: " + recordElementType);
         }
         switch (type) {
-          case TypeKind.Record:
+          case TypeKind.Structure:
             return namedRecord;
           case TypeKind.List:
-            if (elementType == TypeKind.Record) {
+            if (elementType == TypeKind.Structure) {
               return eSpace.GetListType(namedRecord);
             }
             // A list of a basic kind recurses once with the element kind as the type. For example,

@@ -108,7 +108,7 @@ namespace ServiceStudio.Model
 
         public bool IsExpressionCustomProperty => PropertyType.IsExpression();
 
-        public bool IsReferenceCustomProperty => PropertyType == BridaNia.MetaModel.Enumerations.PropertyType.Composite;
+        public bool IsReferenceCustomProperty => PropertyType == BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference;
 
         public bool IsBuiltInProperty => Property.UnderlyingType == BridaNia.Model.Plugins.PropertyType.BuiltInProperty;
 

@@ -742,6 +742,7 @@ namespace ServiceStudio.Model {
 			EnterWriteLock();
 			try {
 				_customObjectImplKey = customObjectImplKey;
+				SetName(name);
 				OnAfterInit();
 			} finally {
 				ExitWriteLock();

@@ -114,7 +114,7 @@ namespace ServiceStudio.Model
                 {
                     case CollectionIndex.Metadata:
                         return Collections.IsEmpty(Metadata);
-                    case CollectionIndex.Content:
+                    case CollectionIndex.File:
                         return File == null;
                     case CollectionIndex.SheetName:
                         return SheetName == null;
@@ -471,7 +471,7 @@ namespace ServiceStudio.Model
             private static Func<ExcelToRecordList, AbstractExpression> _sheetNameGetter = obj => obj._sheetName;
             private static Action<ExcelToRecordList, AbstractExpression> _sheetNameSetter = (obj, val) => obj._sheetName = val;
             public static readonly CollectionMetadata FileCollectionMetadata = new CollectionMetadata(
-                	CollectionIndex.Content,
+                	CollectionIndex.File,
                 	"FileContent",
                 	false,
                 	false,
@@ -529,7 +529,7 @@ namespace ServiceStudio.Model
             /// the other descriptors, it allows an undefined name.
             /// </summary>
             public static readonly PreviousValuePropertyDescriptor<ExcelToRecordList> PreviousTypeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ExcelToRecordList>(new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousTypeValue", "PreviousTypeValue", null, null, true, false, false, false, false, false, false, obj => null), o => PreviousTypeValuePropertyMetadata, obj => obj.PreviousTypeValue, TypePropertyDescriptor);
-            public static readonly ExpressionPropertyDescriptor<ExcelToRecordList> FilePropertyDescriptor = new ExpressionPropertyDescriptor<ExcelToRecordList>(new PropertyDescriptorInfo(PropertyType.Condition, "File", "File Content", null, null, false, false, false, true, true, false, false, obj => null), o => FilePropertyMetadata, obj => obj.File, null, null, CollectionIndex.Content, FilePropertyMetadata, false);
+            public static readonly ExpressionPropertyDescriptor<ExcelToRecordList> FilePropertyDescriptor = new ExpressionPropertyDescriptor<ExcelToRecordList>(new PropertyDescriptorInfo(PropertyType.Condition, "File", "File Content", null, null, false, false, false, true, true, false, false, obj => null), o => FilePropertyMetadata, obj => obj.File, null, null, CollectionIndex.File, FilePropertyMetadata, false);
             public static readonly ExpressionPropertyDescriptor<ExcelToRecordList> SheetNamePropertyDescriptor = new ExpressionPropertyDescriptor<ExcelToRecordList>(new PropertyDescriptorInfo(PropertyType.Condition, "SheetName", "Sheet Name", null, null, false, false, false, true, true, true, false, obj => null), o => SheetNamePropertyMetadata, obj => obj.SheetName, null, null, CollectionIndex.SheetName, SheetNamePropertyMetadata, false);
 
             public ExcelToRecordList(AbstractEntity parent, string name)

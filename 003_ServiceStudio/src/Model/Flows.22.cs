@@ -76,15 +76,15 @@ namespace ServiceStudio.Model
             /// excluded from work in progress. OTA changes to them are irreversible. Their
             /// descriptors are hidden and forced constant, so they are not user-editable.
             /// </summary>
-            private static readonly PropertyMetadata CreatedByPropertyMetadata = new PropertyMetadata("CreatedBy", "CreatedBy", false, "", false, false, false, true, false, true, true, true, false, true, false, false, true, false, null); 
-            private static readonly PropertyMetadata LastModifiedByPropertyMetadata = new PropertyMetadata("LastModifiedBy", "LastModifiedBy", true, "", false, false, false, true, false, true, true, true, false, true, false, false, true, false, null); 
+            private static readonly PropertyMetadata CreatedByPropertyMetadata = new PropertyMetadata("CreatedBy", "CreatedBy", false, "", false, false, false, false, true, false, true, false, true, false, false, false, false, true, null); 
+            private static readonly PropertyMetadata LastModifiedByPropertyMetadata = new PropertyMetadata("LastModifiedBy", "LastModifiedBy", true, "", false, false, false, false, true, false, true, false, true, false, false, false, false, true, null); 
             /// <summary>
             /// Backed by a DateTime field, which holds DateTime.MinValue until it is set. The
             /// empty-string default here is the metadata's textual default, not the field value.
             /// </summary>
-            private static readonly PropertyMetadata LastModifiedDatePropertyMetadata = new PropertyMetadata("LastModifiedDate", "LastModifiedDate", true, "", false, false, false, true, false, true, true, true, false, true, false, false, true, false, null); 
-            private static readonly PropertyMetadata LastMergedByPropertyMetadata = new PropertyMetadata("LastMergedBy", "LastMergedBy", true, "", false, false, false, true, false, true, true, true, false, true, false, false, true, false, null); 
-            private static readonly PropertyMetadata LastMergedDatePropertyMetadata = new PropertyMetadata("LastMergedDate", "LastMergedDate", true, "", false, false, false, true, false, true, true, true, false, true, false, false, true, false, null); 
+            private static readonly PropertyMetadata LastModifiedDatePropertyMetadata = new PropertyMetadata("LastModifiedDate", "LastModifiedDate", true, "", false, false, false, false, true, false, true, false, true, false, false, false, false, true, null); 
+            private static readonly PropertyMetadata LastMergedByPropertyMetadata = new PropertyMetadata("LastMergedBy", "LastMergedBy", true, "", false, false, false, false, true, false, true, false, true, false, false, false, false, true, null); 
+            private static readonly PropertyMetadata LastMergedDatePropertyMetadata = new PropertyMetadata("LastMergedDate", "LastMergedDate", true, "", false, false, false, false, true, false, true, false, true, false, false, false, false, true, null); 
             /// <summary>
             /// The metadata default is empty, but PublicPropertyDescriptor supplies false as its
             /// default value. The descriptor is tied to the StrongDependency model feature.
@@ -153,21 +153,29 @@ namespace ServiceStudio.Model
             /// </summary>
             private static readonly Func<Process, ISSSequence<Variables.ProcessInput>> _inputParametersGetter = (Process obj) => obj._inputParameters;
             private static readonly Action<Process, ISSSequence<Variables.ProcessInput>> _inputParametersSetter = (Process obj, ISSSequence<Variables.ProcessInput> val) => obj._inputParameters = val;
+            // The collection metadata below takes the flags of the siblings' collections of the same role (AbstractUserAction's
+            // parameters, HumanActivity's callbacks/actions/detail, the module's entities): the flags first written here name another constructor.
+            public static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.InputParameters, "InputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(Variables.ProcessInput.Kind), false, false, false, true, false, true, false, false, false, false);
 
             private static readonly Func<Process, ISSSequence<Variables.ProcessOutput>> _outputParametersGetter = (Process obj) => obj._outputParameters;
             private static readonly Action<Process, ISSSequence<Variables.ProcessOutput>> _outputParametersSetter = (Process obj, ISSSequence<Variables.ProcessOutput> val) => obj._outputParameters = val;
+            public static readonly CollectionMetadata OutputParametersCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.OutputParameters, "OutputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(Variables.ProcessOutput.Kind), true, false, false, true, false, true, false, false, false, false);
 
             private static readonly Func<Process, ISSCollection<AbstractProcessCallback>> _processCallbacksGetter = (Process obj) => obj._processCallbacks;
             private static readonly Action<Process, ISSCollection<AbstractProcessCallback>> _processCallbacksSetter = (Process obj, ISSCollection<AbstractProcessCallback> val) => obj._processCallbacks = val;
+            public static readonly CollectionMetadata ProcessCallbacksCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ProcessCallbacks, "ProcessCallbacks", true, false, false, false, true, true, false, null, "All", false, typeof(AbstractProcessCallbackKind), false, false, false, false, true, false, false, false, false, false);
 
             private static readonly Func<Process, ISSCollection<AbstractProcessAction>> _processActionsGetter = (Process obj) => obj._processActions;
             private static readonly Action<Process, ISSCollection<AbstractProcessAction>> _processActionsSetter = (Process obj, ISSCollection<AbstractProcessAction> val) => obj._processActions = val;
+            public static readonly CollectionMetadata ProcessActionsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ProcessActions, "ProcessActions", false, false, false, false, true, true, false, null, "All", false, typeof(AbstractProcessActionKind), false, false, false, true, false, false, false, false, false, false);
 
             private static readonly Func<Process, ISSCollection<SyntheticEntity>> _processEntitiesGetter = (Process obj) => obj._processEntities;
             private static readonly Action<Process, ISSCollection<SyntheticEntity>> _processEntitiesSetter = (Process obj, ISSCollection<SyntheticEntity> val) => obj._processEntities = val;
+            public static readonly CollectionMetadata ProcessEntitiesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ProcessEntities, "ProcessEntity", false, false, false, false, true, true, false, "Entities", "Data", false, typeof(SyntheticEntity.Kind));
 
             private static readonly Func<Process, AbstractExpression> _inboxDetailGetter = (Process obj) => obj._inboxDetail;
             private static readonly Action<Process, AbstractExpression> _inboxDetailSetter = (Process obj, AbstractExpression val) => obj._inboxDetail = val;
+            public static readonly CollectionMetadata InboxDetailCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.InboxDetail, "Detail", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind));
 
             /// <summary>
             /// Writes go through SetName rather than the Name property, so any rename logic in
@@ -303,9 +311,9 @@ namespace ServiceStudio.Model
             /// </summary>
             private ISSSequence<Variables.ProcessInput> _inputParameters = Collections.EmptySequence<Variables.ProcessInput>();
             private ISSSequence<Variables.ProcessOutput> _outputParameters = Collections.EmptySequence<Variables.ProcessOutput>();
-            private ISSCollection<AbstractProcessCallback> _processCallbacks;
+            private ISSCollection<AbstractProcessCallback> _processCallbacks = Collections.EmptyCollection<AbstractProcessCallback>();
             private ISSCollection<AbstractProcessAction> _processActions = Collections.EmptyCollection<AbstractProcessAction>();
-            private ISSCollection<SyntheticEntity> _processEntities;
+            private ISSCollection<SyntheticEntity> _processEntities = Collections.EmptyCollection<SyntheticEntity>();
             private byte[] _image;
             private string _createdBy;
             private string _lastModifiedBy;

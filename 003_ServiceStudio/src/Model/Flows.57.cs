@@ -48,17 +48,6 @@ namespace ServiceStudio.Model
             ITriggerOwner
         {
 
-            public static readonly CollectionMetadata InboxDetailCollectionMetadata;
-
-            public static readonly CollectionMetadata ProcessEntitiesCollectionMetadata;
-
-            public static readonly CollectionMetadata ProcessActionsCollectionMetadata;
-
-            public static readonly CollectionMetadata ProcessCallbacksCollectionMetadata;
-
-            public static readonly CollectionMetadata OutputParametersCollectionMetadata;
-            public static readonly CollectionMetadata InputParametersCollectionMetadata;
-
 
             public sealed partial class Kind : Flows.AbstractFlowWithScopeKind<Kind>
             {

@@ -96,7 +96,7 @@ namespace ServiceStudio.Model
 
 
             public static readonly CollectionMetadata ValueCollectionMetadata = new CollectionMetadata(
-                                CollectionIndex.InlineExpressionExpression,
+                                CollectionIndex.Value,
                                 "Expression",
                                 false,
                                 false,

@@ -44,7 +44,7 @@ namespace ServiceStudio.Model
             private AbstractExpression? _record;
             private bool _sendDefaultValue;
             private JsonDateFormat _dateFormat;
-            private ISSSequence<AbstractMetadata> _metadata;
+            private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private IEnumerable<PropertyDescriptor> properties;
             #region Wrap IFlowNode
 #pragma warning disable CS8603 // Possible null reference return.

@@ -185,7 +185,7 @@ namespace ServiceStudio.Model
 			
 		private ServiceStudio.Expressions.AbstractExpression _variable;
 
-		public static readonly CollectionMetadata VariableCollectionMetadata = new CollectionMetadata(CollectionIndex.collidxb8e556ad1bad4e0d86cef9910d9d1ad1, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
+		public static readonly CollectionMetadata VariableCollectionMetadata = new CollectionMetadata(CollectionIndex.Variable, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
 		#endregion
 
 		#region PropertyDescriptors
@@ -195,7 +195,7 @@ namespace ServiceStudio.Model
 			(obj) => obj.Variable, 
 			null, 
 			null, 
-			CollectionIndex.collidxb8e556ad1bad4e0d86cef9910d9d1ad1, 
+			CollectionIndex.Variable, 
 			VariablePropertyMetadata);
 		
 		public static readonly StringPropertyDescriptor<Variables.CustomRuntimeProperty> CreatedByPropertyDescriptor = new StringPropertyDescriptor<Variables.CustomRuntimeProperty>(

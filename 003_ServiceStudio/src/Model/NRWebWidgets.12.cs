@@ -544,7 +544,7 @@ namespace ServiceStudio.Model
       {
         base.MergeSequencesOrder();
         Text myForeignObject = (Text)Match.ForeignObject;
-        if (!Match.SkipProperty(CollectionIndex.ExtendedPropertyIndex))
+        if (!Match.SkipProperty(CollectionIndex.ExtendedProperties))
         {
           // Merging the order is skipped when the extended property collection is excluded from
           // this match, and an update is raised only when the order actually changed.
@@ -568,7 +568,7 @@ namespace ServiceStudio.Model
 
       public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
       {
-        if (collectionIndex == CollectionIndex.ExtendedPropertyIndex)
+        if (collectionIndex == CollectionIndex.ExtendedProperties)
         {
           return 
             childKind == AbstractExtendedPropertyKind<ExtendedProperty.Kind>.Instance &&
@@ -585,7 +585,7 @@ namespace ServiceStudio.Model
 
       protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
       {
-        if (collectionIndex == CollectionIndex.ExtendedPropertyIndex)
+        if (collectionIndex == CollectionIndex.ExtendedProperties)
         {
           return _extendedProperties;
         }
@@ -600,7 +600,7 @@ namespace ServiceStudio.Model
 
       internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
       {
-        if (collectionIndex == CollectionIndex.ExtendedPropertyIndex)
+        if (collectionIndex == CollectionIndex.ExtendedProperties)
         {
           // While loading, the existing collection must be read-only, unless the feature allows
           // collections holding system objects to be writable.
@@ -633,7 +633,7 @@ namespace ServiceStudio.Model
 
       public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
       {
-        if (collectionIndex == CollectionIndex.ExtendedPropertyIndex)
+        if (collectionIndex == CollectionIndex.ExtendedProperties)
         {
           return this.ExtendedProperties.IsEmpty();
         }

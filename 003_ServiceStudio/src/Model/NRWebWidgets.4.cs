@@ -196,7 +196,7 @@ namespace ServiceStudio.Model {
                 (CustomWidget obj, ISSSequence<CustomProperty> val) => obj._customProperties = val;
             private static System.Func<CustomWidget, ISSSequence<CustomProperty>> _customPropertiesGetter = 
                 (CustomWidget obj) => obj._customProperties;
-        private ISSSequence<NRWebWidgets.CustomPlaceholderWidget> _childPlaceholders;
+        private ISSSequence<NRWebWidgets.CustomPlaceholderWidget> _childPlaceholders = Collections.EmptySequence<NRWebWidgets.CustomPlaceholderWidget>();
             private static System.Action<CustomWidget, ISSSequence<NRWebWidgets.CustomPlaceholderWidget>> _childPlaceholdersSetter = 
                 (CustomWidget obj, ISSSequence<NRWebWidgets.CustomPlaceholderWidget> val) => obj._childPlaceholders = val;
             private static System.Func<CustomWidget, ISSSequence<NRWebWidgets.CustomPlaceholderWidget>> _childPlaceholdersGetter = 

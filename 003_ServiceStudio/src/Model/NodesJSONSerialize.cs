@@ -65,7 +65,7 @@ namespace ServiceStudio.Model
 				// The record is stored in the Data collection.
 				// RecordPropertyDescriptor.CollectionIndex points to the same index, and load and
 				// save use it.
-				RecordCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Data, "Data", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, true, false, false, false, false, false, false);
+				RecordCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Record, "Data", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, true, false, false, false, false, false, false);
                 NamePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<JSONSerialize>(
                     new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
                         /* MemberKind */ BridaNia.MetaModel.Enumerations.PropertyType.Name,
@@ -129,7 +129,7 @@ namespace ServiceStudio.Model
 					/* Getter */ obj => obj.Record,
 				    /* CanBeSetByInstanceBuilder */ null,
 				    /* Setter */ null,
-                    /* CollecionIndex */ BridaNia.Model.Implementation.CollectionIndex.Data,
+                    /* CollecionIndex */ BridaNia.Model.Implementation.CollectionIndex.Record,
                     /* CollectionMetadata */ RecordPropertyMetadata,
                     /* Mandatory */ false);
                 

@@ -170,9 +170,12 @@ namespace ServiceStudio.Model {
         case PlugInTypeKind.DateTime:
           return TypeKind.DateTime;
         case PlugInTypeKind.Currency:
+        case PlugInTypeKind.Decimal:
           return TypeKind.Decimal;
         case PlugInTypeKind.Date:
           return TypeKind.Date;
+        case PlugInTypeKind.Time:
+          return TypeKind.Time;
         case PlugInTypeKind.Integer:
           return TypeKind.Integer;
         case PlugInTypeKind.Boolean:
@@ -538,6 +541,7 @@ namespace ServiceStudio.Model {
         case BridaNia.Model.Plugins.PropertyType.Integer:
           return PropertyType.Integer;
         case BridaNia.Model.Plugins.PropertyType.Text:
+        case BridaNia.Model.Plugins.PropertyType.String:
           return PropertyType.Text;
         case BridaNia.Model.Plugins.PropertyType.TextHeading:
           return PropertyType.TextHeading;
@@ -560,9 +564,33 @@ namespace ServiceStudio.Model {
         case BridaNia.Model.Plugins.PropertyType.Html:
           return PropertyType.Html;
         case BridaNia.Model.Plugins.PropertyType.Enumeration:
+        case BridaNia.Model.Plugins.PropertyType.Enum:
           return PropertyType.Enumeration;
+        case BridaNia.Model.Plugins.PropertyType.Boolean:
+          return PropertyType.Boolean;
+        case BridaNia.Model.Plugins.PropertyType.ObjectReference:
+          return PropertyType.ObjectReference;
+        // A built-in property's value is its owner's own property (Property<object>); chosen: the tree holds no value for this
+        case BridaNia.Model.Plugins.PropertyType.BuiltInProperty:
+          return PropertyType.AnyObject;
         case BridaNia.Model.Plugins.PropertyType.Icon:
           return PropertyType.Icon;
+        // The widget plugins' properties (043, 079): each maps to the 001 type of the same meaning; chosen: the tree holds no value for this
+        case BridaNia.Model.Plugins.PropertyType.SourceRecord:
+          return PropertyType.WidgetSourceRecord;
+        case BridaNia.Model.Plugins.PropertyType.SourceRecordList:
+          return PropertyType.WidgetSourceRecordList;
+        case BridaNia.Model.Plugins.PropertyType.LegacyStyle:
+          return PropertyType.Style;
+        case BridaNia.Model.Plugins.PropertyType.Style:
+          return PropertyType.ExpressionStyle;
+        case BridaNia.Model.Plugins.PropertyType.LambdaExpression:
+          return PropertyType.LambdaExpression;
+        case BridaNia.Model.Plugins.PropertyType.TypeReference:
+        case BridaNia.Model.Plugins.PropertyType.WidgetReference:
+        case BridaNia.Model.Plugins.PropertyType.ImageReference:
+        case BridaNia.Model.Plugins.PropertyType.InputParameterReference:
+          return PropertyType.ObjectReference;
         default:
           throw new InvalidOperationException("Missing case in switch for " + propType);
       }

@@ -273,8 +273,8 @@ public sealed partial class RichJavaScript : AbstractObject, IIntermediateObject
     private static readonly Action<RichJavaScript, AbstractExpression?> _valueSetter = (obj, val) => {
         obj._value = val;
     };
-    public static readonly ExpressionPropertyDescriptor<RichJavaScript> ValuePropertyDescriptor = new(new PropertyDescriptorInfo(PropertyType.Expression, "Value", "On Render JavaScript", null, "Design-time", false, false, false, false, false, true, false, (o) => null, null), o => ValuePropertyMetadata, obj => obj.Value, null, null, BridaNia.Model.Implementation.CollectionIndex.Expression, ValuePropertyMetadata, false);
-    public static readonly CollectionMetadata ValueCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Expression, "OnRenderJavascript", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, true, false, false, false, false, false, false, true, false);
+    public static readonly ExpressionPropertyDescriptor<RichJavaScript> ValuePropertyDescriptor = new(new PropertyDescriptorInfo(PropertyType.Expression, "Value", "On Render JavaScript", null, "Design-time", false, false, false, false, false, true, false, (o) => null, null), o => ValuePropertyMetadata, obj => obj.Value, null, null, BridaNia.Model.Implementation.CollectionIndex.Value, ValuePropertyMetadata, false);
+    public static readonly CollectionMetadata ValueCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Value, "OnRenderJavascript", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, true, false, false, false, false, false, false, true, false);
     public AbstractExpression? Value { get { return _value; } }
     public void SetValue(string value) {
         AbstractExpression.SetExpression(this, ValuePropertyDescriptor, value);

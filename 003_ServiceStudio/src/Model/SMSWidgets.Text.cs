@@ -285,7 +285,7 @@ namespace ServiceStudio.Model
             /// and the title text is displayed in a popup when the mouse hovers over the widget that references this one.
             /// </summary>
             public static PropertyDescriptor TitlePropertyDescriptor;
-            public static PropertyMetadata TitlePropertyMetadata = PropertyMetadata.CreateFromDescriptor(TitlePropertyDescriptor);
+            public static PropertyMetadata TitlePropertyMetadata;
             #endregion
 
             #region Widget Kind
@@ -335,9 +335,9 @@ namespace ServiceStudio.Model
             public static PropertyDescriptor ValuePropertyDescriptor;
 
             /// <summary>
-            /// The property metadata for ValuePropertyDescriptor.
+            /// The property metadata for ValuePropertyDescriptor; the static constructor in Text.med.cs sets both.
             /// </summary>
-            public static PropertyMetadata ValuePropertyMetadata = PropertyMetadata.CreateFromDescriptor(ValuePropertyDescriptor);
+            public static PropertyMetadata ValuePropertyMetadata;
 
             #endregion
 

@@ -64,7 +64,7 @@ namespace ServiceStudio.Model
         #region Private Static Members
 
         private static readonly PropertyMetadata DescriptionPropertyMetadata = new PropertyMetadata("Description", "Description", true, string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
-        private static readonly PropertyMetadata TitlePropertyMetadata = new PropertyMetadata("Title", null, false, string.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, false, null);
+        public static readonly PropertyMetadata TitlePropertyMetadata = new PropertyMetadata("Title", null, false, string.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, false, null);
         private static readonly PropertyMetadata TitleExpressionPropertyMetadata = new PropertyMetadata("TitleExpression", "Title", false, string.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, false, null);
         private static readonly PropertyMetadata ImagePropertyMetadata = new PropertyMetadata("Image", "", false, string.Empty, false, false, false, false, true, false, false, false, false, false, false, false, false, true, null);
         private static readonly PropertyMetadata CustomURLPropertyMetadata = new PropertyMetadata("CustomURL", "CustomURL", false, string.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, false, null);

@@ -355,12 +355,12 @@ namespace ServiceStudio.Model
       private static readonly Func<Nodes.QueueBulkSMS,AbstractExpression> _msisdnListGetter = obj => obj._msisdnList;
       private static readonly Action<Nodes.QueueBulkSMS,AbstractExpression> _msisdnListSetter = (obj, val) => obj._msisdnList = val;
       /// <summary>
-      /// This is single-valued expression metadata under the QueueBulkSMS_MSISDNListExpression
+      /// This is single-valued expression metadata under the MSISDNList
       /// index.
       /// </summary>
       internal static readonly CollectionMetadata MSISDNListCollectionMetadata =
         new CollectionMetadata(
-          CollectionIndex.QueueBulkSMS_MSISDNListExpression,
+          CollectionIndex.MSISDNList,
           "MSISDNList"
           , /* multiValued             */ false            
           , /* isComputed              */ false
@@ -403,7 +403,7 @@ namespace ServiceStudio.Model
           obj => obj.MSISDNList,
           /* Setter                  */ null,
           /* SetterWithKey           */ null,
-          CollectionIndex.QueueBulkSMS_MSISDNListExpression,
+          CollectionIndex.MSISDNList,
           MSISDNListPropertyMetadata,
           false
         );

@@ -421,7 +421,6 @@ namespace ServiceStudio.Model
 		// Constructor for the loader kind
 		public StaticRecord(IParent<StaticRecord> parent, string name) : base(parent.AsAbstractObject, name)
 		{
-		    _attributeValues = Collections.EmptyCollection<StaticRecordAttributeValue>();
 		    EnterWriteLock();
 		    try
 		    {
@@ -435,7 +434,6 @@ namespace ServiceStudio.Model
 		[ModelAPIConstructor]
 		public StaticRecord(IParent<StaticRecord> parent, ObjectKey key, string name) : base(parent.AsAbstractObject, key, name)
 		{
-		    _attributeValues = Collections.EmptyCollection<StaticRecordAttributeValue>();
 		    EnterWriteLock();
 		    try
 		    {

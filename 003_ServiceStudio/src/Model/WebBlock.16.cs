@@ -108,7 +108,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        return global::BridaNia.MetaModel.Enumerations.RuntimeKind.Web;
+                        return global::BridaNia.MetaModel.Enumerations.RuntimeKind.AnyMobileOrReactive;
                     }
                 }
 

@@ -44,7 +44,7 @@ namespace ServiceStudio.Model
         {
             private AbstractGridLayoutHelper gridLayout;
             private ISSSequence<CustomProperty> _customProperties = Collections.EmptySequence<CustomProperty>();
-            private ISSSequence<CustomPlaceholderWidget> _childPlaceholders;
+            private ISSSequence<CustomPlaceholderWidget> _childPlaceholders = Collections.EmptySequence<CustomPlaceholderWidget>();
             private ISSSequence<WebWidgetEvents.EventHandler> _eventHandlers = Collections.EmptySequence<WebWidgetEvents.EventHandler>();
             private ISSSequence<ExtendedProperty> _extendedProperties = Collections.EmptySequence<ExtendedProperty>();
             private EffectiveWidthType _effectiveWidth;

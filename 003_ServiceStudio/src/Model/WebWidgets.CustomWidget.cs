@@ -36,7 +36,7 @@ public static partial class WebWidgets
             CustomWidget foreignObject = (CustomWidget)Match.ForeignObject;
             // A ChildMoved notification is raised only when MergeOrderWith reports that it changed
             // the order.
-            if (!Match.SkipProperty(CollectionIndex.CustomWidget_SelectableProperties) && _customProperties != null && CustomProperties.MergeOrderWith(foreignObject.CustomProperties))
+            if (!Match.SkipProperty(CollectionIndex.CustomProperties) && _customProperties != null && CustomProperties.MergeOrderWith(foreignObject.CustomProperties))
             {
                 OnCollectionUpdate(CustomPropertiesCollectionMetadata, UpdateReason.ChildMoved);
             }
@@ -44,7 +44,7 @@ public static partial class WebWidgets
             {
                 OnCollectionUpdate(ChildPlaceholdersCollectionMetadata, UpdateReason.ChildMoved);
             }
-            if (!Match.SkipProperty(CollectionIndex.Widget_Events) && _eventHandlers != null && EventHandlers.MergeOrderWith(foreignObject.EventHandlers))
+            if (!Match.SkipProperty(CollectionIndex.EventHandlers) && _eventHandlers != null && EventHandlers.MergeOrderWith(foreignObject.EventHandlers))
             {
                 OnCollectionUpdate(EventHandlersCollectionMetadata, UpdateReason.ChildMoved);
             }
@@ -79,9 +79,9 @@ public static partial class WebWidgets
         {
             return collectionIndex switch
             {
-                CollectionIndex.CustomWidget_SelectableProperties => childKind == CustomProperty.Kind.Instance && childKind.IsAllowedIn(this),
+                CollectionIndex.CustomProperties => childKind == CustomProperty.Kind.Instance && childKind.IsAllowedIn(this),
                 CollectionIndex.ChildPlaceholders => childKind == CustomPlaceholderWidget.Kind.Instance && childKind.IsAllowedIn(this),
-                CollectionIndex.Widget_Events => childKind == WebWidgetEvents.EventHandler.Kind.Instance && childKind.IsAllowedIn(this),
+                CollectionIndex.EventHandlers => childKind == WebWidgetEvents.EventHandler.Kind.Instance && childKind.IsAllowedIn(this),
                 CollectionIndex.ExtendedProperties => childKind == AbstractExtendedPropertyKind<ExtendedProperty.Kind>.Instance && childKind.IsAllowedIn(this),
                 _ => base.AcceptsKindInCollection(collectionIndex, childKind),
             };
@@ -95,9 +95,9 @@ public static partial class WebWidgets
         {
             return collectionIndex switch
             {
-                CollectionIndex.CustomWidget_SelectableProperties => _customProperties,
+                CollectionIndex.CustomProperties => _customProperties,
                 CollectionIndex.ChildPlaceholders => _childPlaceholders,
-                CollectionIndex.Widget_Events => _eventHandlers,
+                CollectionIndex.EventHandlers => _eventHandlers,
                 CollectionIndex.ExtendedProperties => _extendedProperties,
                 _ => base.TryGetChildCollection(collectionIndex, skipUnloadedObjects),
             };
@@ -111,7 +111,7 @@ public static partial class WebWidgets
         {
             switch (collectionIndex)
             {
-                case CollectionIndex.CustomWidget_SelectableProperties:
+                case CollectionIndex.CustomProperties:
                     // Before loading, the collection must be read-only unless the feature flag
                     // allows collections that may hold system objects to be writable.
                     if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
@@ -157,7 +157,7 @@ public static partial class WebWidgets
                         _childPlaceholders.AddAll(existingCollection);
                     }
                     break;
-                case CollectionIndex.Widget_Events:
+                case CollectionIndex.EventHandlers:
                     // The same read-only check applies to event handlers.
                     if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         _eventHandlers.IsReadOnly.MustBeTrue();
@@ -210,9 +210,9 @@ public static partial class WebWidgets
         {
             return collectionIndex switch
             {
-                CollectionIndex.CustomWidget_SelectableProperties => CustomProperties.IsEmpty(),
+                CollectionIndex.CustomProperties => CustomProperties.IsEmpty(),
                 CollectionIndex.ChildPlaceholders => ChildPlaceholders.IsEmpty(),
-                CollectionIndex.Widget_Events => EventHandlers.IsEmpty(),
+                CollectionIndex.EventHandlers => EventHandlers.IsEmpty(),
                 CollectionIndex.ExtendedProperties => ExtendedProperties.IsEmpty(),
                 _ => base.ChildCollectionIsEmpty(collectionIndex),
             };

@@ -519,12 +519,12 @@ public static partial class WebWidgets {
     private readonly static Func<WebWidgets.InlineExpression, AbstractExpression> _valueGetter = obj => obj._value;
     private readonly static Action<WebWidgets.InlineExpression, AbstractExpression> _valueSetter = (obj, val) => obj._value = val;
     public readonly static PropertyMetadata ValuePropertyMetadata = new PropertyMetadata("Value", "Expression", false, String.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
-    public readonly static CollectionMetadata ValueCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.InlineExpressionWidget_Expression, "Expression", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+    public readonly static CollectionMetadata ValueCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Value, "Expression", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
     /// <summary>
     /// No setter is given. The value is changed through AbstractExpression.SetExpression on
-    /// collection InlineExpressionWidget_Expression.
+    /// collection Value.
     /// </summary>
-    public new readonly static ExpressionPropertyDescriptor<WebWidgets.InlineExpression> ValuePropertyDescriptor = new ExpressionPropertyDescriptor<WebWidgets.InlineExpression>(new PropertyDescriptorInfo(PropertyType.Expression, "Value", "Value", null, null, false, false, false, true, true, false, false, null), Metadata => ValuePropertyMetadata, obj => obj.Value, null, null, BridaNia.Model.Implementation.CollectionIndex.InlineExpressionWidget_Expression, ValuePropertyMetadata, false);
+    public new readonly static ExpressionPropertyDescriptor<WebWidgets.InlineExpression> ValuePropertyDescriptor = new ExpressionPropertyDescriptor<WebWidgets.InlineExpression>(new PropertyDescriptorInfo(PropertyType.Expression, "Value", "Value", null, null, false, false, false, true, true, false, false, null), Metadata => ValuePropertyMetadata, obj => obj.Value, null, null, BridaNia.Model.Implementation.CollectionIndex.Value, ValuePropertyMetadata, false);
     #endregion Properties
 
     #region Specific Properties

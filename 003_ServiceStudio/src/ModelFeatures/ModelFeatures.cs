@@ -42,6 +42,7 @@ namespace ServiceStudio.ModelFeatures
         public static readonly ModelFeature DeleteRuleOnSystemReferences = Define(nameof(DeleteRuleOnSystemReferences));
         public static readonly ModelFeature DynamicTitles = Define(nameof(DynamicTitles));
         public static readonly ModelFeature ElementsMetadata = Define(nameof(ElementsMetadata));
+        public static readonly ModelFeature ExternalDatabasesIntegration = Define(nameof(ExternalDatabasesIntegration));
         public static readonly ModelFeature ExposeSOAP = Define(nameof(ExposeSOAP));
         public static readonly ModelFeature HumanActivitiesReactiveDestination = Define(nameof(HumanActivitiesReactiveDestination));
         public static readonly ModelFeature IsUserProviderPropertyHide = Define(nameof(IsUserProviderPropertyHide));

@@ -536,6 +536,9 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Password = 5,
 		Date = 6,
 		TextArea_ObsoleteInputType = 7,
+		// Traditional input types the Traditional-to-Reactive plugin (061) maps. // chosen: the tree holds no value for this
+		CheckBox = 8,
+		Hidden = 9,
 	}
 
 	public enum JSONDateFormat {

@@ -151,7 +151,7 @@ public sealed class ConvertToReactiveCommand : AutoRegistryCommand<ConvertToReac
         bool publishSucceeded = false;
         string? failureMessage = null;
 
-        aggregator.DoVerySlowOperation(new VerySlowOperation(VerySlowOperationId.ConvertToReactivePublish,
+        RuntimeImplementation.DoVerySlowOperation(aggregator, new VerySlowOperation(VerySlowOperationId.PublishMigrationModule,
                     PublishingMigrationModuleTitle,
                     (cancellationToken, setStatusMessage) =>
                     {
@@ -379,7 +379,7 @@ public sealed class ConvertToReactiveCommand : AutoRegistryCommand<ConvertToReac
             // An empty or null stream yields no copy, which callers treat as an abort.
             if (byteArray is { Length: > 0 })
             {
-                return ESpace.Load(byteArray, null, null, false);
+                return ESpace.Load(byteArray, null, null, skipUpgradesForForge: false);
             }
             return null;
         }
@@ -394,10 +394,10 @@ public sealed class ConvertToReactiveCommand : AutoRegistryCommand<ConvertToReac
         // the conversion finishes.
         var mockAggregator = new MockAggregatorPresenter(eSpace,
             originalAggregator.ServerCommunicationsProvider,
-            isTemporaryAggregator: false,
+            registerAsStaticInstance: false,
             null,
             originalAggregator,
-            hasTransactionManager: false);
+            isFixed: false);
 
         using (mockAggregator)
         {
@@ -414,7 +414,7 @@ public sealed class ConvertToReactiveCommand : AutoRegistryCommand<ConvertToReac
         bool prepareResult = false;
         ESpace? verifiedESpace = null;
 
-        topLevelPresenter.DoVerySlowOperation(new VerySlowOperation(VerySlowOperationId.PrepareReactiveConvert,
+        RuntimeImplementation.DoVerySlowOperation(topLevelPresenter, new VerySlowOperation(VerySlowOperationId.ConvertAggregate,
                     "Convert to Reactive",
                     (cancellationToken, setStatusMessage) =>
                     {

@@ -169,7 +169,7 @@ namespace ServiceStudio.Commands
 
             tree.Selection = new ICommandTarget[] { uiExposedFolder };
             // Only the folder itself is expanded; its children stay collapsed.
-            tree.ExpandNode(node, expandChildren: false);
+            tree.ExpandNode(node, expandDescendants: false);
             tree.ActivateAndBlink();
         }
 

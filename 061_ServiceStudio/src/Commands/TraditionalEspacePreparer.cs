@@ -321,7 +321,7 @@ public sealed class TraditionalEspacePreparer
         var migrationInformation = new Dictionary<(string, ObjectKey), (string, ObjectKey)>();
         var migratedReferenceKeyMap = new Dictionary<ObjectKey, ObjectKey>();
         var migratedReferenceNameMap = new Dictionary<ObjectKey, string>();
-        var referencesManager = new ReferencesManager(mockAggregator, eSpace, isReadonly: true);
+        var referencesManager = new ReferencesManager(mockAggregator, eSpace, skipInitialization: true);
 
         // Save the information from migrated references
         foreach (var reference in referencesManager.GetReferencesList())
@@ -386,7 +386,7 @@ public sealed class TraditionalEspacePreparer
         // blocks, screens, themes and images can be loaded. It is disposed on return, so only keys
         // are taken out of it.
         using (var migratedEspace = ESpace.CreateForRefreshReferences(
-                   SegmentationKind.Mvc,
+                   SegmentationKind.WebResponsive,
                    true))
         {
             ReferencesManager? referencesMananger = null;
@@ -557,9 +557,9 @@ public sealed class TraditionalEspacePreparer
         // placeholder when one exists.
         foreach (var theme in eSpace.Themes.Where(t => t.NormalPageLayout != null).ToArray())
         {
-            if (theme.NormalPageLayout is ReferenceWebBlock)
+            if (theme.NormalPageLayout is ReferenceWebBlock normalPageLayoutBlock)
             {
-                var replacementNode = flow.Nodes.FirstOrDefault(n => n.Key == preProcess.MockReferenceKeyMap.GetValueOrDefault(theme.NormalPageLayout.AsAbstractObject().Key));
+                var replacementNode = flow.Nodes.FirstOrDefault(n => n.Key == preProcess.MockReferenceKeyMap.GetValueOrDefault(normalPageLayoutBlock.Key));
                 if (replacementNode is not null)
                 {
                     theme.NormalPageLayout = replacementNode as IServerWebBlock;

@@ -138,8 +138,8 @@ namespace ServiceStudio.Conversions
                 reactiveWidget.SetList(source.SourceRecordList.GetText());
             }
 
-            // The mode is always Selection, whatever the source list.
-            reactiveWidget.DropdownMode = DropdownMode.Selection;
+            // The mode is always Text, whatever the source list.
+            reactiveWidget.DropdownMode = DropdownMode.Text;
         }
     }
 }

@@ -56,7 +56,7 @@ namespace ServiceStudio.Conversions
                 };
             }
 
-            reactiveWidget.Align = originalObject.Align;
+            reactiveWidget.Align = (ServiceStudio.Plugin.NRWidgets.Enumerations.Align)originalObject.Align;
 
             // ToArray takes a snapshot, so the loop is not affected if cloning changes
             // ChildWidgets.

@@ -45,11 +45,11 @@ namespace ServiceStudio.Conversions
             newInput.SetVisible(true.ToString());
             // Null-conditional calls pass null to the setters when the source expression is
             // missing, rather than throwing.
-            newInput.SetVariable(originalObject.Variable?.GetText());
-            newInput.SetPrompt(originalObject.Prompt?.GetText());
-            newInput.MaxLength = originalObject.MaxLength;
-            newInput.SetEnabled(originalObject.Enabled?.GetText());
-            newInput.SetMandatory(originalObject.Mandatory?.GetText());
+            ((Widgets.IInput)newInput).SetVariable(originalObject.Variable?.GetText());
+            ((Widgets.IInput)newInput).SetPrompt(originalObject.Prompt?.GetText());
+            ((Widgets.IInput)newInput).MaxLength = originalObject.MaxLength;
+            ((Widgets.IInput)newInput).SetEnabled(originalObject.Enabled?.GetText());
+            ((Widgets.IInput)newInput).SetMandatory(originalObject.Mandatory?.GetText());
             CopyInputCssClasses(originalObject, newInputWidget);
         }
 

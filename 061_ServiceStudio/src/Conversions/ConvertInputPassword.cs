@@ -38,15 +38,15 @@ namespace ServiceStudio.Conversions
             AddOriginalKeyMetadata(originalObject.Key.DatabaseValue());
 
             webInputPassword.SetVisible(true.ToString());
-            webInputPassword.SetVariable(originalObject.Variable?.GetText());
-            webInputPassword.SetEnabled(originalObject.Enabled?.GetText());
-            webInputPassword.SetMandatory(originalObject.Mandatory?.GetText());
-            webInputPassword.MaxLength = originalObject.MaxLength;
+            ((Widgets.IInput)webInputPassword).SetVariable(originalObject.Variable?.GetText());
+            ((Widgets.IInput)webInputPassword).SetEnabled(originalObject.Enabled?.GetText());
+            ((Widgets.IInput)webInputPassword).SetMandatory(originalObject.Mandatory?.GetText());
+            ((Widgets.IInput)webInputPassword).MaxLength = originalObject.MaxLength;
             // When the source has no style, null is passed and no quoted value is built.
             webInputPassword.SetStyle(originalObject.Style?.SurroundedInQuotes());
             // The type is set last; the target kind is the plain input, so without this line the
             // password would be shown as plain text.
-            webInputPassword.InputType = ServiceStudio.Plugin.NRWidgets.Enumerations.InputType.Password;
+            ((Widgets.IInput)webInputPassword).InputType = ServiceStudio.Plugin.NRWidgets.Enumerations.InputType.Password;
         }
     }
 }

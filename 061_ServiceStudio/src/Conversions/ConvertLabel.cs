@@ -49,10 +49,10 @@ namespace ServiceStudio.Conversions {
             childPlaceholder ??= new NRWebWidgets.CustomPlaceholderWidget(newLabel) {TemplateName = "content"};
 
             // Set placeholder text as the expression
-            if (originalLabel.Value != null) {
+            if (((ServiceStudio.Plugin.Widgets.ILabel)originalLabel).Value != null) {
                 // The expression is created inside the placeholder and takes the source label's
                 // value text; without a value the placeholder stays empty.
-                new Widgets.Expression(childPlaceholder, string.Empty).SetValue(originalLabel.Value.Text);
+                ((Widgets.IExpression)new Widgets.Expression(childPlaceholder, string.Empty)).SetValue(((ServiceStudio.Plugin.Widgets.ILabel)originalLabel).Value.Text);
             }
         }
     }

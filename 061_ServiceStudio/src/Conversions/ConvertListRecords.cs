@@ -58,13 +58,13 @@ namespace ServiceStudio.Conversions
             NRWebWidgets.CustomPlaceholderWidget childPlaceholder =
                 newList.ChildPlaceholders?.Where(p => p.TemplateName == "content").FirstIfSingleOrDefault();
             childPlaceholder ??= new NRWebWidgets.CustomPlaceholderWidget(newList) {TemplateName = "content"};
-            newListInterface.Mode = ServiceStudio.Plugin.NRWidgets.Enumerations.Mode.Read;
+            newListInterface.Mode = ServiceStudio.Plugin.NRWidgets.Enumerations.Mode.Custom;
 
             // A span tag keeps the list inline.
             newListInterface.Tag = "span";
             // UI separator: the structure is a span container holding a ul list, with each item
             // wrapped in an li container.
-            if (originalObject.LineSeparator == ListRecordsLineSeparator.Ui)
+            if (originalObject.LineSeparator == ListRecordsLineSeparator.Bullets)
             {
                 // The name is kept before the list is deleted, so the container can take it over.
                 var listName = newList.Name;
@@ -80,7 +80,7 @@ namespace ServiceStudio.Conversions
                 childPlaceholderOfParent ??= new NRWebWidgets.CustomPlaceholderWidget(newAdvancedHtml) {TemplateName = "content"};
                 var newNestedList = new ServiceStudio.Plugin.NRWidgets.List(childPlaceholderOfParent, "");
                 var newNestedListInterface = newNestedList as Widgets.IList;
-                newNestedListInterface.Mode = ServiceStudio.Plugin.NRWidgets.Enumerations.Mode.Read;
+                newNestedListInterface.Mode = ServiceStudio.Plugin.NRWidgets.Enumerations.Mode.Custom;
                 newNestedListInterface.Tag = "ul";
                 
                 // Style, source and read mode are repeated on the nested list, because the outer
@@ -131,7 +131,7 @@ namespace ServiceStudio.Conversions
 
             // Line separator: an empty container is added after the children, inside each item, to
             // break the line.
-            if (originalObject.LineSeparator == ListRecordsLineSeparator.Line) //add newline widget if needed
+            if (originalObject.LineSeparator == ListRecordsLineSeparator.NewLine) //add newline widget if needed
             {
                 new ServiceStudio.Plugin.NRWidgets.Container(childPlaceholder, "");
             }

@@ -106,7 +106,7 @@ namespace ServiceStudio.Conversions
 
             foreach (ExtendedProperty extendedProperty in ((AbstractTopLevelWidgetWithParentEditRecord)originalObject).ExtendedProperties)
             {
-                radioButtonTarget.AddExtendedProperty(extendedProperty.AttributeName, extendedProperty.Value.GetText());
+                ((ServiceStudio.PluginAPI.Model.UI.ICustomWidget)radioButton).AddExtendedProperty(extendedProperty.AttributeName, extendedProperty.Value.GetText());
             }
         }
     }

@@ -45,7 +45,7 @@ namespace ServiceStudio.Conversions
             // The screen becomes the module's default only when the default entry in its parent
             // flow points at it.
             var webFlow = originalScreen.Parent.AsAbstractObject.GetAllChildrenOfType<WebEntry>().Where(x => x.IsDefault).FirstOrDefault();
-            if (webFlow != null && webFlow.Target == originalScreen)
+            if (webFlow != null && ((BridaNia.Model.UI.Web.IEntry)webFlow).Target == originalScreen)
             {
                 targetScreen.OwnerESpace.DefaultScreen = targetScreen;
             }

@@ -42,7 +42,7 @@ namespace ServiceStudio.Conversions
             widgetObj = widget as Upload;
             var widgetUpload = widgetObj as IUpload;
             widgetObj.SetVisible("True");
-            widgetUpload.Accept = Accept.Only;
+            widgetUpload.Accept = Accept.Any;
             // For an input named X the bindings become "XFile.Content" and "XFile.Filename".
             widgetUpload.SetFileContent(originalObject.Name + "File.Content");
             widgetUpload.SetFileName(originalObject.Name + "File.Filename");
@@ -67,7 +67,7 @@ namespace ServiceStudio.Conversions
             (string maxWidth, string columnStyle) = WidgetHtmlStyleConverter.ProcessColumnWidth(originalObject.Width);
 
             // The max-width part is only added to the style for these two effective-width types.
-            if (originalObject.EffectiveWidth.Equals(BridaNia.Model.Implementation.Enumerations.EffectiveWidthType.AUTONone) || originalObject.EffectiveWidth.Equals(BridaNia.Model.Implementation.Enumerations.EffectiveWidthType.FixedNoAPI))
+            if (originalObject.EffectiveWidth.Equals(BridaNia.Model.Implementation.Enumerations.EffectiveWidthType.UserDefinedCols) || originalObject.EffectiveWidth.Equals(BridaNia.Model.Implementation.Enumerations.EffectiveWidthType.UserDefined))
             {
                 originalStyleStr += !maxWidth.IsNullOrEmpty() ? " " + maxWidth : string.Empty;
             }

@@ -15,8 +15,10 @@ namespace BridaNia.RuntimeCommon {
 
         #region Emptiness
 
+        /// <summary>A null sequence counts as empty (003 AbstractImage.GetImageMetadata: "null or empty content").</summary>
         public static bool IsEmpty<T>(this IEnumerable<T> collection) {
             switch (collection) {
+                case null: return true;
                 case ICollection<T> c: return c.Count == 0;
                 case IReadOnlyCollection<T> rc: return rc.Count == 0;
                 default:

@@ -50,7 +50,11 @@ namespace ServiceStudio.Plugin.NRWidgets.Enumerations
         Email,
         Search,
         // A widget whose type was never chosen (InputDescriptor.SetInputTypeWhenNeeded). // chosen: the tree holds no value for this
-        Default
+        Default,
+        // HTML input types the Traditional-to-Reactive plugin (061) gives converted inputs. // chosen: the tree holds no value for this
+        Button,
+        CheckBox,
+        Hidden
     }
 
     public enum Mode

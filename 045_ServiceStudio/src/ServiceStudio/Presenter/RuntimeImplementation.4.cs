@@ -67,6 +67,8 @@ namespace ServiceStudio.Presenter
             ServicesFactoryProvider.SetInstance(() => new ServiceStudio.ProcessWatcher.ServicesFactoryImplementation());
             PendingChangesStore.SetFactory(() => new PendingChangesStore());
             SimilarVerifyMessagesCacheService.SetInstance(() => new SimilarVerifyMessagesCacheService());
+            // Server pages and the headless command line (MockAggregatorPresenter) get their provider through GetNewInstance.
+            ServerCommunicationsProvider.SetConstructor(owner => new WebServicesServerCommunicationsProvider(owner));
         }
 
         internal void NotifyAggregatorsCommandComplete(PresenterContext presenterContext, CommandResult commandResult)

@@ -25,10 +25,12 @@ namespace ServiceStudio.Presenter
         #region Properties
 
         /// <summary>
-        /// Three extra assemblies are loaded on top of those the base runtime lists; ServiceStudio.Mcp (048, the MCP server
-        /// and its "_MCP Server" command) is named without ".dll" so that its auto-registry types are scanned.
+        /// Extra assemblies are loaded on top of those the base runtime lists; ServiceStudio.Mcp (048, the MCP server
+        /// and its "_MCP Server" command) and ServiceStudio.GuidedTourFramework (040, whose GuidedTourControllerProvider is
+        /// the IGuidedTourController that GuidedTourControllerWrapper gets) are named without ".dll" so that their
+        /// auto-registry types are scanned.
         /// </summary>
-        protected override IEnumerable<string> AssembliesToLoad => base.AssembliesToLoad.Concat("BridaNia.ES.Parser.dll", "BridaNia.IR.IRTypes.dll", "ServiceStudio.Mcp");
+        protected override IEnumerable<string> AssembliesToLoad => base.AssembliesToLoad.Concat("BridaNia.ES.Parser.dll", "BridaNia.IR.IRTypes.dll", "ServiceStudio.Mcp", "ServiceStudio.GuidedTourFramework");
 
         private ValueTuple<Lazy<string>, Lazy<string>> cachedResourceDirectories;
         private bool isInitialized;

@@ -185,7 +185,7 @@ namespace ServiceStudio.Commands.FlowEditor
                 }
                 CommandSucceeded(targetPresenter.Aggregator, DateTime.UtcNow - startTime, flowKind, inputs, outputs, errorsInNodes, flow.Nodes.Count(), nodesToConsider.Count());
 
-            }, $"{nameof(ExtractToActionCommand)} - Failed to run command", ExceptionType.MappableException).ExecuteWithSilentErrorHandling();
+            }).ExecuteWithSilentErrorHandling($"{nameof(ExtractToActionCommand)} - Failed to run command", ExceptionType.MappableException);
                         
             return actionResult;
         }

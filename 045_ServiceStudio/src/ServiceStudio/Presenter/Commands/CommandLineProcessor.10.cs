@@ -234,11 +234,12 @@ namespace ServiceStudio.Presenter.Commands;
         }
 
         /// <summary>
-        /// Every CommandLineSwitch value needs an arm here, or the Map initializer throws.
+        /// Every CommandLineSwitch value needs an arm here, or the Map initializer throws. The text
+        /// carries the leading "-" that the command line gives and TryParse looks up.
         /// </summary>
         public static string ToSwitchString(this CommandLineSwitch @switch)
         {
-            return @switch switch
+            return "-" + (@switch switch
             {
                 CommandLineSwitch.Debug => "debug",
                 CommandLineSwitch.OpenFromUrl => "openFromUrl",
@@ -296,13 +297,17 @@ namespace ServiceStudio.Presenter.Commands;
                 CommandLineSwitch.GetLastChangedBy => "getLastChangedBy",
                 CommandLineSwitch.TestQuery => "testQuery",
                 CommandLineSwitch.CheckUpgrade70 => "checkUpgrade70",
-                CommandLineSwitch.InstallSampleApp => "-installtutorialforge",
+                CommandLineSwitch.InstallSampleApp => "installtutorialforge",
                 CommandLineSwitch.RestoreQueryConditions => "restoreQueryConditions",
                 CommandLineSwitch.UpgradeUnattended => "upgradeunattended",
                 CommandLineSwitch.Upgrade => "upgrade",
                 CommandLineSwitch.ValidateTutorialModules => "validatetutorialmodules",
+                // chosen: the tree holds no value for this (texts as the member names read)
+                CommandLineSwitch.DebugOutput => "debugOutput",
+                CommandLineSwitch.OPENDEFAULTBROWSER => "openDefaultBrowser",
+                CommandLineSwitch.Subpath => "subpath",
                 _ => throw new ArgumentOutOfRangeException(nameof(@switch))
-            };
+            });
         }
 
         /// <summary>

@@ -58,8 +58,7 @@ public static partial class CommandLineProcessor
 
     /// <summary>
     /// Marks the one constructor of a command that is used when async execution is preferred.
-    /// EnumerateCommands picks the constructor without this attribute otherwise, so every command
-    /// type needs a constructor of each kind, or First throws.
+    /// EnumerateCommands picks the constructor without this attribute otherwise.
     /// </summary>
     [AttributeUsage(AttributeTargets.Constructor)]
     sealed class CommandConstructorAttribute : Attribute
@@ -96,19 +95,14 @@ public static partial class CommandLineProcessor
         // twice get different objects.
         return nestedCommands.Select(commandType =>
         {
-          ConstructorInfo constructorInfoBasedOnPublishMechanism;
-          if(preferAsyncExecution)
-          {
-            constructorInfoBasedOnPublishMechanism = commandType.GetTypeInfo().DeclaredConstructors.First(ctorInfo => ctorInfo.GetCustomAttribute<CommandConstructorAttribute>() != null);
-          }
-          else
-          {
-            constructorInfoBasedOnPublishMechanism = commandType.GetTypeInfo().DeclaredConstructors.First(ctorInfo => ctorInfo.GetCustomAttribute<CommandConstructorAttribute>() == null);
-          }
+          // Instance constructors only: a static field initializer adds a type initializer. A command
+          // with a single constructor uses it in both modes.
+          var constructors = commandType.GetTypeInfo().DeclaredConstructors.Where(ctorInfo => !ctorInfo.IsStatic).ToArray();
+          ConstructorInfo constructorInfoBasedOnPublishMechanism = constructors.FirstOrDefault(ctorInfo => (ctorInfo.GetCustomAttribute<CommandConstructorAttribute>() != null) == preferAsyncExecution) ?? constructors.Single();
 
-          // Invoke(null) calls the constructor with no arguments. A chosen constructor with
-          // parameters makes this throw.
-          return (CommandBase)constructorInfoBasedOnPublishMechanism.Invoke(null);
+          // A [CommandConstructor] takes the flag of LoadingCommandBase (isRecyclable): a command run in
+          // a recycled window runs asynchronously there.
+          return (CommandBase)constructorInfoBasedOnPublishMechanism.Invoke(constructorInfoBasedOnPublishMechanism.GetParameters().Length == 0 ? null : new object[] { preferAsyncExecution });
         });
     }
     /// <summary>

@@ -40,6 +40,7 @@ using IUserRaisableException = ServiceStudio.Model.Interfaces.IUserRaisableExcep
 using Interfaces = ServiceStudio.Model.Interfaces;
 using ITopLevelReferenceElement = ServiceStudio.Model.Interfaces.ITopLevelReferenceElement;
 using NRWebBlock = ServiceStudio.Model.NRNodes.WebBlock;
+using IAction = ServiceStudio.Model.Interfaces.IAction;
 namespace ServiceStudio.Plugin.TraditionalToReactive.Commands;
 
 internal static class ESpaceConverter
@@ -357,7 +358,7 @@ internal static class ESpaceConverter
                 if (cancellationToken.IsCancellationRequested) return;
 
                 // -------- Save Traditional To Reactive Changes --------
-                clonedEspace.ESpaceType = SegmentationKind.Reactive;
+                clonedEspace.ESpaceType = SegmentationKind.CrossDevice;
                 setStatusMessage("Rebuilding Reactive module...");
                 RebuildAndVerify(clonedEspace);
                 if (cancellationToken.IsCancellationRequested) return;
@@ -369,7 +370,7 @@ internal static class ESpaceConverter
                 if (cancellationToken.IsCancellationRequested) return;
 
                 setStatusMessage("Loading Reactive module...");
-                newEspace = ESpace.Load(conversionResult);
+                newEspace = ESpace.Load(conversionResult, null, null);
             });
 
         staticEntityReferences = intermediateStaticEntityReferences;
@@ -610,7 +611,7 @@ internal static class ESpaceConverter
 
         // ------------------ ADD REFERENCES -----------------------------
 
-        var referencesManager = new ReferencesManager(mockAggregator, eSpace, updateReactiveReferences: false);
+        var referencesManager = new ReferencesManager(mockAggregator, eSpace, skipInitialization: false);
         // Each migrated reactive dependency is checked in the manager, so the commit below brings
         // in its full signature.
         foreach (var (_, reactiveReference) in preProcess.MigratedReferenceKeyMap)
@@ -2133,7 +2134,7 @@ internal static class ESpaceConverter
                 _ = new Assignment(assign, "Client." + exceptionURLclientVar.DisplayName, expression);
 
                 //Replace the error handler by the new node
-                notifyNode.ReplaceNode(assign, keepType:false, ignoreTargetNodeLinks:true);
+                notifyNode.ReplaceNode(assign, delete: false);
 
                 notifyNode.LinkTo(assign);
             }
@@ -2182,7 +2183,7 @@ internal static class ESpaceConverter
             reminderNode = getAppNameFunc;
         }
         
-        EspaceUtils.CreateReminder(reminderNode, reminderMessage, 6000, 3000, centerOnCreation: true);
+        EspaceUtils.CreateReminder(reminderNode, reminderMessage, 6000, 3000, true);
 
         var getOwnerEspaceIdentifierFunc = new NRClientActionFlow(eSpace, getOwnerEspaceIdentifierName);
         getOwnerEspaceIdentifierFunc.IsFunction = true;
@@ -2190,7 +2191,7 @@ internal static class ESpaceConverter
         // The output parameter is added before the standard nodes are created.
         getOwnerEspaceIdentifierFunc.CreateStandardNodes();
 
-        EspaceUtils.CreateReminder(getOwnerEspaceIdentifierFunc, inputReminderMessage, 6000, 3000, centerOnCreation: true);
+        EspaceUtils.CreateReminder(getOwnerEspaceIdentifierFunc, inputReminderMessage, 6000, 3000, true);
     }
 
     private static void OverwriteOutParamValuesSelfAssignment(NRClientActionFlow func, string hardcodedValue)
@@ -2276,7 +2277,7 @@ internal static class ESpaceConverter
         // An empty save gives no module.
         if (binaryData == null || binaryData.Length == 0) return null;
 
-        var result = ESpace.Load(binaryData, null, null, false);
+        var result = ESpace.Load(binaryData, null, null, skipUpgradesForForge: false);
 
         if (result == null) return null;
 

@@ -144,7 +144,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                     {
                         clonedWebScreenDataSet.SetMaxRecords(DefaultMaxRecords);
                     }
-                    clonedWebScreenDataSet.Fetch = DataSourceFetch.SeparateQuery;
+                    clonedWebScreenDataSet.Fetch = DataSourceFetch.OnDemand;
 
                     // The query itself is moved to the screen as a data source. In the flow, its
                     // place is taken by a RefreshQuery at the same coordinates, so incoming links

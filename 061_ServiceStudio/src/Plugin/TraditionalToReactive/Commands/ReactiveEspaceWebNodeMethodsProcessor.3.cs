@@ -227,9 +227,10 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             {
                 // The argument named LineCount receives a start-index expression here, not a line
                 // count.
-                var linesPerPageArgObject = clientWidget.Arguments.Select(arg => arg.ArgumentDefinition)
+                var linesPerPageArgObject = clientWidget.Arguments.Select(arg => arg.Parameter)
+                    .Where(param => param?.Name == "LineCount")
                     .OfType<IInputParameterSignature>()
-                    .FirstOrDefault(param => param.Name == "LineCount");
+                    .FirstOrDefault();
                 if (linesPerPageArgObject == null)
                 {
                     continue;

@@ -118,7 +118,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                         // the refresh's position. It carries the original expression into the new
                         // start index variable.
                         Assign newNodeAssign = new Assign(refreshQuery.Parent) { Label = variableToAssign.DisplayName + " Assign" };
-                        newNodeAssign.SetPropertyValue(Model.ModelPropertyNames.Label, $"{variableToAssign.DisplayName} Assign");
+                        newNodeAssign.SetPropertyValue(Model.ModelFrameworkConstants.PropertyNames.Label, $"{variableToAssign.DisplayName} Assign");
                         Assignment assignment = new Assignment(newNodeAssign);
                         assignment.SetVariable(variableToAssign.DisplayName);
                         assignment.SetValue(tableRecordOriginal.StartIndex.GetText());
@@ -136,7 +136,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
         {
             // The preparation action is kept even when nothing refers to it, because the screen
             // runs it by itself.
-            foreach (ClientScreenActionFlow action in target.ClientActions.Where(a => a.Name != WebScreen.PreparationActionName).ToList())
+            foreach (ClientScreenActionFlow action in target.ClientActions.Where(a => a.Name != PreparationActionName).ToList())
             {
                 // Deleting changes the action collection, so the loop works on a copy taken by
                 // ToList.
@@ -183,7 +183,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
         /// </summary>
         static void CreateUploadWidgetPreparationAssignment(Model.NRNodes.AbstractWebInteractiveContentNode newWebNode, LocalVariable localVariable)
         {
-            ClientScreenActionFlow preparation = newWebNode.ClientActions.FirstOrDefault(a => a.Name == WebScreen.PreparationActionName) ??
+            ClientScreenActionFlow preparation = newWebNode.ClientActions.FirstOrDefault(a => a.Name == PreparationActionName) ??
                                                  CreatePreparationForReactiveScreen(newWebNode);
             foreach (End end in preparation.Nodes.OfType<End>().ToList())
             {

@@ -360,13 +360,18 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
         }
 
         /// <summary>
+        /// The name of the client action that CreatePreparationForReactiveScreen makes.
+        /// </summary>
+        internal const string PreparationActionName = "Preparation";
+
+        /// <summary>
         /// Makes a Preparation client action from Start to End and binds it to OnInitialize. On
         /// blocks it is also bound to OnParametersChanged, so the fetches run again when parameters
         /// change.
         /// </summary>
         internal static ClientScreenActionFlow CreatePreparationForReactiveScreen(ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode newWebNode)
         {
-            var preparationFlow = new ClientScreenActionFlow(newWebNode, "Preparation");
+            var preparationFlow = new ClientScreenActionFlow(newWebNode, PreparationActionName);
             newWebNode.OnInitialize.Destination = preparationFlow;
             if (newWebNode is ServiceStudio.Model.NRNodes.WebBlock newWebBlockNode)
             {

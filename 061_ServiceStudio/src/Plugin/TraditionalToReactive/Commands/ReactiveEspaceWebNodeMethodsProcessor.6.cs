@@ -61,10 +61,10 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             string savedName = container.Name;
             // The position is taken before the new widget is added to the same parent, which
             // shifts sibling indexes.
-            int index = container.GetIndexInParent();
+            int index = ((ServiceStudio.PluginAPI.Model.UI.IWidget)container).GetIndexInParent();
 
-            var advancedHtmlWidget = new AdvancedHtml(container.GetParent());
-            advancedHtmlWidget.Tag = tag;
+            var advancedHtmlWidget = new AdvancedHtml(container.GetParent(), string.Empty);
+            ((IAdvancedHtml)advancedHtmlWidget).Tag = tag;
 
             var visibleProperty = container.Visible as AbstractExpression;
             string visibleExpressionText = visibleProperty?.GetText();
@@ -80,14 +80,14 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             MoveChildren(container, advancedHtmlWidget);
 
             // The new widget stays at its default position when the original index is not allowed.
-            if (advancedHtmlWidget.CanMoveToIndex(index))
+            if (((ServiceStudio.PluginAPI.Model.UI.IWidget)advancedHtmlWidget).CanMoveToIndex(index))
             {
-                advancedHtmlWidget.MoveToIndex(index);
+                ((ServiceStudio.PluginAPI.Model.UI.IWidget)advancedHtmlWidget).MoveToIndex(index);
             }
 
             container.Delete();
 
-            advancedHtmlWidget.Name = savedName;
+            ((IAdvancedHtml)advancedHtmlWidget).Name = savedName;
         }
 
         private static void TransportExtendedProperties(Container container, ICustomWidget advancedHtmlWidget)
@@ -134,7 +134,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             // finds one.
             if (!advancedHtml.ChildPlaceholders.Any(p => p.TemplateName == AdvancedHtmlContentPlaceholder))
             {
-                advancedHtml.CreateContent();
+                ((IAdvancedHtml)advancedHtml).CreateContent();
             }
 
             var destPlaceholder = advancedHtml.ChildPlaceholders
@@ -234,24 +234,24 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
         {
             // The index is read before the wrapper is added to the parent, since adding it can
             // shift sibling positions.
-            int indexInParent = widget.GetIndexInParent();
+            int indexInParent = widget.GetIndexInParentSequence();
 
             var parent = widget.GetParent();
-            var advancedHtml = new AdvancedHtml(parent);
-            advancedHtml.Tag = tag;
+            var advancedHtml = new AdvancedHtml(parent, string.Empty);
+            ((IAdvancedHtml)advancedHtml).Tag = tag;
 
             // The ostagname property is removed from the widget itself because its value now sits
             // on the wrapper as its tag.
             RemoveOsTagNameExtendedProperty(widget as IObjectWithExtendedProperties);
 
-            if (advancedHtml.CanMoveToIndex(indexInParent))
+            if (((ServiceStudio.PluginAPI.Model.UI.IWidget)advancedHtml).CanMoveToIndex(indexInParent))
             {
-                advancedHtml.MoveToIndex(indexInParent);
+                ((ServiceStudio.PluginAPI.Model.UI.IWidget)advancedHtml).MoveToIndex(indexInParent);
             }
 
             if (!advancedHtml.ChildPlaceholders.Any(p => p.TemplateName == AdvancedHtmlContentPlaceholder))
             {
-                advancedHtml.CreateContent();
+                ((IAdvancedHtml)advancedHtml).CreateContent();
             }
 
             var advancedHtmlPlaceholder = advancedHtml.ChildPlaceholders.First(p => p.TemplateName == AdvancedHtmlContentPlaceholder);
@@ -316,7 +316,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 
                 // For example, a data set named GetUsers and attribute Photo of record User gives
                 // GetUsers.List.Current.User.Photo.
-                imageWidget.SetImageContent($"{dataSet.Name}.List.Current.{originalImage.Attribute.ParentRecord.Name}.{originalImage.Attribute.Name}");
+                ((IImage)imageWidget).SetImageContent($"{dataSet.Name}.List.Current.{originalImage.Attribute.ParentRecord.Name}.{originalImage.Attribute.Name}");
 
                 RemoveOriginalKeyMetadata(imageWidget);
             }
@@ -328,34 +328,34 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             switch (originalObject.Type)
             {
                 case Enumerations.ImageType.Static:
-                    imageWidget.Type = PluginEnums.Type.Static;
+                    ((IImage)imageWidget).Type = PluginEnums.Type.Static;
                     // A reference image takes priority over a local image of the same name.
                     if (referenceImage is not null)
                     {
-                        imageWidget.Image = referenceImage;
+                        ((IImage)imageWidget).Image = referenceImage;
                     }
                     else
                     {
-                        imageWidget.Image = localImage;
+                        ((IImage)imageWidget).Image = localImage;
                     }
 
                     break;
                 case Enumerations.ImageType.External:
-                    imageWidget.Type = PluginEnums.Type.External;
+                    ((IImage)imageWidget).Type = PluginEnums.Type.External;
                     if (originalObject.URL is not null)
                     {
-                        imageWidget.SetUrl(originalObject.URL.GetText());
+                        ((IImage)imageWidget).SetUrl(originalObject.URL.GetText());
                     }
                     break;
                 case Enumerations.ImageType.Database:
-                    imageWidget.Type = PluginEnums.Type.Binary;
+                    ((IImage)imageWidget).Type = PluginEnums.Type.Binary;
                     if (referenceImage is not null)
                     {
-                        imageWidget.DefaultImage = referenceImage;
+                        ((IImage)imageWidget).DefaultImage = referenceImage;
                     }
                     else
                     {
-                        imageWidget.DefaultImage = localImage;
+                        ((IImage)imageWidget).DefaultImage = localImage;
                     }
 
                     var parentEntityName = originalObject.Attribute?.ParentRecord?.Name ?? string.Empty;
@@ -365,7 +365,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                     var entityExpressions = SubStringFromLastCharOccurence(originalObject.EntityIdentifier?.GetText(), ".");
                     entityExpressions = SubStringFromLastCharOccurence(entityExpressions, ".");
 
-                    imageWidget.SetImageContent(entityExpressions + "." + parentEntityName + "." + attributeWidgetName);
+                    ((IImage)imageWidget).SetImageContent(entityExpressions + "." + parentEntityName + "." + attributeWidgetName);
                     // A bound image gets a width of 100px, merged with any custom style that is
                     // already set.
                     imageWidget.CustomStyle = imageWidget.CustomStyle == null ? "width: 100px" : EspaceUtils.UpdateCustomStyle(imageWidget.CustomStyle, "width", 100);
@@ -444,7 +444,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             foreach (var inputWidget in inputWidgets)
             {
                 // Buttons keep their type and are not matched to a source input.
-                if (inputWidget.InputType == PluginEnums.InputType.Button)
+                if (((IInput)inputWidget).InputType == PluginEnums.InputType.Button)
                 {
                     continue;
                 }
@@ -470,9 +470,9 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                 ProcessInputOnChangeHandler(inputWidget, originalInput.OnChange, preProcess);
 
                 // Okay, there are only a few important input types
-                inputWidget.InputType = originalInput.Type switch
+                ((IInput)inputWidget).InputType = originalInput.Type switch
                 {
-                    Enumerations.InputType.DataTypeDefault => originalInput.Variable?.Type?.Type switch
+                    Enumerations.InputType.Text => originalInput.Variable?.Type?.Type switch
                     {
                         ServiceStudio.Model.BasicTypes.DateTime _ => PluginEnums.InputType.Datetime,
                         ServiceStudio.Model.BasicTypes.Date _ => PluginEnums.InputType.Date,

@@ -33,7 +33,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             {
                 // Only password inputs are handled here; any other input type keeps its linking
                 // metadata untouched.
-                if (newInput.InputType == InputType.PASSWORD)
+                if (((IInput)newInput).InputType == ServiceStudio.Plugin.NRWidgets.Enumerations.InputType.Password)
                 {
                     // The original key is stored as text metadata; a widget without it, or with
                     // non-text metadata under that name, was not linked and is skipped.

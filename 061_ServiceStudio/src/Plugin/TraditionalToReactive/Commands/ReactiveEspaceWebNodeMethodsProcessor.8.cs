@@ -116,11 +116,11 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
         /// </summary>
         static WebScreenDataSet AddFetchEntityAndRefreshNodeAtTheEnd(NRWebInteractiveContentNode newWebNode, AbstractEntity entityNR, ClientScreenActionFlow preparation)
         {
-            // The data set is named "Get" plus the entity's plural name, and Fetch is set to Yes
+            // The data set is named "Get" plus the entity's plural name, and Fetch is set to AtStart
             // so that it loads without an explicit call.
             var dataSetNR = new WebScreenDataSet(newWebNode, "Get" + entityNR.GetPrettyNamePlural(), false)
             {
-                Fetch = BridaNia.Model.Implementation.Enumerations.DataSourceFetch.Yes
+                Fetch = BridaNia.Model.Implementation.Enumerations.DataSourceFetch.AtStart
             };
             _ = new DataSetOperations.AddSource(new DataTable(dataSetNR), entityNR);
 

@@ -76,8 +76,8 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 
                                 ConvertWebDestination.Import(
                                     placeHolder,
-                                    destination => eventHandler.Destination = destination,
-                                    () => eventHandler.Arguments,
+                                    destination => eventHandler.Destination = (IClientSideDestination)destination,
+                                    () => ConvertWebDestination.MapDestinationArguments(eventHandler.Arguments, originalLink.GetOnClickEvent().Arguments),
                                     () => eventHandler.Destination = null,
                                     originalLink.GetOnClickEvent().Destination,
                                     preProcess);
@@ -106,7 +106,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                         // inside the loop, which would otherwise modify the Nodes collection while
                         // it is being enumerated.
                         foreach (ExecuteAction call in handlerFlow.Nodes.OfType<ExecuteAction>()
-                                                                  .Where(ea => ea.Action?.Name == "GetNotifyMessage")
+                                                                  .Where(ea => ea.Action?.AsAbstractObject.Name == "GetNotifyMessage")
                                                                   .ToArray())
                         {
                             // Every expression in the handler flow that refers to the call is
@@ -115,7 +115,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                             handlerFlow.DoForSelfAndAllChildren(o =>
                             {
                                 if (o is AbstractExpression expression && expression.ReferedObjects.Contains(call))
-                                    expression.ReplaceReferedObject(call, (AbstractObject)messageParameter);
+                                    expression.ReplaceReferences(call, (AbstractObject)messageParameter);
                             });
 
                             call.Delete();

@@ -233,7 +233,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                 // SingleOrDefault throws if more than one has that name.
                 var prepareExecuteAction = new ExecuteClientAction(newScreenAction, "Preparation")
                 {
-                    Action = newWebNode.ScreenActions.SingleOrDefault(sa => sa.Name == "Preparation")
+                    Action = newWebNode.ClientActions.SingleOrDefault(sa => sa.Name == "Preparation")
                 };
                 FlowArrange.PlaceNodeInLink(node.Links.First(), prepareExecuteAction);
             }
@@ -260,7 +260,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
         {
             // The caller has checked that a PostbackHandler exists. SingleOrDefault still throws
             // if there are duplicates.
-            var postbackHandlerFlow = newWebNode.ScreenActions.SingleOrDefault(a => a.Name == "PostbackHandler");
+            var postbackHandlerFlow = newWebNode.ClientActions.SingleOrDefault(a => a.Name == "PostbackHandler");
             postbackHandlerFlow!.CreateStandardNodes();
             AbstractNode node = postbackHandlerFlow.Nodes.OfType<Start>().Single();
 
@@ -279,7 +279,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             {
                 var prepareExecuteAction = new ExecuteClientAction(postbackHandlerFlow, "Preparation")
                 {
-                    Action = newWebNode.ScreenActions.SingleOrDefault(sa => sa.Name == "Preparation")
+                    Action = newWebNode.ClientActions.SingleOrDefault(sa => sa.Name == "Preparation")
                 };
                 FlowArrange.PlaceNodeInLink(node.Links.First(), prepareExecuteAction);
                 node = prepareExecuteAction;

@@ -54,7 +54,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 
             // Image paths become local to the new module, so url(/Mod/img/x.png) or url(img/x.png)
             // becomes url(img/Name.x.png), where Name is the owning module's name.
-            string cssSource = targetTheme.StyleSheet.CssSource?.Text ?? string.Empty;
+            string cssSource = targetTheme.StyleSheet.CssSource?.GetText() ?? string.Empty;
             string replacement = $"url(img/{targetTheme.OwnerESpace.Name}.";
             string newCssSource = Regex.Replace(cssSource, @"url\((/[\w]+/)?img/", replacement);
             targetTheme.StyleSheet.SetCssSource(newCssSource);

@@ -199,7 +199,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                 return existing;
 
             Entity entity = new Entity(newESpace, EntityName, 0, false, false);
-            entity.UpdateBehavior = BridaNia.Model.Implementation.Enumerations.UpdateEntityBehaviorType.EntityActions;
+            entity.UpdateBehavior = BridaNia.Model.Implementation.Enumerations.UpdateEntityBehaviorType.Full;
             EntityAttribute id = new EntityAttribute(entity, AttrId) { Type = BasicTypes.GetLongIntegerType(newESpace) };
             id.TrySetIsAutoNumber(true);
             entity.Identifier = id;

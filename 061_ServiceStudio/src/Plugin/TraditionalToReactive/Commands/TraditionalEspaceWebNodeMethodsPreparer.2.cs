@@ -51,7 +51,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                 // Referers whose parent is the list widget itself, detached expressions and
                 // boolean expressions are excluded; every other expression referring to the list
                 // widget is rewritten to the widget's line count text.
-                foreach (AbstractExpression referer in listRecord.Referers.OfType<AbstractExpression>().Where(referer => !(referer.GetParent() is ListRecords) && referer.InTreeNotDetached && !(referer is BridaNia.Expressions.BooleanExpression)).ToArray())
+                foreach (AbstractExpression referer in listRecord.Referers.OfType<AbstractExpression>().Where(referer => !(referer.GetParent() is ListRecords) && !referer.IsZombie && referer.Type?.UnderlyingType != BridaNia.RuntimeCommon.TypeKind.Boolean).ToArray())
                 {
                     AbstractExpression.SetExpression(referer.GetParent(), referer.AssociatedProperty, listRecord.LineCount.GetText());
                 }
@@ -111,8 +111,8 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 
             // The properties are cleared after the custom style is built, so the size lives only
             // in the inline style afterwards.
-            image.SetWidth(null);
-            image.SetHeight(null);
+            image.SetWidth((AbstractExpression)null);
+            image.SetHeight((AbstractExpression)null);
             image.CustomStyle = widgetCustomStyle;
         }
 

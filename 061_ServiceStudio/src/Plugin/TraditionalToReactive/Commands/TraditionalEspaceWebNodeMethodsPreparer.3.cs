@@ -93,7 +93,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                     EspaceUtils.CopyNodeCoordinates(end, assign);
                     Assignment assignment = new Assignment(assign);
                     assignment.SetVariable($"{showRecordLocalVar.Name}.Record");
-                    assignment.SetValue(showRecordWidget.SourceRecord.Text);
+                    assignment.SetValue(showRecordWidget.SourceRecord.GetText());
                     end.ReplaceIncomingLinksWithNewNode(assign);
                 }
             }
@@ -153,7 +153,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 
         internal static void HandleVisibleProperty(AbstractWidget widget)
         {
-            IDraggableKind commonDraggableKind = widget.Owner.CommonContentNodeKind.IfWidgetKind;
+            IDraggableKind commonDraggableKind = ((ServiceStudio.Model.Interfaces.IContentNode)widget.Owner).CommonContentNodeKind.IfWidgetKind;
             if (widget.GetPropertyByName("Visible").GetValue(widget) is AbstractExpression expression &&
                 expression.DisplayName is { } displayName)
             {
@@ -217,7 +217,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                                     {
                                         // A plain text replacement also rewrites every identical
                                         // call within the same expression.
-                                        parsedExpression.Text = parsedExpression.Text.Replace(callFunction.GetText(),
+                                        ((BridaNia.Model.IExpression)parsedExpression).Text = parsedExpression.GetText().Replace(callFunction.GetText(),
                                                                                               "Check" + childIdentifier +
                                                                                               "Role()",
                                                                                               StringComparison.Ordinal);

@@ -48,7 +48,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
             foreach (DataSet aggregate in action.Nodes.OfType<DataSet>().ToArray())
             {
                 var urlSerializableParameters = aggregate.ImplicitParameters
-                    .Where(x => x.Value.GetAssociatedObject() is URLSerializableInputParameter).ToArray();
+                    .Where(x => (x.Value as ParsedExpression)?.AssociatedObject is URLSerializableInputParameter).ToArray();
 
                 if (urlSerializableParameters.Length > 0)
                 {
@@ -91,7 +91,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                         {
                             // Only expressions that refer to this parameter are rewritten, and
                             // they now point to the local variable instead of the URL input.
-                            expr.ReplaceReferencesForFindAndReplace(parameter.Value.GetAssociatedObject() as AbstractObject, local);
+                            expr.ReplaceReferencesForFindAndReplace((parameter.Value as ParsedExpression)?.AssociatedObject, local);
                         }
                     }
                 }
@@ -109,7 +109,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
         private static void PrepareAggregateInputs(DataSet aggregate, AbstractWebInteractiveContentNode webNode)
         {
             var genericOutputParameters = aggregate.ImplicitParameters
-                    .Where(x => x.Value.GetAssociatedObject() is GenericOutputParameter).ToArray();
+                    .Where(x => (x.Value as ParsedExpression)?.AssociatedObject is GenericOutputParameter).ToArray();
 
             if (genericOutputParameters.Length > 0)
             {
@@ -359,7 +359,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                         // still be traced in the flow.
                         var assign = new Assign(screenAction) { Label = "Ajax Refresh replacement for widget: " + ajaxRefresh.WidgetOrWebBlock.SafeDisplayName() };
 
-                        ajaxRefresh.ReplaceNode(assign, replaceIncomingLinks: true);
+                        ajaxRefresh.ReplaceNode(assign);
                     }
                 }
             }
@@ -497,7 +497,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                     var assign = new Assign(target.Preparation);
                     assign.Label = "[Convert] Deprecated_Notify Ignored";
 
-                    notifyAction.ReplaceNode(assign, replaceIncomingLinks: true);
+                    notifyAction.ReplaceNode(assign);
                     // The reminder is placed 1000 units to the right of the replacement Assign, on
                     // the same row.
                     EspaceUtils.CreateReminder(target.Preparation, "Deprecated_Notify was removed from Preparation", assign.X + 1000, assign.Y, false);

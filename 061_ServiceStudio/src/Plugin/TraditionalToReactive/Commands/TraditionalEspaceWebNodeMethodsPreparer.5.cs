@@ -45,7 +45,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                     var existingCustomEventHandler = wbInstance.CustomEventHandlers.FirstOrDefault(x => x.Event?.Name == NotifyEventName);
                     if (existingCustomEventHandler == null)
                     {
-                        var customEvent = wbInstance.SourceWebBlock.CustomEvents?.FirstOrDefault(x => x?.Name == NotifyEventName);
+                        var customEvent = (wbInstance.SourceWebBlock as ServiceStudio.Model.Interfaces.ICustomEventsProvider)?.CustomEvents?.FirstOrDefault(x => x?.Name == NotifyEventName);
                         // If the source block has no notify custom event, OnNotify is left
                         // untouched, so its destination is kept instead of being dropped.
                         if (customEvent != null)

@@ -316,7 +316,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                         }
                         else
                         {
-                            ReplaceTextOccurrencesFromExpression(expression, tableRecord.Name + ".List", oldRecordList.Text);
+                            ReplaceTextOccurrencesFromExpression(expression, tableRecord.Name + ".List", oldRecordList.GetText());
                         }
                     }
                 }

@@ -47,7 +47,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
             {
                 if (originalDestination is WebScreenAction originalScreenAction)
                 {
-                    needToDelete = FindMatchingDestination(target.FindParent<ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode>().GetAllChildrenOfType<ClientScreenActionFlow>(),
+                    needToDelete = FindMatchingDestination<ClientScreenActionFlow>(target.FindParent<ServiceStudio.Model.NRNodes.AbstractWebInteractiveContentNode>().GetAllChildrenOfType<ClientScreenActionFlow>(),
                     destination => destination.DisplayName == originalScreenAction.DisplayName &&
                     destination.InputParameters.Count() == originalScreenAction.InputParameters.Count(),
                     setNewDestination,
@@ -72,7 +72,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
             {
                 if (originalDestination is ServiceStudio.Model.Nodes.WebScreen originalScreen)
                 {
-                    needToDelete = FindMatchingDestination(target.OwnerESpace.GetAllChildrenOfType<ServiceStudio.Model.NRNodes.WebScreen>(),
+                    needToDelete = FindMatchingDestination<ServiceStudio.Model.NRNodes.WebScreen>(target.OwnerESpace.GetAllChildrenOfType<ServiceStudio.Model.NRNodes.WebScreen>(),
                     destination => destination.DisplayName == originalScreen.DisplayName &&
                     destination.InputParameters.Count() == originalScreen.InputParameters.Count(),
                     setNewDestination,
@@ -96,7 +96,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
             {
                 if (originalDestination is ServiceStudio.Model.Nodes.WebExternalSite originalExternalSite)
                 {
-                    needToDelete = FindMatchingDestination(target.OwnerESpace.GetAllChildrenOfType<ServiceStudio.Model.NRNodes.WebExternalSite>(),
+                    needToDelete = FindMatchingDestination<ServiceStudio.Model.NRNodes.WebExternalSite>(target.OwnerESpace.GetAllChildrenOfType<ServiceStudio.Model.NRNodes.WebExternalSite>(),
                     destination => (destination.DisplayName == originalExternalSite.DisplayName && destination.InputParameters.Count() == originalExternalSite.InputParameters.Count()) ||
                     (destination.DisplayName == "RedirectToURL" && originalExternalSite.DisplayName == "ExternalURL"),
                     setNewDestination,
@@ -123,7 +123,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
                 if (originalDestination is WebBlockCustomEvent originalyWebBlockCustomEvent)
                 {
                     // Custom events are looked up only inside the block that contains the target.
-                    needToDelete = FindMatchingDestination(target.FindParent<ServiceStudio.Model.NRNodes.WebBlock>().GetAllChildrenOfType<WebBlockCustomEvent>(),
+                    needToDelete = FindMatchingDestination<WebBlockCustomEvent>(target.FindParent<ServiceStudio.Model.NRNodes.WebBlock>().GetAllChildrenOfType<WebBlockCustomEvent>(),
                     destination => destination.DisplayName == originalyWebBlockCustomEvent.DisplayName &&
                     destination.InputParameters.Count() == originalyWebBlockCustomEvent.InputParameters.Count(),
                     setNewDestination,
@@ -157,7 +157,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
 
                         // A migrated reference key with no matching Reference in this eSpace
                         // yields an empty candidate list, so the fallback below runs.
-                        needToDelete = FindMatchingDestination(equivalentReference?.GetAllChildrenOfType<ServiceStudio.Model.NewRuntime.ReferenceWebScreen>() ?? Enumerable.Empty<ServiceStudio.Model.NewRuntime.ReferenceWebScreen>(),
+                        needToDelete = FindMatchingDestination<ServiceStudio.Model.NewRuntime.ReferenceWebScreen>(equivalentReference?.GetAllChildrenOfType<ServiceStudio.Model.NewRuntime.ReferenceWebScreen>() ?? Enumerable.Empty<ServiceStudio.Model.NewRuntime.ReferenceWebScreen>(),
                           destination => destination.OriginalKey == equivalentElementRef &&
                           destination.InputParameters.Count() == originalReferenceWebScreen.InputParameters.Count(),
                           setNewDestination,
@@ -167,7 +167,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
                     // This runs only when the reference lookup above found nothing. That includes
                     // the case where either preprocessing map lacks the key, because needToDelete
                     // then stays false.
-                    needToDelete = needToDelete ? needToDelete : FindMatchingDestination(target.OwnerESpace.GetAllChildrenOfType<ServiceStudio.Model.NRNodes.WebScreen>(),
+                    needToDelete = needToDelete ? needToDelete : FindMatchingDestination<ServiceStudio.Model.NRNodes.WebScreen>(target.OwnerESpace.GetAllChildrenOfType<ServiceStudio.Model.NRNodes.WebScreen>(),
                      sc => sc.Key == preProcess.MockReferenceKeyMap.GetValueOrDefault(originalReferenceWebScreen.Key) && sc.InputParameters.Count() == originalReferenceWebScreen.InputParameters.Count(),
                      setNewDestination,
                      () =>

@@ -124,7 +124,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
             return $"{style} {updatedProperty};";
         }
 
-        internal static void CreateReminder(AbstractFlow parent, string commentTxt, int CoordX, int CoordY, bool IsReminder) {
+        internal static void CreateReminder(this AbstractFlow parent, string commentTxt, int CoordX, int CoordY, bool IsReminder) {
             if (parent == null)
             {
                 return;
@@ -197,7 +197,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
                 // Throws FileNotFoundException if the resource name does not match the embedded
                 // file.
                 byte[] imageData = ReadEmbeddedResource("ServiceStudio.Plugin.TraditionalToReactive.Images.ToBeFixedIcon30x30.png");
-                eSpace.AddImage("ToBeFixedIcon", imageData);
+                ((ServiceStudio.PluginAPI.Model.IEspace)eSpace).AddImage("ToBeFixedIcon", imageData);
                 
                 // Read back from the module after adding so the image object comes from the
                 // module's own image list.
@@ -247,7 +247,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
         }
         
         internal static AbstractType TraditionalToReactiveTypeConverter
-            (AbstractType traditionalType, ESpace reactiveESpace, bool convertBooleanToInteger = false)
+            (this AbstractType traditionalType, ESpace reactiveESpace, bool convertBooleanToInteger = false)
         {
             if (traditionalType == null)
             {
@@ -280,7 +280,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
                 systemReference.Description = "System Objects";
                 systemReference.ReferenceKey = Constants.ServiceCenterESpaceKey;
                 systemReference.ReferenceKind = ReferenceKind.Extension;
-                systemReference.JQueryVersion = JQueryVersion.JQueryLatest;
+                systemReference.JQueryVersion = JQueryVersion.Latest;
                 systemReference.ReferenceType = SegmentationKind.Normal;
             }
 
@@ -311,7 +311,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
                 };
                 listParam.SetName("List");
                 listParam.IsMandatory = true;
-                listParam.Type = ConstantTypeSignature.Resolve(ConstantTypeSignature.SignatureType.RecordList, eSpace);
+                listParam.Type = ConstantTypeSignature.Resolve(ConstantTypeSignature.SignatureType.GenericRecordList, eSpace);
                 listParam.Description = "The list that the element is removed from.";
 
                 var positionParam = new ReferenceGenericInputParameter(referenceAction, "Position", FixedKeys.ListRemove_Position)

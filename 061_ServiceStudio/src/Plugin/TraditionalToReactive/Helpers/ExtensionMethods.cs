@@ -26,6 +26,37 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
         const string ScreenNotFound = "ExtractedServerAction";
 
         /// <summary>
+        /// True when the names of the block instance's input arguments are exactly <paramref name="argumentNames"/>, in any order.
+        /// </summary>
+        internal static bool DoesArgumentSetEquals(this SSModel.NRWebWidgets.WebBlockInstance instance, IEnumerable<string> argumentNames)
+        {
+            return instance.Arguments.Select(arg => arg.Parameter?.Name)
+                .ToHashSet()
+                .SetEquals(argumentNames);
+        }
+
+        /// <summary>
+        /// Sets the value (expression text) of the argument given to <paramref name="parameter"/>; a null parameter, or one
+        /// without an argument here, changes nothing.
+        /// </summary>
+        internal static void SetArgumentValue(this IEnumerable<Argument> arguments, BridaNia.Model.IInputParameterSignature parameter, string value)
+        {
+            if (parameter == null)
+            {
+                return;
+            }
+            arguments.FirstOrDefault(a => Equals(((BridaNia.Model.IArgumentSignature)a).Parameter, parameter))?.SetValue(value);
+        }
+
+        /// <summary>
+        /// Sets the value (expression text) of the node's argument for <paramref name="parameter"/> of its client action.
+        /// </summary>
+        internal static void SetArgumentValue(this SSModel.NRNodes.ExecuteClientAction node, BridaNia.Model.IInputParameterSignature parameter, string value)
+        {
+            node.Arguments.SetArgumentValue(parameter, value);
+        }
+
+        /// <summary>
         /// Returns one argument from a collection by its name
         /// </summary>
         /// <param name="arguments">Collection of arguments</param>
@@ -115,9 +146,9 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
                 // three, so callers must always supply the ID and the expression content.
                 webBlock.CreateInputParameter("webBlockID", SSModel.BasicTypes.GetTextType(eSpace), true);
                 webBlock.CreateInputParameter("expressionContent", SSModel.BasicTypes.GetTextType(eSpace), true);
-                webBlock.CreateInputParameter("styleClasses", SSModel.BasicTypes.GetTextType(eSpace));
-                webBlock.CreateInputParameter("extendedPropertiesJson", SSModel.BasicTypes.GetTextType(eSpace));
-                webBlock.CreateInputParameter("replaceWebblock", SSModel.BasicTypes.GetBooleanType(eSpace));
+                webBlock.CreateInputParameter("styleClasses", SSModel.BasicTypes.GetTextType(eSpace), false);
+                webBlock.CreateInputParameter("extendedPropertiesJson", SSModel.BasicTypes.GetTextType(eSpace), false);
+                webBlock.CreateInputParameter("replaceWebblock", SSModel.BasicTypes.GetBooleanType(eSpace), false);
             }
             return webBlock;
         }
@@ -336,7 +367,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
             {
                 foreach (var record in entity.StaticRecords)
                 {
-                    var staticRecord = new SSModel.ReferenceStaticRecord(referenceEntity, record.record, record.recordKey);
+                    var staticRecord = new SSModel.ReferenceStaticRecord(referenceEntity, record.Name, record.Key);
                     referenceEntity.StaticRecords.Add(staticRecord);
                 }
             }

@@ -23,7 +23,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
             RegexOptions.IgnoreCase | RegexOptions.Compiled
         );
 
-        internal static bool IsSecretByConvention(SiteProperty siteProperty)
+        internal static bool IsSecretByConvention(this SiteProperty siteProperty)
         {
             if (siteProperty == null)
             {

@@ -61,44 +61,44 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
             widget.AddExtendedProperty(HtmlClassAttr, customStyle.ToSourceCode());
         }
 
-        internal static string AppendGridWidthAndMarginLeftClasses(string baseClasses, EffectiveWidthType effectiveWidth, string width, EffectiveMarginLeftType effectiveMarginLeft, string marginLeft)
+        internal static string AppendGridWidthAndMarginLeftClasses(this string baseClasses, EffectiveWidthType effectiveWidth, string width, EffectiveMarginLeftType effectiveMarginLeft, string marginLeft)
         {
             var newClasses = baseClasses ?? string.Empty;
 
             switch (effectiveWidth)
             {
-                case EffectiveWidthType.Fill:
+                case EffectiveWidthType.FillParent:
                     // The classes always get a leading space, so empty base classes give e.g. "
                     // OSFillParent".
                     newClasses += " OSFillParent";
                     break;
-                case EffectiveWidthType.Grid:
+                case EffectiveWidthType.UserDefinedCols:
                     // A width of "6col" gives " ThemeGrid_Width6"; a width that cannot be parsed
                     // gives " ThemeGrid_Width0".
                     newClasses += " ThemeGrid_Width" + ParseCSSMeasureToInt(width).ToString();
                     break;
-                case EffectiveWidthType.Inline:
+                case EffectiveWidthType.InlineBlock:
                     newClasses += " OSInline";
                     break;
-                case EffectiveWidthType.SameAsParent:
+                case EffectiveWidthType.UserDefined:
                     break;
             }
 
             switch (effectiveMarginLeft)
             {
-                case EffectiveMarginLeftType.MarginGutter:
+                case EffectiveMarginLeftType.Auto_Gutter:
                     newClasses += " ThemeGrid_MarginGutter";
                     break;
-                case EffectiveMarginLeftType.MarginFirst:
+                case EffectiveMarginLeftType.UserDefinedCols:
                     // A margin of "2col" gives " ThemeGrid_Margin2First".
                     newClasses += " ThemeGrid_Margin" + ParseCSSMeasureToInt(marginLeft).ToString() + "First";
                     break;
-                case EffectiveMarginLeftType.MarginNotFirst:
+                case EffectiveMarginLeftType.UserDefinedColsWithGutter:
                     newClasses += " ThemeGrid_Margin" + ParseCSSMeasureToInt(marginLeft).ToString();
                     break;
-                case EffectiveMarginLeftType.NoMargin:
+                case EffectiveMarginLeftType.Auto_0:
                     break;
-                case EffectiveMarginLeftType.SameAsParent:
+                case EffectiveMarginLeftType.UserDefined:
                     break;
             }
 
@@ -113,11 +113,11 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
         {
             // Grid width is expressed through the theme classes, so the explicit width and
             // margin-left are cleared and margin-left is left out of the style.
-            bool isGridWidth = originalObject.EffectiveWidth == EffectiveWidthType.Grid;
-            if (isGridWidth)
+            bool isGridWidth = originalObject.EffectiveWidth == EffectiveWidthType.UserDefinedCols;
+            if (isGridWidth && widget is Model.NRWebWidgets.CustomWidget gridWidget)
             {
-                widget.Width = string.Empty;
-                widget.MarginLeft = string.Empty;
+                gridWidget.Width = string.Empty;
+                gridWidget.MarginLeft = string.Empty;
             }
 
             // The same cell spacing value goes both to the cellspacing attribute, unquoted, and to

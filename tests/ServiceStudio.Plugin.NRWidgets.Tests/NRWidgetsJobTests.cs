@@ -1,0 +1,77 @@
+using BridaNia.Model;
+using BridaNia.Model.Enumerations;
+using ServiceStudio.BuiltInBehaviors.Providers;
+using ServiceStudio.Model;
+using ServiceStudio.Plugin.Tests;
+using ServiceStudio.PluginAPI;
+using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.PluginAPI.Model.UI;
+
+namespace ServiceStudio.Plugin.NRWidgets.Tests;
+
+/// <summary>
+/// The NRWidgets plugin's jobs as the IDE runs them: the toolbox (044 ToolsProvider) of a block of a Reactive module
+/// offers the plugin's widgets and of a Traditional Web screen none, dropping each entry creates its widget in the block,
+/// and the table's column commands run as the host's command provider picks them (PluginProvider.Commands whose target is
+/// the widget's descriptor). Save and load can't be tested: loading a module file reads the hidden string table of
+/// BridaNia.Model.Implementation (OmlAttrParser.GetBoolean).
+/// </summary>
+public class NRWidgetsJobTests
+{
+    public NRWidgetsJobTests() => Host.Start("ServiceStudio.Plugin.NRWidgets");
+
+    // Host.NewModule makes Traditional Web modules; these widgets are for the reactive kinds (request in claims.txt).
+    private static BridaNia.Model.UI.IUIFlow NewFlow(SegmentationKind kind) =>
+        ServicesProvider.Instance.GetService<IESpaceServices>().CreateESpace(kind, "App" + kind, null, false, null).CreateUIFlow("Common");
+
+    private static CustomCommandResult Run(ICustomWidget target, string command) =>
+        PluginProvider.Commands.Single(c => c.GetTarget() == target.GetCustomObjectDescriptor() && c.AppliesTo(target) && c.DisplayName == command)
+            .Execute(target, new CustomCommandArgs(null));
+
+    [Fact]
+    public void ReactiveBlockToolboxPlacesEachWidgetAndTableColumnCommandsRun()
+    {
+        var block = (AbstractObject)NewFlow(SegmentationKind.CrossDevice).CreateBlock("Card");
+        Assert.Empty(ToolsProvider.GetCustomObjectDraggableKinds((AbstractObject)NewFlow(SegmentationKind.WebResponsive).CreateScreen("Home")));
+        var tools = ToolsProvider.GetCustomObjectDraggableKinds(block).ToList();
+        Assert.Contains(tools, t => t.DisplayName == "Button Group");
+        Assert.Contains(tools, t => t.DisplayName == "Input");
+
+        var placed = tools.Select(t => t.CreateInstanceInParent(block)).ToList();
+        Assert.All(placed, w => Assert.Same(block, w.GetParent()));
+        var input = placed.OfType<IInput>().Single();
+        input.SetMandatory(true);
+        Assert.Equal("True", input.Mandatory.Text);
+
+        // The Table is gated by a model feature that the connected server enables, so without a server the toolbox
+        // doesn't offer it: the test creates it the way the toolbox entry would.
+        var table = (ICustomWidget)PluginProvider.GetImplementation(new Guid("98e54ba3-0cd3-01d3-896f-ef4b33c324be"))
+            .CreateInstance<ServiceStudio.Model.NRWebWidgets.CustomWidget>(block);
+        Run(table, "Add New Column");
+        Run(table, "Add New Column");
+        var header = table.Placeholders.First();
+        var row = table.Placeholders.Last();
+        Assert.Equal(2, header.Widgets.Count());
+        Assert.Equal(2, row.Widgets.Count());
+        var (lastHeader, lastCell) = ((ICustomWidget)header.Widgets.Last(), row.Widgets.Last());
+        Run(lastHeader, "Move Column Left");
+        Assert.Same(lastHeader, header.Widgets.First());
+        Assert.Same(lastCell, row.Widgets.First());
+        Run(lastHeader, "Delete Column");
+        Assert.Single(header.Widgets);
+        Assert.Single(row.Widgets);
+        Assert.DoesNotContain(lastCell, row.Widgets);
+    }
+
+    [Fact(Skip = "Loading a module file reads its booleans through the hidden string table of BridaNia.Model.Implementation (OmlAttrParser.GetBoolean), whose resource is not in the tree")]
+    public void PlacedWidgetSurvivesSaveAndLoad()
+    {
+        var parent = (AbstractObject)NewFlow(SegmentationKind.CrossDevice).CreateBlock("Saved");
+        var widget = (IInput)ToolsProvider.GetCustomObjectDraggableKinds(parent).Single(t => t.DisplayName == "Input").CreateInstanceInParent(parent);
+        widget.Name = "Kept";
+
+        var loaded = ESpace.LoadUnregistered(((IESpace)parent.OwnerESpace).Save(false));
+
+        Assert.Single(((IESpace)loaded).GetAllDescendantsOfType<IInput>(), w => w.Name == "Kept");
+    }
+}
