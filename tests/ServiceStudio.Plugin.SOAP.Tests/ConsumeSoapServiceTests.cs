@@ -16,7 +16,7 @@ public class ConsumeSoapServiceTests
 
     public ConsumeSoapServiceTests() => Host.Start("ServiceStudio.Plugin.SOAP");
 
-    [Fact(Skip = "Open fault: the imported WSDL gets no structures — the types of an imported XSD are not compiled (039 ConvertForkToSystem) and the action parameters keep the default Text type, so RemoveUnusedStructures deletes every structure (011 ImportedWSDL.13.cs)")]
+    [Fact]
     public void WsdlWithTwoOperationsBecomesAClientWithTheirActionsAndStructure()
     {
         var eSpace = Host.NewModule("People");

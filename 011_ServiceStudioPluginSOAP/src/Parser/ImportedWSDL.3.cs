@@ -286,12 +286,17 @@ namespace ServiceStudio.Plugin.SOAP.Parser
 
             // Structures are built from three sources in order: standalone schema documents,
             // schemas embedded in imported descriptions, and AllSchemas.
+            // AllSchemas are compiled again together with the schema documents they import, so their
+            // elements get the imported types (compiled alone, an imported type stays unresolved).
+            var importedSchemaSet = new XmlSchemaSet();
+            importedSchemaSet.ValidationEventHandler += (sender, args) => { };
             foreach (Document schema in Schemas)
             {
                 using (StringReader st = new StringReader(schema.Content))
                 {
                     XmlSchema schemaDeserialized = XmlSchema.Read(st, null);
                     CreateStructuresFromSchema(client, schemaDeserialized);
+                    importedSchemaSet.Add(schemaDeserialized);
                 }
             }
             foreach (Document importDoc in Imports)
@@ -308,6 +313,14 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                 }
             }
 
+            if (importedSchemaSet.Count > 0)
+            {
+                foreach (XmlSchema schema in AllSchemas)
+                {
+                    importedSchemaSet.Add(schema);
+                }
+                importedSchemaSet.Compile();
+            }
             foreach (XmlSchema schema in AllSchemas)
             {
                 CreateStructuresFromSchema(client, schema);

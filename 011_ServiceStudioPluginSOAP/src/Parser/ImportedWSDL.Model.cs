@@ -230,7 +230,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser {
                 if ((SOAPStructureDescriptor.OriginalNamespaceProperty.GetValue(str) ?? String.Empty) == (qualifiedName.Namespace ?? String.Empty))
                 if (SOAPStructureDescriptor.XmlKindProperty.GetValue(str) == xmlTag)
                     return (!(SOAPStructureDescriptor.IsAnonymousProperty.GetValue(str)) ||
-                           ((SOAPStructureDescriptor.ParentElementProperty.GetValue(str) == null) && SOAPStructureDescriptor.IsAnonymousProperty.GetValue(str)));
+                           (string.IsNullOrEmpty(SOAPStructureDescriptor.ParentElementProperty.GetValue(str)) && SOAPStructureDescriptor.IsAnonymousProperty.GetValue(str)));
                 return false;
             });
             try {
@@ -311,7 +311,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser {
                     {
                         if (SOAPStructureDescriptor.OriginalNameProperty.GetValue(str) == correspondingType.Name)
                         if ((SOAPStructureDescriptor.OriginalNamespaceProperty.GetValue(str) ?? String.Empty) == (correspondingType.Namespace ?? String.Empty))
-                            if ((SOAPStructureDescriptor.ParentElementProperty.GetValue(str) == qualifiedName.Name) || (SOAPStructureDescriptor.ParentElementProperty.GetValue(str) == null))
+                            if ((SOAPStructureDescriptor.ParentElementProperty.GetValue(str) == qualifiedName.Name) || string.IsNullOrEmpty(SOAPStructureDescriptor.ParentElementProperty.GetValue(str)))
                                 return (SOAPStructureDescriptor.XmlKindProperty.GetValue(str) != GetKindOfXmlTagString(KindOfXmlTag.element));
                         return false;
                     });
