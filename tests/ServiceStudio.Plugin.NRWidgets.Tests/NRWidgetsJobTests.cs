@@ -10,8 +10,8 @@ using ServiceStudio.PluginAPI.Model.UI;
 namespace ServiceStudio.Plugin.NRWidgets.Tests;
 
 /// <summary>
-/// The NRWidgets plugin's jobs as the IDE runs them: the toolbox (044 ToolsProvider) of a block of a Reactive module
-/// offers the plugin's widgets and of a Traditional Web screen none, dropping each entry creates its widget in the block,
+/// The NRWidgets plugin's jobs as the IDE runs them: the toolbox (044 ToolsProvider) of a screen of a Reactive module
+/// offers the plugin's widgets and of a Traditional Web screen none, dropping each entry creates its widget on the screen,
 /// and the table's column commands run as the host's command provider picks them (PluginProvider.Commands whose target is
 /// the widget's descriptor). Save and load can't be tested: loading a module file reads the hidden string table of
 /// BridaNia.Model.Implementation (OmlAttrParser.GetBoolean).
@@ -29,16 +29,16 @@ public class NRWidgetsJobTests
             .Execute(target, new CustomCommandArgs(null));
 
     [Fact]
-    public void ReactiveBlockToolboxPlacesEachWidgetAndTableColumnCommandsRun()
+    public void ReactiveScreenToolboxPlacesEachWidgetAndTableColumnCommandsRun()
     {
-        var block = (AbstractObject)NewFlow(SegmentationKind.CrossDevice).CreateBlock("Card");
+        var screen = (AbstractObject)NewFlow(SegmentationKind.CrossDevice).CreateScreen("Card");
         Assert.Empty(ToolsProvider.GetCustomObjectDraggableKinds((AbstractObject)NewFlow(SegmentationKind.WebResponsive).CreateScreen("Home")));
-        var tools = ToolsProvider.GetCustomObjectDraggableKinds(block).ToList();
+        var tools = ToolsProvider.GetCustomObjectDraggableKinds(screen).ToList();
         Assert.Contains(tools, t => t.DisplayName == "Button Group");
         Assert.Contains(tools, t => t.DisplayName == "Input");
 
-        var placed = tools.Select(t => t.CreateInstanceInParent(block)).ToList();
-        Assert.All(placed, w => Assert.Same(block, w.GetParent()));
+        var placed = tools.Select(t => t.CreateInstanceInParent(screen)).ToList();
+        Assert.All(placed, w => Assert.Same(screen, w.GetParent()));
         var input = placed.OfType<IInput>().Single();
         input.SetMandatory(true);
         Assert.Equal("True", input.Mandatory.Text);
@@ -46,7 +46,7 @@ public class NRWidgetsJobTests
         // The Table is gated by a model feature that the connected server enables, so without a server the toolbox
         // doesn't offer it: the test creates it the way the toolbox entry would.
         var table = (ICustomWidget)PluginProvider.GetImplementation(new Guid("98e54ba3-0cd3-01d3-896f-ef4b33c324be"))
-            .CreateInstance<ServiceStudio.Model.NRWebWidgets.CustomWidget>(block);
+            .CreateInstance<ServiceStudio.Model.NRWebWidgets.CustomWidget>(screen);
         Run(table, "Add New Column");
         Run(table, "Add New Column");
         var header = table.Placeholders.First();
@@ -66,7 +66,7 @@ public class NRWidgetsJobTests
     [Fact(Skip = "Loading a module file reads its booleans through the hidden string table of BridaNia.Model.Implementation (OmlAttrParser.GetBoolean), whose resource is not in the tree")]
     public void PlacedWidgetSurvivesSaveAndLoad()
     {
-        var parent = (AbstractObject)NewFlow(SegmentationKind.CrossDevice).CreateBlock("Saved");
+        var parent = (AbstractObject)NewFlow(SegmentationKind.CrossDevice).CreateScreen("Saved");
         var widget = (IInput)ToolsProvider.GetCustomObjectDraggableKinds(parent).Single(t => t.DisplayName == "Input").CreateInstanceInParent(parent);
         widget.Name = "Kept";
 

@@ -77,15 +77,18 @@ namespace BridaNia.MetaModel.Enumerations
         REFERENCEPROCESS = 1L << 25,
         ServiceStudioServiceActionReferenced = 1L << 26,
         UI_WEB = 1L << 27,
-        Phone = 1L << 28,
+        /// <summary>
+        /// Phone, Tablet, Watch and TV: the device (mobile and reactive) applications, which 003 InitialObjects gives the system roles.
+        /// </summary>
+        Phone = MobileOrReactive,
         Server = 1L << 29,
-        Tablet = 1L << 30,
+        Tablet = MobileOrReactive,
         /// <summary>
         /// The traditional web runtime, another name for WebResponsive (003 InitialObjects gives its modules the system roles).
         /// </summary>
         Traditional = WebResponsive,
-        TV = 1L << 32,
-        Watch = 1L << 33,
+        TV = MobileOrReactive,
+        Watch = MobileOrReactive,
         SMSDestination = 1L << 34,
         ServerVersion = 1L << 35,
         Theme = 1L << 36,

@@ -12,7 +12,7 @@ using ServiceStudio.Scope;
 namespace ServiceStudio.Model {
 	public static partial class NREvents {
 		/// <summary>
-		/// Lifecycle event that may only sit under a web block, not a screen. It carries a
+		/// Lifecycle event of a screen or block. It carries a
 		/// destination and a scalability warning and owns text resources, arguments and metadata.
 		/// </summary>
 		public sealed partial class OnInitialize: AbstractLifecycleEvent, IUILifeCycleEvent {
@@ -27,11 +27,10 @@ namespace ServiceStudio.Model {
 				//Kind Specific
 				
 				public override bool IsAllowedInKind(AbstractObjectKind parentKind) {
-					// Both checks must hold. Only the exact web block kind instance is accepted,
-					// so screens and other interactive content kinds are rejected even if the base
-					// check passes.
+					// Every interactive content node (screen or block) holds one: it is IParent<OnInitialize>
+					// and creates it in OnAfterInit, as it does OnReady, whose check this is.
 					return BaseIsAllowedInKind(parentKind) && 
-					(parentKind == NRNodes.AbstractWebInteractiveContentNodeKind<NRNodes.WebBlock.Kind>.Instance);  
+					parentKind is NRNodes.AbstractWebInteractiveContentNodeKind;  
 				}
 				
 				
