@@ -4,6 +4,9 @@
 // plugin sends and deriving its answer from it with plain rules. Run:
 //   dotnet run --project stubs/AIServices -- 5071
 // and point a plugin's AI.Debug.CustomEndpoint setting at http://127.0.0.1:5071/.
+// LivenessStatus, PredictStatus, PredictBody and PredictDelay make it answer as the real service also may:
+// not live, failing or retired (an error status), with a body of its own (malformed, empty, or a model's
+// answer that names what the module lacks), or slowly.
 using System.IO.Compression;
 using System.Net;
 using System.Text;
@@ -16,6 +19,11 @@ public sealed class AIServicesHost : IDisposable
     private readonly HttpListener listener = new();
 
     public string BaseAddress { get; }
+
+    public HttpStatusCode LivenessStatus { get; set; } = HttpStatusCode.OK;
+    public HttpStatusCode PredictStatus { get; set; } = HttpStatusCode.OK;
+    public string? PredictBody { get; set; }
+    public TimeSpan PredictDelay { get; set; }
 
     public AIServicesHost(int port)
     {
@@ -52,7 +60,7 @@ public sealed class AIServicesHost : IDisposable
         }
     }
 
-    private static void Answer(HttpListenerContext context)
+    private void Answer(HttpListenerContext context)
     {
         string path = context.Request.Url!.AbsolutePath;
         string body = "{}";
@@ -65,8 +73,14 @@ public sealed class AIServicesHost : IDisposable
                 : request.ContainsKey("question") ? Aggregate(request)
                 : null;
             if (reply == null) status = 400; else body = reply.ToJsonString();
+            if (status == 200) { status = (int)PredictStatus; body = PredictBody ?? body; }
+            Thread.Sleep(PredictDelay);
         }
-        else if (!path.EndsWith("/v1/liveness") && !path.EndsWith("/v1/status"))
+        else if (path.EndsWith("/v1/liveness") || path.EndsWith("/v1/status"))
+        {
+            status = (int)LivenessStatus;
+        }
+        else
         {
             status = 404;
         }

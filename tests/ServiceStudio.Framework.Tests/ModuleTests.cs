@@ -154,4 +154,15 @@ public class ModuleTests
         Assert.True(clash.HasConflictingDifferences());
         Assert.NotEmpty(clash.GetLinesInConflict());
     }
+
+    [Fact]
+    public void ActionOutputWhoseTypeIsClearedIsLeftWithoutAType()
+    {
+        var action = NewModule("Outputs").GetAllDescendantsOfType<BridaNia.Model.Logic.IServerAction>().Single();
+        var output = (IParameter)action.CreateOutputParameter("Result");
+
+        output.DataType = null;
+
+        Assert.Null(output.DataType);
+    }
 }

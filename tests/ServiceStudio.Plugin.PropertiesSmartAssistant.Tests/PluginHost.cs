@@ -12,6 +12,9 @@ using ServiceStudio.PluginAPI.Features;
 using ServiceStudio.PluginAPI.Model;
 using ServiceStudio.Telemetry.Data;
 
+// The tests of a plugin share its provider, the host's settings and one AI services stand-in, whose answers some tests change.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ServiceStudio.Plugin.AI.Tests;
 
 /// <summary>
@@ -27,6 +30,17 @@ internal static class PluginHost
     private static AIServicesHost service;
 
     public static IESpaceServices ESpaces => ServicesProvider.Instance.GetService<IESpaceServices>();
+
+    /// <summary>The AI services stand-in; a test that makes it answer otherwise puts it back with <see cref="ServiceAnswersNormally"/>.</summary>
+    public static AIServicesHost Service => service;
+
+    public static void ServiceAnswersNormally()
+    {
+        service.LivenessStatus = System.Net.HttpStatusCode.OK;
+        service.PredictStatus = System.Net.HttpStatusCode.OK;
+        service.PredictBody = null;
+        service.PredictDelay = TimeSpan.Zero;
+    }
 
     public static void Start(Assembly plugin, string settingsFolder, string settingsFile)
     {
@@ -82,16 +96,30 @@ internal static class PluginHost
         public string GetResourcesDirectory() => directory;
     }
 
+    /// <summary>
+    /// Sets a server-side feature toggle and tells the plugins, as the host's feature service does when it first
+    /// knows the toggles (Initialized) or when they change (ValuesUpdated).
+    /// </summary>
+    public static void SetFeature(string featureName, bool enabled, bool firstValues)
+    {
+        var features = (Features)WorkspaceProvider.Features;
+        if (enabled) features.Off.Remove(featureName); else features.Off.Add(featureName);
+        (firstValues ? features.Initialized : features.ValuesUpdated)?.Invoke();
+    }
+
     private sealed class Features : IFeaturesProvider
     {
-        public bool IsFeatureEnabled(string featureName) => true;
+        public readonly HashSet<string> Off = new();
+        public bool IsFeatureEnabled(string featureName) => !Off.Contains(featureName);
         public T GetValue<T>(string featureName) => default;
         public bool CanBeLoaded(ModelFeature feature) => true;
         public bool CanBeUsedInServiceStudio(ModelFeature feature, IContext context) => true;
         public bool CanBeUsedInServer(ModelFeature feature, IContext context) => true;
         public bool CanBeUsedInServerAndServiceStudio(ModelFeature feature, IContext context) => true;
-        public event Action Initialized { add { } remove { } }
-        public event Action ValuesUpdated { add { } remove { } }
+        public Action Initialized;
+        public Action ValuesUpdated;
+        event Action IFeaturesProvider.Initialized { add => Initialized += value; remove => Initialized -= value; }
+        event Action IFeaturesProvider.ValuesUpdated { add => ValuesUpdated += value; remove => ValuesUpdated -= value; }
     }
 
     private sealed class Settings : ISettingsProvider

@@ -2,6 +2,7 @@ using BridaNia.Model;
 using ServiceStudio.Plugin.SOAP;
 using ServiceStudio.Plugin.SOAP.Parser;
 using ServiceStudio.Plugin.Tests;
+using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Model.Integration;
 
 namespace ServiceStudio.Plugin.SOAP.Tests;
@@ -42,5 +43,24 @@ public class ConsumeSoapServiceTests
         var imported = new ImportedWSDL(null, new Uri(notWsdl), null);
 
         Assert.True(imported.HasErrors);
+    }
+
+    [Fact]
+    public void ElementWithAnUnreadableFacetIsReportedAsAnErrorOfThatElement()
+    {
+        var wsdl = Path.Combine(DataFolder, "BadFacet.wsdl"); // beside People.xsd, which it imports
+        File.WriteAllText(wsdl, File.ReadAllText(Path.Combine(DataFolder, "Directory.wsdl")).Replace(
+            "<xs:element name=\"name\" type=\"xs:string\"/>",
+            "<xs:element name=\"name\"><xs:simpleType><xs:restriction base=\"xs:string\"><xs:maxLength value=\"many\"/></xs:restriction></xs:simpleType></xs:element>"));
+        var imported = new ImportedWSDL(null, new Uri(wsdl), null);
+        var service = imported.GetServices().Single();
+        imported.SetContract(service, service.Ports.Single(p => p.Name == "DirectorySoap"));
+
+        var client = (ICustomClient)Host.NewModule("Facets").CreateIntegration<ISOAPClient>();
+
+        // The headless runtime's execution provider lets the crash report (SendToSauron) through, so the
+        // import's error arrives as the report's exception.
+        var error = Assert.Throws<ExceptionWithAttachments>(() => SOAPClientEditor.ImportFromWSDLDefinition(client, imported));
+        Assert.Contains("Error while creating attribute 'name'", error.Message);
     }
 }

@@ -118,8 +118,8 @@ namespace ServiceStudio.Model
         base.RefreshState(reason, wasSet, additionalDataGetter);
 
         // When the type changes to one that cannot hold a default, the existing default is
-        // cleared, so a stale value is not kept.
-        if (wasSet(VariableTypePropertyMetadata) && !VariableType.CanHaveDefaultValue(AbstractObjectKind))
+        // cleared, so a stale value is not kept (a type set to null leaves the default as it is).
+        if (wasSet(VariableTypePropertyMetadata) && VariableType != null && !VariableType.CanHaveDefaultValue(AbstractObjectKind))
         {
           SetDefaultValue((string)null);
         }

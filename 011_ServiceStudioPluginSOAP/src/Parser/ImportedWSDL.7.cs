@@ -456,14 +456,13 @@ namespace ServiceStudio.Plugin.SOAP.Parser
 
         private InvalidWsdlException MakeAttributeErrorMessage(XmlSchemaObject attr, Exception ex)
         {
-            // This is a direct cast, so every item in an attribute collection passed here must be
-            // an XmlSchemaAttribute. Any other kind, such as an attribute group reference, makes
-            // the cast itself throw inside the error handler.
-            XmlSchemaAttribute schemaAttr = (XmlSchemaAttribute)attr;
-            string errorMessage = $"{SOAPHelper.GetExceptionMessage(ex)} Error while creating attribute '{schemaAttr.Name}' line {schemaAttr.LineNumber}, position {schemaAttr.LinePosition}";
+            // The item is an element of a sequence or all, an attribute, or a group reference,
+            // which has no name of its own.
+            string attrName = attr is XmlSchemaElement element ? element.Name : (attr as XmlSchemaAttribute)?.Name;
+            string errorMessage = $"{SOAPHelper.GetExceptionMessage(ex)} Error while creating attribute '{attrName}' line {attr.LineNumber}, position {attr.LinePosition}";
 
             string errorInfo = $"{TraceHelper.GetExceptionInfo(ex)} got the error '{errorMessage}'" +
-                $" while creating attribute '{schemaAttr.Name}' line {schemaAttr.LineNumber}, position {schemaAttr.LinePosition}";
+                $" while creating attribute '{attrName}' line {attr.LineNumber}, position {attr.LinePosition}";
             string nonsuccess = $"{TraceHelper.GetExceptionInfo(ex)} finished without success.";
 
             LogError(errorInfo, nonsuccess);

@@ -70,9 +70,11 @@ namespace ServiceStudio.Plugins.AI.Common.Cache {
 
         public Task<Results<TSuggestionType>> AddIfMissing(TApplicableType applicableType, Func<Task<Results<TSuggestionType>>> suggestionGetter) => Safe.Function(
             () => {
-                // GetOrAdd may run the factory more than once under contention, so
-                // suggestionGetter can start a request that is then thrown away.
-                var value = storage.GetOrAdd(GetKey(applicableType), _ => new CacheValue(applicableType, suggestionGetter()));
+                // A cached task that ShouldDiscardTask rejects is replaced by a new request. The
+                // factories may run more than once under contention, so suggestionGetter can start
+                // a request that is then thrown away.
+                var value = storage.AddOrUpdate(GetKey(applicableType), _ => new CacheValue(applicableType, suggestionGetter()),
+                    (_, cached) => ShouldDiscardTask(cached.ResultsTask) ? new CacheValue(applicableType, suggestionGetter()) : cached);
                 value.LastAccessTime = DateTime.Now;
                 // Cleanup runs after the access time is updated, so an entry just touched is not
                 // the one evicted by LRU. Its own failed task can still be removed here, though.

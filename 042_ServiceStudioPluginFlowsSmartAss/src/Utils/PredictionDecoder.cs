@@ -37,8 +37,8 @@ namespace ServiceStudio.Plugin.FlowsSmartAssistant.Utils
         /// </summary>
         private static AbstractEntity GetLocalOrReferencedEntity(ESpace module, string referenceKey, string entityKey)
         {
-            var referenceModuleKey = ObjectKey.Parse(referenceKey);
-            var entityObjectKey = ObjectKey.Parse(entityKey);
+            ObjectKey.TryParse(referenceKey, out var referenceModuleKey);
+            ObjectKey.TryParse(entityKey, out var entityObjectKey);
   
             if (entityObjectKey == null)
             {

@@ -41,11 +41,11 @@ namespace ServiceStudio.Mcp.Model
       // falls through to Unknown.
       return kind switch
       {
-        BridaNia.MetaModel.Enumerations.SegmentationKind.Traditional => Traditional,
+        BridaNia.MetaModel.Enumerations.SegmentationKind.WebResponsive => Traditional,
         BridaNia.MetaModel.Enumerations.SegmentationKind.WebResponsiveLibrary => TraditionalLibrary,
         BridaNia.MetaModel.Enumerations.SegmentationKind.Mobile => Mobile,
         BridaNia.MetaModel.Enumerations.SegmentationKind.MobileLibrary => MobileLibrary,
-        BridaNia.MetaModel.Enumerations.SegmentationKind.Reactive => Reactive,
+        BridaNia.MetaModel.Enumerations.SegmentationKind.CrossDevice => Reactive,
         BridaNia.MetaModel.Enumerations.SegmentationKind.ReactiveLibrary => ReactiveLibrary,
         BridaNia.MetaModel.Enumerations.SegmentationKind.Service => Service,
         _ => Unknown

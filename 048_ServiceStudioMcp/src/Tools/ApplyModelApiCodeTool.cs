@@ -151,7 +151,8 @@ public class ApplyModelApiCodeTool : ToolBase
     {
         // Compares by node reference, so in 'a.B' only 'B' matches; 'a' is the expression side and
         // stays a root.
-        return identifier.Parent is MemberAccessExpressionSyntax { Name: var name } && name == identifier;
+        return identifier.Parent is MemberAccessExpressionSyntax { Name: var name } && name == identifier
+               || identifier.Parent is MemberBindingExpressionSyntax; // 'a?.B'
     }
 
     /// <summary>Every member name a 'code' fragment is assigning to, anywhere inside an assignment's left-hand side (covers member access, member bindings, parenthesized, tuple and conditional-access targets, and initializer elements).</summary>
