@@ -47,8 +47,8 @@ namespace ServiceStudio.Plugin.ScreenTemplates
             switch (kind)
             {
                 case SegmentationKind.Mobile: preview = EmptyMobilePreview; break;
-                case SegmentationKind.Traditional:
-                case SegmentationKind.Reactive:
+                case SegmentationKind.WebResponsive:
+                case SegmentationKind.CrossDevice:
                     preview = EmptyWebPreview; break;
             }
             return new[]

@@ -30,4 +30,16 @@ public class TemplateGalleryTests
         Assert.Equal(ScreenTemplatesHelper.DefaultPreviewImage, beta.PreviewURL); // no preview image of its own
         Assert.Equal("EMPTY_SCREEN", gallery[0].PreviewURL); // the blank screen shows its embedded preview
     }
+
+    [Fact]
+    public void TraditionalAndReactiveWebModulesShowTheBlankWebScreenOthersTheDefaultPreview()
+    {
+        // A module's kind as 003's IESpace.Kind hands it on: 001's ESpaceType by number.
+        string PreviewOfEmptyScreen(BridaNia.MetaModel.Enumerations.SegmentationKind moduleKind) =>
+            ScreenTemplatesHelper.DefaultScreens((SegmentationKind)moduleKind).FilterAndConvertScreens(previewImageGeneration: 1).Single().PreviewURL;
+
+        Assert.Equal("EMPTY_SCREEN", PreviewOfEmptyScreen(BridaNia.MetaModel.Enumerations.SegmentationKind.WebResponsive));
+        Assert.Equal("EMPTY_SCREEN", PreviewOfEmptyScreen(BridaNia.MetaModel.Enumerations.SegmentationKind.CrossDevice));
+        Assert.Equal(ScreenTemplatesHelper.DefaultPreviewImage, PreviewOfEmptyScreen(BridaNia.MetaModel.Enumerations.SegmentationKind.Service));
+    }
 }

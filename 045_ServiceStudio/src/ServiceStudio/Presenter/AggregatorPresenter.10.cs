@@ -167,7 +167,7 @@ namespace ServiceStudio.Presenter
                         }
                         // An unknown client kind is reported with the same newer-version message,
                         // because it is treated as coming from a newer product.
-                        if (header.ESpaceType == SegmentationKind.UnknownClient)
+                        if (header.ESpaceType == SegmentationKind.Unknown)
                         {
                             Runtime.Instance.ShowMessage(Owner.OwnerPresenter, PresenterMessageId.OpenErrorUnsupportedNewerVersion, header.Name, header.Version.VersionString());
                             OnOpened?.Invoke();

@@ -401,7 +401,7 @@ namespace ServiceStudio.Presenter
             IEnumerable<IToolEntry> pluginToolEntries = Enumerable.Empty<IToolEntry>();
 
             if (this.@object is IWebContentNode && Common.FeatureManagement.FeaturesProvider.Values.PGE_StartFromAppUseCase &&
-                this.@object.OwnerESpace.ESpaceType.IsOneOf(SegmentationKind.Reactive, SegmentationKind.Mobile))
+                this.@object.OwnerESpace.ESpaceType.IsOneOf(SegmentationKind.CrossDevice, SegmentationKind.Mobile))
             {
                 pluginToolEntries = this.GetPluginToolEntries();
 

@@ -304,9 +304,9 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
                 {
                     case SegmentationKind.Mobile:
                         return StringResources.LookupString(274275);
-                    case SegmentationKind.Web:
+                    case SegmentationKind.WebResponsive:
                         return canUseCrossDevice ? StringResources.LookupString(274314) : StringResources.LookupString(274301);
-                    case SegmentationKind.Reactive:
+                    case SegmentationKind.CrossDevice:
                         return StringResources.LookupString(274323);
                     // Extension, Integration and Plugin references all get the same message. Any
                     // reference type not listed in this switch throws instead of returning a

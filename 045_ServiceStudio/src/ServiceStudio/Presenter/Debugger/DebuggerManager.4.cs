@@ -318,7 +318,7 @@ namespace ServiceStudio.Presenter.Debugger
                 telemetryParameters = new TelemetryParameters();
             }
 
-            telemetryParameters.Add(StringResources.LookupString(245914), TelemetryESpaceType(presenter.ActiveESpace.ESpaceType));
+            telemetryParameters.Add(StringResources.LookupString(245914), presenter.ActiveESpace.ESpaceType.GetSSTelemetryEspaceType());
 
             switch (target)
             {
@@ -584,35 +584,6 @@ namespace ServiceStudio.Presenter.Debugger
                 LogEvent(e, StringUtils.F(StringResources.LookupString(246377), thread.OwnerThreadData.ThreadName));
 
                 Continue(thread);
-            }
-        }
-
-        /// <summary>
-        /// The label telemetry reports for a module type; the labels differ from the enum names
-        /// (ReactiveWeb is "NewRuntime", Traditional is "Classic"), as in the telemetry
-        /// project's SSTelemetryExtensions, which is left out of its build. A type without a
-        /// label throws.
-        /// </summary>
-        private static string TelemetryESpaceType(BridaNia.MetaModel.Enumerations.SegmentationKind espaceType)
-        {
-            switch (espaceType)
-            {
-                case BridaNia.MetaModel.Enumerations.SegmentationKind.Traditional:
-                    return "Classic";
-                case BridaNia.MetaModel.Enumerations.SegmentationKind.ReactiveWeb:
-                    return "NewRuntime";
-                case BridaNia.MetaModel.Enumerations.SegmentationKind.CrossDevice:
-                    return "CrossDevice";
-                case BridaNia.MetaModel.Enumerations.SegmentationKind.Service:
-                    return "Service";
-                case BridaNia.MetaModel.Enumerations.SegmentationKind.Mobile:
-                    return "MobileLibrary";
-                case BridaNia.MetaModel.Enumerations.SegmentationKind.ReactiveLibrary:
-                    return "ReactiveLibrary";
-                case BridaNia.MetaModel.Enumerations.SegmentationKind.WebResponsiveLibrary:
-                    return "WebResponsiveLibrary";
-                default:
-                    throw new InvalidOperationException($"There's a case missing in the switch: {espaceType}");
             }
         }
     }
