@@ -1004,6 +1004,18 @@ namespace ServiceStudio.Model
 
         static AbstractQueryRecord()
         {
+            // Name, CustomName and CustomNameIsSuffix as DataSource (whose naming this class shares) sets them, the previous value and the audit fields as the model's siblings do.
+            NamePropertyMetadata = new PropertyMetadata("Name", "Name", true, String.Empty, false, false, false, false, false, false, true, false, false, false, false, true, false, false, null);
+            // chosen: the tree holds no value for this (a referred record whose change retypes and rescopes its referers, as AbstractExecuteAction's Action)
+            RecordPropertyMetadata = new PropertyMetadata("Record", "Record", false, string.Empty, true, true, true, true, false, false, false, false, false, false, false, false, false, false, null);
+            PreviousRecordValuePropertyMetadata = new PropertyMetadata("PreviousRecordValue", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true, null);
+            CustomNamePropertyMetadata = new PropertyMetadata("CustomName", "", false, String.Empty, false, false, false, false, false, true, true, false, false, false, false, false, false, true, null);
+            CustomNameIsSuffixPropertyMetadata = new PropertyMetadata("CustomNameIsSuffix", "", false, String.Empty, false, false, false, false, false, true, true, false, false, false, false, false, false, true, null);
+            CreatedByPropertyMetadata = new PropertyMetadata("CreatedBy", "CreatedBy", false, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
+            LastModifiedByPropertyMetadata = new PropertyMetadata("LastModifiedBy", "LastModifiedBy", true, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
+            LastModifiedDatePropertyMetadata = new PropertyMetadata("LastModifiedDate", "LastModifiedDate", true, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
+            LastMergedByPropertyMetadata = new PropertyMetadata("LastMergedBy", "LastMergedBy", true, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
+            LastMergedDatePropertyMetadata = new PropertyMetadata("LastMergedDate", "LastMergedDate", true, string.Empty, false, false, false, false, true, false, true, false, true, false, false, false, false, true, null);
             MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All",
                 false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
             NamePropertyDescriptor = new NamePropertyDescriptor<AbstractQueryRecord>(

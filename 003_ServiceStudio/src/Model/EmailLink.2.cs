@@ -314,7 +314,7 @@ namespace ServiceStudio.Model
                     if (specificProperties == null)
                     {
                         specificProperties = new List<IPropertyDescriptor>
-                            { NamePropertyDescriptor, StylePropertyDescriptor, VisiblePropertyDescriptor, ChildWidgetsPropertyDescriptor, OnClickPropertyDescriptor, ExtendedPropertiesPropertyDescriptor };
+                            { NamePropertyDescriptor, StylePropertyDescriptor, VisiblePropertyDescriptor, new ChildrenWrapperPropertyDescriptor(ChildWidgetsCollectionMetadata.Index, "ChildWidgets"), new ChildrenWrapperPropertyDescriptor(OnClickCollectionMetadata.Index, "OnClick"), new ChildrenWrapperPropertyDescriptor(ExtendedPropertiesCollectionMetadata.Index, "ExtendedProperties") };
                     }
 
                     return specificProperties;

@@ -48,10 +48,20 @@ public sealed partial class Filter : AbstractObject,
 {
     private static readonly Func<Filter, AbstractExpression> _conditionGetter = obj => obj._condition;
     private static readonly Action<Filter, AbstractExpression> _conditionSetter = (obj, val) => obj._condition = val;
-    public static readonly PropertyMetadata ConditionPropertyMetadata; // assigned nowhere in the first commit
-    public static readonly CollectionMetadata ConditionCollectionMetadata; // assigned nowhere in the first commit
-    public static readonly CollectionMetadata MetadataCollectionMetadata; // assigned nowhere in the first commit
-    public static readonly ExpressionPropertyDescriptor<Filter> ConditionPropertyDescriptor; // assigned nowhere in the first commit
+    public static readonly PropertyMetadata ConditionPropertyMetadata;
+    public static readonly CollectionMetadata ConditionCollectionMetadata;
+    public static readonly CollectionMetadata MetadataCollectionMetadata;
+    public static readonly ExpressionPropertyDescriptor<Filter> ConditionPropertyDescriptor;
+    // Set as the sibling JoinCondition of the same aggregate sets its condition and metadata.
+    static Filter()
+    {
+        ConditionPropertyMetadata = new PropertyMetadata("Condition", "Condition", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+        MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        ConditionCollectionMetadata = new CollectionMetadata(CollectionIndex.Condition, "Condition", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+        ConditionPropertyDescriptor = new ExpressionPropertyDescriptor<Filter>(
+            new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "Condition", "Condition", null, null, false, false, false, true, true, false, false, obj => null, null),
+            o => ConditionPropertyMetadata, obj => obj.Condition, null, null, CollectionIndex.Condition, ConditionPropertyMetadata, false);
+    }
     private AbstractExpression _condition;
     private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
     private IEnumerable<PropertyDescriptor> properties;

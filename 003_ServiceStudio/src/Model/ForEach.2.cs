@@ -285,9 +285,9 @@ namespace ServiceStudio.Model
 
             void IObjectWithWritableLabel.CleanDefaultLabel()
             {
-                // A label equal to the display name is cleared, so the node keeps showing its
-                // default name.
-                if (this.Label == DisplayName)
+                // A label equal to the default display name is cleared, so the node keeps showing its
+                // default name (DisplayName itself shows the label).
+                if (this.Label == base.DisplayName)
                 {
                     this.Label = null;
                 }

@@ -70,8 +70,8 @@ namespace ServiceStudio.Model
         {
             private static readonly System.Func<Switch, string> _labelGetter = obj => obj._label;
             private static readonly System.Action<Switch, string> _labelSetter = (obj, val) => obj._label = val;
-            public static readonly PropertyMetadata LabelPropertyMetadata; // assigned nowhere in the first commit
-            public static readonly StringPropertyDescriptor<Switch> LabelPropertyDescriptor; // assigned nowhere in the first commit
+            public static readonly PropertyMetadata LabelPropertyMetadata;
+            public static readonly StringPropertyDescriptor<Switch> LabelPropertyDescriptor;
             private string _label;
             private IEnumerable<PropertyDescriptor> properties;
             #region Model API

@@ -27,8 +27,19 @@ namespace ServiceStudio.Model
             private static readonly Func<Switch, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
             private static readonly Action<Switch, ISSCollection<SwitchCondition>> _conditionsSetter = (obj, val) => obj._conditions = val;
             private static readonly Action<Switch, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
-            public static readonly CollectionMetadata ConditionsCollectionMetadata; // assigned nowhere in the first commit
-            public static readonly CollectionMetadata MetadataCollectionMetadata; // assigned nowhere in the first commit
+            public static readonly CollectionMetadata ConditionsCollectionMetadata;
+            public static readonly CollectionMetadata MetadataCollectionMetadata;
+            // The label as the sibling node If sets it; the conditions as a node's other child collections are set.
+            static Switch()
+            {
+                LabelPropertyMetadata = new PropertyMetadata("Label", "Label", true, String.Empty, false, false, false, false, true, false, false, false, false, false, false, false, false, false, null);
+                LabelPropertyDescriptor = new StringPropertyDescriptor<Switch>(
+                    new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Text, "Label", "Label", null, null, false, false, false, true, true, true, false, obj => null, null),
+                    o => LabelPropertyMetadata, obj => obj.Label, (obj, val) => obj.Label = val, false);
+                // chosen: the tree holds no value for this (an unordered collection of the node's own connectors, as Arguments are held)
+                ConditionsCollectionMetadata = new CollectionMetadata(CollectionIndex.Conditions, "Conditions", false, false, false, false, false, false, false, null, "All", false, typeof(SwitchCondition.Kind), false, false, false, false, false, false, false, false, false, false);
+                MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            }
             private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
             private static List<IPropertyDescriptor> specificProperties;
             private static List<IPropertyDescriptor> inheritedProperties;
@@ -543,9 +554,9 @@ namespace ServiceStudio.Model
         
             void IObjectWithWritableLabel.CleanDefaultLabel()
             {
-                // A label equal to the display name adds nothing, so it is reset to null to
-                // inherit the default.
-                if (Label == DisplayName)
+                // A label equal to the kind's display name adds nothing, so it is reset to null to
+                // inherit the default (DisplayName itself shows the label, as If's does).
+                if (Label == base.DisplayName)
                 {
                     // setting label to "" does not set behaviour as label property is inheritable
                     Label = null;

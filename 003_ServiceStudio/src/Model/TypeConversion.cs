@@ -60,20 +60,51 @@ namespace ServiceStudio.Model {
         private static readonly Action<TypeConversion, AbstractType> _sourceElementTypeSetter = (obj, val) => obj._sourceElementType = val;
         private static readonly Action<TypeConversion, AbstractType> _targetElementTypeSetter = (obj, val) => obj._targetElementType = val;
         private static readonly Action<TypeConversion, bool> _useImplicitConversionSetter = (obj, val) => obj._useImplicitConversion = val;
-        public static readonly PropertyMetadata IsListConversionPropertyMetadata; // assigned nowhere in the first commit
-        public static readonly PropertyMetadata PreviousSourceElementTypeValuePropertyMetadata; // assigned nowhere in the first commit
-        public static readonly PropertyMetadata PreviousTargetElementTypeValuePropertyMetadata; // assigned nowhere in the first commit
-        public static readonly PropertyMetadata SourceElementTypePropertyMetadata; // assigned nowhere in the first commit
-        public static readonly PropertyMetadata TargetElementTypePropertyMetadata; // assigned nowhere in the first commit
-        public static readonly PropertyMetadata UseImplicitConversionPropertyMetadata; // assigned nowhere in the first commit
-        public static readonly CollectionMetadata AttributesMappingsCollectionMetadata; // assigned nowhere in the first commit
-        public static readonly CollectionMetadata MetadataCollectionMetadata; // assigned nowhere in the first commit
-        public static readonly BooleanPropertyDescriptor<TypeConversion> IsListConversionPropertyDescriptor; // assigned nowhere in the first commit
-        public static readonly PropertyDescriptor<TypeConversion, PreviousValue> PreviousSourceElementTypeValuePropertyDescriptor; // assigned nowhere in the first commit
-        public static readonly PropertyDescriptor<TypeConversion, PreviousValue> PreviousTargetElementTypeValuePropertyDescriptor; // assigned nowhere in the first commit
-        public static readonly ReferedByNamePropertyDescriptor<TypeConversion, AbstractType> SourceElementTypePropertyDescriptor; // assigned nowhere in the first commit
-        public static readonly ReferedByNamePropertyDescriptor<TypeConversion, AbstractType> TargetElementTypePropertyDescriptor; // assigned nowhere in the first commit
-        public static readonly BooleanPropertyDescriptor<TypeConversion> UseImplicitConversionPropertyDescriptor; // assigned nowhere in the first commit
+        public static readonly PropertyMetadata IsListConversionPropertyMetadata;
+        public static readonly PropertyMetadata PreviousSourceElementTypeValuePropertyMetadata;
+        public static readonly PropertyMetadata PreviousTargetElementTypeValuePropertyMetadata;
+        public static readonly PropertyMetadata SourceElementTypePropertyMetadata;
+        public static readonly PropertyMetadata TargetElementTypePropertyMetadata;
+        public static readonly PropertyMetadata UseImplicitConversionPropertyMetadata;
+        public static readonly CollectionMetadata AttributesMappingsCollectionMetadata;
+        public static readonly CollectionMetadata MetadataCollectionMetadata;
+        public static readonly BooleanPropertyDescriptor<TypeConversion> IsListConversionPropertyDescriptor;
+        public static readonly PropertyDescriptor<TypeConversion, PreviousValue> PreviousSourceElementTypeValuePropertyDescriptor;
+        public static readonly PropertyDescriptor<TypeConversion, PreviousValue> PreviousTargetElementTypeValuePropertyDescriptor;
+        public static readonly ReferedByNamePropertyDescriptor<TypeConversion, AbstractType> SourceElementTypePropertyDescriptor;
+        public static readonly ReferedByNamePropertyDescriptor<TypeConversion, AbstractType> TargetElementTypePropertyDescriptor;
+        public static readonly BooleanPropertyDescriptor<TypeConversion> UseImplicitConversionPropertyDescriptor;
+        // The element types and their previous values as Argument sets its ConcreteParameterType pair, the mappings as a
+        // sequence of children, the metadata as every object's.
+        static TypeConversion() {
+            // chosen: the tree holds no value for this (the two flags, as a plain persisted boolean of the model)
+            IsListConversionPropertyMetadata = new PropertyMetadata("IsListConversion", "IsListConversion", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
+            UseImplicitConversionPropertyMetadata = new PropertyMetadata("UseImplicitConversion", "UseImplicitConversion", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
+            SourceElementTypePropertyMetadata = new PropertyMetadata("SourceElementType", "SourceElementType", false, string.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, true, null);
+            TargetElementTypePropertyMetadata = new PropertyMetadata("TargetElementType", "TargetElementType", false, string.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, true, null);
+            PreviousSourceElementTypeValuePropertyMetadata = new PropertyMetadata("PreviousSourceElementTypeValue", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true, null);
+            PreviousTargetElementTypeValuePropertyMetadata = new PropertyMetadata("PreviousTargetElementTypeValue", "", false, string.Empty, true, false, false, false, true, false, true, false, false, false, false, false, false, true, null);
+            AttributesMappingsCollectionMetadata = new CollectionMetadata(CollectionIndex.AttributesMappings, "AttributesMappings", false, false, true, false, false, false, false, null, "All", false, typeof(AttributeMapping.Kind), false, false, false, false, false, false, false, false, false, false);
+            MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            IsListConversionPropertyDescriptor = new BooleanPropertyDescriptor<TypeConversion>(
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Boolean, "IsListConversion", "IsListConversion", null, null, false, false, false, false, false, false, false, obj => false, null),
+                o => IsListConversionPropertyMetadata, obj => obj.IsListConversion, (obj, val) => obj.IsListConversion = val);
+            UseImplicitConversionPropertyDescriptor = new BooleanPropertyDescriptor<TypeConversion>(
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Boolean, "UseImplicitConversion", "UseImplicitConversion", null, null, false, false, false, false, false, false, false, obj => false, null),
+                o => UseImplicitConversionPropertyMetadata, obj => obj.UseImplicitConversion, (obj, val) => obj.UseImplicitConversion = val);
+            SourceElementTypePropertyDescriptor = new ReferedByNamePropertyDescriptor<TypeConversion, AbstractType>(
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, "SourceElementType", "SourceElementType", null, null, false, false, false, false, false, true, false, obj => null, null),
+                o => SourceElementTypePropertyMetadata, obj => obj.SourceElementType, (obj, val) => obj.SourceElementType = val, obj => obj.PreviousSourceElementTypeValue, (obj, val) => obj.PreviousSourceElementTypeValue = val);
+            PreviousSourceElementTypeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<TypeConversion>(
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.PreviousReferenceValue, "PreviousSourceElementTypeValue", "PreviousSourceElementTypeValue", null, null, true, false, false, false, false, false, false, obj => null, null),
+                o => PreviousSourceElementTypeValuePropertyMetadata, obj => obj.PreviousSourceElementTypeValue, SourceElementTypePropertyDescriptor);
+            TargetElementTypePropertyDescriptor = new ReferedByNamePropertyDescriptor<TypeConversion, AbstractType>(
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, "TargetElementType", "TargetElementType", null, null, false, false, false, false, false, true, false, obj => null, null),
+                o => TargetElementTypePropertyMetadata, obj => obj.TargetElementType, (obj, val) => obj.TargetElementType = val, obj => obj.PreviousTargetElementTypeValue, (obj, val) => obj.PreviousTargetElementTypeValue = val);
+            PreviousTargetElementTypeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<TypeConversion>(
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.PreviousReferenceValue, "PreviousTargetElementTypeValue", "PreviousTargetElementTypeValue", null, null, true, false, false, false, false, false, false, obj => null, null),
+                o => PreviousTargetElementTypeValuePropertyMetadata, obj => obj.PreviousTargetElementTypeValue, TargetElementTypePropertyDescriptor);
+        }
         private bool _isListConversion;
         private bool _useImplicitConversion;
         private AbstractType _sourceElementType;

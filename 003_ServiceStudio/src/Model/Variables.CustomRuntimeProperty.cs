@@ -121,7 +121,7 @@ namespace ServiceStudio.Model
                                 LastModifiedDatePropertyDescriptor,
                                 LastMergedByPropertyDescriptor,
                                 LastMergedDatePropertyDescriptor,
-                                MetadataPropertyDescriptor,
+                                new global::ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
                             };
                     }
 

@@ -36,21 +36,40 @@ namespace ServiceStudio.Model
             private static readonly Action<CheckBox, string> _nameSetter = (obj, val) => obj._name = val;
             private static readonly Action<CheckBox, AbstractExpression> _variableSetter = (obj, val) => obj._variable = val;
             private static readonly Action<CheckBox, string> _widthSetter = (obj, val) => obj._width = val;
-            public static readonly PropertyMetadata EffectiveMarginLeftPropertyMetadata; // assigned nowhere in the first commit
-            public static readonly PropertyMetadata EffectiveWidthPropertyMetadata; // assigned nowhere in the first commit
-            public static readonly PropertyMetadata MarginLeftPropertyMetadata; // assigned nowhere in the first commit
-            public static readonly PropertyMetadata MarginTopPropertyMetadata; // assigned nowhere in the first commit
-            public static readonly PropertyMetadata NamePropertyMetadata; // assigned nowhere in the first commit
-            public static readonly PropertyMetadata VariablePropertyMetadata; // assigned nowhere in the first commit
-            public static readonly PropertyMetadata WidthPropertyMetadata; // assigned nowhere in the first commit
-            public static readonly CollectionMetadata VariableCollectionMetadata; // assigned nowhere in the first commit
-            public static readonly EnumPropertyDescriptor<CheckBox, EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor; // assigned nowhere in the first commit
-            public static readonly EnumPropertyDescriptor<CheckBox, EffectiveWidthType> EffectiveWidthPropertyDescriptor; // assigned nowhere in the first commit
-            public static readonly HorizontalMarginPropertyDescriptor<CheckBox> MarginLeftPropertyDescriptor; // assigned nowhere in the first commit
-            public static readonly VerticalMarginPropertyDescriptor<CheckBox> MarginTopPropertyDescriptor; // assigned nowhere in the first commit
-            public static readonly NamePropertyDescriptor<CheckBox> NamePropertyDescriptor; // assigned nowhere in the first commit
-            public static readonly VariableExpressionPropertyDescriptor<CheckBox> VariablePropertyDescriptor; // assigned nowhere in the first commit
-            public static readonly WidthPropertyDescriptor<CheckBox> WidthPropertyDescriptor; // assigned nowhere in the first commit
+            public static readonly PropertyMetadata EffectiveMarginLeftPropertyMetadata;
+            public static readonly PropertyMetadata EffectiveWidthPropertyMetadata;
+            public static readonly PropertyMetadata MarginLeftPropertyMetadata;
+            public static readonly PropertyMetadata MarginTopPropertyMetadata;
+            public static readonly PropertyMetadata NamePropertyMetadata;
+            public static readonly PropertyMetadata VariablePropertyMetadata;
+            public static readonly PropertyMetadata WidthPropertyMetadata;
+            public static readonly CollectionMetadata VariableCollectionMetadata;
+            public static readonly EnumPropertyDescriptor<CheckBox, EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor;
+            public static readonly EnumPropertyDescriptor<CheckBox, EffectiveWidthType> EffectiveWidthPropertyDescriptor;
+            public static readonly HorizontalMarginPropertyDescriptor<CheckBox> MarginLeftPropertyDescriptor;
+            public static readonly VerticalMarginPropertyDescriptor<CheckBox> MarginTopPropertyDescriptor;
+            public static readonly NamePropertyDescriptor<CheckBox> NamePropertyDescriptor;
+            public static readonly VariableExpressionPropertyDescriptor<CheckBox> VariablePropertyDescriptor;
+            public static readonly WidthPropertyDescriptor<CheckBox> WidthPropertyDescriptor;
+            // Set as the sibling RadioButton, a widget with the same name, variable and layout properties, sets them.
+            static CheckBox()
+            {
+                NamePropertyMetadata = new PropertyMetadata("Name", "Name", true, string.Empty, false, false, false, false, false, true, true, false, false, false, false, true, false, false, null);
+                VariablePropertyMetadata = new PropertyMetadata("Variable", "Variable", false, string.Empty, true, false, false, false, false, false, true, false, false, false, false, false, false, false, null);
+                WidthPropertyMetadata = new PropertyMetadata("Width", "Width", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+                MarginLeftPropertyMetadata = new PropertyMetadata("MarginLeft", "MarginLeft", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+                MarginTopPropertyMetadata = new PropertyMetadata("MarginTop", "MarginTop", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+                EffectiveWidthPropertyMetadata = new PropertyMetadata("EffectiveWidth", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
+                EffectiveMarginLeftPropertyMetadata = new PropertyMetadata("EffectiveMarginLeft", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
+                VariableCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Variable, "Variable", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
+                NamePropertyDescriptor = new NamePropertyDescriptor<CheckBox>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null), o => NamePropertyMetadata, obj => obj.Name, (obj, val) => obj.SetName(val));
+                VariablePropertyDescriptor = new VariableExpressionPropertyDescriptor<CheckBox>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Variable, "Variable", "Variable", null, null, false, false, false, true, true, false, false, obj => null), o => VariablePropertyMetadata, obj => obj.Variable, null, null, BridaNia.Model.Implementation.CollectionIndex.Variable, VariablePropertyMetadata);
+                WidthPropertyDescriptor = new WidthPropertyDescriptor<CheckBox>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Width, "Width", "Width", null, null, false, false, false, true, false, true, false, obj => null), o => WidthPropertyMetadata, obj => obj.Width, (obj, val) => obj.Width = val);
+                MarginLeftPropertyDescriptor = new HorizontalMarginPropertyDescriptor<CheckBox>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.MarginLeft, "MarginLeft", "Margin Left", null, null, false, false, false, true, false, true, false, obj => null), o => MarginLeftPropertyMetadata, obj => obj.MarginLeft, (obj, val) => obj.MarginLeft = val);
+                MarginTopPropertyDescriptor = new VerticalMarginPropertyDescriptor<CheckBox>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.MarginTop, "MarginTop", "Margin Top", null, null, false, false, false, true, false, true, false, obj => null), o => MarginTopPropertyMetadata, obj => obj.MarginTop, (obj, val) => obj.MarginTop = val);
+                EffectiveWidthPropertyDescriptor = new EnumPropertyDescriptor<CheckBox, EffectiveWidthType>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.EnumConstantExpr, "EffectiveWidth", "EffectiveWidth", null, null, false, false, false, false, false, false, false, obj => ((CheckBox)obj).EffectiveWidthDefaultValue), o => EffectiveWidthPropertyMetadata, obj => obj.EffectiveWidth, (obj, val) => obj.EffectiveWidth = val);
+                EffectiveMarginLeftPropertyDescriptor = new EnumPropertyDescriptor<CheckBox, EffectiveMarginLeftType>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.EnumConstantExpr, "EffectiveMarginLeft", "EffectiveMarginLeft", null, null, false, false, false, false, false, false, false, obj => ((CheckBox)obj).EffectiveMarginLeftDefaultValue), o => EffectiveMarginLeftPropertyMetadata, obj => obj.EffectiveMarginLeft, (obj, val) => obj.EffectiveMarginLeft = val);
+            }
             private string _name;
             private string _width;
             private string _marginLeft;

@@ -327,13 +327,30 @@ public static partial class WebWidgets
         private static readonly Action<ReferenceTable, string> _heightSetter = (obj, val) => obj._height = val;
         private static readonly Action<ReferenceTable, ISSSequence<ReferenceTableRow>> _rowsSetter = (obj, val) => obj._rows = val;
         private static readonly Action<ReferenceTable, string> _styleSetter = (obj, val) => obj._style = val;
-        public static readonly PropertyMetadata AlignPropertyMetadata; // assigned nowhere in the first commit
-        public static readonly PropertyMetadata HeightPropertyMetadata; // assigned nowhere in the first commit
-        public static readonly PropertyMetadata StylePropertyMetadata; // assigned nowhere in the first commit
-        public static readonly CollectionMetadata RowsCollectionMetadata; // assigned nowhere in the first commit
-        public static readonly PropertyDescriptors.EnumPropertyDescriptor<ReferenceTable, BridaNia.Model.Implementation.Enumerations.Align> AlignPropertyDescriptor; // assigned nowhere in the first commit
-        public static readonly PropertyDescriptors.NonGridSizePropertyDescriptor<ReferenceTable> HeightPropertyDescriptor; // assigned nowhere in the first commit
-        public static readonly PropertyDescriptors.StylePropertyDescriptor<ReferenceTable> StylePropertyDescriptor; // assigned nowhere in the first commit
+        public static readonly PropertyMetadata AlignPropertyMetadata;
+        public static readonly PropertyMetadata HeightPropertyMetadata;
+        public static readonly PropertyMetadata StylePropertyMetadata;
+        public static readonly CollectionMetadata RowsCollectionMetadata;
+        public static readonly PropertyDescriptors.EnumPropertyDescriptor<ReferenceTable, BridaNia.Model.Implementation.Enumerations.Align> AlignPropertyDescriptor;
+        public static readonly PropertyDescriptors.NonGridSizePropertyDescriptor<ReferenceTable> HeightPropertyDescriptor;
+        public static readonly PropertyDescriptors.StylePropertyDescriptor<ReferenceTable> StylePropertyDescriptor;
+        // Align, Style and Height as the sibling AbstractReferenceContainer sets them, the rows as ReferenceEditRecord's.
+        static ReferenceTable()
+        {
+            AlignPropertyMetadata = new PropertyMetadata("Align", "Align", false, string.Empty, false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+            StylePropertyMetadata = new PropertyMetadata("Style", "Style", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+            HeightPropertyMetadata = new PropertyMetadata("Height", "Height", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
+            RowsCollectionMetadata = new CollectionMetadata(CollectionIndex.Rows, null, false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceTableRow.Kind), false, false, false, false, false, false, false, false, false, false);
+            AlignPropertyDescriptor = new PropertyDescriptors.EnumPropertyDescriptor<ReferenceTable, BridaNia.Model.Implementation.Enumerations.Align>(
+                new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enumeration, "Align", "Align", null, null, false, false, false, true, false, false, false, obj => ((ReferenceTable)obj).AlignDefaultValue, null),
+                o => AlignPropertyMetadata, obj => obj.Align, (obj, val) => obj.Align = val);
+            StylePropertyDescriptor = new PropertyDescriptors.StylePropertyDescriptor<ReferenceTable>(
+                new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Style, "Style", "Style Classes", null, null, false, false, false, true, false, true, false, obj => null, null),
+                o => StylePropertyMetadata, obj => obj.Style, (obj, val) => obj.Style = val);
+            HeightPropertyDescriptor = new PropertyDescriptors.NonGridSizePropertyDescriptor<ReferenceTable>(
+                new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Height, "Height", "Height", null, null, false, false, false, true, false, true, false, obj => null, null),
+                o => HeightPropertyMetadata, obj => obj.Height, (obj, val) => obj.Height = val);
+        }
         private ISSSequence<ReferenceTableRow> _rows;
         private BridaNia.Model.Implementation.Enumerations.Align _align;
         private string _style;

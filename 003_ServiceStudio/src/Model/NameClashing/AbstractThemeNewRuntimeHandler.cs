@@ -2,9 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using BridaNia.Model;
 using BridaNia.Model.Implementation;
-using ServiceStudio.Model.NewRuntime;
 
 namespace ServiceStudio.Model.NameClashing {
+    using ServiceStudio.Model.NewRuntime;
+
 	/// <summary>
 	/// Name clashing in I5 themes 
 	/// </summary>

@@ -8,7 +8,7 @@ using ServiceStudio.Verify;
 
 namespace ServiceStudio.Model.NewRuntime {
 
-	public sealed partial class ReferenceWebFlow : ITopLevelReferenceElement {
+	public sealed partial class ReferenceWebFlow : ITopLevelReferenceElement, IScreenFlow {
 
 		#region Inherited Properties/Collections/References from ReferenceWebFlow
 

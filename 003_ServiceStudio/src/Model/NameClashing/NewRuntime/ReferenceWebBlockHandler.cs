@@ -1,6 +1,7 @@
-using ServiceStudio.Model.NewRuntime;
 
 namespace ServiceStudio.Model.NameClashing.NewRuntime {
+    using ServiceStudio.Model.NewRuntime;
+
     /// <summary>
     /// Reference blocks only clash with sibling reference blocks of the same type.
     /// </summary>

@@ -1,6 +1,7 @@
-using ServiceStudio.Model.NewRuntime;
 
 namespace ServiceStudio.Model.NameClashing.NewRuntime {
+    using ServiceStudio.Model.NewRuntime;
+
     /// <summary>
     /// Reference web flows follow the module-wide screen flow rule.
     /// </summary>

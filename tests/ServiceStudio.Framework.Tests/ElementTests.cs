@@ -1,0 +1,89 @@
+using BridaNia.Model;
+using BridaNia.Model.Data;
+using BridaNia.Model.Enumerations;
+using BridaNia.Model.Logic;
+using BridaNia.Model.Logic.Aggregates;
+using BridaNia.Model.Logic.Aggregates.Database;
+using BridaNia.Model.Logic.Nodes;
+
+namespace ServiceStudio.Framework.Tests;
+
+/// <summary>
+/// Elements of a module made in memory through the model API, as a user adds them to an action flow.
+/// </summary>
+public class ElementTests
+{
+    public ElementTests() => Host.Start();
+
+    private static (IESpace ESpace, IServerAction Action) NewModule(string name)
+    {
+        var eSpace = Host.Get<IESpaceServices>().CreateESpace(SegmentationKind.WebResponsive, name, null, false, null);
+        eSpace.CreateServerEntity("Order").CreateAttribute("Total");
+        return (eSpace, eSpace.CreateServerAction("Handle"));
+    }
+
+    [Fact]
+    public void AnAggregateFilterHoldsItsCondition()
+    {
+        var (eSpace, action) = NewModule("Filters");
+        var aggregate = (IDatabaseAggregate)action.CreateNode<IAggregateNode>();
+        aggregate.CreateSource((IDataSource)eSpace.GetAllDescendantsOfType<IEntitySignature>().Single(e => ((IObjectSignature)e).Parent == eSpace));
+
+        var filter = aggregate.CreateFilter("Order.Total > 10");
+
+        Assert.Equal("Order.Total > 10", filter.Condition.Text);
+        Assert.Same(filter, Assert.Single(aggregate.Filters));
+    }
+
+    [Fact]
+    public void SwitchAndForEachNodesTakeTheirLabels()
+    {
+        var (_, action) = NewModule("Switches");
+        var node = action.CreateNode<ISwitchNode>();
+        var loop = action.CreateNode<IForEachNode>();
+
+        node.Label = "Route";
+        node.CreateCondition().SetValue("True");
+        loop.Label = "Each order";
+
+        Assert.Equal("Route", node.Label);
+        Assert.Equal("True", Assert.Single(node.Conditions).Value.Text);
+        Assert.Equal("Each order", loop.Label);
+    }
+
+    [Fact]
+    public void AnAssignmentOfOneStructureToAnotherHoldsTheTypeConversion()
+    {
+        var (eSpace, action) = NewModule("Conversions");
+        var person = eSpace.CreateStructure("Person");
+        person.CreateAttribute("Name");
+        var contact = eSpace.CreateStructure("Contact");
+        contact.CreateAttribute("Name");
+        action.CreateLocalVariable("Source").DataType = person;
+        action.CreateLocalVariable("Target").DataType = contact;
+        var assignment = action.CreateNode<IAssignNode>().CreateAssignment();
+
+        assignment.SetVariable("Target");
+        assignment.SetValue("Source");
+
+        var conversion = ((ServiceStudio.Model.Assignment)assignment).ValueTypeConversion;
+        Assert.NotNull(conversion);
+        Assert.Same(person, conversion.SourceElementType);
+        Assert.Same(contact, conversion.TargetElementType);
+    }
+
+    [Fact]
+    public void ATraditionalWebScreenTakesACheckBoxWithItsVariable()
+    {
+        var (eSpace, _) = NewModule("Legacy");
+        var screen = (BridaNia.Model.UI.Web.IWebScreen)((BridaNia.Model.UI.Web.IWebFlow)eSpace.CreateUIFlow("MainFlow")).CreateScreen("Home");
+
+        var box = screen.CreateWidget<BridaNia.Model.UI.Web.Widgets.ICheckBoxWidget>("Paid");
+        box.Name = "IsPaid";
+        box.SetVariable("True");
+
+        Assert.Equal("IsPaid", box.Name);
+        Assert.Equal("True", box.Variable.Text);
+        Assert.Contains(screen.Widgets, w => ReferenceEquals(w, box));
+    }
+}
