@@ -1088,7 +1088,7 @@ namespace ServiceStudio.Presenter
                 return item.IsBold;
             }
 
-            if (!ReferenceCompatibility.IsReferenceOutsideLibraryScope(SegmentationKind.Library, item.Object.ReferenceType, item.Object.ReferenceKey, item.Object.Kind == ReferenceKind.Module))
+            if (!ReferenceCompatibility.IsReferenceOutsideLibraryScope(SegmentationKind.ReactiveLibrary, item.Object.ReferenceType, item.Object.ReferenceKey, item.Object.Kind == ReferenceKind.Module))
             {
                 return true;
             }
