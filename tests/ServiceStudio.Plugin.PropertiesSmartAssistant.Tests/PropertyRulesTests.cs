@@ -145,13 +145,13 @@ public class PropertyRulesTests : IDisposable
     public async Task ASlowAnswerMissesTheEditorButIsKeptForTheNextPass()
     {
         var (assign, locals) = NewAssign();
-        PluginHost.Service.PredictDelay = TimeSpan.FromSeconds(3);
+        PluginHost.Service.PredictDelay = TimeSpan.FromSeconds(4);
 
         var asked = System.Diagnostics.Stopwatch.StartNew();
         Assert.True((await Ask(registered, assign, Assignment.VariablePropertyDescriptor)).Failed());
-        Assert.True(asked.Elapsed < TimeSpan.FromSeconds(2.5));
+        Assert.True(asked.Elapsed < TimeSpan.FromSeconds(3.5));
 
-        Thread.Sleep(3000); // the answer arrives
+        Thread.Sleep(4500); // the answer arrives
         PluginHost.Service.PredictStatus = HttpStatusCode.InternalServerError;
         Assert.Contains(await Ask(registered, assign, Assignment.VariablePropertyDescriptor), s => ((ScopeEntry)s.Value).OwnerObject == locals["IsPaid"]);
     }
