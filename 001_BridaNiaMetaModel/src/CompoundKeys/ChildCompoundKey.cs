@@ -78,7 +78,7 @@ namespace BridaNia.MetaModel.CompoundKeys
         
         public override bool EqualsIgnoringOriginalCollections(CompoundKey obj)
         {
-            return Equals(obj, (thisParent, otherParent) => thisParent.EqualsIgnoringOriginalCollections(otherParent), (thisChildPart, otherChildPart) => thisChildPart.EqualsIgnoringOriginalCollections(otherChildPart));
+            return Equals(obj, (thisParent, otherParent) => ReferenceEquals(thisParent, null) ? ReferenceEquals(otherParent, null) : thisParent.EqualsIgnoringOriginalCollections(otherParent), (thisChildPart, otherChildPart) => thisChildPart.EqualsIgnoringOriginalCollections(otherChildPart));
         }
 
         private bool Equals(Object obj, Func<CompoundKey, CompoundKey, bool> equalParents, Func<CompoundKeyPart, CompoundKeyPart, bool> equalChildParts)
