@@ -43,12 +43,12 @@ namespace BridaNia.MetaModel.CompoundKeys
         public static readonly CurrentCompoundKey Instance = new CurrentCompoundKey();
 
         /// <summary>
-        /// Identity hash is consistent with Equals, because Instance is the only object the private
-        /// constructor creates here.
+        /// Hash is the same for every CurrentCompoundKey, consistent with Equals, which treats all
+        /// of them as equal (deserialization may create objects other than Instance).
         /// </summary>
         public override int GetHashCode()
         {
-            return RuntimeHelpers.GetHashCode(this);
+            return SerializedForm.GetHashCode();
         }
 
         public override bool Equals(object obj)
