@@ -66,7 +66,7 @@ public class CompoundKeyTests
     public void KeysRoundTripThroughJson()
     {
         var settings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
-        CompoundKey[] keys = { AttributeKey(LocalKeyValue.EntityIndex), new SystemCompoundKey(EntityKey), ParentCompoundKey.ParentParentCompoundKey };
+        CompoundKey[] keys = { AttributeKey(LocalKeyValue.EntityIndex), new SystemCompoundKey(EntityKey), ParentCompoundKey.ParentParentCompoundKey, RootCompoundKey.Instance, CurrentCompoundKey.Instance };
 
         var json = JsonConvert.SerializeObject(keys, settings);
         var back = JsonConvert.DeserializeObject<CompoundKey[]>(json, settings);
@@ -76,5 +76,8 @@ public class CompoundKeyTests
         {
             Assert.True(keys[i] == back[i], keys[i] + " came back as " + back[i]);
         }
+        // Keys read back hash as the keys they equal, so hashed lookups find them.
+        var originals = new HashSet<CompoundKey>(keys);
+        Assert.All(back, key => Assert.Contains(key, originals));
     }
 }

@@ -38,12 +38,12 @@ namespace BridaNia.MetaModel.CompoundKeys
         public static readonly RootCompoundKey Instance = new RootCompoundKey();
 
         /// <summary>
-        /// Identity hash is consistent with Equals, because Instance is the only object the private
-        /// constructor creates here.
+        /// Hash is the same for every RootCompoundKey, consistent with Equals, including instances
+        /// built by deserialization.
         /// </summary>
         public override int GetHashCode()
         {
-            return RuntimeHelpers.GetHashCode(this);
+            return typeof(RootCompoundKey).GetHashCode();
         }
 
         public override bool Equals(object obj)
