@@ -63,4 +63,21 @@ public class ModelFeatureTests
         Assert.Empty(manager.GetModelFeaturesUsages((CompoundKey)key));
         Assert.Empty(manager.GetAllModelFeaturesUsages());
     }
+
+    [Fact]
+    public void UsagesHandedOutStayWholeWhileTheFeatureGainsAUsage()
+    {
+        var feature = new ModelFeature("F1", "Feature one", false, ModelFeatureStatus.Stable, false);
+        var key = CompoundKey.Parse("/EntityAttribute." + BridaNia.ObjectKeys.ObjectKey.Parse("36a767f4-bc86-46dd-973e-59775831498f"));
+        var manager = new Manager();
+        manager.Use(new Usage(feature, "Name", key));
+
+        foreach (var usage in manager.GetUsages(feature))
+        {
+            manager.Use(usage with { PropertyName = "Label" });
+        }
+
+        Assert.Equal(2, manager.GetUsages(feature).Count());
+        Assert.Equal(2, manager.AllUsages.Count());
+    }
 }

@@ -13,10 +13,18 @@ namespace BridaNia.MetaModel.ModelFeatures
         where TModelFeatureUsage : IModelFeatureUsage
     {
         /// <summary>
-        /// Lazy view over live sets; enumerating it while another thread adds or removes usages is
-        /// not guarded by any lock here.
+        /// Returns a copy taken under the dictionary lock that Add and Remove hold.
         /// </summary>
-        public IEnumerable<TModelFeatureUsage> AllUsages => this.usagesByFeature.Values.SelectMany(set => set);
+        public IEnumerable<TModelFeatureUsage> AllUsages
+        {
+            get
+            {
+                lock (this.usagesByFeature)
+                {
+                    return this.usagesByFeature.Values.SelectMany(set => set).ToList();
+                }
+            }
+        }
 
         protected readonly ConcurrentDictionary<ModelFeature, HashSet<TModelFeatureUsage>> usagesByFeature = new ConcurrentDictionary<ModelFeature, HashSet<TModelFeatureUsage>>();
         protected readonly ConcurrentDictionary<ICompoundKey, HashSet<TModelFeatureUsage>> usagesByObject = new ConcurrentDictionary<ICompoundKey, HashSet<TModelFeatureUsage>>();
@@ -30,27 +38,30 @@ namespace BridaNia.MetaModel.ModelFeatures
         {
             ICompoundKey objectCompoundKey = usage.ObjectCompoundKey;
             // GetOrAdd keeps the per-feature set unique across threads, but HashSet itself is not
-            // thread-safe, so every mutation below locks the set.
-            HashSet<TModelFeatureUsage> usages = this.usagesByFeature.GetOrAdd(usage.Feature, id => new HashSet<TModelFeatureUsage>());
-
-            lock (usages)
+            // thread-safe, so every mutation below holds the same dictionary lock that Remove takes.
+            lock (this.usagesByFeature)
             {
-                usages.Add(usage);
-            }
+                HashSet<TModelFeatureUsage> usages = this.usagesByFeature.GetOrAdd(usage.Feature, id => new HashSet<TModelFeatureUsage>());
 
-            HashSet<TModelFeatureUsage> featuresUsed = this.usagesByObject.GetOrAdd(objectCompoundKey, key => new HashSet<TModelFeatureUsage>());
+                lock (usages)
+                {
+                    usages.Add(usage);
+                }
 
-            lock (featuresUsed)
-            {
-                featuresUsed.Add(usage);
+                HashSet<TModelFeatureUsage> featuresUsed = this.usagesByObject.GetOrAdd(objectCompoundKey, key => new HashSet<TModelFeatureUsage>());
+
+                lock (featuresUsed)
+                {
+                    featuresUsed.Add(usage);
+                }
             }
         }
 
         protected virtual void Remove(TModelFeatureUsage usage)
         {
             ICompoundKey objectCompoundKey = usage.ObjectCompoundKey;
-            // Locks the whole dictionary rather than each set, so a Remove is not serialized
-            // against the per-set locks taken in Add.
+            // Locks the whole dictionary, the same lock Add takes, so a Remove is serialized
+            // against Add.
             lock (this.usagesByFeature)
             {
                 if (this.usagesByFeature.TryGetValue(usage.Feature, out HashSet<TModelFeatureUsage> usages))
@@ -76,14 +87,24 @@ namespace BridaNia.MetaModel.ModelFeatures
         }
 
         /// <summary>
-        /// Returns the shared empty set when nothing is recorded; callers must not modify the
+        /// Returns a copy, empty when nothing is recorded; callers must not modify the
         /// result.
         /// </summary>
         public IEnumerable<TModelFeatureUsage> GetModelFeaturesUsages(CompoundKey key)
-            => this.usagesByObject.GetValueOrDefault(key, NoUsages);
+        {
+            lock (this.usagesByFeature)
+            {
+                return this.usagesByObject.GetValueOrDefault(key, NoUsages).ToList();
+            }
+        }
 
         public IEnumerable<TModelFeatureUsage> GetUsages(ModelFeature feature)
-            => this.usagesByFeature.GetValueOrDefault(feature, NoUsages);
+        {
+            lock (this.usagesByFeature)
+            {
+                return this.usagesByFeature.GetValueOrDefault(feature, NoUsages).ToList();
+            }
+        }
 
         public IEnumerable<ModelFeature> GetAllModelFeaturesUsages()
             => this.usagesByFeature.Keys;
