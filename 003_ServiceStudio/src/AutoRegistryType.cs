@@ -58,15 +58,15 @@ namespace ServiceStudio
                 }
             }
             /// <summary>
-            /// Throws KeyNotFoundException for unknown names; these reads take no lock.
+            /// Throws KeyNotFoundException for unknown names; these reads take the global lock.
             /// </summary>
             public static AutoRegistryType GetInstance(string typeFullName)
             {
-                return allRegisteredTypes[typeFullName];
+                lock (AutoRegistryTypeLock) { return allRegisteredTypes[typeFullName]; }
             }
             public static bool TryGetInstance(string typeFullName, out AutoRegistryType value)
             {
-                return allRegisteredTypes.TryGetValue(typeFullName, out value);
+                lock (AutoRegistryTypeLock) { return allRegisteredTypes.TryGetValue(typeFullName, out value); }
             }
             private static Action<AutoRegistryType> onNewTypeDiscovered;
             public static event Action<AutoRegistryType> OnNewTypeDiscovered
