@@ -367,12 +367,13 @@ namespace ServiceStudio.Commands
             if (obj2 == null) { return obj1; }
             if (obj1 == null) { return obj2; }
 
-            // Only the object lists are merged. The result is obj1 itself, changed in place, with
-            // obj2's objects appended. Every other setting (property, message, folders, flags,
-            // action) stays as obj1 had it. For example, 2 objects plus 1 object gives obj1 with 3
-            // objects.
-            obj1.objects = obj1.objects.Concat(obj2.objects).ToArray();
-            return obj1;
+            // Only the object lists are merged. The result is a copy of obj1, with obj2's objects
+            // appended; obj1 is not changed. Every other setting (property, message, folders, flags,
+            // action) stays as obj1 had it. For example, 2 objects plus 1 object gives a copy of obj1
+            // with 3 objects.
+            var result = (CommandResult)obj1.MemberwiseClone();
+            result.objects = obj1.objects.Concat(obj2.objects).ToArray();
+            return result;
         }
     }
 }
