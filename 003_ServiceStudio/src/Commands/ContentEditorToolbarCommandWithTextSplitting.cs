@@ -35,9 +35,9 @@ namespace ServiceStudio.Commands
             {
                 if (target.WidgetWithEditableText is AbstractWebWidget) 
                 {
-                    // A target with no widget does not block the command; only widgets that exist
-                    // must satisfy the applier.
-                    return GetRealTarget(target, targetPresenter).All(t => t.Widget == null || CommandAppliesTo(t.Widget));
+                    // A target with no widget blocks the command; only widgets that exist
+                    // can satisfy the applier.
+                    return GetRealTarget(target, targetPresenter).All(t => t.Widget != null && CommandAppliesTo(t.Widget));
                 }
                 return false;
 
