@@ -86,4 +86,24 @@ public class ElementTests
         Assert.Equal("True", box.Variable.Text);
         Assert.Contains(screen.Widgets, w => ReferenceEquals(w, box));
     }
+
+    [Fact]
+    public void ANodeLeftOfTheOriginIsArrangedRightAndKeepsItsHeight()
+    {
+        var (_, action) = NewModule("Arrange");
+        var flow = (ServiceStudio.Model.AbstractFlow)action;
+        foreach (var other in flow.Nodes.ToList())
+        {
+            other.X = 20000;
+            other.Y = 20000;
+        }
+        var node = (ServiceStudio.Model.AbstractNode)action.CreateNode<IAssignNode>();
+        node.X = -300;
+        node.Y = 100;
+
+        ServiceStudio.Commands.FlowArrange.ArrangeNodesInFlow(flow, new[] { node });
+
+        Assert.Equal(0, node.X);
+        Assert.Equal(100, node.Y);
+    }
 }

@@ -66,11 +66,11 @@ namespace ServiceStudio.Commands
 					matrixY++;
 
 				}
-				// The extra cell is marked at matrixY + 1, one row past the row where the inner
-				// loop stopped.
+				// The extra cell is marked at matrixY, the row where the inner loop stopped, one
+				// past the last tier row.
 				if (needsAdjustY)
 				{
-					matrix.OccupyPos(matrixX, matrixY + 1);
+					matrix.OccupyPos(matrixX, matrixY);
 				}
 				matrixX++;
 				matrixY = matrixYStore;
@@ -184,7 +184,7 @@ namespace ServiceStudio.Commands
 				}
 				if (needsAdjustY)
 				{
-					if (matrix.IsPosOccupied(matrixX, matrixY + 1))
+					if (matrix.IsPosOccupied(matrixX, matrixY))
 					{
 						return true;
 					}
@@ -325,7 +325,7 @@ namespace ServiceStudio.Commands
 					if (fullArrange)
 					{
 						// We need to move all the nodes on the array except the ones we already moved
-						if (calculatedDiffX != 0 && calculatedDiffY != 0)
+						if (calculatedDiffX != 0 || calculatedDiffY != 0)
 						{
 							for (int i = nodeCount; i < nodes.Length; i++)
 							{
@@ -334,14 +334,14 @@ namespace ServiceStudio.Commands
 							}
 						}
 						// Marks the cells at node.X and node.Y, which are used as they are; they
-						// were only shifted if both offsets were non-zero.
+						// were shifted if either offset was non-zero.
 						OccupyPosInMatrix(matrix, node.X, node.Y, shiftCountX, shiftCountY, numXTiers, numYTiers);
 					}
 					//Doesn't need specific arrangement. i.e: Paste nodes, if there's no overlap
 					else
 					{
 						// We need to move all the nodes on the array including the ones we already moved
-						if (calculatedDiffX != 0 && calculatedDiffY != 0)
+						if (calculatedDiffX != 0 || calculatedDiffY != 0)
 						{
 							foreach (var n in nodes)
 							{
