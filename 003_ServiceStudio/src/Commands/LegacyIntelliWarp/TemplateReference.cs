@@ -126,10 +126,8 @@ namespace ServiceStudio.Commands.LegacyIntelliWarp
             // template. The template must contain a matching block, or the dereference throws.
             if (blockReference == null || !ValidateReferenceObject(blockReference))
             {
-                // The block is looked up again in the local module after cloning, so the value
-                // returned is whatever that key or name search finds there.
-                GetBlockReference(template).CloneToAnotherESpace(local);
-                blockReference = GetBlockReference(local);
+                // The clone's return value becomes the result.
+                blockReference = GetBlockReference(template).CloneToAnotherESpace(local);
             }
             return blockReference;
         }
