@@ -347,9 +347,9 @@ namespace ServiceStudio.Commands
                 if (subMenuEntity != null)
                 {   // Clear the MenuSubItem parameter if it's there
                     // parameter is null when the instance has no sub-menu argument, or has more
-                    // than one. SetValue is then called on null.
+                    // than one. Nothing is cleared then.
                     var parameter = webBlockInstance.Arguments.FirstIfSingleOrDefault(arg => arg.Parameter != null && arg.Parameter.Type == subMenuEntity.IdentifierType);
-                    parameter.SetValue((string)null);
+                    if (parameter != null) { parameter.SetValue((string)null); }
                 }
 
                 aggregator.StartStarsAnimation(menuDestination.AsAbstractObject);
@@ -595,9 +595,9 @@ namespace ServiceStudio.Commands
                     // Use the Menus entity and SubMenus entity in the other ESpace if necessary (code may run in a producer ESpace from a menu declared in a consumer ESpace
                     var subMenuIdentifierType = (menuPlaceholder == null || subMenuEntity.OwnerESpace == menuPlaceholder.OwnerESpace) ? subMenuEntity.IdentifierType : ((AbstractEntity) GlobalCompoundKey.Create(subMenuEntity).GetObject(menuPlaceholder.OwnerESpace)).IdentifierType;
                     // parameter is null when there is no matching sub-menu argument, or more than
-                    // one. Reading its Value then fails.
+                    // one. Nothing is set then.
                     var parameter = webBlockInstance.Arguments.FirstIfSingleOrDefault(arg => arg.Parameter != null && arg.Parameter.Type == subMenuIdentifierType);   // Set the SubMenu parameter
-                    if (parameter.Value == null)
+                    if (parameter != null && parameter.Value == null)
                     {   // Don't set the value if it already has something
                         if (subMenuRecord != null)
                         {   // We have the submenu specified, use it
