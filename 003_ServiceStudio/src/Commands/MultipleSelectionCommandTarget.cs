@@ -76,11 +76,11 @@ namespace ServiceStudio.Commands
 
         /// <summary>
         /// The eSpace is taken from the first selected object only; the others are assumed to share
-        /// it, and a null object in the first pair would throw here.
+        /// it, and when the first pair has no object the target's own eSpace is used.
         /// </summary>
         ESpace ICommandTarget.OwnerESpace
         {
-            get { return SelectedObjects.First().Second.OwnerESpace; }
+            get { var first = SelectedObjects.First(); return first.Second != null ? first.Second.OwnerESpace : first.First.OwnerESpace; }
         }
     }
 }
