@@ -86,7 +86,7 @@ namespace ServiceStudio.Conversions
         /// </summary>
         public override bool IsAllowed(IImportTarget target, Func<string, IImportAdditionalData> sourceAdditionalData)
         {
-            var customObject = (ICustomObject)target.Object;
+            var customObject = target.Object as ICustomObject;
             return GetPossibleCustomObjectChildren(customObject).Any();
         }
     }
