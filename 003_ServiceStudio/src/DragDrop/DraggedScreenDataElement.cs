@@ -250,7 +250,7 @@ namespace ServiceStudio.DragDrop
             {
                 var parentStructureType = Parent?.Type as IStructureType;
                 // A leaf that is its parent structure's identifier is left out.
-                if (parentStructureType != null && Equals(parentStructureType.Identifier))
+                if (parentStructureType != null && Leaf == parentStructureType.Identifier)
                 {
                     yield break;
                 }
