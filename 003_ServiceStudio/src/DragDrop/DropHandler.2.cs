@@ -257,8 +257,13 @@ namespace ServiceStudio.DragDrop
                             // on every call.
                             return null;
                         }
+                        var previousTargetType = currentTargetType;
                         currentTargetType = currentTargetType.BaseType;
-                        if (currentTargetType == null)
+                        if (currentTargetType == null && previousTargetType.IsInterface)
+                        {
+                            currentTargetType = typeof(ServiceStudio.Import.IImportTarget);
+                        }
+                        else if (currentTargetType == null)
                         {
                             // If the type has IAggregatorDropTarget and that finds nothing, the
                             // walk goes on to IImportTarget through that interface's null base
