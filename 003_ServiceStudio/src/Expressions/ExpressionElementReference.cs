@@ -40,7 +40,7 @@ namespace ServiceStudio.Expressions
 			reader.Read(out type);
 			switch(type)
 			{
-				case ExpressionElementReferenceType.Object:
+				case ExpressionElementReferenceType.AbstractObject:
 					return new ObjectElementReference(reader);
 				case ExpressionElementReferenceType.Name:
 					return new ExpressionElementReferenceByName(reader);
