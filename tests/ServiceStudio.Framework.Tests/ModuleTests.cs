@@ -58,6 +58,7 @@ public class ModuleTests
 
         total.SetDefaultValue("5");
         Assert.Empty(Errors());
+        Assert.Equal(5, Assert.IsAssignableFrom<BridaNia.Model.Expressions.IIntegerLiteral>(((IExpression)total.DefaultValue).Root).Value);
 
         total.SetDefaultValue("2 +");
         Assert.NotEmpty(Errors());

@@ -66,13 +66,13 @@ namespace ServiceStudio.Expressions.ExpressionElements
             this.AsIntegerLiteral() : this.AsLongLiteral();
 
         /// <summary>
-        /// Unlike ActualValue, this tolerates a null Type and falls back to the long form; the
-        /// casts rely on ActualValue boxing int or long to match.
+        /// Unlike ActualValue, this tolerates a null Type and falls back to the long form; both
+        /// values are read from the text.
         /// </summary>
         internal override IExpressionElement AsModelAPIExpressionElement =>
             Type?.UnderlyingType == TypeKind.Integer
-                ? new IntLiteral(this, (int)ActualValue)
-                : (IExpressionElement)new LongLiteral(this, (long) ActualValue);
+                ? new IntLiteral(this, (int)this.AsIntegerLiteral())
+                : (IExpressionElement)new LongLiteral(this, (long)this.AsLongLiteral());
 
         /// <summary>
         /// The model API object members of the adapters below: they stand for the literal element,
