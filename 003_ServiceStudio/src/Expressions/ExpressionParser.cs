@@ -73,8 +73,8 @@ namespace ServiceStudio.Expressions
 					{
 						messageParameters = new string[1];
 						// With no parameter, the offending character is taken from the text; a
-						// position equal to the text length would be out of range here.
-						messageParameters[0] = text[position].ToString();
+						// position equal to the text length gives an empty parameter.
+						messageParameters[0] = position < text.Length ? text[position].ToString() : string.Empty;
 					}
 					// Double quotes are doubled for the message text, so the length is measured
 					// after escaping.
