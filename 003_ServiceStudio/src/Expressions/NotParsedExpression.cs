@@ -81,16 +81,17 @@ namespace ServiceStudio.Expressions
 
             saver.AddAttribute(ExpressionProperties.Text, this.text);
 
-            // Assumes the error is set, as it is after XML loading; a binary-loaded instance
-            // without an error would fail here.
-            error.SaveAttributes(saver);
+            // The error may be null, e.g. for a binary-loaded instance without an error.
+            if (error != null)
+                error.SaveAttributes(saver);
         }
 
         public override void SaveChildren(IXmlSerializer saver)
         {
             base.SaveChildren(saver);
 
-            error.SaveElements(saver);
+            if (error != null)
+                error.SaveElements(saver);
         }
 
         #endregion
