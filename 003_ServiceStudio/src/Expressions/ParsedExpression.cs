@@ -607,8 +607,8 @@ namespace ServiceStudio.Expressions
 
         /// <summary>
         /// The element must already be indexed under the old object, because the removal is
-        /// checked. An unresolved old name that is not in the index returns early, and the new
-        /// reference is then never set.
+        /// checked. An unresolved old name that is not in the index is skipped, and the new
+        /// reference is still set.
         /// </summary>
         internal void ChangeReference(ReferenceExpressionElement element, ExpressionElementReference oldReference, ExpressionElementReference newReference, bool trackChanges)
         {
@@ -618,7 +618,7 @@ namespace ServiceStudio.Expressions
             {
                 references[oldObj.Key].Remove(element).AndCheckResult();
             }
-            else if (oldReference is InvalidElementReference && !oldReference.DisplayValue.IsEmpty())
+            else if (oldReference is InvalidElementReference && !oldReference.DisplayValue.IsEmpty() && invalidReferences != null && invalidReferences.ContainsKey(oldReference.DisplayValue))
             {
                 string name = oldReference.DisplayValue;
 
