@@ -583,6 +583,14 @@ namespace ServiceStudio.Expressions.Visitors
         }
 
 
+        public override void OnExit(UnaryOperation element)
+        {
+            elementsPositions.ChangeElementEndPosition(element.ElementId, BufferLength);
+
+            base.OnExit(element);
+        }
+
+
         public override VisitorResult OnEnter(RecordLiteralElement element)
         {
             AddElementPosition(element);
