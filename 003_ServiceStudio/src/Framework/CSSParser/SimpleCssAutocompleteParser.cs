@@ -10,7 +10,7 @@ namespace ServiceStudio.Framework.CSSParser
         /// The last alternative matches a comment that is still open up to the end of the input, so
         /// typing inside it is treated as a comment.
         /// </summary>
-        private static Regex blockMatcher = new Regex(@"(""[^""\\]*(?:\\.[^""\\]*)*"")|('[^'\\]*(?:\\.[^'\\]*)*')|(/\*(.*?)\*/)|(/\*([^\*]*?)$)", RegexOptions.Compiled);
+        private static Regex blockMatcher = new Regex(@"(""[^""\\]*(?:\\.[^""\\]*)*"")|('[^'\\]*(?:\\.[^'\\]*)*')|(/\*(.*?)\*/)|(/\*([^\*]*?)$)", RegexOptions.Compiled | RegexOptions.Singleline);
         private static Regex propertyId = new Regex(@"[a-zA-Z_0-9\-]+(?:\s*)", RegexOptions.RightToLeft);
         private static Regex typedProp = new Regex(@"[^;\}\s]+$", RegexOptions.RightToLeft);
 
