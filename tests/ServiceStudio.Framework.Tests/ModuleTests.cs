@@ -166,4 +166,23 @@ public class ModuleTests
 
         Assert.Null(output.DataType);
     }
+
+    [Fact]
+    public void EditDataTakesADateInItsDocumentedShapeUnderAnyCulture()
+    {
+        var eSpace = NewModule("EditData");
+        var at = Attribute(eSpace, "Order", "Total");
+        at.DataType = ((ESpace)eSpace).GetDateType();
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        // The culture's own calendar has no year 1988.
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("ar-SA");
+        try
+        {
+            Assert.True(Framework.EditData.EditDataContentValidation.IsContentValid("1988-08-28", (AbstractEntityAttribute)at, Enumerable.Empty<string>(), out _));
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
 }

@@ -258,9 +258,9 @@ namespace ServiceStudio.Framework.EditData
         /// </summary>
         private static bool IsValidDate(string value)
         {
-            // A null provider means the current culture is used; the fixed pattern makes
+            // The invariant culture is used; the fixed pattern makes
             // "1988-08-28" the only accepted shape.
-            return DateTime.TryParseExact(value, "yyyy-MM-dd", null, DateTimeStyles.None, out _);
+            return DateTime.TryParseExact(value, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out _);
         }
 
         /// <summary>
@@ -268,7 +268,7 @@ namespace ServiceStudio.Framework.EditData
         /// </summary>
         private static bool IsValidTime(string value)
         {
-            return DateTime.TryParseExact(value, "HH:mm:ss", null, DateTimeStyles.None, out _);
+            return DateTime.TryParseExact(value, "HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out _);
         }
 
         /// <summary>
@@ -276,7 +276,7 @@ namespace ServiceStudio.Framework.EditData
         /// </summary>
         private static bool IsValidDateTime(string value)
         {
-            return DateTime.TryParseExact(value, "yyyy-MM-dd HH:mm:ss", null, DateTimeStyles.None, out _);
+            return DateTime.TryParseExact(value, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out _);
         }
 
         /// <summary>
