@@ -93,9 +93,6 @@ namespace ServiceStudio.Framework.Merge.LCS.Implementations {
                         // stream.
                         AddUnevenRange(maps, leftClassifiedLine, ref rightLine, ref leftLine, DiffMapping.TextDiff.Deleted, false);
                         AddUnevenRange(maps, rightClassifiedLine, ref leftLine, ref rightLine, DiffMapping.TextDiff.Deleted, true);
-
-                        rightClassifiedLine = GetNext(rightLines);
-                        leftClassifiedLine = GetNext(leftLines);
                     } else if (leftClassifiedLine?.Diff == DiffMapping.TextDiff.Deleted) {
                         AddUnevenRange(maps, leftClassifiedLine, ref rightLine, ref leftLine, DiffMapping.TextDiff.Deleted, false);
                     } else {
