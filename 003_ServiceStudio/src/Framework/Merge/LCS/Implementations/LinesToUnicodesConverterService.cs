@@ -77,6 +77,13 @@ namespace ServiceStudio.Framework.Merge.LCS.Implementations {
                 // JavaSubstring takes a start and an end index here, not a length; lineEnd itself
                 // is excluded, dropping the '\n'.
                 string line = text.JavaSubstring(lineStart, lineEnd);
+                // Near the end of the char range the rest of the text is kept as one line; one
+                // char is left for each of the up to three texts an instance encodes, so no index
+                // wraps past char.MaxValue.
+                if (!lineHash.ContainsKey(line) && lineArray.Count >= char.MaxValue - 2) {
+                    line = text.Substring(lineStart);
+                    lineEnd = text.Length;
+                }
                 lineStart = lineEnd + 1;
 
                 int unicodelChar = -1;
@@ -87,8 +94,7 @@ namespace ServiceStudio.Framework.Merge.LCS.Implementations {
                     unicodelChar = lineArray.Count - 1;
                     lineHash.Add(line, unicodelChar);
                 }
-                // The index is cast to char, so more than 65535 distinct lines would wrap and
-                // reuse earlier characters.
+                // The index is cast to char; the rest-of-text line above keeps it within range.
                 unicodes.Append((char)unicodelChar);
             }
 
