@@ -185,4 +185,13 @@ public class ModuleTests
             System.Globalization.CultureInfo.CurrentCulture = culture;
         }
     }
+
+    [Fact]
+    public void ARecordedPathWithAMissingLaterStepResolvesToNothing()
+    {
+        var eSpace = (ESpace)NewModule("Recorded");
+
+        Assert.Equal("Order", Framework.Recorder.AutoRegistryRecordableSerializer.TryGetObject(eSpace, ":Order")?.Name);
+        Assert.Null(Framework.Recorder.AutoRegistryRecordableSerializer.TryGetObject(eSpace, ":Order:Missing"));
+    }
 }

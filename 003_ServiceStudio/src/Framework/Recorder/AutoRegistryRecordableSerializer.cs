@@ -102,14 +102,13 @@ namespace ServiceStudio.Framework.Recorder
                     // after '/' a shortened path was used, just the index of the sequence
                     if (parentSequence != null)
                     {
-                        // An index past the end gives null, but a failure further down throws
-                        // through GetObject.
-                        return parentSequence.Count <= seqIndex ? null : GetObject(parentSequence[seqIndex], path.Substring(currentPart.Length));
+                        // An index past the end gives null, and so does a failure further down.
+                        return parentSequence.Count <= seqIndex ? null : TryGetObject(parentSequence[seqIndex], path.Substring(currentPart.Length));
                     }
                     else
                     {
                         var enumerator = collection.AsAbstractObjectEnumerable.OrderBy(obj => obj);
-                        return enumerator.CountBiggerThan(seqIndex) ? GetObject(enumerator.ElementAt(seqIndex), path.Substring(currentPart.Length)) : null;
+                        return enumerator.CountBiggerThan(seqIndex) ? TryGetObject(enumerator.ElementAt(seqIndex), path.Substring(currentPart.Length)) : null;
                     }
                 }
                 // look for a particular name on the parent's sequence
@@ -118,7 +117,7 @@ namespace ServiceStudio.Framework.Recorder
                 {
                     return null;
                 }
-                return GetObject(son, path.Substring(currentPart.Length));
+                return TryGetObject(son, path.Substring(currentPart.Length));
             }
             // A step without '/' looks up a direct child by name.
             AbstractObject child = parent.DirectChildren.FirstIfSingleOrDefault(obj => obj.Name.EqualsIgnoreCase(currentPart));
@@ -126,7 +125,7 @@ namespace ServiceStudio.Framework.Recorder
             {
                 return null;
             }
-            return GetObject(child, path.Substring(currentPart.Length));
+            return TryGetObject(child, path.Substring(currentPart.Length));
         }
     }
 
