@@ -417,9 +417,9 @@ namespace ServiceStudio.Framework.Recorder
       }
       else
       {
-        element.SetAttributeValue(Attributes.Value, value.ToString());
+        element.SetAttributeValue(Attributes.Value, value?.ToString());
 
-        string typeName = value.GetType().FullName;
+        string typeName = value?.GetType().FullName;
         if (typeName != typeof(string).FullName)
         {
           element.SetAttributeValue(Attributes.TypeDecoderName, typeName);
