@@ -1026,7 +1026,7 @@ namespace ServiceStudio.Merge
             }
 
             PropertyPair propertyWithConflicts = GetVisibleProperties(true)
-                .FirstOrDefault(p => !(p is MergeExtraPropertyPair) && MergeStateHelper.HasConflictsToResolve(p.MergeState));
+                .FirstOrDefault(p => (!(p is MergeExtraPropertyPair) || p.IsActualObjectProperty) && MergeStateHelper.HasConflictsToResolve(p.MergeState));
 
             if (propertyWithConflicts == null)
             {
