@@ -51,7 +51,7 @@ namespace ServiceStudio.Merge
                 return;
             }
 
-            var match = Match;
+            var match = GetMatchToCompare(Match);
             // Only flows own nodes to reposition; for any other local object the merge does
             // nothing beyond the base merge.
             if (match.LocalObject is AbstractFlow)

@@ -32,7 +32,7 @@ namespace ServiceStudio.Framework.Merge
                 MergeState mergeState = MergeState.None;
                 // The state is the union of the states of all links found two levels down (flow,
                 // then node, then link); a flow with no links gives None.
-                foreach(Match match in GetMatches(Match))
+                foreach(Match match in GetMatches(NodesPositionsPropertyPair.GetMatchToCompare(Match)))
                 {
                     mergeState |= match.MergeState;
                 }
