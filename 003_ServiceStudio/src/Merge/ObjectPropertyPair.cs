@@ -59,7 +59,7 @@ namespace ServiceStudio.Merge
             {
                 ret.AddRange(expression.ReferedObjects.Select(obj => obj.Match));
             }
-            else if (value != null)
+            else if (value != null && sqlExpression == null)
             {
                 ret.Add(value.Match);
 
