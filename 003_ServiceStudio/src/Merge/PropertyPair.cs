@@ -111,12 +111,12 @@ namespace ServiceStudio.Merge
             && !MatchTree.SkipMergeText
             && !Property.IsReadOnly(Match.AnyObject)
             && Match.MatchType == MatchType.Normal
-            && difference.HasForeignDifferences()
+            && Difference.HasForeignDifferences()
             && !(LocalValue is AbstractObjectExpression)
             && !(ForeignValue is AbstractObjectExpression)
             && !(BaseValue is AbstractObjectExpression)
             && (Match.AnyObject as CustomProperty)?.IsPassword != true
-            && (MatchTree.PostponeImportFromForeign || difference.HasConflict() || ShouldImportTextFromForeign());
+            && (MatchTree.PostponeImportFromForeign || Difference.HasConflict() || ShouldImportTextFromForeign());
 
         public PropertyPair(Match match, string propertyName)
         {
