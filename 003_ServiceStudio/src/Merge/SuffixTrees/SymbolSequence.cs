@@ -34,9 +34,9 @@ namespace ServiceStudio.Merge.SuffixTrees {
       }
 
       public override int GetHashCode() {
-         // Value is default for end markers; with a reference ElementType that is null and this
-         // call throws NullReferenceException.
-         return this.sequenceEndSymbolCode.GetHashCode() ^ this.Value.GetHashCode();
+         // Value is default for end markers; with a reference ElementType that is null and
+         // hashes as 0.
+         return this.sequenceEndSymbolCode.GetHashCode() ^ (this.Value == null ? 0 : this.Value.GetHashCode());
       }
 
       public override string ToString() {
