@@ -516,7 +516,7 @@ namespace ServiceStudio.Merge {
                 if (absObject1 != null && absObject2 != null) {
                     return absObject1.GetMergeId().Equals(absObject2.GetMergeId());
                 } else if (absObject1 == null) {
-                    return absObject2 == null;
+                    return absObject2 == null && object.Equals(value1, value2);
                 } else {
                     if (absObject2 == null) return false;
                     else return absObject1.Equals(absObject2);
