@@ -165,6 +165,7 @@ public class ModuleTests
         output.DataType = null;
 
         Assert.Null(output.DataType);
+        Assert.True(Variables.AbstractScopedVariableWithDefaultValue.DefaultValuePropertyDescriptor.IsReadOnly((ServiceStudio.Model.Interfaces.IObject)output));
     }
 
     [Fact]
@@ -193,5 +194,15 @@ public class ModuleTests
 
         Assert.Equal("Order", Framework.Recorder.AutoRegistryRecordableSerializer.TryGetObject(eSpace, ":Order")?.Name);
         Assert.Null(Framework.Recorder.AutoRegistryRecordableSerializer.TryGetObject(eSpace, ":Order:Missing"));
+    }
+
+    [Fact]
+    public void AnAttributeWhoseTypeIsClearedHasAReadOnlyDefaultValue()
+    {
+        var total = (AbstractAttribute)Attribute(NewModule("Untyped"), "Order", "Total");
+
+        total.AttributeType = null;
+
+        Assert.True(AbstractAttribute.DefaultValuePropertyDescriptor.IsReadOnly(total));
     }
 }

@@ -228,9 +228,9 @@ namespace ServiceStudio.Model
 			// for Decimal types. An unset type makes both read-only.
 			if (prop == LengthPropertyDescriptor) return baseType != TypeKind.Text && baseType != TypeKind.Decimal;
 			if (prop == DecimalsPropertyDescriptor) return baseType != TypeKind.Decimal;
-			// AttributeType is dereferenced without a null check, unlike the Length and Decimals
+			// An unset type makes Default Value read-only, like the Length and Decimals
 			// branches above.
-			if (prop == DefaultValuePropertyDescriptor) return !AttributeType.CanHaveDefaultValue(this.AbstractObjectKind);
+			if (prop == DefaultValuePropertyDescriptor) return AttributeType == null || !AttributeType.CanHaveDefaultValue(this.AbstractObjectKind);
 			return false;
 		}
 

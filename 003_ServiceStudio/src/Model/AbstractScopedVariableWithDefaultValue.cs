@@ -105,9 +105,9 @@ namespace ServiceStudio.Model
 
         if (prop == DefaultValuePropertyDescriptor)
         {
-          // The default value is read-only when the variable's type cannot have one for this
-          // object kind.
-          return !VariableType.CanHaveDefaultValue(AbstractObjectKind);
+          // The default value is read-only when the variable's type is unset or cannot have one
+          // for this object kind.
+          return VariableType == null || !VariableType.CanHaveDefaultValue(AbstractObjectKind);
         }
 
         return false;
