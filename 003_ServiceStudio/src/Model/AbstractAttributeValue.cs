@@ -34,7 +34,12 @@ namespace ServiceStudio.Model
         /// same attribute match each other during a merge.
         /// </summary>
         protected override MergeId InnerGetMergeId() {
-            return GetAttribute().GetMergeId();
+            AbstractAttribute attribute = GetAttribute();
+            if (attribute == null)
+            {
+                return base.InnerGetMergeId();
+            }
+            return attribute.GetMergeId();
         }
 
         /// <summary>

@@ -514,8 +514,8 @@ namespace ServiceStudio.Model
         protected override MergeId InnerGetMergeId()
         {
             // The merge identity comes from the attribute, so two values under one record with the
-            // same attribute match each other. Calling this with no attribute set throws.
-            return Attribute.GetMergeId();
+            // same attribute match each other. With no attribute set, the base merge id is used.
+            return Attribute == null ? base.InnerGetMergeId() : Attribute.GetMergeId();
         }
 
         #endregion
