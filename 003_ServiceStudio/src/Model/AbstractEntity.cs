@@ -1057,9 +1057,11 @@ namespace ServiceStudio.Model
         public virtual bool IsFromExtension => false;
 
         /// <summary>
-        /// Only an explicit Yes counts; Inherited is treated as not multi-tenant here.
+        /// True for an explicit Yes, or for Inherited inside a multi-tenant module. A reference
+        /// entity cannot inherit, so Inherited counts as not multi-tenant for it.
         /// </summary>
-        public virtual bool EffectiveIsMultitenant => IsMultitenant == BooleanWithInheritance.Yes;
+        public virtual bool EffectiveIsMultitenant => IsMultitenant == BooleanWithInheritance.Yes ||
+            (IsMultitenant == BooleanWithInheritance.Inherited && !(this is ReferenceEntity) && OwnerESpace.IsMultitenant);
 
         public virtual bool AllowEventTriggers => !IsStaticEntity && !IsClientEntity;
 
@@ -1173,7 +1175,7 @@ namespace ServiceStudio.Model
         internal override void AddModelFeaturesUsages(Action<ModelFeature, PropertyDescriptor> addUsage)
         {
             // Counts as multi-tenant when it says Yes or inherits from a multi-tenant module. This
-            // differs from EffectiveIsMultitenant, which is true only for Yes.
+            // matches EffectiveIsMultitenant, except for a reference entity left at Inherited.
             if (IsMultitenant == BooleanWithInheritance.Yes ||
                 (IsMultitenant == BooleanWithInheritance.Inherited && OwnerESpace.IsMultitenant))
             {
