@@ -412,6 +412,7 @@ namespace ServiceStudio.Model {
                     NodesShownInESpaceTree.Remove(child).AndCheckResult();
                 });
                 OnCollectionUpdate(NodesShownInESpaceTreeCollectionMetadata, UpdateReason.ChildDeleted);
+                OnAfterChildRemoved(child, -1);
             }
             else {
                 // Always passed as -1, since node collections are unordered and have no position
