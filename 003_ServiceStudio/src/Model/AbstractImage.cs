@@ -56,10 +56,10 @@ namespace ServiceStudio.Model {
 		#region IImageSignature
 
 		/// <summary>
-		/// Unknown format names map to ImageFormat.None; lookup uses lowercase enum names, so a
-		/// stored name must be lowercase to match.
+		/// Unknown or null format names map to ImageFormat.None; lookup uses lowercase enum names,
+		/// so a stored name is lowercased before matching.
 		/// </summary>
-		ImageFormat IImageSignature.OriginalFormat => ImageFormatNameToImageFormat.Value.TryGetValue(OriginalFormat, out var imageFormat) ? imageFormat : ImageFormat.None;
+		ImageFormat IImageSignature.OriginalFormat => OriginalFormat != null && ImageFormatNameToImageFormat.Value.TryGetValue(OriginalFormat.ToLower(), out var imageFormat) ? imageFormat : ImageFormat.None;
 		string IImageSignature.CreatedBy => throw new NotSupportedException();
 		string IImageSignature.Description => Description;
 		global::BridaNia.Model.IFolderSignature IImageSignature.Folder => Folder;

@@ -52,7 +52,7 @@ namespace ServiceStudio.Model {
             ChangeImage(binary, originalPath);
         }
 
-        BridaNia.Model.UI.ImageFormat ILocalizedImageSignature.OriginalFormat => AbstractImage.ImageFormatNameToImageFormat.Value.TryGetValue(OriginalFormat, out var format) ? format : BridaNia.Model.UI.ImageFormat.Unknown;
+        BridaNia.Model.UI.ImageFormat ILocalizedImageSignature.OriginalFormat => OriginalFormat != null && AbstractImage.ImageFormatNameToImageFormat.Value.TryGetValue(OriginalFormat.ToLower(), out var format) ? format : BridaNia.Model.UI.ImageFormat.Unknown;
 
         #endregion
 

@@ -32,7 +32,7 @@ namespace ServiceStudio.Model
                 ImageFormat format;
                 // Any format name missing from the lookup, including null or empty, falls back to
                 // PNG, so callers of the signature always get a defined format.
-                return AbstractImage.ImageFormatNameToImageFormat.Value.TryGetValue(OriginalFormat, out format) ? format : ImageFormat.PNG;
+                return OriginalFormat != null && AbstractImage.ImageFormatNameToImageFormat.Value.TryGetValue(OriginalFormat.ToLower(), out format) ? format : ImageFormat.PNG;
             }
         }
 
