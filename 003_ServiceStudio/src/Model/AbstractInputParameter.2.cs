@@ -124,9 +124,9 @@ namespace ServiceStudio.Model
                 // The count starts at one for the parameter's own type, so a single sibling
                 // reference with the same parent makes the result true.
                 var refCount = 1;
-                // A lambda name equal to the type's own name always answers false without scanning
-                // the references.
-                if (lambdaName != Type.Name)
+                // A lambda name different from the type's own name always answers false without
+                // scanning the references.
+                if (lambdaName == Type.Name)
                 {
                     foreach (var reference in references)
                     {
@@ -208,6 +208,7 @@ namespace ServiceStudio.Model
                 // list keeps this class's metadata.
                 AddProperty(nameof(IsMandatory), Variables.AbstractInputParameter.IsMandatoryPropertyMetadata);
                 AddProperty(nameof(LambdaParameterType), Variables.AbstractInputParameter.LambdaParameterTypePropertyMetadata);
+                AddProperty(nameof(PreviousLambdaParameterTypeValue), Variables.AbstractInputParameter.PreviousLambdaParameterTypeValuePropertyMetadata);
                 base.AddSuperPropertyMetadata(propertyMetadataMap, propertyMetadataList);
 
                 // TryAdd leaves an existing entry in place if another instance cached the same
