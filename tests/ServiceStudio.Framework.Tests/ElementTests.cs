@@ -106,4 +106,18 @@ public class ElementTests
         Assert.Equal(0, node.X);
         Assert.Equal(100, node.Y);
     }
+
+    [Fact]
+    public void ABlockUsedOnAScreenCanBeDisabled()
+    {
+        var (eSpace, _) = NewModule("Blocks");
+        var flow = (BridaNia.Model.UI.Web.IWebFlow)eSpace.CreateUIFlow("MainFlow");
+        var block = flow.CreateBlock("Header");
+        ((BridaNia.Model.UI.Web.IWebScreen)flow.CreateScreen("Home")).CreateWidget<BridaNia.Model.UI.Web.Widgets.IWebBlockInstanceWidget>("Top").SourceBlock = block;
+        var node = (ServiceStudio.Model.AbstractNode)block;
+
+        node.ToggleDisabled();
+
+        Assert.True(node.IsDisabled);
+    }
 }

@@ -236,9 +236,8 @@ namespace ServiceStudio.Model {
 
             expressions.SelectMany(e => e.ReferedObjects).Distinct().Apply(obj => obj.InvalidateSelfVerifyCache());
 
-            // The filter lets widgets through, yet the cast is to AbstractNode. A widget referer
-            // that is not an AbstractNode would throw an invalid cast exception here.
-            Referers.Where(r => r is AbstractNode || r is AbstractWidget).Apply(r => ((AbstractNode)r).InvalidateSelfVerifyCache());
+            // Node and widget referers both have their own verify cache invalidated.
+            Referers.Where(r => r is AbstractNode || r is AbstractWidget).Apply(r => ((AbstractObject)r).InvalidateSelfVerifyCache());
         }
 
         protected virtual AbstractNode GetTargetNodeForInLinksRerouting() {
