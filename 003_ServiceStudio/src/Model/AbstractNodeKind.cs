@@ -44,13 +44,13 @@ namespace ServiceStudio.Model
 
             if (refererLink != null)
             {
-                // Non-navigation links whose target lies in the same parent as the link's source
+                // Non-navigation links whose target lies outside the parent of the link's source
                 // return null here, so no reference object is made for them. Navigation links
                 // continue on.
                 if (!(refererLink is Links.Navigation))
                 {
                     var destinationNode = referenceToBeCreate as AbstractNode;
-                    if (destinationNode != null && destinationNode.Parent == refererLink.SourceNode.Parent)
+                    if (destinationNode != null && destinationNode.Parent != refererLink.SourceNode.Parent)
                         return null;
                 }
             }
