@@ -107,14 +107,25 @@ namespace ServiceStudio.Model
 		}
 
         /// <summary>
-        /// This removes the entry only from the tag map. Any guid-map entry for the kind is left in
-        /// place, and so is its FolderToTab entry.
+        /// This removes the entry from the tag map and any guid-map entry for the kind. Its
+        /// FolderToTab entry is left in place.
         /// </summary>
         internal static void UnregisterKind(AbstractObjectKind kind)
         {
             lock (typeof(AbstractObjectKind))
             {
                 allObjectKinds.Remove(kind.TagName);
+                var customKind = kind as ICustomObjectKind;
+                if (customKind != null)
+                {
+                    var kindsByImplKey = customKind.IsReferenceObjectKind ? customObjImplKeyToReferenceKind : customObjImplKeyToKind;
+                    var guid = customKind.Descriptor.GetGuid();
+                    AbstractObjectKind registered;
+                    if (kindsByImplKey.TryGetValue(guid, out registered) && registered == kind)
+                    {
+                        kindsByImplKey.Remove(guid);
+                    }
+                }
             }
         }
 
