@@ -308,7 +308,7 @@ namespace ServiceStudio.Model {
 			if(!list.Any())
 				return false;
 
-			if(list.SingleOrDefault(item => item.VariableType is ListType) == null)
+			if(!list.Any(item => item.VariableType is ListType))
 				return false;
 
 			return true;
