@@ -418,10 +418,10 @@ namespace ServiceStudio.Model
             {
                 base.RefreshState(reason, wasSet, additionalDataGetter);
 
-                // Only the label width, the column layout and the two default styles affect how
-                // the cells render. The value width and the effective widths do not trigger a
+                // Only the label width, the value width, the column layout and the two default
+                // styles affect how the cells render. The effective widths do not trigger a
                 // refresh of the cells.
-                if (wasSet(CaptionWidthPropertyMetadata) || wasSet(DisplayColumnsPropertyMetadata) || wasSet(GetDefaultCaptionStylePropertyMetadata()) || wasSet(GetDefaultValueStylePropertyMetadata()))
+                if (wasSet(CaptionWidthPropertyMetadata) || wasSet(ValueWidthPropertyMetadata) || wasSet(DisplayColumnsPropertyMetadata) || wasSet(GetDefaultCaptionStylePropertyMetadata()) || wasSet(GetDefaultValueStylePropertyMetadata()))
                 {
                     // Only cells that sit directly under direct single-record rows are refreshed;
                     // deeper descendants are not visited.
