@@ -92,15 +92,15 @@ namespace ServiceStudio.Model
             List<IWebFlow> webFlowsDependencies = this.SocGetReferersDependencies();
             webFlowsDependencies?.ForEach(webFlow =>
             {
-                // Example: flow Left 100, Width 50, theme Right 300, Width 80 gives Right 100 and
-                // Left 20.
-                if (webFlow != null && webFlow.SocLeft <= SocRight && webFlow.SocLeft + webFlow.SocWidth < SocRight)
+                // Example: flow Left 400, theme Right 300, Width 80 gives Right 400 and
+                // Left 320.
+                if (webFlow != null && webFlow.SocLeft > SocRight)
                 {
                     SocRight = webFlow.SocLeft;
                     SocLeft = SocRight - SocWidth;
                 }
 
-                if (webFlow != null && webFlow.SocTop <= SocBottom && webFlow.SocTop < SocBottom)
+                if (webFlow != null && webFlow.SocTop > SocBottom)
                 {
                     SocBottom = webFlow.SocTop;
                     SocTop = SocBottom - SocHeight;
