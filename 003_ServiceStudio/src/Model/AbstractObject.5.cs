@@ -623,7 +623,7 @@ namespace ServiceStudio.Model {
 				return new MergeId(this, objname);
 			} else if (Key.IsLocal) {
 				return parent.GetMergeId().Append(Key.LocalPart);
-			} else if (this is IObjectWithWritableName && !Name.IsEmpty() && OwnerESpace.Match != null && OwnerESpace.MatchTree.MatchByStructureInsteadOfIdentity) {
+			} else if (this is IObjectWithWritableName && !Name.IsEmpty() && OwnerESpace.MatchTree != null && OwnerESpace.MatchTree.MatchByStructureInsteadOfIdentity) {
 				var mergeId = new MergeId(this, TagName).Append(Name);
 				if (this is AbstractModelFolder) {
 					mergeId.Append((this as AbstractModelFolder).ESpaceTreeFolder.ToString());

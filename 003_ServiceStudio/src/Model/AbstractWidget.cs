@@ -145,7 +145,7 @@ namespace ServiceStudio.Model
 			// When matching by structure, the merge id is the parent's id plus the position, so
 			// two widgets in the same slot match even if their keys differ. A singleton slot
 			// always uses 0, which keeps it independent of the index.
-			if (OwnerESpace.Match != null && OwnerESpace.MatchTree.MatchByStructureInsteadOfIdentity)
+			if (OwnerESpace.MatchTree != null && OwnerESpace.MatchTree.MatchByStructureInsteadOfIdentity)
 			{
 				return GetParent().GetMergeId().Append(CollectionMetadata.IsSingleton ? 0 : this.GetIndexInParentSequence());
 			}

@@ -309,7 +309,7 @@ namespace ServiceStudio.Model {
             {
                 // When we are comparing the ESpaces launched with different translations, the structure is identical but the translations have different ids
                 // For these cases, we need ignore the ids for translations.
-                if (OwnerESpace.Match != null && OwnerESpace.MatchTree.MatchByStructureInsteadOfIdentity)
+                if (OwnerESpace.MatchTree != null && OwnerESpace.MatchTree.MatchByStructureInsteadOfIdentity)
                 {
                     // Two handlers on one widget with the same EventName would get the same merge
                     // id here, so event names are expected to be unique per widget.
