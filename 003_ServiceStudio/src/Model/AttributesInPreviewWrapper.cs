@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
 
         public int Count
         {
-            get { return m_collectionGetter().Count; }
+            get { return m_collectionGetter().Where(e => e.IsVisible).Count(); }
         }
 
         public bool IsReadOnly
@@ -66,7 +66,7 @@ namespace ServiceStudio.Model
 
         public void CopyTo(IAttributeSignature[] array, int arrayIndex)
         {
-            foreach (AttributeReference attributeReference in m_collectionGetter())
+            foreach (AttributeReference attributeReference in m_collectionGetter().Where(e => e.IsVisible))
             {
                 array[arrayIndex++] = (IAttributeSignature)attributeReference.Attribute;
             }
