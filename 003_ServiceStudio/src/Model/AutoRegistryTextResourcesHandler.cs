@@ -54,19 +54,19 @@ namespace ServiceStudio.Model {
             // and what remains is reported as unmatched rows.
             HashSet<string> unmatchedWorkbookKeys = new HashSet<string>(resources.AllKeys);
 
-            // Collects every stored text resource by full name; whatever is not visited by the
-            // loop below is treated as stale and removed afterwards. Add throws if two objects
-            // yield the same full name.
+            // Collects every stored text resource of writable objects by full name; whatever is
+            // not visited by the loop below is treated as stale and removed afterwards. Add throws
+            // if two objects yield the same full name.
             Dictionary<string, Pair<AbstractObject, TextResource>> textResources = new Dictionary<string, Pair<AbstractObject, TextResource>>();
             eSpace.DoForSelfAndAllChildren(obj => {
-                if (obj.TextResources != null) {
+                if (obj.TextResources != null && !obj.IsReadOnly) {
                     obj.TextResources.Resources.Apply(r => textResources.Add(obj.GetFullResourceName(r.Name), new Pair<AbstractObject, TextResource>(obj, r)));
                 }
             });
 
             eSpace.DoForSelfAndAllChildren(obj => {
-                // Read-only objects are not visited, so their resources stay in textResources and
-                // are removed as stale at the end.
+                // Read-only objects are not visited; their resources were never collected into
+                // textResources, so they are kept as they are.
                 if (obj.AbstractObjectKind.StoresTextResources && !obj.IsReadOnly) {
                     obj.ApplyToTextResources((name, type, defaultLangValue) => {
                         string fullResourceName = obj.GetFullResourceName(name);
