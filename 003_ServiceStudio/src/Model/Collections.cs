@@ -654,16 +654,16 @@ namespace ServiceStudio.Model
 			}
 
 			/// <summary>
-			/// Reordering is passed to the live sequence, so it is not blocked by this view.
+			/// Reordering is a write, so it is blocked by this view.
 			/// </summary>
 			public bool ChangeIndex(AbstractObject obj, int newIndex, bool relative)
 			{
-				return ((ISSSequence)owner).ChangeIndex(obj, newIndex, relative);
+				throw new ReadOnlyCollectionException();
 			}
 
 			public bool ChangeIndex(AbstractObject obj, int newIndex, bool relative, out int oldIndex)
 			{
-				return ((ISSSequence)owner).ChangeIndex(obj, newIndex, relative, out oldIndex);
+				throw new ReadOnlyCollectionException();
 			}
 
 			/// <summary>
@@ -1442,12 +1442,12 @@ namespace ServiceStudio.Model
 		private partial class SSCollection<Type> : KeyedCollection<Type>, ISSCollection<Type>
 			where Type : IObject
 		{
+			private static readonly Func<Type, ObjectKey> keyGetter = item => item.AsAbstractObject.Key;
 			/// <summary>
 			/// Built with the parameterless constructor, so the shared empty instance is never
 			/// reported to the undo manager.
 			/// </summary>
 			public static readonly ISSCollection<Type> Empty = Collections.AsReadOnly<Type>(new SSCollection<Type>());
-			private static readonly Func<Type, ObjectKey> keyGetter = item => item.AsAbstractObject.Key;
 
 			private CollectionIdentifier collectionId;
 			private bool isNew;
@@ -1579,8 +1579,8 @@ namespace ServiceStudio.Model
 		private partial class SSSequence<Type> : KeyedSequence<Type>, ISSSequence<Type>
 			where Type : IObject
 		{
-			public static readonly ISSSequence<Type> Empty = Collections.AsReadOnly<Type>(new SSSequence<Type>());
 			private static readonly Func<Type, ObjectKey> keyGetter = item => item.AsAbstractObject.Key;
+			public static readonly ISSSequence<Type> Empty = Collections.AsReadOnly<Type>(new SSSequence<Type>());
 
 			private CollectionIdentifier collectionId;
 			private bool isNew;
