@@ -35,8 +35,7 @@ namespace ServiceStudio.Model
             }
 
             /// <summary>
-            /// The default width is 300px. With a mobile theme, the Width property is set to fill
-            /// the parent.
+            /// The default width is 300px, or "(fill parent)" with a mobile theme.
             /// </summary>
             private void WidthDefaultValueOverride(ref string width)
 	        {
@@ -44,7 +43,7 @@ namespace ServiceStudio.Model
 	        ITheme themeWidget = WidgetExtensions.GetThemeBeingUsed(Owner);
 	        if (themeWidget is {Mobile: true})
 	        {
-	            Width = "(fill parent)";
+	            width = "(fill parent)";
 	        }
 	    	}
 
