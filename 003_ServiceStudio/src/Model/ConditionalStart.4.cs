@@ -55,6 +55,9 @@ namespace ServiceStudio.Model {
       /// Returns all children from this node.
       /// </summary>
       public sealed override System.Collections.Generic.IEnumerable<AbstractObject> GetChildren() {
+        foreach (Variables.ActivityOutput child in ActivityOutputParameters) {
+          yield return child;
+        }
         foreach (Flows.AbstractActivityCallback child in ActivityCallbacks) {
           yield return child;
         }
