@@ -124,6 +124,7 @@ namespace ServiceStudio.Model {
                     specificProperties = new List<IPropertyDescriptor>() {
                         NamePropertyDescriptor,
                         DescriptionPropertyDescriptor,
+                        CachePropertyDescriptor,
                         CustomObjectImplKeyPropertyDescriptor,
                         CreatedByPropertyDescriptor,
                         LastModifiedByPropertyDescriptor,
