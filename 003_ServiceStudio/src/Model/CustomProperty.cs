@@ -178,15 +178,14 @@ namespace ServiceStudio.Model {
         internal override void RefreshState(RefreshReason reason, Func<PropertyMetadata, bool> wasSet, Func<string, IImportAdditionalData> additionalDataGetter) {
             base.RefreshState(reason, wasSet, additionalDataGetter);
             // After import or merge, a referable value the descriptor rejects is turned into a
-            // PreviousValue. A null value ends the method here, so the parent is not notified in
-            // that case either.
+            // PreviousValue. A null value skips this step, and the parent is still notified
+            // below.
             if (reason == RefreshReason.ImportedObject || reason == RefreshReason.MergedObject) {
-                if (Value == null) {
-                    return;
-                }
-                var referedByName = Value as IReferedByName;
-                if (referedByName != null) {
-                    CoerceValueAndKeepPrevious(referedByName);
+                if (Value != null) {
+                    var referedByName = Value as IReferedByName;
+                    if (referedByName != null) {
+                        CoerceValueAndKeepPrevious(referedByName);
+                    }
                 }
             }
             // The flag stops reentry: CustomPropertyChanged on the parent may change this property
