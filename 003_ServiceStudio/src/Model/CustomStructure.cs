@@ -158,10 +158,11 @@ namespace ServiceStudio.Model {
 			if (Collections.IsEmpty<CustomStructureAttribute>(Attributes)) {
 				addMessage(new VerifyMessage(this, VerifyMessageId.InvalidStructure_NoAttr, Name));
 			}
-			// Reports a structure that is not public and has at most one direct referer, at most
-			// one referer of its singleton anonymous structure, and no referer of that structure's
-			// list type. A count of one, not zero, is still treated as unused.
-			if (!Public && Referers.Count() <= 1 && SingletonAnonymousStructure.Referers.Count() <= 1 && SingletonAnonymousStructure.ListType.Referers.Count() == 0) {
+			// Reports a structure that is not public and used only by its own chain: the singleton
+			// anonymous structure's attribute refers to the structure and its list type refers to
+			// the anonymous structure, so one referer of each is not a use. A missing anonymous
+			// structure or list type counts as having no referers.
+			if (!Public && Referers.Count() <= 1 && (SingletonAnonymousStructure == null || (SingletonAnonymousStructure.Referers.Count() <= 1 && (SingletonAnonymousStructure.ListType == null || SingletonAnonymousStructure.ListType.Referers.Count() == 0)))) {
 				addMessage(new VerifyMessage(this, VerifyMessageId.UnusedCustomStructure, DisplayName, GetParent().DisplayName));
 			}
 		}
