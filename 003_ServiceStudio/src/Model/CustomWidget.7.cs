@@ -210,7 +210,7 @@ namespace ServiceStudio.Model
                 
                 private IEnumerable<ScopeEntry> GetRuntimeProperties()
                 {
-                    yield return new RuntimeProperty(this, this.context, "Id", true, BridaNia.RuntimeCommon.TypeKind.Integer);
+                    yield return new RuntimeProperty(this, this.context, "Id", true, BridaNia.RuntimeCommon.TypeKind.Text);
                 }
 
                 override protected IEnumerable<ScopeEntry> GetExtraChildren()
