@@ -120,4 +120,19 @@ public class ElementTests
 
         Assert.True(node.IsDisabled);
     }
+
+    [Fact]
+    public void AnAggregateWhoseSourcesAreClearedFallsBackToTheUnknownRecordList()
+    {
+        var (eSpace, action) = NewModule("Roots");
+        var aggregate = (IDatabaseAggregate)action.CreateNode<IAggregateNode>();
+        aggregate.CreateSource((IDataSource)eSpace.GetAllDescendantsOfType<IEntitySignature>().Single(e => ((IObjectSignature)e).Parent == eSpace));
+        var table = ((ServiceStudio.Model.Nodes.AbstractDataSet)aggregate).Table;
+        var unknownRecord = ServiceStudio.Model.BasicTypes.GetUnknownRecordType((ServiceStudio.Model.ESpace)eSpace);
+        Assert.NotSame(unknownRecord, ((ServiceStudio.Model.ListType)table.Type).ElementType);
+
+        table.RootOperation = null;
+
+        Assert.Same(unknownRecord, ((ServiceStudio.Model.ListType)table.Type).ElementType);
+    }
 }

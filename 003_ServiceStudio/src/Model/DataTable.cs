@@ -304,9 +304,9 @@ namespace ServiceStudio.Model
         protected override void InnerOnPropertyUpdate(PropertyMetadata metadata)
         {
             base.InnerOnPropertyUpdate(metadata);
-            // The type is invalidated only when the new root already has a resulting type. If the
-            // root has none, the next recalculation falls back to the unknown record type anyway.
-            if (ReferenceEquals(metadata, RootOperationPropertyMetadata) && RootOperation != null && RootOperation.ResultingType != null)
+            // The type is invalidated whenever the root changes. If the new root is missing or has
+            // no resulting type, the next recalculation falls back to the unknown record type.
+            if (ReferenceEquals(metadata, RootOperationPropertyMetadata))
             {
                 InvalidateType();
             }
