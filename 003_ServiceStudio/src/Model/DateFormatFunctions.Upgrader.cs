@@ -152,7 +152,7 @@ namespace ServiceStudio.Model
 							});
 					}
 
-					return arg;
+					return arg.ArgumentExpressionElement;
 				}
 
 				private static void CreateReferenceToRuntimeRegexReplace(ESpace eSpace)
@@ -202,7 +202,7 @@ namespace ServiceStudio.Model
 							for (int index = 1; index <= count; index++)
 							{
 								Regex indexSuffix = new Regex("\\.\\d+$");
-								string newName = indexSuffix.Replace(resource.Name, "." + index);
+								string newName = nameParts.Length > 2 ? indexSuffix.Replace(resource.Name, "." + index) : resource.Name + "." + index;
 								TextResource copy = resource.Clone();
 								copy.Name = newName;
 								if (parent.TextResources.GetTextResource(newName) == null)
