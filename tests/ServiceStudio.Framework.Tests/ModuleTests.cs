@@ -205,4 +205,19 @@ public class ModuleTests
 
         Assert.True(AbstractAttribute.DefaultValuePropertyDescriptor.IsReadOnly(total));
     }
+
+    [Fact]
+    public void ADynamicSortNamingAnAttributeTwiceIsMappedOnce()
+    {
+        var total = (AbstractAttribute)Attribute(NewModule("Sorts"), "Order", "Total");
+        var mapping = new Dictionary<string, string> { ["{Order}.[Total]"] = "{Order}.[Sum]" };
+        Dictionary<string, string> Replacements(string sort)
+        {
+            total.SetDefaultValue(sort);
+            return DynamicSortReplacementHelpers.GetReplacementsInDynamicSort(Assert.IsType<ServiceStudio.Expressions.ParsedExpression>(total.DefaultValue), mapping);
+        }
+
+        Assert.Equal("{Order}.[Sum]", Assert.Single(Replacements("\"{Order}.[Total], {Order}.[Total] DESC\"")).Value);
+        Assert.Equal("{Order}.[Sum]", Assert.Single(Replacements("\"{Order}.[Total]\" + \"{Order}.[Total]\"")).Value);
+    }
 }

@@ -91,9 +91,9 @@ namespace ServiceStudio.Model
             {
                 if (TryGetDynamicEntityAttribute(match, mappings, mapFunc, out string newValue))
                 {
-                    // Add throws if the same matched text appears twice in one literal and maps
-                    // successfully both times.
-                    replacements.Add(match.Value, newValue);
+                    // The same matched text may appear twice in one literal; it maps to the same
+                    // value both times.
+                    replacements[match.Value] = newValue;
                 }
             }
 
@@ -107,10 +107,10 @@ namespace ServiceStudio.Model
         {
             var replacements = new Dictionary<string, string>();
             var mapFunc = isAttrMappings ? MapAttributeFunc : MapEntityFunc;
-            // AddRange can also throw when two literals contain the same matched text.
+            // Two literals may contain the same matched text; it maps to the same value both times.
             GetExpressionTextLiterals(expr).Apply(v =>
             {
-                replacements.AddRange(GetAllReplacementsByMatch(v, mappings, mapFunc));
+                replacements.AddRangeReplacing(GetAllReplacementsByMatch(v, mappings, mapFunc));
             });
             return replacements;
         }
