@@ -382,7 +382,7 @@ namespace ServiceStudio.Model
                                     new GlobalObjectKey(reference.ReferenceKey, reference.ReferenceKey), reference.Key);
 
                                 DeserializeSignature(referenceInfo, reference, valuesToSetAfterDeserialization, out var shouldLoadSystem);
-                                loadSystemTemp = shouldLoadSystem;
+                                loadSystemTemp |= shouldLoadSystem;
                                 return false;
                             }).OnError(e => true)
                             .ExecuteWithSilentErrorHandling("DeserializeSignatureError", ExceptionType.Unknown);
