@@ -200,12 +200,12 @@ namespace ServiceStudio.Model
         {
             this.CustomServices.Remove(child).AndCheckResult();
         }
-        public void AddSentinel(Screen child)
+        public void AddSentinel(ESpaceSentinel child)
         {
             // This may only be called while the target is unset. A second call breaks the
             // MustNotBeSet check.
-            DebugExtensions.MustNotBeSet(this.PreviousScreen);
-            this.PreviousScreen = child;
+            DebugExtensions.MustNotBeSet(this.Sentinel);
+            this.Sentinel = child;
         }
         public void AddScreens(Screen child)
         {
