@@ -318,7 +318,7 @@ Interfaces.IObjectWithEntities
                     if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.RenameList_Filter_to_ListFilter, new Version(10, 0, 1, 0))) {
                         // The null-conditional makes this a no-op when the builtin action with
                         // this key is absent.
-                        eSpace.BuiltinScriptActions.FirstOrDefault(a => a.Key == FixedKeys.List_Filter)?.SetName("List_Filter");
+                        eSpace.BuiltinScriptActions.FirstOrDefault(a => a.Key == FixedKeys.List_Filter)?.SetName("ListFilter");
                     }
                     if (NeedsFeatureUpgrade(eSpace, UpgraderFeatures.RemoveClientLogicForOfflineDataSyncBlock, new Version(10, 0, 1, 0))) {
                         RemoveUnregisterAPIFromOfflineDataSyncBlock(eSpace);
