@@ -74,7 +74,7 @@ namespace ServiceStudio.Model
         {
             if (obj.AbstractObjectKind.IsCompilationUnit)
             {
-                referersManager.OnDelete(obj);
+                referersForCompilerManager.OnDelete(obj);
 
                 compilationUnitsManager.Remove(obj);
             }
