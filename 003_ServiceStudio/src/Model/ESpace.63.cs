@@ -369,7 +369,7 @@ namespace ServiceStudio.Model
                             Upgrader.UpdateInitialObjects(eSpace, new Version(5, 9, 9, 9));
 
                             // Add GroupId hidden attribute to Activity Entity
-                            ReferenceEntity activityEntity = eSpace.ServiceCenterReference.ReferenceEntities.Single(ent => ent.OriginalKey == FixedKeys.Activity);
+                            ReferenceEntity activityEntity = eSpace.ServiceCenterReference.ReferenceEntities.SingleOrDefault(ent => ent.OriginalKey == FixedKeys.Activity);
                             if (activityEntity != null && !activityEntity.Hidden &&
                                 activityEntity.Attributes.SingleOrDefault(attr => attr.OriginalKey == FixedKeys.Activity_GroupId) == null) {
                                 ReferenceEntityAttribute groupIdAttribute = new ReferenceEntityAttribute(activityEntity, "Group_Id", FixedKeys.Activity_GroupId);
