@@ -338,7 +338,7 @@ namespace ServiceStudio.Model {
                     if (NeedsVersionUpgrade(eSpace, new Version(8, 0, 0, 8)))
                     {
                         // remove the "Agile"" on the Site Variable name !
-                        SiteProperty tenantIdSiteProperty = eSpace.SiteProperties.Where(prop => prop.Key == BridaNia.Model.Implementation.FixedKeys.Site_TenantId).First();
+                        SiteProperty tenantIdSiteProperty = eSpace.SiteProperties.Where(prop => prop.Key == BridaNia.Model.Implementation.FixedKeys.Site_TenantId).FirstOrDefault();
                         if (tenantIdSiteProperty != null)
                         {
                             // Only the text " Agile", with its leading space, is removed from the
