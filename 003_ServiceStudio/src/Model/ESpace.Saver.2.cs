@@ -305,6 +305,7 @@ namespace ServiceStudio.Model
 				// their whole subtree.
 				if (currentObj != null && isForTestQuery && !objsToSave.Contains(currentObj))
 				{
+					currentObj = previousObj;
 					return;
 				}
 
