@@ -148,7 +148,7 @@ namespace ServiceStudio.Model
                             && !eSpace.IsMultitenant)
                         {
                             Variables.SiteProperty tenantNameSiteProperty = eSpace.SiteProperties
-                                .First(prop => prop.Key == OM.FixedKeys.Site_TenantName);
+                                .FirstOrDefault(prop => prop.Key == OM.FixedKeys.Site_TenantName);
                             if(tenantNameSiteProperty != null)
                             {
                                 // The lookarounds skip matches preceded or followed by a word
