@@ -171,7 +171,14 @@ namespace ServiceStudio.Model
             {
                 // Only signals cancellation; the thread stops at its next token check and disposes
                 // the source itself.
-                tuple.Item2.Cancel();
+                try
+                {
+                    tuple.Item2.Cancel();
+                }
+                catch (ObjectDisposedException)
+                {
+                    // The thread already finished and disposed the source; nothing left to cancel.
+                }
             }
 
             // if another thread has already removed the current ESpace, then this method call does nothing, instead of failing
