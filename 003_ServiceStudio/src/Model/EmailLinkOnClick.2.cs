@@ -56,7 +56,7 @@ namespace ServiceStudio.Model
                     obsolete: false,
                     excludeFromIndex: false) {
                         ConstructEvent = Kind.ConstructEvent,
-                        Properties =PropertyMetadataCollection,
+                        Properties = GetPropertyMetadataCollection(),
                         Icon = global::ServiceStudio.Model.WebWidgetEvents.EmailLinkOnClick.Icon,
                         TriggeringObject = WidgetPropertiesDescriptions.EventOwnerPropertyDescriptor,
                         RequiredEnvironment = EnvironmentType.Server | EnvironmentType.Client
