@@ -22,8 +22,11 @@ namespace ServiceStudio.Model
 			{
 				get
 				{
-					// The subject is the only child collection an e-mail node exposes to the
-					// designer; collections not yielded here are not listed as children.
+					// The e-mail node exposes the inherited child collections plus the subject
+					// to the designer; collections not yielded here are not listed as children.
+					foreach (var child in base.Children) {
+						yield return child;
+					}
 					yield return SubjectCollectionMetadata	;
 				}
 			}
