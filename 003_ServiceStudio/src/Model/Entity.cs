@@ -1370,10 +1370,8 @@ namespace ServiceStudio.Model
         /// <param name="value">The id value to test against.</param>
         internal void SetMaxIdValueForRecords(long value, bool isOnRecordDelete = false)
         {
-            // The lazy init only runs once HighestIdEverUsed is non-zero. With HighestIdEverUsed
-            // at 0 and maxId not yet initialized, maxId starts at 0 and only grows through the
-            // last branch below.
-            if (!maxIdInitialized && this.HighestIdEverUsed != 0)
+            // maxId is initialized lazily from the existing records before any comparison below.
+            if (!maxIdInitialized)
             {
                 InitializeMaxId();
             }
