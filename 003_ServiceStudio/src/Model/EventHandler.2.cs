@@ -70,7 +70,7 @@ namespace ServiceStudio.Model
                     obsolete: false,
                     excludeFromIndex: false) {
                         ConstructEvent = Kind.ConstructEvent,
-                        Properties =PropertyMetadataCollection,
+                        Properties =GetPropertyMetadataCollection(),
                         Icon = BridaNia.Model.UI.Web.Events.EventHandler.Icon,
                         Collections = GetCollectionMetadataCollection(),
                         OutputParameter = EventOutputParameterPropertyDescriptor,

@@ -62,7 +62,7 @@ namespace ServiceStudio.Model
                     obsolete: false,
                     excludeFromIndex: false) {
                         ConstructEvent = Kind.ConstructEvent,
-                        Properties =PropertyMetadataCollection,
+                        Properties =GetPropertyMetadataCollection(),
                         Icon = global::ServiceStudio.Model.WebWidgetEvents.OnChange.Icon,
                         TriggeringObject = WidgetPropertiesDescriptions.EventOwnerPropertyDescriptor,
                         Collections = GetCollectionMetadataCollection(),

@@ -61,7 +61,7 @@ namespace ServiceStudio.Model
                     obsolete: false,
                     excludeFromIndex: false) {
                         ConstructEvent = Kind.ConstructEvent,
-                        Properties =PropertyMetadataCollection,
+                        Properties =GetPropertyMetadataCollection(),
                         Icon = global::ServiceStudio.Model.WebWidgetEvents.OnNotify.Icon,
                         TriggeringObject = WidgetPropertiesDescriptions.EventOwnerPropertyDescriptor,
                         Collections = GetCollectionMetadataCollection(),
