@@ -134,7 +134,7 @@ namespace ServiceStudio.Model
                 /// </summary>
                 private void GetPathNodes(AbstractNode node, ref System.Collections.Generic.HashSet<AbstractNode> nodes) {
                     foreach (AbstractLink lnk in node.Links) {
-                        if (!nodes.Contains(lnk.TargetNode)) {
+                        if (lnk.TargetNode != null && !nodes.Contains(lnk.TargetNode)) {
                             nodes.Add(lnk.TargetNode);
                             this.GetPathNodes(lnk.TargetNode, ref nodes);
                         }
