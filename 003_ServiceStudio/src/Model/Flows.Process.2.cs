@@ -65,7 +65,8 @@ namespace ServiceStudio.Model
             {
                 CommandFactory.ExecuteAction(delegate
                                                  {
-                                                    ((C5.IList<Variables.ProcessInput>)InputParameters).RemoveAt(indexInParent);
+                                                     InputParameters = Collections.Initialize<Variables.ProcessInput>(InputParameters, this, InputParametersCollectionMetadata);
+                                                    ((C5.IList<Variables.ProcessInput>)InputParameters).Add(child).AndCheckResult();
                                                  }, CommandValue.Add);
             }
 
