@@ -264,10 +264,10 @@ namespace ServiceStudio.Model
                         Construct.CreateDefaultValueExpressionElement(Xml, defaultValueExpression, DefaultValueExpressionHashValue, resolvedDefaultValueExpression);
                     }
                 }
-                // This condition is the opposite of the one above. The raw copy of the resolved
-                // expression is reused only when a resolved expression with a key exists. Without
-                // one, nothing is written for this element.
-                if (!object.ReferenceEquals(XmlElementForResolvedDefaultValueExpression, null) && !(resolvedDefaultValueExpression == null || resolvedDefaultValueExpression.Key == null))
+                // This condition matches the one above. The raw copy of the resolved expression
+                // is reused only while there is no resolved expression with a key. Otherwise the
+                // element is rebuilt from the object.
+                if (!object.ReferenceEquals(XmlElementForResolvedDefaultValueExpression, null) && (resolvedDefaultValueExpression == null || resolvedDefaultValueExpression.Key == null))
                 {
                     Xml.GetOrCreateElement("ResolvedDefaultValueExpression").TakeNodesFrom(XmlElementForResolvedDefaultValueExpression);
                 }
