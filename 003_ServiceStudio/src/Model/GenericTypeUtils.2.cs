@@ -85,7 +85,7 @@ namespace ServiceStudio.Model
                         }
                         break;
                     case TypeKind.PhoneNumber:
-                        if (y.UnderlyingType == TypeKind.Text || y.UnderlyingType == TypeKind.PhoneNumber)
+                        if (y.UnderlyingType == TypeKind.Text || y.UnderlyingType == TypeKind.Email)
                         {
                             return -1;
                         }
