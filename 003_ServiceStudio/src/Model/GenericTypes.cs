@@ -147,15 +147,14 @@ namespace ServiceStudio.Model {
 
             /// <summary>
             /// The generic index tells placeholders of the same kind apart. Index 0 gives the plain
-            /// name, while index 2 gives "integer Identifier (2)". Unlike the other kinds, this
-            /// indexed form starts with a lower-case letter.
+            /// name, while index 2 gives "Integer Identifier (2)".
             /// </summary>
             public sealed override string Name {
                 get {
                     // Zero is the unindexed placeholder. Any other value, including a negative
                     // one, is appended in brackets.
                     if (GenericIndex != 0) {
-                        return "integer Identifier (" + GenericIndex + ")";
+                        return "Integer Identifier (" + GenericIndex + ")";
                     }
                     return "Integer Identifier";
                 }
