@@ -247,9 +247,9 @@ namespace ServiceStudio.Model {
 				}
 			} else {
 				if (key.IsLocal) {
-					return parentObject.GetChildCollectionForGlobalKey(referenceCollectionIndex.GetLocalCollectionIndex()).SingleOrDefault(obj => obj.Key.LocalPart == key.LocalPart);
+					return parentObject.GetChildCollectionForGlobalKey(referenceCollectionIndex.GetLocalCollectionIndex())?.SingleOrDefault(obj => obj.Key.LocalPart == key.LocalPart);
 				} else {
-					return parentObject.GetChildCollectionForGlobalKey(referenceCollectionIndex.GetLocalCollectionIndex()).SingleOrDefault(obj => obj.Key == key);
+					return parentObject.GetChildCollectionForGlobalKey(referenceCollectionIndex.GetLocalCollectionIndex())?.SingleOrDefault(obj => obj.Key == key);
 				}
 			}
 		}
@@ -315,8 +315,7 @@ namespace ServiceStudio.Model {
 
 		/// <summary>
 		/// Compares root-first paths; on success next is the key of the component right after the
-		/// prefix. An equal path has no next component, so thisComponents[Count] is read past the
-		/// end.
+		/// prefix. An equal path has no next component, so false is returned.
 		/// </summary>
 		public bool StartsWith(GlobalCompoundKey other, out global::BridaNia.ObjectKeys.ObjectKey next) {
 			LinkedList<GlobalCompoundKey> thisComponents = new LinkedList<GlobalCompoundKey>();
@@ -333,7 +332,7 @@ namespace ServiceStudio.Model {
 				scanPath = scanPath.parent;
 			} while (scanPath != null);
 
-			if (thisComponents.Count < otherComponents.Count) {
+			if (thisComponents.Count <= otherComponents.Count) {
 				next = null;
 				return false;
 			}
