@@ -146,9 +146,9 @@ namespace ServiceStudio.Model
                 }
 
                 // The details field carries the source's whole resulting type. It is added only
-                // when the details feature is enabled and a source exists. If the details column
-                // has no name, it is called "Details".
-                if (Nodes.AbstractDataSet.EnableDetailsInOutput && SourceOperation != null)
+                // when the details feature is enabled, a source exists and the details column is
+                // there. If the details column has no name, it is called "Details".
+                if (Nodes.AbstractDataSet.EnableDetailsInOutput && SourceOperation != null && DetailsAttribute != null)
                 {
                     groupByFieldInformation.Add(new FieldInformation(DetailsAttribute.Name ?? "Details", SourceOperation.ResultingType, DetailsAttribute));
                 }
