@@ -1,4 +1,5 @@
 namespace ServiceStudio.Model.HtmlModel {
+    using System.Text.RegularExpressions;
     using BridaNia.RuntimeCommon;
 
     /// <summary>
@@ -34,7 +35,7 @@ namespace ServiceStudio.Model.HtmlModel {
             return (IsChildSelector ? ">" : string.Empty) + (Tag ?? string.Empty) +
                    (Id.IsEmpty() ? string.Empty : "#" + Id) +
                    (Classes.IsNullOrEmpty() ? string.Empty : "." + Classes.StrCat(".")) +
-                   (PseudoClass == CssPseudoClass.None ? string.Empty : ":" + PseudoClass.ToString().ToLower()) +
+                   (PseudoClass == CssPseudoClass.None ? string.Empty : ":" + Regex.Replace(PseudoClass.ToString(), "(?<=[a-z0-9])([A-Z])", "-$1").ToLower()) +
                    (ConditionAttribute.IsEmpty() ? string.Empty : "[" + ConditionAttribute + (ConditionValue.IsEmpty() ? string.Empty : "=\"" + ConditionValue + "\"") + "]");
         }
     }
