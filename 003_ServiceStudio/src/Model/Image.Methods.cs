@@ -26,7 +26,7 @@ namespace ServiceStudio.Model
             {
                 // A new collection is created bound to this widget, and each child is cloned into
                 // it, so the paste never shares ExtendedProperty objects with the original.
-                if (ShouldCreateNewObject(ref _extendedProperties))
+                if (ShouldCreateNewObject(ref original._extendedProperties))
                 {
                     _extendedProperties = Collections.Initialize(null, this, ExtendedPropertiesCollectionMetadata);
                     foreach (var child in original.ExtendedProperties)
