@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
 		}
 		public static void ValidatePropNumeric<ObjectType>( ObjectType obj, PropertyDescriptor property, TypeKind type, Action<VerifyMessage> addMessage ) where ObjectType : AbstractObject
 		{
-			if ( type != TypeKind.Integer || type != TypeKind.LongInteger )
+			if ( type != TypeKind.Integer && type != TypeKind.LongInteger )
 			{
 				var propertyDisplayName = property.GetDisplayName( obj );
 				// Uses the message variant that includes the display name when one exists,
