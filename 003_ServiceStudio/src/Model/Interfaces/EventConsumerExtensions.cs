@@ -61,7 +61,6 @@ namespace ServiceStudio.Model.Interfaces
                     // Only Create and Update produce names; any other trigger must be Delete,
                     // which yields an empty name.
                     trigger.MustBeEqualTo(Trigger.Delete);
-                    provider.MustNotBeSet();
                     return string.Empty;
             }
 
