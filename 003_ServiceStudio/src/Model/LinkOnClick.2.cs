@@ -71,7 +71,7 @@ namespace ServiceStudio.Model
                     obsolete: false,
                     excludeFromIndex: false) {
                         ConstructEvent = Kind.ConstructEvent,
-                        Properties =PropertyMetadataCollection,
+                        Properties = GetPropertyMetadataCollection(),
                         Icon = global::ServiceStudio.Model.WebWidgetEvents.LinkOnClick.Icon,
                         TriggeringObject = WidgetPropertiesDescriptions.EventOwnerPropertyDescriptor,
                         Collections = GetCollectionMetadataCollection(),
