@@ -552,8 +552,8 @@ namespace ServiceStudio.Model
                 if (variableOwner is NRNodes.EmailScreen)
                 {
                     // Type is dereferenced here and in IsValidTypeForReactiveEmails, so a null
-                    // type is not handled on this path.
-                    if (!IsValidTypeForReactiveEmails(Type))
+                    // type is skipped on this path.
+                    if (Type != null && !IsValidTypeForReactiveEmails(Type))
                     {
                         addMessage(new ServiceStudio.Verify.VerifyMessage(
                             this,
