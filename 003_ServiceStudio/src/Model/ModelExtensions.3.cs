@@ -358,9 +358,9 @@ namespace ServiceStudio.Model {
 
                 // If tr is null, only the first branch applies. Each later branch dereferences tr,
                 // so a null tr with a DontTranslate or Translate result never reaches them. A
-                // Translate resource with an empty translation list falls into none of the
-                // buckets.
-                if (trans == TranslationBehavior.Translate && tr == null) {
+                // Translate resource with an empty translation list goes to the missing
+                // translations bucket.
+                if (trans == TranslationBehavior.Translate && (tr == null || tr.Translations.IsEmpty())) {
                     dictToAdd = bundleMissingTranslation;
                 }
                 else if (trans == TranslationBehavior.Translate && !tr.Translations.IsEmpty()) {
