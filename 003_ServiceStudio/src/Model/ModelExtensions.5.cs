@@ -55,7 +55,7 @@ namespace ServiceStudio.Model
                     var expVal = exp.AsTextLiteral();
                     if (expVal != null)
                     {
-                        expVal = expVal.Replace(@"""""", String.Empty);
+                        expVal = expVal.Replace(@"""", String.Empty);
                         if (!exp.OwnerESpace.WebReferences.Any(wr => wr.Name == expVal))
                         {
                             // For an execute action the kind shown in the message is the kind of
