@@ -316,9 +316,9 @@ namespace ServiceStudio.Model {
 						suffix = "$parameters.";
 
 						matchedValue = segmentMatch.Groups[ParameterGroup].Value;
-						// GetParameter returns null for an unknown name, and AsAbstractObject is
-						// then called on that result.
-						obj = GetParameter(matchedValue).AsAbstractObject;
+						// GetParameter returns null for an unknown name, and obj then stays
+						// null.
+						obj = GetParameter(matchedValue)?.AsAbstractObject;
 					}
 					//Look for actions
 					else {
