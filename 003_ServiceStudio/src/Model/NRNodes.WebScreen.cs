@@ -298,7 +298,7 @@ namespace ServiceStudio.Model
                     // DynamicTitles loadable, also the second, so it cannot loop.
                     CreateOrUpdateTranslation(culture, "Title", value);
                 }
-                else if (resourceName.Equals("Title") &&
+                else if (resourceName.Equals("Title") && TitleExpression != null &&
                          !ModelFeatures.ModelFeatures.CanBeLoaded(ModelFeatures.ModelFeatures.DynamicTitles))
                 {
                     // Copies the title translation onto each text resource of the expression whose
