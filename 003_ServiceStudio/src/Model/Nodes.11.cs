@@ -106,7 +106,7 @@ namespace ServiceStudio.Model
             /// from the parent.
             /// </summary>
             [ModelAPIConstructor(Priority=1)]
-            private DataSet(NRInterfaces.IParent<AbstractNode> parent, ObjectKey key, String name) : base(parent, key, name, CalculateIsClientSide(parent)) { }
+            private DataSet(NRInterfaces.IParent<AbstractNode> parent, ObjectKey key, String name) : this(parent, key, name, CalculateIsClientSide(parent)) { }
 
             internal static Boolean CalculateIsClientSide(NRInterfaces.IParent<AbstractNode> parent)
             {
