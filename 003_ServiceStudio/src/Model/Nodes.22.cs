@@ -559,9 +559,8 @@ namespace ServiceStudio.Model
 			{
 				get
 				{
-					// This node exposes no screen actions through this interface even though it
-					// holds a ScreenActions collection.
-					return Enumerable.Empty<Flows.AbstractScreenActionFlow>();
+					// Exposes the node's ScreenActions collection through this interface.
+					return ScreenActions.Cast<Flows.AbstractScreenActionFlow>();
 				}
 			}
 			#endregion

@@ -37,11 +37,11 @@ namespace ServiceStudio.Model {
             }
 
             /// <summary>
-            /// This node has no screen actions, so the sequence is always empty.
+            /// Exposes the node's ScreenActions collection through this interface.
             /// </summary>
             IEnumerable<AbstractScreenActionFlow> INodeWithScreenActions.ScreenActions {
                 get {
-                    return Enumerable.Empty<AbstractScreenActionFlow>();
+                    return ScreenActions.Cast<AbstractScreenActionFlow>();
                 }
             }
 
