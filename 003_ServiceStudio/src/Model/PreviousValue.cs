@@ -97,7 +97,7 @@ namespace ServiceStudio.Model
 		public static PreviousValue GetPreviousValue( IObjectAttributeReader reader, IPropertyMetadata property )
 		{
 			string name = reader.GetString( new FrameworkPropertyMetadata( property.Name + ".Name", false, false ) ); //$NON-NLS$
-			string nameInReference = reader.GetString( new FrameworkPropertyMetadata( property + ".NameUsedInReference", false, false ) ); //$NON-NLS$
+			string nameInReference = reader.GetString( new FrameworkPropertyMetadata( property.Name + ".NameUsedInReference", false, false ) ); //$NON-NLS$
 			return name.IsEmpty() ? null : new PreviousValue( name, nameInReference );
 		}
 
