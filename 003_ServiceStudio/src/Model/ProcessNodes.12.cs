@@ -159,12 +159,6 @@ namespace ServiceStudio.Model {
 						yield return Pair.Create((PropertyDescriptor)AbstractProcessActivity.LastModifiedDatePropertyDescriptor, AbstractProcessActivity.LastModifiedDatePropertyMetadata);
 						yield return Pair.Create((PropertyDescriptor)AbstractProcessActivity.LastMergedByPropertyDescriptor, AbstractProcessActivity.LastMergedByPropertyMetadata);
 						yield return Pair.Create((PropertyDescriptor)AbstractProcessActivity.LastMergedDatePropertyDescriptor, AbstractProcessActivity.LastMergedDatePropertyMetadata);
-						// X and Y are yielded a second time here, after the eight entries shared
-						// with the other kinds, so every consumer of this sequence sees both
-						// descriptors twice for a wait node; anything that builds a dictionary
-						// keyed by descriptor from it must tolerate the duplicate key.
-						yield return Pair.Create((PropertyDescriptor)AbstractNode.XPropertyDescriptor, AbstractNode.XPropertyMetadata);
-						yield return Pair.Create((PropertyDescriptor)AbstractNode.YPropertyDescriptor, AbstractNode.YPropertyMetadata);
 
 						yield return Pair.Create((PropertyDescriptor)AbstractNamedProcessActivity.DescriptionPropertyDescriptor, AbstractNamedProcessActivity.DescriptionPropertyMetadata);
 						yield return Pair.Create((PropertyDescriptor)AbstractNamedProcessActivity.LabelPropertyDescriptor, AbstractNamedProcessActivity.LabelPropertyMetadata);
