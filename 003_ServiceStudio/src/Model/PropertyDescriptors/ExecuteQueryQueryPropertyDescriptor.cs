@@ -52,9 +52,9 @@ namespace ServiceStudio.Model.PropertyDescriptors
             {
                 string result  = string.Empty;
                 // Builds a backslash-separated path from the top folder down to the query, e.g.
-                // "Folder\Sub\Query"; a query that is not under an ESpace would walk past the
-                // root.
-                for(AbstractObject path = propValue; !(path is ESpace); path = path.GetParent())
+                // "Folder\Sub\Query"; for a query that is not under an ESpace the walk stops at
+                // the root.
+                for(AbstractObject path = propValue; path != null && !(path is ESpace); path = path.GetParent())
                 {
                     if (StringUtils.IsEmpty(result))
                     {
