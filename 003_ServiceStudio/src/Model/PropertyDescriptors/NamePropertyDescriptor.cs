@@ -39,7 +39,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
         }
 
         public override CommandResult SetValue(IObject obj, object propValue) {
-            base.SetValue((ObjectType) obj, propValue);
+            CommandResult result = base.SetValue((ObjectType) obj, propValue);
             // Clearing the name makes referers' cached self-verification stale, so they are
             // invalidated to recheck.
             if (string.IsNullOrEmpty(propValue as string)) {
@@ -47,8 +47,8 @@ namespace ServiceStudio.Model.PropertyDescriptors
                     referer.InvalidateSelfVerifyCache();
                 }
             }
-            // Always returns null, whatever result the base call produced.
-            return null;
+            // Returns the result the base call produced.
+            return result;
         }
 
     }
