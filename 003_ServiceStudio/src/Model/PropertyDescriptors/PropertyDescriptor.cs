@@ -1033,7 +1033,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
             if (forEmptyCheck)
             {
                 var val = values.FirstOrDefault(val => !usedValues.Contains(val.FullDisplayName));
-                return values == null ? Enumerable.Empty<ScopeEntry>() : val.ToEnumerable();
+                return val == null ? Enumerable.Empty<ScopeEntry>() : val.ToEnumerable();
             }
             else
             {
