@@ -134,12 +134,12 @@ namespace ServiceStudio.Model.PropertyDescriptors
 
         protected override bool ExcludeFromPredefinedValues(ObjectType obj, AbstractTheme value)
         {
-            // A theme whose base theme is already the current theme is left out of the base theme
-            // choices, which keeps a direct two-theme loop from being offered.
+            // The current theme, and a theme whose base theme is already the current theme, are
+            // left out of the base theme choices, so no direct loop is offered.
             if (AsPropertyDescriptor == AbstractTheme.BaseThemePropertyDescriptor)
             {
                 AbstractTheme currentTheme = (AbstractTheme)obj.AsAbstractObject;
-                return value.BaseTheme == currentTheme;
+                return value.BaseTheme == currentTheme || value == currentTheme;
             }
             return false;
         }

@@ -135,7 +135,7 @@ namespace ServiceStudio.Model.PropertyDescriptors
 				var otherTheme = (AbstractTheme) obj.AsAbstractObject;
 				// A theme cannot be offered as its own base when it already derives from this
 				// theme, and mobile and non-mobile themes cannot be mixed.
-				return value.Mobile != otherTheme.Mobile || value.BaseTheme == otherTheme;
+				return value.Mobile != otherTheme.Mobile || value.BaseTheme == otherTheme || value == otherTheme;
 			}
 
 			return value is ReferenceTheme && value.GetParent().Name == "RichWidgets";
