@@ -21,7 +21,7 @@ namespace ServiceStudio.Model
 			this.rows = new string[][] { };
 		}
 
-		public QueryResult( string message )
+		public QueryResult( string message ) : this()
 		{
 			XElement table = XDocument.Load( new StringReader(HttpUtility.RemoveControlCharacters(message)) ).Element( "table" );
 			if ( table != null )
@@ -65,7 +65,7 @@ namespace ServiceStudio.Model
 		public IEnumerable<IEnumerable<string>> GetRows( IEnumerable<string> columnNames )
 		{
 			var columnMapping = columnNames.Select( name => GetColumnIndex( name ) ).ToArray();
-			return rows.Select( row => columnMapping.Select( idx => idx == -1 ? string.Empty : row[idx] ) );
+			return rows.Select( row => columnMapping.Select( idx => idx == -1 || idx >= row.Length ? string.Empty : row[idx] ) );
 		}
 	}
 }
