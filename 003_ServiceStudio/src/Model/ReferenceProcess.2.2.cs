@@ -66,6 +66,11 @@ namespace ServiceStudio.Model
             {
             }
 
+            private new ReferenceProcess Obj
+            {
+                get { return (ReferenceProcess)base.Obj; }
+            }
+
             #region Properties
             public SetPropertyTransaction SetName(string val)
             {
