@@ -249,14 +249,14 @@ namespace ServiceStudio.Model
 
         /// <summary>
         /// Process actions are keyed by Key and reference activities by OriginalKey. Actions come
-        /// first, then activities, and callers may rely on that order. A null collection would
-        /// throw here, because Enumerable.Select rejects a null source.
+        /// first, then activities, and callers may rely on that order. A null collection is
+        /// treated as empty.
         /// </summary>
         public override IEnumerable<BridaNia.ObjectKeys.ObjectKey> RetrieveFlowSignatureKeys()
         {
             return System.Linq.Enumerable.Concat(
-              System.Linq.Enumerable.Select(this.ProcessActions, o => o.Key),
-              System.Linq.Enumerable.Select(this.ReferenceActivities, o => o.OriginalKey));
+              System.Linq.Enumerable.Select(this.ProcessActions ?? System.Linq.Enumerable.Empty<AbstractProcessAction>(), o => o.Key),
+              System.Linq.Enumerable.Select(this.ReferenceActivities ?? System.Linq.Enumerable.Empty<AbstractReferenceActivity>(), o => o.OriginalKey));
         }
 
         /// <summary>
