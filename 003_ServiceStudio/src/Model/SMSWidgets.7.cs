@@ -121,9 +121,9 @@ namespace ServiceStudio.Model
                     // definition, so it follows any change to that definition.
                     yield return new RuntimeProperty(this, context, "CurrentRecord", false,
                                                      delegate { return this.ReferedRecordDefinition.ItemType; });
-                    // The index is typed as a Real value, not as an integer type.
+                    // The index is typed as an Integer value.
                     yield return new RuntimeProperty(this, context, "CurrentRecordIndex", false,
-                                                     delegate { return BasicTypes.CreateRealDataType(this.OwnerESpace); });
+                                                     delegate { return BasicTypes.CreateIntegerDataType(this.OwnerESpace); });
                     yield return new RuntimeProperty(this, context, "CurrentRecordIsFirst", false,
                                                      delegate { return BasicTypes.CreateBooleanDataType(this.OwnerESpace); });
                     yield return new RuntimeProperty(this, context, "CurrentRecordIsLast", false,
