@@ -403,16 +403,14 @@ namespace ServiceStudio.Model
                 /// <returns>An AbstractObject created with no parent</returns>
                 public override AbstractObject CreateInstanceFromReferer(AbstractObject referer, IPresenter targetPresenter)
                 {
-                    // The referer is cast without a check, so this only works when it is an
-                    // ExecuteScriptAction; any other referer throws InvalidCastException. The
-                    // object built is a UserScriptAction, not a TutorialBlock, and is created with
-                    // no parent, placed in the referer's own eSpace.
-                    UserScriptAction actionOfTheTutorial = new UserScriptAction(((ScriptNodes.ExecuteScriptAction)referer).OwnerESpace, null);
-                    // Standard nodes are added before returning so the new action already has a
+                    // The referer is expected to be an ExecuteTutorialBlock. The object built is a
+                    // TutorialBlock created with no parent, placed in the referer's own eSpace.
+                    TutorialBlock tutorialBlock = new TutorialBlock(((ScriptNodes.ExecuteTutorialBlock)referer).OwnerESpace, null);
+                    // Standard nodes are added before returning so the new tutorial block already has a
                     // usable flow when it is shown.
-                    actionOfTheTutorial.CreateStandardNodes();
+                    tutorialBlock.CreateStandardNodes();
 
-                    return actionOfTheTutorial;
+                    return tutorialBlock;
                 }
                 #endregion
             }
