@@ -532,10 +532,9 @@ namespace ServiceStudio.Model
 
                 // Decimal
                 decimal decimalValue;
-                // NumberStyles.Integer allows no decimal point, so "1.5" fails here and becomes
-                // Text. This branch only catches whole numbers beyond the Int64 range, such as
-                // "99999999999999999999".
-                if (Decimal.TryParse(Value, System.Globalization.NumberStyles.Integer, Constants.IntegerFormatProvider, out decimalValue))
+                // The decimal point is allowed, so "1.5" is Decimal, as are whole numbers beyond
+                // the Int64 range, such as "99999999999999999999".
+                if (Decimal.TryParse(Value, System.Globalization.NumberStyles.Integer | System.Globalization.NumberStyles.AllowDecimalPoint, Constants.IntegerFormatProvider, out decimalValue))
                 {
                     return BasicTypes.GetDecimalType(OwnerESpace);
                 }
