@@ -59,8 +59,8 @@ namespace ServiceStudio.Model {
 					// owner's eSpace, so the List output still has a type.
 					return this.Owner.Type ?? BasicTypes.GetUnknownRecordListType(this.OwnerESpace);
 				});
-				// Count is declared here as Integer, while the kind lists it as LongInteger.
-				yield return new RuntimeProperty(this, this.context, "Count", false, RuntimeTypeKind.Integer);
+				// Count is declared here as LongInteger, as the kind lists it.
+				yield return new RuntimeProperty(this, this.context, "Count", false, RuntimeTypeKind.LongInteger);
 			}
 			#endregion
 		  }
