@@ -55,7 +55,7 @@ namespace ServiceStudio.Model {
                         // The name check ignores case, so "ismock" and "IsMock" count as the same
                         // parameter.
                         if (InputParameters.FirstOrDefault(p => p.Name.Equals("IsMock", StringComparison.OrdinalIgnoreCase)) == null) {
-                            OutputParameters.FirstOrDefault(p => p.Name.Equals("IsMock", StringComparison.OrdinalIgnoreCase));
+                            new GenericInputParameter(this, "IsMock");
                         }
                     }
                 }
