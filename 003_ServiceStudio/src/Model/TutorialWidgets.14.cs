@@ -265,10 +265,9 @@ namespace ServiceStudio.Model
                     typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IWidget) ||
                     typeof(Type) == typeof(SubTask))
                 {
-                    // A Text hands back the subtasks collection declared on SubTasksContainer
-                    // rather than a collection of its own. Renaming or moving that member affects
-                    // both selectors.
-                    yield return SubTasksContainer.SubTasksCollectionMetadata;
+                    // A Text has no child collection that holds these types, so nothing is
+                    // yielded, as in its GetCollectionsThatMayHaveChildrenOfType (Text.4.cs).
+                    yield break;
                 }
                 else if (typeof(Type) == typeof(ServiceStudio.Model.Interfaces.IIntermediateObject))
                 {
