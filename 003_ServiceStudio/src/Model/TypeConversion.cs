@@ -1648,10 +1648,11 @@ namespace ServiceStudio.Model {
             // AllowImplicitCastsInSubtypingConversions gets ignored when determining the CheckForImplicitCast attribute for the Is() method call
             // (that attribute value gets solely determined by the AllowImplicitCasts flag). Also, AllowImplicitCastsInSubtypingConversions is not
             // propagated to CompatibilityType parameter anywhere in the chain.
-            if (compatibilityCriteria.HasFlag(TypeCompatibility.AllowImplicitCasts) && !compatibilityCriteria.HasFlag(TypeCompatibility.AllowImplicitCastsInSubtypingConversions)) {
-                // The implicit-cast flag is removed unless the subtyping-specific flag is also
-                // set, so that source types are never implicitly cast.
+            if (compatibilityCriteria.HasFlag(TypeCompatibility.AllowImplicitCasts)) {
+                // The implicit-cast flag is replaced by the subtyping-specific flag, so that
+                // source types are never implicitly cast.
                 compatibilityCriteria &= ~TypeCompatibility.AllowImplicitCasts;
+                compatibilityCriteria |= TypeCompatibility.AllowImplicitCastsInSubtypingConversions;
             }
 
             // When checking if there is a subtyping conversion through IsSubtypeOf, we are not interested in allowing implicit casts between named and
