@@ -469,14 +469,14 @@ namespace ServiceStudio.Model
                 return base.GetExpressionCollectionId(child);
             }
             /// <summary>
-            /// The timeout expression must evaluate to an Integer. Expressions for every other
+            /// The timeout expression must evaluate to a Date Time. Expressions for every other
             /// property defer to the base class.
             /// </summary>
             public sealed override ServiceStudio.Expressions.RequiredTypes GetRequiredExpressionTypes(ServiceStudio.Model.PropertyDescriptors.IExpressionPropertyDescriptor exprProperty)
             {
                 if (exprProperty.AsPropertyDescriptor == TimeoutPropertyDescriptor)
                 {
-                    return new RequiredTypes(this.OwnerESpace, BridaNia.RuntimeCommon.TypeKind.Integer);
+                    return new RequiredTypes(this.OwnerESpace, BridaNia.RuntimeCommon.TypeKind.DateTime);
                 }
                 return base.GetRequiredExpressionTypes(exprProperty);
             }
