@@ -635,13 +635,16 @@ namespace ServiceStudio.Model
 
             internal void CleanRenderJavascriptProperties()
             {
-                // Both values are cleared together. JavaScript is taken to be non-null whenever
-                // OnRenderJavascript is; InnerRefreshState may skip creating it for some runtime
+                // Both values are cleared together. JavaScript may be null even when
+                // OnRenderJavascript is not; InnerRefreshState may skip creating it for some runtime
                 // kinds.
                 if (OnRenderJavascript != null)
                 {
                     OnRenderJavascript.SetValue(null);
-                    JavaScript.Value = null;
+                    if (JavaScript != null)
+                    {
+                        JavaScript.Value = null;
+                    }
                 }
             }
 
