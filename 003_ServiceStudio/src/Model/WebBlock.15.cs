@@ -137,10 +137,10 @@ namespace ServiceStudio.Model
 
                     foreach (var refBlock in ReferersOfType<NRWebWidgets.WebBlockInstance>())
                     {
-                        // Only block instances placed directly in a WebBlock are followed;
-                        // instances whose parent is some other node do not propagate the
+                        // Block instances placed anywhere inside a WebBlock are followed;
+                        // instances that are not inside a WebBlock do not propagate the
                         // invalidation to a block.
-                        if (refBlock.Parent is WebBlock block)
+                        if (refBlock.FindParent<WebBlock>() is WebBlock block)
                         {
                             block.RecursivelyInvalidateHasScreenDestination();
                             // The verify cache of each using block is cleared too, because
