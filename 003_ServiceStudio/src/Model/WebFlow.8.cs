@@ -184,8 +184,8 @@ namespace ServiceStudio.Model
 					// Re-verification is needed only when the count crosses between zero and one,
 					// meaning the first screen was added or the last was removed. The
 					// missing-error-handling check depends on whether any screen exists.
-					if (reason == UpdateReason.ChildCreated && NodesNotShownInESpaceTree.OfType<NRNodes.WebScreen>().IsSingle() ||
-						reason == UpdateReason.ChildDeleted && NodesNotShownInESpaceTree.OfType<NRNodes.WebScreen>().IsEmpty())
+					if (reason == UpdateReason.ChildCreated && NodesShownInESpaceTree.OfType<NRNodes.WebScreen>().IsSingle() ||
+						reason == UpdateReason.ChildDeleted && NodesShownInESpaceTree.OfType<NRNodes.WebScreen>().IsEmpty())
 					{
 						InvalidateSelfVerifyCache();
 					}
