@@ -2137,7 +2137,7 @@ namespace ServiceStudio.Model {
             lastStyleSuggestionsConsumer = key;
             lastStyleSuggestionsConsumerKind = kind;
 
-            if (styleClassSuggestions.TryGetValue(kind, out var suggestions)) {
+            if (styleClassSuggestions != null && styleClassSuggestions.TryGetValue(kind, out var suggestions)) {
                 var previousStyles = widget.GetWidgetStyleClasses();
 
                 // ToDictionary keeps the ordering of the sorted pairs in practice, and Take(5)
@@ -2303,7 +2303,7 @@ namespace ServiceStudio.Model {
         /// <summary>
         /// With generated css in use, the text passed in is taken as the generated css followed by
         /// a line break and the user css, as built by CalculateFinalCssSource. The generated text
-        /// is cut out together with the two characters after it, and the rest is stored as user
+        /// is cut out together with up to two characters after it, and the rest is stored as user
         /// css. Example: "G\r\nU" with generated "G" stores "U". If the generated text is not
         /// found, the whole value is stored as user css. This relies on the line break being
         /// exactly two characters.
@@ -2314,7 +2314,7 @@ namespace ServiceStudio.Model {
                 var s = GeneratedCssSource.GetText();
                 var start = value.IndexOf(s);
                 if (start >= 0) {
-                    v = value.Remove(start, s.Length + 2);
+                    v = value.Remove(start, Math.Min(s.Length + 2, value.Length - start));
                 }
                 SetUserCssSource(v);
             }
