@@ -182,8 +182,7 @@ namespace ServiceStudio.Model {
             // Also look at # of BuiltInKinds widgets on this widget and antecessors
             var parent = widget.Parent;
             // Starts at 1 only when this widget is a ChildWidget wrapping a non-null Widget,
-            // otherwise 0. The count is never incremented inside the loop, so every ancestor scope
-            // gets this same starting value.
+            // otherwise 0. Each ancestor that is such a ChildWidget adds 1 for the scopes above it.
             int antecessorBuiltinWidgetDescendants = (widget is ChildWidget cw && cw.Widget != null ? 1 : 0);
             while(parent != null) {
                 switch(parent) {
@@ -244,6 +243,10 @@ namespace ServiceStudio.Model {
                             });
                             break;
                         }
+                }
+
+                if(parent is ChildWidget parentChildWidget && parentChildWidget.Widget != null) {
+                    antecessorBuiltinWidgetDescendants++;
                 }
 
                 // Walks to the root; parents of other types add no scope but do not stop the walk.
