@@ -156,15 +156,15 @@ namespace ServiceStudio.Model
             #region Methods
             /// <summary>
             /// Base properties load first, then Visible and Enabled are read through the
-            /// ParentEditRecord key loader.
+            /// widget's own key.
             /// </summary>
             protected override void InitializeProperties()
             {
                 base.InitializeProperties();
                 #region Load from Xml
-                // Visible and Enabled are both read from this single loader, which is obtained
-                // with an error check against the ParentEditRecord key.
-                var loader = Key.TryGetKeyWithErrorCheck(KeyConstants.ParentEditRecord);
+                // Visible and Enabled are both read from this single loader, which is the
+                // widget's own key.
+                var loader = Key;
                 SetVisible(loader.GetString(VisiblePropertyMetadata));
                 SetEnabled(loader.GetString(EnabledPropertyMetadata));
                 #endregion
