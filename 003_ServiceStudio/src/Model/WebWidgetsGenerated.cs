@@ -346,12 +346,12 @@ namespace ServiceStudio.Model {
 					return WebWidgets.ListRecords.StartIndexCollectionMetadata;
 				return base.GetExpressionCollectionId(child);
 			}
-			// Source must be a record, empty text must be text, and line count and start index
+			// Source must be a record list, empty text must be text, and line count and start index
 			// must both be integers.
 			public override sealed RequiredTypes GetRequiredExpressionTypes(IExpressionPropertyDescriptor exprProperty) {
 				var associatedProperty = exprProperty.AsPropertyDescriptor;
 				if (associatedProperty == SourceRecordListPropertyDescriptor)
-					return new RequiredTypes(OwnerESpace, TypeKind.Record);
+					return new RequiredTypes(OwnerESpace, TypeKind.RecordList);
 				if (associatedProperty == EmptyMessagePropertyDescriptor)
 					return new RequiredTypes(OwnerESpace, TypeKind.Text);
 				if (associatedProperty == LineCountPropertyDescriptor)
