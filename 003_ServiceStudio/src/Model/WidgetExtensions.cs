@@ -86,7 +86,7 @@ namespace ServiceStudio.Model
                 switch (result)
                 {
                     case VisitorResult.Continue: break;
-                    case VisitorResult.SkipSiblings: break;
+                    case VisitorResult.SkipSiblings: return;
                     case VisitorResult.Abort: return;
                     default:
                         // If we get here, there's a case missing in the switch construct above.
