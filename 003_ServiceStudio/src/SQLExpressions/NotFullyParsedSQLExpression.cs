@@ -273,9 +273,10 @@ namespace ServiceStudio.SQLExpressions {
 			base.Validate(addMessage);
 			
 			var position = this.error.Second;
-			// The error position and this length feed the verify message's highlight range. With
-			// an empty token the length is -2, which never meets the zero check below.
-			var length = this.error.First.Length - 2;
+			// The error position and this length feed the verify message's highlight range. The
+			// token is held in quotes (SQLParser.ParseSQL), which are not highlighted; an empty
+			// token gives 0, and so does an error with no token text at all.
+			var length = Math.Max(this.error.First.Length - 2, 0);
 
 			// A zero-length error at the very end of the text would highlight nothing, so it is
 			// widened to the last character. For example, position 10 in a 10-character text
