@@ -41,6 +41,7 @@ namespace ServiceStudio.SQLExpressions
             private readonly string element;
             private readonly int fromPosition;
             private bool containsStar;
+            private readonly bool parsedStar;
 
             /// <summary>
             /// Tokens seen while at least one SELECT is open and before its FROM, keyed by symbol
@@ -84,6 +85,7 @@ namespace ServiceStudio.SQLExpressions
                 this.tokens = tokens;
                 this.outputStructures = outputStructure;
                 this.containsStar = containsStar;
+                this.parsedStar = containsStar;
 
                 this.unknownAttributeEntity = new Dictionary<int, string>();
             }
@@ -352,7 +354,7 @@ namespace ServiceStudio.SQLExpressions
                 {
                     // A query counts as a select if any token appeared between SELECT and its
                     // FROM, or if a select-list '*' was seen.
-                    return !outputStructures.IsEmpty() || ContainsStar;
+                    return !outputStructures.IsEmpty() || ContainsStar || parsedStar;
                 }
             }
 
