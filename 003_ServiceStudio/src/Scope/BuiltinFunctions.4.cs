@@ -126,7 +126,7 @@ namespace ServiceStudio.Scope
                 new BuiltinFunctionParameter( parent, context, "dt2", TypeKind.DateTime, false, "The second Date Time.", false ) },
             15019,
             "<code>DiffDays(#1982-05-19#, #1982-05-21#) = 2<br/>DiffDays(#1982-05-21#, #1982-05-19#) = -2<br/>DiffDays(#2005-05-11 00:00:00#, #2005-05-11 23:59:59#) = 0" +
-            "<br/>DiffDays(#2004-09-01#, #2004-10-01#) = 31<br/>DiffDays(#2004-09-01 23:00:00#, #2004-09-02 00:10:00#) = 1<br/>DiffDays(#2004-09-01 23:00:00#, #2004-09-02 23:30:00#) = 1" +
+            "<br/>DiffDays(#2004-09-01#, #2004-10-01#) = 30<br/>DiffDays(#2004-09-01 23:00:00#, #2004-09-02 00:10:00#) = 1<br/>DiffDays(#2004-09-01 23:00:00#, #2004-09-02 23:30:00#) = 1" +
             "<br/>DiffDays(#2014-03-30 00:00:00#, #2014-03-31 00:00:00#) = 1, assuming the GMT+1 time zone (2014 Daylight Saving Time starts in Europe on March 30 of 2014). If your server is in a different time zone, you will get different results." +
             "<br/>DiffDays(#2014-10-25 00:00:00#, #2014-10-26 00:00:00#) = 1, assuming the GMT+1 time zone (2014 Daylight Saving Time ends in Europe on October 26 of 2014). If your server is in a different time zone, you will get different results.</code>" );
 
