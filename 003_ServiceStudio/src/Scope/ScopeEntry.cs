@@ -172,13 +172,14 @@ namespace ServiceStudio.Scope
                         children.Apply(child => child.parent = this);
                         cachedChildren = children;
                     }
+                    ret = cachedChildren;
                 }
                 finally
                 {
                     OwnerESpace.ScopeModelCollectionIterationLock.ExitExclusiveOperation();
                 }
 
-                return cachedChildren;
+                return ret;
             }
         }
 
