@@ -141,7 +141,7 @@ namespace ServiceStudio.Verify
 			if ((object)msg1 == (object)msg2)
 				return true;
 
-			return msg1.Equals(msg2);
+			return (object)msg1 != null && msg1.Equals(msg2);
 		}
 
 		public static bool operator !=(TextualVerifyMessage msg1, TextualVerifyMessage msg2)
