@@ -228,9 +228,9 @@ namespace ServiceStudio.WebReferences
 								CodeParameterDeclarationExpression? inputParamField = webMethod.Parameters
 									.Where(p => !p.IsIgnored)
 									.Where(p =>
-										p.Direction == FieldDirection.Out
+										p.Direction == FieldDirection.InOut
 										|| (isInput && p.Direction == FieldDirection.In)
-										|| (!isInput && p.Direction == FieldDirection.InOut))
+										|| (!isInput && p.Direction == FieldDirection.Out))
 									.FirstOrDefault(p => p.OriginalName == parameterOriginalName);
 
 								if (inputParamField != null)
@@ -1204,13 +1204,12 @@ namespace ServiceStudio.WebReferences
 			// Is is a basic/simple type
 			TypeKind basicType = 0;
 			// An explicit DataType argument takes precedence over the CLR type name. A DataType
-			// not listed in dataTypeToTypeKind leaves basicType as Undefined and does not fall
-			// back to the CLR mapping.
+			// not listed in dataTypeToTypeKind falls back to the CLR mapping.
 			if (dataType != null)
 			{
 				dataTypeToTypeKind.TryGetValue(dataType, out basicType);
 			}
-			else
+			if (basicType == TypeKind.Undefined)
 			{
 				// Look in the .NET type collection
 				dotNetTypeToTypeKind.TryGetValue(typeRef.BaseType, out basicType);
