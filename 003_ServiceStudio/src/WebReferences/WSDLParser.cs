@@ -364,8 +364,8 @@ namespace ServiceStudio.WebReferences {
                 return null;
             }
 
-            // wsdlWebMethodInfo is dereferenced here even when it was found missing above.
-            WebReferenceMethod webRefMethod = new WebReferenceMethod(webRef, webOriginalName, description, webOriginalName, wsdlWebMethodInfo.OriginalWSDLName);
+            // When the WSDL method info is missing, the code method's original name is used instead.
+            WebReferenceMethod webRefMethod = new WebReferenceMethod(webRef, webOriginalName, description, webOriginalName, wsdlWebMethodInfo != null ? wsdlWebMethodInfo.OriginalWSDLName : webOriginalName);
 
             inParameters.Apply(delegate (MemberInfo param) {
                 WebReferenceGenericInputParameter webRefParam = new WebReferenceGenericInputParameter(webRefMethod, param.Name, FakeSystemWeb.HttpUtility.HtmlDecode(param.Description), param.OriginalName, param.OriginalNameSpace);
