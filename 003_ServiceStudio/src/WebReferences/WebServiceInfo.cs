@@ -34,6 +34,8 @@ namespace ServiceStudio.WebReferences {
 
         readonly List<Pair<MemberInfo, XmlSchemaElement>> pendingMembersToSetMaxOccurs = new List<Pair<MemberInfo, XmlSchemaElement>>();
 
+        readonly HashSet<XmlSchemaType> addedTypes = new HashSet<XmlSchemaType>();
+
         public WebServiceInfo(CodeTypeDeclaration serviceClass, ServiceDescription serviceDescription) {
             var methods = new List<WebMethodInfo>();
 
@@ -252,6 +254,9 @@ namespace ServiceStudio.WebReferences {
         void AddType(XmlSchemaType schemaType) {
             if (IsArrayItemType(schemaType)) {
                 //If it is an array item it was already added when the array element was verified.
+                return;
+            }
+            if (!this.addedTypes.Add(schemaType)) {
                 return;
             }
             string[] path;
@@ -520,9 +525,9 @@ namespace ServiceStudio.WebReferences {
 
                 var xmlAttribute = (XmlSchemaAttribute) attribute;
                 var name = (xmlAttribute.Name ?? xmlAttribute.RefName.Name).AndCheckNotEmpty();
-                // Any use other than Optional gives MinOccurs "1"; an optional attribute gives
-                // "0". MaxOccurs is always "1".
-                yield return new MemberInfo(name, name, GetDescription(xmlAttribute), null, false, xmlAttribute.Use != XmlSchemaUse.Optional ? "1" : "0", "1", null, xmlAttribute.QualifiedName.Namespace);
+                // Any use other than Optional or None gives MinOccurs "1"; an optional attribute,
+                // or one with no use given, gives "0". MaxOccurs is always "1".
+                yield return new MemberInfo(name, name, GetDescription(xmlAttribute), null, false, xmlAttribute.Use != XmlSchemaUse.Optional && xmlAttribute.Use != XmlSchemaUse.None ? "1" : "0", "1", null, xmlAttribute.QualifiedName.Namespace);
             }
         }
 
@@ -589,7 +594,9 @@ namespace ServiceStudio.WebReferences {
                         // every alternative in ChoiceFields. Its name becomes "Items" if the
                         // choice or any alternative repeats.
                         if (choice.Items.Count == 1) {
-                            yield return this.GetMembersFromParticle((XmlSchemaParticle)choice.Items[0]).Single();
+                            foreach (var alternativeMember in this.GetMembersFromParticle((XmlSchemaParticle)choice.Items[0])) {
+                                yield return alternativeMember;
+                            }
                         }
                         else {
                             // The alternatives are queued so their types are registered by the
@@ -625,17 +632,19 @@ namespace ServiceStudio.WebReferences {
         }
 
         /// <summary>
-        /// Collects element members from nested groups at any depth inside a choice. Any particle
-        /// that is not an element is treated as a group.
+        /// Collects element members from nested groups at any depth inside a choice. Wildcards
+        /// yield their own member, group references are expanded, and other particles are groups.
         /// </summary>
         IEnumerable<MemberInfo> GetChoiceChildren(XmlSchemaParticle particle) {
-            if (particle is XmlSchemaElement) {
+            if (particle is XmlSchemaElement || particle is XmlSchemaAny) {
                 foreach (var member in this.GetMembersFromParticle(particle)){
                     yield return member;
                 }
             }
             else{
-                foreach (var childParticle in ((XmlSchemaGroupBase) particle).Items.OfType<XmlSchemaParticle>()){
+                var groupRef = particle as XmlSchemaGroupRef;
+                var groupBase = groupRef != null ? groupRef.Particle : (XmlSchemaGroupBase) particle;
+                foreach (var childParticle in groupBase.Items.OfType<XmlSchemaParticle>()){
                     foreach (var member in this.GetChoiceChildren(childParticle)){
                         yield return member;
                     }
