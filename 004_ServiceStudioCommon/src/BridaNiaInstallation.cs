@@ -88,8 +88,8 @@ namespace ServiceStudio.Common {
                 using var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(GetIntegrationStudioInstallationKey(version, legacyLocation));
                 if (key != null) {
                     string value = key.GetValue("").ToString();
-                    // Only "%L" is removed, so a "%1" placeholder stays in the path.
-                    return value.Replace("%L", "");
+                    // Both the "%L" and "%1" placeholders are removed from the path.
+                    return value.Replace("%L", "").Replace("%1", "");
                 }
             } catch { }
 
