@@ -84,8 +84,8 @@ namespace ServiceStudio.Common.Concurrency {
         }
 
         public bool TryEnterUpgradeableReadLock() {
-            // An infinite timeout means this try waits like Enter and only returns true.
-            return readerWriterLock.TryEnterUpgradeableReadLock(Timeout.Infinite);
+            // A zero timeout makes this a non-blocking attempt.
+            return readerWriterLock.TryEnterUpgradeableReadLock(0);
         }
 
         public void ExitUpgradeableReadLock() {
