@@ -38,7 +38,10 @@ namespace ServiceStudio.Common
 		public static Assembly GetResourceAssembly(string resourceName)
 		{
 			resourceName = FixResourceName(resourceName);
-			Assembly cachedResourcesAssembly = resourcesAssemblies.GetValueOrDefault(resourceName);
+			Assembly cachedResourcesAssembly;
+			lock (typeof (EmbeddedResourcesProvider)) {
+				cachedResourcesAssembly = resourcesAssemblies.GetValueOrDefault(resourceName);
+			}
 			if (cachedResourcesAssembly != null)
 				return cachedResourcesAssembly;
 
