@@ -39,14 +39,16 @@ namespace ServiceStudio.Common {
         public void Write(string str, params object[] args) {
             // Write does not end a line, so following writes on the same line get no extra indent.
             WriteIndent();
-            innerWriter.Write(str, args);
+            // Without arguments the text is written as it is, not read as a format.
+            if (args.Length == 0) innerWriter.Write(str); else innerWriter.Write(str, args);
         }
 
         public void WriteLine(string str, params object[] args) {
             WriteIndent();
             // The inner writer's newline ends the line. The flag makes the next write start with
-            // an indent again.
-            innerWriter.WriteLine(str, args);
+            // an indent again. Without arguments the text is written as it is, not read as a
+            // format.
+            if (args.Length == 0) innerWriter.WriteLine(str); else innerWriter.WriteLine(str, args);
             inLineBeginning = true;
         }
 
@@ -55,7 +57,7 @@ namespace ServiceStudio.Common {
         }
 
         public void WriteLine(object obj) {
-            WriteLine(obj == null ? String.Empty : obj.ToString());
+            WriteLine("{0}", obj == null ? String.Empty : obj.ToString());
         }
 
         private void WriteIndent() {
