@@ -19,6 +19,10 @@ namespace ServiceStudio.Common.JsonConverters
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
+            if (reader.TokenType == JsonToken.Null)
+            {
+                return null;
+            }
             return ObjectKey.Parse((string)reader.Value);
         }
 
