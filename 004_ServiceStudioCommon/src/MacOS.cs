@@ -13,10 +13,10 @@ namespace ServiceStudio.Common
         private static readonly IntPtr NSRunningApplicationClass = GetNsClass("NSRunningApplication");
         private static IntPtr ActivateWithOptions = GetHandle("activateWithOptions:");
         /// <summary>
-        /// This registers a selector with the constant's name. The value sent to
-        /// activateWithOptions is that selector pointer.
+        /// The NSApplicationActivationOptions flag value (1 << 1) sent to
+        /// activateWithOptions.
         /// </summary>
-        private static IntPtr NSApplicationActivateIgnoringOtherApps = GetHandle("NSApplicationActivateIgnoringOtherApps");
+        private static IntPtr NSApplicationActivateIgnoringOtherApps = new IntPtr(1 << 1);
 
         public enum TokenElevationType : int
         {
