@@ -149,8 +149,10 @@ namespace ServiceStudio.Common.Observability
         {
             attributes ??= new Dictionary<string, object>();
 
-            AppendActivityMetadata(CurrentActivity)
-                .Apply(kv => attributes[kv.Key] = kv.Value);
+            var currentActivity = CurrentActivity;
+            if (currentActivity != null)
+                AppendActivityMetadata(currentActivity)
+                    .Apply(kv => attributes[kv.Key] = kv.Value);
 
             logger.Log(logLevel, eventInfo, () => new TelemetryParameters(attributes));
         }
