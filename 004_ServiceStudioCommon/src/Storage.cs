@@ -193,19 +193,22 @@ namespace ServiceStudio.Common
             }
 
             string path;
-            while (true)
+            lock (tempFilesByOwner)
             {
-                path = System.IO.Path.Combine(tempDir, filename);
-                if (!File.Exists(path))
+                while (true)
                 {
-                    break;
+                    path = System.IO.Path.Combine(tempDir, filename);
+                    if (!File.Exists(path) && !tempFilesByOwner.Values.Any(set => set.Any(s => s.Path == path)))
+                    {
+                        break;
+                    }
+                    // Appends an underscore before the extension until free, e.g. a.txt then a_.txt
+                    // then a__.txt.
+                    filename = $"{System.IO.Path.GetFileNameWithoutExtension(filename)}_{System.IO.Path.GetExtension(filename)}";
                 }
-                // Appends an underscore before the extension until free, e.g. a.txt then a_.txt
-                // then a__.txt.
-                filename = $"{System.IO.Path.GetFileNameWithoutExtension(filename)}_{System.IO.Path.GetExtension(filename)}";
-            }
 
-            return NewStorage(ownerGuid, path);
+                return NewStorage(ownerGuid, path);
+            }
         }
 
         private static Storage NewStorage(Guid ownerGuid, string filename)
