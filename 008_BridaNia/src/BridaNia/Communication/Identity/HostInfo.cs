@@ -83,7 +83,7 @@ namespace BridaNia.Communication.Identity
 
         public override int GetHashCode()
         {
-            return ObjectUtils.SafeGetHashCode(HostName) ^ ObjectUtils.SafeGetHashCode(PortNumber);
+            return ObjectUtils.SafeGetHashCode(HostName?.ToUpperInvariant()) ^ ObjectUtils.SafeGetHashCode(PortNumber);
         }
 
         public string GetCompleteHostName()
