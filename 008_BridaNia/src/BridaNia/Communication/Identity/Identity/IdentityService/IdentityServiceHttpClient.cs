@@ -140,12 +140,11 @@ namespace BridaNia.Communication.Identity.Identity.IdentityService
         }
 
         /// <summary>
-        /// Disposes the token manager of the shared ForServiceStudio instance, not this instance's
-        /// own, so disposing any client affects the shared one.
+        /// Disposes this instance's own token manager.
         /// </summary>
         public void Dispose()
         {
-            ForServiceStudio?.TokenManager?.Dispose();
+            tokenManager?.Dispose();
         }
     }
 }
