@@ -41,10 +41,10 @@ namespace BridaNia.Communication.Identity.Identity
 
        internal bool TryFindToken(ILoginInfoBase loginInfo, string[] scopes, out IdentityToken value, out ClientCredentials tokenKey, bool allowSystemUsers = false)
         {
-            // Only sorts when allowSystemUsers is set; otherwise the caller's order must already
-            // match the stored sorted order. Host and user match ignore case, but scopes match
+            // Scopes are sorted the same way as when stored so the caller's order does not matter.
+            // Host and user match ignore case, but scopes match
             // exactly.
-            var sortedScopes = allowSystemUsers ? scopes.OrderBy(s => s, StringComparer.OrdinalIgnoreCase).ToArray() : scopes;
+            var sortedScopes = scopes.IsNullOrEmpty() ? scopes : scopes.OrderBy(s => s, StringComparer.OrdinalIgnoreCase).ToArray();
 
             tokenKey = _repository.Keys.Where(key =>
                     key.ClientId.Equals(loginInfo.HostInfo.HostName, System.StringComparison.InvariantCultureIgnoreCase)
