@@ -58,7 +58,7 @@ namespace BridaNia.Communication.Identity.Login
 
         public override int GetHashCode()
         {
-            return ObjectUtils.SafeGetHashCode(this.HostInfo) ^ ObjectUtils.SafeGetHashCode(this.UserName) ^ ObjectUtils.SafeGetHashCode(this.Secret);
+            return ObjectUtils.SafeGetHashCode(this.HostInfo) ^ (this.UserName == null ? 0 : StringComparer.InvariantCultureIgnoreCase.GetHashCode(this.UserName)) ^ ObjectUtils.SafeGetHashCode(this.Secret);
         }
 
         public virtual object Clone()
