@@ -210,8 +210,8 @@ namespace ServiceStudio.Plugin.ScreenTemplates.Commands
             {
                 // These are deferred queries and are evaluated only when the telemetry event reads
                 // them.
-                var screenCompositionSelectedElements = screenCompositionElements.Where(sce => sce.Selected).Select(sce => sce.TargetComponentName);
-                var screenCompositionNonSelectedElements = screenCompositionElements.Where(sce => !sce.Selected).Select(sce => sce.TargetComponentName);
+                var screenCompositionSelectedElements = screenCompositionElements?.Where(sce => sce.Selected).Select(sce => sce.TargetComponentName);
+                var screenCompositionNonSelectedElements = screenCompositionElements?.Where(sce => !sce.Selected).Select(sce => sce.TargetComponentName);
 
                 if (!screenCompositionElements.IsNullOrEmpty())
                 {
