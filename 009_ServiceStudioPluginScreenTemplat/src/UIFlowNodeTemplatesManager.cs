@@ -51,9 +51,9 @@ namespace ServiceStudio.Plugin.ScreenTemplates
 
         public void LoadModules(IWorkspace workspace, IEnumerable<ScreenTemplate> templatesBundles)
         {
-            // The returned iterator is never enumerated here, so no bundle is opened and no
-            // templates are unregistered by this call.
-            var templateNodesEnumeration = GetTemplateNodes(workspace, templatesBundles, false);
+            // The iterator is enumerated here, so the chosen templates' bundles are loaded into
+            // memory now, up to the first template that cannot be read.
+            var templateNodesEnumeration = GetTemplateNodes(workspace, templatesBundles, false).ToList();
         }
 
         /// <summary>
