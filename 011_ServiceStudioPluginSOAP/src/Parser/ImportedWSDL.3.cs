@@ -446,7 +446,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                     {
                         foreach (Feature.FeatureType childFeatureUsed in structureFeaturesDictionary[childStructure])
                         {
-                            if (!structureFeaturesFromChildrenDictionary.ContainsKey(baseStructure))
+                            if (!structureFeaturesFromChildrenDictionary.ContainsKey(baseStructure) || !structureFeaturesFromChildrenDictionary[baseStructure].Contains(childFeatureUsed))
                             {
                                 RegisterFeatureUsageFromChildren(baseStructure, childFeatureUsed);
                                 usageChange = true;
@@ -459,7 +459,7 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                     {
                         foreach (Feature.FeatureType childAttrFeatureUsed in structureFeaturesInAttributesDictionary[childStructure])
                         {
-                            if (!structureFeaturesFromChildrenDictionary.ContainsKey(baseStructure))
+                            if (!structureFeaturesFromChildrenDictionary.ContainsKey(baseStructure) || !structureFeaturesFromChildrenDictionary[baseStructure].Contains(childAttrFeatureUsed))
                             {
                                 RegisterFeatureUsageFromChildren(baseStructure, childAttrFeatureUsed);
                                 usageChange = true;
