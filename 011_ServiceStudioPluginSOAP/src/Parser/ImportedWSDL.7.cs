@@ -156,13 +156,13 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                     // yields namespace "ns" and type "Item[2]". The prefix is kept as written and
                     // is not resolved to a URI here.
                     int colonIndex = arrayTypeAttribute.Value.LastIndexOf(':');
-                    string @namespace = arrayTypeAttribute.Value.Substring(0, colonIndex);
+                    string @namespace = colonIndex >= 0 ? arrayTypeAttribute.Value.Substring(0, colonIndex) : string.Empty;
                     string arrayType = arrayTypeAttribute.Value.Substring(colonIndex + 1);
                     // The type name ends at the first '[', so "Item[2]" and "Item[][3]" both give
                     // "Item"; whether the array has more than one dimension is decided separately
                     // by the regular expressions.
                     int bracketIndex = arrayType.IndexOf('[');
-                    XmlQualifiedName qualifiedTypeName = new XmlQualifiedName(arrayType.Substring(0, bracketIndex), @namespace);
+                    XmlQualifiedName qualifiedTypeName = new XmlQualifiedName(bracketIndex >= 0 ? arrayType.Substring(0, bracketIndex) : arrayType, @namespace);
                     soapArrays.Add(new SoapArrayDefinition
                     {
                         QualifiedName = qualifiedName,
