@@ -341,9 +341,9 @@ namespace ServiceStudio.Plugin.SOAP.Parser
                 // A group matches only when both the local name and the namespace agree with the
                 // reference.
                 result = allSchemasThatMightContainSchemaGroup
-                            .SelectMany(schema => schema.Items.OfType<XmlSchemaGroup>())
-                            .FirstOrDefault(
-                                group => (group.Name == groupName) && (group.QualifiedName.Namespace == groupNamespace));
+                            .SelectMany(schema => schema.Items.OfType<XmlSchemaGroup>()
+                                .Where(group => (group.Name == groupName) && ((schema.TargetNamespace ?? string.Empty) == groupNamespace)))
+                            .FirstOrDefault();
             }
 
             if (result == null)
