@@ -49,12 +49,13 @@ internal static class SubmitFeedbackAttachedFiles
                     };
 
                     process.Start();
+                    process.BeginOutputReadLine();
                     // The three-minute wait does not kill the process; if it is still running,
                     // reading ExitCode throws and the catch below reports it.
                     process.WaitForExit((int)TimeSpan.FromMinutes(3).TotalMilliseconds);
 
-                    // Standard output is redirected but never read, so a tool that writes a lot to
-                    // it could block before exiting.
+                    // Standard output is redirected and drained in the background, and its content
+                    // is discarded.
                     string stderr = process.StandardError.ReadToEnd();
                     if (process.ExitCode != 0)
                     {
