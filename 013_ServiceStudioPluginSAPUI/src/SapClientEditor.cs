@@ -444,9 +444,10 @@ namespace ServiceStudio.Plugin.SAP.UI
                 functionLookup.Clear();
                 return;
             }
-            // Every function is boxed once. ToDictionary throws if two functions share a BapiName,
-            // and a repeated name with a different group would trigger that.
+            // Every function is boxed once. When a BapiName repeats under another group, only its
+            // first entry is kept, so the keys stay unique.
             functionLookup = GetAllFunctions(workspace)
+                .GroupBy(fn => fn.BapiName).Select(g => g.First())
                 .Select(fn => new BoxFunctionNode(fn, isUpdate && ExistingFunctions.Contains(fn.BapiName)))
                 .ToDictionary(fn => fn.Node.BapiName);
         }
