@@ -47,8 +47,8 @@ namespace ServiceStudio.Plugin.SAP
             }
 
             // Every connection setting of the parent client is copied into the dialog context, so
-            // the dialog opens prefilled; the Value accesses assume the numeric client properties
-            // are set.
+            // the dialog opens prefilled; an unset numeric property is read as its declared
+            // default.
             Parent.UiContext = CreateSapUiContext((ICustomClient)parent);
             Parent.CommandResult = e.Result;
             // The client editor runs the add flow, and CommandResult set above gives it the result
@@ -92,14 +92,14 @@ namespace ServiceStudio.Plugin.SAP
                 AppServerHost = SapClientDescriptor.AppServerHostProperty.GetValue(client),
                 AliasUser = SapClientDescriptor.AliasUserProperty.GetValue(client),
                 Codepage = SapClientDescriptor.CodepageProperty.GetValue(client),
-                IdleCheckTime = SapClientDescriptor.IdleCheckTimeProperty.GetValue(client).Value,
+                IdleCheckTime = SapClientDescriptor.IdleCheckTimeProperty.GetValue(client) ?? SapClientDescriptor.IdleCheckTimeProperty.DefaultValue.Value,
                 InstanceNumber = SapClientDescriptor.InstanceNumberProperty.GetValue(client),
                 Language = SapClientDescriptor.LanguageProperty.GetValue(client),
-                MaxPoolWaitTime = SapClientDescriptor.MaxPoolWaitTimeProperty.GetValue(client).Value,
+                MaxPoolWaitTime = SapClientDescriptor.MaxPoolWaitTimeProperty.GetValue(client) ?? SapClientDescriptor.MaxPoolWaitTimeProperty.DefaultValue.Value,
                 Password = SapClientDescriptor.PasswordProperty.GetValue(client),
-                PeakLimit = SapClientDescriptor.PeakLimitProperty.GetValue(client).Value,
-                PoolIdleTimeout = SapClientDescriptor.PoolIdleTimeoutProperty.GetValue(client).Value,
-                PoolSize = SapClientDescriptor.PoolSizeProperty.GetValue(client).Value,
+                PeakLimit = SapClientDescriptor.PeakLimitProperty.GetValue(client) ?? SapClientDescriptor.PeakLimitProperty.DefaultValue.Value,
+                PoolIdleTimeout = SapClientDescriptor.PoolIdleTimeoutProperty.GetValue(client) ?? SapClientDescriptor.PoolIdleTimeoutProperty.DefaultValue.Value,
+                PoolSize = SapClientDescriptor.PoolSizeProperty.GetValue(client) ?? SapClientDescriptor.PoolSizeProperty.DefaultValue.Value,
                 SAPRouter = SapClientDescriptor.SAPRouterProperty.GetValue(client),
                 SapSSOTicket = SapClientDescriptor.SAPSSOTicketProperty.GetValue(client),
                 SystemId = SapClientDescriptor.SystemIdProperty.GetValue(client),

@@ -36,22 +36,22 @@ namespace ServiceStudio.Plugin.SAP.Commands
 
 		UIContext GetDialogContext(ICustomClient client)
 		{
-			// The nullable numeric properties are read with .Value, which throws if any of them
-			// has no value.
+			// An unset numeric property is read as its declared default, which the host applies
+			// to an unset value.
 			UIContext uiContext = new UIContext
 			{
 				ConfigConnection = true,
 				AppServerHost = SapClientDescriptor.AppServerHostProperty.GetValue(client),
 				AliasUser = SapClientDescriptor.AliasUserProperty.GetValue(client),
 				Codepage = SapClientDescriptor.CodepageProperty.GetValue(client),
-				IdleCheckTime = SapClientDescriptor.IdleCheckTimeProperty.GetValue(client).Value,
+				IdleCheckTime = SapClientDescriptor.IdleCheckTimeProperty.GetValue(client) ?? SapClientDescriptor.IdleCheckTimeProperty.DefaultValue.Value,
 				InstanceNumber = SapClientDescriptor.InstanceNumberProperty.GetValue(client),
 				Language = SapClientDescriptor.LanguageProperty.GetValue(client),
-				MaxPoolWaitTime = SapClientDescriptor.MaxPoolWaitTimeProperty.GetValue(client).Value,
+				MaxPoolWaitTime = SapClientDescriptor.MaxPoolWaitTimeProperty.GetValue(client) ?? SapClientDescriptor.MaxPoolWaitTimeProperty.DefaultValue.Value,
 				Password = SapClientDescriptor.PasswordProperty.GetValue(client),
-				PeakLimit = SapClientDescriptor.PeakLimitProperty.GetValue(client).Value,
-				PoolIdleTimeout = SapClientDescriptor.PoolIdleTimeoutProperty.GetValue(client).Value,
-				PoolSize = SapClientDescriptor.PoolSizeProperty.GetValue(client).Value,
+				PeakLimit = SapClientDescriptor.PeakLimitProperty.GetValue(client) ?? SapClientDescriptor.PeakLimitProperty.DefaultValue.Value,
+				PoolIdleTimeout = SapClientDescriptor.PoolIdleTimeoutProperty.GetValue(client) ?? SapClientDescriptor.PoolIdleTimeoutProperty.DefaultValue.Value,
+				PoolSize = SapClientDescriptor.PoolSizeProperty.GetValue(client) ?? SapClientDescriptor.PoolSizeProperty.DefaultValue.Value,
 				SAPRouter = SapClientDescriptor.SAPRouterProperty.GetValue(client),
 				SapSSOTicket = SapClientDescriptor.SAPSSOTicketProperty.GetValue(client),
 				SystemId = SapClientDescriptor.SystemIdProperty.GetValue(client),
