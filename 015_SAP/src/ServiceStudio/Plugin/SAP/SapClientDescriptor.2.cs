@@ -314,7 +314,7 @@ namespace ServiceStudio.Plugin.SAP
 			this.CachedDefinition.RegisterProperty<ISapClient>(c => c.Language).Concrete(
 					p => p.Property<ISapClientDescriptor>(d => d.Language, p.ValidationValueMaxLength(2), p.ValidationDisableSpellCheck(), p.CategorizedAs("SAP RFM Settings"), p.Caption("Language"), p.DisplayName("p0008"), p.Localizable(), p.SetSortOrder(8)));
 			this.CachedDefinition.RegisterProperty<ISapClient>(c => c.AliasUser).Concrete(
-					p => p.Property<ISapClientDescriptor>(d => d.AliasUser, p.ValidationValueMaxLength(1), p.ValidationDisableSpellCheck(), p.CategorizedAs("SAP RFM Settings"), p.Caption("Alias User"), p.DisplayName("p0009"), p.Localizable(), p.SetSortOrder(9)));
+					p => p.Property<ISapClientDescriptor>(d => d.AliasUser, p.ValidationDisableSpellCheck(), p.CategorizedAs("SAP RFM Settings"), p.Caption("Alias User"), p.DisplayName("p0009"), p.Localizable(), p.SetSortOrder(9)));
 			this.CachedDefinition.RegisterProperty<ISapClient>(c => c.User).Concrete(
 					p => p.Property<ISapClientDescriptor>(d => d.User, p.ValidationDisableSpellCheck(), p.CategorizedAs("SAP RFM Settings"), p.Caption("User"), p.DisplayName("p0010"), p.Localizable(), p.SetSortOrder(10)));
 			this.CachedDefinition.RegisterProperty<ISapClient>(c => c.Password).Concrete(
