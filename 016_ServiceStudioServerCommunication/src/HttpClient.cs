@@ -162,10 +162,10 @@ namespace ServiceStudio.ServerCommunications.API
                     error = ex;
                 }
 
-                if (error != null && canRetry == true)
+                if (error != null && canRetry == true && retryCount == 0)
                 {
                     //Wait for retryDelay Milliseconds before retrying
-                    Task.Delay(retryDelay);
+                    Thread.Sleep(retryDelay);
                 }
 
                 // On success the loop exits at once, so error is null and the response is
