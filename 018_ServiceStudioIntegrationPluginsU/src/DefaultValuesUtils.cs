@@ -49,8 +49,8 @@ namespace ServiceStudio.IntegrationPlugins.Utils
             switch (typeKind)
             {
                 case TypeKind.Text:
-                    // Text is passed through unquoted, while Phone below gets wrapped in quotes.
-                    defaultExpressionText = defaultValue;
+                    // Text is wrapped in quotes, like Phone below.
+                    defaultExpressionText = "\"" + defaultValue + "\"";
                     break;
                 case TypeKind.Phone:
                     defaultExpressionText = "\"" + defaultValue + "\"";
@@ -91,10 +91,10 @@ namespace ServiceStudio.IntegrationPlugins.Utils
                 case TypeKind.Time:
                     if (System.DateTime.TryParse(defaultValue, out System.DateTime time))
                     {
-                        // An explicit "+" offset makes TryParse return local time, so it is
-                        // shifted to UTC before formatting. Other inputs are formatted exactly as
-                        // parsed.
-                        if (defaultValue.Contains("+")) time = time.ToUniversalTime();
+                        // An explicit offset or UTC marker makes TryParse return local time, so it
+                        // is shifted to UTC before formatting. Other inputs are formatted exactly
+                        // as parsed.
+                        if (time.Kind == System.DateTimeKind.Local) time = time.ToUniversalTime();
                         // For DateTime, "2021-03-05T07:08:09" becomes "#2021-3-5 7:8:9#", with no
                         // zero padding.
                         defaultExpressionText = time.ToString(typeKindToDateFormat[typeKind]);

@@ -26,7 +26,7 @@ public class DefaultValuesUtilsTests
     }
 
     [Theory]
-    [InlineData(TypeKind.Text, "abc", "abc")]
+    [InlineData(TypeKind.Text, "abc", "\"abc\"")]
     [InlineData(TypeKind.Phone, "555 1234", "\"555 1234\"")]
     [InlineData(TypeKind.Boolean, "TRUE", "True")]
     [InlineData(TypeKind.Boolean, "0", "False")]
