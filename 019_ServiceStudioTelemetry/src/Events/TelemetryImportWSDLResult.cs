@@ -148,13 +148,16 @@ namespace ServiceStudio.Telemetry.Events {
                                         int MultidimensionalArrays = 0,
                                         int SoapFaults = 0,
                                         bool WsAddressing = false) : this() {
-            // Result is assigned after this, so it ends up as the parsed result argument even when
-            // invalid is true, until UpdateResult runs again.
+            // Result is assigned after this from the result argument, and is then forced to Error
+            // when invalid is true.
             Invalid = invalid;
             Refresh = refresh;
             // Enum.Parse is case-sensitive and throws ArgumentException for any name not in
             // ImportWSDLResult, so the default "Success" must stay a valid name.
             SetResult(result);
+            if (invalid) {
+                UpdateResult();
+            }
             SetSoapVersion(soapVersion);
             // Collections start empty, not null, so the payload has empty arrays until set.
             SoapSelectedVersion = string.Empty;
