@@ -80,7 +80,7 @@ namespace CodeGeneration
                 throw new InvalidOperationException("Builtin function '" + Name+"' does not have the type defined");
             }
 
-            foreach (XElement paramElem in elem.Elements("Parameter"))
+            foreach (XElement paramElem in elem.Elements().Where(e => e.Name == "Parameter" || e.Name == "Variables.GenericOutputParameter"))
             {
                 if (paramElem.Name == "Variables.GenericOutputParameter")
                 {
