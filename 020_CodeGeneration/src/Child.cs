@@ -102,12 +102,13 @@ namespace CodeGeneration
                 if (!docSummary.HasValue)
                 {
                     // Doc summary override
+                    docSummary = false;
                     for (var obj = Owner; obj != null; obj = obj.GetBaseTypeObject())
                     {
                         var originalChild = obj.SharedChildren.FirstOrDefault(c => c.PropertyName == PropertyName);
                         if (originalChild != null)
                         {
-                            docName = originalChild.DocName;
+                            docSummary = originalChild.DocSummary;
                             break;
                         }
                     }
