@@ -180,9 +180,9 @@ namespace CodeGeneration {
                     invalidateAction = "o." + InvalidateMethod;
                 } else {
                     invalidationList = StringUtils.F("ReferersOfType<{0}>()", owner.FullName);
-                    // For referer events on other left parts, the action is always the verify
-                    // cache invalidation, whatever the dependency type.
-                    invalidateAction = "o.InvalidateSelfVerifyCache()";
+                    // For referer events on other left parts, the action invalidates what the
+                    // dependency type requires.
+                    invalidateAction = "o." + InvalidateMethod;
                 }
             } else {
                 throw new InvalidOperationException("Unkwnown event type: " + eventType);
