@@ -50,9 +50,9 @@ namespace CodeGeneration {
         public static void InsertBefore<Type>(this List<Type> list, Type newElement, Type existingElement)
         {
             var existingPosition = list.IndexOf(existingElement);
-            // The insert index is the existing index minus one, floored at 0. Example: existing at
-            // 3 puts the new element at 2.
-            list.Insert(Math.Max(0, existingPosition - 1), newElement);
+            // The insert index is the existing index, floored at 0. Example: existing at
+            // 3 puts the new element at 3, directly before it.
+            list.Insert(Math.Max(0, existingPosition), newElement);
         }
     }
 
