@@ -293,6 +293,12 @@ namespace CodeGeneration
             return null;
         }
 
+        private Interface LookupOrNull(string name, string currentNamespace)
+        {
+            try { return Lookup(name, currentNamespace); }
+            catch (KeyNotFoundException) { return null; }
+        }
+
         private void CreateInterface(XElement element, string currentNamespace)
         {
             var name = element.Attribute(NameAttrName).Value;
@@ -1137,7 +1143,7 @@ namespace CodeGeneration
                 foreach (var pair in this.propertiesCustomizations.Where(c => c.Value.Add != null))
                 {
                     var customization = pair.Value;
-                    var type = (Type)this.api.Lookup(customization.Type, this.api.BaseNamespace) ?? new CSharpType(customization.Type);
+                    var type = (Type)this.api.LookupOrNull(customization.Type, this.api.BaseNamespace) ?? new CSharpType(customization.Type);
                     yield return new Property(
                         owner: this,
                         name: pair.Value.Name,
@@ -1298,7 +1304,7 @@ namespace CodeGeneration
                 foreach (var pair in this.childrenCustomizations.Where(c => c.Value.Add != null))
                 {
                     var customization = pair.Value;
-                    var type = (Type)this.api.Lookup(customization.Type, this.api.BaseNamespace) ?? new CSharpType(customization.Type);
+                    var type = (Type)this.api.LookupOrNull(customization.Type, this.api.BaseNamespace) ?? new CSharpType(customization.Type);
                     yield return new Child(this, pair.Value.Name, Enumerable.Empty<CodeGeneration.Child>(), type,
                         isReadOnly: customization.IsReadOnly == true,
                         isSupported: true,
