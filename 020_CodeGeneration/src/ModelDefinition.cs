@@ -267,6 +267,7 @@ namespace CodeGeneration
             // Objects getter throws for any caller that reads it while the definitions are still
             // being built.
             ModelDefinition.allObjectsLoaded = false;
+            typesImplementedByChildrenInitialized = false;
 
             objects = new OrderRespectingDictionary<string, ObjectDefinition>();
             objectsById = new Dictionary<ModelObjects, ObjectDefinition>();
@@ -487,9 +488,8 @@ namespace CodeGeneration
             // Every nested check must pass. Any mismatch falls through to return false.
             if (alreadyLoaded)
             {
-                // A non-null naming is accepted whenever a naming is already stored, even if it is
-                // a different instance.
-                if (naming == null || ModelDefinition.Naming != null)
+                // A non-null naming is accepted only when it is the naming already stored.
+                if (naming == null || naming == ModelDefinition.Naming)
                 {
                     if (forCompiler == ModelDefinition.ForCompiler)
                     {
@@ -516,8 +516,7 @@ namespace CodeGeneration
         }
 
         /// <summary>
-        /// This flag is never reset by Load, so the propagation runs at most once per process, even
-        /// after the model is reloaded.
+        /// This flag is reset by Load, so the propagation runs at most once per loaded model.
         /// </summary>
         private static bool typesImplementedByChildrenInitialized = false;
 
