@@ -238,13 +238,15 @@ namespace CodeGeneration
                     // without setting NameOverride.
                     if (ModelDefinition.ForCompiler)
                     {
+                        if (defaultValue.IsEmpty())
+                            nameOverrideString = "null";
                         if (!alternateProperty.IsEmpty())
-                            nameOverrideString = GetNameOverride(alternateProperty, nameOverrideString, alternatePrefix, alternatePrefixConstRef, alternateSuffix, alternateSuffixConstRef,
+                            nameOverrideString = GetNameOverride(alternateProperty, nameOverrideString, alternatePrefix, "\"" + alternatePrefix + "\"", alternateSuffix, "\"" + alternateSuffix + "\"",
                                                                  true, false, compilerUsePreviousValueConstant, false, useOriginalName, usePluralForm);
-                        CompilerNameOverride = GetNameOverride(property, "null", prefix, "\"" + prefix + "\"", suffix, "\"" + suffix + "\"",
+                        CompilerNameOverride = GetNameOverride(property, nameOverrideString, prefix, "\"" + prefix + "\"", suffix, "\"" + suffix + "\"",
                                                                 true, false, false, false, useOriginalName, usePluralForm);
-                        // This call differs from the one above only in the flag that selects the
-                        // parent form.
+                        // This call differs from the one above in the flag that selects the
+                        // parent form, and it keeps null as its fallback.
                         CompilerParentNameOverride = GetNameOverride(property, "null", prefix, "\"" + prefix + "\"", suffix, "\"" + suffix + "\"",
                                                                         true, false, false, true, useOriginalName, usePluralForm);
                         // The Names constants above were still registered, even though the
