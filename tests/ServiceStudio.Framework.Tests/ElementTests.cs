@@ -135,4 +135,15 @@ public class ElementTests
 
         Assert.Same(unknownRecord, ((ServiceStudio.Model.ListType)table.Type).ElementType);
     }
+
+    [Fact]
+    public void AJavaScriptNodeNamingAnUnknownParameterTakesItsSource()
+    {
+        var eSpace = Host.Get<IESpaceServices>().CreateESpace(SegmentationKind.CrossDevice, "Scripts", null, false, null);
+        var js = new ServiceStudio.Model.NRNodes.JavascriptNode((ServiceStudio.Model.AbstractFlow)eSpace.CreateClientAction("Run"), "Script");
+
+        js.SetJsSource("$parameters.Missing");
+
+        Assert.NotNull(js.JsSource);
+    }
 }

@@ -220,4 +220,22 @@ public class ModuleTests
         Assert.Equal("{Order}.[Sum]", Assert.Single(Replacements("\"{Order}.[Total], {Order}.[Total] DESC\"")).Value);
         Assert.Equal("{Order}.[Sum]", Assert.Single(Replacements("\"{Order}.[Total]\" + \"{Order}.[Total]\"")).Value);
     }
+
+    [Fact]
+    public void ATestQueryReplyWithoutATableHasNoRowsAndAShortRowReadsEmpty()
+    {
+        Assert.Equal(0, new QueryResult("<result/>").RowCount);
+        var table = new QueryResult("<table><tr><th>Id</th><th>Name</th></tr><tr><td>1</td></tr></table>");
+        Assert.Equal(new[] { "1", "" }, Assert.Single(table.GetRows(new[] { "Id", "Name" })));
+    }
+
+    [Fact]
+    public void AMissingVerifyMessageComparesUnequalToAnother()
+    {
+        TextualVerifyMessage none = null;
+        ModelFeatureVerifyMessage noFeature = null;
+
+        Assert.False(none == new TextualVerifyMessage());
+        Assert.False(noFeature == new ModelFeatureVerifyMessage());
+    }
 }

@@ -33,6 +33,19 @@ public class HttpClientTests : IClassFixture<PlatformServerFixture>
         Assert.Throws<NotFoundException>(() => client.Get(new HttpRequestParameters(At("/server.api/v1/nothing-here"))));
     }
 
+    [Fact]
+    public void AServerErrorIsRetriedOnceAfterWaitingTheRequestTimeout()
+    {
+        var client = new HttpClient(HttpClientInvoker.CreateWithoutProxy(), new SilentTracer());
+        var timeout = TimeSpan.FromSeconds(2);
+        // The stand-in answers an operation it does not serve with a SOAP fault and status 500.
+        var call = System.Text.Encoding.UTF8.GetBytes("<Envelope xmlns='http://schemas.xmlsoap.org/soap/envelope/'><Body><Nothing/></Body></Envelope>");
+        var watch = Stopwatch.StartNew();
+
+        Assert.Throws<InternalServerErrorException>(() => client.Post(new HttpRequestParameters(new Uri("http://" + server.Host + "/ServiceCenter/ServiceStudio.asmx"), call, timeout: timeout)));
+        Assert.InRange(watch.Elapsed, timeout, 2 * timeout);
+    }
+
     /// <summary>Runs what it is given; an error goes to the fallback, or out when there is none.</summary>
     private sealed class RunningExecutionProvider : IExecutionProvider
     {
