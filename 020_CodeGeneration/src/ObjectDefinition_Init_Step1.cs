@@ -533,9 +533,9 @@ namespace CodeGeneration {
                             }
                         }
                         else {
-                            // This lookup searches the referenced object's own children, so it
-                            // finds the child itself and never throws.
-                            if(referenceableObject.AllChildrenIncludingBase.FirstOrDefault(c => c.PropertyName == child.PropertyName) == null) {
+                            // This lookup searches this reference element's children for a child
+                            // mirroring the one in the signature.
+                            if(AllChildrenIncludingBase.FirstOrDefault(c => c.PropertyName == child.PropertyName) == null) {
                                 throw new InvalidOperationException(FullName + " must have the child " + child.PropertyName + " because it isn't excluded from the signature");
                             }
                         }
