@@ -2080,7 +2080,7 @@ namespace CodeGeneration
                 }
                 else
                 {
-                    value = loader + ".LoadReference<" + safeTypeName + ">(this, " + loadedFrom + ")";
+                    value = loader + ".LoadReference<" + SafeTypeName + ">(this, " + loadedFrom + ")";
                 }
             }
             else if (PropertyType == PropertyType.Enumeration)
