@@ -81,6 +81,7 @@ namespace BridaNia.HubEdition.OSPTool
 			catch (WebException ex)
 			{
 				errorMsg = ex.Message;
+				ex.Response?.Close();
 				return ex.Status;
 			}
 			finally
