@@ -74,7 +74,7 @@ namespace BridaNia.HubEdition.OSPTool.CommandLine
                     return ExitCode.PublishLicensingError;
                 }
 
-                if (allMessages.State == "error")
+                if (msgs.State == "error")
                 {
                     printer.Flush();
                     OSTrace.Error("Error '{0}': {1}", ExitCode.UnhandledGenericException, allMessages.Messages.Filter(HEMessageType.Error).ToArray().ToString());
