@@ -168,9 +168,9 @@ namespace BridaNia.HubEdition.OSPTool.CommandLine
             int solutionPublicationId, int lastSeenMessageId)
         {
 
-            // With waiting on, it keeps fetching from the same last-seen id until
-            // ASYNC_TIMEOUT_SEC elapses, so batches accumulate in one list; without waiting, it
-            // makes a single fetch.
+            // With waiting on, it keeps fetching from the last id seen until the state is done or
+            // error or ASYNC_TIMEOUT_SEC elapses, so batches accumulate in one list under the
+            // latest header; without waiting, it makes a single fetch.
             var messages = new PublishMessages();
             var startTime = DateTime.Now;
             do
@@ -179,14 +179,26 @@ namespace BridaNia.HubEdition.OSPTool.CommandLine
                     login.Password,
                     solutionPublicationId,
                     lastSeenMessageId);
-                var lastMessagesList = txt.ToHEMessageArrayList();
-                messages.AddRange(lastMessagesList);
+                var lastMessagesList = new PublishMessages();
+                lastMessagesList.AddRange(txt.ToHEMessageArrayList());
+                if (messages.Count == 0)
+                {
+                    messages.AddRange(lastMessagesList);
+                }
+                else
+                {
+                    messages[0] = lastMessagesList.ExtractHeader();
+                    messages.AddRange(lastMessagesList.Messages);
+                }
                 OSTrace.Debug("LastSeenMessageId: " + lastSeenMessageId);
                 if (!waitForCompletion)
                     break;
+                lastSeenMessageId = lastMessagesList.LastMessageId;
+                var state = lastMessagesList.State;
+                if (state == "done" || state == "error")
+                    break;
             } while (TimeSpan.FromSeconds(ASYNC_TIMEOUT_SEC) > DateTime.Now - startTime);
-            // Overwrites the first header's ExtraInfo with the publication id.
-            messages.ExtractHeader().SetValue("ExtraInfo", solutionPublicationId.ToString());
+            // The header keeps the "lastId|state" ExtraInfo of the latest batch.
             return messages;
         }
     }
