@@ -103,6 +103,12 @@ namespace BridaNia.HubEdition.OSPTool
             FormClosing -= Publish_FormClosing;
 
             operationInProgress = false;
+            if (runner != null)
+            {
+                runner.OnMessage -= AddPublishMessage;
+                runner.OnConfigurationNeeded -= ShowConfigurationButtons;
+                runner.OnConfirmationNeeded -= ShowConfirmationButtons;
+            }
             Close();
             login.Show();
         }
@@ -236,6 +242,7 @@ namespace BridaNia.HubEdition.OSPTool
         #region Message Options (Done in Sync)
         private void SyncAddPublishMessage(Runner.MessageHandler handler)
         {
+            pictureBoxProcessing.Visible = true;
             HEMessage message = handler.Message;
 
             int imageIndex = ImageIndexError;
@@ -317,7 +324,6 @@ namespace BridaNia.HubEdition.OSPTool
         /// </summary>
         public void AddPublishMessage(Runner.MessageHandler handler)
         {
-            pictureBoxProcessing.Visible = true;
             if (IsHandleCreated && !IsDisposed)
             {
                 Invoke(new SyncAddPublishMessageDelegate(SyncAddPublishMessage), handler);
@@ -392,7 +398,7 @@ namespace BridaNia.HubEdition.OSPTool
         // Shows config buttons (syncing if needed)
         public void ShowConfigurationButtons(Runner.ConfigurationHandler handler)
         {
-            pictureBoxProcessing.Visible = false;
+            DisableProcessing();
             if (IsHandleCreated && !IsDisposed)
             {
                 Invoke(new SyncShowDelegate(SyncShowConfigurationButtons), true);
@@ -406,7 +412,7 @@ namespace BridaNia.HubEdition.OSPTool
         // Shows confirmation button pair (syncing if needed)
         public void ShowConfirmationButtons(Runner.ConfirmationHandler handler)
         {
-            pictureBoxProcessing.Visible = false;
+            DisableProcessing();
             if (IsHandleCreated && !IsDisposed)
             {
                 Invoke(new SyncShowDelegate(SyncShowConfirmationButtons), true);
