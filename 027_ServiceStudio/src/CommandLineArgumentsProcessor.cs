@@ -32,9 +32,14 @@ namespace ServiceStudio
             //Custom protocol links are handled by the OS as if service studio.exe was being executed with an argument of the link
             //Parse custom protocol launches to make them simulate command line execution
             ProcessCustomProtocolArgs(ref args);
+            if (args.Length == 0)
+            {
+                showSplash = true;
+                return;
+            }
 
-            // After rewriting, a protocol link that produced no tokens leaves args empty, and this
-            // index then throws.
+            // After rewriting, a protocol link that produced no tokens leaves args empty, which is
+            // handled above like a launch with no args.
             if (args[0].StartsWith("-")) //This means that we're not executing Service Studio with a project as an argument
             {
                 if (CommandLineSwitchExtensions.TryParse(args[0], out CommandLineSwitch switchVal))
