@@ -216,7 +216,8 @@ internal class BridaNiaBrowserView : AbstractExtendedTopLevelView, IBridaNiaBrow
     /// </summary>
     private void OnLoadFailed(string url, int errorCode, string frameName)
     {
-        InitializePageNotFound();
+        isError = true;
+        Dispatcher.UIThread.AsyncExecuteInUIThread(() => { InitializePageNotFound(); });
     }
 
     private void OnKeyDown(object sender, KeyEventArgs e)
@@ -579,7 +580,7 @@ internal class BridaNiaBrowserView : AbstractExtendedTopLevelView, IBridaNiaBrow
     /// </summary>
     public override void Dispose()
     {
-        ContentView.Dispose();
+        ContentView?.Dispose();
     }
 
     public override IContextualDispatcher ContextualDispatcher => contextualDispatcher;
