@@ -117,7 +117,7 @@ namespace ServiceStudio.WebViewImplementation
         /// Name under which the native object is exposed to the page script; the bundle must use
         /// the same name.
         /// </summary>
-        protected override string NativeObjectName => "CSAT";
+        protected override string NativeObjectName => "CSATSubmitFeedback";
         protected override string ModuleName => "CSATSubmitFeedback.view";
 
         protected override object CreateNativeObject() => new Properties(this);
