@@ -104,7 +104,7 @@ internal sealed class LegacyClipboard : ServiceStudio.View.IClipboard
             textCache = textData;
             omlDataCache = null;
 
-            ExecuteClipboardAsyncActionInUIThread(() => GetSystemClipboard()?.SetTextAsync(textData)
+            ExecuteClipboardAsyncActionInUIThread(() => StartWrite(() => GetSystemClipboard()?.SetTextAsync(textData))
                 .ContinueWith(FutureAction, TaskContinuationOptions.ExecuteSynchronously));
 
             void FutureAction(Task t)
@@ -137,7 +137,7 @@ internal sealed class LegacyClipboard : ServiceStudio.View.IClipboard
             omlDataCache = omlData;
 
             ExecuteClipboardAsyncActionInUIThread(() =>
-                GetSystemClipboard()?.SetDataAsync(data)
+                StartWrite(() => GetSystemClipboard()?.SetDataAsync(data))
                     .ContinueWith(FutureAction, TaskContinuationOptions.ExecuteSynchronously));
 
             void FutureAction(Task t)
@@ -312,6 +312,18 @@ internal sealed class LegacyClipboard : ServiceStudio.View.IClipboard
             });
     }
 
+    private static Task StartWrite(Func<Task?> write)
+    {
+        try
+        {
+            return write() ?? Task.FromException(new InvalidOperationException("No window with an available clipboard"));
+        }
+        catch (Exception e)
+        {
+            return Task.FromException(e);
+        }
+    }
+
     private void ReportWrite(Task write, int textLength, int omlLength)
     {
         if (write.IsFaulted)
@@ -380,10 +392,10 @@ internal sealed class LegacyClipboard : ServiceStudio.View.IClipboard
         // While any write is pending, the cache keeps its value instead of taking a possibly older
         // system value.
         var textRefresh = InnerGetClipboardTextData(SetFailed)?.ContinueWith(
-            t => pendingWrites != 0 ? textCache : textCache = t.Result,
+            t => pendingWrites != 0 || hasReadFailed ? textCache : textCache = t.Result,
             TaskContinuationOptions.ExecuteSynchronously);
         var omlRefresh = InnerGetClipboardOmlData(SetFailed)?.ContinueWith(
-            t => pendingWrites != 0 ? omlDataCache : omlDataCache = t.Result,
+            t => pendingWrites != 0 || hasReadFailed ? omlDataCache : omlDataCache = t.Result,
             TaskContinuationOptions.ExecuteSynchronously);
 
         ReportRefresh(textRefresh, omlRefresh, () => hasReadFailed);
