@@ -386,7 +386,11 @@ internal class DialogWindow : BaseWindow, IDialogWindowView, IStandaloneEditorVi
 
     void IStandaloneEditorView.CloseWithSuccess()
     {
-        Dispatcher.UIThread.AsyncExecuteInUIThread(Close);
+        Dispatcher.UIThread.AsyncExecuteInUIThread(() =>
+        {
+            modalDialogResult = true;
+            Close(true);
+        });
     }
 
     public void ExecuteEditionCommandInBrowser(ShortcutKey shortcutKey)

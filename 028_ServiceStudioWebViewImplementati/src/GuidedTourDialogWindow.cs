@@ -385,7 +385,7 @@ internal class GuidedTourDialogWindow : BaseGuidedTourDialogWindow, IGuidedTourD
 
     void IStandaloneEditorView.CloseWithSuccess()
     {
-        UIThread.AsyncExecuteInUIThread(Close);
+        ((IStandaloneEditorView)this).Close(true);
     }
 
     #endregion
