@@ -259,11 +259,12 @@ namespace ServiceStudio.WebViewImplementation
         }
 
         /// <summary>
-        /// The inner view is disposed before the dispatcher. The settings handler is not removed
+        /// The inner view is disposed before the dispatcher. The settings handler is removed
         /// here.
         /// </summary>
         public override void Dispose()
         {
+            Settings.Instance.PropertyChanged -= OnSettingsPropertyChanged;
             this.serverPageView.View.Dispose();
             this.contextualDispatcher.Dispose();
         }
