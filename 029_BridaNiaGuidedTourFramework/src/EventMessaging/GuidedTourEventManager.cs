@@ -52,7 +52,7 @@ namespace BridaNia.GuidedTour.Framework.EventMessaging
             // still receive events.
             Action<T> callObservers = (incomingEvent) =>
             {
-                foreach (var observer in eventObservers[typeName])
+                foreach (var observer in eventObservers[typeName].ToArray())
                 {
                     observer.OnNext(incomingEvent);
                 }
