@@ -342,7 +342,7 @@ public abstract class AbstractRemoteEngine<TContextType, TRequestType, TReplyTyp
             PooledConnectionIdleTimeout = DefaultServiceConnectionLifetime,
             MaxConnectionsPerServer = DefaultServiceConnectionLimit,
             DefaultProxyCredentials = proxyCredentials,
-            UseProxy = proxyCredentials != null
+            UseProxy = true
         };
     }
 
