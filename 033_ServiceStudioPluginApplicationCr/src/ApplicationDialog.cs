@@ -298,7 +298,7 @@ public class ApplicationDialog : ViewHost, IApplicationDialog {
 				}, asyncGetOperationsCTS.Token);
 
 			localEditor.GetSampleApps += () => ApplicationDialogHelper.ConvertToViewSampleAppsInfo(sampleAppsInfo);
-			localEditor.CustomResourceRequested += OnCustomResourceRequested(getTemplatesTask, getSampleAppsTask, localEditor.IsPGEApplicationCreationExperienceEnabled);
+			localEditor.CustomResourceRequested += OnCustomResourceRequested(getTemplatesTask, getSampleAppsTask, localEditor.IsSelectSampleAppDialogEnabled);
 
 			// The view passes the help id as a JavaScript number. The cast truncates toward zero,
 			// so 12.9 becomes 12.
