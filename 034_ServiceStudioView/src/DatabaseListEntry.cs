@@ -39,14 +39,13 @@ namespace ServiceStudio.View
         public override bool Equals(object obj)
         {
             var other = obj as DatabaseListEntry;
-            // Equality compares Name only, but the hash mixes in Id. Two equal entries with
-            // different Ids can therefore hash differently.
+            // Equality compares Name only, and the hash likewise uses Name only.
             return other != null && other.Name == Name;
         }
 
         public override int GetHashCode()
         {
-            return Id.SafeGetHashCode() ^ Name.SafeGetHashCode();
+            return Name.SafeGetHashCode();
         }
 
         public DatabaseCatalogInfo ToCatalogInfo()
