@@ -226,8 +226,8 @@ public class Message<ExtraInfoType> : Message
 
     public override int GetHashCode()
     {
-        // The base hash is per instance, so equal messages can still differ in hash code.
-        return base.GetHashCode() ^ this.extraInfo.SafeGetHashCode();
+        // Messages without extra info fall back to the per instance hash.
+        return this.extraInfo == null ? base.GetHashCode() : this.extraInfo.SafeGetHashCode();
     }
     #endregion
 
