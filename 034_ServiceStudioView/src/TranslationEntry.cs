@@ -90,7 +90,7 @@ public sealed class TranslationEntry : BindableObject {
 			}
 			// The deep comparer also compares text, translation, location and behavior, so edits
 			// that leave the default equality unchanged still count as differences.
-			return x.Identifier.Equals(y.Identifier) && x.Object.Key.Equals(y.Object.Key) && x.Property == y.Property && x.Text.Equals(y.Text) && x.Translation.Equals(y.Translation) && x.Location.Equals(y.Location) && x.Behavior == y.Behavior;
+			return x.Identifier.Equals(y.Identifier) && x.Object.Key.Equals(y.Object.Key) && x.Property == y.Property && x.Text.Equals(y.Text) && string.Equals(x.Translation, y.Translation) && x.Location.Equals(y.Location) && x.Behavior == y.Behavior;
 		}
 		public int GetHashCode(TranslationEntry entry) {
 			return entry.Identifier.SafeGetHashCode() ^ entry.Object.SafeGetHashCode() ^ entry.Property.SafeGetHashCode() ^ entry.Text.SafeGetHashCode() ^ entry.Translation.SafeGetHashCode() ^ entry.Location.SafeGetHashCode() ^ entry.Behavior.GetHashCode();
