@@ -7,6 +7,6 @@ public static class WidgetRelativePositionExtensions
     /// </summary>
     public static WidgetRelativePosition Opposite(this WidgetRelativePosition wrp)
     {
-        return wrp == WidgetRelativePosition.After ? WidgetRelativePosition.Before : WidgetRelativePosition.After;
+        return wrp == WidgetRelativePosition.Before ? WidgetRelativePosition.After : WidgetRelativePosition.Before;
     }
 }
