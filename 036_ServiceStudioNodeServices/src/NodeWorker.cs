@@ -170,7 +170,17 @@ namespace ServiceStudio.NodeServices
 
             // Returns null if node.js closes the stream, which DeserializeReply does not guard
             // against.
-            return reader.ReadLine();
+            try
+            {
+                return reader.ReadLine();
+            }
+            catch (IOException)
+            {
+                // A timed-out read leaves its reply pending on this connection, so the connection
+                // is closed and the next send respawns.
+                socket.Close();
+                throw;
+            }
         }
 
         protected TReply DeserializeReply<TReply>(string jsonReply)
