@@ -53,11 +53,16 @@ internal class DataProtectionEncryptionService : EncryptionServiceBase
         using var store = new X509Store(StoreName.My, StoreLocation.CurrentUser, OpenFlags.ReadWrite);
 
         // FindBySubjectName matches substrings, so certificates with longer names containing
-        // appName are also returned and may be removed below.
+        // appName are also returned; those are skipped below and left untouched.
         var certificateCollection = store.Certificates.Find(X509FindType.FindBySubjectName, commonName, false);
         X509Certificate2? certificateWithPrivateKey = null;
         foreach (var certificate in certificateCollection)
         {
+            if (!string.Equals(certificate.Subject, subjectName, StringComparison.Ordinal))
+            {
+                continue;
+            }
+
             // Keeps only the first match with a usable RSA private key; every other match,
             // including later usable ones, is removed from the store.
             if (certificateWithPrivateKey == null && HasUsablePrivateKey(certificate))
