@@ -284,8 +284,8 @@ namespace BridaNia.SOAP.Introspection
                     Uri importUri = new Uri(wsdlUri, importItem.Location);
                     EnsureReachableFrom(wsdlUri, importUri);
 
-                    // The key check skips URIs already in the imports dictionary, but this method
-                    // never adds to it, so it does not stop repeated fetches or import cycles.
+                    // The key check skips URIs already in the imports dictionary, so shared imports
+                    // are fetched once and import cycles end.
                     if (!this.imports.ContainsKey(importUri))
                     {
                         var wsdlOutput = getWebRequestFunc(importUri);
@@ -296,6 +296,7 @@ namespace BridaNia.SOAP.Introspection
                             if (isExternalFileInfoSet) {
                                 innerFileInfo.Imports.Add(wsdlOutput);
                             }
+                            this.imports.Add(importUri, wsdlOutput);
 
                             // The imported WSDL gets its own importer; only its schemas reach this
                             // instance, through the recursive call.
