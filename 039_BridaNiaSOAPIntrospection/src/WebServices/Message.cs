@@ -69,15 +69,17 @@ namespace BridaNia.SOAP.Introspection.WebServices
             {
                 if (this.extensibleAttributes == null)
                 {
-                    Microsoft.Xml.XmlDocument xmlDocument = new Microsoft.Xml.XmlDocument();
+                    System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
+                    List<System.Xml.XmlAttribute> attributes = new List<System.Xml.XmlAttribute>();
                     foreach (var item in this.extensibleAttributesFork ?? Enumerable.Empty<Microsoft.Xml.XmlAttribute>())
                     {
-                        // The created attributes are never attached to the document, and
-                        // XmlDocument.Attributes is null, so this yields null rather than an
-                        // array.
-                        xmlDocument.CreateAttribute(item.Prefix, item.LocalName, item.NamespaceURI);
+                        // Each attribute is copied into a System.Xml attribute owned by this
+                        // document and collected into the resulting array.
+                        System.Xml.XmlAttribute attribute = xmlDocument.CreateAttribute(item.Prefix, item.LocalName, item.NamespaceURI);
+                        attribute.Value = item.Value;
+                        attributes.Add(attribute);
                     }
-                    this.extensibleAttributes = xmlDocument.Attributes?.Cast<System.Xml.XmlAttribute>().ToArray();
+                    this.extensibleAttributes = attributes.ToArray();
                 }
 
                 return this.extensibleAttributes;
