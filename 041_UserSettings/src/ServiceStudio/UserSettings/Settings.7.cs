@@ -396,9 +396,9 @@ namespace ServiceStudio.UserSettings
     /// </summary>
     public void RemoveSensitiveInfo()
     {
-      // Only these four values are cleared; the proxy password and any other fields are not
-      // changed here.
+      // Only these five values are cleared; any other fields are not changed here.
       ProxyUserName = null;
+      ProxyPassword = ProxyPasswordDefaultValue;
       LastServer = null;
       LastServerUserName = null;
       LastSubmitFeedbackEmail = null;
