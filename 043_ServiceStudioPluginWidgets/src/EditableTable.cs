@@ -219,11 +219,11 @@ namespace ServiceStudio.Plugin.Widgets
     #region IWidgetWithReplaceableDataDescriptor
 
     /// <summary>
-    /// After the data is replaced, processing starts from the header cells placeholder and, per
-    /// WidgetTypesToProcess, covers only its descendants.
+    /// After the data is replaced, processing starts from the table itself and, per
+    /// WidgetTypesToProcess, covers only its descendants, header and body cells alike.
     /// </summary>
     IWidget IWidgetWithReplaceableDataDescriptor.ContextForAfterReplaceData =>
-        EditableTableDescriptor.HeaderCellsPlaceholder.Get(this);
+        this;
 
     AfterReplaceWidgets IWidgetWithReplaceableDataDescriptor.WidgetTypesToProcess => AfterReplaceWidgets.DescendantsOnly;
 
