@@ -88,9 +88,9 @@ namespace ServiceStudio.BuiltInBehaviors.Providers
         {
             var widgetImage = image as ServiceStudio.Model.WebWidgets.Image;
             var entity = structure as AbstractEntity;
-            // The null check is on structure, not entity, so a non-entity structure still reaches
-            // the entity lookup as null.
-            if (widgetImage != null && structure != null)
+            // The null check is on entity, so a non-entity structure never reaches the entity
+            // lookup.
+            if (widgetImage != null && entity != null)
             {
                 widgetImage.ActualImage = PictureEntityCommands.GetPictureEntityDefaultImage(PictureEntityCommands.GetSourceEntityFromPictureEntity(entity));
             }
