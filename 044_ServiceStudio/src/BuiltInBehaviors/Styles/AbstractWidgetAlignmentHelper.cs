@@ -232,7 +232,7 @@ namespace ServiceStudio.BuiltInBehaviors.Styles
                             {
                                 // The caret is rebuilt relative to the replacement of the caret's
                                 // own widget, keeping its before or after side.
-                                widget = (AbstractWebWidget) pos.Widget.TryGetReplacement().AndCheckNotNull();
+                                widget = pos.Widget.IsLoaded ? (AbstractWebWidget) pos.Widget : (AbstractWebWidget) pos.Widget.TryGetReplacement().AndCheckNotNull();
                                 if (pos.After)
                                 {
                                     return CommandResult.PutCaretAfterWidget(widget);
