@@ -553,6 +553,7 @@ namespace ServiceStudio.Commands
                     }
                 }
 
+                var bootstrapAttributeType = bootstrapAttribute?.Type;
                 EstimateColumnMetadata(eSpace, spreadsheet, bootstrapAttribute, ref attribute, out string sampleValueStr);
 
                 // When bootstrapping, an inferred type that differs from the attribute's type is
@@ -561,11 +562,11 @@ namespace ServiceStudio.Commands
                 // skipped.
                 if (bootstrapAttribute != null)
                 {
-                    if (!attribute.Type.Equals(bootstrapAttribute.Type))
+                    if (!attribute.Type.Equals(bootstrapAttributeType))
                     {
-                        if (Equals(bootstrapAttribute.Type, eSpace.GetTextType()))
+                        if (Equals(bootstrapAttributeType, eSpace.GetTextType()))
                         {
-                            attribute.Type = bootstrapAttribute.Type;
+                            attribute.Type = bootstrapAttributeType;
                             // Raising the length to 50 assumes the bootstrapped attribute's length
                             // is an integer literal. The .Value access throws otherwise.
                             if (bootstrapAttribute.Length.AsIntegerLiteral().Value < 50)
@@ -581,12 +582,12 @@ namespace ServiceStudio.Commands
                                     new Pair<string, bool>("Not included in the bootstrap action", true),
                                     "Excel Column '" + spreadsheet.CurrentColumnName + "' does not match the type of Entity Attribute '" + bootstrapAttribute.Name + "'" +
                                     "\n• Excel column type: '" + attribute.Type.DisplayName + "'" +
-                                    "\n• Entity attribute type: '" + bootstrapAttribute.Type.DisplayName + "'" // warning
+                                    "\n• Entity attribute type: '" + bootstrapAttributeType.DisplayName + "'" // warning
                                 ));
                             // The type reverts to the entity's type before skipping. In bootstrap
                             // mode, attribute and bootstrapAttribute are the same object, so the
                             // entity's attribute keeps its own type.
-                            attribute.Type = bootstrapAttribute.Type;
+                            attribute.Type = bootstrapAttributeType;
                             continue;
                         }
                     }
