@@ -214,11 +214,11 @@ namespace ServiceStudio.Commands.ContentEditor
 
             // Every entry uses the same command class. A text selection always wraps. Otherwise, a
             // non-null newWidgetKind means the target must be enclosed in a new link.
-            // LinkWidgetsWithoutDestinationPropertyTo is not produced here.
+            // A multiple selection is enclosed by LinkWidgetsWithoutDestinationPropertyTo.
             return allCommands.Select(triplet =>
                 {
                     if (widgetWithEditableTextInEditMode == null)
-                        return newWidgetKind != null ? (ICommand)new LinkWidgetWithoutDestinationPropertyTo(triplet.First, triplet.Second, triplet.Third, newWidgetKind)
+                        return newWidgetKind != null ? (multipleSelection != null ? (ICommand)new LinkWidgetsWithoutDestinationPropertyTo(triplet.First, triplet.Second, triplet.Third, newWidgetKind) : new LinkWidgetWithoutDestinationPropertyTo(triplet.First, triplet.Second, triplet.Third, newWidgetKind))
                         : new LinkWidgetWithDestinationPropertyTo(triplet.First, triplet.Second, triplet.Third);
                     else
                         return new LinkTextSelectionTo(triplet.First, triplet.Second, triplet.Third, newWidgetKind);
