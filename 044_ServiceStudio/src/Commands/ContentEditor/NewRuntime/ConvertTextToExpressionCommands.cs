@@ -31,8 +31,8 @@ namespace ServiceStudio.Commands.ContentEditor.NewRuntime
             // the text value.
             descriptor.SetExample(newWidget, target.Text);
             // The value wraps the text in double quotes to make a string literal; for example,
-            // Hello becomes "Hello". Quotes inside the text are not escaped.
-            descriptor.SetValue(newWidget, "\"" + target.Text + "\"");
+            // Hello becomes "Hello". Quotes inside the text are doubled to keep the literal valid.
+            descriptor.SetValue(newWidget, "\"" + (target.Text ?? string.Empty).Replace("\"", "\"\"") + "\"");
             // Only IText widgets carry a style to copy; other text widgets leave the expression
             // with its default style.
             if (target is PluginAPI.Model.UI.IText targetText)
