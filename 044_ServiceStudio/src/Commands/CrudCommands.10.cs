@@ -189,10 +189,10 @@ namespace ServiceStudio.Commands
             }
 
             #region add relevant attributes
-            // relevantAttributes defaults to null, but it is iterated without a check, so callers
-            // must pass an array. Each attribute is dropped onto the table as if the user had
+            // relevantAttributes defaults to null, in which case no attributes are added. Each
+            // attribute is dropped onto the table as if the user had
             // dragged it there.
-            foreach (AbstractEntityAttribute attr in relevantAttributes)
+            foreach (AbstractEntityAttribute attr in relevantAttributes ?? Enumerable.Empty<AbstractEntityAttribute>())
             {
                 DropHandler.HandleDrop(
                         dropTargetPresenter.GetPresenterContext(),
