@@ -143,8 +143,7 @@ namespace ServiceStudio.Commands
 			InlineExpression expressionWidget = dropTarget.GetDirectChildrenOfType<InlineExpression>().FirstIfSingleOrDefault();
 
 			// An info balloon may also go on an expression that is already wrapped in the single
-			// link under the target. The check at 144 then drops that expression, since it sits
-			// inside a link.
+			// link under the target.
 			if (expressionWidget == null && webBlockBeingDragged == popupInfoBalloon)
 			{
 				Link link = dropTarget.GetDirectChildrenOfType<Link>().FirstIfSingleOrDefault();
@@ -159,9 +158,9 @@ namespace ServiceStudio.Commands
 					expressionWidget = container.GetDirectChildrenOfType<InlineExpression>().FirstIfSingleOrDefault();
 			}
 
-			// An expression already inside a link is left unwired; linking it again would put a
-			// link inside a link.
-			expressionWidget = expressionWidget != null && expressionWidget.FindParent<Link>() == null ? expressionWidget : null;
+			// For the popup editor, an expression already inside a link is left unwired; linking
+			// it again would put a link inside a link.
+			expressionWidget = expressionWidget != null && (webBlockBeingDragged == popupInfoBalloon || expressionWidget.FindParent<Link>() == null) ? expressionWidget : null;
 			Button button = null;
 
 			string prefix = null;
