@@ -37,12 +37,13 @@ namespace ServiceStudio.Commands
             createDashboardEntryOrUpdateAction.Action = entity.EntityActions.OfType<CreateOrUpdateEntity>().Single();
             createDashboardEntryOrUpdateAction.Arguments.Single().SetValue(form.Name + ".Record." + entity.Name);
             var parent = entity;
+            AbstractExecuteAction insertPoint = createDashboardEntryOrUpdateAction;
             // The first item in entities is the entity itself, which the template action already
             // saves. Each later item is the next entity up the extension chain.
             foreach (var createParent in entities.Skip(1))
             {
                 // A new ExecuteAction is created for each parent entity, but its node is placed
-                // ahead of the original save by InsertBefore below.
+                // ahead of the previous save in the chain by InsertBefore below.
                 var parentCreateOrUpdate = new ExecuteAction(createDashboardEntryOrUpdateAction.Parent, null)
                 {
                     Action = createParent.EntityActions.OfType<CreateOrUpdateEntity>().Single()
@@ -52,16 +53,17 @@ namespace ServiceStudio.Commands
 
                 // The parent save runs first, so the Id it returns can be assigned to the child's
                 // identifier before the child is saved.
-                InsertBefore(createDashboardEntryOrUpdateAction, parentCreateOrUpdate);
+                InsertBefore(insertPoint, parentCreateOrUpdate);
 
                 var assign = new Assign(createDashboardEntryOrUpdateAction.Parent);
                 var assignment = new Assignment(assign);
                 // The identifier of the previous entity in the chain (parent) takes the Id of the
-                // record just saved. For the chain A, B, C the flow is: save B, A.Id = B.Id, save
-                // C, B.Id = C.Id, save A.
+                // record just saved. For the chain A, B, C the flow is: save C, B.Id = C.Id, save
+                // B, A.Id = B.Id, save A.
                 assignment.SetVariable(form.Name + ".Record." + parent.Name + "." + parent.GetIdentifier().Name);
                 assignment.SetValue(parentCreateOrUpdate.Name + "." + "Id");
-                InsertBefore(createDashboardEntryOrUpdateAction, assign);
+                InsertBefore(insertPoint, assign);
+                insertPoint = parentCreateOrUpdate;
                 parent = createParent;
             }
 
