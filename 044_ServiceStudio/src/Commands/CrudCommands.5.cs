@@ -171,9 +171,8 @@ namespace ServiceStudio.Commands
                 // branch. Removing the true branch and unwrapping the false branch leaves only the
                 // read-only view.
                 var widgetsInTrueBranch = ifWidget.TrueBranch.GetChildWidgets().ToArray();
-                // First throws on an empty false branch, so every If on the screen is expected to
-                // have content there.
-                var binaryOperatorOutsideExpressionWidget = ifWidget.FalseBranch.GetChildWidgets().First();
+                // An empty false branch gives null, and then there is nothing to unwrap.
+                var binaryOperatorOutsideExpressionWidget = ifWidget.FalseBranch.GetChildWidgets().FirstOrDefault();
                 for (int i = 0; i < widgetsInTrueBranch.Length; i++)
                 {
                     widgetsInTrueBranch[i].Delete();
@@ -233,10 +232,10 @@ namespace ServiceStudio.Commands
             {
                 destDar = GlobalCompoundKey.Create(referenceMenuDest).TryGetObject(webFlow.OwnerESpace) as IWebDestinationWithUrl;
             }
-            else if (webFlow != null)
+            else if (!(destDar is WebScreen) && webFlow != null)
             {
-                // Falls back to the flow's own screens when the menu gives nothing or a
-                // same-module destination. A name matches by prefix once trailing digits are
+                // Falls back to the flow's own screens when the menu gives no screen. A name
+                // matches by prefix once trailing digits are
                 // stripped, and a screen with mandatory inputs cannot be opened from a menu, so it
                 // is skipped. Among several matches the one with the fewest links wins.
                 destDar = webFlow.GetDirectChildrenOfType<WebScreen>().Where(screen => screen.Name.WithoutTrailingDigits().StartsWith(listScreenName) && screen.InputParameters.Where(param => param.IsMandatory).IsEmpty()).OrderBy(screen => screen.Links.Count).FirstOrDefault();
