@@ -54,7 +54,7 @@ namespace ServiceStudio.Commands
 
             var input = new Model.WebWidgets.Input((IParent<AbstractTopLevelWidget>)comboBox.GetParent(), comboBoxName);
             input.MoveToNewAbsoluteIndex(comboBoxIndex);
-            input.SetName(newExpression);
+            input.SetName(comboBoxName);
             input.SetVariable(newVariable);
             input.SetMandatory(newMandatory);
             input.SetMaxLength(labelAttr.Length.AsIntegerLiteral());
