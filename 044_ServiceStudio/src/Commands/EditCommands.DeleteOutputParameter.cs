@@ -61,7 +61,7 @@ namespace ServiceStudio.Commands
         foreach (var outputParam in target.OfType<GenericOutputParameter>())
         {
           // if we are trying to delete the last output param of a function, ask the user for confirmation and change to a procedure or abort
-          if (outputParam.GetParent() is AbstractUserAction outputParent && outputParent.IsFunction && outputParent.OutputParameters.Count == 1)
+          if (outputParam.GetParent() is AbstractUserAction outputParent && outputParent.IsFunction && outputParent.OutputParameters.All(p => outputParamsToDelete.Contains(p)))
           {
             if (Runtime.Instance.ShowMessage(
               targetPresenter.Aggregator,
