@@ -138,7 +138,7 @@ namespace ServiceStudio.Commands
           else
           {
             var converterFromText = (IConversionFromText)selectedConversion;
-            return EditCommands.Paste.PasteText(clipboardToUse, target, targetPresenter, converterFromText);
+            return EditCommands.Paste.PasteText(clipboardToUse, conversionsTargets[selectedConversion], targetPresenter, converterFromText);
           }
         }
         return null;
