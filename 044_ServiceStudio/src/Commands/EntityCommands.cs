@@ -435,12 +435,14 @@ namespace ServiceStudio.Commands {
 					MessageDefinition replaceConfirmationMessage = MessageDefinition.GetMessage(CommandMessageId.OfflineSync_ReplaceEntityActions, clientEntity.AbstractObjectKind.GetDisplayName(clientEntity), clientEntity.Name);
 					if (Runtime.Instance.ShowMessage(targetPresenter.Aggregator, replaceConfirmationMessage) == ShowMessageResult.Yes) {
 						foreach (AbstractExecuteAction createCaller in createCallers) {
-							createCaller.Action = createOrUpdateServerObject;
+							// GenerateSyncAction's outs come as CreateOrUpdate, Update and Delete<Entity>ForSync,
+							// so findActionServerObject holds CreateOrUpdate<Entity>ForSync.
+							createCaller.Action = findActionServerObject;
 						}
 						foreach (AbstractExecuteAction updateCaller in updateCallers) {
-							// Calls to the Update entity action are pointed at the generated find
-							// flow, not at the create-or-update flow.
-							updateCaller.Action = findActionServerObject;
+							// Calls to the Update entity action are pointed at Update<Entity>ForSync,
+							// which createOrUpdateServerObject holds.
+							updateCaller.Action = createOrUpdateServerObject;
 						}
 						foreach (AbstractExecuteAction deleteCaller in deleteCallers) {
 							deleteCaller.Action = deleteServerObject;
