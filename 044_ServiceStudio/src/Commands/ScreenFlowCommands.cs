@@ -191,9 +191,9 @@ namespace ServiceStudio.Commands
         {
             public NREmailScreen CreateEmailScreen(NRWebFlow webFlow, IPresenter targetPresenter, string emailName = null)
             {
-                // The fallback ignores the e-mail name, so the default-layout e-mail is created
-                // with no explicit name.
-                return CreateEmailScreenWithEmailTemplates(webFlow, targetPresenter, flow => CreateEmailScreenWithDefaultLayout(flow));
+                // The fallback passes the e-mail name on, so the default-layout e-mail is created
+                // with the requested name.
+                return CreateEmailScreenWithEmailTemplates(webFlow, targetPresenter, flow => CreateEmailScreenWithDefaultLayout(flow, emailName));
             }
 
             public virtual NREmailScreen CreateEmailScreenWithDefaultLayout(NRWebFlow webFlow, string emailName = null)
