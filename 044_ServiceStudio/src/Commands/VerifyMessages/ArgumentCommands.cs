@@ -289,13 +289,13 @@ namespace ServiceStudio.Commands.VerifyMessages
             }
 
             /// <summary>
-            /// Shows the callee name and its parameter kind, for example "Create 'X' Input
+            /// Shows the argument name and its parameter kind, for example "Create 'X' Input
             /// Parameter".
             /// </summary>
             protected override string GetDisplayName(AbstractObject obj, PropertyDescriptor prop, string[] parameters)
             {
                 IInputParametersProvider ownerObject = (IInputParametersProvider) obj.Scope.Lookup(parameters[1], true).OwnerObject;
-                return $@"Create '{parameters[1]}' {ownerObject.ParametersKind.DisplayName}";
+                return $@"Create '{parameters[0]}' {ownerObject.ParametersKind.DisplayName}";
             }
 
             protected override Icon GetIcon(AbstractObject obj, PropertyDescriptor prop, string[] parameters)
