@@ -25,12 +25,12 @@ namespace ServiceStudio.Commands.VerifyMessages
         }
 
         /// <summary>
-        /// Only applies when the event provider is an entity and its triggers are not yet allowed;
+        /// Only applies when the event provider is an entity that allows event triggers and whose process events are not yet exposed;
         /// otherwise there is nothing to switch on.
         /// </summary>
         protected override bool InnerAppliesTo(IEventConsumer eventConsumer)
         {
-            return eventConsumer.EventProvider is Entity entity && !entity.AllowEventTriggers;
+            return eventConsumer.EventProvider is Entity entity && entity.AllowEventTriggers && !entity.ExposeProcessEvents;
         }
 
         protected override CommandResult InnerExecute(IEventConsumer eventConsumer)
