@@ -39,7 +39,7 @@ public class SimilarVerifyMessagesCacheService : ISimilarVerifyMessagesCacheServ
 
             lock (Padlock)
             {
-                instance = constructor();
+                if (constructor != null) instance = constructor();
                 constructor = null;
             }
 
