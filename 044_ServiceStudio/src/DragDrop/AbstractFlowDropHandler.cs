@@ -328,7 +328,7 @@ namespace ServiceStudio.DragDrop
                 }
 
                 return new DropResult(new DropFeedback(DropType.Create, AbstractNodeKind<Assign.Kind>.Instance.GetIconForObject(dropTarget),
-                                      nodeDisplayName), AbstractNodeKind<If.Kind>.Instance, assignNode, false);
+                                      nodeDisplayName), AbstractNodeKind<Assign.Kind>.Instance, assignNode, false);
             }
 
             return null;
