@@ -453,6 +453,8 @@ namespace ServiceStudio.DragDrop
                 return false;
 
             WebBlockInstance? parentWidget = placeholder.GetParent() as WebBlockInstance;
+            if (parentWidget == null)
+                return false;
 
             ReferenceWebBlock dropDownMenu = parentWidget!.GetIntelliWarpProvider().TryGetDropDownMenu(out IInputParameter? parameter)!;
 
