@@ -135,7 +135,7 @@ namespace ServiceStudio.DragDrop.NewRuntime
                 return indexToDropIsLoading;
             }
             //user sets Widget source manually, so we need to add to apply the following expressions
-            scaffoldIfLoading.SetCondition("TableWidgetSource.IsDataFetched or TableWidgetSource.List.Empty");
+            scaffoldIfLoading.SetCondition("not TableWidgetSource.IsDataFetched");
             return indexToDropIsLoading;
         }
 
