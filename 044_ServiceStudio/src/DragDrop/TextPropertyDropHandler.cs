@@ -42,8 +42,9 @@ namespace ServiceStudio.DragDrop {
                     value = dropResultExpression.First;
                 } else {
                     // The text is inserted at the caret. For example, original "ab", position 1
-                    // and drop "X" give "aXb". This assumes textPosition is not larger than the
-                    // length of originalValue.
+                    // and drop "X" give "aXb". A position past the end of originalValue is
+                    // clamped to its length.
+                    textPosition = (textPosition > originalValue.Length) ? originalValue.Length : textPosition;
                     value = originalValue.Substring(0, textPosition) + dropResultExpression.First + originalValue.Substring(textPosition);
                 }
 
