@@ -65,7 +65,7 @@ internal sealed class AdvancedQueryEditor : ObjectEditorPresenterBase<AdvancedQu
 			new DialogFooterAction
 			{
 				id = Test,
-				label = TestSqlFooterActionLabel,
+				label = string.Format(TestSqlFooterActionLabel, TestSqlShortcut.GetDescription(ShortcutKeysMappings.Current)),
 				actionType = DialogFooterActionType.String,
 				alignment = DialogFooterActionAlignment.Right,
 				isEnabled = true,
