@@ -116,7 +116,7 @@ internal class AggregatorTreeController : ITreeNavigator, IDisposable
                 Tooltip = espaceId + StringResources.LookupString(20716) + GetShortcutDescription(keyNumList) +
                           StringResources.LookupString(20705),
                 IsHidden = (atLeastOneESpaceActive
-                    ? EspaceTreeTabHelper.IsTabEnabled(
+                    ? !EspaceTreeTabHelper.IsTabEnabled(
                         espaceId,
                         this.aggregatorPresenter.ActiveESpace)
                     : true),
