@@ -108,7 +108,7 @@ abstract class CrashReporter
                 FileName = GetCrashHandlerAssemblyPath(),
                 Arguments = StringUtils.F(
                     @"""directoryPath={0}"" id={1} serviceStudioVersion={2} installationId={3} activationCode={4} sessionId={5} {6}={7}",
-                    '"' + dirInfo.FullName +'"',
+                    dirInfo.FullName,
                     locationHandlerId.Value,
                     context.ServiceStudioVersion,
                     context.InstallerId,
