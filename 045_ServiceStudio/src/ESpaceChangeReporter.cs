@@ -50,7 +50,7 @@ internal sealed class ESpaceChangeReporter
         // Objects that have no entry in the manifest are new since the last publish.
         foreach (var pair in objectsRequiring1CP)
         {
-            if (manifest.Objects.ContainsKey(pair.Key))
+            if (manifest.Objects.ContainsKey(pair.Key) || !pair.Value.Requires1CP)
                 continue;
 
             ReportObject(pair.Value);
@@ -145,14 +145,14 @@ internal sealed class ESpaceChangeReporter
 
     private void CollectObjectsRequiring1CP()
     {
-        eSpace.GetAllChildrenOfType<SiteProperty>().Where(siteProperty => siteProperty.Requires1CP).Apply(AddObject);
-        eSpace.GetAllChildrenOfType<SessionVariable>().Where(sessionVariable => sessionVariable.Requires1CP).Apply(AddObject);
-        eSpace.GetAllChildrenOfType<Entity>().Where(entity => entity.Requires1CP).Apply(AddObject);
-        eSpace.GetAllChildrenOfType<ReferenceEntity>().Where(referenceEntity => referenceEntity.Requires1CP).Apply(AddObject);
-        eSpace.GetAllChildrenOfType<Reference>().Where(reference => reference.Requires1CP).Apply(AddObject);
-        eSpace.GetAllChildrenOfType<Timer>().Where(timer => timer.Requires1CP).Apply(AddObject);
-        eSpace.GetAllChildrenOfType<Role>().Where(role => role.Requires1CP).Apply(AddObject);
-        eSpace.GetAllChildrenOfType<Process>().Where(process => process.Requires1CP).Apply(AddObject);
+        eSpace.GetAllChildrenOfType<SiteProperty>().Apply(AddObject);
+        eSpace.GetAllChildrenOfType<SessionVariable>().Apply(AddObject);
+        eSpace.GetAllChildrenOfType<Entity>().Apply(AddObject);
+        eSpace.GetAllChildrenOfType<ReferenceEntity>().Apply(AddObject);
+        eSpace.GetAllChildrenOfType<Reference>().Apply(AddObject);
+        eSpace.GetAllChildrenOfType<Timer>().Apply(AddObject);
+        eSpace.GetAllChildrenOfType<Role>().Apply(AddObject);
+        eSpace.GetAllChildrenOfType<Process>().Apply(AddObject);
     }
 
     private void CheckESpaceProperties()
