@@ -377,10 +377,10 @@ internal class ESpaceService : BridaNia.Model.Service, BridaNia.Model.ICommandSe
 
         public ReferenceInfo RefreshReferenceDetails(string referenceKey, string referenceKind, CancellationToken cancellationToken)
         {
-            // A key not among the producer signatures yields a null referenceInfo, so setting
-            // IsOperationStatusOk here then fails; only keys handed in at construction can be
-            // refreshed.
+            // A key not among the producer signatures yields an empty info whose operation status
+            // is not ok; only keys handed in at construction can be refreshed.
             bool found = references.TryGetValue(ObjectKey.Parse(referenceKey), out var referenceInfo);
+            referenceInfo = referenceInfo ?? new ReferenceInfo();
             referenceInfo.IsOperationStatusOk = found;
             return referenceInfo;
         }
