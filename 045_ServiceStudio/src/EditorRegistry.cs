@@ -39,9 +39,9 @@ static class EditorRegistry
     public static AbstractEditorPresenter CreateEditorPresenter(string id, AbstractPresenter scope, MergeContext context)
     {
         Pair<AbstractObject, PropertyDescriptor> target = ParseId(id, context);
-        // The id is parsed against the given context, but the presenter is always created for
-        // normal editing.
-        return FindElement(target.First, target.Second, context).CreateEditorPresenter(scope, MergeContext.None, target.First, target.Second, null, true);
+        // The id is parsed against the given context, and the presenter is created for the same
+        // context.
+        return FindElement(target.First, target.Second, context).CreateEditorPresenter(scope, context, target.First, target.Second, null, true);
     }
 
     /// <summary>
