@@ -72,8 +72,8 @@ internal class ExpressionEvaluator : ExpressionElementVisitor
     }
 
     /// <summary>
-    /// A stack of call scopes. CopyStack walks the stack from top to bottom and pushes each copy,
-    /// so the copy ends up in reverse order.
+    /// A stack of call scopes. CopyStack walks the stack from bottom to top and pushes each copy,
+    /// so the copy keeps the same order.
     /// </summary>
     internal sealed class EnvironmentStack : Stack<NodeScope>
     {
@@ -84,7 +84,7 @@ internal class ExpressionEvaluator : ExpressionElementVisitor
         public EnvironmentStack CopyStack()
         {
             var result = new EnvironmentStack();
-            foreach (var scope in this)
+            foreach (var scope in this.Reverse())
                 result.Push(scope.CopyWithLabel());
 
             return result;
@@ -361,7 +361,7 @@ internal class ExpressionEvaluator : ExpressionElementVisitor
                         case TypeKind.LongInteger:
                         case TypeKind.Currency:
                         case TypeKind.Decimal:
-                            return new TypedValue(type.Type, ScriptableBuiltInFunction.BooleanToInteger((bool) _value));
+                            return new TypedValue(type.Type, ScriptableBuiltInFunction.DecimalToBoolean(AsDecimal()));
                     }
 
                     break;
@@ -920,7 +920,7 @@ internal class ExpressionEvaluator : ExpressionElementVisitor
 
     private TypedValue IntegerToText(TypedValue[] arguments)
     {
-        return TextIdentifierValue(ScriptableBuiltInFunction.IntegerToText(arguments[0].AsInteger()));
+        return TextValue(ScriptableBuiltInFunction.IntegerToText(arguments[0].AsInteger()));
     }
 
     private TypedValue NullDate(TypedValue[] arguments)
@@ -1466,7 +1466,7 @@ internal class ExpressionEvaluator : ExpressionElementVisitor
                             if (((AbstractType) parent.IdentifierType).UnderlyingType == TypeKind.TextIdentifier)
                                 val = value.AsTextLiteral();
                             else if (((AbstractType) parent.IdentifierType).UnderlyingType == TypeKind.LongIntegerIdentifier)
-                                val = value.AsIntegerLiteral();
+                                val = value.AsLongLiteral();
                             else
                                 val = value.AsIntegerLiteral();
                         }
