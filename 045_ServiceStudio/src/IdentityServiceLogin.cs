@@ -148,10 +148,11 @@ internal class IdentityServiceLogin : IIdentityLoginService
             // token from the login info passed in.
             OpenIdentityLogoutPage(topLevelPresenter, loginInfo);
 
-            // Only the first saved entry whose host matches is reset, and the username is not
-            // compared, so other entries for the same host keep their secrets.
+            // Only the first saved entry whose host and username match is reset, so other
+            // entries for the same host keep their secrets.
             var shareableLoginInfo = Settings.Instance.MruServers.TokenBasedServersList
-                .FirstOrDefault(login => extendedLoginInfo.HostInfo.Equals(login.HostInfo));
+                .FirstOrDefault(login => extendedLoginInfo.HostInfo.Equals(login.HostInfo)
+                    && string.Equals(login.UserName, extendedLoginInfo.UserName, StringComparison.InvariantCultureIgnoreCase));
             if (shareableLoginInfo != null)
             {
                 shareableLoginInfo.ResetSecret();
