@@ -68,7 +68,8 @@ internal class LegacyGuidedTourDialogPresenter : StandaloneDialogPresenter, IGui
 
     void ShowPointer()
     {
-      this.PointToElement(guidedTourStepTarget, view);
+      if (isPointerStillValid != null && isPointerStillValid())
+        this.PointToElement(guidedTourStepTarget, view);
     }
   }
 
