@@ -72,7 +72,7 @@ internal static class MergeDialogLauncher
         mergeDialogPresenter.Closing += e =>
         {
             // Closing without a positive result asks for confirmation first. Confirmed: the merge
-            // metrics record a cancel and e.Cancel is set to the answer.
+            // metrics record a cancel and the dialog closes; otherwise it stays open.
             if (isMerging)
             {
                 if (!e.DialogResult)
@@ -83,7 +83,7 @@ internal static class MergeDialogLauncher
                     if (cancelOperation)
                         previewChangedDefinitionTree.MergeMetricsContext.CancelMerge();
 
-                    e.Cancel = cancelOperation;
+                    e.Cancel = !cancelOperation;
                 }
             }
             else
