@@ -423,8 +423,8 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
   }
 
   /// <summary>
-  /// Both sides are kept on the same sub-editor. The cast assumes both presenters are
-  /// IDataSetEditorPresenter, which AttachPresentersEvents checks before subscribing.
+  /// Both sides are kept on the same sub-editor. The cast assumes both top-level presenters are
+  /// IDataSetEditorPresenter.
   /// </summary>
   private void OnLeftSubEditorChanged(string subEditorName)
   {
@@ -565,8 +565,8 @@ internal class MergeDoublePresenter<P> : AbstractEditorPresenter, IDoublePresent
 
     if (leftPresenter is IDataSetEditorPresenter leftDataSetEditor && rightPresenter is IDataSetEditorPresenter rightDataSetEditor)
     {
-      leftDataSetEditor.SelectedSubEditorChanged += OnLeftSubEditorChanged;
-      rightDataSetEditor.SelectedSubEditorChanged += OnRightSubEditorChanged;
+      leftDataSetEditor.SelectedSubEditorChanged += subEditorName => rightDataSetEditor.ShowSubEditor(subEditorName);
+      rightDataSetEditor.SelectedSubEditorChanged += subEditorName => leftDataSetEditor.ShowSubEditor(subEditorName);
     }
 
     // Walks child presenters recursively. Right children are paired with left ones by Id, and a
