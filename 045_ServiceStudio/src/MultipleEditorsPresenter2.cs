@@ -677,7 +677,10 @@ internal class MultipleEditorsPresenter2 : AbstractPresenter, IPendingStateProvi
 
     void IMultipleEditorsPresenter.GoBack()
     {
-        GoBack(1);
+        if (HasBackEntries)
+        {
+            GoBack(1);
+        }
     }
 
     bool IMultipleEditorsPresenter.HasEditorFor(AbstractObject obj, PropertyDescriptor prop) =>
