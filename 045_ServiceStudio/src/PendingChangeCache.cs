@@ -560,6 +560,10 @@ class PendingChangeCache
                     {
                         attribute.IsDiscardPending = true;
                     }
+                    else
+                    {
+                        attribute.IsDiscardPending = false;
+                    }
                 }
 
                 attribute.Value = attributeValue;
