@@ -27,8 +27,8 @@ internal sealed class PendingChangesStore : IPendingChangesRegistry
     private static bool isDirty;
 
     /// <summary>
-    /// Checking factory outside the lock is racy: two readers may both invoke it; the last one
-    /// assigned wins.
+    /// Factory is checked outside the lock as a cheap test and again inside it, so only one
+    /// reader invokes it.
     /// </summary>
     public static IPendingChangesRegistry Instance
     {
@@ -38,8 +38,11 @@ internal sealed class PendingChangesStore : IPendingChangesRegistry
             {
                 lock (locker)
                 {
-                    instance = factory.Invoke();
-                    factory = null;
+                    if (factory != null)
+                    {
+                        instance = factory.Invoke();
+                        factory = null;
+                    }
                 }
             }
 
