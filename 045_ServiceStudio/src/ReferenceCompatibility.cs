@@ -634,7 +634,7 @@ internal static class ReferenceCompatibility
 
         // For a static entity's attributes the entity-reference relaxation in CompareTypes is
         // turned off, so the exact type ids must match.
-        bool canAttributeBeReused = referenceEntity == null || !referenceEntity.IsStaticEntity;
+        bool canAttributeBeReused = referenceEntity == null || referenceEntity.IsStaticEntity;
         if (!AreTypedObjectsCompatible(attribute1, attribute2, canAttributeBeReused))
         {
             return false;
