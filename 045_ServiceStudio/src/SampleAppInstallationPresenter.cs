@@ -161,9 +161,9 @@ internal class SampleAppInstallationPresenter : ISampleInstallationPresenter
            LogInsalidLinkAvaliability(address, StringResources.LookupString(58200), documentationLink, StringResources.LookupString(58222));
         }
 
-        // Only plain http video links are accepted, while documentation and live preview require
+        // Video links may be http or https, while documentation and live preview require
         // https.
-        if (HasValidLink(videoLink, Uri.UriSchemeHttp))
+        if (HasValidLink(videoLink, Uri.UriSchemeHttps) || HasValidLink(videoLink, Uri.UriSchemeHttp))
         {
             installationView.VideoUrl = videoLink;
         }
