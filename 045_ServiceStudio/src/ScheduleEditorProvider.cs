@@ -58,11 +58,11 @@ sealed class ScheduleEditorProvider : EditorPresenterBase<ScheduleEditorProvider
                 case DIALOG_FOOTER_ACTIONS_HELP:
                     HelpCommands.ShowHelpTopic(lAggregator, 13002, "TimerScheduleEditor");
                     break;
-                case CLEAR:
+                case DIALOG_FOOTER_ACTIONS_CLEAR:
                     lcValuePresenter.Clear();
                     lDialogPresenter.Close();
                     break;
-                case APPLY:
+                case DIALOG_FOOTER_ACTIONS_APPLY:
                     // The dialog stays open while HasPendingMerge returns false.
                     if (lcValuePresenter.HasPendingMerge()) {
                         lDialogPresenter.Close();
