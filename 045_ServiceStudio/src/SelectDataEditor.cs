@@ -141,7 +141,8 @@ internal partial class SelectDataEditor : EditorPresenterBase<SelectDataEditor> 
             pickerElements = pickerElements.Concat([pickerElement]);
             elementsToSearchInTheElementPicker = elementsToSearchInTheElementPicker.Concat([pickerElement]).Concat(pickerElement.Children);
         } else if (filtersFortableSources && selectedObject is AbstractReferenceAction action) {
-            ReferencesForActionsFromExternalConsumption(instance.OwnerESpace).TryGetValue(selectedObject, out ReferenceStructure actionReferenceStructure);
+            ReferenceStructure actionReferenceStructure = null;
+            ReferencesForActionsFromExternalConsumption(instance.OwnerESpace)?.TryGetValue(selectedObject, out actionReferenceStructure);
             // An action that is not backed by a list output structure gets no picker element, and
             // the picker stays empty.
             if (actionReferenceStructure != null) {
@@ -389,7 +390,7 @@ internal partial class SelectDataEditor : EditorPresenterBase<SelectDataEditor> 
                 break;
             case ReferenceAction referenceAction:
                 relatedObjectName = referenceAction.Name;
-                listGeneratedName = referenceAction.DirectChildren.FirstOrDefault().Name;
+                listGeneratedName = referenceAction.DirectChildren.OfType<ReferenceGenericOutputParameter>().FirstOrDefault(x => x.VariableType is ListType)?.Name;
                 // A null output key list tells the handler to keep all of the action's outputs,
                 // unlike the attribute case below, which narrows them.
                 outputKeys = null;
