@@ -550,21 +550,26 @@ namespace ServiceStudio.Presenter
             {
                 // The runtime type of the current value is checked at each step, so one path can
                 // mix array indexing and property access.
+                if (value == null)
+                {
+                    return null;
+                }
+
                 if (value.GetType().IsArray)
                 {
                     // Array segments take their index from the match of indexRegex. TryParse
                     // leaves index at 0 when there is no match or the match does not parse, so a
                     // malformed segment reads the first element.
                     Int32.TryParse(indexRegex.Match(property).Value, out var index);
-                    // The array is read as object[]. Arrays of value types do not convert to
-                    // object[], so the cast gives null for them.
-                    value = (value as object[]).ElementAt(index);
+                    // The array is read through System.Array, so arrays of value types are read
+                    // as well, with their elements boxed.
+                    value = ((Array)value).GetValue(index);
                 }
                 else
                 {
                     // This step needs a public instance property with exactly this name on the
-                    // runtime type of the current value. A missing property, or a null value
-                    // partway along the path, throws instead of returning null.
+                    // runtime type of the current value. A missing property throws instead of
+                    // returning null, while a null value partway along the path returns null.
                     value = value.GetType().GetProperty(property).GetValue(value, null);
                 }
             }
