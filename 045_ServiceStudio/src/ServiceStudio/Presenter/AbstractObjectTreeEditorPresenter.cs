@@ -806,7 +806,7 @@ namespace ServiceStudio.Presenter {
             treeEditorState.ExpandNodes(this);
             Selection = treeEditorState.Selection;
             if (!treeEditorState.PathFromParentNodeToSelection.IsNullOrEmpty()) {
-                var objectFromParentNode = treeEditorState.ParentNodeIdForPathSelection.GetAbstractObject();
+                var objectFromParentNode = treeEditorState.ParentNodeIdForPathSelection.TryGetAbstractObject();
                 // If the saved parent object no longer exists the path selection is skipped and
                 // the plain Selection set above stays.
                 if (objectFromParentNode != null) {
@@ -1273,13 +1273,19 @@ namespace ServiceStudio.Presenter {
             /// </summary>
             static void ExpandNodes(IList<ExpandedNode> nodesToExpand, IEnumerable<TreeViewNode<AbstractObject>> nodes) {
                 foreach (var expandedNode in nodesToExpand) {
-                    // Each saved node must resolve to exactly one node among the current children,
-                    // since Single throws when an object or folder was removed or appears twice;
-                    // the saved id is resolved again through GetAbstractObject for every candidate
-                    // node.
+                    // Each saved node resolves to at most one node among the current children; a
+                    // removed object or folder is skipped, and SingleOrDefault throws when one
+                    // appears twice. The saved id is resolved once.
+                    var savedObject = expandedNode.ObjectId.TryGetAbstractObject();
+                    if (savedObject == null) {
+                        continue;
+                    }
                     var node = StringUtils.IsEmpty(expandedNode.FolderName)
-                        ? nodes.Single(n => !n.IsFolder && n.Object == expandedNode.ObjectId.GetAbstractObject())
-                        : nodes.Single(n => n.IsFolder && n.Folder.Name == expandedNode.FolderName && n.Folder.Parent == expandedNode.ObjectId.GetAbstractObject());
+                        ? nodes.SingleOrDefault(n => !n.IsFolder && n.Object == savedObject)
+                        : nodes.SingleOrDefault(n => n.IsFolder && n.Folder.Name == expandedNode.FolderName && n.Folder.Parent == savedObject);
+                    if (node == null) {
+                        continue;
+                    }
                     node.IsExpanded = true;
                     ExpandNodes(expandedNode.ChildExpandedNodes, node.Children);
                 }
