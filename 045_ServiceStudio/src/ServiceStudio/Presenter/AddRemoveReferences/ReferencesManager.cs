@@ -157,7 +157,7 @@ namespace ServiceStudio.Presenter.AddRemoveReferences
 
             // All loaded references are cleared only when Service Center is listed and has a
             // signature binary; otherwise the existing Service Center reference is kept.
-            if (_references.ContainsKey(Constants.ServiceCenterESpaceKey) && !serviceCenterInfo.SignatureBinary.IsNullOrEmpty())
+            if (_references.ContainsKey(Constants.ServiceCenterESpaceKey) && serviceCenterInfo != null && !serviceCenterInfo.SignatureBinary.IsNullOrEmpty())
             {
                 ReferencesESpace.References.ToArray().Apply(reference => reference.Delete());
             }
