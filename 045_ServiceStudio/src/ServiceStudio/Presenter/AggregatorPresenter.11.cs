@@ -447,7 +447,7 @@ namespace ServiceStudio.Presenter
                                 LogAutoSaveResult(wasModified, writeSucceeded, caughtException, cancellationToken);
                             }
                         },
-                        cancellationToken,
+                        CancellationToken.None,
                         TaskContinuationOptions.NotOnFaulted,
                         TaskScheduler.Current);
             }
