@@ -34,9 +34,8 @@ namespace ServiceStudio.Presenter
     {
         private void OnEnvironmentChanged2(EnvironmentChangeType environmentChangeType)
         {
-            // HasFlag with a combined mask is true only when every one of these four flags is set
-            // in the change, not just any one of them.
-            bool isPartOfBatch = environmentChangeType.HasFlag(EnvironmentChangeType.Security | EnvironmentChangeType.Parameters | EnvironmentChangeType.Connection | EnvironmentChangeType.ESpaces);
+            // True when any one of these four flags is set in the change.
+            bool isPartOfBatch = (environmentChangeType & (EnvironmentChangeType.Security | EnvironmentChangeType.Parameters | EnvironmentChangeType.Connection | EnvironmentChangeType.ESpaces)) != EnvironmentChangeType.None;
 
             // The change count is bumped only for a loaded active module, so a module still
             // loading or absent is not marked as changed.
