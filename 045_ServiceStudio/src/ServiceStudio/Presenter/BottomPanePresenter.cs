@@ -191,10 +191,9 @@ namespace ServiceStudio.Presenter
 			}
 			currentDebuggerIcon = icon;
 			currentDebuggerToolTip = toolTip;
-			// The id "Debugger" is not the id the debugger tab is stored under ("debuggerPane"),
-			// so UpdatePane finds no entry here and only the view refresh takes effect.
+			// Updates the debugger tab entry, stored under "debuggerPane", and refreshes the view.
 			UpdatePaneStatus(
-				"Debugger",
+				"debuggerPane",
 				icon.URL,
 				toolTip,
 				"Debugger"
@@ -551,9 +550,8 @@ namespace ServiceStudio.Presenter
 				findResultsPane.Close();
 				return;
 			}
-			// This branch is reached only when "findResultsPane" is not in findResultsPanes, and
-			// it closes the find-consumers presenter.
-			if (paneId == "findResultsPane")
+			// Closes the find-consumers presenter when its tab is closed.
+			if (paneId == "findConsumersPane")
 			{
 				findConsumersPanePresenter?.Close();
 				return;
