@@ -78,6 +78,7 @@ namespace ServiceStudio.Presenter.Commands
             {
                 var currentServerPagePresenter = GetActiveServerPagePresenter(target);
                 if (currentServerPagePresenter != null &&
+                    currentServerPagePresenter.ActiveApplicationInfo != null &&
                     !currentServerPagePresenter.ActiveApplicationInfo.Name.IsEmpty()
                     )
                     return "New " + currentServerPagePresenter.ActiveApplicationInfo.Name + " _Module";
@@ -357,9 +358,9 @@ namespace ServiceStudio.Presenter.Commands
                 }
             }
 
-            // This uses question without a null check. When more than one module is to be deleted,
-            // the survivor list must have been non-empty so that a question exists.
-            if (modulesToDeleteAlongMyDependencies.Count() > 1)
+            // The module list is added only when a question exists and more than one module is
+            // to be deleted.
+            if (question != null && modulesToDeleteAlongMyDependencies.Count() > 1)
             {
                 question.ExtraInfo += "\n\nModules (including dependencies) that will also be deleted:\n" +
                     modulesToDeleteAlongMyDependencies.Select(x => "- " + x).StrCat("\n");
