@@ -380,7 +380,7 @@ namespace ServiceStudio.Presenter.Commands
                 // Without an aggregator the main module stays open in the presenter; if closing it
                 // is refused, for example by the user keeping unsaved work, the window remains
                 // open instead of exiting.
-                if (!PresenterExtensions.As<IAggregatorPresenter>(topLevelPresenter).CloseESpace(mainSpace.Space))
+                if (!aggregator.CloseESpace(mainSpace.Space))
                 {
                     return Result.StayOpen;
                 }
