@@ -40,6 +40,7 @@ namespace ServiceStudio.Presenter.Commands
                 Settings.Instance.AutoSaveEnabled = false;
 
                 LogWriter = new StreamWriter(resultFile);
+                AssemblyLoadEventHandler assemblyLoadHandler = null;
                 try
                 {
                     Stopwatch watch = null;
@@ -55,7 +56,7 @@ namespace ServiceStudio.Presenter.Commands
                             }
 
                             watch = Stopwatch.StartNew();
-                            AppDomain.CurrentDomain.AssemblyLoad += (s, e) =>
+                            assemblyLoadHandler = (s, e) =>
                             {
                                 // Assemblies with an empty location, such as dynamic or in-memory
                                 // ones, are not logged but still reset the stopwatch.
@@ -70,6 +71,7 @@ namespace ServiceStudio.Presenter.Commands
                                 watch.Stop();
                                 watch = Stopwatch.StartNew();
                             };
+                            AppDomain.CurrentDomain.AssemblyLoad += assemblyLoadHandler;
 
                             // "dllref" first writes the modules already loaded, each with a time
                             // of 0, then hooks later loads and falls through to the normal
@@ -182,6 +184,10 @@ namespace ServiceStudio.Presenter.Commands
                 {
                     // Closing in finally flushes whatever timings were written even when a step
                     // throws.
+                    if (assemblyLoadHandler != null)
+                    {
+                        AppDomain.CurrentDomain.AssemblyLoad -= assemblyLoadHandler;
+                    }
                     LogWriter.Close();
                 }
                 return Result.StayOpen;
