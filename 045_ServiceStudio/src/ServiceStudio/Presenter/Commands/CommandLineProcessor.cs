@@ -680,9 +680,9 @@ public static partial class CommandLineProcessor
 
         private Dictionary<string, string> ParseArguments(string[] args)
         {
-            // Each argument is split at every "=", so a value that itself contains "=" keeps only
-            // the part after the last one. A key that appears twice throws.
-            return args.ToDictionary(s => s.Split('=').First(), s => s.Split('=').Last());
+            // Each argument is split at its first "=", so a value may itself contain "=". A key
+            // that appears twice throws.
+            return args.ToDictionary(s => s.Split(new[] { '=' }, 2).First(), s => s.Split(new[] { '=' }, 2).Last());
         }
     }
 }
