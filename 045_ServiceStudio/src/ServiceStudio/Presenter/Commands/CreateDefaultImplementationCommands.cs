@@ -172,8 +172,8 @@ namespace ServiceStudio.Presenter.Commands
             }
             protected override CommandResult InnerExecute(AbstractObject obj, PropertyDescriptor prop, string[] parameters, IPresenter targetPresenter)
             {
-                // Fixes the default property, not the property reported by the message.
-                return CreateDefaultImplementation(obj, targetPresenter);
+                // Fixes the property reported by the message.
+                return CreateDefaultImplementation(obj, prop, targetPresenter);
             }
             protected override string GetDisplayName(AbstractObject obj, PropertyDescriptor prop)
             {
@@ -207,7 +207,11 @@ namespace ServiceStudio.Presenter.Commands
         /// </summary>
         public static CommandResult CreateDefaultImplementation(AbstractObject obj, IPresenter targetPresenter = null)
         {
-            PropertyDescriptor property = obj.DefaultProperty;
+            return CreateDefaultImplementation(obj, obj.DefaultProperty, targetPresenter);
+        }
+
+        private static CommandResult CreateDefaultImplementation(AbstractObject obj, PropertyDescriptor property, IPresenter targetPresenter)
+        {
             AbstractObjectKind kind = obj.AbstractObjectKind.GetKindToCreateForEmptyProperty(obj, property);
             var newObject = obj.CreateNewObjectToSetInProperty(property, kind, targetPresenter);
 
