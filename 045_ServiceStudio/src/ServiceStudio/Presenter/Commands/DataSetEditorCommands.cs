@@ -65,7 +65,7 @@ namespace ServiceStudio.Presenter.Commands
                     foreach (var attrRef in attrRefs)
                         attrRef.IsVisible = false;
                     // Select source AbstractDataSet, so that it doesn't get closed
-                    CommandResult.Select(attrRefs.First().FindParent<AbstractDataSet>());
+                    return CommandResult.Select(attrRefs.First().FindParent<AbstractDataSet>());
                 }
             );
         }
