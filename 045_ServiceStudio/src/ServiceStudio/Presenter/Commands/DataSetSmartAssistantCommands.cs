@@ -78,10 +78,10 @@ namespace ServiceStudio.Presenter.Commands
             // Validate if the provider applies to the given target object.
             if (!provider.AppliesTo(dataSet))
             {
-                // A provider that does not apply to this DataSet is reported as an error, not as
-                // NoSuggestions.
+                // A provider that does not apply to this DataSet is reported as NoSuggestions, not as
+                // an error.
                 LogMessage($"LOG: ABORT: ApplyTo failed");
-                return new SuggestionsProviderResult(ProviderResultType.Error);
+                return new SuggestionsProviderResult(ProviderResultType.NoSuggestions);
             }
 
             // The request id comes from the session, so repeated requests in the same session
