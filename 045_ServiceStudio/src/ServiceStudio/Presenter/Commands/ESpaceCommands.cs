@@ -248,10 +248,10 @@ namespace ServiceStudio.Presenter.Commands
                 {
                     foreach (var aPath in tabPaths)
                     {
-                        // Files with the .oml extension (compared without regard to case) are
+                        // Files with the .oap extension (compared without regard to case) are
                         // published as applications instead of being opened as modules. Every
                         // other path is loaded as a module.
-                        if (Path.GetExtension(aPath).ToLower() == ".oml")
+                        if (Path.GetExtension(aPath).ToLower() == ".oap")
                         {
                             ApplicationCommands.PublishApplication(target, aPath, ApplicationInstallationSource.FromOpenFile);
                         }
