@@ -337,7 +337,7 @@ namespace ServiceStudio.Presenter.Commands
 				// name is inside single or double quotes. The class name is escaped so dots or
 				// other regex characters in it match literally, and case is ignored.
 				var cssScriptStyleRegex =
-					new Regex(@"currentStyleManager===null&&currentStyleManager\.cssStyleCls\[('|""+)" +
+					new Regex(@"currentStyleManager!==null&&currentStyleManager\.cssStyleCls\[('|""+)" +
 							  Regex.Escape(findText) + @"('|""+)]", RegexOptions.IgnoreCase);
 
 				IBottomPanePresenter bottomPanePresenter = aggregator.BottomPanePresenter;
