@@ -298,9 +298,9 @@ namespace ServiceStudio.Presenter.Commands
                     {
                         void Action()
                         {
-                            // The result records only the property to search, and the match inside
-                            // the CSS is left to CSSUsageFindResult.
-                            FindResult result = new CSSUsageFindResult(property);
+                            // The result records the style sheet, the property and the URL, and the
+                            // match inside the CSS is left to CSSUsageFindResult.
+                            FindResult result = new CSSUsageFindResult(obj, property, urlToSearch);
                             resultFoundCallback(result);
                         };
 
