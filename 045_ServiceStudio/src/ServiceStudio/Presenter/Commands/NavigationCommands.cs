@@ -1011,9 +1011,9 @@ namespace ServiceStudio.Presenter.Commands
                     return mappings.SelectFollowingElementsShortcutKey;
                 }
 
-                // Adds 17 to the F9 enum value before mapping it to the platform; the result
-                // depends on the ShortcutKey layout.
-                return mappings.MapShortcutToPlatform(ShortcutKey.F9 + 17);
+                // Ctrl+Click, which the expression editor turns into go to definition, mapped to the
+                // platform.
+                return mappings.MapShortcutToPlatform(ShortcutKey.CtrlClick);
             }
 
             protected override CommandResult InnerExecute(ITextSelectionCommandTarget target, IPresenter targetPresenter)
