@@ -197,8 +197,9 @@ namespace ServiceStudio.Presenter.Commands
 
         private static string GetInputParametersUri(ISSSequence<ServiceStudio.Model.Variables.SerializableInputParameter> inputParameters)
         {
-            // prefix is never changed, so every mandatory parameter is appended as "?value". For
-            // example, Text and Integer parameters with empty defaults give "?m?1".
+            // prefix becomes "&" after the first mandatory parameter, so parameters are appended as
+            // "?name=value&name=value". For example, Text and Integer parameters with empty
+            // defaults give "?a=m&b=1".
             string prefix = "?";
             string result = "";
             foreach (var inputParameter in inputParameters)
@@ -207,7 +208,7 @@ namespace ServiceStudio.Presenter.Commands
                 {
                     var defaultValue = ((AbstractSerializableInputParameter)inputParameter).Type.GetDefaultValue().ToString();
                     // Placeholders apply only when the type's own default prints empty. Other
-                    // types keep the empty value and still add a bare "?".
+                    // types keep the empty value and still add "name=".
                     if (defaultValue.IsNullOrEmpty())
                     {
                         switch (((AbstractSerializableInputParameter)inputParameter).Type.UnderlyingType)
@@ -224,7 +225,8 @@ namespace ServiceStudio.Presenter.Commands
                         }
                     }
 
-                    result += prefix + defaultValue;
+                    result += prefix + ((AbstractInputParameter)inputParameter).Name + "=" + defaultValue;
+                    prefix = "&";
                 }
             }
 
