@@ -247,7 +247,7 @@ namespace ServiceStudio.Presenter.Commands
                 // drops duplicate messages within one result but keeps their first-seen order.
                 // Duplicates across different results are still added.
                 item.CheckIfCanFullyReplace(aggregator, fromObject, toObject, replacementText, d=>warningsToShow.Add(d), out var canReplaceFullyInThisItem);
-                if (canReplaceFullyInThisItem)
+                if (!canReplaceFullyInThisItem)
                 {
                     readOnlyCount++;
                 }
