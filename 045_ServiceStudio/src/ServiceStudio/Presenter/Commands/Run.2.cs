@@ -342,6 +342,12 @@ namespace ServiceStudio.Presenter.Commands
 					return false;
 				}
 
+				if (_eSpaceOmlPayload == null)
+				{
+					AddServerMessage(MessageDefinition.GetMessage(PresenterMessageId.Run_Error, Resources.Server));
+					return false;
+				}
+
 				if (_eSpaceOmlPayload.FormatVersion != ModelConstants.HashAlgorithmVersion)
 				{
 					AddServerMessage(MessageDefinition.GetMessage(PresenterMessageId.Run_WrongSSVersion, ESpace.Name));
@@ -726,7 +732,7 @@ namespace ServiceStudio.Presenter.Commands
 					// Without a results pane, the key, run time and duration in milliseconds are
 					// attached as extra info, so the result is still carried with the message.
 					message.ExtraInfo = testCase.Key.DatabaseValue() + "," + ScriptableBuiltInFunction.DateTimeToText(testCase.LastRun) + "," +
-					                  testCase.LastRunDuration.Milliseconds;
+					                  (long)testCase.LastRunDuration.TotalMilliseconds;
 				}
 
 				AddServerMessage(message);
