@@ -14,8 +14,8 @@ namespace ServiceStudio.Presenter.Commands
     {
         /// <summary>
         /// Open in browser is offered only when the server messages pane holds a process for this
-        /// same module object, the module has no unsaved changes, and that process has not ended in
-        /// error.
+        /// same module object, the module has no unsaved changes, and that process is neither still
+        /// running nor ended in error.
         /// </summary>
         public static bool CanShowOpenInBrowser(IAggregatorPresenter target)
         {
@@ -48,7 +48,8 @@ namespace ServiceStudio.Presenter.Commands
                 return false;
             }
 
-            return serverProcess.CurrentState != ServerOperationState.error;
+            return serverProcess.CurrentState != ServerOperationState.error
+                && serverProcess.CurrentState != ServerOperationState.Running;
         }
 
         protected override bool InnerAppliesTo(IAggregatorPresenter target)
