@@ -358,7 +358,7 @@ namespace ServiceStudio.Presenter.Commands {
         }
 
         bool DefaultGetServerProcess(out ServerProcess? serverProcess) {
-            return TryRemovePending(out serverProcess) || GetStartedProcess(out serverProcess);
+            return GetStartedProcess(out serverProcess) || TryRemovePending(out serverProcess);
         }
 
         void ReleaseProcess() {
@@ -369,7 +369,7 @@ namespace ServiceStudio.Presenter.Commands {
             if (Runtime.Instance.Playbacker.IsRunning) {
                 ProcessesStarted.Value.TryGetValue(targetPresenter.Aggregator(), out startedProcess);
             }
-            // Removes this window's process from the pending map first, otherwise from the started
+            // Removes this window's process from the started map first, otherwise from the pending
             // map, so every call to ReleaseProcess frees the slot for a new operation. A success
             // flag is only computed when the removed process has reached a completed state;
             // otherwise null is passed on.
