@@ -343,6 +343,7 @@ namespace ServiceStudio.Presenter.Commands
             // Serialize
             byte[] serializedQuery = null;
             HashSet<AbstractObject> allReferencedObjects = null;
+            bool serializationFailed = false;
             if (modifyQuery == null)
             {
                 ServiceStudio.Commands.Command.ExecuteFromAsyncCode(aggregator.GetPresenterContext(), StudioResources.Serializing, delegate
@@ -371,11 +372,11 @@ namespace ServiceStudio.Presenter.Commands
                     }
                     catch (Exception e)
                     {
-                        // Only UnrecoverableException escapes. Any other failure is swallowed,
-                        // which leaves serializedQuery null while TryPreConditions still returns
-                        // true.
+                        // Only UnrecoverableException escapes. Any other failure is recorded,
+                        // and TryPreConditions then reports an internal error and returns false.
                         if (e is UnrecoverableException)
                             throw;
+                        serializationFailed = true;
                     }
                     finally
                     {
@@ -387,6 +388,11 @@ namespace ServiceStudio.Presenter.Commands
                         ServiceStudio.Commands.Command.RollbackCurrentCommand(aggregator);
                     }
                 });
+            }
+            if (serializationFailed)
+            {
+                resultMessage = MessageDefinition.GetMessage(PresenterMessageId.TestQuery_InternalError);
+                return false;
             }
             queryBytes = serializedQuery;
             referencedObjects = allReferencedObjects;
