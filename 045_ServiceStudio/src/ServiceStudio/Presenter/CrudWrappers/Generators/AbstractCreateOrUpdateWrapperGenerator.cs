@@ -140,7 +140,7 @@ namespace ServiceStudio.Presenter.CrudWrappers.Generators
             inNode.Target = identifierValidNode;
 
             // Add the identifier validation
-            validIdentifierWithDefaultValueIfNode.SetCondition($"{actionInput.Name}.{entity.IdentifierAttribute.Name} = {SafeGetDefaultValueExpressionText(entity.IdentifierType as AbstractType, 
+            validIdentifierWithDefaultValueIfNode.SetCondition($"{actionInput.Name}.{entity.IdentifierAttribute.Name} <> {SafeGetDefaultValueExpressionText(entity.IdentifierType as AbstractType, 
                 Constants.DenToIdentifierUserString)}");
             validIdentifierWithDefaultValueIfNode.Label = Constants.GenerateUpdate_if_entity_identifier;
 
