@@ -70,7 +70,7 @@ namespace ServiceStudio.Presenter.CrudWrappers.Generators
             else
             {
                 // With auto-numbering, a non-default identifier means an existing record; creation
-                // attributes are set only on the branch where that test is true.
+                // attributes are set only on the branch where that test is false.
                 IIfNode idExistsIfNode = null;
                 bool hasCreationAuditAttributes = HasCreateAuditAttributes();
                 bool hasUpdateAuditAttributes = HasUpdateAuditAttributes();
@@ -84,8 +84,8 @@ namespace ServiceStudio.Presenter.CrudWrappers.Generators
 
                     var inAssignAuditNode = AddAssignIsNewRecordSnippet(idExistsIfNode);
                     inAssignAuditNode.Target = outNode;
-                    idExistsIfNode.TrueTarget = inAssignAuditNode;
-                    idExistsIfNode.FalseTarget = outNode;
+                    idExistsIfNode.FalseTarget = inAssignAuditNode;
+                    idExistsIfNode.TrueTarget = outNode;
                     outNode.Below(idExistsIfNode);
                     UpdateInNodeTarget(inNode, idExistsIfNode);
 
@@ -101,7 +101,7 @@ namespace ServiceStudio.Presenter.CrudWrappers.Generators
                     outNode.Below(outAssignAuditNode);
 
                     if (hasCreationAuditAttributes)
-                        idExistsIfNode.FalseTarget = outAssignAuditNode;
+                        idExistsIfNode.TrueTarget = outAssignAuditNode;
                     else
                         UpdateInNodeTarget(inNode, outAssignAuditNode);
 
