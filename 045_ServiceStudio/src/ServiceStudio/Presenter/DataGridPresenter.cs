@@ -251,17 +251,17 @@ namespace ServiceStudio.Presenter
         }
 
         /// <summary>
-        /// The current position comes from SortedItems, but the candidate is taken from RootItems
-        /// by index, so the two orders can pick different rows once a sort is active. With nothing
-        /// selected, IndexOf returns -1 and the first root is chosen.
+        /// The current position and the candidate both come from SortedItems, so they follow the
+        /// displayed order even when a sort is active. With nothing selected, IndexOf returns -1
+        /// and the first row is chosen.
         /// </summary>
         public void SelectNext()
         {
             var items = this.SortedItems.ToList();
             var currentIndex = items.IndexOf(items.Where(item => this.SelectedItems.Contains(item)).LastOrDefault());
-            for (int i = currentIndex + 1; i < this.RootItems.Count(); i++)
+            for (int i = currentIndex + 1; i < items.Count; i++)
             {
-                var nextIndex = this.RootItems.ElementAtOrDefault(i);
+                var nextIndex = items.ElementAtOrDefault(i);
                 if (nextIndex != null)
                 {
                     UnselectAllItems();
@@ -278,8 +278,8 @@ namespace ServiceStudio.Presenter
             var currentIndex = items.IndexOf(items.Where(item => this.SelectedItems.Contains(item)).LastOrDefault());
             // With nothing selected this wraps to the last root. From the first row the index
             // becomes -1, ElementAtOrDefault gives null, and nothing changes.
-            var nextIndex = (currentIndex == -1) ? this.RootItems.Count() - 1 : currentIndex - 1;
-            var nextItem = this.RootItems.ElementAtOrDefault(nextIndex);
+            var nextIndex = (currentIndex == -1) ? items.Count - 1 : currentIndex - 1;
+            var nextItem = items.ElementAtOrDefault(nextIndex);
             if (nextItem != null)
             {
                 UnselectAllItems();
@@ -352,8 +352,8 @@ namespace ServiceStudio.Presenter
         }
 
         /// <summary>
-        /// Unlike SortChanged this does not mark the order stale, so an existing cache keeps its
-        /// old order until something else invalidates it. An unknown key stores index -1, which
+        /// Like SortChanged this marks the order stale, so the next read of SortedItems applies
+        /// the new sort. An unknown key stores index -1, which
         /// Reorder treats as "no column".
         /// </summary>
         public void Sort(string columnKey, ListSortDirection? sortDirection)
@@ -368,6 +368,7 @@ namespace ServiceStudio.Presenter
                 this.currentSort = null;
             }
 
+            this.shouldReorderItems = true;
             this.RefreshSort();
         }
 
@@ -1152,11 +1153,21 @@ namespace ServiceStudio.Presenter
 
             var newChildren = this.behaviors.GetChildren(group.Object);
 
-            // With no new children every existing child counts as stale. Clearing the mapping here
-            // only empties the lookup; it does not remove the children themselves.
+            // With no new children every existing child counts as stale, so each is unindexed with
+            // its subtree and removed before the lookup is emptied.
             if (newChildren == null || newChildren.Any() == false)
             {
+                var removedSelectedChild = false;
+                foreach (var child in children)
+                {
+                    this.FlatMapNoReturn(this.UnindexItem, child, ref removedSelectedChild);
+                }
+                children.Clear();
                 objectToItemMapping.Clear();
+                if (removedSelectedChild)
+                {
+                    this.RefreshSelection();
+                }
             }
 
             // A child whose object is found in the mapping keeps its item, and so its key and
