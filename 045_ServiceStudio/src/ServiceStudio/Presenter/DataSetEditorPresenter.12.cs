@@ -62,7 +62,7 @@ public partial class DataSetEditorPresenter : AbstractCanvasEditorPresenter, IDa
                 .StrCat(StringResources.LookupString(6638));
 
             var xml = StringResources.LookupString(6636) +
-                      attributes.Select(attribute =>
+                      attributes.OrderBy(attribute => attribute.dataIndex).Select(attribute =>
                               StringResources.LookupString(6168) + attribute.sourceName +
                               StringResources.LookupString(6215) + attribute.name +
                               StringResources.LookupString(6251))
