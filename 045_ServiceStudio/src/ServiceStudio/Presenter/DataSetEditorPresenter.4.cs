@@ -90,7 +90,8 @@ namespace ServiceStudio.Presenter
                 if (attributeChange.Value.IsDiscardPending) {
                     string initialValue = attributeChange.Value.InitialValue;
 
-                    updatedRow.data[index] = new DSCellData {
+                    if (index >= 0)
+                        updatedRow.data[index] = new DSCellData {
                         value = initialValue.ToString(),
                         errorTooltip = String.Empty,
                         hasError = false,
@@ -177,13 +178,14 @@ namespace ServiceStudio.Presenter
         }
 
         /// <summary>
-        /// Restores the initial values, and every changed attribute needs a column. Each cell is
+        /// Restores the initial values; changes with no column are skipped. Each cell is
         /// replaced whole, so error and modified flags reset to their defaults.
         /// </summary>
         private DSRow ApplyInitialValues(DSDataTableAttribute[] attributes, DSRow row, PendingChangeCache.RecordPendingChanges changes) {
             foreach (PendingChangeCache.RecordAttributePendingChange attributeChange in changes.Attributes.Values) {
                 int index = attributes.IndexOf(attribute => attribute.key == CreateAttributeViewKey(attributeChange.Key));
-                row.data[index] = new DSCellData {
+                if (index >= 0)
+                    row.data[index] = new DSCellData {
                     value = attributeChange.InitialValue
                 };
             }
@@ -206,14 +208,10 @@ namespace ServiceStudio.Presenter
         }
 
         private void DiscardEmptyRecords(DSGroupRow[] groupRows) {
-            // The record is discarded once for every group that lacks its key. With several
-            // groups, a record shown in only one of them is still discarded, possibly more than
-            // once.
+            // The record is discarded once, only when no group contains its key.
             foreach (PendingChangeCache.RecordPendingChanges record in PendingChanges.GetSubmittedRecords()) {
-                foreach (DSGroupRow groupRow in groupRows) {
-                    if (groupRow.rows.Where(row => row.key == record.Key).IsEmpty()) {
-                        DiscardRecord(record.Key);
-                    }
+                if (groupRows.All(groupRow => groupRow.rows.Where(row => row.key == record.Key).IsEmpty())) {
+                    DiscardRecord(record.Key);
                 }
             }
         }
