@@ -218,6 +218,7 @@ namespace ServiceStudio.Presenter
 				// are picked up by that worker's loop.
 				if (!DataSetEditorPresenter.isWorkerRunning)
 				{
+					DataSetEditorPresenter.isWorkerRunning = true;
 					// This worker-level source is separate from the per-item sources. It is
 					// tracked in activeTokenSources, and ProcessPreviewQueue removes it when the
 					// worker exits.
@@ -229,7 +230,7 @@ namespace ServiceStudio.Presenter
 						{
 							this.ProcessPreviewQueue(tokenSource);
 						}, this.GetPresenterContext(), null);
-					}, tokenSource.Token);
+					});
 				}
 			}
 		}
@@ -267,7 +268,11 @@ namespace ServiceStudio.Presenter
 					}
 					DataSetEditorPresenter.isWorkerRunning = true;
 					Action<CancellationToken> work = DataSetEditorPresenter.pendingActions.Dequeue();
-					this.ExecuteWorkSafely(work, cancellationSource);
+					CancellationTokenSource itemSource = DataSetEditorPresenter.actionCancellationSources[work];
+					this.ExecuteWorkSafely(work, itemSource);
+					DataSetEditorPresenter.actionOwners.Remove(work);
+					DataSetEditorPresenter.actionCancellationSources.Remove(work);
+					itemSource.Dispose();
 				}
 			}
 		}
