@@ -258,9 +258,9 @@ namespace ServiceStudio.Presenter
 
             if (scenario == Scenario.Update)
             {
-                return string.Format("Versions of '{0}' available at '{1}'", Resources.OpenFromEnvironmentTitle, hostName);
+                return string.Format(AvailableAtTitleFormat, Resources.OpenFromEnvironmentTitle, hostName);
             }
-            return string.Format("{0} available at '{1}'", selectedESpace.Value.Name, hostName);
+            return string.Format(VersionsAvailableAtTitleFormat, selectedESpace.Value.Name, hostName);
         }
         #endregion
 
@@ -459,7 +459,7 @@ namespace ServiceStudio.Presenter
         {
             // The filter text is matched against these columns only. Ids that do not belong to the
             // current scenario's layout have no column to match.
-            return new string[] { ModuleColumnId, ApplicationColumnId, MessageColumnId, AuthorColumnId, UploadDateAsStringColumnId };
+            return new string[] { ModuleColumnId, ApplicationColumnId, VersionColumnId, MessageColumnId, AuthorColumnId, UploadDateAsStringColumnId };
         }
 
         void IDataGridBehaviors<DownloadEntry>.SetupDataGridColumns()
@@ -481,11 +481,11 @@ namespace ServiceStudio.Presenter
             {
                 case Scenario.Update:
 
-                    DataGridColumn app = new DataGridColumn(ApplicationColumnId, Resources.OpenDownloadPopup_ApplicationColumnTitle, ApplicationColumnId, false, false, new GridDimension(0.5, true), null, true, false);
+                    DataGridColumn app = new DataGridColumn(ApplicationColumnId, Resources.OpenDownloadPopup_ApplicationColumnTitle, ApplicationNamePropertyName, false, false, new GridDimension(0.5, true), null, true, false);
 
-                    DataGridColumn author = new DataGridColumn(AuthorColumnId, Resources.OpenDownloadPopup_AuthorColumnTitle, AuthorColumnId, false, false, new GridDimension(AuthorDefaultWidth), null, true, false);
+                    DataGridColumn author = new DataGridColumn(AuthorColumnId, Resources.OpenDownloadPopup_AuthorColumnTitle, UploaderNamePropertyName, false, false, new GridDimension(AuthorDefaultWidth), null, true, false);
 
-                    DataGridColumn name = new DataGridColumn(ModuleColumnId, Resources.OpenDownloadPopup_ModuleColumnTitle, ModuleColumnId, false, false, new GridDimension(0.5, true), null, true, false);
+                    DataGridColumn name = new DataGridColumn(ModuleColumnId, Resources.OpenDownloadPopup_ModuleColumnTitle, NamePropertyName, false, false, new GridDimension(0.5, true), null, true, false);
 
                     downloadModulesPresenter.AddColumn(name, (a, b) => a.Name.CompareTo(b.Name));
 
@@ -499,7 +499,7 @@ namespace ServiceStudio.Presenter
                     break;
                 default:
 
-                    DataGridColumn versionAuthor = new DataGridColumn(AuthorColumnId, Resources.OpenDownloadPopup_AuthorColumnTitle, AuthorColumnId, false, false, new GridDimension(0.5, true), null, true, false);
+                    DataGridColumn versionAuthor = new DataGridColumn(AuthorColumnId, Resources.OpenDownloadPopup_AuthorColumnTitle, UploaderNamePropertyName, false, false, new GridDimension(0.5, true), null, true, false);
 
                     // The Published column uses its id as its header text and as its data path.
                     DataGridColumn published = new DataGridColumn(PublishedId, PublishedId, PublishedId, false, false, new GridDimension(VersionWidth), null, true, false);
@@ -508,7 +508,7 @@ namespace ServiceStudio.Presenter
 
                     downloadModulesPresenter.AddColumn(version, (a, b) => a.Version.CompareTo(b.Version));
 
-                    DataGridColumn message = new DataGridColumn(MessageColumnId, Resources.OpenDownloadPopup_MessageTitle, MessageColumnId, false, false, new GridDimension(1, true), null, true, false);
+                    DataGridColumn message = new DataGridColumn(MessageColumnId, Resources.OpenDownloadPopup_MessageTitle, CommitMessagePropertyName, false, false, new GridDimension(1, true), null, true, false);
 
                     // string.Compare accepts null, so entries without a commit message still sort.
                     downloadModulesPresenter.AddColumn(message, (a, b) => string.Compare(a.CommitMessage, b.CommitMessage));
