@@ -60,7 +60,7 @@ public class ESpaceTreePresenter : AbstractObjectTreeEditorPresenter, IESpaceTre
     {
         get
         {
-            var firstSelected = SelectedNodes.FirstIfSingleOrDefault();
+            var firstSelected = SelectedNodes.FirstOrDefault();
             
             // It is possible for multiple adhoc tree nodes to be selected due to the Show Only relevant objects functionality
             // For purposes of identifying the right objects target, only the first one is accounted for and the target may
@@ -651,7 +651,7 @@ public class ESpaceTreePresenter : AbstractObjectTreeEditorPresenter, IESpaceTre
     {
         // Widget folders are recognized by their display name, so renaming the resource changes
         // which folders count as fake.
-        return fakeFolder.IsFolder && fakeFolder.DisplayName == Resources.ESpaceTree_ESpaceTile;
+        return fakeFolder.IsFolder && fakeFolder.DisplayName == Resources.ESpaceTree_Widgets;
     }
 
     private bool IsAnyClientAndServiceActionsCollection(CollectionMetadata collection)
