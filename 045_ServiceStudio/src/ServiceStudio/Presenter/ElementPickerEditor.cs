@@ -54,7 +54,7 @@ namespace ServiceStudio.Presenter
 
             void ITypedObjectAction.Execute<T>()
             {
-                var autoCompleteLabel = StringUtils.F($"Enter {{0}} name {{1}}", ValidationWidget.ValidationWidgetName);
+                var autoCompleteLabel = StringUtils.F($"Enter {{0}} name", ValidationWidget.ValidationWidgetName);
                 var filters = GeneralElementPickerProvider.GetFilterFunctions<T>(source.AsAbstractObject, ((IModelObjectPropertyDescriptor)associatedPropertyDescriptor).AsPropertyDescriptor);
                 var editorPresenter = GeneralElementPickerProvider.CreateGeneralPickerEditor<T>(title, presenter.Aggregator, autoCompleteLabel, source, (IModelObjectPropertyDescriptor)associatedPropertyDescriptor, filters.ObjectFilter, filters.CollectionFilter, ValidationWidget.ValidationWidgetName, null, ValidationWidget.ValidationElementPickerPlaceholder).Item1;
                 result = new Pair<AbstractEditorPresenter, IEditorView>(editorPresenter.AsEditorPresenter(), editorPresenter.View);
