@@ -424,7 +424,7 @@ public class ExpressionEditorPresenter : AbstractEditorPresenter, IExpressionEdi
             case NamedShortcuts.Tags.BRACES:
                 // Wraps the current selection in the tag's two characters, for example "(" plus
                 // the selection plus ")".
-                text = $"{tag[0]}{languageInputPresenter.TextSelection}{tag[1]}";
+                text = $"{tag[0]}{languageInputPresenter.SelectedText}{tag[1]}";
                 // The same text is assigned again after the switch, so the selection is replaced
                 // twice in this branch.
                 languageInputPresenter.SelectedText = text;
