@@ -416,9 +416,8 @@ namespace ServiceStudio.Presenter
         private void ReportFindStatistics()
         {
             // Only modules with a positive duration enter the average. If no module has one,
-            // Average on an empty sequence throws InvalidOperationException, and so does
-            // NotifyFindCompleted or NotifyFindStopped before RefreshState runs.
-            double averageDurationFinished = this.foundResults.Select(p => p.Duration.TotalSeconds).Where(d => d > 0).Average();
+            // the average is reported as 0.
+            double averageDurationFinished = this.foundResults.Select(p => p.Duration.TotalSeconds).Where(d => d > 0).DefaultIfEmpty(0).Average();
             int numberFoundResults = this.foundResults.Count;
             FindConsumersResultsPaneEntry[] completedModules = this.foundResults.Where(x => x.State == FindConsumersState.Done).ToArray();
             int withoutUsages = completedModules.Count(x => x.Occurrences == 0);
