@@ -171,7 +171,7 @@ namespace ServiceStudio.Presenter
                         return true;
                     }
 
-                    return scopeClass.IsChildOf(objectAncestorScope);
+                    return scopeClass != null && scopeClass.IsChildOf(objectAncestorScope);
                 }
 
                 // Global variables and the target's own scope are always kept. Beyond that,
