@@ -345,9 +345,8 @@ namespace ServiceStudio.Presenter
                 var targetNode = targetObj as AbstractNode;
                 if (targetNode != null)
                 {
-                    // SingleOrDefault throws if the node has more than one link to the same
-                    // target.
-                    link = node?.Links.SingleOrDefault(l => l.TargetNode == targetNode);
+                    // If the node has more than one link to the same target, the first is used.
+                    link = node?.Links.FirstOrDefault(l => l.TargetNode == targetNode);
                 }
                 return (node, link);
             }
