@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -86,10 +87,10 @@ namespace ServiceStudio.Presenter
 
                 if (configValue != null)
                 {
-                    // Only host and path are kept, so a configured scheme, port or query is
+                    // Only scheme, host and path are kept, so a configured port or query is
                     // dropped from the address.
                     var uriBuilder = new UriBuilder(configValue);
-                    updatedForgeApiUrl = uriBuilder.Host + uriBuilder.Path;
+                    updatedForgeApiUrl = uriBuilder.Scheme + Uri.SchemeDelimiter + uriBuilder.Host + uriBuilder.Path;
                 }
 
                 _lastKnownForgeBaseUrl = updatedForgeApiUrl ?? _defaultForgeBaseUrl;
@@ -262,7 +263,7 @@ namespace ServiceStudio.Presenter
                     // installed one, for example installed 1.2 and service "1.10" parse to 1.2 and
                     // 1.1, so no update.
                     if (appNewForgeVersion != null && !appNewForgeVersion.ForgeVersion.IsEmpty()
-                        && decimal.TryParse(appNewForgeVersion.ForgeVersion, out newForgeVersion)
+                        && decimal.TryParse(appNewForgeVersion.ForgeVersion, NumberStyles.Number, CultureInfo.InvariantCulture, out newForgeVersion)
                         && newForgeVersion > appToUpdate.ForgeVersion)
                     {
                         updates.Add(new ForgeAppUpdateInfo(appToUpdate.Key, newForgeVersion));
