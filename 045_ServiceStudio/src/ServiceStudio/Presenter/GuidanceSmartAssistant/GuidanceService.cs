@@ -148,7 +148,7 @@ public class GuidanceService : IGuidanceService
     {
         try
         {
-            var parameters = new BridaNia.Communication.Rest.HttpRequestParameters(new Uri(BaseUriBuilder.Uri, "predict"), null, null, RequestTimeout);
+            var parameters = new BridaNia.Communication.Rest.HttpRequestParameters(new Uri(BaseUriBuilder.Uri, LivenessEndpoint), null, null, RequestTimeout);
             servicesProvider.Value.RestService.Get(parameters);
             return System.Net.HttpStatusCode.OK;
         }
@@ -262,12 +262,15 @@ public class GuidanceService : IGuidanceService
             }
             finally
             {
-                // Clears whatever source is current when this request finishes, which can be a
-                // newer request's source.
+                // Clears the current source only when it is still this request's own source.
                 lock (this.syncRoot)
                 {
-                    this.activeSearchCancellation?.Dispose();
-                    this.activeSearchCancellation = null;
+                    if (ReferenceEquals(this.activeSearchCancellation, cancellationSource))
+                    {
+                        this.activeSearchCancellation = null;
+                    }
+
+                    cancellationSource?.Dispose();
                 }
             }
 
@@ -332,8 +335,12 @@ public class GuidanceService : IGuidanceService
             {
                 lock (this.syncRoot)
                 {
-                    this.activeSearchCancellation?.Dispose();
-                    this.activeSearchCancellation = null;
+                    if (ReferenceEquals(this.activeSearchCancellation, cancellationSource))
+                    {
+                        this.activeSearchCancellation = null;
+                    }
+
+                    cancellationSource?.Dispose();
                 }
             }
 
