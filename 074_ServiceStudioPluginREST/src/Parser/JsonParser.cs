@@ -10,6 +10,8 @@ using System.Numerics;
 namespace ServiceStudio.Plugin.REST.Parser {
     public class ParserJsonTextReader : JsonTextReader {
         public List<String> ParsingExceptions;
+        private int lastErrorLine = -1;
+        private int lastErrorPosition = -1;
 
         public ParserJsonTextReader(TextReader reader) : base(reader) {
             // Dates stay as plain strings so that ParseToken can classify them itself, against its
@@ -20,13 +22,18 @@ namespace ServiceStudio.Plugin.REST.Parser {
 
         /// <summary>
         /// Never throws. A read error is logged and the token becomes an empty string, so a broken
-        /// document still yields a partial tree. Because this returns true, a reader stuck on an
-        /// error could keep reporting the same failure.
+        /// document still yields a partial tree. A second error at the same position ends the
+        /// reading, so a reader stuck on an error stops.
         /// </summary>
         public override bool Read() {
             try {
                 return base.Read();
             } catch (Exception e) {
+                if (LineNumber == lastErrorLine && LinePosition == lastErrorPosition) {
+                    return false;
+                }
+                lastErrorLine = LineNumber;
+                lastErrorPosition = LinePosition;
                 ParsingExceptions.Add(e.Message);
                 SetToken(JsonToken.String, "");
                 return true;

@@ -11,6 +11,8 @@ namespace ServiceStudio.Presenter.JSONStructures.Parser
     public class ParserJsonTextReader : JsonTextReader
     {
         public List<string> ParsingExceptions;
+        private int _lastErrorLine = -1;
+        private int _lastErrorPosition = -1;
         public ParserJsonTextReader(TextReader reader) : base(reader)
         {
             // Keeps date-like strings as plain strings so date detection stays with the parser
@@ -23,13 +25,20 @@ namespace ServiceStudio.Presenter.JSONStructures.Parser
         {
             try
             {
-                // On any read failure the message is kept, the current token becomes an empty
-                // string and reading continues; returning true means the caller keeps reading and
+                // On a read failure the message is kept, the current token becomes an empty
+                // string and reading continues unless the reader is stuck at the same position as
+                // the previous failure; returning true means the caller keeps reading and
                 // must check ParsingExceptions to see that input was bad.
                 return base.Read();
             }
             catch (System.Exception ex)
             {
+                if (LineNumber == _lastErrorLine && LinePosition == _lastErrorPosition)
+                {
+                    return false;
+                }
+                _lastErrorLine = LineNumber;
+                _lastErrorPosition = LinePosition;
                 ParsingExceptions.Add(ex.Message);
                 base.SetToken(JsonToken.String, "");
                 return true;
