@@ -793,7 +793,7 @@ namespace ServiceStudio.Presenter {
                     endRow = converted.RowEnd,
                     endCol = converted.ColumnEnd
                 },
-                isWholeLine = true,
+                isWholeLine = false,
                 type = decoration.Type
             };
         }
