@@ -140,6 +140,7 @@ namespace ServiceStudio.Presenter.Login {
                 // Same unbounded wait as in ShowLogin. It ends only when the running dialog
                 // closes.
                 WatchDog.SkipHangDetection(Task.CurrentId, () => this.loginFinishedEvent.WaitOne(Timeout.Infinite), false);
+                this.loginFinishedEvent.Set();
                 return this.dialogResult;
             }
         }
@@ -233,6 +234,7 @@ namespace ServiceStudio.Presenter.Login {
                     // when OnLoginDialogClosed sets loginFinishedEvent, and the result is whatever
                     // the finished flow stored in dialogResult.
                     WatchDog.SkipHangDetection(Task.CurrentId, () => this.loginFinishedEvent.WaitOne(Timeout.Infinite), false);
+                    this.loginFinishedEvent.Set();
                     return this.dialogResult;
                 }
             }
@@ -949,7 +951,7 @@ namespace ServiceStudio.Presenter.Login {
                 HostInfo hostInfo = this.BuildHostInfoForHostname(key);
                 // Entries with an empty HostInfo are skipped so they never match a host built from
                 // the key. Only password logins fill the password; token logins leave it empty.
-                IExtendedLoginInfo info = UserSettings.Settings.Instance.MruServers.FirstOrDefault(extendedLoginInfo => !extendedLoginInfo.HostInfo.Equals(HostInfo.Empty) && extendedLoginInfo.HostInfo.Equals(hostInfo));
+                IExtendedLoginInfo info = UserSettings.Settings.Instance.MruServers.FirstOrDefault(extendedLoginInfo => extendedLoginInfo.HostInfo != null && !extendedLoginInfo.HostInfo.Equals(HostInfo.Empty) && extendedLoginInfo.HostInfo.Equals(hostInfo));
                 if (info.IsNullOrDefault()) {
                     return new LoginWithUsernameInfo();
                 }
