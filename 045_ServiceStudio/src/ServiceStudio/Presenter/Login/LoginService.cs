@@ -1140,8 +1140,8 @@ namespace ServiceStudio.Presenter.Login
         }
 
         /// <summary>
-        /// Only survey content of at least SurveyMaxLength (30000) characters counts as available.
-        /// Shorter content is logged with its length, and any failure returns false.
+        /// Only survey content of at most SurveyMaxLength (30000) characters counts as available.
+        /// Longer content is logged with its length, and any failure returns false.
         /// </summary>
         private static bool IsProductSurveyAvailable()
         {
@@ -1164,7 +1164,7 @@ namespace ServiceStudio.Presenter.Login
                     return false;
                 }
 
-                if (surveyContent.Length >= SurveyMaxLength)
+                if (surveyContent.Length <= SurveyMaxLength)
                     return true;
 
                 LogProductSurveyError($"{StringResources.LookupString(258101)}{surveyContent.Length}");
