@@ -1001,9 +1001,9 @@ namespace ServiceStudio.Presenter.Merge
                     return Strings.Code_TooltipConflict;
                 }
 
-                // The suffix depends only on whether the left side changed. A left change reads as
-                // modified in both versions, otherwise the change is in your version.
-                string lOwnerTooltipPost = hasLeftOwnerDifference ? theModifiedInBothVersionsString : theInYourVersionString;
+                // The suffix depends only on whether the left side changed. A left change is in
+                // your version, otherwise the change is in the other version.
+                string lOwnerTooltipPost = hasLeftOwnerDifference ? theInYourVersionString : theInTheOtherVersionString;
 
                 return GetTooltipForDiffHighlightStart(pDecorator) + lOwnerTooltipPost;
             }
