@@ -265,14 +265,14 @@ namespace ServiceStudio.Presenter
 
         internal static Uri ResolveUri(ITopLevelPresenter topLevelPresenter, string url, HostProvider hostProvider, bool allowLogin = true)
         {
-            if (!url.StartsWith("https://") && Uri.TryCreate(url, UriKind.Absolute, out var absoluteUri) && IsWebScheme(absoluteUri))
+            if (Uri.TryCreate(url, UriKind.Absolute, out var absoluteUri) && IsWebScheme(absoluteUri))
             {
                 return absoluteUri;
             }
 
-            if (!url.StartsWith("https://"))
+            if (!url.StartsWith("/"))
             {
-                url = "https://" + url;
+                url = "/" + url;
             }
 
             string text = hostProvider();
