@@ -56,7 +56,8 @@ public class NameClashService
         // Splits at a non-letter that is followed only by non-digits and then the trailing digit
         // run, leaving the digits as the last piece.
         var searchKeyWords = Regex.Split(name, @"[^a-zA-Z](?=\D*\d+$)");
-        number = Convert.ToInt32(searchKeyWords[^1]);
+        if (!int.TryParse(searchKeyWords[^1], out number))
+            return name;
         // LastIndexOf finds the last place those digits occur, which is the trailing run.
         int splitIndex = name.LastIndexOf(searchKeyWords[^1]);
         return name[..splitIndex];
