@@ -1009,7 +1009,6 @@ namespace ServiceStudio.Presenter.NativeApps
                 {
                     var buildStatusType = this.ConvertBuildStatus(build.Status);
                     return
-                        buildStatusType != BuildStatusType.Success &&
                         buildStatusType != BuildStatusType.Generating;
                 });
 
