@@ -102,13 +102,19 @@ namespace ServiceStudio.Presenter
                 }
                 finally
                 {
-                    updatingProperty = false;
-                    // Runs in the finally block, so the view selection is always pushed, even when
-                    // the cast fails. A null match or a null value yields a one-element array
-                    // holding null, not an empty selection.
-                    var newSelectedObject = oldProperty == null ? null : GetPropertyId(oldProperty);
-                    view.SelectedObjects = newSelectedObject.ToEnumerable().ToArray();
-					view.RefreshSelectedProperty();
+                    try
+                    {
+                        // Runs in the finally block, so the view selection is always pushed, even when
+                        // the cast fails. A null match or a null value yields a one-element array
+                        // holding null, not an empty selection.
+                        var newSelectedObject = oldProperty == null ? null : GetPropertyId(oldProperty);
+                        view.SelectedObjects = newSelectedObject.ToEnumerable().ToArray();
+                        view.RefreshSelectedProperty();
+                    }
+                    finally
+                    {
+                        updatingProperty = false;
+                    }
 				}
 			}
 		}
@@ -632,7 +638,7 @@ namespace ServiceStudio.Presenter
 
 			        return new ViewIcon
 			        {
-						source = view.GetBinaryPath(binaryIcon),
+						source = view.GetBinaryPath(icon.Binary),
 						options = new string[] { },
 						iconGeneration = prop.ObjectInEdition.ViewGeneration.ToString(),
 						overlay = ""
