@@ -190,7 +190,7 @@ namespace ServiceStudio.Presenter
                 customActionPropertyDescriptor.CustomAction();
             }
             // Change of Boolean properties
-            else if (!property.IsReadOnly && !propertiesPresenter.ReadOnlyMode && (property.PropertyType == PropertyType.Bool || property.PropertyType == PropertyType.String))
+            else if (!property.IsReadOnly && !propertiesPresenter.ReadOnlyMode && (property.PropertyType == PropertyType.Bool || property.PropertyType == PropertyType.String && property.Value is bool))
             {
                 // Clearing the last changed property before a toggle means the pane does not treat
                 // this double-click as a continuation of an earlier edit.
@@ -423,7 +423,7 @@ namespace ServiceStudio.Presenter
                 yield return new Property(presenter, rel, IWIInteractSwitchConditionName.IN_INTERACTIONS_INDEX, IWIInteractSwitchConditionName.IN_INTERACTIONS_INDEX, rel.Attribute.GetParent().DisplayName);
                 yield return new Property(presenter, rel, IWIInteractSwitchConditionName.RECORD_SELECTION_MODE, IWIInteractSwitchConditionName.RECORD_SELECTION_MODE, BridaNia.Model.Implementation.Enumerations.DisplayNames.DisplayName(rel.Attribute.DeleteRule));
             }
-            else if (rootObject is Condition condition && condition.ReferersOfType<SwitchCondition>().Single() is { } truthy)
+            else if (rootObject is Condition condition && condition.ReferersOfType<SwitchCondition>().SingleOrDefault() is { } truthy)
             {
                 yield return new Property(presenter, new SwitchConditionWrapperPropertyDescriptor(truthy, Enumerable.Empty<SwitchCondition>()), truthy.Parent);
             }
@@ -432,9 +432,9 @@ namespace ServiceStudio.Presenter
                 yield return new Property(presenter, rootObject, AbstractTestCase.STATUS_CATEGORY, AbstractTestCase.STATUS_CATEGORY, BridaNia.Model.Implementation.Enumerations.DisplayNames.DisplayName(testCase.Status));
                 // A default DateTime means the test never ran, so the value is left empty.
                 yield return new Property(presenter, rootObject, AbstractTestCase.LAST_RUN_CATEGORY, ApplicationStudioPropertyPaneMessages.PROPERTIES_PANE_LAST_RUN_PROPERTY, testCase.LastRun == new DateTime() ? null : testCase.LastRun.GetDateTimeString());
-                // Only the milliseconds component of the duration is shown, e.g. 1.25 s shows
-                // "250ms"; a zero component shows nothing.
-                yield return new Property(presenter, rootObject, AbstractTestCase.LAST_RUN_CATEGORY, ApplicationStudioPropertyPaneMessages.PROPERTIES_PANE_LAST_RUN_DURATION_PROPERTY, testCase.LastRunDuration.Milliseconds != 0 ? testCase.LastRunDuration.Milliseconds + "ms" : null);
+                // The whole duration is shown in milliseconds, e.g. 1.25 s shows
+                // "1250ms"; a zero duration shows nothing.
+                yield return new Property(presenter, rootObject, AbstractTestCase.LAST_RUN_CATEGORY, ApplicationStudioPropertyPaneMessages.PROPERTIES_PANE_LAST_RUN_DURATION_PROPERTY, (long)testCase.LastRunDuration.TotalMilliseconds != 0 ? (long)testCase.LastRunDuration.TotalMilliseconds + "ms" : null);
             }
 
             // The entity line is skipped inside an entity editor and during merges.
