@@ -60,9 +60,8 @@ public class WidgetStyleClassesSuggestionProvider: AutoRegistrySuggestionProvide
         // inserted block.
         if (unknownSuggestions.Remove(PropertyDescriptor.NoValue))
             suggestions = new[] { PropertyDescriptor.NoValue }.Concat(suggestions);
-        // Index comes from the full default list while insertion goes into the filtered one, so
-        // removed defaults before the category shift where the block lands.
-        var idx = knownSuggestionsToMaintainOrder.IndexOf(PropertyDescriptor.SuggestionsCategory) + 1;
+        // Index comes from the filtered list, the same one the block is inserted into.
+        var idx = unknownSuggestions.IndexOf(PropertyDescriptor.SuggestionsCategory) + 1;
         unknownSuggestions.InsertRange(idx, suggestions);
         return unknownSuggestions;
     }
