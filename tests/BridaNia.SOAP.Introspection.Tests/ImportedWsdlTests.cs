@@ -71,6 +71,23 @@ public class ImportedWsdlTests
     }
 
     [Fact]
+    public void ImportFollowsEachImportedWsdlOnceEvenWhenTheyImportEachOther()
+    {
+        static string Importing(string ns, string location) =>
+            $"<wsdl:definitions targetNamespace=\"urn:example:{ns}\" xmlns:wsdl=\"http://schemas.xmlsoap.org/wsdl/\"><wsdl:import namespace=\"urn:example:other\" location=\"{location}\"/></wsdl:definitions>";
+        Uri b = new Uri(WsdlUri, "b.wsdl"), c = new Uri(WsdlUri, "c.wsdl");
+        var imports = new Dictionary<Uri, string> { { b, Importing("b", "c.wsdl") }, { c, Importing("c", "b.wsdl") } };
+        var externalSchemas = new Dictionary<Uri, string> { { new Uri(WsdlUri, "People.xsd"), PeopleSchema } };
+        string wsdl = Wsdl.Replace("<wsdl:types>", "<wsdl:import namespace=\"urn:example:b\" location=\"b.wsdl\"/>\n  <wsdl:types>");
+
+        ImportedWSDL imported = ImportedWSDL.Import(WsdlUri, wsdl, imports, externalSchemas, out string errorMessage);
+
+        Assert.Null(errorMessage);
+        Assert.Equal("DirectoryService", imported.ServiceDescription.Services.Single().Name);
+        Assert.Equal(new[] { b, c }, imported.Imports.Keys);
+    }
+
+    [Fact]
     public void ImportReportsInvalidDocuments()
     {
         Assert.Null(ImportFromMemory("<wsdl:definitions xmlns:wsdl=\"http://schemas.xmlsoap.org/wsdl/\">", out string malformed));

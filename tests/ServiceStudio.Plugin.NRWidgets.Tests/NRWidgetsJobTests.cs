@@ -1,6 +1,8 @@
 using BridaNia.Model;
 using BridaNia.Model.Enumerations;
 using ServiceStudio.BuiltInBehaviors.Providers;
+using ServiceStudio.Framework.DependencyInjection;
+using ServiceStudio.Framework.DependencyInjection.KnownServices;
 using ServiceStudio.Model;
 using ServiceStudio.Plugin.Tests;
 using ServiceStudio.PluginAPI;
@@ -61,6 +63,17 @@ public class NRWidgetsJobTests
         Assert.Single(header.Widgets);
         Assert.Single(row.Widgets);
         Assert.DoesNotContain(lastCell, row.Widgets);
+    }
+
+    [Fact]
+    public void AnEmailBuiltWithTheDefaultLayoutKeepsTheRequestedName()
+    {
+        var eSpace = (ESpace)ServicesProvider.Instance.GetService<IESpaceServices>().CreateESpace(SegmentationKind.CrossDevice, "Mailer", null, false, null);
+        var emails = new NRFlows.WebFlow(eSpace, "Emails");
+
+        var email = AutoRegistryDependency.Get<ICreateEmailService>().Single().CreateEmailScreen(emails, null, "Welcome");
+
+        Assert.Equal("Welcome", email.Name);
     }
 
     [Fact(Skip = "Loading a module file reads its booleans through the hidden string table of BridaNia.Model.Implementation (OmlAttrParser.GetBoolean), whose resource is not in the tree")]

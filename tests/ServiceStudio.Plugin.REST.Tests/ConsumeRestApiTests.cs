@@ -67,4 +67,13 @@ public class ConsumeRestApiTests
         Assert.Null(Service.CreateRestClientFromSwagger(eSpace, "{ \"swagger\": \"2.0\", \"paths\": ", key: null));
         Assert.False(Service.GetSwaggerInfo(eSpace, "not json at all").IsValid);
     }
+
+    [Fact]
+    public void AJsonExampleWithAMissingCommaIsRefusedWithoutHanging()
+    {
+        var parse = Task.Run(() => Parser.JsonParser.TryParse("[1,2 3]", new HashSet<Parser.JsonParser.DateFormat>(), out _));
+
+        Assert.True(parse.Wait(TimeSpan.FromSeconds(10)));
+        Assert.False(parse.Result);
+    }
 }

@@ -43,6 +43,17 @@ public class CommandLineTests
     }
 
     [Fact]
+    public void AProtocolLinkWithNoTokensStartsLikeALaunchWithNoArgs()
+    {
+        var args = new[] { "servicestudio://%20" };
+
+        CommandLineArgumentsProcessor.ProcessArguments(ref args, out var showSplash);
+
+        Assert.Empty(args);
+        Assert.True(showSplash);
+    }
+
+    [Fact]
     public void AWrongArgumentCountOrAnUnknownSwitchIsNotRun()
     {
         var missingFile = new[] { "-exportSettings" };

@@ -1,0 +1,31 @@
+using Newtonsoft.Json;
+using ServiceStudio.Presenter;
+using ServiceStudio.Presenter.JSONStructures.Parser;
+
+namespace ServiceStudio.Presenter.Tests;
+
+/// <summary>
+/// Small services of 045's presenters that the program reaches through 027: the name clash service that names
+/// installed applications, and the tolerant JSON reader behind structure-from-JSON.
+/// </summary>
+public class PresenterServicesTests
+{
+    [Fact]
+    public void NameclashGivesEachRepeatedNameANewSuffix()
+    {
+        var service = new NameClashService(50);
+
+        Assert.Equal(new[] { "App", "App_", "App_1" }, new[] { service.Nameclash("App"), service.Nameclash("App"), service.Nameclash("App") });
+    }
+
+    [Fact]
+    public void CopyingJsonWithAMissingCommaStopsAfterOneError()
+    {
+        var reader = new ParserJsonTextReader(new StringReader("[1,2 3]"));
+
+        var copy = Task.Run(() => Assert.Throws<JsonWriterException>(() => new JsonTextWriter(new StringWriter()).WriteToken(reader)));
+
+        Assert.True(copy.Wait(TimeSpan.FromSeconds(10)));
+        Assert.Single(reader.ParsingExceptions);
+    }
+}
