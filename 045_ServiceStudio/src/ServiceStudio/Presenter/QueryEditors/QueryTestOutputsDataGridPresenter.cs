@@ -324,7 +324,7 @@ namespace ServiceStudio.Presenter.QueryEditors
 
         private string cachedQueryKey;
 
-        private static readonly Regex ColumnValuePathRegex = new("(.+)\\[(\\d+)\\]", RegexOptions.Compiled);
+        private static readonly Regex ColumnValuePathRegex = new("(\\w+)\\[(\\d+)\\]", RegexOptions.Compiled);
 
         private const string ColumnValuePathPattern = "(.+)\\[(\\d+)\\]";
 
