@@ -23,12 +23,13 @@ namespace ServiceStudio.Presenter.Recorder
             // Only the last underscore is taken as the separator, because the widget path may
             // itself contain underscores.
             var lastUnderscore = recorded.LastIndexOf(@"_");
+            var lastSlash = recorded.LastIndexOf(@"/", lastUnderscore);
 
-            var ownerPath = StringUtils.Left(recorded, lastUnderscore);
+            var ownerPath = StringUtils.Left(recorded, lastSlash);
             var selection = recorded.Substring(lastUnderscore + @"_".Length);
             // The invariant culture keeps number parsing independent of the machine's locale.
-            var selectionStart = Int32.Parse(StringUtils.Left(selection, selection.IndexOf(@".")), System.Globalization.CultureInfo.InvariantCulture);
-            var selectionLength = Int32.Parse(selection.Substring(selection.IndexOf(@".") + @".".Length), System.Globalization.CultureInfo.InvariantCulture);
+            var selectionStart = Int32.Parse(recorded.Substring(lastSlash + @"/".Length, lastUnderscore - lastSlash - @"/".Length), System.Globalization.CultureInfo.InvariantCulture);
+            var selectionLength = Int32.Parse(selection, System.Globalization.CultureInfo.InvariantCulture);
 
             var widget = (AbstractWidget)AutoRegistryRecordableSerializer.GetObject(owner, ownerPath);
 
