@@ -768,9 +768,9 @@ namespace ServiceStudio.Presenter
                 }
 
                 // Otherwise extension content is shown only when no other sibling that is not new
-                // is itself shown. The recursion stops because each call excludes the match
-                // itself.
-                return !match.Parent.Children.Any(child => child.Equals(match) == false && child.MatchType != MatchType.NEW && IsShown(child, copy));
+                // and is not extension content is itself shown. Extension content siblings are
+                // skipped so the recursion never returns to this rule.
+                return !match.Parent.Children.Any(child => child.Equals(match) == false && child.MatchType != MatchType.NEW && !(ReferenceUtils.GetVisibleObject(child) is ReferenceExtensionContent) && IsShown(child, copy));
             }
 
             var visibleTopLevel = matchObject as ITopLevelReferenceElement;
