@@ -38,6 +38,7 @@ namespace ServiceStudio.Presenter
 			crashContext.attachments = attachments;
 			crashContext.includeLogs = includeLogs;
 			crashContext.presenter = presenter;
+			bool ownsCrashHandling = false;
 			try
 			{
 				if (crashContext.attachments == null)
@@ -71,6 +72,7 @@ namespace ServiceStudio.Presenter
 				// Cleared in the finally block, so the flag is reset on every exit path, including
 				// early returns and exceptions.
 				isCrashHandling = true;
+				ownsCrashHandling = true;
 				// UI recovery passes skip telemetry and the crash dialog; they go straight to the
 				// corruption check, the recovery limit and the per-type handling.
 				if (!isUIRecovery)
@@ -210,7 +212,8 @@ namespace ServiceStudio.Presenter
 			}
 			finally
 			{
-				isCrashHandling = false;
+				if (ownsCrashHandling)
+					isCrashHandling = false;
 			}
 		}
 		/// <summary>
