@@ -38,8 +38,9 @@ namespace ServiceStudio.Presenter
         }
 
         /// <summary>
-        /// Same lookup order as RuntimePropertiesOrder.GetOrder: first the "Owner.Name" key, then
-        /// the bare name. Concrete custom object tags are first mapped to their owner.
+        /// Same lookup order as RuntimePropertiesOrder.GetOrder: first the "Owner_Name" key (dots
+        /// of the tag replaced by '_'), then the bare name. Concrete custom object tags are first
+        /// mapped to their owner.
         /// </summary>
         public static string GetDescription(string ownerTagName, string name)
         {
@@ -48,7 +49,7 @@ namespace ServiceStudio.Presenter
                 ownerTagName = owner;
             }
 
-            var description = CollectionsExtensions.GetValueOrDefault(Descriptions, ownerTagName + "." + name);
+            var description = CollectionsExtensions.GetValueOrDefault(Descriptions, ownerTagName.Replace('.', '_') + name);
 
             // Null from the qualified lookup means no owner-specific label, so the bare-name label
             // applies. The result is null only when neither key exists.

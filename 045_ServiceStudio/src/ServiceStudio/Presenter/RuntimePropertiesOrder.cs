@@ -41,8 +41,8 @@ namespace ServiceStudio.Presenter
 
         /// <summary>
         /// Tries the owner-qualified key first, then falls back to the bare name. For example,
-        /// owner "X" with name "Valid" looks up "X.Valid" and, when that is missing, "Valid", which
-        /// gives tag 23.
+        /// owner "X.Y" with name "Valid" looks up "X_YValid" (dots of the tag replaced by '_') and, when
+        /// that is missing, "Valid", which gives tag 23.
         /// </summary>
         public static InteractionItemOrder GetOrder(string ownerTagName, string name)
         {
@@ -53,7 +53,7 @@ namespace ServiceStudio.Presenter
                 ownerTagName = owner;
             }
 
-            var order = CollectionsExtensions.GetValueOrDefault(Orders, ownerTagName + "." + name);
+            var order = CollectionsExtensions.GetValueOrDefault(Orders, ownerTagName.Replace('.', '_') + name);
 
             // A default value means the qualified key was missing, so the bare-name entry is used.
             // A qualified entry that equals the default would also fall through to the bare name.
