@@ -1017,12 +1017,12 @@ namespace ServiceStudio.Presenter
                     }
                     else
                     {
-                        // Recorded, but a null load in this branch returns null rather than
-                        // aborting, because the abort branch below is exclusive with this one.
+                        // Recorded so that the abort check below stops a load without a hash.
                         eSpaceCorrupted = true;
                     }
                 }
-                else if (eSpace == null && generalHash == null)
+
+                if (eSpace == null && generalHash == null)
                 {
                     if (loadCorrupted || eSpaceCorrupted || cancel)
                     {
