@@ -80,8 +80,8 @@ namespace ServiceStudio.Presenter.StylesEditor
                     }
                 }
 
-                // Only a vertical grid dimension controls the left margin, not a horizontal one.
-                if (Dimension.Vertical.IsSetIn(widgetSupportsDimensions.SupportedGridDimensions))
+                // Only a horizontal grid dimension controls the left margin, not a vertical one.
+                if (Dimension.Horizontal.IsSetIn(widgetSupportsDimensions.SupportedGridDimensions))
                 {
                     var marginLeft = styles.GetValueOrDefault(CssProperty.MarginLeft.ToHtml());
                     styles.Remove(CssProperty.MarginLeft);
