@@ -190,11 +190,12 @@ public class StylesEditorPresenter :
     }
 
     /// <summary>
-    /// FocusChanged is not removed here, so a presenter that gave up the view still receives focus
-    /// changes.
+    /// FocusChanged is removed here too, so a presenter that gave up the view no longer receives
+    /// focus changes.
     /// </summary>
     protected virtual void RemoveViewEventHandlers()
     {
+        view.FocusChanged -= this.OnViewFocusChanged;
         this.view.OwnerChanged -= this.RemoveViewEventHandlersOnOwnerChanged;
         view.GetStylesInfo -= this.GetStylesInfoInView;
         view.StylesChanged -= this.OnViewStylesChanged;
