@@ -41,7 +41,7 @@ namespace ServiceStudio.Presenter {
         /// In text selection mode the presenter handles commands itself; otherwise the owner of the
         /// single selected row does, and no row or several rows give null.
         /// </summary>
-        public override ICommandTarget CommandTarget => IsInTextSelectionMode ? this : SelectedItems.Select(x => x.Object.TestValueOwner).SingleOrDefault();
+        public override ICommandTarget CommandTarget => IsInTextSelectionMode ? this : SelectedItems.Count() == 1 ? SelectedItems.Single().Object.TestValueOwner : null;
 
         public override void RefreshData(IEnumerable<TestInputEntry> newObjects) {
             // The root items are copied to a list first because RemoveRootItem changes the
@@ -58,11 +58,6 @@ namespace ServiceStudio.Presenter {
         }
 
         protected override void OnCellValueChanged(DataGridItem<TestInputEntry> row, DataGridColumn column, string newValue) {
-            // A new value of exactly one character is dropped and never reaches the base handler.
-            if (newValue.Length == 1) {
-                return;
-            }
-
             base.OnCellValueChanged(row, column, newValue);
         }
 
@@ -87,9 +82,9 @@ namespace ServiceStudio.Presenter {
         }
 
         protected override PredefinedValue[] GetCellEditionPredefinedValues(DataGridItem<TestInputEntry> row, DataGridColumn column) {
-            // Predefined values are offered only for a column whose id equals the max records
-            // label; any other column gets an empty array.
-            return column.Id == TestAttributeValueMaxRecordsColumnLabel ? base.GetCellEditionPredefinedValues(row, column) : [];
+            // Predefined values are offered only for the test value column; any other column
+            // gets an empty array.
+            return column.Id == TestInputValueColumnId ? base.GetCellEditionPredefinedValues(row, column) : [];
         }
 
         protected override void OnSelectionChanged() {
