@@ -96,6 +96,7 @@ namespace ServiceStudio.Presenter
                         break;
 
                     case CloseDialogLabelKey:
+                    case ResetDialogLabelKey:
                         editorPresenter.Close();
                         break;
 
