@@ -95,6 +95,7 @@ namespace ServiceStudio.Presenter {
         {
             if (CheckAndUpdateStyleSheetGeneration() || cachedThemeColors == null)
             {
+                colorSuggestions = null;
                 var themeStyleColors = ParseThemeStyles();
                 // Hover and lightest shades are derived from the theme's Primary color before the
                 // style sheets are scanned, so those tags are already present and
@@ -339,11 +340,13 @@ namespace ServiceStudio.Presenter {
                 foreach (var category in placeholder.Value)
                 {
                     // An empty key means a plain substring search of the whole CSS for the value.
-                    // The loop returns the result of the first value checked, so later values
-                    // under that key are never tested.
+                    // Each value under that key is tested in turn.
                     if (StringUtils.IsEmpty(placeholder.Key))
                     {
-                        return ComputeChangedExpression(css, category);
+                        if (ComputeChangedExpression(css, category))
+                        {
+                            return true;
+                        }
                     }
                     else if (!GetVarInGroups(placeholder.Key, category, new string[] { css }).IsNullOrEmpty())
                     {
@@ -585,6 +588,10 @@ namespace ServiceStudio.Presenter {
 
             colorCode = colorCode.Replace("#", "");
             string transformedColor = "#";
+            if (colorCode.Length < 3)
+            {
+                return string.Empty;
+            }
             // pad the color if not full length
             if (colorCode.Length < 6)
             {
