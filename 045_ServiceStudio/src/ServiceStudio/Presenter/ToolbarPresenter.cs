@@ -77,9 +77,9 @@ public class ToolbarPresenter : IToolbarPresenter
             var(tool1, tool2) = (item1.toolbarItem, item2.toolbarItem);
             var(action1, action2) = (item1.action, item2.action);
             // Items match when their toolbar items are equal and their actions are equal. A null
-            // action on the current item is not compared.
+            // action matches only a null action.
             if (!tool1.Equals(tool2) ||
-                action1 != null && !action1.Equals(action2))
+                !Equals(action1, action2))
             {
                 return false;
             }
