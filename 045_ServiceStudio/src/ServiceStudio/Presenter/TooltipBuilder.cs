@@ -28,7 +28,7 @@ public class TooltipBuilder
     {
         // Each match is one embedded block in the form "type|value"; its inner text is kept and
         // the whole match is replaced by the delimiter.
-        var legacyTooltipSyntaxMatches = Regex.Matches(legacyTooltip, @"\b(.*?)\b", RegexOptions.Singleline);
+        var legacyTooltipSyntaxMatches = Regex.Matches(legacyTooltip, "\b(.*?)\b", RegexOptions.Singleline);
         var legacyTooltipSyntaxMatchesValue = new List<string>();
 
         foreach (Match match in legacyTooltipSyntaxMatches)
