@@ -114,10 +114,10 @@ namespace ServiceStudio.Presenter {
 		}
 
 		public bool AddRoots(IEnumerable<ObjectType> roots) {
-			// Always returns true, whether or not any root was actually new.
+			// Returns true only when every root was actually new.
 			bool newDataAvailable = true;
 
-			PerformChange(() => roots.Apply(root => UpsertNode(root)), NodeChangedReason.RefreshTree);
+			PerformChange(() => roots.Apply(root => { if (!UpsertNode(root)) newDataAvailable = false; }), NodeChangedReason.RefreshTree);
 
 			return newDataAvailable;
 		}
