@@ -121,7 +121,7 @@ namespace ServiceStudio.Presenter
             VariableContainer root = current == rootParameter && current.Type is VariableType.Structure && current.Children.IsSingle()
                 ? current.Children.Single()
                 : current;
-            if (!root.HasChildren || current.Type == VariableType.LIST)
+            if (!root.HasChildren || root.Type == VariableType.LIST)
             {
                 return new List<string>
                        {
