@@ -488,9 +488,9 @@ namespace ServiceStudio.Presenter
                 lastVerifyViewGenerationByESpaceId.Remove(instanceId);
 
             }
-            // When no module was re-verified, the grid order and pane status are left as they
-            // were, even if rows of closed modules were removed above.
-            if (!messagesWereUpdated)
+            // When no module was re-verified and none was closed, the grid order and pane status
+            // are left as they were.
+            if (!messagesWereUpdated && missingESpaceIDs.Count == 0)
             {
                 return;
             }
