@@ -196,7 +196,7 @@ internal partial class StyleSheetEditorCommand : EditorPresenterBase<StyleSheetE
 			new DialogFooterAction
 			{
 				id = "okAction",
-				label = string.Empty,
+				label = DoneActionLabel,
 				actionType = DialogFooterActionType.Primary,
 				alignment = DialogFooterActionAlignment.Right,
 				isEnabled = true
