@@ -44,7 +44,7 @@ sealed class TableEditorDialogService : ITableEditorProvider {
         // Every footer action asks the table view whether it may close; Cancel passes true.
         viewDialog.FooterActionTriggered += (id) => viewTable.CheckViewReadyToClose(id == DIALOG_FOOTER_ACTIONS_CANCEL);
         viewTable.ViewReadyToClose += (bool cancel) => {
-            if (cancel) {
+            if (!cancel) {
                 ok = true;
                 lRows = tableEditorPresenter.Rows;
                 lColumns = tableEditorPresenter.Columns;
