@@ -42,6 +42,10 @@ internal sealed class TreeSelectionSynchronizer : MergeOperationBase<IPresenterW
         // has none.
         var treePresenterSender = sender?.TreePresenter ?? toPresenter?.TreePresenter;
         var firstRootNode = treePresenterSender.RootNodes.FirstOrDefault();
+        if (firstRootNode == null)
+        {
+            return null;
+        }
 
         // The root is tested before its visible successors, so it is returned first when it needs
         // local conflict solving.
@@ -105,6 +109,10 @@ internal sealed class TreeSelectionSynchronizer : MergeOperationBase<IPresenterW
         if (selectedNode == null)
         {
             selectedNode = treePresenterSender.RootNodes.FirstOrDefault();
+            if (selectedNode == null)
+            {
+                return null;
+            }
             if (IsConflict(selectedNode))
             {
                 nodeToReturn = selectedNode;
