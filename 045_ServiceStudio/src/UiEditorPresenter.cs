@@ -1976,7 +1976,7 @@ internal class UiEditorPresenter : AbstractCanvasEditorPresenter, IUIEditorPrese
 
             if (!CanDropText(dropTarget, relativeLocation) && relativeLocation == OverDropTargetRelativeLocation.Instance)
             {
-                relativeLocation = new BeforeOrAfterChildDropTargetRelativeLocation(dropTarget, true);
+                relativeLocation = new BeforeOrAfterChildDropTargetRelativeLocation(originalTarget, true);
                 dropTarget = originalTarget.GetParent();
             }
 
@@ -2419,7 +2419,7 @@ internal class UiEditorPresenter : AbstractCanvasEditorPresenter, IUIEditorPrese
             // The generations are captured before rendering, so a change made during rendering
             // still makes them differ on the next refresh.
             PreviewGeneration2 = presenter.GetPreviewGeneration();
-            StyleSheetGeneration2 = presenter.owner.ApplicableStyleSheet.Generation;
+            StyleSheetGeneration2 = presenter.owner.ApplicableStyleSheet?.Generation ?? -1L;
 
             ContentTreeInfo newContent = CreateContent();
             presenter.LogContentSnapshot(newContent);
