@@ -85,15 +85,15 @@ internal class WhatsNewPresenter
                     }
 
                     var mDeserializedObject = JsonConvert.DeserializeObject<FeaturesObject>(mResult.Content.ReadAsStringAsync().Result);
-                    if (mDeserializedObject == null)
+                    if (mDeserializedObject == null || (mDeserializedObject.Features != null && !HasOnlyValidRedirects(mDeserializedObject)))
                     {
                         return false;
                     }
 
-                    // Both caches take the raw server object; filtering of dismissed features
-                    // happens only later in UpdateCachedFeatures.
-                    CachedFeaturesContent = mDeserializedObject;
+                    // The latest content takes the raw server object; the cache is then rebuilt
+                    // from it by UpdateCachedFeatures, which filters dismissed features.
                     LatestFeaturesContent = mDeserializedObject;
+                    UpdateCachedFeatures();
                     return true;
                 }).OnError(_ => false)
                     .ExecuteWithSilentErrorHandling(StringResources.LookupString(83486), ExceptionType.HttpOther);
