@@ -42,9 +42,9 @@ namespace ServiceStudio.PluginAPI.Debugger
 
         public override string ToString()
         {
-            // Includes the session token in the text, and StartDebugSession writes this text to
+            // Shows only whether a session token is set, since StartDebugSession writes this text to
             // the log.
-            return $"[DebugSessionParameters](BreakOnAllErrors = {BreakOnAllErrors}, ESpaceKey = {ESpaceKey}, DebugSessionToken = {DebugSessionToken}, Breakpoints = [{string.Join(", ", Breakpoints)}])";
+            return $"[DebugSessionParameters](BreakOnAllErrors = {BreakOnAllErrors}, ESpaceKey = {ESpaceKey}, DebugSessionToken = {(DebugSessionToken == null ? "null" : "***")}, Breakpoints = [{string.Join(", ", Breakpoints)}])";
         }
     }
 
