@@ -333,7 +333,7 @@ namespace ServiceStudio.PluginAPI.Debugger
         {
             return url.Host.Equals(targetUrl.Host, StringComparison.InvariantCultureIgnoreCase) &&
                    url.Segments.Length >= 2 && targetUrl.Segments.Length >= 2 &&
-                   url.Segments.Take(2).SequenceEqual(targetUrl.Segments.Take(2), StringComparer.InvariantCultureIgnoreCase);
+                   url.Segments.Take(2).Select(s => s.TrimEnd('/')).SequenceEqual(targetUrl.Segments.Take(2).Select(s => s.TrimEnd('/')), StringComparer.InvariantCultureIgnoreCase);
         }
 
 
@@ -381,16 +381,22 @@ namespace ServiceStudio.PluginAPI.Debugger
             /// <summary>
             /// Every overload funnels here. The work is queued as a wrapper that completes the
             /// returned task with the result, then a Dispatch is scheduled on the exclusive
-            /// scheduler. If the work throws, SetResult is never reached, so the returned task does
-            /// not complete with that exception.
+            /// scheduler. If the work throws, the returned task completes with that exception.
             /// </summary>
             private Task<T> InnerRun<T>(Func<Task<T>> action)
             {
                 var taskCompletion = new TaskCompletionSource<T>();
                 actions.Enqueue(async () =>
                 {
-                    var result = await action();
-                    taskCompletion.SetResult(result);
+                    try
+                    {
+                        var result = await action();
+                        taskCompletion.SetResult(result);
+                    }
+                    catch (Exception e)
+                    {
+                        taskCompletion.SetException(e);
+                    }
                 });
                 taskFactory.StartNew(Dispatch);
                 return taskCompletion.Task;
