@@ -192,9 +192,9 @@ namespace ServiceStudio.PluginAPI.Debugger
 
         private void InnerEnableBreakOnAllErrors(bool breakOnAllErrors)
         {
-            // The field is OR-ed, so once it is true a later false is still sent to the page but
-            // does not clear the flag. The next page load re-enables break on all errors.
-            this.breakOnAllErrors |= breakOnAllErrors;
+            // The field keeps the latest choice, so the next page load sends the same setting
+            // to the page.
+            this.breakOnAllErrors = breakOnAllErrors;
             apiHelper.BreakOnAllExceptions(breakOnAllErrors);
         }
 
@@ -357,9 +357,13 @@ namespace ServiceStudio.PluginAPI.Debugger
                         // not running previously
                         loggingService?.LogMessage("Starting new Client debug session");
 
-                        // Handlers are added on every fresh start, and StopDebugSession never
-                        // removes them. A stop then a start on the same Browser makes each event
-                        // fire twice.
+                        // Handlers are removed and added again on every fresh start, and
+                        // StopDebugSession never removes them. A stop then a start on the same
+                        // Browser keeps one handler for each event.
+                        Browser.ConnectionLost -= OnDebuggerStopped;
+                        Browser.Paused -= OnDebuggerPaused;
+                        Browser.Resumed -= OnDebuggerResumed;
+                        Browser.Navigated -= OnNavigated;
                         Browser.ConnectionLost += OnDebuggerStopped;
                         Browser.Paused += OnDebuggerPaused;
                         Browser.Resumed += OnDebuggerResumed;
