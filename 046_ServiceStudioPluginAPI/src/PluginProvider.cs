@@ -399,7 +399,9 @@ namespace ServiceStudio.PluginAPI
                     yield return Path.Combine(Path.GetDirectoryName(currentDllLocation), PluginsDirectory);
 
                 // It could be located elsewhere as well if it was loaded from other places (eg. some Tests, etc)
-                var otherPath = new Uri(assembly.Location).LocalPath;
+                if (StringUtils.IsEmpty(currentDllLocation))
+                    yield break;
+                var otherPath = new Uri(currentDllLocation).LocalPath;
                 if (File.Exists(otherPath) && !currentDllLocation.Equals(otherPath, StringComparison.InvariantCultureIgnoreCase))
                     yield return Path.Combine(Path.GetDirectoryName(otherPath), PluginsDirectory);
             }
