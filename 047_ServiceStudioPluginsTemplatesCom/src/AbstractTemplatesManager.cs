@@ -1148,8 +1148,8 @@ namespace ServiceStudio.Plugins.Templates.Common
                 else
                 {
                     // Loading without force keeps a module another caller put in memory meanwhile.
-                    // The returned value is the freshly loaded module.
-                    LoadTemplateBundleToMemory(module, key); //Parse module and load it to memory;
+                    // The returned value is the module held in memory.
+                    module = LoadTemplateBundleToMemory(module, key); //Parse module and load it to memory;
                 }
                 stopwatch.Stop();
                 SendTelemetryEvent("Time to get a template", new TelemetryParameters
@@ -1299,13 +1299,17 @@ namespace ServiceStudio.Plugins.Templates.Common
                     module.Close();
                     LoadedModules.TryRemove(key, out _);
                 }
-                // The new module is stored and returned. The module passed in is not closed on the
+                // The new module is stored and returned. The module passed in is closed on the
                 // already-loaded path.
                 LoadedModules[key] = module = newESpace;
             }
             else
             {
                 Log("Bundle with key '" + key + "' is already loaded");
+                if (!ReferenceEquals(newESpace, module))
+                {
+                    newESpace.Close();
+                }
             }
 
             return module;
