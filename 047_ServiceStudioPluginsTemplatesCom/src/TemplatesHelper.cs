@@ -49,7 +49,7 @@ namespace ServiceStudio.Plugins.Templates.Common
         {
             // Writes two entries: the message with an ERROR prefix, then the full exception text.
             Log(componentName, $"ERROR {message}", args);
-            Log(componentName, $"{e}");
+            Log(componentName, "{0}", $"{e}");
         }
 
         /// <summary>
