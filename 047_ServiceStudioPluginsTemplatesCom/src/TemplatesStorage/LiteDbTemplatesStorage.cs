@@ -256,12 +256,17 @@ internal class LiteDbTemplatesStorage : ITemplatesStorage, IDisposable
                 {
                     // Mutex not acquired, sleep for a bit and try again
                     Thread.Sleep(waitTime);
+                    if (secondsInLoop > 5)
+                    {
+                        // Give up on the upgrade rather than wait on the mutex forever
+                        break;
+                    }
                 }
             }
             catch (Exception)
             {
-                // The limit is checked only after an exception, so a pass that simply times out on
-                // the mutex keeps looping with no limit.
+                // The same limit applies after an exception as after a pass that times out on the
+                // mutex.
                 if (secondsInLoop > 5)
                 {
                     // 5 seconds should be more than enough time, give up on the upgrade
