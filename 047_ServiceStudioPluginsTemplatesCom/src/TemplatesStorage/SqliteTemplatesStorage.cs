@@ -529,6 +529,11 @@ namespace ServiceStudio.Plugins.Templates.Common.TemplatesStorage
 
                 return schemaInfo?.SchemaHash == currentHash;
             }
+            catch (SQLiteException ex) when (ex.Result == SQLite3.Result.Busy || ex.Result == SQLite3.Result.Locked)
+            {
+                // A busy or locked file says nothing about its schema; keep the existing database
+                return true;
+            }
             catch
             {
                 // If we can't read the schema info, assume it's invalid/old
