@@ -19,9 +19,9 @@ namespace ServiceStudio.Mcp.Common
             if (string.IsNullOrEmpty(value))
                 return value;
 
-            // At most 8 characters stay visible. Strings of 8 characters or fewer are still shown
-            // in full, followed by "...".
-            var visibleChars = Math.Min(8, value.Length);
+            // At most 8 characters stay visible. Strings of 8 characters or fewer show no
+            // characters, only "...".
+            var visibleChars = value.Length > 8 ? 8 : 0;
             return value.Substring(0, visibleChars) + "...";
         }
     }
