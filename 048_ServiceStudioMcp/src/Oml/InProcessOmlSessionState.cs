@@ -57,6 +57,11 @@ namespace ServiceStudio.Mcp.Oml
                     return false;
                 }
 
+                if (generation < current.CapturedModelGenVersion)
+                {
+                    return false;
+                }
+
                 var oldPath = current.CurrentOmlPath;
                 // The old file is deleted only when the path changes; passing the same path again
                 // keeps the file the entry still points at.
