@@ -375,6 +375,7 @@ public class ApplyModelApiCodeTool : ToolBase
         "RegistryKey",
         // Interop and network surface.
         "Marshal",
+        "DllImport",
         "DllImportAttribute",
         "HttpClient",
         "WebClient",
