@@ -95,13 +95,14 @@ namespace ServiceStudio.ProcessWatcher.ProcessAnalyser {
 
             // Stdout is read fully before WaitForExit so a full pipe cannot block the child and
             // deadlock both sides.
+            var errorTask = p.StandardError.ReadToEndAsync();
             var output = p.StandardOutput.ReadToEnd();
             p.WaitForExit();
 
             if (p.ExitCode != 0) {
                 // Stderr becomes the message and stdout the inner exception, so both outputs reach
                 // the error report.
-                throw new Exception(p.StandardError.ReadToEnd(), new Exception(output));
+                throw new Exception(errorTask.Result, new Exception(output));
             }
 
             var response = JsonConvert.DeserializeObject<ProcessDumpResponse>(output);

@@ -82,6 +82,7 @@ internal static class ProcessAnalyser
         {
             // Standard output is read to the end before waiting for exit, so the helper cannot
             // block on a full output pipe while this side waits.
+            var errorTask = process.StandardError.ReadToEndAsync();
             string result = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
 
@@ -89,7 +90,7 @@ internal static class ProcessAnalyser
             {
                 // A non-zero exit code becomes an exception carrying standard error, with standard
                 // output as the inner exception; GetHangInfo catches and logs it.
-                throw new System.Exception(process.StandardError.ReadToEnd(), new System.Exception(result));
+                throw new System.Exception(errorTask.Result, new System.Exception(result));
             }
 
             // Standard output must hold the JSON of a ProcessDumpResponse; malformed output throws
