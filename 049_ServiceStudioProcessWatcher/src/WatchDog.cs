@@ -147,7 +147,9 @@ namespace ServiceStudio.ProcessWatcher {
             public static void Stop() {
                 // Cancels only once; the token source is disposed by WatchHangs when Run ends.
                 if (cancellationTokenSource?.IsCancellationRequested == false) {
-                    cancellationTokenSource.Cancel();
+                    try {
+                        cancellationTokenSource.Cancel();
+                    } catch (ObjectDisposedException) { }
                 }
             }
 
