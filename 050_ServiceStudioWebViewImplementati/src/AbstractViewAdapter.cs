@@ -591,11 +591,11 @@ namespace ServiceStudio.WebViewImplementation.Framework
 
 		private bool HandleShortcutKeyPress(ShortcutKey shortcutKey)
 		{
-			// A key with no mapping is reported as handled, so the editor drops it instead of
-			// treating it as unhandled.
+			// A key with no mapping is reported as unhandled, so the editor keeps its default
+			// behaviour for it.
 			if (shortcutKey == ShortcutKey.NoShortcutKey)
 			{
-				return true;
+				return false;
 			}
 
 			// Opening the developer tools does not consume the key, so the same shortcut still
