@@ -106,7 +106,12 @@ namespace ServiceStudio.WebViewImplementation.Framework
                 return null;
 
             object objectReferenceInvolved = null;
-            foreach (WeakReference wekRef in references.ToList())
+            List<WeakReference> referencesSnapshot;
+            lock (binaryKeyToObjectReferences)
+            {
+                referencesSnapshot = references.ToList();
+            }
+            foreach (WeakReference wekRef in referencesSnapshot)
             {
                 objectReferenceInvolved = wekRef.Target;
 
