@@ -283,7 +283,18 @@ namespace ServiceStudio.WebViewImplementation.Framework
 
             bool TryQueueAction(Frame frame)
             {
-                return frame.TryQueueOperation(() => taskCompletionSource.SetResult(action()), isFlushable);
+                return frame.TryQueueOperation(() =>
+                {
+                    try
+                    {
+                        taskCompletionSource.SetResult(action());
+                    }
+                    catch (Exception e)
+                    {
+                        taskCompletionSource.SetException(e);
+                        throw;
+                    }
+                }, isFlushable);
             }
         }
 

@@ -256,6 +256,10 @@ namespace ContextualDispatcher
 		public Task<T> Post<T>(Func<T> func, Guid frameId, bool isFlushable = false, bool forceRunInSpecifiedFrame = false)
 		{
 			var taskCompletionSource = new TaskCompletionSource<T>();
+			// Failures are reported through Events.RaiseUnhandledException; observing them here keeps
+			// fire-and-forget posts from being reported again as unobserved task exceptions.
+			taskCompletionSource.Task.ContinueWith(t => _ = t.Exception, CancellationToken.None,
+				TaskContinuationOptions.OnlyOnFaulted | TaskContinuationOptions.ExecuteSynchronously, TaskScheduler.Default);
 
 			lock (frames)
 			{
