@@ -75,9 +75,13 @@ namespace ServiceStudio.WebViewImplementation.Framework
             {
                 var imageKey = key + imageSize.ToString();
 
-                // Read outside the lock as a fast path; a miss here is confirmed again under the
+                // Short read under the lock as a fast path; a miss here is confirmed again under the
                 // lock before generating.
-                var imagesCachedResource = imagesCache.GetValueOrDefault(imageKey);
+                ViewResource? imagesCachedResource;
+                lock (imagesCache)
+                {
+                    imagesCachedResource = imagesCache.GetValueOrDefault(imageKey);
+                }
                 if (imagesCachedResource != null)
                 {
                     return imagesCachedResource;
