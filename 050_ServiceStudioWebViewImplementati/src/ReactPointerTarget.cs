@@ -41,10 +41,12 @@ namespace ServiceStudio.WebViewImplementation.Framework
                 // The pointed content sits below the title bar, so its height is added; 0 when
                 // there is none. The visual tree is read on the UI thread.
                 top += Dispatcher.UIThread.ExecuteInUIThread(() => baseWindow.FindDescendantOfType<TitleBar>(false)?.Height ?? 0d);
+                var screenPosition = baseWindow.PointToScreen(new Point(left, top));
+                left = screenPosition.X;
+                top = screenPosition.Y;
             }
-            var screenPosition = baseWindow.PointToScreen(new Point(left, top));
-            Left = screenPosition.X;
-            Top = screenPosition.Y;
+            Left = left;
+            Top = top;
         }
 
     }
