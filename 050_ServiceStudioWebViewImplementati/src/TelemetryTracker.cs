@@ -639,9 +639,9 @@ namespace ServiceStudio.WebViewImplementation.Framework
                 if (!weAreRecording)
                 {
                     var datum = DateTime.Now;
-                    // The "s" sortable format gives a value such as 2024-01-02T03:04:05. The
-                    // colons in it are not allowed in file names on some platforms.
-                    var timeStamp = datum.ToString("s");
+                    // A sortable format such as 2024-01-02T03-04-05, using dashes because colons
+                    // are not allowed in file names on some platforms.
+                    var timeStamp = datum.ToString("yyyy-MM-dd'T'HH-mm-ss", System.Globalization.CultureInfo.InvariantCulture);
                     var filePath = Path.Combine(folderPath, TelemetryEventsFileName + '-' + timeStamp);
                     recPath.Text = filePath;
                     try
@@ -689,7 +689,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
 
             private void WriteJsonToFile(string message)
             {
-                File.AppendAllText(recPath.Text, RawSequentialOutputStream);
+                File.AppendAllText(recPath.Text, message);
             }
             #endregion
             
@@ -745,7 +745,13 @@ namespace ServiceStudio.WebViewImplementation.Framework
             internal string RawSequentialOutputStream
             {
                 get => rawSequentialOutputStream;
-                set => rawSequentialOutputStream = value;
+                set
+                {
+                    var previousLength = rawSequentialOutputStream?.Length ?? 0;
+                    rawSequentialOutputStream = value;
+                    if (weAreRecording && value != null && value.Length > previousLength)
+                        WriteJsonToFile(value.Substring(previousLength));
+                }
             }
             internal bool RecordingPaused { get; set; }
         }
