@@ -50,8 +50,8 @@ namespace ServiceStudio.WebViewImplementation.Framework
 
         public static void TriggerWindowOpened(Window window, string fallbackTelemetryLabel)
         {
-            // Only the window event type, interaction type and label survive the conversion; the
-            // interaction area set here is not passed on.
+            // The window event type, interaction type, label and interaction area survive the
+            // conversion.
             sendUserEventAction?.Invoke(
                 UserEventViewTracker.ToGuidedTourUserEvent(new UserEvent
                 {
@@ -119,6 +119,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
             sendUserEventAction?.Invoke(
                 new GuidedTourUserEvent
                 {
+                    UIEventType = GuidedTourUIEventType.ContextMenuOpened,
                     Label = UserEventProperties.GetLabel(target),
                     InteractionArea = UserEventProperties.GetInteractionArea(target, true),
                     TargetType = UserEventProperties.GetTargetType(target),
@@ -221,8 +222,8 @@ namespace ServiceStudio.WebViewImplementation.Framework
             }
 
             /// <summary>
-            /// Only the event type, interaction type and label are carried over; area, target,
-            /// context, key and modifier data are dropped.
+            /// The event type, interaction type, label, area, target and context are carried over;
+            /// key and modifier data are dropped.
             /// </summary>
             public static GuidedTourUserEvent ToGuidedTourUserEvent(UserEvent userEvent)
             {
@@ -231,6 +232,9 @@ namespace ServiceStudio.WebViewImplementation.Framework
                     UIEventType = ToGuidedTourUIEventType(userEvent.WindowEventType),
                     InteractionType = ToGuidedTourUserInteractionType(userEvent.InteractionType),
                     Label = userEvent.Label,
+                    InteractionArea = userEvent.InteractionArea,
+                    TargetType = userEvent.TargetType,
+                    Context = userEvent.Context,
                 };
             }
 
@@ -263,7 +267,8 @@ namespace ServiceStudio.WebViewImplementation.Framework
             {
                 var userEvent = new UserEvent
                 {
-                    InteractionArea = interactionArea,
+                    InteractionType = UserInteractionType.KeyPress,
+                    InteractionArea = interactionArea.IsEmpty() ? this.interactionArea : interactionArea,
                     TargetType = targetType,
                     Label = label,
                     Keycode = keycode,
@@ -273,8 +278,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
                     MetaDown = metaDown
                 };
 
-                // The interaction type is left at its default, so it converts to whatever that
-                // default maps to.
+                // The interaction type is always a key press.
                 sendUserEventAction.Invoke(ToGuidedTourUserEvent(userEvent));
             }
 
@@ -284,7 +288,7 @@ namespace ServiceStudio.WebViewImplementation.Framework
                 var userEvent = new UserEvent
                 {
                     InteractionType = interactionType,
-                    InteractionArea = interactionArea,
+                    InteractionArea = interactionArea.IsEmpty() ? this.interactionArea : interactionArea,
                     TargetType = targetType,
                     Label = label,
                     Context = context,
