@@ -184,7 +184,16 @@ namespace ServiceStudio.WebViewImplementation.Framework
             public static void Stop()
             {
                 if (FeaturesProvider.Values.EnableHangsDetection && !cancellationTokenSource.IsCancellationRequested)
-                    cancellationTokenSource.Cancel();
+                {
+                    try
+                    {
+                        cancellationTokenSource.Cancel();
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                        /* Ignore */
+                    }
+                }
             }
 
             /// <summary>
@@ -259,7 +268,8 @@ namespace ServiceStudio.WebViewImplementation.Framework
             public static void SubscribeHangProbe(string name, ProbeSource? probeSource) {
                 // TryAdd keeps an existing probe under the same name, so re-subscribing never
                 // replaces one.
-                probeSources.TryAdd(name, probeSource!);
+                if (probeSource is null) return;
+                probeSources.TryAdd(name, probeSource);
             }
 
             public static ProbeSource? UnsubscribeHangProbe(string name) {
