@@ -12,8 +12,8 @@ namespace ServiceStudio.WebViewImplementation.Framework
 
         public static void SaveWindowState(this BaseWindow baseWindow, WindowState windowState)
         {
-            // Only the maximized flag is written, and settings are saved after the update so the
-            // stored state includes it.
+            // The maximized flag, and the position and size when not maximized, are written, and
+            // settings are saved after the update so the stored state includes them.
             windowState.SuspendNotificationsIn(() => InnerSaveWindowState(baseWindow, windowState));
             Settings.Instance.Save(true);
         }
@@ -21,6 +21,13 @@ namespace ServiceStudio.WebViewImplementation.Framework
         private static void InnerSaveWindowState(BaseWindow baseWindow, WindowState windowState)
         {
             windowState.IsMaximized = baseWindow.WindowState == Avalonia.Controls.WindowState.Maximized;
+            if (!windowState.IsMaximized)
+            {
+                windowState.Left = baseWindow.Position.X;
+                windowState.Top = baseWindow.Position.Y;
+                windowState.Width = baseWindow.Width;
+                windowState.Height = baseWindow.Height;
+            }
         }
 
         #endregion
