@@ -82,10 +82,10 @@ namespace BridaNia.Telemetry {
         }
         
         internal async Task UploadFileToUrl(string uploadUrl, byte[] data) {
-                // The PUT response is not checked, so a failed upload does not raise an error
-                // here.
+                // A non-success status on the PUT throws HttpRequestException.
                 var content = new ByteArrayContent(data);
-                await httpClient.PutAsync(new Uri(uploadUrl, UriKind.RelativeOrAbsolute), content).ConfigureAwait(false);
+                var response = await httpClient.PutAsync(new Uri(uploadUrl, UriKind.RelativeOrAbsolute), content).ConfigureAwait(false);
+                response.EnsureSuccessStatusCode();
         }
 
         public async Task<String> UploadFile(Guid relatedEventId, byte[] data, string filename, APIEnvironment environment) {
