@@ -513,7 +513,8 @@ namespace BridaNia.CodeGeneration
             // These types negate the method-based equality. Other types use !== with both operands
             // wrapped, so an operand that contains an operator keeps its grouping.
             if (type == ExpressionType.Decimal || type == ExpressionType.LongInteger ||
-                ExpressionTypeExtensions.IsDateTimeKind(type) || type == ExpressionType.BinaryData)
+                ExpressionTypeExtensions.IsDateTimeKind(type) || type == ExpressionType.BinaryData ||
+                type == ExpressionType.Record)
             {
                 return Not(Eq(leftSide, rightSide, type));
             }
