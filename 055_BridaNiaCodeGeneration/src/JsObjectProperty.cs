@@ -9,8 +9,7 @@ namespace BridaNia.CodeGeneration {
     public class JsObjectProperty : AbstractCodeFragment {
 
         /// <summary>
-        /// EscapeName is never assigned by the constructor, so it stays false even when the name is
-        /// escaped on output.
+        /// EscapeName records whether the name is escaped on output.
         /// </summary>
         public readonly string Name;
         public readonly bool EscapeName;
@@ -39,6 +38,7 @@ namespace BridaNia.CodeGeneration {
                 throw new InvalidOperationException("JsObjectProperty.Value cannot be a Nop expression");
             }
             this.Name = name;
+            this.EscapeName = escapeName;
             this.Value = value;
         }
 
