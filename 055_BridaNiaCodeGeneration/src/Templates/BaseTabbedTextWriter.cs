@@ -78,7 +78,13 @@ namespace BridaNia.CodeGeneration.Templates {
             base.Dispose(disposing);
         }
 
+        private bool closed;
+
         public override void Close() {
+            if (closed) {
+                return;
+            }
+            closed = true;
             Flush();
             innerWriter.Close();
         }
