@@ -320,6 +320,8 @@ namespace BridaNia.CodeGeneration.Templates {
                     // character.
                     case '@':
                         if (line.Length > i + 1 && line[i + 1] == '"') {
+                            AddToken(sb.ToString());
+                            sb.Length = 0;
                             sb.Append("@\"");
                             inString = true;
                             stringIsVerbatimEscaped = true;
