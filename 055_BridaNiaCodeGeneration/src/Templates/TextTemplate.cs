@@ -204,8 +204,8 @@ namespace BridaNia.CodeGeneration.Templates
             if (te.WriteCount <= 0)
             {
                 _varHashtable.Remove(name);
-                // Buffered writers are closed once all their occurrences are written.
-                if (te.ElementType == VarType.VarTextWriter)
+                // Buffered writers the caller has finished with are closed once all their occurrences are written.
+                if (te.ElementType == VarType.VarTextWriter && te.CanWrite)
                 {
                     var element = te.Element as TextWriter;
                     if (element != null)
