@@ -283,6 +283,7 @@ namespace ServiceStudio.Plugin.ChromeBrowserAdapter
             {
                 log("Killing proxy.");
                 Proxy?.Kill();
+                proxy?.WaitForExit();
             }
             catch {/*do nothing in this case*/}
 

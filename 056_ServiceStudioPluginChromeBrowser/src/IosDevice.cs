@@ -301,6 +301,7 @@ namespace ServiceStudio.Plugin.ChromeBrowserAdapter
                 // Reading Proxy here may look up a running process by name before killing it.
                 // Errors from an already exited process are ignored so the state is always reset.
                 Proxy?.Kill();
+                proxy?.WaitForExit();
             }
             catch
             {
