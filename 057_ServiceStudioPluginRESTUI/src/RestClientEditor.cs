@@ -160,8 +160,8 @@ namespace ServiceStudio.Plugin.REST.UI
             String status;
             String errorMessage;
 
-            // The URL is stored in the recent list before validation, so malformed or unreachable
-            // URLs are remembered too.
+            // The URL is stored in the recent list before validation, so any parseable URL is
+            // remembered, even an unreachable one.
             AddRecentUrlToSettings(consumeAll, url);
 
             var restRefresh = new RefreshRest(false);
@@ -262,10 +262,10 @@ namespace ServiceStudio.Plugin.REST.UI
         private void AddRecentUrlToSettings(RestActionFromSwagger consumeAll, string url)
         {
             // Bare paths such as C:\api.json are turned into file URIs. Any string starting with
-            // "http" is taken as a URL. The Uri constructor throws when the result cannot be
-            // parsed.
-            var recentURI = new Uri((url.StartsWith("http") || url.StartsWith("file:/")) ? url : "file://" + url);
-            settings.AddRecentUrl(recentURI);
+            // "http" is taken as a URL. A result that cannot be parsed is not stored.
+            Uri recentURI;
+            if (Uri.TryCreate((url.StartsWith("http") || url.StartsWith("file:/")) ? url : "file://" + url, UriKind.Absolute, out recentURI))
+                settings.AddRecentUrl(recentURI);
         }
 
         private String[] GetRecentUrls()

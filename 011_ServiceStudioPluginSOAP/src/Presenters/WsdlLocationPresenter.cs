@@ -70,16 +70,16 @@ namespace ServiceStudio.Plugin.SOAP.Presenters
 
         private void OnPrimaryButtonClicked()
         {
-            // The location is stored as recent before completion is raised, so a throw here also
-            // stops the event.
+            // The location is stored as recent before completion is raised; one that cannot be
+            // parsed is not stored.
             AddRecentUrlToSettings();
             WsdlLocationSetupCompleted?.Invoke(CurrentUri);
         }
 
         private void AddRecentUrlToSettings()
         {
-            Uri uri = new Uri((CurrentUri.StartsWith("http") || CurrentUri.StartsWith("file:/")) ? CurrentUri : "file://" + CurrentUri);
-            settings.AddRecentUrl(uri);
+            if (Uri.TryCreate((CurrentUri.StartsWith("http") || CurrentUri.StartsWith("file:/")) ? CurrentUri : "file://" + CurrentUri, UriKind.Absolute, out Uri uri))
+                settings.AddRecentUrl(uri);
         }
 
         private string[] GetRecentUrls()
