@@ -735,8 +735,11 @@ namespace ServiceStudio.ExpressionParser {
 
       XElement recordLiteralField = CreateElement("RecordLiteralField", context.Start.SSStartIndex(), context.Start.FormattingCharsBefore());
       // The name goes in before the value, so children follow source order.
-      recordLiteralField.AddOrFail(VisitSimpleId(context.ID().Symbol));
-      recordLiteralField.AddOrFail(context.exp().Accept(this));
+      recordLiteralField = recordLiteralField.AddOrFail(VisitSimpleId(context.ID().Symbol));
+      recordLiteralField = recordLiteralField.AddOrFail(context.exp().Accept(this));
+      if (recordLiteralField.IsErrorElement()) {
+        return recordLiteralField;
+      }
 
       // Whitespace before the colon is kept as FormattingBetween, between the field name and its
       // value.
