@@ -114,7 +114,7 @@ namespace BridaNia.Model.Implementation {
                 {
                     // IOException is ignored because another instance may add a file between the
                     // check and the delete.
-                    directory.Delete(true);
+                    directory.Delete(false);
                 }
                 catch (IOException)
                 {
