@@ -344,6 +344,13 @@ namespace BridaNia.Model.Implementation.Oml {
                     {
                         structure.Remove();
                         addedAnonymousStructures = true;
+
+                        var detachedKey = OmlAttrParser.GetKey(structure.GetAttribute(StringTable.Get(61288)));
+                        if (!structureKeys.ContainsKey(detachedKey))
+                        {
+                            structureKeys.Add(detachedKey, new ChildCompoundKey(RootCompoundKey.Instance, CollectionIndex.ListTypes.ToLocalKeyValue(), GetGeneratedListTypeKey(detachedKey)));
+                            listTypes.Add(CreateListType(structure));
+                        }
                     });
                     SetFragmentXml(thiz, fragment.Id, fragmentElement);
                 }
