@@ -283,7 +283,7 @@ namespace BridaNia.Model.Implementation.Oml
 					{
 						referenceFolders = reference.GetOrCreateElement(CollectionIndex.ReferenceFolders.ToString());
 					}
-					ObjectKey folderKey = OmlAttrParser.GetKey(folder.GetAttribute("parentKeyAttribute"));
+					ObjectKey folderKey = OmlAttrParser.GetKey(folder.GetAttribute("key"));
 					ChildCompoundKey folderCompoundKey = new ChildCompoundKey(new ParentCompoundKey(null), CollectionIndex.ReferenceFolders.ToLocalKeyValue(), folderKey);
 					string parentKey = "<p>" + ((CompoundKey)folderCompoundKey).SerializeToString();
 					XElement folderItems = folder.Element(collection.ToString());
@@ -306,8 +306,8 @@ namespace BridaNia.Model.Implementation.Oml
 				container.Remove();
 				// The "logicItem" attributes are recomputed as element counts after the move. They
 				// have to match the actual number of children.
-				collectionElement.SetAttributeValue("logicItem", (object)collectionElement.Elements().Count());
-				referenceFolders.SetAttributeValue("logicItem", (object)referenceFolders.Elements().Count());
+				collectionElement?.SetAttributeValue("logicItem", (object)collectionElement.Elements().Count());
+				referenceFolders?.SetAttributeValue("logicItem", (object)referenceFolders.Elements().Count());
 			}
 
 			private static void MigrateReferenceStructure(Oml oml)
@@ -336,7 +336,7 @@ namespace BridaNia.Model.Implementation.Oml
 					changed = true;
 					bool isSingleItem = element.Name.LocalName == "logicItemSource";
 					string sequence = element.Parent.GetAttribute("entitySequenceValue");
-					string parentKey = string.Format("<p>{0}/{1}{2}{3}", "item", "/", oml.Header.Key, '/', CollectionIndex.ReferenceFolders, sequence);
+					string parentKey = string.Format("<p>{0}{1}{2}{3}{4}{5}", "item", "/", oml.Header.Key, '/', CollectionIndex.ReferenceFolders, sequence);
 					element.AddAttribute("parentKeyAttribute", (object)parentKey);
 					string subtreeKey = string.Format("<p>{0}{1}", oml.Header.Key, sequence);
 					element.Parent.SetAttributeValue("logicSubtreeKeyAttribute", (object)subtreeKey);
@@ -445,7 +445,7 @@ namespace BridaNia.Model.Implementation.Oml
 				// it must exist before any remapping.
 				if (mb == null)
 				{
-					string pattern = "(/|^)" + "bizRuleUsed" + "(";
+					string pattern = "(/|^)" + "bizRuleUsed" + "()";
 					mb = new Regex(string.Format("({0})({1})($|[{2}|])", '/', pattern, '/', '/'), RegexOptions.Compiled);
 				}
 				context.si = nk();
