@@ -64,8 +64,9 @@ namespace BridaNia.Model.Implementation.Oml {
                         // character later. With the quote at index 20, end is 22 and the text
                         // resumes at index 23, so the quote and the two characters after it are
                         // dropped.
-                        int end = value.IndexOf("'", start) + 2;
-                        if (end < 0) return;
+                        int quote = value.IndexOf("'", start);
+                        int end = quote + 2;
+                        if (quote < 0 || end + 1 > value.Length) return;
                         value = value.Substring(0, start) + "''true''" + value.Substring(end + 1);
                         conditions.Value = value;
                     }
