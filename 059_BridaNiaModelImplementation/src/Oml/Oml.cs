@@ -356,7 +356,7 @@ namespace BridaNia.Model.Implementation.Oml
                 Key = ObjectKey.Parse(s.GetAttribute("Key")),
                 Valid = s.GetAttribute("Valid") == "true",
                 Name = s.GetAttribute("Name"),
-                Description = s.GetAttribute("Name")
+                Description = s.GetAttribute("Description")
             };
             try
             {
@@ -370,7 +370,7 @@ namespace BridaNia.Model.Implementation.Oml
                 }
                 else
                 {
-                    header.LastModifiedUTC = DateTime.ParseExact(lastModifiedUTC, "dd/MM/yyyy hh:mm:ss", Constants.DateTimeFormatProvider,
+                    header.LastModifiedUTC = DateTime.ParseExact(lastModifiedUTC, "dd/MM/yyyy HH:mm:ss", Constants.DateTimeFormatProvider,
                         DateTimeStyles.AssumeUniversal);
                 }
             }
