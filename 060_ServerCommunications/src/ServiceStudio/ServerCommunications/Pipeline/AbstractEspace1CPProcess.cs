@@ -125,7 +125,7 @@ namespace ServiceStudio.ServerCommunications.Pipeline
                 return false;
             }
             // The string "True" is always skipped along with any messages the subclass ignores.
-            return messageHandler.ProcessMessages(publishResult.Messages, (messagesToIgnore ?? Array.Empty<string>()).Concat(new [] { bool.TrueString }).ToArray());
+            return messageHandler.ProcessMessages(publishResult.Messages ?? Array.Empty<IMessage>(), (messagesToIgnore ?? Array.Empty<string>()).Concat(new [] { bool.TrueString }).ToArray());
         }
 
         protected AbstractEspace1CPProcess(ProcessOrchestrationMessageHandler messageHandler, byte[] eSpaceBytes)
