@@ -148,10 +148,8 @@ namespace ServiceStudio.ServerCommunications.References
                     if (newReferences.Remove((referenceCacheKey)))
                     { CountReplaceItems++; }
                     else
-                    {
-                        newReferences.Add(referenceCacheKey, r);
-                        CountRemoveItems++;
-                    }
+                    { CountRemoveItems++; }
+                    newReferences.Add(referenceCacheKey, r);
                 }
 
                 // The cache is replaced wholesale under the lock, so readers never see a
