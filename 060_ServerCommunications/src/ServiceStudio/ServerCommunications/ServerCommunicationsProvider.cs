@@ -454,7 +454,7 @@ public abstract class ServerCommunicationsProvider
         }
         // The query parameters are appended as raw text without escaping; if the result is not a
         // valid URI, the default address is returned.
-        fullPreviewMode += "&deviceName=" + deviceName + "&url=" + defaultUri.PathAndQuery;
+        fullPreviewMode += (mobileOnly ? "&" : "?") + "deviceName=" + deviceName + "&url=" + defaultUri.PathAndQuery;
 
         try
         {
