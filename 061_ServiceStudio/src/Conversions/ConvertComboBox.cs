@@ -57,7 +57,7 @@ namespace ServiceStudio.Conversions
 
             if (source.SourceIdentifierAttribute is not null)
             {
-                reactiveWidget.SetValues(source.SourceIdentifierAttribute.Name);
+                reactiveWidget.SetValues(source.SourceIdentifierAttribute.GetParent().Name + "." + source.SourceIdentifierAttribute.Name);
             }
             else
             {
