@@ -76,6 +76,14 @@ internal sealed class ConvertExpression : CustomWidgetAbstractConverter<ConvertE
     {
         // Find the index of the entire function call
         int functionCallIndex = expression.IndexOf(function);
+        while (functionCallIndex >= 0 && !IsCallAt(expression, function, functionCallIndex))
+        {
+            functionCallIndex = expression.IndexOf(function, functionCallIndex + 1);
+        }
+        if (functionCallIndex < 0)
+        {
+            return expression;
+        }
 
         // Find the opening parenthesis of the function call
         int parenthesisIndex = expression.IndexOf('(', functionCallIndex);
@@ -112,5 +120,19 @@ internal sealed class ConvertExpression : CustomWidgetAbstractConverter<ConvertE
         string modifiedFunctionCall = $"{expression[..(parenthesisIndex + 1)]}{modifiedArguments}{expression[closingParenthesisIndex..]}";
 
         return modifiedFunctionCall;
+    }
+
+    private static bool IsCallAt(string expression, string function, int index)
+    {
+        if (index > 0 && (char.IsLetterOrDigit(expression[index - 1]) || expression[index - 1] == '_'))
+        {
+            return false;
+        }
+        int next = index + function.Length;
+        while (next < expression.Length && char.IsWhiteSpace(expression[next]))
+        {
+            next++;
+        }
+        return next < expression.Length && expression[next] == '(';
     }
 }
