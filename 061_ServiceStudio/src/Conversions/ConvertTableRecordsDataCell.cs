@@ -64,9 +64,9 @@ namespace ServiceStudio.Conversions {
                 styleValues.Add("width: " + (originalObject as AbstractTableRecordsCell).Width);
             }
 
-            // Nothing is appended when neither size is set. The joined text is added with no
-            // separator before it.
-            newRowCell.CustomStyle += styleValues.IsEmpty() ? null : string.Join("; ", styleValues);
+            // Nothing is appended when neither size is set. A separator is added before the joined
+            // text when the custom style does not already end with one.
+            newRowCell.CustomStyle += styleValues.IsEmpty() ? null : (!string.IsNullOrEmpty(newRowCell.CustomStyle) && !newRowCell.CustomStyle.TrimEnd().EndsWith(";") ? "; " : "") + string.Join("; ", styleValues);
         }
     }
 }

@@ -74,10 +74,10 @@ namespace ServiceStudio.Conversions {
 
             headerCell.CustomStyle = (originalObject as AbstractWidget).CustomStyle ?? null;
 
-            // Height is appended after a leading space with no separator. Unlike data cells, a
-            // non-null empty height still appends "height: ".
+            // Height is appended after a "; " separator (a space when the style is empty or already
+            // ends with ';'). Unlike data cells, a non-null empty height still appends "height: ".
             if ((originalObject as AbstractCell).Height != null) {
-                headerCell.CustomStyle += " height: " + (originalObject as AbstractCell).Height;
+                headerCell.CustomStyle += (string.IsNullOrEmpty(headerCell.CustomStyle) || headerCell.CustomStyle.TrimEnd().EndsWith(";") ? " " : "; ") + "height: " + (originalObject as AbstractCell).Height;
             }
         }
 
