@@ -169,12 +169,6 @@ internal static class ESpaceConverter
                 }
                 if (cancellationToken.IsCancellationRequested) return;
 
-                setStatusMessage("Cleaning up unused SiteProperties...");
-                // Site properties that no converted element uses are dropped once all UI and logic
-                // is in place.
-                RemoveUnusedSiteProperties(newESpace);
-                if (cancellationToken.IsCancellationRequested) return;
-
                 // -------- Final --------
                 setStatusMessage("Wrapping up...");
                 // The traditional RichWidgets, BridaNiaUIWeb and BridaNiaChartsWeb usages are
@@ -209,6 +203,12 @@ internal static class ESpaceConverter
                 // This relies on the referers just rebuilt. Running it earlier would delete client
                 // actions that are still in use.
                 RemoveUnusedLogicActions(newESpace);
+                if (cancellationToken.IsCancellationRequested) return;
+
+                setStatusMessage("Cleaning up unused SiteProperties...");
+                // Site properties that no converted element uses are dropped once all UI and logic
+                // is in place.
+                RemoveUnusedSiteProperties(newESpace);
                 if (cancellationToken.IsCancellationRequested) return;
 
                 // This runs after references have been replaced and refreshed, so block arguments
@@ -1413,7 +1413,7 @@ internal static class ESpaceConverter
                 var outputParameter = new GenericOutputParameter(checkUserCaan, "HasRole") { Type = newESpace.GetBooleanType() };
                 var userIdParam = new GenericInputParameter(checkUserCaan, "UserId") { Type = newESpace.GetTextType(), IsMandatory = false };
                 var ifExpression = new Nodes.If(checkUserCaan);
-                ifExpression.SetCondition($"{userIdParam.Name} <> GetUserId() or {userIdParam.Name} <> NullIdentifier()");
+                ifExpression.SetCondition($"{userIdParam.Name} <> GetUserId() and {userIdParam.Name} <> NullIdentifier()");
 
                 var raiseError = new RaiseError(checkUserCaan);
                 // An existing "NotImplemented" exception is reused. Otherwise a "Not Implemented"
