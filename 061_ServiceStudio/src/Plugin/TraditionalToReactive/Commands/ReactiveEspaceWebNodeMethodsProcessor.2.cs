@@ -411,9 +411,9 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                             if (clones.TryGetValue(originalSwitchCondition.Link.TargetNode, out AbstractNode mappedTargetNode))
                             {
                                 // Matches on the target's Key, not on object identity. The first
-                                // outgoing link of the new switch that points at the mapped target
-                                // wins, and the cast below assumes it is a Condition link.
-                                var linkSource = newSwitchNode.Links.Where(x => x.TargetNode.Key == mappedTargetNode.Key).FirstOrDefault();
+                                // outgoing Condition link of the new switch that points at the
+                                // mapped target wins.
+                                var linkSource = newSwitchNode.Links.OfType<Condition>().Where(x => x.TargetNode.Key == mappedTargetNode.Key).FirstOrDefault();
 
                                 if (linkSource != null)
                                 {
