@@ -62,11 +62,11 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                     {
                         Model.Nodes.Assign assign = correspondentAssigns.First().SourceNode as Model.Nodes.Assign;
                         AbstractExpression assignValue = assign.Assignments.FirstOrDefault(assignments => assignments.Variable.DisplayName == "StartIndex")?.Value;
-                        var startIndexExpression = tableRecordOriginal.StartIndex.DisplayName;
+                        var startIndexExpression = tableRecordOriginal?.StartIndex?.DisplayName;
                         // Only start indexes that came from List_Navigation_GetStartIndex in the
                         // original screen are replaced with a reset call, and the match is ordinal
                         // and case-sensitive.
-                        if (!startIndexExpression.Contains("List_Navigation_GetStartIndex",
+                        if (startIndexExpression == null || !startIndexExpression.Contains("List_Navigation_GetStartIndex",
                                 StringComparison.Ordinal))
                         {
                             continue;
