@@ -210,7 +210,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
 						CreateDataActionForDropdownOptions(newWebNode, widget, out _, true);
 					}
 				}
-				else if (widget.SpecialList != null && widget.SpecialList.Count > 1)
+				else if (widget?.SpecialList != null && widget.SpecialList.Count > 1)
 				{
 					IDropdown newDropDown = dropDown;
 					
