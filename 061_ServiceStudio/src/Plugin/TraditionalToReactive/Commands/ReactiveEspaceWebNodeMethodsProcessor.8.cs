@@ -348,7 +348,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                             }
                             // Links the assign onward to the original End, so the flow now runs
                             // through the assign into the End.
-                            assignOutput.ReplaceIncomingLinksWithNewNode(end);
+                            end.ReplaceIncomingLinksWithNewNode(assignOutput);
 
                         }
 
