@@ -167,7 +167,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                 
                 // This runs after all structures are built, because the assignments above still
                 // read the original outputs by name.
-                foreach (var parameter in genericOutputParameters.ToArray())
+                foreach (var parameter in genericOutputParameterDictionary.Keys.ToArray())
                 {
                     foreach (var expr in parameter.Referers.OfType<AbstractExpression>().ToArray())
                     {
@@ -479,12 +479,10 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                     var TriggerEvent = new TriggerEvent(screenAction, NotifyEventName);
                     TriggerEvent.Event = notifyEvent;
 
-                    // The incoming links move to the Trigger Event before the call is deleted.
-                    // Deleting first would drop those links.
+                    // The incoming and outgoing links move to the Trigger Event before the call is
+                    // deleted. Deleting first would drop those links.
                     notifyAction.CopyNodeCoordinates(TriggerEvent, false);
-                    notifyAction.ReplaceIncomingLinksWithNewNode(TriggerEvent);
-
-                    notifyAction.Delete();
+                    notifyAction.ReplaceNode(TriggerEvent, delete: true);
                 }
             }
 
