@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using BridaNia.Model.Implementation;
 using ServiceStudio.Expressions;
 using ServiceStudio.Model;
@@ -127,7 +128,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                 return false;
             }
 
-            return sourceRecordListText.Contains(originalName, StringComparison.OrdinalIgnoreCase);
+            return Regex.IsMatch(sourceRecordListText, @"\b" + Regex.Escape(originalName) + @"\b", RegexOptions.IgnoreCase);
         }
 
         /// <summary>
@@ -190,13 +191,13 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                 return;
             }
 
-            // Create If node to check "StartIndex > 0"
+            // Create If node to check "StartIndex > 0" while the list still has records
             var ifNode = new If(extractedAction)
             {
                 X = queryNode.X,
                 Y = queryNode.Y + 1330
             };
-            ifNode.SetCondition("StartIndex > 0");
+            ifNode.SetCondition($"StartIndex > 0 and not {queryNode.Name}.List.Empty");
 
             // Add ListRemove system action with ListT and 0 parameters
             var listRemoveAction = new ExecuteAction(extractedAction, "ListRemove")
