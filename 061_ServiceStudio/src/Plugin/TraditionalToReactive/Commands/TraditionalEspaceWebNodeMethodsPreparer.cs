@@ -275,7 +275,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Commands
                 var cell = richWidget.FindParent<TableRecordsHeaderCell>();
                 // Adds the sort column property only once per header cell, so reruns or several
                 // widgets in one cell do not duplicate it.
-                if (!cell.ExtendedProperties.Any(ep => ep.AttributeName == "RichWidgetListSortColumn"))
+                if (cell != null && !cell.ExtendedProperties.Any(ep => ep.AttributeName == "RichWidgetListSortColumn"))
                 {
                     var extendedProperty = new ExtendedProperty(cell);
                     extendedProperty.AttributeName = "RichWidgetListSortColumn";
