@@ -219,6 +219,10 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
             while (toVisit.Count > 0)
             {
                 AbstractNode node = toVisit.Pop();
+                if (visited.Contains(node))
+                {
+                    continue;
+                }
                 var asEndNode = node as Model.Nodes.End;
                 if (asEndNode != null)
                 {
@@ -226,7 +230,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive.Helpers
                 }
 
                 // A node is marked visited only when it is popped, so a node reached by two paths
-                // can be pushed twice and its End reported twice.
+                // can be pushed twice, but it is skipped when popped again.
                 visited.Add(node);
 
                 foreach (var link in node.Links)
