@@ -39,8 +39,16 @@ namespace BridaNia.Communication.RESTServices
             var statusCode = response.StatusCode;
             // The body is read synchronously and parsed as ErrorDetails. An empty body or an
             // Errors list that is null or empty adds no detail text.
-            ErrorDetails errorDetails =
-                JsonConvert.DeserializeObject<ErrorDetails>(response.Content.ReadAsStringSync());
+            ErrorDetails errorDetails;
+            try
+            {
+                errorDetails =
+                    JsonConvert.DeserializeObject<ErrorDetails>(response.Content.ReadAsStringSync());
+            }
+            catch (JsonException)
+            {
+                errorDetails = null;
+            }
             var errorResponseBody = errorDetails switch
             {
                 null => string.Empty,

@@ -102,7 +102,9 @@ namespace BridaNia.Communication.RESTServices
         private static string GetExceptionMessageWithDetails(HttpResponseMessage response)
         {
             HttpStatusCode statusCode = response.StatusCode;
-            ErrorDetails errorDetails = JsonConvert.DeserializeObject<ErrorDetails>(response.Content.ReadAsStringSync());
+            ErrorDetails errorDetails;
+            try { errorDetails = JsonConvert.DeserializeObject<ErrorDetails>(response.Content.ReadAsStringSync()); }
+            catch (JsonException) { errorDetails = null; }
             string errorDetailsString = errorDetails == null || errorDetails.ResponseDetails.IsNullOrEmpty()
                 ? ""
                 : ". Details: " + string.Join(urlParametersSeparator, errorDetails.ResponseDetails);
