@@ -114,9 +114,8 @@ namespace BridaNia.Communication.RESTServices.Identity.IdentityService
         }
         
         public void Dispose() {
-            // This disposes the token manager of the shared static instance, not this instance's
-            // own, so disposing any client affects every user of ForServiceStudio.
-            ForServiceStudio?.TokenManager?.Dispose();
+            // This disposes this instance's own token manager.
+            this.tokenManager?.Dispose();
         }
     }
 }
