@@ -192,9 +192,9 @@ namespace BridaNia.Communication.RESTServices.Identity.IdentityService
         public override void GetIdentityServiceScopes(HostInfo hostInfo)
         {
             var scopeClaims = GetHostHandshakeProperty(hostInfo, IDENTITY_SERVICE_SCOPES);
-            // Missing scopes replace the defaults with an empty array instead of keeping them. A
+            // Missing scopes fall back to the defaults. A
             // value of "openid profile" gives two scopes; a double space yields an empty entry.
-            this.RequiredScopeSupport = scopeClaims?.Split(' ') ?? new string[0];
+            this.RequiredScopeSupport = scopeClaims?.Split(' ') ?? DefaultRequiredScopes;
         }
 
         /// <summary>
