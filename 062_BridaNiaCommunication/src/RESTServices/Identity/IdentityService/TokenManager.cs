@@ -335,10 +335,10 @@ namespace BridaNia.Communication.RESTServices.Identity.IdentityService
                                 "Received tokens do not reflect any update of the authorization scope. As required by specification, this means the authorized scopes " +
                                 "have not changed."
                             );
-                            LogOperation($"Defaulted to previous authorized scope(s) '{IdentityTokenInfo.DEFAULT_AUTHORIZED_SCOPES}'.");
-                            // A missing scope on refresh means nothing changed, so the default
-                            // authorized scopes are used.
-                            tokensResponse.Tokens.Scope = IdentityTokenInfo.DEFAULT_AUTHORIZED_SCOPES;
+                            // A missing scope on refresh means nothing changed, so the previous
+                            // token's authorized scopes are used (the defaults when they are unknown).
+                            tokensResponse.Tokens.Scope = string.Join(" ", tokenToRenew.TokenInfo.Scopes ?? MergeScopes(IdentityScopes.DefaultScopes, ServerCallScopes));
+                            LogOperation($"Defaulted to previous authorized scope(s) '{tokensResponse.Tokens.Scope}'.");
                         }
                         var config = tokenToRenew.ServiceConfiguration;
                         renewedToken = new IdentityToken(tokensResponse.Tokens , config);
