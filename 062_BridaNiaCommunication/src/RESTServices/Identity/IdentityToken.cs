@@ -82,7 +82,10 @@ namespace BridaNia.Communication.RESTServices.Identity {
         public IdentityToken Clone() {
             // Expiry times are recomputed from now rather than copied, so the copy lives a full
             // TTL from the moment it is cloned.
-            return new IdentityToken(TokenInfo?.Clone(), ServiceConfiguration, ExpirationDelta);
+            if (TokenInfo == null) {
+                return new IdentityToken { ServiceConfiguration = ServiceConfiguration, IdTokenExpirationTime = IdTokenExpirationTime };
+            }
+            return new IdentityToken(TokenInfo.Clone(), ServiceConfiguration, ExpirationDelta);
         }
     }
 }

@@ -56,7 +56,11 @@ namespace BridaNia.Communication.Identity.Identity
         /// </summary>
         public IdentityToken Clone()
         {
-            return new IdentityToken(TokenInfo?.Clone(), ServiceConfiguration, ExpirationDelta);
+            if (TokenInfo == null)
+            {
+                return new IdentityToken { ServiceConfiguration = ServiceConfiguration, IdTokenExpirationTime = IdTokenExpirationTime };
+            }
+            return new IdentityToken(TokenInfo.Clone(), ServiceConfiguration, ExpirationDelta);
         }
     }
 }
