@@ -64,7 +64,7 @@ namespace BridaNia.Communication.RESTServices.Identity {
             token = null;
             
             // Key scopes must always be ordered, however, searched scopes may not be, which is why we need to make a provision
-            string[] searchableScopes = (requestMatchingScopes)
+            string[] searchableScopes = (requestMatchingScopes && !requestScopes.IsNullOrEmpty())
                 ? new List<string>(requestScopes.OrderBy(s => s, StringComparer.OrdinalIgnoreCase)).ToArray() 
                 : requestScopes;
 
@@ -72,7 +72,7 @@ namespace BridaNia.Communication.RESTServices.Identity {
             key = identityTokenDictionary.Keys.Where(k =>
                 k.Url.Equals(loginInfo.HostInfo.HostName, StringComparison.InvariantCultureIgnoreCase)
                 && k.Username.Equals(loginInfo.UserName, StringComparison.InvariantCultureIgnoreCase)
-                && k.Scopes.SequenceEqual(searchableScopes)
+                && ((k.Scopes == null || searchableScopes == null) ? k.Scopes == searchableScopes : k.Scopes.SequenceEqual(searchableScopes))
             ).FirstOrDefault();
 
             // No key for this host, user and scope list.

@@ -49,7 +49,7 @@ namespace BridaNia.Communication.Identity.Identity
             tokenKey = _repository.Keys.Where(key =>
                     key.ClientId.Equals(loginInfo.HostInfo.HostName, System.StringComparison.InvariantCultureIgnoreCase)
                     && key.ClientSecret.Equals(loginInfo.UserName, System.StringComparison.InvariantCultureIgnoreCase)
-                    && key.Scopes.SequenceEqual(sortedScopes))
+                    && ((key.Scopes == null || sortedScopes == null) ? key.Scopes == sortedScopes : key.Scopes.SequenceEqual(sortedScopes)))
                 .FirstOrDefault();
 
             if (tokenKey == null)
