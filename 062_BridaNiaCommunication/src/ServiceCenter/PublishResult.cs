@@ -23,12 +23,13 @@ namespace BridaNia.Communication.ServiceCenter {
         readonly bool needsReplace;
 
         /// <summary>
-        /// eSpaceId is never assigned here, so ESpaceId always reads 0 on instances built by this
-        /// constructor.
+        /// eSpaceId is copied from the web service result, so ESpaceId reads the published entity's
+        /// identifier on instances built by this constructor.
         /// </summary>
         internal PublishResult(WSPublishResult wsResult, HostInfo hostInfo) {
             this.hasErrors = wsResult.HasErrors;
             this.messages = wsResult.Messages.ToMessages(hostInfo);
+            this.eSpaceId = wsResult.ESpaceId;
             this.versionId = wsResult.VersionId;
             this.key = wsResult.PublishId;
             this.versionComparison = new PublishVersionComparison(wsResult.VersionComparison);
