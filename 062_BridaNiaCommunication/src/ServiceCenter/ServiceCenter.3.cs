@@ -130,10 +130,11 @@ namespace BridaNia.Communication.ServiceCenter
                 // </HEMessage>
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(HEMessage));
                 using (System.IO.StringReader stringReader = new System.IO.StringReader(xmlErrors))
+                using (System.Xml.XmlReader xmlReader = System.Xml.XmlReader.Create(stringReader, new System.Xml.XmlReaderSettings { ConformanceLevel = System.Xml.ConformanceLevel.Fragment }))
                 {
                     // The first element read is discarded and not added to the result, as the
                     // layout comments above describe.
-                    HEMessage firstDuplicatedTag = (HEMessage)xmlSerializer.Deserialize(stringReader);
+                    HEMessage firstDuplicatedTag = (HEMessage)xmlSerializer.Deserialize(xmlReader);
                     // <HEMessage>...</HEMessage>
                     // <HEMessage>...</HEMessage>
                     // </HEMessage>
@@ -142,9 +143,9 @@ namespace BridaNia.Communication.ServiceCenter
 
                     HEMessage nextMessage;
 
-                    // The loop ends when Deserialize returns null; each call moves the shared
+                    // The loop ends when no further element remains or Deserialize returns null; each call moves the shared
                     // reader past the element it read.
-                    while ((nextMessage = (HEMessage)xmlSerializer.Deserialize(stringReader)) != null)
+                    while (xmlReader.MoveToContent() == System.Xml.XmlNodeType.Element && (nextMessage = (HEMessage)xmlSerializer.Deserialize(xmlReader)) != null)
                     {
                         osMessages.Add(nextMessage);
                     }
