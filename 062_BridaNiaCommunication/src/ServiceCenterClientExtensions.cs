@@ -58,9 +58,9 @@ internal static class ServiceCenterClientExtensions
             message.ExtraInfo = message.Type;
             messageType = MessageType.Error;
         }
-        // Every occurrence of href="out in Detail is replaced with the complete host name from
+        // Every link starting with href="out in Detail is prefixed with the complete host name from
         // hostInfo. Detail must not be null, or Replace throws.
-        return new MessageDefinition(message.Id, messageType, message.Message, message.Detail.Replace("href=\"out", hostInfo.GetCompleteHostName()), null, null, null, message.ExtraInfo, message.HelpRef, message.Submitable, null).ToIMessage();
+        return new MessageDefinition(message.Id, messageType, message.Message, message.Detail.Replace("href=\"out", "href=\"" + hostInfo.GetCompleteHostName() + "/out"), null, null, null, message.ExtraInfo, message.HelpRef, message.Submitable, null).ToIMessage();
     }
 
     internal static ServiceCenter.BasicESpaceInfo ToBasicESpaceInfo(this EspaceIdNameAndKey espace)
