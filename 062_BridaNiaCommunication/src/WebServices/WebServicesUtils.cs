@@ -212,7 +212,7 @@ namespace BridaNia.Communication.WebServices {
 				if (webStatus == WebExceptionStatus.NameResolutionFailure) {
 					break;
 				}
-				if ((isUnattended || permissionToDowngradeToHttp)) { //if cannot downgrade to http then no need to check for it (only problem: two steps earlier)
+				if (permissionToDowngradeToHttp) { //if cannot downgrade to http then no need to check for it (only problem: two steps earlier)
 					if (CheckWebServiceStatus(defaults, addrTemplate, false, hostInfo, ref supportsHttps, out httpWebStatus, cancellationToken)) {
 						return;
 					}
