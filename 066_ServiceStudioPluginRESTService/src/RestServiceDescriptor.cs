@@ -463,7 +463,7 @@ internal sealed class RestServiceDescriptor : CustomServiceDescriptor<RestServic
 
             // A method with a URL path gets the full API URL plus that path. For example,
             // "/Shop/rest/Orders" with "/items" gives "/Shop/rest/Orders/items". A method with no
-            // path gets only "/" plus its own name.
+            // path gets the full API URL plus "/" and its own name.
             if (customUrlPath != null)
             {
                 RestServiceActionDescriptor.URLProperty.SetValue(method, 
@@ -471,8 +471,8 @@ internal sealed class RestServiceDescriptor : CustomServiceDescriptor<RestServic
             }
             else
             {
-	            RestServiceActionDescriptor.URLProperty.SetValue(method, string.Format("/{0}",
-		            method.Name));
+	            RestServiceActionDescriptor.URLProperty.SetValue(method, string.Format("{0}/{1}",
+		            fullBaseURL, method.Name));
             }
         }
     }
