@@ -233,8 +233,8 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
                 TelemetryContextGetScreenTemplates,
                 query,
                 pluginId);
-            // GetRequest returns null when both endpoints fail; ToTemplatesBundle then reads Hash
-            // from null and throws.
+            // GetRequest returns default(TemplatesBundle) when both endpoints fail; ToTemplatesBundle
+            // then gives a bundle whose Key and ESpace are null.
             return ToTemplatesBundle(request);
         }
 
@@ -482,7 +482,7 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
 
         /// <summary>
         /// The ESpace field arrives as Base64 text. Convert.FromBase64String throws FormatException
-        /// on malformed input and ArgumentNullException when it is null.
+        /// on malformed input; a null ESpace stays null.
         /// </summary>
         private static ScreenTemplatesBundle ToTemplatesBundle(TemplatesBundle template)
         {
@@ -490,7 +490,7 @@ namespace ServiceStudio.ServerCommunications.ServiceCenter
             {
                 Hash = template.Hash,
                 Key = template.Key,
-                ESpace = Convert.FromBase64String(template.ESpace)
+                ESpace = template.ESpace == null ? null : Convert.FromBase64String(template.ESpace)
             };
         }
 
