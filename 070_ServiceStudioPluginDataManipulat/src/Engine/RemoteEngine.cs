@@ -327,7 +327,8 @@ namespace ServiceStudio.Plugin.DataManipulationSmartAssistant.Engine
         private static Dictionary<string, IEntitySignature> GetAllEntities(IESpace eSpace) => 
             eSpace.Entities
                 .Concat(eSpace.References.SelectMany(r => r.Entities))
-                .ToDictionary(e => e.Name, StringComparer.InvariantCultureIgnoreCase);
+                .GroupBy(e => e.Name, StringComparer.InvariantCultureIgnoreCase)
+                .ToDictionary(g => g.Key, g => g.First(), StringComparer.InvariantCultureIgnoreCase);
 
         private static bool SourcesAreValid(IDatabaseAggregate agg, Reply.NodePrediction prediction)
         {
