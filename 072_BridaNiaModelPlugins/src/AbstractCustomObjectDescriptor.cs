@@ -55,6 +55,7 @@ namespace BridaNia.Model.Plugins
         public void ClearPropertiesCache()
         {
             this.propertiesCache = null;
+            this.propertiesDictionaryCache = null;
         }
 
         /// <summary>
