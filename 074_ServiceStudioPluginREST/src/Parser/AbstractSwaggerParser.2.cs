@@ -69,6 +69,8 @@ namespace ServiceStudio.Plugin.REST.Parser
 
         private Dictionary<AbstractSwaggerSchema.TypeSchema, EnumDefinition> createdEnumsMap = new();
 
+        private HashSet<StructureDefinition> structuresWithAttributes = new();
+
         protected abstract void ResolveRef(BaseJsonObject obj, Uri externalFilePath);
 
         /// <summary>
@@ -567,6 +569,7 @@ namespace ServiceStudio.Plugin.REST.Parser
                 createdStructureDefinitionsMap[typeSchema] = structure;
                 if (createAttributes)
                 {
+                    structuresWithAttributes.Add(structure);
                     CreateStructureAttributes(structure, typeSchema);
                 }
             }
@@ -608,6 +611,11 @@ namespace ServiceStudio.Plugin.REST.Parser
             foreach (KeyValuePair<AbstractSwaggerSchema.TypeSchema, StructureDefinition> pair in
                      createdStructureDefinitionsMap.ToArray())
             {
+                if (structuresWithAttributes.Contains(pair.Value))
+                {
+                    continue;
+                }
+
                 CreateStructureAttributes(pair.Value, pair.Key);
             }
         }
@@ -719,7 +727,7 @@ namespace ServiceStudio.Plugin.REST.Parser
 
         protected string InnerGetTypeSample(AbstractSwaggerSchema.TypeSchema schema, bool addQuotes = false)
         {
-            string innerType = schema.Type;
+            string innerType = schema.Type ?? string.Empty;
             // A schema without a type but with properties is sampled as an object.
             if (string.IsNullOrEmpty(innerType) && schema.Properties is { Count: > 0 })
                 innerType = "object";
