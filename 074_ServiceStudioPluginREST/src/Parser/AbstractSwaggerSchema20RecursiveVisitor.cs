@@ -56,14 +56,13 @@ namespace ServiceStudio.Plugin.REST.Parser
         }
 
         /// <summary>
-        /// The base Visit(P) already visits parameter.Schema, so this reaches the schema a second
-        /// time and its attributes are counted twice.
+        /// The base Visit(P) already visits parameter.Schema; only the 2.0 items schema is left.
         /// </summary>
         protected override void ExtraVisit(SwaggerSchema20.Parameter20 parameter)
         {
-            if (parameter.Schema != null)
+            if (parameter.Items != null)
             {
-                Visit(parameter.Schema);
+                Visit(parameter.Items);
             }
         }
 
