@@ -226,7 +226,7 @@ namespace ServiceStudio.Plugin.REST.Parser {
             // Relative paths resolve against the base directory by the usual Uri rules, so
             // "common.yaml" with base ".../api/spec.json" gives ".../api/common.yaml".
             if (Uri.TryCreate(url, UriKind.RelativeOrAbsolute, out Uri relativeUri)) {
-                return new Uri(baseUri, relativeUri);
+                return baseUri == null ? relativeUri : new Uri(baseUri, relativeUri);
             }
 
             return null;
