@@ -520,8 +520,8 @@ namespace ServiceStudio.Plugin.REST
 
         /// <summary>
         /// The main definition is stored as "import_" plus its sanitized file name plus ".json".
-        /// External files use their own names without the prefix. Dictionary.Add throws if two
-        /// external files sanitize to the same name.
+        /// External files use their own names without the prefix. If two external files sanitize
+        /// to the same name, the later one replaces the earlier.
         /// </summary>
         internal static IDictionary<string, byte[]> GetSwaggerFileAttachment(AbstractSwaggerParser swaggerParser)
         {
@@ -537,8 +537,8 @@ namespace ServiceStudio.Plugin.REST
                 foreach (Pair<Uri, string> External in swaggerParser.ExternalSwaggerFiles)
                 {
                     attachmentName = GetSwaggerName(External.First);
-                    attachmentContent = Encoding.UTF8.GetBytes(External.Second);
-                    attachments.Add(attachmentName, attachmentContent);
+                    attachmentContent = Encoding.UTF8.GetBytes(External.Second ?? string.Empty);
+                    attachments[attachmentName] = attachmentContent;
                 }
             }
 
