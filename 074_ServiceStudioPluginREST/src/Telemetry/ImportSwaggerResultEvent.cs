@@ -290,8 +290,8 @@ namespace ServiceStudio.Plugin.REST.Telemetry
                     return 1 + GetNestingLevel(namedStructure, knownNestingLevels);
                 case IAnonymousStructure anonStructure:
                     // Anonymous structures and lists pass through the inner level without adding
-                    // one. An anonymous structure with no attributes makes Max throw.
-                    return anonStructure.Attributes.Max(attr => GetInnerNestingLevel(attr.DataType, knownNestingLevels));
+                    // one. An anonymous structure with no attributes has nesting 0.
+                    return anonStructure.Attributes.Select(attr => GetInnerNestingLevel(attr.DataType, knownNestingLevels)).DefaultIfEmpty(0).Max();
                 case IListType list:
                     return GetInnerNestingLevel(list.ElementType, knownNestingLevels);
                 default:
