@@ -85,17 +85,17 @@ namespace ServiceStudio.Plugin.REST.Translation {
                     recordValueIsNumeric = int.TryParse(enumText, out _);
                 }
 
-                // Once any value parses as an int, this stays true for every later record, so
-                // records before it keep plain names and those after get the prefix.
-                haveEnumOnlyNumbers |= recordValueIsNumeric;
+                // Decided per record, so a numeric value does not change how later text values
+                // are named or stored.
+                bool useNumericNaming = haveEnumOnlyNumbers || recordValueIsNumeric;
 
                 // Numeric values get the entity name as a prefix, so "1" in Enum_Status becomes
                 // record "Enum_Status_1".
-                string recordName = haveEnumOnlyNumbers ? staticEntity.Name + "_" : string.Empty;
+                string recordName = useNumericNaming ? staticEntity.Name + "_" : string.Empty;
                 IStaticRecord staticRecord = staticEntity.CreateStaticRecord(recordName + enumText);
 
                 // Numeric values are stored as they are; others go through ToSourceCode.
-                string codedValue = haveEnumOnlyNumbers ? enumText : enumText.ToSourceCode();
+                string codedValue = useNumericNaming ? enumText : enumText.ToSourceCode();
 
                 // Order counts from 1 in the order given, so three options get 1, 2 and 3.
                 staticRecord.AttributeValues.Single(v => v.Attribute.Name == StaticEntityAttributeOrder).Value = (++enumsOrder).ToString();
