@@ -271,11 +271,13 @@ namespace ContextualDispatcher
 				var frame = frames.FirstOrDefault(f => f.CanQueue(frameId, forceRunInSpecifiedFrame) && f.TryQueueOperation(() =>
 				{
 					tokenRegistration.Dispose();
-					taskCompletionSource.SetResult(func());
+					try { taskCompletionSource.SetResult(func()); }
+					catch (Exception e) { taskCompletionSource.TrySetException(e); throw; }
 				}, GetFlushableLevelForAction(isFlushable, forceRunInSpecifiedFrame))) ?? frames.FirstOrDefault(f => f.TryQueueOperation(() =>
 				{
 					tokenRegistration.Dispose();
-					taskCompletionSource.SetResult(func());
+					try { taskCompletionSource.SetResult(func()); }
+					catch (Exception e) { taskCompletionSource.TrySetException(e); throw; }
 				}, GetFlushableLevelForAction(isFlushable, forceRunInSpecifiedFrame)));
 				// No frame accepted the action, so the task is never completed by it and only
 				// cancellation can finish it.
@@ -386,12 +388,12 @@ namespace ContextualDispatcher
 
 		private static void Execute(Frame frame, FrameAction frameAction)
 		{
+			// Skips actions already run during a flush.
+			if (frameAction.IsCompleted)
+				return;
+
 			try
 			{
-				// Skips actions already run during a flush.
-				if (frameAction.IsCompleted)
-					return;
-				
 				frame.TriggerOperationStarted();
 				// Marked before running so a re-entrant flush cannot run it twice.
 				frameAction.IsCompleted = true;
