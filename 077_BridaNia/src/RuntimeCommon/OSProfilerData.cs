@@ -158,7 +158,7 @@ namespace BridaNia.RuntimeCommon {
         public void IncreaseData(string elementKey, ElementProfilerData elementProfilerData) {
             ElementProfilerData currentElementProfilerData;
             if (!elementsProfilerData.TryGetValue(elementKey, out currentElementProfilerData)) {
-                lock (elementProfilerData) {
+                lock (elementsProfilerData) {
                     if (!elementsProfilerData.TryGetValue(elementKey, out currentElementProfilerData)) {
                         currentElementProfilerData = new ElementProfilerData();
                         elementsProfilerData.Add(elementKey, currentElementProfilerData);
