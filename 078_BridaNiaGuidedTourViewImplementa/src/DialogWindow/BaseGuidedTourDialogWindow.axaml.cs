@@ -146,6 +146,7 @@ namespace BridaNia.GuidedTour.ViewImplementation.DialogWindow
         protected override void OnClosed(EventArgs e)
         {
             base.OnClosed(e);
+            DestroyPointer();
             ClosePointer();
         }
 
