@@ -158,9 +158,9 @@ namespace ServiceStudio.Plugin.NRWidgets
 		/// </summary>
 		private DropFeedback HandleDestination(IEventHandlerTarget target, ICustomWidget targetWidget)
 		{
-			// First() throws if the content placeholder is empty. A non-text first child leaves
+			// An empty content placeholder or a non-text first child leaves
 			// the text unchanged and gives feedback with a zero-length selection.
-			var text = ContentPlaceholder.Get(targetWidget).Widgets.First() as IText;
+			var text = ContentPlaceholder.Get(targetWidget).Widgets.FirstOrDefault() as IText;
 			if (text != null)
 			{
 				text.Value = ((ServiceStudio.PluginAPI.Model.IModelObjectWithName)target).Name;
