@@ -364,7 +364,7 @@ namespace ServiceStudio.Plugin.NRWidgets
           break;
 
         case global::ServiceStudio.PluginAPI.Descriptors.Builtin.InputType.Currency:
-          type = InputType.Date;
+          type = InputType.Number;
           break;
 
         case global::ServiceStudio.PluginAPI.Descriptors.Builtin.InputType.Email:
