@@ -146,7 +146,7 @@ namespace ServiceStudio.Plugin.NRWidgets
                 widgetDescriptor.HandleDrop(dropParamsClone);
 
                 // lets try to add a widget in the place requested
-                int indexInParent = DragDropHelper.GetDropIndexInParent(dropParameters);
+                int indexInParent = dropIndexInParent;
                 if ((widgetCreated != null) && (widgetCreated.CanMoveToIndex(indexInParent)))
                 {
                     widgetCreated.MoveToIndex(indexInParent);
