@@ -73,7 +73,7 @@ namespace ServiceStudio.Plugin.NRWidgets
 
             // Keys and values are trimmed, so "text-align:left" and " text-align : left" map to
             // the same entry.
-            var styleMap = currentStyles.ToDictionary(x => x[0].Trim(), x => x[1].Trim());
+            var styleMap = currentStyles.GroupBy(x => x[0].Trim()).ToDictionary(g => g.Key, g => g.Last()[1].Trim());
 
             newStyleElements = newStyleElements.Select(x => x.Trim()).ToArray();
 
