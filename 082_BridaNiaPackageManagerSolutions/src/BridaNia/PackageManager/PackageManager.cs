@@ -595,12 +595,15 @@ namespace BridaNia.PackageManager
             bool incompatiblePublicElements = false;
 
             // The check stops at the first system dependency that is missing or incompatible. A
-            // missing one returns false without adding anything to incompatibleApps.
+            // missing one is added to incompatibleApps and returns false.
             foreach (var depN in forgeAppData.Dependencies.Where(x => x.IsSystem()))
             {
                 ApplicationDependency_Schema3 localAppDependency;
                 if (!factoryAppsDetails.TryGetValue(depN.ApplicationData.AppKey, out localAppDependency))
+                {
+                    incompatibleApps.Add(depN.ApplicationData.AppKey);
                     return false;
+                }
 
                 CalculatePublicElementsInconsistencies(depN, localAppDependency, incompatibleApps, null);
 

@@ -550,7 +550,7 @@ namespace BridaNia.Model.PackageManager {
 
         /// <summary>
         /// Returns true only when every system dependency is installed and matches its consumed
-        /// elements. A system app that is not installed makes the result false but is not added to
+        /// elements. A system app that is not installed makes the result false and is added to
         /// incompatibleApps.
         /// </summary>
         private static bool IsSystemCompatibleApplication(ApplicationData forgeAppData, Dictionary<String, ApplicationDependency_Schema3> factoryAppsDetails, List<String> incompatibleApps, OptimizationSupportInfo optimizationInfo) {
@@ -561,6 +561,7 @@ namespace BridaNia.Model.PackageManager {
             foreach (var dep in systemDependencies) {
                 if (!factoryAppsDetails.TryGetValue(dep.ApplicationData.AppKey, out var factoryApp)) {
                     factoryAppNotFound = true;
+                    incompatibleApps.Add(dep.ApplicationData.AppKey);
                 } else {
                     CalculatePublicElementsInconsistencies(dep, factoryApp, incompatibleApps, null, optimizationInfo);
                 }
