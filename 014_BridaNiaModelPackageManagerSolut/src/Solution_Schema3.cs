@@ -56,17 +56,9 @@ namespace BridaNia.Model.PackageManager.Solutions
 
 
             References = new List<SolutionReference_Schema3>();
-            // References are gathered from every solution under the root, not only this one, so
-            // with two solutions each ends up holding the references of both; written back, each
-            // solution then repeats them all.
-            foreach (XElement xmlSolutionRefs in xmlRoot.Element("Solutions").Elements("Solution"))
+            foreach (XElement xmlRef in xmlSolution.Element("References").Elements("Reference"))
             {
-                // Any solution lacking a "References" child makes this throw, since Element
-                // returns null.
-                foreach (XElement xmlRef in xmlSolutionRefs.Element("References").Elements("Reference"))
-                {
-                    References.Add(new SolutionReference_Schema3(xmlRef));
-                }
+                References.Add(new SolutionReference_Schema3(xmlRef));
             }
 
             Applications = new List<Application_Schema3>();

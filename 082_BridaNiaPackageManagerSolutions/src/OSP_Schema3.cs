@@ -145,10 +145,8 @@ namespace BridaNia.PackageManager.Solutions {
             this.References = new List<SolutionReference_Schema3>();
             this.Applications = new List<Application_Schema3>();
 
-            foreach (System.Xml.Linq.XElement xmlReferenceParent in xmlRoot.Element("Solutions").Elements("Solution")) {
-                foreach (System.Xml.Linq.XElement xmlReference in xmlReferenceParent.Element("References").Elements("Reference")) {
-                    this.References.Add(new SolutionReference_Schema3(xmlReference));
-                }
+            foreach (System.Xml.Linq.XElement xmlReference in xmlSolution.Element("References").Elements("Reference")) {
+                this.References.Add(new SolutionReference_Schema3(xmlReference));
             }
 
             System.Xml.Linq.XElement xmlApplications = xmlSolution.Element("Applications");
