@@ -159,8 +159,10 @@ namespace ServiceStudio.Embedded
                         });                        
                         filePath = global::Storage.NewStorageFromExistingFile(filePath).Path;
                         // Removes the session prefix from the name, then renames the file to it.
-                        NewFilePath = filePath.Replace(now_usrToken, "");
-                        File.Move(filePath, NewFilePath);
+                        string targetPath = filePath.Replace(now_usrToken, "");
+                        File.Move(filePath, targetPath);
+                        // Set only once the rename succeeded; a failed move is retried with a fresh storage name.
+                        NewFilePath = targetPath;
                         // Closes the modal dialog by window title so ShowOpenFileDialog returns.
                         CloseMessageBox(titleOfMessageMoxToClose);
                         return;
