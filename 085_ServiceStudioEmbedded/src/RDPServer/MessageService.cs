@@ -97,9 +97,9 @@ namespace ServiceStudio.Embedded.RDPServer
             while ((DateTime.Now - start).TotalSeconds < 10) //10 sec timeout
             {
                 uint BytesRead = 0;
-                // 0xFFFFFFFF asks the read to wait indefinitely, so the ten-second limit is only
-                // checked between reads.
-                var ret = WtsApi32.WTSVirtualChannelRead(pipeHandle, 0xFFFFFFFF, buffer, (uint)buffer.Length, out BytesRead);
+                // The read waits at most for the time left of the ten-second limit.
+                uint timeout = (uint)Math.Max(0, 10000 - (DateTime.Now - start).TotalMilliseconds);
+                var ret = WtsApi32.WTSVirtualChannelRead(pipeHandle, timeout, buffer, (uint)buffer.Length, out BytesRead);
                 if (ret != 0 && BytesRead > 0)
                 {
                     string str = Encoding.UTF8.GetString(buffer, 0, (int)BytesRead);
