@@ -278,13 +278,14 @@ namespace ServiceStudio.FeatureManagement
 													  select DateTime.UtcNow.ToString("O") + " (" + m.Interval + ") " + m.Value;
 
 			IObservable<IList<string>> bufferedMessages = BufferMethod(timeStampedMessages);
+			Func<IList<string>, IObservable<Unit>> publish = PublishMethod;
 
 			// Empty batches never reach PublishMethod. SelectMany calls the selector inside
 			// OnNext, and PublishMessages blocks, so uploads run one at a time on a pool thread.
 			this.publications = bufferedMessages
 				.Where(b => b.Any())
 				.ObserveOn(ThreadPoolScheduler.Instance)
-				.SelectMany(PublishMethod)
+				.SelectMany(b => publish(b).Catch(Observable.Empty<Unit>()))
 				.Publish();
 
 			// The empty error handler keeps a failed upload from being rethrown on the thread
