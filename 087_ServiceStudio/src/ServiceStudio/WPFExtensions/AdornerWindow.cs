@@ -552,10 +552,13 @@ namespace ServiceStudio.WPFExtensions
                                 ignoreWindowActivate = false;
                             }
                         }
-                        // Every activation message is answered with MA.NoActivate and marked
-                        // handled, even when CanHaveFocus is true.
-                        handled = true;
-                        return new IntPtr((int) Win32.MA.NoActivate);
+                        // Activation messages are answered with MA.NoActivate and marked
+                        // handled only when the adorner cannot have focus.
+                        if (!CanHaveFocus)
+                        {
+                            handled = true;
+                            return new IntPtr((int) Win32.MA.NoActivate);
+                        }
                     }
                     break;
                 case Win32.WM.WindowPosChanged:
