@@ -36,10 +36,10 @@ namespace ServiceStudio.WPFExtensions
             }
             public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
             {
-                // Returns true for any non-Visible value, which ignores a custom hint; with a hint
+                // Returns true only for Visible, which ignores a custom hint; with a hint
                 // whose true value isn't Visible, the round trip does not restore the original
                 // bool.
-                return (Visibility)value != Visibility.Visible;
+                return (Visibility)value == Visibility.Visible;
             }
             /// <summary>
             /// Stateless, so one shared instance serves every binding.
