@@ -313,7 +313,7 @@ namespace ServiceStudio.WPFExtensions
             DependencyProperty.Register("ExtendClientArea", typeof(bool), typeof(CustomWindow), new PropertyMetadata(false));
 
         public static readonly DependencyProperty ExtraCaptionHeightProperty =
-            DependencyProperty.Register("ExtraCaptionHeightProperty", typeof(double), typeof(CustomWindow), new PropertyMetadata(SystemParameters2.Current.WindowCaptionHeight));
+            DependencyProperty.Register("ExtraCaptionHeight", typeof(double), typeof(CustomWindow), new PropertyMetadata(SystemParameters2.Current.WindowCaptionHeight));
 
         private static readonly DependencyPropertyKey IsWindowGlassEnabledPropertyKey =
             DependencyProperty.RegisterReadOnly("IsWindowGlassEnabled", typeof(bool), typeof(CustomWindow), new PropertyMetadata(false));
