@@ -630,11 +630,13 @@ namespace ServiceStudio.WPFExtensions {
             // drag window existing whenever a target receives events.
             if (!dropTargetMediator.AllowDrop){
                 SetDragDropWindowFeedback(DragWindow.OverlayType.Forbidden);
+                StartCleanupTimer();
                 return;
             }
             bool isFileDrag;
             object objectBeingDragged = GetObjectBeingDragged(dropTargetMediator, e.Data, out isFileDrag);
             if (objectBeingDragged == null){
+                StartCleanupTimer();
                 return;
             }
 
@@ -643,6 +645,7 @@ namespace ServiceStudio.WPFExtensions {
             object dropTarget = dropTargetMediator.GetDropTarget(objectBeingDragged, e.KeyStates, (DependencyObject)e.OriginalSource, (iinputElement) => e.GetPosition(iinputElement));
             if (dropTarget == null){
                 SetDragDropWindowFeedback(DragWindow.OverlayType.Forbidden);
+                StartCleanupTimer();
                 return;
             }
             // The event is marked handled only once a target accepts the data, so outer targets
@@ -713,6 +716,13 @@ namespace ServiceStudio.WPFExtensions {
                     SetDragDropWindowFeedback(DragWindow.OverlayType.Forbidden);
                 }
             }
+        }
+
+        private static void StartCleanupTimer(){
+            timer = new DispatcherTimer();
+            timer.Interval = TimeSpan.FromMilliseconds(200);
+            timer.Tick += OnTimerTick;
+            timer.Start();
         }
 
         private static void SetDragDropWindowFeedback(DragWindow.OverlayType overlayType){
