@@ -249,7 +249,7 @@ namespace ServiceStudio.WPFExtensions
                 if (this.columnSeparator != null) {
                     this.columnSeparator.InvalidateVisual();
                 }
-                else {
+                else if (this.ScrollViewer != null && this.AdornerLayer != null) {
                     this.columnSeparator = new ColumnSeparator(this, this.ScrollViewer);
                     this.AdornerLayer.Add(this.columnSeparator);
                 }
