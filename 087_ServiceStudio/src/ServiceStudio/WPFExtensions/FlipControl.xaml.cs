@@ -48,14 +48,15 @@ namespace ServiceStudio.WPFExtensions
         {
             this.onStoryboardCompleted = onStoryboardCompleted;
 
-            // showingFront is never changed in this class, so every call starts the front-to-back
-            // storyboard.
+            // Each call starts the storyboard for the current side and then records the
+            // opposite side as showing.
             if (this.showingFront) {
                 this.frontToBackStoryboard.Begin();
             }
             else {
                 this.backToFrontStoryboard.Begin();
             }
+            this.showingFront = !this.showingFront;
         }
 
         private void OnStoryboardCompleted(object sender, System.EventArgs e)
