@@ -25,7 +25,7 @@ namespace ServiceStudio.WPFExtensions
 
             public object ConvertBack(object value, System.Type targetType, object parameter, CultureInfo culture)
             {
-                return (double)WpfExtensions.FontPxSizeToPt((float)value);
+                return (double)WpfExtensions.FontPxSizeToPt(System.Convert.ToSingle(value));
             }
         }
 
