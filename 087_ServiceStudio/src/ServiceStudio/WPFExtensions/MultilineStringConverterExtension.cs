@@ -31,20 +31,16 @@ namespace ServiceStudio.WPFExtensions
                 // Search for newline and remove
                 int prevIndex = 0;
                 int index = 0;
-                // Intended to keep the first lineCount lines. This loop never advances past a
-                // found newline, so any text containing a newline is cut at its first "\n"; text
-                // with no newline is returned whole.
+                // Keeps the first lineCount lines. Each pass searches past the previously found
+                // newline; text with no more than lineCount lines is returned whole.
                 for (int i = lineCount; i > 0; i--)	//n times
                 {
                     prevIndex = index;
-                    index = s.IndexOf("\n", index);
+                    index = s.IndexOf("\n", i == lineCount ? 0 : prevIndex + 1);
 
                     if (index < 0)
                     {
-                        if (prevIndex == 0)
-                            return s;
-                        index = prevIndex;
-                        break;
+                        return s;
                     }
                 }
 
