@@ -7,7 +7,7 @@ namespace FeatureManagement
         /// <summary>
         /// FileMode.Create truncates an existing file before writing.
         /// </summary>
-        public Stream OpenToRead(string path) => File.Open(path, FileMode.Open, FileAccess.Read);
+        public Stream OpenToRead(string path) => File.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
         public Stream OpenToWrite(string path) => File.Open(path, FileMode.Create);
         public bool FileExists(string path) => File.Exists(path);
     }

@@ -38,7 +38,7 @@ namespace ServiceStudio.Common.FeatureManagement
                 return Task.CompletedTask;
             }
 
-            using (var stream = File.Open(this.filename, FileMode.Open, FileAccess.Read))
+            using (var stream = File.Open(this.filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 using (var reader = new StreamReader(stream))
                 {
