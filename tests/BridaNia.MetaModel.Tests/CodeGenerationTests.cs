@@ -54,6 +54,12 @@ public class CodeGenerationTests
     }
 
     [Fact]
+    public void RecordInequalityNegatesTheEqualsMethodLikeRecordEquality()
+    {
+        Assert.Equal("!(a.equals(b))", Js.Neq(Js.Identifier("a"), Js.Identifier("b"), ExpressionType.Record).ToString());
+    }
+
+    [Fact]
     public void HtmlTagsCloseAndEscapeAsHtmlNeeds()
     {
         var html = HtmlFactory.Instance;
@@ -80,5 +86,17 @@ public class CodeGenerationTests
 
         // The template's own indentation is dropped; only the braces indent.
         Assert.Equal("function f() {\n\tvar o = {\n\t\ta: 1\n\t};\n\treturn o;\n}\n", output.ToString().Replace("\r\n", "\n"));
+    }
+
+    [Fact]
+    public void TabbedTextWriterKeepsTheTextBeforeAVerbatimStringAsItsOwnToken()
+    {
+        var output = new StringWriter();
+        var writer = new TabbedTextWriter(output);
+
+        writer.Write("var s=@\"ab\";");
+        writer.Flush();
+
+        Assert.Equal("var s=@\"ab\";", output.ToString());
     }
 }

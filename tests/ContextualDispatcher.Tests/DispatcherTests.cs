@@ -28,6 +28,15 @@ public class DispatcherTests
         Assert.False(dispatcher.CheckAccess());
     }
 
+    [Fact]
+    public async Task PostedWorkThatThrowsFaultsItsTaskInsteadOfHanging()
+    {
+        using var dispatcher = Factory.CreateDispatcher("throws", new Props());
+
+        await Assert.ThrowsAsync<InvalidOperationException>(() =>
+            dispatcher.Post<int>(() => throw new InvalidOperationException(), dispatcher.RootFrameId).WaitAsync(Timeout));
+    }
+
     // A nested frame started from the loop runs work aimed at it; work aimed at the parent runs
     // inside the frame unless the frame pauses the parent, in which case it waits for the pop.
     [Theory]

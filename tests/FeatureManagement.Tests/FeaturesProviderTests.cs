@@ -109,4 +109,27 @@ public class FeaturesProviderTests
             File.Delete(path);
         }
     }
+
+    [Fact]
+    public void FileSourceLoadsAFileThatIsHeldOpenElsewhere()
+    {
+        var path = Path.Combine(Path.GetTempPath(), $"features-{Guid.NewGuid():N}.xml");
+        try
+        {
+            new FileSource(path, readOnly: false, version: "2").Save(Set(new FeatureToggle<bool>("dark", true)));
+            using var heldByAnotherReader = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+
+            var provider = new FeaturesProvider<FeatureToggleSet>(new[] { new FileSource(path, version: "2") });
+            var errors = new List<Exception>();
+            provider.ExceptionOccurred += errors.Add;
+            provider.Load();
+
+            Assert.Empty(errors);
+            Assert.True(provider.Values.GetValue<bool>("dark"));
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
 }

@@ -151,6 +151,13 @@ public class ExpressionParserTests
         Assert.Equal(" ", Attr(list.Elements().First(), "FormattingAfter"));
     }
 
+    [Fact]
+    public void ARecordLiteralWithAFieldWhoseValueFailsIsAnError()
+    {
+        var record = Visit("{ a: (1 }", p => p.recordLiteral());
+        Assert.Equal("Error", record.Name.LocalName);
+    }
+
     private static XElement Visit(string text, Func<SSExpressionsParser, ParserRuleContext> rule)
     {
         var lexer = new SSExpressionsLexer(new AntlrInputStream(text)) { TokenFactory = new SSTokenFactory() };

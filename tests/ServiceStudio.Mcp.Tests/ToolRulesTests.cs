@@ -163,6 +163,24 @@ public class ToolRulesTests
     }
 
     [Fact]
+    public void AStaleLiveSnapshotIsRefusedAndKeepsTheNewerFile()
+    {
+        var state = new InProcessOmlSessionState();
+        Guid module = Guid.NewGuid();
+        state.GetOrCreate(module);
+        string newer = Path.GetTempFileName();
+        string older = Path.GetTempFileName();
+
+        Assert.True(state.SetLiveSnapshot(module, newer, 6));
+        Assert.False(state.SetLiveSnapshot(module, older, 5));
+
+        Assert.Equal(newer, state.GetOrCreate(module).CurrentOmlPath);
+        Assert.True(File.Exists(newer));
+        File.Delete(newer);
+        File.Delete(older);
+    }
+
+    [Fact]
     public async Task WriteLockAdmitsOneCallPerModuleAtATime()
     {
         var writeLock = new InProcessOmlWriteLock();

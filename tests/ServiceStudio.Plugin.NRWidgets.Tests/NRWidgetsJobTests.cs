@@ -7,6 +7,7 @@ using ServiceStudio.Model;
 using ServiceStudio.Plugin.Tests;
 using ServiceStudio.PluginAPI;
 using ServiceStudio.PluginAPI.Commands;
+using ServiceStudio.PluginAPI.Descriptors.Builtin;
 using ServiceStudio.PluginAPI.Model.UI;
 
 namespace ServiceStudio.Plugin.NRWidgets.Tests;
@@ -74,6 +75,28 @@ public class NRWidgetsJobTests
         var email = AutoRegistryDependency.Get<ICreateEmailService>().Single().CreateEmailScreen(emails, null, "Welcome");
 
         Assert.Equal("Welcome", email.Name);
+    }
+
+    [Fact]
+    public void TextAlignOnAStyleThatRepeatsAPropertyKeepsTheLastValue()
+    {
+        var screen = (AbstractObject)NewFlow(SegmentationKind.CrossDevice).CreateScreen("Styled");
+        var input = (IInput)ToolsProvider.GetCustomObjectDraggableKinds(screen).Single(t => t.DisplayName == "Input").CreateInstanceInParent(screen);
+        input.CustomStyle = "color: red; color: blue";
+
+        Assert.True(WidgetCustomStyleHelper.SetTextAlign(input, Alignment.Left));
+        Assert.Equal("color: blue; text-align: left;", input.CustomStyle);
+    }
+
+    [Fact]
+    public void ACurrencyInputBecomesANumberInput()
+    {
+        var screen = (AbstractObject)NewFlow(SegmentationKind.CrossDevice).CreateScreen("Price");
+        var input = (ICustomWidget)ToolsProvider.GetCustomObjectDraggableKinds(screen).Single(t => t.DisplayName == "Input").CreateInstanceInParent(screen);
+
+        PluginAPI.Model.UI.UIProviders.WidgetFactory.GetWidgetDescriptor<IInputWidgetDescriptor>().SetInputType(input, PluginAPI.Descriptors.Builtin.InputType.Currency);
+
+        Assert.Equal(Enumerations.InputType.Number, ((IInput)input).InputType);
     }
 
     [Fact(Skip = "Loading a module file reads its booleans through the hidden string table of BridaNia.Model.Implementation (OmlAttrParser.GetBoolean), whose resource is not in the tree")]

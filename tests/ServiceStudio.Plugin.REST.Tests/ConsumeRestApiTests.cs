@@ -2,6 +2,7 @@ using BridaNia.Model;
 using ServiceStudio.Plugin.REST;
 using ServiceStudio.Plugin.Tests;
 using ServiceStudio.PluginAPI;
+using ServiceStudio.PluginAPI.Model.Integration;
 
 namespace ServiceStudio.Plugin.REST.Tests;
 
@@ -57,6 +58,34 @@ public class ConsumeRestApiTests
         Assert.NotNull(client);
         Assert.Equal(new[] { "AddOrder", "GetOrder" }, client.Actions.Select(a => a.Name).OrderBy(n => n));
         Assert.Contains(client.Structures, s => s.Name == "Order");
+    }
+
+    [Fact]
+    public void AListDefinitionOfInlineObjectsGivesAnItemStructureWithEachAttributeOnce()
+    {
+        const string swagger = """
+            {
+              "swagger": "2.0",
+              "info": { "title": "Orders", "version": "1.0" },
+              "host": "localhost",
+              "paths": {
+                "/orders": {
+                  "get": {
+                    "operationId": "GetOrders",
+                    "responses": { "200": { "description": "ok", "schema": { "$ref": "#/definitions/Orders" } } }
+                  }
+                }
+              },
+              "definitions": {
+                "Orders": { "type": "array", "items": { "type": "object", "properties": { "Id": { "type": "integer" } } } }
+              }
+            }
+            """;
+
+        var client = (ICustomClient)Service.CreateRestClientFromSwagger(Host.NewModule("Lists"), swagger, key: null);
+
+        var item = Assert.Single(client.Structures, s => s.Name == "OrdersItem");
+        Assert.Equal(new[] { "Id" }, item.Attributes.Select(a => a.Name));
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using ServiceStudio.Presenter;
 using ServiceStudio.Presenter.JSONStructures.Parser;
+using ServiceStudio.View;
 
 namespace ServiceStudio.Presenter.Tests;
 
@@ -27,5 +28,19 @@ public class PresenterServicesTests
 
         Assert.True(copy.Wait(TimeSpan.FromSeconds(10)));
         Assert.Single(reader.ParsingExceptions);
+    }
+
+    [Fact]
+    public void ATooltipWithNoEmbeddedBlocksBecomesOneTextBlock()
+    {
+        var block = Assert.Single(TooltipBuilder.ExtractSyntaxBlocksFromTooltip("<span>Name</span>"));
+
+        Assert.Equal((ViewTooltipBlockType.Value, "<span>Name</span>"), (block.type, block.value));
+    }
+
+    [Fact]
+    public void ARuntimePropertyOfADottedOwnerTagGetsTheOwnersOwnLabel()
+    {
+        Assert.Equal("No Selection Allowed", RuntimePropertiesDescriptions.GetDescription("WebWidgets.CheckBox", "Valid"));
     }
 }
