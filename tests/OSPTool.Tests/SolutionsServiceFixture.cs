@@ -79,7 +79,7 @@ public sealed class SolutionsServiceFixture : IDisposable
         string configuration = dir.Parent!.Name;
         while (!File.Exists(Path.Combine(dir.FullName, "ServiceStudio.slnx")))
             dir = dir.Parent!;
-        string project = exe == "OSPTool.exe" ? "022_BridaNiaHubEditionOSPTool" : "052_BridaNiaHubEditionOSPToolCom";
+        string project = exe == "OSPTool.exe" ? "OSPTool" : "OSPToolCom";
         return Path.Combine(dir.FullName, project, "bin", configuration, "net48", exe);
     }
 
