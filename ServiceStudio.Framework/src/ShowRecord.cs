@@ -225,7 +225,7 @@ namespace ServiceStudio
 					if (loader.LoadExpressionOrSQLExpressionAsElement(SourceRecordPropertyMetadata))
 						loader.LoadChildren(this, SourceRecordPropertyDescriptor.CollectionIndex);
 					if (loader.ShouldLoad(RowsCollectionMetadata))
-						loader.LoadChildren(this, (CollectionIndex)111);
+						loader.LoadChildren(this, CollectionIndex.Rows);
 
 				}
 
@@ -414,7 +414,7 @@ namespace ServiceStudio
                     // Index 111 is the one InnerLoadChildren passes when loading rows; the two
                     // must agree.
                     RowsCollectionMetadata = new CollectionMetadata(
-                        (CollectionIndex)111,
+                        CollectionIndex.Rows,
                         "Rows",
                         false,
                         // Due to possibly multiple implementations, we let collection be serialized and deserialized to ensure correct implementations.
@@ -442,7 +442,7 @@ namespace ServiceStudio
                     // Index 224 is shared with SourceRecordPropertyDescriptor below; both must
                     // name the same slot.
                     SourceRecordCollectionMetadata = new CollectionMetadata(
-                        (CollectionIndex)224,
+                        CollectionIndex.SourceRecord,
                         "SourceRecord",
                         false,
                         // Due to possibly multiple implementations, we let collection be serialized and deserialized to ensure correct implementations.
@@ -487,7 +487,7 @@ namespace ServiceStudio
                         SourceRecordGetter,
                         null,
                         null,
-                        (CollectionIndex)224,
+                        CollectionIndex.SourceRecord,
                         SourceRecordPropertyMetadata
                 );
                     StylePropertyDescriptor = new StylePropertyDescriptor<ShowRecord>(

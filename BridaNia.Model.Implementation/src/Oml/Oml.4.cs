@@ -153,7 +153,7 @@ namespace BridaNia.Model.Implementation.Oml {
                     // Collection indexes 181 and 182 have no named member here; only elements
                     // whose Extended attribute equals True move from the first collection to the
                     // second.
-                    UpgradeCollectionElement(thiz, (CollectionIndex)181, (CollectionIndex)182, e => e.GetAttribute(OmlClientAction.Attribute.Extended) == True);
+                    UpgradeCollectionElement(thiz, CollectionIndex.CustomActionFlows, CollectionIndex.CustomCallbackFlows, e => e.GetAttribute(OmlClientAction.Attribute.Extended) == True);
                     var extendedActionFlowsIds = new[] { new Guid(Uid._00000b_0000_0000_0000_0000_0000_ae57_d99a) };
                     UpgradeCollectionElement(thiz, CollectionIndex.CustomActionFlows, CollectionIndex.CustomCallbackFlows,
                             x => extendedActionFlowsIds.Contains(new Guid(x.Attribute(Oml.CommonVocabulary.Id).Value)));

@@ -383,7 +383,7 @@ namespace ServiceStudio.Model
                 return base.GetExpressionCollectionId(child);
         }
 
-        public static readonly CollectionMetadata ValueCollectionMetadata = new CollectionMetadata((CollectionIndex)198, "Value", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+        public static readonly CollectionMetadata ValueCollectionMetadata = new CollectionMetadata(CollectionIndex.Value, "Value", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
         public override RequiredTypes GetRequiredExpressionTypes(IExpressionPropertyDescriptor exprProperty)
         {
@@ -419,7 +419,7 @@ namespace ServiceStudio.Model
                 (AbstractExtendedProperty obj) => obj.Value,
                 null,
                 null,
-                (CollectionIndex)198,
+                CollectionIndex.Value,
                 ValuePropertyMetadata,
                 false);
 

@@ -347,7 +347,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == (CollectionIndex)398)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             }
@@ -356,7 +356,7 @@ namespace ServiceStudio.Model
         }
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == (CollectionIndex)398)
+            if (collectionIndex == CollectionIndex.Metadata)
                 return _metadata;
 
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -370,7 +370,7 @@ namespace ServiceStudio.Model
         /// </summary>
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == (CollectionIndex)398)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 #region Initialization of Child Collection Elements
                 if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
@@ -403,7 +403,7 @@ namespace ServiceStudio.Model
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == (CollectionIndex)398)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return Collections.IsEmpty(this.Metadata);
             }
@@ -415,7 +415,7 @@ namespace ServiceStudio.Model
         /// The 398 here is the same index tested in the collection overrides above. Changing one
         /// without the others breaks routing of child operations.
         /// </summary>
-        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false) ;
+        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false) ;
         private static readonly Func<AbstractExternalAttributeValue, ISSSequence<AbstractMetadata>> _metadataGetter = (AbstractExternalAttributeValue obj) => obj._metadata;
                             
         private static readonly Action<AbstractExternalAttributeValue, ISSSequence<AbstractMetadata>> _metadataSetter = (AbstractExternalAttributeValue obj, ISSSequence<AbstractMetadata> val) => obj._metadata = val;
@@ -569,7 +569,7 @@ namespace ServiceStudio.Model
 
             if(loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)398);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }        
 

@@ -74,13 +74,13 @@ namespace ServiceStudio.Model {
 				_metadataSetter = delegate(AbstractGlobalClientVariable obj, ISSSequence<AbstractMetadata> val) { obj._metadata = val; };
 				// Collection index 398 identifies the metadata children. InnerLoadChildren and the
 				// property list refer to the same number.
-				MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+				MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 				_defaultValueGetter = delegate(AbstractGlobalClientVariable obj) { return obj._defaultValue;  };
 				_defaultValueSetter = delegate(AbstractGlobalClientVariable obj, ServiceStudio.Expressions.AbstractExpression val) { obj._defaultValue = val; };
 				// Collection index 193 holds the default value expression.
 				// DefaultValuePropertyDescriptor is built with the same index, and XML load and
 				// save use it through that descriptor.
-				DefaultValueCollectionMetadata = new CollectionMetadata((CollectionIndex)193, "DefaultValue", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, true, false, false, false, false, false, false);
+				DefaultValueCollectionMetadata = new CollectionMetadata(CollectionIndex.DefaultValue, "DefaultValue", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, true, false, false, false, false, false, false);
 				Func<AbstractGlobalClientVariable, string> descriptionGetter0 = delegate(AbstractGlobalClientVariable obj) { return obj.Description; };
 				Action<AbstractGlobalClientVariable, string> descriptionSetter1 = delegate(AbstractGlobalClientVariable obj, string val) { obj.Description = val; };
 				Func<AbstractGlobalClientVariable, ServiceStudio.Expressions.AbstractExpression> defaultValueGetter2 = delegate(AbstractGlobalClientVariable obj) { return obj.DefaultValue; };
@@ -94,17 +94,17 @@ namespace ServiceStudio.Model {
 				Action<AbstractGlobalClientVariable, string> lastMergedBySetter10 = delegate(AbstractGlobalClientVariable obj, string val) { obj.LastMergedBy = val; };
 				Func<AbstractGlobalClientVariable, DateTime> lastMergedDateGetter11 = delegate(AbstractGlobalClientVariable obj) { return obj.LastMergedDate; };
 				Action<AbstractGlobalClientVariable, DateTime> lastMergedDateSetter12 = delegate(AbstractGlobalClientVariable obj, DateTime val) { obj.LastMergedDate = val; };
-				DescriptionPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.DescriptionPropertyDescriptor<AbstractGlobalClientVariable>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((PropertyType)22, "Description", "Description", null, null, false, false, false, true, true, true, false, delegate(IObject obj) { return null; }, null), delegate(AbstractGlobalClientVariable o) { return DescriptionPropertyMetadata; }, descriptionGetter0, descriptionSetter1);
+				DescriptionPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.DescriptionPropertyDescriptor<AbstractGlobalClientVariable>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, true, false, delegate(IObject obj) { return null; }, null), delegate(AbstractGlobalClientVariable o) { return DescriptionPropertyMetadata; }, descriptionGetter0, descriptionSetter1);
 				// This descriptor is given a getter but no setter delegate. Its value is reached
 				// through collection 193 and DefaultValuePropertyMetadata.
-				DefaultValuePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.SiteOrSessionDefaultValuePropertyDescriptor<AbstractGlobalClientVariable>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((PropertyType)39, "DefaultValue", "Default Value", null, null, false, false, false, true, true, true, false, delegate(IObject obj) { return null; }, null), delegate(AbstractGlobalClientVariable o) { return DefaultValuePropertyMetadata; }, defaultValueGetter2, null, null, (CollectionIndex)193, DefaultValuePropertyMetadata);
-				CreatedByPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<AbstractGlobalClientVariable>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((PropertyType)29, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, delegate(IObject obj) { return null; }, null), delegate(AbstractGlobalClientVariable o) { return CreatedByPropertyMetadata; }, createdByGetter3, createdBySetter4, false);
-				LastModifiedByPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<AbstractGlobalClientVariable>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((PropertyType)30, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, delegate(IObject obj) { return null; }, null), delegate(AbstractGlobalClientVariable o) { return LastModifiedByPropertyMetadata; }, lastModifiedByGetter5, lastModifiedBySetter6, false);
+				DefaultValuePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.SiteOrSessionDefaultValuePropertyDescriptor<AbstractGlobalClientVariable>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.SiteOrSessionDefaultValue, "DefaultValue", "Default Value", null, null, false, false, false, true, true, true, false, delegate(IObject obj) { return null; }, null), delegate(AbstractGlobalClientVariable o) { return DefaultValuePropertyMetadata; }, defaultValueGetter2, null, null, CollectionIndex.DefaultValue, DefaultValuePropertyMetadata);
+				CreatedByPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<AbstractGlobalClientVariable>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, delegate(IObject obj) { return null; }, null), delegate(AbstractGlobalClientVariable o) { return CreatedByPropertyMetadata; }, createdByGetter3, createdBySetter4, false);
+				LastModifiedByPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<AbstractGlobalClientVariable>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, delegate(IObject obj) { return null; }, null), delegate(AbstractGlobalClientVariable o) { return LastModifiedByPropertyMetadata; }, lastModifiedByGetter5, lastModifiedBySetter6, false);
 				// When no value is set, the date descriptors fall back to default(DateTime). The
 				// string descriptors fall back to null.
-				LastModifiedDatePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.DateTimePropertyDescriptor<AbstractGlobalClientVariable>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((PropertyType)31, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, delegate(IObject obj) { return default(DateTime); }, null), delegate(AbstractGlobalClientVariable o) { return LastModifiedDatePropertyMetadata; }, lastModifiedDateGetter7, lastModifiedDateSetter8);
-				LastMergedByPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<AbstractGlobalClientVariable>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((PropertyType)32, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, delegate(IObject obj) { return null; }, null), delegate(AbstractGlobalClientVariable o) { return LastMergedByPropertyMetadata; }, lastMergedByGetter9, lastMergedBySetter10, false);
-				LastMergedDatePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.DateTimePropertyDescriptor<AbstractGlobalClientVariable>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((PropertyType)33, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, delegate(IObject obj) { return default(DateTime); }, null), delegate(AbstractGlobalClientVariable o) { return LastMergedDatePropertyMetadata; }, lastMergedDateGetter11, lastMergedDateSetter12);
+				LastModifiedDatePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.DateTimePropertyDescriptor<AbstractGlobalClientVariable>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, delegate(IObject obj) { return default(DateTime); }, null), delegate(AbstractGlobalClientVariable o) { return LastModifiedDatePropertyMetadata; }, lastModifiedDateGetter7, lastModifiedDateSetter8);
+				LastMergedByPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StringPropertyDescriptor<AbstractGlobalClientVariable>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, delegate(IObject obj) { return null; }, null), delegate(AbstractGlobalClientVariable o) { return LastMergedByPropertyMetadata; }, lastMergedByGetter9, lastMergedBySetter10, false);
+				LastMergedDatePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.DateTimePropertyDescriptor<AbstractGlobalClientVariable>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, delegate(IObject obj) { return default(DateTime); }, null), delegate(AbstractGlobalClientVariable o) { return LastMergedDatePropertyMetadata; }, lastMergedDateGetter11, lastMergedDateSetter12);
 			}
 
 			protected AbstractGlobalClientVariable(AbstractObject parent, string name)
@@ -265,7 +265,7 @@ namespace ServiceStudio.Model {
 					loader.LoadChildren(this, DefaultValuePropertyDescriptor.CollectionIndex);
 				}
 				if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-					loader.LoadChildren(this, (CollectionIndex) 398);
+					loader.LoadChildren(this, CollectionIndex.Metadata);
 				}
 			}
 
@@ -420,7 +420,7 @@ namespace ServiceStudio.Model {
 							, LastModifiedDatePropertyDescriptor
 							, LastMergedByPropertyDescriptor
 							, LastMergedDatePropertyDescriptor
-							, new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata")
+							, new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
 						};
 					}
 					return specificProperties;

@@ -74,7 +74,7 @@ namespace ServiceStudio.Model
 
             // A root has no collection, so index 0 is used; for a child the index comes from
             // CollectionMetadata.
-            this.key = key ?? AbstractObjectKind.NewKey(parent, parent == null ? (CollectionIndex)0 : CollectionMetadata.Index);
+            this.key = key ?? AbstractObjectKind.NewKey(parent, parent == null ? CollectionIndex.None : CollectionMetadata.Index);
             // Keys that need a parent are bound to the parent's key here. This assumes parent is
             // non-null whenever NeedsParent is true.
             if (this.key.NeedsParent)

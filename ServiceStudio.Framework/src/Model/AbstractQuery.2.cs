@@ -159,7 +159,7 @@ namespace ServiceStudio.Model
 
                 if (loader.ShouldLoad(MetadataCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (CollectionIndex)398);
+                    loader.LoadChildren(this, CollectionIndex.Metadata);
                 }
             }
 
@@ -520,7 +520,7 @@ namespace ServiceStudio.Model
                     {
                         // CollectionIndex 398 is the same collection that InnerLoadChildren loads
                         // as Metadata.
-                        specificProperties = new List<IPropertyDescriptor> { NamePropertyDescriptor,DescriptionPropertyDescriptor,TimeoutPropertyDescriptor,CachePropertyDescriptor,MaxRecordsPropertyDescriptor,TestMaxRecordsPropertyDescriptor,TypePropertyDescriptor,CreatedByPropertyDescriptor,LastModifiedByPropertyDescriptor,LastModifiedDatePropertyDescriptor,LastMergedByPropertyDescriptor,LastMergedDatePropertyDescriptor, new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata") };
+                        specificProperties = new List<IPropertyDescriptor> { NamePropertyDescriptor,DescriptionPropertyDescriptor,TimeoutPropertyDescriptor,CachePropertyDescriptor,MaxRecordsPropertyDescriptor,TestMaxRecordsPropertyDescriptor,TypePropertyDescriptor,CreatedByPropertyDescriptor,LastModifiedByPropertyDescriptor,LastModifiedDatePropertyDescriptor,LastMergedByPropertyDescriptor,LastMergedDatePropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata") };
                     }
                     return specificProperties;
                 }
@@ -595,11 +595,11 @@ namespace ServiceStudio.Model
             {
                 // Any update to collection 102 can change the inferred type, so it is always
                 // invalidated.
-                if (collection.Index == (CollectionIndex)102)
+                if (collection.Index == CollectionIndex.OutputStructure)
                 {
                     InvalidateType(); // This type is dependent on the records defined, so we need to invalidate if the record changes
                 }
-                else if (collection.Index == (CollectionIndex)98 && reason != UpdateReason.ChildCreated)
+                else if (collection.Index == CollectionIndex.QueryRecords && reason != UpdateReason.ChildCreated)
                 {
                     InvalidateType(); // This type is dependent on the record definitions, so we need to invalidate if a a record's support structure changed.
                 }

@@ -124,7 +124,7 @@ namespace ServiceStudio.Model
                 (obj, val) => obj._extendedProperties = val;
 
             internal static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata =
-                new CollectionMetadata((CollectionIndex)108, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceExtendedProperty.Kind));
+                new CollectionMetadata(CollectionIndex.ExtendedProperties, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceExtendedProperty.Kind));
 
 
 
@@ -159,7 +159,7 @@ namespace ServiceStudio.Model
 
                 // Order is merged only when the collection is not skipped and exists locally; the
                 // update event fires only when MergeOrderWith reports a change.
-                if (!Match.SkipProperty((CollectionIndex)108) && ExtendedProperties != null && ExtendedProperties.MergeOrderWith(matchSelf.ExtendedProperties))
+                if (!Match.SkipProperty(CollectionIndex.ExtendedProperties) && ExtendedProperties != null && ExtendedProperties.MergeOrderWith(matchSelf.ExtendedProperties))
                 {
                     OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved);
                 }
@@ -169,7 +169,7 @@ namespace ServiceStudio.Model
 
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                if (collectionIndex == (CollectionIndex)108)
+                if (collectionIndex == CollectionIndex.ExtendedProperties)
                 {
                     // Only the reference extended property kind is allowed in collection 108, and
                     // the kind must also accept this widget as a container.
@@ -187,7 +187,7 @@ namespace ServiceStudio.Model
 
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == (CollectionIndex)108)
+                if (collectionIndex == CollectionIndex.ExtendedProperties)
                 {
                     return _extendedProperties;
                 }
@@ -203,7 +203,7 @@ namespace ServiceStudio.Model
 
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == (CollectionIndex)108)
+                if (collectionIndex == CollectionIndex.ExtendedProperties)
                 {
                     // The collection present before load is expected to be the read-only initial
                     // sequence; with the feature flag on, a collection that may hold system
@@ -244,7 +244,7 @@ namespace ServiceStudio.Model
 
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex == (CollectionIndex)108)
+                if (collectionIndex == CollectionIndex.ExtendedProperties)
                 {
                     return ExtendedProperties.IsEmpty();
                 }
@@ -409,10 +409,10 @@ namespace ServiceStudio.Model
                 new PropertyMetadata("Visible", "Visible", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
             internal static readonly CollectionMetadata VisibleCollectionMetadata = 
-                new CollectionMetadata((CollectionIndex)220, "Visible", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind));
+                new CollectionMetadata(CollectionIndex.Visible, "Visible", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind));
 
             protected static readonly ExpressionPropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord> VisiblePropertyDescriptor =
-                new ExpressionPropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord>(new PropertyDescriptorInfo(PropertyType.Boolean, "Visible", "Visible", null, null, false, false, false, true, true, false, false, null), o => VisiblePropertyMetadata, obj => obj.Visible, null, null, (CollectionIndex)220, VisiblePropertyMetadata, false);
+                new ExpressionPropertyDescriptor<AbstractReferenceTopLevelWidgetWithParentEditRecord>(new PropertyDescriptorInfo(PropertyType.Boolean, "Visible", "Visible", null, null, false, false, false, true, true, false, false, null), o => VisiblePropertyMetadata, obj => obj.Visible, null, null, CollectionIndex.Visible, VisiblePropertyMetadata, false);
             #endregion
 
             #region Constructors
@@ -560,7 +560,7 @@ namespace ServiceStudio.Model
                 }
                 if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (CollectionIndex)108);
+                    loader.LoadChildren(this, CollectionIndex.ExtendedProperties);
                 }
             }
 

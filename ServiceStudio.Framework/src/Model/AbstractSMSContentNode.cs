@@ -202,7 +202,7 @@ public static partial class Nodes
                 // The collection index cast here must stay the same as the one given to the
                 // InputParameters wrapper descriptor in SpecificPropertyCollection, or the loaded
                 // children and the listed property would refer to different collections.
-                loader.LoadChildren(this, (CollectionIndex)85);
+                loader.LoadChildren(this, CollectionIndex.InputParameters);
             }
 
             if (loader.ShouldLoad(WidgetsCollectionMetadata))
@@ -210,7 +210,7 @@ public static partial class Nodes
                 // Widgets go through the cacheable loader, and its result is kept in
                 // _widgetsIsLoaded, so the widgets may still be unloaded after this call while the
                 // input parameters have always been read in full.
-                _widgetsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)95);
+                _widgetsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.Widgets);
             }
         }
 
@@ -523,8 +523,8 @@ public static partial class Nodes
                     LastModifiedDatePropertyDescriptor,
                     LastMergedByPropertyDescriptor,
                     LastMergedDatePropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)85, "InputParameters"),
-                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)95, "Widgets")
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, "InputParameters"),
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.Widgets, "Widgets")
                 };
                 return specificProperties;
             }

@@ -45,7 +45,7 @@ namespace ServiceStudio.Model
         DefaultValuePropertyMetadata = new PropertyMetadata("DefaultValue", "DefaultValue", false, string.Empty, true, false, false, false, false, true, false, false, false, false, false, false, false, false, null);
         _defaultValueGetter = obj => obj._defaultValue;
         _defaultValueSetter = (obj, val) => obj._defaultValue = val;
-        DefaultValueCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)193, "DefaultValue", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, true, false, false, false, false, false, false);
+        DefaultValueCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.DefaultValue, "DefaultValue", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, true, false, false, false, false, false, false);
         Func<AbstractScopedVariableWithDefaultValue, AbstractExpression> defaultValueAccessor = obj => obj.DefaultValue;
         DefaultValuePropertyDescriptor = new PropertyDescriptors.DefaultValuePropertyDescriptor<AbstractScopedVariableWithDefaultValue>(
           new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "DefaultValue", "Default Value", null, null, false, false, false, true, true, true, false, obj => null, null),
@@ -53,7 +53,7 @@ namespace ServiceStudio.Model
           defaultValueAccessor,
           null,
           null,
-          (BridaNia.Model.Implementation.CollectionIndex)193,
+          BridaNia.Model.Implementation.CollectionIndex.DefaultValue,
           DefaultValuePropertyMetadata);
       }
 

@@ -431,7 +431,7 @@ namespace ServiceStudio.Model
             {
                 base.InnerLoadChildren(loader);
                 if(loader.ShouldLoad(ArgumentsCollectionMetadata))
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)80);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Arguments);
             }
 
             public override void SaveChildren(IXmlSerializer saver)
@@ -726,7 +726,7 @@ namespace ServiceStudio.Model
                         specificProperties = new List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>
                         {
                             DestinationPropertyDescriptor,
-                            new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)80, "Arguments"),
+                            new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Arguments, "Arguments"),
                         };
                     }
                     return specificProperties;

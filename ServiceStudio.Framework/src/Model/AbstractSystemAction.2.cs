@@ -53,11 +53,11 @@ namespace ServiceStudio.Model {
 				_outputParametersSetter = (obj, val) => obj._outputParameters = val;
 				_structuresGetter = obj => obj._structures;
 				_structuresSetter = (obj, val) => obj._structures = val;
-				InputParametersCollectionMetadata = new CollectionMetadata((CollectionIndex)85, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.GenericInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
-				OutputParametersCollectionMetadata = new CollectionMetadata((CollectionIndex)87, "OutputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.GenericOutputParameter.Kind), true, false, false, true, false, true, false, false, false, false);
-				StructuresCollectionMetadata = new CollectionMetadata((CollectionIndex)3, "Structures", false, true, false, false, true, true, false, "Structures", "Data", false, typeof(SystemActionStructure.Kind), false, false, false, false, false, false, false, false, false, false);
+				InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.InputParameters, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.GenericInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+				OutputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.OutputParameters, "OutputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.GenericOutputParameter.Kind), true, false, false, true, false, true, false, false, false, false);
+				StructuresCollectionMetadata = new CollectionMetadata(CollectionIndex.Structures, "Structures", false, true, false, false, true, true, false, "Structures", "Data", false, typeof(SystemActionStructure.Kind), false, false, false, false, false, false, false, false, false, false);
 				DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<AbstractSystemAction>(
-					new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)22, "Description", "Description", (string)null, (string)null, false, false, false, true, true, true, false, (IObject obj) => null, (BridaNia.MetaModel.ModelFeatures.ModelFeature)null),
+					new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Description, "Description", "Description", (string)null, (string)null, false, false, false, true, true, true, false, (IObject obj) => null, (BridaNia.MetaModel.ModelFeatures.ModelFeature)null),
 					o => DescriptionPropertyMetadata,
 					obj => obj.Description,
 					(obj, val) => obj.Description = val);

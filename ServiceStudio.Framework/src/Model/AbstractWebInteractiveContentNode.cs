@@ -42,7 +42,7 @@ namespace ServiceStudio.Model
             /// unique among all collection indices. The same applies to the OnReady, OnRender and
             /// OnDestroy metadata.
             /// </summary>
-            public static CollectionMetadata OnInitializeCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)299, "OnInitialize", false, false, true, true, false, false, false, null, "All", false, typeof(NREvents.OnInitialize.Kind), false, false, false, false, true, false, false, false, false, false);
+            public static CollectionMetadata OnInitializeCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.OnInitialize, "OnInitialize", false, false, true, true, false, false, false, null, "All", false, typeof(NREvents.OnInitialize.Kind), false, false, false, false, true, false, false, false, false, false);
             #endregion
 
 
@@ -60,7 +60,7 @@ namespace ServiceStudio.Model
             #region OnReady collection metadata
 
 
-            public static CollectionMetadata OnReadyCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)300, "OnReady", false, false, true, true, false, false, false, null, "All", false, typeof(NREvents.OnReady.Kind), false, false, false, false, true, false, false, false, false, false);
+            public static CollectionMetadata OnReadyCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.OnReady, "OnReady", false, false, true, true, false, false, false, null, "All", false, typeof(NREvents.OnReady.Kind), false, false, false, false, true, false, false, false, false, false);
 
             /// <summary>
             /// The shown IParent members for OnReady cover only metadata and collection lookup. Its
@@ -94,7 +94,7 @@ namespace ServiceStudio.Model
             #region OnRender collection metadata
 
 
-            public static CollectionMetadata OnRenderCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)301, "OnRender", false, false, true, true, false, false, false, null, "All", false, typeof(NREvents.OnRender.Kind), false, false, false, false, true, false, false, false, false, false);
+            public static CollectionMetadata OnRenderCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.OnRender, "OnRender", false, false, true, true, false, false, false, null, "All", false, typeof(NREvents.OnRender.Kind), false, false, false, false, true, false, false, false, false, false);
 
             void IParent<NREvents.OnRender>.AddChild(NREvents.OnRender child, bool isLazyLoading)
             {
@@ -163,7 +163,7 @@ namespace ServiceStudio.Model
             #region OnDestroy collection metadata
 
 
-            public static CollectionMetadata OnDestroyCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)303, "OnDestroy", false, false, true, true, false, false, false, null, "All", false, typeof(NREvents.OnDestroy.Kind), false, false, false, false, true, false, false, false, false, false);
+            public static CollectionMetadata OnDestroyCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.OnDestroy, "OnDestroy", false, false, true, true, false, false, false, null, "All", false, typeof(NREvents.OnDestroy.Kind), false, false, false, false, true, false, false, false, false, false);
 
             void IParent<NREvents.OnDestroy>.AddChild(NREvents.OnDestroy child, bool isLazyLoading)
             {
@@ -230,7 +230,7 @@ namespace ServiceStudio.Model
             /// This index and the name string are shared with serialization and lookup, so renaming
             /// or renumbering either changes how stored models map to this collection.
             /// </summary>
-            public static CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)85, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.SerializableInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+            public static CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.InputParameters, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.SerializableInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
 
             void IParent<Variables.SerializableInputParameter>.AddChild(Variables.SerializableInputParameter child, bool isLazyLoading)
             {
@@ -302,7 +302,7 @@ namespace ServiceStudio.Model
             /// The collection name here is "DataSets" while the property is ScreenDataSets. Code
             /// that looks the collection up by name must use "DataSets".
             /// </summary>
-            public static CollectionMetadata ScreenDataSetsCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)383, "DataSets", true, false, false, false, true, true, false, null, "All", false, typeof(AbstractNodeKind), true, false, false, false, false, false, false, false, false, false);
+            public static CollectionMetadata ScreenDataSetsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ScreenDataSets, "DataSets", true, false, false, false, true, true, false, null, "All", false, typeof(AbstractNodeKind), true, false, false, false, false, false, false, false, false, false);
 
             void IParent<AbstractNode>.AddChild(AbstractNode child, bool isLazyLoading)
             {
@@ -364,7 +364,7 @@ namespace ServiceStudio.Model
             #region DataActions collection metadata
 
 
-            public static CollectionMetadata DataActionsCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)387, "DataActions", true, false, false, false, true, true, false, null, "All", false, typeof(NRFlows.DataScreenActionFlow.Kind), true, false, false, false, false, false, false, false, false, false);
+            public static CollectionMetadata DataActionsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.DataActions, "DataActions", true, false, false, false, true, true, false, null, "All", false, typeof(NRFlows.DataScreenActionFlow.Kind), true, false, false, false, false, false, false, false, false, false);
 
             void IParent<NRFlows.DataScreenActionFlow>.AddChild(NRFlows.DataScreenActionFlow child, bool isLazyLoading)
             {
@@ -421,7 +421,7 @@ namespace ServiceStudio.Model
             #region ClientActions collection metadata
 
 
-            public static CollectionMetadata ClientActionsCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)374, "ClientActions", true, false, false, false, true, true, false, null, "All", false, typeof(NRFlows.ClientScreenActionFlow.Kind), false, false, false, false, false, false, false, false, false, false);
+            public static CollectionMetadata ClientActionsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ClientActions, "ClientActions", true, false, false, false, true, true, false, null, "All", false, typeof(NRFlows.ClientScreenActionFlow.Kind), false, false, false, false, false, false, false, false, false, false);
 
             void IParent<NRFlows.ClientScreenActionFlow>.AddChild(NRFlows.ClientScreenActionFlow child, bool isLazyLoading)
             {
@@ -478,7 +478,7 @@ namespace ServiceStudio.Model
             #region ScriptDependencies collection metadata
 
 
-            public static CollectionMetadata ScriptDependenciesCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)25, "ScriptDependencies", false, false, true, false, false, false, false, null, "All", false, typeof(ScriptDependency.Kind), false, false, false, false, false, true, false, false, false, false);
+            public static CollectionMetadata ScriptDependenciesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ScriptDependencies, "ScriptDependencies", false, false, true, false, false, false, false, null, "All", false, typeof(ScriptDependency.Kind), false, false, false, false, false, true, false, false, false, false);
 
             void IParent<ScriptDependency>.AddChild(ScriptDependency child, bool isLazyLoading)
             {

@@ -102,7 +102,7 @@ namespace ServiceStudio.Model
                 Nodes.AjaxRefresh foreignObject = (Nodes.AjaxRefresh)Match.ForeignObject;
                 // The metadata order is merged unless the merge skips this collection. A
                 // ChildMoved notification is raised only when the order actually changed.
-                if (!Match.SkipProperty((CollectionIndex)398) && this.Metadata != null)
+                if (!Match.SkipProperty(CollectionIndex.Metadata) && this.Metadata != null)
                 {
                     if (this.Metadata.MergeOrderWith(foreignObject.Metadata))
                     {
@@ -128,14 +128,14 @@ namespace ServiceStudio.Model
             {
                 // Collection 398 is the metadata collection. It accepts only metadata kinds that
                 // are allowed under this node. The row number slot accepts only expression kinds.
-                if (collectionIndex == (CollectionIndex)398) { return (childKind is AbstractMetadataKind) && (childKind.IsAllowedIn(this)); }
+                if (collectionIndex == CollectionIndex.Metadata) { return (childKind is AbstractMetadataKind) && (childKind.IsAllowedIn(this)); }
                 if (collectionIndex == RowNumberPropertyDescriptor.CollectionIndex) { return (childKind is AbstractExpressionKind) && (childKind.IsAllowedIn(this)); }
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
             }
 
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects = false)
             {
-                if (collectionIndex == (CollectionIndex)398) { return _metadata; }
+                if (collectionIndex == CollectionIndex.Metadata) { return _metadata; }
                 // Row number is a single optional expression. It is exposed as a sequence of at
                 // most one item, and counts as empty when null.
                 if (collectionIndex == RowNumberPropertyDescriptor.CollectionIndex) { return RowNumber.ToSSSequence(); }
@@ -144,7 +144,7 @@ namespace ServiceStudio.Model
 
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == (CollectionIndex)398)
+                if (collectionIndex == CollectionIndex.Metadata)
                 {
                     // With the feature on, a non-read-only sequence is tolerated only when this
                     // collection index may hold system objects. With it off, the sequence must
@@ -181,7 +181,7 @@ namespace ServiceStudio.Model
 
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex == (CollectionIndex)398) { return Metadata.IsEmpty(); }
+                if (collectionIndex == CollectionIndex.Metadata) { return Metadata.IsEmpty(); }
                 if (collectionIndex == RowNumberPropertyDescriptor.CollectionIndex) { return RowNumber == null; }
                 return base.ChildCollectionIsEmpty(collectionIndex);
             }
@@ -544,7 +544,7 @@ namespace ServiceStudio.Model
                 }
                 if (loader.ShouldLoad(MetadataCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (CollectionIndex)398);
+                    loader.LoadChildren(this, CollectionIndex.Metadata);
                 }
             }
 
@@ -605,7 +605,7 @@ namespace ServiceStudio.Model
             /// Index 398 is the metadata collection index used by the literal comparisons
             /// throughout this class.
             /// </summary>
-            public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
             private static readonly Func<AjaxRefresh, AbstractExpression> _rowNumberGetter = obj => obj._rowNumber;
             private static readonly Action<AjaxRefresh, AbstractExpression> _rowNumberSetter = (obj, val) => obj._rowNumber = val;
@@ -614,7 +614,7 @@ namespace ServiceStudio.Model
             /// Collection index 215 here must match the collectionIndex in
             /// RowNumberPropertyDescriptor. Lookups compare against the descriptor's index.
             /// </summary>
-            public static readonly CollectionMetadata RowNumberCollectionMetadata = new CollectionMetadata((CollectionIndex)215, "RowNumber", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata RowNumberCollectionMetadata = new CollectionMetadata(CollectionIndex.RowNumber, "RowNumber", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
             #endregion
             #region Property Descriptors
@@ -656,7 +656,7 @@ namespace ServiceStudio.Model
                 obj => obj.RowNumber,
                 null,
                 null,
-                (CollectionIndex)215,
+                CollectionIndex.RowNumber,
                 RowNumberPropertyMetadata,
                 false
             );

@@ -429,7 +429,7 @@ namespace ServiceStudio.Model
 
         #region CollectionMetadata constants
 
-        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false);
+        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false);
 
         #endregion
 
@@ -437,7 +437,7 @@ namespace ServiceStudio.Model
         {
             base.MergeSequencesOrder();
             AnonymousStructureAttribute match = (AnonymousStructureAttribute)this.Match.ForeignObject;
-            if (!this.Match.SkipProperty((CollectionIndex)398) && this.Metadata != null)
+            if (!this.Match.SkipProperty(CollectionIndex.Metadata) && this.Metadata != null)
             {
                 if (this.Metadata.MergeOrderWith(match.Metadata))
                 {
@@ -459,7 +459,7 @@ namespace ServiceStudio.Model
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == (CollectionIndex)398)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             }
@@ -470,7 +470,7 @@ namespace ServiceStudio.Model
         ///in this class or any of its bases</exception>
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == (CollectionIndex)398)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return _metadata;
             }
@@ -484,7 +484,7 @@ namespace ServiceStudio.Model
             // The preloaded metadata sequence must be read-only before load. When it already holds
             // system objects, they are kept at the front, and the new sequence is sized for both
             // them and the loaded children.
-            if (collectionIndex == (CollectionIndex)398)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
@@ -514,7 +514,7 @@ namespace ServiceStudio.Model
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == (CollectionIndex)398)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return this.Metadata.IsEmpty();
             }
@@ -743,7 +743,7 @@ namespace ServiceStudio.Model
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)398);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             };
         }
 
@@ -2019,7 +2019,7 @@ namespace ServiceStudio.Model
                         AbstractAttribute.DefaultValuePropertyDescriptor,
                         CustomNamePropertyDescriptor,
                         CustomNameIsSuffixPropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata")
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                     };
                 }
 

@@ -305,7 +305,7 @@ public static partial class Nodes
             
             // The collection index here has to match MetadataCollectionMetadata, as in
             // AcceptsKindInCollection and TryGetChildCollection.
-            if (!Match.SkipProperty((CollectionIndex)398))
+            if (!Match.SkipProperty(CollectionIndex.Metadata))
             {
                 // A null Metadata skips the reorder, and an update event is raised only when the
                 // merge really changed the order.

@@ -796,7 +796,7 @@ namespace ServiceStudio.Model
             var f = (Argument) Match.ForeignObject;
             // Metadata order is merged only when the collection is not skipped and exists.
             // Listeners are told only when the order actually changed.
-            if (!Match.SkipProperty((BridaNia.Model.Implementation.CollectionIndex)398) && Metadata != null && Metadata.MergeOrderWith(f.Metadata))
+            if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(f.Metadata))
             {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
             }
@@ -1332,13 +1332,13 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case (BridaNia.Model.Implementation.CollectionIndex)187:
+                case BridaNia.Model.Implementation.CollectionIndex.ValueTypeConversion:
                     {
                         return childKind == AbstractObjectKind<TypeConversion.Kind>.Instance && childKind.IsAllowedIn(this);
                         
                     }
 
-                case (BridaNia.Model.Implementation.CollectionIndex)398:
+                case BridaNia.Model.Implementation.CollectionIndex.Metadata:
                     {
                         return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                         
@@ -1356,13 +1356,13 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case (BridaNia.Model.Implementation.CollectionIndex)187:
+                case BridaNia.Model.Implementation.CollectionIndex.ValueTypeConversion:
                     {
                         return _valueTypeConversion.ToSSSequence();
                         
                     }
 
-                case (BridaNia.Model.Implementation.CollectionIndex)398:
+                case BridaNia.Model.Implementation.CollectionIndex.Metadata:
                     {
                         return _metadata;
                         
@@ -1376,7 +1376,7 @@ namespace ServiceStudio.Model
 
         internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)398)
+            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
             {
                 // Depending on this flag, the pre-load sequence must be read-only, or at least be
                 // a collection that may hold system objects.
@@ -1414,10 +1414,10 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case (BridaNia.Model.Implementation.CollectionIndex)187:
+                case BridaNia.Model.Implementation.CollectionIndex.ValueTypeConversion:
                     return ValueTypeConversion == null;
 
-                case (BridaNia.Model.Implementation.CollectionIndex)398:
+                case BridaNia.Model.Implementation.CollectionIndex.Metadata:
                     return Collections.IsEmpty<AbstractMetadata>(Metadata);
 
                 default:
@@ -1680,7 +1680,7 @@ namespace ServiceStudio.Model
         public static readonly Func<Argument, AbstractExpression> _valueGetter = obj => obj._value;
         public static readonly Action<Argument, AbstractExpression> _valueSetter = (obj, val) => obj._value = val;
 
-        public static readonly CollectionMetadata ValueCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)198, "Value", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+        public static readonly CollectionMetadata ValueCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Value, "Value", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
         private void SetValue(AbstractExpression value, SetReason reason)
         {
@@ -1879,14 +1879,14 @@ namespace ServiceStudio.Model
         public static readonly Func<Argument, TypeConversion> _valueTypeConversionGetter = obj => obj._valueTypeConversion;
         public static readonly Action<Argument, TypeConversion> _valueTypeConversionSetter = (obj, val) => obj._valueTypeConversion = val;
 
-        public static readonly CollectionMetadata ValueTypeConversionCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)187, null, false, false, true, true, false, false, false, null, "All", false, typeof(TypeConversion.Kind), false, false, false, false, true, false, false, false, false, false);
+        public static readonly CollectionMetadata ValueTypeConversionCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ValueTypeConversion, null, false, false, true, true, false, false, false, null, "All", false, typeof(TypeConversion.Kind), false, false, false, false, true, false, false, false, false, false);
         #endregion Children ValueTypeConversion
         
         #region Metadata
         public static readonly Func<Argument, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
         public static readonly Action<Argument, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
 
-        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
         #endregion Children Metadata
 	#endregion
 
@@ -2079,11 +2079,11 @@ namespace ServiceStudio.Model
             }
             if (loader.ShouldLoad(ValueTypeConversionCollectionMetadata))
             {
-                loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)187);
+                loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ValueTypeConversion);
             }
             if (loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)398);
+                loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Metadata);
             }
         }
 
@@ -2456,8 +2456,8 @@ namespace ServiceStudio.Model
                     ValuePropertyDescriptor,
                     ConcreteParameterTypePropertyDescriptor,
                     ConcreteLambdaParameterTypePropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)187, "ValueTypeConversion"),
-                    new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)398, "Metadata")
+                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ValueTypeConversion, "ValueTypeConversion"),
+                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata")
                 });
             }
         }

@@ -152,7 +152,7 @@ namespace ServiceStudio.Model {
             internal override void MergeSequencesOrder() {
                 base.MergeSequencesOrder();
                 Nodes.AttachEmailContent foreignObj = (Nodes.AttachEmailContent)Match.ForeignObject;
-                if (!Match.SkipProperty((BridaNia.Model.Implementation.CollectionIndex)398)) {
+                if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.Metadata)) {
                     // Metadata can be null here, and a null sequence is not merged.
                     if (Metadata != null && Metadata.MergeOrderWith(foreignObj.Metadata)) {
                         OnCollectionUpdate(MetadataCollectionMetadata, ServiceStudio.Model.UpdateReason.ChildMoved, null, null, false);
@@ -178,7 +178,7 @@ namespace ServiceStudio.Model {
             public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, global::ServiceStudio.Model.AbstractObjectKind childKind) {
                 // Collection index 398 is the metadata collection, and it accepts metadata kinds
                 // only. Each expression slot accepts expression kinds only.
-                if (collectionIndex == (CollectionIndex)398) {
+                if (collectionIndex == CollectionIndex.Metadata) {
                     return (childKind is ServiceStudio.Model.AbstractMetadataKind && childKind.IsAllowedIn(this));
                 }
                 if (collectionIndex == FilenamePropertyDescriptor.CollectionIndex) { return (childKind is ServiceStudio.Expressions.AbstractExpressionKind && childKind.IsAllowedIn(this)); }
@@ -192,7 +192,7 @@ namespace ServiceStudio.Model {
             /// current value.
             /// </summary>
             protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-                if (collectionIndex == (CollectionIndex)398) {
+                if (collectionIndex == CollectionIndex.Metadata) {
                     return _metadata;
                 }
                 if (collectionIndex == FilenamePropertyDescriptor.CollectionIndex) { return Collections.ToSSSequence<AbstractExpression>(Filename); }
@@ -208,7 +208,7 @@ namespace ServiceStudio.Model {
             /// first.
             /// </summary>
             internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity) {
-                if (collectionIndex == (CollectionIndex)398) {
+                if (collectionIndex == CollectionIndex.Metadata) {
                     // The metadata collection must still be read-only here. When the feature flag
                     // allows system objects, it may instead be a collection that can contain them.
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
@@ -238,7 +238,7 @@ namespace ServiceStudio.Model {
             /// An expression slot is empty exactly when its expression is null.
             /// </summary>
             public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex) {
-                if (collectionIndex == (CollectionIndex)398) {
+                if (collectionIndex == CollectionIndex.Metadata) {
                     return Collections.IsEmpty(Metadata);
                 }
                 if (collectionIndex == FilenamePropertyDescriptor.CollectionIndex) { return (Filename == null); }
@@ -550,26 +550,26 @@ namespace ServiceStudio.Model {
             /// The metadata collection uses index 398. This must match the literal 398 checked in
             /// the collection methods above.
             /// </summary>
-            private static readonly global::ServiceStudio.Model.CollectionMetadata /*SFBC*/MetadataCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            private static readonly global::ServiceStudio.Model.CollectionMetadata /*SFBC*/MetadataCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
             
             /// <summary>
             /// Indices 205, 204 and 206 must match the collection indices passed to the file name,
             /// content and MIME type descriptors below.
             /// </summary>
-            private static readonly global::ServiceStudio.Model.CollectionMetadata /*SFBC*/FilenameCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata((CollectionIndex)205, "FileName", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind));
+            private static readonly global::ServiceStudio.Model.CollectionMetadata /*SFBC*/FilenameCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata(CollectionIndex.Filename, "FileName", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind));
             
-            private static readonly global::ServiceStudio.Model.CollectionMetadata /*SFBC*/ContentCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata((CollectionIndex)204, "FileContent", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind));
+            private static readonly global::ServiceStudio.Model.CollectionMetadata /*SFBC*/ContentCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata(CollectionIndex.Content, "FileContent", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind));
             
-            private static readonly global::ServiceStudio.Model.CollectionMetadata /*SFBC*/MimeTypeCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata((CollectionIndex)206, "MimeType", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind));
+            private static readonly global::ServiceStudio.Model.CollectionMetadata /*SFBC*/MimeTypeCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata(CollectionIndex.MimeType, "MimeType", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind));
 
             /// <summary>The meta-information associated with the property ‘Name’.</summary>
             public static readonly ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<Nodes.AttachEmailContent> NamePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<Nodes.AttachEmailContent>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => { return null; }, null),(o)=>NamePropertyMetadata, (obj)=>obj.Name, (obj, val)=>obj.SetName(val));
             /// <summary>The meta-information associated with the property ‘Filename’.</summary>
-            public static readonly ExpressionPropertyDescriptor<Nodes.AttachEmailContent> FilenamePropertyDescriptor = new ExpressionPropertyDescriptor<Nodes.AttachEmailContent>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Text, "Filename", "File Name", null, null, false, false, false, true, true, true, false, (ServiceStudio.Model.Interfaces.IObject obj) => { return null; }, null), (o)=>FilenamePropertyMetadata, (obj)=>obj.Filename, null, null, (CollectionIndex)205, FilenamePropertyMetadata, false);
+            public static readonly ExpressionPropertyDescriptor<Nodes.AttachEmailContent> FilenamePropertyDescriptor = new ExpressionPropertyDescriptor<Nodes.AttachEmailContent>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Text, "Filename", "File Name", null, null, false, false, false, true, true, true, false, (ServiceStudio.Model.Interfaces.IObject obj) => { return null; }, null), (o)=>FilenamePropertyMetadata, (obj)=>obj.Filename, null, null, CollectionIndex.Filename, FilenamePropertyMetadata, false);
             /// <summary>The meta-information associated with the property ‘Content’.</summary>
-            public static readonly ExpressionPropertyDescriptor<Nodes.AttachEmailContent> ContentPropertyDescriptor = new ExpressionPropertyDescriptor<Nodes.AttachEmailContent>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Text, "Content", "File Content", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => { return null; }, null), (o)=>ContentPropertyMetadata, (obj)=>obj.Content, null, null, (CollectionIndex)204, ContentPropertyMetadata, false);
+            public static readonly ExpressionPropertyDescriptor<Nodes.AttachEmailContent> ContentPropertyDescriptor = new ExpressionPropertyDescriptor<Nodes.AttachEmailContent>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Text, "Content", "File Content", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => { return null; }, null), (o)=>ContentPropertyMetadata, (obj)=>obj.Content, null, null, CollectionIndex.Content, ContentPropertyMetadata, false);
             /// <summary>The meta-information associated with the property ‘MimeType’.</summary>
-            public static readonly ExpressionPropertyDescriptor<Nodes.AttachEmailContent> MimeTypePropertyDescriptor = new ExpressionPropertyDescriptor<Nodes.AttachEmailContent>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Text, "MimeType", "Mime-Type", null, null, false, false, false, true, true, true, false, (ServiceStudio.Model.Interfaces.IObject obj) => { return null; }, null), (o)=>MimeTypePropertyMetadata, (obj)=>obj.MimeType, null, null, (CollectionIndex)206, MimeTypePropertyMetadata, false);
+            public static readonly ExpressionPropertyDescriptor<Nodes.AttachEmailContent> MimeTypePropertyDescriptor = new ExpressionPropertyDescriptor<Nodes.AttachEmailContent>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Text, "MimeType", "Mime-Type", null, null, false, false, false, true, true, true, false, (ServiceStudio.Model.Interfaces.IObject obj) => { return null; }, null), (o)=>MimeTypePropertyMetadata, (obj)=>obj.MimeType, null, null, CollectionIndex.MimeType, MimeTypePropertyMetadata, false);
         }
     }
 }

@@ -274,7 +274,7 @@ namespace ServiceStudio.Model {
 
             // Metadata ordering is merged only when the collection is not skipped, and a reorder
             // is reported as a child move.
-            if (!MergeExtensions.SkipProperty(Match, (CollectionIndex)398) && Metadata != null && Metadata.MergeOrderWith(match.Metadata)) {
+            if (!MergeExtensions.SkipProperty(Match, CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(match.Metadata)) {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
             }
         }
@@ -295,7 +295,7 @@ namespace ServiceStudio.Model {
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
             // Collection 398 holds metadata children, the same index that
             // MetadataCollectionMetadata is built with in the static constructor.
-            if (collectionIndex == (CollectionIndex)398) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             } else if (collectionIndex == ValuePropertyDescriptor.CollectionIndex) {
                 return childKind is AbstractExpressionKind && childKind.IsAllowedIn(this);
@@ -305,7 +305,7 @@ namespace ServiceStudio.Model {
         }
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-            if (collectionIndex == (CollectionIndex)398) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 return _metadata;
             } else if (collectionIndex == ValuePropertyDescriptor.CollectionIndex) {
                 // Value is handed over as a sequence through ToSSSequence, so a single expression
@@ -317,7 +317,7 @@ namespace ServiceStudio.Model {
         }
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
-            if (collectionIndex == (CollectionIndex)398) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 // A metadata collection that is not read-only is accepted only when the flag is on
                 // and the index may contain system objects.
                 if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
@@ -346,7 +346,7 @@ namespace ServiceStudio.Model {
         }
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-            if (collectionIndex == (CollectionIndex)398) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 return Metadata.IsEmpty();
             } else if (collectionIndex == ValuePropertyDescriptor.CollectionIndex) {
                 // The Value collection counts as empty exactly when no expression is set.
@@ -509,7 +509,7 @@ namespace ServiceStudio.Model {
             _metadataGetter = (AttributeMappingSource obj) => { return obj._metadata; };
             _metadataSetter = (AttributeMappingSource obj, ISSSequence<AbstractMetadata> val) => { obj._metadata = val; };
             MetadataCollectionMetadata = new CollectionMetadata(
-                (CollectionIndex)398,
+                CollectionIndex.Metadata,
                 null,
                 false,
                 false,
@@ -538,7 +538,7 @@ namespace ServiceStudio.Model {
             _valueSetter = (AttributeMappingSource obj, AbstractExpression val) => { obj._value = val; };
 
             ValueCollectionMetadata = new CollectionMetadata(
-                (CollectionIndex)198,
+                CollectionIndex.Value,
                 "Value",
                 false,
                 false,
@@ -569,7 +569,7 @@ namespace ServiceStudio.Model {
                 (AttributeMappingSource obj) => { return obj.Value; },
                 null,
                 null,
-                (CollectionIndex)198,
+                CollectionIndex.Value,
                 ValuePropertyMetadata,
                 false
             );
@@ -664,7 +664,7 @@ namespace ServiceStudio.Model {
                 loader.LoadChildren(this, ValuePropertyDescriptor.CollectionIndex);
             }
             if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-                loader.LoadChildren(this, (CollectionIndex)398);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 
@@ -775,7 +775,7 @@ namespace ServiceStudio.Model {
                 if (specificProperties == null) {
                     specificProperties = new List<IPropertyDescriptor>() {
                         ValuePropertyDescriptor ,
-                        new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata"),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
                     };
                 }
                 return specificProperties;

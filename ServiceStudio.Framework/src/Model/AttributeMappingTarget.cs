@@ -280,7 +280,7 @@ namespace ServiceStudio.Model {
 
             // Metadata ordering is merged only when the collection is not skipped, and a reorder
             // is reported as a child move.
-            if (!MergeExtensions.SkipProperty(Match, (CollectionIndex)398) && Metadata != null && Metadata.MergeOrderWith(match.Metadata)) {
+            if (!MergeExtensions.SkipProperty(Match, CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(match.Metadata)) {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
             }
         }
@@ -301,7 +301,7 @@ namespace ServiceStudio.Model {
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
             // Collection 398 holds metadata children, the same index that
             // MetadataCollectionMetadata is built with in the static constructor.
-            if (collectionIndex == (CollectionIndex)398) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             } else if (collectionIndex == ValuePropertyDescriptor.CollectionIndex) {
                 return childKind is AbstractExpressionKind && childKind.IsAllowedIn(this);
@@ -311,7 +311,7 @@ namespace ServiceStudio.Model {
         }
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-            if (collectionIndex == (CollectionIndex)398) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 return _metadata;
             } else if (collectionIndex == ValuePropertyDescriptor.CollectionIndex) {
                 // Value is handed over as a sequence through ToSSSequence, so a single expression
@@ -323,7 +323,7 @@ namespace ServiceStudio.Model {
         }
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
-            if (collectionIndex == (CollectionIndex)398) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 // A metadata collection that is not read-only is accepted only when the flag is on
                 // and the index may contain system objects.
                 if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
@@ -352,7 +352,7 @@ namespace ServiceStudio.Model {
         }
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-            if (collectionIndex == (CollectionIndex)398) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 return Metadata.IsEmpty();
             } else if (collectionIndex == ValuePropertyDescriptor.CollectionIndex) {
                 // The Value collection counts as empty exactly when no expression is set.
@@ -515,7 +515,7 @@ namespace ServiceStudio.Model {
             _metadataGetter = (AttributeMappingTarget obj) => { return obj._metadata; };
             _metadataSetter = (AttributeMappingTarget obj, ISSSequence<AbstractMetadata> val) => { obj._metadata = val; };
             MetadataCollectionMetadata = new CollectionMetadata(
-                (CollectionIndex)398,
+                CollectionIndex.Metadata,
                 null,
                 false,
                 false,
@@ -544,7 +544,7 @@ namespace ServiceStudio.Model {
             _valueSetter = (AttributeMappingTarget obj, AbstractExpression val) => { obj._value = val; };
 
             ValueCollectionMetadata = new CollectionMetadata(
-                (CollectionIndex)198,
+                CollectionIndex.Value,
                 "Value",
                 false,
                 false,
@@ -575,7 +575,7 @@ namespace ServiceStudio.Model {
                 (AttributeMappingTarget obj) => { return obj.Value; },
                 null,
                 null,
-                (CollectionIndex)198,
+                CollectionIndex.Value,
                 ValuePropertyMetadata,
                 false
             );
@@ -670,7 +670,7 @@ namespace ServiceStudio.Model {
                 loader.LoadChildren(this, ValuePropertyDescriptor.CollectionIndex);
             }
             if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-                loader.LoadChildren(this, (CollectionIndex)398);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 
@@ -781,7 +781,7 @@ namespace ServiceStudio.Model {
                 if (specificProperties == null) {
                     specificProperties = new List<IPropertyDescriptor>() {
                         ValuePropertyDescriptor ,
-                        new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata"),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
                     };
                 }
                 return specificProperties;

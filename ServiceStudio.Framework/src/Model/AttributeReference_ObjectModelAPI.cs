@@ -102,16 +102,16 @@ namespace ServiceStudio.Model
             Action<AttributeReference, bool> setIsVisible = (obj, val) => obj.IsVisible = val;
 
             AttributePropertyDescriptor = new ReferedByNamePropertyDescriptor<AttributeReference, IDataSourceAttribute>(
-                new PropertyDescriptorInfo((PropertyType)47, "Attribute", "Attribute", (string)null, (string)null, false, false, false, true, true, true, false, (IObject obj) => null, (ModelFeature)null),
+                new PropertyDescriptorInfo(PropertyType.ObjectReference, "Attribute", "Attribute", (string)null, (string)null, false, false, false, true, true, true, false, (IObject obj) => null, (ModelFeature)null),
                 o => AttributePropertyMetadata, getAttribute, setAttribute, getPreviousAttributeValue, setPreviousAttributeValue);
             PreviousAttributeValuePropertyDescriptor = new PreviousValuePropertyDescriptor<AttributeReference>(
-                new PropertyDescriptorInfo((PropertyType)34, "PreviousAttributeValue", "PreviousAttributeValue", (string)null, (string)null, true, false, false, false, false, false, false, (IObject obj) => null, (ModelFeature)null),
+                new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousAttributeValue", "PreviousAttributeValue", (string)null, (string)null, true, false, false, false, false, false, false, (IObject obj) => null, (ModelFeature)null),
                 o => PreviousAttributeValuePropertyMetadata, getPreviousAttributeValue, AttributePropertyDescriptor);
             DisplayOrderPropertyDescriptor = new IntegerPropertyDescriptor<AttributeReference>(
-                new PropertyDescriptorInfo((PropertyType)3, "DisplayOrder", "DisplayOrder", (string)null, (string)null, false, false, false, false, false, false, false, (IObject obj) => ((AttributeReference)obj).DisplayOrderDefaultValue, (ModelFeature)null),
+                new PropertyDescriptorInfo(PropertyType.Integer, "DisplayOrder", "DisplayOrder", (string)null, (string)null, false, false, false, false, false, false, false, (IObject obj) => ((AttributeReference)obj).DisplayOrderDefaultValue, (ModelFeature)null),
                 o => DisplayOrderPropertyMetadata, getDisplayOrder, setDisplayOrder);
             IsVisiblePropertyDescriptor = new BooleanPropertyDescriptor<AttributeReference>(
-                new PropertyDescriptorInfo((PropertyType)1, "IsVisible", "IsVisible", (string)null, (string)null, false, false, false, false, false, false, false, (IObject obj) => ((AttributeReference)obj).IsVisibleDefaultValue, (ModelFeature)null),
+                new PropertyDescriptorInfo(PropertyType.Boolean, "IsVisible", "IsVisible", (string)null, (string)null, false, false, false, false, false, false, false, (IObject obj) => ((AttributeReference)obj).IsVisibleDefaultValue, (ModelFeature)null),
                 o => IsVisiblePropertyMetadata, getIsVisible, setIsVisible);
         }
 

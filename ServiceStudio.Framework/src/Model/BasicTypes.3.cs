@@ -605,13 +605,13 @@ namespace ServiceStudio.Model {
             /// property descriptor below, or loading and saving would address different
             /// collections.
             /// </summary>
-            private static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            private static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
             protected override void InnerLoadChildren(global::ServiceStudio.Serialization.IXmlDeserializer loader) {
                 base.InnerLoadChildren(loader);
                 // Children are loaded only when the loader asks for this collection, which keeps
                 // loading in step with the ShouldSave check on the saving side.
-                if (loader.ShouldLoad(MetadataCollectionMetadata)) loader.LoadChildren(this, (CollectionIndex)398);
+                if (loader.ShouldLoad(MetadataCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.Metadata);
             }
             public override void SaveChildren(global::ServiceStudio.Serialization.IXmlSerializer saver) {
                 base.SaveChildren(saver);
@@ -640,7 +640,7 @@ namespace ServiceStudio.Model {
 					// children as a single property.
 					if (specificProperties == null) { 
 						specificProperties = new List<global::ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>() {
-							 new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata")
+							 new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
 						};
 
 					}

@@ -693,11 +693,11 @@ namespace ServiceStudio.Model {
         }
 
         /// <inheritdoc />
-        public readonly static CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata((CollectionIndex) 85, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(GenericInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+        public readonly static CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.InputParameters, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(GenericInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
         /// <inheritdoc />
-        public readonly static CollectionMetadata OutputParametersCollectionMetadata = new CollectionMetadata((CollectionIndex) 87, "OutputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(GenericOutputParameter.Kind), true, false, false, true, false, true, false, false, false, false);
+        public readonly static CollectionMetadata OutputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.OutputParameters, "OutputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(GenericOutputParameter.Kind), true, false, false, true, false, true, false, false, false, false);
         /// <inheritdoc />
-        public readonly static CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex) 398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        public readonly static CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
         /// <summary>Gets the value of input parameters.</summary>
         ///
         /// <value>Value which won't be null.</value>
@@ -761,15 +761,15 @@ namespace ServiceStudio.Model {
             BuiltinScriptAction match = (BuiltinScriptAction)Match.ForeignObject;
 
             // Null sequences and skipped collection indexes are left untouched.
-            if (!Match.SkipProperty((CollectionIndex)85) && InputParameters != null && InputParameters.MergeOrderWith(match.InputParameters)) {
+            if (!Match.SkipProperty(CollectionIndex.InputParameters) && InputParameters != null && InputParameters.MergeOrderWith(match.InputParameters)) {
                 OnCollectionUpdate(InputParametersCollectionMetadata, UpdateReason.ChildMoved);
             }
 
-            if (!Match.SkipProperty((CollectionIndex)87) && OutputParameters != null && OutputParameters.MergeOrderWith(match.OutputParameters)) {
+            if (!Match.SkipProperty(CollectionIndex.OutputParameters) && OutputParameters != null && OutputParameters.MergeOrderWith(match.OutputParameters)) {
                 OnCollectionUpdate(OutputParametersCollectionMetadata, UpdateReason.ChildMoved);
             }
 
-            if (!Match.SkipProperty((CollectionIndex)398) && Metadata != null && Metadata.MergeOrderWith(match.Metadata)) {
+            if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(match.Metadata)) {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
             }
         }
@@ -792,9 +792,9 @@ namespace ServiceStudio.Model {
             // takes output parameters, and 398 takes any metadata kind. The kind must also allow
             // itself in this object.
             switch (collectionIndex) {
-                case (CollectionIndex) 85: return childKind == GenericInputParameter.Kind.Instance && childKind.IsAllowedIn(this);
-                case (CollectionIndex) 87: return childKind == GenericOutputParameter.Kind.Instance && childKind.IsAllowedIn(this);
-                case (CollectionIndex) 398: return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
+                case CollectionIndex.InputParameters: return childKind == GenericInputParameter.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.OutputParameters: return childKind == GenericOutputParameter.Kind.Instance && childKind.IsAllowedIn(this);
+                case CollectionIndex.Metadata: return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                 default: return base.AcceptsKindInCollection(collectionIndex, childKind);
             }
         }
@@ -805,9 +805,9 @@ namespace ServiceStudio.Model {
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
             // This returns the raw field, which may still be the shared empty sequence.
             switch (collectionIndex) {
-                case (CollectionIndex) 85: return _inputParameters;
-                case (CollectionIndex) 87: return _outputParameters;
-                case (CollectionIndex) 398: return _metadata;
+                case CollectionIndex.InputParameters: return _inputParameters;
+                case CollectionIndex.OutputParameters: return _outputParameters;
+                case CollectionIndex.Metadata: return _metadata;
                 default: return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
             }
         }
@@ -816,7 +816,7 @@ namespace ServiceStudio.Model {
         /// <param name="capacity">The initial capacity of the collection.</param>
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
             switch (collectionIndex) {
-                case (CollectionIndex) 85:
+                case CollectionIndex.InputParameters:
                     // The read-only assertion is relaxed only when the feature flag allows
                     // collections with system objects to be writable, and then only for indexes
                     // that may contain them.
@@ -848,7 +848,7 @@ namespace ServiceStudio.Model {
                     }
 
                 return;
-                case (CollectionIndex) 87:
+                case CollectionIndex.OutputParameters:
                     // The same load rules as for the input parameters apply here to the output
                     // parameter collection at index 87.
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
@@ -873,7 +873,7 @@ namespace ServiceStudio.Model {
                     }
 
                     return;
-                case (CollectionIndex) 398:
+                case CollectionIndex.Metadata:
                     // The same load rules apply here to the metadata collection at index 398.
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                         DebugExtensions.MustBeTrue(_metadata.IsReadOnly);
@@ -905,9 +905,9 @@ namespace ServiceStudio.Model {
         /// <returns>true if there are not any children in the child collection.</returns>
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
             switch (collectionIndex) {
-                case (CollectionIndex) 85: return InputParameters.IsEmpty();
-                case (CollectionIndex) 87: return OutputParameters.IsEmpty();
-                case (CollectionIndex) 398: return Metadata.IsEmpty();
+                case CollectionIndex.InputParameters: return InputParameters.IsEmpty();
+                case CollectionIndex.OutputParameters: return OutputParameters.IsEmpty();
+                case CollectionIndex.Metadata: return Metadata.IsEmpty();
                 default: return base.ChildCollectionIsEmpty(collectionIndex);
             }
         }
@@ -1111,45 +1111,45 @@ namespace ServiceStudio.Model {
 
         static BuiltinScriptAction() {
             NamePropertyDescriptor = new NamePropertyDescriptor<BuiltinScriptAction>(
-                new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)13, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null),
                 o => NamePropertyMetadata,
                 obj => obj.Name,
                 (obj, val) => obj.SetName(val));
             DescriptionPropertyDescriptor = new DescriptionPropertyDescriptor<BuiltinScriptAction>(
-                new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)22, "Description", "Description", null, null, false, false, false, true, true, true, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, true, false, obj => null, null),
                 o => DescriptionPropertyMetadata,
                 obj => obj.Description,
                 (obj, val) => obj.Description = val);
             IsFunctionPropertyDescriptor = new BooleanPropertyDescriptor<BuiltinScriptAction>(
-                new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)1, "IsFunction", "Is Function", null, null, false, false, false, true, true, false, false, obj => false, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Boolean, "IsFunction", "Is Function", null, null, false, false, false, true, true, false, false, obj => false, null),
                 o => IsFunctionPropertyMetadata,
                 obj => obj.IsFunction,
                 (obj, val) => obj.IsFunction = val);
             IsPointerPropertyDescriptor = new BooleanPropertyDescriptor<BuiltinScriptAction>(
-                new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)1, "IsPointer", "IsPointer", null, null, false, false, false, false, false, false, false, obj => false, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Boolean, "IsPointer", "IsPointer", null, null, false, false, false, false, false, false, false, obj => false, null),
                 o => IsPointerPropertyMetadata,
                 obj => obj.IsPointer,
                 (obj, val) => obj.IsPointer = val);
             CallbackPredicateNamePropertyDescriptor = new StringPropertyDescriptor<BuiltinScriptAction>(
-                new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)18, "CallbackPredicateName", "CallbackPredicateName", null, null, false, false, false, false, false, true, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Text, "CallbackPredicateName", "CallbackPredicateName", null, null, false, false, false, false, false, true, false, obj => null, null),
                 o => CallbackPredicateNamePropertyMetadata,
                 obj => obj.CallbackPredicateName,
                 (obj, val) => obj.CallbackPredicateName = val,
                 false);
             CallbackPredicateInputNamePropertyDescriptor = new StringPropertyDescriptor<BuiltinScriptAction>(
-                new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)18, "CallbackPredicateInputName", "CallbackPredicateInputName", null, null, false, false, false, false, false, true, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Text, "CallbackPredicateInputName", "CallbackPredicateInputName", null, null, false, false, false, false, false, true, false, obj => null, null),
                 o => CallbackPredicateInputNamePropertyMetadata,
                 obj => obj.CallbackPredicateInputName,
                 (obj, val) => obj.CallbackPredicateInputName = val,
                 false);
             CallbackPredicateOutputNamePropertyDescriptor = new StringPropertyDescriptor<BuiltinScriptAction>(
-                new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)18, "CallbackPredicateOutputName", "CallbackPredicateOutputName", null, null, false, false, false, false, false, true, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Text, "CallbackPredicateOutputName", "CallbackPredicateOutputName", null, null, false, false, false, false, false, true, false, obj => null, null),
                 o => CallbackPredicateOutputNamePropertyMetadata,
                 obj => obj.CallbackPredicateOutputName,
                 (obj, val) => obj.CallbackPredicateOutputName = val,
                 false);
             FolderPropertyDescriptor = new ModelObjectPropertyDescriptor<BuiltinScriptAction, AbstractModelFolder>(
-                new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)47, "Folder", "Folder", null, null, false, false, false, false, false, true, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, "Folder", "Folder", null, null, false, false, false, false, false, true, false, obj => null, null),
                 o => FolderPropertyMetadata,
                 obj => obj.Folder,
                 (obj, val) => obj.Folder = val);
@@ -1328,13 +1328,13 @@ namespace ServiceStudio.Model {
             // Each child collection is loaded by its collection index: 85 for inputs, 87 for
             // outputs and 398 for metadata.
             if (loader.ShouldLoad(InputParametersCollectionMetadata)) {
-                loader.LoadChildren(this, (CollectionIndex)85);
+                loader.LoadChildren(this, CollectionIndex.InputParameters);
             }
             if (loader.ShouldLoad(OutputParametersCollectionMetadata)) {
-                loader.LoadChildren(this, (CollectionIndex)87);
+                loader.LoadChildren(this, CollectionIndex.OutputParameters);
             }
             if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-                loader.LoadChildren(this, (CollectionIndex)398);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 
@@ -1649,9 +1649,9 @@ namespace ServiceStudio.Model {
                     CallbackPredicateInputNamePropertyDescriptor,
                     CallbackPredicateOutputNamePropertyDescriptor,
                     FolderPropertyDescriptor,
-                    (IPropertyDescriptor)new ChildrenWrapperPropertyDescriptor((CollectionIndex)85, "InputParameters"),
-                    (IPropertyDescriptor)new ChildrenWrapperPropertyDescriptor((CollectionIndex)87, "OutputParameters"),
-                    (IPropertyDescriptor)new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata"),
+                    (IPropertyDescriptor)new ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, "InputParameters"),
+                    (IPropertyDescriptor)new ChildrenWrapperPropertyDescriptor(CollectionIndex.OutputParameters, "OutputParameters"),
+                    (IPropertyDescriptor)new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
                 };
                 }
 

@@ -239,7 +239,7 @@ namespace ServiceStudio.Model
 						if (inheritedProperties == null)
 						{
 							inheritedProperties = new List<IPropertyDescriptor>() {
-						    new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)110, "OnChange"), new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)108, "ExtendedProperties")
+						    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.OnChange, "OnChange"), new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, "ExtendedProperties")
 						};
 						}
 						if (propertyCollection == null)

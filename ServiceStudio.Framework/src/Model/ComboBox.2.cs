@@ -229,7 +229,7 @@ namespace ServiceStudio.Model
 
 			// Order is merged only when the merge does not skip this collection. ChildMoved is
 			// raised only when MergeOrderWith reports that the order changed.
-			if (!Match.SkipProperty((CollectionIndex)118))
+			if (!Match.SkipProperty(CollectionIndex.SpecialList))
 			{
 				// null could be expressed as a list with a zero count, so skip this check
 				if (SpecialList != null)
@@ -269,7 +269,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == (CollectionIndex)118)
+            if (collectionIndex == CollectionIndex.SpecialList)
             {
                 return childKind == AbstractSpecialListEntryKind<SpecialListEntry.Kind>.Instance && childKind.IsAllowedIn(this);
             }
@@ -303,7 +303,7 @@ namespace ServiceStudio.Model
         /// </summary>
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == (CollectionIndex)118)
+            if (collectionIndex == CollectionIndex.SpecialList)
             {
                 return _specialList;
             }
@@ -333,7 +333,7 @@ namespace ServiceStudio.Model
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == (CollectionIndex)118)
+            if (collectionIndex == CollectionIndex.SpecialList)
             {
                 // Which assertion applies depends on a feature flag. With the flag off, this
                 // collection must be read-only before loading.
@@ -377,7 +377,7 @@ namespace ServiceStudio.Model
         /// </summary>
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == (CollectionIndex)118)
+            if (collectionIndex == CollectionIndex.SpecialList)
             {
                 return SpecialList.IsEmpty();
             }

@@ -171,12 +171,12 @@ namespace ServiceStudio.Model
                 _eventFiltersSetter = (obj, val) => obj._eventFilters = val;
                 // Output parameters have automatic master-detail ordering and are unsorted, so
                 // their stored order is kept.
-                ActivityOutputParametersCollectionMetadata = new CollectionMetadata((CollectionIndex)88, @"OutputParameters", false, false, true, false, true, true, false, null, @"All", false, typeof(Variables.ActivityOutput.Kind), false, false, true, false, false, false, false, false, false, false);
-                ActivityCallbacksCollectionMetadata = new CollectionMetadata((CollectionIndex)130, @"Callbacks", false, false, false, false, true, true, false, null, @"All", false, typeof(Flows.AbstractActivityCallbackKind), false, false, false, false, true, false, false, false, false, false);
-                ActivityActionsCollectionMetadata = new CollectionMetadata((CollectionIndex)129, @"ActivityActions", false, false, false, false, true, true, false, null, @"All", false, typeof(AbstractActivityElementActionKind), false, false, false, false, false, false, false, false, false, false);
+                ActivityOutputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.ActivityOutputParameters, @"OutputParameters", false, false, true, false, true, true, false, null, @"All", false, typeof(Variables.ActivityOutput.Kind), false, false, true, false, false, false, false, false, false, false);
+                ActivityCallbacksCollectionMetadata = new CollectionMetadata(CollectionIndex.ActivityCallbacks, @"Callbacks", false, false, false, false, true, true, false, null, @"All", false, typeof(Flows.AbstractActivityCallbackKind), false, false, false, false, true, false, false, false, false, false);
+                ActivityActionsCollectionMetadata = new CollectionMetadata(CollectionIndex.ActivityActions, @"ActivityActions", false, false, false, false, true, true, false, null, @"All", false, typeof(AbstractActivityElementActionKind), false, false, false, false, false, false, false, false, false, false);
                 // Event filters do not allow direct duplicates and cannot be blueprints, unlike
                 // the other three collections.
-                EventFiltersCollectionMetadata = new CollectionMetadata((CollectionIndex)133, @"EventFilters", false, false, false, false, false, false, false, null, @"All", false, typeof(EventFilter.Kind), false, false, false, false, true, false, false, false, false, false);
+                EventFiltersCollectionMetadata = new CollectionMetadata(CollectionIndex.EventFilters, @"EventFilters", false, false, false, false, false, false, false, null, @"All", false, typeof(EventFilter.Kind), false, false, false, false, true, false, false, false, false, false);
                 NamePropertyDescriptor = new NamePropertyDescriptor<ConditionalStart>(
                     new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Text, @"Name", @"Name", null, null, false, false, false, true, true, false, false, null),
                     o => NamePropertyMetadata,

@@ -271,13 +271,13 @@ namespace ServiceStudio.Model
                             EventTriggerPropertyDescriptor,
                             PublicPropertyDescriptor,
                             EventProviderPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor((CollectionIndex)133,
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.EventFilters,
                                 "EventFilters"),
-                            new ChildrenWrapperPropertyDescriptor((CollectionIndex)88,
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ActivityOutputParameters,
                                 "ActivityOutputParameters"),
-                            new ChildrenWrapperPropertyDescriptor((CollectionIndex)130,
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ActivityCallbacks,
                                 "ActivityCallbacks"),
-                            new ChildrenWrapperPropertyDescriptor((CollectionIndex)129,
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ActivityActions,
                                 "ActivityActions"),
                         };
                     }

@@ -33,7 +33,7 @@ namespace ServiceStudio.Model
                 // ChildCollectionIsEmpty.
                 switch (collectionIndex)
                 {
-                    case (CollectionIndex)88:
+                    case CollectionIndex.ActivityOutputParameters:
                         // With the feature flag off, a collection met during load must still be
                         // the read-only placeholder. With it on, it may also be writable when its
                         // index can hold system objects.
@@ -67,7 +67,7 @@ namespace ServiceStudio.Model
                         }
 
                         break;
-                    case (CollectionIndex)130:
+                    case CollectionIndex.ActivityCallbacks:
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             _activityCallbacks.IsReadOnly.MustBeTrue();
@@ -92,7 +92,7 @@ namespace ServiceStudio.Model
                         }
 
                         break;
-                    case (CollectionIndex)129:
+                    case CollectionIndex.ActivityActions:
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             _activityActions.IsReadOnly.MustBeTrue();
@@ -115,7 +115,7 @@ namespace ServiceStudio.Model
                         }
 
                         break;
-                    case (CollectionIndex)133:
+                    case CollectionIndex.EventFilters:
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
                             _eventFilters.IsReadOnly.MustBeTrue();
@@ -151,13 +151,13 @@ namespace ServiceStudio.Model
                 // collection has to be added to both.
                 switch (collectionIndex)
                 {
-                    case (CollectionIndex)88:
+                    case CollectionIndex.ActivityOutputParameters:
                         return ActivityOutputParameters.IsEmpty();
-                    case (CollectionIndex)130:
+                    case CollectionIndex.ActivityCallbacks:
                         return ActivityCallbacks.IsEmpty();
-                    case (CollectionIndex)129:
+                    case CollectionIndex.ActivityActions:
                         return ActivityActions.IsEmpty();
-                    case (CollectionIndex)133:
+                    case CollectionIndex.EventFilters:
                         return EventFilters.IsEmpty();
                     default:
                         return base.ChildCollectionIsEmpty(collectionIndex);

@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
 			private ISSSequence<AbstractMetadata> _metadata = Collections.EmptySequence<AbstractMetadata>();
 			private static System.Collections.Generic.List<IPropertyDescriptor> specificProperties;
 			private System.Collections.Generic.IEnumerable<PropertyDescriptor> properties;
-			private const CollectionIndex MetadataCollectionIndex = (CollectionIndex)398;
+			private const CollectionIndex MetadataCollectionIndex = CollectionIndex.Metadata;
 
 			/// <summary>
 			/// The list is built once and cached. It includes the metadata collection wrapper,

@@ -393,14 +393,14 @@ namespace ServiceStudio.Model
                 // OnClickCollectionMetadata. It accepts only the ContainerOnClick kind, and only
                 // when that kind itself allows this container as its parent. Every other index is
                 // decided by the base class.
-                if (collectionIndex == (CollectionIndex)113)
+                if (collectionIndex == CollectionIndex.OnClick)
                     return ReferenceEquals(childKind, WebWidgetEvents.AbstractBuiltinAjaxEventKind<WebWidgetEvents.ContainerOnClick.Kind>.Instance) && childKind.IsAllowedIn(this);
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
             }
 
             protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == (CollectionIndex)113)
+                if (collectionIndex == CollectionIndex.OnClick)
                 {
                     // OnClick holds at most one child and is wrapped as a sequence of zero or one
                     // items, so callers can treat it like any other collection.
@@ -411,7 +411,7 @@ namespace ServiceStudio.Model
 
             public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex)
             {
-                if (collectionIndex == (CollectionIndex)113)
+                if (collectionIndex == CollectionIndex.OnClick)
                 {
                     // The single-child slot counts as empty exactly when no click event is
                     // attached.
@@ -493,7 +493,7 @@ namespace ServiceStudio.Model
             /// false. The index 113 used here must stay equal to the literal 113 used throughout
             /// this class.
             /// </summary>
-            public static readonly global::ServiceStudio.Model.CollectionMetadata OnClickCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)113, "OnClick", false, false, true, true, false, false, false, null, "All", false, typeof(ServiceStudio.Model.WebWidgetEvents.ContainerOnClick.Kind), false, false, false, false, true, false, false, false, false, false);
+            public static readonly global::ServiceStudio.Model.CollectionMetadata OnClickCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.OnClick, "OnClick", false, false, true, true, false, false, false, null, "All", false, typeof(ServiceStudio.Model.WebWidgetEvents.ContainerOnClick.Kind), false, false, false, false, true, false, false, false, false, false);
 
             /// <summary>
             /// Each typed constructor only narrows which parents may create a Container. All of
@@ -635,7 +635,7 @@ namespace ServiceStudio.Model
                     // collection (index 113) as an editable property.
                     specificProperties = specificProperties ?? new List<IPropertyDescriptor>
                     {
-                        new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)113, "OnClick")
+                        new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.OnClick, "OnClick")
                     };
 
                     return specificProperties;
@@ -663,7 +663,7 @@ namespace ServiceStudio.Model
                             AlignPropertyDescriptor,
                             StylePropertyDescriptor,
                             DisplayPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)108, "ExtendedProperties")
+                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, "ExtendedProperties")
                         };
 
                         if (propertyCollection == null)

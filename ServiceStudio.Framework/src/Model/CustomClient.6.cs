@@ -150,31 +150,31 @@ namespace ServiceStudio.Model
             // between saved children and their collections.
             if (loader.ShouldLoad(CustomPropertiesCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)185);
+                loader.LoadChildren(this, CollectionIndex.CustomProperties);
             }
             if (loader.ShouldLoad(CustomActionsCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)180);
+                loader.LoadChildren(this, CollectionIndex.CustomActions);
             }
             if (loader.ShouldLoad(CustomCallbackFlowsCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)182);
+                loader.LoadChildren(this, CollectionIndex.CustomCallbackFlows);
             }
             if (loader.ShouldLoad(CustomStructuresCollectionMetadata))
             {
-                _customStructuresIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)183);
+                _customStructuresIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.CustomStructures);
             }
             if (loader.ShouldLoad(CustomEntitiesCollectionMetadata))
             {
-                _customEntitiesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)184);
+                _customEntitiesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.CustomEntities);
             }
             if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)108);
+                loader.LoadChildren(this, CollectionIndex.ExtendedProperties);
             }
             if (loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)398);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
         
@@ -598,13 +598,13 @@ namespace ServiceStudio.Model
                         LastMergedByPropertyDescriptor,
                         LastMergedDatePropertyDescriptor,
                         FolderPropertyDescriptor,
-                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)185, "CustomProperties"),
-                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)180, "CustomActions"),
-                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)182, "CustomCallbackFlows"),
-                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)183, "CustomStructures"),
-                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)184, "CustomEntities"),
-                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)108, "ExtendedProperties"),
-                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata")
+                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomProperties, "CustomProperties"),
+                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomActions, "CustomActions"),
+                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomCallbackFlows, "CustomCallbackFlows"),
+                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomStructures, "CustomStructures"),
+                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomEntities, "CustomEntities"),
+                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, "ExtendedProperties"),
+                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                     };
                 }
                 return specificProperties;

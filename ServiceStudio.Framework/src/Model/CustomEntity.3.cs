@@ -77,12 +77,12 @@ namespace ServiceStudio.Model {
         // their exact singleton kind, and every kind must also pass IsAllowedIn.
         public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, ServiceStudio.Model.AbstractObjectKind childKind) {
             switch (collectionIndex) {
-                case (BridaNia.Model.Implementation.CollectionIndex)54:
+                case BridaNia.Model.Implementation.CollectionIndex.Attributes:
                     return childKind is ServiceStudio.Model.CustomEntityAttribute.Kind && childKind.IsAllowedIn(this);
-                case (BridaNia.Model.Implementation.CollectionIndex)56:
+                case BridaNia.Model.Implementation.CollectionIndex.StaticRecords:
                     return ReferenceEquals(childKind, ServiceStudio.Model.AbstractReferenceableStaticRecordKind<ServiceStudio.Model.CustomStaticRecord.Kind>.Instance) && childKind.IsAllowedIn(this);
                 default:
-                    if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)185) {
+                    if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.CustomProperties) {
                         return ReferenceEquals(childKind, ServiceStudio.Model.AbstractObjectKind<ServiceStudio.Model.CustomProperty.Kind>.Instance) && childKind.IsAllowedIn(this);
                     }
                     return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -91,12 +91,12 @@ namespace ServiceStudio.Model {
         
         protected override ServiceStudio.Model.ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects) {
             switch (collectionIndex) {
-                case (BridaNia.Model.Implementation.CollectionIndex)54:
+                case BridaNia.Model.Implementation.CollectionIndex.Attributes:
                     return this._attributes;
-                case (BridaNia.Model.Implementation.CollectionIndex)56:
+                case BridaNia.Model.Implementation.CollectionIndex.StaticRecords:
                     return this._staticRecords;
                 default:
-                    if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)185) {
+                    if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.CustomProperties) {
                         return this._customProperties;
                     }
                     return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -105,7 +105,7 @@ namespace ServiceStudio.Model {
         
         internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity) {
             switch (collectionIndex) {
-                case (BridaNia.Model.Implementation.CollectionIndex)54:
+                case BridaNia.Model.Implementation.CollectionIndex.Attributes:
                     // Unless the feature flag is on, the collection must still be the read-only
                     // placeholder when loading begins. With the flag on, a writable collection is
                     // tolerated only where the index may contain system objects.
@@ -133,7 +133,7 @@ namespace ServiceStudio.Model {
                         this._attributes.AddAll(tempCustomEntityAttributeseq);
                     }
                     break;
-                case (BridaNia.Model.Implementation.CollectionIndex)56:
+                case BridaNia.Model.Implementation.CollectionIndex.StaticRecords:
                     if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                         global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._staticRecords.IsReadOnly);
                     }
@@ -155,7 +155,7 @@ namespace ServiceStudio.Model {
                     }
                     break;
                 default:
-                    if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)185) {
+                    if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.CustomProperties) {
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                             global::BridaNia.RuntimeCommon.DebugExtensions.MustBeTrue(this._customProperties.IsReadOnly);
                         }
@@ -186,12 +186,12 @@ namespace ServiceStudio.Model {
         // here, because the fields always hold at least an empty collection.
         public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex) {
             switch (collectionIndex) {
-                case (BridaNia.Model.Implementation.CollectionIndex)54:
+                case BridaNia.Model.Implementation.CollectionIndex.Attributes:
                     return Collections.IsEmpty(this.Attributes);
-                case (BridaNia.Model.Implementation.CollectionIndex)56:
+                case BridaNia.Model.Implementation.CollectionIndex.StaticRecords:
                     return Collections.IsEmpty(this.StaticRecords);
                 default:
-                    if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)185) {
+                    if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.CustomProperties) {
                         return Collections.IsEmpty(this.CustomProperties);
                     }
                     return base.ChildCollectionIsEmpty(collectionIndex);
@@ -382,13 +382,13 @@ namespace ServiceStudio.Model {
         protected override void InnerLoadChildren(ServiceStudio.Serialization.IXmlDeserializer loader) {
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(CustomPropertiesCollectionMetadata)) {
-                loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)185);
+                loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.CustomProperties);
             }
             if (loader.ShouldLoad(AttributesCollectionMetadata)) {
-                loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)54);
+                loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Attributes);
             }
             if (loader.ShouldLoad(StaticRecordsCollectionMetadata)) {
-                loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)56);
+                loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.StaticRecords);
             }
         }
         

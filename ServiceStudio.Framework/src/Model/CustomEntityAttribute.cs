@@ -1115,8 +1115,8 @@ namespace ServiceStudio.Model
 
         #region Collection Accessors
 
-        private const CollectionIndex CustomProperties_CollectionIndex = (CollectionIndex)185;
-        private const CollectionIndex Metadata_CollectionIndex = (CollectionIndex)398;
+        private const CollectionIndex CustomProperties_CollectionIndex = CollectionIndex.CustomProperties;
+        private const CollectionIndex Metadata_CollectionIndex = CollectionIndex.Metadata;
 
         #region CustomProperties Collection
 

@@ -373,7 +373,7 @@ namespace ServiceStudio.Model
             // The match must be a CustomService; the cast throws otherwise.
             var myMatch = (CustomService)this.Match.ForeignObject;
             // Properties the match marks as skipped keep their current order.
-            if (!Match.SkipProperty(/*<seodoc>Object#CustomProperties</seodoc>*/(CollectionIndex)185))
+            if (!Match.SkipProperty(/*<seodoc>Object#CustomProperties</seodoc>*/CollectionIndex.CustomProperties))
             {
                 var customPropertiesToOrderWith = this.CustomProperties;
                 // A null sequence is skipped, and a ChildMoved update is raised only when the
@@ -383,7 +383,7 @@ namespace ServiceStudio.Model
                     OnCollectionUpdate(CustomPropertiesCollectionMetadata, UpdateReason.ChildMoved, null, null);
                 }
             }
-            if (!Match.SkipProperty(/*<seodoc>Object#ExtendedProperties</seodoc>*/(CollectionIndex)108))
+            if (!Match.SkipProperty(/*<seodoc>Object#ExtendedProperties</seodoc>*/CollectionIndex.ExtendedProperties))
             {
                 var extendedPropertiesToOrderWith = this.ExtendedProperties;
                 if (extendedPropertiesToOrderWith != null && extendedPropertiesToOrderWith.MergeOrderWith(myMatch.ExtendedProperties))
@@ -391,7 +391,7 @@ namespace ServiceStudio.Model
                     OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved, null, null);
                 }
             }
-            if (!Match.SkipProperty(/*<seodoc>Object#Metadata</seodoc>*/(CollectionIndex)398))
+            if (!Match.SkipProperty(/*<seodoc>Object#Metadata</seodoc>*/CollectionIndex.Metadata))
             {
                 var metadataToOrderWith = this.Metadata;
                 if (metadataToOrderWith != null && metadataToOrderWith.MergeOrderWith(myMatch.Metadata))
@@ -424,31 +424,31 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case (CollectionIndex)185:
+                case CollectionIndex.CustomProperties:
                 {
                     return childKind == CustomProperty.Kind.Instance && childKind.IsAllowedIn(this);
                 }
-                case (CollectionIndex)180:
+                case CollectionIndex.CustomActions:
                 {
                     return childKind is CustomAction.Kind && childKind.IsAllowedIn(this);
                 }
-                case (CollectionIndex)181:
+                case CollectionIndex.CustomActionFlows:
                 {
                     return childKind is Flows.CustomActionFlow.Kind && childKind.IsAllowedIn(this);
                 }
-                case (CollectionIndex)182:
+                case CollectionIndex.CustomCallbackFlows:
                 {
                     return childKind is Flows.CustomCallbackFlow.Kind && childKind.IsAllowedIn(this);
                 }
-                case (CollectionIndex)183:
+                case CollectionIndex.CustomStructures:
                 {
                     return childKind is CustomStructure.Kind && childKind.IsAllowedIn(this);
                 }
-                case (CollectionIndex)108:
+                case CollectionIndex.ExtendedProperties:
                 {
                     return childKind == ExtendedProperty.Kind.Instance && childKind.IsAllowedIn(this);
                 }
-                case (CollectionIndex)398:
+                case CollectionIndex.Metadata:
                 {
                     return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                 }
@@ -465,25 +465,25 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case (CollectionIndex)185:
+                case CollectionIndex.CustomProperties:
                 {
                     return _customProperties;
                 }
-                case (CollectionIndex)180:
+                case CollectionIndex.CustomActions:
                 {
                     return _customActions;
                 }
-                case (CollectionIndex)181:
+                case CollectionIndex.CustomActionFlows:
                 {
                     return _customActionFlows;
                 }
-                case (CollectionIndex)182:
+                case CollectionIndex.CustomCallbackFlows:
                 {
                     return _customCallbackFlows;
                 }
                 // Callers that pass skipUnloadedObjects get the collection as it stands, possibly
                 // not yet loaded, and avoid triggering a load.
-                case (CollectionIndex)183:
+                case CollectionIndex.CustomStructures:
                 {
                     if (!skipUnloadedObjects)
                     {
@@ -491,11 +491,11 @@ namespace ServiceStudio.Model
                     }
                     return _customStructures;
                 }
-                case (CollectionIndex)108:
+                case CollectionIndex.ExtendedProperties:
                 {
                     return _extendedProperties;
                 }
-                case (CollectionIndex)398:
+                case CollectionIndex.Metadata:
                 {
                     return _metadata;
                 }
@@ -514,7 +514,7 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case (CollectionIndex)185:
+                case CollectionIndex.CustomProperties:
                 {
                     // When collections holding system objects are not feature-flagged as writable,
                     // a collection reached here must still be the read-only placeholder; otherwise
@@ -549,7 +549,7 @@ namespace ServiceStudio.Model
                     }
                     break;
                 }
-                case (CollectionIndex)180:
+                case CollectionIndex.CustomActions:
                 {
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
@@ -574,7 +574,7 @@ namespace ServiceStudio.Model
                     }
                     break;
                 }
-                case (CollectionIndex)181:
+                case CollectionIndex.CustomActionFlows:
                 {
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
@@ -597,7 +597,7 @@ namespace ServiceStudio.Model
                     }
                     break;
                 }
-                case (CollectionIndex)182:
+                case CollectionIndex.CustomCallbackFlows:
                 {
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
@@ -620,7 +620,7 @@ namespace ServiceStudio.Model
                     }
                     break;
                 }
-                case (CollectionIndex)183:
+                case CollectionIndex.CustomStructures:
                 {
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
@@ -645,7 +645,7 @@ namespace ServiceStudio.Model
                     }
                     break;
                 }
-                case (CollectionIndex)108:
+                case CollectionIndex.ExtendedProperties:
                 {
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
@@ -668,7 +668,7 @@ namespace ServiceStudio.Model
                     }
                     break;
                 }
-                case (CollectionIndex)398:
+                case CollectionIndex.Metadata:
                 {
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
@@ -703,34 +703,34 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case (CollectionIndex)185:
+                case CollectionIndex.CustomProperties:
                 {
                     return CustomProperties.IsEmpty();
                 }
-                case (CollectionIndex)180:
+                case CollectionIndex.CustomActions:
                 {
                     return CustomActions.IsEmpty();
                 }
-                case (CollectionIndex)181:
+                case CollectionIndex.CustomActionFlows:
                 {
                     return CustomActionFlows.IsEmpty();
                 }
-                case (CollectionIndex)182:
+                case CollectionIndex.CustomCallbackFlows:
                 {
                     return CustomCallbackFlows.IsEmpty();
                 }
                 // Structures are answered through the cache so asking whether they are empty does
                 // not force the lazy collection to load.
-                case (CollectionIndex)183:
+                case CollectionIndex.CustomStructures:
                 {
                     // The result is negated because the helper reports whether children exist.
                     return !CacheableCollectionHasChildren(() => { return _customStructures; }, CustomStructuresCollectionMetadata.Index);
                 }
-                case (CollectionIndex)108:
+                case CollectionIndex.ExtendedProperties:
                 {
                     return ExtendedProperties.IsEmpty();
                 }
-                case (CollectionIndex)398:
+                case CollectionIndex.Metadata:
                 {
                     return Metadata.IsEmpty();
                 }

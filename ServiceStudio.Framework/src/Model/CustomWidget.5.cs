@@ -96,19 +96,19 @@ namespace ServiceStudio.Model
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(CustomPropertiesCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)185);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.CustomProperties);
                 }
                 if (loader.ShouldLoad(ChildPlaceholdersCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)275);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ChildPlaceholders);
                 }
                 if (loader.ShouldLoad(EventHandlersCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)120);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.EventHandlers);
                 }
                 if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)108);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties);
                 }
             }
             #endregion
@@ -517,13 +517,13 @@ namespace ServiceStudio.Model
                         specificProperties = new List<IPropertyDescriptor>
                         {
                             NamePropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)185, "CustomProperties"),
-                            new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)120, "EventHandlers"),
-                            new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)108, "ExtendedProperties"),
+                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.CustomProperties, "CustomProperties"),
+                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.EventHandlers, "EventHandlers"),
+                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, "ExtendedProperties"),
                             CustomObjectImplKeyPropertyDescriptor,
                             EffectiveWidthPropertyDescriptor,
                             EffectiveMarginLeftPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)275, "ChildPlaceholders")
+                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ChildPlaceholders, "ChildPlaceholders")
                         };
                     }
                     return specificProperties;

@@ -680,23 +680,23 @@ namespace ServiceStudio.Model
 				// Each collection merges its order with the matching collection on the foreign
 				// object and raises ChildMoved only when MergeOrderWith reports a change. A null
 				// local sequence or a skipped property leaves that collection's order untouched.
-				if (!MergeExtensions.SkipProperty(Match, (CollectionIndex)185) && CustomProperties != null && CustomProperties.MergeOrderWith(custom_widget.CustomProperties))
+				if (!MergeExtensions.SkipProperty(Match, CollectionIndex.CustomProperties) && CustomProperties != null && CustomProperties.MergeOrderWith(custom_widget.CustomProperties))
 				{
 					OnCollectionUpdate(CustomPropertiesCollectionMetadata, UpdateReason.ChildMoved);
 				}
-				if (!MergeExtensions.SkipProperty(Match, (CollectionIndex)275) && ChildPlaceholders != null && ChildPlaceholders.MergeOrderWith(custom_widget.ChildPlaceholders))
+				if (!MergeExtensions.SkipProperty(Match, CollectionIndex.ChildPlaceholders) && ChildPlaceholders != null && ChildPlaceholders.MergeOrderWith(custom_widget.ChildPlaceholders))
 				{
 					OnCollectionUpdate(ChildPlaceholdersCollectionMetadata, UpdateReason.ChildMoved);
 				}
-				if (!MergeExtensions.SkipProperty(Match, (CollectionIndex)120) && EventHandlers != null && EventHandlers.MergeOrderWith(custom_widget.EventHandlers))
+				if (!MergeExtensions.SkipProperty(Match, CollectionIndex.EventHandlers) && EventHandlers != null && EventHandlers.MergeOrderWith(custom_widget.EventHandlers))
 				{
 					OnCollectionUpdate(EventHandlersCollectionMetadata, UpdateReason.ChildMoved);
 				}
-				if (!MergeExtensions.SkipProperty(Match, (CollectionIndex)385) && ExtendedEvents != null && ExtendedEvents.MergeOrderWith(custom_widget.ExtendedEvents))
+				if (!MergeExtensions.SkipProperty(Match, CollectionIndex.ExtendedEvents) && ExtendedEvents != null && ExtendedEvents.MergeOrderWith(custom_widget.ExtendedEvents))
 				{
 					OnCollectionUpdate(ExtendedEventsCollectionMetadata, UpdateReason.ChildMoved);
 				}
-				if (!MergeExtensions.SkipProperty(Match, (CollectionIndex)108) && this.ExtendedProperties != null && this.ExtendedProperties.MergeOrderWith(custom_widget.ExtendedProperties))
+				if (!MergeExtensions.SkipProperty(Match, CollectionIndex.ExtendedProperties) && this.ExtendedProperties != null && this.ExtendedProperties.MergeOrderWith(custom_widget.ExtendedProperties))
 				{
 					OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved);
 				}
@@ -730,15 +730,15 @@ namespace ServiceStudio.Model
 					// MergeSequencesOrder. A new child collection needs an entry in all three, and
 					// in ChildCollections, or it will be reported but never accept or yield
 					// children.
-					case (CollectionIndex)185:
+					case CollectionIndex.CustomProperties:
 						return childKind == AbstractObjectKind<CustomProperty.Kind>.Instance && childKind.IsAllowedIn(this);
-					case (CollectionIndex)275:
+					case CollectionIndex.ChildPlaceholders:
 						return childKind == AbstractNRWebWidgetKind<CustomPlaceholderWidget.Kind>.Instance && childKind.IsAllowedIn(this);
-					case (CollectionIndex)120:
+					case CollectionIndex.EventHandlers:
 						return childKind == NREvents.AbstractClientSideEventKind<global::ServiceStudio.Model.NRWebWidgetEvents.EventHandler.Kind>.Instance && childKind.IsAllowedIn(this);
-					case (CollectionIndex)385:
+					case CollectionIndex.ExtendedEvents:
 						return childKind == AbstractObjectKind<ExtendedEvent.Kind>.Instance && childKind.IsAllowedIn(this);
-					case (CollectionIndex)108:
+					case CollectionIndex.ExtendedProperties:
 						return childKind == AbstractExtendedPropertyKind<ExtendedProperty.Kind>.Instance && childKind.IsAllowedIn(this);
 					default:
 						// The Visible collection index comes from its property descriptor rather
@@ -758,15 +758,15 @@ namespace ServiceStudio.Model
 			{
 				switch (collectionIndex)
 				{
-					case (CollectionIndex)185:
+					case CollectionIndex.CustomProperties:
 						return _customProperties;
-					case (CollectionIndex)275:
+					case CollectionIndex.ChildPlaceholders:
 						return _childPlaceholders;
-					case (CollectionIndex)120:
+					case CollectionIndex.EventHandlers:
 						return _eventHandlers;
-					case (CollectionIndex)385:
+					case CollectionIndex.ExtendedEvents:
 						return _extendedEvents;
-					case (CollectionIndex)108:
+					case CollectionIndex.ExtendedProperties:
 						return _extendedProperties;
 					default:
 						if (collectionIndex == VisiblePropertyDescriptor.CollectionIndex)

@@ -362,7 +362,7 @@ namespace ServiceStudio.Model
             /// ChildrenWrapperPropertyDescriptor. Changing it breaks lookup of saved children.
             /// </summary>
             public static readonly CollectionMetadata OutputParametersCollectionMetadata = new CollectionMetadata(
-                (CollectionIndex)87,
+                CollectionIndex.OutputParameters,
                 "OutputParameters",
                 false,
                 false,
@@ -390,7 +390,7 @@ namespace ServiceStudio.Model
             /// SaveChildren saves it with SaveChild instead of as a list.
             /// </summary>
             public static readonly CollectionMetadata OnAfterFetchCollectionMetadata = new CollectionMetadata(
-                (CollectionIndex)384,
+                CollectionIndex.OnAfterFetch,
                 "OnAfterFetch",
                 false,
                 false,
@@ -417,7 +417,7 @@ namespace ServiceStudio.Model
             /// The dependencies use index 405 and carry a null name.
             /// </summary>
             public static readonly CollectionMetadata ViewDataDependenciesCollectionMetadata = new CollectionMetadata(
-                            (CollectionIndex)405,
+                            CollectionIndex.ViewDataDependencies,
                             null,
                             false,
                             false,

@@ -189,7 +189,7 @@
 					if (specificProperties == null)
 					{
 						specificProperties = new System.Collections.Generic.List<IPropertyDescriptor>{SourcePropertyDescriptor,
-new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)43, "AttributesInPreview" )
+new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.AttributesInPreview, "AttributesInPreview" )
 };
 					}
 					

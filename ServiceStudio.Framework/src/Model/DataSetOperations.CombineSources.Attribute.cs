@@ -834,7 +834,7 @@ namespace ServiceStudio.Model
 
             AttributeSort match = (AttributeSort) Match.ForeignObject;
 
-            if (!Match.SkipProperty((CollectionIndex) 398) &&
+            if (!Match.SkipProperty(CollectionIndex.Metadata) &&
                 Metadata != null &&
                 Metadata.MergeOrderWith(match.Metadata))
             {
@@ -855,7 +855,7 @@ namespace ServiceStudio.Model
         }
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == (CollectionIndex)398)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             }
@@ -869,7 +869,7 @@ namespace ServiceStudio.Model
         }
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == (CollectionIndex)398)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return _metadata;
             }
@@ -888,7 +888,7 @@ namespace ServiceStudio.Model
         /// </summary>
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == (CollectionIndex)398)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
@@ -918,7 +918,7 @@ namespace ServiceStudio.Model
         }
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == (CollectionIndex)398)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return this.Metadata.IsEmpty();
             }
@@ -1138,13 +1138,13 @@ namespace ServiceStudio.Model
 
         private static readonly PropertyMetadata IsDynamicPropertyMetadata = new PropertyMetadata("IsDynamic", "IsDynamic", false, "false", true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
 
-        private static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        private static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
         private static readonly Func<AttributeSort, ServiceStudio.Expressions.AbstractExpression> _originalAttributeGetter = obj => obj._originalAttribute;
 
         private static readonly Action<AttributeSort, ServiceStudio.Expressions.AbstractExpression> _originalAttributeSetter = (obj, val) => obj._originalAttribute = val;
 
-        private static readonly CollectionMetadata OriginalAttributeCollectionMetadata = new CollectionMetadata((CollectionIndex)276, "Attribute", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+        private static readonly CollectionMetadata OriginalAttributeCollectionMetadata = new CollectionMetadata(CollectionIndex.OriginalAttribute, "Attribute", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
         #endregion
 
         #region OriginalAttribute
@@ -1163,7 +1163,7 @@ namespace ServiceStudio.Model
                           (obj) => obj.OriginalAttribute,
                           null,
                           null,
-                          (CollectionIndex)276,
+                          CollectionIndex.OriginalAttribute,
                           OriginalAttributePropertyMetadata,
                           false);
         #endregion
@@ -1327,7 +1327,7 @@ namespace ServiceStudio.Model
             }
             if (loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)398);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 
@@ -1435,7 +1435,7 @@ namespace ServiceStudio.Model
                         OriginalAttributePropertyDescriptor,
                         SortPropertyDescriptor,
                         IsDynamicPropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, nameof(Metadata)),
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, nameof(Metadata)),
                     };
                 }
                 return specificProperties;

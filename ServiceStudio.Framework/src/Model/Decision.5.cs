@@ -541,7 +541,7 @@ namespace ServiceStudio.Model
 				// Index 127 is the Flow collection, the same index given to FlowCollectionMetadata
 				// in the static constructor. Only the decision flow kind is accepted, and only
 				// where that kind allows itself under this node.
-				if(collectionIndex == (CollectionIndex)127)
+				if(collectionIndex == CollectionIndex.Flow)
 				{
 					return childKind == Flows.AbstractActivityNodeActionKind<Flows.Decision.Kind>.Instance && childKind.IsAllowedIn(this);
 				}
@@ -552,7 +552,7 @@ namespace ServiceStudio.Model
 			protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
 			{
 
-				if(collectionIndex == (CollectionIndex)127)
+				if(collectionIndex == CollectionIndex.Flow)
 				{
 					// Flow is a single reference presented as a sequence, so the collection holds
 					// at most one element.
@@ -565,7 +565,7 @@ namespace ServiceStudio.Model
 			public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
 			{
 
-				if(collectionIndex == (CollectionIndex)127)
+				if(collectionIndex == CollectionIndex.Flow)
 				{
 					// The collection counts as empty exactly when no flow is attached.
 					return Flow == null;

@@ -61,11 +61,11 @@ namespace ServiceStudio.Model
                 // The collection indexes give the child slots that hold each expression;
                 // AcceptsKindInCollection, TryGetChildCollection and GetExpression all route
                 // through them.
-                ContentCollectionMetadata = new CollectionMetadata((CollectionIndex)204, "FileContent",
+                ContentCollectionMetadata = new CollectionMetadata(CollectionIndex.Content, "FileContent",
                     false, false, false, true, false, false, false, null, null, false,
                     typeof(AbstractExpressionKind),
                     false, false, false, false, false, false, false, false, false, false);
-                FilenameCollectionMetadata = new CollectionMetadata((CollectionIndex)205, "FileName",
+                FilenameCollectionMetadata = new CollectionMetadata(CollectionIndex.Filename, "FileName",
                     false, false, false, true, false, false, false, null, null, false,
                     typeof(AbstractExpressionKind),
                     false, false, false, false, false, false, false, false, false, false);
@@ -76,11 +76,11 @@ namespace ServiceStudio.Model
                 ContentPropertyDescriptor = new ExpressionPropertyDescriptor<Download>(
                     new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "Content", "File Content", null, null,
                         false, false, false, true, true, false, false, obj => null, null),
-                    o => ContentPropertyMetadata, contentAccessor, null, null, (CollectionIndex)204, ContentPropertyMetadata, false);
+                    o => ContentPropertyMetadata, contentAccessor, null, null, CollectionIndex.Content, ContentPropertyMetadata, false);
                 FilenamePropertyDescriptor = new ExpressionPropertyDescriptor<Download>(
                     new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "Filename", "File Name", null, null,
                         false, false, false, true, true, false, false, obj => null, null),
-                    o => FilenamePropertyMetadata, filenameAccessor, null, null, (CollectionIndex)205, FilenamePropertyMetadata, false);
+                    o => FilenamePropertyMetadata, filenameAccessor, null, null, CollectionIndex.Filename, FilenamePropertyMetadata, false);
             }
 
             public Download(AbstractEntity parent) : this((IParent<AbstractNode>)parent)

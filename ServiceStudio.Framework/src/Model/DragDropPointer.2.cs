@@ -125,35 +125,35 @@ namespace ServiceStudio.Model
 				// passed to its ExpressionPropertyDescriptor below. For example, DragSourceTarget
 				// uses 254 in both places. The indices are not in field order: the folder names
 				// use 260/261, and the custom object kind uses 263.
-				DragSourceTargetCollectionMetadata = new CollectionMetadata((CollectionIndex)254, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				DragSourceTargetCollectionMetadata = new CollectionMetadata(CollectionIndex.DragSourceTarget, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 				
-				DragSourceTextPositionCollectionMetadata = new CollectionMetadata((CollectionIndex)257, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				DragSourceTextPositionCollectionMetadata = new CollectionMetadata(CollectionIndex.DragSourceTextPosition, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 				
-				DragSourceCustomObjectKindNameCollectionMetadata = new CollectionMetadata((CollectionIndex)263, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				DragSourceCustomObjectKindNameCollectionMetadata = new CollectionMetadata(CollectionIndex.DragSourceCustomObjectKindName, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 				
-				DragSourceFolderNameCollectionMetadata = new CollectionMetadata((CollectionIndex)260, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				DragSourceFolderNameCollectionMetadata = new CollectionMetadata(CollectionIndex.DragSourceFolderName, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 				
-				DropTargetTargetCollectionMetadata = new CollectionMetadata((CollectionIndex)255, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				DropTargetTargetCollectionMetadata = new CollectionMetadata(CollectionIndex.DropTargetTarget, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 				
-				DropTargetTextPositionCollectionMetadata = new CollectionMetadata((CollectionIndex)258, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				DropTargetTextPositionCollectionMetadata = new CollectionMetadata(CollectionIndex.DropTargetTextPosition, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 				
-				DropTargetFolderNameCollectionMetadata = new CollectionMetadata((CollectionIndex)261, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				DropTargetFolderNameCollectionMetadata = new CollectionMetadata(CollectionIndex.DropTargetFolderName, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 				
-				DropTargetXCollectionMetadata = new CollectionMetadata((CollectionIndex)264, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				DropTargetXCollectionMetadata = new CollectionMetadata(CollectionIndex.DropTargetX, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 				
-				DropTargetYCollectionMetadata = new CollectionMetadata((CollectionIndex)265, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				DropTargetYCollectionMetadata = new CollectionMetadata(CollectionIndex.DropTargetY, null, false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 				// Expression-valued descriptors get null for the setter and related arguments. The
 				// shown code edits these values only through the expression collection index,
 				// never through a direct assignment. Their default-value callback always returns
 				// null.
 				DragSourceTargetPropertyDescriptor = 
 					new ExpressionPropertyDescriptor<DragDropPointer>(
-					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)35, "DragSourceTarget", "Target", "ServiceStudio.Framework/Images/Expression.ico", "Drag Source", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), 
+					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "DragSourceTarget", "Target", "ServiceStudio.Framework/Images/Expression.ico", "Drag Source", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), 
 					    obj => DragSourceTargetPropertyMetadata,
 					    obj => obj.DragSourceTarget,
 					    null,
 					    null,
-					    (CollectionIndex)254,
+					    CollectionIndex.DragSourceTarget,
 					    DragSourceTargetPropertyMetadata,
 					    false
 					);
@@ -162,19 +162,19 @@ namespace ServiceStudio.Model
 				// differ per object.
 				DragSourceLocationPropertyDescriptor = 
 					new EnumPropertyDescriptor<DragDropPointer, BridaNia.Model.Implementation.Enumerations.PointerLocation>(
-					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)46, "DragSourceLocation", "Location", null, "Drag Source", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => (object) ((DragDropPointer)obj).DragSourceLocationDefaultValue, null),
+					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enumeration, "DragSourceLocation", "Location", null, "Drag Source", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => (object) ((DragDropPointer)obj).DragSourceLocationDefaultValue, null),
 					    obj => DragSourceLocationPropertyMetadata,
 					    obj => obj.DragSourceLocation,
 					    (obj, val) => {obj.DragSourceLocation = val;}
 					);
 				DragSourceTextPositionPropertyDescriptor = 
 					new ExpressionPropertyDescriptor<DragDropPointer>(
-					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)35, "DragSourceTextPosition", "Text Position", null, "Drag Source", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), 
+					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "DragSourceTextPosition", "Text Position", null, "Drag Source", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), 
 					    obj => DragSourceTextPositionPropertyMetadata,
 					    obj => obj.DragSourceTextPosition,
 					    null,
 					    null,
-					    (CollectionIndex)257,
+					    CollectionIndex.DragSourceTextPosition,
 					    DragSourceTextPositionPropertyMetadata,
 					    false
 					);
@@ -182,34 +182,34 @@ namespace ServiceStudio.Model
 				// category, so it is not grouped under "Drag Source".
 				DragSourceCustomObjectKindNamePropertyDescriptor = 
 					new ExpressionPropertyDescriptor<DragDropPointer>(
-					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)35, "DragSourceCustomObjectKindName", "Custom Object Kind", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), 
+					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "DragSourceCustomObjectKindName", "Custom Object Kind", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), 
 					    obj => DragSourceCustomObjectKindNamePropertyMetadata,
 					    obj => obj.DragSourceCustomObjectKindName,
 					    null,
 					    null,
-					    (CollectionIndex)263,
+					    CollectionIndex.DragSourceCustomObjectKindName,
 					    DragSourceCustomObjectKindNamePropertyMetadata,
 					    false
 					);
 				DragSourceFolderNamePropertyDescriptor = 
 					new ExpressionPropertyDescriptor<DragDropPointer>(
-					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)35, "DragSourceFolderName", "Folder Name", null, "Drag Source", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), 
+					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "DragSourceFolderName", "Folder Name", null, "Drag Source", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), 
 					    obj => DragSourceFolderNamePropertyMetadata,
 					    obj => obj.DragSourceFolderName,
 					    null,
 					    null,
-					    (CollectionIndex)260,
+					    CollectionIndex.DragSourceFolderName,
 					    DragSourceFolderNamePropertyMetadata,
 					    false
 					);
 				DropTargetTargetPropertyDescriptor = 
 					new ExpressionPropertyDescriptor<DragDropPointer>(
-					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)35, "DropTargetTarget", "Target", "ServiceStudio.Framework/Images/Expression.ico", "Drop Target", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), 
+					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "DropTargetTarget", "Target", "ServiceStudio.Framework/Images/Expression.ico", "Drop Target", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), 
 					    obj => DropTargetTargetPropertyMetadata,
 					    obj => obj.DropTargetTarget,
 					    null,
 					    null,
-					    (CollectionIndex)255,
+					    CollectionIndex.DropTargetTarget,
 					    DropTargetTargetPropertyMetadata,
 					    false
 					);
@@ -218,30 +218,30 @@ namespace ServiceStudio.Model
 				// applies.
 				DropTargetLocationPropertyDescriptor = 
 					new EnumPropertyDescriptor<DragDropPointer, BridaNia.Model.Implementation.Enumerations.PointerLocation>(
-					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)46, "DropTargetLocation", "Location", null, "Drop Target", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => (object) ((DragDropPointer)obj).DropTargetLocationDefaultValue, null),
+					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enumeration, "DropTargetLocation", "Location", null, "Drop Target", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => (object) ((DragDropPointer)obj).DropTargetLocationDefaultValue, null),
 					    obj => DropTargetLocationPropertyMetadata,
 					    obj => obj.DropTargetLocation,
 					    (obj, val) => {obj.DropTargetLocation = val;}
 					);
 				DropTargetTextPositionPropertyDescriptor = 
 					new ExpressionPropertyDescriptor<DragDropPointer>(
-					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)35, "DropTargetTextPosition", "Text Position", null, "Drop Target", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), 
+					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "DropTargetTextPosition", "Text Position", null, "Drop Target", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), 
 					    obj => DropTargetTextPositionPropertyMetadata,
 					    obj => obj.DropTargetTextPosition,
 					    null,
 					    null,
-					    (CollectionIndex)258,
+					    CollectionIndex.DropTargetTextPosition,
 					    DropTargetTextPositionPropertyMetadata,
 					    false
 					);
 				DropTargetFolderNamePropertyDescriptor = 
 					new ExpressionPropertyDescriptor<DragDropPointer>(
-					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)35, "DropTargetFolderName", "Folder Name", null, "Drop Target", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), 
+					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "DropTargetFolderName", "Folder Name", null, "Drop Target", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), 
 					    obj => DropTargetFolderNamePropertyMetadata,
 					    obj => obj.DropTargetFolderName,
 					    null,
 					    null,
-					    (CollectionIndex)261,
+					    CollectionIndex.DropTargetFolderName,
 					    DropTargetFolderNamePropertyMetadata,
 					    false
 					);
@@ -249,23 +249,23 @@ namespace ServiceStudio.Model
 				// whatever those expressions evaluate to.
 				DropTargetXPropertyDescriptor = 
 					new ExpressionPropertyDescriptor<DragDropPointer>(
-					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)35, "DropTargetX", "X", null, "Drop Target", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), 
+					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "DropTargetX", "X", null, "Drop Target", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), 
 					    obj => DropTargetXPropertyMetadata,
 					    obj => obj.DropTargetX,
 					    null,
 					    null,
-					    (CollectionIndex)264,
+					    CollectionIndex.DropTargetX,
 					    DropTargetXPropertyMetadata,
 					    false
 					);
 				DropTargetYPropertyDescriptor = 
 					new ExpressionPropertyDescriptor<DragDropPointer>(
-					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)35, "DropTargetY", "Y", null, "Drop Target", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), 
+					    new global::ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "DropTargetY", "Y", null, "Drop Target", false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), 
 					    obj => DropTargetYPropertyMetadata,
 					    obj => obj.DropTargetY,
 					    null,
 					    null,
-					    (CollectionIndex)265,
+					    CollectionIndex.DropTargetY,
 					    DropTargetYPropertyMetadata,
 					    false
 					);

@@ -347,19 +347,19 @@ namespace ServiceStudio.Model
             {
                 // This collection is loaded without recording a loaded flag. Only collections read
                 // through LoadCacheableChildren keep a flag.
-                loader.LoadChildren(this, (CollectionIndex)134);
+                loader.LoadChildren(this, CollectionIndex.JavaScript);
             }
 
             if (loader.ShouldLoad(InvisibleStyleSheetCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)137);
+                loader.LoadChildren(this, CollectionIndex.InvisibleStyleSheet);
             }
 
             if (loader.ShouldLoad(ProcessesCollectionMetadata))
             {
                 // The flag stores what LoadCacheableChildren returns. If ShouldLoad is false, the
                 // flag keeps the value it had before this call.
-                _processesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)124);
+                _processesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.Processes);
             }
 
             if (loader.ShouldLoad(WebFlowsCollectionMetadata))
@@ -367,251 +367,251 @@ namespace ServiceStudio.Model
                 // Each flag must be paired with the collection index used in the same call.
                 // Swapping indexes between calls would load children into the wrong collection
                 // while marking the wrong flag.
-                _webFlowsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)6);
+                _webFlowsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.WebFlows);
             }
 
             if (loader.ShouldLoad(NRWebFlowsCollectionMetadata))
             {
-                _nrWebFlowsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)371);
+                _nrWebFlowsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.NRWebFlows);
             }
 
             if (loader.ShouldLoad(SMSFlowsCollectionMetadata))
             {
-                _smsFlowsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)7);
+                _smsFlowsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.SMSFlows);
             }
 
             if (loader.ShouldLoad(UserActionsCollectionMetadata))
             {
-                _userActionsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)8);
+                _userActionsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.UserActions);
             }
 
             if (loader.ShouldLoad(ServiceAPIMethodsCollectionMetadata))
             {
-                _serviceAPIMethodsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)399);
+                _serviceAPIMethodsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.ServiceAPIMethods);
             }
 
             if (loader.ShouldLoad(ClientActionFlowsCollectionMetadata))
             {
-                _clientActionFlowsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)10);
+                _clientActionFlowsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.ClientActionFlows);
             }
 
             if (loader.ShouldLoad(SystemActionsCollectionMetadata))
             {
-                _systemActionsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)12);
+                _systemActionsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.SystemActions);
             }
 
             if (loader.ShouldLoad(SystemClientActionsCollectionMetadata))
             {
-                _systemClientActionsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)13);
+                _systemClientActionsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.SystemClientActions);
             }
 
             if (loader.ShouldLoad(WebServicesCollectionMetadata))
             {
-                _webServicesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)27);
+                _webServicesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.WebServices);
             }
 
             if (loader.ShouldLoad(WebReferencesCollectionMetadata))
             {
-                _webReferencesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)28);
+                _webReferencesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.WebReferences);
             }
 
             if (loader.ShouldLoad(EntitiesCollectionMetadata))
             {
-                _entitiesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)1);
+                _entitiesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.Entities);
             }
 
             if (loader.ShouldLoad(StructuresCollectionMetadata))
             {
-                _structuresIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)3);
+                _structuresIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.Structures);
             }
 
             if (loader.ShouldLoad(ClientVariablesCollectionMetadata))
             {
-                _clientVariablesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)14);
+                _clientVariablesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.ClientVariables);
             }
 
             if (loader.ShouldLoad(SessionVariablesCollectionMetadata))
             {
-                _sessionVariablesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)15);
+                _sessionVariablesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.SessionVariables);
             }
 
             if (loader.ShouldLoad(SitePropertiesCollectionMetadata))
             {
-                _sitePropertiesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)16);
+                _sitePropertiesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.SiteProperties);
             }
 
             if (loader.ShouldLoad(TimersCollectionMetadata))
             {
-                _timersIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)17);
+                _timersIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.Timers);
             }
 
             if (loader.ShouldLoad(RolesCollectionMetadata))
             {
-                _rolesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)18);
+                _rolesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.Roles);
             }
 
             if (loader.ShouldLoad(SystemRolesCollectionMetadata))
             {
                 // System roles are loaded without a flag, unlike the roles collection just above.
-                loader.LoadChildren(this, (CollectionIndex)19);
+                loader.LoadChildren(this, CollectionIndex.SystemRoles);
             }
 
             if (loader.ShouldLoad(UserExceptionsCollectionMetadata))
             {
-                _userExceptionsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)4);
+                _userExceptionsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.UserExceptions);
             }
 
             if (loader.ShouldLoad(RoleExceptionsCollectionMetadata))
             {
-                _roleExceptionsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)5);
+                _roleExceptionsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.RoleExceptions);
             }
 
             if (loader.ShouldLoad(ImagesCollectionMetadata))
             {
-                _imagesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)20);
+                _imagesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.Images);
             }
 
             if (loader.ShouldLoad(LocalesCollectionMetadata))
             {
-                _localesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)26);
+                _localesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.Locales);
             }
 
             if (loader.ShouldLoad(ResourcesCollectionMetadata))
             {
-                _resourcesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)21);
+                _resourcesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.Resources);
             }
 
             if (loader.ShouldLoad(ScriptsCollectionMetadata))
             {
-                _scriptsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)24);
+                _scriptsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.Scripts);
             }
 
             if (loader.ShouldLoad(ReferencesCollectionMetadata))
             {
-                _referencesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)29);
+                _referencesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.References);
             }
 
             if (loader.ShouldLoad(AnonymousStructuresCollectionMetadata))
             {
-                _anonymousStructuresIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)46);
+                _anonymousStructuresIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.AnonymousStructures);
             }
 
             if (loader.ShouldLoad(ListTypesCollectionMetadata))
             {
-                _listTypesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)49);
+                _listTypesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.ListTypes);
             }
 
             if (loader.ShouldLoad(EntityDiagramsCollectionMetadata))
             {
-                _entityDiagramsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)140);
+                _entityDiagramsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.EntityDiagrams);
             }
 
             if (loader.ShouldLoad(UserScriptActionsCollectionMetadata))
             {
-                _userScriptActionsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)143);
+                _userScriptActionsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.UserScriptActions);
             }
 
             if (loader.ShouldLoad(BuiltinScriptActionsCollectionMetadata))
             {
-                _builtinScriptActionsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)144);
+                _builtinScriptActionsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.BuiltinScriptActions);
             }
 
             if (loader.ShouldLoad(MetaEntitiesCollectionMetadata))
             {
-                _metaEntitiesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)145);
+                _metaEntitiesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.MetaEntities);
             }
 
             if (loader.ShouldLoad(TutorialsCollectionMetadata))
             {
-                _tutorialsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)146);
+                _tutorialsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.Tutorials);
             }
 
             if (loader.ShouldLoad(TutorialBlocksCollectionMetadata))
             {
-                _tutorialBlocksIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)147);
+                _tutorialBlocksIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.TutorialBlocks);
             }
 
             if (loader.ShouldLoad(ContextualTutorialsCollectionMetadata))
             {
-                _contextualTutorialsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)148);
+                _contextualTutorialsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.ContextualTutorials);
             }
 
             if (loader.ShouldLoad(ThemesCollectionMetadata))
             {
-                _themesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)153);
+                _themesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.Themes);
             }
 
             if (loader.ShouldLoad(NRThemesCollectionMetadata))
             {
-                _nrThemesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)375);
+                _nrThemesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.NRThemes);
             }
 
             if (loader.ShouldLoad(TestCasesCollectionMetadata))
             {
-                _testCasesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)158);
+                _testCasesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.TestCases);
             }
 
             if (loader.ShouldLoad(TestCaseFoldersCollectionMetadata))
             {
                 // Test case folders are loaded without a flag, unlike the test cases above them.
-                loader.LoadChildren(this, (CollectionIndex)159);
+                loader.LoadChildren(this, CollectionIndex.TestCaseFolders);
             }
 
             if (loader.ShouldLoad(TestStubsCollectionMetadata))
             {
-                _testStubsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)160);
+                _testStubsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.TestStubs);
             }
 
             if (loader.ShouldLoad(CustomClientsCollectionMetadata))
             {
-                _customClientsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)178);
+                _customClientsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.CustomClients);
             }
 
             if (loader.ShouldLoad(CustomServicesCollectionMetadata))
             {
-                _customServicesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)179);
+                _customServicesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.CustomServices);
             }
 
             if (loader.ShouldLoad(PreviousScreenCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)388);
+                loader.LoadChildren(this, CollectionIndex.PreviousScreen);
             }
 
             if (loader.ShouldLoad(SentinelCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)393);
+                loader.LoadChildren(this, CollectionIndex.Sentinel);
             }
 
             if (loader.ShouldLoad(ScriptDependenciesCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)25);
+                loader.LoadChildren(this, CollectionIndex.ScriptDependencies);
             }
 
             if (loader.ShouldLoad(EspaceConfigurationsCollectionMetadata))
             {
-                loader.LoadCacheableChildren(this, (CollectionIndex)274);
+                loader.LoadCacheableChildren(this, CollectionIndex.EspaceConfigurations);
             }
 
             if (loader.ShouldLoad(FoldersCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)401);
+                loader.LoadChildren(this, CollectionIndex.Folders);
             }
 
             if (loader.ShouldLoad(DatabaseViewsCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)403);
+                loader.LoadChildren(this, CollectionIndex.DatabaseViews);
             }
 
             // The initial metadata collection loads before the metadata collection. Changing the
             // order of these calls changes which collection is filled first.
             if (loader.ShouldLoad(InitialMetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)45);
+                loader.LoadChildren(this, CollectionIndex.InitialMetadata);
             }
 
             if (loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)398);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
 
         }

@@ -541,7 +541,7 @@ namespace ServiceStudio.Model
 
                 try
                 {
-                    Execute((CollectionIndex) 0, oml.GetESpaceXmlReader(),
+                    Execute(CollectionIndex.None, oml.GetESpaceXmlReader(),
                         () => eSpaceConstructor(this, oml, newKeyForClone), () =>
                         {
                             // The module's own attributes, elements and children (as every object is loaded,

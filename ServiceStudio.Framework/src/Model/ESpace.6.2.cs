@@ -61,12 +61,12 @@ namespace ServiceStudio.Model
             #endregion
 
             private readonly static HashSet<CollectionIndex> dontSerialize = new HashSet<CollectionIndex>() {
-                (CollectionIndex)123,
-                (CollectionIndex)52,
-                (CollectionIndex)81,
-                (CollectionIndex)79,
-                (CollectionIndex)125,
-                (CollectionIndex)129
+                CollectionIndex.TextResources,
+                CollectionIndex.EntityActions,
+                CollectionIndex.RoleActions,
+                CollectionIndex.TimerActions,
+                CollectionIndex.ProcessActions,
+                CollectionIndex.ActivityActions
             };
         }
         #endregion

@@ -38,7 +38,7 @@ namespace ServiceStudio.Model
                     isUnregisteredESpace, 
                     false, 
                     false, 
-                    newKey ?? Kind.Instance.NewKey(null, (CollectionIndex)0), 
+                    newKey ?? Kind.Instance.NewKey(null, CollectionIndex.None), 
                     productKey, 
                     forceModifiedFlag, 
                     informationForESpaceUpgrade,

@@ -27,7 +27,7 @@ namespace ServiceStudio.Model
       /// This index is the one key used by every rows dispatch in this class: accepts, lookup,
       /// load, emptiness and merge.
       /// </summary>
-      private const CollectionIndex RowsCollectionIndex = (CollectionIndex)111;
+      private const CollectionIndex RowsCollectionIndex = CollectionIndex.Rows;
 
       #region Collections support: GetCollectionsThatMayHaveChildrenOfType<Type> + GetCollectionsThatMayHaveChildrenOfTypeDirectly
 

@@ -324,7 +324,7 @@ namespace ServiceStudio.Model
                             StylePropertyDescriptor,
                             DefaultCaptionStylePropertyDescriptor,
                             DefaultValueStylePropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor((CollectionIndex)111, "Rows")
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Rows, "Rows")
                         };
                     }
                     return specificProperties;

@@ -365,7 +365,7 @@ public sealed partial class EspaceConfigurations : AbstractObject, IIntermediate
 		// Sequence order is merged only when the metadata collection is not skipped for this match
 		// and exists locally. Listeners are notified only if MergeOrderWith reports that the order
 		// actually changed.
-		if (!MergeExtensions.SkipProperty(base.Match, (CollectionIndex)398) && Metadata != null && Metadata.MergeOrderWith(espaceConfigurations.Metadata))
+		if (!MergeExtensions.SkipProperty(base.Match, CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(espaceConfigurations.Metadata))
 		{
 			OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, ignoreChangeTracking: false);
 		}
@@ -382,7 +382,7 @@ public sealed partial class EspaceConfigurations : AbstractObject, IIntermediate
 
 	public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
 	{
-		if (collectionIndex == (CollectionIndex)398)
+		if (collectionIndex == CollectionIndex.Metadata)
 		{
 			if (childKind is AbstractMetadataKind)
 			{
@@ -395,7 +395,7 @@ public sealed partial class EspaceConfigurations : AbstractObject, IIntermediate
 
 	protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
 	{
-		if (collectionIndex == (CollectionIndex)398)
+		if (collectionIndex == CollectionIndex.Metadata)
 		{
 			return _metadata;
 		}
@@ -404,7 +404,7 @@ public sealed partial class EspaceConfigurations : AbstractObject, IIntermediate
 
 	internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
 	{
-		if (collectionIndex == (CollectionIndex)398)
+		if (collectionIndex == CollectionIndex.Metadata)
 		{
 			// Before load, the collection must be read-only. When the feature flag allows editable
 			// collections, it may instead be a collection able to hold system objects.
@@ -439,7 +439,7 @@ public sealed partial class EspaceConfigurations : AbstractObject, IIntermediate
 
 	public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
 	{
-		if (collectionIndex == (CollectionIndex)398)
+		if (collectionIndex == CollectionIndex.Metadata)
 		{
 			return Collections.IsEmpty((ISSCollection<AbstractMetadata>)Metadata);
 		}
@@ -518,7 +518,7 @@ public sealed partial class EspaceConfigurations : AbstractObject, IIntermediate
 		{
 			obj._metadata = val;
 		};
-		MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+		MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 		Func<EspaceConfigurations, string> valueGetter = (EspaceConfigurations obj) => obj.Value;
 		Action<EspaceConfigurations, string> valueSetter = delegate(EspaceConfigurations obj, string val)
 		{
@@ -611,7 +611,7 @@ public sealed partial class EspaceConfigurations : AbstractObject, IIntermediate
 		base.InnerLoadChildren(loader);
 		if (loader.ShouldLoad(MetadataCollectionMetadata))
 		{
-			loader.LoadChildren(this, (CollectionIndex)398);
+			loader.LoadChildren(this, CollectionIndex.Metadata);
 		}
 	}
 
@@ -680,7 +680,7 @@ public sealed partial class EspaceConfigurations : AbstractObject, IIntermediate
 		{
 			if (specificProperties == null)
 			{
-				specificProperties = new List<IPropertyDescriptor> { ValuePropertyDescriptor, HasSyntaxErrorsPropertyDescriptor, new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata") };
+				specificProperties = new List<IPropertyDescriptor> { ValuePropertyDescriptor, HasSyntaxErrorsPropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata") };
 			}
 			return specificProperties;
 		}

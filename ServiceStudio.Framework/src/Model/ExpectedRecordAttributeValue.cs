@@ -68,7 +68,7 @@ namespace ServiceStudio.Model
         /// to refer to the same slot.
         /// </summary>
         public static readonly CollectionMetadata ValueCollectionMetadata = new CollectionMetadata(
-            /* index                           */ (CollectionIndex)198,
+            /* index                           */ CollectionIndex.Value,
             /* name                            */ "Value",
             /* IsOrdered                       */ false,
             /* IsOrderedForPersistence         */ false,
@@ -123,7 +123,7 @@ namespace ServiceStudio.Model
                 /* getter                  */ obj => obj.Value,
                 /* namedConstants          */ null,
                 /* optionalConstants       */ null,
-                /* mappedCollectionIndex   */ (CollectionIndex)198,
+                /* mappedCollectionIndex   */ CollectionIndex.Value,
                 /* associatedProperty      */ ExpectedRecordAttributeValue.ValuePropertyMetadata
         );
         #endregion

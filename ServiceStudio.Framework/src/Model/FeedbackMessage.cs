@@ -96,9 +96,9 @@ namespace ServiceStudio.Model
 
       #region CollectionMetadata
 
-      public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+      public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
-      public static readonly CollectionMetadata MessageCollectionMetadata = new CollectionMetadata((CollectionIndex)354, "Message", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+      public static readonly CollectionMetadata MessageCollectionMetadata = new CollectionMetadata(CollectionIndex.Message, "Message", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
       #endregion //CollectionMetadata
 
@@ -117,7 +117,7 @@ namespace ServiceStudio.Model
         obj => obj.Message,
         null,
         null,
-        (CollectionIndex)354,
+        CollectionIndex.Message,
         MessagePropertyMetadata,
         false);
 
@@ -210,7 +210,7 @@ namespace ServiceStudio.Model
         // Index 398 is the metadata collection's index, which is the same value passed to
         // MetadataCollectionMetadata. Nothing is reordered when the property is skipped or the
         // sequence is null.
-        if (!Match.SkipProperty((CollectionIndex)398) && Metadata != null)
+        if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null)
         {
           // A collection event is raised only when merging actually changed the order.
           if (Metadata.MergeOrderWith(foreignObject.Metadata))
@@ -237,7 +237,7 @@ namespace ServiceStudio.Model
       {
         // Index 398 is the metadata collection. Only metadata kinds that are allowed in this
         // object are accepted there.
-        if (collectionIndex == (CollectionIndex)398)
+        if (collectionIndex == CollectionIndex.Metadata)
         {
           return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
         }
@@ -252,7 +252,7 @@ namespace ServiceStudio.Model
 
       protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
       {
-        if (collectionIndex == (CollectionIndex)398)
+        if (collectionIndex == CollectionIndex.Metadata)
         {
           return _metadata;
         }
@@ -268,7 +268,7 @@ namespace ServiceStudio.Model
       }
       internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
       {
-	      if (collectionIndex == (CollectionIndex)398)
+	      if (collectionIndex == CollectionIndex.Metadata)
 	      {
 		      // When the feature flag is off, the placeholder must still be read-only at this
 		      // point. When it is on, a writable collection is also accepted if its index may hold
@@ -310,7 +310,7 @@ namespace ServiceStudio.Model
 
 		  public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
       {
-        if (collectionIndex == (CollectionIndex)398)
+        if (collectionIndex == CollectionIndex.Metadata)
         {
           return Metadata.IsEmpty();
         }
@@ -724,7 +724,7 @@ namespace ServiceStudio.Model
         if (loader.ShouldLoad(MetadataCollectionMetadata))
         {
           // Index 398 is the metadata collection.
-          loader.LoadChildren(this, (CollectionIndex)398);
+          loader.LoadChildren(this, CollectionIndex.Metadata);
         }
 
         #endregion // Metadata

@@ -588,7 +588,7 @@ public sealed partial class Filter : AbstractObject,
     {
         // Index 398 is the metadata collection. It accepts metadata kinds allowed here, while the
         // condition slot accepts expression kinds.
-        if (collectionIndex == (CollectionIndex)398)
+        if (collectionIndex == CollectionIndex.Metadata)
             return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
         
         if (collectionIndex == ConditionPropertyDescriptor.CollectionIndex)
@@ -597,7 +597,7 @@ public sealed partial class Filter : AbstractObject,
     }
     protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
     {
-        if (collectionIndex == (CollectionIndex)398)
+        if (collectionIndex == CollectionIndex.Metadata)
             return _metadata;
         if (collectionIndex == ConditionPropertyDescriptor.CollectionIndex)
             return Condition.ToSSSequence();
@@ -608,7 +608,7 @@ public sealed partial class Filter : AbstractObject,
     {
         base.MergeSequencesOrder();
         Filter foreignFilter = (Filter)Match.ForeignObject;
-        if (!Match.SkipProperty((CollectionIndex)398) && Metadata != null && Metadata.MergeOrderWith(foreignFilter.Metadata))
+        if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(foreignFilter.Metadata))
         {
             OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
         }
@@ -621,7 +621,7 @@ public sealed partial class Filter : AbstractObject,
     /// </summary>
     internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
     {
-        if (collectionIndex == (CollectionIndex)398/*Metadata*/)
+        if (collectionIndex == CollectionIndex.Metadata/*Metadata*/)
         {
             if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
             {
@@ -653,7 +653,7 @@ public sealed partial class Filter : AbstractObject,
 
     public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
     {
-        if (collectionIndex == (CollectionIndex)398) /*Metadata*/
+        if (collectionIndex == CollectionIndex.Metadata) /*Metadata*/
             return Metadata.IsEmpty();
 
         if (collectionIndex == ConditionPropertyDescriptor.CollectionIndex)
@@ -883,7 +883,7 @@ public sealed partial class Filter : AbstractObject,
             loader.LoadChildren(this, ConditionPropertyDescriptor.CollectionIndex);
         
         if (loader.ShouldLoad(MetadataCollectionMetadata))
-            loader.LoadChildren(this, (CollectionIndex)398);
+            loader.LoadChildren(this, CollectionIndex.Metadata);
     }
 
     public override void SaveChildren(IXmlSerializer saver)
@@ -1010,7 +1010,7 @@ public sealed partial class Filter : AbstractObject,
                 specificProperties = new List<IPropertyDescriptor>
                 {
                     ConditionPropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata")
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                 };
             }
             return specificProperties;

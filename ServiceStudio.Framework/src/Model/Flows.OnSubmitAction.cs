@@ -32,14 +32,14 @@ namespace ServiceStudio.Model
                 DescriptionPropertyMetadata = new PropertyMetadata("Description", "Description", true, string.Empty, true, false,
                                                                    false, false, true, false, false, false, false, false, false, false, false, false, null);
 
-                LocalVariablesCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)86,
+                LocalVariablesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.LocalVariables,
                                                                       "LocalVariables",
                                                                       false, false, true, false, true, true, false,
                                                                       null,
                                                                       "All", false, typeof(Model.Variables.LocalVariable.Kind),
                                                                       false, false, false, false, true, false, false, false, false, false);
                 DescriptionPropertyDescriptor = new Model.PropertyDescriptors.DescriptionPropertyDescriptor<Flows.OnSubmitAction>(
-                  new Model.PropertyDescriptors.PropertyDescriptorInfo((PropertyType)22, "Description", "Description", null, null,
+                  new Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Description, "Description", "Description", null, null,
                                                                        false, false, false, true, true, true, false, obj => null, null),
                   o => DescriptionPropertyMetadata,
                   delegate(Flows.OnSubmitAction obj) { return obj.Description; },
@@ -126,7 +126,7 @@ namespace ServiceStudio.Model
                 // Children are loaded only when the loader allows it. Otherwise the collection
                 // keeps its current content, possibly the empty placeholder.
                 if (loader.ShouldLoad(Flows.OnSubmitAction.LocalVariablesCollectionMetadata))
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)86);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.LocalVariables);
             }
 
             public override void SaveChildren(IXmlSerializer saver)
@@ -157,7 +157,7 @@ namespace ServiceStudio.Model
 
                 // A ChildMoved update is raised only if the merge actually reordered the list, and
                 // not when the property is skipped.
-                if (!Match.SkipProperty((BridaNia.Model.Implementation.CollectionIndex)86) && this.LocalVariables != null) {
+                if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.LocalVariables) && this.LocalVariables != null) {
                     if (this.LocalVariables.MergeOrderWith(foreignOnSubmitAction.LocalVariables))
                         this.OnCollectionUpdate(Flows.OnSubmitAction.LocalVariablesCollectionMetadata, UpdateReason.ChildMoved);
                 }
@@ -183,7 +183,7 @@ namespace ServiceStudio.Model
             {
                 // Collection index 86 is the local-variables collection. Every other index goes to
                 // the base class.
-                if (collectionIndex != (BridaNia.Model.Implementation.CollectionIndex)86)
+                if (collectionIndex != BridaNia.Model.Implementation.CollectionIndex.LocalVariables)
                     return base.AcceptsKindInCollection(collectionIndex, childKind);
 
                 // Only the local-variable kind is accepted here, and even then only if the kind
@@ -196,7 +196,7 @@ namespace ServiceStudio.Model
 
             protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex != (BridaNia.Model.Implementation.CollectionIndex)86)
+                if (collectionIndex != BridaNia.Model.Implementation.CollectionIndex.LocalVariables)
                     return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
                 // This may return the shared empty placeholder rather than a writable sequence.
                 return _localVariables;
@@ -204,7 +204,7 @@ namespace ServiceStudio.Model
 
             internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex != (BridaNia.Model.Implementation.CollectionIndex)86) {
+                if (collectionIndex != BridaNia.Model.Implementation.CollectionIndex.LocalVariables) {
                     base.InitializeCollectionDuringLoad(collectionIndex, capacity);
                 }
                 else {
@@ -242,7 +242,7 @@ namespace ServiceStudio.Model
             {
                 // The placeholder counts as empty, so this is true before any child has been
                 // added.
-                if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)86)
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.LocalVariables)
                     return Collections.IsEmpty(LocalVariables);
 
                 return base.ChildCollectionIsEmpty(collectionIndex);
@@ -583,7 +583,7 @@ namespace ServiceStudio.Model
                     if (specificProperties == null) {
                         specificProperties = new List<IPropertyDescriptor> {
                             DescriptionPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)86, "LocalVariables")
+                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.LocalVariables, "LocalVariables")
                         };
                     }
                     return specificProperties;

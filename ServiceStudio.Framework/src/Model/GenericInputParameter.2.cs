@@ -308,8 +308,8 @@ namespace ServiceStudio.Model {
                   LastModifiedDatePropertyDescriptor,
                   LastMergedByPropertyDescriptor,
                   LastMergedDatePropertyDescriptor,
-                  ((IPropertyDescriptor)new ChildrenWrapperPropertyDescriptor((CollectionIndex)157, "TestAttributeValues")),
-                  ((IPropertyDescriptor)new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata"))  };
+                  ((IPropertyDescriptor)new ChildrenWrapperPropertyDescriptor(CollectionIndex.TestAttributeValues, "TestAttributeValues")),
+                  ((IPropertyDescriptor)new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"))  };
             }
             return specificProperties;
          }

@@ -377,13 +377,13 @@ namespace ServiceStudio.Model {
 			// -----------------------------------------------------------------
 
 			public static readonly CollectionMetadata SourceCollectionMetadata =
-				new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)314, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Source, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 			/// <summary>
 			/// This index must stay equal to the one passed to CustomLabelPropertyDescriptor, for
 			/// the same reason as for Source.
 			/// </summary>
 			public static readonly CollectionMetadata CustomLabelCollectionMetadata =
-				new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)266, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.CustomLabel, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
 			// -----------------------------------------------------------------
 			// Property Descriptors ([0] - SourcePropertyDescriptor, [1] - CustomLabelPropertyDescriptor)
@@ -391,11 +391,11 @@ namespace ServiceStudio.Model {
 
 			public static readonly ExpressionPropertyDescriptor<ServiceStudio.Model.TutorialWidgets.Icon> SourcePropertyDescriptor =
 				new ExpressionPropertyDescriptor<ServiceStudio.Model.TutorialWidgets.Icon>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)(35), "Source", "Source", null, null, false, false, false, true, true, false, false,
-								(obj) => { return null; }, null), propertyObj => SourcePropertyMetadata, propertyObj => propertyObj.Source, null, null, (BridaNia.Model.Implementation.CollectionIndex)314, SourcePropertyMetadata, false);
+								(obj) => { return null; }, null), propertyObj => SourcePropertyMetadata, propertyObj => propertyObj.Source, null, null, BridaNia.Model.Implementation.CollectionIndex.Source, SourcePropertyMetadata, false);
 
 			public static readonly ExpressionPropertyDescriptor<ServiceStudio.Model.TutorialWidgets.Icon> CustomLabelPropertyDescriptor =
 				new ExpressionPropertyDescriptor<ServiceStudio.Model.TutorialWidgets.Icon>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)(35), "CustomLabel", "Custom Label", null, null, false, false, false, true, true, true, false,
-								(obj) => { return null; }, null), propertyObj => CustomLabelPropertyMetadata, propertyObj => propertyObj.CustomLabel, null, null, (BridaNia.Model.Implementation.CollectionIndex)266, CustomLabelPropertyMetadata, false);
+								(obj) => { return null; }, null), propertyObj => CustomLabelPropertyMetadata, propertyObj => propertyObj.CustomLabel, null, null, BridaNia.Model.Implementation.CollectionIndex.CustomLabel, CustomLabelPropertyMetadata, false);
 
 			// -----------------------------------------------------------------
 			// Constructors

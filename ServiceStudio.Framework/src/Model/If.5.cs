@@ -456,10 +456,10 @@ namespace ServiceStudio.Model
                 _conditionSetter = ((obj, val) => obj._condition = val); ;
                 // Collection indices 200 and 114 identify Condition and Branches in serialization
                 // and lookup, so they must stay stable and distinct.
-                ConditionCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)200, "Condition", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+                ConditionCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Condition, "Condition", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
                 // Only Branches is a child sequence of IfBranch kinds; Condition holds expression
                 // kinds.
-                BranchesCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)114, "Branches", false, false, true, false, false, false, false, null, "All", false, typeof(SMSWidgets.IfBranch.Kind), false, false, false, false, false, false, false, false, false, false);
+                BranchesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Branches, "Branches", false, false, true, false, false, false, false, null, "All", false, typeof(SMSWidgets.IfBranch.Kind), false, false, false, false, false, false, false, false, false, false);
 
                 Func<If, ServiceStudio.Expressions.AbstractExpression>  conditionDelegate        = (If obj) => (obj.Condition);
                 Func<If, BridaNia.Model.Implementation.Enumerations.DesignMode>  designModeGetter = (If obj) => (obj.DesignMode);

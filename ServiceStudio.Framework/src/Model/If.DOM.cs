@@ -714,7 +714,7 @@ namespace ServiceStudio.Model
                 // Order merging is skipped when the match says to skip the branches collection or
                 // when there is no branches collection; a change notice is raised only when the
                 // merge reports that the order changed.
-                if (((!this.Match.SkipProperty((CollectionIndex)114)) && (this.Branches != null)) && this.Branches.MergeOrderWith(other.Branches))
+                if (((!this.Match.SkipProperty(CollectionIndex.Branches)) && (this.Branches != null)) && this.Branches.MergeOrderWith(other.Branches))
                 {
                     this.OnCollectionUpdate(BranchesCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
                 }
@@ -744,7 +744,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                if (collectionIndex == (CollectionIndex)114)
+                if (collectionIndex == CollectionIndex.Branches)
                 {
                     return (Object.ReferenceEquals(childKind, ServiceStudio.Model.AbstractServerWebWidgetKind<MODEL.WebWidgets.IfBranch.Kind>.Instance) && childKind.IsAllowedIn(this));
                 }
@@ -760,7 +760,7 @@ namespace ServiceStudio.Model
 
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == (CollectionIndex)114)
+                if (collectionIndex == CollectionIndex.Branches)
                 {
                     return _branches;
                 }
@@ -780,7 +780,7 @@ namespace ServiceStudio.Model
 
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == (CollectionIndex)114)
+                if (collectionIndex == CollectionIndex.Branches)
                 {
                     // With the feature flag off, the branches collection must already be read-only
                     // when loading starts; with it on, a writable collection is accepted only if
@@ -820,7 +820,7 @@ namespace ServiceStudio.Model
 
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex == (CollectionIndex)114)
+                if (collectionIndex == CollectionIndex.Branches)
                 {
                     return this.Branches.IsEmpty();
                 }

@@ -63,7 +63,7 @@ public static partial class SMSWidgets
                 loader.LoadChildren(this, ConditionPropertyDescriptor.CollectionIndex);
             
             if (loader.ShouldLoad(BranchesCollectionMetadata))
-                loader.LoadChildren(this, (CollectionIndex)114);
+                loader.LoadChildren(this, CollectionIndex.Branches);
         }
 
         public override void SaveChildren(IXmlSerializer saver)
@@ -199,7 +199,7 @@ public static partial class SMSWidgets
                     {
                         ConditionPropertyDescriptor,
                         DesignModePropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor((CollectionIndex)114, "Branches")
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Branches, "Branches")
                     };
                 }
                 return specificProperties;
@@ -471,7 +471,7 @@ public static partial class SMSWidgets
             // The order is merged only when the property is not skipped and the local sequence
             // exists. The update event is raised only when MergeOrderWith reports a change, so an
             // unchanged order sends no ChildMoved notification.
-            if (!Match.SkipProperty((CollectionIndex)112) && ChildWidgets != null && ChildWidgets.MergeOrderWith(expected.ChildWidgets)) OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved);
+            if (!Match.SkipProperty(CollectionIndex.ChildWidgets) && ChildWidgets != null && ChildWidgets.MergeOrderWith(expected.ChildWidgets)) OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved);
         }
 
         #region ChildCollections
@@ -496,7 +496,7 @@ public static partial class SMSWidgets
         {
             switch(collectionIndex)
             {
-                case (CollectionIndex)112:
+                case CollectionIndex.ChildWidgets:
                     // Only top-level widget kinds are accepted here, and each kind still gets the
                     // final say through IsAllowedIn.
                     return childKind is AbstractTopLevelWidgetKind && childKind.IsAllowedIn(this);
@@ -513,7 +513,7 @@ public static partial class SMSWidgets
         {
             switch (collectionIndex)
             {
-                case (CollectionIndex)112:
+                case CollectionIndex.ChildWidgets:
                     return _childWidgets;
                 default:
                     return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -527,7 +527,7 @@ public static partial class SMSWidgets
         {
             switch(collectionIndex)
             {
-                case (CollectionIndex)112:
+                case CollectionIndex.ChildWidgets:
                     
                     // During load this collection is expected to still be read-only. When the
                     // feature flag lets collections holding system objects stay writable, a
@@ -565,7 +565,7 @@ public static partial class SMSWidgets
         {
             switch(collectionIndex)
             {
-                case (CollectionIndex)112:
+                case CollectionIndex.ChildWidgets:
                     return ChildWidgets.IsEmpty();
                 default:
                     return base.ChildCollectionIsEmpty(collectionIndex);            }
@@ -663,7 +663,7 @@ public static partial class SMSWidgets
         /// The index 112 here is the one the switch statements and the property descriptor use for
         /// this collection. They must stay in step.
         /// </summary>
-        public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata((CollectionIndex)112, "Widgets", false, false, true, false, false, false, false, null, "All", false, typeof(AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
+        public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.ChildWidgets, "Widgets", false, false, true, false, false, false, false, null, "All", false, typeof(AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
         #region Serialization
 
         public IfBranch(IUndoDeserializer reader) : base(reader)
@@ -691,7 +691,7 @@ public static partial class SMSWidgets
             base.InnerLoadChildren(loader);
 
             if (loader.ShouldLoad(ChildWidgetsCollectionMetadata))
-                loader.LoadChildren(this, (CollectionIndex)112);
+                loader.LoadChildren(this, CollectionIndex.ChildWidgets);
         }
 
         public override void SaveChildren(IXmlSerializer saver)
@@ -756,7 +756,7 @@ public static partial class SMSWidgets
                 {
                     specificProperties = new List<IPropertyDescriptor>
                     {
-                        new ChildrenWrapperPropertyDescriptor((CollectionIndex)112, "ChildWidgets")
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.ChildWidgets, "ChildWidgets")
                     };
                 }
                 return specificProperties;

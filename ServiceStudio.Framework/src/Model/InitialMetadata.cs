@@ -191,7 +191,7 @@ namespace ServiceStudio.Model
         /// This index identifies the metadata list in loading, saving, merging and child lookup. It
         /// must stay the same value in every one of them.
         /// </summary>
-        const CollectionIndex MetadataCollectionIndex = (CollectionIndex)398;
+        const CollectionIndex MetadataCollectionIndex = CollectionIndex.Metadata;
 
         static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(MetadataCollectionIndex, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, false, false, false, false, false, false);
 

@@ -516,11 +516,11 @@ namespace ServiceStudio.Model
             /// <summary>
             /// NullValue CollectionMetadata which contains collection specific metadata for the NullValue collection
             /// </summary>
-            public static readonly CollectionMetadata NullValueCollectionMetadata = new CollectionMetadata((CollectionIndex)226, "NullValue", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
+            public static readonly CollectionMetadata NullValueCollectionMetadata = new CollectionMetadata(CollectionIndex.NullValue, "NullValue", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
             /// <summary>
             /// NullValue Property Descriptor instance giving access to NullValue metadata and validation.
             /// </summary>
-            public static readonly WidgetNullValuePropertyDescriptor<Input> NullValuePropertyDescriptor = new WidgetNullValuePropertyDescriptor<Input>(new PropertyDescriptorInfo(PropertyType.WidgetNullValue, "NullValue", "Null Value", null, null, false, false, false, true, true, true, false, (Interfaces.IObject obj) => null), (Input o) => NullValuePropertyMetadata, (Input obj) => obj.NullValue, null, null, (CollectionIndex)226, NullValuePropertyMetadata);
+            public static readonly WidgetNullValuePropertyDescriptor<Input> NullValuePropertyDescriptor = new WidgetNullValuePropertyDescriptor<Input>(new PropertyDescriptorInfo(PropertyType.WidgetNullValue, "NullValue", "Null Value", null, null, false, false, false, true, true, true, false, (Interfaces.IObject obj) => null), (Input o) => NullValuePropertyMetadata, (Input obj) => obj.NullValue, null, null, CollectionIndex.NullValue, NullValuePropertyMetadata);
 
 		    private static Func<Input, AbstractExpression> _promptGetter = (Input obj) => obj._prompt;
             private static Action<Input, AbstractExpression> _promptSetter = (Input obj, AbstractExpression val) => obj._prompt = val;
@@ -532,11 +532,11 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Prompt CollectionMetadata which contains collection specific metadata for the Prompt collection
             /// </summary>
-            public static readonly CollectionMetadata PromptCollectionMetadata = new CollectionMetadata((CollectionIndex)268, "Prompt", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata PromptCollectionMetadata = new CollectionMetadata(CollectionIndex.Prompt, "Prompt", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
             /// <summary>
             /// Prompt Property Descriptor instance giving access to Prompt metadata and validation.
             /// </summary>
-            public static readonly ExpressionPropertyDescriptor<Input> PromptPropertyDescriptor = new ExpressionPropertyDescriptor<Input>(new PropertyDescriptorInfo(PropertyType.ShortText, "Prompt", "Prompt", null, null, false, false, false, true, true, true, false, (Interfaces.IObject obj) => null), (Input o) => PromptPropertyMetadata, (Input obj) => obj.Prompt, null, null, (CollectionIndex)268, PromptPropertyMetadata, true);
+            public static readonly ExpressionPropertyDescriptor<Input> PromptPropertyDescriptor = new ExpressionPropertyDescriptor<Input>(new PropertyDescriptorInfo(PropertyType.ShortText, "Prompt", "Prompt", null, null, false, false, false, true, true, true, false, (Interfaces.IObject obj) => null), (Input o) => PromptPropertyMetadata, (Input obj) => obj.Prompt, null, null, CollectionIndex.Prompt, PromptPropertyMetadata, true);
 
 	        /// <summary>
 	        /// Default values setter method.

@@ -637,7 +637,7 @@ namespace ServiceStudio.Model {
             var foreignObject = (InvisibleWebStyleSheet)Match!.ForeignObject;
 
             // Metadata
-            if (!Match.SkipProperty((CollectionIndex)398) && Metadata != null &&
+            if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null &&
                 Metadata.MergeOrderWith(foreignObject.Metadata))
             {
                 OnCollectionUpdate(
@@ -655,7 +655,7 @@ namespace ServiceStudio.Model {
 
         #region Collections metadata
         public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(
-                (CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false,
+                CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false,
                 typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
         public sealed override IEnumerable<CollectionMetadata> ChildCollections { get {
@@ -667,7 +667,7 @@ namespace ServiceStudio.Model {
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == (CollectionIndex)398) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 // Metadata children must be metadata kinds and must also accept this element as
                 // their parent.
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
@@ -682,7 +682,7 @@ namespace ServiceStudio.Model {
         {
             #region Metadata
 
-            if (collectionIndex == (CollectionIndex)398) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 return _metadata;
             }
 
@@ -697,7 +697,7 @@ namespace ServiceStudio.Model {
         {
             #region Metadata
 
-            if (collectionIndex == (CollectionIndex)398) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
                     // When this feature flag is on, the collection may already be writable, but
@@ -751,7 +751,7 @@ namespace ServiceStudio.Model {
         {
             #region Metadata
 
-            if (collectionIndex == (CollectionIndex)398) {
+            if (collectionIndex == CollectionIndex.Metadata) {
                 return Metadata.IsEmpty();
             }
 
@@ -978,7 +978,7 @@ namespace ServiceStudio.Model {
             base.InnerLoadChildren(loader);
             
             if(loader.ShouldLoad(MetadataCollectionMetadata)) {
-                loader.LoadChildren(this, (CollectionIndex)398);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
              
         }
@@ -1114,7 +1114,7 @@ namespace ServiceStudio.Model {
                 LastModifiedDatePropertyDescriptor,
                 LastMergedByPropertyDescriptor,
                 LastMergedDatePropertyDescriptor,
-                new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata")};
+                new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")};
                             }
                             return specificProperties;
                         }

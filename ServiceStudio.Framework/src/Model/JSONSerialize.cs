@@ -376,7 +376,7 @@ namespace ServiceStudio.Model
                 JSONSerialize inner = (JSONSerialize)Match.ForeignObject;
                 // The order of Metadata children is merged unless the merge chose to skip
                 // collection 398.
-                if (!Match.SkipProperty((CollectionIndex)398))
+                if (!Match.SkipProperty(CollectionIndex.Metadata))
                 {
                     // A collection-update event is raised only when merging actually moved
                     // children.
@@ -408,7 +408,7 @@ namespace ServiceStudio.Model
                 {
                     // Collection 398 holds metadata only; the Record slot holds expressions only,
                     // and each kind must also allow this parent.
-                    case ((CollectionIndex)398) :
+                    case (CollectionIndex.Metadata) :
                         return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                     case var index when index == RecordPropertyDescriptor.CollectionIndex :
                         return childKind is AbstractExpressionKind && childKind.IsAllowedIn(this);
@@ -422,7 +422,7 @@ namespace ServiceStudio.Model
             {
                 switch((CollectionIndex)collectionIndex)
                 {
-                    case (CollectionIndex)398 :
+                    case CollectionIndex.Metadata :
                         return _metadata;
 
                     case var index when index == RecordPropertyDescriptor.CollectionIndex :
@@ -438,7 +438,7 @@ namespace ServiceStudio.Model
             {
                 switch((CollectionIndex)collectionIndex)
                 {
-                    case (CollectionIndex)398 :
+                    case CollectionIndex.Metadata :
                         // Before loading, the existing collection must be read-only, or, when this
                         // feature flag is on, the index must be one that may contain system
                         // objects.
@@ -481,7 +481,7 @@ namespace ServiceStudio.Model
             {
                 switch((CollectionIndex)collectionIndex)
                 {
-                    case (CollectionIndex)398 :
+                    case CollectionIndex.Metadata :
                         return Metadata.IsEmpty();
 
                     case var index when index == RecordPropertyDescriptor.CollectionIndex :

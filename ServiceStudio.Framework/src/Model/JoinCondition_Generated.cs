@@ -33,8 +33,8 @@ namespace ServiceStudio.Model {
 		private static List<IPropertyDescriptor> inheritedProperties;
 		private static List<IPropertyDescriptor> propertyCollection;
 		#region Fields
-		private static readonly CollectionIndex MetadataIndex = (CollectionIndex)398;
-		private static readonly CollectionIndex ConditionIndex = (CollectionIndex)200;
+		private static readonly CollectionIndex MetadataIndex = CollectionIndex.Metadata;
+		private static readonly CollectionIndex ConditionIndex = CollectionIndex.Condition;
 
 		private ServiceStudio.Expressions.AbstractExpression _condition;
 		private DataSource _leftSource;

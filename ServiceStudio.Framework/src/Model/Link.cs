@@ -53,8 +53,8 @@ public static partial class WebWidgets
     public new static readonly CollectionMetadata ChildWidgetsCollectionMetadata;
     public static readonly CollectionMetadata OnClickCollectionMetadata;
     public static readonly ExpressionPropertyDescriptor<WebWidgets.Link> TitlePropertyDescriptor;
-    private const CollectionIndex ChildWidgetsIndex = (CollectionIndex)112;
-    private const CollectionIndex OnClickIndex = (CollectionIndex)113;
+    private const CollectionIndex ChildWidgetsIndex = CollectionIndex.ChildWidgets;
+    private const CollectionIndex OnClickIndex = CollectionIndex.OnClick;
     [DebuggerNonUserCode]
     public sealed override global::System.Collections.Generic.IEnumerable<CollectionMetadata> GetCollectionsThatMayHaveChildrenOfTypeDirectly<Type>()
     {
@@ -550,7 +550,7 @@ public static partial class WebWidgets
       // Index 112 identifies the Widgets collection. mustBeUnique means the same widget cannot
       // appear twice in it.
       ChildWidgetsCollectionMetadata = new CollectionMetadata(
-                                               /* index */  (CollectionIndex)112,
+                                               /* index */  CollectionIndex.ChildWidgets,
                                                  /* name */ "Widgets",
                             /* isPartOfIntermediateObject */  false,
                                           /* writableName */  false,
@@ -578,7 +578,7 @@ public static partial class WebWidgets
       // The click collection is auto-created on load. The instance constructors also create the
       // event through OnAfterInit.
       OnClickCollectionMetadata = new CollectionMetadata(
-                                               /* index */  (CollectionIndex)113,
+                                               /* index */  CollectionIndex.OnClick,
                                                  /* name */ nameof(OnClick),
                             /* isPartOfIntermediateObject */  false,
                                           /* writableName */  false,
@@ -611,7 +611,7 @@ public static partial class WebWidgets
       // Index 269 must match the index passed to TitlePropertyDescriptor below, because collection
       // lookups compare against the descriptor's CollectionIndex.
       TitleCollectionMetadata = new CollectionMetadata(
-                                       /* index */  (CollectionIndex)269,
+                                       /* index */  CollectionIndex.Title,
                                         /* name */  nameof(Title),
                     /* isPartOfIntermediateObject */  false,
                                   /* writableName */  false,
@@ -659,7 +659,7 @@ public static partial class WebWidgets
       titleGetter, 
       null, 
       null,
-      (CollectionIndex)269,
+      CollectionIndex.Title,
       TitlePropertyMetadata,
         /* isCollectionDependent */ false
                                   );;

@@ -157,10 +157,10 @@ namespace ServiceStudio.Model {
 				if (loader.ShouldLoad(ChildWidgetsCollectionMetadata)) {
 					// These numbers are collection indexes for ChildWidgets and
 					// ExtendedProperties. Changing them breaks loading of saved models.
-					loader.LoadChildren(this, (CollectionIndex)112);
+					loader.LoadChildren(this, CollectionIndex.ChildWidgets);
 				}
 				if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata)) {
-					loader.LoadChildren(this, (CollectionIndex)108);
+					loader.LoadChildren(this, CollectionIndex.ExtendedProperties);
 				}
 			}
 

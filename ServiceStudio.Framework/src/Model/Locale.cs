@@ -271,7 +271,7 @@ namespace ServiceStudio.Model
             var locale = (Locale)Match.ForeignObject;
             // Collection 398 is the metadata collection. Order is merged only when that collection
             // is not skipped and exists locally. A reorder reports ChildMoved.
-            if (!Match.SkipProperty((CollectionIndex)398) && this.Metadata != null && this.Metadata.MergeOrderWith(locale.Metadata))
+            if (!Match.SkipProperty(CollectionIndex.Metadata) && this.Metadata != null && this.Metadata.MergeOrderWith(locale.Metadata))
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
         }
 
@@ -281,7 +281,7 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case (CollectionIndex)398:
+                case CollectionIndex.Metadata:
                     // A metadata kind must also allow this locale as its parent.
                     return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                 default:
@@ -293,7 +293,7 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case (CollectionIndex)398: return this._metadata;
+                case CollectionIndex.Metadata: return this._metadata;
                 default: return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
             }
         }
@@ -302,7 +302,7 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case (CollectionIndex)398:
+                case CollectionIndex.Metadata:
                     // With the feature on, a collection that may hold system objects does not have
                     // to be read-only at this point. Otherwise it must still be the read-only
                     // placeholder set by the constructors.
@@ -342,7 +342,7 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case (CollectionIndex)398: return Metadata.IsEmpty();
+                case CollectionIndex.Metadata: return Metadata.IsEmpty();
                 default: return base.ChildCollectionIsEmpty(collectionIndex);
             }
         }
@@ -425,7 +425,7 @@ namespace ServiceStudio.Model
             FolderPropertyMetadata = new PropertyMetadata("Folder", "Folder", true, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
             _metadataGetter = obj => obj._metadata;
             _metadataSetter = (obj, val) => obj._metadata = val;
-            MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
             CulturePropertyDescriptor = new PropertyDescriptor<Locale, CultureInfo>(
                 new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Culture, "Culture", "Culture", null, null, false, false, false, false, false, false, false, obj => null, null),
                 o => CulturePropertyMetadata,
@@ -521,7 +521,7 @@ namespace ServiceStudio.Model
         {
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(MetadataCollectionMetadata))
-                loader.LoadChildren((AbstractObject)this, (CollectionIndex)398);
+                loader.LoadChildren((AbstractObject)this, CollectionIndex.Metadata);
         }
 
         public override void SaveChildren(IXmlSerializer saver)
@@ -661,7 +661,7 @@ namespace ServiceStudio.Model
                     {
                         CulturePropertyDescriptor,
                         FolderPropertyDescriptor,
-                        new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata")
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                     };
                 }
                 return specificProperties;

@@ -194,23 +194,23 @@ namespace ServiceStudio.Model
 		public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
 		public static readonly NamePropertyDescriptor<MetaEntity> NamePropertyDescriptor = new NamePropertyDescriptor<MetaEntity>(
-			new PropertyDescriptorInfo((PropertyType) 13, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null),
+			new PropertyDescriptorInfo(PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null),
 			o => NamePropertyMetadata, obj => obj.Name, (obj, val) => obj.SetName(val));
 
 		public static readonly ModelObjectPropertyDescriptor<MetaEntity, MetaEntityAttribute> IdentifierPropertyDescriptor = new ModelObjectPropertyDescriptor<MetaEntity, MetaEntityAttribute>(
-			new PropertyDescriptorInfo((PropertyType) 47, "Identifier", "Identifier", null, null, false, false, false, true, true, true, false, obj => null, null),
+			new PropertyDescriptorInfo(PropertyType.ObjectReference, "Identifier", "Identifier", null, null, false, false, false, true, true, true, false, obj => null, null),
 			o => IdentifierPropertyMetadata, obj => obj.Identifier, (obj, val) => obj.Identifier = val);
 
 		public static readonly BooleanPropertyDescriptor<MetaEntity> SkipCompoundTypesPropertyDescriptor = new BooleanPropertyDescriptor<MetaEntity>(
-			new PropertyDescriptorInfo((PropertyType) 1, "SkipCompoundTypes", "SkipCompoundTypes", null, null, false, false, false, false, false, false, false, obj => false, null),
+			new PropertyDescriptorInfo(PropertyType.Boolean, "SkipCompoundTypes", "SkipCompoundTypes", null, null, false, false, false, false, false, false, false, obj => false, null),
 			o => SkipCompoundTypesPropertyMetadata, obj => obj.SkipCompoundTypes, (obj, val) => obj.SkipCompoundTypes = val);
 
 		public static readonly BooleanPropertyDescriptor<MetaEntity> SkipEntityActionsPropertyDescriptor = new BooleanPropertyDescriptor<MetaEntity>(
-			new PropertyDescriptorInfo((PropertyType) 1, "SkipEntityActions", "SkipEntityActions", null, null, false, false, false, false, false, false, false, obj => ((MetaEntity) obj).SkipEntityActionsDefaultValue, null),
+			new PropertyDescriptorInfo(PropertyType.Boolean, "SkipEntityActions", "SkipEntityActions", null, null, false, false, false, false, false, false, false, obj => ((MetaEntity) obj).SkipEntityActionsDefaultValue, null),
 			o => SkipEntityActionsPropertyMetadata, obj => obj.SkipEntityActions, (obj, val) => obj.SkipEntityActions = val);
 
 		public static readonly ModelObjectPropertyDescriptor<MetaEntity, AbstractModelFolder> FolderPropertyDescriptor = new ModelObjectPropertyDescriptor<MetaEntity, AbstractModelFolder>(
-			new PropertyDescriptorInfo((PropertyType) 47, "Folder", "Folder", null, null, false, false, false, false, false, true, false, obj => null, null),
+			new PropertyDescriptorInfo(PropertyType.ObjectReference, "Folder", "Folder", null, null, false, false, false, false, false, true, false, obj => null, null),
 			o => FolderPropertyMetadata, obj => obj.Folder, (obj, val) => obj.Folder = val);
 
 		#endregion

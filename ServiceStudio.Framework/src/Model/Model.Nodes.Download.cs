@@ -390,7 +390,7 @@ namespace ServiceStudio.Model {
 					_saveToDiskSetter = (Nodes.Download obj, bool val) => obj._saveToDisk = val;
 
 				ContentCollectionMetadata = new CollectionMetadata(
-					(BridaNia.Model.Implementation.CollectionIndex)204,
+					BridaNia.Model.Implementation.CollectionIndex.Content,
 					 "FileConntent",
 					false,
 					false,
@@ -406,7 +406,7 @@ namespace ServiceStudio.Model {
 					false, false, false, false, false, false, false, false, false, false
 				);
 				FilenameCollectionMetadata = new CollectionMetadata(
-					(BridaNia.Model.Implementation.CollectionIndex)205,
+					BridaNia.Model.Implementation.CollectionIndex.Filename,
 					 "FileName",
 					false,
 					false,
@@ -422,7 +422,7 @@ namespace ServiceStudio.Model {
 					false, false, false, false, false, false, false, false, false, false
 				);
 				MimeTypeCollectionMetadata = new CollectionMetadata(
-					(BridaNia.Model.Implementation.CollectionIndex)206,
+					BridaNia.Model.Implementation.CollectionIndex.MimeType,
 					 "MimeType",
 					false,
 					false,
@@ -470,7 +470,7 @@ namespace ServiceStudio.Model {
 					contentGetter,
 					null,
 					null, collectionIndex: 
-						(BridaNia.Model.Implementation.CollectionIndex)204
+						BridaNia.Model.Implementation.CollectionIndex.Content
 					, propertyMetadata: ContentPropertyMetadata,
 					false
 				);
@@ -497,7 +497,7 @@ namespace ServiceStudio.Model {
 					filenameGetter,
 					null,
 					null, collectionIndex: 
-						(BridaNia.Model.Implementation.CollectionIndex)205
+						BridaNia.Model.Implementation.CollectionIndex.Filename
 					, propertyMetadata: FilenamePropertyMetadata,
 					false
 				);
@@ -526,7 +526,7 @@ namespace ServiceStudio.Model {
 					mimeTypeGetter,
 					null,
 					null, collectionIndex: 
-						(BridaNia.Model.Implementation.CollectionIndex)206
+						BridaNia.Model.Implementation.CollectionIndex.MimeType
 					, propertyMetadata: MimeTypePropertyMetadata,
 					false
 				);

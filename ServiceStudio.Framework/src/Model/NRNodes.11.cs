@@ -91,7 +91,7 @@ namespace ServiceStudio.Model
 						// The two wrapper descriptors expose child collections by collection
 						// index; the index and the name must keep naming the same collection or
 						// the grid will show the wrong children.
-						specificProperties = new System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> { NamePropertyDescriptor, DescriptionPropertyDescriptor, FixedURLPropertyDescriptor, new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)85, "InputParameters"), new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)398, "Metadata")};
+						specificProperties = new System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> { NamePropertyDescriptor, DescriptionPropertyDescriptor, FixedURLPropertyDescriptor, new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.InputParameters, "InputParameters"), new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata")};
 					}
 					return specificProperties;
 				}

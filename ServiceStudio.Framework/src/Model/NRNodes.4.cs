@@ -271,12 +271,12 @@ namespace ServiceStudio.Model {
                 // The order is merged only when the matcher does not skip this collection and the
                 // local sequence exists. A collection update is raised only when MergeOrderWith
                 // reports a change, so an unchanged order sends no ChildMoved notification.
-                if (!Match.SkipProperty((CollectionIndex)85) && InputParameters != null && InputParameters.MergeOrderWith(foreignScreen.InputParameters)) {
+                if (!Match.SkipProperty(CollectionIndex.InputParameters) && InputParameters != null && InputParameters.MergeOrderWith(foreignScreen.InputParameters)) {
                     OnCollectionUpdate(InputParametersCollectionMetadata, UpdateReason.ChildMoved);
                 }
 
                 // Same rule as the input parameters, applied to the script dependencies sequence.
-                if (!Match.SkipProperty((CollectionIndex)25) && ScriptDependencies != null && ScriptDependencies.MergeOrderWith(foreignScreen.ScriptDependencies)) {
+                if (!Match.SkipProperty(CollectionIndex.ScriptDependencies) && ScriptDependencies != null && ScriptDependencies.MergeOrderWith(foreignScreen.ScriptDependencies)) {
                     OnCollectionUpdate(ScriptDependenciesCollectionMetadata, UpdateReason.ChildMoved);
                 }
             }
@@ -287,15 +287,15 @@ namespace ServiceStudio.Model {
             // through to the base class.
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
                 switch (collectionIndex) {
-                    case (CollectionIndex)299: return childKind == NREvents.AbstractLifecycleEventKind<NREvents.OnInitialize.Kind>.Instance && childKind.IsAllowedIn(this);
-                    case (CollectionIndex)300: return childKind == NREvents.AbstractLifecycleEventKind<NREvents.OnReady.Kind>.Instance && childKind.IsAllowedIn(this);
-                    case (CollectionIndex)301: return childKind == NREvents.AbstractLifecycleEventKind<NREvents.OnRender.Kind>.Instance && childKind.IsAllowedIn(this);
-                    case (CollectionIndex)303: return childKind == NREvents.AbstractLifecycleEventKind<NREvents.OnDestroy.Kind>.Instance && childKind.IsAllowedIn(this);
-                    case (CollectionIndex)85: return childKind == Variables.AbstractSerializableInputParameterKind<Variables.SerializableInputParameter.Kind>.Instance && childKind.IsAllowedIn(this);
-                    case (CollectionIndex)383: return childKind is AbstractNodeKind && childKind.IsAllowedIn(this);
-                    case (CollectionIndex)387: return childKind == NRFlows.AbstractServerScreenActionFlowKind<NRFlows.DataScreenActionFlow.Kind>.Instance && childKind.IsAllowedIn(this);
-                    case (CollectionIndex)374: return childKind == NRFlows.AbstractClientScreenActionFlowKind<NRFlows.ClientScreenActionFlow.Kind>.Instance && childKind.IsAllowedIn(this);
-                    case (CollectionIndex)25: return childKind == AbstractScriptDependencyKind<ScriptDependency.Kind>.Instance && childKind.IsAllowedIn(this);
+                    case CollectionIndex.OnInitialize: return childKind == NREvents.AbstractLifecycleEventKind<NREvents.OnInitialize.Kind>.Instance && childKind.IsAllowedIn(this);
+                    case CollectionIndex.OnReady: return childKind == NREvents.AbstractLifecycleEventKind<NREvents.OnReady.Kind>.Instance && childKind.IsAllowedIn(this);
+                    case CollectionIndex.OnRender: return childKind == NREvents.AbstractLifecycleEventKind<NREvents.OnRender.Kind>.Instance && childKind.IsAllowedIn(this);
+                    case CollectionIndex.OnDestroy: return childKind == NREvents.AbstractLifecycleEventKind<NREvents.OnDestroy.Kind>.Instance && childKind.IsAllowedIn(this);
+                    case CollectionIndex.InputParameters: return childKind == Variables.AbstractSerializableInputParameterKind<Variables.SerializableInputParameter.Kind>.Instance && childKind.IsAllowedIn(this);
+                    case CollectionIndex.ScreenDataSets: return childKind is AbstractNodeKind && childKind.IsAllowedIn(this);
+                    case CollectionIndex.DataActions: return childKind == NRFlows.AbstractServerScreenActionFlowKind<NRFlows.DataScreenActionFlow.Kind>.Instance && childKind.IsAllowedIn(this);
+                    case CollectionIndex.ClientActions: return childKind == NRFlows.AbstractClientScreenActionFlowKind<NRFlows.ClientScreenActionFlow.Kind>.Instance && childKind.IsAllowedIn(this);
+                    case CollectionIndex.ScriptDependencies: return childKind == AbstractScriptDependencyKind<ScriptDependency.Kind>.Instance && childKind.IsAllowedIn(this);
                     default: return base.AcceptsKindInCollection(collectionIndex, childKind);
                 }
             }
@@ -305,15 +305,15 @@ namespace ServiceStudio.Model {
             // makes of null.
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
                 switch (collectionIndex) {
-                    case (CollectionIndex)299: return _onInitialize.ToSSSequence();
-                    case (CollectionIndex)300: return _onReady.ToSSSequence();
-                    case (CollectionIndex)301: return _onRender.ToSSSequence();
-                    case (CollectionIndex)303: return _onDestroy.ToSSSequence();
-                    case (CollectionIndex)85: return _inputParameters;
-                    case (CollectionIndex)383: return _screenDataSets;
-                    case (CollectionIndex)387: return _dataActions;
-                    case (CollectionIndex)374: return _clientActions;
-                    case (CollectionIndex)25: return _scriptDependencies;
+                    case CollectionIndex.OnInitialize: return _onInitialize.ToSSSequence();
+                    case CollectionIndex.OnReady: return _onReady.ToSSSequence();
+                    case CollectionIndex.OnRender: return _onRender.ToSSSequence();
+                    case CollectionIndex.OnDestroy: return _onDestroy.ToSSSequence();
+                    case CollectionIndex.InputParameters: return _inputParameters;
+                    case CollectionIndex.ScreenDataSets: return _screenDataSets;
+                    case CollectionIndex.DataActions: return _dataActions;
+                    case CollectionIndex.ClientActions: return _clientActions;
+                    case CollectionIndex.ScriptDependencies: return _scriptDependencies;
                     default: return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
                 }
             }
@@ -325,7 +325,7 @@ namespace ServiceStudio.Model {
             // created with capacity 7.
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
                 switch (collectionIndex) {
-                    case (CollectionIndex)85:
+                    case CollectionIndex.InputParameters:
                         // With the feature off, the placeholder must be read-only. With it on, it
                         // may also be a writable collection, but only for indexes that may contain
                         // system objects.
@@ -348,7 +348,7 @@ namespace ServiceStudio.Model {
                             _inputParameters.AddAll(inputParametersCollection);
                         }
                         break;
-                    case (CollectionIndex)383:
+                    case CollectionIndex.ScreenDataSets:
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                             DebugExtensions.MustBeTrue(_screenDataSets.IsReadOnly);
                         } else {
@@ -365,7 +365,7 @@ namespace ServiceStudio.Model {
                             _screenDataSets.AddAll(screenDataSetsCollection);
                         }
                         break;
-                    case (CollectionIndex)387:
+                    case CollectionIndex.DataActions:
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                             DebugExtensions.MustBeTrue(_dataActions.IsReadOnly);
                         } else {
@@ -381,7 +381,7 @@ namespace ServiceStudio.Model {
                             _dataActions.AddAll(dataActionsCollection);
                         }
                         break;
-                    case (CollectionIndex)374:
+                    case CollectionIndex.ClientActions:
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                             DebugExtensions.MustBeTrue(_clientActions.IsReadOnly);
                         } else {
@@ -397,7 +397,7 @@ namespace ServiceStudio.Model {
                             _clientActions.AddAll(clientActionsCollection);
                         }
                         break;
-                    case (CollectionIndex)25:
+                    case CollectionIndex.ScriptDependencies:
                         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
                             DebugExtensions.MustBeTrue(_scriptDependencies.IsReadOnly);
                         } else {
@@ -421,15 +421,15 @@ namespace ServiceStudio.Model {
             // depend on the collections being non-null.
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
                 switch (collectionIndex) {
-                    case (CollectionIndex)299: return OnInitialize == null;
-                    case (CollectionIndex)300: return OnReady == null;
-                    case (CollectionIndex)301: return OnRender == null;
-                    case (CollectionIndex)303: return OnDestroy == null;
-                    case (CollectionIndex)85: return InputParameters.IsEmpty();
-                    case (CollectionIndex)383: return ScreenDataSets.IsEmpty();
-                    case (CollectionIndex)387: return DataActions.IsEmpty();
-                    case (CollectionIndex)374: return ClientActions.IsEmpty();
-                    case (CollectionIndex)25: return ScriptDependencies.IsEmpty();
+                    case CollectionIndex.OnInitialize: return OnInitialize == null;
+                    case CollectionIndex.OnReady: return OnReady == null;
+                    case CollectionIndex.OnRender: return OnRender == null;
+                    case CollectionIndex.OnDestroy: return OnDestroy == null;
+                    case CollectionIndex.InputParameters: return InputParameters.IsEmpty();
+                    case CollectionIndex.ScreenDataSets: return ScreenDataSets.IsEmpty();
+                    case CollectionIndex.DataActions: return DataActions.IsEmpty();
+                    case CollectionIndex.ClientActions: return ClientActions.IsEmpty();
+                    case CollectionIndex.ScriptDependencies: return ScriptDependencies.IsEmpty();
                     default: return base.ChildCollectionIsEmpty(collectionIndex);
                 }
             }

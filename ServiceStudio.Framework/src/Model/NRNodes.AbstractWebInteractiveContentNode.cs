@@ -97,15 +97,15 @@ namespace ServiceStudio.Model
 				// The numbers passed to LoadChildren are the same ones given to the
 				// ChildrenWrapperPropertyDescriptor entries in SpecificPropertyCollection. Keep
 				// the two lists in step when a collection is added or renumbered.
-				if (loader.ShouldLoad(OnInitializeCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)299);
-				if (loader.ShouldLoad(OnReadyCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)300);
-				if (loader.ShouldLoad(OnRenderCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)301);
-				if (loader.ShouldLoad(OnDestroyCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)303);
-				if (loader.ShouldLoad(InputParametersCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)85);
-				if (loader.ShouldLoad(ScreenDataSetsCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)383);
-				if (loader.ShouldLoad(DataActionsCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)387);
-				if (loader.ShouldLoad(ClientActionsCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)374);
-				if (loader.ShouldLoad(ScriptDependenciesCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)25);
+				if (loader.ShouldLoad(OnInitializeCollectionMetadata)) loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.OnInitialize);
+				if (loader.ShouldLoad(OnReadyCollectionMetadata)) loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.OnReady);
+				if (loader.ShouldLoad(OnRenderCollectionMetadata)) loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.OnRender);
+				if (loader.ShouldLoad(OnDestroyCollectionMetadata)) loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.OnDestroy);
+				if (loader.ShouldLoad(InputParametersCollectionMetadata)) loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.InputParameters);
+				if (loader.ShouldLoad(ScreenDataSetsCollectionMetadata)) loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ScreenDataSets);
+				if (loader.ShouldLoad(DataActionsCollectionMetadata)) loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.DataActions);
+				if (loader.ShouldLoad(ClientActionsCollectionMetadata)) loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ClientActions);
+				if (loader.ShouldLoad(ScriptDependenciesCollectionMetadata)) loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ScriptDependencies);
 			}
 
 			public override void SaveChildren(IXmlSerializer saver)
@@ -177,15 +177,15 @@ namespace ServiceStudio.Model
 					{
 						specificProperties = new List<IPropertyDescriptor>
 						{
-							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)299, "OnInitialize"),
-							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)300, "OnReady"),
-							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)301, "OnRender"),
-							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)303, "OnDestroy"),
-							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)85, "InputParameters"),
-							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)383, "ScreenDataSets"),
-							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)387, "DataActions"),
-							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)374, "ClientActions"),
-							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)25, "ScriptDependencies"),
+							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.OnInitialize, "OnInitialize"),
+							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.OnReady, "OnReady"),
+							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.OnRender, "OnRender"),
+							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.OnDestroy, "OnDestroy"),
+							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.InputParameters, "InputParameters"),
+							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ScreenDataSets, "ScreenDataSets"),
+							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.DataActions, "DataActions"),
+							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ClientActions, "ClientActions"),
+							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ScriptDependencies, "ScriptDependencies"),
 						};
 					}
 					return specificProperties;

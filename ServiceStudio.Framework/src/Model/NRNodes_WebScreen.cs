@@ -75,7 +75,7 @@ namespace ServiceStudio.Model
 					loader.LoadChildren(this, TitleExpressionPropertyDescriptor.CollectionIndex);
 				
 				if (loader.ShouldLoad(NRNodes.WebScreen.PermissionsCollectionMetadata))
-					loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)105);
+					loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Permissions);
 			}
 
 			public override void SaveChildren(IXmlSerializer saver) {
@@ -256,16 +256,16 @@ namespace ServiceStudio.Model
 							TitleExpressionPropertyDescriptor, 
 							ImagePropertyDescriptor, 
 							PublicPropertyDescriptor, 
-							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)105, "Permissions"), 
-							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)299, "OnInitialize"), 
-							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)300, "OnReady"), 
-							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)301, "OnRender"), 
-							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)303, "OnDestroy"), 
-							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)136, "StyleSheet"), 
+							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Permissions, "Permissions"), 
+							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.OnInitialize, "OnInitialize"), 
+							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.OnReady, "OnReady"), 
+							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.OnRender, "OnRender"), 
+							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.OnDestroy, "OnDestroy"), 
+							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.StyleSheet, "StyleSheet"), 
 							CustomURLPropertyDescriptor, 
 							PageNamePropertyDescriptor, 
 							URLStructurePropertyDescriptor, 
-							new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)25, "ScriptDependencies")
+							new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ScriptDependencies, "ScriptDependencies")
 						};
 					}
 					return specificProperties;

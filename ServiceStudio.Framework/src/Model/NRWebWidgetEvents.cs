@@ -48,7 +48,7 @@ public static partial class NRWebWidgetEvents {
         private BridaNia.Model.Implementation.Enumerations.ValidationBehavior _validation;
         private BridaNia.Model.Implementation.Enumerations.TransitionTypeWithInheritance _transition;
         
-        public const CollectionIndex InputParametersCollectionIndex = (CollectionIndex)85;
+        public const CollectionIndex InputParametersCollectionIndex = CollectionIndex.InputParameters;
         
         public static readonly global::ServiceStudio.Model.PropertyMetadata EventNamePropertyMetadata;
         public static readonly global::ServiceStudio.Model.PropertyMetadata ValidationPropertyMetadata;

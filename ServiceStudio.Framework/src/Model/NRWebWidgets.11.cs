@@ -340,12 +340,12 @@ namespace ServiceStudio.Model
                 _extendedPropertiesSetter = (obj, val) => { obj._extendedProperties = val; };
                 // 108 is the collection index for extended properties, and it must stay fixed
                 // because serialization and merge identify the collection by it.
-                ExtendedPropertiesCollectionMetadata = new CollectionMetadata((CollectionIndex)108, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
+                ExtendedPropertiesCollectionMetadata = new CollectionMetadata(CollectionIndex.ExtendedProperties, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
                 _styleGetter = obj => obj._style;
                 _styleSetter = (obj, val) => { obj._style = val; };
                 // 234 is the style collection index, and StylePropertyDescriptor below must be
                 // given the same value.
-                StyleCollectionMetadata = new CollectionMetadata((CollectionIndex)234, "Style", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+                StyleCollectionMetadata = new CollectionMetadata(CollectionIndex.Style, "Style", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
                 // The descriptor reads and writes through the Value property rather than the
                 // field, so change tracking and undo apply to edits made in the property editor.
                 ValuePropertyDescriptor = new StringPropertyDescriptor<NRWebWidgets.ReferenceText>(
@@ -362,7 +362,7 @@ namespace ServiceStudio.Model
                     obj => obj.Style,
                     null,
                     null,
-                    (CollectionIndex)234,
+                    CollectionIndex.Style,
                     StylePropertyMetadata);
             }
 

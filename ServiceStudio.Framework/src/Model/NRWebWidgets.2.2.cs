@@ -128,10 +128,10 @@ namespace ServiceStudio.Model {
 				StylePropertyMetadata = new PropertyMetadata("Style", "Style", false, "", true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 				_extendedPropertiesGetter = obj => obj._extendedProperties;
 				_extendedPropertiesSetter = (obj, val) => obj._extendedProperties = val;
-				ExtendedPropertiesCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)108, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
+				ExtendedPropertiesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
 				_styleGetter = obj => obj._style;
 				_styleSetter = (obj, val) => obj._style = val;
-				StyleCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)234, "Style", false, false, false, true, false, false, false, null, null, false, typeof(Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				StyleCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Style, "Style", false, false, false, true, false, false, false, null, null, false, typeof(Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 				NamePropertyDescriptor = new NamePropertyDescriptor<Text>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null), s => NamePropertyMetadata, obj => obj.Name, (obj, val) => obj.SetName(val));
 				ValuePropertyDescriptor = new StringPropertyDescriptor<Text>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "Value", "Text", null, null, false, false, false, true, true, true, false, obj => ((Text)obj).ValueDefaultValue, null), s => ValuePropertyMetadata, obj => obj.Value, (obj, val) => obj.Value = val, true);
 				StylePropertyDescriptor = new ExpressionStylePropertyDescriptor<Text>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ArrayString, "Style", "Style Classes", null, null, false, false, false, true, true, true, false, obj => null, null), s => StylePropertyMetadata, obj => obj.Style , null, null, StyleCollectionMetadata.Index, StylePropertyMetadata);
@@ -417,7 +417,7 @@ bool Interfaces.IObjectWithWritableName.NameIsOptional { get { return true; } }
 						// The wrapper's index 108 must match ExtendedPropertiesCollectionMetadata
 						// so that editing goes to the same collection.
 						specificProperties = new List<IPropertyDescriptor>{ NamePropertyDescriptor, ValuePropertyDescriptor, StylePropertyDescriptor,
-							new ChildrenWrapperPropertyDescriptor((CollectionIndex)108, "ExtendedProperties")
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, "ExtendedProperties")
 };
 					}
 					return specificProperties;

@@ -609,8 +609,8 @@ namespace ServiceStudio.Model
                             EffectiveMarginLeftPropertyDescriptor,
                             HeightPropertyDescriptor,
                             OriginalKeyPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor((CollectionIndex)112, "ChildWidgets"),
-                            new ChildrenWrapperPropertyDescriptor((CollectionIndex)108, "ExtendedProperties")
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ChildWidgets, "ChildWidgets"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, "ExtendedProperties")
                         };
                     }
                     return specificProperties;

@@ -242,15 +242,15 @@ namespace ServiceStudio.Model
         }
         if (loader.ShouldLoad(ChildWidgetsCollectionMetadata))
         {
-          loader.LoadChildren(this, (CollectionIndex)112);
+          loader.LoadChildren(this, CollectionIndex.ChildWidgets);
         }
         if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata))
         {
-          loader.LoadChildren(this, (CollectionIndex)108);
+          loader.LoadChildren(this, CollectionIndex.ExtendedProperties);
         }
         if (loader.ShouldLoad(ExtendedEventsCollectionMetadata))
         {
-          loader.LoadChildren(this, (CollectionIndex)385);
+          loader.LoadChildren(this, CollectionIndex.ExtendedEvents);
         }
       }
       /// <summary>
@@ -591,7 +591,7 @@ namespace ServiceStudio.Model
           {
             specificProperties = new List<PropertyDescriptors.IPropertyDescriptor>()
             {
-              NamePropertyDescriptor, DescriptionPropertyDescriptor, AlignPropertyDescriptor, WidthPropertyDescriptor, HeightPropertyDescriptor, MarginTopPropertyDescriptor, MarginLeftPropertyDescriptor, StylePropertyDescriptor, new PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)108, "ExtendedProperties"), new PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)385, "ExtendedEvents"), EffectiveWidthPropertyDescriptor, EffectiveMarginLeftPropertyDescriptor, new PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)112, "ChildWidgets")
+              NamePropertyDescriptor, DescriptionPropertyDescriptor, AlignPropertyDescriptor, WidthPropertyDescriptor, HeightPropertyDescriptor, MarginTopPropertyDescriptor, MarginLeftPropertyDescriptor, StylePropertyDescriptor, new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, "ExtendedProperties"), new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedEvents, "ExtendedEvents"), EffectiveWidthPropertyDescriptor, EffectiveMarginLeftPropertyDescriptor, new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.ChildWidgets, "ChildWidgets")
             };
           }
           return specificProperties;

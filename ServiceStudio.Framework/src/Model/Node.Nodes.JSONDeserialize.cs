@@ -457,7 +457,7 @@ namespace ServiceStudio.Model
 
                 var foreignObject = (JSONDeserialize)base.Match.ForeignObject;
 				
-                if (!MergeExtensions.SkipProperty(base.Match, (BridaNia.Model.Implementation.CollectionIndex)398))
+                if (!MergeExtensions.SkipProperty(base.Match, BridaNia.Model.Implementation.CollectionIndex.Metadata))
                 {
                     if ((Metadata != null) && Metadata.MergeOrderWith(foreignObject.Metadata))
                         OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
@@ -483,7 +483,7 @@ namespace ServiceStudio.Model
             {
                 // Collection 398 is the metadata collection and accepts only metadata kinds that
                 // are allowed here. The JSON slot accepts only expression kinds.
-                if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)398)
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
                     return (childKind is AbstractMetadataKind) && childKind.IsAllowedIn(this);
                 else if (collectionIndex == JSONPropertyDescriptor.CollectionIndex)
                     return (childKind is AbstractExpressionKind) && childKind.IsAllowedIn(this);
@@ -493,7 +493,7 @@ namespace ServiceStudio.Model
 
             protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)398)
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
                     return _metadata;
                 else if (collectionIndex == JSONPropertyDescriptor.CollectionIndex)
                     return JSON.ToSSSequence();
@@ -503,7 +503,7 @@ namespace ServiceStudio.Model
 
             internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)398)
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
                 {
                     // The collection may already contain some children so we need to check for that.
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
@@ -539,7 +539,7 @@ namespace ServiceStudio.Model
 
             public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex)
             {
-                if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)398)
+                if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
                     return this.Metadata.IsEmpty();
                 else if (collectionIndex == JSONPropertyDescriptor.CollectionIndex)
                     return this.JSON == null;

@@ -409,7 +409,7 @@ namespace ServiceStudio.Model
                 EmailScreen match = (EmailScreen)this.Match.ForeignObject;
                 // Collection index 85 is the input parameters collection, as the switches below
                 // show. The merge can be told to skip it, and then its order is left as it is.
-                if (!this.Match.SkipProperty((CollectionIndex)85)) {
+                if (!this.Match.SkipProperty(CollectionIndex.InputParameters)) {
                     // A null collection is skipped, and it is never created just to be reordered.
                     // The update is raised only when MergeOrderWith reports that something moved,
                     // so an unchanged order sends no ChildMoved notification.
@@ -420,7 +420,7 @@ namespace ServiceStudio.Model
                 // Collection index 108 is extended properties. It follows the same skip, null and
                 // changed-only rules as input parameters. The preparation and subject collections
                 // are single-valued, so there is no order to merge.
-                if (!this.Match.SkipProperty((CollectionIndex)108)) {
+                if (!this.Match.SkipProperty(CollectionIndex.ExtendedProperties)) {
                     if ((this.ExtendedProperties != null) && this.ExtendedProperties.MergeOrderWith(match.ExtendedProperties)) {
                         this.OnCollectionUpdate(Nodes.EmailScreen.ExtendedPropertiesCollectionMetadata, global::ServiceStudio.Model.UpdateReason.ChildMoved, null, null);
                     }

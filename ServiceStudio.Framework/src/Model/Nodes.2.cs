@@ -418,7 +418,7 @@ namespace ServiceStudio.Model {
             public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(MetadataCollection.Index, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
             public static readonly PropertyDescriptors.NamePropertyDescriptor<AbstractContentNode> NamePropertyDescriptor = new PropertyDescriptors.NamePropertyDescriptor<AbstractContentNode>(
-                new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)13, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null),
+                new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null),
                 o => NamePropertyMetadata,
                 obj => obj.Name,
                 (obj, val) => obj.SetName(val));

@@ -101,7 +101,7 @@ public static partial class Nodes {
     #region Child collections
 
     internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity) {
-      if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)398) {
+      if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata) {
         // Which shape the incoming collection may have depends on the feature flag: with it off,
         // only the read-only placeholder is accepted; with it on, a collection that may hold
         // system objects is also accepted.
@@ -130,7 +130,7 @@ public static partial class Nodes {
     }
 
     public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex) {
-      if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)398) {
+      if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata) {
         return Collections.IsEmpty<AbstractMetadata>(Metadata);
       }
       return base.ChildCollectionIsEmpty(collectionIndex);
@@ -235,7 +235,7 @@ public static partial class Nodes {
     protected override void InnerLoadChildren(ServiceStudio.Serialization.IXmlDeserializer loader) {
       base.InnerLoadChildren(loader);
       if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-        loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)398);
+        loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Metadata);
       }
     }
 
@@ -320,7 +320,7 @@ public static partial class Nodes {
           specificProperties = [
             NamePropertyDescriptor,
             DescriptionPropertyDescriptor,
-            new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)398, "Metadata")
+            new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata")
           ];
         }
         return specificProperties;
@@ -380,12 +380,12 @@ public static partial class Nodes {
       #endregion
 
       #region Collection Metadata
-      MetadataCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+      MetadataCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
       #endregion
 
       #region Property descriptors
-      NamePropertyDescriptor = new PropertyDescriptors.NamePropertyDescriptor<Nodes.ApplicationPhone>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)13, "Name", "Name", null, null, false, false, false, true, true, false, false, new Func<ServiceStudio.Model.Interfaces.IObject, object>(static (ServiceStudio.Model.Interfaces.IObject obj) => null), null), (Nodes.ApplicationPhone o) => NamePropertyMetadata, static (Nodes.ApplicationPhone obj) => obj.Name, static (Nodes.ApplicationPhone obj, string value) => obj.SetName(value));
-      DescriptionPropertyDescriptor = new PropertyDescriptors.DescriptionPropertyDescriptor<Nodes.ApplicationPhone>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)22, "Description", "Description", null, null, false, false, false, true, true, true, false, new Func<ServiceStudio.Model.Interfaces.IObject, object>(static (ServiceStudio.Model.Interfaces.IObject obj) => null), null), (Nodes.ApplicationPhone o) => DescriptionPropertyMetadata, static (Nodes.ApplicationPhone obj) => obj.Description, static (Nodes.ApplicationPhone obj, string value) => obj.Description = value);
+      NamePropertyDescriptor = new PropertyDescriptors.NamePropertyDescriptor<Nodes.ApplicationPhone>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, new Func<ServiceStudio.Model.Interfaces.IObject, object>(static (ServiceStudio.Model.Interfaces.IObject obj) => null), null), (Nodes.ApplicationPhone o) => NamePropertyMetadata, static (Nodes.ApplicationPhone obj) => obj.Name, static (Nodes.ApplicationPhone obj, string value) => obj.SetName(value));
+      DescriptionPropertyDescriptor = new PropertyDescriptors.DescriptionPropertyDescriptor<Nodes.ApplicationPhone>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, true, false, new Func<ServiceStudio.Model.Interfaces.IObject, object>(static (ServiceStudio.Model.Interfaces.IObject obj) => null), null), (Nodes.ApplicationPhone o) => DescriptionPropertyMetadata, static (Nodes.ApplicationPhone obj) => obj.Description, static (Nodes.ApplicationPhone obj, string value) => obj.Description = value);
       #endregion
     }
   }

@@ -46,7 +46,7 @@ namespace ServiceStudio.Model
             /// This fixed index identifies the metadata collection in loading, merging and kind
             /// checks. It must not clash with other collection indices of this node.
             /// </summary>
-            private const CollectionIndex MetadataCollectionIndex = (CollectionIndex)398;
+            private const CollectionIndex MetadataCollectionIndex = CollectionIndex.Metadata;
 
             void BridaNia.Model.IFlowNode.CreateOrUpdateTranslation(BridaNia.Model.Enumerations.Culture culture, string id, string value)
             {

@@ -345,7 +345,7 @@ namespace ServiceStudio.Model
 			// it in one place breaks the match with the others. The order is merged only when the
 			// property is not skipped and this side has a sequence, and a collection event is
 			// raised only if the merge actually moved something.
-			if(!Match.SkipProperty((BridaNia.Model.Implementation.CollectionIndex)398) && Metadata != null && Metadata.MergeOrderWith(f.Metadata))
+			if(!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(f.Metadata))
 				OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
 		}
 		public sealed override IEnumerable<CollectionMetadata> ChildCollections 
@@ -362,7 +362,7 @@ namespace ServiceStudio.Model
 		{
 			switch(collectionIndex)
 			{
-				case (BridaNia.Model.Implementation.CollectionIndex)398: // Nodes.WebEntry.Metadata
+				case BridaNia.Model.Implementation.CollectionIndex.Metadata: // Nodes.WebEntry.Metadata
 					return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 			}
 			return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -372,7 +372,7 @@ namespace ServiceStudio.Model
 		{
 			switch(collectionIndex)
 			{
-				case (BridaNia.Model.Implementation.CollectionIndex)398: // Nodes.WebEntry.Metadata
+				case BridaNia.Model.Implementation.CollectionIndex.Metadata: // Nodes.WebEntry.Metadata
 					return _metadata;
 			}
 			return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -382,7 +382,7 @@ namespace ServiceStudio.Model
 		{
 			switch(collectionIndex)
 			{
-				case (BridaNia.Model.Implementation.CollectionIndex)398: // Nodes.WebEntry.Metadata
+				case BridaNia.Model.Implementation.CollectionIndex.Metadata: // Nodes.WebEntry.Metadata
 					// The read-only check applies to the shared empty placeholder; when the
 					// feature allows it, a collection that may hold system objects can already be
 					// writable at this point.
@@ -416,7 +416,7 @@ namespace ServiceStudio.Model
 		{
 			switch(collectionIndex)
 			{
-				case (BridaNia.Model.Implementation.CollectionIndex)398: // Nodes.WebEntry.Metadata
+				case BridaNia.Model.Implementation.CollectionIndex.Metadata: // Nodes.WebEntry.Metadata
 					return Metadata.IsEmpty();
 			}
 			return base.ChildCollectionIsEmpty(collectionIndex);
@@ -496,7 +496,7 @@ namespace ServiceStudio.Model
 		Nodes.WebEntry.IsDefaultPropertyMetadata = new ServiceStudio.Model.PropertyMetadata("IsDefault", "IsDefault", true, "" /* Default Value */, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 		_metadataGetter = (obj) => obj._metadata;
 		_metadataSetter = (obj, val) => obj._metadata = val;
-		MetadataCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+		MetadataCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 	Func<Nodes.WebEntry, string> getName = obj => obj.Name;
 	Action<Nodes.WebEntry, string> setName = (obj, val) => obj.SetName(val);
 	Func<Nodes.WebEntry, string> getDescription = obj => obj.Description;
@@ -668,7 +668,7 @@ namespace ServiceStudio.Model
 		{
 			base.InnerLoadChildren(loader);
 			if(loader.ShouldLoad(MetadataCollectionMetadata))
-				loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)398);
+				loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Metadata);
 		}
 
 		public override void SaveChildren(IXmlSerializer saver)
@@ -744,7 +744,7 @@ namespace ServiceStudio.Model
 					specificProperties = new List<IPropertyDescriptor>
 					{
 						NamePropertyDescriptor, DescriptionPropertyDescriptor, IsDefaultPropertyDescriptor,
-						new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)398, "Metadata"),
+						new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata"),
 					};
 				}
 				return specificProperties;

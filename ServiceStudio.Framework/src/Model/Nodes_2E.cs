@@ -132,7 +132,7 @@ namespace ServiceStudio.Model
                     // This collection index must stay the same as the one given to the metadata
                     // ChildrenWrapperPropertyDescriptor in SpecificPropertyCollection. Otherwise
                     // loaded metadata and listed metadata point at different collections.
-                    loader.LoadChildren(this, (CollectionIndex)398);
+                    loader.LoadChildren(this, CollectionIndex.Metadata);
                 }
             }
 
@@ -383,7 +383,7 @@ namespace ServiceStudio.Model
                             FilenamePropertyDescriptor,
                             ContentPropertyDescriptor,
                             MimeTypePropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata")
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                         };
                     }
                     return specificProperties;

@@ -139,7 +139,7 @@ namespace ServiceStudio.Model
             /// Collection index 112 identifies the child widgets collection. Changing it would
             /// detach this metadata from the stored children.
             /// </summary>
-            public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)112, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractTopLevelWidgetKind), false, true, false, false, false, false, false, false, false, true);
+            public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractTopLevelWidgetKind), false, true, false, false, false, false, false, false, false, true);
 
             #endregion
 
@@ -151,7 +151,7 @@ namespace ServiceStudio.Model
 
             private static readonly Action<Placeholder, ISSSequence<ExtendedProperty>> _extendedPropertiesSetter = delegate(Placeholder obj, ISSSequence<ExtendedProperty> val) { obj._extendedProperties = val; };
 
-            public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)108, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata ExtendedPropertiesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof(ExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
 
             #endregion
 
@@ -167,7 +167,7 @@ namespace ServiceStudio.Model
             /// Extended events have no display name, unlike the other collections, and use index
             /// 385.
             /// </summary>
-            public static readonly CollectionMetadata ExtendedEventsCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)385, null, false, false, true, false, false, false, false, null, "All", false, typeof(ExtendedEvent.Kind), false, false, false, false, true, false, false, false, false, false);
+            public static readonly CollectionMetadata ExtendedEventsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ExtendedEvents, null, false, false, true, false, false, false, false, null, "All", false, typeof(ExtendedEvent.Kind), false, false, false, false, true, false, false, false, false, false);
 
             #endregion
 
@@ -183,7 +183,7 @@ namespace ServiceStudio.Model
             /// Index 234 is shared with StylePropertyDescriptor. Style is a single expression, not
             /// a sequence, unlike the other three collections.
             /// </summary>
-            public static readonly CollectionMetadata StyleCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)234, "Style", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata StyleCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Style, "Style", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
             #endregion
 
@@ -229,7 +229,7 @@ namespace ServiceStudio.Model
                     delegate(ServiceStudio.Model.Interfaces.IObject obj) { return null; }, null),
                 delegate(Placeholder o) { return StylePropertyMetadata; },
                 delegate(Placeholder obj) { return obj.Style; },
-                null, null, (BridaNia.Model.Implementation.CollectionIndex)234, StylePropertyMetadata);
+                null, null, BridaNia.Model.Implementation.CollectionIndex.Style, StylePropertyMetadata);
 
             public static readonly ServiceStudio.Model.PropertyDescriptors.WidthPropertyDescriptor<Placeholder> WidthPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.WidthPropertyDescriptor<Placeholder>(
                 new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Width, "Width", "Width", null, null, false, false, false, true, false, true, false,

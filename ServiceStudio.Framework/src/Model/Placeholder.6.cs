@@ -212,8 +212,8 @@ namespace ServiceStudio.Model
     			public static readonly PropertyMetadata EffectiveWidthPropertyMetadata = new PropertyMetadata("EffectiveWidth", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
     			public static readonly PropertyMetadata EffectiveMarginLeftPropertyMetadata = new PropertyMetadata("EffectiveMarginLeft", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, true, null);
     			public static readonly PropertyMetadata HeightPropertyMetadata = new PropertyMetadata("Height", "Height", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
-    			public const BridaNia.Model.Implementation.CollectionIndex ChildWidgetsPropertyIndex = ((BridaNia.Model.Implementation.CollectionIndex)112);
-    			public const BridaNia.Model.Implementation.CollectionIndex ExtendedPropertiesPropertyIndex = ((BridaNia.Model.Implementation.CollectionIndex)108);
+    			public const BridaNia.Model.Implementation.CollectionIndex ChildWidgetsPropertyIndex = (BridaNia.Model.Implementation.CollectionIndex.ChildWidgets);
+    			public const BridaNia.Model.Implementation.CollectionIndex ExtendedPropertiesPropertyIndex = (BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties);
     			private static readonly global::System.Func<global::ServiceStudio.Model.WebWidgets.Placeholder, ISSSequence<global::ServiceStudio.Model.WebWidgets.AbstractTopLevelWidget>> _childWidgetsGetter = (global::ServiceStudio.Model.WebWidgets.Placeholder obj) => obj._childWidgets;
     			private static readonly global::System.Action<global::ServiceStudio.Model.WebWidgets.Placeholder, ISSSequence<global::ServiceStudio.Model.WebWidgets.AbstractTopLevelWidget>> _childWidgetsSetter = (global::ServiceStudio.Model.WebWidgets.Placeholder obj, ISSSequence<global::ServiceStudio.Model.WebWidgets.AbstractTopLevelWidget> val) => obj._childWidgets = val;
     			private static readonly global::System.Func<global::ServiceStudio.Model.WebWidgets.Placeholder, ISSSequence<ExtendedProperty>> _extendedPropertiesGetter = (global::ServiceStudio.Model.WebWidgets.Placeholder obj) => obj._extendedProperties;
@@ -226,66 +226,66 @@ namespace ServiceStudio.Model
 			
     			 
 				public static readonly ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<Placeholder> NamePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<Placeholder>(
-					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)13,"Name","Name",null,null,false,false,false,true,true,false,false,
+					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Name,"Name","Name",null,null,false,false,false,true,true,false,false,
 						obj => null, null),
 					o => NamePropertyMetadata, obj => obj.Name, (obj, val) =>
 						obj.SetName(val));
 				 
 				public static readonly ServiceStudio.Model.PropertyDescriptors.DescriptionPropertyDescriptor<Placeholder> DescriptionPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.DescriptionPropertyDescriptor<Placeholder>(
-					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)22,"Description","Description",null,null,false,false,false,true,true,true,false,
+					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Description,"Description","Description",null,null,false,false,false,true,true,true,false,
 						obj => null, null),
 					o => DescriptionPropertyMetadata, obj => obj.Description, (obj, val) =>
 						obj.Description = val);
 				 
 				public static readonly ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<Placeholder, BridaNia.Model.Implementation.Enumerations.Align> AlignPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<Placeholder, BridaNia.Model.Implementation.Enumerations.Align>(
-					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)46,"Align","Align",null,null,false,false,false,true,false,false,false,
+					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enumeration,"Align","Align",null,null,false,false,false,true,false,false,false,
 						obj => ((Placeholder)obj).AlignDefaultValue, null),
 					o => AlignPropertyMetadata, obj => obj.Align, (obj, val) =>
 						obj.Align = val);
 				 
 				public static readonly ServiceStudio.Model.PropertyDescriptors.StylePropertyDescriptor<Placeholder> StylePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.StylePropertyDescriptor<Placeholder>(
-					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)48,"Style","Style Classes",null,null,false,false,false,true,true,true,false,
+					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Style,"Style","Style Classes",null,null,false,false,false,true,true,true,false,
 						obj => null, null),
 					o => StylePropertyMetadata, obj => obj.Style, (obj, val) =>
 						obj.Style = val);
 				 
 				public static readonly ServiceStudio.Model.PropertyDescriptors.BooleanPropertyDescriptor<Placeholder> ThisOrAncestorIsAjaxRefreshedPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.BooleanPropertyDescriptor<Placeholder>(
-					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)1,"ThisOrAncestorIsAjaxRefreshed","Is Ajax Refreshed",null,null,true,false,true,true,true,false,false,
+					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Boolean,"ThisOrAncestorIsAjaxRefreshed","Is Ajax Refreshed",null,null,true,false,true,true,true,false,false,
 						obj => false, null),
 					o => ThisOrAncestorIsAjaxRefreshedPropertyMetadata, obj => obj.ThisOrAncestorIsAjaxRefreshed, null);
 				 
 				public static readonly ServiceStudio.Model.PropertyDescriptors.WidthPropertyDescriptor<Placeholder> WidthPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.WidthPropertyDescriptor<Placeholder>(
-					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)52,"Width","Width",null,null,false,false,false,true,false,true,false,
+					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Width,"Width","Width",null,null,false,false,false,true,false,true,false,
 						obj => null, null),
 					o => WidthPropertyMetadata, obj => obj.Width, (obj, val) =>
 						obj.Width = val);
 				 
 				public static readonly ServiceStudio.Model.PropertyDescriptors.HorizontalMarginPropertyDescriptor<Placeholder> MarginLeftPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.HorizontalMarginPropertyDescriptor<Placeholder>(
-					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)55,"MarginLeft","Margin Left",null,null,false,false,false,true,false,true,false,
+					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.HorizontalMargin,"MarginLeft","Margin Left",null,null,false,false,false,true,false,true,false,
 						obj => null, null),
 					o => MarginLeftPropertyMetadata, obj => obj.MarginLeft, (obj, val) =>
 						obj.MarginLeft = val);
 				 
 				public static readonly ServiceStudio.Model.PropertyDescriptors.VerticalMarginPropertyDescriptor<Placeholder> MarginTopPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.VerticalMarginPropertyDescriptor<Placeholder>(
-					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)56,"MarginTop","Margin Top",null,null,false,false,false,true,false,true,false,
+					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.VerticalMargin,"MarginTop","Margin Top",null,null,false,false,false,true,false,true,false,
 						obj => null, null),
 					o => MarginTopPropertyMetadata, obj => obj.MarginTop, (obj, val) =>
 						obj.MarginTop = val);
 				 
 				public static readonly ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<Placeholder, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType> EffectiveWidthPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<Placeholder, BridaNia.Model.Implementation.Enumerations.EffectiveWidthType>(
-					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)46,"EffectiveWidth","EffectiveWidth",null,null,false,false,false,false,false,false,false,
+					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enumeration,"EffectiveWidth","EffectiveWidth",null,null,false,false,false,false,false,false,false,
 						obj => ((Placeholder)obj).EffectiveWidthDefaultValue, null),
 					o => EffectiveWidthPropertyMetadata, obj => obj.EffectiveWidth, (obj, val) =>
 						obj.EffectiveWidth = val);
 				 
 				public static readonly ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<Placeholder, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<Placeholder, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType>(
-					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)46,"EffectiveMarginLeft","EffectiveMarginLeft",null,null,false,false,false,false,false,false,false,
+					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Enumeration,"EffectiveMarginLeft","EffectiveMarginLeft",null,null,false,false,false,false,false,false,false,
 						obj => ((Placeholder)obj).EffectiveMarginLeftDefaultValue, null),
 					o => EffectiveMarginLeftPropertyMetadata, obj => obj.EffectiveMarginLeft, (obj, val) =>
 						obj.EffectiveMarginLeft = val);
 				 
 				public static readonly ServiceStudio.Model.PropertyDescriptors.NonGridSizePropertyDescriptor<Placeholder> HeightPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.NonGridSizePropertyDescriptor<Placeholder>(
-					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)53,"Height","Height",null,null,false,false,false,true,false,true,false,
+					new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.NonGridSize,"Height","Height",null,null,false,false,false,true,false,true,false,
 						obj => null, null),
 					o => HeightPropertyMetadata, obj => obj.Height, (obj, val) =>
 						obj.Height = val);

@@ -550,7 +550,7 @@ namespace ServiceStudio.Model
 				// Collection index 112 is ChildWidgets throughout this class. Order merging is
 				// skipped when the merge excludes that property or the collection was never
 				// created. An update event is raised only if the merge actually changed the order.
-				if (!MergeExtensions.SkipProperty(this.Match, (CollectionIndex)112) && this.ChildWidgets != null && this.ChildWidgets.MergeOrderWith(otherObject.ChildWidgets))
+				if (!MergeExtensions.SkipProperty(this.Match, CollectionIndex.ChildWidgets) && this.ChildWidgets != null && this.ChildWidgets.MergeOrderWith(otherObject.ChildWidgets))
 				{
 					OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved);
 				}
@@ -574,7 +574,7 @@ namespace ServiceStudio.Model
 			{
 				// A child kind is accepted in ChildWidgets only if it is a top-level widget kind
 				// and the kind itself allows this parent.
-				if (collectionIndex is (CollectionIndex)112)
+				if (collectionIndex is CollectionIndex.ChildWidgets)
 				{
 					return childKind is WebWidgets.AbstractTopLevelWidgetKind && childKind.IsAllowedIn(this);
 				}
@@ -585,7 +585,7 @@ namespace ServiceStudio.Model
 			{
 				// This returns the raw field rather than the property, so callers see the
 				// collection exactly as stored, even during load.
-				if (collectionIndex == (CollectionIndex)112)
+				if (collectionIndex == CollectionIndex.ChildWidgets)
 				{
 					return _childWidgets;
 				}
@@ -594,7 +594,7 @@ namespace ServiceStudio.Model
             
 			internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
 			{
-				if (collectionIndex == (CollectionIndex)112)
+				if (collectionIndex == CollectionIndex.ChildWidgets)
 				{
 					// When the feature flag is off, the collection must still be the read-only
 					// placeholder at load time. When it is on, a writable collection is tolerated
@@ -633,7 +633,7 @@ namespace ServiceStudio.Model
 			
 			public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
 			{
-				if (collectionIndex == (CollectionIndex)112)
+				if (collectionIndex == CollectionIndex.ChildWidgets)
 				{
 					return ChildWidgets.IsEmpty();
 				}

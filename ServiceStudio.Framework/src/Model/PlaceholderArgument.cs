@@ -492,7 +492,7 @@ namespace ServiceStudio.Model
                 var possiblyForeignObject = (NRWebWidgets.PlaceholderArgument)this.Match.ForeignObject;
                 // Reordering is skipped when the match says to skip this collection, and also when
                 // ChildWidgets is null.
-                if (!this.Match.SkipProperty((BridaNia.Model.Implementation.CollectionIndex)112))
+                if (!this.Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.ChildWidgets))
                 {
                     if (this.ChildWidgets != null)
                     {

@@ -43,7 +43,7 @@ namespace ServiceStudio.Model
 					{
 						// Built once and cached. Index 127 wraps the Flow collection so that it
 						// appears alongside Name as a property.
-						specificProperties = new System.Collections.Generic.List<IPropertyDescriptor>() { NamePropertyDescriptor, new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)127, "Flow") };
+						specificProperties = new System.Collections.Generic.List<IPropertyDescriptor>() { NamePropertyDescriptor, new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Flow, "Flow") };
 					}
 					return specificProperties;
 				}

@@ -45,7 +45,7 @@ namespace ServiceStudio.Model
 				_flowSetter = (obj, val) => obj._flow = val;
 				// Index 127 is the value that the literal index checks in this class compare
 				// against. It must stay in sync with them.
-				FlowCollectionMetadata = new CollectionMetadata((CollectionIndex)127, "ActionFlow", false, false, true, true, false, true, false, null, "All", false, typeof(Flows.Decision.Kind), false, false, false, false, true, false, false, false, false, false);
+				FlowCollectionMetadata = new CollectionMetadata(CollectionIndex.Flow, "ActionFlow", false, false, true, true, false, true, false, null, "All", false, typeof(Flows.Decision.Kind), false, false, false, false, true, false, false, false, false, false);
 				NamePropertyDescriptor = new NamePropertyDescriptor<Decision>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LabelNoCatalogNoVariable, "Name", "Name", null, null, false, false, false, true, true, false, false, (x) => null, null), (Decision o) => NamePropertyMetadata, (obj) => obj.Name, (obj, val) => obj.SetName(val));
 			}
 
@@ -174,7 +174,7 @@ namespace ServiceStudio.Model
 				base.InnerLoadChildren(loader);
 				if(loader.ShouldLoad(FlowCollectionMetadata))
 				{
-					loader.LoadChildren(this, (CollectionIndex)127);
+					loader.LoadChildren(this, CollectionIndex.Flow);
 				}
 			}
 

@@ -88,12 +88,12 @@ namespace ServiceStudio.Model
         /// The collection indexes are part of the persisted model identity. The Condition
         /// descriptor below must use the same index, 200, as ConditionCollectionMetadata.
         /// </summary>
-        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
-        public static readonly CollectionMetadata ConditionCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)200, "Condition", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        public static readonly CollectionMetadata ConditionCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Condition, "Condition", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
         public static readonly ExpressionPropertyDescriptor<QueryCondition> ConditionPropertyDescriptor = new ExpressionPropertyDescriptor<QueryCondition>(
             new PropertyDescriptorInfo(PropertyType.Condition, "Condition", "Condition", "ServiceStudio.Framework/Images/QueryCondition.ico", null, false, false, false, true, true, false, false, obj => null, null),
-            o => ConditionPropertyMetadata, obj => obj.Condition, null, null, (BridaNia.Model.Implementation.CollectionIndex)200, ConditionPropertyMetadata, false);
+            o => ConditionPropertyMetadata, obj => obj.Condition, null, null, BridaNia.Model.Implementation.CollectionIndex.Condition, ConditionPropertyMetadata, false);
 
         public static readonly EnumPropertyDescriptor<QueryCondition, JoinType> JoinTypePropertyDescriptor = new EnumPropertyDescriptor<QueryCondition, JoinType>(
             new PropertyDescriptorInfo(PropertyType.JoinType, "JoinType", "Join Type", null, null, false, false, false, true, true, false, false, obj => ((QueryCondition)obj).JoinTypeDefaultValue, null),

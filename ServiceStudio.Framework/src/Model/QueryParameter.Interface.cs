@@ -111,7 +111,7 @@ namespace ServiceStudio.Model
                     						// collection and the local sequence exists, and an
                     						// update is raised only when the merge reports a
                     						// change.
-                    						if (!Match.SkipProperty((CollectionIndex)398) && Metadata != null && Metadata.MergeOrderWith(foreignObject.Metadata))
+                    						if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null && Metadata.MergeOrderWith(foreignObject.Metadata))
                     							OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
             }
 
@@ -119,7 +119,7 @@ namespace ServiceStudio.Model
                         {
                             // Only metadata kinds that also allow this parent are accepted in the
                             // metadata collection.
-                            if (collectionIndex == (CollectionIndex)398)
+                            if (collectionIndex == CollectionIndex.Metadata)
                                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
                             // The test value slot accepts expression kinds only.
                             if (collectionIndex == TestValuePropertyDescriptor.CollectionIndex)
@@ -130,7 +130,7 @@ namespace ServiceStudio.Model
             #endregion
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects = false)
                         {
-                            if (collectionIndex == (CollectionIndex)398)
+                            if (collectionIndex == CollectionIndex.Metadata)
                                 return _metadata;
                             if (collectionIndex == TestValuePropertyDescriptor.CollectionIndex)
                                 return TestValue.ToSSSequence();
@@ -139,7 +139,7 @@ namespace ServiceStudio.Model
             }
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
                         {
-                            if (collectionIndex == (CollectionIndex)398)
+                            if (collectionIndex == CollectionIndex.Metadata)
                             {
                                 // With the feature off the existing collection must be read-only;
                                 // with it on, a writable collection is also allowed when the
@@ -174,7 +174,7 @@ namespace ServiceStudio.Model
                         }
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
                         {
-                            if (collectionIndex == (CollectionIndex)398)
+                            if (collectionIndex == CollectionIndex.Metadata)
                                 return Metadata.IsEmpty();
 
                             if (collectionIndex == TestValuePropertyDescriptor.CollectionIndex)

@@ -106,7 +106,7 @@ namespace ServiceStudio.Model
 				new NamePropertyDescriptor<QueueInteractiveSMS>(new PropertyDescriptorInfo(PropertyType.Name, "Name", "Name", null, null, false, false, true, true, true, false, false, o => null, null), o => NamePropertyMetadata, (QueueInteractiveSMS obj) => obj.Name, (QueueInteractiveSMS obj, string val) => { obj.SetName(val); });
 
 			public static readonly ExpressionPropertyDescriptor<QueueInteractiveSMS> MSISDNPropertyDescriptor =
-				new ExpressionPropertyDescriptor<QueueInteractiveSMS>(new PropertyDescriptorInfo(PropertyType.Expression, "MSISDN", "MSISDN", null, null, false, false, false, true, true, false, false, o => null, null), o => MSISDNPropertyMetadata, (QueueInteractiveSMS obj) => obj.MSISDN, null, null, (CollectionIndex)339, MSISDNPropertyMetadata, false);
+				new ExpressionPropertyDescriptor<QueueInteractiveSMS>(new PropertyDescriptorInfo(PropertyType.Expression, "MSISDN", "MSISDN", null, null, false, false, false, true, true, false, false, o => null, null), o => MSISDNPropertyMetadata, (QueueInteractiveSMS obj) => obj.MSISDN, null, null, CollectionIndex.MSISDN, MSISDNPropertyMetadata, false);
 
 			/// <summary>
 			/// The text is parsed into an expression in the context of this node before being
@@ -131,10 +131,10 @@ namespace ServiceStudio.Model
 				new CollectionMetadata((CollectionIndex)(ushort)80, "Arguments", false, false, false, false, false, false, false, null, "All", false, typeof(Argument.Kind), false, false, false, false, false, false, false, false, false, false);
 
 			public static readonly CollectionMetadata MetadataCollectionMetadata =
-				new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+				new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
 			public static readonly CollectionMetadata MSISDNCollectionMetadata =
-				new CollectionMetadata((CollectionIndex)339, "MSISDN", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				new CollectionMetadata(CollectionIndex.MSISDN, "MSISDN", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
 			#region Overriden methods
 
@@ -147,7 +147,7 @@ namespace ServiceStudio.Model
 						// in InnerLoadChildren, or these children are reported, serialized and
 						// loaded under different slots.
 						return Collections.IsEmpty(Arguments);
-					case (CollectionIndex)398:
+					case CollectionIndex.Metadata:
 						// Metadata is a sequence; the cast lets it use the same emptiness helper
 						// as plain collections.
 						return Collections.IsEmpty((ISSCollection<AbstractMetadata>)Metadata);

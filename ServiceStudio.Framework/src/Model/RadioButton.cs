@@ -63,7 +63,7 @@ public static partial class WebWidgets {
         /// The OnChange event is held in a single field, and the IParent members below expose it as
         /// a one-element sequence.
         /// </summary>
-        internal static readonly CollectionMetadata OnChangeCollectionMetadata = new CollectionMetadata((CollectionIndex)110, nameof(OnChange), false, false, true, true, false, false, false, null, "All", false, typeof(WebWidgetEvents.OnChange.Kind), false, false, false, false, true, false, false, false, false, false);
+        internal static readonly CollectionMetadata OnChangeCollectionMetadata = new CollectionMetadata(CollectionIndex.OnChange, nameof(OnChange), false, false, true, true, false, false, false, null, "All", false, typeof(WebWidgetEvents.OnChange.Kind), false, false, false, false, true, false, false, false, false, false);
 
         CollectionMetadata IParent<WebWidgetEvents.OnChange>.GetChildCollectionMetadata(WebWidgetEvents.OnChange child) => OnChangeCollectionMetadata;
         ISSCollection<WebWidgetEvents.OnChange> IParent<WebWidgetEvents.OnChange>.GetChildCollection(WebWidgetEvents.OnChange child) => Collections.ToSSSequence(OnChange);
@@ -84,7 +84,7 @@ public static partial class WebWidgets {
         /// <summary>
         /// Index 202 is repeated in VariablePropertyDescriptor; both must change together.
         /// </summary>
-        internal static readonly CollectionMetadata VariableCollectionMetadata = new CollectionMetadata((CollectionIndex)202, nameof(Variable), false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
+        internal static readonly CollectionMetadata VariableCollectionMetadata = new CollectionMetadata(CollectionIndex.Variable, nameof(Variable), false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
         private AbstractExpression _selectedValue;
         private static readonly System.Func<RadioButton, AbstractExpression> _selectedValueGetter = (RadioButton obj) => obj._selectedValue;
         private static readonly System.Action<RadioButton, AbstractExpression> _selectedValueSetter = (RadioButton obj, AbstractExpression val) => obj._selectedValue = val;
@@ -92,7 +92,7 @@ public static partial class WebWidgets {
         /// Stored under the name "Value" rather than SelectedValue, matching the display name of
         /// its descriptor; index 227 is repeated in SelectedValuePropertyDescriptor.
         /// </summary>
-        internal static readonly CollectionMetadata SelectedValueCollectionMetadata = new CollectionMetadata((CollectionIndex)227, "Value", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
+        internal static readonly CollectionMetadata SelectedValueCollectionMetadata = new CollectionMetadata(CollectionIndex.SelectedValue, "Value", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
         public AbstractExpression Variable { get { return _variable; } }
         /// <summary>
         /// Parses the text into an expression through the shared descriptor path, so the same
@@ -247,8 +247,8 @@ public static partial class WebWidgets {
         /// Uses the variable-specific descriptor so that this expression is treated as an
         /// assignable target, not a plain value.
         /// </summary>
-        public static readonly ExpressionPropertyDescriptor<RadioButton> VariablePropertyDescriptor = new VariableExpressionPropertyDescriptor<RadioButton>(new PropertyDescriptorInfo(PropertyType.Variable, nameof(Variable), "Variable", null, null, false, false, false, true, true, false, false, obj=>null), o => VariablePropertyMetadata, obj => obj.Variable, null, null, (CollectionIndex)202, VariablePropertyMetadata);
-        private static readonly ExpressionPropertyDescriptor<RadioButton> SelectedValuePropertyDescriptor = new ExpressionPropertyDescriptor<RadioButton>(new PropertyDescriptorInfo(PropertyType.Value, nameof(SelectedValue), "Value", null, null, false, false, false, true, true, false, false, obj=>null), o => SelectedValuePropertyMetadata, obj => obj.SelectedValue, null, null, (CollectionIndex)227, SelectedValuePropertyMetadata, false);
+        public static readonly ExpressionPropertyDescriptor<RadioButton> VariablePropertyDescriptor = new VariableExpressionPropertyDescriptor<RadioButton>(new PropertyDescriptorInfo(PropertyType.Variable, nameof(Variable), "Variable", null, null, false, false, false, true, true, false, false, obj=>null), o => VariablePropertyMetadata, obj => obj.Variable, null, null, CollectionIndex.Variable, VariablePropertyMetadata);
+        private static readonly ExpressionPropertyDescriptor<RadioButton> SelectedValuePropertyDescriptor = new ExpressionPropertyDescriptor<RadioButton>(new PropertyDescriptorInfo(PropertyType.Value, nameof(SelectedValue), "Value", null, null, false, false, false, true, true, false, false, obj=>null), o => SelectedValuePropertyMetadata, obj => obj.SelectedValue, null, null, CollectionIndex.SelectedValue, SelectedValuePropertyMetadata, false);
         private static readonly WidthPropertyDescriptor<RadioButton> WidthPropertyDescriptor = new WidthPropertyDescriptor<RadioButton>(new PropertyDescriptorInfo(PropertyType.Width, nameof(Width), "Width", null, null, false, false, false, true, false, true, false, obj=>null), o => WidthPropertyMetadata, obj => obj.Width, (obj, val) => obj.Width = val);
         private static readonly HorizontalMarginPropertyDescriptor<RadioButton> MarginLeftPropertyDescriptor = new HorizontalMarginPropertyDescriptor<RadioButton>(new PropertyDescriptorInfo(PropertyType.MarginLeft, nameof(MarginLeft), "Margin Left", null, null, false, false, false, true, false, true, false, obj=>null), o => MarginLeftPropertyMetadata, obj => obj.MarginLeft, (obj, val) => obj.MarginLeft = val);
         private static readonly VerticalMarginPropertyDescriptor<RadioButton> MarginTopPropertyDescriptor = new VerticalMarginPropertyDescriptor<RadioButton>(new PropertyDescriptorInfo(PropertyType.MarginTop, nameof(MarginTop), "Margin Top", null, null, false, false, false, true, false, true, false, obj=>null), o => MarginTopPropertyMetadata, obj => obj.MarginTop, (obj, val) => obj.MarginTop = val);

@@ -70,7 +70,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Represents the CollectionMetadata for the property Metadata
         /// </summary>
-        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 #endregion
 
         private static readonly Func<RecordLiteralField, ServiceStudio.Expressions.AbstractExpression> _valueGetter = obj => obj._value;
@@ -79,7 +79,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Represents the CollectionMetadata for the property Value
         /// </summary>
-        public static readonly CollectionMetadata ValueCollectionMetadata = new CollectionMetadata((CollectionIndex)198, "Value", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+        public static readonly CollectionMetadata ValueCollectionMetadata = new CollectionMetadata(CollectionIndex.Value, "Value", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
         /// <summary>
         /// The public constructor goes through the IParent overload, which attaches the new field
@@ -406,7 +406,7 @@ namespace ServiceStudio.Model
         {
             // 398 is MetadataCollectionMetadata's child index. Both the literal and the metadata
             // must stay in step.
-            if (collectionIndex == (CollectionIndex)398)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             }
@@ -425,7 +425,7 @@ namespace ServiceStudio.Model
         /// <returns>Null if the object does not have that child collection</returns>
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects = false)
         {
-            if (collectionIndex == (CollectionIndex)398)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 return _metadata;
             }
@@ -440,7 +440,7 @@ namespace ServiceStudio.Model
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == (CollectionIndex)398)
+            if (collectionIndex == CollectionIndex.Metadata)
             {
                 // The metadata must still be read-only (the shared empty sequence) when loading
                 // begins. When the feature flag is on, a collection that may contain system

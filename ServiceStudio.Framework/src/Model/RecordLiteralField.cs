@@ -389,7 +389,7 @@ namespace ServiceStudio.Model
                 default(BridaNia.MetaModel.ModelFeatures.ModelFeature)
             ),
             new Func<RecordLiteralField, PropertyMetadata>((o => ValuePropertyMetadata)),
-            (RecordLiteralField obj) => obj.Value, null, null, (BridaNia.Model.Implementation.CollectionIndex)198, ValuePropertyMetadata, false);
+            (RecordLiteralField obj) => obj.Value, null, null, BridaNia.Model.Implementation.CollectionIndex.Value, ValuePropertyMetadata, false);
 
         #endregion
         /// <summary>

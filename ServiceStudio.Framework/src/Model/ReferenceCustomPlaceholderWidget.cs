@@ -54,9 +54,9 @@ namespace ServiceStudio.Model
                 // Collection index 112 must stay the same as the index used by InnerLoadChildren
                 // and SpecificPropertyCollection, or XML children and the property grid would
                 // point at a different collection.
-                ChildWidgetsCollectionMetadata = new CollectionMetadata((CollectionIndex)112, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractReferenceTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
+                ChildWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.ChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractReferenceTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
                 TemplateNamePropertyDescriptor = new StringPropertyDescriptor<ReferenceCustomPlaceholderWidget>(
-                    new PropertyDescriptorInfo((PropertyType)18, "TemplateName", "TemplateName", null, null, false, false, false, false, false, false, false, obj => null, null),
+                    new PropertyDescriptorInfo(PropertyType.Text, "TemplateName", "TemplateName", null, null, false, false, false, false, false, false, false, obj => null, null),
                     o => TemplateNamePropertyMetadata,
                     obj => obj.TemplateName,
                     (obj, val) => obj.TemplateName = val,
@@ -158,7 +158,7 @@ namespace ServiceStudio.Model
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(ChildWidgetsCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (CollectionIndex)112);
+                    loader.LoadChildren(this, CollectionIndex.ChildWidgets);
                 }
             }
 

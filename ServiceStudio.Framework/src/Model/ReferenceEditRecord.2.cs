@@ -71,7 +71,7 @@ namespace ServiceStudio.Model
             private static readonly Func<ReferenceEditRecord, ISSSequence<ReferenceEditRecordRow>> _rowsGetter = obj => obj._rows;
             private static readonly Action<ReferenceEditRecord, ISSSequence<ReferenceEditRecordRow>> _rowsSetter = (obj, val) => obj._rows = val;
             public static readonly CollectionMetadata RowsCollectionMetadata =
-                   new CollectionMetadata((CollectionIndex)111, null, false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceEditRecordRow.Kind), false, false, false, false, false, false, false, false, false, false);
+                   new CollectionMetadata(CollectionIndex.Rows, null, false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceEditRecordRow.Kind), false, false, false, false, false, false, false, false, false, false);
             #endregion
 
             #region Properties setters

@@ -300,10 +300,10 @@ namespace ServiceStudio.Model
             (IPropertyDescriptor) ReferenceEntity.FullSignatureHashPropertyDescriptor,
             (IPropertyDescriptor) ReferenceEntity.CompatibilitySignatureHashPropertyDescriptor,
             (IPropertyDescriptor) ReferenceEntity.FolderPropertyDescriptor,
-            (IPropertyDescriptor) new ChildrenWrapperPropertyDescriptor((CollectionIndex) 54, nameof (Attributes)),
-            (IPropertyDescriptor) new ChildrenWrapperPropertyDescriptor((CollectionIndex) 55, nameof (EntityIndices)),
-            (IPropertyDescriptor) new ChildrenWrapperPropertyDescriptor((CollectionIndex) 59, "SampleRecord"),
-            (IPropertyDescriptor) new ChildrenWrapperPropertyDescriptor((CollectionIndex) 56, nameof (StaticRecords))
+            (IPropertyDescriptor) new ChildrenWrapperPropertyDescriptor(CollectionIndex.Attributes, nameof (Attributes)),
+            (IPropertyDescriptor) new ChildrenWrapperPropertyDescriptor(CollectionIndex.EntityIndices, nameof (EntityIndices)),
+            (IPropertyDescriptor) new ChildrenWrapperPropertyDescriptor(CollectionIndex.SampleRecord, "SampleRecord"),
+            (IPropertyDescriptor) new ChildrenWrapperPropertyDescriptor(CollectionIndex.StaticRecords, nameof (StaticRecords))
           };
         return this.specificProperties;
       }

@@ -257,7 +257,7 @@ public sealed class ReferenceEntityIndexAttribute : AbstractEntityIndexAttribute
 			obj._attribute = val;
 		};
 		AttributePropertyMetadata = new PropertyMetadata("Attribute", "Attribute", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
-		AttributePropertyDescriptor = new AbstractEntityIndexAttributePropertyDescriptor<ReferenceEntityIndexAttribute, ReferenceEntityAttribute>(new PropertyDescriptorInfo((PropertyType)47, "Attribute", "Attribute", null, null, false, false, false, true, true, false, true, (IObject obj) => null, null), (ReferenceEntityIndexAttribute o) => AttributePropertyMetadata, (ReferenceEntityIndexAttribute obj) => obj.Attribute, delegate(ReferenceEntityIndexAttribute obj, ReferenceEntityAttribute val)
+		AttributePropertyDescriptor = new AbstractEntityIndexAttributePropertyDescriptor<ReferenceEntityIndexAttribute, ReferenceEntityAttribute>(new PropertyDescriptorInfo(PropertyType.ObjectReference, "Attribute", "Attribute", null, null, false, false, false, true, true, false, true, (IObject obj) => null, null), (ReferenceEntityIndexAttribute o) => AttributePropertyMetadata, (ReferenceEntityIndexAttribute obj) => obj.Attribute, delegate(ReferenceEntityIndexAttribute obj, ReferenceEntityAttribute val)
 		{
 			obj.Attribute = val;
 		});

@@ -97,13 +97,13 @@ namespace ServiceStudio.Model
             = new PropertyMetadata("InboxLabel", "Detail", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
         public static readonly CollectionMetadata InboxLabelCollectionMetadata
-            = new CollectionMetadata((CollectionIndex)245, "Detail", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+            = new CollectionMetadata(CollectionIndex.InboxLabel, "Detail", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
         public static readonly ExpressionPropertyDescriptor<ReferenceHumanActivity> InboxLabelPropertyDescriptor
             = new ExpressionPropertyDescriptor<ReferenceHumanActivity>(
                 new PropertyDescriptorInfo(PropertyType.Expression, "InboxLabel", "Detail", null, "End-User Information", false, false, false, true, true, true, false, (IObject obj) => null, null),
                 (ReferenceHumanActivity o) => InboxLabelPropertyMetadata,
-                (ReferenceHumanActivity obj) => obj.InboxLabel, null, null, (CollectionIndex)245, InboxLabelPropertyMetadata, false);
+                (ReferenceHumanActivity obj) => obj.InboxLabel, null, null, CollectionIndex.InboxLabel, InboxLabelPropertyMetadata, false);
 
         private void SetInboxLabel(AbstractExpression value, SetReason reason)
         {
@@ -599,7 +599,7 @@ namespace ServiceStudio.Model
         (ReferenceHumanActivity obj, ISSSequence<ReferenceActivityOutput> val) => { obj._activityOutputParameters = val; };
 
         public static readonly CollectionMetadata ActivityOutputParametersCollectionMetadata
-            = new CollectionMetadata((CollectionIndex)88, "OutputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(ReferenceActivityOutput.Kind), true, false, false, true, false, true, false, false, false, false);
+            = new CollectionMetadata(CollectionIndex.ActivityOutputParameters, "OutputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(ReferenceActivityOutput.Kind), true, false, false, true, false, true, false, false, false, false);
 
         public ISSSequence<ReferenceActivityOutput> ActivityOutputParameters
         {
@@ -621,7 +621,7 @@ namespace ServiceStudio.Model
             ReferenceHumanActivity foreignSelf = (ReferenceHumanActivity)Match.ForeignObject;
             // Order is merged only when the collection is not skipped and exists. An event is
             // raised only if the merge reported that the order actually changed.
-            if (!(Match.SkipProperty((CollectionIndex)88)) && ActivityOutputParameters != null
+            if (!(Match.SkipProperty(CollectionIndex.ActivityOutputParameters)) && ActivityOutputParameters != null
                 && SSCollectionsExtensions.MergeOrderWith(ActivityOutputParameters, foreignSelf.ActivityOutputParameters))
             {
                 OnCollectionUpdate(ActivityOutputParametersCollectionMetadata, UpdateReason.ChildMoved);
@@ -642,7 +642,7 @@ namespace ServiceStudio.Model
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == (CollectionIndex)88)
+            if (collectionIndex == CollectionIndex.ActivityOutputParameters)
                 return childKind == AbstractActivityOutputKind<ReferenceActivityOutput.Kind>.Instance && childKind.IsAllowedIn(this);
             else if (collectionIndex == InboxLabelPropertyDescriptor.CollectionIndex)
                 return childKind is AbstractExpressionKind && childKind.IsAllowedIn(this);
@@ -652,7 +652,7 @@ namespace ServiceStudio.Model
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == (CollectionIndex)88)
+            if (collectionIndex == CollectionIndex.ActivityOutputParameters)
                 return _activityOutputParameters;
             else if (collectionIndex == InboxLabelPropertyDescriptor.CollectionIndex)
                 return InboxLabel.ToSSSequence();
@@ -662,7 +662,7 @@ namespace ServiceStudio.Model
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == (CollectionIndex)88)
+            if (collectionIndex == CollectionIndex.ActivityOutputParameters)
             {
                 // With the feature flag on, a non-read-only collection is tolerated when its index
                 // may contain system objects. Otherwise the placeholder must still be the
@@ -696,7 +696,7 @@ namespace ServiceStudio.Model
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == (CollectionIndex)88)
+            if (collectionIndex == CollectionIndex.ActivityOutputParameters)
                 return ActivityOutputParameters.IsEmpty();
             else if (collectionIndex == InboxLabelPropertyDescriptor.CollectionIndex)
                 return InboxLabel == null;
@@ -1006,7 +1006,7 @@ namespace ServiceStudio.Model
                 loader.LoadChildren(this, InboxLabelPropertyDescriptor.CollectionIndex);
 
             if (loader.ShouldLoad(ActivityOutputParametersCollectionMetadata))
-                loader.LoadChildren(this, (CollectionIndex)88);
+                loader.LoadChildren(this, CollectionIndex.ActivityOutputParameters);
         }
 
         public override void SaveChildren(IXmlSerializer saver)
@@ -1306,7 +1306,7 @@ namespace ServiceStudio.Model
                 {
                     specificProperties = new List<IPropertyDescriptor>
                             {
-                                 InboxLabelPropertyDescriptor, InboxInstructionsPropertyDescriptor, SkippablePropertyDescriptor, new ChildrenWrapperPropertyDescriptor((CollectionIndex)88,"ActivityOutputParameters")
+                                 InboxLabelPropertyDescriptor, InboxInstructionsPropertyDescriptor, SkippablePropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.ActivityOutputParameters,"ActivityOutputParameters")
                             };
                 }
 

@@ -87,7 +87,7 @@ namespace ServiceStudio.Model
 			/// InnerLoadChildren and SpecificPropertyCollection, so all three must change together.
 			/// </summary>
 			public static readonly CollectionMetadata BranchesCollectionMetadata = new CollectionMetadata(
-			(CollectionIndex)114, // collectionIndex
+			CollectionIndex.Branches, // collectionIndex
 			null, // propertyName
 			false,
 			false,
@@ -109,7 +109,7 @@ namespace ServiceStudio.Model
 			/// index also passed to ConditionPropertyDescriptor.
 			/// </summary>
 			public static readonly CollectionMetadata ConditionCollectionMetadata = new CollectionMetadata(
-			(CollectionIndex)200, // collectionIndex
+			CollectionIndex.Condition, // collectionIndex
 			"Condition", // propertyName
 			false,
 			false,
@@ -128,7 +128,7 @@ namespace ServiceStudio.Model
 
 			public static readonly ExpressionPropertyDescriptor<ReferenceIf> ConditionPropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceIf>(
 				new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.Expression, "Condition", "Condition", null, null, false, false, false, true, false, false, false, obj => null, null),
-				 o => ConditionPropertyMetadata, obj=>obj.Condition, null, null, (BridaNia.Model.Implementation.CollectionIndex)200, ConditionPropertyMetadata, false);
+				 o => ConditionPropertyMetadata, obj=>obj.Condition, null, null, BridaNia.Model.Implementation.CollectionIndex.Condition, ConditionPropertyMetadata, false);
 
 			public static readonly ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<ReferenceIf, DesignMode> DesignModePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.EnumPropertyDescriptor<ReferenceIf, DesignMode>(
 				new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(PropertyType.RenderType, "DesignMode", "Design Mode", null, null, false, false, false, false, false, false, false, obj=>((ReferenceIf) obj).DesignModeDefaultValue, null),
@@ -320,7 +320,7 @@ namespace ServiceStudio.Model
 				}
 				if (loader.ShouldLoad(BranchesCollectionMetadata))
 				{
-					loader.LoadChildren(this, (CollectionIndex)114);
+					loader.LoadChildren(this, CollectionIndex.Branches);
 				}
 
 			}
@@ -517,7 +517,7 @@ namespace ServiceStudio.Model
 					{
 						specificProperties =  new List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>()
 						{
-							new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)114, "Branches"),
+							new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.Branches, "Branches"),
 						};
 					}
 					return specificProperties;

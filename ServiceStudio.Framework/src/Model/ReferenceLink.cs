@@ -37,7 +37,7 @@ namespace ServiceStudio.Model
                 // AbstractReferenceTopLevelWidgetKind. Every add, remove, update, save and load
                 // below goes through this one metadata object, so replacing it breaks the link
                 // between those steps.
-                ChildWidgetsCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)112, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(WebWidgets.AbstractReferenceTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
+                ChildWidgetsCollectionMetadata = new global::ServiceStudio.Model.CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(WebWidgets.AbstractReferenceTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
             }
 
             /// <summary>

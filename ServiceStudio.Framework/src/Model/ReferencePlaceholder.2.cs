@@ -271,10 +271,10 @@ namespace ServiceStudio.Model {
 			protected override void InnerLoadChildren(IXmlDeserializer loader) {
 				base.InnerLoadChildren(loader);
 				if (loader.ShouldLoad(ChildWidgetsCollectionMetadata)) {
-					loader.LoadChildren(this, (CollectionIndex)112);
+					loader.LoadChildren(this, CollectionIndex.ChildWidgets);
 				}
 				if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata)) {
-					loader.LoadChildren(this, (CollectionIndex)108);
+					loader.LoadChildren(this, CollectionIndex.ExtendedProperties);
 				}
 			}
 			
@@ -610,7 +610,7 @@ namespace ServiceStudio.Model {
 					if (specificProperties == null) {
 						// The two collections appear as wrapper descriptors using the same indexes
 						// 112 and 108 that the XML loader uses.
-						specificProperties = new List<IPropertyDescriptor> { NamePropertyDescriptor, DescriptionPropertyDescriptor, WidthPropertyDescriptor, MarginLeftPropertyDescriptor, MarginTopPropertyDescriptor, EffectiveWidthPropertyDescriptor, EffectiveMarginLeftPropertyDescriptor, HeightPropertyDescriptor, OriginalKeyPropertyDescriptor, new ChildrenWrapperPropertyDescriptor((CollectionIndex) 112, "ChildWidgets"), new ChildrenWrapperPropertyDescriptor((CollectionIndex) 108, "ExtendedProperties") };
+						specificProperties = new List<IPropertyDescriptor> { NamePropertyDescriptor, DescriptionPropertyDescriptor, WidthPropertyDescriptor, MarginLeftPropertyDescriptor, MarginTopPropertyDescriptor, EffectiveWidthPropertyDescriptor, EffectiveMarginLeftPropertyDescriptor, HeightPropertyDescriptor, OriginalKeyPropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.ChildWidgets, "ChildWidgets"), new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, "ExtendedProperties") };
 					}
 					return specificProperties;
 				}

@@ -54,7 +54,7 @@ namespace ServiceStudio.Model
 
             private static readonly Func<ReferencePlaceholderArgument,ISSSequence<AbstractReferenceTopLevelWidget>> _childWidgetsGetter = obj => obj._childWidgets;
             private static readonly Action<ReferencePlaceholderArgument,ISSSequence<AbstractReferenceTopLevelWidget>> _childWidgetsSetter = (obj, val) => obj._childWidgets = val;
-            public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(((BridaNia.Model.Implementation.CollectionIndex)(CollectionIndex)112), "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractReferenceTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(((BridaNia.Model.Implementation.CollectionIndex)CollectionIndex.ChildWidgets), "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(AbstractReferenceTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
 
         // Properties
 
@@ -110,8 +110,8 @@ namespace ServiceStudio.Model
                 return ChildWidgets;
             }
 
-            public static readonly ReferedByNamePropertyDescriptor<ReferencePlaceholderArgument, IServerPlaceholderWidget> PlaceholderPropertyDescriptor = new ReferedByNamePropertyDescriptor<ReferencePlaceholderArgument, IServerPlaceholderWidget>(new PropertyDescriptorInfo(((BridaNia.MetaModel.Enumerations.PropertyType)(PropertyType)47), "Placeholder", "Placeholder", null, null, false, false, false, true, false, false, false, (IObject obj) => null), o => PlaceholderPropertyMetadata, obj => obj.Placeholder, (obj, val) => obj.Placeholder = val, obj => obj.PreviousPlaceholderValue, (obj, val) => obj.PreviousPlaceholderValue = val);
-            public static readonly IPropertyDescriptor PreviousPlaceholderValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ReferencePlaceholderArgument>(new PropertyDescriptorInfo(((BridaNia.MetaModel.Enumerations.PropertyType)(PropertyType)34), "PreviousPlaceholderValue", "PreviousPlaceholderValue", null, null, true, false, false, false, false, false, false, (IObject obj) => null), o => PreviousPlaceholderValuePropertyMetadata, obj => obj.PreviousPlaceholderValue, PlaceholderPropertyDescriptor);
+            public static readonly ReferedByNamePropertyDescriptor<ReferencePlaceholderArgument, IServerPlaceholderWidget> PlaceholderPropertyDescriptor = new ReferedByNamePropertyDescriptor<ReferencePlaceholderArgument, IServerPlaceholderWidget>(new PropertyDescriptorInfo(((BridaNia.MetaModel.Enumerations.PropertyType)PropertyType.ObjectReference), "Placeholder", "Placeholder", null, null, false, false, false, true, false, false, false, (IObject obj) => null), o => PlaceholderPropertyMetadata, obj => obj.Placeholder, (obj, val) => obj.Placeholder = val, obj => obj.PreviousPlaceholderValue, (obj, val) => obj.PreviousPlaceholderValue = val);
+            public static readonly IPropertyDescriptor PreviousPlaceholderValuePropertyDescriptor = new PreviousValuePropertyDescriptor<ReferencePlaceholderArgument>(new PropertyDescriptorInfo(((BridaNia.MetaModel.Enumerations.PropertyType)PropertyType.PreviousValue), "PreviousPlaceholderValue", "PreviousPlaceholderValue", null, null, true, false, false, false, false, false, false, (IObject obj) => null), o => PreviousPlaceholderValuePropertyMetadata, obj => obj.PreviousPlaceholderValue, PlaceholderPropertyDescriptor);
 
         // Implementation
 
@@ -533,7 +533,7 @@ namespace ServiceStudio.Model
                     {
                         specificProperties = new List<IPropertyDescriptor>()
                         {
-                            new ChildrenWrapperPropertyDescriptor(((BridaNia.Model.Implementation.CollectionIndex)(CollectionIndex)112), "ChildWidgets"),
+                            new ChildrenWrapperPropertyDescriptor(((BridaNia.Model.Implementation.CollectionIndex)CollectionIndex.ChildWidgets), "ChildWidgets"),
                         };
                     }
                     return specificProperties;

@@ -332,19 +332,19 @@ public sealed partial class ReferenceProcess : AbstractObject, BridaNia.Model.Pr
       base.InnerLoadChildren(loader);
       if (loader.ShouldLoad(InputParametersCollectionMetadata))
       {
-        loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)85);
+        loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.InputParameters);
       }
       if (loader.ShouldLoad(OutputParametersCollectionMetadata))
       {
-        loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)87);
+        loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.OutputParameters);
       }
       if (loader.ShouldLoad(ProcessActionsCollectionMetadata))
       {
-        loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)125);
+        loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ProcessActions);
       }
       if (loader.ShouldLoad(ReferenceActivitiesCollectionMetadata))
       {
-        loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)74);
+        loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ReferenceActivities);
       }
     }
   #endregion "generated code: ReferenceProcess/XmlChildren"

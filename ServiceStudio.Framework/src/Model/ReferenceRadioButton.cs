@@ -333,7 +333,7 @@ namespace ServiceStudio.Model
             // The rows collection, as ReferenceEditRecord declares its own (index 111, the one
             // MergeSequencesOrder below skips by).
             public static readonly CollectionMetadata RowsCollectionMetadata =
-                   new CollectionMetadata((CollectionIndex)111, null, false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceShowRecordRow.Kind), false, false, false, false, false, false, false, false, false, false);
+                   new CollectionMetadata(CollectionIndex.Rows, null, false, false, true, false, false, false, false, null, "All", false, typeof(ReferenceShowRecordRow.Kind), false, false, false, false, false, false, false, false, false, false);
             private IEnumerable<PropertyDescriptor> properties;
             #region Signature
 
@@ -836,7 +836,7 @@ namespace ServiceStudio.Model
                 // Rows are reordered only when the rows property is not marked as skipped and this
                 // widget has a rows sequence. The collection update with ChildMoved is raised only
                 // when MergeOrderWith reports that the order actually changed.
-                if (!MergeExtensions.SkipProperty(Match, (CollectionIndex)111) &&
+                if (!MergeExtensions.SkipProperty(Match, CollectionIndex.Rows) &&
                     Rows != null &&
                     Rows.MergeOrderWith(foreignObject.Rows))
                     OnCollectionUpdate(RowsCollectionMetadata, UpdateReason.ChildMoved);

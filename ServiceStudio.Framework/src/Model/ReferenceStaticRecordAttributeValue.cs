@@ -528,7 +528,7 @@ namespace ServiceStudio.Model
         /// </summary>
         private readonly static PropertyMetadata AttributePropertyMetadata = new PropertyMetadata("Attribute", "Attribute", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
         private readonly static AbstractAttributeValueAttributePropertyDescriptor<ReferenceStaticRecordAttributeValue, ReferenceEntityAttribute> AttributePropertyDescriptor = new AbstractAttributeValueAttributePropertyDescriptor<ReferenceStaticRecordAttributeValue, ReferenceEntityAttribute>(
-                                                                                        new PropertyDescriptorInfo((PropertyType)47, "Attribute", "Attribute", null, null, false, false, false, true, true, false, true, obj => null, null),
+                                                                                        new PropertyDescriptorInfo(PropertyType.ObjectReference, "Attribute", "Attribute", null, null, false, false, false, true, true, false, true, obj => null, null),
                                                                                         o => ReferenceStaticRecordAttributeValue.AttributePropertyMetadata,
                                                                                         obj => obj.Attribute,
                                                                                         (obj, val) => obj.Attribute = val);

@@ -201,7 +201,7 @@ namespace ServiceStudio.Model
         private ISSSequence<ReferenceStructureAttribute> _attributes = Collections.EmptySequence<ReferenceStructureAttribute>(); // Attributes
         private static readonly Func<ReferenceStructure, ISSSequence<ReferenceStructureAttribute>> _attributesGetter = obj => obj._attributes;
         private static readonly Action<ReferenceStructure, ISSSequence<ReferenceStructureAttribute>> _attributesSetter = (obj, val) => obj._attributes = val;
-        public static readonly CollectionMetadata AttributesCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)54, "Attributes", false, false, true, false, true, true, false,
+        public static readonly CollectionMetadata AttributesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Attributes, "Attributes", false, false, true, false, true, true, false,
             null, "All", false, typeof(ReferenceStructureAttribute.Kind), true, false, false, true, false, true, false, false, false, false);
         #endregion
         #endregion
@@ -715,14 +715,14 @@ namespace ServiceStudio.Model
         /// </summary>
         public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)54)
+            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Attributes)
                 return ReferenceEquals(childKind, AbstractStructureAttributeKind<ReferenceStructureAttribute.Kind>.Instance) && childKind.IsAllowedIn(this);
             return base.AcceptsKindInCollection(collectionIndex, childKind);
         }
 
         protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)54)
+            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Attributes)
                 return _attributes;
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
         }
@@ -731,7 +731,7 @@ namespace ServiceStudio.Model
         {
             // Collection index 54 is the attributes collection; the same number appears in the
             // collection metadata, merge, lookup and load code, and all of them must stay in step.
-            if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)54)
+            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Attributes)
             {
                 // Before loading, the collection must still be the read-only placeholder, unless
                 // the feature flag allows this collection to already hold system objects.
@@ -764,7 +764,7 @@ namespace ServiceStudio.Model
 
         public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex)
         {
-            if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)54)
+            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Attributes)
                 return Collections.IsEmpty<ReferenceStructureAttribute>(Attributes);
             return base.ChildCollectionIsEmpty(collectionIndex);
         }
@@ -1141,7 +1141,7 @@ namespace ServiceStudio.Model
                                     OriginalNamePropertyDescriptor,
                                     FullSignatureHashPropertyDescriptor,
                                     CompatibilitySignatureHashPropertyDescriptor,
-                                    new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)54, "Attributes")
+                                    new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Attributes, "Attributes")
                                };
                 }
 

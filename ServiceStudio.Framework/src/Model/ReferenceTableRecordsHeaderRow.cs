@@ -20,7 +20,7 @@ namespace ServiceStudio.Model
             {
                 // Index 115 is the Cells collection, the same index used by the metadata, the
                 // loader and the property descriptor, so all of them must change together.
-                if (collectionIndex == ((BridaNia.Model.Implementation.CollectionIndex)115))
+                if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex.Cells))
                 {
                     // Before loading, Cells must still be the shared read-only placeholder; with
                     // the feature flag on, an index that may hold system objects is also allowed
@@ -65,7 +65,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex)
             {
-                if(collectionIndex == ((BridaNia.Model.Implementation.CollectionIndex)115))
+                if(collectionIndex == (BridaNia.Model.Implementation.CollectionIndex.Cells))
                 {
                     return ServiceStudio.Model.Collections.IsEmpty(Cells);
                 }
@@ -156,7 +156,7 @@ namespace ServiceStudio.Model
             {
                 _cellsGetter = obj => obj._cells;
                 _cellsSetter = (obj, val) => obj._cells = val;
-                CellsCollectionMetadata = new ServiceStudio.Model.CollectionMetadata(((BridaNia.Model.Implementation.CollectionIndex)115), "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.WebWidgets.ReferenceTableRecordsHeaderCell.Kind), false, false, false, false, false, false, false, false, false, false);
+                CellsCollectionMetadata = new ServiceStudio.Model.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex.Cells), "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.WebWidgets.ReferenceTableRecordsHeaderCell.Kind), false, false, false, false, false, false, false, false, false, false);
             }
 
             public ReferenceTableRecordsHeaderRow(ServiceStudio.Model.Interfaces.IParent<ServiceStudio.Model.WebWidgets.ReferenceTableRecordsHeaderRow> parent) : base(parent.AsAbstractObject)

@@ -22,7 +22,7 @@ namespace ServiceStudio.Model
             /// </summary>
             internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity)
             {
-                if(collectionIndex == ((BridaNia.Model.Implementation.CollectionIndex)115))
+                if(collectionIndex == (BridaNia.Model.Implementation.CollectionIndex.Cells))
                 {
                     if(!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
@@ -62,7 +62,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex)
             {
-                if(collectionIndex == ((BridaNia.Model.Implementation.CollectionIndex)115))
+                if(collectionIndex == (BridaNia.Model.Implementation.CollectionIndex.Cells))
                 {
                     // Checks the property value rather than the raw field.
                     return ServiceStudio.Model.Collections.IsEmpty(Cells);

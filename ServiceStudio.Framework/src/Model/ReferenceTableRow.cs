@@ -371,7 +371,7 @@ namespace ServiceStudio.Model
                 base.MergeSequencesOrder();
                 // The merge is skipped when Cells is excluded from the merge or is null; an update
                 // is raised only when the merge reports that the order changed.
-                if((!ServiceStudio.Merge.MergeExtensions.SkipProperty(Match, ((BridaNia.Model.Implementation.CollectionIndex)115))) && (Cells != null) && Cells.MergeOrderWith(((ServiceStudio.Model.WebWidgets.ReferenceTableRow)Match.ForeignObject).Cells))
+                if((!ServiceStudio.Merge.MergeExtensions.SkipProperty(Match, (BridaNia.Model.Implementation.CollectionIndex.Cells))) && (Cells != null) && Cells.MergeOrderWith(((ServiceStudio.Model.WebWidgets.ReferenceTableRow)Match.ForeignObject).Cells))
                 {
                     OnCollectionUpdate(CellsCollectionMetadata, UpdateReason.ChildMoved);
                 }
@@ -400,7 +400,7 @@ namespace ServiceStudio.Model
             /// <summary>Indicates if the given kind is accepted in this collection or not.</summary>
             public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, ServiceStudio.Model.AbstractObjectKind childKind)
             {
-                if(collectionIndex == ((BridaNia.Model.Implementation.CollectionIndex)115))
+                if(collectionIndex == (BridaNia.Model.Implementation.CollectionIndex.Cells))
                 {
                     // Only the table cell kind is accepted, and that kind must also allow this row
                     // as its container.
@@ -416,7 +416,7 @@ namespace ServiceStudio.Model
             /// <summary>Tries to retrieve a child collection from the collection index.</summary>
             protected override ServiceStudio.Model.ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if(collectionIndex == ((BridaNia.Model.Implementation.CollectionIndex)115))
+                if(collectionIndex == (BridaNia.Model.Implementation.CollectionIndex.Cells))
                 {
                     // The field is returned directly, so the result may be the shared empty
                     // placeholder.

@@ -334,39 +334,39 @@ namespace ServiceStudio.Model
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(InputParametersCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex) 85);
+                loader.LoadChildren(this, CollectionIndex.InputParameters);
             }
             if (loader.ShouldLoad(ReferenceParametersCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex) 168);
+                loader.LoadChildren(this, CollectionIndex.ReferenceParameters);
             }
             if (loader.ShouldLoad(CustomRuntimePropertiesCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex) 171);
+                loader.LoadChildren(this, CollectionIndex.CustomRuntimeProperties);
             }
             if (loader.ShouldLoad(ValidRuntimePropertyCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex) 109);
+                loader.LoadChildren(this, CollectionIndex.ValidRuntimeProperty);
             }
             if (loader.ShouldLoad(JavaScriptCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex) 134);
+                loader.LoadChildren(this, CollectionIndex.JavaScript);
             }
             if (loader.ShouldLoad(StyleSheetCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex) 136);
+                loader.LoadChildren(this, CollectionIndex.StyleSheet);
             }
             if (loader.ShouldLoad(ReferenceWidgetsCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex) 107);
+                loader.LoadChildren(this, CollectionIndex.ReferenceWidgets);
             }
             if (loader.ShouldLoad(CustomEventsCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex) 166);
+                loader.LoadChildren(this, CollectionIndex.CustomEvents);
             }
             if (loader.ShouldLoad(OnRenderJavascriptCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex) 273);
+                loader.LoadChildren(this, CollectionIndex.OnRenderJavascript);
             }
         }
 

@@ -490,8 +490,8 @@ namespace ServiceStudio.Model
                     HiddenPropertyDescriptor,
                     IsNotAjaxSelfRefreshablePropertyDescriptor,
                     IncludeRuntimeJavascriptPropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)136, "StyleSheet"),
-                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)134, "JavaScript"),
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.StyleSheet, "StyleSheet"),
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.JavaScript, "JavaScript"),
                     CreatedByPropertyDescriptor,
                     LastModifiedByPropertyDescriptor,
                     LastModifiedDatePropertyDescriptor,
@@ -501,13 +501,13 @@ namespace ServiceStudio.Model
                     OriginalNamePropertyDescriptor,
                     FullSignatureHashPropertyDescriptor,
                     CompatibilitySignatureHashPropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)85, "InputParameters"),
-                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)168, "ReferenceParameters"),
-                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)171, "CustomRuntimeProperties"),
-                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)109, "ValidRuntimeProperty"),
-                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)107, "ReferenceWidgets"),
-                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)166, "CustomEvents"),
-                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)273, "OnRenderJavascript")
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, "InputParameters"),
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceParameters, "ReferenceParameters"),
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomRuntimeProperties, "CustomRuntimeProperties"),
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.ValidRuntimeProperty, "ValidRuntimeProperty"),
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.ReferenceWidgets, "ReferenceWidgets"),
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.CustomEvents, "CustomEvents"),
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.OnRenderJavascript, "OnRenderJavascript")
                 };
             }
         }

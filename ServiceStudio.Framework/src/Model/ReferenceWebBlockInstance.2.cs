@@ -45,8 +45,8 @@ namespace ServiceStudio.Model
             /// <summary>
             /// Arguments are stored under collection index 80 and placeholder arguments under 170.
             /// </summary>
-            public static readonly CollectionMetadata ArgumentsCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)80, null, false, false, false, false, false, false, false, null, "All", false, typeof(ReferenceArgument.Kind), false, false, false, false, false, false, false, false, false, false);
-            public static readonly CollectionMetadata PlaceholderArgumentsCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)170, null, false, false, true, false, false, false, false, null, "All", false, typeof(ReferencePlaceholderArgument.Kind), false, false, false, false, false, false, true, false, false, false);
+            public static readonly CollectionMetadata ArgumentsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Arguments, null, false, false, false, false, false, false, false, null, "All", false, typeof(ReferenceArgument.Kind), false, false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata PlaceholderArgumentsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.PlaceholderArguments, null, false, false, true, false, false, false, false, null, "All", false, typeof(ReferencePlaceholderArgument.Kind), false, false, false, false, false, false, true, false, false, false);
 
             static ReferenceWebBlockInstance()
             {

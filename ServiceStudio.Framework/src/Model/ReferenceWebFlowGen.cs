@@ -172,12 +172,12 @@ namespace ServiceStudio.Model
             // The numeric CollectionIndex values (90, 89, 378) are cast straight into the enum and
             // must match the indexes the rest of the model expects for these collections.
             // Reordering or renumbering them changes which collection a slot resolves to.
-            ReferenceWebScreensCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)90,"WebScreens",true,false,false,false,true,true,false,null,"Interface",false,typeof(ReferenceWebScreen.Kind),false,false,false,true,false,true,false,false,false,false);
-            ReferenceWebBlocksCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)89,"WebBlocks",true,false,false,false,true,true,false,null,"Interface",false,typeof(ReferenceWebBlock.Kind),false,false,false,true,false,true,false,false,false,false);
+            ReferenceWebScreensCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ReferenceWebScreens,"WebScreens",true,false,false,false,true,true,false,null,"Interface",false,typeof(ReferenceWebScreen.Kind),false,false,false,true,false,true,false,false,false,false);
+            ReferenceWebBlocksCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ReferenceWebBlocks,"WebBlocks",true,false,false,false,true,true,false,null,"Interface",false,typeof(ReferenceWebBlock.Kind),false,false,false,true,false,true,false,false,false,false);
             // The exception handler collection differs from the screen and block collections in
             // its third, fourth and twenty-first flags. A change to its multiplicity or behavior
             // belongs in those flags, not in the shared pattern of the other two.
-            FlowExceptionHandlerCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)378,"ExceptionHandler",true,false,true,true,true,true,false,null,"Interface",false,typeof(ReferenceFlowExceptionHandlingFlow.Kind),false,false,false,true,false,false,false,false,false,false);
+            FlowExceptionHandlerCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.FlowExceptionHandler,"ExceptionHandler",true,false,true,true,true,true,false,null,"Interface",false,typeof(ReferenceFlowExceptionHandlingFlow.Kind),false,false,false,true,false,false,false,false,false,false);
 
 
 

@@ -115,10 +115,10 @@ namespace ServiceStudio.Model
                         specificProperties = new List<IPropertyDescriptor>
                             {
                                 TargetPropertyDescriptor,
-                                new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex) 80, "Arguments"),
+                                new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Arguments, "Arguments"),
                                 MaxRecordsPropertyDescriptor,
                                 StartIndexPropertyDescriptor,
-                                new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex) 398, "Metadata")
+                                new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata")
                             };
 
                     }

@@ -587,7 +587,7 @@ namespace ServiceStudio.Model
 		static readonly Func<Resource, ISSSequence<AbstractMetadata>> _metadataGetter = (obj => obj._metadata);
 		static readonly Action<Resource, ISSSequence<AbstractMetadata>> _metadataSetter = ((obj, val) => { obj._metadata = val; });
 		internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(
-			(CollectionIndex)398,
+			CollectionIndex.Metadata,
 			null,
 			false, false, true, false, false, false, false,
 			null,
@@ -600,7 +600,7 @@ namespace ServiceStudio.Model
 		#region Name
 		public static readonly NamePropertyDescriptor<Resource> NamePropertyDescriptor =
 			new NamePropertyDescriptor<Resource>(
-				new PropertyDescriptorInfo((PropertyType) 13, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null),
+				new PropertyDescriptorInfo(PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null),
 				(o => NamePropertyMetadata),
 				obj => obj.Name,
 				(obj, val) => obj.SetName(val)
@@ -610,7 +610,7 @@ namespace ServiceStudio.Model
 		#region CreatedBy
 		public static readonly StringPropertyDescriptor<Resource> CreatedByPropertyDescriptor =
 			new StringPropertyDescriptor<Resource>(
-				new PropertyDescriptorInfo((PropertyType) 29, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null),
+				new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null),
 				(o => CreatedByPropertyMetadata),
 				obj => obj.CreatedBy,
 				(obj, val) => obj.CreatedBy = val,
@@ -621,7 +621,7 @@ namespace ServiceStudio.Model
 		#region LastModifiedBy
 		public static readonly StringPropertyDescriptor<Resource> LastModifiedByPropertyDescriptor =
 			new StringPropertyDescriptor<Resource>(
-				new PropertyDescriptorInfo((PropertyType) 30, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, obj => null),
+				new PropertyDescriptorInfo(PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, obj => null),
 				(o => LastModifiedByPropertyMetadata),
 				obj => obj.LastModifiedBy,
 				(obj, val) => obj.LastModifiedBy = val,
@@ -632,7 +632,7 @@ namespace ServiceStudio.Model
 		#region LastModifiedDate
 		public static readonly DateTimePropertyDescriptor<Resource> LastModifiedDatePropertyDescriptor =
 			new DateTimePropertyDescriptor<Resource>(
-				new PropertyDescriptorInfo((PropertyType) 31, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime)),
+				new PropertyDescriptorInfo(PropertyType.LastModifiedDate, "LastModifiedDate", "Last Modified Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime)),
 				(o => LastModifiedDatePropertyMetadata),
 				obj => obj.LastModifiedDate,
 				(obj, val) => obj.LastModifiedDate = val
@@ -642,7 +642,7 @@ namespace ServiceStudio.Model
 		#region LastMergedBy
 		public static readonly StringPropertyDescriptor<Resource> LastMergedByPropertyDescriptor =
 			new StringPropertyDescriptor<Resource>(
-				new PropertyDescriptorInfo((PropertyType) 32, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, obj => null),
+				new PropertyDescriptorInfo(PropertyType.LastMergedBy, "LastMergedBy", "Last Merged By", null, null, false, false, false, false, false, true, false, obj => null),
 				(o => LastMergedByPropertyMetadata),
 				obj => obj.LastMergedBy,
 				(obj, val) => obj.LastMergedBy = val,
@@ -653,7 +653,7 @@ namespace ServiceStudio.Model
 		#region LastMergedDate
 		public static readonly DateTimePropertyDescriptor<Resource> LastMergedDatePropertyDescriptor =
 			new DateTimePropertyDescriptor<Resource>(
-				new PropertyDescriptorInfo((PropertyType) 33, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime)),
+				new PropertyDescriptorInfo(PropertyType.LastMergedDate, "LastMergedDate", "Last Merged Date", null, null, false, false, false, false, false, true, false, obj => default(DateTime)),
 				(o => LastMergedDatePropertyMetadata),
 				obj => obj.LastMergedDate,
 				(obj, val) => obj.LastMergedDate = val
@@ -663,7 +663,7 @@ namespace ServiceStudio.Model
 		#region Public
 		public static readonly BooleanPropertyDescriptor<Resource> PublicPropertyDescriptor =
 			new BooleanPropertyDescriptor<Resource>(
-				new PropertyDescriptorInfo((PropertyType) 1, "Public", "Public", null, null, false, false, false, true, true, false, false, obj => false, ModelFeatures.StrongDependency),
+				new PropertyDescriptorInfo(PropertyType.Boolean, "Public", "Public", null, null, false, false, false, true, true, false, false, obj => false, ModelFeatures.StrongDependency),
 				(o => PublicPropertyMetadata),
 				obj => obj.Public,
 				(obj, val) => obj.Public = val
@@ -695,7 +695,7 @@ namespace ServiceStudio.Model
 		{
 			base.MergeSequencesOrder();
 			var matchResource = (Resource)Match.ForeignObject;
-			if (!Match.SkipProperty((CollectionIndex)398) && this.Metadata != null && this.Metadata.MergeOrderWith(matchResource.Metadata))
+			if (!Match.SkipProperty(CollectionIndex.Metadata) && this.Metadata != null && this.Metadata.MergeOrderWith(matchResource.Metadata))
 			{
 				OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved);
 			}
@@ -742,7 +742,7 @@ namespace ServiceStudio.Model
 		
 		public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
 		{ 
-			if (collectionIndex == (CollectionIndex)398)
+			if (collectionIndex == CollectionIndex.Metadata)
 			{ 
 				return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 			}
@@ -754,7 +754,7 @@ namespace ServiceStudio.Model
 		
 		protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
 		{ 
-			if (collectionIndex == (CollectionIndex)398)
+			if (collectionIndex == CollectionIndex.Metadata)
 			{ 
 				return _metadata;
 			}
@@ -768,7 +768,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
 		{ 
-			if (collectionIndex == (CollectionIndex)398)
+			if (collectionIndex == CollectionIndex.Metadata)
 			{ 
 				if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly == false)
 				{
@@ -796,7 +796,7 @@ namespace ServiceStudio.Model
 		
 		public override Boolean ChildCollectionIsEmpty(CollectionIndex collectionIndex)
 		{ 
-			if (collectionIndex == (CollectionIndex)398)
+			if (collectionIndex == CollectionIndex.Metadata)
 			{ 
 				return Metadata.IsEmpty();
 			}
@@ -1011,7 +1011,7 @@ namespace ServiceStudio.Model
 			base.InnerLoadChildren(loader);
 			if (loader.ShouldLoad(MetadataCollectionMetadata))
 			{ 
-				loader.LoadChildren(this, (CollectionIndex)398);
+				loader.LoadChildren(this, CollectionIndex.Metadata);
 			}
 		}
 		
@@ -1263,7 +1263,7 @@ namespace ServiceStudio.Model
 					LastModifiedDatePropertyDescriptor,
 					LastMergedByPropertyDescriptor,
 					LastMergedDatePropertyDescriptor,
-					new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata")
+					new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
 				});
 			}
 		}

@@ -106,7 +106,7 @@ namespace ServiceStudio.Model
             // Metadata children are merged by identifier, so a child present on both sides is
             // matched rather than duplicated; the collection is created lazily, not at
             // construction.
-            MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
             CreatedByPropertyDescriptor = new StringPropertyDescriptor<Role>(new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), (Role o) => CreatedByPropertyMetadata, (Role obj) => obj.CreatedBy, (Role obj, string val) => obj.CreatedBy = val, false);
             LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<Role>(new PropertyDescriptorInfo(PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), (Role o) => LastModifiedByPropertyMetadata, (Role obj) => obj.LastModifiedBy, (Role obj, string val) => obj.LastModifiedBy = val, false);

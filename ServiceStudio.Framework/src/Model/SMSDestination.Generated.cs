@@ -369,7 +369,7 @@ namespace ServiceStudio.Model {
 			
 			//Collection: Arguments
 			if (loader.ShouldLoad(ArgumentsCollectionMetadata)) {
-				loader.LoadChildren(this, (CollectionIndex)80);
+				loader.LoadChildren(this, CollectionIndex.Arguments);
 			}
 			
 		}

@@ -332,20 +332,20 @@ namespace ServiceStudio.Model
         #region PropertyDescriptors
 
         public static readonly StringPropertyDescriptor<SMSPatternToken> PatternPropertyDescriptor = new StringPropertyDescriptor<SMSPatternToken>(
-            new PropertyDescriptorInfo((PropertyType)18, "Pattern", "Pattern", null, null, false, false, false, true, true, false, false, obj => null, null),
+            new PropertyDescriptorInfo(PropertyType.Text, "Pattern", "Pattern", null, null, false, false, false, true, true, false, false, obj => null, null),
             o => PatternPropertyMetadata,
             obj => obj.Pattern,
             (obj, val) => obj.Pattern = val,
             false);
 
         public static readonly EnumPropertyDescriptor<SMSPatternToken, BridaNia.Model.Implementation.Enumerations.SmsPatternType> PatternTypePropertyDescriptor = new EnumPropertyDescriptor<SMSPatternToken, BridaNia.Model.Implementation.Enumerations.SmsPatternType>(
-            new PropertyDescriptorInfo((PropertyType)46, "PatternType", "PatternType", null, null, false, false, false, true, true, false, false, obj => ((SMSPatternToken)obj).PatternTypeDefaultValue, null),
+            new PropertyDescriptorInfo(PropertyType.Enumeration, "PatternType", "PatternType", null, null, false, false, false, true, true, false, false, obj => ((SMSPatternToken)obj).PatternTypeDefaultValue, null),
             o => PatternTypePropertyMetadata,
             obj => obj.PatternType,
             (obj, val) => obj.PatternType = val);
 
         public static readonly BooleanPropertyDescriptor<SMSPatternToken> HasSpaceBeforePropertyDescriptor = new BooleanPropertyDescriptor<SMSPatternToken>(
-            new PropertyDescriptorInfo((PropertyType)1, "HasSpaceBefore", "HasSpaceBefore", null, null, false, false, false, true, true, false, false, obj => false, null),
+            new PropertyDescriptorInfo(PropertyType.Boolean, "HasSpaceBefore", "HasSpaceBefore", null, null, false, false, false, true, true, false, false, obj => false, null),
             o => HasSpaceBeforePropertyMetadata,
             obj => obj.HasSpaceBefore,
             (obj, val) => obj.HasSpaceBefore = val);

@@ -195,9 +195,9 @@ namespace ServiceStudio.Model
 
 		private static readonly global::System.Func<SampleRecordAttributeValue, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
 		private static readonly global::System.Action<SampleRecordAttributeValue, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
-		public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+		public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 		public static readonly ServiceStudio.Model.PropertyDescriptors.AbstractAttributeValueAttributePropertyDescriptor<SampleRecordAttributeValue, EntityAttribute> AttributePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.AbstractAttributeValueAttributePropertyDescriptor<SampleRecordAttributeValue, EntityAttribute>(
-			new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)47, "Attribute", "Attribute", (string)null, (string)null, false, false, false, true, true, false, true, obj => null, (BridaNia.MetaModel.ModelFeatures.ModelFeature)null),
+			new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference, "Attribute", "Attribute", (string)null, (string)null, false, false, false, true, true, false, true, obj => null, (BridaNia.MetaModel.ModelFeatures.ModelFeature)null),
 			o => AttributePropertyMetadata,
 			obj => obj.Attribute,
 			(obj, val) => obj.Attribute = val);
@@ -222,7 +222,7 @@ namespace ServiceStudio.Model
 		{
 			base.MergeSequencesOrder();
 			SampleRecordAttributeValue other = (SampleRecordAttributeValue)Match.ForeignObject;
-			if (!Match.SkipProperty((BridaNia.Model.Implementation.CollectionIndex)398))
+			if (!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.Metadata))
 			{
 				if (Metadata != null)
 				{
@@ -245,7 +245,7 @@ namespace ServiceStudio.Model
 
 		public override Boolean AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind)
 		{
-			if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)398)
+			if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
 			{
 				return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 			}
@@ -254,7 +254,7 @@ namespace ServiceStudio.Model
 
 		protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, Boolean skipUnloadedObjects)
 		{
-			if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)398)
+			if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
 			{
 				return _metadata;
 			}
@@ -263,7 +263,7 @@ namespace ServiceStudio.Model
 
 		internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, Int32 capacity)
 		{
-			if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)398)
+			if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
 			{
 				// The placeholder from construction must be read-only unless the feature flag
 				// allows collections holding system objects to be writable.
@@ -300,7 +300,7 @@ namespace ServiceStudio.Model
 
 		public override Boolean ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex)
 		{
-			if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)398)
+			if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
 			{
 				return this.Metadata.IsEmpty();
 			}
@@ -430,7 +430,7 @@ namespace ServiceStudio.Model
 			base.InnerLoadChildren(loader);
 			if (loader.ShouldLoad(MetadataCollectionMetadata))
 			{
-				loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)398);
+				loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Metadata);
 			}
 		}
 
@@ -594,7 +594,7 @@ namespace ServiceStudio.Model
 					specificProperties = new global::System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>
 					{
 						AttributePropertyDescriptor,
-						new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)398, "Metadata"),
+						new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata"),
 					};
 				}
 				return specificProperties;

@@ -433,7 +433,7 @@ namespace ServiceStudio.Model {
         private static System.Func<ScriptFlows.TaskValidations, ServiceStudio.Expressions.AbstractExpression> _messageGetter = (ScriptFlows.TaskValidations obj) => { return obj._message; };
         private static System.Action<ScriptFlows.TaskValidations, ServiceStudio.Expressions.AbstractExpression> _messageSetter = (ScriptFlows.TaskValidations obj, ServiceStudio.Expressions.AbstractExpression val) => { obj._message = val; };
         /// <include file="..\..\Doc\Model\TaskValidationsWithProcedureFlow.Model.tribalLogicDoc.xml" path="doc/MessageCollectionIndex/member[@name='F']/*" />
-        public static readonly CollectionMetadata MessageCollectionMetadata = new CollectionMetadata((CollectionIndex)354, 
+        public static readonly CollectionMetadata MessageCollectionMetadata = new CollectionMetadata(CollectionIndex.Message, 
                                                              null, false, false, false, true, false, false, false, 
                                                              null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), 
                                                              false, false, false, false, false, false, false, false, false, false);
@@ -458,7 +458,7 @@ namespace ServiceStudio.Model {
             _messageGetter,
             null,
             null,
-            (BridaNia.Model.Implementation.CollectionIndex)354,
+            BridaNia.Model.Implementation.CollectionIndex.Message,
             MessagePropertyMetadata,
             false
         );

@@ -139,7 +139,7 @@ namespace ServiceStudio.Model {
 
 			// Index 86 is the LocalVariables collection; its order is merged only when the merge
 			// does not skip it.
-			if (!Match.SkipProperty((CollectionIndex)86)) {
+			if (!Match.SkipProperty(CollectionIndex.LocalVariables)) {
 				// An update event is raised only if merging actually changed the order.
 				if (LocalVariables != null && LocalVariables.MergeOrderWith(foreignObject.LocalVariables)) {
 					OnCollectionUpdate(LocalVariablesCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
@@ -152,7 +152,7 @@ namespace ServiceStudio.Model {
 			#region AcceptsKindInCollection
 			public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
 				switch (collectionIndex) {
-					case (CollectionIndex)86:
+					case CollectionIndex.LocalVariables:
 						// Only local variable kinds that are also allowed in this object may go
 						// into the LocalVariables collection.
 						return childKind == Variables.AbstractScopedVariableWithDefaultValueKind<Variables.LocalVariable.Kind>.Instance && childKind.IsAllowedIn(this);
@@ -165,7 +165,7 @@ namespace ServiceStudio.Model {
 
 			protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
 				switch (collectionIndex) {
-					case (CollectionIndex)86:
+					case CollectionIndex.LocalVariables:
 						return _localVariables;
 				}
 
@@ -176,7 +176,7 @@ namespace ServiceStudio.Model {
 		#region InitializeCollectionDuringLoad
 		internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
 			switch (collectionIndex) {
-				case (CollectionIndex)86:
+				case CollectionIndex.LocalVariables:
 					// Before load, the collection is expected to be the read-only empty
 					// placeholder. With the feature flag on, it may instead be a writable
 					// collection if this index can hold system objects.
@@ -207,7 +207,7 @@ namespace ServiceStudio.Model {
 
 		public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
 			switch (collectionIndex) {
-				case (CollectionIndex)86:
+				case CollectionIndex.LocalVariables:
 					return LocalVariables.IsEmpty();
 			}
 
@@ -313,7 +313,7 @@ namespace ServiceStudio.Model {
 			#region LocalVariables
 				_localVariablesGetter = obj => obj._localVariables;
 				_localVariablesSetter = (obj, val) => obj._localVariables = val;
-				LocalVariablesCollectionMetadata = new CollectionMetadata((CollectionIndex)86, "LocalVariables" , false , false , true , false , true , true , false , null, "All", false, typeof(Variables.LocalVariable.Kind), false , false , false , false , false , false , false , false , false, false);
+				LocalVariablesCollectionMetadata = new CollectionMetadata(CollectionIndex.LocalVariables, "LocalVariables" , false , false , true , false , true , true , false , null, "All", false, typeof(Variables.LocalVariable.Kind), false , false , false , false , false , false , false , false , false, false);
 			#endregion
 			#region HasValidationsValueIsValid
 				_hasValidationsValueIsValidGetter = obj => obj._hasValidationsValueIsValid;
@@ -434,7 +434,7 @@ namespace ServiceStudio.Model {
 			base.InnerLoadChildren(loader);
 
 			if (loader.ShouldLoad(LocalVariablesCollectionMetadata)) {
-				loader.LoadChildren(this, (CollectionIndex)86);
+				loader.LoadChildren(this, CollectionIndex.LocalVariables);
 			}
 		}
 		#endregion
@@ -556,7 +556,7 @@ namespace ServiceStudio.Model {
 						specificProperties = new List<IPropertyDescriptor>
 						{
 							HasValidationsPropertyDescriptor,
-							new ChildrenWrapperPropertyDescriptor((CollectionIndex)86, "LocalVariables"),    };
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.LocalVariables, "LocalVariables"),    };
 					}
 
 					return specificProperties;

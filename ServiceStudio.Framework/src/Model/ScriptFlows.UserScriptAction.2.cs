@@ -589,17 +589,17 @@ namespace ServiceStudio.Model
                 // Each sequence is merged only when the match does not skip its collection index
                 // and the local sequence exists; a null local sequence is left untouched rather
                 // than created.
-                if (!Match.SkipProperty((CollectionIndex)85) && InputParameters != null && InputParameters.MergeOrderWith(typedMatch.InputParameters))
+                if (!Match.SkipProperty(CollectionIndex.InputParameters) && InputParameters != null && InputParameters.MergeOrderWith(typedMatch.InputParameters))
                     OnCollectionUpdate(InputParametersCollectionMetadata, UpdateReason.ChildMoved);
 
                 // Index 87 is the output parameter collection; the indexes are not in declaration
                 // order, so 86 and 87 must not be swapped when editing these checks.
-                if (!Match.SkipProperty((CollectionIndex)87) && OutputParameters != null && OutputParameters.MergeOrderWith(typedMatch.OutputParameters))
+                if (!Match.SkipProperty(CollectionIndex.OutputParameters) && OutputParameters != null && OutputParameters.MergeOrderWith(typedMatch.OutputParameters))
                     OnCollectionUpdate(OutputParametersCollectionMetadata, UpdateReason.ChildMoved);
 
                 // Index 86 is the local variable collection, matching the same index used in
                 // AcceptsKindInCollection and TryGetChildCollection.
-                if (!Match.SkipProperty((CollectionIndex)86) && LocalVariables != null && LocalVariables.MergeOrderWith(typedMatch.LocalVariables))
+                if (!Match.SkipProperty(CollectionIndex.LocalVariables) && LocalVariables != null && LocalVariables.MergeOrderWith(typedMatch.LocalVariables))
                     OnCollectionUpdate(LocalVariablesCollectionMetadata, UpdateReason.ChildMoved);
             }
 
@@ -609,9 +609,9 @@ namespace ServiceStudio.Model
                 {
                     // Each collection accepts exactly one kind, and only if that kind also allows
                     // this action as a parent; both conditions must hold.
-                    case (CollectionIndex)85: return childKind == Variables.GenericInputParameter.Kind.Instance && childKind.IsAllowedIn(this);
-                    case (CollectionIndex)87: return childKind == Variables.GenericOutputParameter.Kind.Instance && childKind.IsAllowedIn(this);
-                    case (CollectionIndex)86: return childKind == Variables.LocalVariable.Kind.Instance && childKind.IsAllowedIn(this);
+                    case CollectionIndex.InputParameters: return childKind == Variables.GenericInputParameter.Kind.Instance && childKind.IsAllowedIn(this);
+                    case CollectionIndex.OutputParameters: return childKind == Variables.GenericOutputParameter.Kind.Instance && childKind.IsAllowedIn(this);
+                    case CollectionIndex.LocalVariables: return childKind == Variables.LocalVariable.Kind.Instance && childKind.IsAllowedIn(this);
                     // Any other index, such as the node and metadata collections, is decided by
                     // the base flow.
                     default: return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -624,9 +624,9 @@ namespace ServiceStudio.Model
                 {
                     // The field is returned directly, so the result may be null;
                     // skipUnloadedObjects only matters for the collections handled by the base.
-                    case (CollectionIndex)85: return _inputParameters;
-                    case (CollectionIndex)87: return _outputParameters;
-                    case (CollectionIndex)86: return _localVariables;
+                    case CollectionIndex.InputParameters: return _inputParameters;
+                    case CollectionIndex.OutputParameters: return _outputParameters;
+                    case CollectionIndex.LocalVariables: return _localVariables;
                     // Unknown indexes fall through to the base so inherited collections stay
                     // reachable by index.
                     default: return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);

@@ -141,7 +141,7 @@ namespace ServiceStudio.Model
 			#endregion
 			#region COLLECTION_METADATA
 			private static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(
-				(BridaNia.Model.Implementation.CollectionIndex)398, // member index
+				BridaNia.Model.Implementation.CollectionIndex.Metadata, // member index
 				null, // reference name
 				false, // is required
 				false, // is cascade delete
@@ -364,7 +364,7 @@ namespace ServiceStudio.Model
 				{
 					// This collection index must match the one in MetadataCollectionMetadata and
 					// in the children descriptor in SpecificPropertyCollection.
-					loader.LoadChildren((global::ServiceStudio.Model.AbstractObject)this, (BridaNia.Model.Implementation.CollectionIndex)398);
+					loader.LoadChildren((global::ServiceStudio.Model.AbstractObject)this, BridaNia.Model.Implementation.CollectionIndex.Metadata);
 				}
 			}
 
@@ -613,7 +613,7 @@ namespace ServiceStudio.Model
 						specificProperties = new System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>
 						{
 							TutorialBlockPropertyDescriptor,
-							new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)398, "Metadata")
+							new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata")
 						};
 					}
 					return specificProperties;

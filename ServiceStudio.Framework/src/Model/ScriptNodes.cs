@@ -145,7 +145,7 @@ namespace ServiceStudio.Model
 				// Collection index 398 here must match the index given to the "Metadata"
 				// ChildrenWrapperPropertyDescriptor in SpecificPropertyCollection, so that loading
 				// and property description refer to the same collection.
-				loader.LoadChildren(this, (CollectionIndex)398);
+				loader.LoadChildren(this, CollectionIndex.Metadata);
 			}
 
 		}
@@ -187,7 +187,7 @@ namespace ServiceStudio.Model
                 if (specificProperties == null)
                 {
                     specificProperties = new List<IPropertyDescriptor> {
-                            new ChildrenWrapperPropertyDescriptor((CollectionIndex)398,"Metadata")
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata,"Metadata")
                         };
                 }
                 return specificProperties;

@@ -148,13 +148,13 @@ namespace ServiceStudio.Model
                     loader.LoadChildren(this, AttachmentsPropertyDescriptor.CollectionIndex);
                 }
                 if (loader.ShouldLoad(ArgumentsCollectionMetadata)) {
-                    loader.LoadChildren(this, (CollectionIndex)80);
+                    loader.LoadChildren(this, CollectionIndex.Arguments);
                 }
                 if (loader.ShouldLoad(AttachmentsTypeConversionCollectionMetadata)) {
-                    loader.LoadChildren(this, (CollectionIndex)409);
+                    loader.LoadChildren(this, CollectionIndex.AttachmentsTypeConversion);
                 }
                 if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-                    loader.LoadChildren(this, (CollectionIndex)398);
+                    loader.LoadChildren(this, CollectionIndex.Metadata);
                 }
 
             }

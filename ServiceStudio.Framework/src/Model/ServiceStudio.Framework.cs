@@ -30,11 +30,11 @@ public static partial class Flows
     /// constants. They must match the indexes used by the undo, merge and load code for the same
     /// collections.
     /// </summary>
-    private const BridaNia.Model.Implementation.CollectionIndex InputParametersCollectionIndex = (BridaNia.Model.Implementation.CollectionIndex)85;
-    private const BridaNia.Model.Implementation.CollectionIndex OutputParametersCollectionIndex = (BridaNia.Model.Implementation.CollectionIndex)87;
-    private const BridaNia.Model.Implementation.CollectionIndex ProcessActionsCollectionIndex = (BridaNia.Model.Implementation.CollectionIndex)125;
-    private const BridaNia.Model.Implementation.CollectionIndex ProcessEntitiesCollectionIndex = (BridaNia.Model.Implementation.CollectionIndex)126;
-    private const BridaNia.Model.Implementation.CollectionIndex ProcessCallbacksCollectionIndex = (BridaNia.Model.Implementation.CollectionIndex)131;
+    private const BridaNia.Model.Implementation.CollectionIndex InputParametersCollectionIndex = BridaNia.Model.Implementation.CollectionIndex.InputParameters;
+    private const BridaNia.Model.Implementation.CollectionIndex OutputParametersCollectionIndex = BridaNia.Model.Implementation.CollectionIndex.OutputParameters;
+    private const BridaNia.Model.Implementation.CollectionIndex ProcessActionsCollectionIndex = BridaNia.Model.Implementation.CollectionIndex.ProcessActions;
+    private const BridaNia.Model.Implementation.CollectionIndex ProcessEntitiesCollectionIndex = BridaNia.Model.Implementation.CollectionIndex.ProcessEntities;
+    private const BridaNia.Model.Implementation.CollectionIndex ProcessCallbacksCollectionIndex = BridaNia.Model.Implementation.CollectionIndex.ProcessCallbacks;
 
     /// <summary>
     /// Matching is by exact type equality, so a subtype not listed here does not match its base

@@ -131,7 +131,7 @@ namespace ServiceStudio.Model
                 // Collection index 168 identifies the reference parameters collection for the
                 // merge skip check; if the merge settings skip that property, the order stays as
                 // it is and no update event fires.
-                if (!Merge.MergeExtensions.SkipProperty(Match, ((BridaNia.Model.Implementation.CollectionIndex)168)))
+                if (!Merge.MergeExtensions.SkipProperty(Match, (BridaNia.Model.Implementation.CollectionIndex.ReferenceParameters)))
                 {
                     // Only a sequence has an order to merge, so ReferenceParameters is the one
                     // child collection handled here; the other collections are unordered

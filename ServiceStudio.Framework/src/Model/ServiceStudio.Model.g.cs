@@ -33,7 +33,7 @@ namespace ServiceStudio.Model
         /// <summary>
         /// Represents the metadata of <see cref="SystemRole"/>'s Metadata collection.
         /// </summary>
-        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
         /// <inheritdoc/>
         public sealed override AbstractRoleKind AbstractRoleKind
         {
@@ -321,7 +321,7 @@ namespace ServiceStudio.Model
         {
             base.MergeSequencesOrder();
             SystemRole other = (SystemRole)this.Match.ForeignObject;
-            if (!ServiceStudio.Merge.MergeExtensions.SkipProperty(this.Match, (BridaNia.Model.Implementation.CollectionIndex)398) && this.Metadata != null)
+            if (!ServiceStudio.Merge.MergeExtensions.SkipProperty(this.Match, BridaNia.Model.Implementation.CollectionIndex.Metadata) && this.Metadata != null)
             {
                 if (this.Metadata.MergeOrderWith(other.Metadata))
                     OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
@@ -341,21 +341,21 @@ namespace ServiceStudio.Model
         /// <inheritdoc/>
         public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)398)
+            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
                 return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
             return base.AcceptsKindInCollection(collectionIndex, childKind);
         }
         /// <inheritdoc/>
         protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)398)
+            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
                 return this._metadata;
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
         }
 
         internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)398)
+            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
             {
                 if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     _metadata.IsReadOnly.MustBeTrue();
@@ -378,7 +378,7 @@ namespace ServiceStudio.Model
         /// <inheritdoc/>
         public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex)
         {
-            if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)398)
+            if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Metadata)
                 return this.Metadata.IsEmpty();
             return base.ChildCollectionIsEmpty(collectionIndex);
         }
@@ -493,7 +493,7 @@ namespace ServiceStudio.Model
         {
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(MetadataCollectionMetadata))
-                loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)398);
+                loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Metadata);
         }
         /// <inheritdoc/>
         public override void SaveChildren(ServiceStudio.Serialization.IXmlSerializer saver)
@@ -524,7 +524,7 @@ namespace ServiceStudio.Model
             {
                 if (specificProperties == null)
                     specificProperties = new System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>
-                    { new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)398, "Metadata") };
+                    { new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata") };
                 return specificProperties;
             }
         }

@@ -138,7 +138,7 @@ namespace ServiceStudio.Model
 
       public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
       {
-        if (collectionIndex == (CollectionIndex)112)
+        if (collectionIndex == CollectionIndex.ChildWidgets)
         {
           return childKind is AbstractTopLevelWidgetKind && childKind.IsAllowedIn(this);
         }
@@ -151,7 +151,7 @@ namespace ServiceStudio.Model
 
       protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
       {
-        if (collectionIndex == (CollectionIndex)112)
+        if (collectionIndex == CollectionIndex.ChildWidgets)
         {
           return _childWidgets;
         }
@@ -164,7 +164,7 @@ namespace ServiceStudio.Model
 
       internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
       {
-        if (collectionIndex == (CollectionIndex)112)
+        if (collectionIndex == CollectionIndex.ChildWidgets)
         {
           if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
           {
@@ -194,7 +194,7 @@ namespace ServiceStudio.Model
 
       public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
       {
-        if (collectionIndex == (CollectionIndex)112)
+        if (collectionIndex == CollectionIndex.ChildWidgets)
         {
           return ChildWidgets.IsEmpty();
         }
@@ -343,12 +343,12 @@ namespace ServiceStudio.Model
       public static readonly PropertyMetadata MasterEntityPropertyMetadata = new PropertyMetadata("MasterEntity", "", false, string.Empty, true, false, false, false, true, false, false, false, false, false, false, false, false, true);
       private static readonly Func<ShowRecord, ISSSequence<AbstractTopLevelWidget>> _childWidgetsGetter = obj => obj._childWidgets;
       private static readonly Action<ShowRecord, ISSSequence<AbstractTopLevelWidget>> _childWidgetsSetter = (obj,val) => obj._childWidgets = val;
-      public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata((CollectionIndex)112, "Widgets", false, false, true, false, false, false, false, null, "All", false, typeof (AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
+      public static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.ChildWidgets, "Widgets", false, false, true, false, false, false, false, null, "All", false, typeof (AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
       private static readonly Func<ShowRecord, AbstractExpression> _sourceRecordGetter = obj => obj._sourceRecord;
       private static readonly Action<ShowRecord, AbstractExpression> _sourceRecordSetter = (obj,val) => obj._sourceRecord = val;
-      public static readonly CollectionMetadata SourceRecordCollectionMetadata = new CollectionMetadata((CollectionIndex)224, "SourceRecord", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, true, false, false, false, false, false, false);
+      public static readonly CollectionMetadata SourceRecordCollectionMetadata = new CollectionMetadata(CollectionIndex.SourceRecord, "SourceRecord", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, true, false, false, false, false, false, false);
       public static readonly ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<Model.SMSWidgets.ShowRecord> NamePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<Model.SMSWidgets.ShowRecord>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Text, "Name", "Name", null, null, false, false, false, true, true, false, false, obj => null, null), o => NamePropertyMetadata, obj => obj.Name, (obj, val) => obj.SetName(val));
-      public static readonly ServiceStudio.Model.PropertyDescriptors.WidgetSourceRecordPropertyDescriptor<Model.SMSWidgets.ShowRecord> SourceRecordPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.WidgetSourceRecordPropertyDescriptor<Model.SMSWidgets.ShowRecord>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "SourceRecord", "Source Record", null, null, false, false, false, true, true, false, false, obj => null, null), o => SourceRecordPropertyMetadata, obj => obj.SourceRecord, null, null, (CollectionIndex)224, SourceRecordPropertyMetadata);
+      public static readonly ServiceStudio.Model.PropertyDescriptors.WidgetSourceRecordPropertyDescriptor<Model.SMSWidgets.ShowRecord> SourceRecordPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.WidgetSourceRecordPropertyDescriptor<Model.SMSWidgets.ShowRecord>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "SourceRecord", "Source Record", null, null, false, false, false, true, true, false, false, obj => null, null), o => SourceRecordPropertyMetadata, obj => obj.SourceRecord, null, null, CollectionIndex.SourceRecord, SourceRecordPropertyMetadata);
       public static readonly ServiceStudio.Model.PropertyDescriptors.ModelObjectPropertyDescriptor<Model.SMSWidgets.ShowRecord, AbstractRecord> TypePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ModelObjectPropertyDescriptor<Model.SMSWidgets.ShowRecord, AbstractRecord>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Object, "Type", "Type", null, null, false, false, true, false, false, true, false, obj => null, null), o => TypePropertyMetadata, obj => obj.Type, (obj, val) => obj.Type = val);
       public static readonly ServiceStudio.Model.PropertyDescriptors.ModelObjectPropertyDescriptor<Model.SMSWidgets.ShowRecord, AbstractEntity> MasterEntityPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ModelObjectPropertyDescriptor<Model.SMSWidgets.ShowRecord, AbstractEntity>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Object, "MasterEntity", "MasterEntity", null, null, false, false, true, false, false, true, false, obj => null, null), o => MasterEntityPropertyMetadata, obj => obj.MasterEntity, (obj, val) => obj.MasterEntity = val);
       public ShowRecord(
@@ -537,7 +537,7 @@ namespace ServiceStudio.Model
         }
         if (loader.ShouldLoad(ChildWidgetsCollectionMetadata))
         {
-          loader.LoadChildren(this, (CollectionIndex)112);
+          loader.LoadChildren(this, CollectionIndex.ChildWidgets);
         }
       }
     }

@@ -94,7 +94,7 @@ namespace ServiceStudio.Model
         }
         
         // ! Can't add new child collections, as it would become a breaking change. If you absolutely must, change the value of CommonConstants.GenerationVersion and the tests that depend on it
-        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+        public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
         
         internal sealed override void MergeSequencesOrder()
         {
@@ -103,7 +103,7 @@ namespace ServiceStudio.Model
             // The matched foreign object is always cast to SpecialListEntry; the match must pair
             // entries of this kind.
             SpecialListEntry origin = (SpecialListEntry)Match.ForeignObject;
-            if (!Match.SkipProperty((CollectionIndex)398))
+            if (!Match.SkipProperty(CollectionIndex.Metadata))
             {
 
                 // A collection update is raised only when the merge actually reordered the
@@ -128,7 +128,7 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex) 
             { 
-                case (CollectionIndex)398:
+                case CollectionIndex.Metadata:
                     return childKind is AbstractMetadataKind 
                         && childKind.IsAllowedIn(this);
             }
@@ -140,7 +140,7 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case (CollectionIndex)398:
+                case CollectionIndex.Metadata:
                     return _metadata;
             }
             return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -150,7 +150,7 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex) 
             {
-                case (CollectionIndex)398:
+                case CollectionIndex.Metadata:
                     // With the feature flag on, a collection able to hold system objects may
                     // already be writable; otherwise it must still be the read-only placeholder.
                     if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
@@ -188,7 +188,7 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case (CollectionIndex)398:
+                case CollectionIndex.Metadata:
                     return Collections.IsEmpty(this.Metadata);
             }
 
@@ -362,7 +362,7 @@ namespace ServiceStudio.Model
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)398);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 
@@ -404,7 +404,7 @@ namespace ServiceStudio.Model
                 {
                     specificProperties = new List<IPropertyDescriptor>
                     { 
-						new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata")
+						new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
 					};
                 }
                 return specificProperties;

@@ -158,7 +158,7 @@ namespace ServiceStudio.Model {
 
     public static readonly PropertyMetadata ValuePropertyMetadata = new PropertyMetadata("Value", "Condition", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 
-    public static readonly CollectionMetadata ValueCollectionMetadata = new CollectionMetadata((CollectionIndex) 198, "Condition", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+    public static readonly CollectionMetadata ValueCollectionMetadata = new CollectionMetadata(CollectionIndex.Value, "Condition", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
     public static readonly SwitchConditionLinkPropertyDescriptor LinkPropertyDescriptor = new SwitchConditionLinkPropertyDescriptor(
       new PropertyDescriptorInfo(PropertyType.Reference, "Link", "Link", null, null, false, false, false, true, true, false, false, obj => null, (BridaNia.MetaModel.ModelFeatures.ModelFeature) null),
@@ -172,7 +172,7 @@ namespace ServiceStudio.Model {
       obj => obj.Value,
       null,
       null,
-      (CollectionIndex) 198,
+      CollectionIndex.Value,
       ValuePropertyMetadata,
       false);
 
@@ -275,7 +275,7 @@ namespace ServiceStudio.Model {
     private static readonly Func<SwitchCondition, ISSSequence<AbstractMetadata>> _metadataGetter = obj => obj._metadata;
     private static readonly Action<SwitchCondition, ISSSequence<AbstractMetadata>> _metadataSetter = (obj, val) => obj._metadata = val;
 
-    public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex) 398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+    public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
     public ISSSequence<AbstractMetadata> Metadata {
       get { return _metadata; }
@@ -290,7 +290,7 @@ namespace ServiceStudio.Model {
     internal override void MergeSequencesOrder() {
       base.MergeSequencesOrder();
       SwitchCondition match = (SwitchCondition) Match.ForeignObject;
-      if (!Match.SkipProperty((CollectionIndex) 398)) {
+      if (!Match.SkipProperty(CollectionIndex.Metadata)) {
         // The update event fires only when merging the foreign order actually changed the local
         // order.
         if (Metadata != null && Metadata.MergeOrderWith(match.Metadata)) {
@@ -308,7 +308,7 @@ namespace ServiceStudio.Model {
     }
 
     public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-      if (collectionIndex == (CollectionIndex) 398)
+      if (collectionIndex == CollectionIndex.Metadata)
         return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
       if (collectionIndex == ValuePropertyDescriptor.CollectionIndex)
         return childKind is AbstractExpressionKind && childKind.IsAllowedIn(this);
@@ -316,7 +316,7 @@ namespace ServiceStudio.Model {
     }
 
     protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-      if (collectionIndex == (CollectionIndex) 398)
+      if (collectionIndex == CollectionIndex.Metadata)
         return _metadata;
       if (collectionIndex == ValuePropertyDescriptor.CollectionIndex)
         return ((AbstractExpression) Value).ToSSSequence();
@@ -324,7 +324,7 @@ namespace ServiceStudio.Model {
     }
 
     internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
-      if (collectionIndex == (CollectionIndex) 398) {
+      if (collectionIndex == CollectionIndex.Metadata) {
         // The collection must still be read-only from the earlier model. Newer cache files may
         // also allow collections that can hold system objects.
         if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
@@ -351,7 +351,7 @@ namespace ServiceStudio.Model {
     }
 
     public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-      if (collectionIndex == (CollectionIndex) 398)
+      if (collectionIndex == CollectionIndex.Metadata)
         return this.Metadata.IsEmpty();
       if (collectionIndex == ValuePropertyDescriptor.CollectionIndex)
         return this.Value == null;
@@ -651,7 +651,7 @@ namespace ServiceStudio.Model {
       }
       //</LoadExpressionAsElement>
       if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-        loader.LoadChildren(this, (CollectionIndex) 398);
+        loader.LoadChildren(this, CollectionIndex.Metadata);
       }
     }
     //</BaseInnerLoadChildren>
@@ -827,7 +827,7 @@ namespace ServiceStudio.Model {
           specificProperties = new List<PropertyDescriptors.IPropertyDescriptor>() {
             LinkPropertyDescriptor,
             ValuePropertyDescriptor,
-            new ChildrenWrapperPropertyDescriptor((CollectionIndex) 398, "Metadata"),
+            new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
           };
         }
         return specificProperties;

@@ -380,7 +380,7 @@ namespace ServiceStudio.Model
 			SystemActionStructureAttribute other = (SystemActionStructureAttribute)Match.ForeignObject;
 			// 398 is the index of the Metadata collection, as given to MetadataCollectionMetadata.
 			// When merge skips that collection, its order is left untouched.
-			if (!Match.SkipProperty((CollectionIndex)398))
+			if (!Match.SkipProperty(CollectionIndex.Metadata))
 			{
 				if (Metadata != null)
 				{
@@ -412,7 +412,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
 		{
-			if (collectionIndex == (CollectionIndex)398)
+			if (collectionIndex == CollectionIndex.Metadata)
 			{
 				return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 			}
@@ -421,7 +421,7 @@ namespace ServiceStudio.Model
 
 		protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
 		{
-			if (collectionIndex == (CollectionIndex)398)
+			if (collectionIndex == CollectionIndex.Metadata)
 			{
 				return _metadata;
 			}
@@ -436,7 +436,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
 		{
-			if (collectionIndex == (CollectionIndex)398)
+			if (collectionIndex == CollectionIndex.Metadata)
 			{
 				// The debug check depends on a feature flag. When it is on, a collection that is
 				// not read-only is accepted as long as the index may hold system objects. When it
@@ -474,7 +474,7 @@ namespace ServiceStudio.Model
 		/// </summary>
 		public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
 		{
-			if (collectionIndex == (CollectionIndex)398)
+			if (collectionIndex == CollectionIndex.Metadata)
 			{
 				return this.Metadata.IsEmpty();
 			}
@@ -574,7 +574,7 @@ namespace ServiceStudio.Model
 		/// <summary>
 		/// The first argument, 398, is the collection index used throughout this class.
 		/// </summary>
-		public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+		public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
 		public static readonly PropertyDescriptor CreatedByPropertyDescriptor = new StringPropertyDescriptor<SystemActionStructureAttribute>(
 			new PropertyDescriptorInfo(PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, null),
@@ -841,7 +841,7 @@ namespace ServiceStudio.Model
 
 			if (loader.ShouldLoad(MetadataCollectionMetadata))
 			{
-				loader.LoadChildren(this, (CollectionIndex)398);
+				loader.LoadChildren(this, CollectionIndex.Metadata);
 			}
 		}
 
@@ -1016,7 +1016,7 @@ namespace ServiceStudio.Model
 						, LastModifiedDatePropertyDescriptor
 						, LastMergedByPropertyDescriptor
 						, LastMergedDatePropertyDescriptor
-						, new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata")
+						, new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
 					};
 				}
 				return specificProperties;

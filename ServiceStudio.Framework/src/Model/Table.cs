@@ -435,7 +435,7 @@ namespace ServiceStudio.Model
                 Table other = (Table)Match.ForeignObject;
 
                 // Rows are skipped when the match excludes collection 111.
-                if (!MergeExtensions.SkipProperty(Match, (CollectionIndex)111)) {
+                if (!MergeExtensions.SkipProperty(Match, CollectionIndex.Rows)) {
                     // Only the local Rows is tested for null; other.Rows is passed on as it is.
                     // Listeners hear ChildMoved only when MergeOrderWith returns true.
                     if (this.Rows != null && this.Rows.MergeOrderWith(other.Rows)) {
@@ -467,7 +467,7 @@ namespace ServiceStudio.Model
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
                 // Only the TableRow kind is accepted in Rows, and only when that kind allows this
                 // table as its parent. Every other collection is handled by the base class.
-                if (collectionIndex == (CollectionIndex)111) {
+                if (collectionIndex == CollectionIndex.Rows) {
                     return childKind == AbstractRowKind<TableRow.Kind>.Instance && childKind.IsAllowedIn(this);
                 }
 
@@ -477,7 +477,7 @@ namespace ServiceStudio.Model
             /// <see cref="AbstractObject.TryGetChildCollection(CollectionIndex)"/>
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
                 // _rows is returned whatever skipUnloadedObjects says.
-                if (collectionIndex == (CollectionIndex)111) {
+                if (collectionIndex == CollectionIndex.Rows) {
                     return _rows;
                 }
 
@@ -493,7 +493,7 @@ namespace ServiceStudio.Model
                 // sequence sized for the incoming rows. Otherwise every existing row must come
                 // from the system structure, and those rows are carried into the new sequence
                 // ahead of the loaded ones.
-                if (collectionIndex == (CollectionIndex)111) {
+                if (collectionIndex == CollectionIndex.Rows) {
                     // When the feature flag is on, the sequence may be writable, but only if index
                     // 111 may contain system objects. Otherwise it must be read-only.
                     if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
@@ -530,7 +530,7 @@ namespace ServiceStudio.Model
             /// <see cref="AbstractObject.ChildCollectionIsEmpty" />
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
                 // This reads through the Rows property, which returns _rows unchanged.
-                if (collectionIndex == (CollectionIndex)111) {
+                if (collectionIndex == CollectionIndex.Rows) {
                     return Rows.IsEmpty();
                 }
 
@@ -681,7 +681,7 @@ namespace ServiceStudio.Model
             // InitializeCollectionDuringLoad and ChildCollectionIsEmpty, so changing it here
             // without changing all of those would send rows to the base class handlers.
             private static readonly CollectionMetadata RowsCollectionMetadata = new CollectionMetadata(
-                (CollectionIndex)111, 
+                CollectionIndex.Rows, 
                 "Rows",
                 false, false, true, false, false,
                 false, false, null, "All", false, typeof(TableRow.Kind),

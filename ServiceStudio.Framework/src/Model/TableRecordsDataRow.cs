@@ -150,7 +150,7 @@ namespace ServiceStudio.Model {
 			internal override void MergeSequencesOrder() {
 				base.MergeSequencesOrder();
 				var otherObject = (TableRecordsDataRow) Match.ForeignObject;
-				if (!Match.SkipProperty((CollectionIndex)115)) {
+				if (!Match.SkipProperty(CollectionIndex.Cells)) {
 					if (Cells!=null && Cells.MergeOrderWith(otherObject.Cells)) { OnCollectionUpdate(CellsCollectionMetadata, UpdateReason.ChildMoved, null, null, false); }
 				}
 			}
@@ -166,7 +166,7 @@ namespace ServiceStudio.Model {
 			/// TryGetChildCollection, InitializeCollectionDuringLoad, ChildCollectionIsEmpty and
 			/// InnerLoadChildren.
 			/// </summary>
-			public static readonly CollectionMetadata CellsCollectionMetadata = new CollectionMetadata((CollectionIndex)115, "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(TableRecordsDataCell.Kind), false, false, false, false, false, false, false, false, false, false);
+			public static readonly CollectionMetadata CellsCollectionMetadata = new CollectionMetadata(CollectionIndex.Cells, "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(TableRecordsDataCell.Kind), false, false, false, false, false, false, false, false, false, false);
 			public sealed override IEnumerable<CollectionMetadata> ChildCollections { get {
 				yield return AbstractObject.TextResourcesCollectionMetadata;
 				yield return CellsCollectionMetadata;
@@ -176,17 +176,17 @@ namespace ServiceStudio.Model {
 			public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind) {
 				// Accepts only the data-cell kind, compared by reference against the singleton,
 				// and only if that kind also allows this row as its parent.
-				if (collectionIndex==(CollectionIndex)115) return ((object) childKind == (object) WebWidgets.AbstractTableRecordsCellKind<TableRecordsDataCell.Kind>.Instance) && childKind.IsAllowedIn(this);
+				if (collectionIndex==CollectionIndex.Cells) return ((object) childKind == (object) WebWidgets.AbstractTableRecordsCellKind<TableRecordsDataCell.Kind>.Instance) && childKind.IsAllowedIn(this);
 				return base.AcceptsKindInCollection(collectionIndex, childKind);
 			}
 			protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-				if (collectionIndex==(CollectionIndex)115) return _cells;
+				if (collectionIndex==CollectionIndex.Cells) return _cells;
 				return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
 			}
 			internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity) {
 				// Before loading, the placeholder collection must be read-only, unless the feature
 				// flag allows a collection that may contain system objects.
-				if (collectionIndex==(CollectionIndex)115) { if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) { _cells.IsReadOnly.MustBeTrue();} else { (_cells.IsReadOnly || collectionIndex.MayContainSystemObjects()).MustBeTrue(); } 
+				if (collectionIndex==CollectionIndex.Cells) { if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) { _cells.IsReadOnly.MustBeTrue();} else { (_cells.IsReadOnly || collectionIndex.MayContainSystemObjects()).MustBeTrue(); } 
 					// An empty collection is replaced by a real one sized to the expected count.
 					// Otherwise the existing items must all come from the system structure. They
 					// are kept first, and the capacity grows by their count. For example, with 2
@@ -200,7 +200,7 @@ namespace ServiceStudio.Model {
 				} else base.InitializeCollectionDuringLoad(collectionIndex, capacity);
 			}
 			public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex) {
-				if (collectionIndex==(CollectionIndex)115) return _cells.IsEmpty();
+				if (collectionIndex==CollectionIndex.Cells) return _cells.IsEmpty();
 				return base.ChildCollectionIsEmpty(collectionIndex);
 			}
 
@@ -272,7 +272,7 @@ namespace ServiceStudio.Model {
 			}
 			protected override void InnerLoadChildren(IXmlDeserializer loader ) {
 				base.InnerLoadChildren(loader);
-				if (loader.ShouldLoad(CellsCollectionMetadata)) { loader.LoadChildren(this, (CollectionIndex)115);}
+				if (loader.ShouldLoad(CellsCollectionMetadata)) { loader.LoadChildren(this, CollectionIndex.Cells);}
 			}
 			public override void SaveChildren(IXmlSerializer saver) {
 				base.SaveChildren(saver);

@@ -143,7 +143,7 @@ namespace ServiceStudio.Model
                 // cells wrapper descriptor below, or cells would be saved under one slot and read
                 // from another.
                 CellsCollectionMetadata = new CollectionMetadata(
-                    ((BridaNia.Model.Implementation.CollectionIndex)115),
+                    (BridaNia.Model.Implementation.CollectionIndex.Cells),
                     "Cells",
                     false,
                     false,
@@ -320,7 +320,7 @@ namespace ServiceStudio.Model
                 // Cells load after the base children, matching the order in which SaveChildren
                 // writes them.
                 if (loader.ShouldLoad(CellsCollectionMetadata))
-                    loader.LoadChildren(this, (CollectionIndex)115);
+                    loader.LoadChildren(this, CollectionIndex.Cells);
             }
 
             public override void SaveChildren(IXmlSerializer saver)
@@ -466,7 +466,7 @@ namespace ServiceStudio.Model
                         {
                             NamePropertyDescriptor,
                             StylePropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)115, "Cells"),
+                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Cells, "Cells"),
                         };
                     }
                     return specificProperties;

@@ -138,20 +138,20 @@ namespace ServiceStudio.Model {
         if (loader.ShouldLoad(OutputParametersCollectionMetadata)) {
           // The numeric ids passed to LoadChildren are the same ids used for the matching
           // ChildrenWrapperPropertyDescriptor entries in SpecificPropertyCollection.
-          loader.LoadChildren(this, (CollectionIndex)87);
+          loader.LoadChildren(this, CollectionIndex.OutputParameters);
         }
         if (loader.ShouldLoad(PreparationCollectionMetadata)) {
-          loader.LoadChildren(this, (CollectionIndex)92);
+          loader.LoadChildren(this, CollectionIndex.Preparation);
         }
         if (loader.ShouldLoad(TaskValidationsCollectionMetadata)) {
-          loader.LoadChildren(this, (CollectionIndex)151);
+          loader.LoadChildren(this, CollectionIndex.TaskValidations);
         }
         if (loader.ShouldLoad(WidgetsCollectionMetadata)) {
           // Widgets go through the cacheable loader, and its result is kept in _widgetsIsLoaded.
-          _widgetsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)95);
+          _widgetsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.Widgets);
         }
         if (loader.ShouldLoad(InteractionScriptCollectionMetadata)) {
-          loader.LoadChildren(this, (CollectionIndex)162);
+          loader.LoadChildren(this, CollectionIndex.InteractionScript);
         }
       }
 
@@ -297,11 +297,11 @@ namespace ServiceStudio.Model {
                 AutoAdvancePropertyDescriptor,
                 ShowInTaskListPropertyDescriptor,
                 ShowAsInfoTaskPropertyDescriptor,
-                new ChildrenWrapperPropertyDescriptor((CollectionIndex)87, "OutputParameters"),
-                new ChildrenWrapperPropertyDescriptor((CollectionIndex)92, "Preparation"),
-                new ChildrenWrapperPropertyDescriptor((CollectionIndex)151, "TaskValidations"),
-                new ChildrenWrapperPropertyDescriptor((CollectionIndex)95, "Widgets"),
-                new ChildrenWrapperPropertyDescriptor((CollectionIndex)162, "InteractionScript"),
+                new ChildrenWrapperPropertyDescriptor(CollectionIndex.OutputParameters, "OutputParameters"),
+                new ChildrenWrapperPropertyDescriptor(CollectionIndex.Preparation, "Preparation"),
+                new ChildrenWrapperPropertyDescriptor(CollectionIndex.TaskValidations, "TaskValidations"),
+                new ChildrenWrapperPropertyDescriptor(CollectionIndex.Widgets, "Widgets"),
+                new ChildrenWrapperPropertyDescriptor(CollectionIndex.InteractionScript, "InteractionScript"),
               };
           }
           return specificProperties;

@@ -124,7 +124,7 @@ namespace ServiceStudio.Model
                 // Index 85 is the input-parameter collection, as TryGetChildCollection shows.
                 // Reordering is skipped when the match marks that property as skipped, or when
                 // this side has no sequence.
-                if (!Merge.MergeExtensions.SkipProperty(Match, (BridaNia.Model.Implementation.CollectionIndex)85)
+                if (!Merge.MergeExtensions.SkipProperty(Match, BridaNia.Model.Implementation.CollectionIndex.InputParameters)
                     && InputParameters != null
                     && InputParameters.MergeOrderWith(foreignObject.InputParameters))
                 {
@@ -133,7 +133,7 @@ namespace ServiceStudio.Model
 
                 // Index 87 is the output-parameter collection. The same skip and null rules apply
                 // as for the input parameters.
-                if (!Merge.MergeExtensions.SkipProperty(Match, (BridaNia.Model.Implementation.CollectionIndex)87)
+                if (!Merge.MergeExtensions.SkipProperty(Match, BridaNia.Model.Implementation.CollectionIndex.OutputParameters)
                     && OutputParameters != null
                     && OutputParameters.MergeOrderWith(foreignObject.OutputParameters))
                 {
@@ -166,10 +166,10 @@ namespace ServiceStudio.Model
                     // Only the exact generic input-parameter kind instance is accepted, compared
                     // by reference, so subclasses of that kind are rejected. The kind must also
                     // allow placement in this flow.
-                    case (BridaNia.Model.Implementation.CollectionIndex)85: return ReferenceEquals(childKind, Variables.AbstractGenericInputParameterKind<Variables.GenericInputParameter.Kind>.Instance) && childKind.IsAllowedIn(this);
+                    case BridaNia.Model.Implementation.CollectionIndex.InputParameters: return ReferenceEquals(childKind, Variables.AbstractGenericInputParameterKind<Variables.GenericInputParameter.Kind>.Instance) && childKind.IsAllowedIn(this);
                     // The same rule applies to output parameters: the kind must be the exact
                     // instance and must be allowed in this flow.
-                    case (BridaNia.Model.Implementation.CollectionIndex)87: return ReferenceEquals(childKind, Variables.AbstractGenericOutputParameterKind<Variables.GenericOutputParameter.Kind>.Instance) && childKind.IsAllowedIn(this);
+                    case BridaNia.Model.Implementation.CollectionIndex.OutputParameters: return ReferenceEquals(childKind, Variables.AbstractGenericOutputParameterKind<Variables.GenericOutputParameter.Kind>.Instance) && childKind.IsAllowedIn(this);
                     default: return base.AcceptsKindInCollection(collectionIndex, childKind);
                 }
             }
@@ -180,8 +180,8 @@ namespace ServiceStudio.Model
                 {
                     // The backing field is returned directly, without going through the property.
                     // The result may be null when the collection has not been created.
-                    case (BridaNia.Model.Implementation.CollectionIndex)85: return _inputParameters;
-                    case (BridaNia.Model.Implementation.CollectionIndex)87: return _outputParameters;
+                    case BridaNia.Model.Implementation.CollectionIndex.InputParameters: return _inputParameters;
+                    case BridaNia.Model.Implementation.CollectionIndex.OutputParameters: return _outputParameters;
                     default: return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
                 }
             }
@@ -195,7 +195,7 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case (BridaNia.Model.Implementation.CollectionIndex)85:
+                    case BridaNia.Model.Implementation.CollectionIndex.InputParameters:
                     {
                         // When this feature flag is on, a collection that may contain system
                         // objects is allowed to be writable at load time. Otherwise the pre-load
@@ -237,7 +237,7 @@ namespace ServiceStudio.Model
                         break;
                     }
 
-                    case (BridaNia.Model.Implementation.CollectionIndex)87:
+                    case BridaNia.Model.Implementation.CollectionIndex.OutputParameters:
                     {
                         if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
@@ -277,8 +277,8 @@ namespace ServiceStudio.Model
                 {
                     // The property is read directly here, so this relies on the sequence existing,
                     // or on IsEmpty handling a null receiver.
-                    case (BridaNia.Model.Implementation.CollectionIndex)85: return InputParameters.IsEmpty();
-                    case (BridaNia.Model.Implementation.CollectionIndex)87: return OutputParameters.IsEmpty();
+                    case BridaNia.Model.Implementation.CollectionIndex.InputParameters: return InputParameters.IsEmpty();
+                    case BridaNia.Model.Implementation.CollectionIndex.OutputParameters: return OutputParameters.IsEmpty();
                     default: return base.ChildCollectionIsEmpty(collectionIndex);
                 }
             }

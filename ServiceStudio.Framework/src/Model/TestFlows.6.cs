@@ -73,8 +73,8 @@ namespace ServiceStudio.Model
                 _inputParametersSetter = delegate (TestStub obj, ISSSequence<GenericInputParameter> val) { obj._inputParameters = val; };
                 _outputParametersGetter = delegate (TestStub obj) { return obj._outputParameters; };
                 _outputParametersSetter = delegate (TestStub obj, ISSSequence<GenericOutputParameter> val) { obj._outputParameters = val; };
-                InputParametersCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)85, "InputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(GenericInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
-                OutputParametersCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)87, "OutputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(GenericOutputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+                InputParametersCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.InputParameters, "InputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(GenericInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+                OutputParametersCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.OutputParameters, "OutputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(GenericOutputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
                 #region PropertyDescriptors
                 ActionPropertyDescriptor = new ReferedByNamePropertyDescriptor<TestFlows.TestStub, INonStubTestableAction>(new PropertyDescriptorInfo(PropertyType.Reference, "Action", "Action", "ServiceStudio.Framework/Images/Action.ico",
                     null, false, false, false, true, true, false, false, delegate(IObject obj){return null;}, null),

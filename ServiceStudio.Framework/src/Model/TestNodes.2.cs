@@ -61,10 +61,10 @@ namespace ServiceStudio.Model
 				IgnoreExtraRecordsPropertyMetadata = new PropertyMetadata("IgnoreExtraRecords", "IgnoreExtraRecords", false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 				_expectedRecordsGetter = obj => obj._expectedRecords;
 				_expectedRecordsSetter = (obj, val) => { obj._expectedRecords = val; };
-				ExpectedRecordsCollectionMetadata = new CollectionMetadata((CollectionIndex)161, null, false, false, true, false, false, false, false, null, "All", false, typeof(ExpectedRecord.Kind), false, false, false, false, false, false, false, false, false, false);
+				ExpectedRecordsCollectionMetadata = new CollectionMetadata(CollectionIndex.ExpectedRecords, null, false, false, true, false, false, false, false, null, "All", false, typeof(ExpectedRecord.Kind), false, false, false, false, false, false, false, false, false, false);
 				_obtainedGetter = obj => obj._obtained;
 				_obtainedSetter = (obj, val) => { obj._obtained = val; };
-				ObtainedCollectionMetadata = new CollectionMetadata((CollectionIndex)271, "Obtained", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				ObtainedCollectionMetadata = new CollectionMetadata(CollectionIndex.Obtained, "Obtained", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 
 				Func<DataAssert, AbstractExpression> obtainedGetter = obj => obj.Obtained;
 				Func<DataAssert, AbstractRecord> recordDefinitionGetter = obj => obj.RecordDefinition;
@@ -73,13 +73,13 @@ namespace ServiceStudio.Model
 				Action<DataAssert, bool> ignoreExtraRecordsSetter = (obj, val) => { obj.IgnoreExtraRecords = val; };
 
 				ObtainedPropertyDescriptor = new ExpressionPropertyDescriptor<DataAssert>(
-					new PropertyDescriptorInfo((PropertyType)35, "Obtained", "Obtained Records", "ServiceStudio.Framework/Images/Expression.ico", null, false, false, false, true, true, false, false, obj => null, null),
-					o => ObtainedPropertyMetadata, obtainedGetter, null, null, (CollectionIndex)271, ObtainedPropertyMetadata, false);
+					new PropertyDescriptorInfo(PropertyType.Expression, "Obtained", "Obtained Records", "ServiceStudio.Framework/Images/Expression.ico", null, false, false, false, true, true, false, false, obj => null, null),
+					o => ObtainedPropertyMetadata, obtainedGetter, null, null, CollectionIndex.Obtained, ObtainedPropertyMetadata, false);
 				RecordDefinitionPropertyDescriptor = new ModelObjectPropertyDescriptor<DataAssert, AbstractRecord>(
-					new PropertyDescriptorInfo((PropertyType)47, "RecordDefinition", "RecordDefinition", null, null, false, false, true, false, false, true, false, obj => null, null),
+					new PropertyDescriptorInfo(PropertyType.ObjectReference, "RecordDefinition", "RecordDefinition", null, null, false, false, true, false, false, true, false, obj => null, null),
 					o => RecordDefinitionPropertyMetadata, recordDefinitionGetter, recordDefinitionSetter);
 				IgnoreExtraRecordsPropertyDescriptor = new BooleanPropertyDescriptor<DataAssert>(
-					new PropertyDescriptorInfo((PropertyType)1, "IgnoreExtraRecords", "Ignore Extra Records", null, null, false, false, false, true, false, false, false, obj => false, null),
+					new PropertyDescriptorInfo(PropertyType.Boolean, "IgnoreExtraRecords", "Ignore Extra Records", null, null, false, false, false, true, false, false, false, obj => false, null),
 					o => IgnoreExtraRecordsPropertyMetadata, ignoreExtraRecordsGetter, ignoreExtraRecordsSetter);
 			}
 
@@ -223,7 +223,7 @@ namespace ServiceStudio.Model
 
 
 				if (loader.ShouldLoad(ExpectedRecordsCollectionMetadata))
-				{ loader.LoadChildren(this, (CollectionIndex)161); }
+				{ loader.LoadChildren(this, CollectionIndex.ExpectedRecords); }
 			}
 
 			public override void SaveChildren(ServiceStudio.Serialization.IXmlSerializer saver)
@@ -411,7 +411,7 @@ namespace ServiceStudio.Model
 							ObtainedPropertyDescriptor,
 							RecordDefinitionPropertyDescriptor,
 							IgnoreExtraRecordsPropertyDescriptor,
-							new ChildrenWrapperPropertyDescriptor((CollectionIndex)161, "ExpectedRecords")};
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExpectedRecords, "ExpectedRecords")};
 					}
 					return specificProperties;
 				}

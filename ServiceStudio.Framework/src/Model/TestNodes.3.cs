@@ -183,7 +183,7 @@ public static partial class TestNodes {
       var typedMatch = ((TestNodes.ExecuteQuery)(Match.ForeignObject));
       // Only the metadata sequence is reordered during merge, and only when this collection is not
       // skipped and exists locally. The arguments collection has no order to merge.
-      if ((!Match.SkipProperty((BridaNia.Model.Implementation.CollectionIndex)398) && (this.Metadata != null))) {
+      if ((!Match.SkipProperty(BridaNia.Model.Implementation.CollectionIndex.Metadata) && (this.Metadata != null))) {
         // A change event is raised only when merging actually moved something, so an unchanged
         // order produces no update.
         if (this.Metadata.MergeOrderWith(typedMatch.Metadata)) {
@@ -207,11 +207,11 @@ public static partial class TestNodes {
     }
     public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
       switch (collectionIndex) {
-        case (CollectionIndex)80:
+        case CollectionIndex.Arguments:
           // Argument children must be exactly the argument kind, and the kind must also allow
           // itself under this node.
           return ((childKind == AbstractObjectKind<Argument.Kind>.Instance) && childKind.IsAllowedIn(this));
-        case (CollectionIndex)398:
+        case CollectionIndex.Metadata:
           return ((childKind is AbstractMetadataKind) && childKind.IsAllowedIn(this));
         default:
           // The max-records collection index comes from its property descriptor rather than a
@@ -225,9 +225,9 @@ public static partial class TestNodes {
     }
     protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
       switch (collectionIndex) {
-        case (CollectionIndex)80:
+        case CollectionIndex.Arguments:
           return _arguments;
-        case (CollectionIndex)398:
+        case CollectionIndex.Metadata:
           return _metadata;
         default:
           if ((collectionIndex == MaxRecordsPropertyDescriptor.CollectionIndex)) {
@@ -241,7 +241,7 @@ public static partial class TestNodes {
     }
     internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
       switch (collectionIndex) {
-        case (CollectionIndex)80:
+        case CollectionIndex.Arguments:
           // Before load, the collection is expected to be a read-only placeholder. When this
           // feature flag is on, it may also be writable if the index may contain system objects.
           if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
@@ -267,7 +267,7 @@ public static partial class TestNodes {
             _arguments.AddAll(arguments);
           }
           break;
-        case (CollectionIndex)398:
+        case CollectionIndex.Metadata:
           if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
             DebugExtensions.MustBeTrue((_metadata.IsReadOnly || ModelExtensions.MayContainSystemObjects(collectionIndex)));
           }
@@ -293,9 +293,9 @@ public static partial class TestNodes {
     }
     public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
       switch (collectionIndex) {
-        case (CollectionIndex)80:
+        case CollectionIndex.Arguments:
           return Collections.IsEmpty<Argument>(Arguments);
-        case (CollectionIndex)398:
+        case CollectionIndex.Metadata:
           return Collections.IsEmpty<AbstractMetadata>(this.Metadata);
         default:
           if ((collectionIndex == MaxRecordsPropertyDescriptor.CollectionIndex)) {

@@ -105,18 +105,18 @@ namespace ServiceStudio.Model
                 AbstractAssert foreignMatch = (AbstractAssert) Match.ForeignObject;
                 // 398 is the collection index of Metadata, the same value
                 // MetadataCollectionMetadata is built with.
-                if (!Match.SkipProperty((CollectionIndex)398)) {
+                if (!Match.SkipProperty(CollectionIndex.Metadata)) {
                     if (this.Metadata != null && this.Metadata.MergeOrderWith(foreignMatch.Metadata)) OnCollectionUpdate(TestNodes.AbstractAssert.MetadataCollectionMetadata, UpdateReason.ChildMoved);
                 }
             }
 
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-                if (collectionIndex == (CollectionIndex)398) return (childKind is AbstractMetadataKind) && childKind.IsAllowedIn(this);
+                if (collectionIndex == CollectionIndex.Metadata) return (childKind is AbstractMetadataKind) && childKind.IsAllowedIn(this);
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
             }
 
             protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-                if (collectionIndex == (CollectionIndex)398) return _metadata; else return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
+                if (collectionIndex == CollectionIndex.Metadata) return _metadata; else return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
             }
 
 			/// <summary>
@@ -126,7 +126,7 @@ namespace ServiceStudio.Model
 			/// capacity grows by their count: with 3 loaded and 2 system entries, capacity is 5.
 			/// </summary>
 			internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity) {
-				if (collectionIndex == (CollectionIndex)398) {
+				if (collectionIndex == CollectionIndex.Metadata) {
 					// With this feature on, a collection that may hold system objects may already
 					// be writable, so the read-only check is relaxed for it.
 					if (ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly) {
@@ -150,7 +150,7 @@ namespace ServiceStudio.Model
 			}
 
 			public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex) {
-				if (collectionIndex == (CollectionIndex)398) return this.Metadata.IsEmpty();
+				if (collectionIndex == CollectionIndex.Metadata) return this.Metadata.IsEmpty();
 				return base.ChildCollectionIsEmpty(collectionIndex);
 			}
 
@@ -205,7 +205,7 @@ namespace ServiceStudio.Model
 				LabelPropertyMetadata = new PropertyMetadata("Label", "Label", true, string.Empty, false, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 				_metadataGetter = (obj) => obj._metadata;
 				_metadataSetter = (obj, val) => { obj._metadata = val; };
-				MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+				MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 				Func<AbstractAssert, string> labelGet = (obj) => obj.Label;
 				Action<AbstractAssert, string> labelSet = (obj, val) => { obj.Label = val; };
                 LabelPropertyDescriptor = new PropertyDescriptors.StringPropertyDescriptor<AbstractAssert>(
@@ -279,7 +279,7 @@ namespace ServiceStudio.Model
 
 			protected override void InnerLoadChildren(IXmlDeserializer loader) {
 				base.InnerLoadChildren(loader);
-				if(loader.ShouldLoad(MetadataCollectionMetadata)) loader.LoadChildren(this, (CollectionIndex)398);
+				if(loader.ShouldLoad(MetadataCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.Metadata);
 			}
 
 			public override void SaveChildren(IXmlSerializer saver) {
@@ -329,7 +329,7 @@ namespace ServiceStudio.Model
                 get {
                     if (specificProperties == null) specificProperties = new List<PropertyDescriptors.IPropertyDescriptor> {
                         LabelPropertyDescriptor,
-                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata")
+                        new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                     };
                     return specificProperties;
                 }
@@ -563,12 +563,12 @@ namespace ServiceStudio.Model
 				// 200 is the condition's collection index, and ConditionPropertyDescriptor is
 				// built with the same value. They must stay equal, because the lookups compare
 				// against the descriptor's index.
-				ConditionCollectionMetadata = new CollectionMetadata((CollectionIndex)200, "Condition", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				ConditionCollectionMetadata = new CollectionMetadata(CollectionIndex.Condition, "Condition", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 				Func<Assert, AbstractExpression> conditionGet = (obj) => obj.Condition;
 				ConditionPropertyDescriptor = new global::ServiceStudio.Model.ExpressionPropertyDescriptor<Assert>(
 					new PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "Condition", "Condition", "ServiceStudio.Framework/Images/Expression.ico", null, false, false, false, true, true, false, false, (obj_) => { return null; }),
 					(_) => ConditionPropertyMetadata, 
-					conditionGet, null, null, (CollectionIndex)200, ConditionPropertyMetadata, false);
+					conditionGet, null, null, CollectionIndex.Condition, ConditionPropertyMetadata, false);
 			}
 
 			public Assert(AbstractEntity parent) : this((IParent<AbstractNode>) parent) {}

@@ -122,12 +122,12 @@ public static partial class TutorialWidgets
             Func<Text, global::BridaNia.Model.Implementation.Enumerations.TutorialStyle> styleGetter = obj => obj.Style;
             Action<Text, global::BridaNia.Model.Implementation.Enumerations.TutorialStyle> styleSetter = (obj, val) => obj.Style = val;
             ValuePropertyDescriptor = new StringPropertyDescriptor<Text>(
-                new PropertyDescriptorInfo((PropertyType)19, "Value", "Text", null, null, false, false, false, true, false, true, false, obj => null, null),
+                new PropertyDescriptorInfo(PropertyType.MultilineText, "Value", "Text", null, null, false, false, false, true, false, true, false, obj => null, null),
                 o => ValuePropertyMetadata, valueGetter, valueSetter, false);
             // The default-value delegate casts its argument to Text, so this descriptor must only
             // be asked about Text instances.
             StylePropertyDescriptor = new EnumPropertyDescriptor<Text, global::BridaNia.Model.Implementation.Enumerations.TutorialStyle>(
-                new PropertyDescriptorInfo((PropertyType)46, "Style", "Style Classes", null, null, false, false, false, true, true, false, false, obj => ((Text)obj).StyleDefaultValue, null),
+                new PropertyDescriptorInfo(PropertyType.Enumeration, "Style", "Style Classes", null, null, false, false, false, true, true, false, false, obj => ((Text)obj).StyleDefaultValue, null),
                 o => StylePropertyMetadata, styleGetter, styleSetter);
         }
 

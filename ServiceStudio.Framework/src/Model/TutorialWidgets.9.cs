@@ -330,7 +330,7 @@ public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHave
             // Reordering is skipped when the merge says to skip collection 150, or when there is
             // no sequence. The update is raised only when MergeOrderWith reports that the order
             // actually changed, and it is reported as a child move.
-            if (!Match.SkipProperty((CollectionIndex)150) && SubTasks != null && SubTasks.MergeOrderWith(matchObject.SubTasks))
+            if (!Match.SkipProperty(CollectionIndex.SubTasks) && SubTasks != null && SubTasks.MergeOrderWith(matchObject.SubTasks))
             {
                 OnCollectionUpdate(SubTasksCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
             }
@@ -350,7 +350,7 @@ public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHave
 
         public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
         {
-            if (collectionIndex == (CollectionIndex)150)
+            if (collectionIndex == CollectionIndex.SubTasks)
             {
                 // Only the SubTask kind is accepted, and that kind must also allow itself in this
                 // container. The reference comparison relies on each kind having a single
@@ -362,7 +362,7 @@ public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHave
 
         protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
         {
-            if (collectionIndex == (CollectionIndex)150)
+            if (collectionIndex == CollectionIndex.SubTasks)
             {
                 return _subTasks;
             }
@@ -371,7 +371,7 @@ public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHave
 
         internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
         {
-            if (collectionIndex == (CollectionIndex)150)
+            if (collectionIndex == CollectionIndex.SubTasks)
             {
                 if (!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                 {
@@ -411,7 +411,7 @@ public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHave
 
         public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
         {
-            if (collectionIndex == (CollectionIndex)150)
+            if (collectionIndex == CollectionIndex.SubTasks)
             {
                 return SubTasks.IsEmpty();
             }
@@ -487,7 +487,7 @@ public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHave
             // Collection index 150 identifies the sub-task collection everywhere in this class,
             // and every check against (CollectionIndex)150 must match it. Its children are
             // constrained to the SubTask kind.
-            SubTasksCollectionMetadata = new CollectionMetadata((CollectionIndex)150, null, false, false, true, false, true, true, false, null, "All", false, typeof(TutorialWidgets.SubTask.Kind), false, false, false, false, false, false, false, false, false, false);
+            SubTasksCollectionMetadata = new CollectionMetadata(CollectionIndex.SubTasks, null, false, false, true, false, true, true, false, null, "All", false, typeof(TutorialWidgets.SubTask.Kind), false, false, false, false, false, false, false, false, false, false);
         }
         public SubTasksContainer(ScriptNodes.Task parent) : this((ServiceStudio.Model.Interfaces.IParent<TutorialWidgets.AbstractTopLevelWidget>)parent) { }
         public SubTasksContainer(ServiceStudio.Model.TutorialWidgets.IfBranch parent) : this((ServiceStudio.Model.Interfaces.IParent<TutorialWidgets.AbstractTopLevelWidget>)parent) { }
@@ -565,7 +565,7 @@ public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHave
             base.InnerLoadChildren((IXmlDeserializer)loader);
             if (loader.ShouldLoad(SubTasksCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)150);
+                loader.LoadChildren(this, CollectionIndex.SubTasks);
             }
         }
 
@@ -639,7 +639,7 @@ public sealed override IEnumerable<CollectionMetadata> GetCollectionsThatMayHave
                 // This check is not locked; it is called from inside the PropertyCollection lock.
                 if (specificProperties == null) {
                     specificProperties = new List<IPropertyDescriptor>() {
-                        new ChildrenWrapperPropertyDescriptor((CollectionIndex)150, nameof(SubTasks))
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.SubTasks, nameof(SubTasks))
                     };
                 }
 

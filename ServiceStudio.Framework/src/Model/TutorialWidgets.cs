@@ -92,7 +92,7 @@ using ServiceStudio.UserSettings;
             }
             
             /// <summary>Metadata for ChildWidgets collection</summary>
-            public static CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata((CollectionIndex) 112, 
+            public static CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(CollectionIndex.ChildWidgets, 
                 /*name*/ "Widgets", 
                 /*isOwner*/ false, 
                 /*isAssociation*/ false, 
@@ -129,7 +129,7 @@ using ServiceStudio.UserSettings;
                 // The merge reorders only when the property is not skipped and a local sequence
                 // exists. MergeOrderWith returns true only when the order really changed, and only
                 // then is a ChildMoved event raised.
-                if (!Match.SkipProperty((CollectionIndex) 112) && ChildWidgets != null && ChildWidgets.MergeOrderWith(foreignItem.ChildWidgets))
+                if (!Match.SkipProperty(CollectionIndex.ChildWidgets) && ChildWidgets != null && ChildWidgets.MergeOrderWith(foreignItem.ChildWidgets))
                     OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved);
             }
 
@@ -416,7 +416,7 @@ using ServiceStudio.UserSettings;
                     {
                         specificProperties = new List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>{
                             new ChildrenWrapperPropertyDescriptor(
-                                /* CollectionIndex */ (CollectionIndex) 112, 
+                                /* CollectionIndex */ CollectionIndex.ChildWidgets, 
                                 /* CollectionPropertyName */"ChildWidgets")
                         };
                     }
@@ -716,12 +716,12 @@ using ServiceStudio.UserSettings;
 
             /// <summary>Descriptor for Value property</summary>
             public static ExpressionPropertyDescriptor<AbstractLink> ValuePropertyDescriptor = new ExpressionPropertyDescriptor<AbstractLink>(
-                new PropertyDescriptorInfo((PropertyType) 35, "Value", "Value", null, null, false, false, false, true, true, false, false, obj => null, (ModelFeature) null),
+                new PropertyDescriptorInfo(PropertyType.Expression, "Value", "Value", null, null, false, false, false, true, true, false, false, obj => null, (ModelFeature) null),
                 o => ValuePropertyMetadata,
                 obj => obj.Value,
                 null,
                 null,
-                (CollectionIndex) 198,
+                CollectionIndex.Value,
                 ValuePropertyMetadata,
                 false);
         

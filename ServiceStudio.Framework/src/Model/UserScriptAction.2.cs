@@ -185,15 +185,15 @@ namespace ServiceStudio.Model
                     // The collection indexes 85, 87 and 86 must match the ones used by
                     // SpecificPropertyCollection. Local variables use 86 even though they are
                     // loaded last.
-                    loader.LoadChildren(this, (CollectionIndex)85);
+                    loader.LoadChildren(this, CollectionIndex.InputParameters);
                 }
                 if (loader.ShouldLoad(OutputParametersCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (CollectionIndex)87);
+                    loader.LoadChildren(this, CollectionIndex.OutputParameters);
                 }
                 if (loader.ShouldLoad(LocalVariablesCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (CollectionIndex)86);
+                    loader.LoadChildren(this, CollectionIndex.LocalVariables);
                 }
             }
             public override void SaveChildren(IXmlSerializer saver)
@@ -546,10 +546,10 @@ namespace ServiceStudio.Model
                         specificProperties = new List<PropertyDescriptors.IPropertyDescriptor>() {
                             NamePropertyDescriptor, DescriptionPropertyDescriptor, IsFunctionPropertyDescriptor, ImagePropertyDescriptor,
                             HasValidationsPropertyDescriptor, FolderPropertyDescriptor, new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(
-                                (CollectionIndex)85, "InputParameters"), new
-                                PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)87,
+                                CollectionIndex.InputParameters, "InputParameters"), new
+                                PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.OutputParameters,
                                 "OutputParameters"), new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(
-                                (CollectionIndex)86, "LocalVariables") };
+                                CollectionIndex.LocalVariables, "LocalVariables") };
                     }
                     return specificProperties;
                 }

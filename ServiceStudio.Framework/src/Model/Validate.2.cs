@@ -344,10 +344,10 @@ namespace ServiceStudio.Model
 				ConditionPropertyMetadata = new PropertyMetadata("Condition", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
 				_metadataGetter = obj => obj._metadata;
 				_metadataSetter = (obj, val) => obj._metadata = val;
-				MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+				MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 				_conditionGetter = obj => obj._condition;
 				_conditionSetter = (obj, val) => obj._condition = val;
-				ConditionCollectionMetadata = new CollectionMetadata((CollectionIndex)200, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+				ConditionCollectionMetadata = new CollectionMetadata(CollectionIndex.Condition, null, false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
 				Func<Validate, string> labelGetter = obj => obj.Label;
 				Action<Validate, string> labelSetter = (obj, val) => obj.Label = val;
 				Func<Validate, AbstractExpression> conditionGetter = obj => obj.Condition;

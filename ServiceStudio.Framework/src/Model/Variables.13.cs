@@ -504,7 +504,7 @@ namespace ServiceStudio.Model
             /// MetadataCollectionMetadata.Index.
             /// </summary>
             public static readonly CollectionMetadata MetadataCollectionMetadata =
-                new CollectionMetadata((CollectionIndex) 398, null, false, false, true, false, false, false, false, null, "All",
+                new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All",
                                        false, typeof (AbstractMetadataKind), false, true, false, false, true, false, false, false,
                                        false, false);
 

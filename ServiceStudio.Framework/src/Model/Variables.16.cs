@@ -231,7 +231,7 @@ namespace ServiceStudio.Model
                 // Order merging is skipped when the match excludes the Metadata collection or no
                 // sequence exists. A ChildMoved update is raised only when MergeOrderWith reports
                 // that the order changed.
-                if (Match.SkipProperty((CollectionIndex)398) == false &&
+                if (Match.SkipProperty(CollectionIndex.Metadata) == false &&
                     Metadata != null && Metadata.MergeOrderWith(foreignParameter.Metadata)
                 )
                 {
@@ -255,7 +255,7 @@ namespace ServiceStudio.Model
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex,
                 AbstractObjectKind childKind)
             {
-                if (collectionIndex== (CollectionIndex)398)
+                if (collectionIndex== CollectionIndex.Metadata)
                 {
                     return childKind is AbstractMetadataKind &&
                         childKind.IsAllowedIn(this);
@@ -268,7 +268,7 @@ namespace ServiceStudio.Model
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex,
                 bool skipUnloadedObjects)
             {
-                if (collectionIndex== (CollectionIndex)398)
+                if (collectionIndex== CollectionIndex.Metadata)
                 {
                     return _metadata;
                 }
@@ -282,7 +282,7 @@ namespace ServiceStudio.Model
                 // Collection 398 is the Metadata collection; the same index is used for merging,
                 // kind checks, child lookup, XML loading and the property descriptor, so all of
                 // them must change together.
-                if (collectionIndex== (CollectionIndex)398)
+                if (collectionIndex== CollectionIndex.Metadata)
                 {
                     // With the feature off, a collection holding data before load is always
                     // read-only. With it on, a writable collection is also accepted when its index
@@ -327,7 +327,7 @@ namespace ServiceStudio.Model
             /// <inheritdoc/>
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex== (CollectionIndex)398)
+                if (collectionIndex== CollectionIndex.Metadata)
                 {
                     return this.Metadata.IsEmpty();
                 }
@@ -437,7 +437,7 @@ namespace ServiceStudio.Model
             static ScriptTaskOutputParameter()
             {
                 MetadataCollectionMetadata = new CollectionMetadata(
-                    (CollectionIndex) 398,
+                    CollectionIndex.Metadata,
                     null,
                     false,
                     false,
@@ -533,7 +533,7 @@ namespace ServiceStudio.Model
 
                 if (loader.ShouldLoad(MetadataCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (CollectionIndex)398);
+                    loader.LoadChildren(this, CollectionIndex.Metadata);
                 }
             }
 
@@ -596,7 +596,7 @@ namespace ServiceStudio.Model
                     {
                         specificProperties = new List<PropertyDescriptors.IPropertyDescriptor>()
                         {
-                            new PropertyDescriptors.ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata"),
+                            new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
                         };
                     }
                     return specificProperties;
@@ -1111,7 +1111,7 @@ namespace ServiceStudio.Model
                 // with a foreign SerializableInputParameter.
                 var foreignParameter = ((SerializableInputParameter) Match.ForeignObject);
 
-                if (Match.SkipProperty((CollectionIndex)398) == false &&
+                if (Match.SkipProperty(CollectionIndex.Metadata) == false &&
                     Metadata != null && Metadata.MergeOrderWith(foreignParameter.Metadata)
                 )
                 {
@@ -1136,7 +1136,7 @@ namespace ServiceStudio.Model
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex,
                 AbstractObjectKind childKind)
             {
-                if (collectionIndex== (CollectionIndex)398)
+                if (collectionIndex== CollectionIndex.Metadata)
                 {
                     return childKind is AbstractMetadataKind &&
                         childKind.IsAllowedIn(this);
@@ -1149,7 +1149,7 @@ namespace ServiceStudio.Model
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex,
                 bool skipUnloadedObjects)
             {
-                if (collectionIndex== (CollectionIndex)398)
+                if (collectionIndex== CollectionIndex.Metadata)
                 {
                     return _metadata;
                 }

@@ -224,7 +224,7 @@ public static partial class Variables
 
         static AdvancedQueryParameter()
         {
-            ExpandInlinePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.BooleanPropertyDescriptor<AdvancedQueryParameter>(new PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)1, "ExpandInline", "Expand Inline", null, null, false, false, false, true, true, false, false, _ => false, null), obj => ExpandInlinePropertyMetadata, obj => obj.ExpandInline, (obj, val) => obj.ExpandInline = val);
+            ExpandInlinePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.BooleanPropertyDescriptor<AdvancedQueryParameter>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Boolean, "ExpandInline", "Expand Inline", null, null, false, false, false, true, true, false, false, _ => false, null), obj => ExpandInlinePropertyMetadata, obj => obj.ExpandInline, (obj, val) => obj.ExpandInline = val);
         }
 
         public AdvancedQueryParameter(Nodes.AdvancedQuery parent, string name) :

@@ -478,7 +478,7 @@ namespace ServiceStudio.Model {
             /// Index 195 must stay equal to the index given to TestValuePropertyDescriptor, since
             /// lookups compare against it.
             /// </summary>
-            public static new readonly CollectionMetadata TestValueCollectionMetadata = new CollectionMetadata((CollectionIndex)195, "", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, true, true, false, true, false, true, false, true, false);
+            public static new readonly CollectionMetadata TestValueCollectionMetadata = new CollectionMetadata(CollectionIndex.TestValue, "", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, true, true, false, true, false, true, false, true, false);
             #endregion
 
             #region PropertyDescriptors
@@ -487,7 +487,7 @@ namespace ServiceStudio.Model {
             /// Test value has no setter here; it is changed through SetTestValue, which parses the
             /// text into an expression.
             /// </summary>
-            public static readonly TestValuePropertyDescriptor<GenericInputParameter> TestValuePropertyDescriptor = new TestValuePropertyDescriptor<GenericInputParameter>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TestValue, "TestValue", "Test Value", null, null, false, true, false, true, false, true, false, obj => null, null), o => TestValuePropertyMetadata, obj => obj.TestValue, null, null, (CollectionIndex)195, TestValuePropertyMetadata);
+            public static readonly TestValuePropertyDescriptor<GenericInputParameter> TestValuePropertyDescriptor = new TestValuePropertyDescriptor<GenericInputParameter>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.TestValue, "TestValue", "Test Value", null, null, false, true, false, true, false, true, false, obj => null, null), o => TestValuePropertyMetadata, obj => obj.TestValue, null, null, CollectionIndex.TestValue, TestValuePropertyMetadata);
             public static new readonly StringPropertyDescriptor<GenericInputParameter> CreatedByPropertyDescriptor = new StringPropertyDescriptor<GenericInputParameter>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.CreatedBy, "CreatedBy", "Created By", null, null, false, false, false, false, false, true, false, obj => null, null), o => CreatedByPropertyMetadata, obj => obj.CreatedBy, (obj, val) => obj.CreatedBy = val, false);
             public static new readonly StringPropertyDescriptor<GenericInputParameter> LastModifiedByPropertyDescriptor = new StringPropertyDescriptor<GenericInputParameter>(new PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.LastModifiedBy, "LastModifiedBy", "Last Modified By", null, null, false, false, false, false, false, true, false, obj => null, null), o => LastModifiedByPropertyMetadata, obj => obj.LastModifiedBy, (obj, val) => obj.LastModifiedBy = val, false);
             /// <summary>

@@ -447,7 +447,7 @@ namespace ServiceStudio.Model
             /// </summary>
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                if (collectionIndex == (CollectionIndex)398)
+                if (collectionIndex == CollectionIndex.Metadata)
                 {
                     {
                         return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
@@ -461,7 +461,7 @@ namespace ServiceStudio.Model
 
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == (CollectionIndex)398)
+                if (collectionIndex == CollectionIndex.Metadata)
                 {
                     return _metadata;
                 }
@@ -474,7 +474,7 @@ namespace ServiceStudio.Model
             /// </summary>
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == (CollectionIndex)398)
+                if (collectionIndex == CollectionIndex.Metadata)
                 {
                     if (Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                     {
@@ -512,7 +512,7 @@ namespace ServiceStudio.Model
 
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex == (CollectionIndex)398)
+                if (collectionIndex == CollectionIndex.Metadata)
                 {
                     return Collections.IsEmpty(this.Metadata);
                 }
@@ -584,7 +584,7 @@ namespace ServiceStudio.Model
             /// Index 398 must match the literal index used by the collection methods in this class
             /// and by the merge skip check.
             /// </summary>
-            static internal readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            static internal readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
             #endregion
 

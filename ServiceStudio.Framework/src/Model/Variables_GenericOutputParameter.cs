@@ -170,7 +170,7 @@ namespace ServiceStudio.Model
 			/// </summary>
 			public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
 			{
-				if (collectionIndex == (CollectionIndex)398) return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
+				if (collectionIndex == CollectionIndex.Metadata) return childKind is AbstractMetadataKind && childKind.IsAllowedIn(this);
 
 				return base.AcceptsKindInCollection(collectionIndex, childKind);
 			}
@@ -181,7 +181,7 @@ namespace ServiceStudio.Model
 			/// </summary>
 			protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
 			{
-				if (collectionIndex == (CollectionIndex)398) return Metadata;
+				if (collectionIndex == CollectionIndex.Metadata) return Metadata;
 
 				return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
 			}
@@ -192,7 +192,7 @@ namespace ServiceStudio.Model
 			/// </summary>
 			internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
 			{
-				if (collectionIndex == (CollectionIndex)398)
+				if (collectionIndex == CollectionIndex.Metadata)
 				{
 					// Which rule applies depends on a feature flag: with the flag on, a read-only
 					// sequence is expected unless the collection index may hold system objects;
@@ -241,7 +241,7 @@ namespace ServiceStudio.Model
 			/// </summary>
 			public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
 			{
-				if (collectionIndex == (CollectionIndex)398) return Metadata.IsEmpty();
+				if (collectionIndex == CollectionIndex.Metadata) return Metadata.IsEmpty();
 
 				return base.ChildCollectionIsEmpty(collectionIndex);
 			}
@@ -326,7 +326,7 @@ namespace ServiceStudio.Model
 
 				var source = (GenericOutputParameter)Match.ForeignObject;
 
-				if (!Match.SkipProperty((CollectionIndex)398))
+				if (!Match.SkipProperty(CollectionIndex.Metadata))
 				{
 					// When Metadata is null, the reorder is skipped.
 					if (Metadata != null && Metadata.MergeOrderWith(source.Metadata))
@@ -402,7 +402,7 @@ namespace ServiceStudio.Model
 			/// Index 398 must stay identical to the literal used in the collection overrides, the
 			/// load and merge code, and the property display.
 			/// </summary>
-			public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+			public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 			#endregion
 	
 			#region CreatePropertyDescriptor
@@ -570,7 +570,7 @@ namespace ServiceStudio.Model
 			{
 				base.InnerLoadChildren(loader);
 
-				if (loader.ShouldLoad(MetadataCollectionMetadata)) { loader.LoadChildren(this, (CollectionIndex)398); }
+				if (loader.ShouldLoad(MetadataCollectionMetadata)) { loader.LoadChildren(this, CollectionIndex.Metadata); }
 			}
 			
 			public override void SaveChildren(IXmlSerializer saver)
@@ -665,7 +665,7 @@ namespace ServiceStudio.Model
 				{
 					if (specificProperties == null)
 					{
-						specificProperties = new List<IPropertyDescriptor>{ CreatedByPropertyDescriptor, LastModifiedByPropertyDescriptor, LastModifiedDatePropertyDescriptor, LastMergedByPropertyDescriptor, LastMergedDatePropertyDescriptor, new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata")};
+						specificProperties = new List<IPropertyDescriptor>{ CreatedByPropertyDescriptor, LastModifiedByPropertyDescriptor, LastModifiedDatePropertyDescriptor, LastMergedByPropertyDescriptor, LastMergedDatePropertyDescriptor, new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")};
 					}
 
 					return specificProperties;

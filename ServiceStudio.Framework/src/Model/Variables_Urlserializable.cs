@@ -317,7 +317,7 @@ namespace ServiceStudio.Model {
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) {
                 // The value 398 is the collection index of MetadataCollectionMetadata. It must
                 // match the number in the static constructor and the one in InnerLoadChildren.
-                if (collectionIndex == (CollectionIndex)398) {
+                if (collectionIndex == CollectionIndex.Metadata) {
                     return ((childKind is AbstractMetadataKind) && childKind.IsAllowedIn(this));
                 }
                 return base.AcceptsKindInCollection(collectionIndex, childKind);
@@ -325,7 +325,7 @@ namespace ServiceStudio.Model {
 
 
             protected override ISSCollection? TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-                if (collectionIndex == (CollectionIndex)398) {
+                if (collectionIndex == CollectionIndex.Metadata) {
                     return _metadata;
                 }
                 else {
@@ -335,7 +335,7 @@ namespace ServiceStudio.Model {
 
 
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity) {
-                if (collectionIndex == (CollectionIndex)398) {
+                if (collectionIndex == CollectionIndex.Metadata) {
                     // During load the collection must still be the read-only placeholder. With the
                     // feature flag on, it may also be writable when the index may hold system
                     // objects.
@@ -368,7 +368,7 @@ namespace ServiceStudio.Model {
 
 
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) {
-                if (collectionIndex == (CollectionIndex)398) {
+                if (collectionIndex == CollectionIndex.Metadata) {
                     return Metadata.IsEmpty();
                 }
                 else {
@@ -584,7 +584,7 @@ namespace ServiceStudio.Model {
                     , null /*xpathMethodCall*/);
                 // The metadata children are excluded from the compilation hash.
                 MetadataCollectionMetadata = new CollectionMetadata(
-                    (CollectionIndex)398,
+                    CollectionIndex.Metadata,
                     null,
                     false, // allowOnlyOne
                     false, // allowOnlySystemObject
@@ -712,7 +712,7 @@ namespace ServiceStudio.Model {
             protected override void InnerLoadChildren(ServiceStudio.Serialization.IXmlDeserializer loader) {
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(MetadataCollectionMetadata)) {
-                    loader.LoadChildren(this, (CollectionIndex)398);
+                    loader.LoadChildren(this, CollectionIndex.Metadata);
                 }
             }
 

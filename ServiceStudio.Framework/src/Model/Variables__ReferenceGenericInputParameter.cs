@@ -501,13 +501,13 @@ namespace ServiceStudio.Model
                 _testAttributeValuesSetter = (Variables.ReferenceGenericInputParameter obj, ISSCollection<TestAttributeValue> val) => obj._testAttributeValues = val;
                 // The collection index given here must match TestAttributeValuesCollectionIndex,
                 // which is used throughout to route child operations.
-                TestAttributeValuesCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex) 157, "", false, false, false, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.TestAttributeValue.Kind), false, true, false, false, true, false, true, false, false, false);
+                TestAttributeValuesCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.TestAttributeValues, "", false, false, false, false, false, false, false, null, "All", false, typeof(ServiceStudio.Model.TestAttributeValue.Kind), false, true, false, false, true, false, true, false, false, false);
                 _testValueGetter = (Variables.ReferenceGenericInputParameter obj) => obj._testValue;
                 _testValueSetter = (Variables.ReferenceGenericInputParameter obj, AbstractExpression val) => obj._testValue = val;
                 // Index 195 appears both here and in the TestValue descriptor below. The two must
                 // stay equal, or lookups by TestValuePropertyDescriptor.CollectionIndex will no
                 // longer find this metadata.
-                TestValueCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex) 195, "", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, true, true, false, true, false, true, false, true, false);
+                TestValueCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.TestValue, "", false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, true, true, false, true, false, true, false, true, false);
                 IndexPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.IntegerPropertyDescriptor
                     <Variables.ReferenceGenericInputParameter>(
                     new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
@@ -547,7 +547,7 @@ namespace ServiceStudio.Model
                     (Variables.ReferenceGenericInputParameter obj) => obj.TestValue, 
                     null, 
                     null, 
-                    (BridaNia.Model.Implementation.CollectionIndex) 195, TestValuePropertyMetadata);
+                    BridaNia.Model.Implementation.CollectionIndex.TestValue, TestValuePropertyMetadata);
                 OriginalKeyPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor
                     <Variables.ReferenceGenericInputParameter, ObjectKey>(
                     new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(

@@ -83,19 +83,19 @@ namespace ServiceStudio.Model
             private static readonly Func<WaitActivity, bool> _publicGetter = (obj) => obj._public;
             private static readonly Action<WaitActivity, bool> _publicSetter = (obj, val) => obj._public = val;
 
-            public static readonly CollectionMetadata ActivityOutputParametersCollectionMetadata = new CollectionMetadata(  (BridaNia.Model.Implementation.CollectionIndex) 88 , /*Name*/"OutputParameters", /*IsDependencyOwner*/ false, /*IsDependency*/ false, /*IsAggregate*/ true, /*IsExpression*/ false, /*IsMutable*/ true, /*DeleteWithOwner*/ true, /*IsReference*/ false, null, /*ParentName*/"All", /*SharedGroup*/ false, /*SubcategoryKind*/ typeof(ServiceStudio.Model.Variables.ActivityOutput.Kind), /*IsSplitted*/ true , false, false, false, false, true, false, false, false, false);
+            public static readonly CollectionMetadata ActivityOutputParametersCollectionMetadata = new CollectionMetadata(  BridaNia.Model.Implementation.CollectionIndex.ActivityOutputParameters , /*Name*/"OutputParameters", /*IsDependencyOwner*/ false, /*IsDependency*/ false, /*IsAggregate*/ true, /*IsExpression*/ false, /*IsMutable*/ true, /*DeleteWithOwner*/ true, /*IsReference*/ false, null, /*ParentName*/"All", /*SharedGroup*/ false, /*SubcategoryKind*/ typeof(ServiceStudio.Model.Variables.ActivityOutput.Kind), /*IsSplitted*/ true , false, false, false, false, true, false, false, false, false);
 
             private ISSSequence<Variables.ActivityOutput> _activityOutputParameters;
             private static readonly Func<WaitActivity, ISSSequence<Variables.ActivityOutput>> _activityOutputParametersGetter = (obj) => obj._activityOutputParameters;
             private static readonly Action<WaitActivity, ISSSequence<Variables.ActivityOutput>> _activityOutputParametersSetter = (obj, val) => obj._activityOutputParameters = val;
 
-            public static readonly CollectionMetadata ActivityCallbacksCollectionMetadata = new CollectionMetadata(  (BridaNia.Model.Implementation.CollectionIndex) 130 , /*Name*/"Callbacks", /*IsDependencyOwner*/ false, /*IsDependency*/ false, /*IsAggregate*/ false, /*IsExpression*/ false, /*IsMutable*/ true, /*DeleteWithOwner*/ true, /*IsReference*/ false, null, /*ParentName*/"All", /*SharedGroup*/ false, /*SubcategoryKind*/ typeof(ServiceStudio.Model.Flows.AbstractActivityCallbackKind), /*IsSplitted*/ false , false, false, false, true, false, false, false, false, false);
+            public static readonly CollectionMetadata ActivityCallbacksCollectionMetadata = new CollectionMetadata(  BridaNia.Model.Implementation.CollectionIndex.ActivityCallbacks , /*Name*/"Callbacks", /*IsDependencyOwner*/ false, /*IsDependency*/ false, /*IsAggregate*/ false, /*IsExpression*/ false, /*IsMutable*/ true, /*DeleteWithOwner*/ true, /*IsReference*/ false, null, /*ParentName*/"All", /*SharedGroup*/ false, /*SubcategoryKind*/ typeof(ServiceStudio.Model.Flows.AbstractActivityCallbackKind), /*IsSplitted*/ false , false, false, false, true, false, false, false, false, false);
 
             private ISSCollection<ServiceStudio.Model.Flows.AbstractActivityCallback> _activityCallbacks;
             private static readonly Func<WaitActivity, ISSCollection<ServiceStudio.Model.Flows.AbstractActivityCallback>> _activityCallbacksGetter = (obj) => obj._activityCallbacks;
             private static readonly Action<WaitActivity, ISSCollection<ServiceStudio.Model.Flows.AbstractActivityCallback>> _activityCallbacksSetter = (obj, val) => obj._activityCallbacks = val;
 
-            public static readonly CollectionMetadata ActivityActionsCollectionMetadata = new CollectionMetadata(  (BridaNia.Model.Implementation.CollectionIndex) 129 , /*Name*/"ActivityActions", /*IsDependencyOwner*/ false, /*IsDependency*/ false, /*IsAggregate*/ false, /*IsExpression*/ false, /*IsMutable*/ true, /*DeleteWithOwner*/ true, /*IsReference*/ false, null, /*ParentName*/"All", /*SharedGroup*/ false, /*SubcategoryKind*/ typeof(ServiceStudio.Model.AbstractActivityElementActionKind), /*IsSplitted*/ false , false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata ActivityActionsCollectionMetadata = new CollectionMetadata(  BridaNia.Model.Implementation.CollectionIndex.ActivityActions , /*Name*/"ActivityActions", /*IsDependencyOwner*/ false, /*IsDependency*/ false, /*IsAggregate*/ false, /*IsExpression*/ false, /*IsMutable*/ true, /*DeleteWithOwner*/ true, /*IsReference*/ false, null, /*ParentName*/"All", /*SharedGroup*/ false, /*SubcategoryKind*/ typeof(ServiceStudio.Model.AbstractActivityElementActionKind), /*IsSplitted*/ false , false, false, false, false, false, false, false, false, false);
 
             private ISSCollection<ServiceStudio.Model.AbstractActivityElementAction> _activityActions = Collections.EmptyCollection<ServiceStudio.Model.AbstractActivityElementAction>();
             private static readonly Func<WaitActivity, ISSCollection<ServiceStudio.Model.AbstractActivityElementAction>> _activityActionsGetter = (obj) => obj._activityActions;
@@ -105,7 +105,7 @@ namespace ServiceStudio.Model
             /// Event filters are neither aggregate nor deleted with the owner, unlike output
             /// parameters, callbacks and actions.
             /// </summary>
-            public static readonly CollectionMetadata EventFiltersCollectionMetadata = new CollectionMetadata(  (BridaNia.Model.Implementation.CollectionIndex) 133 , /*Name*/"EventFilters", /*IsDependencyOwner*/ false, /*IsDependency*/ false, /*IsAggregate*/ false, /*IsExpression*/ false, /*IsMutable*/ false, /*DeleteWithOwner*/ false, /*IsReference*/ false, null, /*ParentName*/"All", /*SharedGroup*/ false, /*SubcategoryKind*/ typeof(ServiceStudio.Model.EventFilter.Kind), /*IsSplitted*/ false , false, false, false, true, false, false, false, false, false);
+            public static readonly CollectionMetadata EventFiltersCollectionMetadata = new CollectionMetadata(  BridaNia.Model.Implementation.CollectionIndex.EventFilters , /*Name*/"EventFilters", /*IsDependencyOwner*/ false, /*IsDependency*/ false, /*IsAggregate*/ false, /*IsExpression*/ false, /*IsMutable*/ false, /*DeleteWithOwner*/ false, /*IsReference*/ false, null, /*ParentName*/"All", /*SharedGroup*/ false, /*SubcategoryKind*/ typeof(ServiceStudio.Model.EventFilter.Kind), /*IsSplitted*/ false , false, false, false, true, false, false, false, false, false);
 
             private ISSCollection<ServiceStudio.Model.EventFilter> _eventFilters = Collections.EmptyCollection<ServiceStudio.Model.EventFilter>();
             private static readonly Func<WaitActivity, ISSCollection<ServiceStudio.Model.EventFilter>> _eventFiltersGetter = (obj) => obj._eventFilters;
@@ -115,7 +115,7 @@ namespace ServiceStudio.Model
             /// Timeout is one expression child kept under its own collection index, alongside the
             /// Timeout attribute metadata declared above.
             /// </summary>
-            public static readonly CollectionMetadata TimeoutCollectionMetadata = new CollectionMetadata(  (BridaNia.Model.Implementation.CollectionIndex) 237 , /*Name*/"Timeout", /*IsDependencyOwner*/ false, /*IsDependency*/ false, /*IsAggregate*/ false, /*IsExpression*/ true, /*IsMutable*/ false, /*DeleteWithOwner*/ false, /*IsReference*/ false, null, /*ParentName*/null, /*SharedGroup*/ false, /*SubcategoryKind*/ typeof(ServiceStudio.Expressions.AbstractExpressionKind), /*IsSplitted*/ false , false, false, false, false, false, false, false, false, false);
+            public static readonly CollectionMetadata TimeoutCollectionMetadata = new CollectionMetadata(  BridaNia.Model.Implementation.CollectionIndex.Timeout , /*Name*/"Timeout", /*IsDependencyOwner*/ false, /*IsDependency*/ false, /*IsAggregate*/ false, /*IsExpression*/ true, /*IsMutable*/ false, /*DeleteWithOwner*/ false, /*IsReference*/ false, null, /*ParentName*/null, /*SharedGroup*/ false, /*SubcategoryKind*/ typeof(ServiceStudio.Expressions.AbstractExpressionKind), /*IsSplitted*/ false , false, false, false, false, false, false, false, false, false);
 
             private ServiceStudio.Expressions.AbstractExpression _timeout;
             private static readonly Func<WaitActivity, ServiceStudio.Expressions.AbstractExpression> _timeoutGetter = (obj) => obj._timeout;
@@ -340,10 +340,10 @@ namespace ServiceStudio.Model
                     loader.LoadChildren(this, TimeoutPropertyDescriptor.CollectionIndex);
                 // The numeric indexes here must match those in the CollectionMetadata declarations
                 // above; a mismatch loads children into the wrong collection.
-                if(loader.ShouldLoad(ActivityOutputParametersCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)88);
-                if(loader.ShouldLoad(ActivityCallbacksCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)130);
-                if(loader.ShouldLoad(ActivityActionsCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)129);
-                if(loader.ShouldLoad(EventFiltersCollectionMetadata)) loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)133);
+                if(loader.ShouldLoad(ActivityOutputParametersCollectionMetadata)) loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ActivityOutputParameters);
+                if(loader.ShouldLoad(ActivityCallbacksCollectionMetadata)) loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ActivityCallbacks);
+                if(loader.ShouldLoad(ActivityActionsCollectionMetadata)) loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ActivityActions);
+                if(loader.ShouldLoad(EventFiltersCollectionMetadata)) loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.EventFilters);
             }
             
         }

@@ -541,21 +541,21 @@ namespace ServiceStudio.Model {
             protected override void InnerLoadChildren(IXmlDeserializer loader) {
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(InputParametersCollectionMetadata))
-                    loader.LoadChildren(this, /* "InputParameters" */(CollectionIndex)85);
+                    loader.LoadChildren(this, /* "InputParameters" */CollectionIndex.InputParameters);
                 if (loader.ShouldLoad(LocalVariablesCollectionMetadata))
-                    loader.LoadChildren(this, /* "LocalVariables" */(CollectionIndex)86);
+                    loader.LoadChildren(this, /* "LocalVariables" */CollectionIndex.LocalVariables);
                 if (loader.ShouldLoad(PreparationCollectionMetadata))
-                    loader.LoadChildren(this, /* "Preparation" */(CollectionIndex)92);
+                    loader.LoadChildren(this, /* "Preparation" */CollectionIndex.Preparation);
                 if (loader.ShouldLoad(ScreenActionsCollectionMetadata))
-                    loader.LoadChildren(this, /* "ScreenActions" */(CollectionIndex)94);
+                    loader.LoadChildren(this, /* "ScreenActions" */CollectionIndex.ScreenActions);
                 // SMSPatterns go through the cacheable loader. Its result is kept in
                 // _smsPatternsIsLoaded to record whether the patterns were actually loaded.
                 if (loader.ShouldLoad(SMSPatternsCollectionMetadata))
-                    _smsPatternsIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)96);
+                    _smsPatternsIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.SMSPatterns);
                 if (loader.ShouldLoad(PermissionsCollectionMetadata))
-                    loader.LoadChildren(this, /* "Permissions" */(CollectionIndex)105);
+                    loader.LoadChildren(this, /* "Permissions" */CollectionIndex.Permissions);
                 if (loader.ShouldLoad(MetadataCollectionMetadata))
-                    loader.LoadChildren(this, /* "Metadata" */(CollectionIndex)398);
+                    loader.LoadChildren(this, /* "Metadata" */CollectionIndex.Metadata);
             }
             
             public override void SaveChildren(IXmlSerializer saver) {
@@ -743,13 +743,13 @@ namespace ServiceStudio.Model {
                                 LastModifiedDatePropertyDescriptor,
                                 LastMergedByPropertyDescriptor,
                                 LastMergedDatePropertyDescriptor,
-                                new ChildrenWrapperPropertyDescriptor((CollectionIndex)85, "InputParameters"),
-                                new ChildrenWrapperPropertyDescriptor((CollectionIndex)86, "LocalVariables"),
-                                new ChildrenWrapperPropertyDescriptor((CollectionIndex)92, "Preparation"),
-                                new ChildrenWrapperPropertyDescriptor((CollectionIndex)94, "ScreenActions"),
-                                new ChildrenWrapperPropertyDescriptor((CollectionIndex)96, "SMSPatterns"),
-                                new ChildrenWrapperPropertyDescriptor((CollectionIndex)105, "Permissions"),
-                                new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata")
+                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.InputParameters, "InputParameters"),
+                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.LocalVariables, "LocalVariables"),
+                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.Preparation, "Preparation"),
+                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.ScreenActions, "ScreenActions"),
+                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.SMSPatterns, "SMSPatterns"),
+                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.Permissions, "Permissions"),
+                                new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata")
                             };
                     return specificProperties;
                 }

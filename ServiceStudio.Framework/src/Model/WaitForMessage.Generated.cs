@@ -75,22 +75,22 @@ namespace ServiceStudio.Model
             /// and stable, since other code looks collections up by it; InputParameters is 85,
             /// Metadata 398.
             /// </summary>
-            internal static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata((CollectionIndex)85, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.SerializableInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
-            internal static readonly CollectionMetadata LocalVariablesCollectionMetadata = new CollectionMetadata((CollectionIndex)86, "LocalVariables", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.LocalVariable.Kind), false, false, false, false, false, false, false, false, false, false);
+            internal static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.InputParameters, "InputParameters", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.SerializableInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+            internal static readonly CollectionMetadata LocalVariablesCollectionMetadata = new CollectionMetadata(CollectionIndex.LocalVariables, "LocalVariables", false, false, true, false, true, true, false, null, "All", false, typeof(Variables.LocalVariable.Kind), false, false, false, false, false, false, false, false, false, false);
             /// <summary>
             /// Preparation holds a single flow, yet it is still described as a collection so that
             /// the same parent and child machinery applies to it.
             /// </summary>
-            internal static readonly CollectionMetadata PreparationCollectionMetadata = new CollectionMetadata((CollectionIndex)92, "Preparation", false, false, true, true, true, true, false, null, "All", false, typeof(Flows.NonQueueSMSPreparation.Kind), false, false, false, false, false, false, false, false, false, false);
-            internal static readonly CollectionMetadata ScreenActionsCollectionMetadata = new CollectionMetadata((CollectionIndex)94, "ScreenActions", false, false, false, false, true, true, false, null, "All", false, typeof(Flows.SMSScreenAction.Kind), false, false, false, false, false, false, false, false, false, false);
-            internal static readonly CollectionMetadata SMSPatternsCollectionMetadata = new CollectionMetadata((CollectionIndex)96, "SMSPatterns", false, true, true, false, false, false, false, null, "All", false, typeof(SMSPattern.Kind), false, false, false, false, false, false, false, false, false, false);
-            internal static readonly CollectionMetadata PermissionsCollectionMetadata = new CollectionMetadata((CollectionIndex)105, "Permissions", true, false, false, false, false, false, false, null, "All", false, typeof(Permission.Kind), false, false, false, false, false, false, true, false, false, false);
+            internal static readonly CollectionMetadata PreparationCollectionMetadata = new CollectionMetadata(CollectionIndex.Preparation, "Preparation", false, false, true, true, true, true, false, null, "All", false, typeof(Flows.NonQueueSMSPreparation.Kind), false, false, false, false, false, false, false, false, false, false);
+            internal static readonly CollectionMetadata ScreenActionsCollectionMetadata = new CollectionMetadata(CollectionIndex.ScreenActions, "ScreenActions", false, false, false, false, true, true, false, null, "All", false, typeof(Flows.SMSScreenAction.Kind), false, false, false, false, false, false, false, false, false, false);
+            internal static readonly CollectionMetadata SMSPatternsCollectionMetadata = new CollectionMetadata(CollectionIndex.SMSPatterns, "SMSPatterns", false, true, true, false, false, false, false, null, "All", false, typeof(SMSPattern.Kind), false, false, false, false, false, false, false, false, false, false);
+            internal static readonly CollectionMetadata PermissionsCollectionMetadata = new CollectionMetadata(CollectionIndex.Permissions, "Permissions", true, false, false, false, false, false, false, null, "All", false, typeof(Permission.Kind), false, false, false, false, false, false, true, false, false, false);
             /// <summary>
             /// The metadata collection has no serialized name, unlike the others, and accepts any
             /// AbstractMetadataKind, which matches the base-type test in
             /// GetChildCollectionMetadataForKind.
             /// </summary>
-            internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata((CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
+            internal static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false, typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
             /// <summary>
             /// The typed overloads only cast the parent to IParent&lt;AbstractNode&gt;, so every

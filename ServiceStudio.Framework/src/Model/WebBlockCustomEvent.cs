@@ -70,7 +70,7 @@ namespace ServiceStudio.Model
         /// lookup, property descriptors and merge. Changing it here alone breaks those paths.
         /// </summary>
         public static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(
-            (CollectionIndex)85, "InputParameters", false, false, true, false, true, true, false, null, "All", false,
+            CollectionIndex.InputParameters, "InputParameters", false, false, true, false, true, true, false, null, "All", false,
             typeof(Variables.GenericInputParameter.Kind), false, false, false, true, false, true, false, false, false,
             false);
 
@@ -79,7 +79,7 @@ namespace ServiceStudio.Model
         /// input parameters collection.
         /// </summary>
         public static readonly CollectionMetadata MetadataCollectionMetadata = new CollectionMetadata(
-            (CollectionIndex)398, null, false, false, true, false, false, false, false, null, "All", false,
+            CollectionIndex.Metadata, null, false, false, true, false, false, false, false, null, "All", false,
             typeof(AbstractMetadataKind), false, true, false, false, true, false, false, false, false, false);
 
         public sealed override AbstractCustomEventKind AbstractCustomEventKind
@@ -465,11 +465,11 @@ namespace ServiceStudio.Model
             base.InnerLoadChildren(loader);
             if (loader.ShouldLoad(InputParametersCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)85);
+                loader.LoadChildren(this, CollectionIndex.InputParameters);
             }
             if (loader.ShouldLoad(MetadataCollectionMetadata))
             {
-                loader.LoadChildren(this, (CollectionIndex)398);
+                loader.LoadChildren(this, CollectionIndex.Metadata);
             }
         }
 
@@ -746,7 +746,7 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case (CollectionIndex)85:
+                case CollectionIndex.InputParameters:
                     {
                         // Only the exact generic input parameter kind is accepted in input
                         // parameters; metadata accepts any metadata kind. Both still need the
@@ -754,7 +754,7 @@ namespace ServiceStudio.Model
                         return ReferenceEquals(childKind, Variables.AbstractGenericInputParameterKind<Variables.GenericInputParameter.Kind>.Instance) && 
                                childKind.IsAllowedIn(this);
                     }
-                case (CollectionIndex)398:
+                case CollectionIndex.Metadata:
                     {
                         return childKind is AbstractMetadataKind && 
                                childKind.IsAllowedIn(this);
@@ -771,11 +771,11 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case (CollectionIndex)85:
+                case CollectionIndex.InputParameters:
                     {
                         return _inputParameters;
                     }
-                case (CollectionIndex)398:
+                case CollectionIndex.Metadata:
                     {
                         return _metadata;
                     }
@@ -791,7 +791,7 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case (CollectionIndex)85:
+                case CollectionIndex.InputParameters:
                     {
                         // When the feature flag is off, the collection must still be the read-only
                         // empty placeholder set by the constructor; when on, it may also be a
@@ -827,7 +827,7 @@ namespace ServiceStudio.Model
                         }
                         return;
                     }
-                case (CollectionIndex)398:
+                case CollectionIndex.Metadata:
                     {
                         if(!FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
@@ -869,11 +869,11 @@ namespace ServiceStudio.Model
         {
             switch (collectionIndex)
             {
-                case (CollectionIndex)85:
+                case CollectionIndex.InputParameters:
                     {
                         return InputParameters.IsEmpty();
                     }
-                case (CollectionIndex)398:
+                case CollectionIndex.Metadata:
                     {
                         return Metadata.IsEmpty();
                     }
@@ -1026,12 +1026,12 @@ namespace ServiceStudio.Model
             // Merge reorders each collection to match the foreign version, skipping properties the
             // match excludes. A changed order raises a ChildMoved update, which rebinds dependent
             // expressions.
-            if (!Match.SkipProperty((CollectionIndex)85) && InputParameters != null
+            if (!Match.SkipProperty(CollectionIndex.InputParameters) && InputParameters != null
                 && InputParameters.MergeOrderWith(foreignObject.InputParameters))
             {
                 OnCollectionUpdate(InputParametersCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
             }
-            if (!Match.SkipProperty((CollectionIndex)398) && Metadata != null
+            if (!Match.SkipProperty(CollectionIndex.Metadata) && Metadata != null
                 && Metadata.MergeOrderWith(foreignObject.Metadata))
             {
                 OnCollectionUpdate(MetadataCollectionMetadata, UpdateReason.ChildMoved, null, null, false);

@@ -147,8 +147,8 @@ namespace ServiceStudio.Model {
                 _onNotifySetter = (obj, val) => obj._onNotify = val;
                 _customEventHandlersGetter = obj => obj._customEventHandlers;
                 _customEventHandlersSetter = (obj, val) => obj._customEventHandlers = val;
-                OnNotifyCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)  119,"OnNotify",false,false,true,true,false,false,false,null,"All",false,typeof(WebWidgetEvents.OnNotify.Kind),false,false,false,false,true,false,false,false,false,false);
-                CustomEventHandlersCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)  167,null,false,false,false,false,false,false,false,null,"All",false,typeof(CustomEventHandler.Kind),false,false,false,false,true,false,false,false,false,false);
+                OnNotifyCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.OnNotify,"OnNotify",false,false,true,true,false,false,false,null,"All",false,typeof(WebWidgetEvents.OnNotify.Kind),false,false,false,false,true,false,false,false,false,false);
+                CustomEventHandlersCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.CustomEventHandlers,null,false,false,false,false,false,false,false,null,"All",false,typeof(CustomEventHandler.Kind),false,false,false,false,true,false,false,false,false,false);
                 ParentEditRecordPropertyDescriptor = new ParentEditRecordPropertyDescriptor<WebBlockInstance> (new PropertyDescriptorInfo(PropertyType.BridaniaObject, "ParentEditRecord", "Validation Parent", "ServiceStudio.Framework/Images/EditRecord.ico", null, false, false, false, true, true, true, false, obj => null, null), obj => ParentEditRecordPropertyMetadata, obj => obj.ParentEditRecord, (obj, val) => obj.ParentEditRecord = val, obj => obj.PreviousParentEditRecordValue, (obj, val) => obj.PreviousParentEditRecordValue = val);
                 PreviousParentEditRecordValuePropertyDescriptor = new PreviousValuePropertyDescriptor<WebBlockInstance>(new PropertyDescriptorInfo(PropertyType.PreviousValue, "PreviousParentEditRecordValue", "PreviousParentEditRecordValue", null, null, true, false, false, false, false, false, false, obj => null, null), obj => PreviousParentEditRecordValuePropertyMetadata, obj => obj.PreviousParentEditRecordValue, ParentEditRecordPropertyDescriptor);
             }
@@ -261,10 +261,10 @@ namespace ServiceStudio.Model {
             protected override void InnerLoadChildren(IXmlDeserializer loader) {
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(OnNotifyCollectionMetadata)) {
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex) 119);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.OnNotify);
                 }
                 if (loader.ShouldLoad(CustomEventHandlersCollectionMetadata)) {
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex) 167);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.CustomEventHandlers);
                 }
             }
 

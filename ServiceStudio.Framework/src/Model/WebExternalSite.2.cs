@@ -250,13 +250,13 @@ namespace ServiceStudio.Model
                 {
                     // The collection index here must match the one used for the InputParameters
                     // descriptor in SpecificPropertyCollection.
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)85);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.InputParameters);
                 }
                 if (loader.ShouldLoad(MetadataCollectionMetadata))
                 {
                     // The collection index here must match the one used for the Metadata
                     // descriptor in SpecificPropertyCollection.
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)398);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Metadata);
                 }
             }
 
@@ -579,8 +579,8 @@ namespace ServiceStudio.Model
                             WebExternalSite.LastModifiedDatePropertyDescriptor,
                             WebExternalSite.LastMergedByPropertyDescriptor,
                             WebExternalSite.LastMergedDatePropertyDescriptor,
-                            new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)85, "InputParameters"),
-                            new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)398, "Metadata")
+                            new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.InputParameters, "InputParameters"),
+                            new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata")
                         };
                     }
                     // Shared by every instance, so callers must not modify the returned list.

@@ -339,7 +339,7 @@ namespace ServiceStudio.Model
             public static readonly ServiceStudio.Model.PropertyDescriptors.ThemeNewRuntimePropertyDescriptor<NRFlows.WebFlow>
                 ThemePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ThemeNewRuntimePropertyDescriptor<NRFlows.WebFlow>(
                         new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                            (BridaNia.MetaModel.Enumerations.PropertyType)47
+                            BridaNia.MetaModel.Enumerations.PropertyType.ObjectReference
                             , "Theme"
                             , "Theme"
                             , default(string)
@@ -363,7 +363,7 @@ namespace ServiceStudio.Model
             public static readonly ServiceStudio.Model.PropertyDescriptors.PreviousValuePropertyDescriptor<NRFlows.WebFlow>
                 PreviousThemeValuePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.PreviousValuePropertyDescriptor<NRFlows.WebFlow>(
                         new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(
-                            (BridaNia.MetaModel.Enumerations.PropertyType)34
+                            BridaNia.MetaModel.Enumerations.PropertyType.PreviousValue
                             , "PreviousThemeValue"
                             , "PreviousThemeValue"
                             , default(string)

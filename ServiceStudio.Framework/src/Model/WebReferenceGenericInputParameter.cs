@@ -96,11 +96,11 @@ namespace ServiceStudio.Model
 					// Collection indexes 157 and 398 must match the
 					// ChildrenWrapperPropertyDescriptor entries in SpecificPropertyCollection for
 					// the same collections.
-					loader.LoadChildren(this, (CollectionIndex)157);
+					loader.LoadChildren(this, CollectionIndex.TestAttributeValues);
 				}
 				if(loader.ShouldLoad(MetadataCollectionMetadata))
 				{
-					loader.LoadChildren(this, (CollectionIndex)398);
+					loader.LoadChildren(this, CollectionIndex.Metadata);
 				}
 			}
 			public override void SaveChildren(IXmlSerializer saver)
@@ -363,8 +363,8 @@ namespace ServiceStudio.Model
 							MaxOccursPropertyDescriptor,
 							NillablePropertyDescriptor,
 							OriginalNameSpacePropertyDescriptor,
-							new ChildrenWrapperPropertyDescriptor((CollectionIndex)157, "TestAttributeValues"),
-							new ChildrenWrapperPropertyDescriptor((CollectionIndex)398, "Metadata"),
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.TestAttributeValues, "TestAttributeValues"),
+							new ChildrenWrapperPropertyDescriptor(CollectionIndex.Metadata, "Metadata"),
 						};
 					}
 					return specificProperties;

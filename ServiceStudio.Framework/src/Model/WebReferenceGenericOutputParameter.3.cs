@@ -79,7 +79,7 @@ namespace ServiceStudio.Model
           // Collection index 398 is the same index the Metadata wrapper descriptor uses in
           // SpecificPropertyCollection, so loaded children land in the collection shown in the
           // property list.
-          loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)398);
+          loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Metadata);
         }
       }
       public override void SaveChildren(IXmlSerializer saver)
@@ -299,7 +299,7 @@ namespace ServiceStudio.Model
               MaxOccursPropertyDescriptor,
               NillablePropertyDescriptor,
               OriginalNameSpacePropertyDescriptor,
-              new PropertyDescriptors.ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)398, "Metadata")
+              new PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata")
             };
           }
           return specificProperties;

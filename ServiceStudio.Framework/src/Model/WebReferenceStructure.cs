@@ -743,7 +743,7 @@ namespace ServiceStudio.Model
         /// This index has to stay stable, because the load, merge and child lookups all use it to
         /// identify the attributes collection.
         /// </summary>
-        private const CollectionIndex AttributesCollectionMetadataIndex = (CollectionIndex)54;
+        private const CollectionIndex AttributesCollectionMetadataIndex = CollectionIndex.Attributes;
 
         /// <summary>
         /// These static getter and setter pairs give undo direct field access that bypasses the

@@ -231,9 +231,9 @@ namespace ServiceStudio.Model
                 // Collection index 105 is the permissions collection, the same index used by the
                 // permissions property descriptor.
                 if (loader.ShouldLoad(PermissionsCollectionMetadata))
-                    loader.LoadChildren(this, (CollectionIndex)105);
+                    loader.LoadChildren(this, CollectionIndex.Permissions);
                 if (loader.ShouldLoad(ScreenExtendedPropertiesCollectionMetadata))
-                    _screenExtendedPropertiesIsLoaded = loader.LoadCacheableChildren(this, (CollectionIndex)106);
+                    _screenExtendedPropertiesIsLoaded = loader.LoadCacheableChildren(this, CollectionIndex.ScreenExtendedProperties);
             }
             public override void SaveChildren(IXmlSerializer saver)
             {
@@ -412,7 +412,7 @@ namespace ServiceStudio.Model
                             ImagePropertyDescriptor,
                             new PropertyDescriptors.ChildrenWrapperPropertyDescriptor
                             (
-                                (CollectionIndex)105,
+                                CollectionIndex.Permissions,
                                 nameof(Permissions)
                             ),  
                             HTTPSecurityPropertyDescriptor,
@@ -421,17 +421,17 @@ namespace ServiceStudio.Model
                             IsFrequentDestinationPropertyDescriptor,
                             new PropertyDescriptors.ChildrenWrapperPropertyDescriptor
                             (
-                                (CollectionIndex)136,
+                                CollectionIndex.StyleSheet,
                                 "StyleSheet"
                             ),  
                             new PropertyDescriptors.ChildrenWrapperPropertyDescriptor
                             (
-                                (CollectionIndex)134,
+                                CollectionIndex.JavaScript,
                                 "JavaScript"
                             ),  
                             new PropertyDescriptors.ChildrenWrapperPropertyDescriptor
                             (
-                                (CollectionIndex)106,
+                                CollectionIndex.ScreenExtendedProperties,
                                 nameof(ScreenExtendedProperties)
                             )
                         };

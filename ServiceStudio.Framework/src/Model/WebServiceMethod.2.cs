@@ -60,7 +60,7 @@ namespace ServiceStudio.Model
 
             private static readonly global::System.Action<global::ServiceStudio.Model.Flows.WebServiceMethod, ISSSequence<Variables.SerializableInputParameter>> _inputParametersSetter = (global::ServiceStudio.Model.Flows.WebServiceMethod obj, ISSSequence<Variables.SerializableInputParameter> val) => obj._inputParameters = val;
 
-            internal static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata((CollectionIndex)85, "InputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(Variables.SerializableInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+            internal static readonly CollectionMetadata InputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.InputParameters, "InputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(Variables.SerializableInputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
 
             private ISSSequence<Variables.SerializableOutputParameter> _outputParameters = Collections.EmptySequence<Variables.SerializableOutputParameter>();
 
@@ -68,7 +68,7 @@ namespace ServiceStudio.Model
 
             private static readonly global::System.Action<global::ServiceStudio.Model.Flows.WebServiceMethod, ISSSequence<Variables.SerializableOutputParameter>> _outputParametersSetter = (global::ServiceStudio.Model.Flows.WebServiceMethod obj, ISSSequence<Variables.SerializableOutputParameter> val) => obj._outputParameters = val;
 
-            internal static readonly CollectionMetadata OutputParametersCollectionMetadata = new CollectionMetadata((CollectionIndex)87, "OutputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(Variables.SerializableOutputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
+            internal static readonly CollectionMetadata OutputParametersCollectionMetadata = new CollectionMetadata(CollectionIndex.OutputParameters, "OutputParameters", true, false, true, false, true, true, false, null, "All", false, typeof(Variables.SerializableOutputParameter.Kind), false, false, false, true, false, true, false, false, false, false);
 
             /// <summary>
             /// Builds the Name and Description property-editor descriptors. These go through Name,
@@ -83,9 +83,9 @@ namespace ServiceStudio.Model
                 global::System.Action<global::ServiceStudio.Model.Flows.WebServiceMethod, string> nameSetter = (global::ServiceStudio.Model.Flows.WebServiceMethod obj, string val) => obj.SetName(val);
                 global::System.Func<global::ServiceStudio.Model.Flows.WebServiceMethod, string> descriptionGetter = (global::ServiceStudio.Model.Flows.WebServiceMethod obj) => obj.Description;
                 global::System.Action<global::ServiceStudio.Model.Flows.WebServiceMethod, string> descriptionSetter = (global::ServiceStudio.Model.Flows.WebServiceMethod obj, string val) => obj.Description = val;
-                ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<global::ServiceStudio.Model.Flows.WebServiceMethod> namePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<global::ServiceStudio.Model.Flows.WebServiceMethod>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)13, "Name", "Name", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), o => NamePropertyMetadata, nameGetter, nameSetter);
+                ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<global::ServiceStudio.Model.Flows.WebServiceMethod> namePropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.NamePropertyDescriptor<global::ServiceStudio.Model.Flows.WebServiceMethod>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Name, "Name", "Name", null, null, false, false, false, true, true, false, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), o => NamePropertyMetadata, nameGetter, nameSetter);
                 NamePropertyDescriptor = namePropertyDescriptor;
-                ServiceStudio.Model.PropertyDescriptors.DescriptionPropertyDescriptor<global::ServiceStudio.Model.Flows.WebServiceMethod> descriptionPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.DescriptionPropertyDescriptor<global::ServiceStudio.Model.Flows.WebServiceMethod>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo((BridaNia.MetaModel.Enumerations.PropertyType)22, "Description", "Description", null, null, false, false, false, true, true, true, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), o => DescriptionPropertyMetadata, descriptionGetter, descriptionSetter);
+                ServiceStudio.Model.PropertyDescriptors.DescriptionPropertyDescriptor<global::ServiceStudio.Model.Flows.WebServiceMethod> descriptionPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.DescriptionPropertyDescriptor<global::ServiceStudio.Model.Flows.WebServiceMethod>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Description, "Description", "Description", null, null, false, false, false, true, true, true, false, (ServiceStudio.Model.Interfaces.IObject obj) => null, null), o => DescriptionPropertyMetadata, descriptionGetter, descriptionSetter);
                 DescriptionPropertyDescriptor = descriptionPropertyDescriptor;
             }
 
@@ -205,11 +205,11 @@ namespace ServiceStudio.Model
                 // children load into the wrong collection.
                 if (loader.ShouldLoad(InputParametersCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)85);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.InputParameters);
                 }
                 if (loader.ShouldLoad(OutputParametersCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)87);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.OutputParameters);
                 }
             }
 
@@ -366,7 +366,7 @@ namespace ServiceStudio.Model
                 {
                     if (specificProperties == null)
                     {
-                        specificProperties = new System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>(){NamePropertyDescriptor, DescriptionPropertyDescriptor, new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)85, "InputParameters"), new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)87, "OutputParameters")};
+                        specificProperties = new System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor>(){NamePropertyDescriptor, DescriptionPropertyDescriptor, new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.InputParameters, "InputParameters"), new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.OutputParameters, "OutputParameters")};
                     }
                     return specificProperties;
                 }

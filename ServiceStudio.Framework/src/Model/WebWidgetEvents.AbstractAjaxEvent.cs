@@ -278,7 +278,7 @@ namespace ServiceStudio.Model
                 {
                     // Collection index 80 identifies Arguments throughout this class. It must
                     // match the index in ArgumentsCollectionMetadata and in InnerLoadChildren.
-                    if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)80)
+                    if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.Arguments)
                     {
                         // Only the Argument kind is accepted, and only where that kind also allows
                         // this event as its parent.
@@ -294,7 +294,7 @@ namespace ServiceStudio.Model
                 {
                     switch (collectionIndex)
                     {
-                        case (BridaNia.Model.Implementation.CollectionIndex)80: return (ISSCollection)_arguments;
+                        case BridaNia.Model.Implementation.CollectionIndex.Arguments: return (ISSCollection)_arguments;
                     }
                 }
                 return base.TryGetChildCollection(collectionIndex, skipUnloadedObjects);
@@ -306,14 +306,14 @@ namespace ServiceStudio.Model
                 {
                     switch (collectionIndex)
                     {
-                        case (BridaNia.Model.Implementation.CollectionIndex)80:
+                        case BridaNia.Model.Implementation.CollectionIndex.Arguments:
                             // Before loading, Arguments is expected to still be the read-only
                             // empty collection. With the feature flag on, a collection that may
                             // contain system objects is also accepted.
                             if (!ServiceStudio.Common.FeatureManagement.FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                                 _arguments.IsReadOnly.MustBeTrue();
                             else
-                                (_arguments.IsReadOnly || ((BridaNia.Model.Implementation.CollectionIndex)80).MayContainSystemObjects()).MustBeTrue();
+                                (_arguments.IsReadOnly || (BridaNia.Model.Implementation.CollectionIndex.Arguments).MayContainSystemObjects()).MustBeTrue();
                             // An empty collection is simply replaced by a writable one sized to
                             // the incoming count.
                             if (_arguments.IsEmpty())
@@ -343,7 +343,7 @@ namespace ServiceStudio.Model
                 {
                     switch (collectionIndex)
                     {
-                        case (BridaNia.Model.Implementation.CollectionIndex)80: return Arguments.IsEmpty();
+                        case BridaNia.Model.Implementation.CollectionIndex.Arguments: return Arguments.IsEmpty();
                     }
                 }
                 return base.ChildCollectionIsEmpty(collectionIndex);
@@ -504,7 +504,7 @@ namespace ServiceStudio.Model
                 // The collection metadata uses index 80, which ties it to the index checks above.
                 ArgumentsCollectionMetadata = new CollectionMetadata
                                       (
-                                          (BridaNia.Model.Implementation.CollectionIndex)80
+                                          BridaNia.Model.Implementation.CollectionIndex.Arguments
                                           ,
                                           "Arguments"
                                           ,

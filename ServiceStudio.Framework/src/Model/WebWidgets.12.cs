@@ -70,13 +70,13 @@ namespace ServiceStudio.Model {
                 if (loader.ShouldLoad(ArgumentsCollectionMetadata)) {
                     // These collection ids must match the ones given to
                     // ChildrenWrapperPropertyDescriptor in SpecificPropertyCollection.
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)80);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Arguments);
                 }
                 if (loader.ShouldLoad(PlaceholderArgumentsCollectionMetadata)) {
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)170);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.PlaceholderArguments);
                 }
                 if (loader.ShouldLoad(ReferenceParameterArgumentsCollectionMetadata)) {
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)169);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ReferenceParameterArguments);
                 }
             }
 
@@ -667,12 +667,12 @@ namespace ServiceStudio.Model {
                         specificProperties = new List<IPropertyDescriptor>() {
                             NamePropertyDescriptor,
                             SourceWebBlockPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)80, "Arguments"),
+                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Arguments, "Arguments"),
                             DesignModePropertyDescriptor,
                             CustomNamePropertyDescriptor,
                             CustomNameIsSuffixPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)170, "PlaceholderArguments"),
-                            new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)169, "ReferenceParameterArguments")
+                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.PlaceholderArguments, "PlaceholderArguments"),
+                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ReferenceParameterArguments, "ReferenceParameterArguments")
                         };
                     }
                     return specificProperties;

@@ -644,7 +644,7 @@ namespace ServiceStudio.Model
 				EditRecordRow otherObj = ((EditRecordRow)Match.ForeignObject);
 				// The cell order is merged only when the merge does not skip this collection and
 				// the row has a cells sequence.
-				if (!MergeExtensions.SkipProperty(Match, (CollectionIndex)115) && Cells != null)
+				if (!MergeExtensions.SkipProperty(Match, CollectionIndex.Cells) && Cells != null)
 				{
 					// Listeners hear of a move only when the merge really changed the order.
 					if (Cells.MergeOrderWith(otherObj.Cells))
@@ -681,7 +681,7 @@ namespace ServiceStudio.Model
 			/// </summary>
 			public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
 			{
-				if (collectionIndex == (CollectionIndex)115)
+				if (collectionIndex == CollectionIndex.Cells)
 				{
 					// The cells collection takes only the edit record cell kind, and that kind
 					// must also accept this row as a place it may appear.
@@ -695,7 +695,7 @@ namespace ServiceStudio.Model
 
 			protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
 			{
-				if (collectionIndex == (CollectionIndex)115)
+				if (collectionIndex == CollectionIndex.Cells)
 				{
 					return _cells;
 				}
@@ -707,7 +707,7 @@ namespace ServiceStudio.Model
 
 			internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
 			{
-				if (collectionIndex == (CollectionIndex)115)
+				if (collectionIndex == CollectionIndex.Cells)
 				{
 					// The sequence must still be the read-only placeholder before a load, unless
 					// the feature allows a writable collection here that may contain system
@@ -752,7 +752,7 @@ namespace ServiceStudio.Model
 
 			public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
 			{
-				if (collectionIndex == (CollectionIndex)115)
+				if (collectionIndex == CollectionIndex.Cells)
 				{
 					// Index 115 is answered from the row's own cells; any other index is passed to
 					// the base class.
@@ -837,7 +837,7 @@ namespace ServiceStudio.Model
 				
 				// The static constructor builds the getter and setter pair used for undo change
 				// records, and the metadata that names the cells collection.
-				CellsCollectionMetadata = new CollectionMetadata((CollectionIndex)115, "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(WebWidgets.EditRecordCell.Kind), false, false, false, false, false, false, false, false, false, false);
+				CellsCollectionMetadata = new CollectionMetadata(CollectionIndex.Cells, "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(WebWidgets.EditRecordCell.Kind), false, false, false, false, false, false, false, false, false, false);
 			}
 			
 			/// <summary>
@@ -922,7 +922,7 @@ namespace ServiceStudio.Model
 				// filled by collection index.
 				if (loader.ShouldLoad(CellsCollectionMetadata))
 				{
-					loader.LoadChildren(this, (CollectionIndex)115);
+					loader.LoadChildren(this, CollectionIndex.Cells);
 				}
 			}
 			

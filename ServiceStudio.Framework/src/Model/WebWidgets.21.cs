@@ -606,7 +606,7 @@ namespace ServiceStudio.Model
 							EffectiveWidthPropertyDescriptor,
 							EffectiveMarginLeftPropertyDescriptor,
 							new PropertyDescriptors.ChildrenWrapperPropertyDescriptor
-							((CollectionIndex)108
+							(CollectionIndex.ExtendedProperties
 							, nameof(ExtendedProperties)
 							)
 						};

@@ -8,8 +8,8 @@ namespace ServiceStudio.Model {
                 // Fixed collection indexes: 108 for extended properties and 112 for child widgets.
                 // They serve as switch labels and as merge skip keys, so they must stay constants
                 // unique within this type.
-                private const BridaNia.Model.Implementation.CollectionIndex ExtendedPropertiesCollectionIndexValue = (BridaNia.Model.Implementation.CollectionIndex)108;
-                private const BridaNia.Model.Implementation.CollectionIndex ChildWidgetsCollectionIndexValue = (BridaNia.Model.Implementation.CollectionIndex)112;
+                private const BridaNia.Model.Implementation.CollectionIndex ExtendedPropertiesCollectionIndexValue = BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties;
+                private const BridaNia.Model.Implementation.CollectionIndex ChildWidgetsCollectionIndexValue = BridaNia.Model.Implementation.CollectionIndex.ChildWidgets;
 
                 [System.Diagnostics.DebuggerNonUserCode]
                 public sealed override System.Collections.Generic.IEnumerable<ServiceStudio.Model.CollectionMetadata> GetCollectionsThatMayHaveChildrenOfType<Type>() {

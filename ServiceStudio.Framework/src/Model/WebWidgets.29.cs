@@ -205,7 +205,7 @@ namespace ServiceStudio.Model
                     // Collection index 110 is the change event collection.
                     // SpecificPropertyCollection uses the same number, so both places must change
                     // together.
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)110);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.OnChange);
                 }
             }
 
@@ -657,7 +657,7 @@ namespace ServiceStudio.Model
                             StylePropertyDescriptor,
                             VisiblePropertyDescriptor,
                             EnabledPropertyDescriptor,
-                            new ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)110, "OnChange"),
+                            new ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.OnChange, "OnChange"),
                             WidthPropertyDescriptor,
                             MarginTopPropertyDescriptor,
                             EffectiveWidthPropertyDescriptor,

@@ -180,7 +180,7 @@ namespace ServiceStudio.Model
                     // the five size properties.
                     if (specificProperties == null)
                     {
-                        specificProperties = new List<IPropertyDescriptor>(){{(IPropertyDescriptor)WidthPropertyDescriptor}, {(IPropertyDescriptor)MarginLeftPropertyDescriptor}, {(IPropertyDescriptor)MarginTopPropertyDescriptor}, {(IPropertyDescriptor)EffectiveWidthPropertyDescriptor}, {(IPropertyDescriptor)EffectiveMarginLeftPropertyDescriptor}, {(IPropertyDescriptor)new ChildrenWrapperPropertyDescriptor((CollectionIndex)118, "SpecialList")}};
+                        specificProperties = new List<IPropertyDescriptor>(){{(IPropertyDescriptor)WidthPropertyDescriptor}, {(IPropertyDescriptor)MarginLeftPropertyDescriptor}, {(IPropertyDescriptor)MarginTopPropertyDescriptor}, {(IPropertyDescriptor)EffectiveWidthPropertyDescriptor}, {(IPropertyDescriptor)EffectiveMarginLeftPropertyDescriptor}, {(IPropertyDescriptor)new ChildrenWrapperPropertyDescriptor(CollectionIndex.SpecialList, "SpecialList")}};
                     }
                     return specificProperties;
                 }

@@ -158,11 +158,11 @@ namespace ServiceStudio.Model
                 WebWidgets.ReferenceEmailLink foreign = (WebWidgets.ReferenceEmailLink)Match.ForeignObject;
                 // Index 112 is the child widgets collection, as set in the static constructor. A
                 // null collection is skipped rather than merged.
-                if (!Merge.MergeExtensions.SkipProperty(Match, (BridaNia.Model.Implementation.CollectionIndex)112) && ChildWidgets != null && ChildWidgets.MergeOrderWith(foreign.ChildWidgets)) {
+                if (!Merge.MergeExtensions.SkipProperty(Match, BridaNia.Model.Implementation.CollectionIndex.ChildWidgets) && ChildWidgets != null && ChildWidgets.MergeOrderWith(foreign.ChildWidgets)) {
                     OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
                 }
                 // Index 108 is the extended properties collection.
-                if (!Merge.MergeExtensions.SkipProperty(Match, (BridaNia.Model.Implementation.CollectionIndex)108) && ExtendedProperties != null && ExtendedProperties.MergeOrderWith(foreign.ExtendedProperties)) {
+                if (!Merge.MergeExtensions.SkipProperty(Match, BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties) && ExtendedProperties != null && ExtendedProperties.MergeOrderWith(foreign.ExtendedProperties)) {
                     OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
                 }
             }
@@ -183,8 +183,8 @@ namespace ServiceStudio.Model
             /// as a parent. Other indices go to the base class.
             /// </summary>
             public override bool AcceptsKindInCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, AbstractObjectKind childKind) {
-                if (collectionIndex != (BridaNia.Model.Implementation.CollectionIndex)108) {
-                    if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)112) {
+                if (collectionIndex != BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties) {
+                    if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.ChildWidgets) {
                         return childKind is AbstractReferenceTopLevelWidgetKind && childKind.IsAllowedIn(this);
                     }
                 } else {
@@ -197,8 +197,8 @@ namespace ServiceStudio.Model
             /// can be the shared empty placeholder sequence.
             /// </summary>
             protected override ISSCollection TryGetChildCollection(BridaNia.Model.Implementation.CollectionIndex collectionIndex, bool skipUnloadedObjects) {
-                if (collectionIndex != (BridaNia.Model.Implementation.CollectionIndex)108) {
-                    if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)112) {
+                if (collectionIndex != BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties) {
+                    if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.ChildWidgets) {
                         return _childWidgets;
                     }
                 } else {
@@ -213,8 +213,8 @@ namespace ServiceStudio.Model
             /// inherited elements are copied in first so that loaded children follow them.
             /// </summary>
             internal override void InitializeCollectionDuringLoad(BridaNia.Model.Implementation.CollectionIndex collectionIndex, int capacity) {
-                if (collectionIndex != (BridaNia.Model.Implementation.CollectionIndex)108) {
-                    if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)112) {
+                if (collectionIndex != BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties) {
+                    if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.ChildWidgets) {
                         // Collections may hold system objects, and a feature flag decides whether
                         // those collections stay read-only. With the flag off, the pre-load
                         // collection must be read-only, which the empty placeholder sequence is
@@ -267,8 +267,8 @@ namespace ServiceStudio.Model
             /// TryGetChildCollection.
             /// </summary>
             public override bool ChildCollectionIsEmpty(BridaNia.Model.Implementation.CollectionIndex collectionIndex) {
-                if (collectionIndex != (BridaNia.Model.Implementation.CollectionIndex)108) {
-                    if (collectionIndex == (BridaNia.Model.Implementation.CollectionIndex)112) {
+                if (collectionIndex != BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties) {
+                    if (collectionIndex == BridaNia.Model.Implementation.CollectionIndex.ChildWidgets) {
                         return Collections.IsEmpty<WebWidgets.AbstractReferenceTopLevelWidget>((ISSCollection<WebWidgets.AbstractReferenceTopLevelWidget>)ChildWidgets);
                     }
                 } else {

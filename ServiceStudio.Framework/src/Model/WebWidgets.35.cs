@@ -421,7 +421,7 @@ namespace ServiceStudio.Model
       private static readonly System.Action<WebWidgets.ReferenceIf, ISSSequence<WebWidgets.ReferenceIfBranch>> _branchesSetter = (WebWidgets.ReferenceIf obj, ISSSequence<WebWidgets.ReferenceIfBranch> val) => obj._branches = val;
 
       public static CollectionMetadata BranchesCollectionMetadata = new CollectionMetadata(
-        (CollectionIndex)114
+        CollectionIndex.Branches
       , null
       , false
       , false

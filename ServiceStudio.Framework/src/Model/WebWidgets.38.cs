@@ -118,8 +118,8 @@ namespace ServiceStudio.Model
                 // The index 112 must match the ChildWidgets descriptor in
                 // SpecificPropertyCollection, and 108 must match ExtendedProperties. Changing one
                 // without the other routes loaded children into the wrong collection.
-                if (loader.ShouldLoad(ChildWidgetsCollectionMetadata)) loader.LoadChildren(this, (CollectionIndex)112);
-                if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata)) loader.LoadChildren(this, (CollectionIndex)108);
+                if (loader.ShouldLoad(ChildWidgetsCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.ChildWidgets);
+                if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.ExtendedProperties);
             }
 
             /// <inheritdoc />
@@ -303,8 +303,8 @@ namespace ServiceStudio.Model
                     // PropertyCollection, it is built outside the lock.
                     if (specificProperties == null)
                     {
-                        specificProperties = new List<IPropertyDescriptor> { new ChildrenWrapperPropertyDescriptor((CollectionIndex)112, "ChildWidgets"),
-                                            new ChildrenWrapperPropertyDescriptor((CollectionIndex)108, "ExtendedProperties"),
+                        specificProperties = new List<IPropertyDescriptor> { new ChildrenWrapperPropertyDescriptor(CollectionIndex.ChildWidgets, "ChildWidgets"),
+                                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, "ExtendedProperties"),
                                             };
                     }
                     return specificProperties;

@@ -624,7 +624,7 @@ namespace ServiceStudio.Model
                 // Order merge only reorders; the sequence is null-checked first because a
                 // collection that never loaded stays null here, and the collection-update event
                 // fires only when MergeOrderWith reports that something actually moved.
-                if (!Match.SkipProperty((CollectionIndex)112) && ChildWidgets != null && ChildWidgets.MergeOrderWith(otherObject.ChildWidgets))
+                if (!Match.SkipProperty(CollectionIndex.ChildWidgets) && ChildWidgets != null && ChildWidgets.MergeOrderWith(otherObject.ChildWidgets))
                 {
                     OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
                 }
@@ -632,7 +632,7 @@ namespace ServiceStudio.Model
                 #region ExtendedProperties
                 // Same rule as for ChildWidgets: skip when the match excludes this collection
                 // index, and raise ChildMoved only if the order really changed.
-                if (!Match.SkipProperty((CollectionIndex)108) && ExtendedProperties != null && ExtendedProperties.MergeOrderWith(otherObject.ExtendedProperties))
+                if (!Match.SkipProperty(CollectionIndex.ExtendedProperties) && ExtendedProperties != null && ExtendedProperties.MergeOrderWith(otherObject.ExtendedProperties))
                 {
                     OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved, null, null, false);
                 }
@@ -658,8 +658,8 @@ namespace ServiceStudio.Model
             /// </summary>
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind) => collectionIndex switch
             {
-                /*ExtendedProperties*/ (CollectionIndex)108 => childKind == AbstractExtendedPropertyKind<ReferenceExtendedProperty.Kind>.Instance && childKind.IsAllowedIn(this),
-                /*ChildWidgets*/ (CollectionIndex)112 => childKind is AbstractReferenceTopLevelWidgetKind && childKind.IsAllowedIn(this),
+                /*ExtendedProperties*/ CollectionIndex.ExtendedProperties => childKind == AbstractExtendedPropertyKind<ReferenceExtendedProperty.Kind>.Instance && childKind.IsAllowedIn(this),
+                /*ChildWidgets*/ CollectionIndex.ChildWidgets => childKind is AbstractReferenceTopLevelWidgetKind && childKind.IsAllowedIn(this),
                 _ => base.AcceptsKindInCollection(collectionIndex, childKind)
             };
 
@@ -669,8 +669,8 @@ namespace ServiceStudio.Model
             /// </summary>
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects) => collectionIndex switch
             {
-                /*ExtendedProperties*/ (CollectionIndex)108 => _extendedProperties,
-                /*ChildWidgets*/ (CollectionIndex)112 => _childWidgets,
+                /*ExtendedProperties*/ CollectionIndex.ExtendedProperties => _extendedProperties,
+                /*ChildWidgets*/ CollectionIndex.ChildWidgets => _childWidgets,
                 _ => base.TryGetChildCollection(collectionIndex, skipUnloadedObjects)
             };
 
@@ -678,7 +678,7 @@ namespace ServiceStudio.Model
             {
                 switch (collectionIndex)
                 {
-                    case /*ExtendedProperties*/ (CollectionIndex)108:
+                    case /*ExtendedProperties*/ CollectionIndex.ExtendedProperties:
                     {
                         // When the feature is on, a collection index that may hold system objects
                         // is allowed to be writable already; otherwise the field must still be the
@@ -715,7 +715,7 @@ namespace ServiceStudio.Model
                         }
                         return;
                     }
-                    case /*ChildWidgets*/ (CollectionIndex)112:
+                    case /*ChildWidgets*/ CollectionIndex.ChildWidgets:
                     {
                         if (FeaturesProvider.Values.CollectionsContainingSystemObjectAreNotReadOnly)
                         {
@@ -753,8 +753,8 @@ namespace ServiceStudio.Model
             }
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex) => collectionIndex switch
             {
-                /*ExtendedProperties*/ (CollectionIndex)108 => this.ExtendedProperties.IsEmpty<ReferenceExtendedProperty>(),
-                /*ChildWidgets*/ (CollectionIndex)112 => this.ChildWidgets.IsEmpty<AbstractReferenceTopLevelWidget>(),
+                /*ExtendedProperties*/ CollectionIndex.ExtendedProperties => this.ExtendedProperties.IsEmpty<ReferenceExtendedProperty>(),
+                /*ChildWidgets*/ CollectionIndex.ChildWidgets => this.ChildWidgets.IsEmpty<AbstractReferenceTopLevelWidget>(),
                 _ => base.ChildCollectionIsEmpty(collectionIndex),
             };
 

@@ -348,7 +348,7 @@ namespace ServiceStudio.Model
                 // The collection is reordered only when the merge does not skip it and a local
                 // sequence exists. A collection update is raised only if MergeOrderWith reports
                 // that the order actually changed, so an unchanged merge stays silent.
-                if (!Match.SkipProperty((CollectionIndex)108) && ExtendedProperties != null)
+                if (!Match.SkipProperty(CollectionIndex.ExtendedProperties) && ExtendedProperties != null)
                     if (ExtendedProperties.MergeOrderWith(foreignImage.ExtendedProperties))
                         OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved);
             }
@@ -372,7 +372,7 @@ namespace ServiceStudio.Model
             }
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                if (collectionIndex == (CollectionIndex)108)
+                if (collectionIndex == CollectionIndex.ExtendedProperties)
                 {
                     // The extended-properties collection accepts only the ExtendedProperty kind,
                     // and only when that kind allows this widget as a parent.
@@ -412,7 +412,7 @@ namespace ServiceStudio.Model
             {
                 // Expression slots are returned as sequences, so callers can treat single
                 // expressions like collections.
-                if (collectionIndex == (CollectionIndex)108)
+                if (collectionIndex == CollectionIndex.ExtendedProperties)
                 {
                     return _extendedProperties;
                 }
@@ -451,7 +451,7 @@ namespace ServiceStudio.Model
                 // Index 108 is the extended-properties collection. The same number is used in
                 // AcceptsKindInCollection, TryGetChildCollection, ChildCollectionIsEmpty and
                 // MergeSequencesOrder, so all of these must change together.
-                if (collectionIndex == (CollectionIndex)108)
+                if (collectionIndex == CollectionIndex.ExtendedProperties)
                 {
                     // Without the feature flag, the placeholder sequence must always be read-only
                     // before loading. With the flag, it may also be writable when the index may
@@ -499,7 +499,7 @@ namespace ServiceStudio.Model
 
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex == (CollectionIndex)108)
+                if (collectionIndex == CollectionIndex.ExtendedProperties)
                 {
                     // For expression slots, an unset expression counts as empty.
                     return ExtendedProperties.IsEmpty();

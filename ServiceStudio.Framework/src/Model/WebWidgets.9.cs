@@ -82,7 +82,7 @@ namespace ServiceStudio.Model {
                 _extendedPropertiesSetter                       = delegate(AbstractTable obj, ISSSequence<ExtendedProperty> val) { obj._extendedProperties = val; };
                 // Collection index 108 identifies the extended properties collection in both XML
                 // load and save.
-                ExtendedPropertiesCollectionMetadata            = new CollectionMetadata((CollectionIndex)108, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof (ExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
+                ExtendedPropertiesCollectionMetadata            = new CollectionMetadata(CollectionIndex.ExtendedProperties, "ExtendedProperties", false, false, true, false, false, false, false, null, "All", false, typeof (ExtendedProperty.Kind), false, false, false, false, false, false, false, false, false, false);
             }
 
             public static NonGridSizePropertyDescriptor<AbstractTable> CellHeightPropertyDescriptor                             = new NonGridSizePropertyDescriptor<AbstractTable>(new PropertyDescriptorInfo(PropertyType.CellHeight, "CellHeight", "Cell Height", null, null, false, false, false, true, true, true, false, (IObject obj) => null, null), (AbstractTable o) => CellHeightPropertyMetadata, delegate(AbstractTable obj) { return obj.CellHeight; }, delegate(AbstractTable obj, string val) { obj.CellHeight = val; });

@@ -160,9 +160,9 @@ namespace ServiceStudio.Model
                 // ChildWidgets and ExtendedProperties wrappers, and that CustomizePropertiesOrder
                 // uses. Keep them in step.
                 if (loader.ShouldLoad(ChildWidgetsCollectionMetadata))
-                    loader.LoadChildren(this, (CollectionIndex)112);
+                    loader.LoadChildren(this, CollectionIndex.ChildWidgets);
                 if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata))
-                    loader.LoadChildren(this, (CollectionIndex)108);
+                    loader.LoadChildren(this, CollectionIndex.ExtendedProperties);
             }
 
             public override void SaveChildren(IXmlSerializer saver)
@@ -435,10 +435,10 @@ namespace ServiceStudio.Model
                     AlignPropertyDescriptor,
                     StylePropertyDescriptor,
                     DisplayPropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)108,"ExtendedProperties"),
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties,"ExtendedProperties"),
                     EffectiveWidthPropertyDescriptor,
                     EffectiveMarginLeftPropertyDescriptor,
-                    new ChildrenWrapperPropertyDescriptor((CollectionIndex)112,"ChildWidgets"),
+                    new ChildrenWrapperPropertyDescriptor(CollectionIndex.ChildWidgets,"ChildWidgets"),
                 });
 
             protected override List<IPropertyDescriptor> PropertyCollection
@@ -487,7 +487,7 @@ namespace ServiceStudio.Model
             {
                 // The extended properties wrapper is moved to the end of the combined property
                 // list.
-                properties.MoveToEnd(GetChildPropertyDescriptor((CollectionIndex)108));
+                properties.MoveToEnd(GetChildPropertyDescriptor(CollectionIndex.ExtendedProperties));
             }
 
             IBuiltinWidgetKind IBuiltinWidget.Kind 

@@ -47,10 +47,10 @@ namespace ServiceStudio.Model {
             public static readonly NamePropertyDescriptor<EmailLink> NamePropertyDescriptor;
             public static readonly StylePropertyDescriptor<EmailLink> StylePropertyDescriptor;
             public static readonly ExpressionPropertyDescriptor VisiblePropertyDescriptor;
-            private const BridaNia.Model.Implementation.CollectionIndex ExtendedPropertiesCollectionIndex = (BridaNia.Model.Implementation.CollectionIndex)108;
-            private const BridaNia.Model.Implementation.CollectionIndex ChildWidgetsCollectionIndex = (BridaNia.Model.Implementation.CollectionIndex)112;
-            private const BridaNia.Model.Implementation.CollectionIndex OnClickCollectionIndex = (BridaNia.Model.Implementation.CollectionIndex)113;
-            private const BridaNia.Model.Implementation.CollectionIndex VisibleCollectionIndex = (BridaNia.Model.Implementation.CollectionIndex)220;
+            private const BridaNia.Model.Implementation.CollectionIndex ExtendedPropertiesCollectionIndex = BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties;
+            private const BridaNia.Model.Implementation.CollectionIndex ChildWidgetsCollectionIndex = BridaNia.Model.Implementation.CollectionIndex.ChildWidgets;
+            private const BridaNia.Model.Implementation.CollectionIndex OnClickCollectionIndex = BridaNia.Model.Implementation.CollectionIndex.OnClick;
+            private const BridaNia.Model.Implementation.CollectionIndex VisibleCollectionIndex = BridaNia.Model.Implementation.CollectionIndex.Visible;
 
             #region Init
             private void InitializeDefaultValues() {

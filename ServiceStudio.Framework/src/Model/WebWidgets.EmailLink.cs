@@ -367,7 +367,7 @@ var otherMatch = (EmailLink)(object) thisMatch.Match.ForeignObject;
 // Collection 112 is ChildWidgets, the same index that AcceptsKindInCollection and
 // TryGetChildCollection use for it. When the match says this property is skipped, the local order
 // is left as it is.
-if (!thisMatch.Match.SkipProperty((CollectionIndex)112))
+if (!thisMatch.Match.SkipProperty(CollectionIndex.ChildWidgets))
 {
 // A ChildMoved update is raised only when MergeOrderWith returns true. Listeners are therefore not
 // notified when the order already agrees with the other version.
@@ -376,7 +376,7 @@ OnCollectionUpdate(ChildWidgetsCollectionMetadata, UpdateReason.ChildMoved);
 }
 // Collection 108 is ExtendedProperties. OnClick (113) is not merged here because it holds a single
 // event rather than an ordered sequence.
-if (!thisMatch.Match.SkipProperty((CollectionIndex)108))
+if (!thisMatch.Match.SkipProperty(CollectionIndex.ExtendedProperties))
 {
 if ((ExtendedProperties != null) && ExtendedProperties.MergeOrderWith(otherMatch.ExtendedProperties))
 OnCollectionUpdate(ExtendedPropertiesCollectionMetadata, UpdateReason.ChildMoved);
@@ -405,12 +405,12 @@ switch (collectionIndex)
 {
 // ChildWidgets accepts any top-level widget kind, subject to the kind's own IsAllowedIn rule for
 // this parent.
-case (CollectionIndex)112: return (childKind is AbstractTopLevelWidgetKind) && childKind.IsAllowedIn(this);
+case CollectionIndex.ChildWidgets: return (childKind is AbstractTopLevelWidgetKind) && childKind.IsAllowedIn(this);
 // OnClick accepts exactly the EmailLinkOnClick kind, compared by singleton reference, so a
 // different event kind is rejected even if related.
-case (CollectionIndex)113: return ReferenceEquals(childKind, WebWidgetEvents.EmailLinkOnClick.Kind.Instance) && childKind.IsAllowedIn(this);
+case CollectionIndex.OnClick: return ReferenceEquals(childKind, WebWidgetEvents.EmailLinkOnClick.Kind.Instance) && childKind.IsAllowedIn(this);
 // ExtendedProperties accepts only the ExtendedProperty kind singleton.
-case (CollectionIndex)108: return ReferenceEquals(childKind, ExtendedProperty.Kind.Instance) && childKind.IsAllowedIn(this);
+case CollectionIndex.ExtendedProperties: return ReferenceEquals(childKind, ExtendedProperty.Kind.Instance) && childKind.IsAllowedIn(this);
 }
 // Visible's index comes from its property descriptor rather than a fixed number, so it is checked
 // after the switch. Any expression kind is accepted there.
@@ -425,11 +425,11 @@ protected override ISSCollection TryGetChildCollection(CollectionIndex collectio
 {
 switch (collectionIndex)
 {
-case (CollectionIndex)112: return _childWidgets;
+case CollectionIndex.ChildWidgets: return _childWidgets;
 // OnClick is a single field, so it is wrapped as a sequence to look like a collection. A null
 // OnClick goes to ToSSSequence as null.
-case (CollectionIndex)113: return Collections.ToSSSequence(_onClick);
-case (CollectionIndex)108: return _extendedProperties;
+case CollectionIndex.OnClick: return Collections.ToSSSequence(_onClick);
+case CollectionIndex.ExtendedProperties: return _extendedProperties;
 }
 if (collectionIndex == VisiblePropertyDescriptor.CollectionIndex)
 {

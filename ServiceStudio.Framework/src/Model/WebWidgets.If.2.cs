@@ -52,14 +52,14 @@ namespace ServiceStudio.Model
 			private static Action<If, ISSSequence<IfBranch>> _branchesSetter = (obj, val) => obj._branches = val;
 
 			[System.Diagnostics.DebuggerNonUserCode]
-			public static global::ServiceStudio.Model.CollectionMetadata BranchesCollectionMetadata { get; } = new global::ServiceStudio.Model.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)114, "Branches", false, false, true, false, false, false, false, null, "All", false, typeof(IfBranch.Kind), false, false, false, false, false, false, false, false, false, false);
+			public static global::ServiceStudio.Model.CollectionMetadata BranchesCollectionMetadata { get; } = new global::ServiceStudio.Model.CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Branches, "Branches", false, false, true, false, false, false, false, null, "All", false, typeof(IfBranch.Kind), false, false, false, false, false, false, false, false, false, false);
 
 			private static Func<If, AbstractExpression> _conditionGetter = obj => obj._condition;
 
 			private static Action<If, AbstractExpression> _conditionSetter = (obj, val) => obj._condition = val;
 
 			[System.Diagnostics.DebuggerNonUserCode]
-			public static global::ServiceStudio.Model.CollectionMetadata ConditionCollectionMetadata { get; } = new global::ServiceStudio.Model.CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)200, "Condition", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
+			public static global::ServiceStudio.Model.CollectionMetadata ConditionCollectionMetadata { get; } = new global::ServiceStudio.Model.CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.Condition, "Condition", false, false, false, true, false, false, false, null, null, false, typeof(AbstractExpressionKind), false, false, false, false, true, false, false, false, false, false);
 
 			private static readonly Func<If, string> NameGetter = (If @this) => @this.Name;
 
@@ -69,7 +69,7 @@ namespace ServiceStudio.Model
 
 			private static readonly Func<If, AbstractExpression> ConditionGetter = (If @this) => @this.Condition;
 
-			public static readonly ExpressionPropertyDescriptor<If> ConditionPropertyDescriptor = new ExpressionPropertyDescriptor<If>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "Condition", "Condition", (string)null, (string)null, false, false, false, true, true, false, false, (Func<Interfaces.IObject, object>)((Interfaces.IObject obj) => (object)null), (BridaNia.MetaModel.ModelFeatures.ModelFeature)null), (If o) => ConditionPropertyMetadata, ConditionGetter, null, null, (BridaNia.Model.Implementation.CollectionIndex)200, ConditionPropertyMetadata, false);
+			public static readonly ExpressionPropertyDescriptor<If> ConditionPropertyDescriptor = new ExpressionPropertyDescriptor<If>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Expression, "Condition", "Condition", (string)null, (string)null, false, false, false, true, true, false, false, (Func<Interfaces.IObject, object>)((Interfaces.IObject obj) => (object)null), (BridaNia.MetaModel.ModelFeatures.ModelFeature)null), (If o) => ConditionPropertyMetadata, ConditionGetter, null, null, BridaNia.Model.Implementation.CollectionIndex.Condition, ConditionPropertyMetadata, false);
 
 			private static readonly Func<If, global::BridaNia.Model.Implementation.Enumerations.DesignMode> DesignModeGetter = (If @this) => @this.DesignMode;
 

@@ -142,8 +142,8 @@ Collections.EmptySequence<AbstractTopLevelWidget>();
                 // The collection indexes 112 and 108 must match the ones used in the
                 // ChildrenWrapperPropertyDescriptor entries of SpecificPropertyCollection.
                 if (loader.ShouldLoad(ChildWidgetsCollectionMetadata)) loader.LoadChildren
-(this, (CollectionIndex) 112);
-                if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata)) loader.LoadChildren(this, (CollectionIndex)108);
+(this, CollectionIndex.ChildWidgets);
+                if (loader.ShouldLoad(ExtendedPropertiesCollectionMetadata)) loader.LoadChildren(this, CollectionIndex.ExtendedProperties);
             }
 
             public override void SaveChildren(IXmlSerializer saver)
@@ -432,8 +432,8 @@ DescriptionPropertyMetadata; } }
                             EffectiveMarginLeftPropertyDescriptor,
                             HeightPropertyDescriptor,
                             new ChildrenWrapperPropertyDescriptor
-((CollectionIndex)112, "ChildWidgets"),
-                            new ChildrenWrapperPropertyDescriptor((CollectionIndex)108, "ExtendedProperties")
+(CollectionIndex.ChildWidgets, "ChildWidgets"),
+                            new ChildrenWrapperPropertyDescriptor(CollectionIndex.ExtendedProperties, "ExtendedProperties")
                         };
 
                     return specificProperties;

@@ -117,7 +117,7 @@ namespace ServiceStudio.Model
                 // Children are loaded only when the loader asks for this collection. The index
                 // here must match the one used in the child widgets collection metadata.
                 if(loader.ShouldLoad(ChildWidgetsCollectionMetadata)) {
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex) 112);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ChildWidgets);
                 }
             }
             
@@ -233,7 +233,7 @@ namespace ServiceStudio.Model
             private static readonly Func<PlaceholderArgument, ISSSequence<AbstractTopLevelWidget>> _childWidgetsGetter = obj => obj._childWidgets;
             private static readonly Action<PlaceholderArgument, ISSSequence<AbstractTopLevelWidget>> _childWidgetsSetter = (obj, val) => { obj._childWidgets = val; };
 
-            private static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex) 112, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(ServiceStudio.Model.WebWidgets.AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
+            private static readonly CollectionMetadata ChildWidgetsCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.ChildWidgets, "Widgets", false, false, true, false, false, true, false, null, "All", false, typeof(ServiceStudio.Model.WebWidgets.AbstractTopLevelWidgetKind), false, false, false, false, false, false, false, false, false, false);
               
             [System.Diagnostics.DebuggerNonUserCode]
             public sealed override void Accept(WidgetVisitor visitor) {
@@ -387,7 +387,7 @@ namespace ServiceStudio.Model
                 get {
                     return specificProperties ?? (specificProperties = new System.Collections.Generic.List<Model.PropertyDescriptors.IPropertyDescriptor>() {
                         PlaceholderPropertyDescriptor,
-                        new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex) 112, "ChildWidgets")
+                        new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ChildWidgets, "ChildWidgets")
                     });
                 }
             }

@@ -89,18 +89,18 @@ public static partial class WebWidgets
             // Indices 116 and 117 identify the header-row and data-row child collections. The same
             // literal values are passed to LoadChildren when reading XML, so changing one here
             // without the other would load children into the wrong collection or none.
-            HeaderRowCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)116, null, false, false, true, true, false, false, false, null, "All", false, typeof(ServiceStudio.Model.WebWidgets.ReferenceTableRecordsHeaderRow.Kind), false, false, false, false, false, false, false, false, false, false);
-            DataRowCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)117, null, false, false, true, true, false, false, false, null, "All", false, typeof(ServiceStudio.Model.WebWidgets.ReferenceTableRecordsDataRow.Kind), false, false, false, false, false, false, false, false, false, false);
+            HeaderRowCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.HeaderRow, null, false, false, true, true, false, false, false, null, "All", false, typeof(ServiceStudio.Model.WebWidgets.ReferenceTableRecordsHeaderRow.Kind), false, false, false, false, false, false, false, false, false, false);
+            DataRowCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.DataRow, null, false, false, true, true, false, false, false, null, "All", false, typeof(ServiceStudio.Model.WebWidgets.ReferenceTableRecordsDataRow.Kind), false, false, false, false, false, false, false, false, false, false);
             _lineCountGetter = obj => obj._lineCount;
             _lineCountSetter = (obj, val) => obj._lineCount = val;
             // Line Count is stored as an expression child collection at index 213. The property
             // descriptor below reuses the same index, and InnerLoadChildren reaches the collection
             // through that descriptor, so the three must stay in step.
-            LineCountCollectionMetadata = new CollectionMetadata((BridaNia.Model.Implementation.CollectionIndex)213, nameof(LineCount), false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
+            LineCountCollectionMetadata = new CollectionMetadata(BridaNia.Model.Implementation.CollectionIndex.LineCount, nameof(LineCount), false, false, false, true, false, false, false, null, null, false, typeof(ServiceStudio.Expressions.AbstractExpressionKind), false, false, false, false, false, false, false, false, false, false);
             
             // The setter is null, so Line Count cannot be assigned through this descriptor.
             // Changes go through SetLineCount or the expression collection instead.
-            LineCountPropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceTableRecords>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.BlockExpression, nameof(LineCount), "Line Count", null, null, false, false, false, true, false, false, false, _ => null, null), _ => LineCountPropertyMetadata, obj => obj.LineCount, null, null, ((BridaNia.Model.Implementation.CollectionIndex)213), LineCountPropertyMetadata, false);
+            LineCountPropertyDescriptor = new ExpressionPropertyDescriptor<ReferenceTableRecords>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.BlockExpression, nameof(LineCount), "Line Count", null, null, false, false, false, true, false, false, false, _ => null, null), _ => LineCountPropertyMetadata, obj => obj.LineCount, null, null, (BridaNia.Model.Implementation.CollectionIndex.LineCount), LineCountPropertyMetadata, false);
             
             ShowHeaderPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.BooleanPropertyDescriptor<ReferenceTableRecords>(new ServiceStudio.Model.PropertyDescriptors.PropertyDescriptorInfo(BridaNia.MetaModel.Enumerations.PropertyType.Boolean, nameof(ShowHeader), "Show Header", null, null, false, false, false, true, false, false, false, _ => false, null), _ => ShowHeaderPropertyMetadata, obj => obj.ShowHeader, (obj, val) => obj.ShowHeader = val);
 
@@ -395,9 +395,9 @@ public static partial class WebWidgets
                 loader.LoadChildren(this, LineCountPropertyDescriptor.CollectionIndex);
             }
  
-            if (loader.ShouldLoad(HeaderRowCollectionMetadata)) { loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)116);
+            if (loader.ShouldLoad(HeaderRowCollectionMetadata)) { loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.HeaderRow);
 }
-            if (loader.ShouldLoad(DataRowCollectionMetadata)) { loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)117);
+            if (loader.ShouldLoad(DataRowCollectionMetadata)) { loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.DataRow);
 }        }
 
         /// <summary>

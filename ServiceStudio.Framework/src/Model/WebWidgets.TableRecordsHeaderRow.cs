@@ -36,7 +36,7 @@ namespace ServiceStudio.Model
                 _cellsSetter = (obj, val) => { obj._cells = val; };
                 // Collection index 115 identifies Cells everywhere in this class; the element type
                 // is the header cell kind.
-                CellsCollectionMetadata = new CollectionMetadata((CollectionIndex)115, "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(TableRecordsHeaderCell.Kind), false, false, false, false, false, false, false, false, false, false);
+                CellsCollectionMetadata = new CollectionMetadata(CollectionIndex.Cells, "Cells", false, false, true, false, false, false, false, null, "All", false, typeof(TableRecordsHeaderCell.Kind), false, false, false, false, false, false, false, false, false, false);
             }
 
             public TableRecordsHeaderRow(WebWidgets.TableRecords parent)
@@ -98,7 +98,7 @@ namespace ServiceStudio.Model
             {
                 base.InnerLoadChildren(loader);
                 if (loader.ShouldLoad(CellsCollectionMetadata))
-                    loader.LoadChildren(this, (CollectionIndex)115);
+                    loader.LoadChildren(this, CollectionIndex.Cells);
             }
 
             public override void SaveChildren(IXmlSerializer saver)
@@ -471,7 +471,7 @@ namespace ServiceStudio.Model
                 var foreignObject = (TableRecordsHeaderRow)Match.ForeignObject;
                 // Collection index 115 is the Cells collection; the merge may exclude it, in which
                 // case the local order is kept.
-                if (!Match.SkipProperty((CollectionIndex)115))
+                if (!Match.SkipProperty(CollectionIndex.Cells))
                 {
                     // A null sequence is skipped; a ChildMoved notice is raised only when merging
                     // actually reordered the cells.
@@ -498,7 +498,7 @@ namespace ServiceStudio.Model
 
             public override bool AcceptsKindInCollection(CollectionIndex collectionIndex, AbstractObjectKind childKind)
             {
-                if (collectionIndex == (CollectionIndex)115)
+                if (collectionIndex == CollectionIndex.Cells)
                 {
                     // Only the header cell kind is accepted in Cells, and only where that kind
                     // itself allows this row as its parent.
@@ -512,7 +512,7 @@ namespace ServiceStudio.Model
 
             protected override ISSCollection TryGetChildCollection(CollectionIndex collectionIndex, bool skipUnloadedObjects)
             {
-                if (collectionIndex == (CollectionIndex)115)
+                if (collectionIndex == CollectionIndex.Cells)
                 {
                     // The raw field is returned, so the result may be the shared empty sequence.
                     return _cells;
@@ -525,7 +525,7 @@ namespace ServiceStudio.Model
 
             internal override void InitializeCollectionDuringLoad(CollectionIndex collectionIndex, int capacity)
             {
-                if (collectionIndex == (CollectionIndex)115)
+                if (collectionIndex == CollectionIndex.Cells)
                 {
                     // A sequence that still holds system cells must be read-only, since it is
                     // replaced rather than written to; the feature flag relaxes this only for
@@ -567,7 +567,7 @@ namespace ServiceStudio.Model
 
             public override bool ChildCollectionIsEmpty(CollectionIndex collectionIndex)
             {
-                if (collectionIndex == (CollectionIndex)115)
+                if (collectionIndex == CollectionIndex.Cells)
                 {
                     return ((ISSCollection<TableRecordsHeaderCell>)Cells).IsEmpty();
                 }
@@ -717,7 +717,7 @@ namespace ServiceStudio.Model
                     {
                         specificProperties = new List<IPropertyDescriptor>()
                     {
-                        new ChildrenWrapperPropertyDescriptor((CollectionIndex)115, "Cells")
+                        new ChildrenWrapperPropertyDescriptor(CollectionIndex.Cells, "Cells")
                     };
                     }
                     return specificProperties;

@@ -123,7 +123,7 @@ namespace ServiceStudio.Model
 					// ChildrenWrapperPropertyDescriptor in SpecificPropertyCollection. Otherwise
 					// loaded extended properties land in a different collection from the one the
 					// property grid shows.
-					loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)108);//Reference Extended Property: ExtendedProperties
+					loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties);//Reference Extended Property: ExtendedProperties
 					#endregion
 				}
 			}
@@ -535,7 +535,7 @@ namespace ServiceStudio.Model
 						{
 							MarginLeftPropertyDescriptor,MarginTopPropertyDescriptor,EffectiveWidthPropertyDescriptor,EffectiveMarginLeftPropertyDescriptor,
 							new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(
-								(BridaNia.Model.Implementation.CollectionIndex)108,
+								BridaNia.Model.Implementation.CollectionIndex.ExtendedProperties,
 								"ExtendedProperties"
 							)
 						};

@@ -330,19 +330,19 @@ namespace ServiceStudio.Model {
                 {
                     // Numeric collection indexes select which child collection the loaded elements
                     // are attached to.
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)379);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.JSInputParameters);
                 }
                 if (loader.ShouldLoad(JSOutputParametersCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)380);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.JSOutputParameters);
                 }
                 if (loader.ShouldLoad(ArgumentsCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)80);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Arguments);
                 }
                 if (loader.ShouldLoad(MetadataCollectionMetadata))
                 {
-                    loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)398);
+                    loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Metadata);
                 }
             }
 

@@ -10,8 +10,8 @@ namespace ServiceStudio.Framework.Model {
         /// <summary>
         /// Only custom properties with these two type values affect style suggestions.
         /// </summary>
-        private const PropertyType StylePropertyType = (PropertyType)48;
-        private const PropertyType AlternateStylePropertyType = (PropertyType)49;
+        private const PropertyType StylePropertyType = PropertyType.Style;
+        private const PropertyType AlternateStylePropertyType = PropertyType.ExpressionStyle;
 
         /// <summary>
         /// Unlike the widget handler, every refresh reason clears the cache here, provided the

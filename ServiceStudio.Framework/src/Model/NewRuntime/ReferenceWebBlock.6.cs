@@ -546,7 +546,7 @@ namespace ServiceStudio.Model.NewRuntime
         {
             // This collection index is served from the placeholders found among the reference
             // widgets.
-            if (collectionIndex == (CollectionIndex)112)
+            if (collectionIndex == CollectionIndex.ChildWidgets)
             {
                 return Placeholders.Cast<AbstractObject>();
             }

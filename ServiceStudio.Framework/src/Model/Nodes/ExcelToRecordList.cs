@@ -80,7 +80,7 @@ public static partial class Nodes
             {
                 // The Metadata collection is addressed by its raw collection index; it has to
                 // match the index used for it in SpecificPropertyCollection.
-                loader.LoadChildren(this, (BridaNia.Model.Implementation.CollectionIndex)398);
+                loader.LoadChildren(this, BridaNia.Model.Implementation.CollectionIndex.Metadata);
             }
         }
         
@@ -465,7 +465,7 @@ public static partial class Nodes
                         TypeRecordDefinitionPropertyDescriptor,
                         FilePropertyDescriptor,
                         SheetNamePropertyDescriptor,
-                        new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor((BridaNia.Model.Implementation.CollectionIndex)398, "Metadata")
+                        new Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.Metadata, "Metadata")
                     };
                 }
                 return specificProperties;

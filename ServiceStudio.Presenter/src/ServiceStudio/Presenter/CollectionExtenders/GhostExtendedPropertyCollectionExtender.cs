@@ -11,7 +11,7 @@ namespace ServiceStudio.Presenter.CollectionExtenders
         : AbstractGhostPropertyCollectionExtender<GhostExtendedPropertyCollectionExtender, IParent<ExtendedProperty>, ExtendedProperty>
     {
         public GhostExtendedPropertyCollectionExtender()
-            : base((CollectionIndex)0)
+            : base(CollectionIndex.None)
         { }
 
         /// <summary>

@@ -53,5 +53,5 @@ public sealed class ListLiteralItemWrapperPropertyDescriptor
     /// <summary>
     /// Identifies this PropertyDescriptor as the last one of its collection.
     /// </summary>
-    public CollectionIndex CollectionIndex => (CollectionIndex)152;
+    public CollectionIndex CollectionIndex => CollectionIndex.Items;
 }

@@ -179,7 +179,7 @@ public sealed class NewArgumentPropertyDescriptor : WrapperPropertyDescriptor<II
     /// <summary>
     /// Fixed position used to order this entry among the owner's child collections.
     /// </summary>
-    public CollectionIndex CollectionIndex => (CollectionIndex)80;
+    public CollectionIndex CollectionIndex => CollectionIndex.Arguments;
 
     /// <summary>
     /// Overrides the group flag computed in the constructor for display grouping.

@@ -113,7 +113,7 @@ public sealed class NewEntityIndexAttributePropertyDescriptor : WrapperPropertyD
     /// <summary>
     /// Fixed position used to order this entry among the index's child collections.
     /// </summary>
-    public CollectionIndex CollectionIndex => (CollectionIndex)61;
+    public CollectionIndex CollectionIndex => CollectionIndex.IndexAttributes;
 
     public override bool IsGhostPropertyDescriptor => true;
 
