@@ -43,8 +43,8 @@ namespace ServiceStudio
                         yield return Pair.Create<PropertyDescriptor, PropertyMetadata>(StylePropertyDescriptor, StylePropertyMetadata);
                     }
 
-                    // moved from Model/TutorialWidgets.17.cs: a DeclaredProperties override no base declares (the built
-                    // Kind lists the same custom style property in Properties, Model/TutorialWidgets.14.cs)
+                    // moved from Model/TutorialWidgets.KindDeclarations.cs: a DeclaredProperties override no base declares (the built
+                    // Kind lists the same custom style property in Properties, Model/TutorialWidgets.SubTasksContainerAndText.cs)
                     public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> DeclaredProperties
                     {
                         get

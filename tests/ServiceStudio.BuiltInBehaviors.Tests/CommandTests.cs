@@ -132,7 +132,7 @@ public class CommandTests
         Assert.Equal("Id", copy.Identifier.Name);
     }
 
-    [Fact(Skip = "The undo manager records a module's changes only when the module tracks them, which ESpace.Load turns on for a module opened from its file (003 Espace.4.cs); a module made in memory doesn't, and loading a module file stops at the hidden string table of BridaNia.Model.Implementation (OmlAttrParser.GetBoolean -> cr.ahy -> ObfuscatedStrings.StringTable), whose resource is not in the tree")]
+    [Fact(Skip = "The undo manager records a module's changes only when the module tracks them, which ESpace.Load turns on for a module opened from its file (003 Espace.LoadAndSave.cs); a module made in memory doesn't, and loading a module file stops at the hidden string table of BridaNia.Model.Implementation (OmlAttrParser.GetBoolean -> cr.ahy -> ObfuscatedStrings.StringTable), whose resource is not in the tree")]
     public void UndoBringsBackWhatACommandChanged()
     {
         var (eSpace, editor) = NewModule("Undone");

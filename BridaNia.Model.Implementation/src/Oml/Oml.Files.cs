@@ -52,8 +52,8 @@ namespace BridaNia.Model.Implementation.Oml
             internal static void PerformUpgrade(Oml oml, IInformationForESpaceUpgrade informationForUpgrader)
             {
                 DebugExtensions.MustBeSet(informationForUpgrader);
-                // The version-by-version steps (Upgrader.Upgrade and its helpers, Oml.4.cs to
-                // Oml.8.cs) are not in this build: a model saved before the current last upgrade
+                // The version-by-version steps (Upgrader.Upgrade and its helpers, Oml.Upgrader.cs to
+                // Oml.Helpers.cs) are not in this build: a model saved before the current last upgrade
                 // version is refused instead of being loaded un-upgraded.
                 if (oml.Header.HasLuvUpgrade)
                 {

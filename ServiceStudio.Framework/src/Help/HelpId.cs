@@ -1,6 +1,6 @@
 namespace ServiceStudio.Help {
     /// <summary>
-    /// Help ids that object kinds give as their HelpId and PropertyHelpId (Model/Variables.32.cs, LocalVariable.Kind).
+    /// Help ids that object kinds give as their HelpId and PropertyHelpId (Model/Variables.ProcessInputAndLocalVariableKinds.cs, LocalVariable.Kind).
     /// 0 stands for no help topic, so the ids start at 1.
     /// </summary>
     public enum HelpId {

@@ -4,7 +4,7 @@ using BridaNia.Model.DependenciesProviders;
 namespace ServiceStudio.Model
 {
     /// <summary>
-    /// Checks a condition that an upgrade step relies on (ESpace.47). When it does not hold, the failure is
+    /// Checks a condition that an upgrade step relies on (ESpace.MoveToOwnerUpgrades). When it does not hold, the failure is
     /// logged with the object it concerns and the caller is told to skip the step, instead of throwing.
     /// </summary>
     internal static class ErrorExceptions

@@ -1,4 +1,4 @@
-// Marker attributes that node classes carry (SendEmail.7.cs, TestNodes.4.cs, Nodes.23.cs,
+// Marker attributes that node classes carry (SendEmail.NRNodesArgumentsAndName.cs, TestNodes.ExecuteQueryAndAsserts.cs, Nodes.AbstractQueueSMSContentNode.Arguments.cs,
 // Nodes.AbstractWebInteractiveContentNode.Partial.cs); no code in this project reads them. They only
 // carry the values written at the use site.
 using System;

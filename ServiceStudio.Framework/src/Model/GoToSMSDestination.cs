@@ -73,7 +73,7 @@ namespace ServiceStudio.Model
 
                 public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => BridaNia.Model.Implementation.SoftwareUnitClass.GoToSMSDestination;
 
-                // Properties, children, destination check and icon (GoToSMSDestination.2.cs holds them beside members of another
+                // Properties, children, destination check and icon (GoToSMSDestination.Destination.cs holds them beside members of another
                 // generator).
                 /// <summary>
                 /// Properties exposed by a Link Destination, in the order they are enumerated:

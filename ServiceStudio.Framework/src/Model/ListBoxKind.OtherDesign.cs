@@ -1,6 +1,6 @@
 // Left out of the build (see ServiceStudio.Framework.csproj): a RuntimeProperties override of
 // WebWidgets.ListBox.ListBoxScopeEntry (ListBoxKind.cs) written for another design of the scope entries; no base
-// scope entry declares RuntimeProperties, and the built entry (ListBox.4.cs) appends the same "List" runtime
+// scope entry declares RuntimeProperties, and the built entry (ListBox.ScopeAndConversions.cs) appends the same "List" runtime
 // property in GetChildren. Moved here unchanged.
 using System;
 using System.Collections.Generic;

@@ -58,7 +58,7 @@ namespace ServiceStudio.Model
             public static readonly PropertyMetadata NamePropertyMetadata;
             public static readonly NamePropertyDescriptor<ReferencePlaceholder> NamePropertyDescriptor;
             // Declarations of the metadata and descriptors assigned in the static constructor below
-            // (NRWebWidgets.ReferencePlaceholder.3.cs, left out of the build, read them from a
+            // (NRWebWidgets.ReferencePlaceholder.PropertyDescriptors.cs, left out of the build, read them from a
             // Definition object instead).
             new private static readonly PropertyMetadata DescriptionPropertyMetadata;
             new private static readonly PropertyMetadata AlignPropertyMetadata;
@@ -80,7 +80,7 @@ namespace ServiceStudio.Model
             public static readonly EnumPropertyDescriptor<ReferencePlaceholder, BridaNia.Model.Implementation.Enumerations.EffectiveMarginLeftType> EffectiveMarginLeftPropertyDescriptor;
             public static readonly NonGridSizePropertyDescriptor<ReferencePlaceholder> HeightPropertyDescriptor;
             internal static readonly PropertyDescriptor<ReferencePlaceholder, ObjectKey> OriginalKeyPropertyDescriptor;
-            // Fields from NRWebWidgets.ReferencePlaceholder.3.cs (left out of the build).
+            // Fields from NRWebWidgets.ReferencePlaceholder.PropertyDescriptors.cs (left out of the build).
             string _name;
             string _description;
             BridaNia.Model.Implementation.Enumerations.Align _align;
@@ -463,7 +463,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            // Kind and scope classes from NRWebWidgets.ReferencePlaceholder.3.cs (left out of the build).
+            // Kind and scope classes from NRWebWidgets.ReferencePlaceholder.PropertyDescriptors.cs (left out of the build).
                 /// <summary>
                 /// Kind of the object
                 /// </summary>

@@ -338,7 +338,7 @@ namespace ServiceStudio.Model
     }
 }
 
-// The members of NRWebWidgets.26.cs that build here (that file is left out: the rest of it belongs to another generator design).
+// The members of NRWebWidgets.WebBlockInstance.ReferencesAndVerify.cs that build here (that file is left out: the rest of it belongs to another generator design).
 namespace ServiceStudio.Model
 {
     using System.Collections.Generic;

@@ -18,7 +18,7 @@ namespace ServiceStudio.Model
       private List<PropertyDescriptors.IPropertyDescriptor> propertyCollection;
       // Built once per instance and cached, so later changes to the descriptor fields are not seen
       // by this list.
-      // The placeholder's child widgets, as the sibling WebWidgets.CustomPlaceholderWidget lists them (CustomPlaceholderWidget.4.cs).
+      // The placeholder's child widgets, as the sibling WebWidgets.CustomPlaceholderWidget lists them (CustomPlaceholderWidget.WebWidgets.cs).
       private static readonly ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor TemplateChildrenPropertyDescriptor = new ServiceStudio.Model.PropertyDescriptors.ChildrenWrapperPropertyDescriptor(BridaNia.Model.Implementation.CollectionIndex.ChildWidgets, "ChildWidgets");
       protected override System.Collections.Generic.List<ServiceStudio.Model.PropertyDescriptors.IPropertyDescriptor> SpecificPropertyCollection
       {

@@ -317,7 +317,7 @@ namespace ServiceStudio.Model
     }
 }
 
-// The members of ReferenceCustomPlaceholderWidget.2.cs that build here (that file is left out: the rest of it belongs to another generator design).
+// The members of ReferenceCustomPlaceholderWidget.VersionAndChildWidgets.cs that build here (that file is left out: the rest of it belongs to another generator design).
 namespace ServiceStudio.Model
 {
     using System;

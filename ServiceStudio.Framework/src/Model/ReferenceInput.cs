@@ -152,7 +152,7 @@ namespace ServiceStudio.Model {
 
 			#endregion
 
-			// moved from ReferenceInput.2.cs (its other-design metadata and Set/Unset(ObjectSetOptions) stay there, left out)
+			// moved from ReferenceInput.HeightAndPromptMetadata.cs (its other-design metadata and Set/Unset(ObjectSetOptions) stay there, left out)
             public sealed override WebWidgets.AbstractReferenceInputKind AbstractReferenceInputKind => WebWidgets.AbstractReferenceInputKind<WebWidgets.ReferenceInput.Kind>.Instance;
             /// <summary>
             /// It's a nullable int.

@@ -23,7 +23,7 @@ using IProcess = ServiceStudio.Model.Interfaces.IProcess;
 namespace ServiceStudio.Model {
     public sealed partial class ReferenceProcess : AbstractObject, IProcessSignature, IFlowSignature, IObjectSignature, IInputParametersProvider, IReferedByName, global::ServiceStudio.Model.Interfaces.IObject, ITrackableObject, ISSSerializable, IObjectWithIdentifier, ServiceStudio.Serialization.IXmlSerializable, ICommandTarget, IImportTarget, IPasteTarget, IDropTarget, IDraggableObject, ServiceStudio.PluginAPI.DragDrop.IDraggableType, ServiceStudio.PluginAPI.Commands.ICustomCommandTarget, ITopLevelReferenceElement, IUserVisibleReferenceElement, IReferenceElement, ISignatureVisibleReferenceElement, IObjectWithWritableOriginalName, IObjectWithOriginalName, IReadOnlyObjectWithMutableName, IObjectWithWritableName, IObjectWithDescription, IObjectWithChangeTracking, ITopLevelReferenceElementParent, IProcess, IReferedInScope, IObjectWithCustomizableIcon, IObjectWithModelFolder, IReferer {
         private IEnumerable<PropertyDescriptor> properties;
-        // Fields and the property accessors below come from ReferenceProcess.6.cs (left out of the build).
+        // Fields and the property accessors below come from ReferenceProcess.SerializationAssistants.cs (left out of the build).
         private string _name;
         private string _description;
         private string _label;

@@ -45,7 +45,7 @@ namespace ServiceStudio.Model
 
 			public override void FixInternalIds() { }
 
-			// moved from ReferenceShowRecord.2.cs: row maintenance overriding AdjustRows/RemoveRow/RemoveRowAt, which no base declares
+			// moved from ReferenceShowRecord.AllCollections.cs: row maintenance overriding AdjustRows/RemoveRow/RemoveRowAt, which no base declares
 			/// <summary>
 			/// Re-creates Rows through the collection helper before touching it, so the call also
 			/// works when no rows collection exists yet. Each call appends exactly one

@@ -68,7 +68,7 @@ namespace ServiceStudio.Model {
 	}
 }
 
-// The members of ReferenceTableRecords.2.cs that build here (that file is left out: the rest of it belongs to another generator design).
+// The members of ReferenceTableRecords.PropertyMetadata.cs that build here (that file is left out: the rest of it belongs to another generator design).
 namespace ServiceStudio.Model
 {
     using System;

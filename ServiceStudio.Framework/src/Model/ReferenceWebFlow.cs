@@ -474,7 +474,7 @@ namespace ServiceStudio.Model
                 {
                     // On undo/redo the stored folder is taken as is (reviving the root folder of a
                     // referenced workspace belongs to another folder design, see
-                    // ReferenceWebFlow.3.OtherDesign.cs); any other reason runs ValidateFolderChange,
+                    // ReferenceWebFlow.ExceptionHandlerAndHTTPSecurity.OtherDesign.cs); any other reason runs ValidateFolderChange,
                     // which may replace the value.
                     if (reason != SetReason.UndoRedo)
                     {

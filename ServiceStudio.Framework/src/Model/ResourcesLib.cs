@@ -1,7 +1,7 @@
 namespace ServiceStudio.Model
 {
     /// <summary>
-    /// Display texts of object kinds that the kinds read by name (Nodes.WaitForMessage.Kind, WaitForMessage.6.cs).
+    /// Display texts of object kinds that the kinds read by name (Nodes.WaitForMessage.Kind, WaitForMessage.Kind.cs).
     /// </summary>
     internal static class ResourcesLib
     {

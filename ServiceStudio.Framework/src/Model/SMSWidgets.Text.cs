@@ -241,7 +241,7 @@ namespace ServiceStudio.Model
 	}
 }
 
-// The members of SMSWidgets.7.cs that build here (that file is left out: the rest of it belongs to another generator design).
+// The members of SMSWidgets.TextShowRecordAndListRecords.cs that build here (that file is left out: the rest of it belongs to another generator design).
 namespace ServiceStudio.Model
 {
     using System.Diagnostics.CodeAnalysis;

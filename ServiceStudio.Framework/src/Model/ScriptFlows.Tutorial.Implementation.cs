@@ -129,45 +129,45 @@ namespace ServiceStudio.Model
 			/// Metadata for generic property access; the setter goes through the property, so
 			/// validation and change hooks still apply.
 			/// </summary>
-			public static readonly PropertyMetadata TutorialTypePropertyMetadata; // assigned in the static constructor (ScriptFlows.4.cs)
+			public static readonly PropertyMetadata TutorialTypePropertyMetadata; // assigned in the static constructor (ScriptFlows.TutorialFieldsAndMetadata.cs)
 
 			/// <summary>
 			/// Boolean and string defaults are given inline and must match the field initialisers.
 			/// </summary>
-			public static readonly PropertyMetadata OpenInBrowserPropertyMetadata; // assigned in the static constructor (ScriptFlows.4.cs)
+			public static readonly PropertyMetadata OpenInBrowserPropertyMetadata; // assigned in the static constructor (ScriptFlows.TutorialFieldsAndMetadata.cs)
 
-			public static readonly PropertyMetadata TutorialColumnPropertyMetadata; // assigned in the static constructor (ScriptFlows.4.cs)
+			public static readonly PropertyMetadata TutorialColumnPropertyMetadata; // assigned in the static constructor (ScriptFlows.TutorialFieldsAndMetadata.cs)
 
-			public static readonly PropertyMetadata CategoryPropertyMetadata; // assigned in the static constructor (ScriptFlows.4.cs)
+			public static readonly PropertyMetadata CategoryPropertyMetadata; // assigned in the static constructor (ScriptFlows.TutorialFieldsAndMetadata.cs)
 
-			public static readonly PropertyMetadata KeywordsPropertyMetadata; // assigned in the static constructor (ScriptFlows.4.cs)
+			public static readonly PropertyMetadata KeywordsPropertyMetadata; // assigned in the static constructor (ScriptFlows.TutorialFieldsAndMetadata.cs)
 
-			public static readonly PropertyMetadata IsReadOnlyTutorialPropertyMetadata; // assigned in the static constructor (ScriptFlows.4.cs)
+			public static readonly PropertyMetadata IsReadOnlyTutorialPropertyMetadata; // assigned in the static constructor (ScriptFlows.TutorialFieldsAndMetadata.cs)
 
-			public static readonly PropertyMetadata PDFResourceNamePropertyMetadata; // assigned in the static constructor (ScriptFlows.4.cs)
+			public static readonly PropertyMetadata PDFResourceNamePropertyMetadata; // assigned in the static constructor (ScriptFlows.TutorialFieldsAndMetadata.cs)
 
-			public static readonly PropertyMetadata ForumTopicPropertyMetadata; // assigned in the static constructor (ScriptFlows.4.cs)
+			public static readonly PropertyMetadata ForumTopicPropertyMetadata; // assigned in the static constructor (ScriptFlows.TutorialFieldsAndMetadata.cs)
 
-			public static readonly PropertyMetadata ComponentIdPropertyMetadata; // assigned in the static constructor (ScriptFlows.4.cs)
+			public static readonly PropertyMetadata ComponentIdPropertyMetadata; // assigned in the static constructor (ScriptFlows.TutorialFieldsAndMetadata.cs)
 
-			public static readonly PropertyMetadata HelpTopicIdPropertyMetadata; // assigned in the static constructor (ScriptFlows.4.cs)
+			public static readonly PropertyMetadata HelpTopicIdPropertyMetadata; // assigned in the static constructor (ScriptFlows.TutorialFieldsAndMetadata.cs)
 
-			public static readonly PropertyMetadata BaselineTypePropertyMetadata; // assigned in the static constructor (ScriptFlows.4.cs)
+			public static readonly PropertyMetadata BaselineTypePropertyMetadata; // assigned in the static constructor (ScriptFlows.TutorialFieldsAndMetadata.cs)
 
-			public static readonly PropertyMetadata BaselineResourceNamePropertyMetadata; // assigned in the static constructor (ScriptFlows.4.cs)
+			public static readonly PropertyMetadata BaselineResourceNamePropertyMetadata; // assigned in the static constructor (ScriptFlows.TutorialFieldsAndMetadata.cs)
 
-			public static readonly PropertyMetadata BaselineESpaceNamePropertyMetadata; // assigned in the static constructor (ScriptFlows.4.cs)
+			public static readonly PropertyMetadata BaselineESpaceNamePropertyMetadata; // assigned in the static constructor (ScriptFlows.TutorialFieldsAndMetadata.cs)
 
-			public static readonly PropertyMetadata BaselineESpaceInitialObjectPropertyMetadata; // assigned in the static constructor (ScriptFlows.4.cs)
+			public static readonly PropertyMetadata BaselineESpaceInitialObjectPropertyMetadata; // assigned in the static constructor (ScriptFlows.TutorialFieldsAndMetadata.cs)
 
-			public static readonly PropertyMetadata BaselineSolutionNamePropertyMetadata; // assigned in the static constructor (ScriptFlows.4.cs)
+			public static readonly PropertyMetadata BaselineSolutionNamePropertyMetadata; // assigned in the static constructor (ScriptFlows.TutorialFieldsAndMetadata.cs)
 
-			public static readonly PropertyMetadata BaselineSolutionResourceNamePropertyMetadata; // assigned in the static constructor (ScriptFlows.4.cs)
+			public static readonly PropertyMetadata BaselineSolutionResourceNamePropertyMetadata; // assigned in the static constructor (ScriptFlows.TutorialFieldsAndMetadata.cs)
 
 			/// <summary>
 			/// Default of null means no folder.
 			/// </summary>
-			public static readonly PropertyMetadata FolderPropertyMetadata; // assigned in the static constructor (ScriptFlows.4.cs)
+			public static readonly PropertyMetadata FolderPropertyMetadata; // assigned in the static constructor (ScriptFlows.TutorialFieldsAndMetadata.cs)
 
 			#endregion
 	    }

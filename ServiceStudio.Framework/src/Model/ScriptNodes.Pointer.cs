@@ -9,7 +9,7 @@ namespace ServiceStudio.Model
 		{
 			private static readonly System.Func<Pointer, BridaNia.Model.Implementation.Enumerations.PointerLocation> _locationGetter = obj => obj._location;
 			private static readonly System.Action<Pointer, BridaNia.Model.Implementation.Enumerations.PointerLocation> _locationSetter = (obj, val) => obj._location = val;
-			// Backing fields, metadata and descriptors of the pointer's own properties (ScriptNodes.5.cs holds them in another
+			// Backing fields, metadata and descriptors of the pointer's own properties (ScriptNodes.Pointer.MetadataAndCreateCopy.cs holds them in another
 			// generator's form). Groups as given there: Target, Position and Display.
 			private ServiceStudio.Expressions.AbstractExpression _target;
 			private ServiceStudio.Expressions.AbstractExpression _textPosition;

@@ -70,7 +70,7 @@ namespace ServiceStudio.Model
                     obj._customNameIsSuffix = val;
                 };
             // Backing fields, the metadata of StoreContent, EmailScreen, CustomName and CustomNameIsSuffix and their properties
-            // (SendEmail.4.cs holds them in another generator's form).
+            // (SendEmail.PropertySetHandlers.cs holds them in another generator's form).
             private ServiceStudio.Expressions.AbstractExpression _from;
             private ServiceStudio.Expressions.AbstractExpression _to;
             private ServiceStudio.Expressions.AbstractExpression _cc;

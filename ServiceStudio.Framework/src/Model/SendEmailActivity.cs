@@ -31,7 +31,7 @@ namespace ServiceStudio.Model
     {
         public sealed partial class SendEmailActivity : AbstractNamedProcessActivity, ISendEmailNode
         {
-            // Kind, scope, properties and fields of the e-mail activity (ProcessNodes.8.cs holds them beside members of another
+            // Kind, scope, properties and fields of the e-mail activity (ProcessNodes.SendEmailActivity.Properties.cs holds them beside members of another
             // generator: GetDataFromLoader, PropertyChanging/PropertyChanged setters, SetChildParentNoCheck/RemoveChild).
             #region Kind
 

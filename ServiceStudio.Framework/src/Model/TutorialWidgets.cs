@@ -466,7 +466,7 @@ using ServiceStudio.UserSettings;
             private static readonly Func<AbstractLink, AbstractExpression> _valueGetter = obj => obj._value;
             private static readonly Action<AbstractLink, AbstractExpression> _valueSetter = (obj, val) => obj._value = val;
                                     /// <summary>Metadata for Value property</summary>
-            // Same form as the sibling InlineExpression.ValuePropertyMetadata (TutorialWidgets.6.cs).
+            // Same form as the sibling InlineExpression.ValuePropertyMetadata (TutorialWidgets.InlineExpressionAndLink.cs).
             public static PropertyMetadata ValuePropertyMetadata = new PropertyMetadata("Value", null, false, string.Empty, true, false, false, false, false, false, false, false, false, false, false, false, false, false, null);
                 
             private void SetValue(AbstractExpression value, SetReason reason)

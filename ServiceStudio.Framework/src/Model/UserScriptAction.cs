@@ -25,7 +25,7 @@ namespace ServiceStudio.Model {
             #region Fields
 
             #region Cache and back-end fields
-            // Backing fields (UserScriptAction.3.cs declares them under another generator's attributes).
+            // Backing fields (UserScriptAction.ConstructorsAndParameterHelpers.cs declares them under another generator's attributes).
             private string _name;
             private string _description;
             private bool _isFunction = false;

@@ -1,4 +1,4 @@
-// The outcome and the WSDL and SOAP versions that the "ImportWSDLResult" telemetry event reports (ImportWsdlMetrics, ImportedWSDL.16).
+// The outcome and the WSDL and SOAP versions that the "ImportWSDLResult" telemetry event reports (ImportWsdlMetrics, ImportedWSDL.ErrorAndTelemetryMetrics).
 using System;
 
 namespace ServiceStudio.Plugin.SOAP.SOAPTelemetry
@@ -18,7 +18,7 @@ namespace ServiceStudio.Plugin.SOAP.SOAPTelemetry
         WSDL_2_0
     }
 
-    // Flags: a WSDL with bindings of both versions reports Both (ImportedWSDL.16 ORs them together).
+    // Flags: a WSDL with bindings of both versions reports Both (ImportedWSDL.ErrorAndTelemetryMetrics ORs them together).
     [Flags]
     public enum SoapVersion
     {

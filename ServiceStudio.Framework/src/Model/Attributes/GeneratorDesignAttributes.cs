@@ -2,9 +2,9 @@ using System;
 
 namespace ServiceStudio.Model
 {
-    // Markers another model generator design left on the classes it wrote (Model/NRWebWidgets.24.cs,
-    // Model/NRWebWidgets.ReferencePlaceholder.cs, Model/NRWebWidgets.19.cs, Model/WebBlock.2.cs, Model/WebFlow.10.cs,
-    // Model/ReferenceCustomWidget.6.cs). They only carry the values written at the use site; nothing reads them at
+    // Markers another model generator design left on the classes it wrote (Model/NRWebWidgets.ReferenceCustomWidgetAndReferenceIf.cs,
+    // Model/NRWebWidgets.ReferencePlaceholder.cs, Model/NRWebWidgets.CustomWidget.AggregateCollectionMetadata.cs, Model/WebBlock.ChildCollections.cs, Model/WebFlow.NRCollectionsMetadataGetter.cs,
+    // Model/ReferenceCustomWidget.WebWidgetsProperties.cs). They only carry the values written at the use site; nothing reads them at
     // run time.
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
@@ -204,9 +204,9 @@ namespace ServiceStudio.Model
     }
 
     // Markers on the classes of Model/ToolTipContainer.cs, Assign.cs, DetailsAttribute.cs, OnInitialize.cs,
-    // OnParametersChanged.cs, OnReady.cs, OnSkip.cs, Switch.cs, InteractionScript.cs, PlaceholderArgument.3.cs,
-    // LocalVariable.cs, ProcessInput.cs, SerializableInputParameter.cs, ScriptTaskOutputParameter.cs, EmailScreen.11.cs,
-    // IfBranch.cs and OnBeginWebRequest.2.cs. They only carry the values written at the use site.
+    // OnParametersChanged.cs, OnReady.cs, OnSkip.cs, Switch.cs, InteractionScript.cs, PlaceholderArgument.Kind.cs,
+    // LocalVariable.cs, ProcessInput.cs, SerializableInputParameter.cs, ScriptTaskOutputParameter.cs, EmailScreen.ModelCollectionsThatMayContain.cs,
+    // IfBranch.cs and OnBeginWebRequest.GetSpecificCollectionMetadata.cs. They only carry the values written at the use site.
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public sealed class ThemedIconResourceKeyAttribute : Attribute
@@ -423,7 +423,7 @@ namespace ServiceStudio.Model
         public DocMode Mode { get; }
     }
 
-    // SDK text markers (Model/QueueBulkSMS.4.cs): the key of a node's SDK name or description and where it is looked up.
+    // SDK text markers (Model/QueueBulkSMS.Declaration.cs): the key of a node's SDK name or description and where it is looked up.
     public enum LocalizationScope
     {
         Variable
@@ -495,7 +495,7 @@ namespace ServiceStudio.Model
         public AllModelFeatureBitmask Features { get; }
     }
 
-    // Written on ESpace (Model/ESpace.12.cs) as [ChangeTrackingInfo(ChangeTracking.Both, NameChangeTracking.Both, true, false)].
+    // Written on ESpace (Model/ESpace.UpgradeHelpersAndPropertySetters.cs) as [ChangeTrackingInfo(ChangeTracking.Both, NameChangeTracking.Both, true, false)].
     public enum ChangeTracking
     {
         Both
@@ -532,7 +532,7 @@ namespace ServiceStudio.Model
         public CodeGenData codeGenData;
     }
 
-    // Written on WebWidgets.AbstractTable.EffectiveMarginLeft (Model/AbstractTable.2.cs) as
+    // Written on WebWidgets.AbstractTable.EffectiveMarginLeft (Model/AbstractTable.ScopeCacheAndScopeEntry.cs) as
     // [EffectiveValueDefinition(DefaultValue = -1, DefaultEnumValue = ...)].
     [AttributeUsage(AttributeTargets.Property, Inherited = false)]
     public sealed class EffectiveValueDefinitionAttribute : Attribute

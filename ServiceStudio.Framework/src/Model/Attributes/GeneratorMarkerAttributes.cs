@@ -2,7 +2,7 @@ using System;
 
 namespace ServiceStudio.Model
 {
-    // Markers the model code generator leaves on what it writes (Model/NRNodes.7.cs): [user] on a class and on the
+    // Markers the model code generator leaves on what it writes (Model/NRNodes.JavascriptNodePropertyMetadata.cs): [user] on a class and on the
     // members written by hand inside generated code, [captured] on the storage fields it captured from the
     // definition. Nothing reads them at run time.
 
@@ -84,7 +84,7 @@ namespace ServiceStudio.Model
 
     /// <summary>
     /// Marks a model class with its tag, display name, full-name property and the type name of its
-    /// details configuration in the model browser (Model/Reference.13.cs). Nothing reads it at run time.
+    /// details configuration in the model browser (Model/Reference.MergeableCollections.cs). Nothing reads it at run time.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public sealed class StudioModelAttribute : Attribute
@@ -96,7 +96,7 @@ namespace ServiceStudio.Model
 
     /// <summary>
     /// Marks a method, in debug builds only, as one whose exceptions the debugger should see unhandled by the
-    /// command exception handler (Model/Flows.57.cs). Nothing reads it at run time.
+    /// command exception handler (Model/Flows.ProcessAndWebFlowKinds.cs). Nothing reads it at run time.
     /// </summary>
     [AttributeUsage(AttributeTargets.Method, Inherited = false)]
     public sealed class DebuggerDisableCommandExceptionHandlerAttribute : Attribute

@@ -5,7 +5,7 @@ namespace ServiceStudio.Model
 {
     public interface IReferenceObjectReferredInLightweightExpressions { } // ReferenceImage.cs
     public interface ICustomObjectWithEventHandlersAndTextResources { } // NRWebWidgets.ReferenceCustomWidget.cs
-    public interface IWidgetWithExtendedChildren<T> { } // NRWebWidgets.11.cs
+    public interface IWidgetWithExtendedChildren<T> { } // NRWebWidgets.ReferenceText.cs
     public interface ISSChildrenProvider<T> { } // AbstractDataTable.Generated.cs
     public interface IElementContainer { }
     public interface IOutlinedObject { }
@@ -39,12 +39,12 @@ namespace ServiceStudio.Model
     public interface IExpressionTarget { }
     public interface ILocaleVariableProvider { }
 
-    // Marker interfaces that the base list of Nodes.Comment (Model/Comment.2.cs) names and that are declared nowhere else.
+    // Marker interfaces that the base list of Nodes.Comment (Model/Comment.NodeComment.cs) names and that are declared nowhere else.
     public interface ICommentNodeInternal { }
     public interface IObjectWithChangeTrackingInternal { }
     public interface IObjectWithIdentifierInternal { }
 
-    // Marker interface that the base list of Nodes.DataSet (Model/DataSet.cs, Model/Nodes.11.cs) names.
+    // Marker interface that the base list of Nodes.DataSet (Model/DataSet.cs, Model/Nodes.DataSet.cs) names.
     public interface IDataSetInternal { }
 }
 
@@ -52,12 +52,12 @@ namespace ServiceStudio.Model.Interfaces
 {
     public interface IReferenceParameterArgument { } // ReferenceParameterArgument.cs
     public interface IActionWithProxy { } // ReferenceServiceAPIMethod.cs
-    public interface IObjectWithCustomScopeParent { } // NRWebWidgets.16.cs
-    public interface IGlobalClientAction { } // AbstractClientActionFlow.2.cs; tested with "is" in NRNodes.Email.cs and NameClashHandler.cs, like IGlobalServerAction
+    public interface IObjectWithCustomScopeParent { } // NRWebWidgets.WebBlockInstanceAndTopLevelWidgetScopes.cs
+    public interface IGlobalClientAction { } // AbstractClientActionFlow.AbstractSystemClientAction.cs; tested with "is" in NRNodes.Email.cs and NameClashHandler.cs, like IGlobalServerAction
     public interface ICustomEventHandler { } // CustomEventHandler.cs
     public interface IExecuteScriptActionConsumerBehavior : IInputParametersConsumerSupportingGenericTypes { } // ExecuteScriptAction.cs: a script action call is the consumer whose generic outputs follow its arguments (ScriptActionCallback.cs, ScopeUtils)
-    public interface ISiblingCreationSource { } // GenericInputParameter.3.cs (parameter type of GetCopyablePropertiesOf, never read)
-    public interface IRecordListToExcelTarget { } // RecordListToExcel.3.cs (typeof test)
+    public interface ISiblingCreationSource { } // GenericInputParameter.KindCopyableProperties.cs (parameter type of GetCopyablePropertiesOf, never read)
+    public interface IRecordListToExcelTarget { } // RecordListToExcel.GetCollectionsMetadataForType.cs (typeof test)
     public interface ISMSPropertiesReferer { } // SMSPattern.cs
 }
 

@@ -4,7 +4,7 @@ namespace ServiceStudio.Model
 {
     /// <summary>
     /// Declares, on a model class, an attribute type that its members may carry and that the model handles, with the
-    /// types of that attribute's constructor arguments (Model/NRWebWidgets.19.cs).
+    /// types of that attribute's constructor arguments (Model/NRWebWidgets.CustomWidget.AggregateCollectionMetadata.cs).
     /// </summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = false)]
     public sealed class ModelAttributeHandlerAttribute : Attribute

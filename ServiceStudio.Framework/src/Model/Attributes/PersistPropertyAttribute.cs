@@ -3,7 +3,7 @@ using System;
 namespace ServiceStudio.Model
 {
     /// <summary>
-    /// How a persisted property is cloned and copied (Model/WebWidgets.53.cs).
+    /// How a persisted property is cloned and copied (Model/WebWidgets.AbstractReferenceFields.cs).
     /// </summary>
     [Flags]
     public enum PropertyFlags

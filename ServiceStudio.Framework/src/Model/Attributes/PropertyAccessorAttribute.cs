@@ -5,7 +5,7 @@ namespace ServiceStudio.Model
     /// <summary>
     /// Tells the model code generator how to write the accessors of a backing field: whether the
     /// property is saved with the element's attributes and whether it holds a lockable expression
-    /// (Variables.20.cs).
+    /// (Variables.WebReferenceGenericInputParameter.PropertyMetadata.cs).
     /// </summary>
     [AttributeUsage(AttributeTargets.Field, Inherited = false)]
     public sealed class PropertyAccessorAttribute : Attribute

@@ -12,7 +12,7 @@ namespace ServiceStudio.Model
 
     /// <summary>
     /// Says of a member that returns references whether it may return null and whether what it returns is read-only
-    /// (Model/WebBlock.2.cs).
+    /// (Model/WebBlock.ChildCollections.cs).
     /// </summary>
     [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property, Inherited = false)]
     public sealed class ReferencesNullabilityAttribute : Attribute

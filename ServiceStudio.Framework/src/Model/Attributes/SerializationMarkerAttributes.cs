@@ -2,8 +2,8 @@ using System;
 
 namespace ServiceStudio.Serialization
 {
-    // Marker the model code generator leaves on the model classes it makes serializable (Model/TableRecordsDataCell.3.cs,
-    // Model/NRNodes.11.cs, Model/WebWidgets_Abstracts.cs): [SSSerializable], optionally with the tag name and the kind
+    // Marker the model code generator leaves on the model classes it makes serializable (Model/TableRecordsDataCell.TableRecordsDataRow.cs,
+    // Model/NRNodes.WebExternalSiteDestination.cs, Model/WebWidgets_Abstracts.cs): [SSSerializable], optionally with the tag name and the kind
     // name. Nothing reads it at run time.
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]

@@ -1,5 +1,5 @@
 // Left out of the build (see the Compile Remove line in ServiceStudio.Presenter.csproj): members of another
-// design moved here from AggregatorPresenter.13.cs; nothing built calls them. InteractionItemEnumerator is the
+// design moved here from AggregatorPresenter.ScopesAndContexts.cs; nothing built calls them. InteractionItemEnumerator is the
 // remains of a decompiled iterator (only its non-generic GetEnumerator survives, none of the enumerator members).
 using System.Diagnostics;
 

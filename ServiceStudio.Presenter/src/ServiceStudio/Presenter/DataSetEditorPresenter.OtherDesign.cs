@@ -1,5 +1,5 @@
 // Left out of the build (see the Compile Remove line in ServiceStudio.Presenter.csproj): members of another
-// design moved here from DataSetEditorPresenter.5.cs and .4.cs (each block names its file); nothing built calls them
+// design moved here from DataSetEditorPresenter.WorkQueue.cs and .4.cs (each block names its file); nothing built calls them
 // (the one call of SetAttributeChanges was replaced by a note) and they need names declared nowhere.
 using ServiceStudio.Commands;
 using ServiceStudio.Common;
@@ -34,7 +34,7 @@ namespace ServiceStudio.Presenter
 {
     public partial class DataSetEditorPresenter
     {
-        // from DataSetEditorPresenter.5.cs
+        // from DataSetEditorPresenter.WorkQueue.cs
 		/// <summary>
 		/// Adds a filter that compares one new test local with the grouped key attribute of the
 		/// sources, then stores the key's test value on the implicit parameter. First throws when
@@ -52,7 +52,7 @@ namespace ServiceStudio.Presenter
 			}));
 			aggregate.ImplicitParameters.First((DataSetImplicitParameter parameter) => parameter.DisplayName == "CurrentKey").SetTestValue(key.TestValue);
 		}
-        // from DataSetEditorPresenter.4.cs
+        // from DataSetEditorPresenter.PendingChangesCommit.cs
         /// <summary>
         /// Only changes whose Source is the data set's sort attribute are used. Nothing happens
         /// when no sort attribute is set.

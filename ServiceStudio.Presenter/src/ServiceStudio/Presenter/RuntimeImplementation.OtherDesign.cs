@@ -1,6 +1,6 @@
 // Left out of the build (see the Compile Remove line in ServiceStudio.Presenter.csproj): members of another
 // design moved here from RuntimeImplementation.*.cs; nothing built calls them (the startup's socket-crash check was
-// replaced by a note in RuntimeImplementation.4.cs) and they need names declared nowhere.
+// replaced by a note in RuntimeImplementation.AggregatorsAndShutdown.cs) and they need names declared nowhere.
 using System;
 using System.Collections.Generic;
 using System.IO.Pipes;
@@ -13,7 +13,7 @@ using StudioVersion = ServiceStudio.Common.Versioning.Version;
 
 namespace ServiceStudio.Presenter {
     public partial class RuntimeImplementation {
-        // from RuntimeImplementation.5.cs
+        // from RuntimeImplementation.CommandOrderAndExceptionHandling.cs
         public override void TrySyncLogOutToAggregatorWindows(ServiceStudio.ServerCommunications.IServerCommunicationsProvider serverCommunicationsProvider, ILoginInfoBase loginInfoOverride = null) {
             Safe.Action(() => {
                 // The window list is copied first because logging out can change AggregatorWindows
@@ -42,7 +42,7 @@ namespace ServiceStudio.Presenter {
                 { "AggregatorWindowsURLs", string.Join(", ", AggregatorWindows.Select(GetServerUrl)) }
             }).ExecuteWithSilentErrorHandling(ExceptionType.RUNTIME_WARNING);
         }
-        // from RuntimeImplementation.7.cs
+        // from RuntimeImplementation.FeedbackAndAutoSave.cs
         /// <summary>
         /// Gets the caches (decoration and reference) for top level presenters that are loaded.
         /// </summary>
@@ -62,7 +62,7 @@ namespace ServiceStudio.Presenter {
                 yield return (topLevelPresenter, topLevelPresenter.ReferenceDecorationCache, referenceCache);
             }
         }
-        // from RuntimeImplementation.3.cs
+        // from RuntimeImplementation.Initialization.cs
         private static bool RunWithBusyIndicator(ITopLevelPresenter presenter, VerySlowOperation operation, ExecutionBehavior executionBehavior = null)
         {
             ExclusiveOperationContext context = new ExclusiveOperationContext();
@@ -85,7 +85,7 @@ namespace ServiceStudio.Presenter {
             }
             return context.result;
         }
-        // from RuntimeImplementation.2.cs
+        // from RuntimeImplementation.ClipboardPathsAndDownloads.cs
         private void ExpandNode(IAggregatorPresenter aggregatorPresenter, TreeViewNode<AbstractObject> node)
         {
             bool isExpanded = node.IsExpanded;
@@ -107,7 +107,7 @@ namespace ServiceStudio.Presenter {
             node.IsExpanded = true;
         }
 
-        // from RuntimeImplementation.4.cs (the tail of the startup, after RegisterCommunications)
+        // from RuntimeImplementation.AggregatorsAndShutdown.cs (the tail of the startup, after RegisterCommunications)
         private IAggregatorPresenter ReportSocketCrashes(string[] commandLineArgs, IAggregatorPresenter firstTopLevelPresenter)
         {
             // When the process was launched with command-line arguments, the check for earlier

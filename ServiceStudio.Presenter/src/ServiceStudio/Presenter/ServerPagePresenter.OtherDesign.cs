@@ -28,7 +28,7 @@ internal partial class ServerPagePresenter
 		})).ExecuteWithSilentErrorHandling(StringResources.LookupString(96853), ExceptionType.LOCAL_OPERATION_FAILED);
 	}
 
-	// Moved from ServerPagePresenter.3.cs (RefreshAfterChange): the reopened module is marked for conversion on a
+	// Moved from ServerPagePresenter.ApplicationDetailsPresenter.cs (RefreshAfterChange): the reopened module is marked for conversion on a
 	// SpecialOpen, which OpenESpace does not return in this tree.
 	private static void OpenForConversion(IServerPagePresenter serverPagePresenter, ApplicationOrModuleListEntry movedModule, ApplicationInfo newApplicationInfo, bool publicScreens, bool hasReferences)
 	{

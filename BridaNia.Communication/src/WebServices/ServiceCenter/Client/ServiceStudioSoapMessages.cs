@@ -1,5 +1,5 @@
 // The request and response messages of the ServiceStudio.asmx contract (ServiceStudioSoap) that the
-// first commit lacks, written in the generated style of their siblings (Reference.2.cs, client.cs):
+// first commit lacks, written in the generated style of their siblings (Reference.DataContracts.cs, client.cs):
 // request fields from ServiceStudioSoapClient's convenience methods, response fields from what the
 // wrappers read. Wrapped operations get an outer message holding the Body.
 namespace BridaNia.Communication.WebServices.ServiceCenter.Client {
