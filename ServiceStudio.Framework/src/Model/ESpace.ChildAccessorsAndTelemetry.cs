@@ -681,7 +681,7 @@ namespace ServiceStudio.Model
             return e.Folder == null && e.IsClientEntity == isForClientEntities;
         }
 
-        // Moved from ESpace.OperationInversesAndEnumerators.cs (G3c): the GetInverse form of undo (nothing calls GetInverse; the built
+        // Moved from ESpace.OperationInversesAndEnumerators.cs: the GetInverse form of undo (nothing calls GetInverse; the built
         // operations undo through Undo/Redo) with constructors that exist nowhere.
         private sealed partial class SignatureManager
         {
@@ -726,7 +726,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        // Moved from ESpace.ExpressionSUVisitorCallFunction.cs (G3c): an XDocument-based signature save (Oml.Writer() and SaveToDocument,
+        // Moved from ESpace.ExpressionSUVisitorCallFunction.cs: an XDocument-based signature save (Oml.Writer() and SaveToDocument,
         // SignatureInfo.Id/RefersToElementSignature, which exist nowhere) and software-unit table rows
         // (BaseSoftwareUnitsTableManager, E2eTestsSoftwareUnitsManager, Id, IDExtensions, SoftwareUnitsTableRowBuilder,
         // which exist nowhere); nothing calls them.
@@ -890,7 +890,7 @@ namespace ServiceStudio.Model
             private Dictionary<SoftwareUnitClass, int> softwareElemsReferences = new Dictionary<SoftwareUnitClass, int>();
         }
 
-        // Moved from ESpace.ManagersAndUpgrader.cs (G3c): the signature's excluded collections named through nested Properties
+        // Moved from ESpace.ManagersAndUpgrader.cs: the signature's excluded collections named through nested Properties
         // classes that exist nowhere; the built set is SignatureManager.dontSerialize's initializer in ESpace.SignaturesSoftwareUnitsAndToolbarCache.cs.
         private sealed partial class SignatureManager
         {
@@ -909,7 +909,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        // Moved from ESpace.SoftwareUnitsManager.ExpressionSUVisitor.cs (G3c): software-unit counting over OwnerEspace.Actions into Development/Production
+        // Moved from ESpace.SoftwareUnitsManager.ExpressionSUVisitor.cs: software-unit counting over OwnerEspace.Actions into Development/Production
         // dictionaries, and a DeltaMode toolbar setter (Actions, DevelopmentUnits, ProductionUnits, DeltaMode and
         // ClearAllToolbarObjects exist nowhere); nothing calls them. The built counting is CollectSoftwareUnits (ESpace.SignaturesSoftwareUnitsAndToolbarCache.cs).
         private sealed partial class SoftwareUnitsManager
@@ -958,7 +958,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        // Moved from ESpace.NestedTypeDeclarations.cs (G3c): upgrader steps of another design that nothing calls (GetNonObsoleteObjectsOfType,
+        // Moved from ESpace.NestedTypeDeclarations.cs: upgrader steps of another design that nothing calls (GetNonObsoleteObjectsOfType,
         // ParsedExpression.ExpressionElementsFlat, AbstractNode.LinksIn, EspaceGlobals, Session, FindReferenceableElement
         // exist nowhere). The built session upgrader is SessionException.Upgrader.cs.
         private static partial class Upgrader
@@ -1155,7 +1155,7 @@ namespace ServiceStudio.Model
             }
         }
 
-        // Moved from ESpace.SignatureManager.AnonymousTypes.cs (G3c): a signature save of another design (SignatureInfo.OriginalSignature,
+        // Moved from ESpace.SignatureManager.AnonymousTypes.cs: a signature save of another design (SignatureInfo.OriginalSignature,
         // FullSignature.SignaturesInducingSignatures/CompoundKey exist nowhere); nothing calls SaveSignatures.
         private sealed partial class SignatureManager
         {

@@ -30,7 +30,7 @@ namespace ServiceStudio.Model
 		{
 			private static partial class SetGlobalErrorHandlerOldRuntime
 			{
-				// Moved from ESpace.NestedTypeDeclarations.cs (G3c): another design of this upgrader's entry (GetNonObsoleteObjectsOfType, ThemesManager
+				// Moved from ESpace.NestedTypeDeclarations.cs: another design of this upgrader's entry (GetNonObsoleteObjectsOfType, ThemesManager
 				// exist nowhere). The built entry (moved to ESpace.Upgrader.SetGlobalErrorHandlerOldRuntime.cs, beside the InnerUpgrade it calls) came from here.
                 #region internal static void Upgrade(ESpace eSpace)
                 internal static void Upgrade(ESpace eSpace)
