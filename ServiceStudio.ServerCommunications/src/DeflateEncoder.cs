@@ -4,7 +4,7 @@ internal sealed class DeflateEncoder
 {
     internal static IndexPair[] LiteralNodes;
     internal static IndexPair[] DistanceNodes;
-    internal static mg Trees;
+    internal static HuffmanTreePair Trees;
     internal static readonly int[] BitLengthOrder;
     internal static readonly int[] LengthBase;
     internal static readonly int[] LengthExtraBits;
@@ -152,13 +152,13 @@ internal sealed class DeflateEncoder
         }
     }
 
-    internal static mg CreateTrees(IndexPair[] literals, IndexPair[] distances) =>
-        new mg {
+    internal static HuffmanTreePair CreateTrees(IndexPair[] literals, IndexPair[] distances) =>
+        new HuffmanTreePair {
             amy = BuildTree(literals),
             amz = BuildTree(distances)
         };
 
-    internal static mf BuildTree(IndexPair[] nodes)
+    internal static HuffmanTreeNode BuildTree(IndexPair[] nodes)
     {
         CodedNode[] codedNodes = new CodedNode[nodes.Length];
         int count = 0;
@@ -174,11 +174,11 @@ internal sealed class DeflateEncoder
         return BuildSubtree(codedNodes, count, 0, 0);
     }
 
-    private static mf BuildSubtree(CodedNode[] nodes, int count, int prefix, int depth)
+    private static HuffmanTreeNode BuildSubtree(CodedNode[] nodes, int count, int prefix, int depth)
     {
         CodedNode[] zeroBranch = new CodedNode[count];
         CodedNode[] oneBranch = new CodedNode[count];
-        mf tree = new mf();
+        HuffmanTreeNode tree = new HuffmanTreeNode();
         tree.amu = false;
         int oneCount = 0;
         int zeroCount = 0;
@@ -256,7 +256,7 @@ internal sealed class DeflateEncoder
 
     internal static int[] RunLengthEncode(int[] lengths, int offset, int count)
     {
-        md output = new md();
+        CodeLengthSymbolBuffer output = new CodeLengthSymbolBuffer();
         int index = 0;
         while (index < count)
         {
@@ -435,28 +435,28 @@ internal sealed class DeflateEncoder
 /// A node of the decoding tree that <see cref="DeflateEncoder.BuildTree"/> builds: amu tells a leaf, amv holds the
 /// leaf's symbol, amw and amx are the branches for bit 0 and bit 1.
 /// </summary>
-internal sealed class mf
+internal sealed class HuffmanTreeNode
 {
     internal bool amu;
     internal int amv;
-    internal mf amw;
-    internal mf amx;
+    internal HuffmanTreeNode amw;
+    internal HuffmanTreeNode amx;
 }
 
 /// <summary>
 /// The pair of trees of <see cref="DeflateEncoder.CreateTrees"/>: amy for literals and lengths, amz for distances.
 /// </summary>
-internal sealed class mg
+internal sealed class HuffmanTreePair
 {
-    internal mf amy;
-    internal mf amz;
+    internal HuffmanTreeNode amy;
+    internal HuffmanTreeNode amz;
 }
 
 /// <summary>
 /// The growing list of code-length symbols that <see cref="DeflateEncoder.RunLengthEncode"/> writes: amq appends one
 /// value, amr returns what was appended, in order.
 /// </summary>
-internal sealed class md
+internal sealed class CodeLengthSymbolBuffer
 {
     private readonly System.Collections.Generic.List<int> values = new System.Collections.Generic.List<int>();
 

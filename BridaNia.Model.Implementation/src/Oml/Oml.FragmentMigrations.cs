@@ -15,7 +15,7 @@ namespace BridaNia.Model.Implementation.Oml
 {
 	public sealed partial class Oml : IDisposable
 	{
-		private static partial class u
+		private static partial class FragmentUpgrader
 		{
 			private static void RemapKeysInFragment(Oml oml, string fragmentName, XElement root, Dictionary<ObjectKey, CompoundKey> keyMap)
 			{
@@ -89,9 +89,9 @@ namespace BridaNia.Model.Implementation.Oml
 
 			private static void MigrateWithSpaceContext(Oml oml)
 			{
-				Oml.u.ae context = new Oml.u.ae();
+				Oml.FragmentUpgrader.ae context = new Oml.FragmentUpgrader.ae();
 				context.se = oml;
-				oo(context.se, new Oml.u.aa(context.sf), false);
+				oo(context.se, new Oml.FragmentUpgrader.aa(context.sf), false);
 			}
 
 			private static void FixEntityTableNames(Oml oml)
@@ -111,7 +111,7 @@ namespace BridaNia.Model.Implementation.Oml
 				}
 				// The fragment is always rewritten once it exists, even if no reference name
 				// changed.
-				Oml.u.af writerContext = new Oml.u.af();
+				Oml.FragmentUpgrader.af writerContext = new Oml.FragmentUpgrader.af();
 				writerContext.sg = oml.GetFragmentXmlWriter("in");
 				try
 				{
@@ -164,7 +164,7 @@ namespace BridaNia.Model.Implementation.Oml
 
 			private static string RemapPath(string path)
 			{
-				return mb.Replace(path, (Oml.u.ac.qa ?? (Oml.u.ac.qa = new MatchEvaluator(Oml.u.ac.pq.rb))));
+				return mb.Replace(path, (Oml.FragmentUpgrader.ac.qa ?? (Oml.FragmentUpgrader.ac.qa = new MatchEvaluator(Oml.FragmentUpgrader.ac.pq.rb))));
 			}
 
 			/// <summary>
@@ -366,7 +366,7 @@ namespace BridaNia.Model.Implementation.Oml
 			{
 				if (oml.Header.ESpaceType.IsLibrary())
 				{
-					oml.WithMainESpaceXml((Oml.u.ac.qb ?? (Oml.u.ac.qb = new Action<XElement>(Oml.u.ac.pq.rc))));
+					oml.WithMainESpaceXml((Oml.FragmentUpgrader.ac.qb ?? (Oml.FragmentUpgrader.ac.qb = new Action<XElement>(Oml.FragmentUpgrader.ac.pq.rc))));
 				}
 			}
 
@@ -389,7 +389,7 @@ namespace BridaNia.Model.Implementation.Oml
 					else
 					{
 						IEnumerable<string> parts = value.Split(new char[1] { ' ' });
-						remapped = BridaNia.RuntimeCommon.CollectionsExtensions.StrCat(Enumerable.Select(parts, (Oml.u.ac.qc ?? (Oml.u.ac.qc = new Func<string, string>(Oml.u.ac.pq.rd)))), " ");
+						remapped = BridaNia.RuntimeCommon.CollectionsExtensions.StrCat(Enumerable.Select(parts, (Oml.FragmentUpgrader.ac.qc ?? (Oml.FragmentUpgrader.ac.qc = new Func<string, string>(Oml.FragmentUpgrader.ac.pq.rd)))), " ");
 					}
 					// An element is updated, and the fragment marked changed, only when remapping
 					// produced a different string.
@@ -413,7 +413,7 @@ namespace BridaNia.Model.Implementation.Oml
 			/// </summary>
 			private static void MigrateFoldersAndKeys(Oml oml)
 			{
-				Oml.u.ag context = new Oml.u.ag();
+				Oml.FragmentUpgrader.ag context = new Oml.FragmentUpgrader.ag();
 				bool foldersChanged = false;
 				XElement logicModel = ok(oml, "klm");
 				XElement folders = null;
@@ -469,9 +469,9 @@ namespace BridaNia.Model.Implementation.Oml
 						oj(oml, fragmentName, fragment);
 					}
 				}
-				RemapAttributeInFragment(oml, "dnm", (Oml.u.ac.qd ?? (Oml.u.ac.qd = new Func<XElement, IEnumerable<XElement>>(Oml.u.ac.pq.re))), "fqCKs", ' ');
-				RemapAttributeInFragment(oml, "ln", (Oml.u.ac.qe ?? (Oml.u.ac.qe = new Func<XElement, IEnumerable<XElement>>(Oml.u.ac.pq.rf))), "ts");
-				RemapAttributeInFragment(oml, "bln", (Oml.u.ac.qf ?? (Oml.u.ac.qf = new Func<XElement, IEnumerable<XElement>>(Oml.u.ac.pq.rg))), "ts");
+				RemapAttributeInFragment(oml, "dnm", (Oml.FragmentUpgrader.ac.qd ?? (Oml.FragmentUpgrader.ac.qd = new Func<XElement, IEnumerable<XElement>>(Oml.FragmentUpgrader.ac.pq.re))), "fqCKs", ' ');
+				RemapAttributeInFragment(oml, "ln", (Oml.FragmentUpgrader.ac.qe ?? (Oml.FragmentUpgrader.ac.qe = new Func<XElement, IEnumerable<XElement>>(Oml.FragmentUpgrader.ac.pq.rf))), "ts");
+				RemapAttributeInFragment(oml, "bln", (Oml.FragmentUpgrader.ac.qf ?? (Oml.FragmentUpgrader.ac.qf = new Func<XElement, IEnumerable<XElement>>(Oml.FragmentUpgrader.ac.pq.rg))), "ts");
 				// The keys and types have changed, so referers, signatures and verification must
 				// all be redone from scratch.
 				oml.NeedsReferersRebuild = true;

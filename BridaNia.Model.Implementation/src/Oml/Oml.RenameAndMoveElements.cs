@@ -3,7 +3,7 @@ namespace BridaNia.Model.Implementation.Oml {
     
     public sealed partial class Oml : System.IDisposable {
         
-        private static partial class u {
+        private static partial class FragmentUpgrader {
             
             /// <summary>
             /// Lazily builds the set of (element tag, property name) pairs whose values are treated
@@ -126,7 +126,7 @@ namespace BridaNia.Model.Implementation.Oml {
                         element.SetAttributeValue(cr.ahy(55515), value);
                         foreach (System.Xml.Linq.XElement child in element.Elements(cr.ahy(55507))) {
                             foreach (BridaNia.RuntimeCommon.Pair<string, string> childReplacement in childReplacements) {
-                                BridaNia.Model.Implementation.Oml.Oml.u.ReplaceInAttribute(child, childReplacement.First, childReplacement.Second);
+                                BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.ReplaceInAttribute(child, childReplacement.First, childReplacement.Second);
                             }
                         }
                     }
@@ -192,15 +192,15 @@ namespace BridaNia.Model.Implementation.Oml {
             /// to null; the string overload with ownerKey does the work.
             /// </summary>
             private static void RenameElements(BridaNia.Model.Implementation.Oml.Oml oml, string oldName, string newName, BridaNia.MetaModel.CompoundKeys.CollectionIndex collection) {
-                BridaNia.Model.Implementation.Oml.Oml.u.RenameElements(oml, oldName, newName, collection.ToString());
+                BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.RenameElements(oml, oldName, newName, collection.ToString());
             }
             
             private static void RenameElements(BridaNia.Model.Implementation.Oml.Oml oml, string oldName, string newName, string collection) {
-                BridaNia.Model.Implementation.Oml.Oml.u.RenameElements(oml, oldName, newName, collection, null);
+                BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.RenameElements(oml, oldName, newName, collection, null);
             }
             
             private static void RenameElements(BridaNia.Model.Implementation.Oml.Oml oml, string oldName, string newName, BridaNia.MetaModel.CompoundKeys.CollectionIndex collection, string ownerKey) {
-                BridaNia.Model.Implementation.Oml.Oml.u.RenameElements(oml, oldName, newName, collection.ToString(), ownerKey);
+                BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.RenameElements(oml, oldName, newName, collection.ToString(), ownerKey);
             }
             
             /// <summary>
@@ -214,7 +214,7 @@ namespace BridaNia.Model.Implementation.Oml {
                 // Only fragments whose key starts with the collection name followed by the
                 // synthetic fragment base are searched for elements.
                 foreach (string fragmentKey in System.Linq.Enumerable.Where(oml.hq.Keys, (key) => key.StartsWith((collection + BridaNia.ObjectKeys.ObjectKey.SyntheticFragmentBase)))) {
-                    System.Xml.Linq.XElement fragment = BridaNia.Model.Implementation.Oml.Oml.u.ok(oml, fragmentKey);
+                    System.Xml.Linq.XElement fragment = BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.ok(oml, fragmentKey);
                     bool fragmentChanged = false;
                     // Picks old-named elements that are not themselves marked by the marker
                     // attribute, whose parent is marked and has no key attribute. ToArray
@@ -242,7 +242,7 @@ namespace BridaNia.Model.Implementation.Oml {
                         continue;
                     }
                     changed = true;
-                    BridaNia.Model.Implementation.Oml.Oml.u.oj(oml, fragmentKey, fragment);
+                    BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.oj(oml, fragmentKey, fragment);
                 }
                 if ((changed == false)) {
                     return;
@@ -256,7 +256,7 @@ namespace BridaNia.Model.Implementation.Oml {
                 // The second pass scans every fragment, not just the synthetic ones, because
                 // references to renamed elements can live anywhere.
                 foreach (string fragmentKey in oml.hq.Keys) {
-                    System.Xml.Linq.XElement fragment = BridaNia.Model.Implementation.Oml.Oml.u.ok(oml, fragmentKey);
+                    System.Xml.Linq.XElement fragment = BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.ok(oml, fragmentKey);
                     bool fragmentChanged = false;
                     foreach (System.Xml.Linq.XAttribute attribute in System.Linq.Enumerable.SelectMany(fragment.Descendants(), (element) => element.Attributes())) {
                         // A value qualifies only if it starts with the old name plus a separator
@@ -272,13 +272,13 @@ namespace BridaNia.Model.Implementation.Oml {
                         }
                     }
                     if (fragmentChanged) {
-                        BridaNia.Model.Implementation.Oml.Oml.u.oj(oml, fragmentKey, fragment);
+                        BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.oj(oml, fragmentKey, fragment);
                     }
                 }
             }
             
             private static void RenameTags(BridaNia.Model.Implementation.Oml.Oml oml, string oldName, string newName, BridaNia.MetaModel.CompoundKeys.CollectionIndex collection) {
-                BridaNia.Model.Implementation.Oml.Oml.u.RenameTags(oml, oldName, newName, collection.ToString());
+                BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.RenameTags(oml, oldName, newName, collection.ToString());
             }
             
             /// <summary>
@@ -289,7 +289,7 @@ namespace BridaNia.Model.Implementation.Oml {
             private static void RenameTags(BridaNia.Model.Implementation.Oml.Oml oml, string oldName, string newName, string collection) {
                 bool changed = false;
                 foreach (string fragmentKey in System.Linq.Enumerable.Where(oml.hq.Keys, (key) => key.StartsWith((collection + BridaNia.ObjectKeys.ObjectKey.SyntheticFragmentBase)))) {
-                    System.Xml.Linq.XElement fragment = BridaNia.Model.Implementation.Oml.Oml.u.ok(oml, fragmentKey);
+                    System.Xml.Linq.XElement fragment = BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.ok(oml, fragmentKey);
                     bool fragmentChanged = false;
                     foreach (System.Xml.Linq.XElement element in System.Linq.Enumerable.ToArray(fragment.Descendants(oldName))) {
                         BridaNia.FrameworkExtensions.XmlExtensions.RenameTo(element, newName);
@@ -297,7 +297,7 @@ namespace BridaNia.Model.Implementation.Oml {
                     }
                     if (fragmentChanged) {
                         changed = true;
-                        BridaNia.Model.Implementation.Oml.Oml.u.oj(oml, fragmentKey, fragment);
+                        BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.oj(oml, fragmentKey, fragment);
                     }
                 }
                 if ((changed == false)) {
@@ -308,7 +308,7 @@ namespace BridaNia.Model.Implementation.Oml {
                 oml.NeedsReferersRebuild = true;
                 oml.NeedsRebindDataRebuild = true;
                 foreach (string fragmentKey in oml.hq.Keys) {
-                    System.Xml.Linq.XElement fragment = BridaNia.Model.Implementation.Oml.Oml.u.ok(oml, fragmentKey);
+                    System.Xml.Linq.XElement fragment = BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.ok(oml, fragmentKey);
                     bool fragmentChanged = false;
                     foreach (System.Xml.Linq.XAttribute attribute in System.Linq.Enumerable.SelectMany(fragment.Descendants(), (element) => element.Attributes())) {
                         // The old name is matched only between delimiters, or followed by an
@@ -324,7 +324,7 @@ namespace BridaNia.Model.Implementation.Oml {
                         }
                     }
                     if (fragmentChanged) {
-                        BridaNia.Model.Implementation.Oml.Oml.u.oj(oml, fragmentKey, fragment);
+                        BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.oj(oml, fragmentKey, fragment);
                     }
                 }
             }
@@ -339,7 +339,7 @@ namespace BridaNia.Model.Implementation.Oml {
                 for (int index = 0; (index < keys.Length); index = (index + 1)) {
                     string fragmentKey = keys[index];
                     if (oml.hq.ContainsKey(fragmentKey)) {
-                        System.Xml.Linq.XElement fragment = BridaNia.Model.Implementation.Oml.Oml.u.ok(oml, fragmentKey);
+                        System.Xml.Linq.XElement fragment = BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.ok(oml, fragmentKey);
                         bool changed = false;
                         foreach (System.Xml.Linq.XElement element in System.Linq.Enumerable.ToArray(fragment.Descendants(collection.ToString()))) {
                             // In one particular fragment, inlining is not done; the model is
@@ -351,10 +351,10 @@ namespace BridaNia.Model.Implementation.Oml {
                             }
                             // Non-short-circuit | ensures every element is processed even after
                             // one has been inlined.
-                            changed = (changed | BridaNia.Model.Implementation.Oml.Oml.u.InlineSyntheticFragment(oml, collection, element, fragmentKey));
+                            changed = (changed | BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.InlineSyntheticFragment(oml, collection, element, fragmentKey));
                         }
                         if (changed) {
-                            BridaNia.Model.Implementation.Oml.Oml.u.oj(oml, fragmentKey, fragment);
+                            BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.oj(oml, fragmentKey, fragment);
                         }
                     }
                 }
@@ -368,13 +368,13 @@ namespace BridaNia.Model.Implementation.Oml {
             private static bool InlineSyntheticFragment(BridaNia.Model.Implementation.Oml.Oml oml, BridaNia.MetaModel.CompoundKeys.CollectionIndex collection, System.Xml.Linq.XElement element, string fragmentKey) {
                 bool inlined = false;
                 if ((BridaNia.FrameworkExtensions.XmlExtensions.GetAttribute(element, cr.ahy(55343)) == cr.ahy(55331))) {
-                    BridaNia.ObjectKeys.ObjectKey ownerKey = BridaNia.Model.Implementation.Oml.Oml.u.GetElementKey(fragmentKey, element.Parent);
+                    BridaNia.ObjectKeys.ObjectKey ownerKey = BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.GetElementKey(fragmentKey, element.Parent);
                     string syntheticKey = oml.jq(ownerKey, collection);
                     if (oml.hq.ContainsKey(syntheticKey)) {
-                        System.Xml.Linq.XElement syntheticFragment = BridaNia.Model.Implementation.Oml.Oml.u.ok(oml, syntheticKey);
+                        System.Xml.Linq.XElement syntheticFragment = BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.ok(oml, syntheticKey);
                         string attributeValue = BridaNia.FrameworkExtensions.XmlExtensions.GetAttribute(syntheticFragment, cr.ahy(55327));
                         foreach (System.Xml.Linq.XElement nested in System.Linq.Enumerable.ToArray(syntheticFragment.Descendants(collection.ToString()))) {
-                            BridaNia.Model.Implementation.Oml.Oml.u.InlineSyntheticFragment(oml, collection, nested, syntheticKey);
+                            BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.InlineSyntheticFragment(oml, collection, nested, syntheticKey);
                         }
                         // The placeholder's attributes are replaced by the synthetic fragment's
                         // single carried attribute, which is kept only if it is non-empty.
@@ -399,7 +399,7 @@ namespace BridaNia.Model.Implementation.Oml {
             /// keys unchanged.
             /// </summary>
             private static void MoveElements(BridaNia.Model.Implementation.Oml.Oml oml, BridaNia.MetaModel.CompoundKeys.CollectionIndex from, BridaNia.MetaModel.CompoundKeys.CollectionIndex to, System.Func<System.Xml.Linq.XElement, bool> filter) {
-                BridaNia.Model.Implementation.Oml.Oml.u.MoveElements(oml, from, to, filter, (element, target) => {
+                BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.MoveElements(oml, from, to, filter, (element, target) => {
                             target.Add(element);
                         }, (key) => key);
             }
@@ -412,7 +412,7 @@ namespace BridaNia.Model.Implementation.Oml {
             private static void MoveElements(BridaNia.Model.Implementation.Oml.Oml oml, BridaNia.MetaModel.CompoundKeys.CollectionIndex from, BridaNia.MetaModel.CompoundKeys.CollectionIndex to, System.Func<System.Xml.Linq.XElement, bool> filter, System.Action<System.Xml.Linq.XElement, System.Xml.Linq.XElement> move, System.Func<BridaNia.ObjectKeys.ObjectKey, BridaNia.ObjectKeys.ObjectKey> mapKey) {
                 System.Collections.Generic.List<BridaNia.RuntimeCommon.Triplet<string, string, string>> movedKeys = new System.Collections.Generic.List<BridaNia.RuntimeCommon.Triplet<string, string, string>>();
                 foreach (string fragmentKey in oml.hq.Keys) {
-                    System.Xml.Linq.XElement fragment = BridaNia.Model.Implementation.Oml.Oml.u.ok(oml, fragmentKey);
+                    System.Xml.Linq.XElement fragment = BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.ok(oml, fragmentKey);
                     bool changed = false;
                     foreach (System.Xml.Linq.XElement element in System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(System.Xml.Linq.Extensions.Elements(fragment.Descendants(from.ToString())), filter))) {
                         // One particular fragment is not altered; the model is flagged for
@@ -421,7 +421,7 @@ namespace BridaNia.Model.Implementation.Oml {
                             oml.NeedsSignatureRegeneration = true;
                             break;
                         }
-                        BridaNia.ObjectKeys.ObjectKey oldKey = BridaNia.Model.Implementation.Oml.Oml.u.GetElementKey(fragmentKey, element);
+                        BridaNia.ObjectKeys.ObjectKey oldKey = BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.GetElementKey(fragmentKey, element);
                         BridaNia.ObjectKeys.ObjectKey newKey = mapKey(oldKey);
                         // Each entry stores the tag plus the serialized compound keys before and
                         // after the move, for the reference rewrite in oa.
@@ -443,14 +443,14 @@ namespace BridaNia.Model.Implementation.Oml {
                     if ((changed == false)) {
                         continue;
                     }
-                    BridaNia.Model.Implementation.Oml.Oml.u.oj(oml, fragmentKey, fragment);
+                    BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.oj(oml, fragmentKey, fragment);
                 }
                 // Rehashing, verification and the reference rewrite run only when at least one
                 // element actually moved.
                 if ((BridaNia.RuntimeCommon.CollectionsExtensions.IsEmpty(movedKeys) == false)) {
                     oml.Header.HashAlgorithmVersion = -1;
                     oml.NeedsFullVerify = true;
-                    BridaNia.Model.Implementation.Oml.Oml.u.oa(oml, movedKeys);
+                    BridaNia.Model.Implementation.Oml.Oml.FragmentUpgrader.oa(oml, movedKeys);
                 }
             }
         }

@@ -23,7 +23,7 @@ namespace ServiceStudio.Commands
 {
     public static partial class CrudCommands
     {
-		private sealed partial class ej
+		private sealed partial class AddAttributesToFormClosure
 		{
 			/// <summary>
 			/// Drops each relevant attribute onto the form one at a time, as if the user had
@@ -41,7 +41,7 @@ namespace ServiceStudio.Commands
 		/// <summary>
 		/// Captured state for adding the scaffold's relevant attributes to a show-record widget.
 		/// </summary>
-		private sealed class ek
+		private sealed class AddAttributesToShowRecordClosure
 		{
 			public ServiceStudio.Model.WebWidgets.ShowRecord showRecord;
 
@@ -60,7 +60,7 @@ namespace ServiceStudio.Commands
 			}
 		}
 
-		private sealed partial class fb : IEnumerable<Triplet<string, Icon, Action<IObjectWithDestinationProperty, Action<IDestination>>>>, IEnumerable, IEnumerator<Triplet<string, Icon, Action<IObjectWithDestinationProperty, Action<IDestination>>>>, IDisposable, IEnumerator
+		private sealed partial class LinkToCommandsIterator : IEnumerable<Triplet<string, Icon, Action<IObjectWithDestinationProperty, Action<IDestination>>>>, IEnumerable, IEnumerator<Triplet<string, Icon, Action<IObjectWithDestinationProperty, Action<IDestination>>>>, IDisposable, IEnumerator
 		{
 			private int state;
 
@@ -105,7 +105,7 @@ namespace ServiceStudio.Commands
 			private AbstractTheme legacyTheme;
 
 			[DebuggerHidden]
-			public fb(int state)
+			public LinkToCommandsIterator(int state)
 			{
 				// A state of -2 means this object is an enumerable that has not been enumerated
 				// yet.
@@ -156,7 +156,7 @@ namespace ServiceStudio.Commands
 			[DebuggerHidden]
 			IEnumerator<Triplet<string, Icon, Action<IObjectWithDestinationProperty, Action<IDestination>>>> IEnumerable<Triplet<string, Icon, Action<IObjectWithDestinationProperty, Action<IDestination>>>>.GetEnumerator()
 			{
-				CrudCommands.fb result;
+				CrudCommands.LinkToCommandsIterator result;
 				// The object reuses itself only the first time on the thread that created it; any
 				// other call gets a new instance, so separate enumerations do not share state.
 				if (this.state == -2 && this.initialThreadId == Environment.CurrentManagedThreadId)
@@ -166,7 +166,7 @@ namespace ServiceStudio.Commands
 				}
 				else
 				{
-					result = new CrudCommands.fb(0);
+					result = new CrudCommands.LinkToCommandsIterator(0);
 				}
 				// Arguments are copied into the working fields so that every enumeration starts
 				// from the values originally passed in.

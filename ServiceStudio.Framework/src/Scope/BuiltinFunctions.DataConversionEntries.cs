@@ -1,6 +1,6 @@
 namespace ServiceStudio.Scope {
     public static partial class BuiltinFunctions {
-        private sealed partial class iy {
+        private sealed partial class DataConversionFunctionFactories {
             /// <summary>
             /// Entry for DecimalToInteger, whose help text describes two rounding rules.
             /// Client-side and server-side logic round half to even, so 134.5 gives 134 (134 is
