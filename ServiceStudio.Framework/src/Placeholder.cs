@@ -145,7 +145,7 @@ namespace ServiceStudio
                     /// </summary>
                     public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass {
                         get {
-                            return (BridaNia.Model.Implementation.SoftwareUnitClass)527;
+                            return BridaNia.Model.Implementation.SoftwareUnitClass.WebWidgets_AbstractWebBlockInstance;
                         }
                     }
 

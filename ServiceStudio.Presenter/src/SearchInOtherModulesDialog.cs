@@ -148,7 +148,7 @@ internal class SearchInOtherModulesDialog
         return publicElementsForFiltering
             .Where(publicElement => new ReferenceConsumptionValidator().CanConsumeReference(publicElement.ApplicationKey, ((IPresenter)aggregatorPresenter).TopLevelPresenter.ServerCommunicationsProvider.ServerApplicationsInfo, Runtime.Instance.DebugMode) &&
                           publicElement.ApplicationKey != activeESpace.Key &&
-                          !publicElement.Type.IsOneOf((ReferenceElementKind)4, (ReferenceElementKind)18) &&
+                          !publicElement.Type.IsOneOf(ReferenceElementKind.ReferenceHiddenEntity, ReferenceElementKind.ReferenceExtensionContent) &&
                           IsElementAllowed(activeESpace.RuntimeKind, publicElement.Type, publicElement.ApplicationType, publicElement.Key, publicElement.IsExtension))
             .OrderBy(publicElement => publicElement.Name);
     }
@@ -427,23 +427,23 @@ internal class SearchInOtherModulesDialog
     {
         var kind = ReferenceKindExtensions.ToAbstractObjectKind(elementKind, applicationType);
 
-        if (elementKind == (ReferenceElementKind)2)
+        if (elementKind == ReferenceElementKind.ReferenceClientEntity)
         {
             // This kind is decided by its runtime flags alone, with no library-scope or kind
             // check.
-            return ((RuntimeKind)2).HasFlag(currentESpaceKind);
+            return (RuntimeKind.Mobile).HasFlag(currentESpaceKind);
         }
 
         // Library-scope rules apply only when the current module's runtime kind is one of the
         // flags in this mask.
-        if (((RuntimeKind)112).HasFlag(currentESpaceKind) && ReferenceCompatibility.IsReferenceOutsideLibraryScope((SegmentationKind)6, applicationType, key, isExtension))
+        if ((RuntimeKind.AnyLibrary).HasFlag(currentESpaceKind) && ReferenceCompatibility.IsReferenceOutsideLibraryScope((SegmentationKind)6, applicationType, key, isExtension))
         {
             return false;
         }
 
         if (kind is ReferenceEntity.Kind entityKind)
         {
-            return entityKind.IsAllowedInRuntimeKind(currentESpaceKind, key, elementKind == (ReferenceElementKind)3, elementKind == (ReferenceElementKind)2, key);
+            return entityKind.IsAllowedInRuntimeKind(currentESpaceKind, key, elementKind == ReferenceElementKind.ReferenceStaticEntity, elementKind == ReferenceElementKind.ReferenceClientEntity, key);
         }
 
         // A kind that has no abstract kind mapping is left out.

@@ -1875,7 +1875,7 @@ namespace ServiceStudio.Model {
             public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass {
                 get {
                     // This value is a SoftwareUnitClass enumeration member chosen by its number.
-                    return (BridaNia.Model.Implementation.SoftwareUnitClass)613;
+                    return BridaNia.Model.Implementation.SoftwareUnitClass.TutorialWidgets_AbstractTopLevelWidget;
                 }
             }
 

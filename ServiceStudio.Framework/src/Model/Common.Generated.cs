@@ -72,7 +72,7 @@ namespace ServiceStudio.Model
                 /// The unit class is stored as a raw number cast to the enum, so it must stay in
                 /// step with the enum's declared values.
                 /// </summary>
-                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => (BridaNia.Model.Implementation.SoftwareUnitClass)731;
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => BridaNia.Model.Implementation.SoftwareUnitClass.AdvancedQuery;
                 
                 /// <summary>
                 /// Custom style is the only editable property this kind declares.

@@ -281,7 +281,7 @@ namespace ServiceStudio.Model
             /// <summary>
             /// The software unit class is given as a raw enum value.
             /// </summary>
-            public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return (BridaNia.Model.Implementation.SoftwareUnitClass)161; } }
+            public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass { get { return BridaNia.Model.Implementation.SoftwareUnitClass.CustomAction; } }
 
             /// <summary>
             /// Clients expose no runtime properties.

@@ -164,7 +164,7 @@ namespace ServiceStudio.Model {
 
 				public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass {
 					get {
-						return (BridaNia.Model.Implementation.SoftwareUnitClass)408;
+						return BridaNia.Model.Implementation.SoftwareUnitClass.Nodes_SMSScreen;
 					}
 				}
 

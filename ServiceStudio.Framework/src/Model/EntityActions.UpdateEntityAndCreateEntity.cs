@@ -400,7 +400,7 @@ namespace ServiceStudio.Model
 
                 public override SoftwareUnitClass SoftwareUnitClass
                 {
-                    get { return (SoftwareUnitClass)298; }
+                    get { return SoftwareUnitClass.EntityActions_CreateOrUpdateAllEntity; }
                 }
 
                 public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties

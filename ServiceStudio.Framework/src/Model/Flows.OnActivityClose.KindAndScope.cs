@@ -81,7 +81,7 @@ namespace ServiceStudio.Model
                 {
                     // A fixed value cast to SoftwareUnitClass; keep it in step with
                     // IsSoftwareUnit.
-                    get { return (SoftwareUnitClass)255; }
+                    get { return SoftwareUnitClass.Flows_AbstractActivityAction; }
                 }
 
                 /// <summary>

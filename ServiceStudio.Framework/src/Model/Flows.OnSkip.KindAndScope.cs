@@ -111,7 +111,7 @@ namespace ServiceStudio.Model
                     get
                     {
                         // Software unit class given as a fixed number cast to the enum.
-                        return (BridaNia.Model.Implementation.SoftwareUnitClass)263;
+                        return BridaNia.Model.Implementation.SoftwareUnitClass.Flows_Activity;
                     }
                 }
 

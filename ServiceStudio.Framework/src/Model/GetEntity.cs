@@ -55,7 +55,7 @@ namespace ServiceStudio.Model {
 
                 public override string DocName { get { return "GetEntity"; } }
 
-                public override SoftwareUnitClass SoftwareUnitClass { get { return (SoftwareUnitClass)302; } }
+                public override SoftwareUnitClass SoftwareUnitClass { get { return SoftwareUnitClass.EntityActions_DeleteEntity; } }
 
                 /// <summary>
                 /// This element type declares no editable properties and no runtime properties, so

@@ -50,7 +50,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// Fixed unit class, cast from a constant in the same way.
                 /// </summary>
-                public override SoftwareUnitClass SoftwareUnitClass => (SoftwareUnitClass)303;
+                public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.EntityActions_DeleteAllEntity;
 
                 /// <summary>
                 /// The kind declares no editable properties and no runtime properties. Both

@@ -1170,7 +1170,7 @@ namespace ServiceStudio.Model {
 			}
 			public sealed override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass {
 				get {
-					return (BridaNia.Model.Implementation.SoftwareUnitClass)193;
+					return BridaNia.Model.Implementation.SoftwareUnitClass.AttributeSort;
 				}
 			}
 			public sealed override IEnumerable<CollectionMetadata> Children {

@@ -436,16 +436,16 @@ namespace ServiceStudio.Model {
 				base.ApplyToTextResources(action);
 				// Each expression is visited only when it is set and the object kind reports
 				// translatable text for that property name.
-				if(SourceRecordList != null && ((AbstractObjectKind)this.AbstractObjectKind).HasTranslationResources(this, (TextResourceType)0, "SourceRecordList", SourceRecordList)){
+				if(SourceRecordList != null && ((AbstractObjectKind)this.AbstractObjectKind).HasTranslationResources(this, TextResourceType.Property, "SourceRecordList", SourceRecordList)){
 					SourceRecordList.ApplyToTextResources(action);
 				}
-				if(EmptyMessage != null && ((AbstractObjectKind)this.AbstractObjectKind).HasTranslationResources(this, (TextResourceType)0, "EmptyMessage", EmptyMessage)){
+				if(EmptyMessage != null && ((AbstractObjectKind)this.AbstractObjectKind).HasTranslationResources(this, TextResourceType.Property, "EmptyMessage", EmptyMessage)){
 					EmptyMessage.ApplyToTextResources(action);
 				}
-				if(LineCount != null && ((AbstractObjectKind)this.AbstractObjectKind).HasTranslationResources(this, (TextResourceType)0, "LineCount", LineCount)){
+				if(LineCount != null && ((AbstractObjectKind)this.AbstractObjectKind).HasTranslationResources(this, TextResourceType.Property, "LineCount", LineCount)){
 					LineCount.ApplyToTextResources(action);
 				}
-				if(StartIndex != null && ((AbstractObjectKind)this.AbstractObjectKind).HasTranslationResources(this, (TextResourceType)0, "StartIndex", StartIndex)){
+				if(StartIndex != null && ((AbstractObjectKind)this.AbstractObjectKind).HasTranslationResources(this, TextResourceType.Property, "StartIndex", StartIndex)){
 					StartIndex.ApplyToTextResources(action);
 				}
 			}

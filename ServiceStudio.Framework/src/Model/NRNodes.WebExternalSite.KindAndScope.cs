@@ -129,7 +129,7 @@ namespace ServiceStudio.Model {
                         // The unit class is given as a raw enum value, not a named member.
                         // Changing the number changes how the node is classified as a software
                         // unit.
-                        return (BridaNia.Model.Implementation.SoftwareUnitClass)425;
+                        return BridaNia.Model.Implementation.SoftwareUnitClass.NRNodes_Download;
                     }
                 }
                 /// <summary>

@@ -84,7 +84,7 @@ namespace ServiceStudio.Model {
 				}
 				public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass {
 					get {
-						return (BridaNia.Model.Implementation.SoftwareUnitClass)286;
+						return BridaNia.Model.Implementation.SoftwareUnitClass.AbstractActionSignature;
 					}
 				}
 				/// <summary>

@@ -147,7 +147,7 @@ namespace ServiceStudio.Model {
 				public override string DocName => "RadioButton";
 								
 				/// <inheritdoc/>
-				public override SoftwareUnitClass SoftwareUnitClass => (SoftwareUnitClass) 707;
+				public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.WebWidgets_ReferenceListBox;
 								
 				/// <inheritdoc/>
 				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {

@@ -152,7 +152,7 @@ namespace ServiceStudio.Model {
 				public override string DocName => "ShowRecord";
 								
 				/// <inheritdoc/>
-				public override SoftwareUnitClass SoftwareUnitClass => (SoftwareUnitClass) 695;
+				public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.WebWidgets_ReferenceShowRecordCell;
 								
 				/// <inheritdoc/>
 				public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties {

@@ -1251,7 +1251,7 @@ namespace ServiceStudio.Model
 
             public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass
             {
-                get { return (BridaNia.Model.Implementation.SoftwareUnitClass)145; }
+                get { return BridaNia.Model.Implementation.SoftwareUnitClass.EntityIndex; }
             }
 
             public override IEnumerable<Pair<PropertyDescriptor, PropertyMetadata>> Properties

@@ -1339,7 +1339,7 @@ namespace ServiceStudio.Model
 			// between two non-zero actions keeps the current path.
 			if (wasSet(DeployActionPropertyMetadata))
 			{
-				if (DeployAction == (BridaNia.Model.Implementation.Enumerations.DeployAction)0)
+				if (DeployAction == BridaNia.Model.Implementation.Enumerations.DeployAction.Ignore)
 				{
 					previousPath = Path;
 					Path = null;
@@ -1383,7 +1383,7 @@ namespace ServiceStudio.Model
 			// path property is read-only.
 			if (prop == PathPropertyDescriptor)
 			{
-				return DeployAction != (BridaNia.Model.Implementation.Enumerations.DeployAction)1;
+				return DeployAction != BridaNia.Model.Implementation.Enumerations.DeployAction.CopyToApplicationDir;
 			}
 			// Unless the migration feature flag is on, library modules cannot edit the deploy
 			// action.
@@ -1521,7 +1521,7 @@ namespace ServiceStudio.Model
 			// The file counts as unused only if all three hold: nothing refers to it, its deploy
 			// action is 0, and no module configuration names it. A resource with any other deploy
 			// action is never reported, even when nothing references it.
-			if (Referers.IsEmpty() && DeployAction == (BridaNia.Model.Implementation.Enumerations.DeployAction)0 && !(OwnerESpace.EspaceConfigurations?.DoesConfigurationUsesResourceWithName(Name) ?? false))
+			if (Referers.IsEmpty() && DeployAction == BridaNia.Model.Implementation.Enumerations.DeployAction.Ignore && !(OwnerESpace.EspaceConfigurations?.DoesConfigurationUsesResourceWithName(Name) ?? false))
 			{
 				addMessage(new VerifyMessage(this, VerifyMessageId.UnusedResource, this.DisplayName));
 			}

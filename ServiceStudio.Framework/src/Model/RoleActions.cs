@@ -76,7 +76,7 @@ namespace ServiceStudio.Model
                 public override BridaNia.ObjectKeys.LocalKeyValue SignatureElementIndex => (BridaNia.ObjectKeys.LocalKeyValue)292;
                 public override int HelpId => 17054;
                 public override string DocName => "CheckRole";
-                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => (BridaNia.Model.Implementation.SoftwareUnitClass)293;
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => BridaNia.Model.Implementation.SoftwareUnitClass.TimerActions_WakeTimer;
                 /// <summary>
                 /// The action has no editable properties, so the property grid and runtime property
                 /// lists stay empty.
@@ -564,7 +564,7 @@ namespace ServiceStudio.Model
                 public override BridaNia.ObjectKeys.LocalKeyValue SignatureElementIndex => (BridaNia.ObjectKeys.LocalKeyValue)293;
                 public override int HelpId => 17052;
                 public override string DocName => "GrantRole";
-                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => (BridaNia.Model.Implementation.SoftwareUnitClass)292;
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => BridaNia.Model.Implementation.SoftwareUnitClass.AbstractTimerAction;
                 public override IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> Properties => Enumerable.Empty<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>>();
 
                 public override IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties => Enumerable.Empty<BridaNia.RuntimeCommon.Triplet<string, bool, string>>();
@@ -979,7 +979,7 @@ namespace ServiceStudio.Model
                 public override BridaNia.ObjectKeys.LocalKeyValue SignatureElementIndex => (BridaNia.ObjectKeys.LocalKeyValue)294;
                 public override int HelpId => 17053;
                 public override string DocName => "RevokeRole";
-                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => (BridaNia.Model.Implementation.SoftwareUnitClass)291;
+                public override BridaNia.Model.Implementation.SoftwareUnitClass SoftwareUnitClass => BridaNia.Model.Implementation.SoftwareUnitClass.RoleActions_CheckRole;
                 public override IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> Properties => Enumerable.Empty<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>>();
 
                 public override IEnumerable<BridaNia.RuntimeCommon.Triplet<string, bool, string>> RuntimeProperties => Enumerable.Empty<BridaNia.RuntimeCommon.Triplet<string, bool, string>>();

@@ -126,7 +126,7 @@ public sealed class RoleException : AbstractException, BridaNia.Model.Logic.IExc
             {
                 // The unit class is fixed for this kind. Any change to the number must stay in
                 // step with the SoftwareUnitClass values.
-                get { return (BridaNia.Model.Implementation.SoftwareUnitClass)177; }
+                get { return BridaNia.Model.Implementation.SoftwareUnitClass.SimpleQueryRecord; }
             }
 
             public override IEnumerable<BridaNia.RuntimeCommon.Pair<PropertyDescriptor, PropertyMetadata>> Properties

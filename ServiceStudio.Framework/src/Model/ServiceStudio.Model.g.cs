@@ -628,7 +628,7 @@ namespace ServiceStudio.Model
             {
                 get
                 {
-                    return (BridaNia.Model.Implementation.SoftwareUnitClass)167;
+                    return BridaNia.Model.Implementation.SoftwareUnitClass.ESpaceSentinel;
                 }
             }
             /// <inheritdoc/>

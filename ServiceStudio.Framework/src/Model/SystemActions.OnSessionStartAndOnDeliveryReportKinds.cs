@@ -89,7 +89,7 @@ namespace ServiceStudio.Model
                     }
                 }
 
-                public override SoftwareUnitClass SoftwareUnitClass => (SoftwareUnitClass) 287;
+                public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.AbstractElementActionSignature;
 
                 public override bool DocSummary => true;
 
@@ -185,7 +185,7 @@ namespace ServiceStudio.Model
 
                 public override bool DocSummary => true;
 
-                public override SoftwareUnitClass SoftwareUnitClass => (SoftwareUnitClass) 281;
+                public override SoftwareUnitClass SoftwareUnitClass => SoftwareUnitClass.SystemActions_OnBeginWebRequest;
 
                 /// <summary>
                 /// Properties metadata for the Action "On Delivery Report"

@@ -125,7 +125,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        return (SoftwareUnitClass)285;
+                        return SoftwareUnitClass.SystemClientActions_OnApplicationResume;
                     }
                 }
 

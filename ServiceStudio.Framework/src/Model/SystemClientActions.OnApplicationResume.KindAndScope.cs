@@ -120,7 +120,7 @@ namespace ServiceStudio.Model {
                     get {
                         // Software unit class is given as a raw number cast to the enumeration and
                         // should be changed only together with the enumeration it maps into.
-                        return (BridaNia.Model.Implementation.SoftwareUnitClass)287;
+                        return BridaNia.Model.Implementation.SoftwareUnitClass.AbstractElementActionSignature;
                     }
                 }
                 /// <summary>

@@ -62,7 +62,7 @@ public static partial class WebWidgets
 				get {
 					// Cast from a raw number without a named member. Keep the value as it is,
 					// since it is passed through unchanged.
-					return (BridaNia.Model.Implementation.SoftwareUnitClass)513;
+					return BridaNia.Model.Implementation.SoftwareUnitClass.WebWidgets_ListRecords;
 				}
 			}
 			// Properties.

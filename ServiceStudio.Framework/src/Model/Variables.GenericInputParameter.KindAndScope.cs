@@ -109,7 +109,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// The software unit class is set by a fixed numeric value cast to the enum.
                 /// </summary>
-                public override SoftwareUnitClass SoftwareUnitClass { get {return ((SoftwareUnitClass)59);} }
+                public override SoftwareUnitClass SoftwareUnitClass { get {return (SoftwareUnitClass.Variables_WebReferenceGenericInputParameter);} }
 
                 /// <see cref="ServiceStudio.Model.AbstractObjectKind.Properties" />.
                 public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties

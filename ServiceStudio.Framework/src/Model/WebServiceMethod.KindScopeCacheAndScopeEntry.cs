@@ -42,7 +42,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        return (BridaNia.Model.Implementation.SoftwareUnitClass)241;
+                        return BridaNia.Model.Implementation.SoftwareUnitClass.Flows_ServiceAPIMethod;
                     }
                 }
 

@@ -102,7 +102,7 @@ namespace ServiceStudio.Model
 
 				public override string DocName { get { return "IfWidget"; } }
 
-				public override SoftwareUnitClass SoftwareUnitClass { get { return ((SoftwareUnitClass)690); } }
+				public override SoftwareUnitClass SoftwareUnitClass { get { return (SoftwareUnitClass.WebWidgets_ReferenceEditRecord); } }
 
 				/// <summary>
 				/// Only the custom style property is exposed for editing.

@@ -661,7 +661,7 @@ namespace ServiceStudio.Model
                 /// The software unit class value is fixed per kind; the header cell uses a different
                 /// value.
                 /// </summary>
-                public override SoftwareUnitClass SoftwareUnitClass { get { return (((SoftwareUnitClass)700)); } }
+                public override SoftwareUnitClass SoftwareUnitClass { get { return ((SoftwareUnitClass.WebWidgets_ReferenceTableRecordsDataCell)); } }
                 public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
                     get {
                         yield return  Pair.Create(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);
@@ -977,7 +977,7 @@ namespace ServiceStudio.Model
                         (parentKind == WebWidgets.AbstractReferenceTableRecordsRowKind<WebWidgets.ReferenceTableRecordsHeaderRow.Kind>.Instance);
                 }
                 #endregion
-                public override SoftwareUnitClass SoftwareUnitClass { get { return (((SoftwareUnitClass)701)); } }
+                public override SoftwareUnitClass SoftwareUnitClass { get { return ((SoftwareUnitClass.WebWidgets_ReferenceListRecords)); } }
                 public override IEnumerable<Pair<PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties {
                     get {
                         yield return  Pair.Create(CustomStylePropertyDescriptor, CustomStylePropertyMetadata);

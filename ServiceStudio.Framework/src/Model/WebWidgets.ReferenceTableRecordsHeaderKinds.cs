@@ -171,7 +171,7 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        return (BridaNia.Model.Implementation.SoftwareUnitClass)699;
+                        return BridaNia.Model.Implementation.SoftwareUnitClass.WebWidgets_ReferenceTableRecordsHeaderCell;
                     }
                 }
                 

@@ -293,7 +293,7 @@ namespace ServiceStudio.Model
                     get {
                                 // The unit class is a fixed cast value, the same for every header
                                 // row.
-                                return (BridaNia.Model.Implementation.SoftwareUnitClass)511;
+                                return BridaNia.Model.Implementation.SoftwareUnitClass.WebWidgets_TableRecordsHeaderCell;
                     }
                 }
                 /// <summary>

@@ -763,7 +763,7 @@ namespace ServiceStudio.Model.NewRuntime
 
             public override SoftwareUnitClass SoftwareUnitClass
             {
-                get { return (SoftwareUnitClass)451; }
+                get { return SoftwareUnitClass.WebWidgetEvents_AbstractSubmitWidgetOnClickEvent; }
             }
         }
     }
