@@ -307,7 +307,7 @@ namespace BridaNia.Model.Implementation {
 		ScreenProperties = 413,
 		ScreenExtendedPropertyValues = 414,
 		EntityExtendedPropertyValues = 415,
-		// Used by ServiceStudio.Framework (003) under these names and missing from this list; numbers
+		// Used by ServiceStudio.Framework under these names and missing from this list; numbers
 		// continue past the highest one in use and stay clear of LocalKeyValue's own values (1000 and up).
 		ACTION_FLOW_PARAMETERS = 416,
 		AbstractWebInteractiveContentNodeClientScript = 417,
@@ -387,7 +387,7 @@ namespace BridaNia.Model.Implementation {
 		WebReference_WebReferenceStructureVariables = 491,
 		Unknown = 492,
 		ReferencePlaceholder = 493,
-		// chosen: the tree holds no value for these two; 044's email-screen/web-screen conversions map one to the other.
+		// chosen: the tree holds no value for these two; ServiceStudio.BuiltInBehaviors' email-screen/web-screen conversions map one to the other.
 		XGen__0004_0068_0076_0079_0067_0061_0065_0077_0067_006D_0066_0028_006F_0076_000C_006D_0006_0000_0000_006F_0076_000D_0067_0029_0029_007A_009B_0000_0000__JustBeforeFile = 494,
 		BundleServicesAssets = 495,
 		/// <summary>

@@ -6,7 +6,7 @@ namespace BridaNia.Model.Implementation
     {
         // Captions of the tree folders and entity categories (as the object kinds and the
         // references show them), used when a module's tree is grouped by owner.
-        /// <summary>The name and caption of the new static record row in the properties pane (045).</summary>
+        /// <summary>The name and caption of the new static record row in the properties pane (ServiceStudio.Presenter).</summary>
         public const string Entity_StaticRecordDelimiter = "Name"; // chosen: the tree holds no value for this
         public const string CLIENT_ACTIONS_FOLDER_NAME = "Client Actions";
         public const string SERVER_ACTIONS_FOLDER_NAME = "Server Actions";

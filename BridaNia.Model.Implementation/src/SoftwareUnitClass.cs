@@ -843,7 +843,7 @@ namespace BridaNia.Model.Implementation {
         /// as undefined.
         /// </summary>
         NRWebWidgets_ReferenceIfBranch = 729,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         ActivityOutputParameter = 730,
         AdvancedQuery = 731,
         SyntheticAdvancedQueryInput = 732,
@@ -1168,7 +1168,7 @@ namespace BridaNia.Model.Implementation {
         saClientAction = 1051,
         version31 = 1052,
         // The classes of a custom widget block (ServiceStudio.Model.SoftwareUnitClasses, used by
-        // NRWebWidgets.CustomWidget in 003); numbers past those in use.
+        // NRWebWidgets.CustomWidget in ServiceStudio.Framework); numbers past those in use.
         COMM_BLOCK = 1053,
         WEB_COMM_BLOCK = 1054,
         WEB_LIST_BLOCK = 1055,

@@ -35,7 +35,7 @@ namespace BridaNia.Model.Plugins
         EntityLongIdentifier,
         Any,
         InputParameterReference,
-        // Used by ServiceStudio.Framework (003) (PluginExtensions, CustomWidget, CustomProperty); added at the end so that the numbers above keep their values.
+        // Used by ServiceStudio.Framework (PluginExtensions, CustomWidget, CustomProperty); added at the end so that the numbers above keep their values.
         AudioFile,
         Binded,
         Double,

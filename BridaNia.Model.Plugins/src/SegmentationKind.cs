@@ -13,7 +13,7 @@ namespace BridaNia.Model.Plugins
         MobileLibrary,
         ReactiveLibrary,
         WebResponsiveLibrary,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         Gold = 17,
         Silver = 18,
         Bronze = 19,

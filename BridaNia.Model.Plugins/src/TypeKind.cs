@@ -30,7 +30,7 @@ namespace BridaNia.Model.Plugins
         Entity = List + 1,
         User,
         Record,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         Structure = 22,
         ListRecord = 23,
         IntegerIdentifier = 24,
@@ -54,11 +54,11 @@ namespace BridaNia.Model.Plugins
         NullImage = 42,
         Image = 43,
         Timer = 44,
-        // Used by the Widgets plugin (043). // chosen: the tree holds no value for this
+        // Used by the Widgets plugin (ServiceStudio.Plugin.Widgets). // chosen: the tree holds no value for this
         Geography = 45,
         GeographyCollection = 46,
         GeographyPoint = 47,
-        // Used by the NRWidgets plugin (079). // chosen: the tree holds no value for this
+        // Used by the NRWidgets plugin (ServiceStudio.Plugin.NRWidgets). // chosen: the tree holds no value for this
         Dictionary = 48,
     }
 }

@@ -6,7 +6,7 @@ namespace BridaNia.ModelPlugins
         /// Kinds of design-time property definition, returned by AbstractProperty.UnderlyingType.
         /// </summary>
         Boolean, Integer, String, Style, Enum, Variable, SourceRecord, SourceRecordList, ObjectReference, Expression, WidgetReference, TypeReference, BuiltInProperty,
-        // The kinds that the 080 compiler API property descriptors report (Descriptors/Properties/Property.cs).
+        // The kinds that the BridaNia.CompilerAPI property descriptors report (Descriptors/Properties/Property.cs).
         Text, Record, RecordList, ModelReference
     }
     public enum TypeKind

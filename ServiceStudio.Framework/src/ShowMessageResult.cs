@@ -22,8 +22,8 @@ namespace ServiceStudio
         Custom1,
         Custom2,
         Custom3,
-        // chosen: the tree holds no value for these; the answers of 044's resource-adding prompts (ResourceCommands)
-        // and of 045's MessagesProvider.
+        // chosen: the tree holds no value for these; the answers of ServiceStudio.BuiltInBehaviors' resource-adding prompts (ResourceCommands)
+        // and of ServiceStudio.Presenter's MessagesProvider.
         YesToAll,
         NoToAll,
         AddAsLocalizedImage,
@@ -37,8 +37,8 @@ namespace ServiceStudio
         Precond,
         PublishQuery,
         ReportProblemToBridaNia,
-        // The answers of a binary question (MessageDefinition.ButtonType.Positive/Negative): 045 MessagesProvider parses
-        // the pressed button's name into this enum. 048 MessageBoxMcpConnectionPrompt reads the positive one.
+        // The answers of a binary question (MessageDefinition.ButtonType.Positive/Negative): ServiceStudio.Presenter's MessagesProvider parses
+        // the pressed button's name into this enum. ServiceStudio.Mcp's MessageBoxMcpConnectionPrompt reads the positive one.
         Positive,
         Negative,
         BinaryPositiveResult = Positive

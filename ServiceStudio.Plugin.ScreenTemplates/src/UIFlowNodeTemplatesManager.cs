@@ -67,7 +67,7 @@ namespace ServiceStudio.Plugin.ScreenTemplates
             // its templates.
             foreach (var bundleGroup in templates.GroupBy(template => template.Parent.Key))
             {
-                // The bundle is the template module that 047 keeps per bundle key (loaded into
+                // The bundle is the template module that ServiceStudio.Plugins.Templates.Common keeps per bundle key (loaded into
                 // memory, read from the local cache or downloaded from the server).
                 var bundleModule = GetBundleModule(bundleGroup.Key, workspace);
                 foreach (var template in bundleGroup)

@@ -1,4 +1,4 @@
-// Global usings for 061 alone: ESpaceConverter and the widget converters use the base System types without usings of their own.
+// Global usings for ServiceStudio.Plugin.TraditionalToReactive alone: ESpaceConverter and the widget converters use the base System types without usings of their own.
 global using System;
 global using System.Collections.Generic;
 global using System.Linq;

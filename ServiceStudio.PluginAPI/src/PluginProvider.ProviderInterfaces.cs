@@ -16,7 +16,7 @@ namespace ServiceStudio.PluginAPI
         Error,
         // chosen: the tree holds no value for this
         Information,
-        // Used by the SOAP plugin (011) for a confirmation. // chosen: the tree holds no value for this
+        // Used by the SOAP plugin (ServiceStudio.Plugin.SOAP) for a confirmation. // chosen: the tree holds no value for this
         Question
     }
 

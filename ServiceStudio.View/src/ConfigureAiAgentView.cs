@@ -1,6 +1,6 @@
 namespace ServiceStudio.View
 {
-    // Events of the "MCP Server" dialog (048 ConfigureAiAgentProvider); the page raises them through the 028 module.
+    // Events of the "MCP Server" dialog (ServiceStudio.Mcp's ConfigureAiAgentProvider); the page raises them through the ServiceStudio.WebViewImplementation module.
 
     /// <summary>Raised when the user copies the server URL; carries the URL as the page shows it.</summary>
     public delegate void ConfigureAiAgentViewCopyUrlClickedEventHandler(string url);

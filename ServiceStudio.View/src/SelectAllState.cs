@@ -11,7 +11,7 @@ namespace ServiceStudio.View
         None,
         Local,
         Foreign,
-        // The select-all check box of the merge double view (045 MergeDoublePresenter); next free values.
+        // The select-all check box of the merge double view (ServiceStudio.Presenter MergeDoublePresenter); next free values.
         Checked,
         Partial,
         Unchecked

@@ -1,5 +1,5 @@
-// Stand-in for the outside AI prediction services of the smart-assistant plugins (042 next node,
-// 063 property values, 070 natural language to aggregate). It is no model: it answers
+// Stand-in for the outside AI prediction services of the smart-assistant plugins (ServiceStudio.Plugin.FlowsSmartAssistant next node,
+// ServiceStudio.Plugin.PropertiesSmartAssistant property values, ServiceStudio.Plugin.DataManipulationSmartAssistant natural language to aggregate). It is no model: it answers
 // v1/liveness and v1/status with 200, and v1/predict by reading the flow or data model that the
 // plugin sends and deriving its answer from it with plain rules. Run:
 //   dotnet run --project stubs/AIServices -- 5071
@@ -111,7 +111,7 @@ public sealed class AIServicesHost : IDisposable
         return flow["variables"]!.AsArray().Where(v => !assigned.Contains((string?)v!["key"]))!;
     }
 
-    // 063: the variables left to assign, each with a literal of its type as the value.
+    // ServiceStudio.Plugin.PropertiesSmartAssistant: the variables left to assign, each with a literal of its type as the value.
     private static JsonNode PropertyValues(JsonObject request)
     {
         var predictions = new JsonArray();
@@ -139,7 +139,7 @@ public sealed class AIServicesHost : IDisposable
         return new JsonObject { ["modelVersion"] = "stand-in", ["predictions"] = predictions };
     }
 
-    // 042: an Assign while some variable of the flow is still unassigned, then the end of the flow.
+    // ServiceStudio.Plugin.FlowsSmartAssistant: an Assign while some variable of the flow is still unassigned, then the end of the flow.
     private static JsonNode NextNode(JsonObject request)
     {
         var unassigned = UnassignedVariables(request["flow_data"]!.AsObject()).ToArray();
@@ -159,7 +159,7 @@ public sealed class AIServicesHost : IDisposable
         return new JsonObject { ["modelVersion"] = "stand-in", ["suggestions"] = suggestions };
     }
 
-    // 070: a single-source aggregate over each entity that the question names (singular or plural).
+    // ServiceStudio.Plugin.DataManipulationSmartAssistant: a single-source aggregate over each entity that the question names (singular or plural).
     private static JsonNode Aggregate(JsonObject request)
     {
         string question = ((string?)request["question"] ?? "").ToLowerInvariant();

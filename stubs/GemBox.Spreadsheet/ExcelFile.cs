@@ -1,4 +1,4 @@
-// Stand-in for GemBox.Spreadsheet (commercial, not served): the workbook model that 007 calls
+// Stand-in for GemBox.Spreadsheet (commercial, not served): the workbook model that BridaNia.Spreadsheet calls
 // (ExcelFile, worksheets, cells, styles, columns). Cells live in memory; Load and Save hand the
 // file work on to NPOI, as .xls (HSSF) or .xlsx (XSSF) as the options ask.
 using System;

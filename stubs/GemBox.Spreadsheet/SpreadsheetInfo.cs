@@ -1,4 +1,4 @@
-// Stand-in for GemBox.Spreadsheet (commercial, not served): the licence entry point that 007 calls.
+// Stand-in for GemBox.Spreadsheet (commercial, not served): the licence entry point that BridaNia.Spreadsheet calls.
 // A workbook can only be created or loaded after SetLicense has been given a key; the stand-in
 // cannot check a real key, so it takes any non-empty one and refuses the rest.
 using System;

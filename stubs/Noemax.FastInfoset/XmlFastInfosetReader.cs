@@ -1,6 +1,6 @@
 // Stand-in for Noemax.FastInfoset's XmlFastInfosetReader (not served): decodes the binary encoding
 // of BinaryXmlFormat and reads the decoded document as any XmlReader does, with the caller's
-// settings. Only the members that 059 calls.
+// settings. Only the members that BridaNia.Model.Implementation calls.
 using System.IO;
 using System.Xml;
 

@@ -1,6 +1,6 @@
 // Stand-in for Noemax.FastInfoset's XmlFastInfosetWriter (not served): an XmlWriter whose output is
 // the binary encoding of BinaryXmlFormat. The written nodes are gathered in a document and encoded
-// into the stream when the writer is closed. Only the members that 059 calls.
+// into the stream when the writer is closed. Only the members that BridaNia.Model.Implementation calls.
 using System;
 using System.IO;
 using System.Xml;

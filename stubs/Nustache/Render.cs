@@ -1,4 +1,4 @@
-// Stand-in for the Nustache.Core library (not served as a package): the one call 045's StyleSheetGenerator makes,
+// Stand-in for the Nustache.Core library (not served as a package): the one call ServiceStudio.Presenter's StyleSheetGenerator makes,
 // handed on to the served Mustache renderer Stubble.Core.
 using Stubble.Core.Builders;
 

@@ -1,4 +1,4 @@
-// Stand-in for the OML sidecar of the MCP server (048 ServiceStudio.Mcp ProcessWrapper): the real host program loads the
+// Stand-in for the OML sidecar of the MCP server (ServiceStudio.Mcp ProcessWrapper): the real host program loads the
 // module snapshot and answers the tools' verbs; it is not in the tree and is not rebuilt here. This stand-in speaks the
 // same protocol (one JSON request {"op","args","enableCodeExec"} on standard input, one JSON reply on standard output,
 // exit code 0) and answers every verb with the recoverable failure shape, naming the verb and the snapshot it was given,

@@ -1,4 +1,4 @@
-// Stand-in for the platform server that the IDE and its server clients (008, 062) talk to, bound to
+// Stand-in for the platform server that the IDE and its server clients (BridaNia.Communication.Identity, BridaNia.Communication) talk to, bound to
 // 127.0.0.1. It serves:
 //   - ServiceCenter/ServiceStudio.asmx (SOAP 1.1, document/literal, namespace http://www.bridania.com):
 //     the discovery GET, GetPropertiesForHandshake, Handshake, GetProperties, GetInstallationKind,

@@ -1,5 +1,5 @@
 // Stand-in for the SAP .NET connector (namespace SAP.Middleware.Connector), which no package registry serves.
-// It holds only the members that 084's SAP runtime context calls. There is no SAP system here to talk RFC to:
+// It holds only the members that BridaNia.SAP's SAP runtime context calls. There is no SAP system here to talk RFC to:
 // a destination keeps its connection parameters, ending its stateful context releases nothing, and invoking a
 // function on it fails with a clear error instead of reaching a server.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for the telemetry service (not the real one): a small local server for what the
-// telemetry client of 054 calls, so that its tools run on this machine.
+// telemetry client of BridaNia.Telemetry calls, so that its tools run on this machine.
 //   POST /telemetry/v2             a JSON array of events   -> "OK"
 //   POST /telemetry/v2/fileupload  {"eventId","filename"}   -> {"url","downloadUrl"}
 //   PUT  /telemetry/v2/files/{id}  the bytes of that file   -> 200

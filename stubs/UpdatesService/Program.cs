@@ -1,5 +1,5 @@
 // Stand-in for the updates service (not the real one): a small local server for what the updater
-// SoldaVik (025) calls, so that it runs on this machine.
+// SoldaVik calls, so that it runs on this machine.
 //   GET /<base>/<version>/<name>?component=&luv=&version=&releaseline=&platform=
 //       -> {"version","link","forceUpdate","installerHash"} for the newest installer of that
 //          component, release line and platform; 404 when there is none

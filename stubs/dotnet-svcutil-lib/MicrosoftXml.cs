@@ -1,5 +1,5 @@
-// Stand-in for the Microsoft.Xml fork of dotnet-svcutil-lib (not served): the members 039 calls.
-// The fork's DOM types are thin subclasses of System.Xml's, so both sides of 039's conversions work.
+// Stand-in for the Microsoft.Xml fork of dotnet-svcutil-lib (not served): the members BridaNia.SOAP.Introspection calls.
+// The fork's DOM types are thin subclasses of System.Xml's, so both sides of BridaNia.SOAP.Introspection's conversions work.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,5 +1,5 @@
 // Stand-in for the System.ServiceModel fork of dotnet-svcutil-lib (not served): the service contract
-// code generator that 039 calls. It writes the contract as a plain CodeDom interface, one method per
+// code generator that BridaNia.SOAP.Introspection calls. It writes the contract as a plain CodeDom interface, one method per
 // operation; XML Schema built-in types become their CLR types, every other type System.Object.
 using System;
 using System.CodeDom;

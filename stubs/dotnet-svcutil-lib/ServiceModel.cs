@@ -1,5 +1,5 @@
 // Stand-in for the System.ServiceModel fork of dotnet-svcutil-lib (not served): the description
-// classes, the mex metadata set and the WSDL importer, with only the members that 039 calls.
+// classes, the mex metadata set and the WSDL importer, with only the members that BridaNia.SOAP.Introspection calls.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,5 +1,5 @@
 // Stand-in for the System.Web.Services.Description fork of dotnet-svcutil-lib (not served): the WSDL 1.1
-// object model members that 039 calls, read from the document's XML with System.Xml.Linq.
+// object model members that BridaNia.SOAP.Introspection calls, read from the document's XML with System.Xml.Linq.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

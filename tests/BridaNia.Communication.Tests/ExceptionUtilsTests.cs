@@ -4,7 +4,7 @@ using BridaNia.Communication.RESTServices;
 
 namespace BridaNia.Communication.Tests;
 
-/// <summary>062's mapping of a failed REST response to the exception the clients throw.</summary>
+/// <summary>BridaNia.Communication's mapping of a failed REST response to the exception the clients throw.</summary>
 public class ExceptionUtilsTests
 {
     [Fact]

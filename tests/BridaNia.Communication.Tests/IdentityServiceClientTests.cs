@@ -4,7 +4,7 @@ using BridaNia.Communication.Identity.Identity.IdentityService;
 
 namespace BridaNia.Communication.Tests;
 
-/// <summary>008's OpenID client renewing a session at the stand-in's token endpoint.</summary>
+/// <summary>BridaNia.Communication.Identity's OpenID client renewing a session at the stand-in's token endpoint.</summary>
 public class IdentityServiceClientTests : IClassFixture<PlatformServerFixture>
 {
     private readonly PlatformServerFixture server;

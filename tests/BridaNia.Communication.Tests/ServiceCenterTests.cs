@@ -3,7 +3,7 @@ using BridaNia.Communication.Identity.Exceptions;
 
 namespace BridaNia.Communication.Tests;
 
-/// <summary>062's ServiceCenter client (IServiceCenter, as WebServicesFactory makes it for the login) against the platform stand-in.</summary>
+/// <summary>BridaNia.Communication's ServiceCenter client (IServiceCenter, as WebServicesFactory makes it for the login) against the platform stand-in.</summary>
 public class ServiceCenterTests : IClassFixture<PlatformServerFixture>
 {
     private readonly PlatformServerFixture server;

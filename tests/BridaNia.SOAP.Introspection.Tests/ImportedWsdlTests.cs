@@ -6,7 +6,7 @@ namespace BridaNia.SOAP.Introspection.Tests;
 
 /// <summary>
 /// Introspects Data/Directory.wsdl (two operations, a complex type in the schema it imports, SOAP 1.1,
-/// SOAP 1.2 and HTTP GET bindings) the ways 003's web references and 011's SOAP plugin do.
+/// SOAP 1.2 and HTTP GET bindings) the ways ServiceStudio.Framework's web references and ServiceStudio.Plugin.SOAP's SOAP plugin do.
 /// </summary>
 public class ImportedWsdlTests
 {

@@ -58,7 +58,7 @@ public sealed class SolutionsServiceFixture : IDisposable
         return path;
     }
 
-    /// <summary>Runs OSPTool.exe (022) or OSPToolCom.exe (052) under mono; returns exit code and output.</summary>
+    /// <summary>Runs OSPTool.exe or OSPToolCom.exe under mono; returns exit code and output.</summary>
     public (int ExitCode, string Output) Run(string exe, params string[] args)
     {
         var startInfo = new ProcessStartInfo("mono") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };

@@ -8,7 +8,7 @@ public class ProcessAnalyserTests
 {
     private static string Exe(string name) => Path.Combine(AppContext.BaseDirectory, name + (OperatingSystem.IsWindows() ? ".exe" : ""));
 
-    // Started as 049/050 start it: the executable beside the assembly, stdout read to the end, then WaitForExit.
+    // Started as ServiceStudio.ProcessWatcher and ServiceStudio.WebViewImplementation.Framework start it: the executable beside the assembly, stdout read to the end, then WaitForExit.
     private static (int ExitCode, string Output) RunAnalyser(string arguments)
     {
         using var p = Process.Start(new ProcessStartInfo

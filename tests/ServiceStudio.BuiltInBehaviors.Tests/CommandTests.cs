@@ -10,9 +10,9 @@ using ServiceStudio.Undo;
 namespace ServiceStudio.BuiltInBehaviors.Tests;
 
 /// <summary>
-/// The built-in commands of 044 as the module tree's context menu runs them: 003's Runtime loads 044 by name and
+/// The built-in commands of ServiceStudio.BuiltInBehaviors as the module tree's context menu runs them: ServiceStudio.Framework's Runtime loads ServiceStudio.BuiltInBehaviors by name and
 /// registers its commands, the menu lists those that apply to the target and are enabled, and the chosen item runs the
-/// command through 003's command pipeline, in the presenter context of an editor of a module made through the model API.
+/// command through ServiceStudio.Framework's command pipeline, in the presenter context of an editor of a module made through the model API.
 /// </summary>
 public class CommandTests
 {
@@ -132,7 +132,7 @@ public class CommandTests
         Assert.Equal("Id", copy.Identifier.Name);
     }
 
-    [Fact(Skip = "The undo manager records a module's changes only when the module tracks them, which ESpace.Load turns on for a module opened from its file (003 Espace.LoadAndSave.cs); a module made in memory doesn't, and loading a module file stops at the hidden string table of BridaNia.Model.Implementation (OmlAttrParser.GetBoolean -> cr.ahy -> ObfuscatedStrings.StringTable), whose resource is not in the tree")]
+    [Fact(Skip = "The undo manager records a module's changes only when the module tracks them, which ESpace.Load turns on for a module opened from its file (ServiceStudio.Framework's Espace.LoadAndSave.cs); a module made in memory doesn't, and loading a module file stops at the hidden string table of BridaNia.Model.Implementation (OmlAttrParser.GetBoolean -> cr.ahy -> ObfuscatedStrings.StringTable), whose resource is not in the tree")]
     public void UndoBringsBackWhatACommandChanged()
     {
         var (eSpace, editor) = NewModule("Undone");

@@ -13,8 +13,8 @@ using ServiceStudio.Telemetry.Data;
 namespace ServiceStudio.BuiltInBehaviors.Tests;
 
 /// <summary>
-/// The test's editor of one module: it stands where the IDE's module tab (045 AggregatorPresenter) stands, which can't
-/// be built here (its panes read 045's hidden string table). Commands run in its presenter context and the undo
+/// The test's editor of one module: it stands where the IDE's module tab (ServiceStudio.Presenter AggregatorPresenter) stands, which can't
+/// be built here (its panes read ServiceStudio.Presenter's hidden string table). Commands run in its presenter context and the undo
 /// manager finds the module's edits through its OpenedESpaces. It has no panes or views, shows every kind of element
 /// (as the module tree does) and its server connection has not logged in.
 /// </summary>

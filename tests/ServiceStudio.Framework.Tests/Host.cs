@@ -8,9 +8,9 @@ using ServiceStudio.Telemetry.Data;
 namespace ServiceStudio.Framework.Tests;
 
 /// <summary>
-/// Starts 003 headless: the host registers its loggers, then builds the one Runtime.Instance of the process
-/// on 003's Runtime.DummyImplementation (the runtime for running without the IDE) and initializes the model
-/// services. (ModelAPIRuntimeImplementation.Init can't run yet: 041's Settings needs its hidden string table.)
+/// Starts ServiceStudio.Framework headless: the host registers its loggers, then builds the one Runtime.Instance of the process
+/// on ServiceStudio.Framework's Runtime.DummyImplementation (the runtime for running without the IDE) and initializes the model
+/// services. (ModelAPIRuntimeImplementation.Init can't run yet: ServiceStudio.UserSettings's Settings needs its hidden string table.)
 /// </summary>
 internal static class Host
 {

@@ -10,7 +10,7 @@ using ServiceStudio.Verify;
 namespace ServiceStudio.Framework.Tests;
 
 /// <summary>
-/// The jobs of the module model (003) as a headless user drives them: a module created through the model
+/// The jobs of the module model (ServiceStudio.Framework) as a headless user drives them: a module created through the model
 /// API's IESpaceServices, its elements added, saved to the module file format and loaded back, verified,
 /// merged, cloned and moved.
 /// </summary>

@@ -14,10 +14,10 @@ namespace ServiceStudio.Mcp.Tests;
 
 /// <summary>
 /// The MCP tools on modules made in memory on the headless runtime. The IDE's open modules come to the tools through
-/// ServiceStudioModelSource over an open-module map; McpServerHost builds that map with OpenModuleResolver from 045's
-/// RuntimeImplementation aggregators, which can't be had here (its static constructor reads 045's hidden string
+/// ServiceStudioModelSource over an open-module map; McpServerHost builds that map with OpenModuleResolver from ServiceStudio.Presenter's
+/// RuntimeImplementation aggregators, which can't be had here (its static constructor reads ServiceStudio.Presenter's hidden string
 /// table), so the map is given as McpServerHost.Initialize(IModelSource) takes it. Tool calls that reach the sidecar
-/// stop at ToolBase.ProcessTimeout (041 Settings, hidden string table).
+/// stop at ToolBase.ProcessTimeout (ServiceStudio.UserSettings Settings, hidden string table).
 /// </summary>
 public class ToolRulesTests
 {
@@ -233,7 +233,7 @@ public class ToolRulesTests
         Assert.Equal("INVALID_ARGUMENT", await Refusal("eSpace => eSpace.Name"));
     }
 
-    [Fact(Skip = "ToolBase.ProcessTimeout reads 041 Settings.Instance, whose hidden string table has no resource in the tree: a tool's call to the OML sidecar stops there")]
+    [Fact(Skip = "ToolBase.ProcessTimeout reads ServiceStudio.UserSettings' Settings.Instance, whose hidden string table has no resource in the tree: a tool's call to the OML sidecar stops there")]
     public async Task RunQueryAnswersFromTheSidecarOnTheOpenModulesSnapshot()
     {
         ESpace module = NewModule("Queried");

@@ -13,7 +13,7 @@ namespace ServiceStudio.Plugin.DataManipulationSmartAssistant.Tests;
 
 /// <summary>
 /// The rules the natural-language provider applies to a sentence and to the service's answer, asked as the IDE's
-/// aggregate editor asks (045 DataSetSmartAssistantPresenter): the sentence typed in an empty aggregate of a
+/// aggregate editor asks (ServiceStudio.Presenter DataSetSmartAssistantPresenter): the sentence typed in an empty aggregate of a
 /// module with the entities Order and Customer.
 /// </summary>
 public class NL2AggregateRulesTests : IDisposable

@@ -21,7 +21,7 @@ public class NextNodeSuggestionsTests
         var action = eSpace.CreateServerAction("Checkout");
         action.CreateLocalVariable("IsPaid").DataType = ((ESpace)eSpace).GetBooleanType();
         var flow = (AbstractFlow)action;
-        flow.CreateStandardNodes(); // the model API hands back an empty flow; the IDE adds Start and End when it creates an action (044 ModelAPI)
+        flow.CreateStandardNodes(); // the model API hands back an empty flow; the IDE adds Start and End when it creates an action (ServiceStudio.BuiltInBehaviors ModelAPI)
         var start = flow.Nodes.OfType<Nodes.Start>().Single();
 
         var provider = PluginProvider.GetActionSuggestionsProvider<Tuple<AbstractNode, AbstractLink>, AbstractNode>();

@@ -13,7 +13,7 @@ using ServiceStudio.PluginAPI.Model.UI;
 namespace ServiceStudio.Plugin.NRWidgets.Tests;
 
 /// <summary>
-/// The NRWidgets plugin's jobs as the IDE runs them: the toolbox (044 ToolsProvider) of a screen of a Reactive module
+/// The NRWidgets plugin's jobs as the IDE runs them: the toolbox (ServiceStudio.BuiltInBehaviors ToolsProvider) of a screen of a Reactive module
 /// offers the plugin's widgets and of a Traditional Web screen none, dropping each entry creates its widget on the screen,
 /// and the table's column commands run as the host's command provider picks them (PluginProvider.Commands whose target is
 /// the widget's descriptor). Save and load can't be tested: loading a module file reads the hidden string table of

@@ -54,7 +54,7 @@ internal static class PluginHost
             Register<IResourcesProvider>(new Resources(resources));
             Register<IFeaturesProvider>(new Features());
             Register<ISettingsProvider>(new Settings());
-            // As the IDE's start does (045 RuntimeImplementation): the task runner the engines ping on, and a
+            // As the IDE's start does (ServiceStudio.Presenter RuntimeImplementation): the task runner the engines ping on, and a
             // subscriber for the plugins' telemetry events (Telemetry.Event raises EventAdded unchecked).
             TaskRunnerProvider.SetInstance(() => new TaskRunnerImplementation());
             var eventAdded = typeof(ServiceStudio.PluginAPI.Telemetry.Telemetry).GetEvent("EventAdded", BindingFlags.Static | BindingFlags.NonPublic)!;

@@ -14,7 +14,7 @@ namespace ServiceStudio.Plugin.PropertiesSmartAssistant.Tests;
 
 /// <summary>
 /// The rules the property provider applies to the service's answer, its caching and the service's state, asked as
-/// the IDE's property editor asks (045 SmartPropertiesSuggestionProvider): the Assign, a descriptor of its
+/// the IDE's property editor asks (ServiceStudio.Presenter SmartPropertiesSuggestionProvider): the Assign, a descriptor of its
 /// variable or of an assignment's value (a wrapper of the assignment, as the editor's row descriptors are) and
 /// the editing pass's id. A provider made here stands for the plugin as the IDE loads it at start; the plugin's
 /// own provider is registered back after each test.

@@ -27,7 +27,7 @@ public class PropertySuggestionsTests
         var paid = action.CreateLocalVariable("IsPaid");
         paid.DataType = ((ESpace)eSpace).GetBooleanType();
         var flow = (AbstractFlow)action;
-        flow.CreateStandardNodes(); // the model API hands back an empty flow; the IDE adds Start and End when it creates an action (044 ModelAPI)
+        flow.CreateStandardNodes(); // the model API hands back an empty flow; the IDE adds Start and End when it creates an action (ServiceStudio.BuiltInBehaviors ModelAPI)
         var start = (IStartNode)flow.Nodes.OfType<Nodes.Start>().Single();
         var end = start.Target;
         var assign = action.CreateNode<IAssignNode>();

@@ -34,7 +34,7 @@ public class TemplateGalleryTests
     [Fact]
     public void TraditionalAndReactiveWebModulesShowTheBlankWebScreenOthersTheDefaultPreview()
     {
-        // A module's kind as 003's IESpace.Kind hands it on: 001's ESpaceType by number.
+        // A module's kind as ServiceStudio.Framework's IESpace.Kind hands it on: BridaNia.MetaModel's ESpaceType by number.
         string PreviewOfEmptyScreen(BridaNia.MetaModel.Enumerations.SegmentationKind moduleKind) =>
             ScreenTemplatesHelper.DefaultScreens((SegmentationKind)moduleKind).FilterAndConvertScreens(previewImageGeneration: 1).Single().PreviewURL;
 

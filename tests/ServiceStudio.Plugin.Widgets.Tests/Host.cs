@@ -9,7 +9,7 @@ using ServiceStudio.Telemetry.Data;
 namespace ServiceStudio.Plugin.Tests;
 
 /// <summary>
-/// Starts 003 headless, the way tests/ServiceStudio.Framework.Tests does, with the plugins under test handed to the
+/// Starts ServiceStudio.Framework headless, the way tests/ServiceStudio.Framework.Tests does, with the plugins under test handed to the
 /// runtime through PluginProvider's plugin loaders (shared by the plugin test projects): the runtime's constructor loads it with the plugins of
 /// Plugins/ServiceStudio and discovers its types, as the IDE does.
 /// </summary>

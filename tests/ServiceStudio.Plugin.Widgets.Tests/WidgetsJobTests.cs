@@ -10,7 +10,7 @@ using ServiceStudio.PluginAPI.Model.UI;
 namespace ServiceStudio.Plugin.Widgets.Tests;
 
 /// <summary>
-/// The Widgets plugin's jobs as the IDE runs them: the toolbox (044 ToolsProvider) of a web screen of a Traditional Web
+/// The Widgets plugin's jobs as the IDE runs them: the toolbox (ServiceStudio.BuiltInBehaviors ToolsProvider) of a web screen of a Traditional Web
 /// module offers the plugin's widgets and of a reactive block none, dropping an entry creates its widget on the screen,
 /// and the editable table's column commands run as the host's command provider picks them (PluginProvider.Commands
 /// whose target is the widget's descriptor). Save and load can't be tested: loading a module file reads the hidden

@@ -8,7 +8,7 @@ using ServiceStudio.PluginAPI.Descriptors;
 namespace ServiceStudio.PluginAPI.Tests;
 
 /// <summary>
-/// Plugin loading as the host does it (003 Runtime: PluginProvider.LoadAssemblies with the default
+/// Plugin loading as the host does it (ServiceStudio.Framework Runtime: PluginProvider.LoadAssemblies with the default
 /// load context, then TypeLoader running the static constructors of the IDiscoverable types), on
 /// the sample plugin that the build puts in Plugins/ServiceStudio beside ServiceStudio.PluginAPI.dll.
 /// </summary>
@@ -19,7 +19,7 @@ public class PluginLoadingTests
     private static Assembly[] LoadPlugins(List<Exception> errors) =>
         PluginProvider.LoadAssemblies(name => AssemblyLoadContext.Default.LoadFromAssemblyName(name), errors.Add);
 
-    // What 003's TypeLoader.DiscoverTypesInAssembly(asm, PluginProvider.DiscoverableType) does.
+    // What ServiceStudio.Framework's TypeLoader.DiscoverTypesInAssembly(asm, PluginProvider.DiscoverableType) does.
     private static void Discover(Assembly assembly)
     {
         foreach (var type in assembly.GetTypes().Where(t => PluginProvider.DiscoverableType.IsAssignableFrom(t)))

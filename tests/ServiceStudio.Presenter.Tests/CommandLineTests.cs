@@ -5,8 +5,8 @@ using ServiceStudio.Presenter.Commands;
 namespace ServiceStudio.Presenter.Tests;
 
 /// <summary>
-/// The command line as Program.Main reads it: 027's CommandLineArgumentsProcessor normalises the arguments and
-/// decides on the splash, then 045's CommandLineProcessor finds the handler of the switch and checks its argument
+/// The command line as Program.Main reads it: ServiceStudio's CommandLineArgumentsProcessor normalises the arguments and
+/// decides on the splash, then ServiceStudio.Presenter's CommandLineProcessor finds the handler of the switch and checks its argument
 /// count (the same lookup RunCommandLine dispatches with).
 /// </summary>
 public class CommandLineTests

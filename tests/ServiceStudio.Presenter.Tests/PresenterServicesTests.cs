@@ -6,7 +6,7 @@ using ServiceStudio.View;
 namespace ServiceStudio.Presenter.Tests;
 
 /// <summary>
-/// Small services of 045's presenters that the program reaches through 027: the name clash service that names
+/// Small services of ServiceStudio.Presenter's presenters that the program reaches through ServiceStudio: the name clash service that names
 /// installed applications, and the tolerant JSON reader behind structure-from-JSON.
 /// </summary>
 public class PresenterServicesTests

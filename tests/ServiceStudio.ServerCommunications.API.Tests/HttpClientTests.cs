@@ -8,7 +8,7 @@ using ServiceStudio.ServerCommunications.API;
 
 namespace ServiceStudio.ServerCommunications.API.Tests;
 
-/// <summary>016's HttpClient, made as 060's RestFactory makes it (an HttpClientInvoker without proxy), against the platform stand-in.</summary>
+/// <summary>ServiceStudio.ServerCommunications.API's HttpClient, made as ServiceStudio.ServerCommunications's RestFactory makes it (an HttpClientInvoker without proxy), against the platform stand-in.</summary>
 public class HttpClientTests : IClassFixture<PlatformServerFixture>
 {
     private readonly PlatformServerFixture server;

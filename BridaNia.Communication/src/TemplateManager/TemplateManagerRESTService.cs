@@ -12,7 +12,7 @@ namespace BridaNia.Communication.TemplateManager
     public static class TemplateManagerRESTService
     {
         // chosen: the tree holds no value for this (the base path of the sibling Template Manager calls
-        // in 068's TemplatesService, with the SOAP operation names)
+        // in ServiceStudio.ServerCommunications.ServiceCenter's TemplatesService, with the SOAP operation names)
         private const string ServiceBaseUrl = "/TemplateManager/rest/TemplateServices/";
         private const string ListTemplatesEndpoint = ServiceBaseUrl + "Apps_ListTemplates";
         private const string GetESpaceForTemplateEndpoint = ServiceBaseUrl + "Apps_GetESpaceForTemplate";

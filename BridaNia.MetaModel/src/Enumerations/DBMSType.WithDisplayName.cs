@@ -15,7 +15,7 @@ namespace BridaNia.MetaModel.Enumerations
         MySQL = 1,
         Oracle = 2,
         SqlServer = 3,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         Undefined = 4,
         None = 5,
         BridaNia = 6

@@ -22,7 +22,7 @@ namespace BridaNia.MetaModel.Enumerations
         LocalArtifacts = 1UL << 3,
         ServerCode = 1UL << 4,
         StaticResources = 1UL << 5,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use (free bits).
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use (free bits).
         Edit = 1L << 0,
         // chosen: the tree holds no value for this
         Deploy = 1 << 6,

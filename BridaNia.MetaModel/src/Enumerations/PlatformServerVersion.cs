@@ -8,7 +8,7 @@ namespace BridaNia.MetaModel.Enumerations
         V11,
         V12,
         All,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         O12 = 3,
         PlatformServerTechPreview2 = 4,
         PlatformServerTechPreview1 = 5,

@@ -123,7 +123,7 @@ namespace BridaNia.MetaModel.Enumerations
         UniqueIdentifier,
         UserProviderESpaceName,
         Widget,
-        // Used by ServiceStudio.Framework (003); added at the end so that the numbers above keep their values.
+        // Used by ServiceStudio.Framework; added at the end so that the numbers above keep their values.
         AbstractEntityAttribute,
         AbstractExpression,
         AbstractInputEffectiveWidthProperty,
@@ -440,11 +440,11 @@ namespace BridaNia.MetaModel.Enumerations
         ExecutedSQL,
         AjaxRefreshTarget,
         Internal,
-        // Used by ServiceStudio.Framework (003) and missing here; appended after the members in use.
+        // Used by ServiceStudio.Framework and missing here; appended after the members in use.
         Format,
-        // Used by ServiceStudio.BuiltInBehaviors (044) and missing here; appended after the members in use.
+        // Used by ServiceStudio.BuiltInBehaviors and missing here; appended after the members in use.
         InlineText,
-        // Used by ServiceStudio.View (034: the two list index types, which get no syntax highlighting) and missing here;
+        // Used by ServiceStudio.View (the two list index types, which get no syntax highlighting) and missing here;
         // appended after the members in use.
         List_Index_Expression,
         LIST_INDEX,
@@ -482,7 +482,7 @@ namespace BridaNia.MetaModel.Enumerations
         TestcaseOverride,
         Toggle,
         XmlObjectXPath,
-        // Used by ServiceStudio (045) property descriptors; added at the end so that the numbers above keep their values.
+        // Used by ServiceStudio.Presenter property descriptors; added at the end so that the numbers above keep their values.
         // chosen: the tree holds no value for this
         NotImplemented,
         Write,
@@ -495,7 +495,7 @@ namespace BridaNia.MetaModel.Enumerations
         UpdatedHtmlContentWithUpdatedWidget,
         UpdatedUrlHtmlContentWithUpdatedWidget,
         /// <summary>
-        /// 003's name for the variable expression (its descriptors are VariableExpressionPropertyDescriptors).
+        /// ServiceStudio.Framework's name for the variable expression (its descriptors are VariableExpressionPropertyDescriptors).
         /// </summary>
         Variable = VariableExpression
     }

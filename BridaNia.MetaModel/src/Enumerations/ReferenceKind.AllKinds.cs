@@ -15,7 +15,7 @@ namespace BridaNia.MetaModel.Enumerations
         /// A reference to a static entity.
         /// </summary>
         StaticEntity,
-        // Used by ServiceStudio.Framework (003) and missing here; added after the numbers in use.
+        // Used by ServiceStudio.Framework and missing here; added after the numbers in use.
         Dependent,
         PRODUCTION,
         Dynamic,

@@ -31,7 +31,7 @@ namespace BridaNia.MetaModel.Enumerations
         /// The kind of an extension, and of a reference to something that is no module.
         /// </summary>
         BridaNia,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         Unsecured = 13,
         RegularModule = 14,
         Normal = 15,
@@ -88,7 +88,7 @@ namespace BridaNia.MetaModel.Enumerations
         // chosen: the tree holds no value for this
         NativeReactiveLibrary = 65,
         NativeReactiveMobile = 66,
-        // The model API's kinds that were missing here, with the model API's numbers (003 casts by number).
+        // The model API's kinds that were missing here, with the model API's numbers (ServiceStudio.Framework casts by number).
         // chosen: the tree holds no value for this
         ExtensibilityLibrary = 67,
         UI = 68,

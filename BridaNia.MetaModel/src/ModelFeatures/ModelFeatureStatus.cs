@@ -22,7 +22,7 @@ namespace BridaNia.MetaModel.ModelFeatures
         /// Another name for Undefined: the status of a feature whose definition sets none.
         /// </summary>
         Unknown = Undefined,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         Release = 9,
         // chosen: the tree holds no value for this
         Disabled = 10

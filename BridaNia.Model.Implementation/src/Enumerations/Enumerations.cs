@@ -6,7 +6,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		YesMandatory,
 		YesOptional,
 		No,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Embedded = 3,
 		Undefined = 4,
 		SingleActivityOutput = 5,
@@ -25,7 +25,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Max,
 		Min,
 		Count,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Average = 6,
 		// chosen: the tree holds no value for this
 		CloneEntityAggregate = 7,
@@ -40,7 +40,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Highlight,
 		Fade,
 		VerticalSlide,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		RecordActionRowNumber = 4,
 	}
 
@@ -53,7 +53,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Left,
 		Center,
 		Right,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Inherit = 4,
 		Unknown = 5,
 		Default = 6,
@@ -64,7 +64,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		No,
 		Yes,
 		YesIfEmpty,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		UseExpression = 3,
 		OfRelationship = 4,
 		NotSet = 5,
@@ -77,7 +77,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		None,
 		ESpace,
 		Solution,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Baseline = 3,
 		FullTextAndVideo = 4,
 	}
@@ -90,7 +90,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Inherited,
 		No,
 		Yes,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Default = 3,
 		Unset = 4,
 	}
@@ -104,7 +104,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
         AvoidScreenDataAccesses,
         AvoidScreenDataDependentVariableUsage,
         AvoidModelAssignment,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         AccessScreenData = 5,
         SlowActionCall = 6,
         NoScalabilityIssues = 7,
@@ -129,13 +129,13 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		ServiceStudio,
 		IntegrationStudio,
 		IntegrationBuilder,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Classic = 4,
 		Unknown = 5,
 		None = 6,
 		// chosen: the tree holds no value for this
 		Integration = 7,
-		// 045 SelectDataEditor picks the references made by interface consumption; next free number.
+		// ServiceStudio.Presenter SelectDataEditor picks the references made by interface consumption; next free number.
 		InterfaceConsumption = 8
 	}
 
@@ -148,7 +148,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Send,
 		SendNil,
 		DontSend,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		AlwaysSend = 3,
 		SendIfMandatory = 4,
 		SendIfMandatoryOrNillable = 5,
@@ -170,7 +170,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Protect,
 		Delete,
 		Ignore,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		SetNull = 3,
 		Restrict = 4,
 		ProtectFromDelete = 5,
@@ -182,7 +182,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 	public enum DeployAction {
 		Ignore,
 		CopyToApplicationDir,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		SkipDeploy = 2,
 		Copy = 3,
 		DoNotDeploy = 4,
@@ -197,7 +197,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		ShowAll,
 		ShowTrueOrPreview,
 		ShowFalse,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Popupmenu = 3,
 		False = 4,
 		DesignTime = 5,
@@ -302,7 +302,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		RecordTypes,
 		ListTypes,
 		Views,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Logic = 45,
 		SystemActions = 46,
 		Undefined = 47,
@@ -330,7 +330,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Data,
 		Processes,
 		Interface,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Connections = 7,
 		// chosen: the tree holds no value for this
 		Reactive = 8
@@ -346,7 +346,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Auto_Gutter,
 		UserDefinedCols,
 		UserDefinedColsWithGutter,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Gutter = 5,
 		FirstMarginWithGutter = 6,
 		Margin = 7,
@@ -380,7 +380,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		FillParent,
 		InlineBlock,
 		UserDefinedCols,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		FillParentOverride = 4,
 		CustomSpaceOverride = 5,
 		AutoWidth = 6,
@@ -417,7 +417,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		None,
 		Highlight,
 		Fade,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Off = 3,
 	}
 
@@ -432,7 +432,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Success,
 		Warning,
 		Error,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		None = 4,
 	}
 
@@ -446,7 +446,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Fixed,
 		Fluid,
 		No,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Theme = 4,
 		Sitegrid = 5,
 		Flexbox = 6,
@@ -473,7 +473,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		None,
 		SSL,
 		SSLWithClientCertificates,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		MutualAuthenticationTLS = 3,
 		Encrypted = 4,
 		AuthenticatedWithCertificates = 5,
@@ -490,7 +490,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		None,
 		SSL,
 		SSLWithClientCertificates,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Certificates = 4,
 		CertificatesWithAuthentication = 5,
 	}
@@ -506,7 +506,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Hour,
 		Day,
 		Week,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Undefined = 4,
 		Yes = 5,
 	}
@@ -515,7 +515,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Static,
 		External,
 		Database,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Inline = 3,
 		Undefined = 4,
 		None = 5,
@@ -531,12 +531,12 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Number,
 		Email,
 		Search,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Datetime = 4,
 		Password = 5,
 		Date = 6,
 		TextArea_ObsoleteInputType = 7,
-		// Traditional input types the Traditional-to-Reactive plugin (061) maps. // chosen: the tree holds no value for this
+		// Traditional input types the Traditional-to-Reactive plugin (ServiceStudio.Plugin.TraditionalToReactive) maps. // chosen: the tree holds no value for this
 		CheckBox = 8,
 		Hidden = 9,
 	}
@@ -544,7 +544,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 	public enum JSONDateFormat {
 		ISO,
 		UNIX,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Short = 2,
 		Invalid = 3,
 		Undefined = 4,
@@ -556,7 +556,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Right,
 		Left,
 		Full,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		OuterJoin = 5,
 		CrossJoin = 6,
 		Filter = 7,
@@ -574,7 +574,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 	public enum ListBoxSelectionMode {
 		Single,
 		Multiple,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Unknown = 2,
 		SingleSelectReverseChoice = 3,
 	}
@@ -589,7 +589,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Submit,
 		Ajax,
 		Navigate,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Redirect = 3,
 		GET = 4,
 		POST = 5,
@@ -602,7 +602,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Linked,
 		ActionLinked,
 		Unused,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Exact = 3,
 		None = 4,
 		Skipped = 5,
@@ -619,7 +619,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 	public enum PasswordType {
 		Text,
 		Numeric,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Default = 2,
 	}
 
@@ -636,7 +636,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		CustomObjectKindName,
 		InFolder,
 		PropertyValue,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		drop = 9,
 		CSS_CLASS = 10,
 		MENU_ITEM = 11,
@@ -655,7 +655,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		High,
 		Normal,
 		Low,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Average = 4,
 		Unset = 5,
 		None = 6,
@@ -665,7 +665,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Off,
 		On,
 		FailureOnly,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		None = 3,
 	}
 
@@ -674,7 +674,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Off,
 		On,
 		FailureOnly,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Default = 4,
 		System = 5,
 	}
@@ -683,7 +683,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Default,
 		Binary,
 		UTF,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Standard = 3,
 		None = 4,
 	}
@@ -693,7 +693,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Default,
 		Binary,
 		UTF,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Inherit = 4,
 	}
 
@@ -709,7 +709,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Max160,
 		Max320,
 		Max480,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Inherit = 3,
 	}
 
@@ -722,7 +722,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Slot5,
 		Slot6,
 		Slot7,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Slot1_or_SIM1 = 8,
 	}
 
@@ -740,7 +740,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Slot5,
 		Slot6,
 		Slot7,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Secondary = 9,
 	}
 
@@ -753,7 +753,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Value,
 		Caption,
 		Dummy,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Label = 3,
 		Widget = 4,
 		ATTRIBUTE = 5,
@@ -791,7 +791,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		TestNeverProcessed,
 		TestPassedNeedsReprocessing,
 		TestFailedNeedsReprocessing,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Unknown = 6,
 	}
 
@@ -802,7 +802,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		SlideFromRight,
 		SlideFromBottom,
 		SlideFromTop,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Slide = 6,
 	}
 
@@ -819,7 +819,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		SlideFromRight,
 		SlideFromBottom,
 		SlideFromTop,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		@Inherit = 8,
 		FadeSlide = 9,
 		Slide = 10,
@@ -833,7 +833,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		CreateEntity,
 		UpdateEntity,
 		None,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Manual = 3,
 		Schedule = 4,
 		DESTROY = 5,
@@ -853,7 +853,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		First,
 		Second,
 		Third,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Left = 3,
 		Column_A = 4,
 	}
@@ -862,7 +862,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		None,
 		Literal,
 		Note,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Info = 3,
 		Bold = 4,
 	}
@@ -873,7 +873,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Component,
 		PDF,
 		HelpTopic,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Learn = 5,
 		Generic = 6,
 	}
@@ -884,7 +884,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		TopRight,
 		BottomRight,
 		TopLeft,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Right = 5,
 		DefaultValue = 6,
 	}
@@ -892,14 +892,14 @@ namespace BridaNia.Model.Implementation.Enumerations {
 	public enum URLStructure {
 		QueryString,
 		Path,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Default = 2,
 	}
 
 	public enum UpdateEntityBehaviorType {
 		Full,
 		Optimized,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Update = 2,
 		ExecuteAfterRetrievingExisting = 3,
 		AllAttributes = 4,
@@ -911,7 +911,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		ClientAndServer,
 		Server,
 		None,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		No = 3,
 		Undefined = 4,
 	}
@@ -919,7 +919,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 	public enum ValidationBehavior {
 		None,
 		ValidateAndContinue,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		CheckFormIsValid = 2,
 		Inherit = 3,
 	}
@@ -932,7 +932,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Top,
 		Middle,
 		Bottom,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Undefined = 4,
 	}
 
@@ -945,7 +945,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 		Standards,
 		HTML5,
 		Quirks,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		AsynchronousRendering = 3,
 		None = 4,
 	}

@@ -5,7 +5,7 @@ namespace BridaNia.Model.Implementation.Enumerations {
 	public enum Interoperability {
 		No,
 		Yes,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Enabled = 2,
 		ExtensionPoint = 3,
 	}

@@ -47,9 +47,9 @@ namespace BridaNia.Model.Implementation.Expressions {
 		GE,
 		And,
 		Or,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		Modulo = 13,
-		// chosen: the tree holds no value for this (044's IncompatibleTypes fixes assignments the way it fixes Eq)
+		// chosen: the tree holds no value for this (ServiceStudio.BuiltInBehaviors' IncompatibleTypes fixes assignments the way it fixes Eq)
 		Assignment = 14,
 	}
 

@@ -41,7 +41,7 @@ namespace BridaNia.Model.Implementation.Oml {
         {
             Allowed,
             NotAllowed,
-            // The names the callers use (Oml.EncodeOmlOpenResponse, 045 AggregatorPresenter.ESpaceCoordinator.cs):
+            // The names the callers use (Oml.EncodeOmlOpenResponse, ServiceStudio.Presenter AggregatorPresenter.ESpaceCoordinator.cs):
             // the same two answers; the text goes through ToString/Enum.Parse, which reads either.
             OML_OPEN_SUCCESS = Allowed,
             NotAuthorized = NotAllowed

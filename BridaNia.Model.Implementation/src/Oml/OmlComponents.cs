@@ -48,7 +48,7 @@ namespace BridaNia.Model.Implementation.Oml
         EnterpriseManagerWebService,
         Audit,
         HTTPSWithClientCertificates,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         ExternalProcessing = 9,
         WebAuthenticatedConnection = 10,
         AdaptiveConnections = 11,

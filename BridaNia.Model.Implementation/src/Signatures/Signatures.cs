@@ -72,7 +72,7 @@ namespace BridaNia.Model.Implementation.Signatures
         List,
         NamedStructure,
         Entity,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         AnonymousStructure = 4,
         RecordList = 5,
         ListTypeCompound = 6,

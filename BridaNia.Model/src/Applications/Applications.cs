@@ -6,7 +6,7 @@ using SegmentationKind = BridaNia.Model.Enumerations.SegmentationKind;
 
 namespace BridaNia.Model.Applications {
     /// <summary>
-    /// An application: a set of modules packed in one file (implemented in 005).
+    /// An application: a set of modules packed in one file (implemented in BridaNia.Model.Implementation.Applications).
     /// </summary>
     public interface IApplication : IDisposable {
         SegmentationKind Kind { get; }
@@ -34,7 +34,7 @@ namespace BridaNia.Model.Applications {
     }
 
     /// <summary>
-    /// A solution: applications and modules packed in one file (implemented in 005).
+    /// A solution: applications and modules packed in one file (implemented in BridaNia.Model.Implementation.Applications).
     /// </summary>
     public interface ISolution : IDisposable {
         IEnumerable<IApplication> Applications { get; }

@@ -3,7 +3,7 @@ using System;
 namespace BridaNia.Model.Checker {
     /// <summary>
     /// Marks a model class for the model checker with its name and software unit class
-    /// (003 Model/WebWidgets.Gpt.cs); the optional flag is the third argument the generator writes on
+    /// (ServiceStudio.Framework Model/WebWidgets.Gpt.cs); the optional flag is the third argument the generator writes on
     /// some classes (ReferencePlaceholder). Nothing reads it at run time.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]

@@ -50,7 +50,7 @@ namespace BridaNia.Model.Enumerations {
         IntegrationBuilder,
         // chosen: the tree holds no value for this
         InterfaceConsumption,
-        // Used by the NRWidgets plugin (079). // chosen: the tree holds no value for this
+        // Used by the NRWidgets plugin (ServiceStudio.Plugin.NRWidgets). // chosen: the tree holds no value for this
         NamespaceWizard
     }
 
@@ -130,7 +130,7 @@ namespace BridaNia.Model.Enumerations {
         RecordTypes,
         ListTypes,
         Views,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         USER_INTERFACE = 50,
         SCREENS = 51,
         BLOCKS = 52,
@@ -285,8 +285,8 @@ namespace BridaNia.Model.Enumerations {
         MobileLibrary,
         ReactiveLibrary,
         WebResponsiveLibrary,
-        // 003 casts this enum to 001's SegmentationKind by number: the names both hold share 001's values, the others
-        // follow 001's last value and stand in 001 with the same numbers.
+        // ServiceStudio.Framework casts this enum to BridaNia.MetaModel's SegmentationKind by number: the names both hold share BridaNia.MetaModel's values, the others
+        // follow BridaNia.MetaModel's last value and stand in BridaNia.MetaModel with the same numbers.
         ExtensibilityLibrary = 67,
         Library = 45,
         UI = 68,

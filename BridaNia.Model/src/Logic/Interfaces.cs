@@ -1,4 +1,4 @@
-// The model API: interfaces that the model implementation (003 and the BridaNia.Model.Implementation.*
+// The model API: interfaces that the model implementation (ServiceStudio.Framework and the BridaNia.Model.Implementation.*
 // parts) implements explicitly. Members as the implementations spell them out.
 using System;
 using System.Collections.Generic;

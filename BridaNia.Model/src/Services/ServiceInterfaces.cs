@@ -9,7 +9,7 @@ using TextResourcesFileFormat = BridaNia.Model.Enumerations.TextResourcesFileFor
 
 namespace BridaNia.Model {
     /// <summary>
-    /// Modules (eSpaces): load, create, clone and the operations on their contents (implemented in 003).
+    /// Modules (eSpaces): load, create, clone and the operations on their contents (implemented in ServiceStudio.Framework).
     /// </summary>
     public interface IESpaceServices : IService {
         void CheckOpenPermissions(byte[] oml, string secretKey, string productKey, bool isForCloning);
@@ -32,7 +32,7 @@ namespace BridaNia.Model {
     }
 
     /// <summary>
-    /// Commands on module contents that need the IDE's presenters (implemented in 045).
+    /// Commands on module contents that need the IDE's presenters (implemented in ServiceStudio.Presenter).
     /// </summary>
     public interface ICommandServices : IService {
         bool RefreshReferences(IESpace eSpace, IEnumerable<IModuleSignature> producerModuleSignatures, IKey ownerApplicationKey, string ownerDatabaseName);
@@ -47,7 +47,7 @@ namespace BridaNia.Model {
     }
 
     /// <summary>
-    /// Applications and solutions (implemented in 005).
+    /// Applications and solutions (implemented in BridaNia.Model.Implementation.Applications).
     /// </summary>
     public interface IApplicationServices : IService {
         ISolution CreateSolution(string name, string versionName, string description, string activationCode, IKey key, bool isTransient);
@@ -60,7 +60,7 @@ namespace BridaNia.Model {
     }
 
     /// <summary>
-    /// Extensions (implemented in 002).
+    /// Extensions (implemented in BridaNia.Model.Implementation.Extensions).
     /// </summary>
     public interface IExtensionServices : IService {
         IExtension LoadExtension(byte[] xif);
@@ -70,7 +70,7 @@ namespace BridaNia.Model {
     }
 
     /// <summary>
-    /// Kinds of files (implemented in 005).
+    /// Kinds of files (implemented in BridaNia.Model.Implementation.Applications).
     /// </summary>
     public interface IFileServices : IService {
         FileType GetFileType(byte[] fileByteArray);

@@ -15,7 +15,7 @@ namespace BridaNia.RuntimeCommon {
 
         #region Emptiness
 
-        /// <summary>A null sequence counts as empty (003 AbstractImage.GetImageMetadata: "null or empty content").</summary>
+        /// <summary>A null sequence counts as empty (ServiceStudio.Framework AbstractImage.GetImageMetadata: "null or empty content").</summary>
         public static bool IsEmpty<T>(this IEnumerable<T> collection) {
             switch (collection) {
                 case null: return true;

@@ -4,7 +4,7 @@ using BridaNia.ObjectKeys;
 namespace BridaNia.RuntimeCommon {
 
     /// <summary>
-    /// The rest of Constants: the names, file filters, captions and telemetry keys that the presenter layer (045) reads
+    /// The rest of Constants: the names, file filters, captions and telemetry keys that the presenter layer (ServiceStudio.Presenter) reads
     /// through the same `Constants` name as the platform constants above.
     /// </summary>
     public static partial class Constants {
@@ -90,7 +90,7 @@ namespace BridaNia.RuntimeCommon {
         public const string Command_LockModule = "Lock Module";
         public const string Command_UnlockModule = "Unlock Module";
         public const string Command_UnlockModule_Process_Msg = "The module was unlocked.";
-        /// <summary>The key that unlocks a protected module: the vendor key, a placeholder as in 059's VendorSecretKey.</summary>
+        /// <summary>The key that unlocks a protected module: the vendor key, a placeholder as in BridaNia.Model.Implementation's VendorSecretKey.</summary>
         public const string Command_Unlock_Code = "<VENDOR_SECRET_KEY>";
         public const string Command_CreateCrudWrappersForThisEntity = "Create CRUD Wrappers for This Entity";
         public const string Command_CreateOneEntityWrapper = "Create Entity Wrapper";

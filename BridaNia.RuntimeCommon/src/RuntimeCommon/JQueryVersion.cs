@@ -9,7 +9,7 @@ namespace BridaNia.RuntimeCommon {
         NotApplicable,
         JQuery142,
         JQuery183,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use. The
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use. The
         // released versions come first and in release order, since callers compare the numbers
         // to tell a newer version (1.7.2 comes before 1.8.3 but cannot take a number below it).
         Rel1_11_2 = 3,

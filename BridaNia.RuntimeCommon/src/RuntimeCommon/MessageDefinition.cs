@@ -32,12 +32,12 @@ namespace BridaNia.RuntimeCommon {
         Running,
         Success,
         Help,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         BugReport = 10,
         Fatal = 11,
         Exception = 12,
         Critical = 13,
-        // Used by ServiceStudio.ServerCommunications (060) and missing here: the type of the server's process
+        // Used by ServiceStudio.ServerCommunications and missing here: the type of the server's process
         // commands (such as "refresh_publish"), which the message conversions parse by name.
         Command = 14,
         // chosen: the tree holds no value for this

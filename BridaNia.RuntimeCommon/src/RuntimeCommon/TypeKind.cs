@@ -40,7 +40,7 @@ namespace BridaNia.RuntimeCommon {
         LongIntegerReference,
         Enumeration,
         Mixed,
-        // Used by ServiceStudio.Framework (003) and missing here.
+        // Used by ServiceStudio.Framework and missing here.
         IntegerList,
         TextList,
         TEXT_STRUCTURE_LIST,
@@ -101,7 +101,7 @@ namespace BridaNia.RuntimeCommon {
         StructureRef,
         Table,
         TextType,
-        // The names by which the basic types and their getters in 003 know the same kinds.
+        // The names by which the basic types and their getters in ServiceStudio.Framework know the same kinds.
         LocalDateTime = DateTime,
         EntityIdentifier = EntityReference,
         TextEntityIdentifier = TextEntityReference,

@@ -435,7 +435,7 @@ namespace BridaNia.SOAP.Introspection.CodeDom {
 		In,
 		Out,
 		Ref,
-		// Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+		// Used by ServiceStudio.Framework and missing here; numbers past those in use.
 		InOut = 3,
 	}
 	

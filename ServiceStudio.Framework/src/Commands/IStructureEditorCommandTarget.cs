@@ -4,7 +4,7 @@ namespace ServiceStudio.Commands
 {
     /// <summary>
     /// The structure editor as a command target: the structure it shows and the attribute selected in it (null when
-    /// none is), for 044's StructureEditorCommands (New, Delete, Move Up, Move Down).
+    /// none is), for ServiceStudio.BuiltInBehaviors's StructureEditorCommands (New, Delete, Move Up, Move Down).
     /// </summary>
     public interface IStructureEditorCommandTarget : ICommandTarget
     {

@@ -29,7 +29,7 @@ namespace ServiceStudio.DragDrop
         Handled,
         Continue,
         Forbidden,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         Rejected = 3,
         Disallow = 4,
         Force = 5,
@@ -49,9 +49,9 @@ namespace ServiceStudio.DragDrop
         LinkUpdate = 5,
         Replace = 6,
         Any = 7,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         Undefined = 8,
-        // Used by 045's drag-and-drop commands; next free number.
+        // Used by ServiceStudio.Presenter's drag-and-drop commands; next free number.
         DataAction = 9,
     }
 

@@ -4,7 +4,7 @@ namespace ServiceStudio.Expressions
 	/// How an expression refers to an element: by the object itself, by name, or not validly.
 	/// </summary>
 	public enum ExpressionElementReferenceType { AbstractObject, Name, Invalid,
- // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+ // Used by ServiceStudio.Framework and missing here; numbers past those in use.
  Object = 3,
  ByName = 4,
  Unknown = 5,

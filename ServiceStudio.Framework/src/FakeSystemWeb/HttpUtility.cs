@@ -3,7 +3,7 @@ using System.Text;
 namespace FakeSystemWeb
 {
     /// <summary>
-    /// The few System.Web-style helpers the IDE calls (QueryResult, and in 045 NewVersionChecker and
+    /// The few System.Web-style helpers the IDE calls (QueryResult, and in ServiceStudio.Presenter NewVersionChecker and
     /// CommandLineProcessor).
     /// </summary>
     public static class HttpUtility

@@ -14,7 +14,7 @@ namespace ServiceStudio.Hashes
         CompilationInterface = 1 << 2,
         Debugger = 1 << 3,
         All = General | Compilation | CompilationInterface | Debugger,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use (free bits).
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use (free bits).
         FlowSignature = 1 << 4,
         FullSignature = 1 << 5,
         CompatibilitySignature = 1 << 6,

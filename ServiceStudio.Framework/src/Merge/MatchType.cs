@@ -9,7 +9,7 @@ namespace ServiceStudio.Merge
         InLocalESpaceOnly,
         InForeignESpaceOnly,
         InBaseESpaceOnly,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         None = 4,
         Match = 5,
         Normal = 6,

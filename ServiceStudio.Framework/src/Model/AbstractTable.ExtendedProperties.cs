@@ -1,4 +1,4 @@
-// Left out of the build (see 003's csproj): lines of another generator design cut from the built
+// Left out of the build (see ServiceStudio.Framework's csproj): lines of another generator design cut from the built
 // AbstractTable.cs and AbstractTable.ScopeCacheAndScopeEntry.cs. The [PropertyDescriptor(<descriptor>.Kind.Instance, ...)]
 // annotations pass descriptor objects as attribute arguments, which C# takes only as constants; the
 // built design gives these properties their descriptors in WebWidgets.AbstractTable.cs. Add/RemoveExtendedProperty

@@ -1,7 +1,7 @@
 // Left out of the build (see ServiceStudio.Framework.csproj): two explicit members of ProcessNodes.Decision
 // (Decision.DecisionNodeSignature.cs) written for another design of the public model API, where IDecisionNode
 // (BridaNia.Model.Processes.Nodes) declared Connectors and CreateConnector over a decision connector type; the
-// built IDecisionNode declares neither, and the IDecisionConnector they name is 003's own interface, which that
+// built IDecisionNode declares neither, and the IDecisionConnector they name is ServiceStudio.Framework's own interface, which that
 // library cannot use. Moved here unchanged.
 namespace ServiceStudio.Model
 {

@@ -1,4 +1,4 @@
-// Left out of the build (see 003's csproj): first-commit lines of ESpace moved here from built files.
+// Left out of the build (see ServiceStudio.Framework's csproj): first-commit lines of ESpace moved here from built files.
 // - From ESpace.LoadersAndManagers.cs: the class attributes of another design (a DebuggerDisplay over members the built
 //   ESpace does not hold, such as IsExtension, and a DebuggerTypeProxy of AbstractObjectDebugView, declared
 //   nowhere), and the after-load part of OmlLoader.Load: OnAfterLoad/OnAfterUpgrade in AfterLoadScopes and

@@ -1,4 +1,4 @@
-// Left out of the build (see 003's csproj): the 11.x upgrade steps moved out of ESpace.Upgrader.ESpaceUpgrader11x.cs
+// Left out of the build (see ServiceStudio.Framework's csproj): the 11.x upgrade steps moved out of ESpace.Upgrader.ESpaceUpgrader11x.cs
 // (UpgradesFor_11x), each of which calls members declared nowhere in the tree.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Left out of the build (see 003's csproj): a member of another generator design cut from the built
+// Left out of the build (see ServiceStudio.Framework's csproj): a member of another generator design cut from the built
 // EntityDiagram.KindAndScopeCacheAndScopeEntry.cs. GetAllCollectionsForESpaceElementSelector<Type>(ESpaceElementSelectorFilter) overrides a
 // member that no base declares, over a filter type that exists nowhere, and nothing calls it; the built
 // EntityDiagram answers the same question in GetCollectionsThatMayHaveChildrenOfType (EntityDiagram.PropertiesAndSerialization.cs).

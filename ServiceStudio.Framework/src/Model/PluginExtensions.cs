@@ -575,7 +575,7 @@ namespace ServiceStudio.Model {
           return PropertyType.AnyObject;
         case BridaNia.Model.Plugins.PropertyType.Icon:
           return PropertyType.Icon;
-        // The widget plugins' properties (043, 079): each maps to the 001 type of the same meaning; chosen: the tree holds no value for this
+        // The widget plugins' properties (ServiceStudio.Plugin.Widgets, ServiceStudio.Plugin.NRWidgets): each maps to the BridaNia.MetaModel type of the same meaning; chosen: the tree holds no value for this
         case BridaNia.Model.Plugins.PropertyType.SourceRecord:
           return PropertyType.WidgetSourceRecord;
         case BridaNia.Model.Plugins.PropertyType.SourceRecordList:

@@ -13,7 +13,7 @@ namespace ServiceStudio.Model
         ChangedProperty,
         ImportedObject,
         MergedObject,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         NewObject = 3,
         ValueChanged = 4,
         Normal = 5,

@@ -28,7 +28,7 @@ namespace ServiceStudio.Model
         /// Reason for invoking OnPropertyChanged, for merge porpuses. Not an actual property change.
         /// </summary>
         Merge,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         Default = 3,
         UserAction = 4,
         User = 5,

@@ -9,7 +9,7 @@ namespace ServiceStudio.Model
         CastWarning,
         CastError,
         CastInvalidRecords,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         CastSuccess = 4,
         // chosen: the tree holds no value for this
         Incompatible = 5,

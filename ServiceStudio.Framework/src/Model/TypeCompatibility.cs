@@ -15,7 +15,7 @@ namespace ServiceStudio.Model
         AllowImplicitCasts = 1 << 1,
         AllowSubtypingConversions = 1 << 2,
         AllowImplicitCastsInSubtypingConversions = 1 << 3,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use (free bits).
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use (free bits).
         AllowAnonAndNamedRecordConversions = 1 << 4,
         AllowBasicTypeToIdentifierConversion = 1 << 5,
     }

@@ -1,4 +1,4 @@
-// Left out of the build (see 003's csproj): two lines of another generator design cut from the built
+// Left out of the build (see ServiceStudio.Framework's csproj): two lines of another generator design cut from the built
 // WebWidgets.ReferenceTableRecordsHeaderKinds.cs. In ReferenceTableRecordsHeaderCell.Kind.CreateInstanceOnMerge and
 // ReferenceTableRecordsHeaderRow.Kind.CreateInstanceOnMerge they asserted, in debug builds, that the new
 // object agrees with its kind on FromSystemStructure; kinds hold no such flag in the built design (an

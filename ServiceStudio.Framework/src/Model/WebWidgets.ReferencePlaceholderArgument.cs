@@ -1,4 +1,4 @@
-// Left out of the build (see 003's csproj): a member of another generator design cut from the built
+// Left out of the build (see ServiceStudio.Framework's csproj): a member of another generator design cut from the built
 // WebWidgets.ReferencePlaceholderArgumentKindAndScope.cs. ReferencePlaceholderArgument.AvailableScopeMetadata<Type>() is called by nothing and
 // yields an ExtendedPropertiesCollectionMetadata that this widget does not have (the placeholder's copy of
 // the method, in the same file, is the one with extended properties).

@@ -1,4 +1,4 @@
-// Left out of the build (see 003's csproj): lines of another generator design cut from the built
+// Left out of the build (see ServiceStudio.Framework's csproj): lines of another generator design cut from the built
 // WebWidgets.TextTableRowAndHeaderRowKinds.cs. TableRowScopeEntry.Properties overrides a member no scope entry declares; the built
 // TableRowScopeEntry (TableRow.KindScopeAndConversions.cs) yields the same "Id" runtime property from GetChildren. The header row
 // was listed as IObjectWithWritableName, but it has no name of its own (no SetName, no NameIsOptional;

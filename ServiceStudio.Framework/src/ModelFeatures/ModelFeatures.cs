@@ -182,7 +182,7 @@ namespace ServiceStudio.ModelFeatures
             return CanBeUsedInServiceStudio(feature, commProvider) && CanBeUsedInServer(feature, commProvider);
         }
 
-        /// <summary>The server's features as the server communications hold them (068 asks before its provider is set).</summary>
+        /// <summary>The server's features as the server communications hold them (ServiceStudio.ServerCommunications.ServiceCenter asks before its provider is set).</summary>
         public static bool CanBeUsedInServerAndServiceStudio(this ModelFeature feature, global::ServiceStudio.ServerCommunications.API.ServerModelFeaturesInfo serverInfo)
         {
             return CanBeUsedInServiceStudio(feature, serverInfo) && CanBeUsedInServer(feature, serverInfo);

@@ -1,4 +1,4 @@
-// ServiceStudio.Properties.Resources, the presenter's strings (045 reads them through `using ServiceStudio.Properties`):
+// ServiceStudio.Properties.Resources, the presenter's strings (ServiceStudio.Presenter reads them through `using ServiceStudio.Properties`):
 // read from Resources.resx beside Resources.cs, like the rest of the class.
 namespace ServiceStudio.Properties
 {

@@ -6,7 +6,7 @@ namespace ServiceStudio.Scope {
         NotFunction,
         ServerFunction,
         ClientFunction,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         Function = 3,
         FunctionAndNoPropertyFallback = 4,
         NotFunctionClient = 5,

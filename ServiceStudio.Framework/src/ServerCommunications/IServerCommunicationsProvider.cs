@@ -31,7 +31,7 @@ namespace ServiceStudio.ServerCommunications {
         NotLicensed,
         EvaluationOnly,
         Unlimited,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         None = 3,
     }
     /// <summary>

@@ -48,7 +48,7 @@ namespace ServiceStudio.Undo
 			JavascriptNodeIsAsyncJS,
 			DataSetImplicitParameterInferredName,
             IsUnused,
-            // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+            // Used by ServiceStudio.Framework and missing here; numbers past those in use.
             HierarchyPreviewGeneration = 31,
             HierarchyWithCollectionsPreviewGeneration = 32,
             WebBlockPreview = 33,

@@ -51,7 +51,7 @@ namespace ServiceStudio.Plugin.NRWidgets.Enumerations
         Search,
         // A widget whose type was never chosen (InputDescriptor.SetInputTypeWhenNeeded). // chosen: the tree holds no value for this
         Default,
-        // HTML input types the Traditional-to-Reactive plugin (061) gives converted inputs. // chosen: the tree holds no value for this
+        // HTML input types the Traditional-to-Reactive plugin (ServiceStudio.Plugin.TraditionalToReactive) gives converted inputs. // chosen: the tree holds no value for this
         Button,
         CheckBox,
         Hidden

@@ -14,7 +14,7 @@ namespace ServiceStudio.PluginAPI.Debugger
         SiteProperty,
         Timer,
         ClientVariable,
-        // Used by ServiceStudio.View (034: input arguments, shown as locals) and missing here; appended.
+        // Used by ServiceStudio.View (input arguments, shown as locals) and missing here; appended.
         Argument,
         // chosen: the tree holds no value for this
         Application,

@@ -16,7 +16,7 @@ namespace ServiceStudio.PluginAPI.Debugger
         AdvancedTypes,
         Action,
         Other,
-        // Used by ServiceStudio.View (034: text values, shown in an external editor when multi-line, and binary values)
+        // Used by ServiceStudio.View (text values, shown in an external editor when multi-line, and binary values)
         // and missing here; appended.
         Text,
         Blob,

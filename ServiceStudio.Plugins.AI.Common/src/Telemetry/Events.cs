@@ -11,7 +11,7 @@ public enum Events
     SuggestionsCreated,
     ErrorCreatingSuggestions,
     ErrorFetchingPredictions,
-    // Sent by the properties assistant (063) for each engine run and each rules-engine response.
+    // Sent by the properties assistant (ServiceStudio.Plugin.PropertiesSmartAssistant) for each engine run and each rules-engine response.
     EngineExecution,
     Response
 }

@@ -159,7 +159,7 @@ namespace BridaNia.Model.Implementation.Oml.Upgrader
         InvalidateSignaturesToFixDeserializationErrors,
         InvalidateSitePropertyVerifyCache,
         FixIdAttributeInEntityActions,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         NameValueWidgetRegeneratesWidgetIds = 149,
         DAGUpgrades = 150,
         FlowFromSimpleQueryNodes = 151,
@@ -339,7 +339,7 @@ namespace BridaNia.Model.Implementation.Oml.Upgrader
         TypeSafeCustomObjects,
 
         ModelFolders,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         TrailingDigitsOnCalculatedNames = 36,
         RichWidgetsMobileSupport = 37,
         NewNotifyWidget = 38,

@@ -143,7 +143,7 @@ namespace ServiceStudio.Commands.VerifyMessages
 
         internal static readonly string CurrentSuffix = ".Current";
 
-        // The keys 003's entity actions give their "Source" record input (Create, Update, CreateOrUpdate) and the
+        // The keys ServiceStudio.Framework's entity actions give their "Source" record input (Create, Update, CreateOrUpdate) and the
         // "SourceList" input of CreateOrUpdateAll (EntityActions*.cs).
         private const BridaNia.ObjectKeys.LocalKeyValue SourceRecordKey = (BridaNia.ObjectKeys.LocalKeyValue)314;
         private const BridaNia.ObjectKeys.LocalKeyValue SourceListKey = (BridaNia.ObjectKeys.LocalKeyValue)315;

@@ -59,7 +59,7 @@ namespace ServiceStudio.Merge.LCS
         /// Line is the coarsest level, Character the finest.
         /// </summary>
         Line,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         String = 4,
         // chosen: the tree holds no value for this
         FullTextNormalizedEntity = 5

@@ -1,4 +1,4 @@
-// Left out of the build (see 003's csproj): members of IObjectWithMetadata cut from the built IObject.BaseObjectInterfaces.cs, of another
+// Left out of the build (see ServiceStudio.Framework's csproj): members of IObjectWithMetadata cut from the built IObject.BaseObjectInterfaces.cs, of another
 // generator design. AddMetadata returns a ChildMetadataWrapper, which exists nowhere; ChildFeatureMetadata and
 // IsMetadataApplicable gate metadata by a model feature taken from an AbstractInternalModelKind, which exists nowhere.
 // Nothing calls any of the three and no class of the built design implements them: built objects add metadata as

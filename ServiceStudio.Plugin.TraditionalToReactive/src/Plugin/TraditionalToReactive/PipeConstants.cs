@@ -6,7 +6,7 @@ namespace ServiceStudio.Plugin.TraditionalToReactive
     /// </summary>
     internal static class PipeConstants
     {
-        // The names under which ESpaceConverter seeds the client action and under which 003 declares the built-in function.
+        // The names under which ESpaceConverter seeds the client action and under which ServiceStudio.Framework declares the built-in function.
         internal const string List_Navigation_ResetStartIndex = "List_Navigation_ResetStartIndex";
         internal const string IsLoadingScreen = "IsLoadingScreen";
     }

@@ -14,17 +14,17 @@ namespace ServiceStudio.PluginAPI.Descriptors.Builtin
         None,
         Text,
         Label,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         OnlyNaturalChildren = 3,
         ListAndRecord = 4,
         ShowAfterData = 5,
         Custom = 6,
         All = 7,
         ThisWidget = 8,
-        // Used by the Widgets plugin (043). // chosen: the tree holds no value for this
+        // Used by the Widgets plugin (ServiceStudio.Plugin.Widgets). // chosen: the tree holds no value for this
         OnlyWidgetsThatAreInstancesOfTheSameType = 9,
         DescendantsOnly = 10,
-        // Used by the NRWidgets plugin (079). // chosen: the tree holds no value for this
+        // Used by the NRWidgets plugin (ServiceStudio.Plugin.NRWidgets). // chosen: the tree holds no value for this
         NonPlatform = 11,
         CustomWidgets = 12,
         CustomWidgetsWithPlaceholders = 13,

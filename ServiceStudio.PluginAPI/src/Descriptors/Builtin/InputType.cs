@@ -14,7 +14,7 @@ namespace ServiceStudio.PluginAPI.Descriptors.Builtin
         Email,
         Search,
         Text,
-        // Used by the NRWidgets plugin (079). // chosen: the tree holds no value for this
+        // Used by the NRWidgets plugin (ServiceStudio.Plugin.NRWidgets). // chosen: the tree holds no value for this
         Currency
     }
 }

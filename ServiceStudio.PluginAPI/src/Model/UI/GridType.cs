@@ -9,10 +9,10 @@ namespace ServiceStudio.PluginAPI.Model.UI
         List,
         Sequential,
         Datagrid,
-        // Used by the Widgets plugin (043). // chosen: the tree holds no value for this
+        // Used by the Widgets plugin (ServiceStudio.Plugin.Widgets). // chosen: the tree holds no value for this
         Desktop,
         Phone,
-        // Used by the NRWidgets plugin (079). // chosen: the tree holds no value for this
+        // Used by the NRWidgets plugin (ServiceStudio.Plugin.NRWidgets). // chosen: the tree holds no value for this
         Panels,
         Fluid,
         FixedWidth

@@ -40,7 +40,7 @@ namespace ServiceStudio.Presenter
             }
 
             /// <summary>
-            /// Messages of the invalid-data errors the module loader (059 Oml) raises for a file it
+            /// Messages of the invalid-data errors the module loader (BridaNia.Model.Implementation Oml) raises for a file it
             /// cannot read and for a file whose header it does not recognise.
             /// </summary>
             private static class OmlLoadMessages

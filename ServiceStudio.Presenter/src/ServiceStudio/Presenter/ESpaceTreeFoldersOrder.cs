@@ -53,7 +53,7 @@ namespace ServiceStudio.Presenter
         /// Folder names that the element tree compares node folder names against.
         /// </summary>
         public static readonly string SitePropertiesFolder = global::StringResources.LookupString(161663);
-        public static readonly string Multilingual = "Multilingual Locales"; // as Locale's tree folder in 003
+        public static readonly string Multilingual = "Multilingual Locales"; // as Locale's tree folder in ServiceStudio.Framework
         public static readonly string WebReferences = ServiceStudio.Model.ESpace.WebReferencesCollectionMetadata.ESpaceTreeFolder;
         public static readonly string WebServices = ServiceStudio.Model.ESpace.WebServicesCollectionMetadata.ESpaceTreeFolder;
         public const string Import = "Import"; // chosen: the tree holds no value for this

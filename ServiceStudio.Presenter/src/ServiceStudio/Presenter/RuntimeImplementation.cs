@@ -25,8 +25,8 @@ namespace ServiceStudio.Presenter
         #region Properties
 
         /// <summary>
-        /// Extra assemblies are loaded on top of those the base runtime lists; ServiceStudio.Mcp (048, the MCP server
-        /// and its "_MCP Server" command) and ServiceStudio.GuidedTourFramework (040, whose GuidedTourControllerProvider is
+        /// Extra assemblies are loaded on top of those the base runtime lists; ServiceStudio.Mcp (the MCP server
+        /// and its "_MCP Server" command) and ServiceStudio.GuidedTourFramework (whose GuidedTourControllerProvider is
         /// the IGuidedTourController that GuidedTourControllerWrapper gets) are named without ".dll" so that their
         /// auto-registry types are scanned.
         /// </summary>

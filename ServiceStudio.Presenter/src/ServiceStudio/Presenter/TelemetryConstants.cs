@@ -1,7 +1,7 @@
 namespace ServiceStudio.Telemetry
 {
     /// <summary>
-    /// Names of the telemetry events and parameters that the presenters send through SSTelemetry (045).
+    /// Names of the telemetry events and parameters that the presenters send through SSTelemetry (ServiceStudio.Presenter).
     /// </summary>
     public static class TelemetryConstants
     {

@@ -7,7 +7,7 @@ namespace BridaNia.Model.Implementation
     public static class PropertyConstants
     {
         public const string DefaultValuePropertyName = ModelAttributeNames.DefaultValue;
-        // The entity properties that the entity editors (045) pick out of the properties pane.
+        // The entity properties that the entity editors (ServiceStudio.Presenter) pick out of the properties pane.
         public const string Label = ModelAttributeNames.Label;
         public const string ShowTenantIdentifier = ModelAttributeNames.ShowTenantIdentifier;
         public const string UpdateBehaviour = ModelAttributeNames.UpdateBehavior;

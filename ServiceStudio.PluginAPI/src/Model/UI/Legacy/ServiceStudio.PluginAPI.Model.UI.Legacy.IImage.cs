@@ -52,7 +52,7 @@ namespace ServiceStudio.PluginAPI.Model.UI.Legacy
         /// Image Dynamically rendered from a Database structure
         /// </summary>
         Database,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         Thumbnail = 3,
         Font = 4,
         ExtentedFont = 5,

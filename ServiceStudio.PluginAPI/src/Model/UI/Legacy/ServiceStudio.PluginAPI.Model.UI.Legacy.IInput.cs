@@ -96,10 +96,10 @@ namespace ServiceStudio.PluginAPI.Model.UI.Legacy
         /// Search input.
         /// </summary>
         Search = 3,
-        // Used by ServiceStudio.Framework (003) and missing here; numbers past those in use.
+        // Used by ServiceStudio.Framework and missing here; numbers past those in use.
         Datetime = 4,
         Password = 5,
-        // Used by the Widgets plugin (043) for Boolean fields. // chosen: the tree holds no value for this
+        // Used by the Widgets plugin (ServiceStudio.Plugin.Widgets) for Boolean fields. // chosen: the tree holds no value for this
         Checkbox = 6,
     }
 }

@@ -6,7 +6,7 @@ namespace ServiceStudio.Presenter
     public static class ResourceStrings
     {
         /// <summary>
-        /// The key a module is locked and unlocked with: the vendor's secret key, which stays a placeholder (as 059's
+        /// The key a module is locked and unlocked with: the vendor's secret key, which stays a placeholder (as BridaNia.Model.Implementation's
         /// VendorSecretKey gives it).
         /// </summary>
         public static string GetLiteralSix() => "<VENDOR_SECRET_KEY>";

@@ -1,7 +1,7 @@
 namespace BridaNia.Telemetry
 {
     /// <summary>
-    /// Names of the telemetry events and parameters of the shortcut keys dialog (045).
+    /// Names of the telemetry events and parameters of the shortcut keys dialog.
     /// </summary>
     public static class Constants
     {

@@ -1,7 +1,7 @@
 namespace BridaNia.Telemetry
 {
     /// <summary>
-    /// Names of the telemetry events and parameters the presenters send (045).
+    /// Names of the telemetry events and parameters the presenters send.
     /// </summary>
     public static class TelemetryEvents
     {
