@@ -509,7 +509,7 @@ namespace ServiceStudio.Model {
 				}
 			}
 
-            // Scope classes from WebWidgets_03_Placeholder.partial.cs (left out of the build).
+            // Scope classes from WebWidgets.ReferencePlaceholder.partial.cs (left out of the build).
             private class ReferencePlaceholderScopeCache : WebWidgets.AbstractReferenceTopLevelWidget.AbstractReferenceTopLevelWidgetScopeCache
             {
                 /// <summary>

@@ -746,7 +746,7 @@ namespace ServiceStudio.Model
                 }
             }
 
-            // As WebWidgets.PlaceholderArgument gives them (ServiceStudio.Framework.11.55.95.65352.ServiceStudio.Model.Source.cs).
+            // As WebWidgets.PlaceholderArgument gives them (WebWidgets.PlaceholderAndPlaceholderArgument.cs).
             BridaNia.Model.UI.Web.Widgets.IPlaceholderWidgetSignature BridaNia.Model.UI.Web.Widgets.IPlaceholderContentWidgetSignature.Placeholder => (BridaNia.Model.UI.Web.Widgets.IPlaceholderWidgetSignature)Placeholder;
 
             IEnumerable<BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature> BridaNia.Model.UI.Web.Widgets.IPlaceholderContentWidgetSignature.Widgets => System.Linq.Enumerable.OfType<BridaNia.Model.UI.Web.Widgets.IWebWidgetSignature>(ChildWidgets);

@@ -155,7 +155,7 @@ namespace ServiceStudio.Model {
 
 			/// <summary>
 			/// The metadata values are set by the static constructor in
-			/// ServiceStudio.Model.Structures_Variables_4.cs.
+			/// Variables.WebReferenceGenericOutputParameter.PropertyGetters.cs.
 			/// </summary>
 			public static PropertyMetadata OriginalDescriptionPropertyMetadata { get; }
 

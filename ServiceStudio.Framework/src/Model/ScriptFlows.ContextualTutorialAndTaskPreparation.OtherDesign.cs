@@ -1,5 +1,5 @@
 // Left out of the build (see ServiceStudio.Framework.csproj): an override of
-// ScriptFlows.ContextualTutorial (ServiceStudio.Framework.sources-13.cs) written for another design of the eSpace
+// ScriptFlows.ContextualTutorial (ScriptFlows.ContextualTutorialAndTaskPreparation.cs) written for another design of the eSpace
 // tree: no base declares GetChildrenForESpaceTreeWithEntryAsIntendedTarget and nothing calls it. Moved here unchanged.
 namespace ServiceStudio.Model
 {
