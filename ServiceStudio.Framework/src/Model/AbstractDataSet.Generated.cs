@@ -110,7 +110,7 @@ namespace ServiceStudio.Model{
 		                BridaNia.MetaModel.Enumerations.PropertyType.IsClientSide,
 		                "IsClientSide", "IsClientSide",
 		                (string) null, (string) null, true, false, false, false, false, false, false,
-		                obj => (bool)false,
+		                obj => false,
                         (ModelFeatures.ModelFeature) null),
 		            o => IsClientSidePropertyMetadata, obj => obj.IsClientSide, null
 		            );

@@ -160,7 +160,7 @@ namespace ServiceStudio.Model {
 				"Name",
 				"Name",
 				true,
-				(string)"",
+				"",
 				false, // isDependency
 				false, // isList
 				false, // isTableRecord
@@ -182,7 +182,7 @@ false				, // isCompressed
 				"Description",
 				"Description",
 				true,
-				(string)"",
+				"",
 				true, // isDependency
 				false, // isList
 				false, // isTableRecord
@@ -204,7 +204,7 @@ false				, // isCompressed
 				"Image",
 				"Icon",
 				false,
-				(string)"",
+				"",
 				false, // isDependency
 				false, // isList
 				false, // isTableRecord
@@ -228,7 +228,7 @@ false				, // isCompressed
 				"CustomObjectImplKey",
 				"",
 				false,
-				(string)"",
+				"",
 				false, // isDependency
 				false, // isList
 				false, // isTableRecord
@@ -253,7 +253,7 @@ true				, // isCompressed
 				"CreatedBy",
 				"CreatedBy",
 				false,
-				(string)"",
+				"",
 				false, // isDependency
 				false, // isList
 				false, // isTableRecord
@@ -275,7 +275,7 @@ true				, // isCompressed
 				"LastModifiedBy",
 				"LastModifiedBy",
 				true,
-				(string)"",
+				"",
 				false, // isDependency
 				false, // isList
 				false, // isTableRecord
@@ -297,7 +297,7 @@ true				, // isCompressed
 				"LastModifiedDate",
 				"LastModifiedDate",
 				true,
-				(string)"",
+				"",
 				false, // isDependency
 				false, // isList
 				false, // isTableRecord
@@ -319,7 +319,7 @@ true				, // isCompressed
 				"LastMergedBy",
 				"LastMergedBy",
 				true,
-				(string)"",
+				"",
 				false, // isDependency
 				false, // isList
 				false, // isTableRecord
@@ -341,7 +341,7 @@ true				, // isCompressed
 				"LastMergedDate",
 				"LastMergedDate",
 				true,
-				(string)"",
+				"",
 				false, // isDependency
 				false, // isList
 				false, // isTableRecord
@@ -365,7 +365,7 @@ true				, // isCompressed
 				"Folder",
 				"Folder",
 				true,
-				(string)"",
+				"",
 				true, // isDependency
 				false, // isList
 				false, // isTableRecord

@@ -69,7 +69,7 @@ namespace ServiceStudio.Model
                                     }
                                 } 
                                 public override int HelpId { get{
-						return ((int)17055);
+						return 17055;
 					}
                                 }
 
@@ -91,7 +91,7 @@ namespace ServiceStudio.Model
                 {
 					get
 					{
-						return ((SoftwareUnitClass)((int)307));
+						return SoftwareUnitClass.ActivityElementActions_StartActivity;
 					}
                 }
                 public override IEnumerable<Pair<ServiceStudio.Model.PropertyDescriptors.PropertyDescriptor, PropertyMetadata>> Properties

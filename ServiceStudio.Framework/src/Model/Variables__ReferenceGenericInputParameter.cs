@@ -523,7 +523,7 @@ namespace ServiceStudio.Model
                         false,
                         false,
                         false,
-                        (ServiceStudio.Model.Interfaces.IObject obj) => (object) (int) 0),
+                        (ServiceStudio.Model.Interfaces.IObject obj) => (object) 0),
                     (Variables.ReferenceGenericInputParameter o) => IndexPropertyMetadata, 
                     (Variables.ReferenceGenericInputParameter obj) => obj.Index, 
                     (Variables.ReferenceGenericInputParameter obj, int val) => obj.Index = val);
