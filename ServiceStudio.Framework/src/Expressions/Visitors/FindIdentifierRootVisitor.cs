@@ -30,9 +30,9 @@ namespace ServiceStudio.Expressions.Visitors
 
 
         /// <summary>
-        /// Called for every element before its typed OnEnter, so the candidate is reset to null
-        /// each time; only an identifier-like element reached after that reset becomes the
-        /// candidate.
+        /// Reached through the typed OnEnter of the element kinds that this visitor does not
+        /// override (literals, unary operations), so such an element resets the candidate to
+        /// null; the identifier-like kinds below skip it and keep their candidate.
         /// </summary>
         public override VisitorResult OnEnterExpressionElement(ExpressionElement element)
         {
