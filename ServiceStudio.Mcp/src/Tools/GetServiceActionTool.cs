@@ -1,6 +1,7 @@
 using ModelContextProtocol.Server;
 using ServiceStudio.Common.Observability;
 using ServiceStudio.Mcp;
+using ServiceStudio.Mcp.Common;
 using ServiceStudio.Mcp.Tools.Schemas;
 using System.ComponentModel;
 using System.Text.Json;
@@ -10,8 +11,8 @@ using ServiceStudio.Mcp.Oml;
 namespace ServiceStudio.Mcp.Tools;
 
 /// <summary>
-/// Returns a service action by name. Unlike the server-action tool, this reply is passed through as
-/// plain ToString without redaction.
+/// Returns a service action by name. Like the server-action tool, server-side code may be present in
+/// the reply, so it goes through redaction instead of being returned raw.
 /// </summary>
 [McpServerToolType]
 public class GetServiceActionTool(IModelSource modelSource, IOmlSnapshotSink omlSnapshotSink,
@@ -36,6 +37,6 @@ public class GetServiceActionTool(IModelSource modelSource, IOmlSnapshotSink oml
         var args = BuildArgs(input);
         // No cancellation token is passed, so only ProcessTimeout limits this call.
         var result = await processWrapper.InvokeAsync(VerbName, args, ProcessTimeout, CancellationToken.None, false);
-        return result.ToString();
+        return ModelApiCodeRedactor.RedactSidecarResponse(result);
     }
 }
