@@ -5,8 +5,8 @@ namespace BridaNia.MetaModel.Enumerations {
     public static class ReferenceElementKindUtils {
 
         /// <summary>
-        /// Every ReferenceElementKind name is expected to begin with this prefix. The database
-        /// value is the name with the prefix removed.
+        /// Most ReferenceElementKind names begin with this prefix. The database value is the name
+        /// with the prefix removed, or the whole name when it lacks the prefix.
         /// </summary>
         const string ReferencePreffix = "Reference";
 
@@ -14,16 +14,17 @@ namespace BridaNia.MetaModel.Enumerations {
         /// Gets the value for this enum in the database
         /// </summary>
         public static string GetDatabaseValue(this ReferenceElementKind kind) {
-            // Example: a member named ReferenceAction gives "Action". A name shorter than the
-            // prefix makes Substring throw.
-            return kind.ToString().Substring(ReferencePreffix.Length);
+            // Example: a member named ReferenceAction gives "Action". A name without the prefix,
+            // such as Unknown, is returned whole.
+            var name = kind.ToString();
+            return name.StartsWith(ReferencePreffix, StringComparison.Ordinal) ? name.Substring(ReferencePreffix.Length) : name;
         }
 
         /// <summary>
         /// The label for the Name
         /// </summary>
         public static string GetLabel(this ReferenceElementKind kind) {
-            return kind.ToString().Substring(ReferencePreffix.Length).ToLabel();
+            return kind.GetDatabaseValue().ToLabel();
         }
 
         public static bool TryGetReferenceElementKindFromDatabase(string value, out ReferenceElementKind kind) {
