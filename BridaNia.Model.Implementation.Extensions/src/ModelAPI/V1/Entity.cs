@@ -50,6 +50,8 @@ namespace BridaNia.Model.Implementation.Extensions.ModelAPI.V1 {
             // Attributes are loaded after the base, because their type resolution can refer back
             // to this entity.
             element.LoadChildren(attributes, e => new EntityAttribute(this, e, resolveType));
+            var primaryKey = element.GetAttribute("PrimaryKey");
+            IdentifierAttribute = attributes.Find(a => a.ObjectKey.ToString() == primaryKey);
         }
 
         protected override void SaveAttributes(XElement elem) {
