@@ -69,9 +69,9 @@ namespace ServiceStudio.Model {
           /// Expose the "Id" runtime property.
           /// </summary>
           private IEnumerable<ServiceStudio.Scope.ScopeEntry> GetRuntimeProperties() {
-            // Only one runtime property is exposed, named "Id" and typed as an entity; each
+            // Only one runtime property is exposed, named "Id" and typed as text; each
             // enumeration yields a new entry whose parent is this entry.
-            yield return new ServiceStudio.Scope.RuntimeProperty(this, context, "Id", true, BridaNia.RuntimeCommon.TypeKind.Entity);
+            yield return new ServiceStudio.Scope.RuntimeProperty(this, context, "Id", true, BridaNia.RuntimeCommon.TypeKind.Text);
           }
         }
         }
