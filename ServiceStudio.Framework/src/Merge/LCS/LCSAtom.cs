@@ -50,11 +50,12 @@ namespace ServiceStudio.Merge.LCS {
 		}
 
         /// <summary>
-        /// Equal atoms must hash alike, but string atoms compare by display text and model objects
-        /// by matching, so this hash is only consistent where the held values hash alike too.
+        /// Equal atoms must hash alike: atoms holding null or a model object hash to 0, as matched
+        /// objects are different instances, and other atoms hash by display text, which equal
+        /// char and string atoms share.
         /// </summary>
         public override int GetHashCode() {
-            return value is null ? 0 : value.GetHashCode();
+            return value is null || value is AbstractObject ? 0 : displayValue.GetHashCode();
         }
 
         /// <summary>
