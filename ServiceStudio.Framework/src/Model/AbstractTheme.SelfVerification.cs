@@ -51,11 +51,11 @@ namespace ServiceStudio.Model {
             // A null width means unset and is accepted. Zero is valid; only negative values
             // produce an error.
             if (_minWidth != null && _minWidth < 0) {
-                results.Add(new SelfVerificationResult(this, SelfVerificationResultKind.Error, 0,  ServiceStudio.Properties.Resources.TestMoreThanMaxCharacters, $"{ObjectKey.GetTypeName(MetaInfoIndex.Root)}.{ObjectKey.GetName(MetaInfoIndex.Description)}", nameof(_description)));
+                results.Add(new SelfVerificationResult(this, SelfVerificationResultKind.Error, 0,  ServiceStudio.Properties.Resources.TestMustNotBeNegative, $"{ObjectKey.GetTypeName(MetaInfoIndex.Root)}.{nameof(MinWidth)}", nameof(_minWidth)));
             }
 
             if (_maxWidth != null && _maxWidth < 0) {
-                results.Add(new SelfVerificationResult(this, SelfVerificationResultKind.Error, 0,  ServiceStudio.Properties.Resources.TestMoreThanMaxCharacters, $"{ObjectKey.GetTypeName(MetaInfoIndex.Root)}.{ObjectKey.GetName(MetaInfoIndex.Description)}", nameof(_description)));
+                results.Add(new SelfVerificationResult(this, SelfVerificationResultKind.Error, 0,  ServiceStudio.Properties.Resources.TestMustNotBeNegative, $"{ObjectKey.GetTypeName(MetaInfoIndex.Root)}.{nameof(MaxWidth)}", nameof(_maxWidth)));
             }
 
             // The hash is computed from this run's results before they are stored as the cached

@@ -22,6 +22,7 @@ namespace ServiceStudio.Properties
         public static string TestInvalidName => Get(nameof(TestInvalidName));
         public static string TestMoreThanMaxCharacters => Get(nameof(TestMoreThanMaxCharacters));
         public static string TestMustNotBeEmpty => Get(nameof(TestMustNotBeEmpty));
+        public static string TestMustNotBeNegative => Get(nameof(TestMustNotBeNegative));
         public static string PropertyDescr_WebWidgetInputPasswordPasswordType => Get(nameof(PropertyDescr_WebWidgetInputPasswordPasswordType));
         public static string PropertyDescr_WebWidgetLinkTitle => Get(nameof(PropertyDescr_WebWidgetLinkTitle));
         public static string PropertyInvalidParent_EditRecordWidget => Get(nameof(PropertyInvalidParent_EditRecordWidget));
