@@ -99,6 +99,21 @@ public class ModuleFilesTests
     }
 
     [Fact]
+    public void EntityWrittenThenReadKeepsItsIdentifierAttribute()
+    {
+        var services = Get<IExtensionServices>();
+        var ext = services.CreateExtension("Payments", "ACT-6", NewKey());
+        var charge = ext.CreateEntity("Charge", null);
+        charge.CreateAttribute("Amount", null);
+        charge.IdentifierAttribute = charge.CreateAttribute("Id", null);
+
+        var loaded = services.LoadExtension(ext.Save(false)).Entities.Single();
+        Assert.Equal("Id", loaded.IdentifierAttribute?.Name);
+        Assert.Equal(charge.IdentifierAttribute.ObjectKey, loaded.IdentifierAttribute.ObjectKey);
+        Assert.Same(loaded.Attributes.Last(), loaded.IdentifierAttribute);
+    }
+
+    [Fact]
     public void ExtensionFileThatIsForeignOldOrCorruptIsRefused()
     {
         var services = Get<IExtensionServices>();

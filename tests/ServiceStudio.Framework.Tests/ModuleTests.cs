@@ -157,6 +157,15 @@ public class ModuleTests
     }
 
     [Fact]
+    public void ACharAtomAndAStringAtomWithTheSameTextAreOneInAHashSet()
+    {
+        var atoms = new HashSet<LCSAtom> { new LCSAtom("a", 'a') };
+
+        Assert.Contains(new LCSAtom("a", "a"), atoms);
+        Assert.False(atoms.Add(new LCSAtom("a", "a")));
+    }
+
+    [Fact]
     public void ActionOutputWhoseTypeIsClearedIsLeftWithoutAType()
     {
         var action = NewModule("Outputs").GetAllDescendantsOfType<BridaNia.Model.Logic.IServerAction>().Single();

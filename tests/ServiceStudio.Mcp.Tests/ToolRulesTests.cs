@@ -288,4 +288,26 @@ public class ToolRulesTests
         Assert.Equal(masked, ModelApiCodeRedactor.RedactSidecarResponse(JsonSerializer.SerializeToElement(code)));
         Assert.Equal("""{"op":"getModelApiCode","success":false}""", ModelApiCodeRedactor.RedactSidecarResponse(JsonSerializer.SerializeToElement(new { op = "getModelApiCode", success = false })));
     }
+
+    /// <summary>A sidecar that answers every verb with one reply.</summary>
+    private sealed class Reply(JsonElement reply) : IProcessWrapper
+    {
+        public Task<JsonElement> InvokeAsync(string verb, IReadOnlyDictionary<string, object> args, TimeSpan timeout, CancellationToken cancellationToken = default, bool enableCodeExec = false) => Task.FromResult(reply);
+    }
+
+    /// <summary>The service-action tool with a fixed timeout, since ToolBase.ProcessTimeout reads Settings, which can't be had here.</summary>
+    private sealed class ServiceActionTool(IModelSource source, IProcessWrapper sidecar)
+        : GetServiceActionTool(source, new OmlSnapshotSink(), new OpenModuleSerializer(), new InProcessOmlSessionState(), sidecar, Log)
+    {
+        protected override TimeSpan ProcessTimeout => TimeSpan.FromSeconds(1);
+    }
+
+    [Fact]
+    public async Task ServiceActionSentToTheAgentHasItsSecretLiteralsMasked()
+    {
+        var tool = new ServiceActionTool(Open(NewModule("Services")), new Reply(JsonSerializer.SerializeToElement(new { result = "site.Password = \"hunter2\";" })));
+        var input = new GetModelObjectByNameCodeInput { ESpaceName = "Services", IncludeJson = "Never", ObjectName = "Login" };
+
+        Assert.Equal("site.Password = \"***REDACTED***\";", await tool.ExecuteAsync(input, "token"));
+    }
 }
