@@ -25,10 +25,12 @@ public class TemplatesCacheTests
 
     private sealed class QuickRetrySqliteStorage : SqliteTemplatesStorage
     {
+        /// <summary>Runs as a retry begins its wait.</summary>
+        public Action Waiting = () => { };
         public QuickRetrySqliteStorage(string path) : base(new TemplateStorageLogger("test"), path, false) { }
         protected override int BusyTimeoutSeconds => 0;
         protected override int MaxRetries => 4;
-        protected override int RetryDelayMs => 30;
+        protected override int RetryDelayMs { get { Waiting(); return 30; } }
     }
 
     public TemplatesCacheTests() => TestHost.EnsureStarted();
@@ -130,13 +132,8 @@ public class TemplatesCacheTests
         Assert.Null(storage.GetServerTemplates("busy.example"));
 
         // Freed between two attempts: the write goes through.
-        var release = Task.Run(async () =>
-        {
-            await Task.Delay(40);
-            otherProcess.Execute("COMMIT");
-        });
+        storage.Waiting = () => otherProcess.Execute("COMMIT");
         storage.UpdateOrInsertServerTemplates(record);
-        release.Wait();
         Assert.Equal("a", Assert.Single(storage.GetServerTemplates("busy.example").BundleKeys).Key);
     }
 }
