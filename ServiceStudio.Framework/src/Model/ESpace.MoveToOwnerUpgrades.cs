@@ -61,10 +61,10 @@ namespace ServiceStudio.Model
             }
 
             var conditions = query.QueryConditions;
-            // Conditions marked as left outer joins are turned into plain filters further down,
-            // not into joins.
-            var copyType = conditions.Where(cond => cond.JoinType == JoinType.Left).ToList();
-            var oldType = conditions.Where(cond => (cond.JoinType == JoinType.CrossJoin || cond.JoinType == JoinType.Inner)).ToList();
+            // Conditions marked as cross joins are turned into plain filters further down, not
+            // into joins.
+            var copyType = conditions.Where(cond => cond.JoinType == JoinType.CrossJoin).ToList();
+            var oldType = conditions.Where(cond => (cond.JoinType == JoinType.Left || cond.JoinType == JoinType.Right || cond.JoinType == JoinType.Inner)).ToList();
             // Joins whose old type is unset or inner come first, followed by those that were
             // previously left outer joins. That order is the order the JoinConditions are created
             // in below.
@@ -274,7 +274,7 @@ namespace ServiceStudio.Model
                 item.SetCondition(condition);
             }
 
-            // Each left outer join condition becomes a Filter on the combine operation, carrying
+            // Each cross join condition becomes a Filter on the combine operation, carrying
             // its already substituted text.
             copyType.Apply(r =>
             {
