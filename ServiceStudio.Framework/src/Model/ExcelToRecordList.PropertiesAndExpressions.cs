@@ -300,7 +300,7 @@ namespace ServiceStudio.Model
             }
 
             /// <summary>
-            /// File Content accepts an expression of the platform Object type and Sheet Name
+            /// File Content accepts an expression of Binary Data type and Sheet Name
             /// accepts Text; any other property falls back to the base rules.
             /// </summary>
             public override sealed RequiredTypes GetRequiredExpressionTypes(IExpressionPropertyDescriptor exprProperty)
@@ -310,7 +310,7 @@ namespace ServiceStudio.Model
                 PropertyDescriptor property = exprProperty.AsPropertyDescriptor;
                 if (property == FilePropertyDescriptor)
                 {
-                    result = new RequiredTypes(OwnerESpace, TypeKind.Object);
+                    result = new RequiredTypes(OwnerESpace, TypeKind.BinaryData);
                 }
                 else if (property == SheetNamePropertyDescriptor)
                 {
