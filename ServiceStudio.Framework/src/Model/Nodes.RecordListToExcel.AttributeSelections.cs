@@ -69,16 +69,17 @@ namespace ServiceStudio.Model
 								}
 
 							/// <summary>
-							/// Looks up a column by its display name and returns its attribute's
-							/// Name. If no column matches, the result is null.
+							/// Looks up a column by its attribute's Name and returns its display
+							/// name. If no column matches, the result is null.
 							/// </summary>
 							public string GetAttributeDisplayName(string attribute)
 								{
-									return this.AttributeSelection.FirstOrDefault(a => a.DisplayName == attribute)?.Attribute.Name;
+									return this.AttributeSelection.FirstOrDefault(a => a.Attribute?.Name == attribute)?.DisplayName;
 								}
 
 							/// <summary>
-							/// Same lookup as GetAttributeDisplayName, returning the same value.
+							/// The reverse of GetAttributeDisplayName: looks up a column by its
+							/// display name and returns its attribute's Name.
 							/// </summary>
 							public string GetAttributeNameByDisplayName(string attribute)
 								{
