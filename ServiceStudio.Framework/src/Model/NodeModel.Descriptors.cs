@@ -66,7 +66,7 @@ namespace ServiceStudio.Model
                 /// <summary>
                 /// The Subject Property Descriptor
                 /// </summary>
-                public static readonly ExpressionPropertyDescriptor<EmailScreen> SubjectPropertyDescriptor = new ExpressionPropertyDescriptor<EmailScreen>(new PropertyDescriptorInfo(PropertyKind.Name, "Subject", "Subject", null, null, false, false, false, true, true, false, false, obj => null, null),
+                public static readonly ExpressionPropertyDescriptor<EmailScreen> SubjectPropertyDescriptor = new ExpressionPropertyDescriptor<EmailScreen>(new PropertyDescriptorInfo(PropertyKind.ptSubject, "Subject", "Subject", null, null, false, false, false, true, true, false, false, obj => null, null),
                     o => SubjectPropertyMetadata, 
                     obj => obj.Subject, null, null,  CollectionIndex.Subject, SubjectPropertyMetadata, false);
 
