@@ -34,10 +34,9 @@ namespace ServiceStudio.Model
 #             endregion
 
             /// <summary>
-            /// The branch always reports itself as empty through this interface, whatever it
-            /// contains.
+            /// The branch is empty when it holds no child widgets.
             /// </summary>
-            bool IIfBranchWidget.IsEmpty => true;
+            bool IIfBranchWidget.IsEmpty => ChildWidgets.IsEmpty();
             /// <summary>
             /// The branch is never shown expanded; its expansion is governed by the parent If.
             /// </summary>
