@@ -217,11 +217,8 @@ namespace ServiceStudio.Model
                 {
                     get
                     {
-                        // Rows reuse the cell collection descriptors for child widgets and
-                        // extended properties, so a row's children are described exactly like a
-                        // cell's.
-                        yield return WebWidgets.AbstractReferenceCell.ChildWidgetsCollectionMetadata;
-                        yield return WebWidgets.AbstractReferenceCell.ExtendedPropertiesCollectionMetadata;
+                        yield return WebWidgets.AbstractReferenceRow.ExtendedPropertiesCollectionMetadata;
+                        yield return WebWidgets.ReferenceEditRecordRow.CellsCollectionMetadata;
                     }
                 }
               }
