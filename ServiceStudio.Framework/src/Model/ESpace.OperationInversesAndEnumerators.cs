@@ -213,11 +213,23 @@ namespace ServiceStudio.Model
             private partial class RemoveListenersOperation : Operation
             {
                 /// <summary>
-                /// Undoing the removal of several listeners is again a removal with the same keys
-                /// and reference name, not a re-add. Callers should not expect undo to restore
-                /// those listeners.
+                /// Undoing the removal of several listeners re-adds them under the same keys and
+                /// reference name.
                 /// </summary>
-                public override Operation GetInverse() => new RemoveListenersOperation(rebindManager, objsKeys, referenceName);
+                public override Operation GetInverse() => new AddListenersOperation(this);
+            }
+
+            /// <summary>
+            /// Inverse of a removal of several listeners: redo re-adds them, undo removes them again.
+            /// </summary>
+            private sealed class AddListenersOperation : Operation
+            {
+                private readonly RemoveListenersOperation removal;
+                internal AddListenersOperation(RemoveListenersOperation removal) => this.removal = removal;
+                public override Operation GetInverse() => removal;
+                public override void Undo() => removal.Redo();
+                public override void Redo() => removal.Undo();
+                public override void Dispose() { }
             }
         }
 
