@@ -1021,8 +1021,8 @@ namespace ServiceStudio.Model
 
             private static partial class SessionVariableExceptionMessage
             {
-                #region internal static void ReplaceSessionExceptionMessageForErrorHandlerStructureIdentifier(bool changedExpressions, IEnumerable<AbstractObject> allObjects)
-                internal static void ReplaceSessionExceptionMessageForErrorHandlerStructureIdentifier(bool changedExpressions,
+                #region internal static void ReplaceSessionExceptionMessageForErrorHandlerStructureIdentifier(ref bool changedExpressions, IEnumerable<AbstractObject> allObjects)
+                internal static void ReplaceSessionExceptionMessageForErrorHandlerStructureIdentifier(ref bool changedExpressions,
                                                                                                       IEnumerable<AbstractObject> allObjects)
                 {
                     // Matches by fixed key, not by display name, so a renamed variable still
@@ -1093,7 +1093,6 @@ namespace ServiceStudio.Model
                         // to the error handler node's name, turning it into a by-name reference.
                         compoundIds.Apply(compoundId =>
                             compoundId.Reference = new ExpressionElementReferenceByName(errorHandlerNode.Name, false));
-                        // This assigns a by-value parameter, so the caller never sees the change.
                         changedExpressions = true;
                     }
 
@@ -1107,7 +1106,6 @@ namespace ServiceStudio.Model
                     if (!refsInFlow.Any())
                         return;
 
-                    // Same as above: the assignment stays local to this method.
                     changedExpressions = true;
                     foreach (var pair in refsInFlow)
                     {
