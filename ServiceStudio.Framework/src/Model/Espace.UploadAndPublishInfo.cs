@@ -139,10 +139,10 @@ namespace ServiceStudio.Model
                     if (versionsManager.eSpace.LastUploadVersionHash != null)
                     {
                         Logger.Log(Observability.LogLevel.Information, "[ESpace.VersionsManager.Undo] FixConflictsWithSelf: Start");
-                        // If the base captured before this save is the published version, it is
-                        // kept as a based-on version before the base is cleared, and the stack is
-                        // left unpopped, so undoing a save that follows a publish never drops
-                        // history that matches the server.
+                        // If the current base, set by a save or publish after this change, is the
+                        // published version, it is kept as a based-on version before the base is
+                        // cleared, and the stack is left unpopped, so undoing a change that was
+                        // published never drops history that matches the server.
                         if (versionsManager.basedOnHash == versionsManager.eSpace.LastUploadVersionHash)
                         {
                             Logger.Log(Observability.LogLevel.Information, "[ESpace.VersionsManager.Undo] FixConflictsWithSelf: Version being undone was published");
