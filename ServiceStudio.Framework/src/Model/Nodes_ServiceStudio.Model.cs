@@ -206,15 +206,14 @@ namespace ServiceStudio.Model
                 _priority = loader.GetEnum<global::BridaNia.Model.Implementation.Enumerations.Priority>(PriorityPropertyMetadata);
 
                 // MSISDN may be stored either as a child element or as a plain attribute string.
-                // When it is not an element, the string is parsed into an expression later, inside
-                // ExecuteDuringLoadOrImport, rather than right away during attribute loading.
+                // When it is not an element, the string is parsed into an expression inside
+                // ExecuteDuringLoadOrImport, which runs it at once, while the loader is still on
+                // this element.
                 bool msisdnIsExpression = loader.LoadExpressionOrSQLExpressionAsElement(MSISDNPropertyMetadata);
                 if (!msisdnIsExpression)
                 {
                     ExecuteDuringLoadOrImport(delegate
                     {
-                        // The string is read inside the deferred delegate, so the loader must
-                        // still be readable when the delegate runs.
                         var tempMSISDN = loader.GetString(MSISDNPropertyMetadata);
                         SetMSISDN(tempMSISDN);
                     });
