@@ -146,4 +146,45 @@ public class ElementTests
 
         Assert.NotNull(js.JsSource);
     }
+
+    [Fact]
+    public void AnExcelToRecordListTakesBinaryDataAsItsFileContent()
+    {
+        var (eSpace, action) = NewModule("Imports");
+        action.CreateLocalVariable("Upload").DataType = ServiceStudio.Model.BasicTypes.GetBinaryDataType((ServiceStudio.Model.ESpace)eSpace);
+        var node = action.CreateNode<IExcelToRecordListNode>();
+
+        node.SetFileContent("Upload");
+
+        Assert.DoesNotContain(((IObjectSignature)node).GetValidationMessages(true), m => m.Id.StartsWith("Expression"));
+    }
+
+    [Fact]
+    public void ARecordListToExcelColumnGivesTheDisplayNameOfItsAttribute()
+    {
+        var (eSpace, action) = NewModule("Exports");
+        var person = eSpace.CreateStructure("Person");
+        person.CreateAttribute("Name");
+        var line = eSpace.CreateStructure("Line");
+        ((ServiceStudio.Model.AbstractAttribute)line.CreateAttribute("Buyer")).AttributeType = (ServiceStudio.Model.AbstractType)person;
+        action.CreateLocalVariable("Lines").DataType = eSpace.GetOrCreateListType(line);
+        var node = action.CreateNode<IRecordListToExcelNode>();
+        node.SetRecordList("Lines");
+
+        node.AddAttributeSelection("Buyer.Name");
+
+        Assert.Equal("Buyer.Name", ((ServiceStudio.Model.Nodes.RecordListToExcel)node).GetAttributeDisplayName("Name"));
+    }
+
+    [Fact]
+    public void AnSmsIfBranchHoldingAWidgetIsNotEmpty()
+    {
+        var eSpace = Host.Get<IESpaceServices>().CreateESpace(SegmentationKind.WebResponsive, "Messages", null, false, null);
+        var message = new ServiceStudio.Model.Nodes.QueueBulkSMS((ServiceStudio.Model.AbstractFlow)eSpace.CreateServerAction("Send"), "Bulk");
+        var branch = new ServiceStudio.Model.SMSWidgets.IfBranch(new ServiceStudio.Model.SMSWidgets.If(message));
+
+        new ServiceStudio.Model.SMSWidgets.If(branch);
+
+        Assert.False(((ServiceStudio.Model.Interfaces.IIfBranchWidget)branch).IsEmpty);
+    }
 }
