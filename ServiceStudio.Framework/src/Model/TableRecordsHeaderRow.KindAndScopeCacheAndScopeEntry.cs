@@ -62,9 +62,9 @@ namespace ServiceStudio.Model
                 }
 
                 public override bool IsAllowedInKind(AbstractObjectKind parentKind) {
-                    // A header row is accepted only under a Table, and only when the base rules
-                    // also allow that parent.
-                    return BaseIsAllowedInKind(parentKind) && parentKind == AbstractTableKind<Table.Kind>.Instance;
+                    // A header row is accepted only under a TableRecords, and only when the base
+                    // rules also allow that parent.
+                    return BaseIsAllowedInKind(parentKind) && parentKind == AbstractTableKind<TableRecords.Kind>.Instance;
                 }
 
                 #region RowKind
