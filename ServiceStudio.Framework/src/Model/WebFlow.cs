@@ -33,10 +33,9 @@ namespace ServiceStudio.Model
 		IWebBlock IWebFlow.CreateBlock(string name, IKey key) => new Nodes.WebBlock(this, ToObjectKey(key), name);
 
 		/// <summary>
-		/// The IUIFlow path creates an NRNodes.EmailScreen, while IWebFlow.CreateEmail below
-		/// creates a Nodes.EmailScreen.
+		/// The IUIFlow path creates a Nodes.EmailScreen, as IWebFlow.CreateEmail below does.
 		/// </summary>
-		IEmail IUIFlow.CreateEmail(string name, IKey key) => new NRNodes.EmailScreen(this, ToObjectKey(key), name);
+		IEmail IUIFlow.CreateEmail(string name, IKey key) => new Nodes.EmailScreen(this, ToObjectKey(key), name);
 
 		IWebEmail IWebFlow.CreateEmail(string name, IKey key) => new Nodes.EmailScreen(this, ToObjectKey(key), name);
 
