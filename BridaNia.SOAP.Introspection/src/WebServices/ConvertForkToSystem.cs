@@ -33,25 +33,24 @@ namespace BridaNia.SOAP.Introspection.WebServices
                 var definitionAttributes = definition.Attributes.OfType<XmlAttribute>().Where(s => s.Name.StartsWith("xmlns")).ToList();
                 var types = definition.ChildNodes.OfType<XmlNode>().Where(s => s.Name.Contains("types"));
 
-                var hash = definitionAttributes.ToDictionary(a => a.LocalName, a => a.Value);
                 this.schemasString = new List<string>();
                 foreach (XmlNode type in types ?? Enumerable.Empty<XmlNode>())
                 {
                     var typeAttributes = type.Attributes.OfType<XmlAttribute>().Where(s => s.Name.StartsWith("xmlns"));
                     foreach (XmlNode schema in type.ChildNodes.OfType<XmlNode>().Where(s => s.Name.Contains("schema")))
                     {
-                        foreach (XmlAttribute attribute in definitionAttributes)
+                        foreach (XmlAttribute attribute in typeAttributes.ToList())
                         {
-                            // Namespace declarations from definitions are copied onto each schema
-                            // so its prefixes still resolve once it stands alone; declarations
-                            // already on the schema win.
+                            // Namespace declarations from types, then from definitions, are copied
+                            // onto each schema so its prefixes still resolve once it stands alone;
+                            // the nearest declaration wins.
                             if (schema.Attributes.OfType<XmlAttribute>().Count(s => s.Name == attribute.Name) == 0) // Only add it if this namespace doesn't exist yet
                             {
                                 schema.Attributes.Append((XmlAttribute)attribute.Clone());
                             }
                         }
 
-                        foreach (XmlAttribute attribute in typeAttributes.ToList())
+                        foreach (XmlAttribute attribute in definitionAttributes)
                         {
                             if (schema.Attributes.OfType<XmlAttribute>().Count(s => s.Name == attribute.Name) == 0) // Only add it if this namespace doesn't exist yet
                             {
@@ -60,7 +59,7 @@ namespace BridaNia.SOAP.Introspection.WebServices
                         }
 
                         var schemaString = schema.OuterXml;
-                        schemaString = FixWsdlArrays(schemaString, hash);
+                        schemaString = FixWsdlArrays(schemaString, schema.Attributes.OfType<XmlAttribute>().Where(s => s.Name.StartsWith("xmlns")).ToDictionary(a => a.LocalName, a => a.Value));
                         this.schemasString.Add(schemaString);
                     }
 
