@@ -216,7 +216,7 @@ namespace ServiceStudio.Commands {
                         // NoToAll sets the operation from the name recorded during reading; that
                         // name may have come from a clashing valid image as well as from a
                         // non-image file.
-                        operation = repeatedNonImagesName != null && notValidImagesNumber > 0 ? ResourcesOperation.ReplaceExistingAndAddOtherImages : ResourcesOperation.AddAllResourcesAsImages;
+                        operation = repeatedNonImagesName != null && notValidImagesNumber > 0 ? ResourcesOperation.ReplaceExistingAndAddOtherResources : ResourcesOperation.AddAllResourcesAsImages;
                         break;
                     case ShowMessageResult.YesToAll:
                         // Choosing to add images as resources can still clash with existing names,
