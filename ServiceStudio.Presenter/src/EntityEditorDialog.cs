@@ -63,7 +63,7 @@ internal sealed class EntityEditorDialog : ObjectEditorPresenterBase<EntityEdito
             // The help button carries no label and sits on the left, away from Close.
             id = HelpButtonID,
             label = string.Empty,
-            actionType = DialogFooterActionType.CloseIconButton,
+            actionType = DialogFooterActionType.Help,
             alignment = DialogFooterActionAlignment.Left,
             isEnabled = true
             },
