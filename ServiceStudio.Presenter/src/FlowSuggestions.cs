@@ -524,8 +524,8 @@ internal static class FlowSuggestions
 
     private static string RemoveReqAndAbbreviationFromString(string toRemove)
     {
-        // Empty input, and input that matches reqRegex, is returned unchanged.
-        if (toRemove.IsNullOrEmpty() || ShouldRemoveReq(toRemove))
+        // Empty input, and input that does not match reqRegex, is returned unchanged.
+        if (toRemove.IsNullOrEmpty() || !ShouldRemoveReq(toRemove))
         {
             return toRemove;
         }
