@@ -262,7 +262,6 @@ internal class DataSetSmartAssistantPresenter : AbstractEditorPresenter, INatura
     private void DataSetEditorView_SmartAssistantHelpPopoverDismissed()
     {
         var source = SmartAssistantInteractionSource.HelpPopover;
-        DataSetEditorView.ShowSmartAssistantHelpPopover(source);
         DataSetSmartAssistantTelemetry.SendHelpPopoverTelemetry(DataSetBeingEdited, SessionId, source, false);
     }
 
