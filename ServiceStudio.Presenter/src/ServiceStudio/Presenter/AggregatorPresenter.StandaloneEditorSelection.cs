@@ -250,8 +250,8 @@ public partial class AggregatorPresenter : AbstractPresenter, ServiceStudio.Drag
             context.EditorElement = EditorRegistry.FindElement(context.ObjectToEdit, context.Property, context.EditMergeContext);
             if (context.EditorElement != null)
             {
-                // A modal editor is not created here; its close action is removed from the change
-                // notifier and the method returns.
+                // A modal editor is opened through the change notifier, which runs it with
+                // environment notifications suspended, and the method returns.
                 if (context.EditorElement.EditorType.IsModal(context.EditMergeContext))
                 {
                     owner.changeNotifier.RemoveCloseAction(context.ShowModalEditorMessage);
