@@ -32,16 +32,15 @@ namespace ServiceStudio.Presenter.Commands
                        where t.GetInterface("EventSpaceElement`1") == null
                        where t.BaseType == null || t.BaseType.Name != "ValueType"
                        where ownerTarget.OwnerESpace.AllowTests || t.DeclaringType == null || !t.DeclaringType.Name.IsOneOf("UnitTestCase", "UnitTestSuite")
-                       where t.DeclaringType == null
                        where !typeof(AbstractType).IsAssignableFrom(t)
                        where t != typeof(AnonymousStructure)
                        where MayHaveChildrenOfType(ownerTarget, t)
-                       select new { Type = t, TypeName = t.FullName.Replace('+', '.').Replace("BridaNia.Model.AbstractType+", "").Replace("AbstractObjectModel+", "") } into a
+                       select new { Type = t, TypeName = t.FullName.Replace("ServiceStudio.Model.", "").Replace('+', '.').Replace("BridaNia.Model.AbstractType+", "").Replace("AbstractObjectModel+", "") } into a
                        select new
                        {
                            a.Type,
                            a.TypeName,
-                           ObjectKind = a.Type.IsAbstract ? null : AbstractObjectKind.WithTagName(a.TypeName)
+                           ObjectKind = a.Type.IsAbstract || !AbstractObjectKind.TryGetWithTagName(a.TypeName, out var kind) ? null : kind
                        } into c
                        orderby c.Type.IsInterface ? ("[I] " + c.TypeName) : c.Type.IsAbstract ? ("[A] " + c.TypeName) : c.TypeName
                        select (ICommand)new FindAllChildrenOfType(c.Type, c.TypeName, c.ObjectKind);
