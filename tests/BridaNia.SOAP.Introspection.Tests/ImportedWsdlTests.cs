@@ -58,6 +58,23 @@ public class ImportedWsdlTests
     }
 
     [Fact]
+    public void ArrayTypesTakeTheNamespaceThatTheSchemaOrTypesDeclareForTheirPrefix()
+    {
+        string wsdl = Wsdl.Replace("<wsdl:types>", "<wsdl:types xmlns:tns=\"urn:example:list\">")
+            .Replace("elementFormDefault=\"qualified\">", "elementFormDefault=\"qualified\" xmlns:d=\"urn:example:directory\">")
+            .Replace("</xs:schema>", "<xs:complexType name=\"Names\"><xs:attribute name=\"a\" wsdl:arrayType=\"d:FindPerson[]\"/>"
+                + "<xs:attribute name=\"b\" wsdl:arrayType=\"tns:Person[]\"/></xs:complexType></xs:schema>");
+
+        ImportedWSDL imported = ImportFromMemory(wsdl, out string errorMessage);
+
+        Assert.Null(errorMessage);
+        var inline = imported.ServiceDescription.Types.Schemas.Cast<System.Xml.Schema.XmlSchema>().Single();
+        var names = inline.Items.OfType<System.Xml.Schema.XmlSchemaComplexType>().Single(t => t.Name == "Names");
+        Assert.Equal(new[] { "urn:example:directory:FindPerson[]", "urn:example:list:Person[]" },
+            names.Attributes.Cast<System.Xml.Schema.XmlSchemaAttribute>().Select(a => a.UnhandledAttributes.Single().Value));
+    }
+
+    [Fact]
     public void ImportFromAFileFollowsTheSchemaImportAndListsTheFiles()
     {
         ImportedWSDL imported = ImportedWSDL.Import(new Uri(Path.Combine(DataFolder, "Directory.wsdl")), out string errorMessage, out bool communicationError, out WsdlFiles files);

@@ -122,6 +122,16 @@ public class ElementTests
     }
 
     [Fact]
+    public void AnEmailMadeThroughTheUIFlowOfATraditionalWebFlowIsAWebEmail()
+    {
+        var (eSpace, _) = NewModule("Emails");
+
+        var email = ((BridaNia.Model.UI.IUIFlow)eSpace.CreateUIFlow("MainFlow")).CreateEmail("Welcome");
+
+        Assert.IsType<ServiceStudio.Model.Nodes.EmailScreen>(email);
+    }
+
+    [Fact]
     public void AnAggregateWhoseSourcesAreClearedFallsBackToTheUnknownRecordList()
     {
         var (eSpace, action) = NewModule("Roots");

@@ -31,4 +31,13 @@ public class RuntimeKindTests
         Assert.Contains("can't be children of", refused.Message);
         Assert.Throws<InvalidOperationException>(() => web.CreateOnApplicationReady());
     }
+
+    [Fact]
+    public void ARecordsTableTakesItsHeaderAndDataRows()
+    {
+        var recordsTable = ServiceStudio.Model.WebWidgets.AbstractTableKind<ServiceStudio.Model.WebWidgets.TableRecords.Kind>.Instance;
+
+        Assert.True(ServiceStudio.Model.WebWidgets.AbstractTableRecordsRowKind<ServiceStudio.Model.WebWidgets.TableRecordsHeaderRow.Kind>.Instance.IsAllowedInKind(recordsTable));
+        Assert.True(ServiceStudio.Model.WebWidgets.AbstractTableRecordsRowKind<ServiceStudio.Model.WebWidgets.TableRecordsDataRow.Kind>.Instance.IsAllowedInKind(recordsTable));
+    }
 }

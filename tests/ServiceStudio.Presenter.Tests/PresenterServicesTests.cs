@@ -43,4 +43,14 @@ public class PresenterServicesTests
     {
         Assert.Equal("No Selection Allowed", RuntimePropertiesDescriptions.GetDescription("WebWidgets.CheckBox", "Valid"));
     }
+
+    [Fact]
+    public void TheEntityDialogsHelpButtonIsAHelpButton()
+    {
+        var type = typeof(NameClashService).Assembly.GetType("EntityEditorDialog")!;
+        var footer = (DialogFooterAction[])type.GetMethod("GetFooterActions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!
+            .Invoke(System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type), null)!;
+
+        Assert.Equal(DialogFooterActionType.Help, footer.Single(action => action.id == "HelpButtonID").actionType);
+    }
 }
