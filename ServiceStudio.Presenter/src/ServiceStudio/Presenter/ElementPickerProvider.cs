@@ -68,7 +68,8 @@ public static class ElementPickerProvider
             dialogWindowView,
             createEditorPresenter);
         // The initial selection seeds the tree selection, the checked set and the chosen set, so
-        // confirm can be enabled before any user change.
+        // confirm can be enabled before any user change. No initial selection starts them empty.
+        initialSelection ??= Enumerable.Empty<IPickerElement>();
         elementPickerPresenter.Selection = initialSelection;
         var currentCheckedRootElements = initialSelection;
         elementPickerPresenter.CheckedElements = initialSelection;
@@ -165,13 +166,13 @@ public static class ElementPickerProvider
         {
             switch (footerAction)
             {
-                case FooterActionConfirmId:
+                case DialogFooterElementConstants.CustomActionConfirm:
                     confirmSelection();
                     break;
-                case FooterActionCancelId:
+                case DialogFooterElementConstants.CustomActionCancel:
                     accessModalPresenter.Close(false);
                     break;
-                case FooterActionHelpId:
+                case DialogFooterElementConstants.CustomActionHelp:
                     PresenterExtensions.ShowHelpTopic(concreteBase, helpId);
                     break;
             }
