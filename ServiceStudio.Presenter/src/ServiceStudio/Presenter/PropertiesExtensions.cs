@@ -21,7 +21,7 @@ namespace ServiceStudio.Presenter
         /// <summary>
         /// Returns true only during a merge and only for children that should be left out. An
         /// expression itself is never excluded, a child inside an expression is excluded when it is
-        /// not user visible, and any other child is excluded when IsUserVisibleInMerge is true.
+        /// not user visible, and any other child is excluded when IsUserVisibleInMerge is false.
         /// </summary>
         private static bool IncludeChildetWithIsAutoEnabled(IIntermediateObject childObj, MergeContext mergeContext)
         {
@@ -40,7 +40,7 @@ namespace ServiceStudio.Presenter
                 }
                 else
                 {
-                    return abstractChildObj.IsUserVisibleInMerge;
+                    return !abstractChildObj.IsUserVisibleInMerge;
                 }
             }
 
