@@ -88,16 +88,17 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors.Suggesti
             // combination.
             while (true)
             {
-                // Offers the record list index only when this argument is the RecordList argument
-                // of List Remove.
-                var isListRecordListRemove = GetKey(argument.Parameter) == FixedKeys.ListRemove_RecordList;
+                // Offers the record list index only when the call has the RecordList argument of
+                // List Remove.
+                var listArgument = argument.ParentInputParametersConsumer.Arguments.Cast<Argument>().FirstOrDefault(arg => GetKey(arg.Parameter) == FixedKeys.ListRemove_RecordList);
+                var isListRecordListRemove = listArgument != null;
 
                 if (isListRecordListRemove)
                 {
-                    var expression = argument.Value;
+                    var expression = listArgument.Value;
                     // An empty or invalid list expression gives no index entry, so only Zero and
                     // the defaults are offered.
-                    if (expression == null || !argument.IsValid)
+                    if (expression == null || !listArgument.IsValid)
                     {
                         //Return whatever is there by default only
                         break;
@@ -105,8 +106,8 @@ namespace ServiceStudio.Presenter.PropertyExtenders.PropertyDescriptors.Suggesti
 
                     // The index is found by name in scope, for example "Users Index" for a list
                     // shown as "Users"; the lookup may find nothing.
-                    var referenceNodeName = argument.Value.DisplayName + " Index";
-                    var referencedNode = argument.Value.RootExpressionElement.OwnerExpression.ReferedObjects.FirstOrDefault();
+                    var referenceNodeName = listArgument.Value.DisplayName + " Index";
+                    var referencedNode = listArgument.Value.RootExpressionElement.OwnerExpression.ReferedObjects.FirstOrDefault();
 
                     predefinedValuesList.AddLast(new PropertyDescriptor.PredefinedValue(
                                                     referenceNodeName,
