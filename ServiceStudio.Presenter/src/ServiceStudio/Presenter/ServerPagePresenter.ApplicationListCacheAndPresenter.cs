@@ -40,9 +40,9 @@ namespace ServiceStudio.Presenter
                 try
                 {
                     var isSaved = await RunInBackgroundAsync(isEnabled);
-                    // Telemetry is sent and the cached flag changes only when both the save and
-                    // the settings apply succeed. Otherwise the status below still reports a
-                    // correct store, but isPwaEnabled keeps its old value.
+                    // Telemetry is sent, the cached flag changes and the status reports a correct
+                    // store only when both the save and the settings apply succeed. Otherwise the
+                    // status reports the failure and isPwaEnabled keeps its old value.
                     if (isSaved && ApplySettings())
                     {
                         var eventName = "UpdatePWASettings";
@@ -55,9 +55,12 @@ namespace ServiceStudio.Presenter
                         SSTelemetry.SystemEvent.Change(eventName, null, null, null, val);
 
                         isPwaEnabled = isEnabled;
+                        pwaStatus = PwaStatus.StoredPwaCorrectly;
                     }
-
-                    pwaStatus = PwaStatus.StoredPwaCorrectly;
+                    else
+                    {
+                        pwaStatus = PwaStatus.CouldNotStorePwa;
+                    }
                 }
                 catch (Exception ex)
                 {
