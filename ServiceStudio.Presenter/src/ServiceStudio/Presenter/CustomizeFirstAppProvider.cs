@@ -122,7 +122,7 @@ namespace ServiceStudio.Presenter
                 if (aggregatorPresenter != null)
                 {
                     ThemeEditor2.TrackThemeEvent(currentApplicationTheme.Name, LOOK_AND_FEEL_TELEMETRY_VALUE);
-                    AutoRegistryType<ThemeEditor2>.Instance.CloseCssDialogs(aggregatorPresenter, MergeContext.ContentWithoutMeta, currentApplicationTheme);
+                    AutoRegistryType<ThemeEditor2>.Instance.CloseCssDialogs(aggregatorPresenter, MergeContext.None, currentApplicationTheme);
                 }
             }
             HelpCardsDialogProvider.TrackHelpUsage(parameter, LOOK_AND_FEEL_TELEMETRY_VALUE);
