@@ -82,15 +82,16 @@ namespace ServiceStudio.Presenter {
                 if (!this.allowedTypes.Any(new System.Func<System.Type, bool>(typeHolder.IsAssignableToEntityType))) {
                     return true;
                 }
-                // An error sets the state and returns true, while a warning sets it and returns
-                // false. Any other state leaves viewErrorState unchanged.
+                // An error sets the state and returns false, ending the scan, while a warning sets
+                // it and returns true, so a later error still outranks it. Any other state leaves
+                // viewErrorState unchanged.
                 switch (obj.GetErrorState(this.presenter.Aggregator)) {
                     case ServiceStudio.View.ErrorState.Error:
                         this.viewErrorState = ServiceStudio.View.ViewErrorState.Error;
-                        return true;
+                        return false;
                     case ServiceStudio.View.ErrorState.Warning:
                         this.viewErrorState = ServiceStudio.View.ViewErrorState.Warning;
-                        return false;
+                        return true;
                 }
                 return true;
             }
