@@ -187,9 +187,10 @@ public static class DownloadDialogProvider
                 _ = ESpaceLoader.LoadAndOpenESpaceAsync(topLevelPresenter, filePath, filePath, false, true, null, null, "", false, true, false, null, false);
             }
 
-            // Set even when the load returned null; in that case the close check passes false
-            // unless versions are still selected.
+            // Set even when the load returned null; in that case the close check passes false.
+            // The selected rows are dropped, so only the file's module is returned.
             eSpaceOpenedFromSource = ESpaceOpenedFromSource.FromFileSystem;
+            selectedEspaceVersionsInfo = Array.Empty<ModuleInfo>();
 
             confirmSelection();
         }
@@ -202,12 +203,12 @@ public static class DownloadDialogProvider
 
         DialogFooterAction[] configureFooter()
         {
-            // The same flag drives both the Open button and the Choose a file link, so the file
-            // link is enabled only while a row is selected.
+            // The Open button is enabled only while a row is selected; the Choose a file link is
+            // always enabled.
             var hasSelection = selectedEspaceVersionsInfo.Any();
             // helpId defaults to 0, so a help button appears only when a nonzero topic id is
             // passed.
-            return getFooterActions(scenario, hasSelection, hasSelection, helpId != default).ToArray();
+            return getFooterActions(scenario, hasSelection, true, helpId != default).ToArray();
         }
 
         void footerActionTriggered(String actionId)
