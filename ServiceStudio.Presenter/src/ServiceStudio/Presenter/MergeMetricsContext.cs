@@ -93,7 +93,7 @@ namespace ServiceStudio.Presenter
                 this.ForeignESpaceInfo = GetIESpaceInfo(foreignEspace, MergeSource.Foreign);
                 this.BaseESpaceInfo = GetIESpaceInfo(baseEspace, MergeSource.Base);
                 this.MergeStartTime = DateTime.UtcNow;
-                this.MergeType = ReferenceEquals(baseEspace, localEspace) || baseEspace == null ? MergeType.ThreeWay : MergeType.TwoWay;
+                this.MergeType = ReferenceEquals(baseEspace, localEspace) || baseEspace == null ? MergeType.TwoWay : MergeType.ThreeWay;
 
                 // The element kind counts come from the local eSpace only. Foreign and base
                 // elements are not counted.
@@ -691,7 +691,7 @@ namespace ServiceStudio.Presenter
                 return null;
             }
 
-            Hash generalHash = source != MergeSource.Local ? eSpace.Oml.Header.GeneralHash : eSpace.GetHash(HashType.Controls);
+            Hash generalHash = source != MergeSource.Local ? eSpace.Oml.Header.GeneralHash : eSpace.GetHash(HashType.General);
 
             return new MergeESpaceInfo
             {
