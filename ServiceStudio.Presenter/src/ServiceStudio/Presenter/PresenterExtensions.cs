@@ -200,8 +200,8 @@ namespace ServiceStudio.Presenter
         /// </summary>
         public static long GetGenerationOfHighestAncestorExceptForESpace(this AbstractObject obj)
         {
-            // Loops at most 3 times: For InteractionScript, it goes InteractionScript -> Interaction -> ESpace; for widgets, Widget -> Screen -> ESpace.
-            while (obj.GetParent() != null)
+            // Stops below the ESpace: for InteractionScript, it goes InteractionScript -> Interaction; for widgets, Widget -> Screen.
+            while (obj.GetParent() != null && !(obj.GetParent() is ESpace))
                 obj = obj.GetParent();
             return obj.ViewGeneration;
         }
