@@ -298,8 +298,8 @@ namespace ServiceStudio.Presenter.Merge
         }
 
         /// <summary>
-        /// Editing is only allowed when the pair can merge text and has no merged text yet. A null
-        /// pair, a pair that cannot merge, or one that already has merged text is read-only.
+        /// Editing is only allowed when the pair can merge text and already holds merged text. A
+        /// null pair, a pair that cannot merge, or one with no merged text yet is read-only.
         /// </summary>
         public override bool ReadOnlyMode
         { 
